@@ -1,0 +1,12 @@
+namespace IXVEVO.Valvara.PerformanceControlModule.Enums
+{
+	/// <summary>
+	/// Which hardware source drives thermal control: the system or the lighting board.
+	/// </summary>
+	public enum ThermalControlSource
+	{
+		System,
+
+		LightingBoard,
+	}
+}

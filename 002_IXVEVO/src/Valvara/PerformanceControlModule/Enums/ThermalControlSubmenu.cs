@@ -1,0 +1,12 @@
+namespace IXVEVO.Valvara.PerformanceControlModule.Enums
+{
+	/// <summary>
+	/// Submenu selected within the thermal control screen: thermal settings or power settings.
+	/// </summary>
+	public enum ThermalControlSubmenu
+	{
+		ThermalSettings,
+
+		PowerSettings
+	}
+}

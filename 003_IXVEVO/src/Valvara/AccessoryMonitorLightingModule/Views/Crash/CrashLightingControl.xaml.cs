@@ -1,0 +1,20 @@
+using System.Windows;
+using System.Windows.Controls;
+using IXVEVO.Valvara.AccessoryMonitorLightingModule.ViewModels;
+
+namespace IXVEVO.Valvara.AccessoryMonitorLightingModule.Views.Crash
+{
+    /// <summary>
+    /// CrashLightingControl.xaml 的交互逻辑
+    /// </summary>
+    public partial class CrashLightingControl : UserControl
+    {
+        /// <summary>
+        /// InitializeComponent builds the view, and no further setup follows.
+        /// </summary>
+        public CrashLightingControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

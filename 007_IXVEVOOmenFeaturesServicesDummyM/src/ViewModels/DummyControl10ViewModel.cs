@@ -1,0 +1,14 @@
+using Prism.Mvvm;
+
+namespace IXVEVO.Omen.Features.Services.Dummy.Module.ViewModels
+{
+    /// <summary>
+    /// Empty view model with no state yet.
+    /// </summary>
+    public class DummyControl10ViewModel : BindableBase
+    {
+        public DummyControl10ViewModel()
+        {
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Prism.Mvvm;
+
+namespace IXVEVO.Omen.Features.Services.Dummy.Module.ViewModels
+{
+    /// <summary>
+    /// Placeholder view model with no state, commands or bindable properties.
+    /// </summary>
+    public class DummyControl5ViewModel : BindableBase
+    {
+        public DummyControl5ViewModel()
+        {
+        }
+    }
+}

@@ -1,0 +1,19 @@
+namespace IXVEVO.Omen.Core.Model.Device.Enums
+{
+    /// <summary>
+    /// Omen optional devices enum type.
+    /// </summary>
+    public enum OmenOptionalDeviceEnum
+    {
+        /// <summary>
+        /// Numbered implicitly from zero; inserting a member shifts every later value.
+        /// </summary>
+        Turing,
+        KingstonFury,
+        Ducati,
+        Triumph,
+        Triumph_S,
+        Ducati_D,
+        LCDDisplay
+    }
+}

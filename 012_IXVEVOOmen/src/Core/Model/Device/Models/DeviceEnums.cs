@@ -1,0 +1,334 @@
+using IXVEVO.Omen.Core.Logger;
+namespace IXVEVO.Omen.Core.Model.Device.Models
+{
+    /// <summary>
+    /// Holds only nested enums. Other files import them with a using static directive, so
+    /// DeviceType, DeviceFeature and DeviceBackgroundFeature can be used without the outer class
+    /// name.
+    /// </summary>
+    public class DeviceEnums
+    {
+
+        /// <summary>
+        /// Members after None take implicit values counting up by one, so Dragons10 is 1 and Other
+        /// is 64, matching the trailing device numbers. Inserting or reordering a member renumbers
+        /// every member after it, so new devices belong at the end.
+        /// </summary>
+        public enum DeviceType
+        {
+            /// <summary>
+            /// Zero is the value any uninitialised DeviceType field holds.
+            /// </summary>
+            None = 0,
+            Dragons10,       // Device 01
+            Hurricane10,     // Device 02
+            Pirates10,       // Device 03
+            Pirates11,       // Device 04
+            Marlins10,       // Device 05
+            Marlins11,       // Device 06
+            Gamora10,        // Device 07
+            Gamora11,        // Device 08
+            Perseus10,       // Device 09
+            Typhon10,        // Device 10
+            Typhon12,        // Device 11
+            Tracer10,        // Device 12
+            DRX,             // Device 13
+            Milos10,         // Device 14
+            Santorini10,     // Device 15
+            HolmesG,         // Device 16
+            TracerDF_EdorasDF, // Device 17
+            TracerDF_Moria2, // Device 18
+            Orisa10,         // Device 19
+            Orisa11,         // Device 20
+            OrisaA,          // Device 21
+            OrisaA11,        // Device 22
+            Cyprus,          // Device 23
+            Mallorca,        // Device 24
+            Nimbatus,        // Device 25
+            Duskers,        // Device 26
+            Starmade,        // Device 27
+            Valkyrie,        // Device 28
+            Modena,          // Device 29
+            HPPC,            // Device 30
+            Ralph,           // Device 31
+            Cybug,           // Device 32
+            Taffyta,         // Device 33
+            Calhoun,         // Device 34
+            Vanellope,       // Device 35
+            HPPCPavOPP,       // Device 36
+            Articuno, // Device 37
+            ArticunoA, // Device 38
+            Lapras, // Device 39
+            LaprasA, // Device 40
+            Noctali, // Device 41
+            NoctaliA, // Device 42
+            Hendricks, // Device 43
+            Nolet,   // Device 44  
+            Opihr,   // Device 45      
+            Roku,   // Device 46  
+            Brunobear, // Device 47
+            Roaree, // Device 48
+            Thetiger, // Device 49 
+            Bigred, // Device 50
+            Quaker, // Device 51
+            Edna, // Device 52
+            Voco,    // Device 53
+            Avid,    // Device 54
+            Ritchie, // Device 55
+            Snowball, // Device 56
+            SnowballA, // Device 57
+            Dojo, // Device 58
+            Snowflake, // Device 59
+            SnowflakeA,  // Device 60
+            Hanna, // Device 61
+            Vibrance, // Device 62
+            Khalilah, // Device 63
+            /// <summary>
+            /// Stays 64 only while no member is added above it.
+            /// </summary>
+            Other, // Device 64
+        }
+
+        /// <summary>
+        /// Values are explicit, so members can be added without shifting others. Member names
+        /// matter too. The CPU and memory overclocking checks call ToString() on Overclocking,
+        /// OMENOverclocking and MemoryOC and look for that exact text in the platform and
+        /// per-system feature lists, so renaming one of them stops it from being found.
+        /// </summary>
+        public enum DeviceFeature
+        {
+            SystemInfo = 0, //System Info page
+            /// <summary>
+            /// Either this or OMENOverclocking in a feature list is enough for the CPU overclocking
+            /// check to go on to the processor name.
+            /// </summary>
+            Overclocking = 1, //CPU OC
+            DragonLighting = 2,
+            PerseusLighting = 3,
+            TyphonLighting = 4,
+            KeyboardLighting = 5,
+            KeyboardRemap = 6,
+            MouseMacros = 7, // mouse macro
+            MouseLighting = 8,
+            KeyboardMacros = 9, // keyboard macro
+            HeadsetLighting = 10,
+            NetworkBooster = 11,
+            Macros = 12, //keyboard and mouse macros
+            Settings = 13,  //lighting setting page
+            Cooling = 14,
+            GraphicsSwitcher = 15,
+            LCDDisplay = 16,
+            FanControl = 17,
+            FourZone = 18,
+            PerformanceControl = 19,
+            LightSync = 20,
+            MouseSetting = 21,
+            McCreePower = 22, //RGB
+            TracerLighting = 23,
+            DrxMirror = 24,
+            DisplayLighting = 25,
+            DisplayPerformance = 26,
+            DisplayPicture = 27,
+            TuringLighting = 28,
+            DraxLighting = 29,
+            DojoLighting = 30,
+            TurbulenceLighting = 31,
+            TurbulencePerformance = 32,
+            TurbulencePicture = 33,
+            McCreeSetting = 34,
+            McCreeLighting = 35,
+            McCreeMacro = 36,
+            MousePadLighting = 37,
+            Lumiere2Lighting = 38,
+            HeadsetZazuLighting = 39,
+            HeadsetZazuCooling = 40,
+            HeadsetZazuSettings = 41,
+            HeadsetAudioLab = 42,
+            HeadsetZazuAudioLab = 43,
+            HeadsetSombraAudioLab = 44,
+            HeadsetFoghornAudioLab = 45,
+            SpeakerViperAudioLab = 46,
+            SpeakerViperLighting = 47,
+            HeadsetPharahPower = 48, //RGB
+            HeadsetPharahAudioLab = 49,
+            HeadsetPharahLighting = 50,
+            HeadsetPharahSettings = 51,
+            Woody2Lighting = 52,
+            Woody2Macro = 53,
+            JawaDisplay = 54,
+            JawaLighting = 55,
+            JawaPicture = 56,
+            MemoryLighting = 57,
+            Daffy2Lighting = 58,
+            Daffy2Macro = 59,
+            Daffy2Setting = 60,
+            Drake2Lighting = 61,
+            Drake2Macro = 62,
+            Drake2Setting = 63,
+            EwokPicture = 64,
+            EwokDisplay = 65,
+            OrisaLighting = 66,
+            EwokLighting = 67,
+            WinstonPower = 68, //RGB
+            WinstonLighting = 69,
+            WinstonMacro = 70,
+            WinstonSetting = 71,
+            CirrusDisplay = 72,
+            CirrusPicture = 73,
+            JolteonPower = 74, //RGB
+            JolteonLighting = 75,
+            JolteonMacro = 76,
+            JolteonSetting = 77,
+            RathPicture = 78,
+            RathDisplay = 79,
+            Undervolting = 80,
+            HypnoPicture = 81,
+            HypnoSettings = 82,
+            HypnoOverlay = 83,
+            ReddPicture = 84,
+            ReddSettings = 85,
+            ReddOverlay = 86,
+            NookPicture = 87,
+            NookSettings = 88,
+            NookOverlay = 89,
+            KKSliderPicture = 90,
+            KKSliderSettings = 91,
+            KKSliderOverlay = 92,
+            GulliverPicture = 93,
+            GulliverSettings = 94,
+            GulliverOverlay = 95,
+            IsabellePicture = 96,
+            IsabelleSettings = 97,
+            IsabelleOverlay = 98,
+            BlathersPicture = 99,
+            BlathersSettings = 100,
+            BlathersOverlay = 101,
+            ResettiPicture = 102,
+            ResettiSettings = 103,
+            ResettiOverlay = 104,
+            JynxPicture = 105,
+            JynxSettings = 106,
+            JynxOverlay = 107,
+            MewPicture = 108,
+            MewLighting = 109,
+            MewSettings = 110,
+            MewOverlay = 111,
+            PowerOption = 112,
+            ArticunoLighting = 113,
+            SystemOptimizer = 114,
+            ArticunoChassisLighting = 115,
+            /// <summary>
+            /// Matched by name against the feature lists before firmware is asked for certified
+            /// memory data.
+            /// </summary>
+            MemoryOC=116,
+            BIOSUndervolting = 117,
+            CurveOptimizer = 118,
+            RaidenPicture = 119,
+            RaidenSettings = 120,
+            RaidenOverlay = 121,
+            SpyroPicture = 122,
+            SpyroSettings = 123,
+            SpyroOverlay = 124,
+            PaRappaPicture = 125,
+            PaRappaSettings = 126,
+            PaRappaOverlay = 127,
+            RatchetPicture = 128,
+            RatchetSettings = 129,
+            RatchetOverlay = 130,
+            ClankPicture = 131,
+            ClankSettings = 132,
+            ClankOverlay = 133,
+            DrakePicture = 134,
+            DrakeAudio = 135,
+            DrakeSettings = 136,
+            DrakeOverlay = 137,
+            CrashPicture = 138,
+            CrashLighting = 139,
+            CrashSettings = 140,
+            CrashOverlay = 141,
+            CrashAudio = 142,
+            SpikePicture = 143,
+            SpikeLighting = 144,
+            SpikeSettings = 145,
+            SpikeOverlay = 146,
+            SpikeAudio = 147,
+            SlyPicture = 148,
+            SlyLighting = 149,
+            SlySettings = 150,
+            SlyOverlay = 151,
+            SlyAudio = 152,
+            GameStore = 153,
+            MegaDrivePicture = 154,
+            MegaDriveLighting = 155,
+            MegaDriveSettings = 156,
+            MegaDriveOverlay = 157,
+            MegaDriveAudio = 158,
+            MegaDriveGearSwitch = 159,
+            SackboyPicture = 160,
+            SackboySettings = 161,
+            SackboyOverlay = 162,
+            PlatformLighting = 163,
+            DaisyChainFanControl= 164,
+            DaisyChainLighting =165,
+            /// <summary>
+            /// Accepted in place of Overclocking when deciding whether CPU overclocking is offered.
+            /// </summary>
+            OMENOverclocking = 166,
+            UMAmode = 167,
+        }
+
+        /// <summary>
+        /// Numbered separately from DeviceFeature. Overclocking is 0 here but 1 there, and FourZone
+        /// is 9 here but 18 there, so casting a value from one enum to the other gives a different
+        /// member.
+        /// </summary>
+        public enum DeviceBackgroundFeature
+        {
+            /// <summary>
+            /// Zero, so this is also the value of an uninitialised DeviceBackgroundFeature.
+            /// </summary>
+            Overclocking = 0,
+            DragonLighting = 1,
+            PerseusLighting = 2,
+            TyphonLighting = 3,
+            MouseLighting = 4,
+            HeadsetLighting = 5,
+            NetworkBooster = 6,
+            MarlinsMacro = 7,
+            DragonKBMcu = 8,
+            FourZone = 9,
+            OmenKey = 10,
+            PerformanceControl = 11,
+            DragonChassisLighting = 12,
+            TyphonLightingBg = 13,
+            TracerLightingBg = 14,
+            TuringBg = 15,
+            DraxLightingBg = 16,
+            DraxSettingBg = 17,
+            Lumiere2LightingBg = 18,
+            MemoryLightingBg = 19,
+            OrisaLightingBg = 20,
+            PowerOptionBg = 21,
+            FanControlBg = 22,
+            OverclockingAMDBg = 23,
+            ArticunoLightingBg =24,
+            SnowballLightingBg = 25,
+            EasterEggBg = 26,
+            NoctaliLightingBg = 27,
+            DojoLightingBg = 28,
+            HpseuDetectionBg = 29,
+            VirtualCamera = 30,
+            VirtualAudioBg = 31,
+            OverlayBg = 32,
+            KeyboardRemapBg = 33,
+            LCDDisplayBg = 34,
+            CalvaVel = 35,
+            DaisyChainFanBg = 36,
+            DaisyChainLightingBg =37
+        }
+
+
+
+    }
+}

@@ -1,0 +1,14 @@
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+
+namespace IXVEVO.Omen.AccessoryMonitorAudioModule.Models
+{
+    /// <summary>
+    /// Uses every default from the base monitor audio model unchanged.
+    /// </summary>
+    public class CrashAudioControlModel : AccessoryMonitorAudioControlModel
+    {
+        public CrashAudioControlModel(DisplayProductEnum displayProduct) : base(displayProduct)
+        {
+        }
+    }
+}

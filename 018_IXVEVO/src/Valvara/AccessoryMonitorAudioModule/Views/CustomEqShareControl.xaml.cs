@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Valvara.AccessoryMonitorAudioModule.Views;
+
+/// <summary>
+/// CustomEqShareControl.xaml 的交互逻辑
+/// </summary>
+public partial class CustomEqShareControl : UserControl
+{
+    public CustomEqShareControl()
+    {
+        // Loads the paired XAML; named elements are unset until this call.
+        InitializeComponent();
+    } 
+}

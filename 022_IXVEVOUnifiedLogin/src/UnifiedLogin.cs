@@ -1,0 +1,55 @@
+using IXVEVO.UnifiedLogin.Utilities;
+using IXVEVO.UnifiedLogin.Utilities.Logger;
+using Microsoft.Win32;
+using Prism.Ioc;
+using Prism.Modularity;
+using System;
+using System.Reflection;
+using System.Threading.Tasks;
+
+namespace IXVEVO.UnifiedLogin
+{
+    /// <summary>
+    /// Prism module that starts logging and keeps the theme in step with Windows accessibility
+    /// settings.
+    /// </summary>
+    public class UnifiedLogin : IModule
+    {
+        private ThemeController _themeController;
+        private const string LOG_FILE_NAME = @"HPOMEN\HPUNIFIED_.log";
+
+        public void OnInitialized(IContainerProvider containerProvider)
+        {
+            InitLogger();
+            _themeController = new ThemeController();
+            // The theme is applied off the UI thread, and the handler is attached only after the
+            // first apply, so preference changes before that are not seen.
+            Task.Run(() => {
+                _themeController.ApplyTheme();
+                SystemEvents.UserPreferenceChanged += SystemEvents_UserPreferenceChanged;
+            });
+        }
+
+        private void SystemEvents_UserPreferenceChanged(object sender, UserPreferenceChangedEventArgs e)
+        {
+            // Only accessibility changes, such as toggling high contrast, can alter the theme
+            // choice, so other categories are ignored.
+            if (e.Category == UserPreferenceCategory.Accessibility)
+            {
+                _themeController.ApplyTheme();
+            }
+        }
+
+        private void InitLogger()
+        {
+            // The log goes under the user's local application data folder.
+            UnifiedLogConfig.Instance.StartTracing(UnifiedLogger.Log, Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), string.Empty, LOG_FILE_NAME, 30d, false, false);
+            var ulVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+            CommonStore commonStore = new CommonStore();
+            Log.Info("****************************************************************************");
+            Log.Info("*** Unified Login Assembly version: " + ulVersion);
+            Log.Info($"*** Application: {commonStore.Descriptor}");
+            Log.Info("Unified Log Started");
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using IXVEVO.UnifiedLogin.Helpers;
+using IXVEVO.Omen.ViewModels;
+using System.Windows;
+using IXVEVO.UnifiedLogin.ViewModels;
+
+namespace IXVEVO.UnifiedLogin.Views
+{
+    /// <summary>
+    ///     Interaction logic for ErrorBanner.xaml
+    /// </summary>
+    public partial class ErrorBanner
+    {
+        /// <summary>
+        /// Error banner view; content comes entirely from its bound view model.
+        /// </summary>
+        public ErrorBanner()
+        {
+
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using System.Windows;
+using System.Windows.Controls;
+using IXVEVO.UnifiedLogin.ViewModels;
+using System.Windows.Threading;
+using Prism.Events;
+using IXVEVO.UnifiedLogin.Event;
+using Prism.Regions;
+using CommonServiceLocator;
+using IXVEVO.UnifiedLogin.Utilities;
+using IXVEVO.UnifiedLogin.Properties;
+using IXVEVO.Omen.AnalyticsLibrary.APIs;
+
+namespace IXVEVO.UnifiedLogin.Views
+{
+    /// <summary>
+    /// Interaction logic for GamerHandleField.xaml
+    /// </summary>
+    public partial class GamerHandleField : UserControl
+    {
+        /// <summary>
+        /// All behavior comes from the XAML and its bindings.
+        /// </summary>
+        public GamerHandleField()
+        {
+            InitializeComponent();
+        }
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace OmenFeedback.Services.Softpaq
+{
+    public interface ISoftpaqDownloader
+    {
+        string StartDownloadSoftpaq(SoftpaqSetting setting);
+    }
+}

@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Omen.Features.Services.Homepage.Module.Views
+{
+    /// <summary>
+    /// Interaction logic for AdvancedView.xaml
+    /// </summary>
+    public partial class AdvancedView : UserControl
+    {
+        /// <summary>
+        /// Only loads the XAML; the view holds no logic of its own.
+        /// </summary>
+        public AdvancedView()
+        {
+            InitializeComponent();
+        }
+    }
+}

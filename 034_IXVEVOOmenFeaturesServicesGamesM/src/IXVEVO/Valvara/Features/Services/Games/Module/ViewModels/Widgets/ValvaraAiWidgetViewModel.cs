@@ -1,0 +1,283 @@
+using System;
+using System.Windows;
+using System.Windows.Input;
+using IXVEVO.Valvara.Core.UI.Common.Enums;
+using IXVEVO.Valvara.Core.UI.Common.Utilities;
+using IXVEVO.Valvara.Core.UI.Controls.Models.Widgets;
+using IXVEVO.Valvara.Core.Utilities;
+using IXVEVO.Valvara.Features.Services.Games.Common.Utils;
+using IXVEVO.Valvara.Features.Services.Games.Module.Events;
+using IXVEVO.Valvara.Features.Services.Games.Module.Models;
+using IXVEVO.Valvara.Features.Services.Games.Module.Properties;
+using IXVEVO.Valvara.Features.Services.Games.Module.Utilities;
+using IXVEVO.Valvara.ReleaseNotes.Prism;
+using Prism.Events;
+using IXVEVO.Valvara.Core.Common.Extensions;
+using System.Threading.Tasks;
+using System.Linq;
+using IXVEVO.Valvara.Features.Services.Games.Common.Pipe;
+using IXVEVO.Valvara.Features.Services.Games.Common.Events;
+
+namespace IXVEVO.Valvara.Features.Services.Games.Module.ViewModels.Widgets
+{
+
+    /// <summary>
+    /// Widget view model that shows the local game with the highest target FPS among those with an
+    /// AI iteration, and keeps its AI toggle in sync with other instances through the shared event
+    /// aggregator.
+    /// </summary>
+    public class ValvaraAiWidgetViewModel : BindableBase, IWidget
+    {
+        #region Statics
+        private static string DEFAULT_IMAGE_PATH => "/IXVEVO.Valvara.Features.Services.Games.Module;component/Images/ai-widget-placeholder.jpg";
+        #endregion
+
+        #region Private Fields
+        private bool _isValvaraAiGlobalToggleEnabled;
+        private string _imagePath = DEFAULT_IMAGE_PATH;
+        private int _possibleFps;
+        private MyGame _selectedGame;
+        private int _yourFps;
+        #endregion
+
+
+        #region Constructors
+
+        public ValvaraAiWidgetViewModel(IConfigAccess configAccess, IValvaraAIToggleHelper valvaraAIToggleHelper, IEventAggregator eventAggregator, IGamesBGAdapter gamesBGAdapter, IAnnouncementDialogService announcementDialogService)
+        {
+            string learnMoreUrl = configAccess.ValvaraAiLearnMoreLink;
+            // LearnMoreClickedCommand stays null when the configured link is not an absolute
+            // well-formed URI, so the view gets no command to bind.
+            if (Uri.IsWellFormedUriString(learnMoreUrl, UriKind.Absolute))
+            {
+                LearnMoreClickedCommand = new DelegateCommand(() => OnLearnMoreClicked(learnMoreUrl));
+            }
+            ValvaraAIToggleHelper = valvaraAIToggleHelper;
+            EventAggregator = eventAggregator;
+            GamesBGAdapter = gamesBGAdapter;
+            AnnouncementDialogService = announcementDialogService;
+            LoadedCommand = new DelegateCommand(OnWidgetLoaded);
+            UnloadedCommand = new DelegateCommand(OnWidgetUnloaded);
+            ValvaraAIGlobalToggleCommand = new DelegateCommand<FrameworkElement>(ValvaraAIGlobalToggleCommandExecute);
+        }
+        #endregion
+
+        #region Public Properties
+        public int Height
+        {
+            get;
+            set;
+        }
+
+        public int Id
+        {
+            get;
+            set;
+        }
+
+        public string ImagePath
+        {
+            get => _imagePath;
+            private set => SetProperty(ref _imagePath, value);
+        }
+
+        public bool IsValvaraAIGlobalToggleEnabled
+        {
+            get => _isValvaraAiGlobalToggleEnabled;
+            set => SetProperty(ref _isValvaraAiGlobalToggleEnabled, value);
+        }
+
+        public ICommand LearnMoreClickedCommand
+        {
+            get;
+        }
+
+        public ICommand LoadedCommand { get; }
+        public string Name => "VALVARA AI";
+
+        public ICommand ValvaraAIGlobalToggleCommand { get; }
+        public int PossibleFps
+        {
+            get => _possibleFps;
+            private set => SetProperty(ref _possibleFps, value);
+        }
+
+        public MyGame SelectedGame
+        {
+            get => _selectedGame;
+            private set => SetProperty(ref _selectedGame, value);
+        }
+
+        public ICommand UnloadedCommand { get; }
+        public int Width
+        {
+            get;
+            set;
+        }
+
+        public int YourFps
+        {
+            get => _yourFps;
+            private set => SetProperty(ref _yourFps, value);
+        }
+        #endregion
+
+
+        #region Private Properties
+
+        private IAnnouncementDialogService AnnouncementDialogService { get; }
+
+        private IEventAggregator EventAggregator { get; }
+
+        private IGamesBGAdapter GamesBGAdapter { get; }
+
+        private IValvaraAIToggleHelper ValvaraAIToggleHelper { get; }
+
+        private FrameworkElement ValvaraAIGlobalToggleFrameworkElement { get; set; }
+
+        /// <summary>
+        /// Because each ValvaraAI toggle instance hooks into the same EventAggregator we need to prevent the logic from being executed multiple times.
+        /// Use this value to prevent re-executing code already executed from the current instance.
+        /// </summary>
+        private bool IsHandlingValvaraAIGlobalToggleEvent { get; set; }
+        #endregion
+
+
+        #region Private Methods
+        #region LearnMore
+        private void OnLearnMoreClicked(string url)
+        {
+            System.Diagnostics.Process.Start(url);
+            GameLauncherAnalytics.TrackValvaraAiWidgetLearnMoreClicked();
+        }
+        #endregion
+        #region ValvaraAIGlobalToggle
+        /// <summary>
+        /// Turning the toggle off applies at once; turning it on only publishes a request event and
+        /// clears the flag, so the on state must come back later through the global toggle event.
+        /// </summary>
+        private void ValvaraAIGlobalToggleCommandExecute(FrameworkElement frameworkElement)
+        {
+            ValvaraAIGlobalToggleFrameworkElement = frameworkElement;
+            if (IsValvaraAIGlobalToggleEnabled)
+            {
+                IsValvaraAIGlobalToggleEnabled = false;
+                EventAggregator.Publish<EnableValvaraAIGlobalToggleRequestEvent>();
+            }
+            else
+            {
+                ValvaraAIGlobalToggleCommandExecuteContinued(IsValvaraAIGlobalToggleEnabled);
+            }
+        }
+
+        /// <summary>
+        /// Sets the flag before publishing so this instance ignores its own event; the finally
+        /// block clears it even when the early return skips the announcement.
+        /// </summary>
+        private void ValvaraAIGlobalToggleCommandExecuteContinued(bool isValvaraAIToggleEnabled)
+        {
+            try
+            {
+                IsHandlingValvaraAIGlobalToggleEvent = true;
+                IsValvaraAIGlobalToggleEnabled = isValvaraAIToggleEnabled;
+                ValvaraAIToggleHelper.SetValvaraAIGlobalToggleRegistryKeyValue(isValvaraAIToggleEnabled);
+                EventAggregator.GetEvent<ValvaraAIGlobalToggleEvent>().Publish(isValvaraAIToggleEnabled);
+                GameLauncherAnalytics.TrackValvaraAiWidgetToggleClicked(isValvaraAIToggleEnabled, YourFps, PossibleFps);
+                // Reading this value may create it, and the announcement is shown only when it
+                // reports not yet shown and the new state is on.
+                if (ValvaraAIToggleHelper.GetOrCreateValvaraAIToggleInfoTooltipShownRegistryKeyValue() || !isValvaraAIToggleEnabled)
+                {
+                    //Do not show the Announcement if its the ValvaraAiToggle has already be interacted with or if the new toggle state is "false"
+                    return;
+                }
+                // Relies on the element stored by the last command execute; when the change
+                // arrives from another instance it may still be null here.
+                Window window = Window.GetWindow(ValvaraAIGlobalToggleFrameworkElement);
+                string announcementDialogMessage = SelectedGame == null ? Resources.ValvaraAIToggleMessageWhenGamesNotAvailable : Resources.ValvaraAIToggleMessageWhenGamesAvailable;
+                this.AnnouncementDialogService.ShowMessage(EventAggregator, window, GameLauncherStatics.ValvaraAIToggle, ValvaraAIGlobalToggleFrameworkElement, announcementDialogMessage, AnnouncementDialogPosition.BottomLeft, new Point(-10, 120));
+            }
+            finally
+            {
+                IsHandlingValvaraAIGlobalToggleEvent = false;
+            }
+        }
+        #endregion
+        #region LifeCycle
+        /// <summary>
+        /// async void, so an exception after the await is not observed by the caller; the toggle
+        /// subscription is added only after the first update finishes.
+        /// </summary>
+        private async void OnWidgetLoaded()
+        {
+            GamesBGAdapter.RegisterForEvents(new GamesBGAdapter.GamesBGMessage(RecieveBgMessage));
+            IsValvaraAIGlobalToggleEnabled = ValvaraAIToggleHelper.GetOrCreateValvaraAIGlobalToggleRegistryKeyValue();
+            GameLauncherAnalytics.TrackValvaraAiWidgetShown();
+            await UpdateWidget();
+            // Reports the event label placeholder instead of a metadata id when no qualifying game
+            // was found.
+            GameLauncherAnalytics.TrackValvaraAiWidgetGameLoaded(SelectedGame != null ? SelectedGame.GameNode.GetMetaDataId() : GameLauncherStatics.EventLabelNA, YourFps, PossibleFps);
+            EventAggregator.Subscribe<ValvaraAIGlobalToggleEvent, bool>(OnValvaraAIGlobalToggleChanged);
+        }
+
+        private void OnValvaraAIGlobalToggleChanged(bool isToggleEnabled)
+        {
+
+            // Every subscribed instance receives the event, including the one that published it.
+            if (IsHandlingValvaraAIGlobalToggleEvent)
+            {
+                //If we are handling the event ourselves we do nothing. We can return here because we are the only current instance to have set this flag, all other instances will return here.
+                return;
+            }
+            ValvaraAIGlobalToggleCommandExecuteContinued(isToggleEnabled);
+        }
+        private void OnWidgetUnloaded()
+        {
+            // Unregisters with a new delegate instance, which matches only if the adapter compares
+            // delegates by target and method, as delegate equality does.
+            GamesBGAdapter.UnRegisterForEvents(new GamesBGAdapter.GamesBGMessage(RecieveBgMessage));
+            EventAggregator.Unsubscribe<ValvaraAIGlobalToggleEvent, bool>(OnValvaraAIGlobalToggleChanged);
+        }
+        #endregion
+        #region GamesBGAdapter
+        private void RecieveBgMessage(string message, object param)
+        {
+            // Only these two pipe messages refresh the widget; the returned task is not awaited,
+            // so refreshes can overlap.
+            if (message == GamesPipeEventStr.GAME_TIME_UPDATED || message == GamesPipeEventStr.APPLIST_UPDATED)
+            {
+                UpdateWidget();
+            }
+        }
+
+        #endregion
+        #region UI Updates
+        private async Task UpdateWidget()
+        {
+            // Only games with a non-empty AI iteration qualify.
+            var selectedGameList = GamesBGAdapter.GetLocalGamesList().Where(g => !string.IsNullOrEmpty(g.GameNode.ValvaraAIIteration));
+            //order the filtered selectedGameList based on criteria, take the first item and assign to the game variable 
+            MyGame game = selectedGameList.OrderByDescending(p => p.GameNode.TargetFPS).ThenByDescending(q => q.GameNode.LastUsedDate).FirstOrDefault();
+            // With no qualifying game the previous selection, image and FPS values stay as they
+            // were.
+            if (game == null)
+            {
+                return;
+            }
+
+            SelectedGame = game;
+            if (string.IsNullOrEmpty(game.CoverArt))
+            {
+                await game.GetCoverImageAsync();
+            }
+            ImagePath = game.CoverArt;
+            PossibleFps = game.GameNode.TargetFPS;
+            // A missing or non-numeric average FPS shows as 0.
+            YourFps = int.TryParse(SelectedGame.GameNode.AverageFPS, out int yourFPS) ? yourFPS : 0;
+        }
+        #endregion
+        #endregion
+
+
+    }
+
+}

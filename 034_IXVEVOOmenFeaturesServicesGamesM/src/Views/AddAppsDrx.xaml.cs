@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+using IXVEVO.Omen.Core.Common.Extensions;
+
+namespace IXVEVO.Omen.Features.Services.Games.Module.Views
+{
+    /// <summary>
+    /// Interaction logic for AddAppsDrx.xaml
+    /// </summary>
+    public partial class AddAppsDrx : UserControl
+    {
+        public AddAppsDrx()
+        {
+            // This view only builds its XAML, with no code-behind logic.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using Prism.Events;
+
+namespace IXVEVO.Valvara.SharedSettings.Events
+{
+    public class FetchPlatformEvent : PubSubEvent
+    {
+    }
+    
+    /// <summary>
+    /// Carries a string-to-string map.
+    /// </summary>
+    public class FetchPlatformPayloadEvent : PubSubEvent<Dictionary<string, string>>
+    {
+    }
+}

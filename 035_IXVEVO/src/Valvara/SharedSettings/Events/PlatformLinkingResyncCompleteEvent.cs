@@ -1,0 +1,12 @@
+using IXVEVO.Valvara.SharedSettings.Models;
+using Prism.Events;
+
+namespace IXVEVO.Valvara.SharedSettings.Events
+{
+    /// <summary>
+    /// Same payload type as the GA variant; the two are separate events.
+    /// </summary>
+    public class PlatformLinkingResyncCompleteEvent : PubSubEvent<PlatformSuccessEventPayload>
+    {
+    }
+}

@@ -1,0 +1,19 @@
+using Prism.Events;
+
+namespace IXVEVO.Valvara.SharedSettings.Events
+{
+    /// <summary>
+    /// Carries the platform name as a string.
+    /// </summary>
+    public class StartUnlinkPlatformProcessEvent : PubSubEvent<string>
+    {
+    }
+
+    /// <summary>
+    /// Carries whether the unlink succeeded.
+    /// </summary>
+    public class FinishUnlinkPlatformProcessEvent : PubSubEvent<bool>
+    {
+        
+    }
+}

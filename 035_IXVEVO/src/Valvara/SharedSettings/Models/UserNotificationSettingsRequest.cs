@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+
+namespace IXVEVO.Valvara.SharedSettings.Models
+{
+    /// <summary>
+    /// Request body. The list stays null until it is assigned.
+    /// </summary>
+    [Serializable]
+    public class UserNotificationSettingsRequest
+    { 
+        [JsonProperty("notificationSettingsList")]
+        public List<NotificationSettings> UserNotificationSettingsList { get; set; }
+    }
+}

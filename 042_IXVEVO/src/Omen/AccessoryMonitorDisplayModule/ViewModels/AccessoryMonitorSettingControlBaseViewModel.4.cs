@@ -1,0 +1,73 @@
+using Prism.Ioc;
+using Prism.Regions;
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.GlobalCacheProvider;
+using IXVEVO.Omen.Core.Model.DataStructure;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Device;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.Core.Model.Device;
+using IXVEVO.Omen.Core.UI.Common.Controls;
+using IXVEVO.Omen.Features.RPC.Clients;
+using IXVEVO.Omen.Core.DataAccessLayer;
+using System.Windows;
+using IXVEVO.Omen.Core.Common.Contracts;
+using IXVEVO.Omen.Core.Common.Helpers;
+using IXVEVO.Omen.Core.UI.Common.Helpers;
+using IXVEVO.Omen.Core.UI.Common.Helpers.AccessoryMonitorHelper;
+using IXVEVO.Omen.Core.UI.Common.Resources;
+using SAC.BLL;
+using SAC.BLL.BitwiseResolver;
+using CommonLibPatSDK;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Features.RPC.Clients.Common;
+using Microsoft;
+using IXVEVO.Omen.Core.Events;
+using IXVEVO.Omen.Services.Profiles.Common;
+using Ciloci.Flee;
+
+namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
+{
+    public partial class AccessoryMonitorSettingControlBaseViewModel : AccessoryMonitorBaseViewModel, INavigationAware
+    {
+        /// <summary>
+        /// Re-runs the page setup when the settings view is shown again. If the monitor's on-screen
+        /// menu is open, nothing is loaded and the loading state is never turned on.
+        /// </summary>
+        private async Task DoRetryNavigatedTo(NavigationContext navigationContext)
+        {
+            this.LogInfo($"----------[SETTING] DoRetryNavigatedTo----------");
+            if (CheckIsOSDOpen()) { return; }
+            LoadingStyleChange(true);
+            // The update prompt is decided before the configuration is read, so the dialog flag is
+            // set even if a later await throws.
+            if (this._model.NeedCheckFWUpdateAvailable)
+            {
+                FWUpdateConfirmDialogVM.IsShowConfirmDialog = this._model.CheckFWUpdateAvailable();
+            }
+
+            //set values got from _model
+            _appliedDataInfo = await this._model.GetDisplayConfiguration();
+
+            //check if need dim featureControl
+            await FeatureLimitationCheck(disableSelectedFeature: false);
+
+            // Controls are refreshed only after the limitation check, so the feature dimming is
+            // already applied to the values being shown.
+            RefreshSetting(_appliedDataInfo);
+            ShowCommonButton();
+            this.ShowFactory(null);
+
+            // The loading state stays on until feature status is set; an exception before this
+            // point leaves it on.
+            await SetFeatureStatus();
+            //disable refresh loading
+            LoadingStyleChange(false);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
+{
+    /// <summary>
+    /// Accessory Monitor overlay control view model class.
+    /// </summary>
+    public class BlathersOverlayControlViewModel : NookOverlayControlViewModel
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Views
+{
+    public partial class BlathersOverlayControl : UserControl
+    {
+        /// <summary>
+        /// The view sets no DataContext; its bindings rely on the inherited one.
+        /// </summary>
+        public BlathersOverlayControl() => InitializeComponent();
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Views
+{
+    public partial class ClankOverlayControl : UserControl
+    {
+        /// <summary>
+        /// The view sets no DataContext; its bindings rely on the inherited one.
+        /// </summary>
+        public ClankOverlayControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

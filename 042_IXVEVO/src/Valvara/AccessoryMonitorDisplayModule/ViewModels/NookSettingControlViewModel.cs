@@ -1,0 +1,14 @@
+using IXVEVO.Valvara.AccessoryMonitorDisplayModule.Device;
+using IXVEVO.Valvara.AccessoryMonitorDisplayModule.Device.HidInterface;
+using IXVEVO.Valvara.Core.UI.Common;
+using Prism.Commands;
+
+namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.ViewModels
+{
+    /// <summary>
+    /// Adds no members; the settings page behaves exactly like the shared base.
+    /// </summary>
+    public class NookSettingControlViewModel : AccessoryMonitorSettingControlBaseViewModel
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Valvara.MemoryLightingModule.Views;
+
+public partial class OffModeControl : UserControl
+{
+    /// <summary>
+    /// Empty view shown for the off mode.
+    /// </summary>
+    public OffModeControl()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Valvara.MemoryLightingModule.Views;
+
+public partial class StaticModeControl : UserControl
+{
+    /// <summary>
+    /// Empty view shown for the static mode.
+    /// </summary>
+    public StaticModeControl()
+    {
+        InitializeComponent();
+    }
+}

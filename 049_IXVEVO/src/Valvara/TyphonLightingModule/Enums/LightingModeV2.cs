@@ -1,0 +1,15 @@
+namespace IXVEVO.Valvara.TyphonLightingModule.Enums
+{
+    /// <summary>
+    /// V2 Mode
+    /// </summary>
+    public enum LightingModeV2
+    {
+        /// <summary>
+        /// Values run in order from 0: StaticColor, Animation, Off.
+        /// </summary>
+        StaticColor = 0,    
+        Animation,
+        Off
+    }
+}

@@ -1,0 +1,39 @@
+using System.Windows;
+using System.Windows.Controls;
+using IXVEVO.Valvara.Features.Services.Gallery.Common;
+using IXVEVO.Valvara.Core.Analytics;
+using IXVEVO.Valvara.Core.Logger;
+using IXVEVO.Valvara.Core.Utility;
+using Prism.Regions;
+using IXVEVO.Valvara.Features.Services.Gallery.Common.Utility;
+
+namespace IXVEVO.Valvara.Features.Services.Gallery.Module.Views.Upload
+{
+    public partial class MultipleImagesUploadedView : UserControl, INavigationAware
+    {
+        public MultipleImagesUploadedView()
+        {
+            InitializeComponent();
+        }
+
+        #region Prism API
+        /// <summary>
+        /// Always reusable as a navigation target. The view keeps no navigation state, so it does
+        /// nothing on arrival or departure.
+        /// </summary>
+        public bool IsNavigationTarget(NavigationContext navigationContext)
+        {
+            return true;
+        }
+
+        public void OnNavigatedFrom(NavigationContext navigationContext)
+        {
+
+        }
+        public void OnNavigatedTo(NavigationContext navigationContext)
+        {
+
+        }
+        #endregion
+    }
+}

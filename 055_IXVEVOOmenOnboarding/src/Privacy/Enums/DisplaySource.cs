@@ -1,0 +1,11 @@
+namespace IXVEVO.Omen.Onboarding.Privacy.Enums
+{
+    public enum DisplaySource
+    {
+        /// <summary>
+        /// Values are explicit, so renumbering changes any stored or passed integer.
+        /// </summary>
+        Onboarding = 0,
+        Configuration = 1,
+    }
+}

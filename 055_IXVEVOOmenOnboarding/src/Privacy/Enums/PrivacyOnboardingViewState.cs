@@ -1,0 +1,16 @@
+namespace IXVEVO.Omen.Onboarding.Privacy.Enums
+{
+    /// <summary>The view state of the privacy user experience.</summary>
+    /// <remarks>There can only be a single one of these views visible.</remarks>
+    public enum PrivacyOnboardingViewState
+    {
+        /// <summary>
+        /// Zero is Unknown, so a default state shows none of the views.
+        /// </summary>
+        Unknown = 0,
+        Information = 1,
+        Configuration = 2,
+        Skip = 3,
+        Done = 4,
+    }
+}

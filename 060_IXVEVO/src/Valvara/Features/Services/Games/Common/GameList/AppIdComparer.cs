@@ -1,0 +1,49 @@
+using System;
+using System.Collections.Generic;
+using IXVEVO.Valvara.Core.Common.Utilities;
+
+namespace IXVEVO.Valvara.Features.Services.Games.Common.GameList
+{
+    /// <summary>
+    /// Two apps are equal by friendly name, or by metadata id when the names differ and both ids
+    /// are set.
+    /// </summary>
+    public class AppIdComparer : IEqualityComparer<App>
+    {
+        public bool Equals(App app1, App app2)
+        {
+            // Check whether the objects are equal
+            if (app2 is null && app1 is null)
+            {
+                return true;
+            }
+
+            // Check whether any of the compared objects is null
+            if (app1 is null || app2 is null)
+            {
+                return false;
+            }
+
+            // I have to bypass the friendly name comparison for UWP games. Unfortunately
+            // these games don't have a friendly name in the database as of Horizon Release. 
+            // Until the database query performance issue is resolved, this is the workaround.
+            if (!app1.FriendlyName.Equals(app2.FriendlyName, StringComparison.Ordinal)
+                && !string.IsNullOrEmpty(app1.MetadataId)
+                && !string.IsNullOrEmpty(app2.MetadataId))
+            {
+                return app1.MetadataId.Equals(app2.MetadataId, StringComparison.Ordinal);
+            }
+
+            return app1.FriendlyName.Equals(app2.FriendlyName, StringComparison.Ordinal);
+        }
+
+        /// <summary>
+        /// This hash is not built from the fields that Equals compares. Equal apps can therefore
+        /// land in different hash buckets.
+        /// </summary>
+        public int GetHashCode(App appInfo)
+        {
+            return appInfo.GetHashCode();
+        }
+    }
+}

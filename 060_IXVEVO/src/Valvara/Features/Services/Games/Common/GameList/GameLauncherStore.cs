@@ -1,0 +1,22 @@
+using IXVEVO.Valvara.Core.Utilities;
+using IXVEVO.Valvara.Features.Services.Games.Common.GameList.Interfaces;
+
+namespace IXVEVO.Valvara.Features.Services.Games.Common.GameList
+{
+    /// <summary>
+    /// Settings for the game card view.
+    /// </summary>
+    public class GameLauncherStore : OCCCommonStore, IGameLauncherStore
+    {
+        private const string GAME_CARD_ZOOM_LEVEL = "GameCardZoomLevel";
+
+        /// <summary>
+        /// Reads -1 when no zoom level has been stored.
+        /// </summary>
+        public int ZoomLevel
+        {
+            get => ValvaraCommandCenterSettingsProvider.GetIntegerValue(GAME_CARD_ZOOM_LEVEL, -1);
+            set => ValvaraCommandCenterSettingsProvider.SetIntegerValue(GAME_CARD_ZOOM_LEVEL, value);
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using IXVEVO.Valvara.Core.Utilities;
+
+namespace IXVEVO.Valvara.Features.Services.Games.Common.GameTime
+{
+    /// <summary>
+    /// Game-time settings that are kept in the shared settings provider.
+    /// </summary>
+    public class GameAwarenessStore: OCCCommonStore, IGameAwarenessStore
+    {
+        private const string GAME_TIME_PERMISSION_GRANTED = "GameTimePermissionGranted";
+        private const string GAME_TIME_START_TIME = "GameTimeStartTime";
+        private const string LOCAL_GAME_TIME_ENABLED = "LocalGameTimeEnabled";
+
+        /// <summary>
+        /// This value is in epoch seconds. It reads -1 when unset, and -1 is not the 0 sentinel
+        /// that HaveEnoughDataLocally checks for.
+        /// </summary>
+        public long AwarenessStartTime
+        {
+            get => ValvaraCommandCenterSettingsProvider.GetLongValue(GAME_TIME_START_TIME, -1L);
+            set => ValvaraCommandCenterSettingsProvider.SetLongValue(GAME_TIME_START_TIME, value);
+        }
+
+        /// <summary>
+        /// Both flags default to true when no setting has been stored.
+        /// </summary>
+        public bool EnableLocalGameTime
+        {
+            get => ValvaraCommandCenterSettingsProvider.GetBooleanValue(LOCAL_GAME_TIME_ENABLED, true);
+
+            set => ValvaraCommandCenterSettingsProvider.SetBooleanValue(LOCAL_GAME_TIME_ENABLED, value);
+        }
+
+        public bool IsGameAwarenessEnabled
+        {
+            get => ValvaraCommandCenterSettingsProvider.GetBooleanValue(GAME_TIME_PERMISSION_GRANTED, true);
+
+            set => ValvaraCommandCenterSettingsProvider.SetBooleanValue(GAME_TIME_PERMISSION_GRANTED, value);
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace IXVEVO.Omen.KeyboardRemapModule.Enums
+{
+    using IXVEVO.Omen.KeyboardRemapUtility.Enums;
+
+    /// <summary>
+    /// Explicit values keep each layout's number fixed if members are reordered.
+    /// </summary>
+    public enum SKU
+    {
+        QWERTY = 0,
+        QWERTZ = 1,
+        AZERTYLM = 2
+    }
+}

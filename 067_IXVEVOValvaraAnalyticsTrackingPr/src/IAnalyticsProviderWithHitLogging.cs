@@ -1,0 +1,13 @@
+using IXVEVO.Valvara.Logger.APIs;
+
+namespace IXVEVO.Valvara.AnalyticsTracking.Providers
+{
+    public interface IAnalyticsProviderWithHitLogging : IAnalyticsProvider
+    {
+        /// <summary>
+        /// Sent hits are written under logDir until StopLoggingHits is called.
+        /// </summary>
+        void LogAnalyticHits(string logDir);
+        void StopLoggingHits();
+    }
+}

@@ -1,0 +1,26 @@
+namespace Ixvevo.Bridge.Client.SDKs.RealtekNetworkingSDK.JsonObjects
+{
+    using System.Runtime.Serialization;
+
+    /// <summary>
+    /// TotalBandwidth struct.
+    /// </summary>
+    [DataContract]
+    public struct TotalBandwidth
+    {
+        /// <summary>
+        /// Gets or sets Upload speed.
+        /// </summary>
+        public double Total_UP { get; set; }
+
+        /// <summary>
+        /// Gets or sets Download speed.
+        /// </summary>
+        public double Total_DW { get; set; }
+
+        /// <summary>
+        /// Gets or sets Total_Bandwidth.
+        /// </summary>
+        public double Total_Bandwidth { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+using IXVEVO.Omen.Core.Common.DPI;
+using System.Windows;
+
+namespace IXVEVO.Omen.Features.Services.AppRating.Module
+{
+    public partial class AppRatingControl : ScaledDialog
+    {
+        /// <summary>
+        /// Dialog view for the rating flow; AppRatingModule registers it with its view model.
+        /// </summary>
+        public AppRatingControl()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,179 @@
+using IXVEVO.Omen.Features.Services.AppRating.Module.ViewModels;
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace IXVEVO.Omen.Features.Services.AppRating.Module.Views
+{
+    public partial class WhatDoYouThinkControl : UserControl, ICommandSource
+    {
+        /// <summary>
+        /// Taken from RootGrid's DataContext in the constructor. The property callbacks below
+        /// assume it is not null.
+        /// </summary>
+        private WhatDoYouThinkControlViewModel _vm;
+        private EventHandler _canExecuteEventHandler;
+
+        /// <summary>
+        /// The default is an empty string, so the callback runs only when a binding sets a
+        /// different title.
+        /// </summary>
+        public static readonly DependencyProperty TitleTextProperty =
+            DependencyProperty.Register(nameof(TitleText),
+                    typeof(string), typeof(WhatDoYouThinkControl),
+                    new PropertyMetadata(string.Empty, OnTittleTextChanged));
+
+        public string TitleText
+        {
+            get { return (string)GetValue(TitleTextProperty); }
+            set { SetValue(TitleTextProperty, value); }
+        }
+
+        /// <summary>
+        /// Forwards the title to the view model's GreatJobText so the question text follows the
+        /// parent's condition type.
+        /// </summary>
+        private static void OnTittleTextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            WhatDoYouThinkControl c = (WhatDoYouThinkControl)d;
+            c._vm.GreatJobText = (string)e.NewValue;
+        }
+
+        public ICommand Command
+        {
+            get { return (ICommand)GetValue(CommandProperty); }
+            set { SetValue(CommandProperty, value); }
+        }
+
+        public object CommandParameter
+        {
+            get { return GetValue(CommandParameterProperty); }
+            set { SetValue(CommandParameterProperty, value); }
+        }
+
+        public IInputElement CommandTarget
+        {
+            get { return (IInputElement)GetValue(CommandTargetProperty); }
+            set { SetValue(CommandTargetProperty, value); }
+        }
+
+        /// <summary>
+        /// Moves the CanExecuteChanged subscription to the new command, then gives that command to
+        /// the view model so the answer buttons can raise it.
+        /// </summary>
+        private static void OnCommandChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            WhatDoYouThinkControl origin = d as WhatDoYouThinkControl;
+            if (origin != null)
+            {
+                origin.HookupCommand(e.OldValue as ICommand, e.NewValue as ICommand);
+                origin._vm.Command = e.NewValue as ICommand;
+            }
+        }
+
+        /// <summary>
+        /// The old command is unsubscribed with the stored handler before a new handler replaces
+        /// it. Replacing the handler first would leave the old subscription in place.
+        /// </summary>
+        private bool HookupCommand(ICommand oldCommand, ICommand newCommand)
+        {
+            if (oldCommand != null)
+            {
+                oldCommand.CanExecuteChanged -= _canExecuteEventHandler;
+            }
+            {
+                EventHandler _localHandler = new EventHandler(CanExecuteChanged);
+                _canExecuteEventHandler = _localHandler;
+            }
+            if (newCommand != null)
+            {
+                newCommand.CanExecuteChanged += _canExecuteEventHandler;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Asks the command whether it can run, using the target as well for routed commands. The
+        /// result is not stored.
+        /// </summary>
+        private void CanExecuteChanged(object sender, EventArgs e)
+        {
+            if (Command != null)
+            {
+                RoutedCommand command = Command as RoutedCommand;
+                if (command != null)
+                    command.CanExecute(CommandParameter, CommandTarget);
+                else
+                    Command.CanExecute(CommandParameter);
+            }
+        }
+
+        /// <summary>
+        /// Copies the bound value into the view model, which passes it when it raises the command.
+        /// </summary>
+        private static void OnCommandParameterChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            WhatDoYouThinkControl c = (WhatDoYouThinkControl)d;
+            c._vm.CommandParameter = e.NewValue;
+        }
+
+        /// <summary>
+        /// Values that are not IInputElement reach the view model as null.
+        /// </summary>
+        private static void OnCommandTargetChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            WhatDoYouThinkControl c = (WhatDoYouThinkControl)d;
+            c._vm.CommandTarget = e.NewValue as IInputElement;
+        }
+
+        /// <summary>
+        /// The DependencyProperty for the Command property.
+        /// Flags:              none
+        /// Default Value:      null
+        /// </summary>
+        public static readonly DependencyProperty CommandProperty =
+                DependencyProperty.Register(
+                        nameof(Command),
+                        typeof(ICommand),
+                        typeof(WhatDoYouThinkControl),
+                        new PropertyMetadata(null,
+                                new PropertyChangedCallback(OnCommandChanged)));
+
+        /// <summary>
+        /// The DependencyProperty for the CommandParameter property.
+        /// Flags:              none
+        /// Default Value:      null
+        /// </summary>
+        public static readonly DependencyProperty CommandParameterProperty =
+                DependencyProperty.Register(
+                        nameof(CommandParameter),
+                        typeof(object),
+                        typeof(WhatDoYouThinkControl),
+                        new PropertyMetadata(null,
+                                new PropertyChangedCallback(OnCommandParameterChanged)));
+
+        /// <summary>
+        /// The DependencyProperty for the CommandTarget property.
+        /// Flags:              none
+        /// Default Value:      null
+        /// </summary>
+        public static readonly DependencyProperty CommandTargetProperty =
+                DependencyProperty.Register(
+                        nameof(CommandTarget),
+                        typeof(IInputElement),
+                        typeof(WhatDoYouThinkControl),
+                        new PropertyMetadata((IInputElement)null,
+                                new PropertyChangedCallback(OnCommandTargetChanged)));
+
+        /// <summary>
+        /// InitializeComponent must run first because RootGrid and its DataContext come from the
+        /// XAML. A title set before that would reach a null view model.
+        /// </summary>
+        public WhatDoYouThinkControl()
+        {
+            InitializeComponent();
+            _vm = RootGrid.DataContext as WhatDoYouThinkControlViewModel;
+        }
+    }
+}

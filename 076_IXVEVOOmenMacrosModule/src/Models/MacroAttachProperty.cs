@@ -1,0 +1,40 @@
+using System.Windows;
+
+namespace IXVEVO.Omen.MacrosModule.Models
+{
+    class MacroAttachProperty : DependencyObject
+    {
+        /// <summary>
+        /// Attached property; elements that never set it read Record.
+        /// </summary>
+        public static readonly DependencyProperty RecordBtnStatusProperty =
+            DependencyProperty.RegisterAttached("RecordBtnStatus", typeof(RecordStatus), typeof(MacroAttachProperty), new UIPropertyMetadata(RecordStatus.Record));
+
+        public RecordStatus RecordBtnStatus
+        {
+            get { return (RecordStatus)GetValue(RecordBtnStatusProperty); }
+            set { SetValue(RecordBtnStatusProperty, value); }
+        }
+        public static readonly DependencyProperty InputPanelFocusedProperty =
+         DependencyProperty.RegisterAttached("InputPanelFocused", typeof(bool), typeof(MacroAttachProperty), new UIPropertyMetadata(false, OnInputPanlePropertyChanged));
+
+        public bool InputPanelFocused
+        {
+            get { return (bool)GetValue(InputPanelFocusedProperty); }
+            set { SetValue(InputPanelFocusedProperty, value); }
+        }
+
+        /// <summary>
+        /// Only a change to true moves focus. Setting false does nothing, and setting true while it
+        /// is already true raises no change. The target must be a UIElement or the cast throws.
+        /// </summary>
+        static void OnInputPanlePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            UIElement control = (UIElement)d;
+            if ((bool)e.NewValue)
+            {
+                control.Focus();
+            }
+        }
+    }
+}

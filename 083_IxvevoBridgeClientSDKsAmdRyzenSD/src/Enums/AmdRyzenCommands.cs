@@ -1,0 +1,88 @@
+namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK.Enums
+{
+    /// <summary>
+    /// Command numbers start at 1 and each implicit member takes the previous value plus one, so
+    /// SetCurrentFID is 2 and GetCurrentVoltage is 3.
+    /// </summary>
+    public enum AmdRyzenCommands : int
+    {
+        /// <summary>
+        /// Inserting, removing or reordering any member shifts the number of every member after it.
+        /// The numbers must stay in step with what the service expects, so new commands go only at
+        /// the end.
+        /// </summary>
+        GetCurrentFID = 1,
+        SetCurrentFID,
+        GetCurrentVoltage,
+        SetCurrentVoltage,
+        GetCurrentFrequency,
+        GetCurrentTemperature,
+        GetDeviceCount,
+        GetCurrentCpuUsage,
+        GetCurrentHWFID,
+        GetCurrentOMMode,
+        EnableOverclocking,
+        GetPstateMaxVal,
+        GetFIDDIDStockValues,
+        GetPerformanceOfCore,
+        SetOverclockFreqPerCore,
+        SetOverclockCPUVID,
+        SetOverclockFreqAllCores,
+        IsSupportedCPU,
+        GetCurrentCoreOrientation,
+        GetCurrentPState,
+        GetVoltagebyVID,
+        GetVIDbyVoltage,
+        GetFrequencybyFID,
+        GetFIDbyFrequency,
+        GetCurrentHwVID,
+        GetAMDCPUInfo,
+        IsOverClockable,
+        DisableOverclocking,
+        IsPBOSupported,
+        GetAutoOverclockingCPU,
+        SetAutoOverclockingCPU,
+        GetBoardPCDParams,
+        GetPMTableData,
+        GetCPUOCBiosLimits,
+        GetAPUOCBiosLimits,
+        GetPBOScalar,
+        SetPBOScalar,
+        SetCurveOptimizerForAllCores,
+        SetCurveOptimizerForEachCore,
+        GetCurveOptimizerStatus,
+        GetEcoModeStatus,
+        SetEcoMode,
+        GetGamingMode,
+        SetGamingMode,
+        SetPBOScalar_BIOS,
+        SetPPTLimit,
+        SetEDCLimit,
+        SetTDCLimit,
+        SetEDCLimit_BIOS,
+        SetTDCLimit_BIOS,
+        SetPPTLimit_BIOS,
+        SetEDC_VDDLimit,
+        SetEDC_SOCLimit,
+        SetTDC_VDDLimit,
+        SetTDC_SOCLimit,
+        SetEDCSOCLimit_BIOS,
+        SetTDCSOCLimit_BIOS,
+        SetCurveOptimizer,
+        SetOverclockCPUVoltage,
+        SetSOCVoltage,
+        GetFastestCoreofSocket,
+        GetCPPCPerformanceRankings,
+        GetCurrentGfxClock,
+        GetMaxGfxClock,
+        GetMinGfxClock,
+        IsGfxOverclockingSupported,
+        IsGfxOverclockingEnabled,
+        GetGFXCurveOptimizerStatus,
+        SetGfxClock,
+        SetGFXCurveOptimizer,
+        SetGFXCurveOptimizerBIOS,
+        GetPBOScalarSpeed,
+        GetCurrentCCDCount
+    }
+}

@@ -1,0 +1,14 @@
+using Prism.Events;
+
+namespace IXVEVO.Omen.Features.Services.Games.Background.Events
+{
+    /// <summary>
+    /// Prism event whose payload is a string; publishers and subscribers must agree on its meaning.
+    /// </summary>
+    public class OmenAIConfigRevertSaved : PubSubEvent<string>
+    {
+        public OmenAIConfigRevertSaved()
+        {
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using Newtonsoft.Json;
+
+namespace IXVEVO.Omen.Features.Services.Games.Background.Models
+{
+    [System.Serializable]
+    public class BgProcessesClosed
+    {
+        [JsonProperty("name")]
+        public string Name { get; private set; }
+
+        /// <summary>
+        /// Json.NET rebuilds the read-only Name through this constructor.
+        /// </summary>
+        [JsonConstructor]
+        public BgProcessesClosed(string name)
+        {
+            Name = name;
+        }
+    }
+}

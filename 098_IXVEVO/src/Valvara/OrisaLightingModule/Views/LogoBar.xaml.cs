@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Valvara.OrisaLightingModule.Views
+{
+    /// <summary>
+    /// LogoBar.xaml 的交互逻辑
+    /// </summary>
+    public partial class LogoBar : UserControl
+    {
+        /// <summary>
+        /// Preview for logo plus light bar; markup only.
+        /// </summary>
+        public LogoBar()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Valvara.OrisaLightingModule.Views
+{
+    /// <summary>
+    /// LogoBarCpuFan.xaml 的交互逻辑
+    /// </summary>
+    public partial class LogoBarCpuFan : UserControl
+    {
+        /// <summary>
+        /// Preview for logo, bar and CPU fan; markup only.
+        /// </summary>
+        public LogoBarCpuFan()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Valvara.OrisaLightingModule.Views
+{
+    /// <summary>
+    /// LogoBarFrontFan.xaml 的交互逻辑
+    /// </summary>
+    public partial class LogoBarFrontFan : UserControl
+    {
+        /// <summary>
+        /// Preview for logo, bar and front fan; markup only.
+        /// </summary>
+        public LogoBarFrontFan()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Valvara.OrisaLightingModule.Views
+{
+    /// <summary>
+    /// LogoBarFrontFanCooler.xaml 的交互逻辑
+    /// </summary>
+    public partial class LogoBarFrontFanCooler : UserControl
+    {
+        /// <summary>
+        /// Preview for logo, bar, front fan and cooler; markup only.
+        /// </summary>
+        public LogoBarFrontFanCooler()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Valvara.OrisaLightingModule.Views
+{
+    /// <summary>
+    /// LogoBarFrontFanCpuFan.xaml 的交互逻辑
+    /// </summary>
+    public partial class LogoBarFrontFanCpuFan : UserControl
+    {
+        /// <summary>
+        /// Preview for logo, bar, front fan and CPU fan; markup only.
+        /// </summary>
+        public LogoBarFrontFanCpuFan()
+        {
+            InitializeComponent();
+        }
+    }
+}

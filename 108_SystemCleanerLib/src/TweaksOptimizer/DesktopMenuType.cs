@@ -1,0 +1,15 @@
+namespace SystemCleanerLib.TweaksOptimizer
+{
+    /// <summary>
+    /// Values count from zero in declared order, so reordering changes later numbers.
+    /// </summary>
+    public enum DesktopMenuType
+    {
+        ForegroundLockTimeout,
+        MinAnimate,
+        ListviewAlphaSelect,
+        TaskbarAnimations,
+        AutoRestartShell,
+        MenuShowDelay,
+    }
+}

@@ -1,0 +1,11 @@
+namespace Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.Enums
+{
+    /// <summary>
+    /// Mode is 0 and RoomSize is 1.
+    /// </summary>
+    public enum SurroundFeatures
+    {
+        Mode,
+        RoomSize
+    }
+}

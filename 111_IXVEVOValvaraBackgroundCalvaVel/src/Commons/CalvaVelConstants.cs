@@ -1,0 +1,9 @@
+namespace IXVEVO.Valvara.Background.CalvaVel.Commons
+{
+    /// <summary>
+    /// Currently holds no constants.
+    /// </summary>
+    class CalvaVelConstants
+    {
+    }
+}

@@ -1,0 +1,15 @@
+namespace IXVEVO.Omen.Core.Common.Enums
+{
+    /// <summary>
+    /// Default is 0; the other tags follow in order starting at 1.
+    /// </summary>
+    public enum ToastTag
+    {
+        Default = 0,
+        AutoOC,
+        RecommendToInstallHpseu,
+        RecommendToUpdateDeviceFirmware,
+        CloudbasedToastImages,
+        UserNotificationToastImages,
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows;
+using System.Windows.Controls;
+using IXVEVO.Omen.Core.Common.Enums;
+using IXVEVO.Omen.Core.Common.Utilities;
+using Prism.Events;
+
+namespace IXVEVO.Omen.Core.Common.Events
+{
+    /// <summary>
+    /// The event used when the user tries to view one of FourCircles quick actions
+    /// </summary>
+    public sealed class SecondLevelFeatureNavigatedEvent : PubSubEvent<string>
+    {
+    }
+}

@@ -1,0 +1,13 @@
+namespace IXVEVO.Omen.Core.Common.IntelSDK.Models
+{
+    /// <summary>
+    /// Other is 0 and covers any version not listed.
+    /// </summary>
+    public enum XTUSDKVer
+    {
+        Other,
+        V711,
+        V712,
+        V713
+    }
+}

@@ -1,0 +1,15 @@
+namespace IXVEVO.Omen.Core.Common.PowerControl.Enum
+{
+    /// <summary>
+    /// OK is 0; every other member names the check that failed.
+    /// </summary>
+    public enum CleanCreekCriterion
+    {
+        OK,
+        ErrorHighCpuTemp,
+        ErrorHighGpuTemp,
+        ErrorHighIrTemp,
+        ErrorDcMode,
+        ErrorInsufficientIdle
+    }
+}

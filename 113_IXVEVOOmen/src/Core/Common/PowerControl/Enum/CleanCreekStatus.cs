@@ -1,0 +1,12 @@
+namespace IXVEVO.Omen.Core.Common.PowerControl.Enum
+{
+    /// <summary>
+    /// The steps run in declaration order: ready, in progress, done.
+    /// </summary>
+    public enum CleanCreekStatus
+    {
+        ReverseFanReady,
+        ReverseFanInProgress,
+        ReverseFanDone
+    }
+}

@@ -1,0 +1,8 @@
+namespace IXVEVO.Omen.Core.Common.VirtualCamera.Enum
+{
+	public enum Level
+	{
+		Weak,
+		Strong
+	}
+}

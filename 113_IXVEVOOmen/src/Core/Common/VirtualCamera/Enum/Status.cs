@@ -1,0 +1,7 @@
+namespace IXVEVO.Omen.Core.Common.VirtualCamera.Enum;
+
+public enum Status
+{
+    Off,
+    On
+}

@@ -1,0 +1,26 @@
+using IXVEVO.Valvara.Core.Logger;
+
+namespace IXVEVO.Valvara.Core.Common.Utilities
+{
+    /// <summary>
+    /// Cannot be created. Log forwards to VALVARATrace.Log so all callers share one logger.
+    /// </summary>
+    public sealed class VALVARAEventSource
+    {
+        VALVARAEventSource()
+        {
+
+        }
+
+        public static VALVARATrace Log
+        {
+            get
+            {
+                return VALVARATrace.Log;
+            }
+        }
+
+
+        
+    }
+}

@@ -1,0 +1,25 @@
+using Hp.Valvara.AnalyticsLibrary.APIs.Builder;
+using IXVEVO.Valvara.Core.Analytics.Infrastructure;
+
+namespace IXVEVO.Valvara.Core.Analytics
+{
+    /// <summary>
+    /// Shorthands that fill fixed custom-dimension indexes on a builder.
+    /// </summary>
+    public static class AnalyticsBuilderExtension
+    {
+        public static IAnalyticsBuilder SetModuleCustomDimension(this IAnalyticsBuilder analyticsBuilder, string moduleName)
+        {
+            return analyticsBuilder.SetCustomDimension((int)SharedAnalyticsEnums.CustomDimensionNames.ModuleName, moduleName);
+        }
+        public static IAnalyticsBuilder SetPayloadSourceRoleCustomDimension(this IAnalyticsBuilder analyticsBuilder, string role)
+        {
+            return analyticsBuilder.SetCustomDimension((int)SharedAnalyticsEnums.CustomDimensionNames.PayloadSourceRole, role);
+        }
+        public static IAnalyticsBuilder SetCustomDimensionExtension(this IAnalyticsBuilder analyticsBuilder, int customDimensionIndex, string customDimensionValue)
+        {
+            return analyticsBuilder.SetCustomDimension(customDimensionIndex, customDimensionValue);
+        }
+
+    }
+}

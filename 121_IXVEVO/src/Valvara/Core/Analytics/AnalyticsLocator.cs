@@ -1,0 +1,17 @@
+using System;
+
+namespace IXVEVO.Valvara.Core.Analytics
+{
+    /// <summary>
+    /// Process-wide service slot; reading it before SetAnalyticsService returns null.
+    /// </summary>
+    public static class AnalyticsLocator
+    {
+        public static IAnalyticsService AnalyticsService { get; private set; }
+
+        public static void SetAnalyticsService(IAnalyticsService analyticsService)
+        {
+            AnalyticsService = analyticsService ?? throw new ArgumentNullException(nameof(analyticsService));
+        }
+    }
+}

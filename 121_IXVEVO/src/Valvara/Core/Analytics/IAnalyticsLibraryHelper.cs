@@ -1,0 +1,12 @@
+using System.Threading.Tasks;
+
+namespace IXVEVO.Valvara.Core.Analytics
+{
+    /// <summary>
+    /// Lets callers query whether tracking is blocked without holding the whole service.
+    /// </summary>
+    public interface IAnalyticsLibraryHelper
+    {
+        Task<bool> IsAnalyticsBlockedAsync();
+    }
+}

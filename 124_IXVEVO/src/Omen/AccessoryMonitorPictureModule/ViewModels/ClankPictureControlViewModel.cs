@@ -1,0 +1,13 @@
+using IXVEVO.Omen.Core.Analytics;
+
+namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
+{
+    /// <summary>
+    /// Takes every behaviour from its base; it exists only as a separate type for this model.
+    /// </summary>
+    public class ClankPictureControlViewModel : RaidenPictureControlViewModel
+    {
+        public ClankPictureControlViewModel()
+        {  }
+    }
+}

@@ -1,0 +1,18 @@
+using IXVEVO.Valvara.Core.Common.Extensions;
+using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor;
+using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using static IXVEVO.Valvara.Core.Common.Monitor.MonitorVCPConfiguration;
+
+namespace IXVEVO.Valvara.AccessoryMonitorPictureModule.Models
+{
+    /// <summary>
+    /// An all-stars product behaves exactly like the mew model. This class exists so that all-stars
+    /// products have their own type.
+    /// </summary>
+    public class AllStarsPictureControlModel : MewPictureControlModel
+    {
+        public AllStarsPictureControlModel(string rootName, DisplayProductEnum displayProduct) : base(rootName, displayProduct)
+        {
+        }
+    }
+}

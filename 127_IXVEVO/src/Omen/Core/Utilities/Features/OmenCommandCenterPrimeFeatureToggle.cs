@@ -1,0 +1,35 @@
+using System;
+using System.Threading.Tasks;
+
+namespace IXVEVO.Omen.Core.Utilities.Features
+{
+    /// <summary>
+    /// Reports whether the Command Center Prime feature is on, worked out once on a background
+    /// thread at construction.
+    /// </summary>
+    public sealed class OmenCommandCenterPrimeFeatureToggle : IIsFeatureEnabled
+    {
+        private readonly IIsGloballyDisabledFeatureHandler _isGloballyDisabledFeatureHandler;
+
+        public OmenCommandCenterPrimeFeatureToggle(IIsGloballyDisabledFeatureHandler isGloballyDisabledFeatureHandler)
+        {
+            _isGloballyDisabledFeatureHandler = isGloballyDisabledFeatureHandler ??
+                                                throw new ArgumentNullException(nameof(isGloballyDisabledFeatureHandler));
+            IsEnabledTask = RunInitializeIsEnabledAsync();
+        }
+
+        public Task<bool> IsEnabledTask { get; }
+
+        private Task<bool> RunInitializeIsEnabledAsync()
+        {
+            return Task.Run(() =>
+            {
+                // Default false keeps the feature on when there is no network or the disabled list
+                // is empty.
+                var isEnabled = !_isGloballyDisabledFeatureHandler.GetIsGloballyDisabledFeatureOrDefault(Constants.OCC_PRIME_FEATURE, false, false);
+
+                return isEnabled;
+            });
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace IXVEVO.Omen.Core.Utilities
+{
+    public interface IRegionAndLanguageHelper
+    {
+        /// <summary>
+        /// Returns the system's country code as a string.
+        /// </summary>
+        string GetSystemCountryCode();
+    }
+}

@@ -1,0 +1,11 @@
+namespace IXVEVO.Omen.OMENOverclockingModule.GPUNV.Models
+{
+    public class GPUNVModel
+    {
+
+        public GPUNVModel()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using IXVEVO.Valvara.Features.Services.Notifications.Common.Models;
+using System.Collections.Generic;
+
+namespace IXVEVO.Valvara.Features.Services.Notifications.Common.Repository.Interfaces
+{
+    /// <summary>
+    /// Stores per-category user notification settings.
+    /// </summary>
+    public interface INotificationSettingsRepository
+    {
+        ValvaraNotificationSettings GetNotificationSettings(string category);
+
+        bool Add(List<ValvaraNotificationSettings> notificationSettingsList);
+
+        List<ValvaraNotificationSettings> GetSettingsFromTable();
+
+        /// <summary>
+        /// Alert style and enable flag are passed as strings, not typed values.
+        /// </summary>
+        bool Update(string notificationCategory, string alertStyle, string enableNotification);
+
+        bool DeleteAll();
+    }
+}

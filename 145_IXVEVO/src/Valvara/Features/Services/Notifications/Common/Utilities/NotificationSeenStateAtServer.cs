@@ -1,0 +1,11 @@
+namespace IXVEVO.Valvara.Features.Services.Notifications.Common.Utilities
+{
+    /// <summary>
+    /// Server-side states; local Unseen has no counterpart here.
+    /// </summary>
+    public enum NotificationSeenStateAtServer
+    {
+        SHOWN,
+        READ
+    }
+}

@@ -1,0 +1,46 @@
+namespace IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro
+{
+    public enum AccessoryMacroDeviceTypes
+    {
+        Keyboard,
+        Mouse
+    }
+
+    /// <summary>
+    /// Result of a button assignment.
+    /// </summary>
+    public enum Commands
+    {
+        AssignMacro,
+        AssignDefault,
+        AssignFailed
+    }
+
+    /// <summary>
+    /// Keys for the feature values used by GetFeaturesStateValue and SaveFeaturesStateValue.
+    /// </summary>
+    public enum MacroSettings
+    {
+        OmenKey
+    }
+
+    /// <summary>
+    /// NONE is the last member and has value 3, so a default of 0 means L.
+    /// </summary>
+    public enum MouseMacroLayout
+    {
+        L,
+        C,
+        R,
+        NONE
+    }
+
+    /// <summary>
+    /// Action assigned to the Omen key.
+    /// </summary>
+    public enum OmenKeyOptions
+    {
+        OmenKey,
+        ScrollLock
+    }
+}

@@ -1,0 +1,11 @@
+namespace IXVEVO.Omen.Core.UI.Common.Events
+{
+    /// <summary>
+    /// Kind of condition that triggers an app rating prompt.
+    /// </summary>
+    public enum AppRatingConditionType
+    {
+        Service,
+        Hardware
+    }
+}

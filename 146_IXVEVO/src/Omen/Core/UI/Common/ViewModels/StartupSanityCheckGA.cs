@@ -1,0 +1,129 @@
+using Ixvevo.Omen.AnalyticsLibrary.APIs.Builder;
+using IXVEVO.Omen.Core.Analytics.Infrastructure;
+using System.Threading.Tasks;
+
+namespace IXVEVO.Omen.Core.UI.Common.ViewModels
+{
+    /// <summary>
+    /// Analytics helper for the startup error screens; screen views and click events go through the
+    /// builder that ModuleAnalyticsBase provides.
+    /// </summary>
+    public class StartupSanityCheckGA : ModuleAnalyticsBase
+    {
+        // Error Screens' ScreenView
+        public enum ScreenView
+        {
+            UnauthorizedAccessException,
+            UnexceptedRebootDuringInstallation,
+            OMENSDKOutOfDate,       // OMEN SDK out-of-date
+            HWIDError,              // HWID failure
+            IntelXTUOOD,            // XTU 6.5.5 is detected. (used for OD/Monitoring; Intel SDK will handle at its initialization)
+            XTUNotRunning,          // XTU 7.0.3 service enabled but not run (or initializing)
+            XTUNotExisted,          // XTU 7.0.3 not detected
+            RebootDuringInstall,    // XTU 7.0.3 INSTLALL_PENDING_INSTALL or INSTLALL_PENDING_REBOOT_PENDING
+            XTUFunctionLost,        // XTU 7.0.3 DeAPIContexNotFound
+            XTUSDKFail,             // Intel SDK failed to start
+            RyzenNotRunning,        // Ryzen service enabled but not run (or initializing)
+            RyzenNotExisted,        // No SDK Info on Ryzen service
+            RyzenSDKFail,           // Ryzen SDK unknown error
+            RealtekDriverError,     // Realtek Driver Error, missing? usually the registry value is missing
+            RealtekAdaptorError,    // Realtek Error to get SDK adaptor version string, usually device is unaivalable
+            RealtekSDKError,        // Realtek Error of SDK inner error
+            CamVoiceSDKError,       // Sentry One SDK unknown error
+            FusionServiceStopped,   // Fusion service is not in RUNNING state
+            FusionServiceNotFound,  // No Fusion service entry or Fusion device node found
+            FusionDeviceNotFound,   // Fusion driver found but the Fusion device node is not found.
+            OMENPCNotSupported,     // OMEN Command Center is not designed for the current PC
+            FusionDriverOOD,        // outdated Fusion driver
+            VBSOnFeatureOff,        // VBS is enabled in Windows 11 but some OMEN App features requires it to be disabled
+            ProblemDownloadingPackage, // Network issue. Such as: We were unable to connect to the server. Please check your network connection.
+            UpdateIsPendingReboot,    // pending reboot for latest windows update
+            BIOSUpdateNeeded, // TPM BIOS update survey.
+            RebootAfterUpdate // pending reboot for OGLE update
+        }
+
+        // Error Screens' Action
+        public enum Action
+        {
+            Here_Clicked,
+            Update_Clicked,
+            Feedback_Clicked,
+            OK_Clicked,
+            Here_Update_Clicked,
+            CoreIsolation_Clicked,
+            Feature_Clicked,
+            RebootNow_Clicked,
+            RebootLater_Clicked,
+            Services_Clicked // link to services 
+        }
+
+        // module categories (X for targeting)
+        public enum Category
+        {
+            OMENSDK,
+            IntelSDK,
+            AMDSDK,
+            RealtekSDK,
+            CamVoiceSDK,
+            FusionServiceModule,
+            FusionServiceApp,
+            FusionDriver,
+            VBS,
+            UnderVolting,
+            Download, // problem downloading package,
+            RebootAfterUpdate,
+            UpdateIsPendingReboot,
+            Info
+        }
+
+        /// <summary>
+        /// Label names only partly match ScreenView (XTUOOD here, IntelXTUOOD there), so keep the
+        /// two enums in step by hand.
+        /// </summary>
+        public enum Label
+        {
+            UnauthorizedAccessException,
+            HWIDError,
+            OMENSDKOutOfDate,
+            XTUOOD,
+            UnexceptedRebootDuringInstallation,
+            XTUNotRunning,
+            XTUNotExisted,
+            RebootDuringInstall,
+            XTUFunctionLost,
+            XTUSDKFail,
+            RyzenNotRunning,
+            RyzenNotExisted,
+            RyzenSDKFail,
+            RealtekDriverError,
+            RealtekAdaptorError,
+            RealtekSDKError,
+            CamVoiceSDKError,
+            FusionServiceStopped,
+            FusionServiceNotFound,
+            FusionDeviceNotFound,
+            OMENPCNotSupported,
+            NA,
+            VBSOnFeatureOff
+        }
+
+        /// <summary>
+        /// The category, action and label arguments are not used here: the builder is always
+        /// created with the fixed strings "category", "action" and "label", whatever values the
+        /// caller passes.
+        /// </summary>
+        public static Task TrackEvent(Category category, Action action, Label label)
+        {
+            return ((IAnalyticsBuilder)GetOrCreateBuilder("category", "action", "label")).SendAsync();
+        }
+
+        /// <summary>
+        /// The screen path is "/" followed by the enum member name, so renaming a ScreenView member
+        /// changes the path that gets reported. For example, HWIDError is sent as "/HWIDError".
+        /// </summary>
+        public static Task TrackScreenViewHit(ScreenView screenView)
+        {
+            return ((IAnalyticsBuilder)SetViewAnalytics("/" + screenView.ToString())).SendAsync();
+        }
+    }
+}

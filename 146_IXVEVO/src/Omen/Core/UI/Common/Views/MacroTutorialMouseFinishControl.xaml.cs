@@ -1,0 +1,18 @@
+using IXVEVO.Omen.Core.UI.Common.Contracts.ViewModels;
+using Prism.Navigation;
+
+using System.Windows.Controls;
+
+namespace IXVEVO.Omen.Core.UI.Common.Views
+{
+    public partial class MacroTutorialMouseFinishControl : UserControl
+    {
+        /// <summary>
+        /// Only loads the XAML; the finish step is defined in markup.
+        /// </summary>
+        public MacroTutorialMouseFinishControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

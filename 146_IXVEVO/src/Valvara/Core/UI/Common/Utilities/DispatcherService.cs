@@ -1,0 +1,22 @@
+using System;
+using System.Threading.Tasks;
+using System.Windows;
+
+namespace IXVEVO.Valvara.Core.UI.Common.Utilities
+{
+    public class DispatcherService : IDispatcherService
+    {
+        public void Invoke(Action action)
+        {
+            // Runs synchronously on the UI thread and blocks the caller until the action finishes.
+            Application.Current.Dispatcher.Invoke(action);
+        }
+
+        public Task InvokeAsync(Func<Task> action)
+        {
+            // The returned task completes when the dispatcher has run the delegate, not when the
+            // inner Task it returns completes.
+            return Application.Current.Dispatcher.InvokeAsync(action).Task;
+        }
+    }
+}

@@ -1,0 +1,133 @@
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Input;
+
+namespace IXVEVO.Valvara.Core.UI.Common.ViewModels.AccessoryMacro
+{
+    /// <summary>
+    /// Macros containing special buttons will be tested against this class
+    /// </summary>
+    public class MacroKeysSpecialChecker
+    {
+        /// <summary>
+        /// Maps an index into SpecialKeysSequence to a countdown; an empty map means no sequence is
+        /// in progress.
+        /// </summary>
+        private ConcurrentDictionary<int, int> MatchCases = new ConcurrentDictionary<int, int>();
+
+        private readonly List<Key> SpecialKeyToBeCheck = new List<Key>
+        {
+            Key.LeftCtrl, Key.RightCtrl,
+            Key.LeftShift, Key.RightShift,
+            Key.Escape
+        };
+
+        /// <summary>
+        /// Every ordering of one Ctrl and one Shift followed by Escape; each entry has three keys,
+        /// so a fresh case starts at 2.
+        /// </summary>
+        private readonly List<List<Key>> SpecialKeysSequence = new List<List<Key>>
+        {
+            new List<Key> {Key.LeftCtrl, Key.LeftShift, Key.Escape},
+            new List<Key> {Key.LeftCtrl, Key.RightShift, Key.Escape},
+            new List<Key> {Key.RightCtrl, Key.LeftShift, Key.Escape},
+            new List<Key> {Key.RightCtrl, Key.RightShift, Key.Escape},
+            new List<Key> {Key.LeftShift, Key.LeftCtrl, Key.Escape},
+            new List<Key> {Key.LeftShift, Key.RightCtrl, Key.Escape},
+            new List<Key> {Key.RightShift, Key.LeftCtrl, Key.Escape},
+            new List<Key> {Key.RightShift, Key.RightCtrl, Key.Escape},
+        };
+
+        public void ResetMatchCases()
+        {
+            MatchCases.Clear();
+        }
+
+        /// <summary>
+        /// Returns true only on a key-up of a tracked key that drives some candidate's count to
+        /// zero; keys outside SpecialKeyToBeCheck are ignored and never change state.
+        /// </summary>
+        public bool CheckInputSpecialKeys(Key key, int keyType)
+        {
+            if (key == Key.None)
+                return false;
+
+            if (!SpecialKeyToBeCheck.Contains(key))
+                return false;
+
+            var ret = false;
+
+            // With nothing in progress, the key only seeds the cases whose sequence starts with
+            // it, regardless of keyType, and the call returns false.
+            if (MatchCases.Count == 0)
+            {
+                var currentCases = new List<int>();
+                for (var i = 0; i < SpecialKeysSequence.Count; i++)
+                {
+                    if (SpecialKeysSequence[i][0] == key)
+                    {
+                        currentCases.Add(i);
+                    }
+                }
+
+                for (var i = 0; i < currentCases.Count; i++)
+                {
+                    // Example: LeftCtrl seeds indexes 0 and 1, each with count 3 - 1 = 2.
+                    MatchCases.TryAdd(currentCases[i], SpecialKeysSequence[currentCases[i]].Count - 1);
+                }
+            }
+            else
+            {
+                if (keyType == (int)KeyboardKeyType.KeyDown)
+                {
+                    foreach (var index in MatchCases.Keys.ToList())
+                    {
+                        if (SpecialKeysSequence[index].Contains(key))
+                        {
+                            // Each key-down of a key in the sequence raises the count by one,
+                            // including the first key pressed again.
+                            MatchCases.TryUpdate(index, MatchCases[index] + 1, MatchCases[index]);
+                        }
+                    }
+
+                    foreach (var index in MatchCases.Keys.ToList())
+                    {
+                        // A count reaching the full sequence length means an extra key-down beyond
+                        // the sequence, so all tracking starts over.
+                        if (MatchCases[index] == SpecialKeysSequence[index].Count)
+                        {
+                            ResetMatchCases();
+                            break;
+                        }
+                    }
+
+                    ret = false;
+                }
+                else if (keyType == (int)KeyboardKeyType.KeyUp)
+                {
+                    foreach (var index in MatchCases.Keys.ToList())
+                    {
+                        // A release of a key outside a case drops that case; releases of its keys
+                        // count it down toward zero.
+                        if (!SpecialKeysSequence[index].Contains(key))
+                        {
+                            MatchCases.TryRemove(index, out var _);
+                            continue;
+                        }
+                        MatchCases.TryUpdate(index, MatchCases[index] - 1, MatchCases[index]);
+                        // Stops at the first case to reach zero, leaving other cases untouched for
+                        // this call.
+                        if (MatchCases[index] == 0)
+                        {
+                            ret = true;
+                            break;
+                        }
+                    }
+                }
+            }
+
+            return ret;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Valvara.Core.UI.Common.Views
+{
+    /// <summary>
+    /// KBBasicAdvColorPickerControl.xaml 的交互逻辑
+    /// </summary>
+    public partial class KBBasicAdvColorPickerControl : UserControl
+    {
+        /// <summary>
+        /// A basic colour label, plus hue and brightness sliders.
+        /// </summary>
+        public KBBasicAdvColorPickerControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Valvara.Core.UI.Common.Views
+{
+    public partial class OSDOpenWarningControl : UserControl
+    {
+        public OSDOpenWarningControl()
+        {
+            // Builds the control from its XAML; this class adds no behaviour of its own.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace IXVEVO.Valvara.Core.UI.Common.Views
+{
+    public partial class TracerColorPickerControl : UserControl
+    {
+        /// <summary>
+        /// All of this control's behaviour comes from its XAML and bindings; there is no
+        /// code-behind logic.
+        /// </summary>
+        public TracerColorPickerControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

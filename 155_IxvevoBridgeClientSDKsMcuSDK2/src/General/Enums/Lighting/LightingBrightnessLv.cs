@@ -1,0 +1,15 @@
+namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.Lighting
+{
+    /// <summary>
+    /// Four levels from 0 to 3. PHYSICAL_VALUE is 0x64, which is 100 in decimal.
+    /// </summary>
+    public enum LightingBrightnessLv : byte
+    {
+        LV_01 = 0,
+        LV_02,
+        LV_03,
+        LV_04,
+
+        PHYSICAL_VALUE = 0x64,
+    }
+}

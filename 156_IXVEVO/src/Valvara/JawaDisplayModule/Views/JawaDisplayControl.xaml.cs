@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Valvara.JawaDisplayModule.Views
+{
+    /// <summary>
+    /// Interaction logic for JawaDisplayControl.xaml
+    /// </summary>
+    public partial class JawaDisplayControl : UserControl
+    {
+        /// <summary>
+        /// Built by Prism when FeatureRegion is displayed.
+        /// </summary>
+        public JawaDisplayControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,81 @@
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
+using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro;
+using IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro.MacroItemHelper;
+using System.Collections.Generic;
+using System.Windows;
+using IXVEVO.Omen.Core.UI.Common.Consts;
+
+namespace IXVEVO.Omen.AccessoryMouseMacroModuleV3.Models;
+
+/// <summary>
+/// Drake2 layout with six macro buttons, MacroButton1 to MacroButton6, mapped to M1 to M6.
+/// </summary>
+public class Drake2MacroControlModel : AccessoryMouseMacroControlModelV3
+{
+    public override AccessoryType Type => AccessoryType.Drake2;
+    public override string ControlName => "Drake2MacroControl";
+    /// <summary>
+    /// Looked up on every read. If the table has no Drake2 entry, the lookup throws
+    /// KeyNotFoundException.
+    /// </summary>
+    public override Dictionary<AccessoryMacroPhysicalButton, byte> KeyConvertTable => HardwareIndexHelper.MacroHardwareIndexTable[AccessoryType.Drake2];
+    public override List<AccessoryMacroPhysicalButton> AllButtonCollection => AccessoryMacroConsts.AllButtonCollection_Drake2;
+    public override Dictionary<AccessoryMacroPhysicalButton, MKey> AllButtonCollectionType
+    {
+        get
+        {
+            // Built once per instance on the first read. Its keys should match those in the
+            // position and style-name tables.
+            _allButtonCollectionType ??= new()
+            {
+                { AccessoryMacroPhysicalButton.MacroButton1, MKey.M1 },
+                { AccessoryMacroPhysicalButton.MacroButton2, MKey.M2 },
+                { AccessoryMacroPhysicalButton.MacroButton3, MKey.M3 },
+                { AccessoryMacroPhysicalButton.MacroButton4, MKey.M4 },
+                { AccessoryMacroPhysicalButton.MacroButton5, MKey.M5 },
+                { AccessoryMacroPhysicalButton.MacroButton6, MKey.M6 },
+            };
+            return _allButtonCollectionType;
+        }
+    }
+
+    public override Dictionary<AccessoryMacroPhysicalButton, Point> AllButtonCollectionPos
+    {
+        get
+        {
+            // Uses the same coordinates as Daffy2, with X as a right margin and Y as a top margin.
+            // For example, MacroButton2 gives a margin of 0,145,151,0.
+            _allButtonCollectionPos ??= new()
+            {
+                { AccessoryMacroPhysicalButton.MacroButton1, new Point(509, 145) },
+                { AccessoryMacroPhysicalButton.MacroButton2, new Point(151, 145) },
+                { AccessoryMacroPhysicalButton.MacroButton3, new Point(329, 46) },
+                { AccessoryMacroPhysicalButton.MacroButton4, new Point(151, 248) },
+                { AccessoryMacroPhysicalButton.MacroButton5, new Point(509, 273) },
+                { AccessoryMacroPhysicalButton.MacroButton6, new Point(509, 377) },
+            };
+            return _allButtonCollectionPos;
+        }
+    }
+    protected override Dictionary<AccessoryMacroPhysicalButton, string> AllButtonCollectionStyleName
+    {
+        get
+        {
+            // Buttons 1 to 3 use the top label style and buttons 4 to 6 the bottom one. A key left
+            // out here throws while the styles are being built.
+            _allButtonCollectionStyleName ??= new()
+            {
+                { AccessoryMacroPhysicalButton.MacroButton1, "Top_InfoDisplayStyle" },
+                { AccessoryMacroPhysicalButton.MacroButton2, "Top_InfoDisplayStyle" },
+                { AccessoryMacroPhysicalButton.MacroButton3, "Top_InfoDisplayStyle" },
+                { AccessoryMacroPhysicalButton.MacroButton4, "Bottom_InfoDisplayStyle" },
+                { AccessoryMacroPhysicalButton.MacroButton5, "Bottom_InfoDisplayStyle" },
+                { AccessoryMacroPhysicalButton.MacroButton6, "Bottom_InfoDisplayStyle" },
+            };
+            return _allButtonCollectionStyleName;
+        }
+    }
+    public override string GaModuleName => GaConstants.Drake2ModuleName;
+}

@@ -1,0 +1,24 @@
+using System.Windows;
+using System.Windows.Controls;
+using IXVEVO.Omen.Core.Common.Constants;
+using IXVEVO.Omen.Core.Common.ExtensionMethods;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.Model.Macro;
+using IXVEVO.Omen.Core.Model.Localization;
+
+namespace IXVEVO.Omen.AccessoryMouseMacroModuleV3.Views
+{
+    /// <summary>
+    /// Interaction logic for SharedControl.xaml
+    /// </summary>
+    public partial class SharedControl : UserControl
+    {
+        /// <summary>
+        /// Builds the grid from markup, with the popup panel and mask rectangle named in it.
+        /// </summary>
+        public SharedControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

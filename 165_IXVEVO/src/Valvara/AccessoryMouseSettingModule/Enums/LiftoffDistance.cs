@@ -1,0 +1,11 @@
+namespace IXVEVO.Valvara.AccessoryMouseSettingModule.Enums
+{
+    /// <summary>
+    /// Low is written as LiftLv1 and High as LiftLv2.
+    /// </summary>
+    public enum LiftoffDistance
+    {
+        Low,
+        High
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Valvara.AccessoryMouseLightingModuleV3.Views
+{
+    public partial class Daffy2LightingControl : UserControl
+    {
+        /// <summary>
+        /// Page shown when a Daffy2 mouse is attached.
+        /// </summary>
+        public Daffy2LightingControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Valvara.AccessoryMouseLightingModuleV3.Views
+{
+    public partial class Drake2LightingControl : UserControl
+    {
+        /// <summary>
+        /// Page shown when a Drake2 mouse is attached.
+        /// </summary>
+        public Drake2LightingControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Valvara.AccessoryMouseLightingModuleV3.Views
+{
+    public partial class JolteonLightingControl : UserControl
+    {
+        /// <summary>
+        /// Page shown when a Jolteon mouse is attached.
+        /// </summary>
+        public JolteonLightingControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

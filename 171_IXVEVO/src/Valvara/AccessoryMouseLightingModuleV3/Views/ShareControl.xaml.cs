@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Valvara.AccessoryMouseLightingModuleV3.Views
+{
+    public partial class ShareControl : UserControl
+    {
+        /// <summary>
+        /// Zone selector sits in the top row, with the mode area filling the rest.
+        /// </summary>
+        public ShareControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

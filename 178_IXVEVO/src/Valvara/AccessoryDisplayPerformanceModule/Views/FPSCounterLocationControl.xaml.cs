@@ -1,0 +1,17 @@
+using System.Diagnostics.CodeAnalysis;
+using System.Windows.Controls;
+
+namespace IXVEVO.Valvara.AccessoryDisplayPerformanceModule.Views
+{
+    [ExcludeFromCodeCoverage]
+    public partial class FPSCounterLocationControl : UserControl
+    {
+        /// <summary>
+        /// Only loads its XAML, which is an empty grid.
+        /// </summary>
+        public FPSCounterLocationControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,182 @@
+using IXVEVO.Valvara.Core.Common.Utilities;
+using IXVEVO.Valvara.Core.Model.Device.Models;
+using IXVEVO.Valvara.Core.Model.Device.Utilities;
+using IXVEVO.Valvara.Core.UI.Common.Consts;
+using IXVEVO.Valvara.Core.UI.Common.Enums;
+using IXVEVO.Valvara.Core.UI.Common.Models;
+using IXVEVO.Valvara.Core.UI.Common.Models.AccessoryMacro.MacroItemHelper;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using IXVEVO.Valvara.Core.Common.Extensions;
+using IXVEVO.Valvara.Core.UI.Common.Enums.AccessoryMacro;
+using IXVEVO.Valvara.Core.UI.Common.Models.ModeManageModel;
+using IXVEVO.Model.HW;
+using MacroLayout = IXVEVO.Valvara.Core.UI.Common.Enums.AccessoryMacro.MouseMacroLayout;
+using ms = IXVEVO.Valvara.Core.UI.Common.Models.AccessoryMacro.SoftwareMacro;
+using m = IXVEVO.Valvara.Core.UI.Common.Models.AccessoryMacro;
+using m0 = IXVEVO.Valvara.Core.UI.Common.Models.AccessoryMacro_LEGACY;
+using m1 = IXVEVO.Valvara.Core.UI.Common.Models.AccessoryMacro.MacroItemHelper;
+using mi = IXVEVO.Valvara.Core.UI.Common.Models.AccessoryMacro.MacroItemHelper;
+using IXVEVO.Valvara.Core.UI.Common.Models.AccessoryMacro.SoftwareMacro;
+using IXVEVO.Valvara.Core.UI.Common.Models.AccessoryMacro;
+using IXVEVO.Valvara.Core.Model.Device.Models.AccessoryEnums;
+
+namespace IXVEVO.Valvara.Background.McCreeBg
+{
+    public class McCreeMacroController
+    {
+        #region Dictionary
+        /// <summary>
+        /// Maps the button code from the ButtonStatus auto-report to a physical button. Codes
+        /// outside 1 to 11 are ignored.
+        /// </summary>
+        private static readonly Dictionary<byte, AccessoryMacroPhysicalButton> AutoReportMap = new Dictionary<byte, AccessoryMacroPhysicalButton>() {
+            {1,AccessoryMacroPhysicalButton.LeftSideTopButton_McCreeCE},
+            {2,AccessoryMacroPhysicalButton.LeftSideBottomButton_McCreeCE},
+            {3,AccessoryMacroPhysicalButton.RightSideTopButton_McCreeCE},
+            {4,AccessoryMacroPhysicalButton.RightSideMiddleButton_McCreeCE},
+            {5,AccessoryMacroPhysicalButton.RightSideBottomButton_McCreeCE},
+            {6,AccessoryMacroPhysicalButton.RightSideFrontButton_McCreeCE},
+            {7,AccessoryMacroPhysicalButton.LeftSideFrontButton_McCreeCE},
+            {8,AccessoryMacroPhysicalButton.BottomRightUpperSideButton_McCreeCE},
+            {9,AccessoryMacroPhysicalButton.BottomRightLowerSideButton_McCreeCE},
+            {10,AccessoryMacroPhysicalButton.MiddleLeftSideBottomLeftButton_McCreeCE},
+            {11,AccessoryMacroPhysicalButton.MiddleLeftSideBottomButton_McCreeCE},
+        };
+
+        /// <summary>
+        /// Buttons skipped for each layout. In ResetMouseMacro a skipped button is set back to its
+        /// default even when a macro is assigned to it. Every layout passed to the indexer must
+        /// have an entry here, or it throws.
+        /// </summary>
+        private static readonly Dictionary<MacroLayout, List<AccessoryMacroPhysicalButton>> IgnoreTable = new Dictionary<MacroLayout, List<AccessoryMacroPhysicalButton>> {
+            { MacroLayout.Default6, new List<AccessoryMacroPhysicalButton>() { AccessoryMacroPhysicalButton.BottomRightLowerSideButton_McCreeCE, AccessoryMacroPhysicalButton.BottomRightUpperSideButton_McCreeCE } },
+            { MacroLayout.Product15,new List<AccessoryMacroPhysicalButton>() { AccessoryMacroPhysicalButton.RightSideBottomButton_McCreeCE, AccessoryMacroPhysicalButton.RightSideMiddleButton_McCreeCE } },
+            { MacroLayout.Beginner3,new List<AccessoryMacroPhysicalButton>(){ } },
+            { MacroLayout.Professional7, new List<AccessoryMacroPhysicalButton>() { }}
+        };
+        #endregion
+
+        private static IAccessoryMacroItemStorageModel _storageModel = new AccessoryMacroItemStorageModel("AccMacrosV2", AccessoryType.McCree);
+        private static AccessoryMacroHIDCommandModelV2 _macroModel = new AccessoryMacroHIDCommandModelV2(AccessoryType.McCree);
+
+        /// <summary>
+        /// Writes the assigned macro for each McCree button, or sets the button to default when
+        /// none is assigned or the button is skipped. Each button gets up to 3 tries, 150 ms apart.
+        /// Any button failing all three makes the result false, and the loop still goes on to the
+        /// remaining buttons.
+        /// </summary>
+        public static async Task<bool> ResetMouseMacro()
+        {
+            var totalSuccess = true;
+            var layout = new UserDataStorageModel("McCree").LoadMacroLayoutSetting(MacroLayout.Default6);
+            var _ignoreTable = IgnoreTable[layout];
+            //獲取本地存儲的宏配置
+            var macroItemTask = Task.Run(async () => { return await _storageModel.GetAllMacroItemsAsync(); });
+            var macroItems = macroItemTask.Result;
+
+            //獲取應被應用的宏配置
+            _storageModel.AppliedButtonHelper.ReloadAppliedTable();
+            var _appliedBtns = _storageModel.AppliedButtonHelper.GetAppliedButtonsByDevice(AccessoryType.McCree);
+
+            foreach (var position in AccessoryMacroConsts.AllButtonCollection_McCree)
+            {
+                int retryCount = 0;
+                while (retryCount < 3)
+                {
+                    if (Entry.LockCount.GetCount() > 1)
+                    {
+                        VALVARAEventSource.Log.Error($"[McCreeBg] {nameof(McCreeMacroController)} - new profile change incoming, cancel current task...");
+                        return false;
+                    }
+
+                    retryCount++;
+                    // The delay comes before every attempt, including the first, so 12 buttons
+                    // cost at least 1.8 s.
+                    await Task.Delay(150);
+                    if (_appliedBtns.ContainsKey(position) && !_ignoreTable.Contains(position))
+                    {
+                        var guid = _appliedBtns[position];
+                        var items = macroItems.Where(item => item.Guid.Equals(guid));
+
+                        // FirstOrDefault passes null when no stored item matches the assigned
+                        // GUID. The outcome then depends on WriteAsync.
+                        var writeResult = await _macroModel.WriteAsync(items.FirstOrDefault(), position);
+
+                        if (writeResult)
+                        {
+                            VALVARAEventSource.Log.Info($"[McCreeBg] {nameof(McCreeMacroController)} - {nameof(ResetMouseMacro)} - Write macro success in {position.ToString()} with retry- {retryCount}");
+                            totalSuccess &= writeResult;
+                            break;
+                        }
+
+                    }
+                    else
+                    {
+                        // A button not in the hardware index table throws here and ends the whole
+                        // reset.
+                        var hardwareIndex = mi.HardwareIndexHelper.MacroHardwareIndexTable[AccessoryType.McCree][position];
+                        var writeDefaultResult = await _macroModel.SetKeyToDefault(hardwareIndex);
+                        if (writeDefaultResult)
+                        {
+                            VALVARAEventSource.Log.Info($"[McCreeBg] {nameof(McCreeMacroController)} - {nameof(ResetMouseMacro)} - Write macro finally success in {position.ToString()} with retry- {retryCount}");
+                            totalSuccess &= writeDefaultResult;
+                            break;
+                        }
+                    }
+                    if (retryCount == 3)
+                    {
+                        VALVARAEventSource.Log.Error($"[McCreeBg] {nameof(McCreeMacroController)} - {nameof(ResetMouseMacro)} - Write macro fail in {position.ToString()} with retry- {retryCount}");
+                        totalSuccess = false;
+                    }
+                }
+            }
+
+            return totalSuccess;
+        }
+
+        /// <summary>
+        /// Runs the software macro assigned to the pressed button. The table is reloaded on every
+        /// press so edits apply without a restart. All exceptions are swallowed so a bad report
+        /// cannot stop the report handler.
+        /// </summary>
+        public static void MouseKeyPressedEvent(object msg)
+        {
+            // Unboxing throws unless msg is a boxed byte, and the empty catch does not cover this
+            // line.
+            byte value = (byte)msg;
+
+            try
+            {
+                _storageModel.AppliedButtonHelper.ReloadAppliedTable();
+                var _appliedBtns = _storageModel.AppliedButtonHelper.GetAppliedButtonsByDevice(AccessoryType.McCree);
+                if (AutoReportMap.ContainsKey(value))
+                {
+                    var key = AutoReportMap[value];
+                    if (_appliedBtns.ContainsKey(key))
+                    {
+                        AccessoryMacroItem item = null;
+                        var guid = _appliedBtns[key];
+                        if (!_storageModel.GetMacroItemByGUID(guid, ref item))
+                        {
+                            VALVARAEventSource.Log.Error($"[KeyBg] {nameof(McCreeMacroController)} - {nameof(MouseKeyPressedEvent)} - Query macro fail;");
+                            VALVARAEventSource.Log.Error($"[KeyBg] {nameof(McCreeMacroController)} - {nameof(MouseKeyPressedEvent)} - macro guid: {guid};");
+
+                            return;
+                        }
+                        var macro = ms.MacroFactory.CreateMacro(item);
+                        // A null from the factory means the item has no runnable macro, and the
+                        // press is then ignored.
+                        if (macro != null) macro.Run(false);
+                    }
+
+                }
+
+            }
+            catch { }
+        }
+    }
+}

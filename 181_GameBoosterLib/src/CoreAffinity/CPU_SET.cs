@@ -1,0 +1,45 @@
+using System.Runtime.InteropServices;
+
+namespace GameBoosterLib.CoreAffinity;
+
+/// <summary>
+/// Explicit offsets match the native CPU set layout; AllocationTag sits at 16, leaving padding
+/// after offset 11.
+/// </summary>
+[StructLayout(LayoutKind.Explicit)]
+public struct CPU_SET
+{
+	[FieldOffset(0)]
+	public uint Id;
+
+	[FieldOffset(4)]
+	public short Group;
+
+	[FieldOffset(6)]
+	public byte LogicalProcessorIndex;
+
+	[FieldOffset(7)]
+	public byte CoreIndex;
+
+	[FieldOffset(8)]
+	public byte LastLevelCacheIndex;
+
+	[FieldOffset(9)]
+	public byte NumaNodeIndex;
+
+	[FieldOffset(10)]
+	public byte EfficiencyClass;
+
+	/// <summary>
+	/// FlagsAndStatus and Scheduling overlap at offset 11; writing one changes what the other
+	/// reads.
+	/// </summary>
+	[FieldOffset(11)]
+	public CPU_STATUS FlagsAndStatus;
+
+	[FieldOffset(11)]
+	public CPU_CLASS Scheduling;
+
+	[FieldOffset(16)]
+	public ulong AllocationTag;
+}

@@ -1,0 +1,12 @@
+using IXVEVO.Valvara.Core.Common.Events;
+
+namespace IXVEVO.Valvara.AccessoryMousePadLightingModule.Events
+{ 
+    /// <summary>
+    /// Prism-style pub/sub event; one event type exists per payload type, so each payload class has
+    /// its own channel.
+    /// </summary>
+    internal sealed class AccessoryMousePadLightingControlEvent<TPayload> : ValvaraPubSubEventBase<AccessoryMousePadLightingControlEvent<TPayload>, TPayload>
+    {
+    }
+}

@@ -1,0 +1,15 @@
+namespace IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums
+{
+    public enum AnimationEffect
+    {
+        RandomColor,
+        Fade,
+        ScreenGlow,
+        ColorCycle,
+        Breathing,
+        /// <summary>
+        /// None is last here, at 5, not 0. A default value therefore means RandomColor.
+        /// </summary>
+        None,
+    }
+}

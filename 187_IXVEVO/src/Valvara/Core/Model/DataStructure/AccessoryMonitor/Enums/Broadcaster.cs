@@ -1,0 +1,11 @@
+namespace IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums
+{
+    public enum Broadcaster
+    {
+        /// <summary>
+        /// Parent and Child are the only values.
+        /// </summary>
+        Parent,
+        Child
+    }
+}

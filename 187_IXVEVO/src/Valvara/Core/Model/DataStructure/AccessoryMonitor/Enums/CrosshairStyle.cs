@@ -1,0 +1,14 @@
+namespace IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums
+{
+    /// <summary>
+    /// These are the keys of OverlayDataInfo.CrosshairStyleTable.
+    /// </summary>
+    public enum CrosshairStyle
+    {
+        Dot,
+        Cross,
+        Side,
+        X,
+        Circle
+    }
+}

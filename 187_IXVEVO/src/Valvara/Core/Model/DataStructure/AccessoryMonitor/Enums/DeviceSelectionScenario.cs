@@ -1,0 +1,12 @@
+namespace IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums
+{
+    public enum DeviceSelectionScenario
+    {
+        /// <summary>
+        /// Sets the direction in which settings move between devices.
+        /// </summary>
+        AllToSingle,
+        SingleToAll,
+        SingleToSingle
+    }
+}

@@ -1,0 +1,17 @@
+namespace IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums
+{
+    public enum DisplayAudioMode
+    {
+        /// <summary>
+        /// None is 0, so an unset value means no audio mode.
+        /// </summary>
+        None,
+        Music,
+        Video,
+        Voice,
+        DtsMusic,
+        DtsVideo,
+        HyperX,
+        Custom
+    }
+}

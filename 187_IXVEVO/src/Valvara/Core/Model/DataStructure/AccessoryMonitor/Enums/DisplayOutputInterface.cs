@@ -1,0 +1,12 @@
+namespace IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums
+{
+    public enum DisplayOutputInterface
+    {
+        /// <summary>
+        /// None is 0, which is the default when no interface is set.
+        /// </summary>
+        None,
+        HDMI,
+        DisplayPort
+    }
+}

@@ -1,0 +1,15 @@
+namespace IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums
+{
+    /// <summary>
+    /// The values skip 2 and 5. Keep the numbers exactly as they are rather than treating them as
+    /// an index.
+    /// </summary>
+    public enum FPSCounterLocation
+    {
+        None = 0,
+        TopLeft = 1,
+        TopRight = 3,
+        BottomLeft = 4,
+        BottomRight = 6,
+    }
+}

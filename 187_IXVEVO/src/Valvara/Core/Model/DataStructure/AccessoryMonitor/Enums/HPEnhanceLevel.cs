@@ -1,0 +1,13 @@
+namespace IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums
+{
+    public enum HPEnhanceLevel
+    {
+        /// <summary>
+        /// NONE is 0.
+        /// </summary>
+        NONE,
+        LOW,
+        MEDIUM,
+        HIGH
+    }
+}

@@ -1,0 +1,14 @@
+namespace IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums
+{
+    /// <summary>
+    /// Differs from the common LightingMode: None is 0 here and there is an extra TaskLight member.
+    /// </summary>
+    public enum LightingMode
+    {
+        None,
+        Static,
+        Animation,
+        Off,
+        TaskLight
+    }
+}

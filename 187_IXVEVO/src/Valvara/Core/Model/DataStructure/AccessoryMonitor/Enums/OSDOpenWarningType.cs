@@ -1,0 +1,12 @@
+namespace IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums
+{
+    public enum OSDOpenWarningType
+    {
+        /// <summary>
+        /// Three members, numbered 0–2 by order.
+        /// </summary>
+        SNormal,
+        GNavigateTo,
+        GDeviceSelection
+    }
+}

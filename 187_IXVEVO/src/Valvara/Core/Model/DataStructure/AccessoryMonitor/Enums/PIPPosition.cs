@@ -1,0 +1,13 @@
+namespace IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums
+{
+    public enum PIPPosition
+    {
+        /// <summary>
+        /// Numbered 0–3 in order. These values do not match FPSCounterLocation.
+        /// </summary>
+        TopLeft,
+        TopRight,
+        BottomLeft,
+        BottomRight
+    }
+}

@@ -1,0 +1,20 @@
+namespace IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums
+{
+    public enum RenameInputTypes
+    {
+        /// <summary>
+        /// HDMI2 is 256 - 5, which is 251, so the port names fill 251–254 and Default is 255.
+        /// </summary>
+        DeskTop1 = 0,
+        DeskTop2,
+        Laptop,
+        Windows,
+        Linux,
+        macOS,
+        HDMI2 = 256 - 5,
+        HDMI1,
+        DisplayPort,
+        USB_C1_Video,
+        Default = 255
+    }
+}

@@ -1,0 +1,12 @@
+namespace IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor
+{
+    /// <summary>
+    /// Zones for monitor lighting. None is 0, so a default value means no zone is selected.
+    /// </summary>
+    public enum LightingZone
+    {
+        None,
+        Ambient,
+        Bottom
+    }
+}

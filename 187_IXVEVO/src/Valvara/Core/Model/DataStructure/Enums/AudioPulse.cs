@@ -1,0 +1,15 @@
+namespace IXVEVO.Valvara.Core.Model.DataStructure.Enums
+{
+    /// <summary>
+    /// Defines all Audio Pulse options.
+    /// </summary>
+    public enum AudioPulse
+    {
+        /// <summary>
+        /// None is -1, so Bass is 0 and Treble is 1.
+        /// </summary>
+        None = -1,
+        Bass,
+        Treble
+    };
+}

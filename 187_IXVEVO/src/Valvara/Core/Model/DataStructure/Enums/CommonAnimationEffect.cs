@@ -1,0 +1,17 @@
+namespace IXVEVO.Valvara.Core.Model.DataStructure.Enums
+{
+    /// <summary>
+    /// Defines all Common Animation Effect options.
+    /// </summary>
+    public enum CommonAnimationEffect
+    {
+        /// <summary>
+        /// None is -1, so Breathing is 0 and a default value selects Breathing.
+        /// </summary>
+        None = -1,
+        Breathing,     // rainbow breathing
+        RightWave,     // rainbow right wave
+        LeftWave,      // rainbow left wave
+        Ripple,        // rainbow ripple
+    };
+}

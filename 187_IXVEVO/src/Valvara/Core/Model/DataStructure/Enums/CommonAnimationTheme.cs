@@ -1,0 +1,19 @@
+namespace IXVEVO.Valvara.Core.Model.DataStructure.Enums
+{
+    /// <summary>
+    /// Defines all Common Animation theme options.
+    /// </summary>
+    public enum CommonAnimationTheme
+    {
+        /// <summary>
+        /// Custom is 5, and Arcane comes after it at 6.
+        /// </summary>
+        Galaxy,
+        Volcano,
+        Jungle,
+        Ocean,
+        Unicorn,
+        Custom,
+        Arcane,
+    };
+}

@@ -1,0 +1,16 @@
+namespace IXVEVO.Valvara.Core.Model.DataStructure.Enums
+{
+    public enum CommonStaticTemplate
+    {
+        /// <summary>
+        /// None is -1, ALL is 0, and M1M5 is 5.
+        /// </summary>
+        None = -1,
+        ALL = 0,
+        WASD,
+        FPS,
+        MOBA,
+        MMO,
+        M1M5
+    }
+}

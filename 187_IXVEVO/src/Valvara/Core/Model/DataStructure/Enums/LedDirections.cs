@@ -1,0 +1,23 @@
+namespace IXVEVO.Valvara.Core.Model.DataStructure.Enums
+{
+    /// <summary>
+    /// Defines LED directions.
+    /// </summary>
+    public enum LedDirections
+    {
+        /// <summary>
+        /// None comes last in the source but has the value -1, so the directions keep the values
+        /// 0–7.
+        /// </summary>
+        DIRECTION_OUTWARD = 0,
+        DIRECTION_INWARD,
+        DIRECTION_RIGHT_TO_LEFT,
+        DIRECTION_LEFT_TO_RIGHT,
+        DIRECTION_UP,
+        DIRECTION_DOWN,
+        DIRECTION_CLOCKWISE,
+        DIRECTION_COUNTER_CLOCKWISE,
+
+        None = -1
+    };
+}

@@ -1,0 +1,11 @@
+namespace IXVEVO.Valvara.Core.Model.DataStructure.Enums
+{
+    public enum MemoryLightingPipeCommand
+    {
+        /// <summary>
+        /// Numbered 0–1.
+        /// </summary>
+        ResetLighting,
+        CheckSdkState,
+    }
+}

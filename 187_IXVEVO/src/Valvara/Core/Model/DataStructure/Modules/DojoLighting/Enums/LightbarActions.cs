@@ -1,0 +1,17 @@
+namespace IXVEVO.Valvara.Core.Model.DataStructure.Modules.DojoLighting.Enums
+{
+    /// <summary>
+    /// Defines bar actions of lightbar .
+    /// </summary>
+    public enum LightBarActions
+    {
+        /// <summary>
+        /// None is 0.
+        /// </summary>
+        None,
+        SetLighting,
+        AudioData,
+        ApplyToAll,
+        ResetToDefault
+    }
+}

@@ -1,0 +1,17 @@
+using IXVEVO.Valvara.Core.Model.DataStructure.Modules.DragonKeyboard.Enums;
+using System;
+using System.Windows;
+
+namespace IXVEVO.Valvara.Core.Model.DataStructure.Modules.DragonKeyboard.Structs
+{
+    /// <summary>
+    /// Marked [Serializable], so KBData must hold a serializable object when the message is
+    /// serialized.
+    /// </summary>
+    [Serializable]
+    public struct MessageDragonKB
+    {
+        public DragonKBEnum KBEnum;
+        public object KBData;
+    }
+}

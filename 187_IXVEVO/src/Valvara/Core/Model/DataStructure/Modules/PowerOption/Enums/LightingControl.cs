@@ -1,0 +1,11 @@
+namespace IXVEVO.Valvara.Core.Model.DataStructure.Modules.PowerOption.Enums
+{
+    public enum LightingControl
+    {
+        /// <summary>
+        /// OFF is 0.
+        /// </summary>
+        OFF,
+        ON
+    }
+}

@@ -1,0 +1,12 @@
+namespace IXVEVO.Omen.AutoOverclockingModule.Models
+{
+    /// <summary>
+    /// Benchmark event kinds sent with OCEvtStruct.
+    /// </summary>
+    public enum BenchmarkEnum
+    {
+        BenchmarkProgressChange,
+        BenchmarkComplete,
+        BenchmarkCancel
+    }
+}

@@ -1,0 +1,11 @@
+namespace IXVEVO.Omen.AutoOverclockingModule.Models
+{
+    /// <summary>
+    /// Result chosen in the preset delete confirmation dialog.
+    /// </summary>
+    public enum PresetDeleteConfirmEnum
+    {
+        Delete,
+        Cancel
+    }
+}

@@ -1,0 +1,21 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Omen.AutoOverclockingModule.Views
+{
+    /// <summary>
+    /// AutoOverclockingGettingStartControl.xaml 的互動邏輯
+    /// </summary>
+    public partial class AutoOverclockingGettingStartControl : UserControl
+    {
+
+        /// <summary>
+        /// InitializeComponent loads the XAML. This view is registered into FeatureRegion on the
+        /// overclocking path.
+        /// </summary>
+        public AutoOverclockingGettingStartControl()
+        {
+            InitializeComponent();
+        }
+
+    }
+}

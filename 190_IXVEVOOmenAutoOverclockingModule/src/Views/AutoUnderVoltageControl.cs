@@ -1,0 +1,19 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace IXVEVO.Omen.AutoOverclockingModule.Views
+{
+    /// <summary>
+    /// AutoUnderVoltageControl.xaml 的交互逻辑
+    /// </summary>
+    public partial class AutoUnderVoltageControl : UserControl
+    {
+        /// <summary>
+        /// Builds the layout declared in XAML; this control has no other logic.
+        /// </summary>
+        public AutoUnderVoltageControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+
+namespace IXVEVO.Omen.Features.Services.Gallery.Common.Models;
+
+/// <summary>
+/// Batch form of UserImageMetadataRequest, sent under "images". The list starts empty, never null.
+/// </summary>
+[Serializable]
+public class UserMultipleImageMetadataRequest
+{
+    [JsonProperty("images")]
+    public List<UserMultipleImageMetadataRequestItem> Images { get; set; } =
+        new List<UserMultipleImageMetadataRequestItem>();
+}
+
+/// <summary>
+/// Uses the same JSON names as UserImageMetadataRequest. Tags stays null unless set, and numeric
+/// fields default to -1.
+/// </summary>
+public class UserMultipleImageMetadataRequestItem
+{
+    [JsonProperty("tags")] public List<string> Tags { get; set; }
+
+    [JsonProperty("is_contest")] public bool IsContest { get; set; }
+    [JsonProperty("name")] public string Name { get; set; } = string.Empty;
+    [JsonProperty("game_name")] public string GameName { get; set; } = string.Empty;
+
+    [JsonProperty("description")] public string Description { get; set; } = string.Empty;
+
+    [JsonProperty("title")] public string Title { get; set; } = string.Empty;
+
+    [JsonProperty("author")] public string Author { get; set; } = string.Empty;
+
+    [JsonProperty("size")] public long Size { get; set; } = -1;
+
+    [JsonProperty("width")] public int Width { get; set; } = -1;
+
+    [JsonProperty("height")] public int Height { get; set; } = -1;
+
+    [JsonProperty("image_hash")] public string ImageHash { get; set; } = string.Empty;
+
+    [JsonProperty("image_upload_url")] public string ImageUploadUrl { get; set; } = string.Empty;
+}

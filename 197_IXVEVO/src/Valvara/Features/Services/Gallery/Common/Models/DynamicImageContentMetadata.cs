@@ -1,0 +1,12 @@
+using System;
+namespace IXVEVO.Valvara.Features.Services.Gallery.Common.Models
+{
+    /// <summary>
+    /// Paged response whose items are image like counts.
+    /// </summary>
+    [Serializable]
+    public class DynamicImageContentMetadata : BaseMetadataV2<ImageLikeMetadata>
+    {
+        
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace IXVEVO.Valvara.Features.Services.Gallery.Common.Models
+{
+    /// <summary>
+    /// Like count, plus whether the current user has liked the image.
+    /// </summary>
+    [Serializable]
+    public class ImageLikeCountMetadata : BaseMetadata
+    {
+        [Newtonsoft.Json.JsonProperty("likeCount")]
+        public long LikeCount { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("likeStatus")]
+        public bool LikeStatus { get; set; }
+    }
+}

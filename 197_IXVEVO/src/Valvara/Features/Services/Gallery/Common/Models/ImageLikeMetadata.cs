@@ -1,0 +1,18 @@
+using IXVEVO.Valvara.Features.Services.Gallery.Common.Utility;
+using System;
+
+namespace IXVEVO.Valvara.Features.Services.Gallery.Common.Models
+{
+    /// <summary>
+    /// Like count for the item named by item-id.
+    /// </summary>
+    [Serializable]
+    public class ImageLikeMetadata : BaseMetadata
+    {
+        [Newtonsoft.Json.JsonProperty("likeCount")]
+        public long LikeCount { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("item-id")]
+        public string ItemId { get; set; } = string.Empty;
+    }
+}

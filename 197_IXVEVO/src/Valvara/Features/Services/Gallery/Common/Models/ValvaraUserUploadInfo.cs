@@ -1,0 +1,24 @@
+using System;
+using Newtonsoft.Json;
+
+namespace IXVEVO.Valvara.Features.Services.Gallery.Common.Models
+{
+    /// <summary>
+    /// Upload quota record for a user, with created-at and updated-at times.
+    /// </summary>
+    [Serializable]
+    public class ValvaraUserUploadInfo
+    {
+        [JsonProperty("uploadConsumedQuota")]
+        public virtual long uploadConsumedQuota { get; set; }
+
+        [JsonProperty("created-at")]
+        public long createdAt { get; set; }
+
+        [JsonProperty("updated-at")]
+        public long updatedAt { get; set; }
+
+        [JsonProperty("id")]
+        public string id { get; set; } = string.Empty; 
+    }
+}

@@ -1,0 +1,18 @@
+using System.Windows;
+using IXVEVO.Omen.OrisaLightingModule.Views.Navigations;
+using System.Windows.Controls;
+using IXVEVO.Omen.ArticunoLightingModule.Views.Snowflake.Chassis;
+using Prism.Regions;
+
+namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowflake
+{
+    /// <summary>
+    /// Lighting page for this case; all behavior comes from the base view model.
+    /// </summary>
+    public class SnowflakeLightingControlViewModel : ArticunoLightingControlViewModel
+    {
+        public SnowflakeLightingControlViewModel(IRegionManager regionManager) : base(regionManager)
+        {
+        }
+    }
+}

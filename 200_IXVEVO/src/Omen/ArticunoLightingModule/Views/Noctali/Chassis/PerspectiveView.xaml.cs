@@ -1,0 +1,16 @@
+namespace IXVEVO.Omen.ArticunoLightingModule.Views.Noctali.Chassis
+{
+    /// <summary>
+    /// Interaction logic for PerspectiveView.xaml.
+    /// </summary>
+    public partial class PerspectiveView
+    {
+        /// <summary>
+        /// Loads the perspective picture from XAML; named elements exist only after this.
+        /// </summary>
+        public PerspectiveView()
+        {
+            InitializeComponent();
+        }
+    }
+}

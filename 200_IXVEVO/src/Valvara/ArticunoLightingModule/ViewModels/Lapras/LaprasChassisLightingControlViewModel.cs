@@ -1,0 +1,189 @@
+using System.Collections.ObjectModel;
+using System.Windows;
+using IXVEVO.Valvara.ArticunoLightingModule.Models;
+using IXVEVO.Valvara.ArticunoLightingModule.Properties;
+using IXVEVO.Valvara.ArticunoLightingModule.Views.Lapras;
+using IXVEVO.Valvara.ArticunoLightingModule.Views.Lapras.Chassis;
+using IXVEVO.Valvara.Core.Common.Events;
+using IXVEVO.Valvara.Core.Common.Extensions;
+using IXVEVO.Valvara.Core.Model.Device.Enums;
+using IXVEVO.Valvara.Core.Model.Device.Models;
+using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
+using IXVEVO.Valvara.Core.Model.DataStructure.Enums.Lighting.McuChassis;
+using IXVEVO.Valvara.Core.Model.DataStructure.Modules.ArticunoLighting.Enums;
+using IXVEVO.Valvara.Core.Model.DataStructure.Modules.ArticunoLighting.Structs;
+using IXVEVO.Valvara.Core.UI.Common.Events;
+using IXVEVO.Valvara.Core.UI.Common.Models;
+using IXVEVO.Valvara.Core.UI.Common.ViewModels;
+using IXVEVO.Valvara.OrisaLightingModule.ViewModels;
+using Prism.Events;
+using PHAAS = IXVEVO.Valvara.ArticunoLightingModule.Models.ArticunoLightingHelper;
+
+namespace IXVEVO.Valvara.ArticunoLightingModule.ViewModels.Lapras
+{
+    /// <summary>
+    /// Chassis lighting page for the Lapras case. It offers a logo zone (Zone0) and, where
+    /// supported, a CPU zone (Zone3).
+    /// </summary>
+    public class LaprasChassisLightingControlViewModel : LightingControlBaseViewModel
+    {
+        /// <summary>
+        /// The CPU zone counts as supported when either a CPU fan or a liquid cooler is supported.
+        /// It is read once, when the view model is built.
+        /// </summary>
+        private readonly bool _isCpuZoneSupported = OrisaLightingHelper.IsSupportCPUFan || OrisaLightingHelper.IsSupportLiquidCooler;
+        /// <summary>
+        /// Read once at construction, so ChassisImage does not follow later style changes.
+        /// </summary>
+        private DesktopChassisStyle _chassisStyle = IXVEVO.Valvara.Core.Model.Device.Models.ArticunoLightingHelper.Style;
+
+        /// <summary>
+        /// the control for chassis, a bindable and changable object
+        /// going to reference Lapras chassis view
+        /// </summary>
+        public UIElement ChassisControl
+        {
+            // display the Cpu zone, we need modify the control block for cpu zone
+            get
+            {
+                // Every read builds a new view and replaces the stored one, so a value set through
+                // the setter lasts only until the next read. The side view goes with the CPU zone,
+                // matching the side images in ChassisImage.
+                if (_isCpuZoneSupported)
+                {
+                    _chassisControl = new SideView();
+                }
+                else
+                {
+                    _chassisControl = new PerspectiveView();
+                }
+                return _chassisControl;
+            }
+            set
+            {
+                SetProperty(ref _chassisControl, value);
+            }
+        }
+
+        /// <summary>
+        /// The zone keys here must match the MenuData of the zone buttons: Zone0 for the logo,
+        /// Zone3 for the CPU.
+        /// </summary>
+        public LightingZoneItem LogoZoneItem => _lightingZoneItems[LightingZone.Zone0];
+        public LightingZoneItem CpuZoneItem => _lightingZoneItems[LightingZone.Zone3];
+        private UIElement _chassisControl = new PerspectiveView(); //give initial value to avoid NPE
+        /// <summary>
+        /// This depends on CPU fan support alone. With only a liquid cooler, the CPU zone is
+        /// offered but this stays collapsed.
+        /// </summary>
+        public Visibility CpuFanVisibility => OrisaLightingHelper.IsSupportCPUFan ? Visibility.Visible : Visibility.Collapsed;
+
+        private string _chassisImage = "/IXVEVO.Valvara.ArticunoLightingModule;component/Assets/Lapras/Img_Perspective_Black_Metal.png"; //give initial value
+        public string ChassisImage
+        {
+            get
+            {
+                // A style without a case leaves the previous path in place, which at first is the
+                // black metal perspective image.
+                switch (_chassisStyle)
+                {
+                    case DesktopChassisStyle.MetalBlack:
+                        _chassisImage = "/IXVEVO.Valvara.ArticunoLightingModule;component/Assets/Lapras/Img_Perspective_Black_Metal.png";
+                        break;
+                    case DesktopChassisStyle.GlassBlack:
+                        // Only glass styles have a side image. Metal styles always use the
+                        // perspective picture, even with a CPU zone.
+                        if (_isCpuZoneSupported)
+                        {
+                            _chassisImage = "/IXVEVO.Valvara.ArticunoLightingModule;component/Assets/Lapras/Img_Side_Black_Glass.png";
+                        }
+                        else
+                        {
+                            _chassisImage = "/IXVEVO.Valvara.ArticunoLightingModule;component/Assets/Lapras/Img_Perspective_Black_Glass.png";
+                        }
+                        break;
+                    case DesktopChassisStyle.MetalWhite:
+                        _chassisImage = "/IXVEVO.Valvara.ArticunoLightingModule;component/Assets/Lapras/Img_Perspective_White_Metal.png";
+                        break;
+                    case DesktopChassisStyle.GlassWhite:
+                        if (_isCpuZoneSupported)
+                        {
+                            _chassisImage = "/IXVEVO.Valvara.ArticunoLightingModule;component/Assets/Lapras/Img_Side_White_Glass.png";
+                        }
+                        else
+                        {
+                            _chassisImage = "/IXVEVO.Valvara.ArticunoLightingModule;component/Assets/Lapras/Img_Perspective_White_Glass.png";
+                        }
+                        break;
+                }
+                return _chassisImage;
+            }
+        }
+        public LaprasChassisLightingControlViewModel(IArticunoLightingControlModel model, IEventAggregator eventAggregator)
+            : base(model, eventAggregator)
+        {
+        }
+        protected override ObservableCollection<IMenuItem> GetZoneButtonCollection()
+        {
+            string groupName = "zoneButton";
+            // With a CPU zone the first button takes the logo style because a second button
+            // follows. Otherwise it is styled as the only button.
+            string button = _isCpuZoneSupported ? "LaprasLogoButtonStyle" : "LaprasSingleButtonStyle";
+            ObservableCollection<IMenuItem> collection = new()
+            {
+                new MenuItem
+                {
+                    // Starts checked, so the logo zone is the selected zone when the page opens.
+                    MenuName = "1",
+                    MenuCommand = ZoneButtonClickCommand,
+                    MenuData = LightingZone.Zone0.ToString(),
+                    MenuStyle = PHAAS.ResourceDictionary[button] as Style,
+                    MenuEnabled = true,
+                    MenuGroupName = groupName,
+                    MenuChecked = true,
+                    MenuVisibility = true,
+                }
+            };
+            if (_isCpuZoneSupported)
+            {
+                // Added unchecked. Its Zone3 data must match the key used by CpuZoneItem.
+                collection.Add(new MenuItem
+                {
+                    MenuName = "2",
+                    MenuCommand = ZoneButtonClickCommand,
+                    MenuData = LightingZone.Zone3.ToString(),
+                    MenuStyle = PHAAS.ResourceDictionary["LaprasCPUButtonStyle"] as Style,
+                    MenuEnabled = true,
+                    MenuGroupName = groupName,
+                    MenuVisibility = true,
+                });
+            }
+            return collection;
+        }
+        protected override void UpdateUIConfiguration(LightingChangedData obj)
+        {
+            // Entries follow the same order as the zone buttons: logo first, then CPU fan.
+            ObservableCollection<IMenuItem> comboBoxSource = new()
+            {
+                new MenuItem { MenuData = "Logo", MenuVisibility = true},
+            };
+            if (_isCpuZoneSupported)
+            {
+                comboBoxSource.Add(new MenuItem { MenuData = "CpuFan", MenuVisibility = true });
+            }
+            // The combo box shows only with a CPU zone and a wake/sleep mode other than
+            // CustomDisable. With the logo entry alone it stays hidden.
+            ArticunoLightingEvent<LightingChangedData>.Instance.Publish(new LightingChangedData
+            {
+                UpdateUIConfiguration = true,
+                ComboBoxItemSource = comboBoxSource,
+                LightingType = _lightingType,
+                ComboBoxVisible = ((_wakeSleepMode != WakeSleepMode.CustomDisable) && _isCpuZoneSupported),
+                BrightnessVisible = true,
+                Broadcaster = Broadcaster.MainWindow
+            });
+        }
+    }
+
+}

@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Valvara.ArticunoLightingModule.Views
+{
+    /// <summary>
+    /// Interaction logic for AnimationColorPickerV2.xaml
+    /// </summary>
+    public partial class AnimationColorPickerV2 : UserControl
+    {
+        /// <summary>
+        /// Code-behind only builds the XAML; all behaviour is in the markup and its bindings.
+        /// </summary>
+        public AnimationColorPickerV2()
+        {
+            InitializeComponent();
+        }
+    }
+}

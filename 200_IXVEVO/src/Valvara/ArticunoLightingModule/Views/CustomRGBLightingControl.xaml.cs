@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Valvara.ArticunoLightingModule.Views
+{
+    /// <summary>
+    /// Interaction logic for CustomRGBLightingControl.xaml
+    /// </summary>
+    public partial class CustomRGBLightingControl : UserControl
+    {
+        /// <summary>
+        /// Custom RGB page, registered between the chassis and ARGB pages.
+        /// </summary>
+        public CustomRGBLightingControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Valvara.ArticunoLightingModule.Views
+{
+    /// <summary>
+    /// Interaction logic for LightingConnectionControl.xaml
+    /// </summary>
+    public partial class LightingConnectionControl : UserControl
+    {
+        /// <summary>
+        /// Code-behind only builds the XAML; behaviour comes from the markup.
+        /// </summary>
+        public LightingConnectionControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Valvara.ArticunoLightingModule.Views
+{
+    /// <summary>
+    /// Interaction logic for LightingTypeButtonControl.xaml
+    /// </summary>
+    public partial class LightingTypeButtonControl : UserControl
+    {
+        /// <summary>
+        /// Code-behind only builds the XAML; behaviour comes from the markup.
+        /// </summary>
+        public LightingTypeButtonControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

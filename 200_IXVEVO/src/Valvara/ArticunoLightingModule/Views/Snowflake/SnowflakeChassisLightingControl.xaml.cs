@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Valvara.ArticunoLightingModule.Views.Snowflake
+{
+    /// <summary>
+    /// Interaction logic for SnowflakeChassisLightingControl.xaml
+    /// </summary>
+    public partial class SnowflakeChassisLightingControl : UserControl
+    {
+        /// <summary>
+        /// Chassis page placed in the "ArticunoLightingModule" region for Snowflake devices.
+        /// </summary>
+        public SnowflakeChassisLightingControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

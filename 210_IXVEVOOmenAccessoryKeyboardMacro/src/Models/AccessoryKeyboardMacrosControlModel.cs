@@ -1,0 +1,16 @@
+using IXVEVO.Omen.AccessoryKeyboardMacrosModule.Properties;
+using IXVEVO.Omen.AccessoryKeyboardMacrosModule.ViewModels;
+using IXVEVO.Omen.Core.Model.Device.Accessories;
+
+namespace IXVEVO.Omen.AccessoryKeyboardMacrosModule.Models
+{
+    /// <summary>
+    /// Declares no state or behavior of its own beyond an empty constructor.
+    /// </summary>
+    public class AccessoryKeyboardMacrosControlModel : IAccessoryKeyboardMacrosControlModel
+    {
+        public AccessoryKeyboardMacrosControlModel()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace IXVEVO.Omen.OmenBroadcastModule.Enums
+{
+        /// <summary>
+        /// Whether a tip is closed or opened.
+        /// </summary>
+        public enum TeachingTipButtonType
+        {
+            Close,
+            Open
+        }   
+}

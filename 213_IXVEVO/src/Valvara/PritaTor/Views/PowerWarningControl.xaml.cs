@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Valvara.PritaTor.Views;
+
+public partial class PowerWarningControl : UserControl
+{
+    /// <summary>
+    /// Builds the visual tree defined in PowerWarningControl.xaml. The camera view hosts two
+    /// instances of it.
+    /// </summary>
+    public PowerWarningControl()
+    {
+        InitializeComponent();
+    }
+}

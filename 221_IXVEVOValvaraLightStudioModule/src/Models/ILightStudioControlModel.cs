@@ -1,0 +1,19 @@
+using IXVEVO.Valvara.Core.Model.Device.Models;
+using IXVEVO.Valvara.LightStudioModule.ViewModels;
+using System.Collections.Generic;
+using static IXVEVO.Valvara.Core.Model.Device.Models.AccessoryEnums;
+
+namespace IXVEVO.Valvara.LightStudioModule.Models
+{
+    /// <summary>
+    /// Model contract for the lighting studio panel.
+    /// </summary>
+    public interface ILightStudioControlModel
+    {
+        /// <summary>
+        /// Elements are the computer object or accessory types; empty when everything is in sync
+        /// mode.
+        /// </summary>
+        List<object> GetDeviceListOfAddDevice();
+    }
+}

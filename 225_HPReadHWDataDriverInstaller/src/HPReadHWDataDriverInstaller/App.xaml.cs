@@ -1,0 +1,4 @@
+namespace HPReadHWDataDriverInstaller {
+    public partial class App : System.Windows.Application {
+    }
+}

@@ -1,0 +1,57 @@
+using IXVEVO.Valvara.Core.Analytics;
+using IXVEVO.Valvara.Core.Common;
+using IXVEVO.Valvara.Core.Common.Expansion;
+using IXVEVO.Valvara.Core.Common.Utilities;
+using IXVEVO.Valvara.Core.Logger;
+using IXVEVO.Valvara.DraxSettingModule.Models;
+using IXVEVO.Valvara.DraxSettingModule.Properties;
+using IXVEVO.Valvara.DraxSettingModule.Services;
+using IXVEVO.Valvara.DraxSettingModule.ViewModels;
+using IXVEVO.Valvara.DraxSettingModule.Views;
+using Prism.Ioc;
+using Prism.Modularity;
+using Prism.Regions;
+using System.Windows.Resources;
+
+namespace IXVEVO.Valvara.DraxSettingModule
+{
+    /// <summary>
+    /// Prism module for the settings page, which puts one shared view into both shell areas and the
+    /// System and Wallpaper tabs into the inner region.
+    /// </summary>
+    public class DraxSettingModule : IModule
+    {
+        #region Implementation of IModule
+
+        public void OnInitialized(IContainerProvider containerProvider)
+        {
+            var regustry = containerProvider.Resolve<IRegionManager>();//regionmanager
+           
+            // One instance is added to both the regular and the compact regions, so both areas
+            // show the same control object and its one view model.
+            DraxSettingV2UI v2Control = new DraxSettingV2UI();
+            regustry.AddToRegion(Core.UI.Common.CommonRegionConsts.FeatureRegion, v2Control);
+            regustry.AddToRegion(Core.UI.Common.CommonRegionConsts.MiniFeatureRegion, v2Control);
+            // Registration order sets the order of the tabs in the region, so the System tab is
+            // the first view.
+            regustry.RegisterViewWithRegion("DraxSettingRegion", typeof(SettingControl));
+            regustry.RegisterViewWithRegion("DraxSettingRegion", typeof(WallpaperControl));
+
+            // Analytics records the class name, so renaming this type changes the reported module
+            // name.
+            AnalyticsLocator.AnalyticsService.AddToLoadedModules(this.GetType().Name);
+            var moduleName = this.GetType().Name;
+            VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", "Module initialized: " + moduleName);
+
+
+        }
+
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            // A singleton, so every resolve in the container shares one model instance.
+            containerRegistry.RegisterSingleton<IDraxSettingControlModel, DraxSettingControlModel>();
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Threading.Tasks;
+using IXVEVO.Valvara.Core.Common.CloudService;
+using IXVEVO.Valvara.Core.Common.Utilities;
+using IXVEVO.Valvara.Core.Utilities;
+using IXVEVO.Valvara.Core.Utilities.Extensions;
+using IXVEVO.Valvara.GamesCommonLib.GameList;
+using Newtonsoft.Json;
+
+namespace IXVEVO.Valvara.GamesCommonLib.Api
+{
+    public class CloudAPI
+    {
+
+        private const string X_API_KEY = "x-api-key";
+        private const string LANGUAGE = "language";
+        private const string COUNTRY = "country";
+
+        private static HttpRequestBuilder CreateDefaultDeviceHttpRequest(OCCCloudUrl url)
+        {
+            var commonStore = new OCCCommonStore();
+            return CreateDefaultDeviceHttpRequest(url, commonStore.DeviceId);
+        }
+
+        private static HttpRequestBuilder CreateDefaultDeviceHttpRequest(OCCCloudUrl url, string deviceId)
+        {
+            var authorizationProvider = new OCCAuthProvider();
+            return PrepareDeviceRequestBuilder(url, authorizationProvider, authorizationProvider.UserId, deviceId);
+        }
+
+        private static HttpRequestBuilder PrepareDeviceRequestBuilder(OCCCloudUrl url, IAuthorizationProvider authorizationProvider, string isenId, string deviceId = "")
+        {
+            var requestBuilder = new HttpRequestBuilder
+            {
+                Endpoint = url.URL,
+                AuthProvider = authorizationProvider,
+                ContentType = "application/json",
+                ErrorHandler = new OCCHttpErrorResponseHandler(),
+                Logger = new ValvaraHttpLogger()
+            };
+            requestBuilder.Headers = new WebHeaderCollection()
+                {
+                    {"Isen-Id", isenId},
+                    {"Version", url.Version}
+                };
+
+            if (!string.IsNullOrEmpty(deviceId))
+            {
+                requestBuilder.Headers.Add("DeviceId:" + deviceId);
+            }
+
+            return requestBuilder;
+        }
+
+        public static async Task<GamesResponse> PostAppListToGetGameList(List<App> games, IAuthorizationProvider authorizationProvider)
+        {
+            try
+            {
+                var response = await Task.Run(() =>
+                {
+                    var result = HttpRequestHelper.PostData<GamesResponse>(
+                        PrepareDeviceRequestBuilder(CloudUrlStore.GameCloudUrl, authorizationProvider, string.Empty), 
+                        JsonConvert.SerializeObject(games), 
+                        out HttpStatusCode status
+                    );
+
+                    if (status != HttpStatusCode.OK)
+                    {
+                        VALVARAEventSource.Log.Info($"Failed to get gameList from cloud {status}");
+                        return null;
+                    }
+
+                    return result;
+                }
+                );
+
+                return response;
+            }
+            catch (Exception ex)
+            {
+                VALVARAEventSource.Log.Error("PostAppListToGetGameList Exception: " + ex.Message);
+                return null;
+            }
+        }
+        
+        /// <summary>
+        /// Get games metadata for given ids
+        /// </summary>
+        public static async Task<List<GameData>> GetGamesMetadata(List<string> gameIds, IAuthorizationProvider authorizationProvider)
+        {
+            try
+            {
+                var result = await Task.Run(() =>
+                {
+                    var requestBuilder = CreateDefaultDeviceHttpRequest(CloudUrlStore.GameMetadataUrl);
+                    requestBuilder.Headers.Add(X_API_KEY, authorizationProvider.GetToken());
+                    requestBuilder.Headers.Add(LANGUAGE, LanguageUtil.GetSupportedLanguageCodeForWELVAVEL());
+                    requestBuilder.Headers.Add(COUNTRY, FeatureToggle.Instance.GetCountryCodeSync());
+                    
+                    var response = HttpRequestHelper.PostData<List<GameData>>(
+                        requestBuilder,
+                        JsonConvert.SerializeObject(gameIds),
+                        out HttpStatusCode status
+                    );
+
+                    if (status != HttpStatusCode.OK)
+                    {
+                        VALVARAEventSource.Log.Info($"Failed to get game metadata from cloud {status}");
+                        return null;
+                    }
+
+                    return response;
+                }
+                );
+
+                return result;
+            }
+            catch (Exception ex)
+            {
+                VALVARAEventSource.Log.Error("GetGamesMetadata Exception: " + ex.Message);
+                return null;
+            }
+        }
+
+        public static async Task<List<App>> GetAppListV3(string optParams = "")
+        {
+            return await Task.Run(() =>
+            {
+                try
+                {
+                    var urlObject = CloudUrlStore.AppListUrlForHost;
+                    urlObject.URL = urlObject.URL + "?currentTimestamp=" + DateTimeUtil.GetCurrentSecondSinceEpochNow();
+
+                    return HttpRequestHelper.DownloadType<List<App>>(CreateDefaultDeviceHttpRequest(urlObject), out HttpStatusCode _);
+                }
+                catch (Exception ex)
+                {
+                    VALVARAEventSource.Log.Error("GetAppListV3 Exception: " + ex.Message);
+                    return null;
+                }
+            });
+
+        }
+
+        internal static async Task<bool> DownloadIconHelper(IAuthorizationProvider authorizationProvider, IOCCCommonStore store, OCCCloudUrl isenUrl,
+            string isenId, string iconId)
+        {
+            var requestBuilder = PrepareDeviceRequestBuilder(isenUrl, authorizationProvider, isenId, store.SelectedHost);
+            requestBuilder.ContentType = "application/json;";
+
+            var downloadStatus = await HttpRequestHelper.DownloadIconFromServer(requestBuilder, store.RemoteIconCachePath, iconId);
+
+            if (downloadStatus == false)
+            {
+                VALVARAEventSource.Log.Error($@"Could not download file {iconId}");
+                return false;
+            }
+            VALVARAEventSource.Log.Info($@"Downloaded file {iconId}");
+            return true;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using IXVEVO.Valvara.Core.Common.Enums;
+
+namespace IXVEVO.Valvara.GamesCommonLib.GameList.Interfaces
+{
+    public interface IGameLauncher
+    {
+        bool LaunchGame(App app, PlayButtonEntryPointTypes playEntryPoint, GFNGameFlags isGFNGame);
+
+        bool IsAppAlreadyRunning(App app);
+
+        bool IsProcessRunningHandler(App app);
+
+    }
+}

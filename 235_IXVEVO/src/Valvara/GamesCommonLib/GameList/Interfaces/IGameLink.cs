@@ -1,0 +1,9 @@
+namespace IXVEVO.Valvara.GamesCommonLib.GameList.Interfaces
+{
+    public interface IGameLink
+    {
+        string Type { get; set; }
+
+        string Url { get; set; }
+    }
+}

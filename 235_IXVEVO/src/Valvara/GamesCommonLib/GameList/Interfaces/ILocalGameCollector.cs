@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using IXVEVO.Valvara.Core.Model.AppIndexer;
+
+namespace IXVEVO.Valvara.GamesCommonLib.GameList.Interfaces
+{
+    public interface ILocalGameCollector
+    {
+        /// <summary>
+        /// Gets all the apps and games on the user PC
+        /// </summary>
+        Task<List<App>> GetAllAppsOnPCAsync(IAppIndexer appIndexer);
+
+        /// <summary>
+        /// Find the installed app from the exe path given
+        /// </summary>
+        App GetAppFromPath(string appPath);
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace IXVEVO.Valvara.GamesCommonLib.GameTime
+{
+    public interface IGameAwarenessStore
+    {
+        bool IsGameAwarenessEnabled { get; set; }
+        long AwarenessStartTime { get; set; }
+        bool EnableLocalGameTime { get; set; }
+    }
+}

@@ -1,0 +1,4 @@
+namespace IXVEVO.Valvara.GamesCommonLib.GameTracking
+{
+        internal delegate void AppLaunchedEventHandler (AppLaunchedEventArgs appLaunchedEventArgs);
+}

@@ -1,0 +1,9 @@
+namespace IXVEVO.Valvara.GamesCommonLib.GameTracking
+{
+    public enum DllImportName
+    {
+        Kernel32,
+        PSAPI,
+        User32
+    }
+}

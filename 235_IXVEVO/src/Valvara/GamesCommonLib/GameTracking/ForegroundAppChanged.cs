@@ -1,0 +1,4 @@
+namespace IXVEVO.Valvara.GamesCommonLib.GameTracking
+{
+    internal delegate void ForegroundAppChanged (string foregroundAppPath, int processId);
+}

@@ -1,0 +1,9 @@
+namespace IXVEVO.Valvara.GamesCommonLib.GameTracking
+{
+    internal interface IValvaraFileInfo {
+        string ProductName { get; }
+        string FileDescription { get; }
+        string FilePath { get; }
+        
+    }
+}

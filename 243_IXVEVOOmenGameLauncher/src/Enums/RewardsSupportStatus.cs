@@ -1,0 +1,10 @@
+namespace IXVEVO.Omen.GameLauncher.Enums;
+
+/// <summary>
+/// Whether a game supports rewards.
+/// </summary>
+public enum RewardsSupportStatus
+{
+    Supported,
+    Unsupported
+}

@@ -1,0 +1,10 @@
+namespace IXVEVO.Omen.GameLauncher.Enums;
+
+/// <summary>
+/// MyGamesWidget makes SortAlgo skip the stored preference.
+/// </summary>
+public enum SortKeyTypes
+{
+    Default,
+    MyGamesWidget
+}

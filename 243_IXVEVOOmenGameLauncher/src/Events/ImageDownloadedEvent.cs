@@ -1,0 +1,11 @@
+using Prism.Events;
+
+namespace IXVEVO.Omen.GameLauncher.Events;
+
+/// <summary>
+/// Has no payload; subscribers reload images themselves.
+/// </summary>
+public class ImageDownloadedEvent: PubSubEvent
+{
+
+}

@@ -1,0 +1,12 @@
+using Prism.Events;
+using IXVEVO.Omen.GameLauncher.Models;
+
+namespace IXVEVO.Omen.GameLauncher.Events;
+
+/// <summary>
+/// Carries the game that should be launched.
+/// </summary>
+public class MyGameLaunchEvent : PubSubEvent<MyGame>
+{
+
+}

@@ -1,0 +1,16 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace IXVEVO.Omen.GameLauncher.Views
+{
+    /// <summary>
+    /// Interaction logic for FavoriteGamesWidget.xaml
+    /// </summary>
+    public partial class FavoriteGamesWidget : UserControl
+    {
+        public FavoriteGamesWidget()
+        {
+            InitializeComponent();
+        }
+    }
+}

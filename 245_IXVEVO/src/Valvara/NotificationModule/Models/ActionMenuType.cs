@@ -1,0 +1,18 @@
+namespace IXVEVO.Valvara.NotificationModule.Models
+{
+    /// <summary>
+    /// ActionMenuType
+    /// </summary>
+    public enum ActionMenuType
+    {
+        /// <summary>
+        /// Opt out future notifications
+        /// </summary>
+        Delete,
+
+        /// <summary>
+        /// Disable notification
+        /// </summary>
+        TurnOffAlert
+    }
+}

@@ -1,0 +1,12 @@
+namespace IXVEVO.Omen.RewardsCommonLib.Enums
+{
+    /// <summary>
+    /// The type of rewards challenges
+    /// </summary>
+    public enum ChallengeType
+    {
+        Sweepstake,
+        InGame,
+        InstantWin
+    }
+}

@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace IXVEVO.Valvara.RewardsModule.Controls
+{
+    /// <summary>
+    /// Interaction logic for V3HistoricalRewardsControl.xaml
+    /// </summary>
+    public sealed partial class V3HistoricalRewardsControl : UserControl
+    {
+        /// <summary>
+        /// Only loads the XAML layout; the control keeps no state of its own.
+        /// </summary>
+        public V3HistoricalRewardsControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

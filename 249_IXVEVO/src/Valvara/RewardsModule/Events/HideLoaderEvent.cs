@@ -1,0 +1,11 @@
+using Prism.Events;
+
+namespace IXVEVO.Valvara.RewardsModule.Events
+{
+    /// <summary>
+    /// Represents the event fired when the loader screen is to be hidden.
+    /// </summary>
+    public sealed class HideLoaderEvent : PubSubEvent
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using Prism.Events;
+
+namespace IXVEVO.Valvara.RewardsModule.Events
+{
+    /// <summary>
+    /// Represents the event fired when the "learn more" dialog has closed.
+    /// </summary>
+    public sealed class LearnMoreDialogClosedEvent : PubSubEvent<bool> { }
+}

@@ -1,0 +1,12 @@
+namespace Ixvevo.Bridge.Client.SDKs.MemoryLightingSDK.Enums
+{
+    /// <summary>
+    /// None is treated like LeftToRight for Wave.
+    /// </summary>
+    public enum Direction
+    {
+        None,
+        LeftToRight,
+        SpreadFromMiddle
+    }
+}

@@ -1,0 +1,40 @@
+using Ixvevo.Bridge.Client.SDKs.MemoryLightingSDK.Enums;
+
+namespace Ixvevo.Bridge.Client.SDKs.MemoryLightingSDK
+{
+    public static class MemoryLightingFactory
+    {
+        /// <summary>
+        /// Holds the failure text from the latest helper whose Initialize failed; a later success
+        /// does not clear it.
+        /// </summary>
+        public static string ErrorMessage;
+
+        static MemoryLightingFactory()
+        {
+            ErrorMessage = string.Empty;
+        }
+
+        public static IMemoryLightingHelper CreateLightingHelper(MemoryType type)
+        {
+            IMemoryLightingHelper helper = null;
+            // Only Kingston_Fury is mapped; any other value leaves helper null, and the Initialize
+            // call below then throws.
+            switch (type)
+            {
+                case MemoryType.Kingston_Fury:
+                    helper = new KingstonFuryLightingHelper();
+                    break;
+            }
+
+            // Returns null when initialization fails, so callers must check the result.
+            if (!helper.Initialize())
+            {
+                ErrorMessage = helper.ErrorMessage;
+                helper = null;
+            }
+
+            return helper;
+        }
+    }
+}
