@@ -1,11 +1,11 @@
-using IXVEVO.Valvara.DriverDetectModule.Models;
-using IXVEVO.Valvara.DriverDetectModule.Views;
+using IXVEVO.Omen.DriverDetectModule.Models;
+using IXVEVO.Omen.DriverDetectModule.Views;
 using Prism.Ioc;
 using Prism.Regions;
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common;
 
-namespace IXVEVO.Valvara.DriverDetectModule
+namespace IXVEVO.Omen.DriverDetectModule
 {
     /// <summary>
     /// Prism module that adds the driver-detection panel, records itself with analytics and logs

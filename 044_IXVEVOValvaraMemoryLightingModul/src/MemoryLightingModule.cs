@@ -1,12 +1,12 @@
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.UI.Common;
-using IXVEVO.Valvara.MemoryLightingModule.Models;
-using IXVEVO.Valvara.MemoryLightingModule.Views;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.MemoryLightingModule.Models;
+using IXVEVO.Omen.MemoryLightingModule.Views;
 using Prism.Regions;
 using Prism.Ioc;
 using Prism.Modularity;
 
-namespace IXVEVO.Valvara.MemoryLightingModule;
+namespace IXVEVO.Omen.MemoryLightingModule;
 
 /// <summary>
 /// Prism module for the memory lighting page; registers the feature view, the three mode views and

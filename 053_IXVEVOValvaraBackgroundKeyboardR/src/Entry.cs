@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading.Tasks;
-using IXVEVO.Valvara.Core.Background.Basic;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Features.Services.Profiles.Common.ProfileService;
-using IXVEVO.Valvara.KeyboardRemapUtility;
-using IXVEVO.Valvara.KeyboardRemapUtility.Structure.Macros;
+using IXVEVO.Omen.Core.Background.Basic;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
+using IXVEVO.Omen.KeyboardRemapUtility;
+using IXVEVO.Omen.KeyboardRemapUtility.Structure.Macros;
 
-namespace IXVEVO.Valvara.Background.KeyboardRemapBg
+namespace IXVEVO.Omen.Background.KeyboardRemapBg
 {
     public class Entry : BaseEntry
     {
@@ -83,10 +83,10 @@ namespace IXVEVO.Valvara.Background.KeyboardRemapBg
             // The pipe name ends with the caller's session id, so only a helper in the same
             // session is reached.
             var _pipeClient =
-                new PipeClientV3($"IXVEVO.Valvara.Background.KeyboardRemapHelper{System.Diagnostics.Process.GetCurrentProcess().SessionId}");
+                new PipeClientV3($"IXVEVO.Omen.Background.KeyboardRemapHelper{System.Diagnostics.Process.GetCurrentProcess().SessionId}");
 
             this.LogInfo(
-                $"KBREMAP pipe str {_pipeClient.IsServerExist()}  IXVEVO.Valvara.Background.KeyboardRemapHelper{System.Diagnostics.Process.GetCurrentProcess().SessionId}");
+                $"KBREMAP pipe str {_pipeClient.IsServerExist()}  IXVEVO.Omen.Background.KeyboardRemapHelper{System.Diagnostics.Process.GetCurrentProcess().SessionId}");
 
             // Two probes in total: each missing probe waits 1000 ms, so an absent helper gives up
             // after about 2 s, while the first probe finding it sends with no wait.

@@ -1,16 +1,16 @@
 using System;
 using System.ComponentModel;
-using IXVEVO.Valvara.Core.Background.Basic;
-using IXVEVO.Valvara.Core.Common.Storage;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Features.Services.Supports.Utility;
-using IXVEVO.Valvara.Features.Services.Supports.Utility.Structure;
-using IXVEVO.Valvara.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.Background.Basic;
+using IXVEVO.Omen.Core.Common.Storage;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Features.Services.Supports.Utility;
+using IXVEVO.Omen.Features.Services.Supports.Utility.Structure;
+using IXVEVO.Omen.Core.Model.Device.Models;
 using System.Collections.Generic;
 using System.Windows;
 
 
-namespace IXVEVO.Valvara.Background.Supports.Background
+namespace IXVEVO.Omen.Background.Supports.Background
 {
     public class Entry : BaseEntry
     {

@@ -5,15 +5,15 @@ using System.IO.Pipes;
 using System.Linq;
 using System.Text;
 using System.Threading;
-using IXVEVO.Valvara.BackgroundBasic;
+using IXVEVO.Omen.BackgroundBasic;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.PipeSDK;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.PipeSDK.Enums;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.PipeSDK.Structs;
-using IXVEVO.Valvara.Background.HidMailroomBg.HIDHelper;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Extensions;
+using IXVEVO.Omen.Background.HidMailroomBg.HIDHelper;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Extensions;
 
-namespace IXVEVO.Valvara.Background.HidMailroomBg
+namespace IXVEVO.Omen.Background.HidMailroomBg
 {
     /// <summary>
     /// Hosts the named pipe and routes each client's raw HID commands to one shared device handle
@@ -459,7 +459,7 @@ namespace IXVEVO.Valvara.Background.HidMailroomBg
             HIDDevice.RegisterCallback(OnHIDReadCallback, OnHIDStatusCallback);
 
             // The session id in the name gives each Windows session its own pipe.
-            var pipeName = $"IXVEVO.Valvara.Background.HidMailroomBg{Process.GetCurrentProcess().SessionId.ToString()}";
+            var pipeName = $"IXVEVO.Omen.Background.HidMailroomBg{Process.GetCurrentProcess().SessionId.ToString()}";
             _pipeServer = new NamedPipeServer(pipeName, PipeDataType.PipeData_Struct, OnPipeServerStatusCallback);
             _pipeServer.RegisterIoObjectCommandCallback(OnCommandPipeCallback);
 

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.IO.Pipes;
 using System.Threading;
-using IXVEVO.Valvara.Background.HidMailroomBg.HIDHelper;
+using IXVEVO.Omen.Background.HidMailroomBg.HIDHelper;
 
-namespace IXVEVO.Valvara.Background.HidMailroomBg
+namespace IXVEVO.Omen.Background.HidMailroomBg
 {
     /// <summary>
     /// Per-device state shared by all clients that use the same identity.

@@ -1,11 +1,11 @@
-using IXVEVO.Valvara.Background.CalvaVel.CPUIntel;
-using IXVEVO.Valvara.Core.Background.Basic;
-using IXVEVO.Valvara.Core.Background.FunctionList;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Common.Utilities.VALVARAEventExtention;
-using IXVEVO.Valvara.Core.Model.Device.Models;
+using IXVEVO.Omen.Background.CalvaVel.CPUIntel;
+using IXVEVO.Omen.Core.Background.Basic;
+using IXVEVO.Omen.Core.Background.FunctionList;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Common.Utilities.VALVARAEventExtention;
+using IXVEVO.Omen.Core.Model.Device.Models;
 
-namespace IXVEVO.Valvara.Background.CalvaVel
+namespace IXVEVO.Omen.Background.CalvaVel
 {
     /// <summary>
     /// Module entry point for CalvaVel; it only starts the Intel overclocking background model.

@@ -2,16 +2,16 @@ using System;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using IXVEVO.Valvara.Core.Background.Basic;
-using IXVEVO.Valvara.Core.Background.Basic.Interfaces;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.Background.Basic;
+using IXVEVO.Omen.Core.Background.Basic.Interfaces;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.UI.Common.Models;
 
 
-namespace IXVEVO.Valvara.Background.NoctaliLightingBg
+namespace IXVEVO.Omen.Background.NoctaliLightingBg
 {
     /// <summary>
     /// Background entry for chassis lighting: reapplies saved lighting on start, unlock, resume,
@@ -34,7 +34,7 @@ namespace IXVEVO.Valvara.Background.NoctaliLightingBg
             base.Initial();
 
             // Pipe name carries the session id so each logged-on session gets its own server.
-            pipeserver = new PipeServerV2("IXVEVO.Valvara.Background.NoctaliLightingBg" + Process.GetCurrentProcess().SessionId.ToString(), ReceiveMsg, null, false, 3);
+            pipeserver = new PipeServerV2("IXVEVO.Omen.Background.NoctaliLightingBg" + Process.GetCurrentProcess().SessionId.ToString(), ReceiveMsg, null, false, 3);
             pipeserver.StartServer();
             lightingControl = new NoctaliLightingControl();
             // Lighting setup runs off the calling thread so Initial returns true at once; failures

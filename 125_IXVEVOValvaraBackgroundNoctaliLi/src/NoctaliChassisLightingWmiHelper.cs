@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.UI.Common.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
 
-namespace IXVEVO.Valvara.Background.NoctaliLightingBg
+namespace IXVEVO.Omen.Background.NoctaliLightingBg
 {
     /// <summary>
     /// Builds the LED animation byte payloads and sends them through the firmware WMI command.

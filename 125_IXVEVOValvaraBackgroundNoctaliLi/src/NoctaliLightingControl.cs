@@ -1,25 +1,25 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows.Media;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Storage;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums.Lighting.McuChassis;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.ArticunoLighting;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.ArticunoLighting.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.ArticunoLighting.Structs;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.OrisaLighting;
-using IXVEVO.Valvara.Core.Model.DataStructure.Structs;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Features.Services.Profiles.Common.ProfileService;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Storage;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums.Lighting.McuChassis;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.ArticunoLighting;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.ArticunoLighting.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.ArticunoLighting.Structs;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.OrisaLighting;
+using IXVEVO.Omen.Core.Model.DataStructure.Structs;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using TyphonChasisLightingSDK;
 using Newtonsoft.Json;
 using System;
 using ValvaraCommandCenter_Win.Common;
-using IXVEVO.Valvara.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Extensions;
 using System.IO;
 
-namespace IXVEVO.Valvara.Background.NoctaliLightingBg
+namespace IXVEVO.Omen.Background.NoctaliLightingBg
 {
     /// <summary>
     /// Reads per-zone lighting from the ArticunoLighting profile storage and applies it through

@@ -1,19 +1,19 @@
-using IXVEVO.Valvara.Core.Background.Basic;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.Common.Storage;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.PowerOption.Enums;
-using IXVEVO.Valvara.Features.Services.Profiles.Common.ProfileService;
+using IXVEVO.Omen.Core.Background.Basic;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Common.Storage;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.PowerOption.Enums;
+using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Timers;
 
-namespace IXVEVO.Valvara.Background.PowerOptionBg
+namespace IXVEVO.Omen.Background.PowerOptionBg
 {
     public class Entry : BaseEntry
     {

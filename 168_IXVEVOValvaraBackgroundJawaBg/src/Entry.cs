@@ -1,24 +1,24 @@
-using IXVEVO.Valvara.Core.Background.Basic;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.MessageHook.Enums;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Logger;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Core.Model.Device.Models.AccessoryDisplay;
-using IXVEVO.Valvara.Core.Model.Device.Models.AccessoryEnums;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Enums.AccessoryLighting;
-using IXVEVO.Valvara.Core.UI.Common.Models.AccessoryDisplay;
-using IXVEVO.Valvara.Features.Services.Profiles.Common.ProfileService;
-using IXVEVO.Valvara.Features.Services.Profiles.Common.Storage.Monitor;
+using IXVEVO.Omen.Core.Background.Basic;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.MessageHook.Enums;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Logger;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting;
+using IXVEVO.Omen.Core.UI.Common.Models.AccessoryDisplay;
+using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
+using IXVEVO.Omen.Features.Services.Profiles.Common.Storage.Monitor;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.Background.JawaBg
+namespace IXVEVO.Omen.Background.JawaBg
 {
     /// <summary>
     /// Keeps a monitor's stored per-profile settings and its own settings in step. Storage is keyed
@@ -34,9 +34,9 @@ namespace IXVEVO.Valvara.Background.JawaBg
         /// <summary>
         /// Each of these pipe channels gets the same block or unblock message.
         /// </summary>
-        private readonly List<string> _pipeNameList = new List<string>() { "IXVEVO.Valvara.Background.JawaDisplay", "IXVEVO.Valvara.Background.JawaLighting", "IXVEVO.Valvara.Background.JawaPicture"};
+        private readonly List<string> _pipeNameList = new List<string>() { "IXVEVO.Omen.Background.JawaDisplay", "IXVEVO.Omen.Background.JawaLighting", "IXVEVO.Omen.Background.JawaPicture"};
         private PipeClientV2 _pipeClient;
-        private IXVEVO.Valvara.Core.UI.Common.Models.AccessoryDisplay.MonitorOSDSyncHelper _jawaOSDSyncHelper;
+        private IXVEVO.Omen.Core.UI.Common.Models.AccessoryDisplay.MonitorOSDSyncHelper _jawaOSDSyncHelper;
         /// <summary>
         /// Handlers are registered before the first sync, so a plug-in or profile change that
         /// arrives during startup still gets handled.
@@ -45,7 +45,7 @@ namespace IXVEVO.Valvara.Background.JawaBg
         {
             _jawaOSDSyncHelper = new MonitorOSDSyncHelper();
             ProfileManager.Instance.SubscribeProfileChanged(OnProfileChanged);
-            IXVEVO.Valvara.Core.Common.ValvaraHwndSourceHook.Instance.RegisterDeviceChangeEvent(DeviceChanged);
+            IXVEVO.Omen.Core.Common.ValvaraHwndSourceHook.Instance.RegisterDeviceChangeEvent(DeviceChanged);
             foreach (IntPtr curHandle in AccessoryDisplayHelper.Instance.ConnectedJawa)
             {
                 MonitorStorageHelper.CreateProfileStorage(DisplayProductEnum.Jawa.ToString() + AccessoryDisplayHelper.Instance.GetSerialNumber(curHandle));
@@ -213,8 +213,8 @@ namespace IXVEVO.Valvara.Background.JawaBg
             this.LogInfo("----------" + $"[JAWA_BACKGROUND] {nameof(ResetPicture)}" + "----------", nameof(ResetPicture));
             string rootName = DisplayProductEnum.Jawa.ToString() + AccessoryDisplayHelper.Instance.GetSerialNumber(handle);
 
-            IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums.PictureModes pictureMode;
-            IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums.HPEnhanceLevel hpEnhancelevel;
+            IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums.PictureModes pictureMode;
+            IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums.HPEnhanceLevel hpEnhancelevel;
 
             // If either picture key is missing, both values fall back to their defaults together,
             // so the stored value is never mixed with a default.
@@ -226,8 +226,8 @@ namespace IXVEVO.Valvara.Background.JawaBg
             }
             else
             {
-                pictureMode = MonitorStorageHelper.GetProfileValueByProfileId<IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums.PictureModes>(pID, "Picture", "PictureMode", rootName);
-                hpEnhancelevel = MonitorStorageHelper.GetProfileValueByProfileId<IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums.HPEnhanceLevel>(pID, "Picture", "EnhanceLevel", rootName);
+                pictureMode = MonitorStorageHelper.GetProfileValueByProfileId<IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums.PictureModes>(pID, "Picture", "PictureMode", rootName);
+                hpEnhancelevel = MonitorStorageHelper.GetProfileValueByProfileId<IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums.HPEnhanceLevel>(pID, "Picture", "EnhanceLevel", rootName);
             }
             
             JawaPictureControlHelper.SetPictureData(pictureMode, hpEnhancelevel, handle);
@@ -238,17 +238,17 @@ namespace IXVEVO.Valvara.Background.JawaBg
             this.LogInfo("----------" + $"[JAWA_BACKGROUND] {nameof(ResetLighting)}" + "----------", nameof(ResetLighting));
             string rootName = DisplayProductEnum.Jawa.ToString() + AccessoryDisplayHelper.Instance.GetSerialNumber(handle);
 
-            IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.AccessoryMonitorLightingInfo lightingInfo = MonitorStorageHelper.GetProfileValueByProfileId<IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.AccessoryMonitorLightingInfo>(pID, "Lighting", "LightingInfo", rootName);
+            IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.AccessoryMonitorLightingInfo lightingInfo = MonitorStorageHelper.GetProfileValueByProfileId<IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.AccessoryMonitorLightingInfo>(pID, "Lighting", "LightingInfo", rootName);
 
             // Brightness is read before its key is checked. A missing key is caught by the check
             // below and its read value is then discarded.
-            IXVEVO.Valvara.Core.UI.Common.Enums.AccessoryLighting.BrightnessLevel brightness = MonitorStorageHelper.GetProfileValueByProfileId<IXVEVO.Valvara.Core.UI.Common.Enums.AccessoryLighting.BrightnessLevel>(pID, "Lighting", "Brightness", rootName);
+            IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting.BrightnessLevel brightness = MonitorStorageHelper.GetProfileValueByProfileId<IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting.BrightnessLevel>(pID, "Lighting", "Brightness", rootName);
 
             if (!MonitorStorageHelper.CheckKeyExistByProfileId(pID, "Lighting", "Brightness", rootName)
                 || lightingInfo is null)
             {
                 lightingInfo = JawaLightingControlHelper.DefaultLightingInfo;
-                brightness = IXVEVO.Valvara.Core.UI.Common.Enums.AccessoryLighting.BrightnessLevel.High;
+                brightness = IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting.BrightnessLevel.High;
             }
 
 
@@ -261,12 +261,12 @@ namespace IXVEVO.Valvara.Background.JawaBg
             this.LogInfo("----------" + $"[Jawa_BACKGROUND] {nameof(ResetDisplay)}" + "----------", nameof(ResetDisplay));
             string rootName = DisplayProductEnum.Jawa.ToString() + AccessoryDisplayHelper.Instance.GetSerialNumber(handle);
 
-            IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.DisplayDataInfo dataInfo = MonitorStorageHelper.GetProfileValueByProfileId<IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.DisplayDataInfo>(pID, "Display", "DisplayInfo", rootName);
+            IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.DisplayDataInfo dataInfo = MonitorStorageHelper.GetProfileValueByProfileId<IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.DisplayDataInfo>(pID, "Display", "DisplayInfo", rootName);
             
             if (dataInfo is null)
             {
                 // Cloned so the caller never gets the shared static default object.
-                dataInfo = JawaDisplayControlHelper.DefaultDisplayInfo.Clone() as IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.DisplayDataInfo;
+                dataInfo = JawaDisplayControlHelper.DefaultDisplayInfo.Clone() as IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.DisplayDataInfo;
             }
 
             // Blocks until every display command has been sent, so the delay that follows in

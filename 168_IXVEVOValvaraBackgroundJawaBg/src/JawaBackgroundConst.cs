@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Background.JawaBg
+namespace IXVEVO.Omen.Background.JawaBg
 {
     public class JawaBackgroundConst
     {

@@ -1,12 +1,12 @@
-using IXVEVO.Valvara.Core.Common.Monitor;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.Common.Monitor;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows.Media;
 
-namespace IXVEVO.Valvara.Background.JawaBg
+namespace IXVEVO.Omen.Background.JawaBg
 {
     /// <summary>
     /// Sends the monitor's overlay and response-time settings one VCP code at a time, each followed

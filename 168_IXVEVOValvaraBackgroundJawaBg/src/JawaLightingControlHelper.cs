@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Media;
 
-using IXVEVO.Valvara.Core.Common.Monitor;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Enums.AccessoryLighting;
+using IXVEVO.Omen.Core.Common.Monitor;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting;
 
-namespace IXVEVO.Valvara.Background.JawaBg
+namespace IXVEVO.Omen.Background.JawaBg
 {
     public static class JawaLightingControlHelper
     {

@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 
-using IXVEVO.Valvara.Core.Common.Monitor;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Core.Model.Device.Models.AccessoryDisplay;
+using IXVEVO.Omen.Core.Common.Monitor;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay;
 
-namespace IXVEVO.Valvara.Background.JawaBg
+namespace IXVEVO.Omen.Background.JawaBg
 {
     public static class JawaPictureControlHelper
     {

@@ -2,37 +2,37 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Threading.Tasks;
-using IXVEVO.Valvara.Core.Background.Basic;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.LightStudio;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.Background.Basic;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.LightStudio;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Model.Device.Models;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.Consts;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.DataStructure;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse.Data;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse.Enum;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryBg;
-using IXVEVO.Valvara.Core.UI.Common.Models.McCreeHelper;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryBg;
+using IXVEVO.Omen.Core.UI.Common.Models.McCreeHelper;
 using Microsoft.Toolkit.Uwp.Notifications;
-using RGB_ZoneData = IXVEVO.Valvara.Core.UI.Common.Models.AccessoryLighting.Mouse.MouseZoneData;
-using IXVEVO.Valvara.Core.UI.Common.Models.AccessoryMacro.SoftwareMacro;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Enums.AccessoryMacro;
-using IXVEVO.Valvara.Core.UI.Common.Consts;
-using IXVEVO.Valvara.Core.UI.Common.Models.AccessoryMacro.MacroItemHelper;
+using RGB_ZoneData = IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting.Mouse.MouseZoneData;
+using IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro.SoftwareMacro;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro;
+using IXVEVO.Omen.Core.UI.Common.Consts;
+using IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro.MacroItemHelper;
 using System.IO;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.Model.Device.Models.AccessoryEnums;
-using IXVEVO.Valvara.Features.Services.Profiles.Common.ProfileService;
-using IXVEVO.Valvara.Core.Common.Enums;
-using m = IXVEVO.Valvara.Core.UI.Common.Models.AccessoryMacro;
-using mi = IXVEVO.Valvara.Core.UI.Common.Models.AccessoryMacro.MacroItemHelper;
-using ms = IXVEVO.Valvara.Core.UI.Common.Models.AccessoryMacro.SoftwareMacro;
-using MacroLayout = IXVEVO.Valvara.Core.UI.Common.Enums.AccessoryMacro.MouseMacroLayout;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
+using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
+using IXVEVO.Omen.Core.Common.Enums;
+using m = IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro;
+using mi = IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro.MacroItemHelper;
+using ms = IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro.SoftwareMacro;
+using MacroLayout = IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro.MouseMacroLayout;
 
-namespace IXVEVO.Valvara.Background.McCreeBg
+namespace IXVEVO.Omen.Background.McCreeBg
 {
     /// <summary>
     /// Background entry for the McCree mouse. It reapplies lighting, settings and macros on attach,
@@ -55,7 +55,7 @@ namespace IXVEVO.Valvara.Background.McCreeBg
 
         private static readonly object _mcCreelock = new object();
 
-        private IXVEVO.Valvara.Core.UI.Common.Models.McCreeHelper.McCreeAutoReportHelper _infoHelper;
+        private IXVEVO.Omen.Core.UI.Common.Models.McCreeHelper.McCreeAutoReportHelper _infoHelper;
 
         private AccessoryAutoReportHelper MouseInfoHelper
         {
@@ -191,10 +191,10 @@ namespace IXVEVO.Valvara.Background.McCreeBg
                 // The icon is resolved next to the executing assembly, not the working directory,
                 // because a background process may start elsewhere.
                 string iconPath = currentPath + "\\images\\OCC_Logo.png";
-                string messageTitle = IXVEVO.Valvara.Core.UI.Common.Properties.Resources.Text_ValvaraCommandCenterTitle;
-                string MessageMouseLowBattery = string.Format(IXVEVO.Valvara.Core.UI.Common.Properties.Resources.Text_MouseLowBatteryInfirm, IXVEVO.Valvara.Core.UI.Common.Properties.Resources.Text_McCreeMouse);
+                string messageTitle = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_ValvaraCommandCenterTitle;
+                string MessageMouseLowBattery = string.Format(IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_MouseLowBatteryInfirm, IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_McCreeMouse);
 
-                IXVEVO.Valvara.Core.Common.Utilities.Utility.SendToast(messageTitle, MessageMouseLowBattery, string.Empty, iconPath);
+                IXVEVO.Omen.Core.Common.Utilities.Utility.SendToast(messageTitle, MessageMouseLowBattery, string.Empty, iconPath);
 
             }
         }

@@ -1,20 +1,20 @@
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Core.UI.Common.Models.AccessoryLighting.Mouse;
-using IXVEVO.Valvara.Core.UI.Common.Models.McCreeHelper;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting.Mouse;
+using IXVEVO.Omen.Core.UI.Common.Models.McCreeHelper;
 using System;
 using System.Threading.Tasks;
 using System.Windows;
-using RGB_ZoneData = IXVEVO.Valvara.Core.UI.Common.Models.AccessoryLighting.Mouse.MouseZoneData;
-using IXVEVO.Valvara.Core.UI.Common.Enums.AccessoryLighting.Mouse;
-using IXVEVO.Valvara.Core.UI.Common.Models.AccessoryLighting;
-using IXVEVO.Valvara.Core.UI.Common.Consts;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.UI.Common.Models.AccessoryLighting.AccessoryLightingCommand;
-using IXVEVO.Valvara.Core.Model.Device.Models.AccessoryEnums;
+using RGB_ZoneData = IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting.Mouse.MouseZoneData;
+using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting.Mouse;
+using IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting;
+using IXVEVO.Omen.Core.UI.Common.Consts;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting.AccessoryLightingCommand;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 
-namespace IXVEVO.Valvara.Background.McCreeBg
+namespace IXVEVO.Omen.Background.McCreeBg
 {
     /// <summary>
     /// Reapplies the cached two-zone lighting data for the HWID that Entry sets in Target.

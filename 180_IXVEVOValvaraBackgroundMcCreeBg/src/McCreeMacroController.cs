@@ -1,30 +1,30 @@
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Core.Model.Device.Utilities;
-using IXVEVO.Valvara.Core.UI.Common.Consts;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.Models.AccessoryMacro.MacroItemHelper;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.Model.Device.Utilities;
+using IXVEVO.Omen.Core.UI.Common.Consts;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro.MacroItemHelper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.UI.Common.Enums.AccessoryMacro;
-using IXVEVO.Valvara.Core.UI.Common.Models.ModeManageModel;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro;
+using IXVEVO.Omen.Core.UI.Common.Models.ModeManageModel;
 using IXVEVO.Model.HW;
-using MacroLayout = IXVEVO.Valvara.Core.UI.Common.Enums.AccessoryMacro.MouseMacroLayout;
-using ms = IXVEVO.Valvara.Core.UI.Common.Models.AccessoryMacro.SoftwareMacro;
-using m = IXVEVO.Valvara.Core.UI.Common.Models.AccessoryMacro;
-using m0 = IXVEVO.Valvara.Core.UI.Common.Models.AccessoryMacro_LEGACY;
-using m1 = IXVEVO.Valvara.Core.UI.Common.Models.AccessoryMacro.MacroItemHelper;
-using mi = IXVEVO.Valvara.Core.UI.Common.Models.AccessoryMacro.MacroItemHelper;
-using IXVEVO.Valvara.Core.UI.Common.Models.AccessoryMacro.SoftwareMacro;
-using IXVEVO.Valvara.Core.UI.Common.Models.AccessoryMacro;
-using IXVEVO.Valvara.Core.Model.Device.Models.AccessoryEnums;
+using MacroLayout = IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro.MouseMacroLayout;
+using ms = IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro.SoftwareMacro;
+using m = IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro;
+using m0 = IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro_LEGACY;
+using m1 = IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro.MacroItemHelper;
+using mi = IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro.MacroItemHelper;
+using IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro.SoftwareMacro;
+using IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 
-namespace IXVEVO.Valvara.Background.McCreeBg
+namespace IXVEVO.Omen.Background.McCreeBg
 {
     public class McCreeMacroController
     {

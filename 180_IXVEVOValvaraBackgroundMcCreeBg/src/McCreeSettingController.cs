@@ -1,16 +1,16 @@
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.Models.McCreeHelper;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Models.McCreeHelper;
 using System;
 using System.Threading.Tasks;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse.Data;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2;
-using IXVEVO.Valvara.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Common.Utilities;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse.Enum;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.DataStructure;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Core.Model.Device.Models.AccessoryEnums;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 
-namespace IXVEVO.Valvara.Background.McCreeBg
+namespace IXVEVO.Omen.Background.McCreeBg
 {
     /// <summary>
     /// Pushes stored device info and DPI levels to the mouse, and stores DPI level changes that the
@@ -51,7 +51,7 @@ namespace IXVEVO.Valvara.Background.McCreeBg
             catch(Exception e)
             {
                 VALVARAEventSource.Log.Error($"[McCreeBg] {nameof(McCreeSettingController)} - {nameof(DPILvChange)} - Catch exception: {e.ToString()}");
-                IXVEVO.Valvara.Core.Common.VSAppCenterLogger.Instance.SendEvent("RpcCallEvent", $"[McCreeBg] {nameof(McCreeSettingController)} - {nameof(DPILvChange)} - Catch exception: {e.ToString()}");
+                IXVEVO.Omen.Core.Common.VSAppCenterLogger.Instance.SendEvent("RpcCallEvent", $"[McCreeBg] {nameof(McCreeSettingController)} - {nameof(DPILvChange)} - Catch exception: {e.ToString()}");
             }
         }
 
@@ -88,7 +88,7 @@ namespace IXVEVO.Valvara.Background.McCreeBg
             catch (Exception e)
             {
                 VALVARAEventSource.Log.Error($"[McCreeBg] {nameof(McCreeSettingController)} - {nameof(ResetMouseSettings)} - Catch exception: {e.ToString()}");
-                IXVEVO.Valvara.Core.Common.VSAppCenterLogger.Instance.SendEvent("RpcCallEvent", $"[McCreeBg] {nameof(McCreeSettingController)} - {nameof(ResetMouseSettings)} - Catch exception: {e.Message}");
+                IXVEVO.Omen.Core.Common.VSAppCenterLogger.Instance.SendEvent("RpcCallEvent", $"[McCreeBg] {nameof(McCreeSettingController)} - {nameof(ResetMouseSettings)} - Catch exception: {e.Message}");
             }
             return false;
         }

@@ -1,14 +1,14 @@
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Core.UI.Common;
-using IXVEVO.Valvara.LightStudioModule.Models;
-using IXVEVO.Valvara.LightStudioModule.Views;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.LightStudioModule.Models;
+using IXVEVO.Omen.LightStudioModule.Views;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
 using System.ComponentModel.Design;
 
-namespace IXVEVO.Valvara.LightStudioModule
+namespace IXVEVO.Omen.LightStudioModule
 {
     /// <summary>
     /// Prism module that adds the lighting studio view to the feature region and registers its

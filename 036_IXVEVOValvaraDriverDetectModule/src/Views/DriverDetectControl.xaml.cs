@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.DriverDetectModule.Views
+namespace IXVEVO.Omen.DriverDetectModule.Views
 {
     /// <summary>
     /// Interaction logic for DriverDetectControl.xaml

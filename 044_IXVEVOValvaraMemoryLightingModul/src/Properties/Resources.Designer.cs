@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.MemoryLightingModule.Properties {
+namespace IXVEVO.Omen.MemoryLightingModule.Properties {
     using System;
     
     
@@ -29,7 +29,7 @@ namespace IXVEVO.Valvara.MemoryLightingModule.Properties {
         public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("IXVEVO.Valvara.MemoryLightingModule.Properties.Resources", typeof(Resources).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("IXVEVO.Omen.MemoryLightingModule.Properties.Resources", typeof(Resources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

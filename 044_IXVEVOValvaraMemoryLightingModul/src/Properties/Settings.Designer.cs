@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.MemoryLightingModule.Properties {
+namespace IXVEVO.Omen.MemoryLightingModule.Properties {
     
     
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]

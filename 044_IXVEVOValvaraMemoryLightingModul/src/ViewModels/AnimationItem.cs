@@ -7,13 +7,13 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using Prism.Mvvm;
-using IXVEVO.Valvara.Core.Model.DataStructure.Structs;
+using IXVEVO.Omen.Core.Model.DataStructure.Structs;
 using System.Windows.Threading;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.FuryMemoryLighting.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.FuryMemoryLighting.Enums;
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.MemoryLightingModule.ViewModels;
+namespace IXVEVO.Omen.MemoryLightingModule.ViewModels;
 /// <summary>
 /// Builds and runs the preview animation for one lighting item and exposes the result as AniBrush
 /// for binding.

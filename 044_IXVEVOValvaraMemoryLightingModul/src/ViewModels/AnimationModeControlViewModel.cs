@@ -2,18 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows.Controls;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Structs;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
-using IXVEVO.Valvara.MemoryLightingModule.Events;
-using IXVEVO.Valvara.MemoryLightingModule.Models;
-using IXVEVO.Valvara.MemoryLightingModule.Properties;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Structs;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.MemoryLightingModule.Events;
+using IXVEVO.Omen.MemoryLightingModule.Models;
+using IXVEVO.Omen.MemoryLightingModule.Properties;
 using Prism.Mvvm;
 using Prism.Regions;
 
-namespace IXVEVO.Valvara.MemoryLightingModule.ViewModels
+namespace IXVEVO.Omen.MemoryLightingModule.ViewModels
 {
     /// <summary>
     /// Edits the animation effect shown in the picker and saves it to the model on Apply or Reset.
@@ -156,7 +156,7 @@ namespace IXVEVO.Valvara.MemoryLightingModule.ViewModels
                 case KeyboardLightingConsts.CommonButtonActions.Discard:
                     // Discard republishes the mode. The control view model then navigates again to
                     // the saved mode's view, which reloads this view from the model.
-                    ValvaraPubSubEventBase<IXVEVO.Valvara.MemoryLightingModule.Events.FuryMemoryLightingEvents, LightingMode>.Instance.Publish(LightingMode.Animation);
+                    ValvaraPubSubEventBase<IXVEVO.Omen.MemoryLightingModule.Events.FuryMemoryLightingEvents, LightingMode>.Instance.Publish(LightingMode.Animation);
                     break;
                 case KeyboardLightingConsts.CommonButtonActions.Apply:
                     // Cloned, so later edits in the picker leave the stored applied data

@@ -1,12 +1,12 @@
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
-using IXVEVO.Valvara.Features.Services.Profiles.Common.ProfileService;
-using IXVEVO.Valvara.MemoryLightingModule.Events;
-using IXVEVO.Valvara.MemoryLightingModule.Models;
-using IXVEVO.Valvara.MemoryLightingModule.Properties;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
+using IXVEVO.Omen.MemoryLightingModule.Events;
+using IXVEVO.Omen.MemoryLightingModule.Models;
+using IXVEVO.Omen.MemoryLightingModule.Properties;
 using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Regions;
@@ -15,7 +15,7 @@ using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Windows;
 
-namespace IXVEVO.Valvara.MemoryLightingModule.ViewModels
+namespace IXVEVO.Omen.MemoryLightingModule.ViewModels
 {
     /// <summary>
     /// Hosts the mode menu and brightness, and navigates the sub-region to the view for the current
@@ -38,7 +38,7 @@ namespace IXVEVO.Valvara.MemoryLightingModule.ViewModels
             {
             }
         }
-        public string BackgroundImage { get => "/IXVEVO.Valvara.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png"; }
+        public string BackgroundImage { get => "/IXVEVO.Omen.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png"; }
         public string ModeMenuLabel
         {
             get

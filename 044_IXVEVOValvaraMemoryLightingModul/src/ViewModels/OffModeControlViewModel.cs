@@ -1,15 +1,15 @@
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
-using IXVEVO.Valvara.MemoryLightingModule.Events;
-using IXVEVO.Valvara.MemoryLightingModule.Models;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.MemoryLightingModule.Events;
+using IXVEVO.Omen.MemoryLightingModule.Models;
 using Prism.Mvvm;
 using Prism.Regions;
 using System;
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.MemoryLightingModule.ViewModels
+namespace IXVEVO.Omen.MemoryLightingModule.ViewModels
 {
     /// <summary>
     /// Off mode has no settings. Apply only switches the mode to off and saves the profile.

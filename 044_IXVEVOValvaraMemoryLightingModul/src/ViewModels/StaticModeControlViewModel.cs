@@ -1,17 +1,17 @@
 using System.Threading.Tasks;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Prism.Mvvm;
 using Prism.Regions;
-using IXVEVO.Valvara.MemoryLightingModule.Models;
+using IXVEVO.Omen.MemoryLightingModule.Models;
 using System;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
 using System.Windows.Controls;
-using IXVEVO.Valvara.MemoryLightingModule.Events;
-using IXVEVO.Valvara.Core.Common.Events;
+using IXVEVO.Omen.MemoryLightingModule.Events;
+using IXVEVO.Omen.Core.Common.Events;
 using System.Windows.Media;
 
-namespace IXVEVO.Valvara.MemoryLightingModule.ViewModels
+namespace IXVEVO.Omen.MemoryLightingModule.ViewModels
 {
     /// <summary>
     /// Edits the static colour. Apply and Reset save it to the model; Discard reloads the view

@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using IXVEVO.Valvara.MemoryLightingModule.ViewModels;
+using IXVEVO.Omen.MemoryLightingModule.ViewModels;
 
-namespace IXVEVO.Valvara.MemoryLightingModule.Views;
+namespace IXVEVO.Omen.MemoryLightingModule.Views;
 /// <summary>
 /// Interaction logic for MemoryLightingControl.xaml
 /// </summary>

@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.MemoryLightingModule.Views;
+namespace IXVEVO.Omen.MemoryLightingModule.Views;
 
 public partial class OffModeControl : UserControl
 {

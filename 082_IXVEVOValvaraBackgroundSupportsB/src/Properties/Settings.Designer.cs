@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Background.Supports.Background.Properties {
+namespace IXVEVO.Omen.Background.Supports.Background.Properties {
     
     
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]

@@ -1,11 +1,11 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Threading;
-using IXVEVO.Valvara.Background.HidMailroomBg.HIDHelper.Enums;
-using IXVEVO.Valvara.Background.HidMailroomBg.HIDHelper.Structs;
-using IXVEVO.Valvara.Core.Common.Extensions;
+using IXVEVO.Omen.Background.HidMailroomBg.HIDHelper.Enums;
+using IXVEVO.Omen.Background.HidMailroomBg.HIDHelper.Structs;
+using IXVEVO.Omen.Core.Common.Extensions;
 
-namespace IXVEVO.Valvara.Background.HidMailroomBg.HIDHelper
+namespace IXVEVO.Omen.Background.HidMailroomBg.HIDHelper
 {
     public class HIDDevice
     {

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Background.CalvaVel.CPUAMD
+namespace IXVEVO.Omen.Background.CalvaVel.CPUAMD
 {
     /// <summary>
     /// Singleton holder with no behavior yet; Entry never touches it.

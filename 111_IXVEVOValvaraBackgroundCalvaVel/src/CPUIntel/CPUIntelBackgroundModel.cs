@@ -1,16 +1,16 @@
 using System.Diagnostics;
 using System.Threading;
-using IXVEVO.Valvara.Background.CalvaVel.Commons;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.IntelSDK;
-using IXVEVO.Valvara.Core.Common.IntelSDK.Models;
-using IXVEVO.Valvara.Core.Common.Models;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.Common.PipeUtility.RevMsg;
-using IXVEVO.Valvara.Core.Common.Utilities.SystemAdvPerformanceHelper.CommonUtilities;
-using IXVEVO.Valvara.Core.Model.Device.Models;
+using IXVEVO.Omen.Background.CalvaVel.Commons;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.IntelSDK;
+using IXVEVO.Omen.Core.Common.IntelSDK.Models;
+using IXVEVO.Omen.Core.Common.Models;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Common.PipeUtility.RevMsg;
+using IXVEVO.Omen.Core.Common.Utilities.SystemAdvPerformanceHelper.CommonUtilities;
+using IXVEVO.Omen.Core.Model.Device.Models;
 
-namespace IXVEVO.Valvara.Background.CalvaVel.CPUIntel
+namespace IXVEVO.Omen.Background.CalvaVel.CPUIntel
 {
     /// <summary>
     /// Background side of Intel CPU overclocking: detects driver and platform support and reports
@@ -56,10 +56,10 @@ namespace IXVEVO.Valvara.Background.CalvaVel.CPUIntel
             }
 
             // The session id in both pipe names keeps each user session's module pair separate.
-            _bgPipeServer = new PipeServerV2($"IXVEVO.Valvara.Background.CalvaVel.CPUIntel{Process.GetCurrentProcess().SessionId}",
+            _bgPipeServer = new PipeServerV2($"IXVEVO.Omen.Background.CalvaVel.CPUIntel{Process.GetCurrentProcess().SessionId}",
                 OnBGCPUIntelServerRecive, null ,false,3);
             _bgPipeServer.StartServer();
-            _bgPipeClient = new PipeClientV2($"IXVEVO.Valvara.VALVARAOverclockingModule.CPUIntel{Process.GetCurrentProcess().SessionId}", null, false);
+            _bgPipeClient = new PipeClientV2($"IXVEVO.Omen.VALVARAOverclockingModule.CPUIntel{Process.GetCurrentProcess().SessionId}", null, false);
         }
 
         private void OnBGCPUIntelServerRecive(object revMsg)

@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Common.PipeUtility;
 
-namespace IXVEVO.Valvara.Background.CalvaVel.Commons
+namespace IXVEVO.Omen.Background.CalvaVel.Commons
 {
     /// <summary>
     /// Holds the pipe pair each background model creates in Initial.

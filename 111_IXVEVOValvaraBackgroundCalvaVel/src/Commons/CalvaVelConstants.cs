@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Background.CalvaVel.Commons
+namespace IXVEVO.Omen.Background.CalvaVel.Commons
 {
     /// <summary>
     /// Currently holds no constants.

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer;
 
 namespace GameBoosterLib
 {

@@ -1,6 +1,6 @@
 using GameBoosterLib.CoreAffinity;
 using GameBoosterLib.ProcessOptimize;
-using IXVEVO.Valvara.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Common.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;

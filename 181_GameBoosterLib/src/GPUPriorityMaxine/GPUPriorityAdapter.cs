@@ -1,6 +1,6 @@
 using GameBoosterLib.ProcessOptimize;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Model.DataStructure;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Model.DataStructure;
 using System;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;

@@ -1,6 +1,6 @@
 using GameBoosterLib.CoreAffinity;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Logger;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Logger;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;

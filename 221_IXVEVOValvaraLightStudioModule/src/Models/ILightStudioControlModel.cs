@@ -1,9 +1,9 @@
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.LightStudioModule.ViewModels;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.LightStudioModule.ViewModels;
 using System.Collections.Generic;
-using static IXVEVO.Valvara.Core.Model.Device.Models.AccessoryEnums;
+using static IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 
-namespace IXVEVO.Valvara.LightStudioModule.Models
+namespace IXVEVO.Omen.LightStudioModule.Models
 {
     /// <summary>
     /// Model contract for the lighting studio panel.

@@ -1,12 +1,12 @@
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Storage;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Core.Model.Device.Models.LightSync;
-using IXVEVO.Valvara.Features.Services.Profiles.Common;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Storage;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.Model.Device.Models.LightSync;
+using IXVEVO.Omen.Features.Services.Profiles.Common;
 using System.Collections.Generic;
-using static IXVEVO.Valvara.Core.Model.Device.Models.AccessoryEnums;
+using static IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 
-namespace IXVEVO.Valvara.LightStudioModule.Models
+namespace IXVEVO.Omen.LightStudioModule.Models
 {
     /// <summary>
     /// Builds the list of lighting sync capable devices not yet in sync mode.

@@ -1,7 +1,7 @@
-using IXVEVO.Valvara.LightStudioModule.Models;
+using IXVEVO.Omen.LightStudioModule.Models;
 using Prism.Mvvm;
 
-namespace IXVEVO.Valvara.LightStudioModule.ViewModels
+namespace IXVEVO.Omen.LightStudioModule.ViewModels
 {
     public class LightStudioControlViewModel :BindableBase
     {

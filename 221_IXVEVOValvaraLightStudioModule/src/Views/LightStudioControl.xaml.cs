@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.LightStudioModule.Views
+namespace IXVEVO.Omen.LightStudioModule.Views
 {
     public partial class LightStudioControl : UserControl
     {

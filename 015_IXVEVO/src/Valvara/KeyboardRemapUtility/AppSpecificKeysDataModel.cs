@@ -1,7 +1,7 @@
 using System;
 using System.Text.Json.Serialization;
 
-namespace IXVEVO.Valvara.KeyboardRemapUtility {
+namespace IXVEVO.Omen.KeyboardRemapUtility {
 
     public class AppSpecificKeysDataModel : KeysDataModel
     {

@@ -4,9 +4,9 @@ using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Text.Encodings.Web;
 using System.Text.Json;
-using IXVEVO.Valvara.KeyboardRemapUtility.Structure.Macros;
+using IXVEVO.Omen.KeyboardRemapUtility.Structure.Macros;
 
-namespace IXVEVO.Valvara.KeyboardRemapUtility {
+namespace IXVEVO.Omen.KeyboardRemapUtility {
 
     /// <summary>
     /// Static helpers that write and read KeyboardManagerProfile as JSON with System.Text.Json, and

@@ -1,8 +1,8 @@
 using System;
 using System.Runtime.InteropServices;
-using IXVEVO.Valvara.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Common.Utilities;
 
-namespace IXVEVO.Valvara.KeyboardRemapUtility
+namespace IXVEVO.Omen.KeyboardRemapUtility
 {
     /// <summary>
     /// Wraps user32 calls that translate virtual keys and scan codes through a keyboard layout.

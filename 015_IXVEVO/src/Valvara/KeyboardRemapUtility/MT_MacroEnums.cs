@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.KeyboardRemapUtility
+namespace IXVEVO.Omen.KeyboardRemapUtility
 {
     /// <summary>
     /// Delay is the zero value, so a MacroAction built without a step reports Delay.

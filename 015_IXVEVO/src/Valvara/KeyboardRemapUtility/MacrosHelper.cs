@@ -4,12 +4,12 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
-using IXVEVO.Valvara.Core.Common.Storage;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.KeyboardRemapUtility.Structure.Macros;
-using IXVEVO.Valvara.Features.Services.Profiles.Common;
+using IXVEVO.Omen.Core.Common.Storage;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.KeyboardRemapUtility.Structure.Macros;
+using IXVEVO.Omen.Features.Services.Profiles.Common;
 
-namespace IXVEVO.Valvara.KeyboardRemapUtility
+namespace IXVEVO.Omen.KeyboardRemapUtility
 {
     /// <summary>
     /// Loads predefined macros from embedded JSON, user macros from the cache folder, and
@@ -38,10 +38,10 @@ namespace IXVEVO.Valvara.KeyboardRemapUtility
         /// </summary>
         private Dictionary<MacroItemType, string> _predefinePathTable = new Dictionary<MacroItemType, string>
         {
-            { MacroItemType.SINGLE_KEY_REMAP, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.0_PreDefineSingleKey.json" },
-            { MacroItemType.SHORTCUT, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.1_PreDefineShortcut.json" },
-            { MacroItemType.KEY_COMBINATION, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.2_PreDefineMacros.json" },
-            { MacroItemType.MEDIA, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.3_PreDefineMedia.json" },
+            { MacroItemType.SINGLE_KEY_REMAP, "IXVEVO.Omen.KeyboardRemapUtility.JSON.0_PreDefineSingleKey.json" },
+            { MacroItemType.SHORTCUT, "IXVEVO.Omen.KeyboardRemapUtility.JSON.1_PreDefineShortcut.json" },
+            { MacroItemType.KEY_COMBINATION, "IXVEVO.Omen.KeyboardRemapUtility.JSON.2_PreDefineMacros.json" },
+            { MacroItemType.MEDIA, "IXVEVO.Omen.KeyboardRemapUtility.JSON.3_PreDefineMedia.json" },
         };
 
         /// <summary>
@@ -51,29 +51,29 @@ namespace IXVEVO.Valvara.KeyboardRemapUtility
         private Dictionary<int, string> _specialKeyTable = new Dictionary<int, string>
         {
             // using this table to make a "new" lang support faster
-            { 0, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.SpecialKey.0_US.json" },
-            { 1, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.SpecialKey.1_Thailand.json" },
-            { 2, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.SpecialKey.2_Spanish.json" },
-            { 3, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.SpecialKey.3_UK.json" },
-            { 4, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.SpecialKey.4_Romaian.json" },
-            { 5, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.SpecialKey.5_Bulgarian.json" },
-            { 6, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.SpecialKey.6_Czech_Slovkian.json" },
-            { 7, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.SpecialKey.7_Portuguese.json" },
-            { 8, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.SpecialKey.8_Nordic.json" },
-            { 9, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.SpecialKey.9_LatinAmerican.json" },
-            { 10, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.SpecialKey.10_Brazilian.json" },  
-            { 11, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.SpecialKey.11_Turkısh.json" },
-            { 12, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.SpecialKey.12_Greek.json" },
-            { 13, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.SpecialKey.13_Hebrew.json" },
-            { 14, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.SpecialKey.14_Italian.json" },
-            { 15, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.SpecialKey.15_Swiss.json" },
-            { 16, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.SpecialKey.16_German.json" },
-            { 17, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.SpecialKey.17_Hungarian.json" },
-            { 18, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.SpecialKey.18_Slovenian.json" },
-            { 19, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.SpecialKey.19_Belgian.json" },
-            { 20, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.SpecialKey.20_French.json" },
-            { 21, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.SpecialKey.21_RU.json" },
-            { 22, "IXVEVO.Valvara.KeyboardRemapUtility.JSON.SpecialKey.22_Arabic.json" },
+            { 0, "IXVEVO.Omen.KeyboardRemapUtility.JSON.SpecialKey.0_US.json" },
+            { 1, "IXVEVO.Omen.KeyboardRemapUtility.JSON.SpecialKey.1_Thailand.json" },
+            { 2, "IXVEVO.Omen.KeyboardRemapUtility.JSON.SpecialKey.2_Spanish.json" },
+            { 3, "IXVEVO.Omen.KeyboardRemapUtility.JSON.SpecialKey.3_UK.json" },
+            { 4, "IXVEVO.Omen.KeyboardRemapUtility.JSON.SpecialKey.4_Romaian.json" },
+            { 5, "IXVEVO.Omen.KeyboardRemapUtility.JSON.SpecialKey.5_Bulgarian.json" },
+            { 6, "IXVEVO.Omen.KeyboardRemapUtility.JSON.SpecialKey.6_Czech_Slovkian.json" },
+            { 7, "IXVEVO.Omen.KeyboardRemapUtility.JSON.SpecialKey.7_Portuguese.json" },
+            { 8, "IXVEVO.Omen.KeyboardRemapUtility.JSON.SpecialKey.8_Nordic.json" },
+            { 9, "IXVEVO.Omen.KeyboardRemapUtility.JSON.SpecialKey.9_LatinAmerican.json" },
+            { 10, "IXVEVO.Omen.KeyboardRemapUtility.JSON.SpecialKey.10_Brazilian.json" },  
+            { 11, "IXVEVO.Omen.KeyboardRemapUtility.JSON.SpecialKey.11_Turkısh.json" },
+            { 12, "IXVEVO.Omen.KeyboardRemapUtility.JSON.SpecialKey.12_Greek.json" },
+            { 13, "IXVEVO.Omen.KeyboardRemapUtility.JSON.SpecialKey.13_Hebrew.json" },
+            { 14, "IXVEVO.Omen.KeyboardRemapUtility.JSON.SpecialKey.14_Italian.json" },
+            { 15, "IXVEVO.Omen.KeyboardRemapUtility.JSON.SpecialKey.15_Swiss.json" },
+            { 16, "IXVEVO.Omen.KeyboardRemapUtility.JSON.SpecialKey.16_German.json" },
+            { 17, "IXVEVO.Omen.KeyboardRemapUtility.JSON.SpecialKey.17_Hungarian.json" },
+            { 18, "IXVEVO.Omen.KeyboardRemapUtility.JSON.SpecialKey.18_Slovenian.json" },
+            { 19, "IXVEVO.Omen.KeyboardRemapUtility.JSON.SpecialKey.19_Belgian.json" },
+            { 20, "IXVEVO.Omen.KeyboardRemapUtility.JSON.SpecialKey.20_French.json" },
+            { 21, "IXVEVO.Omen.KeyboardRemapUtility.JSON.SpecialKey.21_RU.json" },
+            { 22, "IXVEVO.Omen.KeyboardRemapUtility.JSON.SpecialKey.22_Arabic.json" },
             
         };
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Text.Json.Serialization;
 
-namespace IXVEVO.Valvara.KeyboardRemapUtility
+namespace IXVEVO.Omen.KeyboardRemapUtility
 {
     public class ShortcutsKeyDataModel
     {

@@ -1,12 +1,12 @@
-using IXVEVO.Valvara.AccessoryMonitorAudioModule.Views;
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Model.Device.Models;
+using IXVEVO.Omen.AccessoryMonitorAudioModule.Views;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Model.Device.Models;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
 
-namespace IXVEVO.Valvara.AccessoryMonitorAudioModule;
+namespace IXVEVO.Omen.AccessoryMonitorAudioModule;
 
 /// <summary>
 /// Prism module that adds one audio panel per attached monitor accessory to the feature region,

@@ -9,27 +9,27 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Diagnostics;
 using System.Timers;
-using IXVEVO.Valvara.Core.Common.Monitor;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Core.Model.Device.Models.AccessoryDisplay;
-using IXVEVO.Valvara.Core.Model.USB.WinUSBNet;
-using IXVEVO.Valvara.BridaRia.Enums;
-using IXVEVO.Valvara.BridaRia.Structs;
-using IXVEVO.Valvara.BridaRia.Utilities;
+using IXVEVO.Omen.Core.Common.Monitor;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay;
+using IXVEVO.Omen.Core.Model.USB.WinUSBNet;
+using IXVEVO.Omen.BridaRia.Enums;
+using IXVEVO.Omen.BridaRia.Structs;
+using IXVEVO.Omen.BridaRia.Utilities;
 using MadWizard.WinUSBNet;
 using Newtonsoft.Json;
 using WindowsDisplayAPI;
 using Display = WindowsDisplayAPI.Display;
 using System.Windows;
-using IXVEVO.Valvara.BridaRia.Communications;
+using IXVEVO.Omen.BridaRia.Communications;
 using System.Windows.Forms;
 using MadWizard.WinUSBNet.API;
 
-namespace IXVEVO.Valvara.BridaRia
+namespace IXVEVO.Omen.BridaRia
 {
     /// <summary>
     /// Runs on both PCs. The side whose connection info has IsHost set owns the USB port switching,

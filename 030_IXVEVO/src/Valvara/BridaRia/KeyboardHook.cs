@@ -1,12 +1,12 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.BridaRia.Structs;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.BridaRia.Structs;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 
-namespace IXVEVO.Valvara.BridaRia
+namespace IXVEVO.Omen.BridaRia
 {
     public class KeyboardHook : IDisposable
     {

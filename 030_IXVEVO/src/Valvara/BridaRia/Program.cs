@@ -1,9 +1,9 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Common.Utilities.AppInstallHelper;
-using IXVEVO.Valvara.Core.Logger;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Common.Utilities.AppInstallHelper;
+using IXVEVO.Omen.Core.Logger;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using MadWizard.WinUSBNet;
 using Microsoft.Win32;
 using System;
@@ -14,7 +14,7 @@ using System.Threading.Tasks;
 using System.Timers;
 using System.Windows.Forms;
 
-namespace IXVEVO.Valvara.BridaRia
+namespace IXVEVO.Omen.BridaRia
 {
     public class Program
     {
@@ -514,8 +514,8 @@ namespace IXVEVO.Valvara.BridaRia
         {
             // The session id is added to the pipe names so each logged-on user session gets its
             // own pipe pair.
-            _pipeClientUI = new PipeClientV3("IXVEVO.Valvara.Background.MegaDriveGearSwitchUi" + Process.GetCurrentProcess().SessionId.ToString());
-            _pipeServer = new PipeServerV3("IXVEVO.Valvara.Background.MegaDriveGearSwitchUsb" + Process.GetCurrentProcess().SessionId.ToString(), ReceiveMsg);
+            _pipeClientUI = new PipeClientV3("IXVEVO.Omen.Background.MegaDriveGearSwitchUi" + Process.GetCurrentProcess().SessionId.ToString());
+            _pipeServer = new PipeServerV3("IXVEVO.Omen.Background.MegaDriveGearSwitchUsb" + Process.GetCurrentProcess().SessionId.ToString(), ReceiveMsg);
             _pipeServer.StartServer();
         }
 

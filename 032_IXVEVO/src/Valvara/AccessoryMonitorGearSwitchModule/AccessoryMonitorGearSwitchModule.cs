@@ -1,10 +1,10 @@
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Data_Source;
-using IXVEVO.Valvara.Core.Model;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Core.Model.Device.Models.AccessoryEnums;
-using IXVEVO.Valvara.Core.UI.Common.Utils;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Data_Source;
+using IXVEVO.Omen.Core.Model;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
+using IXVEVO.Omen.Core.UI.Common.Utils;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
@@ -12,7 +12,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 
-namespace IXVEVO.Valvara.AccessoryMonitorGearSwitchModule
+namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule
 {
     /// <summary>
     /// Prism module that adds the gear switch panel to the feature region only when the matching

@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using IXVEVO.Valvara.Core.Analytics.Infrastructure;
-using IXVEVO.Valvara.Core.Logger;
-using IXVEVO.Valvara.TyphonLightingModule.Views;
+using IXVEVO.Omen.Core.Analytics.Infrastructure;
+using IXVEVO.Omen.Core.Logger;
+using IXVEVO.Omen.TyphonLightingModule.Views;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
 
-namespace IXVEVO.Valvara.TyphonLightingModule
+namespace IXVEVO.Omen.TyphonLightingModule
 {
     public partial class TyphonLightingModule : IModule
     {
@@ -22,7 +22,7 @@ namespace IXVEVO.Valvara.TyphonLightingModule
             var regionManager = containerProvider.Resolve<IRegionManager>();
             // The type is looked up by full name string, so renaming or moving the view makes this
             // return null.
-            var TyphonLightingControlv2 = Type.GetType("IXVEVO.Valvara.TyphonLightingModule.Views.TyphonLightingControlV2");
+            var TyphonLightingControlv2 = Type.GetType("IXVEVO.Omen.TyphonLightingModule.Views.TyphonLightingControlV2");
             regionManager.RegisterViewWithRegion("FeatureRegion", TyphonLightingControlv2);
             // Runs after the feature page registration, so any extra regions are registered after
             // it.
@@ -36,7 +36,7 @@ namespace IXVEVO.Valvara.TyphonLightingModule
             string ModuleName = this.GetType().Name;
             ModuleAnalyticsBase.AddToLoadedModules(ModuleName);
 
-            IXVEVO.Valvara.Core.Common.VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", "Module initialized: " + ModuleName);
+            IXVEVO.Omen.Core.Common.VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", "Module initialized: " + ModuleName);
         }
     }
 }

@@ -1,13 +1,13 @@
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.OverclockingModule.Models;
-using IXVEVO.Valvara.OverclockingModule.ViewModels;
-using IXVEVO.Valvara.OverclockingModule.Views;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.OverclockingModule.Models;
+using IXVEVO.Omen.OverclockingModule.ViewModels;
+using IXVEVO.Omen.OverclockingModule.Views;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
 
-namespace IXVEVO.Valvara.OverclockingModule
+namespace IXVEVO.Omen.OverclockingModule
 {
     public class OverclockingModule : IModule
     {
@@ -18,7 +18,7 @@ namespace IXVEVO.Valvara.OverclockingModule
             IAnalyticsService analyticsService = containerProvider.Resolve<IAnalyticsService>();
             // The name must match the shell's region name. The view is created when the region is
             // populated.
-            regionManager.RegisterViewWithRegion("FeatureRegion", typeof(IXVEVO.Valvara.OverclockingModule.Views.OverclockingControl));
+            regionManager.RegisterViewWithRegion("FeatureRegion", typeof(IXVEVO.Omen.OverclockingModule.Views.OverclockingControl));
 
             // The type name, "OverclockingModule", is used both for the analytics record and for
             // the logged event text.

@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Events;
 
-namespace IXVEVO.Valvara.NetworkBoosterModule
+namespace IXVEVO.Omen.NetworkBoosterModule
 {
     /// <summary>
     /// Each TPayload closes a separate event type, so publisher and subscriber must use the same

@@ -1,8 +1,8 @@
-using IXVEVO.Valvara.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Common.Utilities;
 using System;
 using System.Runtime.CompilerServices;
 
-namespace IXVEVO.Valvara.OverclockingAMDModule
+namespace IXVEVO.Omen.OverclockingAMDModule
 {
     /// <summary>
     /// Formats each log line as OCAMD::ClassName::Caller followed by the text, so one closed

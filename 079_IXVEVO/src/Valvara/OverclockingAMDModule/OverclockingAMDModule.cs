@@ -1,14 +1,14 @@
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.OverclockingAMDModule.Models;
-using IXVEVO.Valvara.OverclockingAMDModule.Views;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.OverclockingAMDModule.Models;
+using IXVEVO.Omen.OverclockingAMDModule.Views;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
 using System;
 using System.Windows;
 
-namespace IXVEVO.Valvara.OverclockingAMDModule
+namespace IXVEVO.Omen.OverclockingAMDModule
 {
     public class OverclockingAMDModule : IModule
     {
@@ -18,7 +18,7 @@ namespace IXVEVO.Valvara.OverclockingAMDModule
         /// </summary>
         public void OnInitialized(IContainerProvider containerProvider)
         {
-            var uri = new Uri("/IXVEVO.Valvara.OverclockingAMDModule;component/Styles/LocalStyles.xaml", UriKind.Relative);
+            var uri = new Uri("/IXVEVO.Omen.OverclockingAMDModule;component/Styles/LocalStyles.xaml", UriKind.Relative);
             ResourceDictionary resourcesLocal = new ResourceDictionary();
             resourcesLocal.Source = uri;
             Application.Current.Resources.MergedDictionaries.Add(resourcesLocal);

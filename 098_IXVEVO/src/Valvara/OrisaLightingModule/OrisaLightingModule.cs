@@ -1,12 +1,12 @@
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.UI.Common;
-using IXVEVO.Valvara.OrisaLightingModule.Models;
-using IXVEVO.Valvara.OrisaLightingModule.Views;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.OrisaLightingModule.Models;
+using IXVEVO.Omen.OrisaLightingModule.Views;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
 
-namespace IXVEVO.Valvara.OrisaLightingModule
+namespace IXVEVO.Omen.OrisaLightingModule
 {
     /// <summary>
     /// Prism module: registers the lighting model and places the zone preview views and the main

@@ -1,11 +1,11 @@
 using Prism.Ioc;
 using Prism.Modularity;
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.JawaDisplayModule.Models;
-using IXVEVO.Valvara.JawaDisplayModule.Views;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.JawaDisplayModule.Models;
+using IXVEVO.Omen.JawaDisplayModule.Views;
 
-namespace IXVEVO.Valvara.JawaDisplayModule
+namespace IXVEVO.Omen.JawaDisplayModule
 {
     /// <summary>
     /// Prism module that adds the display view to the shared feature region and records its load

@@ -1,12 +1,12 @@
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.PerseusLightingModule.Models;
-using IXVEVO.Valvara.PerseusLightingModule.Views;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.PerseusLightingModule.Models;
+using IXVEVO.Omen.PerseusLightingModule.Views;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
 
-namespace IXVEVO.Valvara.PerseusLightingModule
+namespace IXVEVO.Omen.PerseusLightingModule
 {
     public class PerseusLightingModule : IModule
     {

@@ -1,11 +1,11 @@
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Model.Device.Models;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
 
-namespace IXVEVO.Valvara.AccessoryMouseLightingModuleV3
+namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3
 {
     /// <summary>
     /// Prism module that adds a lighting page to "FeatureRegion" for each supported mouse attached

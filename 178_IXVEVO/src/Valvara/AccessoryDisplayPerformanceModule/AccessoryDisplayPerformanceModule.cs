@@ -1,13 +1,13 @@
-using IXVEVO.Valvara.AccessoryDisplayPerformanceModule.Models;
-using IXVEVO.Valvara.AccessoryDisplayPerformanceModule.Views;
+using IXVEVO.Omen.AccessoryDisplayPerformanceModule.Models;
+using IXVEVO.Omen.AccessoryDisplayPerformanceModule.Views;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
-using IXVEVO.Valvara.Core.Analytics;
+using IXVEVO.Omen.Core.Analytics;
 using System;
-using IXVEVO.Valvara.Core.Common;
+using IXVEVO.Omen.Core.Common;
 
-namespace IXVEVO.Valvara.AccessoryDisplayPerformanceModule
+namespace IXVEVO.Omen.AccessoryDisplayPerformanceModule
 {
     public class AccessoryDisplayPerformanceModule : IModule
     {

@@ -1,14 +1,14 @@
-using IXVEVO.Valvara.ArticunoLightingModule.Models;
-using IXVEVO.Valvara.ArticunoLightingModule.ViewModels;
-using IXVEVO.Valvara.MemoryLightingModule.Models;
-using IXVEVO.Valvara.OrisaLightingModule;
-using IXVEVO.Valvara.Core.UI.Common;
+using IXVEVO.Omen.ArticunoLightingModule.Models;
+using IXVEVO.Omen.ArticunoLightingModule.ViewModels;
+using IXVEVO.Omen.MemoryLightingModule.Models;
+using IXVEVO.Omen.OrisaLightingModule;
+using IXVEVO.Omen.Core.UI.Common;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
-using IXVEVO.Valvara.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.Model.Device.Models;
 
-namespace IXVEVO.Valvara.ArticunoLightingModule
+namespace IXVEVO.Omen.ArticunoLightingModule
 {
     /// <summary>
     /// Prism module that picks lighting pages for the connected device and registers the lighting

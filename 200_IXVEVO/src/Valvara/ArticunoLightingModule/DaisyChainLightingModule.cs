@@ -1,13 +1,13 @@
-using IXVEVO.Valvara.ArticunoLightingModule.Models;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.UI.Common;
+using IXVEVO.Omen.ArticunoLightingModule.Models;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.UI.Common;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
 using System;
 using System.Linq;
 
-namespace IXVEVO.Valvara.ArticunoLightingModule
+namespace IXVEVO.Omen.ArticunoLightingModule
 {
     /// <summary>
     /// Module for daisy-chained lights. It reuses the Snowball preset and colour picker views, but

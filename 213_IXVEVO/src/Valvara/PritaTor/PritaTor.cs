@@ -1,10 +1,10 @@
-using IXVEVO.Valvara.PritaTor.Views;
+using IXVEVO.Omen.PritaTor.Views;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
 
 
-namespace IXVEVO.Valvara.PritaTor;
+namespace IXVEVO.Omen.PritaTor;
 
 /// <summary>
 /// Prism module that adds the camera, audio and driver-check views to the shared "FeatureRegion"

@@ -1,14 +1,14 @@
-using IXVEVO.Valvara.AccessoryHeadsetAudioLabModule.Interfaces;
-using IXVEVO.Valvara.AccessoryHeadsetAudioLabModule.Models;
-using IXVEVO.Valvara.AccessoryHeadsetAudioLabModule.ViewModels;
-using IXVEVO.Valvara.Core.Analytics.Infrastructure;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Model.Device.Models;
+using IXVEVO.Omen.AccessoryHeadsetAudioLabModule.Interfaces;
+using IXVEVO.Omen.AccessoryHeadsetAudioLabModule.Models;
+using IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels;
+using IXVEVO.Omen.Core.Analytics.Infrastructure;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Model.Device.Models;
 using Prism.Ioc;
 using Prism.Modularity;
 using System.Linq;
 
-namespace IXVEVO.Valvara.AccessoryHeadsetAudioLabModule
+namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule
 {
     /// <summary>
     /// Prism module that adds one audio-tuning page per connected accessory type to "FeatureRegion"

@@ -1,19 +1,19 @@
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Expansion;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Logger;
-using IXVEVO.Valvara.DraxSettingModule.Models;
-using IXVEVO.Valvara.DraxSettingModule.Properties;
-using IXVEVO.Valvara.DraxSettingModule.Services;
-using IXVEVO.Valvara.DraxSettingModule.ViewModels;
-using IXVEVO.Valvara.DraxSettingModule.Views;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Expansion;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Logger;
+using IXVEVO.Omen.DraxSettingModule.Models;
+using IXVEVO.Omen.DraxSettingModule.Properties;
+using IXVEVO.Omen.DraxSettingModule.Services;
+using IXVEVO.Omen.DraxSettingModule.ViewModels;
+using IXVEVO.Omen.DraxSettingModule.Views;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
 using System.Windows.Resources;
 
-namespace IXVEVO.Valvara.DraxSettingModule
+namespace IXVEVO.Omen.DraxSettingModule
 {
     /// <summary>
     /// Prism module for the settings page, which puts one shared view into both shell areas and the

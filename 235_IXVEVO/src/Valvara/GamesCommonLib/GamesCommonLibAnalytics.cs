@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.GamesCommonLib;
+namespace IXVEVO.Omen.GamesCommonLib;
 
 using System.Threading.Tasks;
 using Core.Analytics.Infrastructure;

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.GamesCommonLib;
+namespace IXVEVO.Omen.GamesCommonLib;
 public static class GamesCommonLibStatics
 {
     /// <summary>

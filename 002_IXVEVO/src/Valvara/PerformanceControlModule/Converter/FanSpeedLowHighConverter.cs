@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-namespace IXVEVO.Valvara.PerformanceControlModule.Converter
+namespace IXVEVO.Omen.PerformanceControlModule.Converter
 {
 	/// <summary>
 	/// Binds a radio button to a fan speed: checked when the value's text equals the converter

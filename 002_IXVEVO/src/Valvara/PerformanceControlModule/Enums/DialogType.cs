@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.PerformanceControlModule.Enums
+namespace IXVEVO.Omen.PerformanceControlModule.Enums
 {
 	/// <summary>
 	/// Kind of dialog to show; None means no dialog type is set.

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.PerformanceControlModule.Enums
+namespace IXVEVO.Omen.PerformanceControlModule.Enums
 {
 	/// <summary>
 	/// Which hardware source drives thermal control: the system or the lighting board.

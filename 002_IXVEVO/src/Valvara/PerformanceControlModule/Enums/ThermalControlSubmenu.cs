@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.PerformanceControlModule.Enums
+namespace IXVEVO.Omen.PerformanceControlModule.Enums
 {
 	/// <summary>
 	/// Submenu selected within the thermal control screen: thermal settings or power settings.

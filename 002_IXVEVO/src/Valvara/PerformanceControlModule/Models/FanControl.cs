@@ -1,19 +1,19 @@
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.Common.PowerControl;
-using IXVEVO.Valvara.Core.Common.PowerControl.Base;
-using IXVEVO.Valvara.Core.Common.PowerControl.Enum;
-using IXVEVO.Valvara.Core.Common.PowerControl.Struct;
-using IXVEVO.Valvara.Core.Common.Storage;
-using IXVEVO.Valvara.Core.Common.Tools;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.FanControl.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Structs;
-using IXVEVO.Valvara.Core.Model.Device.Enums;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Features.Services.Profiles.Common;
-using IXVEVO.Valvara.Features.Services.Profiles.Common.Storage;
-using IXVEVO.Valvara.PerformanceControl.Common;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Common.PowerControl;
+using IXVEVO.Omen.Core.Common.PowerControl.Base;
+using IXVEVO.Omen.Core.Common.PowerControl.Enum;
+using IXVEVO.Omen.Core.Common.PowerControl.Struct;
+using IXVEVO.Omen.Core.Common.Storage;
+using IXVEVO.Omen.Core.Common.Tools;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.FanControl.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Structs;
+using IXVEVO.Omen.Core.Model.Device.Enums;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Features.Services.Profiles.Common;
+using IXVEVO.Omen.Features.Services.Profiles.Common.Storage;
+using IXVEVO.Omen.PerformanceControl.Common;
 using Newtonsoft.Json;
 using Prism.Events;
 using System;
@@ -24,7 +24,7 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.PerformanceControlModule.Models
+namespace IXVEVO.Omen.PerformanceControlModule.Models
 {
     /// <summary>
     /// Loads settings from the shared "PerformanceControl" profile storage, publishes them to the

@@ -1,6 +1,6 @@
 using Prism.Commands;
 using System.Windows.Media;
-namespace IXVEVO.Valvara.PerformanceControlModule.Models
+namespace IXVEVO.Omen.PerformanceControlModule.Models
 {
 	/// <summary>
 	/// Slider menu entry that reports its value through SliderValueChangedCallback only when no

@@ -1,12 +1,12 @@
-using IXVEVO.Valvara.Core.Common.PowerControl;
-using IXVEVO.Valvara.Core.Common.PowerControl.Base;
-using IXVEVO.Valvara.Core.Common.PowerControl.Enum;
-using IXVEVO.Valvara.Core.Common.Tools;
-using IXVEVO.Valvara.Core.UI.Common.Extensions;
+using IXVEVO.Omen.Core.Common.PowerControl;
+using IXVEVO.Omen.Core.Common.PowerControl.Base;
+using IXVEVO.Omen.Core.Common.PowerControl.Enum;
+using IXVEVO.Omen.Core.Common.Tools;
+using IXVEVO.Omen.Core.UI.Common.Extensions;
 using Prism.Mvvm;
 using System.Windows;
 
-namespace IXVEVO.Valvara.PerformanceControlModule.Models
+namespace IXVEVO.Omen.PerformanceControlModule.Models
 {
     public class PinHeader : BindableBase
     {

@@ -1,5 +1,5 @@
 using Prism.Commands;
-namespace IXVEVO.Valvara.PerformanceControlModule.Models
+namespace IXVEVO.Omen.PerformanceControlModule.Models
 {
 	/// <summary>
 	/// Power setting slider with min and max labels and a unit name; like the load-line slider, it

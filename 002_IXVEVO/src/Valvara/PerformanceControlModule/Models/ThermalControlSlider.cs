@@ -1,5 +1,5 @@
-using IXVEVO.Valvara.Core.Common.PowerControl.Enum;
-using IXVEVO.Valvara.PerformanceControlModule.Properties;
+using IXVEVO.Omen.Core.Common.PowerControl.Enum;
+using IXVEVO.Omen.PerformanceControlModule.Properties;
 using Prism.Commands;
 using Prism.Mvvm;
 using System.Collections.ObjectModel;
@@ -7,7 +7,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 
-namespace IXVEVO.Valvara.PerformanceControlModule.Models
+namespace IXVEVO.Omen.PerformanceControlModule.Models
 {
 	/// <summary>
 	/// Bindable model for one fan entry in thermal control, holding its readings as display

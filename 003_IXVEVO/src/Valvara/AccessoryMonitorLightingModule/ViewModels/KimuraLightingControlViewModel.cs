@@ -4,16 +4,16 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
-using IXVEVO.Valvara.AccessoryMonitorLightingModule.Models;
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Core.Model.Device.Models.AccessoryDisplay;
-using IXVEVO.Valvara.Core.UI.Common.Models;
+using IXVEVO.Omen.AccessoryMonitorLightingModule.Models;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay;
+using IXVEVO.Omen.Core.UI.Common.Models;
 using Prism.Regions;
-using ResourcesAccessoryCommon = IXVEVO.Valvara.AccessoryMonitorLightingModule.Properties.Resources;
+using ResourcesAccessoryCommon = IXVEVO.Omen.AccessoryMonitorLightingModule.Properties.Resources;
 
-namespace IXVEVO.Valvara.AccessoryMonitorLightingModule.ViewModels
+namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
 {
     /// <summary>
     /// View model for the Kimura monitor lighting page, offering static, animation and off modes

@@ -1,7 +1,7 @@
 using Prism.Mvvm;
 using Prism.Regions;
 
-namespace IXVEVO.Valvara.AccessoryMonitorLightingModule.ViewModels
+namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
 {
     /// <summary>
     /// Off mode has nothing to configure; this page only gives the region a navigation target.

@@ -3,7 +3,7 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using WindowsInput.Native;
 
-namespace IXVEVO.Valvara.KeyboardRemapUtility.Structure
+namespace IXVEVO.Omen.KeyboardRemapUtility.Structure
 {
     public class MacroAction
     {

@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.AccessoryMonitorAudioModule.Views;
+namespace IXVEVO.Omen.AccessoryMonitorAudioModule.Views;
 
 /// <summary>
 /// This for Crash UI.

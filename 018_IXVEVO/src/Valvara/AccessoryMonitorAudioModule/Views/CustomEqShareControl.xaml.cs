@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.AccessoryMonitorAudioModule.Views;
+namespace IXVEVO.Omen.AccessoryMonitorAudioModule.Views;
 
 /// <summary>
 /// CustomEqShareControl.xaml 的交互逻辑

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.BridaRia.Enums
+namespace IXVEVO.Omen.BridaRia.Enums
 {
     /// <summary>
     /// Each member's implicit byte value comes from its position, from 0 upward. Inserting or

@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
-using IXVEVO.Valvara.BridaRia.Enums;
+using IXVEVO.Omen.BridaRia.Enums;
 
-namespace IXVEVO.Valvara.BridaRia.Structs
+namespace IXVEVO.Omen.BridaRia.Structs
 {
     public struct KBDLLHOOKSTRUCT
     {

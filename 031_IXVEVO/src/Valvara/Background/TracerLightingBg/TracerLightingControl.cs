@@ -1,10 +1,10 @@
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.LightStudio;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.Converter;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.LightStudio;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Converter;
 using Ixvevo.Bridge.Client.SDKs.HIDSDK;
 using Microsoft.Win32;
 using Newtonsoft.Json;
@@ -15,7 +15,7 @@ using System.Threading.Tasks;
 using System.Windows.Media;
 using TyphonChasisLightingSDK;
 
-namespace IXVEVO.Valvara.Background.TracerLightingBg
+namespace IXVEVO.Omen.Background.TracerLightingBg
 {
     public class TracerLightingControl
     {

@@ -1,10 +1,10 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using IXVEVO.Valvara.AccessoryMonitorGearSwitchModule.Properties;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Properties;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 
-namespace IXVEVO.Valvara.AccessoryMonitorGearSwitchModule.Converter
+namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Converter
 {
     /// <summary>
     /// One-way converter that turns an InputSourceTypes value into its display name.

@@ -1,17 +1,17 @@
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using Newtonsoft.Json;
 using System.Threading.Tasks;
-using IXVEVO.Valvara.Core.Model.Device.Models.AccessoryDisplay;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using System.Threading;
-using IXVEVO.Valvara.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Models;
 using System.Diagnostics;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.Monitor;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Monitor;
 
-namespace IXVEVO.Valvara.AccessoryMonitorGearSwitchModule.Models
+namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
 {
     /// <summary>
     /// Talks to a background service over two named pipes, one to send and one to receive. Monitor
@@ -74,9 +74,9 @@ namespace IXVEVO.Valvara.AccessoryMonitorGearSwitchModule.Models
         {
             // The session id is appended to both pipe names, so each Windows session has its own
             // pair of pipes. The send pipe ends in "Usb" and the receive pipe ends in "Ui".
-            _pipeClient = new PipeClientV3("IXVEVO.Valvara.Background.MegaDriveGearSwitchUsb" + Process.GetCurrentProcess().SessionId, null, false);
+            _pipeClient = new PipeClientV3("IXVEVO.Omen.Background.MegaDriveGearSwitchUsb" + Process.GetCurrentProcess().SessionId, null, false);
             // Incoming messages arrive through ReceiveMsg.
-            _pipeServer = new PipeServerV3("IXVEVO.Valvara.Background.MegaDriveGearSwitchUi" + Process.GetCurrentProcess().SessionId, ReceiveMsg, false, null, 3);
+            _pipeServer = new PipeServerV3("IXVEVO.Omen.Background.MegaDriveGearSwitchUi" + Process.GetCurrentProcess().SessionId, ReceiveMsg, false, null, 3);
             _pipeServer.StartServer();
         }
 

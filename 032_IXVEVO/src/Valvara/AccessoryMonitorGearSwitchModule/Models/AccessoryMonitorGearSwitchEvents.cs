@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Events;
 
-namespace IXVEVO.Valvara.AccessoryMonitorGearSwitchModule.Models
+namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
 {
     /// <summary>
     /// A pub-sub channel that carries pipe messages from the model to view models.

@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace IXVEVO.Valvara.AccessoryMonitorGearSwitchModule.Models
+namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
 {
     public static class CustomProperties
     {

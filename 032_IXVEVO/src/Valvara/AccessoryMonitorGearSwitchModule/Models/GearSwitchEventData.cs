@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 
-namespace IXVEVO.Valvara.AccessoryMonitorGearSwitchModule.Models
+namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
 {
     /// <summary>
     /// JsonString holds the raw pipe parameter. It is empty when the message had none.

@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Models;
 
-namespace IXVEVO.Valvara.AccessoryMonitorGearSwitchModule.Models
+namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
 {
     /// <summary>
     /// Adds a gear-switch data query to the base accessory monitor model.

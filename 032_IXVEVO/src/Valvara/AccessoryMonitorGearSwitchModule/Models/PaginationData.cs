@@ -1,7 +1,7 @@
 using System.Windows;
 using Prism.Mvvm;
 
-namespace IXVEVO.Valvara.AccessoryMonitorGearSwitchModule.Models
+namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
 {
     /// <summary>
     /// One onboarding page plus the state of its pagination marker.

@@ -1,9 +1,9 @@
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.WinUSBNet.Enums;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.WinUSBNet.Enums;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Prism.Commands;
 using Prism.Mvvm;
 
-namespace IXVEVO.Valvara.AccessoryMonitorGearSwitchModule.Models
+namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
 {
     /// <summary>
     /// Bindable state for one port and the device connected to it, including its warning, lock and

@@ -1,6 +1,6 @@
 using Prism.Mvvm;
 
-namespace IXVEVO.Valvara.AccessoryMonitorGearSwitchModule.Models
+namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
 {
     /// <summary>
     /// Groups one screen's input with the display names and icon derived from it.

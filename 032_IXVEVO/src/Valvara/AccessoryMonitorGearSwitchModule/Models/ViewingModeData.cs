@@ -1,9 +1,9 @@
 using System.Windows;
 using Prism.Commands;
 using Prism.Mvvm;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 
-namespace IXVEVO.Valvara.AccessoryMonitorGearSwitchModule.Models
+namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
 {
     /// <summary>
     /// One selectable viewing mode. Mode and both margins are plain properties that raise no change

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.AccessoryMonitorGearSwitchModule.Properties {
+namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Properties {
     
     
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]

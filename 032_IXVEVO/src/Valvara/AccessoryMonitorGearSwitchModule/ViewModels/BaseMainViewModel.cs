@@ -1,13 +1,13 @@
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.MessageHook.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Core.Model.Device.Models.AccessoryDisplay;
-using IXVEVO.Valvara.Core.UI.Common.Consts.AccessoryGA;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.MessageHook.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay;
+using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Prism.Events;
 using Prism.Regions;
 using System;
@@ -15,7 +15,7 @@ using System;
 using System.Threading.Tasks;
 using System.Windows;
 
-namespace IXVEVO.Valvara.AccessoryMonitorGearSwitchModule.ViewModels
+namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
 {
     /// <summary>
     /// The view model base class to define all the common interaction methods between the Slider Style App and the backend system.

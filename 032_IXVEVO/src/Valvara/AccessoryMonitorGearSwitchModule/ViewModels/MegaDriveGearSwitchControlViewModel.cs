@@ -1,13 +1,13 @@
-using IXVEVO.Valvara.AccessoryMonitorGearSwitchModule.Models;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using Newtonsoft.Json;
 using Prism.Events;
 using System;
 using System.Threading.Tasks;
 using System.Windows;
 
-namespace IXVEVO.Valvara.AccessoryMonitorGearSwitchModule.ViewModels;
+namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels;
 
 public partial class MegaDriveGearSwitchControlViewModel : BaseMainViewModel
 {

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.AccessoryMonitorGearSwitchModule.Views
+namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Views
 {
     /// <summary>
     /// ShareControl.xaml 的解析逻辑

@@ -9,7 +9,7 @@ using Moserware.Algebra;
 using Moserware.Numerics;
 using Moserware.Security.Cryptography;
 
-namespace IXVEVO.Valvara.SharedSettings.Accessibility
+namespace IXVEVO.Omen.SharedSettings.Accessibility
 {
     /// <summary>
     /// Helpers for SecureString and for rebuilding a secret from split shares.

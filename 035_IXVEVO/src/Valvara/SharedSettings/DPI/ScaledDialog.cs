@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Prism.Services.Dialogs;
 
-namespace IXVEVO.Valvara.SharedSettings.DPI
+namespace IXVEVO.Omen.SharedSettings.DPI
 {
     /// <summary>
     /// A UserControl hosted in a Prism DialogWindow that copies the main window's scale onto its

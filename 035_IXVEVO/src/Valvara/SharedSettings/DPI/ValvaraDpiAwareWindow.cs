@@ -5,7 +5,7 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using Microsoft.Win32;
 
-namespace IXVEVO.Valvara.SharedSettings.DPI
+namespace IXVEVO.Omen.SharedSettings.DPI
 {
     /// <summary>
     /// This class should be used for any window that needs to auto-scale to the current main display resolution. Currently based on a reference width 

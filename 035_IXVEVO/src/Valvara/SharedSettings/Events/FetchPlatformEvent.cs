@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Prism.Events;
 
-namespace IXVEVO.Valvara.SharedSettings.Events
+namespace IXVEVO.Omen.SharedSettings.Events
 {
     public class FetchPlatformEvent : PubSubEvent
     {

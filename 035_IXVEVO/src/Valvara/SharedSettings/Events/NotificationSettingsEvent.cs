@@ -1,8 +1,8 @@
 using System.Collections.ObjectModel;
-using IXVEVO.Valvara.SharedSettings.Models;
+using IXVEVO.Omen.SharedSettings.Models;
 using Prism.Events;
 
-namespace IXVEVO.Valvara.SharedSettings.Events
+namespace IXVEVO.Omen.SharedSettings.Events
 {
     public class NotificationSettingsEvent : PubSubEvent<ObservableCollection<NotificationSettings>>
     {

@@ -1,7 +1,7 @@
-using IXVEVO.Valvara.SharedSettings.Models;
+using IXVEVO.Omen.SharedSettings.Models;
 using Prism.Events;
 
-namespace IXVEVO.Valvara.SharedSettings.Events
+namespace IXVEVO.Omen.SharedSettings.Events
 {
     public class PlatformLinkingResyncCompleteGAEvent : PubSubEvent<PlatformSuccessEventPayload>
     {

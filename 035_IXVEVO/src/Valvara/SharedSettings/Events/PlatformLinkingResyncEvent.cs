@@ -1,6 +1,6 @@
 using Prism.Events;
 
-namespace IXVEVO.Valvara.SharedSettings.Events
+namespace IXVEVO.Omen.SharedSettings.Events
 {
     public class PlatformLinkingResyncEvent : PubSubEvent<string>
     {

@@ -1,6 +1,6 @@
 using System;
 
-namespace IXVEVO.Valvara.SharedSettings.Events
+namespace IXVEVO.Omen.SharedSettings.Events
 {
     /// <summary>
     /// Previous and newly selected page names for a tab change.

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.SharedSettings.Models
+namespace IXVEVO.Omen.SharedSettings.Models
 {
     /// <summary>
     /// The category names as plain strings, for use wherever a category is compared by string.

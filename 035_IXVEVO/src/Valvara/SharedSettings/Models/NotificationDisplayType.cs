@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.SharedSettings.Models
+namespace IXVEVO.Omen.SharedSettings.Models
 {
     /// <summary>
     /// A display choice for an alert style.

@@ -1,8 +1,8 @@
 using System;
-using IXVEVO.Valvara.SharedSettings.Prism;
+using IXVEVO.Omen.SharedSettings.Prism;
 using Newtonsoft.Json;
 
-namespace IXVEVO.Valvara.SharedSettings.Models
+namespace IXVEVO.Omen.SharedSettings.Models
 {
     /// <summary>
     /// Preference for one notification category. The JSON names differ from the C# names.

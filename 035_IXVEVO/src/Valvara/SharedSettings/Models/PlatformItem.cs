@@ -1,12 +1,12 @@
 using System;
 using System.Windows;
 using System.Windows.Media;
-using IXVEVO.Valvara.SharedSettings.Enums;
-using IXVEVO.Valvara.SharedSettings.Models;
-using IXVEVO.Valvara.SharedSettings.Prism;
-using Resources = IXVEVO.Valvara.SharedSettings.Properties.Resources;
+using IXVEVO.Omen.SharedSettings.Enums;
+using IXVEVO.Omen.SharedSettings.Models;
+using IXVEVO.Omen.SharedSettings.Prism;
+using Resources = IXVEVO.Omen.SharedSettings.Properties.Resources;
 
-namespace IXVEVO.Valvara.SharedSettings.Models
+namespace IXVEVO.Omen.SharedSettings.Models
 {
     /// <summary>
     /// Bindable state for one linked platform row. Every status and error part starts collapsed.

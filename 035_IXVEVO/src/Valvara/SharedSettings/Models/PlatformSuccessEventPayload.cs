@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.SharedSettings.Models
+namespace IXVEVO.Omen.SharedSettings.Models
 {
     /// <summary>
     /// Immutable result of a resync for one platform.

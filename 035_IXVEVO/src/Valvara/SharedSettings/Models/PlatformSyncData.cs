@@ -1,8 +1,8 @@
 using System;
-using IXVEVO.Valvara.SharedSettings.Enums;
+using IXVEVO.Omen.SharedSettings.Enums;
 using Newtonsoft.Json;
 
-namespace IXVEVO.Valvara.SharedSettings.Models
+namespace IXVEVO.Omen.SharedSettings.Models
 {
     /// <summary>
     /// Sync record for one linked platform, stored as JSON.

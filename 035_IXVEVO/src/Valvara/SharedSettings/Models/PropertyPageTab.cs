@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.SharedSettings.Prism;
+using IXVEVO.Omen.SharedSettings.Prism;
 
-namespace IXVEVO.Valvara.SharedSettings.Models
+namespace IXVEVO.Omen.SharedSettings.Models
 {
     /// <summary>
     /// One settings tab. Its name is fixed when it is built; only the active flag raises a change.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using IXVEVO.Valvara.SharedSettings.Properties;
+using IXVEVO.Omen.SharedSettings.Properties;
 
-namespace IXVEVO.Valvara.SharedSettings.Models
+namespace IXVEVO.Omen.SharedSettings.Models
 {
     /// <summary>
     /// The settings tabs in display order. Each instance builds new tabs, with titles read from

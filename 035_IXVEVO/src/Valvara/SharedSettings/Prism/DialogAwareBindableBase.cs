@@ -1,7 +1,7 @@
 using System;
 using Prism.Services.Dialogs;
 
-namespace IXVEVO.Valvara.SharedSettings.Prism
+namespace IXVEVO.Omen.SharedSettings.Prism
 {
     /// <summary>
     /// Base for Prism dialog view models. By default the title is empty, the dialog can always

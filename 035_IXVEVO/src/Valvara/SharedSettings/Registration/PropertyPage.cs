@@ -1,7 +1,7 @@
 using System.Windows;
-using IXVEVO.Valvara.SharedSettings.Prism;
+using IXVEVO.Omen.SharedSettings.Prism;
 
-namespace IXVEVO.Valvara.SharedSettings.Registration
+namespace IXVEVO.Omen.SharedSettings.Registration
 {
     /// <summary>
     /// A registered settings page. Name and content cannot change after construction; only IsActive

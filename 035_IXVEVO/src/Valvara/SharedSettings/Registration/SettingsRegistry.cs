@@ -1,6 +1,6 @@
 using Prism.Events;
 
-namespace IXVEVO.Valvara.SharedSettings.Registration
+namespace IXVEVO.Omen.SharedSettings.Registration
 {
     using System.Collections.Generic;
 

@@ -1,16 +1,16 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Model.DataStructure;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
-using IXVEVO.Valvara.Core.UI.Common;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Features.Services.Profiles.Common.Storage.Monitor;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Model.DataStructure;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Features.Services.Profiles.Common.Storage.Monitor;
 using System;
 using System.Threading.Tasks;
-using HPCommon = IXVEVO.Valvara.Core.Common;
+using HPCommon = IXVEVO.Omen.Core.Common;
 
-namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.Models
+namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
 {
     /// <summary>
     /// Base settings model for the monitor's control channel. Subclasses switch features on or off

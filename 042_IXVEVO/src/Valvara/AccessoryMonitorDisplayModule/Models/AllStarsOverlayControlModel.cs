@@ -1,7 +1,7 @@
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 
-namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.Models
+namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
 {
     public class AllStarsOverlayControlModel : AccessoryMonitorOverlayControlModel
     {

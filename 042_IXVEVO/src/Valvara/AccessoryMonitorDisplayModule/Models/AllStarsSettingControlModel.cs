@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 
-namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.Models {
+namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models {
     public class AllStarsSettingControlModel : AccessoryMonitorSettingControlModel {
         /// <summary>
         /// This product has no shadow boosting or edge enhancement, reads adaptive sync from bit 0,

@@ -1,12 +1,12 @@
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
-using IXVEVO.Valvara.Features.Services.Profiles.Common.Storage.Monitor;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Features.Services.Profiles.Common.Storage.Monitor;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Media;
 
-namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.Models
+namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
 {
     public class CirrusDisplayControlModel : EwokDisplayControlModel
     {

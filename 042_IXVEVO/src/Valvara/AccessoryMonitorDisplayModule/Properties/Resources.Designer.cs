@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.Properties
+namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Properties
 {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
@@ -27,7 +27,7 @@ namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.Properties
         public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("IXVEVO.Valvara.AccessoryMonitorDisplayModule.Properties.Resources", typeof(Resources).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("IXVEVO.Omen.AccessoryMonitorDisplayModule.Properties.Resources", typeof(Resources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

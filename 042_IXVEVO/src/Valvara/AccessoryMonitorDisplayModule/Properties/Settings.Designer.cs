@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.Properties {
+namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Properties {
     
     
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]

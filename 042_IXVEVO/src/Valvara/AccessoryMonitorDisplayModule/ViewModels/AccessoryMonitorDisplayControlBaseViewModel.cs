@@ -1,22 +1,22 @@
-using IXVEVO.Valvara.AccessoryMonitorDisplayModule.Models;
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Analytics.Infrastructure;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.MessageHook.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Core.Model.Device.Models.AccessoryDisplay;
-using IXVEVO.Valvara.Core.UI.Common.Consts.AccessoryGA;
-using IXVEVO.Valvara.Core.UI.Common.Converter;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.Models.AccessoryDisplay;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
-using IXVEVO.Valvara.Features.Services.Profiles.Common.Storage.Monitor;
+using IXVEVO.Omen.AccessoryMonitorDisplayModule.Models;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Analytics.Infrastructure;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.MessageHook.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay;
+using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
+using IXVEVO.Omen.Core.UI.Common.Converter;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Models.AccessoryDisplay;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.Features.Services.Profiles.Common.Storage.Monitor;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;
@@ -29,7 +29,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
 
-namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.ViewModels
+namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
 {
     /// <summary>
     /// View model base for Display control.
@@ -37,7 +37,7 @@ namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.ViewModels
     public class AccessoryMonitorDisplayControlBaseViewModel : AccessoryMonitorBaseViewModel, INavigationAware
     {
         // UI Binding
-        public string BackgroundImage => "/IXVEVO.Valvara.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png";
+        public string BackgroundImage => "/IXVEVO.Omen.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png";
 
         private IMenuItem _moduleHeader;
         public IMenuItem ModuleHeader
@@ -373,7 +373,7 @@ namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.ViewModels
                         MenuCommand = CrosshairStyleClickCommand,
                         MenuData = CrosshairStyle.Crosshair_Circle.ToString(),
                         MenuStyle = AccessoryMonitorDisplayHelper.ResourceDictionary["StyleSelectionCheckBoxStyle"] as Style,
-                        MenuImage = @"pack://application:,,,/IXVEVO.Valvara.AccessoryMonitorDisplayModule;component/Assets/icon_crosshair-1.png",
+                        MenuImage = @"pack://application:,,,/IXVEVO.Omen.AccessoryMonitorDisplayModule;component/Assets/icon_crosshair-1.png",
                         MenuChecked = true
                     },
                     new MenuItem()
@@ -381,7 +381,7 @@ namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.ViewModels
                         MenuCommand = CrosshairStyleClickCommand,
                         MenuData = CrosshairStyle.Crosshair_Cross.ToString(),
                         MenuStyle = AccessoryMonitorDisplayHelper.ResourceDictionary["StyleSelectionCheckBoxStyle"] as Style,
-                        MenuImage = @"pack://application:,,,/IXVEVO.Valvara.AccessoryMonitorDisplayModule;component/Assets/icon_crosshair-2.png",
+                        MenuImage = @"pack://application:,,,/IXVEVO.Omen.AccessoryMonitorDisplayModule;component/Assets/icon_crosshair-2.png",
                         MenuChecked = true
                     },
                     new MenuItem()
@@ -389,7 +389,7 @@ namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.ViewModels
                         MenuCommand = CrosshairStyleClickCommand,
                         MenuData = CrosshairStyle.Crosshair_Dot.ToString(),
                         MenuStyle = AccessoryMonitorDisplayHelper.ResourceDictionary["StyleSelectionCheckBoxStyle"] as Style,
-                        MenuImage = @"pack://application:,,,/IXVEVO.Valvara.AccessoryMonitorDisplayModule;component/Assets/icon_crosshair-3.png",
+                        MenuImage = @"pack://application:,,,/IXVEVO.Omen.AccessoryMonitorDisplayModule;component/Assets/icon_crosshair-3.png",
                         MenuChecked = true
                     },
                     new MenuItem()
@@ -397,7 +397,7 @@ namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.ViewModels
                         MenuCommand = CrosshairStyleClickCommand,
                         MenuData = CrosshairStyle.Crosshair_PUBG.ToString(),
                         MenuStyle = AccessoryMonitorDisplayHelper.ResourceDictionary["StyleSelectionCheckBoxStyle"] as Style,
-                        MenuImage = @"pack://application:,,,/IXVEVO.Valvara.AccessoryMonitorDisplayModule;component/Assets/icon_crosshair-4.png",
+                        MenuImage = @"pack://application:,,,/IXVEVO.Omen.AccessoryMonitorDisplayModule;component/Assets/icon_crosshair-4.png",
                         MenuChecked = false
                     },
                     new MenuItem()
@@ -405,7 +405,7 @@ namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.ViewModels
                         MenuCommand = CrosshairStyleClickCommand,
                         MenuData = CrosshairStyle.Crosshair_CS.ToString(),
                         MenuStyle = AccessoryMonitorDisplayHelper.ResourceDictionary["StyleSelectionCheckBoxStyle"] as Style,
-                        MenuImage = @"pack://application:,,,/IXVEVO.Valvara.AccessoryMonitorDisplayModule;component/Assets/icon_crosshair-5.png",
+                        MenuImage = @"pack://application:,,,/IXVEVO.Omen.AccessoryMonitorDisplayModule;component/Assets/icon_crosshair-5.png",
                         MenuChecked = true
                     }
             };

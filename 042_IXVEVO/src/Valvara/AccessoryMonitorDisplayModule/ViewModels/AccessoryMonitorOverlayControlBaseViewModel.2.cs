@@ -5,16 +5,16 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using IXVEVO.Valvara.AccessoryMonitorDisplayModule.Models;
-using IXVEVO.Valvara.AccessoryMonitorDisplayModule.Properties;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.AccessoryMonitorDisplayModule.Models;
+using IXVEVO.Omen.AccessoryMonitorDisplayModule.Properties;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
 
-namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.ViewModels;
+namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels;
 
 public partial class AccessoryMonitorOverlayControlBaseViewModel : AccessoryMonitorBaseViewModel, INavigationAware
 {

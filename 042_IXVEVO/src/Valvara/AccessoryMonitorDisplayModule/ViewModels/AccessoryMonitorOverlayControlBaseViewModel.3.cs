@@ -1,21 +1,21 @@
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Features.Services.Profiles;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Features.Services.Profiles;
 using Prism.Regions;
 using System.Threading.Tasks;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.PipeUtility;
 using Prism.Commands;
 using System;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Model.DataStructure;
-using IXVEVO.Valvara.Core.UI.Common.Utility;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Model.DataStructure;
+using IXVEVO.Omen.Core.UI.Common.Utility;
 using System.Windows;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor;
-using IXVEVO.Valvara.Core.Model.Device.Models.AccessoryDisplay;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
 
 
-namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.ViewModels
+namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
 {
     public partial class AccessoryMonitorOverlayControlBaseViewModel : AccessoryMonitorBaseViewModel,
         INavigationAware
@@ -26,7 +26,7 @@ namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.ViewModels
                 nameof(DeviceChanged));
             // Ignores non-display device events, and display events when this view's product has
             // no attached accessory, so the base class is not notified of them either.
-            if (obj.Type != IXVEVO.Valvara.Core.Common.MessageHook.Enums.DeviceType.Display ||
+            if (obj.Type != IXVEVO.Omen.Core.Common.MessageHook.Enums.DeviceType.Display ||
                 !DeviceModel.Instance.IsAccessoryAttached(DisplayProductConvertAccessoryType(_displayProduct)))
             {
                 this.LogInfo($"Not a display device or not found attached",

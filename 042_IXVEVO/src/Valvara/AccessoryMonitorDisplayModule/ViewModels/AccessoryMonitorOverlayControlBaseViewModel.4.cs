@@ -1,16 +1,16 @@
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
-using IXVEVO.Valvara.Core.Model.Device.Models.AccessoryDisplay;
-using IXVEVO.Valvara.Core.UI.Common.Extensions;
-using IXVEVO.Valvara.Core.UI.Common.Models.AccessoryDisplay;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay;
+using IXVEVO.Omen.Core.UI.Common.Extensions;
+using IXVEVO.Omen.Core.UI.Common.Models.AccessoryDisplay;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Prism.Regions;
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.ViewModels
+namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
 {
     public partial class AccessoryMonitorOverlayControlBaseViewModel : AccessoryMonitorBaseViewModel, INavigationAware
     {

@@ -1,13 +1,13 @@
-using IXVEVO.Valvara.AccessoryMonitorDisplayModule.Models;
-using IXVEVO.Valvara.AccessoryMonitorDisplayModule.Resources;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.AccessoryMonitorDisplayModule.Models;
+using IXVEVO.Omen.AccessoryMonitorDisplayModule.Resources;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Prism.Commands;
 using Prism.Regions;
 using System.Collections.ObjectModel;
 
-namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.ViewModels
+namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
 {
     public partial class AccessoryMonitorOverlayControlBaseViewModel : AccessoryMonitorBaseViewModel, INavigationAware
     {
@@ -36,7 +36,7 @@ namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.ViewModels
                     MenuCommand = CrosshairStyleClickCommand,
                     MenuData = CrosshairStyle.None.ToString(),
                     MenuStyle = resourceStyle,
-                    MenuImage = @"pack://application:,,,/IXVEVO.Valvara.AccessoryMonitorDisplayModule;component/Assets/icon_crosshair-1.png",
+                    MenuImage = @"pack://application:,,,/IXVEVO.Omen.AccessoryMonitorDisplayModule;component/Assets/icon_crosshair-1.png",
                     MenuChecked = true,
                 });
             }
@@ -48,7 +48,7 @@ namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.ViewModels
                     MenuCommand = CrosshairStyleClickCommand,
                     MenuData = CrosshairStyle.Dot.ToString(),
                     MenuStyle = resourceStyle,
-                    MenuImage = @"pack://application:,,,/IXVEVO.Valvara.AccessoryMonitorDisplayModule;component/Assets/icon_crosshair-2.png",
+                    MenuImage = @"pack://application:,,,/IXVEVO.Omen.AccessoryMonitorDisplayModule;component/Assets/icon_crosshair-2.png",
                     MenuChecked = true,
                 });
             }
@@ -60,7 +60,7 @@ namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.ViewModels
                     MenuCommand = CrosshairStyleClickCommand,
                     MenuData = CrosshairStyle.DotCircle.ToString(),
                     MenuStyle = resourceStyle,
-                    MenuImage = @"pack://application:,,,/IXVEVO.Valvara.AccessoryMonitorDisplayModule;component/Assets/icon_crosshair-3.png",
+                    MenuImage = @"pack://application:,,,/IXVEVO.Omen.AccessoryMonitorDisplayModule;component/Assets/icon_crosshair-3.png",
                     MenuChecked = true,
                 });
             }
@@ -72,7 +72,7 @@ namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.ViewModels
                     MenuCommand = CrosshairStyleClickCommand,
                     MenuData = CrosshairStyle.Plus.ToString(),
                     MenuStyle = resourceStyle,
-                    MenuImage = @"pack://application:,,,/IXVEVO.Valvara.AccessoryMonitorDisplayModule;component/Assets/icon_crosshair-4.png",
+                    MenuImage = @"pack://application:,,,/IXVEVO.Omen.AccessoryMonitorDisplayModule;component/Assets/icon_crosshair-4.png",
                     MenuChecked = false,
                 });
             }
@@ -84,7 +84,7 @@ namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.ViewModels
                     MenuCommand = CrosshairStyleClickCommand,
                     MenuData = CrosshairStyle.X.ToString(),
                     MenuStyle = resourceStyle,
-                    MenuImage = @"pack://application:,,,/IXVEVO.Valvara.AccessoryMonitorDisplayModule;component/Assets/icon_crosshair-5.png",
+                    MenuImage = @"pack://application:,,,/IXVEVO.Omen.AccessoryMonitorDisplayModule;component/Assets/icon_crosshair-5.png",
                     MenuChecked = true,
                 });
             }

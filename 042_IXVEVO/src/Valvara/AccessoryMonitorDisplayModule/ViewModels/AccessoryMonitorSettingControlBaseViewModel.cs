@@ -1,9 +1,9 @@
 using System.Threading.Tasks;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Prism.Regions;
 
-namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.ViewModels;
+namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels;
 
 public partial class AccessoryMonitorSettingControlBaseViewModel : AccessoryMonitorBaseViewModel, INavigationAware
 {

@@ -1,9 +1,9 @@
-using IXVEVO.Valvara.AccessoryMonitorDisplayModule.Device;
-using IXVEVO.Valvara.AccessoryMonitorDisplayModule.Device.HidInterface;
-using IXVEVO.Valvara.Core.UI.Common;
+using IXVEVO.Omen.AccessoryMonitorDisplayModule.Device;
+using IXVEVO.Omen.AccessoryMonitorDisplayModule.Device.HidInterface;
+using IXVEVO.Omen.Core.UI.Common;
 using Prism.Mvvm;
 
-namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.ViewModels
+namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
 {
     /// <summary>
     /// Overlay page that adds a drag hint while the FPS counter is shown.

@@ -1,14 +1,14 @@
-using IXVEVO.Valvara.AccessoryMonitorDisplayModule.Interface;
-using IXVEVO.Valvara.AccessoryMonitorDisplayModule.Device;
-using IXVEVO.Valvara.AccessoryMonitorDisplayModule.Device.HidInterface;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.AccessoryMonitorDisplayModule.Interface;
+using IXVEVO.Omen.AccessoryMonitorDisplayModule.Device;
+using IXVEVO.Omen.AccessoryMonitorDisplayModule.Device.HidInterface;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
 using Prism.Commands;
 using System;
 using System.Threading.Tasks;
 using System.Windows;
 
-namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.ViewModels
+namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
 {
     /// <summary>
     /// Adds brightness, contrast and adaptive sync controls on top of the Cirrus display view

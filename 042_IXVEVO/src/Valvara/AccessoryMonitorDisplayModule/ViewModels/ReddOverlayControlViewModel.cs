@@ -1,9 +1,9 @@
-using IXVEVO.Valvara.AccessoryMonitorDisplayModule.Device;
-using IXVEVO.Valvara.AccessoryMonitorDisplayModule.Device.HidInterface;
-using IXVEVO.Valvara.Core.UI.Common;
+using IXVEVO.Omen.AccessoryMonitorDisplayModule.Device;
+using IXVEVO.Omen.AccessoryMonitorDisplayModule.Device.HidInterface;
+using IXVEVO.Omen.Core.UI.Common;
 using Prism.Mvvm;
 
-namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.ViewModels
+namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
 {
     /// <summary>
     /// Inherits the Nook overlay page, including its FPS counter drag hint.

@@ -1,8 +1,8 @@
-using IXVEVO.Valvara.AccessoryMonitorDisplayModule.Device;
-using IXVEVO.Valvara.AccessoryMonitorDisplayModule.Device.HidInterface;
-using IXVEVO.Valvara.Core.UI.Common;
+using IXVEVO.Omen.AccessoryMonitorDisplayModule.Device;
+using IXVEVO.Omen.AccessoryMonitorDisplayModule.Device.HidInterface;
+using IXVEVO.Omen.Core.UI.Common;
 
-namespace IXVEVO.Valvara.AccessoryMonitorDisplayModule.ViewModels
+namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
 {
     /// <summary>
     /// Adds no members; the overlay page behaves exactly like the shared base.

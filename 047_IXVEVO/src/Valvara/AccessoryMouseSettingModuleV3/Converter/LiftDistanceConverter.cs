@@ -1,12 +1,12 @@
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums;
-using IXVEVO.Valvara.AccessoryMouseSettingModuleV3.Enums;
-using IXVEVO.Valvara.AccessoryMouseSettingModuleV3.Interfaces;
-using IXVEVO.Valvara.Core.UI.Common.Enums.AccessorySettings.Mouse;
+using IXVEVO.Omen.AccessoryMouseSettingModuleV3.Enums;
+using IXVEVO.Omen.AccessoryMouseSettingModuleV3.Interfaces;
+using IXVEVO.Omen.Core.UI.Common.Enums.AccessorySettings.Mouse;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 
-namespace IXVEVO.Valvara.AccessoryMouseSettingModuleV3.Converter
+namespace IXVEVO.Omen.AccessoryMouseSettingModuleV3.Converter
 {
     /// <summary>
     /// Two-way map between UI lift-off distances and device cut-off levels. Both maps are copied

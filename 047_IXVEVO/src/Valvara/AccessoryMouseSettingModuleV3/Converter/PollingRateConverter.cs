@@ -1,12 +1,12 @@
-using IXVEVO.Valvara.AccessoryMouseSettingModuleV3.Enums;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.UI.Common.Utilities;
-using IXVEVO.Valvara.Core.UI.Common.Utilities.ConverterLib;
+using IXVEVO.Omen.AccessoryMouseSettingModuleV3.Enums;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.UI.Common.Utilities;
+using IXVEVO.Omen.Core.UI.Common.Utilities.ConverterLib;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums;
 using System;
 using System.Collections.Generic;
 
-namespace IXVEVO.Valvara.AccessoryMouseSettingModuleV3.Converter
+namespace IXVEVO.Omen.AccessoryMouseSettingModuleV3.Converter
 {
     /// <summary>
     /// Maps between UI polling rates and SDK report-rate levels. They are held in static fields for

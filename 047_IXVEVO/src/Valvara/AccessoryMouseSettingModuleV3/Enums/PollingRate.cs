@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.AccessoryMouseSettingModuleV3.Enums
+namespace IXVEVO.Omen.AccessoryMouseSettingModuleV3.Enums
 {
     /** UImapping enum **/
     public enum PollingRate

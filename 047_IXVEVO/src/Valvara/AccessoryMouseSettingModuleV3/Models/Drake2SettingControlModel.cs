@@ -1,29 +1,29 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Model.Device;
-using IXVEVO.Valvara.Core.Model.Device.Models.AccessoryEnums;
-using IXVEVO.Valvara.Core.UI.Common.Consts.AccessoryGA;
-using IXVEVO.Valvara.Core.UI.Common.Utilities;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Model.Device;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
+using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
+using IXVEVO.Omen.Core.UI.Common.Utilities;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.DataStructure;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.DataStructure;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums;
-using IXVEVO.Valvara.AccessoryMouseSettingModuleV3.Converter;
+using IXVEVO.Omen.AccessoryMouseSettingModuleV3.Converter;
 using System;
 using System.Collections.Generic;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.Models.AccessoryMouseModuleV3Helper;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Models.AccessoryMouseModuleV3Helper;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Windows;
-using IXVEVO.Valvara.Core.Model.DataStructure.Structs;
-using IXVEVO.Valvara.AccessoryMouseSettingModuleV3.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Enums.AccessorySettings.Mouse;
-using IXVEVO.Valvara.Core.UI.Common.Cultures;
+using IXVEVO.Omen.Core.Model.DataStructure.Structs;
+using IXVEVO.Omen.AccessoryMouseSettingModuleV3.Enums;
+using IXVEVO.Omen.Core.UI.Common.Enums.AccessorySettings.Mouse;
+using IXVEVO.Omen.Core.UI.Common.Cultures;
 using System.Windows.Resources;
 
 
-namespace IXVEVO.Valvara.AccessoryMouseSettingModuleV3.Models
+namespace IXVEVO.Omen.AccessoryMouseSettingModuleV3.Models
 {
     /// <summary>
     /// Keeps three sets of each setting. Current holds the edits, Original the last loaded or
@@ -212,7 +212,7 @@ namespace IXVEVO.Valvara.AccessoryMouseSettingModuleV3.Models
     {
         public override string GaModuleName => GaConstants.AccessoryMouseDaffy2ModuleName;
         public override AccessoryType Type => AccessoryType.Daffy2;
-        public override string DpiIndicatorJsonPath => "IXVEVO.Valvara.Core.UI.Common.JSON.AccessoryMouse.Daffy2.DpiIndicatorColor.json";
+        public override string DpiIndicatorJsonPath => "IXVEVO.Omen.Core.UI.Common.JSON.AccessoryMouse.Daffy2.DpiIndicatorColor.json";
         public override bool SupportLiftOff => true;
         /// <summary>
         /// Looked up on every read. It yields null if the resource is missing or is not a
@@ -225,7 +225,7 @@ namespace IXVEVO.Valvara.AccessoryMouseSettingModuleV3.Models
     {
         public override string GaModuleName => GaConstants.Drake2ModuleName;
         public override AccessoryType Type => AccessoryType.Drake2;
-        public override string DpiIndicatorJsonPath => "IXVEVO.Valvara.Core.UI.Common.JSON.AccessoryMouse.Drake2.DpiIndicatorColor.json";
+        public override string DpiIndicatorJsonPath => "IXVEVO.Omen.Core.UI.Common.JSON.AccessoryMouse.Drake2.DpiIndicatorColor.json";
         public override bool SupportLiftOff => false;
         public override DataTemplate DpiLevelSliderDatatemplate =>
             Application.Current.Resources["DpiSliderMax7_2K100StepTemplate"] as DataTemplate;
@@ -234,7 +234,7 @@ namespace IXVEVO.Valvara.AccessoryMouseSettingModuleV3.Models
     {
         public override string GaModuleName => GaConstants.AccessoryMouseJolteonModuleName;
         public override AccessoryType Type => AccessoryType.Jolteon;
-        public override string DpiIndicatorJsonPath => "IXVEVO.Valvara.Core.UI.Common.JSON.AccessoryMouse.Jolteon.DpiIndicatorColor.json";
+        public override string DpiIndicatorJsonPath => "IXVEVO.Omen.Core.UI.Common.JSON.AccessoryMouse.Jolteon.DpiIndicatorColor.json";
         public override bool SupportLiftOff => true;
         public override DataTemplate DpiLevelSliderDatatemplate =>
             Application.Current.Resources["DpiSliderMax16K100StepTemplate"] as DataTemplate;

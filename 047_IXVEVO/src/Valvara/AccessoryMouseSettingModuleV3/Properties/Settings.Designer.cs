@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.AccessoryMouseSettingModuleV3.Properties {
+namespace IXVEVO.Omen.AccessoryMouseSettingModuleV3.Properties {
     
     
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]

@@ -1,14 +1,14 @@
-using IXVEVO.Valvara.AccessoryMouseSettingModuleV3.Converter;
-using IXVEVO.Valvara.AccessoryMouseSettingModuleV3.Enums;
-using IXVEVO.Valvara.AccessoryMouseSettingModuleV3.Interfaces;
-using IXVEVO.Valvara.AccessoryMouseSettingModuleV3.Models;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Model.DataStructure.Structs;
+using IXVEVO.Omen.AccessoryMouseSettingModuleV3.Converter;
+using IXVEVO.Omen.AccessoryMouseSettingModuleV3.Enums;
+using IXVEVO.Omen.AccessoryMouseSettingModuleV3.Interfaces;
+using IXVEVO.Omen.AccessoryMouseSettingModuleV3.Models;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Model.DataStructure.Structs;
 using Prism.Regions;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.AccessoryMouseSettingModuleV3.ViewModels
+namespace IXVEVO.Omen.AccessoryMouseSettingModuleV3.ViewModels
 {
     public class Drake2SettingControlViewModel : BaseViewModel
     {

@@ -1,18 +1,18 @@
-using IXVEVO.Valvara.AccessoryMouseSettingModuleV3.Interfaces;
-using IXVEVO.Valvara.AccessoryMouseSettingModuleV3.Models;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Model.DataStructure.Structs;
+using IXVEVO.Omen.AccessoryMouseSettingModuleV3.Interfaces;
+using IXVEVO.Omen.AccessoryMouseSettingModuleV3.Models;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Model.DataStructure.Structs;
 using Prism.Regions;
 using System.Windows;
 using System.Windows.Controls;
-using IXVEVO.Valvara.AccessoryMouseSettingModuleV3.Converter;
-using IXVEVO.Valvara.Core.Common.Extensions;
+using IXVEVO.Omen.AccessoryMouseSettingModuleV3.Converter;
+using IXVEVO.Omen.Core.Common.Extensions;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Enums.AccessorySettings.Mouse;
+using IXVEVO.Omen.Core.UI.Common.Enums.AccessorySettings.Mouse;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.DataStructure;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2;
 
-namespace IXVEVO.Valvara.AccessoryMouseSettingModuleV3.ViewModels
+namespace IXVEVO.Omen.AccessoryMouseSettingModuleV3.ViewModels
 {
     /// <summary>
     /// View model for the Jolteon page. Unlike Drake2 and Daffy2, it keeps the base

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 
-namespace IXVEVO.Valvara.TyphonLightingModule.Converter
+namespace IXVEVO.Omen.TyphonLightingModule.Converter
 {
     public class SystemVitalsInfoLabelConverter : IMultiValueConverter
     {

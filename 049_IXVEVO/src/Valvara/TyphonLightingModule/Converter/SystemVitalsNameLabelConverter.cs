@@ -1,8 +1,8 @@
 using System.Globalization;
 using System.Windows.Data;
-using Text = IXVEVO.Valvara.TyphonLightingModule.Properties.Resources;
+using Text = IXVEVO.Omen.TyphonLightingModule.Properties.Resources;
 
-namespace IXVEVO.Valvara.TyphonLightingModule.Converter
+namespace IXVEVO.Omen.TyphonLightingModule.Converter
 {
     public class SystemVitalsNameLabelConverter : IValueConverter
     {

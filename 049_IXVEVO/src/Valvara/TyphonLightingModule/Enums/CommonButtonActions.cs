@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.TyphonLightingModule.Enums
+namespace IXVEVO.Omen.TyphonLightingModule.Enums
 {
     /// <summary>
     /// Define for the available common button actions that are confirmed by the UI spec

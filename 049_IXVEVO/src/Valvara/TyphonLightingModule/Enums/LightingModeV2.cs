@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.TyphonLightingModule.Enums
+namespace IXVEVO.Omen.TyphonLightingModule.Enums
 {
     /// <summary>
     /// V2 Mode

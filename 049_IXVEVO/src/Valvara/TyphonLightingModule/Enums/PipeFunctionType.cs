@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.TyphonLightingModule.Enums
+namespace IXVEVO.Omen.TyphonLightingModule.Enums
 {
     /// <summary>
     /// These values are sent as integers over the pipe, so the background process must use the same

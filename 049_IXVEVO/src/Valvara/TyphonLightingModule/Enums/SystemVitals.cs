@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
-namespace IXVEVO.Valvara.TyphonLightingModule.Enums
+namespace IXVEVO.Omen.TyphonLightingModule.Enums
 {
     /// <summary>
     /// Serialised by name, so JSON defaults must spell these names exactly.

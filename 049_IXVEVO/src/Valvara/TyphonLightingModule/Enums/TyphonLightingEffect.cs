@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.TyphonLightingModule.Enums
+namespace IXVEVO.Omen.TyphonLightingModule.Enums
 {
     /// <summary>
     /// The values are implicit, starting at 0 in the order listed.

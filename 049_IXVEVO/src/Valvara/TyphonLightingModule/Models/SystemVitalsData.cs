@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.TyphonLightingModule.Enums;
+using IXVEVO.Omen.TyphonLightingModule.Enums;
 
-namespace IXVEVO.Valvara.TyphonLightingModule.Models
+namespace IXVEVO.Omen.TyphonLightingModule.Models
 {
     /// <summary>
     /// WMI形式的System Vitals Data

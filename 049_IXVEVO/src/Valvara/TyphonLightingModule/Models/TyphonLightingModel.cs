@@ -1,9 +1,9 @@
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.TyphonLightingModule.Enums;
-using IXVEVO.Valvara.TyphonLightingModule.Properties;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.TyphonLightingModule.Enums;
+using IXVEVO.Omen.TyphonLightingModule.Properties;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -14,9 +14,9 @@ using System.Text;
 using System.Windows;
 using System.Windows.Media;
 using Microsoft.Win32;
-using IXVEVO.Valvara.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Events;
 
-namespace IXVEVO.Valvara.TyphonLightingModule.Models
+namespace IXVEVO.Omen.TyphonLightingModule.Models
 {
     /// <summary>
     /// Default chassis lighting data
@@ -161,7 +161,7 @@ namespace IXVEVO.Valvara.TyphonLightingModule.Models
 
         public TyphonLightingModel()
         {
-            pipeclient = new PipeClientV2("IXVEVO.Valvara.Background.TyphonLightingBg", null, false);
+            pipeclient = new PipeClientV2("IXVEVO.Omen.Background.TyphonLightingBg", null, false);
             hsaClient = new TyphonLightingHsaClient();
             // The model subscribes to the main window closing so that any HID handle still open
             // can be released.
@@ -337,7 +337,7 @@ namespace IXVEVO.Valvara.TyphonLightingModule.Models
             ChassisLightingDefaultData defaultLightingData;
 
             //Default
-            using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("IXVEVO.Valvara.TyphonLightingModule.JSON.ChassisLightingDefaultSetting.json"))
+            using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("IXVEVO.Omen.TyphonLightingModule.JSON.ChassisLightingDefaultSetting.json"))
             {
                 // The manifest resource name must match the embedded JSON path exactly, or the
                 // stream is null and deserialising fails.

@@ -1,13 +1,13 @@
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Analytics.Infrastructure;
-using IXVEVO.Valvara.Core.UI.Common;
-using IXVEVO.Valvara.Core.UI.Common.Consts.AccessoryGA;
-using IXVEVO.Valvara.Core.UI.Common.CommonUiAnalytics;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.Services.Interface;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
-using IXVEVO.Valvara.TyphonLightingModule.Enums;
-using IXVEVO.Valvara.TyphonLightingModule.Models;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Analytics.Infrastructure;
+using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
+using IXVEVO.Omen.Core.UI.Common.CommonUiAnalytics;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Services.Interface;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.TyphonLightingModule.Enums;
+using IXVEVO.Omen.TyphonLightingModule.Models;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Media;
@@ -15,7 +15,7 @@ using System;
 using Prism.Commands;
 using Prism.Mvvm;
 
-namespace IXVEVO.Valvara.TyphonLightingModule.ViewModels
+namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
 {
     public class ChassisBaseControlViewModel : BindableBase, IChassisLightingColorPickerViewModel
     {
@@ -67,7 +67,7 @@ namespace IXVEVO.Valvara.TyphonLightingModule.ViewModels
             IsSupportInternalLighting = _lightingModel.IsSupportInternalLighting;
 
             // 订阅默认参数更新事件
-            IXVEVO.Valvara.Core.Common.Events.ValvaraPubSubEventBase<ChassisLightingEvents<ChassisLightingDefaultData>, ChassisLightingDefaultData>
+            IXVEVO.Omen.Core.Common.Events.ValvaraPubSubEventBase<ChassisLightingEvents<ChassisLightingDefaultData>, ChassisLightingDefaultData>
                 .Instance.Subscribe(RefreshLastSetting);
         }
 
@@ -633,7 +633,7 @@ namespace IXVEVO.Valvara.TyphonLightingModule.ViewModels
                         {
                             MenuLeft = zone9Point.X,
                             MenuTop = zone9Point.Y,
-                            MenuImage = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/ValvaraLogoGray.png",
+                            MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/ValvaraLogoGray.png",
                             MenuPolygonBrush = Application.Current.Resources["RedColor"] as SolidColorBrush,
                             MenuStyle = TyphonLightingHelper.ResourceDictionary[styleLogoKey] as Style
                         },
@@ -659,7 +659,7 @@ namespace IXVEVO.Valvara.TyphonLightingModule.ViewModels
                         MenuLeft = zone10Point.X,
                         MenuTop = zone10Point.Y,
                         MenuPolygonBrush = Application.Current.Resources["RedColor"] as SolidColorBrush,
-                        MenuImage = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/ValvaraLogoGray.png",
+                        MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/ValvaraLogoGray.png",
                         MenuStyle = TyphonLightingHelper.ResourceDictionary["ZoneLightingInternalStyle"] as Style
                     }
                 }); // 10
@@ -696,7 +696,7 @@ namespace IXVEVO.Valvara.TyphonLightingModule.ViewModels
         {
             return new LightingMenuItem()
             {
-                MenuImage = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/icon_close.png",
+                MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/icon_close.png",
                 MenuCommand = ColorPickerCommonBtnClickCommand,
                 MenuData = "Cancel",
                 MenuStyle = Application.Current.Resources["ColorPickerCancelButtonStyle"] as Style

@@ -3,15 +3,15 @@ using Prism.Mvvm;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using IXVEVO.Valvara.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Events;
 using System.Windows;
-using IXVEVO.Valvara.TyphonLightingModule.Models;
-using IXVEVO.Valvara.TyphonLightingModule.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common;
+using IXVEVO.Omen.TyphonLightingModule.Models;
+using IXVEVO.Omen.TyphonLightingModule.Enums;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common;
 using System.Windows.Media;
 
-namespace IXVEVO.Valvara.TyphonLightingModule.ViewModels
+namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
 {
     public class ChassisBaseControlViewModelV2 : BindableBase
     {
@@ -473,7 +473,7 @@ namespace IXVEVO.Valvara.TyphonLightingModule.ViewModels
                         MenuName = "9",
                         MenuLeft = posZoneButton8.X,
                         MenuTop = posZoneButton8.Y,
-                        MenuImage = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/ValvaraLogoGray.png",
+                        MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/ValvaraLogoGray.png",
                         MenuPolygonBrush = Application.Current.Resources["RedColor"] as SolidColorBrush,
                         MenuStyle = Models.TyphonLightingHelper.ResourceDictionary["TyphonZoneLightingLogo2Style"] as Style
                     }
@@ -502,7 +502,7 @@ namespace IXVEVO.Valvara.TyphonLightingModule.ViewModels
                         MenuTop = posZone11.Y,
                         MenuPolygonBrush = Application.Current.Resources["RedColor"] as SolidColorBrush,
                         MenuVisibility = false,
-                        MenuImage = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/ValvaraLogoGray.png",
+                        MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/ValvaraLogoGray.png",
                         MenuStyle = Models.TyphonLightingHelper.ResourceDictionary["ZoneLightingInternalStyle"] as Style
                     }
                 });

@@ -1,12 +1,12 @@
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Analytics.Infrastructure;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.UI.Common;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.TyphonLightingModule.Enums;
-using IXVEVO.Valvara.TyphonLightingModule.Models;
-using IXVEVO.Valvara.TyphonLightingModule.Properties;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Analytics.Infrastructure;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.TyphonLightingModule.Enums;
+using IXVEVO.Omen.TyphonLightingModule.Models;
+using IXVEVO.Omen.TyphonLightingModule.Properties;
 using Prism.Commands;
 using System;
 using System.Collections.Generic;
@@ -15,9 +15,9 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Media;
-using static IXVEVO.Valvara.Core.UI.Common.Models.ChassisLightingConsts;
+using static IXVEVO.Omen.Core.UI.Common.Models.ChassisLightingConsts;
 
-namespace IXVEVO.Valvara.TyphonLightingModule.ViewModels
+namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
 {
 
     /// <summary>
@@ -210,7 +210,7 @@ namespace IXVEVO.Valvara.TyphonLightingModule.ViewModels
             CustomDimensionsForSingleCall customDimension = new CustomDimensionsForSingleCall(AnalyticsService);
             customDimension.AddCustomDimensionToSingleCall(new CustomDimension(19, Category, false));
             customDimension.AddCustomDimensionToSingleCall(new CustomDimension(31, myMode.ToString(), false));
-            IXVEVO.Valvara.Core.UI.Common.CommonUiAnalytics.CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent(Category, "AddPhase", totalPhase.ToString(), 0, customDimension);
+            IXVEVO.Omen.Core.UI.Common.CommonUiAnalytics.CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent(Category, "AddPhase", totalPhase.ToString(), 0, customDimension);
         }
 
         /// <summary>
@@ -319,24 +319,24 @@ namespace IXVEVO.Valvara.TyphonLightingModule.ViewModels
             {
                 new ChassisPhaseMenuItem()
                 {
-                    MenuName = IXVEVO.Valvara.TyphonLightingModule.Properties.Resources.Text_1,
+                    MenuName = IXVEVO.Omen.TyphonLightingModule.Properties.Resources.Text_1,
                     NumberButtonCommand = PhaseButtonClickCommand,
                     MenuDotVisibility = Visibility.Collapsed
                 },
                 new ChassisPhaseMenuItem()
                 {
-                    MenuName = IXVEVO.Valvara.TyphonLightingModule.Properties.Resources.Text_2,
+                    MenuName = IXVEVO.Omen.TyphonLightingModule.Properties.Resources.Text_2,
                     NumberButtonCommand = PhaseButtonClickCommand
                 },
                 new ChassisPhaseMenuItem()
                 {
-                    MenuName = IXVEVO.Valvara.TyphonLightingModule.Properties.Resources.Text_3,
+                    MenuName = IXVEVO.Omen.TyphonLightingModule.Properties.Resources.Text_3,
                     NumberButtonCommand = PhaseButtonClickCommand,
                     XButtonCommand=DeletePhaseButtonClickCommand
                 },
                 new ChassisPhaseMenuItem()
                 {
-                    MenuName = IXVEVO.Valvara.TyphonLightingModule.Properties.Resources.Text_4,
+                    MenuName = IXVEVO.Omen.TyphonLightingModule.Properties.Resources.Text_4,
                     NumberButtonCommand = PhaseButtonClickCommand,
                     XButtonCommand=DeletePhaseButtonClickCommand
                 },

@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Models;
 
-namespace IXVEVO.Valvara.TyphonLightingModule.ViewModels
+namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
 {
     /// <summary>
     /// Chassis Lighting Zone UI information

@@ -1,10 +1,10 @@
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.UI.Common;
-using IXVEVO.Valvara.Core.UI.Common.Events;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.TyphonLightingModule.Enums;
-using IXVEVO.Valvara.TyphonLightingModule.Models;
-using IXVEVO.Valvara.TyphonLightingModule.Properties;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.Core.UI.Common.Events;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.TyphonLightingModule.Enums;
+using IXVEVO.Omen.TyphonLightingModule.Models;
+using IXVEVO.Omen.TyphonLightingModule.Properties;
 using Prism.Commands;
 using Prism.Regions;
 using System;
@@ -12,9 +12,9 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
-using static IXVEVO.Valvara.Core.UI.Common.Models.ChassisLightingConsts;
+using static IXVEVO.Omen.Core.UI.Common.Models.ChassisLightingConsts;
 
-namespace IXVEVO.Valvara.TyphonLightingModule.ViewModels
+namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
 {
     /// <summary>
     /// ViewModel of the lighting static color control.
@@ -80,8 +80,8 @@ namespace IXVEVO.Valvara.TyphonLightingModule.ViewModels
             commonColorPickerData.Message = "initColorPickerData";
             commonColorPickerData.Color = typhonSelectedZoneItem.MenuPolygonBrush;
             commonColorPickerData.ColorPickerBasicColorLabel = Resources.Text_Color;
-            commonColorPickerData.HueSliderImage = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/kb-lighting-hue-gradient.png";
-            commonColorPickerData.BrightSliderImage = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/kb-lighting-gradient.png";
+            commonColorPickerData.HueSliderImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-hue-gradient.png";
+            commonColorPickerData.BrightSliderImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-gradient.png";
             commonColorPickerData.BorderWidth = 48;
             commonColorPickerData.BorderHeight = 21;
             commonColorPickerData.LabelHue = Resources.Text_Hue;

@@ -1,15 +1,15 @@
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Analytics.Infrastructure;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.TyphonLightingModule.Enums;
-using IXVEVO.Valvara.TyphonLightingModule.Models;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Analytics.Infrastructure;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.TyphonLightingModule.Enums;
+using IXVEVO.Omen.TyphonLightingModule.Models;
 using System;
 using System.Linq;
 using System.Text;
 using System.Windows.Media;
 
-namespace IXVEVO.Valvara.TyphonLightingModule.ViewModels
+namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
 {
 	public class ChassisStaticColorControlViewModel: ChassisBaseControlViewModel
 	{

@@ -1,18 +1,18 @@
-namespace IXVEVO.Valvara.TyphonLightingModule.ViewModels
+namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
 {
     #region Usings
 
-    using IXVEVO.Valvara.Core.Analytics;
-    using IXVEVO.Valvara.Core.Analytics.Infrastructure;
-    using IXVEVO.Valvara.Core.Common;
-    using IXVEVO.Valvara.Core.Common.PipeUtility;
-    using IXVEVO.Valvara.Core.Common.Utilities;
-    using IXVEVO.Valvara.Core.UI.Common.CommonUiAnalytics;
-    using IXVEVO.Valvara.Core.UI.Common.Models;
-    using IXVEVO.Valvara.TyphonLightingModule.Enums;
-    using IXVEVO.Valvara.TyphonLightingModule.Models;
-    using IXVEVO.Valvara.TyphonLightingModule.Properties;
-    using IXVEVO.Valvara.Core.Model.Device;
+    using IXVEVO.Omen.Core.Analytics;
+    using IXVEVO.Omen.Core.Analytics.Infrastructure;
+    using IXVEVO.Omen.Core.Common;
+    using IXVEVO.Omen.Core.Common.PipeUtility;
+    using IXVEVO.Omen.Core.Common.Utilities;
+    using IXVEVO.Omen.Core.UI.Common.CommonUiAnalytics;
+    using IXVEVO.Omen.Core.UI.Common.Models;
+    using IXVEVO.Omen.TyphonLightingModule.Enums;
+    using IXVEVO.Omen.TyphonLightingModule.Models;
+    using IXVEVO.Omen.TyphonLightingModule.Properties;
+    using IXVEVO.Omen.Core.Model.Device;
     using Newtonsoft.Json;
     using Prism.Commands;
     using System;
@@ -197,7 +197,7 @@ namespace IXVEVO.Valvara.TyphonLightingModule.ViewModels
 
             // The session id is added to the pipe name so that instances in different Windows
             // sessions use different pipes.
-            _pipeServer_PerformanceMonitorName = "IXVEVO.Valvara.TyphonLightingModule.ViewModels.ChassisSystemVitalsControlViewModel" + System.Diagnostics.Process.GetCurrentProcess().SessionId.ToString();
+            _pipeServer_PerformanceMonitorName = "IXVEVO.Omen.TyphonLightingModule.ViewModels.ChassisSystemVitalsControlViewModel" + System.Diagnostics.Process.GetCurrentProcess().SessionId.ToString();
 
             // Pipe setup and registration run off the UI thread. Readings come back about every
             // 1000 ms, first over GPU and then over CPU.
@@ -341,7 +341,7 @@ namespace IXVEVO.Valvara.TyphonLightingModule.ViewModels
                 // A failure in one tick is logged, and the loop tries again on the next second.
                 try
                 {
-                    foreach (var name in System.Enum.GetNames(typeof(IXVEVO.Valvara.TyphonLightingModule.Enums.SystemVitals)))
+                    foreach (var name in System.Enum.GetNames(typeof(IXVEVO.Omen.TyphonLightingModule.Enums.SystemVitals)))
                     {
                         // Every metric is read each tick, even those no zone shows.
                         var type = (SystemVitals)System.Enum.Parse(typeof(SystemVitals), name);
@@ -516,7 +516,7 @@ namespace IXVEVO.Valvara.TyphonLightingModule.ViewModels
             else
             {
                 this.AbortUpdateLightingThread();
-                this.ColorPickerColorButtonClick(IXVEVO.Valvara.Core.UI.Common.Models.ColorPickerConsts.ButtonActions.Cancel);
+                this.ColorPickerColorButtonClick(IXVEVO.Omen.Core.UI.Common.Models.ColorPickerConsts.ButtonActions.Cancel);
             }
         }
 
@@ -628,7 +628,7 @@ namespace IXVEVO.Valvara.TyphonLightingModule.ViewModels
             string label = string.Empty;
             switch (action)
             {
-                case IXVEVO.Valvara.Core.UI.Common.Models.ColorPickerConsts.ButtonActions.Apply:
+                case IXVEVO.Omen.Core.UI.Common.Models.ColorPickerConsts.ButtonActions.Apply:
                     {
                         // The index is valid because ZoneButtonCollection and zoneInfo are kept in
                         // the same order.
@@ -651,7 +651,7 @@ namespace IXVEVO.Valvara.TyphonLightingModule.ViewModels
                         break;
                     }
 
-                case IXVEVO.Valvara.Core.UI.Common.Models.ColorPickerConsts.ButtonActions.Cancel:
+                case IXVEVO.Omen.Core.UI.Common.Models.ColorPickerConsts.ButtonActions.Cancel:
                     {
                         // Cancel restores the preview fields from the saved entry in zoneInfo,
                         // which the preview never changes.
@@ -825,7 +825,7 @@ namespace IXVEVO.Valvara.TyphonLightingModule.ViewModels
                                                                 MenuTop = point1.Y,
                                                                 MenuPolygonBrush = brushConverter.ConvertFromString("#f9350f") as SolidColorBrush,
                                                                 MenuRenderTransform = zoneButtonRotate,
-                                                                MenuImage = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/ValvaraLogoGray.png",
+                                                                MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/ValvaraLogoGray.png",
                                                                 MenuStyle = TyphonLightingHelper.ResourceDictionary["TyphonSystemVitalsZone3LightingStyle"] as Style
                                                             },
                 ZoneLabelMenuItem = new LightingMenuItem
@@ -944,7 +944,7 @@ namespace IXVEVO.Valvara.TyphonLightingModule.ViewModels
 
             var gradient = new LightingMenuItem()
             {
-                MenuImage = "/IXVEVO.Valvara.TyphonLightingModule;component/Assets/" + image,
+                MenuImage = "/IXVEVO.Omen.TyphonLightingModule;component/Assets/" + image,
                 MenuCommand = this.GradientButtonCheckedCommand,
                 MenuData = preset.ToString()
             };

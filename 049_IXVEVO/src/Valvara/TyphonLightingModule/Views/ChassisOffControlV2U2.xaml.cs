@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.TyphonLightingModule.Views
+namespace IXVEVO.Omen.TyphonLightingModule.Views
 {
     /// <summary>
     /// Interaction logic for ChassisOffControlV2U2.xaml

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.TyphonLightingModule.Views
+namespace IXVEVO.Omen.TyphonLightingModule.Views
 {
     /// <summary>
     /// Interaction logic for ChassisStaticColorControlV2.xaml

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.TyphonLightingModule.Views
+namespace IXVEVO.Omen.TyphonLightingModule.Views
 {
     using System.Windows.Controls;
 

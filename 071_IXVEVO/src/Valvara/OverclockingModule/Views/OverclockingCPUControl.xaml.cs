@@ -1,10 +1,10 @@
-using IXVEVO.Valvara.OverclockingModule.Models;
+using IXVEVO.Omen.OverclockingModule.Models;
 using System.Windows.Controls;
 using System.Windows;
-using IXVEVO.Valvara.OverclockingModule.ViewModels;
+using IXVEVO.Omen.OverclockingModule.ViewModels;
 using System.Windows.Input;
 
-namespace IXVEVO.Valvara.OverclockingModule.Views
+namespace IXVEVO.Omen.OverclockingModule.Views
 {
     /// <summary>
     /// OverclockingCPUControl.xaml 的交互逻辑

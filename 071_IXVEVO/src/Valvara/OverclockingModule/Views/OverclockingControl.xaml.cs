@@ -1,12 +1,12 @@
-using IXVEVO.Valvara.OverclockingModule.Models;
-using IXVEVO.Valvara.OverclockingModule.ViewModels;
+using IXVEVO.Omen.OverclockingModule.Models;
+using IXVEVO.Omen.OverclockingModule.ViewModels;
 using Microsoft.Win32;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 
-namespace IXVEVO.Valvara.OverclockingModule.Views
+namespace IXVEVO.Omen.OverclockingModule.Views
 {
     /// <summary>
     /// OverclockingControl.xaml 的交互逻辑

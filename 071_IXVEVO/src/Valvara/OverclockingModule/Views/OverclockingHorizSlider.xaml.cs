@@ -1,10 +1,10 @@
-using IXVEVO.Valvara.OverclockingModule.Models;
-using IXVEVO.Valvara.OverclockingModule.ViewModels;
+using IXVEVO.Omen.OverclockingModule.Models;
+using IXVEVO.Omen.OverclockingModule.ViewModels;
 using Prism.Events;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.OverclockingModule.Views
+namespace IXVEVO.Omen.OverclockingModule.Views
 {
     /// <summary>
     /// OverclockingHorizSlider.xaml 的交互逻辑

@@ -3,7 +3,7 @@ using System.Windows.Data;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.OverclockingModule.Views
+namespace IXVEVO.Omen.OverclockingModule.Views
 {
     public class TipGdHeightConverter:IValueConverter
     {

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.NetworkBoosterModule.Models
+namespace IXVEVO.Omen.NetworkBoosterModule.Models
 {
     /// <summary>
     /// Mode is a plain int. BoosterMode values are Off 0, Auto 1 and Custom 2.

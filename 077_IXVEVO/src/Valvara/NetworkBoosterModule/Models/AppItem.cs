@@ -1,4 +1,4 @@
-using IXVEVO.Valvara.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Models;
 using Prism.Commands;
 using Prism.Mvvm;
 using System;
@@ -6,7 +6,7 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media;
-namespace IXVEVO.Valvara.NetworkBoosterModule.Models
+namespace IXVEVO.Omen.NetworkBoosterModule.Models
 {
     /// <summary>
     /// Picks a combo-box item style from the application resources by priority. Low and Medium get

@@ -1,9 +1,9 @@
-namespace IXVEVO.Valvara.NetworkBoosterModule.Models
+namespace IXVEVO.Omen.NetworkBoosterModule.Models
 {
     public class NetworkBoosterConstants
     {
-        public const string ErrorImage = "/IXVEVO.Valvara.NetworkBoosterModule;component/Assets/error-yellow.png";
-        public const string DualForceInfoIcon = "/IXVEVO.Valvara.NetworkBoosterModule;component/Assets/info.png";
+        public const string ErrorImage = "/IXVEVO.Omen.NetworkBoosterModule;component/Assets/error-yellow.png";
+        public const string DualForceInfoIcon = "/IXVEVO.Omen.NetworkBoosterModule;component/Assets/info.png";
         public const string NBRegPath = "HKEY_LOCAL_MACHINE\\SOFTWARE\\IXVEVO\\VALVARA Ally\\Network";
         public const string Unknow = "Unknow";
         public const string MicrosoftEdge = "MicrosoftEdge";
@@ -95,10 +95,10 @@ namespace IXVEVO.Valvara.NetworkBoosterModule.Models
         public const string TIFF = ".TIFF";
         public const string Scale100 = "scale-100.png";
         public const string Scale200 = "scale-200.png";
-        public const string WiFiActive = "/IXVEVO.Valvara.NetworkBoosterModule;component/Assets/wifi-active.png";
-        public const string EthernetActive = "/IXVEVO.Valvara.NetworkBoosterModule;component/Assets/ethernet-active.png";
-        public const string WWANActive = "/IXVEVO.Valvara.NetworkBoosterModule;component/Assets/wwan-active.png";
-        public const string WarningIcon = "/IXVEVO.Valvara.NetworkBoosterModule;component/Assets/error-yellow.png";
+        public const string WiFiActive = "/IXVEVO.Omen.NetworkBoosterModule;component/Assets/wifi-active.png";
+        public const string EthernetActive = "/IXVEVO.Omen.NetworkBoosterModule;component/Assets/ethernet-active.png";
+        public const string WWANActive = "/IXVEVO.Omen.NetworkBoosterModule;component/Assets/wwan-active.png";
+        public const string WarningIcon = "/IXVEVO.Omen.NetworkBoosterModule;component/Assets/error-yellow.png";
         public const int Kbytes = 1024;
         /// <summary>
         /// Multiplication binds tighter than the shift: (1024 * 1024) &gt;&gt; 3 = 1,048,576 / 8 =

@@ -1,9 +1,9 @@
-using IXVEVO.Valvara.Core.UI.Common.Attribute;
-using IXVEVO.Valvara.Core.UI.Common.Converter;
-using IXVEVO.Valvara.NetworkBoosterModule.Properties;
+using IXVEVO.Omen.Core.UI.Common.Attribute;
+using IXVEVO.Omen.Core.UI.Common.Converter;
+using IXVEVO.Omen.NetworkBoosterModule.Properties;
 using System.ComponentModel;
 
-namespace IXVEVO.Valvara.NetworkBoosterModule.Models
+namespace IXVEVO.Omen.NetworkBoosterModule.Models
 {
     public class NetworkBoosterEnums
     {

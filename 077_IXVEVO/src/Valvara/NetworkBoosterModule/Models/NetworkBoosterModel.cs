@@ -9,26 +9,26 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media.Animation;
 using Microsoft.Win32;
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common;
 using Ixvevo.Bridge.Client.SDKs.WindowsRegistrySDK;
 using Ixvevo.Bridge.Client.SDKs.WindowsRegistrySDK.Enums;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.UI.Common;
-using IXVEVO.Valvara.Core.UI.Common.Events;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.Core.UI.Common.Events;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Ixvevo.Bridge.Client.SDKs.RealtekNetworkingSDK;
 using RealtekNetworkingSDKCLR;
 using RpcClient;
 using System.ComponentModel;
 using System.Windows.Controls;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
-using static IXVEVO.Valvara.NetworkBoosterModule.Models.NetworkBoosterEnums;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using static IXVEVO.Omen.NetworkBoosterModule.Models.NetworkBoosterEnums;
 
-namespace IXVEVO.Valvara.NetworkBoosterModule.Models
+namespace IXVEVO.Omen.NetworkBoosterModule.Models
 {
     public class NetworkBoosterModel : INetworkBoosterModel
     {
@@ -66,7 +66,7 @@ namespace IXVEVO.Valvara.NetworkBoosterModule.Models
             _analyticsService = analyticsService ?? throw new ArgumentNullException(nameof(analyticsService));
             // The pipe name carries the session ID, so each signed-in session talks to its own
             // service instance.
-            string pipeName = $"IXVEVO.Valvara.Background.NetworkBooster{Process.GetCurrentProcess().SessionId}";
+            string pipeName = $"IXVEVO.Omen.Background.NetworkBooster{Process.GetCurrentProcess().SessionId}";
             _pipeClient = new PipeClientV2(pipeName);
             // Application.Current.MainWindow must already exist when this model is built, or this
             // line throws.
@@ -714,7 +714,7 @@ namespace IXVEVO.Valvara.NetworkBoosterModule.Models
                                 MenuData = string.Empty,
                                 MenuToggleText = Properties.Resources.Text_Off,
                                 MenuToggleText2 = Properties.Resources.Text_On,
-                                MenuImage = "/IXVEVO.Valvara.NetworkBoosterModule;component/Assets/error-yellow.png",
+                                MenuImage = "/IXVEVO.Omen.NetworkBoosterModule;component/Assets/error-yellow.png",
                                 MenuWarningText = menuWarningText,
                                 MenuWarningVisibility = menuWarningVisibility,
                                 MenuEnabled = menuVisibility,
@@ -1035,8 +1035,8 @@ namespace IXVEVO.Valvara.NetworkBoosterModule.Models
             };
                         // The warning button is enabled while not every adapter is connected.
                         dualForceMenu.WarningTooltip.TipButton.MenuEnabled = _dualNoConnectionWarning;
-                        dualForceMenu.WarningTooltip.InfoPopup.MenuImage = "/IXVEVO.Valvara.NetworkBoosterModule;component/Assets/error-yellow.png";
-                        dualForceMenu.WarningTooltip.InfoPopup.MenuImagePressed = "/IXVEVO.Valvara.NetworkBoosterModule;component/Assets/error-yellow.png";
+                        dualForceMenu.WarningTooltip.InfoPopup.MenuImage = "/IXVEVO.Omen.NetworkBoosterModule;component/Assets/error-yellow.png";
+                        dualForceMenu.WarningTooltip.InfoPopup.MenuImagePressed = "/IXVEVO.Omen.NetworkBoosterModule;component/Assets/error-yellow.png";
                         dualForceMenu.WarningTooltip.InfoPopup.MenuEllipseVisibility = false;
                         return new ObservableCollection<PrioritizationDualForceMenuItem>() { dualForceMenu };
                     }
@@ -1130,7 +1130,7 @@ namespace IXVEVO.Valvara.NetworkBoosterModule.Models
                             MenuDualConfigLow = menuDualConfigLow,
                             MenuWarningText = warningText,
                             MenuWarningVisibility = warningP,
-                            MenuImage = "/IXVEVO.Valvara.NetworkBoosterModule;component/Assets/error-yellow.png"
+                            MenuImage = "/IXVEVO.Omen.NetworkBoosterModule;component/Assets/error-yellow.png"
                         };
                         return new ObservableCollection<SettingsDualForceConfigMenuItem>() { dualForceConfigMenu };
                     }

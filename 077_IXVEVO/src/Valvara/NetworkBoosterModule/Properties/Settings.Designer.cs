@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.NetworkBoosterModule.Properties {
+namespace IXVEVO.Omen.NetworkBoosterModule.Properties {
     
     
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]

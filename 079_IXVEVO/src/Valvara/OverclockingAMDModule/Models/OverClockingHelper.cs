@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Core.Common.AMDSDK;
-using IXVEVO.Valvara.Core.Common.AMDSDK.Models;
-using IXVEVO.Valvara.Logger;
+using IXVEVO.Omen.Core.Common.AMDSDK;
+using IXVEVO.Omen.Core.Common.AMDSDK.Models;
+using IXVEVO.Omen.Logger;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -10,7 +10,7 @@ using System.IO;
 using System.Reflection;
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.OverclockingAMDModule.Models
+namespace IXVEVO.Omen.OverclockingAMDModule.Models
 {
     /// <summary>
     /// Static wrapper over OCAMDHSAClient and the settings file. Every public member catches and

@@ -1,15 +1,15 @@
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.Properties;
-using IXVEVO.Valvara.Core.UI.Common.Utilities;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
-using IXVEVO.Valvara.OverclockingAMDModule.Models;
-using IXVEVO.Valvara.OverclockingAMDModule.Views;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Properties;
+using IXVEVO.Omen.Core.UI.Common.Utilities;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.OverclockingAMDModule.Models;
+using IXVEVO.Omen.OverclockingAMDModule.Views;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;
@@ -21,7 +21,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 
-namespace IXVEVO.Valvara.OverclockingAMDModule.ViewModels
+namespace IXVEVO.Omen.OverclockingAMDModule.ViewModels
 {
     public partial class OverclockingAMDControlViewModel : BindableBase, INavigationAware
     {

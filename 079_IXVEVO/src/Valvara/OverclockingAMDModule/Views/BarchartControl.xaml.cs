@@ -1,5 +1,5 @@
-using IXVEVO.Valvara.OverclockingAMDModule.Models;
-using IXVEVO.Valvara.OverclockingAMDModule.ViewModels;
+using IXVEVO.Omen.OverclockingAMDModule.Models;
+using IXVEVO.Omen.OverclockingAMDModule.ViewModels;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,7 +12,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 
-namespace IXVEVO.Valvara.OverclockingAMDModule.Views
+namespace IXVEVO.Omen.OverclockingAMDModule.Views
 {
     public partial class BarchartControl : UserControl
     {

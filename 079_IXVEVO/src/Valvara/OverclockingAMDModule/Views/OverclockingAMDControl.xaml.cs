@@ -1,7 +1,7 @@
-using IXVEVO.Valvara.OverclockingAMDModule.ViewModels;
+using IXVEVO.Omen.OverclockingAMDModule.ViewModels;
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.OverclockingAMDModule.Views
+namespace IXVEVO.Omen.OverclockingAMDModule.Views
 {
     public partial class OverclockingAMDControl : UserControl
     {

@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using IXVEVO.Valvara.OverclockingAMDModule.ViewModels;
+using IXVEVO.Omen.OverclockingAMDModule.ViewModels;
 
-namespace IXVEVO.Valvara.OverclockingAMDModule.Views
+namespace IXVEVO.Omen.OverclockingAMDModule.Views
 {
     public partial class OverclockingAMDMainControl : UserControl
     {

@@ -1,17 +1,17 @@
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.LightStudio;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.Common.Storage;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums.Lighting.McuChassis;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.ArticunoLighting;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.ArticunoLighting.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.ArticunoLighting.Structs;
-using IXVEVO.Valvara.Core.Model.DataStructure.Structs;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using ProfileService = IXVEVO.Valvara.Features.Services.Profiles.Common.ProfileService;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.LightStudio;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Common.Storage;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums.Lighting.McuChassis;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.ArticunoLighting;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.ArticunoLighting.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.ArticunoLighting.Structs;
+using IXVEVO.Omen.Core.Model.DataStructure.Structs;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using ProfileService = IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using Ixvevo.Bridge.Client.SDKs.HIDSDK;
 using Newtonsoft.Json;
 using System;
@@ -22,7 +22,7 @@ using System.Threading.Tasks;
 using System.Windows.Media;
 using TyphonChasisLightingSDK;
 
-namespace IXVEVO.Valvara.Background.ArticunoLightingBg;
+namespace IXVEVO.Omen.Background.ArticunoLightingBg;
 public partial class ArticunoLightingControl : SettingDataModel
 {
     #region Fields

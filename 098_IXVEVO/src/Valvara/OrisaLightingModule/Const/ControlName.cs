@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.OrisaLightingModule.Const
+namespace IXVEVO.Omen.OrisaLightingModule.Const
 {
     /// <summary>
     /// Each value equals its member name through nameof, so renaming a member also changes the

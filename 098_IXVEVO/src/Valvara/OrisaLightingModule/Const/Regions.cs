@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.OrisaLightingModule.Const
+namespace IXVEVO.Omen.OrisaLightingModule.Const
 {
     public class Regions
     {

@@ -1,16 +1,16 @@
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.Common.Storage;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.OrisaLighting;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.OrisaLighting.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.OrisaLighting.Structs;
-using IXVEVO.Valvara.Core.Model.DataStructure.Structs;
-using IXVEVO.Valvara.Core.UI.Common.Converter;
-using IXVEVO.Valvara.Features.Services.Profiles.Common;
-using IXVEVO.Valvara.Features.Services.Profiles.Common.Storage;
-using IXVEVO.Valvara.OrisaLightingModule.Const;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Common.Storage;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.OrisaLighting;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.OrisaLighting.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.OrisaLighting.Structs;
+using IXVEVO.Omen.Core.Model.DataStructure.Structs;
+using IXVEVO.Omen.Core.UI.Common.Converter;
+using IXVEVO.Omen.Features.Services.Profiles.Common;
+using IXVEVO.Omen.Features.Services.Profiles.Common.Storage;
+using IXVEVO.Omen.OrisaLightingModule.Const;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -18,7 +18,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Windows.Media;
 
-namespace IXVEVO.Valvara.OrisaLightingModule.Models
+namespace IXVEVO.Omen.OrisaLightingModule.Models
 {
     public interface IOrisaLightingModel
     {
@@ -222,7 +222,7 @@ namespace IXVEVO.Valvara.OrisaLightingModule.Models
         /// The session id keeps each Windows session on its own pipe, e.g. session 1 gives
         /// "...OrisaLightingBg1". One client is shared by all instances.
         /// </summary>
-        private static PipeClientV2 pipeclient = new PipeClientV2($"IXVEVO.Valvara.Background.OrisaLightingBg{Process.GetCurrentProcess().SessionId}", null, false);
+        private static PipeClientV2 pipeclient = new PipeClientV2($"IXVEVO.Omen.Background.OrisaLightingBg{Process.GetCurrentProcess().SessionId}", null, false);
         /// <summary>
         /// The message carries no settings, so it is sent only after all writes. Being async void,
         /// callers return before the send completes.

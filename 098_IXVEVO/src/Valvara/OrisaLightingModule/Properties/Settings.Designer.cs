@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.OrisaLightingModule.Properties {
+namespace IXVEVO.Omen.OrisaLightingModule.Properties {
     
     
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]

@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.OrisaLightingModule.Views
+namespace IXVEVO.Omen.OrisaLightingModule.Views
 {
     /// <summary>
     /// LogoBarFrontFan.xaml 的交互逻辑

@@ -1,7 +1,7 @@
-using IXVEVO.Valvara.OrisaLightingModule.ViewModels;
+using IXVEVO.Omen.OrisaLightingModule.ViewModels;
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.OrisaLightingModule.Views
+namespace IXVEVO.Omen.OrisaLightingModule.Views
 {
     /// <summary>
     /// OrisaLightingControl.xaml 的交互逻辑

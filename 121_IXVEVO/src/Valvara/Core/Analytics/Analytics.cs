@@ -6,12 +6,12 @@ using System.Timers;
 using System.Windows;
 using Hp.Valvara.AnalyticsLibrary.APIs;
 using Hp.Valvara.AnalyticsLibrary.APIs.Builder;
-using IXVEVO.Valvara.AnalyticsTracking.Providers;
-using IXVEVO.Valvara.Core.Analytics.Infrastructure;
-using IXVEVO.Valvara.Core.Logger;
+using IXVEVO.Omen.AnalyticsTracking.Providers;
+using IXVEVO.Omen.Core.Analytics.Infrastructure;
+using IXVEVO.Omen.Core.Logger;
 using Hp.Valvara.SDKs.ValvaraGaAnalyticsSDK;
 
-namespace IXVEVO.Valvara.Core.Analytics
+namespace IXVEVO.Omen.Core.Analytics
 {
     /// <summary>
     /// Owns two lazily built trackers: the main one for the foreground app or background service,

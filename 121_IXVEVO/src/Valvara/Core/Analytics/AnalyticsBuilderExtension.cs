@@ -1,7 +1,7 @@
 using Hp.Valvara.AnalyticsLibrary.APIs.Builder;
-using IXVEVO.Valvara.Core.Analytics.Infrastructure;
+using IXVEVO.Omen.Core.Analytics.Infrastructure;
 
-namespace IXVEVO.Valvara.Core.Analytics
+namespace IXVEVO.Omen.Core.Analytics
 {
     /// <summary>
     /// Shorthands that fill fixed custom-dimension indexes on a builder.

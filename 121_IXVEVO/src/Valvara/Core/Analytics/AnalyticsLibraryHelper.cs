@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Hp.Valvara.AnalyticsLibrary.APIs;
 
-namespace IXVEVO.Valvara.Core.Analytics
+namespace IXVEVO.Omen.Core.Analytics
 {
     /// <summary>
     /// Wraps the same Lazy instance so that blocking checks share the tracker the owner builds.

@@ -12,7 +12,7 @@ using FormatterEventTextFormatting = Microsoft.Practices.EnterpriseLibrary.Seman
 using IAnalyticsLibrarySlab = Hp.Valvara.SDKs.ValvaraGaAnalyticsSDK.IAnalyticsLibrarySlab;
 using RollingFlatFileLog = Microsoft.Practices.EnterpriseLibrary.SemanticLogging.RollingFlatFileLog;
 
-namespace IXVEVO.Valvara.Core.Analytics
+namespace IXVEVO.Omen.Core.Analytics
 {
     /// <summary>
     /// Routes events from one externally created EventSource to a console sink and a rolling file

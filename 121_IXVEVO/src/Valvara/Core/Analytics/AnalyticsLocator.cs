@@ -1,6 +1,6 @@
 using System;
 
-namespace IXVEVO.Valvara.Core.Analytics
+namespace IXVEVO.Omen.Core.Analytics
 {
     /// <summary>
     /// Process-wide service slot; reading it before SetAnalyticsService returns null.

@@ -1,7 +1,7 @@
 using System;
-using IXVEVO.Valvara.Core.Analytics.Infrastructure;
+using IXVEVO.Omen.Core.Analytics.Infrastructure;
 
-namespace IXVEVO.Valvara.Core.Analytics
+namespace IXVEVO.Omen.Core.Analytics
 {
     public static class AnalyticsServiceExtensions
     {

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using Hp.Valvara.AnalyticsLibrary.APIs;
-using IXVEVO.Valvara.AnalyticsTracking.Providers;
+using IXVEVO.Omen.AnalyticsTracking.Providers;
 using Hp.Valvara.SDKs.ValvaraGaAnalyticsSDK;
 
-namespace IXVEVO.Valvara.Core.Analytics
+namespace IXVEVO.Omen.Core.Analytics
 {
     /// <summary>
     /// Interface for provider factory

@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.Core.Analytics
+namespace IXVEVO.Omen.Core.Analytics
 {
     /// <summary>
     /// Lets callers query whether tracking is blocked without holding the whole service.

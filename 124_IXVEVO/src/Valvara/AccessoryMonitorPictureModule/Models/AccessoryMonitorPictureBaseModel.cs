@@ -1,17 +1,17 @@
 using System.Linq;
 using System.Threading.Tasks;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using static IXVEVO.Valvara.Core.Common.Monitor.MonitorVCPConfiguration;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using static IXVEVO.Omen.Core.Common.Monitor.MonitorVCPConfiguration;
 using System.Collections.Generic;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.UI.Common.Models;
 using System;
-using IXVEVO.Valvara.Core.UI.Common.Consts.AccessoryGA;
-using IXVEVO.Valvara.Core.Common.Enums;
-using IXVEVO.Valvara.Core.Common.Monitor;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor;
+using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
+using IXVEVO.Omen.Core.Common.Enums;
+using IXVEVO.Omen.Core.Common.Monitor;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 
-namespace IXVEVO.Valvara.AccessoryMonitorPictureModule.Models
+namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
 {
     /// <summary>
     /// Base picture model used for any display product without a dedicated subclass. Subclasses

@@ -1,5 +1,5 @@
 using System;
-namespace IXVEVO.Valvara.AccessoryMonitorPictureModule.Models
+namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
 {
     /// <summary>
     /// Shared asset paths, log formats, delays and setting keys for the picture module.
@@ -7,27 +7,27 @@ namespace IXVEVO.Valvara.AccessoryMonitorPictureModule.Models
     public class AccessoryMonitorPictureConst
     {
         #region Images
-        public const string PreviewImageStandard = "/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Assets/img_standard mode@3x.png";
-        public const string PreviewImageGaming = "/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Assets/img_gaming mode@3x.png";
-        public const string PreviewImageMovie = "/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Assets/img_movie mode@3x.png";
-        public const string PreviewImageVivid = "/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Assets/img_vivid mode@3x.png";
+        public const string PreviewImageStandard = "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_standard mode@3x.png";
+        public const string PreviewImageGaming = "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_gaming mode@3x.png";
+        public const string PreviewImageMovie = "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_movie mode@3x.png";
+        public const string PreviewImageVivid = "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_vivid mode@3x.png";
         /// <summary>
         /// The native preview reuses the standard mode image.
         /// </summary>
-        public const string PreviewImageNative = "/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Assets/img_standard mode@3x.png";
-        public const string PreviewImageWarm = "/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Assets/img_warm mode@3x.png";
-        public const string PreviewImageCool = "/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Assets/img_cool mode@3x.png";
-        public const string PreviewImageLowBlueLight = "/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Assets/img_low blue light mode@3x.png";
-        public const string PreviewImageHpEnhanceLow = "/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-low mode@3x.png";
-        public const string PreviewImageHpEnhanceMedium = "/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-med mode@3x.png";
-        public const string PreviewImageHpEnhanceHigh = "/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-high mode@3x.png";
-        public const string PreviewImageECO = "/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Assets/img_eco mode.png";
-		public const string PreviewImageMegaDriveFPS = "/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Assets/img_megadrive_fpsmode.png";
-        public const string PreviewImageMegaDriveRPG = "/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Assets/img_megadrive_rpgmode.png";
-        public const string PreviewImageMegaDriveRTS = "/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Assets/img_megadrive_rtsmode.png";
-        public const string PreviewImageMegaDriveNative = "/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Assets/img_megadrive_nativemode.png";
-        public const string PreviewImageMegaDriveGameRemaster = "/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Assets/img_megadrive_gameremastermode.png";
-        public const string PreviewImageBasicOcean = "/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Assets/img_basic_ocean.png";
+        public const string PreviewImageNative = "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_standard mode@3x.png";
+        public const string PreviewImageWarm = "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_warm mode@3x.png";
+        public const string PreviewImageCool = "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_cool mode@3x.png";
+        public const string PreviewImageLowBlueLight = "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_low blue light mode@3x.png";
+        public const string PreviewImageHpEnhanceLow = "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-low mode@3x.png";
+        public const string PreviewImageHpEnhanceMedium = "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-med mode@3x.png";
+        public const string PreviewImageHpEnhanceHigh = "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-high mode@3x.png";
+        public const string PreviewImageECO = "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_eco mode.png";
+		public const string PreviewImageMegaDriveFPS = "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_megadrive_fpsmode.png";
+        public const string PreviewImageMegaDriveRPG = "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_megadrive_rpgmode.png";
+        public const string PreviewImageMegaDriveRTS = "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_megadrive_rtsmode.png";
+        public const string PreviewImageMegaDriveNative = "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_megadrive_nativemode.png";
+        public const string PreviewImageMegaDriveGameRemaster = "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_megadrive_gameremastermode.png";
+        public const string PreviewImageBasicOcean = "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_basic_ocean.png";
         #endregion
 
         #region Logs

@@ -1,8 +1,8 @@
 using System;
 using System.Windows;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 
-namespace IXVEVO.Valvara.AccessoryMonitorPictureModule.Models
+namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
 {
     /// <summary>
     /// Holds the module's shared style dictionary and picks the picture control model for each
@@ -21,7 +21,7 @@ namespace IXVEVO.Valvara.AccessoryMonitorPictureModule.Models
                 {
                     _resourceDictionary = new ResourceDictionary()
                     {
-                        Source = new Uri("/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Styles/AccessoryMonitorPictureStyle.xaml", UriKind.Relative)
+                        Source = new Uri("/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Styles/AccessoryMonitorPictureStyle.xaml", UriKind.Relative)
                     };
                 }
 

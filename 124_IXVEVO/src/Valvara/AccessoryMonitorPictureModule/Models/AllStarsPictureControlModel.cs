@@ -1,9 +1,9 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using static IXVEVO.Valvara.Core.Common.Monitor.MonitorVCPConfiguration;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using static IXVEVO.Omen.Core.Common.Monitor.MonitorVCPConfiguration;
 
-namespace IXVEVO.Valvara.AccessoryMonitorPictureModule.Models
+namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
 {
     /// <summary>
     /// An all-stars product behaves exactly like the mew model. This class exists so that all-stars

@@ -1,10 +1,10 @@
 using System.Threading.Tasks;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor;
-using static IXVEVO.Valvara.Core.Common.Monitor.MonitorVCPConfiguration;
-using IXVEVO.Valvara.Features.Services.Profiles.Common.Storage.Monitor;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
+using static IXVEVO.Omen.Core.Common.Monitor.MonitorVCPConfiguration;
+using IXVEVO.Omen.Features.Services.Profiles.Common.Storage.Monitor;
 
-namespace IXVEVO.Valvara.AccessoryMonitorPictureModule.Models
+namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
 {
     /// <summary>
     /// Adds profile saving and a separate enhance-level command to the Jawa behaviour.

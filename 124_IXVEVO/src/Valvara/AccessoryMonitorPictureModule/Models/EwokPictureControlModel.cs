@@ -1,10 +1,10 @@
 using System.Linq;
-using IXVEVO.Valvara.Core.Common.Enums;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using static IXVEVO.Valvara.Core.Common.Monitor.MonitorVCPConfiguration;
+using IXVEVO.Omen.Core.Common.Enums;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using static IXVEVO.Omen.Core.Common.Monitor.MonitorVCPConfiguration;
 
-namespace IXVEVO.Valvara.AccessoryMonitorPictureModule.Models
+namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
 {
     /// <summary>
     /// This model reads its default mode from the monitor itself instead of from configuration.

@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Core.UI.Common.Consts.AccessoryGA;
+using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
 
-namespace IXVEVO.Valvara.AccessoryMonitorPictureModule.Models
+namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
 {
     /// <summary>
     /// Module-level names for analytics events. Each one forwards to the shared core constants.

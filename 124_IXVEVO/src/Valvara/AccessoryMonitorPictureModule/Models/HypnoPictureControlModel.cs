@@ -1,10 +1,10 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Features.Services.Profiles.Common.Storage.Monitor;
-using static IXVEVO.Valvara.Core.Common.Monitor.MonitorVCPConfiguration;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Features.Services.Profiles.Common.Storage.Monitor;
+using static IXVEVO.Omen.Core.Common.Monitor.MonitorVCPConfiguration;
 
-namespace IXVEVO.Valvara.AccessoryMonitorPictureModule.Models
+namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
 {
     /// <summary>
     /// Same as the Cirrus model, but it also checks the on-screen display status and saves

@@ -1,14 +1,14 @@
-using IXVEVO.Valvara.AccessoryMonitorPictureModule.Models;
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Analytics.Infrastructure;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Core.UI.Common;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.AccessoryMonitorPictureModule.Models;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Analytics.Infrastructure;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Regions;
@@ -19,7 +19,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 
-namespace IXVEVO.Valvara.AccessoryMonitorPictureModule.ViewModels
+namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
 {
     public class AccessoryMonitorPictureBaseViewModel : AccessoryMonitorBaseViewModel
     {
@@ -111,7 +111,7 @@ namespace IXVEVO.Valvara.AccessoryMonitorPictureModule.ViewModels
         /// <summary>
         /// The background image of Monitor
         /// </summary>
-        public string BackgroundImage => "/IXVEVO.Valvara.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png";
+        public string BackgroundImage => "/IXVEVO.Omen.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png";
 
         /// <summary>
         /// Data binding : ModeMenuCollection
@@ -599,13 +599,13 @@ namespace IXVEVO.Valvara.AccessoryMonitorPictureModule.ViewModels
 
             _modePreviewImageTable = new Dictionary<PictureModes, string>()
             {
-                {PictureModes.Standard, "/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Assets/img_standard mode@3x.png"},
-                {PictureModes.Gaming, "/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Assets/img_gaming mode@3x.png" },
-                {PictureModes.Cinema,"/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Assets/img_movie mode@3x.png" },
-                {PictureModes.Vivid,"/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Assets/img_vivid mode@3x.png" },
-                {PictureModes.Warm,"/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Assets/img_warm mode@3x.png" },
-                {PictureModes.Cool,"/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Assets/img_cool mode@3x.png" },
-                {PictureModes.LowBlueLight,"/IXVEVO.Valvara.AccessoryMonitorPictureModule;component/Assets/img_low blue light mode@3x.png" }
+                {PictureModes.Standard, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_standard mode@3x.png"},
+                {PictureModes.Gaming, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_gaming mode@3x.png" },
+                {PictureModes.Cinema,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_movie mode@3x.png" },
+                {PictureModes.Vivid,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_vivid mode@3x.png" },
+                {PictureModes.Warm,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_warm mode@3x.png" },
+                {PictureModes.Cool,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_cool mode@3x.png" },
+                {PictureModes.LowBlueLight,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_low blue light mode@3x.png" }
             };
         }
         #endregion

@@ -3,27 +3,27 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows;
-using IXVEVO.Valvara.AccessoryMonitorPictureModule.Models;
-using IXVEVO.Valvara.AccessoryMonitorPictureModule.Properties;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.UI.Common.Analytics;
-using IXVEVO.Valvara.Core.UI.Common.Consts;
-using IXVEVO.Valvara.Core.UI.Common.Consts.AccessoryGA;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.Tools.Extensions;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.AccessoryMonitorPictureModule.Models;
+using IXVEVO.Omen.AccessoryMonitorPictureModule.Properties;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.UI.Common.Analytics;
+using IXVEVO.Omen.Core.UI.Common.Consts;
+using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Tools.Extensions;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Regions;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Core.Model.Device.DSM.Device.Monitor;
-using IXVEVO.Valvara.Core.Model.Device.DSM.Device.Monitor.Enum;
-using IXVEVO.Valvara.Core.Model.Device.DSM.Device.Monitor.Model;
-using IXVEVO.Valvara.Core.Model.Device.DSM.Interface.Monitor;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Model.Device.DSM.Device.Monitor;
+using IXVEVO.Omen.Core.Model.Device.DSM.Device.Monitor.Enum;
+using IXVEVO.Omen.Core.Model.Device.DSM.Device.Monitor.Model;
+using IXVEVO.Omen.Core.Model.Device.DSM.Interface.Monitor;
 
-namespace IXVEVO.Valvara.AccessoryMonitorPictureModule.ViewModels
+namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
 {
     public partial class AccessoryMonitorPictureBaseViewModelV2 : AccessoryMonitorBaseViewModel
     {
@@ -47,7 +47,7 @@ namespace IXVEVO.Valvara.AccessoryMonitorPictureModule.ViewModels
             MenuStyle = Application.Current.Resources[@"SystemMenuButtonStyle"] as Style,
         };
 
-        public string BackgroundImage => @"/IXVEVO.Valvara.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png";
+        public string BackgroundImage => @"/IXVEVO.Omen.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png";
 
         private ObservableCollection<IMenuItem> _modeMenuCollection;
         public virtual ObservableCollection<IMenuItem> ModeMenuCollection

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Threading;
 
-namespace IXVEVO.Valvara.Core.Utilities
+namespace IXVEVO.Omen.Core.Utilities
 {
     /// <summary>
     /// Moves the local settings database from the System.Data.SQLite encryption format to a

@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Core.Model.DataStructure;
-using IXVEVO.Valvara.Core.Utilities.Constants;
-using IXVEVO.Valvara.Core.Utilities.Interfaces;
+using IXVEVO.Omen.Core.Model.DataStructure;
+using IXVEVO.Omen.Core.Utilities.Constants;
+using IXVEVO.Omen.Core.Utilities.Interfaces;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -13,7 +13,7 @@ using System.Reflection;
 using System.Security.Principal;
 using System.Text;
 
-namespace IXVEVO.Valvara.Core.Utilities
+namespace IXVEVO.Omen.Core.Utilities
 {
     /// <summary>
     /// Reads region, language, Windows release, graphics, network and CPU details from the OS,

@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Core.Utilities.Constants;
-using IXVEVO.Valvara.Core.Utilities.Enums;
-using IXVEVO.Valvara.Core.Logger;
+using IXVEVO.Omen.Core.Utilities.Constants;
+using IXVEVO.Omen.Core.Utilities.Enums;
+using IXVEVO.Omen.Core.Logger;
 using Windows.UI.ViewManagement;
 
 using System;
@@ -8,7 +8,7 @@ using System.Windows;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace IXVEVO.Valvara.Core.Utilities
+namespace IXVEVO.Omen.Core.Utilities
 {
     /// <summary>
     /// Swaps the merged theme dictionaries of the application. The choice between default,
@@ -20,7 +20,7 @@ namespace IXVEVO.Valvara.Core.Utilities
         /// {0} is filled with the CurrentTheme enum name. For example, HighContrastDarkTheme
         /// resolves to Themes/HighContrastDarkTheme.xaml.
         /// </summary>
-        private const string THEME_URI = @"/IXVEVO.Valvara.Core.UI.Common;component/Themes/{0}.xaml";
+        private const string THEME_URI = @"/IXVEVO.Omen.Core.UI.Common;component/Themes/{0}.xaml";
 
         private readonly List<string> _themeUris = new List<string> { THEME_URI };
 

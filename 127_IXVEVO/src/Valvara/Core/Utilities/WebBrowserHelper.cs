@@ -4,7 +4,7 @@ using System.Windows;
 using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
 
-namespace IXVEVO.Valvara.Core.Utilities
+namespace IXVEVO.Omen.Core.Utilities
 {
     /// <summary>
     /// Ends the WinINet browser session and clears the WinINet URL cache.

@@ -1,7 +1,7 @@
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.UI.Common.Models;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -12,7 +12,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Media;
 
-namespace IXVEVO.Valvara.DragonLightingModule.Models
+namespace IXVEVO.Omen.DragonLightingModule.Models
 {
     internal sealed class ChassisLightingEvents<TPayload> : ValvaraPubSubEventBase<ChassisLightingEvents<TPayload>, TPayload> { }
 
@@ -20,7 +20,7 @@ namespace IXVEVO.Valvara.DragonLightingModule.Models
     {
         private static LightingHSAClient _hsaClient = new LightingHSAClient();
         private static ManualResetEvent manualResetEvent = new ManualResetEvent(false);
-        public static PipeUtility.PipeClientV2 pipeclient = new PipeUtility.PipeClientV2("IXVEVO.Valvara.Background.DragonChassisLighting", null, false);
+        public static PipeUtility.PipeClientV2 pipeclient = new PipeUtility.PipeClientV2("IXVEVO.Omen.Background.DragonChassisLighting", null, false);
 
         private const int TypeSetcolor = 1;
         private const int TypeStoploop = 2;
@@ -106,7 +106,7 @@ namespace IXVEVO.Valvara.DragonLightingModule.Models
 
         private const int staticPhaseIndex = 0;
         private const int totalPhase = 4;
-        private const string chassisDefaultDataJSONFilePath = "IXVEVO.Valvara.DragonLightingModule.JSON.ChassisLightingDefaultSetting.json";
+        private const string chassisDefaultDataJSONFilePath = "IXVEVO.Omen.DragonLightingModule.JSON.ChassisLightingDefaultSetting.json";
         private static ChassisLightingDefaultData lightingDefaultData;
         
         /// <summary>

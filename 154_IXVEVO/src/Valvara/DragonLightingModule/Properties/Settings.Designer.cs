@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.DragonLightingModule.Properties {
+namespace IXVEVO.Omen.DragonLightingModule.Properties {
     
     
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]

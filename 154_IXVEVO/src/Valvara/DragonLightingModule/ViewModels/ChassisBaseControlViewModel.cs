@@ -1,20 +1,20 @@
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Analytics.Infrastructure;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.UI.Common.Consts.AccessoryGA;
-using IXVEVO.Valvara.Core.UI.Common.CommonUiAnalytics;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
-using IXVEVO.Valvara.DragonLightingModule.Models;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Analytics.Infrastructure;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
+using IXVEVO.Omen.Core.UI.Common.CommonUiAnalytics;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.DragonLightingModule.Models;
 using Prism.Mvvm;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows.Media;
-using static IXVEVO.Valvara.Core.UI.Common.Models.ColorPickerConsts;
-using static IXVEVO.Valvara.Core.UI.Common.Models.ChassisLightingConsts;
+using static IXVEVO.Omen.Core.UI.Common.Models.ColorPickerConsts;
+using static IXVEVO.Omen.Core.UI.Common.Models.ChassisLightingConsts;
 
-namespace IXVEVO.Valvara.DragonLightingModule.ViewModels
+namespace IXVEVO.Omen.DragonLightingModule.ViewModels
 {
     /// <summary>
     /// This shared base serves one lighting mode. Each handler ignores events when the model's

@@ -1,23 +1,23 @@
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
-using IXVEVO.Valvara.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.Core.UI.Common.Models;
 using Prism.Events;
 using System.Collections.ObjectModel;
-using IXVEVO.Valvara.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Events;
 using Prism.Commands;
-using IXVEVO.Valvara.Core.UI.Common.Consts.AccessoryGA;
+using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
 using System.Windows;
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.DragonLightingModule.Properties;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.DragonLightingModule.Properties;
 using System;
-using IXVEVO.Valvara.DragonLightingModule.Models;
-using IXVEVO.Valvara.Core.Analytics.Infrastructure;
+using IXVEVO.Omen.DragonLightingModule.Models;
+using IXVEVO.Omen.Core.Analytics.Infrastructure;
 using System.Windows.Controls;
-using IXVEVO.Valvara.Core.UI.Common.CommonUiAnalytics;
-using IXVEVO.Valvara.Core.Logging;
-using IXVEVO.Valvara.Core.Common;
+using IXVEVO.Omen.Core.UI.Common.CommonUiAnalytics;
+using IXVEVO.Omen.Core.Logging;
+using IXVEVO.Omen.Core.Common;
 using Prism.Mvvm;
 
-namespace IXVEVO.Valvara.DragonLightingModule.ViewModels
+namespace IXVEVO.Omen.DragonLightingModule.ViewModels
 {
     /// <summary>
     /// Hosts the lighting page and swaps the settings panel and description text whenever a

@@ -1,22 +1,22 @@
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.DragonLightingModule.Models;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.DragonLightingModule.Models;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Prism.Commands;
 using Prism.Events;
 using System.Windows.Controls;
-using IXVEVO.Valvara.Core.Common.Config;
-using IXVEVO.Valvara.DragonLightingModule.Properties;
-using IXVEVO.Valvara.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Config;
+using IXVEVO.Omen.DragonLightingModule.Properties;
+using IXVEVO.Omen.Core.Common.Events;
 using System;
 using System.Collections.Concurrent;
 using Prism.Mvvm;
-using IXVEVO.Valvara.Core.UI.Common.Consts.AccessoryGA;
-using IXVEVO.Valvara.Core.UI.Common.CommonUiAnalytics;
-using IXVEVO.Valvara.Core.Analytics.Infrastructure;
-using IXVEVO.Valvara.Core.Common;
+using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
+using IXVEVO.Omen.Core.UI.Common.CommonUiAnalytics;
+using IXVEVO.Omen.Core.Analytics.Infrastructure;
+using IXVEVO.Omen.Core.Common;
 
-namespace IXVEVO.Valvara.DragonLightingModule.ViewModels
+namespace IXVEVO.Omen.DragonLightingModule.ViewModels
 {
     /// <summary>
     /// Handles the off mode panel: it reports selection of off mode and, on apply, turns off the

@@ -1,13 +1,13 @@
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Analytics.Infrastructure;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.UI.Common.Consts.AccessoryGA;
-using IXVEVO.Valvara.Core.UI.Common.Converter;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
-using IXVEVO.Valvara.DragonLightingModule.Models;
-using IXVEVO.Valvara.DragonLightingModule.Properties;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Analytics.Infrastructure;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
+using IXVEVO.Omen.Core.UI.Common.Converter;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.DragonLightingModule.Models;
+using IXVEVO.Omen.DragonLightingModule.Properties;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -16,9 +16,9 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Media;
-using KeyboardLighting = IXVEVO.Valvara.DragonLightingModule.Models.LightingConsts;
+using KeyboardLighting = IXVEVO.Omen.DragonLightingModule.Models.LightingConsts;
 
-namespace IXVEVO.Valvara.DragonLightingModule.ViewModels
+namespace IXVEVO.Omen.DragonLightingModule.ViewModels
 {
     /// <summary>
     /// View model for the keyboard static lighting screen: it keeps a per-key colour model in
@@ -590,7 +590,7 @@ namespace IXVEVO.Valvara.DragonLightingModule.ViewModels
             }
         }
 
-        private void ApplyDiscardRestoreClicked(IXVEVO.Valvara.DragonLightingModule.Models.LightingConsts.BasicBtns obj)
+        private void ApplyDiscardRestoreClicked(IXVEVO.Omen.DragonLightingModule.Models.LightingConsts.BasicBtns obj)
         {
             if (curMode == KeyboardLighting.StaticMode.CUSTOM)
             {
@@ -1400,7 +1400,7 @@ namespace IXVEVO.Valvara.DragonLightingModule.ViewModels
         /// Both Save and Cancel leave edit mode. Cancel only unchecks the keys, leaving tags and
         /// colours as they were, and then redraws the borders of the selected zone.
         /// </summary>
-        private void SaveCancelClicked(IXVEVO.Valvara.DragonLightingModule.Models.LightingConsts.EditModeBtn button)
+        private void SaveCancelClicked(IXVEVO.Omen.DragonLightingModule.Models.LightingConsts.EditModeBtn button)
         {
             VisibilityEdit = Visibility.Visible;
             EditButton.MenuChecked = false;

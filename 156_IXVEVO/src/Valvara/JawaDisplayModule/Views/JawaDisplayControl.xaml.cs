@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.JawaDisplayModule.Views
+namespace IXVEVO.Omen.JawaDisplayModule.Views
 {
     /// <summary>
     /// Interaction logic for JawaDisplayControl.xaml

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.PerseusLightingModule.Properties {
+namespace IXVEVO.Omen.PerseusLightingModule.Properties {
     
     
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]

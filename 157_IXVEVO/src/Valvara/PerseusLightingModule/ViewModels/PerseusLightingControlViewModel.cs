@@ -1,16 +1,16 @@
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.PerseusLightingModule.Models;
-using IXVEVO.Valvara.PerseusLightingModule.Properties;
-using IXVEVO.Valvara.PerseusLightingModule.Views;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.PerseusLightingModule.Models;
+using IXVEVO.Omen.PerseusLightingModule.Properties;
+using IXVEVO.Omen.PerseusLightingModule.Views;
 using Prism.Commands;
 using Prism.Mvvm;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
 
-namespace IXVEVO.Valvara.PerseusLightingModule.ViewModels
+namespace IXVEVO.Omen.PerseusLightingModule.ViewModels
 {
     public class PerseusLightingControlViewModel : BindableBase
     {
@@ -149,7 +149,7 @@ namespace IXVEVO.Valvara.PerseusLightingModule.ViewModels
         public PerseusLightingControlViewModel(IPerseusLightingModel perseusLightingModel)
         {
             _lightingModel = perseusLightingModel;
-            BackgroundImage = @"/IXVEVO.Valvara.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png";
+            BackgroundImage = @"/IXVEVO.Omen.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png";
             ModuleHeader = GetModuleHeader();
             ModeMenuLabel = Resources.Text_Mode;
             ModeMenuCollection = GetModeMenuCollection();

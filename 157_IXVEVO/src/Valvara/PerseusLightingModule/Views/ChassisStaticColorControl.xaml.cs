@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.PerseusLightingModule.Views
+namespace IXVEVO.Omen.PerseusLightingModule.Views
 {
     /// <summary>
     /// Interaction logic for ChassisStaticColorControl.xaml

@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.PerseusLightingModule.Views
+namespace IXVEVO.Omen.PerseusLightingModule.Views
 {
     /// <summary>
     /// Interaction logic for PerseusLightingControl.xaml

@@ -1,9 +1,9 @@
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.FuryMemoryLighting.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.OrisaLighting;
-using IXVEVO.Valvara.Core.Model.DataStructure.Structs;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.FuryMemoryLighting.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.OrisaLighting;
+using IXVEVO.Omen.Core.Model.DataStructure.Structs;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -11,7 +11,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Media;
 
-namespace IXVEVO.Valvara.Background.MemoryLightingBg
+namespace IXVEVO.Omen.Background.MemoryLightingBg
 {
     public partial class AdataLightingControlWMI_DDR5 : MemoryLightingControl
     {

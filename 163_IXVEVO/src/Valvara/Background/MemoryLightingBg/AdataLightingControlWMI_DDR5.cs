@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Core.Model.Device.Models.DeviceEnums;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.Background.MemoryLightingBg
+namespace IXVEVO.Omen.Background.MemoryLightingBg
 {
     public partial class AdataLightingControlWMI_DDR5 : MemoryLightingControl
     {

@@ -2,10 +2,10 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 using System.Windows.Media;
-using IXVEVO.Valvara.AccessoryMouseSettingModule.Enums;
-using IXVEVO.Valvara.AccessoryMouseSettingModule.Models;
+using IXVEVO.Omen.AccessoryMouseSettingModule.Enums;
+using IXVEVO.Omen.AccessoryMouseSettingModule.Models;
 
-namespace IXVEVO.Valvara.AccessoryMouseSettingModule.Converter
+namespace IXVEVO.Omen.AccessoryMouseSettingModule.Converter
 {
     public class DPILvColorConverter : IValueConverter
     {

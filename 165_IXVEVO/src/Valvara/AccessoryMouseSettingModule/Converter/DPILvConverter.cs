@@ -1,9 +1,9 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using IXVEVO.Valvara.AccessoryMouseSettingModule.Enums;
+using IXVEVO.Omen.AccessoryMouseSettingModule.Enums;
 
-namespace IXVEVO.Valvara.AccessoryMouseSettingModule.Converter
+namespace IXVEVO.Omen.AccessoryMouseSettingModule.Converter
 {
     public class DPILvConverter : IValueConverter
     {

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.AccessoryMouseSettingModule.Enums
+namespace IXVEVO.Omen.AccessoryMouseSettingModule.Enums
 {
     /// <summary>
     /// Off maps to false and On to true in DpiIndicatorDic.

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.AccessoryMouseSettingModule.Enums
+namespace IXVEVO.Omen.AccessoryMouseSettingModule.Enums
 {
     /// <summary>
     /// Low is written as LiftLv1 and High as LiftLv2.

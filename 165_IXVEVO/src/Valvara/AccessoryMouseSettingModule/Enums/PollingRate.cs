@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.AccessoryMouseSettingModule.Enums
+namespace IXVEVO.Omen.AccessoryMouseSettingModule.Enums
 {
     /// <summary>
     /// The ordinals 0 to 3 are used directly as slider positions by ReportRateLvConverter, so

@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls.Primitives;
-using IXVEVO.Valvara.AccessoryMouseSettingModule.Enums;
-using IXVEVO.Valvara.AccessoryMouseSettingModule.Models;
-using IXVEVO.Valvara.Core.Common.Events;
+using IXVEVO.Omen.AccessoryMouseSettingModule.Enums;
+using IXVEVO.Omen.AccessoryMouseSettingModule.Models;
+using IXVEVO.Omen.Core.Common.Events;
 
-namespace IXVEVO.Valvara.AccessoryMouseSettingModule.Models
+namespace IXVEVO.Omen.AccessoryMouseSettingModule.Models
 {
     public partial class AccessoryMouseSettingControlModel : ResourceDictionary, IAccessoryMouseSettingControlModel
     {

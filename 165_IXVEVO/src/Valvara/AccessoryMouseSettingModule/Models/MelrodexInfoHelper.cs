@@ -1,9 +1,9 @@
 using Ixvevo.Bridge.Client.SDKs.McuSDK2;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse.Data;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse.Enum;
-using IXVEVO.Valvara.AccessoryMouseSettingModule.Enums;
-using IXVEVO.Valvara.AccessoryMouseSettingModule.Models;
-using IXVEVO.Valvara.Core.Common;
+using IXVEVO.Omen.AccessoryMouseSettingModule.Enums;
+using IXVEVO.Omen.AccessoryMouseSettingModule.Models;
+using IXVEVO.Omen.Core.Common;
 using Newtonsoft.Json;
 using Prism.Events;
 using System;
@@ -12,7 +12,7 @@ using System.IO;
 using System.Reflection;
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.AccessoryMouseSettingModule.Models
+namespace IXVEVO.Omen.AccessoryMouseSettingModule.Models
 {
     /// <summary>
     /// All state is static and shared. Every hardware call opens the device, works on it and closes
@@ -20,9 +20,9 @@ namespace IXVEVO.Valvara.AccessoryMouseSettingModule.Models
     /// </summary>
     public class MelrodexInfoHelper 
     {
-        private const string MouseDefaultSetting = "IXVEVO.Valvara.AccessoryMouseSettingModule.JSON.MouseDefaultSetting.json";
-        private const string MouseHardwareInfo = "IXVEVO.Valvara.AccessoryMouseSettingModule.JSON.MouseHardwareInfo.json";
-        private const string DPIColorJSONFilePath = "IXVEVO.Valvara.AccessoryMouseSettingModule.JSON.DefaultColorDPIlv.json";
+        private const string MouseDefaultSetting = "IXVEVO.Omen.AccessoryMouseSettingModule.JSON.MouseDefaultSetting.json";
+        private const string MouseHardwareInfo = "IXVEVO.Omen.AccessoryMouseSettingModule.JSON.MouseHardwareInfo.json";
+        private const string DPIColorJSONFilePath = "IXVEVO.Omen.AccessoryMouseSettingModule.JSON.DefaultColorDPIlv.json";
         private static DeviceInfo _deviceInfo = new DeviceInfo();
         private static DPILevelDetail _dpiInfo = new DPILevelDetail();
         private static MouseDataChange DPIChangeHandler = null;

@@ -1,9 +1,9 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Extensions;
 using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 
-namespace IXVEVO.Valvara.Overlay.OverlayHelper
+namespace IXVEVO.Omen.Overlay.OverlayHelper
 {
     /// <summary>
     /// Installs a global low-level keyboard hook on construction and raises NewKeyboardMessage with

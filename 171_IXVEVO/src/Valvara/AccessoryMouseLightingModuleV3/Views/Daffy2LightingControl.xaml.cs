@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.AccessoryMouseLightingModuleV3.Views
+namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.Views
 {
     public partial class Daffy2LightingControl : UserControl
     {

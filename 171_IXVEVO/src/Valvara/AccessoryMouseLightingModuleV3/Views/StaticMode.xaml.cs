@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.AccessoryMouseLightingModuleV3.Views
+namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.Views
 {
     public partial class StaticMode : UserControl
     {

@@ -1,7 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.AccessoryDisplayPerformanceModule.Views
+namespace IXVEVO.Omen.AccessoryDisplayPerformanceModule.Views
 {
     [ExcludeFromCodeCoverage]
     public partial class AccessoryDisplayPerformanceControl : UserControl

@@ -2,7 +2,7 @@ using System.Windows.Controls;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 
-namespace IXVEVO.Valvara.AccessoryDisplayPerformanceModule.Views
+namespace IXVEVO.Omen.AccessoryDisplayPerformanceModule.Views
 {
     [ExcludeFromCodeCoverage]
     public partial class AccessoryDisplayPerformanceControlV2 : UserControl

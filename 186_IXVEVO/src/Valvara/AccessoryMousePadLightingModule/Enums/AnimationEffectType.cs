@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.AccessoryMousePadLightingModule.Enums
+namespace IXVEVO.Omen.AccessoryMousePadLightingModule.Enums
 {
     /// <summary>
     /// Values are cast from the integer Effect field of the settings, so the numbers must stay

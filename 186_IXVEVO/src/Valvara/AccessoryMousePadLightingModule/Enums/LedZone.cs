@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.AccessoryMousePadLightingModule.Enums
+namespace IXVEVO.Omen.AccessoryMousePadLightingModule.Enums
 {
     /// <summary>
     /// Selected is a marker meaning the current zone, not a physical zone; All is 0.

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.AccessoryMousePadLightingModule.Enums
+namespace IXVEVO.Omen.AccessoryMousePadLightingModule.Enums
 {
     /// <summary>
     /// None is -1 and marks no mode; the other values are fixed numbers.

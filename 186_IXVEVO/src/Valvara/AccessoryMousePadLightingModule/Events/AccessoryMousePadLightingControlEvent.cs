@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Events;
 
-namespace IXVEVO.Valvara.AccessoryMousePadLightingModule.Events
+namespace IXVEVO.Omen.AccessoryMousePadLightingModule.Events
 { 
     /// <summary>
     /// Prism-style pub/sub event; one event type exists per payload type, so each payload class has

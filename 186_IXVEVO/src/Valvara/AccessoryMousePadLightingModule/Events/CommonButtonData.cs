@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.AccessoryMousePadLightingModule.Events
+namespace IXVEVO.Omen.AccessoryMousePadLightingModule.Events
 {
     /// <summary>
     /// Enabled state of Apply, Discard and Reset; all three start false until a publisher sets

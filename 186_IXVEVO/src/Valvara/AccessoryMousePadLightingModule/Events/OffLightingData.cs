@@ -1,7 +1,7 @@
-using IXVEVO.Valvara.AccessoryMousePadLightingModule.Enums;
-using IXVEVO.Valvara.AccessoryMousePadLightingModule.Models;
+using IXVEVO.Omen.AccessoryMousePadLightingModule.Enums;
+using IXVEVO.Omen.AccessoryMousePadLightingModule.Models;
 
-namespace IXVEVO.Valvara.AccessoryMousePadLightingModule.Events
+namespace IXVEVO.Omen.AccessoryMousePadLightingModule.Events
 {
     /// <summary>
     /// Payload that turns lighting off for a zone; it carries only the zone, with no settings.

@@ -1,8 +1,8 @@
-using IXVEVO.Valvara.Core.UI.Common.Enums.AccessoryLighting;
-using IXVEVO.Valvara.AccessoryMousePadLightingModule.Enums;
-using IXVEVO.Valvara.AccessoryMousePadLightingModule.Models;
+using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting;
+using IXVEVO.Omen.AccessoryMousePadLightingModule.Enums;
+using IXVEVO.Omen.AccessoryMousePadLightingModule.Models;
 
-namespace IXVEVO.Valvara.AccessoryMousePadLightingModule.Events
+namespace IXVEVO.Omen.AccessoryMousePadLightingModule.Events
 {
     /// <summary>
     /// Payload for static lighting in a zone; Clone is a JSON deep copy, so the Settings object is

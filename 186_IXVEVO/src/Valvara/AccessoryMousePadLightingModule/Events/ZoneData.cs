@@ -1,7 +1,7 @@
-using IXVEVO.Valvara.AccessoryMousePadLightingModule.Enums;
-using IXVEVO.Valvara.AccessoryMousePadLightingModule.Models;
+using IXVEVO.Omen.AccessoryMousePadLightingModule.Enums;
+using IXVEVO.Omen.AccessoryMousePadLightingModule.Models;
 
-namespace IXVEVO.Valvara.AccessoryMousePadLightingModule.Events
+namespace IXVEVO.Omen.AccessoryMousePadLightingModule.Events
 {
     /// <summary>
     /// Payload announcing a zone change; Clone is a JSON deep copy like the other payloads.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using IXVEVO.Valvara.AccessoryMousePadLightingModule.Enums;
+using IXVEVO.Omen.AccessoryMousePadLightingModule.Enums;
 
-namespace IXVEVO.Valvara.AccessoryMousePadLightingModule.Models
+namespace IXVEVO.Omen.AccessoryMousePadLightingModule.Models
 {
     /// <summary>
     /// Keeps applied settings and cached, edited settings per zone; T is the settings type being

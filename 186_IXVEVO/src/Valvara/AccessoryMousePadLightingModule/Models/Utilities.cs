@@ -1,16 +1,16 @@
-using IXVEVO.Valvara.AccessoryMousePadLightingModule.Enums;
-using IXVEVO.Valvara.AccessoryMousePadLightingModule.Properties;
-using IXVEVO.Valvara.Core.UI.Common.Converter;
-using IXVEVO.Valvara.Core.UI.Common.Enums.AccessoryLighting;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.Models.AccessoryLighting;
+using IXVEVO.Omen.AccessoryMousePadLightingModule.Enums;
+using IXVEVO.Omen.AccessoryMousePadLightingModule.Properties;
+using IXVEVO.Omen.Core.UI.Common.Converter;
+using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting;
 using Newtonsoft.Json;
 using Prism.Commands;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Media;
 
-namespace IXVEVO.Valvara.AccessoryMousePadLightingModule.Models
+namespace IXVEVO.Omen.AccessoryMousePadLightingModule.Models
 {
     /// <summary>
     /// Shared helpers for the mouse pad lighting module: deep cloning, the module's style
@@ -50,7 +50,7 @@ namespace IXVEVO.Valvara.AccessoryMousePadLightingModule.Models
                 {
                     _resources = new ResourceDictionary
                     {
-                        Source = new System.Uri("/IXVEVO.Valvara.AccessoryMousePadLightingModule;component/Styles/AccessoryMousePadLightingStyle.xaml", System.UriKind.Relative)
+                        Source = new System.Uri("/IXVEVO.Omen.AccessoryMousePadLightingModule;component/Styles/AccessoryMousePadLightingStyle.xaml", System.UriKind.Relative)
                     };
                 }
                 return _resources;

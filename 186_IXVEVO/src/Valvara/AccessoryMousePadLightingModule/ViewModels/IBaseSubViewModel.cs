@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.AccessoryMousePadLightingModule.Enums;
+using IXVEVO.Omen.AccessoryMousePadLightingModule.Enums;
 
-namespace IXVEVO.Valvara.AccessoryMousePadLightingModule.ViewModels
+namespace IXVEVO.Omen.AccessoryMousePadLightingModule.ViewModels
 {
     public interface IBaseSubViewModel
     {

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Background.PerformanceControl
+namespace IXVEVO.Omen.Background.PerformanceControl
 {
     /// <summary>
     /// Adds nothing to PowerControlBase, so it gets the base behaviour without a fan algorithm of

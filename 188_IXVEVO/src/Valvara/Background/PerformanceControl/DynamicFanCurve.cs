@@ -4,21 +4,21 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using IXVEVO.Valvara.Core.Common.Enums;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.PerformanceControl.Struct;
-using IXVEVO.Valvara.Core.Common.PowerControl.Enum;
-using IXVEVO.Valvara.Core.Common.PowerControl.Struct;
-using IXVEVO.Valvara.Core.Common.Properties;
-using IXVEVO.Valvara.Core.Common.SharedMemory;
-using IXVEVO.Valvara.Core.Common.SharedMemory.Struct;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Model.Device;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Core.Model.Device.PowerControl;
+using IXVEVO.Omen.Core.Common.Enums;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.PerformanceControl.Struct;
+using IXVEVO.Omen.Core.Common.PowerControl.Enum;
+using IXVEVO.Omen.Core.Common.PowerControl.Struct;
+using IXVEVO.Omen.Core.Common.Properties;
+using IXVEVO.Omen.Core.Common.SharedMemory;
+using IXVEVO.Omen.Core.Common.SharedMemory.Struct;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Model.Device;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.Model.Device.PowerControl;
 using Ixvevo.Bridge.Client.SDKs.HIDSDK;
 
-namespace IXVEVO.Valvara.Background.PerformanceControl
+namespace IXVEVO.Omen.Background.PerformanceControl
 {
     /// <summary>
     /// Runs one loop each second. Custom mode uses user curves or slider levels, and other modes

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.ArticunoLightingModule.Properties {
+namespace IXVEVO.Omen.ArticunoLightingModule.Properties {
     
     
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]

@@ -1,9 +1,9 @@
-using IXVEVO.Valvara.ArticunoLightingModule.ViewModels;
-using IXVEVO.Valvara.Core.Model.Device.Models;
+using IXVEVO.Omen.ArticunoLightingModule.ViewModels;
+using IXVEVO.Omen.Core.Model.Device.Models;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.ArticunoLightingModule.Views
+namespace IXVEVO.Omen.ArticunoLightingModule.Views
 {
     /// <summary>
     /// Interaction logic for AnimationColorPicker.xaml

@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.ArticunoLightingModule.Views
+namespace IXVEVO.Omen.ArticunoLightingModule.Views
 {
     /// <summary>
     /// Interaction logic for ArticunoChassisControl.xaml

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.ArticunoLightingModule.Views
+namespace IXVEVO.Omen.ArticunoLightingModule.Views
 {
     /// <summary>
     /// Interaction logic for MemoryLightingControl.xaml

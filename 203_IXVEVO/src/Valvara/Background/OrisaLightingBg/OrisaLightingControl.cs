@@ -1,18 +1,18 @@
 using Ixvevo.Bridge.Client.SDKs.HIDSDK;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.LightStudio;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.Common.Storage;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.OrisaLighting;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.OrisaLighting.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.OrisaLighting.Structs;
-using IXVEVO.Valvara.Core.Model.DataStructure.Structs;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Features.Services.Profiles.Common;
-using IXVEVO.Valvara.Features.Services.Profiles.Common.Storage;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.LightStudio;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Common.Storage;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.OrisaLighting;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.OrisaLighting.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.OrisaLighting.Structs;
+using IXVEVO.Omen.Core.Model.DataStructure.Structs;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Features.Services.Profiles.Common;
+using IXVEVO.Omen.Features.Services.Profiles.Common.Storage;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -21,9 +21,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Media;
 using TyphonChasisLightingSDK;
-using McuThemeCmd = IXVEVO.Valvara.Core.Model.DataStructure.Enums.Lighting.McuChassis.McuThemeCmd;
+using McuThemeCmd = IXVEVO.Omen.Core.Model.DataStructure.Enums.Lighting.McuChassis.McuThemeCmd;
 
-namespace IXVEVO.Valvara.Background.OrisaLightingBg
+namespace IXVEVO.Omen.Background.OrisaLightingBg
 {
     public class OrisaLightingControl : SettingDataModel
     {

@@ -1,11 +1,11 @@
 using System.Windows;
-using IXVEVO.Valvara.Core.Common.IntelSDK.Models;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.Utility;
+using IXVEVO.Omen.Core.Common.IntelSDK.Models;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Utility;
 using Prism.Commands;
 using Prism.Mvvm;
 
-namespace IXVEVO.Valvara.AMDCurveOptimizerModule.Models
+namespace IXVEVO.Omen.AMDCurveOptimizerModule.Models
 {
     /// <summary>
     /// Holds the settings and change command for one core slider.

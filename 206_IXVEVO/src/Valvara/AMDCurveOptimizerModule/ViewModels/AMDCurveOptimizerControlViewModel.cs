@@ -1,17 +1,17 @@
-using IXVEVO.Valvara.AMDCurveOptimizerModule.Extensions;
-using IXVEVO.Valvara.AMDCurveOptimizerModule.Models;
-using IXVEVO.Valvara.AMDCurveOptimizerModule.Properties;
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.AMDSDK;
-using IXVEVO.Valvara.Core.Common.AMDSDK.Models;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.Helpers;
-using IXVEVO.Valvara.Core.Common.IntelSDK.Models;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
-using IXVEVO.Valvara.Core.UI.Common.Models;
+using IXVEVO.Omen.AMDCurveOptimizerModule.Extensions;
+using IXVEVO.Omen.AMDCurveOptimizerModule.Models;
+using IXVEVO.Omen.AMDCurveOptimizerModule.Properties;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.AMDSDK;
+using IXVEVO.Omen.Core.Common.AMDSDK.Models;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Helpers;
+using IXVEVO.Omen.Core.Common.IntelSDK.Models;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.Core.UI.Common.Models;
 using Prism.Commands;
 using Prism.Regions;
 using System;
@@ -27,12 +27,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using Microsoft.Win32;
-using IXVEVO.Valvara.Core.UI.Common.Ally;
+using IXVEVO.Omen.Core.UI.Common.Ally;
 using System.Runtime.InteropServices;
-using IXVEVO.Valvara.Core.UI.Common.Utilities;
-using MenuItem = IXVEVO.Valvara.Core.UI.Common.Models.MenuItem;
+using IXVEVO.Omen.Core.UI.Common.Utilities;
+using MenuItem = IXVEVO.Omen.Core.UI.Common.Models.MenuItem;
 
-namespace IXVEVO.Valvara.AMDCurveOptimizerModule.ViewModels
+namespace IXVEVO.Omen.AMDCurveOptimizerModule.ViewModels
 {
     /// <summary>
     /// View model for the processor tuning page. Registry values under the AMDCurveOptimizer key
@@ -101,7 +101,7 @@ namespace IXVEVO.Valvara.AMDCurveOptimizerModule.ViewModels
                 WarningText = String.Format(Resources.Test_Banner_Msg, String.Empty)
             };
             PBOInfoBarWarning.CTAButton.MenuCommand = new DelegateCommand<string>(OnRebootNowClick);
-            PBOInfoBarWarning.CTAButton.MenuName = IXVEVO.Valvara.Core.UI.Common.Properties.Resources.Text_Reboot_Now_Lower;
+            PBOInfoBarWarning.CTAButton.MenuName = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Reboot_Now_Lower;
 
             ApplyConfirmVM = GetApplyConfirmVM();
             RebootWarning = GetRebootWarningVM();
@@ -174,13 +174,13 @@ namespace IXVEVO.Valvara.AMDCurveOptimizerModule.ViewModels
             return _historyChart;
         }
 
-        private ObservableCollection<IXVEVO.Valvara.Core.UI.Common.Models.RealTimeStruct> GetRealTimeCollection()
+        private ObservableCollection<IXVEVO.Omen.Core.UI.Common.Models.RealTimeStruct> GetRealTimeCollection()
         {
             return new ObservableCollection<RealTimeStruct>
             {
-                GetRealTimeStruct("#bf80ff", "#a044ff", IXVEVO.Valvara.Core.UI.Common.Properties.Resources.Text_Undervolting_CPU_Temp, "32", "˚C"),
-                GetRealTimeStruct("#0fd3fa", "#0f84fa", IXVEVO.Valvara.Core.UI.Common.Properties.Resources.Text_Undervolting_CPU_Speed, "4.50", "GHz"),
-                GetRealTimeStruct("#fcb316", "#ee212e", IXVEVO.Valvara.Core.UI.Common.Properties.Resources.Text_Undervolting_CPU_Voltage, "1.00", "v"),
+                GetRealTimeStruct("#bf80ff", "#a044ff", IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Undervolting_CPU_Temp, "32", "˚C"),
+                GetRealTimeStruct("#0fd3fa", "#0f84fa", IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Undervolting_CPU_Speed, "4.50", "GHz"),
+                GetRealTimeStruct("#fcb316", "#ee212e", IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Undervolting_CPU_Voltage, "1.00", "v"),
             };
         }
         private RealTimeStruct GetRealTimeStruct(string hexStartColor, string hexEndColor, string valueInfo, string valueString, string valueUnit)
@@ -565,19 +565,19 @@ namespace IXVEVO.Valvara.AMDCurveOptimizerModule.ViewModels
             {
                 new MenuItem
                 {
-                    MenuName = IXVEVO.Valvara.Core.UI.Common.Properties.Resources.Text_Cancel_UpperCase,
+                    MenuName = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Cancel_UpperCase,
                     MenuStyle = LocalStyle["CoButtonBlackStyle"] as Style,
                     MenuCommand = CommonButtonCommand,
-                    MenuData = btnMode +","+ IXVEVO.Valvara.Core.UI.Common.Properties.Resources.Text_Cancel_UpperCase,
+                    MenuData = btnMode +","+ IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Cancel_UpperCase,
                     MenuVisibility = true,
                     MenuEnabled = true
                 },
                 new MenuItem
                 {
-                    MenuName = IXVEVO.Valvara.Core.UI.Common.Properties.Resources.Text_Apply,
+                    MenuName = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Apply,
                     MenuStyle = LocalStyle["CoButtonStyle"] as Style,
                     MenuCommand = CommonButtonCommand,
-                    MenuData = btnMode +","+ IXVEVO.Valvara.Core.UI.Common.Properties.Resources.Text_Apply,
+                    MenuData = btnMode +","+ IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Apply,
                     MenuVisibility = true,
                     MenuEnabled = true
                 }
@@ -697,7 +697,7 @@ namespace IXVEVO.Valvara.AMDCurveOptimizerModule.ViewModels
             {
                 DialogContent = new MenuItem
                 {
-                    MenuName = IXVEVO.Valvara.Core.UI.Common.Properties.Resources.Text_CurveOptimizer_AC,
+                    MenuName = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_CurveOptimizer_AC,
                 }
             };
             result.HeaderItem.MenuChecked = false;
@@ -725,8 +725,8 @@ namespace IXVEVO.Valvara.AMDCurveOptimizerModule.ViewModels
             };
             IMenuItem cancelBtn = cvm.ButtonCollection.First();
             cvm.ButtonCollection.Remove(cancelBtn);
-            cvm.HeaderItem.MenuData = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/2023-Icons/2023-Warrning.png";
-            cvm.HeaderItem.MenuName = IXVEVO.Valvara.Core.UI.Common.Properties.Resources.Text_Warning_Capital;
+            cvm.HeaderItem.MenuData = "/IXVEVO.Omen.Core.UI.Common;component/Assets/2023-Icons/2023-Warrning.png";
+            cvm.HeaderItem.MenuName = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Warning_Capital;
             (cvm.HeaderItem as CommonConfirmDialogHeaderViewModel).HeaderBackgroundType = Core.UI.Common.Enums.HeaderBackgroundTypes.Medal;
             cvm.TextBorderMaxWidth = 400;
             return cvm;
@@ -738,7 +738,7 @@ namespace IXVEVO.Valvara.AMDCurveOptimizerModule.ViewModels
             {
                 DialogContent = new MenuItem
                 {
-                    MenuName = IXVEVO.Valvara.Core.UI.Common.Properties.Resources.Text_CurveOptimizer_Apply_Warning,
+                    MenuName = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_CurveOptimizer_Apply_Warning,
                 },
                 CallbackCommand = new DelegateCommand<string>(OnApplyConfirmClick),
             };
@@ -923,7 +923,7 @@ namespace IXVEVO.Valvara.AMDCurveOptimizerModule.ViewModels
             if (Enum.TryParse(para[0], out menuMode))
             {
                 _commonBtnSource = menuMode;
-                if (para[1].Equals(IXVEVO.Valvara.Core.UI.Common.Properties.Resources.Text_Cancel_UpperCase))
+                if (para[1].Equals(IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Cancel_UpperCase))
                 {
                     string eventID = Guid.NewGuid().ToString();
                     switch (_commonBtnSource)
@@ -936,7 +936,7 @@ namespace IXVEVO.Valvara.AMDCurveOptimizerModule.ViewModels
                             _model.HPA_SetNewGAUIEvent(eventID, "AdvancedPbo", "CancelClicked", CPUBoostControl.ControlValue.MenuName);
                             break;
                         case CommonButtonMode.CPUCores:
-                            int selectedCORes = SelectedCOMode.MenuName.Equals(IXVEVO.Valvara.AMDCurveOptimizerModule.Properties.Resources.Text_AllCores) ? 0 : 1;
+                            int selectedCORes = SelectedCOMode.MenuName.Equals(IXVEVO.Omen.AMDCurveOptimizerModule.Properties.Resources.Text_AllCores) ? 0 : 1;
                             string valuesString = string.Empty;
                             if (selectedCORes == 0)
                             {
@@ -973,25 +973,25 @@ namespace IXVEVO.Valvara.AMDCurveOptimizerModule.ViewModels
                     // Apply only opens the confirmation dialog. The work is done in
                     // OnApplyConfirmClick, which reads _commonBtnSource set above.
                     ApplyConfirmVM.DialogContent.MenuVisibility = true;
-                    string headerImgPath = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/2023-Icons/2023-Alert.png";
-                    string headerText = IXVEVO.Valvara.Core.UI.Common.Properties.Resources.Text_Alert_Uppercase;
+                    string headerImgPath = "/IXVEVO.Omen.Core.UI.Common;component/Assets/2023-Icons/2023-Alert.png";
+                    string headerText = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Alert_Uppercase;
                     HeaderBackgroundTypes headerBgType = HeaderBackgroundTypes.Undervolting;
                     switch (_commonBtnSource)
                     {
                         case CommonButtonMode.CPUBoost:
                             headerBgType = HeaderBackgroundTypes.Medal;
-                            headerImgPath = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/2023-Icons/2023-Warrning.png";
-                            headerText = IXVEVO.Valvara.Core.UI.Common.Properties.Resources.Text_Warning_Capital;
+                            headerImgPath = "/IXVEVO.Omen.Core.UI.Common;component/Assets/2023-Icons/2023-Warrning.png";
+                            headerText = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Warning_Capital;
                             ApplyConfirmVM.DialogContent.MenuName = Resources.Text_Warning_Reboot;
                             // The boost dialog needs three buttons: cancel, reboot now and reboot
                             // later. The count check keeps repeated clicks from adding a second
                             // "reboot later".
                             if (ApplyConfirmVM.ButtonCollection.Count != 3)
                             {
-                                ApplyConfirmVM.ButtonCollection[1].MenuName = IXVEVO.Valvara.Core.UI.Common.Properties.Resources.Text_REBOOT_NOW_UPPER;
+                                ApplyConfirmVM.ButtonCollection[1].MenuName = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_REBOOT_NOW_UPPER;
                                 ApplyConfirmVM.ButtonCollection.Add(new MenuItem
                                 {
-                                    MenuName = IXVEVO.Valvara.Core.UI.Common.Properties.Resources.Text_REBOOT_LATER_UPPER,
+                                    MenuName = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_REBOOT_LATER_UPPER,
                                     MenuData = CommonButtonAction.RebootLater.ToString(),
                                     MenuStyle = (Application.Current?.Resources["StyleBIOSOCApplyButton"] as Style)!,
                                     MenuCommand = new DelegateCommand<string>(OnApplyConfirmClick),
@@ -1009,8 +1009,8 @@ namespace IXVEVO.Valvara.AMDCurveOptimizerModule.ViewModels
                                 ApplyConfirmVM.ButtonCollection.Remove(ApplyConfirmVM.ButtonCollection.Last());
                             }
                             ApplyConfirmVM.TextBorderMaxWidth = 400;
-                            ApplyConfirmVM.ButtonCollection[1].MenuName = IXVEVO.Valvara.Core.UI.Common.Properties.Resources.Text_OK;
-                            ApplyConfirmVM.DialogContent.MenuName = IXVEVO.Valvara.Core.UI.Common.Properties.Resources.Text_CurveOptimizer_Apply_Warning;
+                            ApplyConfirmVM.ButtonCollection[1].MenuName = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_OK;
+                            ApplyConfirmVM.DialogContent.MenuName = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_CurveOptimizer_Apply_Warning;
                             break;
                     }
                     ApplyConfirmVM.HeaderItem.MenuData = headerImgPath;
@@ -1176,7 +1176,7 @@ namespace IXVEVO.Valvara.AMDCurveOptimizerModule.ViewModels
                         // flag for the per-core path.
                         Task.Run(() =>
                         {
-                            int selectedCORes = SelectedCOMode.MenuName.Equals(IXVEVO.Valvara.AMDCurveOptimizerModule.Properties.Resources.Text_AllCores) ? 0 : 1;
+                            int selectedCORes = SelectedCOMode.MenuName.Equals(IXVEVO.Omen.AMDCurveOptimizerModule.Properties.Resources.Text_AllCores) ? 0 : 1;
                             string valuesString = string.Empty;
 
                             if (selectedCORes == 0)

@@ -1,21 +1,21 @@
 using System;
 using System.Windows;
-using IXVEVO.Valvara.Core.Common.Structs;
-using IXVEVO.Valvara.Core.Logger;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.Core.Common.Structs;
+using IXVEVO.Omen.Core.Logger;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using NAudio.CoreAudioApi;
 using NAudio.Wave;
 using Prism.Commands;
 using Prism.Ioc;
 using Prism.Mvvm;
 using Prism.Regions;
-using IXVEVO.Valvara.Core.Common;
+using IXVEVO.Omen.Core.Common;
 using System.Windows.Threading;
 using System.Windows.Media.Animation;
-using IXVEVO.Valvara.PritaTor.Views;
+using IXVEVO.Omen.PritaTor.Views;
 using System.Runtime.Remoting.Channels;
 
-namespace IXVEVO.Valvara.PritaTor.ViewModels
+namespace IXVEVO.Omen.PritaTor.ViewModels
 {
     /// <summary>
     /// View model for a power warning banner. It reacts to Prism activation and navigation and to

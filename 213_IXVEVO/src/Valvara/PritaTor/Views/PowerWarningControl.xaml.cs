@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.PritaTor.Views;
+namespace IXVEVO.Omen.PritaTor.Views;
 
 public partial class PowerWarningControl : UserControl
 {

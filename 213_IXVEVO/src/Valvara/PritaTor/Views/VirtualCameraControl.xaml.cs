@@ -1,10 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
 using Prism.Regions;
-using IXVEVO.Valvara.PritaTor.ViewModels;
+using IXVEVO.Omen.PritaTor.ViewModels;
 
 
-namespace IXVEVO.Valvara.PritaTor.Views;
+namespace IXVEVO.Omen.PritaTor.Views;
 
 public partial class VirtualCameraControl : UserControl
 {

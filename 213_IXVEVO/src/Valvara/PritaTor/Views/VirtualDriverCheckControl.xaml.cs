@@ -2,9 +2,9 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32;
 using Prism.Regions;
-using IXVEVO.Valvara.PritaTor.ViewModels;
+using IXVEVO.Omen.PritaTor.ViewModels;
 
-namespace IXVEVO.Valvara.PritaTor.Views
+namespace IXVEVO.Omen.PritaTor.Views
 {
     public partial class VirtualDriverCheckControl : UserControl
     {

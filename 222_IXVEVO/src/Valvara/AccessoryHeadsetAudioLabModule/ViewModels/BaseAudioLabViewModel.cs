@@ -5,29 +5,29 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using IXVEVO.Valvara.AccessoryHeadsetAudioLabModule.Enums;
-using IXVEVO.Valvara.AccessoryHeadsetAudioLabModule.Interfaces;
-using IXVEVO.Valvara.AccessoryHeadsetAudioLabModule.Properties;
-using IXVEVO.Valvara.AccessoryHeadsetAudioLabModule.Structures;
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Analytics.Infrastructure;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.Structs;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.AudioDevice.Structs;
-using IXVEVO.Valvara.Core.UI.Common.CommonUiAnalytics;
-using IXVEVO.Valvara.Core.UI.Common.Consts.AccessoryGA;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.AccessoryHeadsetAudioLabModule.Enums;
+using IXVEVO.Omen.AccessoryHeadsetAudioLabModule.Interfaces;
+using IXVEVO.Omen.AccessoryHeadsetAudioLabModule.Properties;
+using IXVEVO.Omen.AccessoryHeadsetAudioLabModule.Structures;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Analytics.Infrastructure;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Structs;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.AudioDevice.Structs;
+using IXVEVO.Omen.Core.UI.Common.CommonUiAnalytics;
+using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Prism;
 using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Regions;
-using MenuItem = IXVEVO.Valvara.Core.UI.Common.Models.MenuItem;
-using CommonResources = IXVEVO.Valvara.Core.UI.Common.Properties.Resources;
+using MenuItem = IXVEVO.Omen.Core.UI.Common.Models.MenuItem;
+using CommonResources = IXVEVO.Omen.Core.UI.Common.Properties.Resources;
 
-namespace IXVEVO.Valvara.AccessoryHeadsetAudioLabModule.ViewModels
+namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
 {
     /// <summary>
     /// Shared screen logic for the audio lab pages. Subclasses supply the analytics module and
@@ -73,11 +73,11 @@ namespace IXVEVO.Valvara.AccessoryHeadsetAudioLabModule.ViewModels
             // a null Style rather than an exception, because each lookup uses "as Style".
             _localResourceDictionary = new ResourceDictionary()
             {
-                Source = new Uri("pack://application:,,,/IXVEVO.Valvara.AccessoryHeadsetAudioLabModule;component/Styles/AccessoryHeadsetAudioLabControlStyles.xaml",
+                Source = new Uri("pack://application:,,,/IXVEVO.Omen.AccessoryHeadsetAudioLabModule;component/Styles/AccessoryHeadsetAudioLabControlStyles.xaml",
                     UriKind.RelativeOrAbsolute)
             };
 
-            BackgroundImage = @"/IXVEVO.Valvara.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png";
+            BackgroundImage = @"/IXVEVO.Omen.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png";
             ModuleHeader = new MenuItem
             {
                 MenuName = Resources.Text_VALVARA_Audio_Lab,
@@ -578,12 +578,12 @@ namespace IXVEVO.Valvara.AccessoryHeadsetAudioLabModule.ViewModels
                 TitleString.Band_Equalizer,
                 _localResourceDictionary[@"AudioBaseTextBlockStyle"] as Style);
 
-            CmediaLogo = @"/IXVEVO.Valvara.AccessoryHeadsetAudioLabModule;component/Assets/img_xear_logo@3x.png";
-            Separator = @"/IXVEVO.Valvara.AccessoryHeadsetAudioLabModule;component/Assets/Separator@3x.png";
+            CmediaLogo = @"/IXVEVO.Omen.AccessoryHeadsetAudioLabModule;component/Assets/img_xear_logo@3x.png";
+            Separator = @"/IXVEVO.Omen.AccessoryHeadsetAudioLabModule;component/Assets/Separator@3x.png";
             EQBandBackground = new EQBandBackgroundControl
             {
                 UnitTitle = new MenuItem { MenuName = @"Hz" },
-                BackgrundImagePath = @"/IXVEVO.Valvara.AccessoryHeadsetAudioLabModule;component/Assets/Hz@3x.png",
+                BackgrundImagePath = @"/IXVEVO.Omen.AccessoryHeadsetAudioLabModule;component/Assets/Hz@3x.png",
                 TopUnit = new MenuItem { MenuName = @"dB" },
                 BottomUnit = new MenuItem { MenuName = @"dB" },
                 TopUnitValue = new MenuItem { MenuName = @"+20" },
@@ -756,7 +756,7 @@ namespace IXVEVO.Valvara.AccessoryHeadsetAudioLabModule.ViewModels
                         MenuStyle = _localResourceDictionary[@"AudioToolTipStyle"] as Style,
                         MenuCommand = OnTipCloseClickEvent,
                         MenuData = titleEnum.ToString(),
-                        MenuImage = @"/IXVEVO.Valvara.Core.UI.Common;component/Assets/AccessoryMacro/tooltip-close.png"
+                        MenuImage = @"/IXVEVO.Omen.Core.UI.Common;component/Assets/AccessoryMacro/tooltip-close.png"
                     }
                 },
 

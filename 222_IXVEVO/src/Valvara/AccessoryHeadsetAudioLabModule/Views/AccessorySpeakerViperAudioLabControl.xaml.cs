@@ -1,8 +1,8 @@
-using IXVEVO.Valvara.AccessoryHeadsetAudioLabModule.ViewModels;
+using IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.AccessoryHeadsetAudioLabModule.Views
+namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.Views
 {
     /// <summary>
     /// Interaction logic for AccessorySpeakerViperAudioLabControl.xaml

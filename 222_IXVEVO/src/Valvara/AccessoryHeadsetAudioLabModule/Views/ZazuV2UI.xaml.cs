@@ -1,14 +1,14 @@
-using IXVEVO.Valvara.AccessoryHeadsetAudioLabModule.Messages;
-using IXVEVO.Valvara.AccessoryHeadsetAudioLabModule.Utility;
-using IXVEVO.Valvara.AccessoryHeadsetAudioLabModule.ViewModels;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Model.Device.Enums;
-using IXVEVO.Valvara.Core.Model.Device.Models;
+using IXVEVO.Omen.AccessoryHeadsetAudioLabModule.Messages;
+using IXVEVO.Omen.AccessoryHeadsetAudioLabModule.Utility;
+using IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Model.Device.Enums;
+using IXVEVO.Omen.Core.Model.Device.Models;
 using Prism.Ioc;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.AccessoryHeadsetAudioLabModule.Views
+namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.Views
 {
     /// <summary>
     /// Interaction logic for ZazuV2UI.xaml

@@ -1,10 +1,10 @@
 using System;
 using System.Threading.Tasks;
-using IXVEVO.Valvara.Core.Common.Monitor;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Common.Monitor;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 
-namespace IXVEVO.Valvara.Background.MewBg
+namespace IXVEVO.Omen.Background.MewBg
 {
     public static class MewSettingsControlHelper
     {

@@ -1,13 +1,13 @@
-using IXVEVO.Valvara.DraxSettingModule.Properties;
+using IXVEVO.Omen.DraxSettingModule.Properties;
 using Prism.Commands;
 using Prism.Mvvm;
 using System.Collections.ObjectModel;
 using System.Windows;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.UI.Common.Models;
 using Prism.Common;
 
-namespace IXVEVO.Valvara.DraxSettingModule.ViewModels
+namespace IXVEVO.Omen.DraxSettingModule.ViewModels
 {
     /// <summary>
     /// Base view model for the settings pages, holding the layout flags for each mode and the reset
@@ -103,7 +103,7 @@ namespace IXVEVO.Valvara.DraxSettingModule.ViewModels
                     MenuData = KeyboardLightingConsts.CommonButtonActions.Reset.ToString(),
                     MenuVisibility = true,
                     MenuEnabled = false,
-                    MenuImage = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/MiniCommonButtons/Reset.png"
+                    MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/MiniCommonButtons/Reset.png"
                 }
             };
         }

@@ -1,17 +1,17 @@
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.Expansion;
-using IXVEVO.Valvara.Core.UI.Common.Events;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.DraxSettingModule.Models;
-using IXVEVO.Valvara.DraxSettingModule.Properties;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Expansion;
+using IXVEVO.Omen.Core.UI.Common.Events;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.DraxSettingModule.Models;
+using IXVEVO.Omen.DraxSettingModule.Properties;
 using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Regions;
 using System.Collections.ObjectModel;
 using System.Windows;
 
-namespace IXVEVO.Valvara.DraxSettingModule.ViewModels
+namespace IXVEVO.Omen.DraxSettingModule.ViewModels
 {
     /// <summary>
     /// Tab view model for the first layout. It subscribes to shell appearance changes when it is
@@ -33,7 +33,7 @@ namespace IXVEVO.Valvara.DraxSettingModule.ViewModels
             // this instance for as long as it lives.
             ValvaraPubSubEventBase<ShellAppearanceChangedEvent, Core.UI.Common.Enums.ShellAppearanceEnum>.Instance.Subscribe(this.UpdateAppearance);
         }
-        public string BackgroundImage => "/IXVEVO.Valvara.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png";
+        public string BackgroundImage => "/IXVEVO.Omen.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png";
         /// <summary>
         /// Built on first read, so the tab items and their checked state last for the life of this
         /// view model.

@@ -1,21 +1,21 @@
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.Expansion;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.UI.Common;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Events;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.DraxSettingModule.Models;
-using IXVEVO.Valvara.DraxSettingModule.Properties;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Expansion;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.UI.Common.Events;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.DraxSettingModule.Models;
+using IXVEVO.Omen.DraxSettingModule.Properties;
 using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Regions;
 using System.Collections.ObjectModel;
 using System.Windows;
 
-namespace IXVEVO.Valvara.DraxSettingModule.ViewModels
+namespace IXVEVO.Omen.DraxSettingModule.ViewModels
 {
     /// <summary>
     /// View model for the shared view in both shell areas. It handles tab navigation, appearance
@@ -40,7 +40,7 @@ namespace IXVEVO.Valvara.DraxSettingModule.ViewModels
             // The subscription is never removed here, so the shared event holds this instance.
             ValvaraPubSubEventBase<ShellAppearanceChangedEvent, Core.UI.Common.Enums.ShellAppearanceEnum>.Instance.Subscribe(this.UpdateAppearance);
         }
-        public string BackgroundImage => "/IXVEVO.Valvara.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png"; 
+        public string BackgroundImage => "/IXVEVO.Omen.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png"; 
         public ObservableCollection<IMenuItem> TopNavMenuCollection
         {
             get
@@ -106,8 +106,8 @@ namespace IXVEVO.Valvara.DraxSettingModule.ViewModels
                 {
                     MenuName = Resources.Text_WallpaperCapital,
                     MenuCommand = TopNamMenuClickCommand,
-                    MenuImage =  "/IXVEVO.Valvara.Core.UI.Common;component/Assets/ThirdMenu/Dragon/exterior_mode@3x.png",
-                    MenuImagePressed =  "/IXVEVO.Valvara.Core.UI.Common;component/Assets/ThirdMenu/Dragon/exterior_mode_active@3x.png",
+                    MenuImage =  "/IXVEVO.Omen.Core.UI.Common;component/Assets/ThirdMenu/Dragon/exterior_mode@3x.png",
+                    MenuImagePressed =  "/IXVEVO.Omen.Core.UI.Common;component/Assets/ThirdMenu/Dragon/exterior_mode_active@3x.png",
                     MenuGroupName = "DrxSetting",
                     MenuData = "WallpaperControl",
                     MenuStyle = Application.Current.Resources["TopNavMenuButtonStyle"] as Style

@@ -1,13 +1,13 @@
-using IXVEVO.Valvara.Core.UI.Common.Extensions;
-using IXVEVO.Valvara.Core.Analytics;
+using IXVEVO.Omen.Core.UI.Common.Extensions;
+using IXVEVO.Omen.Core.Analytics;
 using System.Windows.Controls;
-using IXVEVO.Valvara.Core.Logger;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Logger;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.Common.Utilities;
 using System.Windows;
-using IXVEVO.Valvara.Core.Common;
+using IXVEVO.Omen.Core.Common;
 
-namespace IXVEVO.Valvara.DraxSettingModule.Views
+namespace IXVEVO.Omen.DraxSettingModule.Views
 {
     /// <summary>
     /// Interaction logic for DraxSettingControl.xaml

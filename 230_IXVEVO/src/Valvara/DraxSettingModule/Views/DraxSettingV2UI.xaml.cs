@@ -1,10 +1,10 @@
-using IXVEVO.Valvara.Core.UI.Common;
-using IXVEVO.Valvara.DraxSettingModule.Properties;
+using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.DraxSettingModule.Properties;
 using Prism.Events;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.DraxSettingModule.Views
+namespace IXVEVO.Omen.DraxSettingModule.Views
 {
     /// <summary>
     /// Interaction logic for DraxSettingV2UI.xaml

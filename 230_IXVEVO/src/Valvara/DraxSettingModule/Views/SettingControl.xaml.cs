@@ -1,10 +1,10 @@
-using IXVEVO.Valvara.DraxSettingModule.Properties;
+using IXVEVO.Omen.DraxSettingModule.Properties;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 
-namespace IXVEVO.Valvara.DraxSettingModule.Views
+namespace IXVEVO.Omen.DraxSettingModule.Views
 {
     /// <summary>
     /// Interaction logic for SettingControl.xaml

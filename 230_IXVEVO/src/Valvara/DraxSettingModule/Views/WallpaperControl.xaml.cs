@@ -1,9 +1,9 @@
-using IXVEVO.Valvara.DraxSettingModule.ViewModels;
+using IXVEVO.Omen.DraxSettingModule.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
-namespace IXVEVO.Valvara.DraxSettingModule.Views
+namespace IXVEVO.Omen.DraxSettingModule.Views
 {
     public partial class WallpaperControl : UserControl
     {

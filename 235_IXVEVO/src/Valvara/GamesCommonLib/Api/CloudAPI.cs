@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Threading.Tasks;
-using IXVEVO.Valvara.Core.Common.CloudService;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Utilities;
-using IXVEVO.Valvara.Core.Utilities.Extensions;
-using IXVEVO.Valvara.GamesCommonLib.GameList;
+using IXVEVO.Omen.Core.Common.CloudService;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Utilities;
+using IXVEVO.Omen.Core.Utilities.Extensions;
+using IXVEVO.Omen.GamesCommonLib.GameList;
 using Newtonsoft.Json;
 
-namespace IXVEVO.Valvara.GamesCommonLib.Api
+namespace IXVEVO.Omen.GamesCommonLib.Api
 {
     public class CloudAPI
     {

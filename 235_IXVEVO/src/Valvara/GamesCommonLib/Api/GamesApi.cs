@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Security;
 using System.Threading.Tasks;
-using IXVEVO.Valvara.Core.Utilities;
-using IXVEVO.Valvara.GamesCommonLib.GameList;
+using IXVEVO.Omen.Core.Utilities;
+using IXVEVO.Omen.GamesCommonLib.GameList;
 
-namespace IXVEVO.Valvara.GamesCommonLib.Api
+namespace IXVEVO.Omen.GamesCommonLib.Api
 {
     public class GamesApi : IGamesApi
     {

@@ -1,7 +1,7 @@
 using System.Text;
-using IXVEVO.Valvara.Core.Utilities;
+using IXVEVO.Omen.Core.Utilities;
 
-namespace IXVEVO.Valvara.GamesCommonLib.Api
+namespace IXVEVO.Omen.GamesCommonLib.Api
 {
     public class GamesApiConfig
     {

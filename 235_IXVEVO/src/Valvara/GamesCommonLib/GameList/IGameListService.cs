@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.IO.Abstractions;
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.GamesCommonLib.GameList
+namespace IXVEVO.Omen.GamesCommonLib.GameList
 {
     public interface IGameListService
     {

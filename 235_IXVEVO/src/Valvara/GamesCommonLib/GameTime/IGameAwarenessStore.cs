@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.GamesCommonLib.GameTime
+namespace IXVEVO.Omen.GamesCommonLib.GameTime
 {
     public interface IGameAwarenessStore
     {

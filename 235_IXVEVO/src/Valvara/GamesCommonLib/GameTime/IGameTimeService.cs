@@ -1,6 +1,6 @@
 using System;
 
-namespace IXVEVO.Valvara.GamesCommonLib.GameTime
+namespace IXVEVO.Omen.GamesCommonLib.GameTime
 {
     public interface IGameTimeService
     {

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.GamesCommonLib.GameTracking
+namespace IXVEVO.Omen.GamesCommonLib.GameTracking
 {
     internal delegate void ForegroundAppChanged (string foregroundAppPath, int processId);
 }

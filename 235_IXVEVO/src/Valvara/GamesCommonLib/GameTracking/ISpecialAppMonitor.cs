@@ -1,8 +1,8 @@
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using IXVEVO.Valvara.GamesCommonLib.GameList;
+using IXVEVO.Omen.GamesCommonLib.GameList;
 
-namespace IXVEVO.Valvara.GamesCommonLib.GameTracking
+namespace IXVEVO.Omen.GamesCommonLib.GameTracking
 {
     internal interface ISpecialAppMonitor
     {

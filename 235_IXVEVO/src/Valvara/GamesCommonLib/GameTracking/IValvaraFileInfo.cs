@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.GamesCommonLib.GameTracking
+namespace IXVEVO.Omen.GamesCommonLib.GameTracking
 {
     internal interface IValvaraFileInfo {
         string ProductName { get; }

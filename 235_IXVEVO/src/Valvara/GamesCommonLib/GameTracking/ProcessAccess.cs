@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.GamesCommonLib.GameTracking
+namespace IXVEVO.Omen.GamesCommonLib.GameTracking
 {
     public enum ProcessAccess : uint
     {

@@ -1,6 +1,6 @@
 using System;
 
-namespace IXVEVO.Valvara.GamesCommonLib.GameTracking
+namespace IXVEVO.Omen.GamesCommonLib.GameTracking
 {
     [Flags]
     public enum WinEventFlag : uint

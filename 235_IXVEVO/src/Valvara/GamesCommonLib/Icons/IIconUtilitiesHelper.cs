@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using IXVEVO.Valvara.GamesCommonLib.GameList;
+using IXVEVO.Omen.GamesCommonLib.GameList;
 
-namespace IXVEVO.Valvara.GamesCommonLib.Icons
+namespace IXVEVO.Omen.GamesCommonLib.Icons
 {
     public interface IIconUtilitiesHelper
     {

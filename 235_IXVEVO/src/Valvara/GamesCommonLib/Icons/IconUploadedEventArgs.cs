@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace IXVEVO.Valvara.GamesCommonLib.Icons
+namespace IXVEVO.Omen.GamesCommonLib.Icons
 {
     /// <summary>
     /// Carries the list of icon paths that was passed to the upload, including any that were

@@ -4,12 +4,12 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Media.Imaging;
-using IXVEVO.Valvara.Core.Common.CloudService;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Utilities;
+using IXVEVO.Omen.Core.Common.CloudService;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Utilities;
 
 
-namespace IXVEVO.Valvara.GamesCommonLib.Icons
+namespace IXVEVO.Omen.GamesCommonLib.Icons
 {
     /// <summary>
     /// Methods used for extracting and uploading new icons

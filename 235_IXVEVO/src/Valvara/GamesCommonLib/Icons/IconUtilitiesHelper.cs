@@ -1,9 +1,9 @@
-using IXVEVO.Valvara.GamesCommonLib.GameList;
+using IXVEVO.Omen.GamesCommonLib.GameList;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.GamesCommonLib.Icons
+namespace IXVEVO.Omen.GamesCommonLib.Icons
 {
     public class IconUtilitiesHelper: IIconUtilitiesHelper
     {

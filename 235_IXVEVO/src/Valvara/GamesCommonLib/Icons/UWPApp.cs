@@ -4,10 +4,10 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Xml;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Utilities;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Utilities;
 
-namespace IXVEVO.Valvara.GamesCommonLib.Icons
+namespace IXVEVO.Omen.GamesCommonLib.Icons
 {
     public class UWPApp
     {

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.GamesCommonLib.Models;
+namespace IXVEVO.Omen.GamesCommonLib.Models;
 
 using GamesCommonLib.GameList;
 

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.GamesCommonLib.Pipe;
+namespace IXVEVO.Omen.GamesCommonLib.Pipe;
 
 using System.Threading.Tasks;
 using Core.Common.PipeUtility;
@@ -16,7 +16,7 @@ public class GamesPipeClient : IGamesPipeClient
 
     public GamesPipeClient()
     {
-        _pipeClient = new SecurePipeClient("IXVEVO.Valvara.Background.GameAwarenessBg", true);
+        _pipeClient = new SecurePipeClient("IXVEVO.Omen.Background.GameAwarenessBg", true);
     }
 
     public async Task SendMessageToBg(string topic, object data)

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.GamesCommonLib.Pipe;
+namespace IXVEVO.Omen.GamesCommonLib.Pipe;
 
 /// <summary>
 /// These values are sent over the pipe as-is, so the receiving service must match them exactly.

@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.GamesCommonLib.Pipe
+namespace IXVEVO.Omen.GamesCommonLib.Pipe
 {
     public interface IGamesPipeClient
     {

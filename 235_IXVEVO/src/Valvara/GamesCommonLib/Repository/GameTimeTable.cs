@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.GamesCommonLib.Repository;
+namespace IXVEVO.Omen.GamesCommonLib.Repository;
 
 using System;
 using System.Collections.Generic;

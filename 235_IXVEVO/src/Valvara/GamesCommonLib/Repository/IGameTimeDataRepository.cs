@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.GamesCommonLib.GameTime;
+using IXVEVO.Omen.GamesCommonLib.GameTime;
 
-namespace IXVEVO.Valvara.GamesCommonLib.Repository
+namespace IXVEVO.Omen.GamesCommonLib.Repository
 {
     public interface IGameTimeDataRepository
     {

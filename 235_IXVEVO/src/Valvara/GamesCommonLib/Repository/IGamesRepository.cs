@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using IXVEVO.Valvara.GamesCommonLib.GameList;
+using IXVEVO.Omen.GamesCommonLib.GameList;
 
-namespace IXVEVO.Valvara.GamesCommonLib.Repository
+namespace IXVEVO.Omen.GamesCommonLib.Repository
 {
     public interface IGamesRepository
     {

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.GamesCommonLib.Utils;
+namespace IXVEVO.Omen.GamesCommonLib.Utils;
 
 using System.Collections.Generic;
 using Newtonsoft.Json;

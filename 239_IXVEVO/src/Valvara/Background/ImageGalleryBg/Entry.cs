@@ -1,13 +1,13 @@
-using IXVEVO.Valvara.BackgroundBasic;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.Events.Mediator;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.Utilities;
-using IXVEVO.Valvara.ImageGalleryCommonLib.Config;
-using IXVEVO.Valvara.ImageGalleryCommonLib.Repository;
-using IXVEVO.Valvara.ImageGalleryCommonLib.Utility;
-using IXVEVO.Valvara.ImageGalleryCommonLib.Utils;
+using IXVEVO.Omen.BackgroundBasic;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Events.Mediator;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Utilities;
+using IXVEVO.Omen.ImageGalleryCommonLib.Config;
+using IXVEVO.Omen.ImageGalleryCommonLib.Repository;
+using IXVEVO.Omen.ImageGalleryCommonLib.Utility;
+using IXVEVO.Omen.ImageGalleryCommonLib.Utils;
 using IXVEVO.UnifiedLogin.Storage;
 using System;
 using System.Diagnostics.CodeAnalysis;
@@ -16,7 +16,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
 
-namespace IXVEVO.Valvara.Background.ImageGalleryBg
+namespace IXVEVO.Omen.Background.ImageGalleryBg
 {
     public class Entry : BaseEntry
     {
@@ -77,7 +77,7 @@ namespace IXVEVO.Valvara.Background.ImageGalleryBg
         {
             // Incoming messages on this pipe name go to ReceiveMessage; the message content itself
             // is ignored.
-            _pipeServer = new SecurePipeServerV2("IXVEVO.Valvara.Background.ImageGalleryStrRefresh", ReceiveMessage, false, 3);
+            _pipeServer = new SecurePipeServerV2("IXVEVO.Omen.Background.ImageGalleryStrRefresh", ReceiveMessage, false, 3);
             _pipeServer.StartServer();
         }
 
@@ -99,19 +99,19 @@ namespace IXVEVO.Valvara.Background.ImageGalleryBg
             // unknown name simply logs nothing.
             switch(refreshString)
             {
-                case "IXVEVO.Valvara.Background.ImageGalleryStrFg":
+                case "IXVEVO.Omen.Background.ImageGalleryStrFg":
                     this.LogInfo(Classname + ": ##$## Raise event to notify image gallery foreground to refresh UI.");
                     break;
-                case "IXVEVO.Valvara.Background.UpdateImageLikeCount":
+                case "IXVEVO.Omen.Background.UpdateImageLikeCount":
                     this.LogInfo(Classname + ": ##$## Raise event to update image like count to foreground to refresh UI.");
                     break;
-                case "IXVEVO.Valvara.Background.UpdateArtworkWallpaperSection":
+                case "IXVEVO.Omen.Background.UpdateArtworkWallpaperSection":
                     this.LogInfo(Classname + ": ##$## Raise event to update artwork wallpaper section data to refresh UI.");
                     break;
-                case "IXVEVO.Valvara.Background.UpdateFeaturedCollectionSection":
+                case "IXVEVO.Omen.Background.UpdateFeaturedCollectionSection":
                     this.LogInfo(Classname + ": ##$## Raise event to update featured collection section data to refresh UI.");
                     break;
-                case "IXVEVO.Valvara.Background.UpdateGlobalWallpaperSection":
+                case "IXVEVO.Omen.Background.UpdateGlobalWallpaperSection":
                     this.LogInfo(Classname + ": ##$## Raise event to update global wallpaper section data to refresh UI.");
                     break;
             }
@@ -269,7 +269,7 @@ namespace IXVEVO.Valvara.Background.ImageGalleryBg
                 {
                     ImageGalleryDBHelper.FetchImageMetaDataV2("COMMUNITY_ARTWORK", false);
                     LoginUtility?.UpdateImageDynamicContentWrapper("COMMUNITY_ARTWORK"); // To Update at user action level.
-                    NotifyImageGalleryForeground("IXVEVO.Valvara.Background.UpdateArtworkWallpaperSection");
+                    NotifyImageGalleryForeground("IXVEVO.Omen.Background.UpdateArtworkWallpaperSection");
                 }
             });
             var featuredCollectionTask = Task.Factory.StartNew(() =>
@@ -278,13 +278,13 @@ namespace IXVEVO.Valvara.Background.ImageGalleryBg
                 // when the desktop app asked for the refresh through the pipe.
                 ImageGalleryDBHelper.FetchImageMetaDataV2("FEATURE_COLLECTION", _isCalledFromGallery == false);
                 LoginUtility?.UpdateImageDynamicContentWrapper("FEATURE_COLLECTION"); // To Update at user action level.
-                NotifyImageGalleryForeground("IXVEVO.Valvara.Background.UpdateFeaturedCollectionSection");
+                NotifyImageGalleryForeground("IXVEVO.Omen.Background.UpdateFeaturedCollectionSection");
             });
             var globalBgTask = Task.Factory.StartNew(() =>
             {
                 ImageGalleryDBHelper.FetchImageMetaDataV2("GLOBAL", _isCalledFromGallery == false);
                 LoginUtility?.UpdateImageDynamicContentWrapper("GLOBAL"); // To Update at user action level.
-                NotifyImageGalleryForeground("IXVEVO.Valvara.Background.UpdateGlobalWallpaperSection");
+                NotifyImageGalleryForeground("IXVEVO.Omen.Background.UpdateGlobalWallpaperSection");
             });
 
 

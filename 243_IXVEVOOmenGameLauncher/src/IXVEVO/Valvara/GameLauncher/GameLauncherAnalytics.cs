@@ -1,10 +1,10 @@
 using System.Threading.Tasks;
 using Hp.Valvara.SDKs.ValvaraGaAnalyticsSDK.AnalyticsBuilder.Interfaces;
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Analytics.Infrastructure;
-using IXVEVO.Valvara.GamesCommonLib.Utils;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Analytics.Infrastructure;
+using IXVEVO.Omen.GamesCommonLib.Utils;
 
-namespace IXVEVO.Valvara.GameLauncher
+namespace IXVEVO.Omen.GameLauncher
 {
     /// <summary>
     /// Static helpers that send the My Games usage events and screen views. Task-returning methods

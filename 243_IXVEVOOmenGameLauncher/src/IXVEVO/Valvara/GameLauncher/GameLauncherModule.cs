@@ -1,14 +1,14 @@
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Model.Device;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.GameLauncher.Views;
-using IXVEVO.Valvara.GamesCommonLib.Repository;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Model.Device;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.GameLauncher.Views;
+using IXVEVO.Omen.GamesCommonLib.Repository;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
 
-namespace IXVEVO.Valvara.GameLauncher
+namespace IXVEVO.Omen.GameLauncher
 {
     /// <summary>
     /// Prism module that puts the launcher views into the shell regions when the module loads.

@@ -2,13 +2,13 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using IXVEVO.Valvara.GameLauncher.Models;
-using IXVEVO.Valvara.GamesCommonLib.Api;
-using IXVEVO.Valvara.GamesCommonLib.GameList;
-using IXVEVO.Valvara.GamesCommonLib.GameTime;
-using IXVEVO.Valvara.GamesCommonLib.Repository;
+using IXVEVO.Omen.GameLauncher.Models;
+using IXVEVO.Omen.GamesCommonLib.Api;
+using IXVEVO.Omen.GamesCommonLib.GameList;
+using IXVEVO.Omen.GamesCommonLib.GameTime;
+using IXVEVO.Omen.GamesCommonLib.Repository;
 
-namespace IXVEVO.Valvara.GameLauncher
+namespace IXVEVO.Omen.GameLauncher
 {
     /// <summary>
     /// Builds and ranks My Games lists for the awareness view. It can work either from the cloud

@@ -1,9 +1,9 @@
-using IXVEVO.Valvara.Core.Common.Events.Mediator;
-using IXVEVO.Valvara.NotificationModule.Models;
+using IXVEVO.Omen.Core.Common.Events.Mediator;
+using IXVEVO.Omen.NotificationModule.Models;
 using Prism.Events;
 using System;
 
-namespace IXVEVO.Valvara.NotificationModule.Events
+namespace IXVEVO.Omen.NotificationModule.Events
 {
     /// <summary>
     /// ShowNotificationsEvent

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.NotificationModule.Models
+namespace IXVEVO.Omen.NotificationModule.Models
 {
     /// <summary>
     /// ActionMenuType

@@ -1,13 +1,13 @@
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common.Events.Mediator;
-using IXVEVO.Valvara.NotificationModule.Events;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common.Events.Mediator;
+using IXVEVO.Omen.NotificationModule.Events;
 using NotificationCommonLib.Utilities;
 using NotificationCommonLib.Utility;
 using Prism.Commands;
 using Prism.Mvvm;
 using System.Collections.ObjectModel;
 
-namespace IXVEVO.Valvara.NotificationModule.Models
+namespace IXVEVO.Omen.NotificationModule.Models
 {
     /// <summary>
     /// NotificationModel

@@ -1,4 +1,4 @@
-using IXVEVO.Valvara.RewardsModule.Models;
+using IXVEVO.Omen.RewardsModule.Models;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -7,7 +7,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.RewardsModule.Controls
+namespace IXVEVO.Omen.RewardsModule.Controls
 {
     /// <summary>
     /// Represents a Grid layout for highlighting one or more prizes.

@@ -2,14 +2,14 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using IXVEVO.Valvara.Core.UI.Common.Events;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.RewardsModule.ViewModels;
-using IXVEVO.Valvara.Shared.UI.Tutorials;
+using IXVEVO.Omen.Core.UI.Common.Events;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.RewardsModule.ViewModels;
+using IXVEVO.Omen.Shared.UI.Tutorials;
 using System.Linq;
 using System.Threading;
 
-namespace IXVEVO.Valvara.RewardsModule.Controls
+namespace IXVEVO.Omen.RewardsModule.Controls
 {
     /// <summary>
     /// Interaction logic for RewardTutorial.xaml

@@ -1,7 +1,7 @@
 using System.Collections.Specialized;
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.RewardsModule.Controls
+namespace IXVEVO.Omen.RewardsModule.Controls
 {
     /// <summary>
     /// Interaction logic for V3AvailableRewardsControl.xaml

@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.RewardsModule.Controls
+namespace IXVEVO.Omen.RewardsModule.Controls
 {
     /// <summary>
     /// Interaction logic for V3HistoricalRewardsControl.xaml

@@ -1,9 +1,9 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using IXVEVO.Valvara.RewardsCommonLib.Enums;
+using IXVEVO.Omen.RewardsCommonLib.Enums;
 
-namespace IXVEVO.Valvara.RewardsModule.Converters
+namespace IXVEVO.Omen.RewardsModule.Converters
 {
     /// <summary>
     /// Provides a converter that converts a <see cref="RewardsPrizeStatus"/> value into a string.

@@ -1,6 +1,6 @@
 using Prism.Events;
 
-namespace IXVEVO.Valvara.RewardsModule.Events
+namespace IXVEVO.Omen.RewardsModule.Events
 {
     /// <summary>
     /// Event to notify that the banner should be dismissed.

@@ -1,6 +1,6 @@
 using Prism.Events;
 
-namespace IXVEVO.Valvara.RewardsModule.Events
+namespace IXVEVO.Omen.RewardsModule.Events
 {
     /// <summary>
     /// Represents the event fired when the loader screen is to be hidden.

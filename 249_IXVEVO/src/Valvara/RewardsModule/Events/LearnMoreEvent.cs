@@ -1,6 +1,6 @@
 using Prism.Events;
 
-namespace IXVEVO.Valvara.RewardsModule.Events
+namespace IXVEVO.Omen.RewardsModule.Events
 {
     /// <summary>
     /// Represents the event fired when the "learn more" section is expanded or collapsed.

@@ -1,7 +1,7 @@
-using IXVEVO.Valvara.RewardsModule.Models;
+using IXVEVO.Omen.RewardsModule.Models;
 using Prism.Events;
 
-namespace IXVEVO.Valvara.RewardsModule.Events
+namespace IXVEVO.Omen.RewardsModule.Events
 {
     /// <summary>
     /// Represents the event fired when a prize has been marked as viewed.

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.RewardsModule.Models
+namespace IXVEVO.Omen.RewardsModule.Models
 {
     /// <summary>
     /// Used to keep  track of which age-gate option the user has selected during On-Boarding

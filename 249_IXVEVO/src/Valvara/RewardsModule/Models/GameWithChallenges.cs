@@ -1,9 +1,9 @@
 using System;
 using System.Collections.ObjectModel;
-using IXVEVO.Valvara.GamesCommonLib.GameList;
+using IXVEVO.Omen.GamesCommonLib.GameList;
 using Prism.Mvvm;
 
-namespace IXVEVO.Valvara.RewardsModule.Models
+namespace IXVEVO.Omen.RewardsModule.Models
 {
     /// <summary>
     /// Represents a single game along with any available prize challenges.

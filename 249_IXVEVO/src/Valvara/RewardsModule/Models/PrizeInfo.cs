@@ -1,7 +1,7 @@
 using Prism.Mvvm;
 using System;
 
-namespace IXVEVO.Valvara.RewardsModule.Models
+namespace IXVEVO.Omen.RewardsModule.Models
 {
     /// <summary>
     /// Holds one selectable prize; only IsSelected raises change notifications, so changing

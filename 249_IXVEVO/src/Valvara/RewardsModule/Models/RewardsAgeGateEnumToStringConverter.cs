@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 
-namespace IXVEVO.Valvara.RewardsModule.Models
+namespace IXVEVO.Omen.RewardsModule.Models
 {
     /// <summary>
     /// Converts the age group options for age gates to and from their display strings.

@@ -1,10 +1,10 @@
 using System;
 using System.Security.Authentication;
 using System.Web;
-using IXVEVO.Valvara.Core.Utilities;
+using IXVEVO.Omen.Core.Utilities;
 using Newtonsoft.Json.Linq;
 
-namespace IXVEVO.Valvara.RewardsModule.Models
+namespace IXVEVO.Omen.RewardsModule.Models
 {
     /// <summary>
     /// Represents the OAuth configuration that must be used for VERSUS tournaments.

@@ -1,8 +1,8 @@
-using IXVEVO.Valvara.Core.Utilities;
+using IXVEVO.Omen.Core.Utilities;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 
-namespace IXVEVO.Valvara.RewardsModule.Utilities
+namespace IXVEVO.Omen.RewardsModule.Utilities
 {
     /// <summary>
     /// Rewards Store

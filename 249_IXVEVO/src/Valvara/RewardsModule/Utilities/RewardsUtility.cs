@@ -1,14 +1,14 @@
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.UI.Common;
-using IXVEVO.Valvara.Core.Utilities;
-using IXVEVO.Valvara.RewardsCommonLib.Enums;
-using IXVEVO.Valvara.RewardsCommonLib.Interfaces;
-using IXVEVO.Valvara.RewardsCommonLib.PipeUtility.Command;
-using IXVEVO.Valvara.RewardsModule.Events;
-using IXVEVO.Valvara.RewardsModule.Models;
-using IXVEVO.Valvara.Features.Services.Homepage.Prime.Module;
-using IXVEVO.Valvara.Features.Services.Homepage.Prime.Module.Events;
-using IXVEVO.Valvara.Features.Services.Homepage.Prime.Module.ViewModels;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.Core.Utilities;
+using IXVEVO.Omen.RewardsCommonLib.Enums;
+using IXVEVO.Omen.RewardsCommonLib.Interfaces;
+using IXVEVO.Omen.RewardsCommonLib.PipeUtility.Command;
+using IXVEVO.Omen.RewardsModule.Events;
+using IXVEVO.Omen.RewardsModule.Models;
+using IXVEVO.Omen.Features.Services.Homepage.Prime.Module;
+using IXVEVO.Omen.Features.Services.Homepage.Prime.Module.Events;
+using IXVEVO.Omen.Features.Services.Homepage.Prime.Module.ViewModels;
 using Prism.Events;
 using Prism.Regions;
 using Prism.Services.Dialogs;
@@ -17,7 +17,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
 
-namespace IXVEVO.Valvara.RewardsModule.Utilities
+namespace IXVEVO.Omen.RewardsModule.Utilities
 {
     /// <summary>
     /// Utility class for the Rewards Program

@@ -1,20 +1,20 @@
-using IXVEVO.Valvara.Core.Analytics.Analytics;
-using IXVEVO.Valvara.Core.Common.CloudService.Interfaces;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.Interfaces;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.UI.Common;
-using IXVEVO.Valvara.Core.UI.Common.NavigationParameters;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Events;
-using IXVEVO.Valvara.Core.Utilities;
-using IXVEVO.Valvara.Onboarding.AgeGate;
-using IXVEVO.Valvara.RewardsCommonLib.PipeUtility;
-using IXVEVO.Valvara.RewardsCommonLib.PipeUtility.Command;
-using IXVEVO.Valvara.RewardsCommonLib.PipeUtility.Notify;
-using IXVEVO.Valvara.RewardsModule.Events;
-using IXVEVO.Valvara.RewardsModule.Utilities;
+using IXVEVO.Omen.Core.Analytics.Analytics;
+using IXVEVO.Omen.Core.Common.CloudService.Interfaces;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Interfaces;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.Core.UI.Common.NavigationParameters;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.UI.Common.Events;
+using IXVEVO.Omen.Core.Utilities;
+using IXVEVO.Omen.Onboarding.AgeGate;
+using IXVEVO.Omen.RewardsCommonLib.PipeUtility;
+using IXVEVO.Omen.RewardsCommonLib.PipeUtility.Command;
+using IXVEVO.Omen.RewardsCommonLib.PipeUtility.Notify;
+using IXVEVO.Omen.RewardsModule.Events;
+using IXVEVO.Omen.RewardsModule.Utilities;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;
@@ -23,13 +23,13 @@ using System;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
-using CommonUIConsts = IXVEVO.Valvara.Core.UI.Common.CommonUIConsts;
-using IXVEVO.Valvara.RewardsCommonLib.Interfaces;
-using IXVEVO.Valvara.RewardsCommonLib;
+using CommonUIConsts = IXVEVO.Omen.Core.UI.Common.CommonUIConsts;
+using IXVEVO.Omen.RewardsCommonLib.Interfaces;
+using IXVEVO.Omen.RewardsCommonLib;
 using GAAnalyticsSDK;
-using RewardsCommonLibUtilities = IXVEVO.Valvara.RewardsCommonLib.Utilities.Utilities;
+using RewardsCommonLibUtilities = IXVEVO.Omen.RewardsCommonLib.Utilities.Utilities;
 
-namespace IXVEVO.Valvara.RewardsModule.ViewModels
+namespace IXVEVO.Omen.RewardsModule.ViewModels
 {
     internal sealed class RewardsV3ViewModel : BindableBase, INavigationAware
     {

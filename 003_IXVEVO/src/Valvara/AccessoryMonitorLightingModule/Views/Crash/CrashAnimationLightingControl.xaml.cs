@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.AccessoryMonitorLightingModule.Views.Crash
+namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Views.Crash
 {
     /// <summary>
     /// CrashAnimationLightingControl.xaml 的交互逻辑

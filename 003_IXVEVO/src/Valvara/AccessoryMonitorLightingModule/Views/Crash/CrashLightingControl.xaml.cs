@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using IXVEVO.Valvara.AccessoryMonitorLightingModule.ViewModels;
+using IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels;
 
-namespace IXVEVO.Valvara.AccessoryMonitorLightingModule.Views.Crash
+namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Views.Crash
 {
     /// <summary>
     /// CrashLightingControl.xaml 的交互逻辑

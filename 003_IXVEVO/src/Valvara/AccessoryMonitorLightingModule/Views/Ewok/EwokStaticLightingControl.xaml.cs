@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
-namespace IXVEVO.Valvara.AccessoryMonitorLightingModule.Views.Ewok
+namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Views.Ewok
 {
     /// <summary>
     /// EwokStaticLightingControl.xaml 的交互逻辑

@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.AccessoryMonitorLightingModule.Views.Kimura
+namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Views.Kimura
 {
     /// <summary>
     /// KimuraAnimationLightingControl.xaml 的交互逻辑

@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.AccessoryMonitorLightingModule.Views.MegaDrive
+namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Views.MegaDrive
 {
     public partial class MegaDriveAnimationLightingControl : UserControl
     {

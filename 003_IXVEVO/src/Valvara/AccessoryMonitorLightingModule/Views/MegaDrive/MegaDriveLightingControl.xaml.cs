@@ -1,7 +1,7 @@
 using System.Windows.Controls;
-using IXVEVO.Valvara.AccessoryMonitorLightingModule.ViewModels;
+using IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels;
 
-namespace IXVEVO.Valvara.AccessoryMonitorLightingModule.Views.MegaDrive
+namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Views.MegaDrive
 {
     /// <summary>
     /// MegaDriveLightingControl.xaml 的交互逻辑

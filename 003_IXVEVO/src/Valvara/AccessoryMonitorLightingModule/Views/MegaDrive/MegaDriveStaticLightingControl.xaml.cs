@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.AccessoryMonitorLightingModule.Views.MegaDrive
+namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Views.MegaDrive
 {
     /// <summary>
     /// MegaDriveStaticLightingControl.xaml 的交互逻辑

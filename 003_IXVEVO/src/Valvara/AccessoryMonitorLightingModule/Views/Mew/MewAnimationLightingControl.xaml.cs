@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.AccessoryMonitorLightingModule.Views.Mew
+namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Views.Mew
 {
     /// <summary>
     /// MewAnimationLightingControl.xaml 的交互逻辑

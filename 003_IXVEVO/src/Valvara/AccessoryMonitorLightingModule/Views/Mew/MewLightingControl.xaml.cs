@@ -1,8 +1,8 @@
 using System.Windows.Controls;
 using System.Windows;
-using IXVEVO.Valvara.AccessoryMonitorLightingModule.ViewModels;
+using IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels;
 
-namespace IXVEVO.Valvara.AccessoryMonitorLightingModule.Views.Mew
+namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Views.Mew
 {
     /// <summary>
     /// MewLightingControl.xaml 的交互逻辑

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.AccessoryMonitorLightingModule.Views.Sly
+namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Views.Sly
 {
     /// <summary>
     /// SlyLightingControl.xaml 的交互逻辑

@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.AccessoryMonitorLightingModule.Views.Sly
+namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Views.Sly
 {
     /// <summary>
     /// SlyStaticLightingControl.xaml 的交互逻辑

@@ -1,4 +1,4 @@
-using IXVEVO.Valvara.KeyboardRemapUtility.Structure;
+using IXVEVO.Omen.KeyboardRemapUtility.Structure;
 using Newtonsoft.Json;
 using Prism.Commands;
 using Prism.Mvvm;
@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 
-namespace IXVEVO.Valvara.KeyboardRemapUtility.Structure.Macros
+namespace IXVEVO.Omen.KeyboardRemapUtility.Structure.Macros
 {
     /// <summary>
     /// Bindable entry for one row of the macro editor; setters raise change notification through

@@ -10,20 +10,20 @@ using Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK;
 using Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.Enums;
 using Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.Structures;
 
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.Storage;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.AudioDevice.Enums;
-using IXVEVO.Valvara.Core.Model.Device.Models.AccessoryEnums;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.Models.AccessoryLighting;
-using IXVEVO.Valvara.Core.UI.Common.Models.AccessoryLighting.Data;
-using IXVEVO.Valvara.Core.UI.Common.Models.AudioDevice;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Storage;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.AudioDevice.Enums;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting;
+using IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting.Data;
+using IXVEVO.Omen.Core.UI.Common.Models.AudioDevice;
 
 using Newtonsoft.Json;
 
-namespace IXVEVO.Valvara.AccessoryHeadsetLightingModule.Models
+namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.Models
 {
     public interface IAccessoryHeadsetLightingControlModel
     {
@@ -99,7 +99,7 @@ namespace IXVEVO.Valvara.AccessoryHeadsetLightingModule.Models
     {
         protected const string PRODUCT_NUMBER_ZAZU_BLACK = "6MF35AA";
         protected const string PRODUCT_NUMBER_ZAZU_WHITE = "6MF36AA";
-        protected const string staticThemesColorJSONFilePath = "IXVEVO.Valvara.AccessoryHeadsetLightingModule.JSON.DefaultColorThemes.json";
+        protected const string staticThemesColorJSONFilePath = "IXVEVO.Omen.AccessoryHeadsetLightingModule.JSON.DefaultColorThemes.json";
 
         protected HeadsetInformation _headsetInfoData;
         protected IStorage _storage;
@@ -120,7 +120,7 @@ namespace IXVEVO.Valvara.AccessoryHeadsetLightingModule.Models
             return new ResourceDictionary
             {
                 Source = new Uri(
-                    "pack://application:,,,/IXVEVO.Valvara.AccessoryHeadsetLightingModule;component/Styles/AccessoryHeadSetStyles.xaml",
+                    "pack://application:,,,/IXVEVO.Omen.AccessoryHeadsetLightingModule;component/Styles/AccessoryHeadSetStyles.xaml",
                     UriKind.RelativeOrAbsolute)
             };
         }

@@ -1,6 +1,6 @@
-namespace IXVEVO.Valvara.AccessoryHeadsetLightingModule.Models
+namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.Models
 {
-    using IXVEVO.Valvara.Core.UI.Common.Models;
+    using IXVEVO.Omen.Core.UI.Common.Models;
     using System.Windows;
 
     /// <summary>

@@ -6,17 +6,17 @@ using System.Windows.Media;
 using Newtonsoft.Json;
 using System.IO;
 using System.Reflection;
-using IXVEVO.Valvara.TracerLightingModule.Enums;
-using IXVEVO.Valvara.TracerLightingModule.Interface;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.UI.Common.Converter;
-using IXVEVO.Valvara.Core.Model.Device.Models;
+using IXVEVO.Omen.TracerLightingModule.Enums;
+using IXVEVO.Omen.TracerLightingModule.Interface;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.UI.Common.Converter;
+using IXVEVO.Omen.Core.Model.Device.Models;
 using System.Windows;
 
-namespace IXVEVO.Valvara.TracerLightingModule.Models
+namespace IXVEVO.Omen.TracerLightingModule.Models
 {
     /// <summary>
     /// Keeps two copies of the lighting settings for the Wake and Sleep states. OriginData mirrors
@@ -73,7 +73,7 @@ namespace IXVEVO.Valvara.TracerLightingModule.Models
         {
             // The pipe client is static, so each new instance replaces the client that every
             // instance uses.
-            pipeclient = new PipeClientV2("IXVEVO.Valvara.Background.TracerLightingBg", null, false);
+            pipeclient = new PipeClientV2("IXVEVO.Omen.Background.TracerLightingBg", null, false);
             InitialDefaultSetting();
             InitData();
         }
@@ -90,7 +90,7 @@ namespace IXVEVO.Valvara.TracerLightingModule.Models
             TracerLightingJsonDefaultData readJsonData;
             // The JSON is an embedded resource, so the resource name must match the default
             // namespace and folder of the project file.
-            using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("IXVEVO.Valvara.TracerLightingModule.JSON.TracerLightingDefaultSetting.json"))
+            using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("IXVEVO.Omen.TracerLightingModule.JSON.TracerLightingDefaultSetting.json"))
             {
                 var result = new StreamReader(stream).ReadToEnd();
                 readJsonData = JsonConvert.DeserializeObject<TracerLightingJsonDefaultData>(result);
@@ -647,7 +647,7 @@ namespace IXVEVO.Valvara.TracerLightingModule.Models
         {
             //read default json
             TracerLightingJsonDefaultData readJsonData;
-            using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("IXVEVO.Valvara.TracerLightingModule.JSON.TracerLightingDefaultSetting.json"))
+            using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("IXVEVO.Omen.TracerLightingModule.JSON.TracerLightingDefaultSetting.json"))
             {
                 var result = new StreamReader(stream).ReadToEnd();
                 readJsonData = JsonConvert.DeserializeObject<TracerLightingJsonDefaultData>(result);

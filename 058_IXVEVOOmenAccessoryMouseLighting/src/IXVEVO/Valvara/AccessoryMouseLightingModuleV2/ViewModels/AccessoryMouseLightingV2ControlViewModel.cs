@@ -1,26 +1,26 @@
-using IXVEVO.Valvara.AccessoryMouseLightingModuleV2.Data;
-using IXVEVO.Valvara.AccessoryMouseLightingModuleV2.Models;
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Background.Basic;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Controls;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.Common.Structs;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Core.Model.Device.Models.AccessoryEnums;
-using IXVEVO.Valvara.Core.UI.Common.Converter;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Enums.AccessoryLighting;
-using IXVEVO.Valvara.Core.UI.Common.Enums.AccessoryLighting.Mouse;
-using IXVEVO.Valvara.Core.UI.Common.Events;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.Models.AccessoryLighting;
-using IXVEVO.Valvara.Core.UI.Common.Models.AccessoryLighting.Mouse;
-using IXVEVO.Valvara.Core.UI.Common.Models.McCreeHelper;
-using IXVEVO.Valvara.Core.UI.Common.Properties;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.AccessoryMouseLightingModuleV2.Data;
+using IXVEVO.Omen.AccessoryMouseLightingModuleV2.Models;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Background.Basic;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Controls;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Common.Structs;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
+using IXVEVO.Omen.Core.UI.Common.Converter;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting;
+using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting.Mouse;
+using IXVEVO.Omen.Core.UI.Common.Events;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting;
+using IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting.Mouse;
+using IXVEVO.Omen.Core.UI.Common.Models.McCreeHelper;
+using IXVEVO.Omen.Core.UI.Common.Properties;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.DataStructure;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse.Enum;
@@ -35,10 +35,10 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
-using IXVEVO.Valvara.Features.Services.Profiles.Common.ProfileService;
-using SyncLightingCommand = IXVEVO.Valvara.Core.Background.Basic.SyncLightingCommand;
+using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
+using SyncLightingCommand = IXVEVO.Omen.Core.Background.Basic.SyncLightingCommand;
 
-namespace IXVEVO.Valvara.AccessoryMouseLightingModuleV2.ViewModels
+namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
 {
     /// <summary>
     /// AccessoryMouseLightingV2ControlViewModel
@@ -515,7 +515,7 @@ namespace IXVEVO.Valvara.AccessoryMouseLightingModuleV2.ViewModels
                 MenuCommand = ZoneMenuClickCommand,
                 MenuData = lightingPart.ToString(),
                 MenuVisibility = true,
-                MenuImage = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/ValvaraIco-blank.png",
+                MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/ValvaraIco-blank.png",
                 AutomationPropertyName = @$"{Properties.Resources.Text_Zone}{(int)lightingPart}"
             };
 
@@ -837,7 +837,7 @@ namespace IXVEVO.Valvara.AccessoryMouseLightingModuleV2.ViewModels
         /// The pipe name ends with the session id, so each Windows session talks to its own
         /// background process.
         /// </summary>
-        private PipeClientV2 _pipeClient = new PipeClientV2($"IXVEVO.Valvara.Background.AccessoryMousePadLighting{Process.GetCurrentProcess().SessionId}");
+        private PipeClientV2 _pipeClient = new PipeClientV2($"IXVEVO.Omen.Background.AccessoryMousePadLighting{Process.GetCurrentProcess().SessionId}");
         private MenuItem _btn_OffMode;
         private McCreeAutoReportHelper _infoHelper;
         private MenuItem _lightingZoneComboBox;
@@ -847,8 +847,8 @@ namespace IXVEVO.Valvara.AccessoryMouseLightingModuleV2.ViewModels
             _photonMouseModel = model;
             _regionManager = regionManager;
 
-            BackgroundImage = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png";
-            MouseImage = @"/IXVEVO.Valvara.Core.UI.Common;component/Assets/McCree/photon_mouse_blank.png";
+            BackgroundImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png";
+            MouseImage = @"/IXVEVO.Omen.Core.UI.Common;component/Assets/McCree/photon_mouse_blank.png";
             ModuleHeader = GetModuleHeader();
 
             _infoHelper = new McCreeAutoReportHelper(AccessoryType.Mouse,

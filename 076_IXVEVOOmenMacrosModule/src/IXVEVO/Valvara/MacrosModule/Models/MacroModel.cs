@@ -1,19 +1,19 @@
 using Ixvevo.Bridge.Client.SDKs.WindowsRegistrySDK;
 using Ixvevo.Bridge.Client.SDKs.WindowsRegistrySDK.Enums;
 using Ixvevo.Bridge.Client.SDKs.WindowsRegistrySDK.JsonObjects;
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.DragonKeyboard.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.DragonKeyboard.Structs;
-using IXVEVO.Valvara.Core.UI.Common;
-using IXVEVO.Valvara.Core.UI.Common.Events;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels.AccessoryMacro;
-using IXVEVO.Valvara.MacrosModule.Properties;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.DragonKeyboard.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.DragonKeyboard.Structs;
+using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.Core.UI.Common.Events;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.ViewModels.AccessoryMacro;
+using IXVEVO.Omen.MacrosModule.Properties;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
@@ -33,11 +33,11 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 
-using IXVEVO.Valvara.MacrosModule;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules;
-using MenuItem = IXVEVO.Valvara.Core.UI.Common.Models.MenuItem;
+using IXVEVO.Omen.MacrosModule;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules;
+using MenuItem = IXVEVO.Omen.Core.UI.Common.Models.MenuItem;
 
-namespace IXVEVO.Valvara.MacrosModule.Models
+namespace IXVEVO.Omen.MacrosModule.Models
 {
     /// <summary>
     /// Represents Macro page model
@@ -446,13 +446,13 @@ namespace IXVEVO.Valvara.MacrosModule.Models
                 {
                     new MenuItem()
                     {
-                        MenuImage = "/IXVEVO.Valvara.MacrosModule;component/Assets/edit3x.png",
+                        MenuImage = "/IXVEVO.Omen.MacrosModule;component/Assets/edit3x.png",
                         MenuStyle = Application.Current.Resources["MacroBtns"] as Style,
                         MenuCommand = new DelegateCommand<string>(OnEditMacroClick)
                     },
                     new MenuItem()
                     {
-                        MenuImage = "/IXVEVO.Valvara.MacrosModule;component/Assets/delete-icon.png",
+                        MenuImage = "/IXVEVO.Omen.MacrosModule;component/Assets/delete-icon.png",
                         MenuStyle = Application.Current.Resources["MacroBtns"] as Style,
                         MenuCommand = new DelegateCommand<string>(OnDeleteMacroClick)
                     }
@@ -774,13 +774,13 @@ namespace IXVEVO.Valvara.MacrosModule.Models
 
                         // The delete button's index is the entry's position in this list, and
                         // FindOppositeKey and OnInputKeyDelBtnClick rely on it.
-                        newKey.KeyDelButton = GetIMenuItem(true, string.Empty, Application.Current.Resources["sDelBtn"] as Style, true, false, true, (retInputInfos.Count - 1).ToString(), "/IXVEVO.Valvara.MacrosModule;component/Assets/delete-icon.png");
+                        newKey.KeyDelButton = GetIMenuItem(true, string.Empty, Application.Current.Resources["sDelBtn"] as Style, true, false, true, (retInputInfos.Count - 1).ToString(), "/IXVEVO.Omen.MacrosModule;component/Assets/delete-icon.png");
 
-                        kImg = "/IXVEVO.Valvara.MacrosModule;component/Assets/up-arrow.png";
+                        kImg = "/IXVEVO.Omen.MacrosModule;component/Assets/up-arrow.png";
                         kStyle = Application.Current.Resources["ImgUpStyle"] as Style;
                         if (newKey.Type == KeyInfoType.KeyDown)
                         {
-                            kImg = "/IXVEVO.Valvara.MacrosModule;component/Assets/down-arrow.png";
+                            kImg = "/IXVEVO.Omen.MacrosModule;component/Assets/down-arrow.png";
                             kStyle = Application.Current.Resources["ImgDownStyle"] as Style;
                         }
                         newKey.ImgKeyUpDown = GetIMenuItem(true, string.Empty, kStyle, true, true, true, string.Empty, kImg);
@@ -2556,8 +2556,8 @@ namespace IXVEVO.Valvara.MacrosModule.Models
             EditingUpSingleKey.KeyForeground = Application.Current.Resources["BlackColor"] as SolidColorBrush;
             EditingUpSingleKey.KeyBackground = Application.Current.Resources["WhiteColor"] as SolidColorBrush;
 
-            EditingDownSingleKey.ImgKeyUpDown.MenuImage = "/IXVEVO.Valvara.MacrosModule;component/Assets/down-arrow.png";
-            EditingUpSingleKey.ImgKeyUpDown.MenuImage = "/IXVEVO.Valvara.MacrosModule;component/Assets/up-arrow.png";
+            EditingDownSingleKey.ImgKeyUpDown.MenuImage = "/IXVEVO.Omen.MacrosModule;component/Assets/down-arrow.png";
+            EditingUpSingleKey.ImgKeyUpDown.MenuImage = "/IXVEVO.Omen.MacrosModule;component/Assets/up-arrow.png";
             if (!isEdit)
             {
                 EditingDownSingleKey.KeyForeground = EditingDownSingleKey.KeyDefForeground;
@@ -2918,7 +2918,7 @@ namespace IXVEVO.Valvara.MacrosModule.Models
         /// </summary>
         private InputKeyInfo SetInputKeyInfo(KeyInfoType kType, Key _key, int _timeStamp)
         {
-            string kImg = "/IXVEVO.Valvara.MacrosModule;component/Assets/up-arrow.png";
+            string kImg = "/IXVEVO.Omen.MacrosModule;component/Assets/up-arrow.png";
             Style kStyle = Application.Current.Resources["ImgUpStyle"] as Style;
 
             InputKeyInfo newKey = new InputKeyInfo();
@@ -2952,11 +2952,11 @@ namespace IXVEVO.Valvara.MacrosModule.Models
             newKey.KeyBackground = Application.Current.Resources["ButtonTextDefaultForegroundColor"] as SolidColorBrush;
             newKey.KeyDefBackground = Application.Current.Resources["ButtonTextDefaultForegroundColor"] as SolidColorBrush;
 
-            newKey.KeyDelButton = GetIMenuItem(true, string.Empty, Application.Current.Resources["sDelBtn"] as Style, true, false, true, string.Empty, "/IXVEVO.Valvara.MacrosModule;component/Assets/delete-icon.png");
+            newKey.KeyDelButton = GetIMenuItem(true, string.Empty, Application.Current.Resources["sDelBtn"] as Style, true, false, true, string.Empty, "/IXVEVO.Omen.MacrosModule;component/Assets/delete-icon.png");
 
             if (newKey.Type == KeyInfoType.KeyDown)
             {
-                kImg = "/IXVEVO.Valvara.MacrosModule;component/Assets/down-arrow.png";
+                kImg = "/IXVEVO.Omen.MacrosModule;component/Assets/down-arrow.png";
                 kStyle = Application.Current.Resources["ImgDownStyle"] as Style;
             }
             newKey.ImgKeyUpDown = GetIMenuItem(true, string.Empty, kStyle, true, true, true, string.Empty, kImg);
@@ -3008,12 +3008,12 @@ namespace IXVEVO.Valvara.MacrosModule.Models
         {
             Brush tmpFd = Application.Current.Resources["WhiteColor"] as SolidColorBrush;
             var thatOpposite = FindOppositeKey(inKey);
-            string downArrowFile = "/IXVEVO.Valvara.MacrosModule;component/Assets/down-arrow-hover.png";
-            string upArrowFile = "/IXVEVO.Valvara.MacrosModule;component/Assets/up-arrow-hover.png";
+            string downArrowFile = "/IXVEVO.Omen.MacrosModule;component/Assets/down-arrow-hover.png";
+            string upArrowFile = "/IXVEVO.Omen.MacrosModule;component/Assets/up-arrow-hover.png";
             if (inKey.Type == KeyInfoType.KeyUp)
             {
-                downArrowFile = "/IXVEVO.Valvara.MacrosModule;component/Assets/up-arrow-hover.png";
-                upArrowFile = "/IXVEVO.Valvara.MacrosModule;component/Assets/down-arrow-hover.png";
+                downArrowFile = "/IXVEVO.Omen.MacrosModule;component/Assets/up-arrow-hover.png";
+                upArrowFile = "/IXVEVO.Omen.MacrosModule;component/Assets/down-arrow-hover.png";
             }
             if (thatOpposite!=null)
             {
@@ -3158,7 +3158,7 @@ namespace IXVEVO.Valvara.MacrosModule.Models
             infoTipOrButton.MenuData = _menuName;
             if (infoMode == InfomationMode.InfoTip)
             {
-                infoTipOrButton.MenuImage = "/IXVEVO.Valvara.MacrosModule;component/Assets/group-3.png";
+                infoTipOrButton.MenuImage = "/IXVEVO.Omen.MacrosModule;component/Assets/group-3.png";
                 infoTipOrButton.MenuVisibility = false;
                 infoTipOrButton.MenuCommand = new DelegateCommand<string>(OnTooltipCloseClick);
             }
@@ -3369,14 +3369,14 @@ namespace IXVEVO.Valvara.MacrosModule.Models
                     platformInfo.MacroKeyBufferSize = 64;
 
                     _dragonKeyMapTable = new Dictionary<string, string>();
-                    using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("IXVEVO.Valvara.MacrosModule.JSON.DragonKeyMapping.json"))
+                    using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("IXVEVO.Omen.MacrosModule.JSON.DragonKeyMapping.json"))
                     {
                         var streamReader = new StreamReader(stream);
                         var text = streamReader.ReadToEnd();
                         _dragonKeyMapTable = JsonConvert.DeserializeObject<Dictionary<string,string>>(text);
                     }
                     
-                    pClient = new PipeClientV2("IXVEVO.Valvara.Background.DragonKBMcu", null, false);
+                    pClient = new PipeClientV2("IXVEVO.Omen.Background.DragonKBMcu", null, false);
                     break;
                 default:
                     //平台注册路径
@@ -3552,7 +3552,7 @@ namespace IXVEVO.Valvara.MacrosModule.Models
             }
         }
 
-        public string BackgroundImage => "/IXVEVO.Valvara.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png";
+        public string BackgroundImage => "/IXVEVO.Omen.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png";
 
         /// <summary>
         /// 获取前端绑定的<see cref="IMenuItem"/>对象
@@ -3930,7 +3930,7 @@ namespace IXVEVO.Valvara.MacrosModule.Models
                 (EditorPageRecordButton as MacroMenuItem).MenuRecordStatus = RecordStatus.Record;
                 EditorPageRecordButton.MenuAutomationId = "MacrosCreatenewRecordButton";
 
-                EditorPageCancelButton = GetIMenuItem(true, IXVEVO.Valvara.Core.UI.Common.Properties.Resources.Text_Cancel, Application.Current.Resources["TextButtonStyle"] as Style);
+                EditorPageCancelButton = GetIMenuItem(true, IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Cancel, Application.Current.Resources["TextButtonStyle"] as Style);
                 EditorPageCancelButton.MenuCommand = new DelegateCommand<string>(OnEditorPageCancelClick);
                 EditorPageCancelButton.MenuAutomationId = "MacrosCreatenewCancelButton";
                 return new ObservableCollection<IMenuItem>()
@@ -4174,11 +4174,11 @@ namespace IXVEVO.Valvara.MacrosModule.Models
         {
             get
             {
-                var delMaskButtonY = GetIMenuItem(false, IXVEVO.Valvara.Core.UI.Common.Properties.Resources.Text_Yes,
+                var delMaskButtonY = GetIMenuItem(false, IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Yes,
                     Application.Current.Resources["StyleIntelOCButton"] as Style);
                 delMaskButtonY.MenuCommand = new DelegateCommand<string>(OnDeleteYes);
 
-                var delMaskButtonCancel = GetIMenuItem(false, IXVEVO.Valvara.Core.UI.Common.Properties.Resources.Text_Cancel,
+                var delMaskButtonCancel = GetIMenuItem(false, IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Cancel,
                     Application.Current.Resources["StyleIntelOCButtonBlack"] as Style);
                 delMaskButtonCancel.MenuCommand = new DelegateCommand<string>(OnDeleteCancel);
 
@@ -4259,7 +4259,7 @@ namespace IXVEVO.Valvara.MacrosModule.Models
                     {
                         WelcomeImage=new MenuItem()
                         {
-                            MenuImage="/IXVEVO.Valvara.MacrosModule;component/Assets/welcom1.png",
+                            MenuImage="/IXVEVO.Omen.MacrosModule;component/Assets/welcom1.png",
                             MenuStyle=Application.Current.Resources["StyleWelComeImg"] as Style
                         },
                         WelcomeDescs=new ObservableCollection<IMenuItem>()
@@ -4280,7 +4280,7 @@ namespace IXVEVO.Valvara.MacrosModule.Models
                     {
                         WelcomeImage=new MenuItem()
                         {
-                            MenuImage="/IXVEVO.Valvara.MacrosModule;component/Assets/welcom2.png",
+                            MenuImage="/IXVEVO.Omen.MacrosModule;component/Assets/welcom2.png",
                             MenuStyle=Application.Current.Resources["StyleWelComeImg"] as Style
                         },
                         WelcomeDescs=new ObservableCollection<IMenuItem>()

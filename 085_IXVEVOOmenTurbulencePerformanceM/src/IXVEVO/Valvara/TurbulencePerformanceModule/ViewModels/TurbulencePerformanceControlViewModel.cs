@@ -1,14 +1,14 @@
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Analytics.Infrastructure;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.ViewModels;
-using IXVEVO.Valvara.Core.UI.Common;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
-using IXVEVO.Valvara.TurbulencePerformanceModule.Enums;
-using IXVEVO.Valvara.TurbulencePerformanceModule.Models;
-using IXVEVO.Valvara.TurbulencePerformanceModule.Properties;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Analytics.Infrastructure;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.ViewModels;
+using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.TurbulencePerformanceModule.Enums;
+using IXVEVO.Omen.TurbulencePerformanceModule.Models;
+using IXVEVO.Omen.TurbulencePerformanceModule.Properties;
 using Prism.Commands;
 using Prism.Ioc;
 using Prism.Regions;
@@ -16,7 +16,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 
-namespace IXVEVO.Valvara.TurbulencePerformanceModule.ViewModels
+namespace IXVEVO.Omen.TurbulencePerformanceModule.ViewModels
 {
     /// <summary>
     /// Made to make FPSCounter location area radio button selected status control
@@ -67,7 +67,7 @@ namespace IXVEVO.Valvara.TurbulencePerformanceModule.ViewModels
             _analyticsService = analyticsService;
             //mask while searching device
             MaskVisible = true;
-            BackgroundImage = @"/IXVEVO.Valvara.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png";
+            BackgroundImage = @"/IXVEVO.Omen.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png";
             ModuleHeader = ModuleHeaderItem;
             GetCommonButtonCollection();
             TooltipFPSCounter = new TooltipControlViewModel(Resources.Text_Real_Time_Disaply_Discription);
@@ -273,7 +273,7 @@ namespace IXVEVO.Valvara.TurbulencePerformanceModule.ViewModels
             // sends an empty event label.
             CustomDimensionsForSingleCall analyDimension = new CustomDimensionsForSingleCall(_analyticsService);
             analyDimension.AddCustomDimensionToSingleCall(new CustomDimension(19, "D&A_VALVARA_X_25f", false));
-            IXVEVO.Valvara.Core.UI.Common.CommonUiAnalytics.CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent(nameof(CommonProperyUiString.Display), telemetryMessageTraceback, "N/A", 1, analyDimension);
+            IXVEVO.Omen.Core.UI.Common.CommonUiAnalytics.CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent(nameof(CommonProperyUiString.Display), telemetryMessageTraceback, "N/A", 1, analyDimension);
         }
 
         #region Private function

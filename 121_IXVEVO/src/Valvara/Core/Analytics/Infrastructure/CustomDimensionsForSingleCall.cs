@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace IXVEVO.Valvara.Core.Analytics.Infrastructure
+namespace IXVEVO.Omen.Core.Analytics.Infrastructure
 {
     /// <summary>
     /// Collects dimensions that are applied together to a single track id; the list is kept, so

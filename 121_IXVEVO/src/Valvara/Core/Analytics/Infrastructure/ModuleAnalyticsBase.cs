@@ -2,9 +2,9 @@ using System;
 using System.Threading.Tasks;
 using Hp.Valvara.AnalyticsLibrary.APIs;
 using Hp.Valvara.AnalyticsLibrary.APIs.Builder;
-using IXVEVO.Valvara.Logger;
+using IXVEVO.Omen.Logger;
 
-namespace IXVEVO.Valvara.Core.Analytics.Infrastructure
+namespace IXVEVO.Omen.Core.Analytics.Infrastructure
 {
     /// <summary>
     /// Static helpers over AnalyticsLocator; every one needs the locator service to be set.

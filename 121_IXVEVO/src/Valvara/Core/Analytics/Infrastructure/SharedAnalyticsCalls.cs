@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.Core.Analytics.Infrastructure
+namespace IXVEVO.Omen.Core.Analytics.Infrastructure
 {
     /// <summary>
     /// One-line builders for shared events; each sends through the main, non-anonymous tracker.

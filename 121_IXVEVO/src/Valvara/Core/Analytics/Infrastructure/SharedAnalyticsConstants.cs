@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace IXVEVO.Valvara.Core.Analytics.Infrastructure
+namespace IXVEVO.Omen.Core.Analytics.Infrastructure
 {
     /// <summary>
     /// Only string constants should be added here

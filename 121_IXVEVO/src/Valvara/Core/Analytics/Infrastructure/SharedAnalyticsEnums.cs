@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Analytics.Infrastructure
+namespace IXVEVO.Omen.Core.Analytics.Infrastructure
 {
     /// <summary>
     /// Custom dimension numbers are the indexes sent to the library; gaps in the numbering are

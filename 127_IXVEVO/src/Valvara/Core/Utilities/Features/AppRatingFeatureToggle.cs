@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.Core.Utilities.Features
+namespace IXVEVO.Omen.Core.Utilities.Features
 {
     /// <summary>
     /// No remote check: IsEnabledTask is always an already-completed task holding true.

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.Core.Utilities.Features
+namespace IXVEVO.Omen.Core.Utilities.Features
 {
     /// <summary>
     /// Auto launch is on only when it is not globally disabled, the device qualifies by type or

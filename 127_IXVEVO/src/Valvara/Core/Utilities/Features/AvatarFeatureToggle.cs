@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.Core.Utilities.Features
+namespace IXVEVO.Omen.Core.Utilities.Features
 {
     /// <summary>
     /// Avatar handle toggle; the value is computed once on a background thread at construction and

@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.Core.Utilities.Features
+namespace IXVEVO.Omen.Core.Utilities.Features
 {
     /// <summary>
     /// Boost cloud notification toggle, resolved once in the background at construction.

@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 
 
-namespace IXVEVO.Valvara.Core.Utilities.Features
+namespace IXVEVO.Omen.Core.Utilities.Features
 {
     /// <summary>
     /// Booster counter toggle, resolved once on a background thread at construction.

@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.Core.Utilities.Features
+namespace IXVEVO.Omen.Core.Utilities.Features
 {
     /// <summary>
     /// Layout-4 deals toggle; only the global-disable flag decides, and config, policy and system

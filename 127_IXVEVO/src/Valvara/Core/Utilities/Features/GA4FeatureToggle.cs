@@ -1,8 +1,8 @@
-using IXVEVO.Valvara.Core.Analytics;
+using IXVEVO.Omen.Core.Analytics;
 using System;
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.Core.Utilities.Features
+namespace IXVEVO.Omen.Core.Utilities.Features
 {
     /// <summary>
     /// Class to indecate flatus of ga4 logging

@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.Core.Utilities.Features
+namespace IXVEVO.Omen.Core.Utilities.Features
 {
     /// <summary>
     /// Toggle for the new-wallpaper tag on the navibar, resolved once in the background.

@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.Core.Utilities.Features
+namespace IXVEVO.Omen.Core.Utilities.Features
 {
     /// <summary>
     /// IsEnabledTask is fixed at construction and never re-evaluated.

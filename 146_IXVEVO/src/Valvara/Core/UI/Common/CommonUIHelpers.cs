@@ -1,19 +1,19 @@
 using CommonServiceLocator;
-using IXVEVO.Valvara.AnalyticsLibrary.Consts;
-using IXVEVO.Valvara.Core.Analytics.Helpers;
-using IXVEVO.Valvara.Core.Common.DPI;
-using IXVEVO.Valvara.Core.Common.Events.Mediator;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.UI.Browser.Consts;
-using IXVEVO.Valvara.Core.UI.Common.Consts.AccessoryGA;
-using IXVEVO.Valvara.Core.UI.Common.Events;
-using IXVEVO.Valvara.Core.UI.Common.Extensions;
-using IXVEVO.Valvara.Core.UI.Common.Internal;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.NavigationParameters;
-using IXVEVO.Valvara.Core.UI.Common.Utilities;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.AnalyticsLibrary.Consts;
+using IXVEVO.Omen.Core.Analytics.Helpers;
+using IXVEVO.Omen.Core.Common.DPI;
+using IXVEVO.Omen.Core.Common.Events.Mediator;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.UI.Browser.Consts;
+using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
+using IXVEVO.Omen.Core.UI.Common.Events;
+using IXVEVO.Omen.Core.UI.Common.Extensions;
+using IXVEVO.Omen.Core.UI.Common.Internal;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.NavigationParameters;
+using IXVEVO.Omen.Core.UI.Common.Utilities;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Regions;
@@ -32,7 +32,7 @@ using System.Windows.Media;
 using System.Windows.Interop;
 using System.Windows.Threading;
 
-namespace IXVEVO.Valvara.Core.UI.Common
+namespace IXVEVO.Omen.Core.UI.Common
 {
    public class CommonUIHelpers
    {

@@ -1,17 +1,17 @@
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.Utilities.RegistryProvider;
-using IXVEVO.Valvara.Core.Utilities.Settings;
-using IXVEVO.Valvara.SystemOptimizerModule.Events;
-using IXVEVO.Valvara.SystemOptimizerModule.Models;
-using IXVEVO.Valvara.SystemOptimizerModule.Properties;
-using IXVEVO.Valvara.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel;
-using IXVEVO.Valvara.SystemOptimizerModule.ViewModels.Tutorials;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.Utilities.RegistryProvider;
+using IXVEVO.Omen.Core.Utilities.Settings;
+using IXVEVO.Omen.SystemOptimizerModule.Events;
+using IXVEVO.Omen.SystemOptimizerModule.Models;
+using IXVEVO.Omen.SystemOptimizerModule.Properties;
+using IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel;
+using IXVEVO.Omen.SystemOptimizerModule.ViewModels.Tutorials;
 using Newtonsoft.Json;
 using Prism.Commands;
 using Prism.Events;
@@ -23,21 +23,21 @@ using System.Text;
 using System.Windows;
 using SystemCleanerLib.CleanupOptimizer;
 using SystemCleanerLib.CommonUtilities;
-using static IXVEVO.Valvara.SystemOptimizerModule.Models.ISystemOptimizerModel;
+using static IXVEVO.Omen.SystemOptimizerModule.Models.ISystemOptimizerModel;
 using static SystemCleanerLib.CommonUtilities.SizeCaculateUtility;
 using static SystemCleanerLib.Defragment.DiskDefragmentUtility;
 
-namespace IXVEVO.Valvara.SystemOptimizerModule.ViewModels
+namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
 {
     public class SystemCleanerControlViewModel : BindableBase, INavigationAware
     {
         private bool _initialized;
         private ISystemOptimizerModel _model;
-        private Dictionary<IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory, SystemCleanerListViewModel> _systemCleanerDataDictionary = new Dictionary<IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory, SystemCleanerListViewModel>();
+        private Dictionary<IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory, SystemCleanerListViewModel> _systemCleanerDataDictionary = new Dictionary<IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory, SystemCleanerListViewModel>();
         protected IRegionManager _regionManager;
         private readonly IAnalyticsService _analyticsService;
         private Visibility _loaderVisibility = Visibility.Collapsed;
-        private IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory _selectedCategory;
+        private IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory _selectedCategory;
         private readonly IValvaraCommandCenterSettingsProvider _valvaraCommandCenterRegistry;
 
         public SystemCleanerControlViewModel(ISystemOptimizerModel model, IRegionManager regionManager, IAnalyticsService analyticsService)
@@ -88,19 +88,19 @@ namespace IXVEVO.Valvara.SystemOptimizerModule.ViewModels
 
         private void InitializeCategoryMenus()
         {
-            SystemCleanUp = GetCategoryMenu(Resources.Text_System_Clean_Up, IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp);
-            SystemTweaks = GetCategoryMenu(Resources.Text_System_Tweaks, IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemTweaks);
-            DiskDefragment = GetCategoryMenu(Resources.Text_Disk_Defragment, IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DiskDefrag);
+            SystemCleanUp = GetCategoryMenu(Resources.Text_System_Clean_Up, IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp);
+            SystemTweaks = GetCategoryMenu(Resources.Text_System_Tweaks, IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemTweaks);
+            DiskDefragment = GetCategoryMenu(Resources.Text_Disk_Defragment, IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DiskDefrag);
 
-            SystemCleanUp.MenuImagePressed = @"pack://application:,,,/IXVEVO.Valvara.SystemOptimizerModule;component/Assets/icon_cleaner_cleanup_check.png";
-            SystemCleanUp.MenuImage = @"pack://application:,,,/IXVEVO.Valvara.SystemOptimizerModule;component/Assets/icon_cleaner_cleanup_uncheck.png";
-            SystemTweaks.MenuImagePressed = @"pack://application:,,,/IXVEVO.Valvara.SystemOptimizerModule;component/Assets/icon_cleaner_tweaks_check.png";
-            SystemTweaks.MenuImage = @"pack://application:,,,/IXVEVO.Valvara.SystemOptimizerModule;component/Assets/icon_cleaner_tweaks_uncheck.png";
-            DiskDefragment.MenuImagePressed = @"pack://application:,,,/IXVEVO.Valvara.SystemOptimizerModule;component/Assets/icon_cleaner_defragment_check.png";
-            DiskDefragment.MenuImage = @"pack://application:,,,/IXVEVO.Valvara.SystemOptimizerModule;component/Assets/icon_cleaner_defragment_uncheck.png";
+            SystemCleanUp.MenuImagePressed = @"pack://application:,,,/IXVEVO.Omen.SystemOptimizerModule;component/Assets/icon_cleaner_cleanup_check.png";
+            SystemCleanUp.MenuImage = @"pack://application:,,,/IXVEVO.Omen.SystemOptimizerModule;component/Assets/icon_cleaner_cleanup_uncheck.png";
+            SystemTweaks.MenuImagePressed = @"pack://application:,,,/IXVEVO.Omen.SystemOptimizerModule;component/Assets/icon_cleaner_tweaks_check.png";
+            SystemTweaks.MenuImage = @"pack://application:,,,/IXVEVO.Omen.SystemOptimizerModule;component/Assets/icon_cleaner_tweaks_uncheck.png";
+            DiskDefragment.MenuImagePressed = @"pack://application:,,,/IXVEVO.Omen.SystemOptimizerModule;component/Assets/icon_cleaner_defragment_check.png";
+            DiskDefragment.MenuImage = @"pack://application:,,,/IXVEVO.Omen.SystemOptimizerModule;component/Assets/icon_cleaner_defragment_uncheck.png";
         }
 
-        protected MenuItem GetCategoryMenu(string name, IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory category)
+        protected MenuItem GetCategoryMenu(string name, IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory category)
         {
             return new MenuItem { MenuName = name, MenuCommand = CategoryMenuClickCommand, MenuData = category.ToString(), MenuGroupName = "SystemCleanerCategory" };
         }
@@ -117,9 +117,9 @@ namespace IXVEVO.Valvara.SystemOptimizerModule.ViewModels
 
             // Each category may have only one page, since Add throws on a duplicate key. Every
             // enum value needs an entry because Clean indexes them all.
-            _systemCleanerDataDictionary.Add(IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DiskDefrag, diskDefragPage);
-            _systemCleanerDataDictionary.Add(IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp, systemCleanUpPage);
-            _systemCleanerDataDictionary.Add(IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemTweaks, systemTweakPage);
+            _systemCleanerDataDictionary.Add(IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DiskDefrag, diskDefragPage);
+            _systemCleanerDataDictionary.Add(IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp, systemCleanUpPage);
+            _systemCleanerDataDictionary.Add(IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemTweaks, systemTweakPage);
             foreach (var page in _systemCleanerDataDictionary.Values)
             {
                 // A page that fails to load is logged and skipped, so one faulty category does not
@@ -141,14 +141,14 @@ namespace IXVEVO.Valvara.SystemOptimizerModule.ViewModels
 
             // Starts on the clean-up tab. The click also sends the tab analytics event.
             SystemCleanUp.MenuChecked = true;
-            CategoryMenuClick($"{IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp}");
+            CategoryMenuClick($"{IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp}");
         }
 
         private void CategoryMenuClick(string obj)
         {
             // Enum.Parse throws if the menu data does not match a category name exactly. The menu
             // data comes from category.ToString().
-            _selectedCategory = (IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory)Enum.Parse(typeof(IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory), obj);
+            _selectedCategory = (IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory)Enum.Parse(typeof(IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory), obj);
             if (_systemCleanerDataDictionary.ContainsKey(_selectedCategory))
             {
                 DataVM = _systemCleanerDataDictionary[_selectedCategory];
@@ -283,7 +283,7 @@ namespace IXVEVO.Valvara.SystemOptimizerModule.ViewModels
 
         private void DefragmentProgressUpdate(string item, int progress, MyDrive drive)
         {
-            if (_systemCleanerDataDictionary.ContainsKey(IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DiskDefrag))
+            if (_systemCleanerDataDictionary.ContainsKey(IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DiskDefrag))
             {
                 BtnAction.UpdateProgress(progress);
                 ScanResultVM.UpdateScanResult();
@@ -292,9 +292,9 @@ namespace IXVEVO.Valvara.SystemOptimizerModule.ViewModels
 
         private void TweaksProgressUpdate(string item, int progress, bool boosted)
         {
-            if (_systemCleanerDataDictionary.ContainsKey(IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemTweaks))
+            if (_systemCleanerDataDictionary.ContainsKey(IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemTweaks))
             {
-                _systemCleanerDataDictionary[IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemTweaks].UpdateInfo(item, string.Empty, boosted, null);
+                _systemCleanerDataDictionary[IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemTweaks].UpdateInfo(item, string.Empty, boosted, null);
                 BtnAction.UpdateProgress(progress);
                 ScanResultVM.UpdateScanResult();
             }
@@ -302,9 +302,9 @@ namespace IXVEVO.Valvara.SystemOptimizerModule.ViewModels
 
         private void CleanupProgressUpdate(string item, int progress, SizeObject size)
         {
-            if (_systemCleanerDataDictionary.ContainsKey(IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp))
+            if (_systemCleanerDataDictionary.ContainsKey(IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp))
             {
-                _systemCleanerDataDictionary[IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp].UpdateInfo(item, size.ShowString, false, size);
+                _systemCleanerDataDictionary[IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp].UpdateInfo(item, size.ShowString, false, size);
                 BtnAction.UpdateProgress(progress);
                 ScanResultVM.UpdateScanResult();
             }
@@ -316,10 +316,10 @@ namespace IXVEVO.Valvara.SystemOptimizerModule.ViewModels
         /// </summary>
         private void Clean()
         {
-            Dictionary<IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory, Dictionary<string, List<string>>> cleanItems = new Dictionary<IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory, Dictionary<string, List<string>>>();
+            Dictionary<IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory, Dictionary<string, List<string>>> cleanItems = new Dictionary<IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory, Dictionary<string, List<string>>>();
             // Visits every value of the category enum. The indexer throws for any category without
             // a page, so each enum value must be registered in InitializePages.
-            foreach (IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory category in Enum.GetValues(typeof(IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory)))
+            foreach (IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory category in Enum.GetValues(typeof(IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory)))
             {
                 _systemCleanerDataDictionary[category]?.GetCleanItems(ref cleanItems);
                 // Reads cleanItems[category] straight after filling it. This relies on
@@ -420,7 +420,7 @@ namespace IXVEVO.Valvara.SystemOptimizerModule.ViewModels
                 // Results of a background scan arrive as lists of reports per category. Lists are
                 // first reset, then refilled from the reports.
                 case SystemOptimizer.ServiceOperator.AUTOHDDCAtONDATA:
-                    Dictionary<IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory, List<Report>> reportResults = JsonConvert.DeserializeObject<Dictionary<IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory, List<Report>>>(message.SendParameter.ToString());
+                    Dictionary<IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory, List<Report>> reportResults = JsonConvert.DeserializeObject<Dictionary<IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory, List<Report>>>(message.SendParameter.ToString());
                     foreach (var item in _systemCleanerDataDictionary.Values)
                     {
                         item.ReloadListInfo();
@@ -429,7 +429,7 @@ namespace IXVEVO.Valvara.SystemOptimizerModule.ViewModels
                     {
                         // Disk defrag reports are skipped here, so an automatic scan never changes
                         // the defrag list.
-                        if (category.Key != IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DiskDefrag)
+                        if (category.Key != IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DiskDefrag)
                         {
                             category.Value.ForEach(x =>
                             {
@@ -464,7 +464,7 @@ namespace IXVEVO.Valvara.SystemOptimizerModule.ViewModels
                     // button view models are updated from inside this handler.
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        Dictionary<IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory, List<Report>> cleanResults = JsonConvert.DeserializeObject<Dictionary<IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory, List<Report>>>(message.SendParameter.ToString());
+                        Dictionary<IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory, List<Report>> cleanResults = JsonConvert.DeserializeObject<Dictionary<IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory, List<Report>>>(message.SendParameter.ToString());
                         foreach (var category in cleanResults)
                         {
                             category.Value.ForEach(x =>
@@ -523,13 +523,13 @@ namespace IXVEVO.Valvara.SystemOptimizerModule.ViewModels
             Report reportInfo = JsonConvert.DeserializeObject<Report>(message.SendParameter.ToString());
             switch (reportInfo.Category)
             {
-                case IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp:
+                case IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp:
                     CleanupProgressUpdate(reportInfo.Item, reportInfo.Progress, reportInfo.Size);
                     break;
-                case IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemTweaks:
+                case IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemTweaks:
                     TweaksProgressUpdate(reportInfo.Item, reportInfo.Progress, reportInfo.State);
                     break;
-                case IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DiskDefrag:
+                case IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DiskDefrag:
                     DefragmentProgressUpdate(reportInfo.Item, reportInfo.Progress, reportInfo.Drive);
                     break;
             }
@@ -643,19 +643,19 @@ namespace IXVEVO.Valvara.SystemOptimizerModule.ViewModels
             }
         }
 
-        private void SendCategoryGA(IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory category)
+        private void SendCategoryGA(IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory category)
         {
             try
             {
                 switch (category)
                 {
-                    case IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp:
+                    case IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp:
                         SendGATrackEvent("CleanerScanTabs", "SystemCleanUp");
                         break;
-                    case IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemTweaks:
+                    case IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemTweaks:
                         SendGATrackEvent("CleanerScanTabs", "SystemTweaks");
                         break;
-                    case IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DiskDefrag:
+                    case IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DiskDefrag:
                         SendGATrackEvent("CleanerScanTabs", "DiskDefragment");
                         break;
                 }
@@ -671,13 +671,13 @@ namespace IXVEVO.Valvara.SystemOptimizerModule.ViewModels
         /// joined with "|" and sent as one or more analytics events. Any failure is logged and
         /// swallowed, so it can never block the clean.
         /// </summary>
-        private void AnalyticsCategorySelection(IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory category, Dictionary<string, List<string>> cleanDic, bool IsUnitTest = false)
+        private void AnalyticsCategorySelection(IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory category, Dictionary<string, List<string>> cleanDic, bool IsUnitTest = false)
         {
-            Dictionary<IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory, string> actionMap = new Dictionary<IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory, string>()
+            Dictionary<IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory, string> actionMap = new Dictionary<IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory, string>()
             {
-                { IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp, "CleanerSystemCleanUpSelections"},
-                { IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemTweaks, "CleanerSystemTweakSelections"},
-                { IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DiskDefrag, "CleanerDiskDefragSelections"},
+                { IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp, "CleanerSystemCleanUpSelections"},
+                { IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemTweaks, "CleanerSystemTweakSelections"},
+                { IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DiskDefrag, "CleanerDiskDefragSelections"},
             };
 
             try
@@ -701,13 +701,13 @@ namespace IXVEVO.Valvara.SystemOptimizerModule.ViewModels
                 for (int i = 0; i < AllItems.Count; i++)
                 {
                     var item = AllItems[i];
-                    if (category == IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp)
+                    if (category == IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp)
                     {
                         // Clean-up entries carry a prefix built from a SystemCleanup2 value. It is
                         // stripped so that only the item name is counted and sent.
                         item = item.Replace($"{((SystemCleanup2)2).ToString()}_", "");
                     }
-                    if (category == IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DiskDefrag)
+                    if (category == IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DiskDefrag)
                     {
                         // Defrag items get a trailing colon, so a drive letter appears in the
                         // label as a drive root.

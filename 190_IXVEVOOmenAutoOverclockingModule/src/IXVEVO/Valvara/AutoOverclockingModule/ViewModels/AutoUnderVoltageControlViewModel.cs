@@ -1,18 +1,18 @@
-using IXVEVO.Valvara.AutoOverclockingModule.Models;
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Enums;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.IntelSDK.Models;
-using IXVEVO.Valvara.Core.Common.MessageHook.Stuct;
-using IXVEVO.Valvara.Core.Common.WMI;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Core.UI.Common.Events;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.Utilities;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
+using IXVEVO.Omen.AutoOverclockingModule.Models;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Enums;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.IntelSDK.Models;
+using IXVEVO.Omen.Core.Common.MessageHook.Stuct;
+using IXVEVO.Omen.Core.Common.WMI;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.UI.Common.Events;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Utilities;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.Core.UI.Common.Enums;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using Prism.Commands;
@@ -27,7 +27,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows;
 
-namespace IXVEVO.Valvara.AutoOverclockingModule.ViewModels
+namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
 {
     /// <summary>
     /// AutoUnderVoltageControlViewModel viewmodel for the AutoUnderVoltageControl view.
@@ -253,7 +253,7 @@ namespace IXVEVO.Valvara.AutoOverclockingModule.ViewModels
 
             IntelSGXImage = new MenuItem()
             {
-                MenuImage = "/IXVEVO.Valvara.AutoOverclockingModule;component/Assets/icon_intel sgx@3x.png"
+                MenuImage = "/IXVEVO.Omen.AutoOverclockingModule;component/Assets/icon_intel sgx@3x.png"
             };            
             string dlLink = _model.GetBIOSDownloadLink(_platformDict, DeviceModel.DeviceType, DeviceModel.ThisSystemID);
             BIOSCheckItem = new MenuItem
@@ -425,8 +425,8 @@ namespace IXVEVO.Valvara.AutoOverclockingModule.ViewModels
             MenuItem CpuTab = new MenuItem
             {
                 MenuName = Core.UI.Common.Properties.Resources.Text_Cpu,
-                MenuImage = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/ThirdMenu/icon_cpu_inactive@2x.png",
-                MenuImagePressed = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/ThirdMenu/icon_cpu_active@2x.png",
+                MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/ThirdMenu/icon_cpu_inactive@2x.png",
+                MenuImagePressed = "/IXVEVO.Omen.Core.UI.Common;component/Assets/ThirdMenu/icon_cpu_active@2x.png",
                 MenuGroupName = "AutoUnderVoltage",
                 MenuStyle = Application.Current.Resources["TopNavMenuButtonStyle"] as Style,
                 MenuCommand = TopNamMenuClickCommand,
@@ -441,8 +441,8 @@ namespace IXVEVO.Valvara.AutoOverclockingModule.ViewModels
                 new MenuItem
                 {
                     MenuName = Properties.Resources.Text_Preset,
-                    MenuImage = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/ThirdMenu/icon_preset_inactive@2x.png",
-                    MenuImagePressed = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/ThirdMenu/icon_preset_active@2x.png",
+                    MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/ThirdMenu/icon_preset_inactive@2x.png",
+                    MenuImagePressed = "/IXVEVO.Omen.Core.UI.Common;component/Assets/ThirdMenu/icon_preset_active@2x.png",
                     MenuGroupName = "AutoUnderVoltage",
                     MenuStyle = Application.Current.Resources["TopNavMenuButtonStyle"] as Style,
                     MenuCommand = TopNamMenuClickCommand,

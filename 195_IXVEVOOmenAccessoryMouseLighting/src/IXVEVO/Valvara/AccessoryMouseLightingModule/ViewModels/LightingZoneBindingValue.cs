@@ -1,10 +1,10 @@
-using IXVEVO.Valvara.AccessoryMouseLightingModule.Event;
-using IXVEVO.Valvara.AccessoryMouseLightingModule.Models;
-using IXVEVO.Valvara.AccessoryMouseSettingModule.Models;
-using IXVEVO.Valvara.AnalyticsLibrary.APIs;
-using IXVEVO.Valvara.Core.UI.Common.Converter;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.Analytics.Model;
+using IXVEVO.Omen.AccessoryMouseLightingModule.Event;
+using IXVEVO.Omen.AccessoryMouseLightingModule.Models;
+using IXVEVO.Omen.AccessoryMouseSettingModule.Models;
+using IXVEVO.Omen.AnalyticsLibrary.APIs;
+using IXVEVO.Omen.Core.UI.Common.Converter;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.Analytics.Model;
 using Prism.Events;
 using System;
 using System.Collections.Generic;
@@ -12,13 +12,13 @@ using System.Collections.ObjectModel;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using IXVEVO.Valvara.Core.UI.Common.Helper;
+using IXVEVO.Omen.Core.UI.Common.Helper;
 using Duration = System.Windows.Duration;
-using IXVEVO.Valvara.Core.Model.Device;
+using IXVEVO.Omen.Core.Model.Device;
 using System.Windows;
 using System.Windows.Threading;
 
-namespace IXVEVO.Valvara.AccessoryMouseLightingModule.ViewModels
+namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
 {
     /// <summary>
     /// Holds one lighting zone's menu state and drives its preview through the first image item's

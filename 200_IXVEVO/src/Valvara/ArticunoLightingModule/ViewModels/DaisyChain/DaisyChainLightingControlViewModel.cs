@@ -1,19 +1,19 @@
 using System.Collections.Generic;
 using System.Linq;
-using IXVEVO.Valvara.ArticunoLightingModule.Models;
-using IXVEVO.Valvara.ArticunoLightingModule.Properties;
-using IXVEVO.Valvara.ArticunoLightingModule.ViewModels.Snowball;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.ArticunoLighting.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.ArticunoLighting.Structs;
-using IXVEVO.Valvara.Core.UI.Common.Events;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.ArticunoLightingModule.Models;
+using IXVEVO.Omen.ArticunoLightingModule.Properties;
+using IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.ArticunoLighting.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.ArticunoLighting.Structs;
+using IXVEVO.Omen.Core.UI.Common.Events;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Prism.Events;
 using Prism.Regions;
 
-namespace IXVEVO.Valvara.ArticunoLightingModule.ViewModels.DaisyChain
+namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.DaisyChain
 {
     /// <summary>
     /// Daisy-chained ARGB Gen2 device page, built on the Snowball chassis page but with its own

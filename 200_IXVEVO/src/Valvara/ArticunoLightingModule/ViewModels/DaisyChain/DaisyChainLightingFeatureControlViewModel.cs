@@ -1,8 +1,8 @@
-using IXVEVO.Valvara.ArticunoLightingModule.ViewModels.Snowball;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.ArticunoLighting.Structs;
+using IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.ArticunoLighting.Structs;
 using Prism.Regions;
 
-namespace IXVEVO.Valvara.ArticunoLightingModule.ViewModels.DaisyChain
+namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.DaisyChain
 {
     public class DaisyChainLightingFeatureControlViewModel : LightingFeatureControlViewModel
     {

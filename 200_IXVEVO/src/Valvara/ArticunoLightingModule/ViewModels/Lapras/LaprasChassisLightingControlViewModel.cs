@@ -1,26 +1,26 @@
 using System.Collections.ObjectModel;
 using System.Windows;
-using IXVEVO.Valvara.ArticunoLightingModule.Models;
-using IXVEVO.Valvara.ArticunoLightingModule.Properties;
-using IXVEVO.Valvara.ArticunoLightingModule.Views.Lapras;
-using IXVEVO.Valvara.ArticunoLightingModule.Views.Lapras.Chassis;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Model.Device.Enums;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums.Lighting.McuChassis;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.ArticunoLighting.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.ArticunoLighting.Structs;
-using IXVEVO.Valvara.Core.UI.Common.Events;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
-using IXVEVO.Valvara.OrisaLightingModule.ViewModels;
+using IXVEVO.Omen.ArticunoLightingModule.Models;
+using IXVEVO.Omen.ArticunoLightingModule.Properties;
+using IXVEVO.Omen.ArticunoLightingModule.Views.Lapras;
+using IXVEVO.Omen.ArticunoLightingModule.Views.Lapras.Chassis;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Model.Device.Enums;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums.Lighting.McuChassis;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.ArticunoLighting.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.ArticunoLighting.Structs;
+using IXVEVO.Omen.Core.UI.Common.Events;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.OrisaLightingModule.ViewModels;
 using Prism.Events;
-using PHAAS = IXVEVO.Valvara.ArticunoLightingModule.Models.ArticunoLightingHelper;
+using PHAAS = IXVEVO.Omen.ArticunoLightingModule.Models.ArticunoLightingHelper;
 
-namespace IXVEVO.Valvara.ArticunoLightingModule.ViewModels.Lapras
+namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Lapras
 {
     /// <summary>
     /// Chassis lighting page for the Lapras case. It offers a logo zone (Zone0) and, where
@@ -36,7 +36,7 @@ namespace IXVEVO.Valvara.ArticunoLightingModule.ViewModels.Lapras
         /// <summary>
         /// Read once at construction, so ChassisImage does not follow later style changes.
         /// </summary>
-        private DesktopChassisStyle _chassisStyle = IXVEVO.Valvara.Core.Model.Device.Models.ArticunoLightingHelper.Style;
+        private DesktopChassisStyle _chassisStyle = IXVEVO.Omen.Core.Model.Device.Models.ArticunoLightingHelper.Style;
 
         /// <summary>
         /// the control for chassis, a bindable and changable object
@@ -79,7 +79,7 @@ namespace IXVEVO.Valvara.ArticunoLightingModule.ViewModels.Lapras
         /// </summary>
         public Visibility CpuFanVisibility => OrisaLightingHelper.IsSupportCPUFan ? Visibility.Visible : Visibility.Collapsed;
 
-        private string _chassisImage = "/IXVEVO.Valvara.ArticunoLightingModule;component/Assets/Lapras/Img_Perspective_Black_Metal.png"; //give initial value
+        private string _chassisImage = "/IXVEVO.Omen.ArticunoLightingModule;component/Assets/Lapras/Img_Perspective_Black_Metal.png"; //give initial value
         public string ChassisImage
         {
             get
@@ -89,31 +89,31 @@ namespace IXVEVO.Valvara.ArticunoLightingModule.ViewModels.Lapras
                 switch (_chassisStyle)
                 {
                     case DesktopChassisStyle.MetalBlack:
-                        _chassisImage = "/IXVEVO.Valvara.ArticunoLightingModule;component/Assets/Lapras/Img_Perspective_Black_Metal.png";
+                        _chassisImage = "/IXVEVO.Omen.ArticunoLightingModule;component/Assets/Lapras/Img_Perspective_Black_Metal.png";
                         break;
                     case DesktopChassisStyle.GlassBlack:
                         // Only glass styles have a side image. Metal styles always use the
                         // perspective picture, even with a CPU zone.
                         if (_isCpuZoneSupported)
                         {
-                            _chassisImage = "/IXVEVO.Valvara.ArticunoLightingModule;component/Assets/Lapras/Img_Side_Black_Glass.png";
+                            _chassisImage = "/IXVEVO.Omen.ArticunoLightingModule;component/Assets/Lapras/Img_Side_Black_Glass.png";
                         }
                         else
                         {
-                            _chassisImage = "/IXVEVO.Valvara.ArticunoLightingModule;component/Assets/Lapras/Img_Perspective_Black_Glass.png";
+                            _chassisImage = "/IXVEVO.Omen.ArticunoLightingModule;component/Assets/Lapras/Img_Perspective_Black_Glass.png";
                         }
                         break;
                     case DesktopChassisStyle.MetalWhite:
-                        _chassisImage = "/IXVEVO.Valvara.ArticunoLightingModule;component/Assets/Lapras/Img_Perspective_White_Metal.png";
+                        _chassisImage = "/IXVEVO.Omen.ArticunoLightingModule;component/Assets/Lapras/Img_Perspective_White_Metal.png";
                         break;
                     case DesktopChassisStyle.GlassWhite:
                         if (_isCpuZoneSupported)
                         {
-                            _chassisImage = "/IXVEVO.Valvara.ArticunoLightingModule;component/Assets/Lapras/Img_Side_White_Glass.png";
+                            _chassisImage = "/IXVEVO.Omen.ArticunoLightingModule;component/Assets/Lapras/Img_Side_White_Glass.png";
                         }
                         else
                         {
-                            _chassisImage = "/IXVEVO.Valvara.ArticunoLightingModule;component/Assets/Lapras/Img_Perspective_White_Glass.png";
+                            _chassisImage = "/IXVEVO.Omen.ArticunoLightingModule;component/Assets/Lapras/Img_Perspective_White_Glass.png";
                         }
                         break;
                 }

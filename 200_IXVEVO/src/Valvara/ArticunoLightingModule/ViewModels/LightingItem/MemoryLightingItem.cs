@@ -6,16 +6,16 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using IXVEVO.Valvara.Core.Model.DataStructure;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.FuryMemoryLighting.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.OrisaLighting;
-using IXVEVO.Valvara.Core.Model.DataStructure.Structs;
-using IXVEVO.Valvara.Logger;
-using IXVEVO.Valvara.OrisaLightingModule.ViewModels;
+using IXVEVO.Omen.Core.Model.DataStructure;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.FuryMemoryLighting.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.OrisaLighting;
+using IXVEVO.Omen.Core.Model.DataStructure.Structs;
+using IXVEVO.Omen.Logger;
+using IXVEVO.Omen.OrisaLightingModule.ViewModels;
 using Newtonsoft.Json;
 
-namespace IXVEVO.Valvara.ArticunoLightingModule.ViewModels.LightingItem
+namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.LightingItem
 {
     public class MemoryLightingItem : LightingZoneItem
     {
@@ -26,7 +26,7 @@ namespace IXVEVO.Valvara.ArticunoLightingModule.ViewModels.LightingItem
             {
                 if (_themeColorTable == null)
                 {
-                    using (Stream stream = CommonDataStructureHelper.GetAJsonStreamFromCommonDataStructure(@"IXVEVO.Valvara.Core.Model.DataStructure.JSON.AniamtionThemeColors.json"))
+                    using (Stream stream = CommonDataStructureHelper.GetAJsonStreamFromCommonDataStructure(@"IXVEVO.Omen.Core.Model.DataStructure.JSON.AniamtionThemeColors.json"))
                     {
                         string json = new StreamReader(stream).ReadToEnd();
                         _themeColorTable = JsonConvert.DeserializeObject<Dictionary<CommonAnimationTheme, List<SolidColorBrush>>>(json);

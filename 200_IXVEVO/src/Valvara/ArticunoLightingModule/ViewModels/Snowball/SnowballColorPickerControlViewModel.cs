@@ -1,7 +1,7 @@
-using IXVEVO.Valvara.ArticunoLightingModule.Models;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.UI.Common.Models;
+using IXVEVO.Omen.ArticunoLightingModule.Models;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.UI.Common.Models;
 using Newtonsoft.Json;
 using Prism.Commands;
 using Prism.Events;
@@ -13,23 +13,23 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using ModelConst = IXVEVO.Valvara.Core.UI.Common.Properties.Resources;
-using ArgbGen2ChassisLightingMode = IXVEVO.Valvara.Core.Model.DataStructure.Modules.ArticunoLighting.Enums.ArgbGen2ChassisLightingMode;
-using CommonAnimationTheme = IXVEVO.Valvara.Core.Model.DataStructure.Enums.CommonAnimationTheme;
-using SnowballLightingData = IXVEVO.Valvara.Core.Model.DataStructure.Modules.ArticunoLighting.Structs.SnowballLightingData;
-using AudioPulse = IXVEVO.Valvara.Core.Model.DataStructure.Enums.AudioPulse;
-using Broadcaster = IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums.Broadcaster;
-using ColorPickerConverter = IXVEVO.Valvara.Core.UI.Common.Converter.KBAdvColorConverter;
-using LedRunSpeed = IXVEVO.Valvara.Core.Model.DataStructure.Enums.LedRunSpeed;
+using IXVEVO.Omen.Core.Common.Utilities;
+using ModelConst = IXVEVO.Omen.Core.UI.Common.Properties.Resources;
+using ArgbGen2ChassisLightingMode = IXVEVO.Omen.Core.Model.DataStructure.Modules.ArticunoLighting.Enums.ArgbGen2ChassisLightingMode;
+using CommonAnimationTheme = IXVEVO.Omen.Core.Model.DataStructure.Enums.CommonAnimationTheme;
+using SnowballLightingData = IXVEVO.Omen.Core.Model.DataStructure.Modules.ArticunoLighting.Structs.SnowballLightingData;
+using AudioPulse = IXVEVO.Omen.Core.Model.DataStructure.Enums.AudioPulse;
+using Broadcaster = IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums.Broadcaster;
+using ColorPickerConverter = IXVEVO.Omen.Core.UI.Common.Converter.KBAdvColorConverter;
+using LedRunSpeed = IXVEVO.Omen.Core.Model.DataStructure.Enums.LedRunSpeed;
 using System.Diagnostics.CodeAnalysis;
-using static IXVEVO.Valvara.Core.Common.PipeUtility.PerseusRevMsg;
-using SystemVitals = IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemVitals;
-using SystemVitalsPreset = IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemVitalsPreset;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Properties;
+using static IXVEVO.Omen.Core.Common.PipeUtility.PerseusRevMsg;
+using SystemVitals = IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemVitals;
+using SystemVitalsPreset = IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemVitalsPreset;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.UI.Common.Properties;
 
-namespace IXVEVO.Valvara.ArticunoLightingModule.ViewModels.Snowball
+namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
 {
     /// <summary>
     /// View model for the lighting colour picker. It shows the controls that fit the current
@@ -237,7 +237,7 @@ namespace IXVEVO.Valvara.ArticunoLightingModule.ViewModels.Snowball
                         {
                             MenuName = ModelConst.Text_Gradient1,
                             MenuCommand = SystemVitalsThemeCommand,
-                            MenuImage = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/SysGradient1.png",
+                            MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/SysGradient1.png",
                             MenuData = SystemVitalsPreset.Yellow2Red.ToString(),
                             MenuStyle = Application.Current.Resources["ThemeMenuButtonStyle"] as Style,
                             MenuChecked = false,                            
@@ -248,7 +248,7 @@ namespace IXVEVO.Valvara.ArticunoLightingModule.ViewModels.Snowball
                         {
                             MenuName = ModelConst.Text_Gradient2,
                             MenuCommand = SystemVitalsThemeCommand,
-                            MenuImage = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/SysGradient2.png",
+                            MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/SysGradient2.png",
                             MenuData = SystemVitalsPreset.Green2Red.ToString(),
                             MenuStyle = Application.Current.Resources["ThemeMenuButtonStyle"] as Style,
                             MenuChecked = false,
@@ -618,23 +618,23 @@ namespace IXVEVO.Valvara.ArticunoLightingModule.ViewModels.Snowball
                 {
                     case CommonAnimationTheme.Galaxy:
                         tempMenuItem.MenuName = Resources.Text_Galaxy;
-                        tempMenuItem.MenuImage = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/kb-lighting-galaxy-gradient.png";
+                        tempMenuItem.MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-galaxy-gradient.png";
                         break;
                     case CommonAnimationTheme.Volcanic:
                         tempMenuItem.MenuName = Resources.Text_Volcano;
-                        tempMenuItem.MenuImage = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/kb-lighting-volcano-gradient.png";
+                        tempMenuItem.MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-volcano-gradient.png";
                         break;
                     case CommonAnimationTheme.Jungle:
                         tempMenuItem.MenuName = Resources.Text_Jungle;
-                        tempMenuItem.MenuImage = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/kb-lighting-jungle-gradient.png";
+                        tempMenuItem.MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-jungle-gradient.png";
                         break;
                     case CommonAnimationTheme.Ocean:
                         tempMenuItem.MenuName = Resources.Text_Ocean;
-                        tempMenuItem.MenuImage = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/kb-lighting-ocean-gradient.png";
+                        tempMenuItem.MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-ocean-gradient.png";
                         break;
                     case CommonAnimationTheme.Arcane:
                         tempMenuItem.MenuName = "Arcane";
-                        tempMenuItem.MenuImage = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/lighting-arcane-theme.png";
+                        tempMenuItem.MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/lighting-arcane-theme.png";
                         break;
                 }
 

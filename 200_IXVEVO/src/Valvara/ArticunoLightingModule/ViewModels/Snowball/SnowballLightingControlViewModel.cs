@@ -5,31 +5,31 @@ using System.Diagnostics;
 using System.Linq;
 using System.Timers;
 using System.Windows;
-using IXVEVO.Valvara.ArticunoLightingModule.Models;
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Model.AccessoryMonitors;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.ArticunoLighting.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.ArticunoLighting.Structs;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Core.UI.Common;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Events;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.Properties;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
-using IXVEVO.Valvara.Features.Services.Profiles.Common.ProfileService;
+using IXVEVO.Omen.ArticunoLightingModule.Models;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Model.AccessoryMonitors;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.ArticunoLighting.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.ArticunoLighting.Structs;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.UI.Common.Events;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Properties;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;
 using Prism.Regions;
-using ModuleProperty = IXVEVO.Valvara.ArticunoLightingModule.Properties.Resources;
+using ModuleProperty = IXVEVO.Omen.ArticunoLightingModule.Properties.Resources;
 
-namespace IXVEVO.Valvara.ArticunoLightingModule.ViewModels.Snowball
+namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
 {
     public class SnowballLightingControlViewModel : BindableBase, INavigationAware, IActiveAware
     {
@@ -679,7 +679,7 @@ namespace IXVEVO.Valvara.ArticunoLightingModule.ViewModels.Snowball
                 TitleText = Resources.Text_UpdateAvailable,
                 ConfirmDialogWidth = 420,
                 ButtonPadding = new Thickness(0, 0, 0, 0),
-                IconImgPath = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/icon_info_blue.png",
+                IconImgPath = "/IXVEVO.Omen.Core.UI.Common;component/Assets/icon_info_blue.png",
                 LeftButtonText = Resources.Text_Download_Capital,
                 RightButtonText = Resources.Text_Dismiss_Capital,
                 LeftButtonClickCommand = ConfirmDialogButtonClickCommand,

@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.ArticunoLightingModule.Views.Snowflake
+namespace IXVEVO.Omen.ArticunoLightingModule.Views.Snowflake
 {
     /// <summary>
     /// Interaction logic for SnowflakeChassisLightingControl.xaml

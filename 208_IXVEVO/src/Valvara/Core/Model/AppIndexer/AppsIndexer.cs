@@ -2,15 +2,15 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
-using IXVEVO.Valvara.Core.Interface.AppIndexer;
-using IXVEVO.Valvara.Core.Model.AppIndexer.Interface;
-using IXVEVO.Valvara.Core.Model.AppIndexer.Models;
-using IXVEVO.Valvara.Core.Utilities.Extensions;
-using IXVEVO.Valvara.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Interface.AppIndexer;
+using IXVEVO.Omen.Core.Model.AppIndexer.Interface;
+using IXVEVO.Omen.Core.Model.AppIndexer.Models;
+using IXVEVO.Omen.Core.Utilities.Extensions;
+using IXVEVO.Omen.Core.Common.Utilities;
 using System;
-using IXVEVO.Valvara.Core.Model.AppIndexer.NeteaseLibrary;
+using IXVEVO.Omen.Core.Model.AppIndexer.NeteaseLibrary;
 
-namespace IXVEVO.Valvara.Core.Model.AppIndexer
+namespace IXVEVO.Omen.Core.Model.AppIndexer
 {
     /// <summary>
     /// Runs every registered indexer in parallel and merges their results; shortcut-based entries

@@ -1,23 +1,23 @@
 using System.Collections.Generic;
-using IXVEVO.Valvara.Core.Model.AppIndexer.AndroidLibrary;
-using IXVEVO.Valvara.Core.Model.AppIndexer.BattlenetLibrary;
-using IXVEVO.Valvara.Core.Model.AppIndexer.ElectronicArtsLibrary;
-using IXVEVO.Valvara.Core.Model.AppIndexer.EpicLibrary;
-using IXVEVO.Valvara.Core.Model.AppIndexer.GooglePlayGamesLibrary;
-using IXVEVO.Valvara.Core.Model.AppIndexer.Interface;
-using IXVEVO.Valvara.Core.Model.AppIndexer.LegacyGamesLibrary;
-using IXVEVO.Valvara.Core.Model.AppIndexer.Models;
-using IXVEVO.Valvara.Core.Model.AppIndexer.NeteaseLibrary;
-using IXVEVO.Valvara.Core.Model.AppIndexer.OriginLibrary;
-using IXVEVO.Valvara.Core.Model.AppIndexer.RiotLibrary;
-using IXVEVO.Valvara.Core.Model.AppIndexer.RockstarLibrary;
-using IXVEVO.Valvara.Core.Model.AppIndexer.SteamLibrary;
-using IXVEVO.Valvara.Core.Model.AppIndexer.UplayLibrary;
-using IXVEVO.Valvara.Core.Model.AppIndexer.UtomikLibrary;
-using IXVEVO.Valvara.Core.Model.AppIndexer.WeGameLibrary;
-using IXVEVO.Valvara.Core.Model.AppIndexer.WildTangentLibrary;
+using IXVEVO.Omen.Core.Model.AppIndexer.AndroidLibrary;
+using IXVEVO.Omen.Core.Model.AppIndexer.BattlenetLibrary;
+using IXVEVO.Omen.Core.Model.AppIndexer.ElectronicArtsLibrary;
+using IXVEVO.Omen.Core.Model.AppIndexer.EpicLibrary;
+using IXVEVO.Omen.Core.Model.AppIndexer.GooglePlayGamesLibrary;
+using IXVEVO.Omen.Core.Model.AppIndexer.Interface;
+using IXVEVO.Omen.Core.Model.AppIndexer.LegacyGamesLibrary;
+using IXVEVO.Omen.Core.Model.AppIndexer.Models;
+using IXVEVO.Omen.Core.Model.AppIndexer.NeteaseLibrary;
+using IXVEVO.Omen.Core.Model.AppIndexer.OriginLibrary;
+using IXVEVO.Omen.Core.Model.AppIndexer.RiotLibrary;
+using IXVEVO.Omen.Core.Model.AppIndexer.RockstarLibrary;
+using IXVEVO.Omen.Core.Model.AppIndexer.SteamLibrary;
+using IXVEVO.Omen.Core.Model.AppIndexer.UplayLibrary;
+using IXVEVO.Omen.Core.Model.AppIndexer.UtomikLibrary;
+using IXVEVO.Omen.Core.Model.AppIndexer.WeGameLibrary;
+using IXVEVO.Omen.Core.Model.AppIndexer.WildTangentLibrary;
 
-namespace IXVEVO.Valvara.Core.Model.AppIndexer
+namespace IXVEVO.Omen.Core.Model.AppIndexer
 {
     /// <summary>
     /// Holds one instance of each indexer; GetIndexerForPlatform relies on the list positions, so

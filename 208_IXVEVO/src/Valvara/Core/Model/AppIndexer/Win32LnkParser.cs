@@ -1,9 +1,9 @@
 using System;
 using System.IO;
 using System.Text;
-using IXVEVO.Valvara.Core.Interface.AppIndexer;
+using IXVEVO.Omen.Core.Interface.AppIndexer;
 
-namespace IXVEVO.Valvara.Core.Model.AppIndexer
+namespace IXVEVO.Omen.Core.Model.AppIndexer
 {
     /// <summary>
     /// Reads a Windows shortcut file and fills TargetPath, WorkingDirectory, Arguments and IconPath

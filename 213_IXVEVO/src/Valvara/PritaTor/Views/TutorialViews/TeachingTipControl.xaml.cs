@@ -1,7 +1,7 @@
 using System.Windows.Controls;
-using IXVEVO.Valvara.PritaTor.ViewModels;
+using IXVEVO.Omen.PritaTor.ViewModels;
 
-namespace IXVEVO.Valvara.PritaTor.Views.TutorialViews
+namespace IXVEVO.Omen.PritaTor.Views.TutorialViews
 {
     public partial class TeachingTipControl : Grid
     {

@@ -1,12 +1,12 @@
-using IXVEVO.Valvara.Core.Common.LCDDisplay.Enums;
-using IXVEVO.Valvara.Core.Common.LCDDisplay.Structs;
-using IXVEVO.Valvara.Core.Common.LCDDisplay.Utilities;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
-using IXVEVO.Valvara.Features.Services.Profiles.Common.ProfileService;
-using IXVEVO.Valvara.Logger;
-using IXVEVO.Valvara.LCDDisplayModule.Models;
-using IXVEVO.Valvara.LCDDisplayModule.Structure;
-using IXVEVO.Valvara.LCDDisplayModule.Utilities;
+using IXVEVO.Omen.Core.Common.LCDDisplay.Enums;
+using IXVEVO.Omen.Core.Common.LCDDisplay.Structs;
+using IXVEVO.Omen.Core.Common.LCDDisplay.Utilities;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
+using IXVEVO.Omen.Logger;
+using IXVEVO.Omen.LCDDisplayModule.Models;
+using IXVEVO.Omen.LCDDisplayModule.Structure;
+using IXVEVO.Omen.LCDDisplayModule.Utilities;
 using Prism;
 using Prism.Commands;
 using Prism.Mvvm;
@@ -20,10 +20,10 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.LCDDisplayModule.ViewModels
+namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
 {
-    using static IXVEVO.Valvara.Core.Common.Utilities;
-    using static IXVEVO.Valvara.LCDDisplayModule.Utilities.LCDEffectUtility;
+    using static IXVEVO.Omen.Core.Common.Utilities;
+    using static IXVEVO.Omen.LCDDisplayModule.Utilities.LCDEffectUtility;
 
     public class LCDConfiguredModeControlViewModel : BindableBase, INavigationAware, IValvaraWindowEventAware, IActiveAware
     {

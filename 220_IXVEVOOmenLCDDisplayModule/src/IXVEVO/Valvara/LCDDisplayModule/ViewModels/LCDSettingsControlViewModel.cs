@@ -1,16 +1,16 @@
 using System;
 using System.Windows;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.UI.Common;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
-using IXVEVO.Valvara.Features.Services.Profiles.Common.ProfileService;
-using IXVEVO.Valvara.LCDDisplayModule.Enums;
-using IXVEVO.Valvara.LCDDisplayModule.Models;
-using IXVEVO.Valvara.LCDDisplayModule.Properties;
-using IXVEVO.Valvara.LCDDisplayModule.Utilities;
-using IXVEVO.Valvara.LCDDisplayModule.Views;
-using IXVEVO.Valvara.Logger;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
+using IXVEVO.Omen.LCDDisplayModule.Enums;
+using IXVEVO.Omen.LCDDisplayModule.Models;
+using IXVEVO.Omen.LCDDisplayModule.Properties;
+using IXVEVO.Omen.LCDDisplayModule.Utilities;
+using IXVEVO.Omen.LCDDisplayModule.Views;
+using IXVEVO.Omen.Logger;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Prism;
@@ -19,7 +19,7 @@ using Prism.Mvvm;
 using Prism.Regions;
 using Prism.Services.Dialogs;
 
-namespace IXVEVO.Valvara.LCDDisplayModule.ViewModels;
+namespace IXVEVO.Omen.LCDDisplayModule.ViewModels;
 
 /// <summary>
 /// The view model for the LCD settings page

@@ -1,18 +1,18 @@
 using System;
 using System.Windows;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Structs;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
-using IXVEVO.Valvara.LCDDisplayModule.Models;
-using IXVEVO.Valvara.LCDDisplayModule.Views;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Structs;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.LCDDisplayModule.Models;
+using IXVEVO.Omen.LCDDisplayModule.Views;
 using Newtonsoft.Json;
 using Prism;
 using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Regions;
 
-namespace IXVEVO.Valvara.LCDDisplayModule.ViewModels;
+namespace IXVEVO.Omen.LCDDisplayModule.ViewModels;
 
 /// <summary>
 /// The view model for the LCD setup page

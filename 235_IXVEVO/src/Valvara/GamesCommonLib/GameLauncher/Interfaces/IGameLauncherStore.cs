@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.GamesCommonLib.GameLauncher.Interfaces
+namespace IXVEVO.Omen.GamesCommonLib.GameLauncher.Interfaces
 {
     public interface IGameLauncherStore
     {

@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Core.Common.Enums;
+using IXVEVO.Omen.Core.Common.Enums;
 
-namespace IXVEVO.Valvara.GamesCommonLib.GameList.Interfaces
+namespace IXVEVO.Omen.GamesCommonLib.GameList.Interfaces
 {
     public interface IGameLauncher
     {

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.GamesCommonLib.GameList.Interfaces
+namespace IXVEVO.Omen.GamesCommonLib.GameList.Interfaces
 {
     public interface IGameLink
     {

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using IXVEVO.Valvara.Core.Model.AppIndexer;
+using IXVEVO.Omen.Core.Model.AppIndexer;
 
-namespace IXVEVO.Valvara.GamesCommonLib.GameList.Interfaces
+namespace IXVEVO.Omen.GamesCommonLib.GameList.Interfaces
 {
     public interface ILocalGameCollector
     {

@@ -1,11 +1,11 @@
-namespace IXVEVO.Valvara.Background.RewardsBg.ChallengeRuleBook
+namespace IXVEVO.Omen.Background.RewardsBg.ChallengeRuleBook
 {
     using System;
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
-    using IXVEVO.Valvara.Core.Common.Extensions;
-    using IXVEVO.Valvara.Core.Common.Utilities;
+    using IXVEVO.Omen.Core.Common.Extensions;
+    using IXVEVO.Omen.Core.Common.Utilities;
 
     internal interface IGamePlatform
     {

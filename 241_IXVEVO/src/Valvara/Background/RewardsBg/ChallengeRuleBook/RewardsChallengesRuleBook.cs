@@ -5,26 +5,26 @@ using System.IO.Abstractions;
 using System.Management.Automation.Runspaces;
 using System.Threading;
 using System.Threading.Tasks;
-using IXVEVO.Valvara.Background.RewardsBg.Utilities.UtilityArgs;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.CloudService.CloudApi;
-using IXVEVO.Valvara.Core.Common.Enums;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.Models.Games;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.GamesCommonLib.GameTracking;
-using IXVEVO.Valvara.RewardsCommonLib;
-using IXVEVO.Valvara.RewardsCommonLib.Models;
-using IXVEVO.Valvara.Core.Utilities;
+using IXVEVO.Omen.Background.RewardsBg.Utilities.UtilityArgs;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.CloudService.CloudApi;
+using IXVEVO.Omen.Core.Common.Enums;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Models.Games;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.GamesCommonLib.GameTracking;
+using IXVEVO.Omen.RewardsCommonLib;
+using IXVEVO.Omen.RewardsCommonLib.Models;
+using IXVEVO.Omen.Core.Utilities;
 using System.Management.Automation;
 using System.IO;
 using System.Timers;
 using System.Globalization;
 
-namespace IXVEVO.Valvara.Background.RewardsBg.ChallengeRuleBook
+namespace IXVEVO.Omen.Background.RewardsBg.ChallengeRuleBook
 {
     public class RewardsChallengesRuleBook
     {

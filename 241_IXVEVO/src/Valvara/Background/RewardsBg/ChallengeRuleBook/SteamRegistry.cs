@@ -1,7 +1,7 @@
-namespace IXVEVO.Valvara.Background.RewardsBg.ChallengeRuleBook
+namespace IXVEVO.Omen.Background.RewardsBg.ChallengeRuleBook
 {
     using Microsoft.Win32;
-    using static IXVEVO.Valvara.Core.Common.Utilities.VALVARAEventSource;
+    using static IXVEVO.Omen.Core.Common.Utilities.VALVARAEventSource;
 
     public class SteamRegistry
     {

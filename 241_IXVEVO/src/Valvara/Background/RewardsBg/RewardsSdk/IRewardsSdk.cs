@@ -1,10 +1,10 @@
-namespace IXVEVO.Valvara.Background.RewardsBg.RewardsSdk
+namespace IXVEVO.Omen.Background.RewardsBg.RewardsSdk
 {
     using System;
     using System.Collections.Generic;
     using System.Threading;
     using System.Threading.Tasks;
-    using IXVEVO.Valvara.RewardsCommonLib.Interfaces;
+    using IXVEVO.Omen.RewardsCommonLib.Interfaces;
     using Windows.Foundation.Metadata;
 
     /// <summary>

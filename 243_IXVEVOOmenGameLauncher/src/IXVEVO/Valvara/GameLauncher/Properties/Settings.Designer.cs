@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.GameLauncher.Properties {
+namespace IXVEVO.Omen.GameLauncher.Properties {
     
     
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]

@@ -1,12 +1,12 @@
-using IXVEVO.Valvara.Core.Model.DataRepository;
-using IXVEVO.Valvara.Core.Model.DataRepository.Repository;
-using IXVEVO.Valvara.ImageGalleryCommonLib.Models;
-using IXVEVO.Valvara.ImageGalleryCommonLib.Repository.Interfaces;
-using IXVEVO.Valvara.ImageGalleryCommonLib.Repository.Tables;
+using IXVEVO.Omen.Core.Model.DataRepository;
+using IXVEVO.Omen.Core.Model.DataRepository.Repository;
+using IXVEVO.Omen.ImageGalleryCommonLib.Models;
+using IXVEVO.Omen.ImageGalleryCommonLib.Repository.Interfaces;
+using IXVEVO.Omen.ImageGalleryCommonLib.Repository.Tables;
 using System;
 using System.Collections.Generic;
 
-namespace IXVEVO.Valvara.ImageGalleryCommonLib.Repository
+namespace IXVEVO.Omen.ImageGalleryCommonLib.Repository
 {
     /// <summary>
     /// Game titles kept in a local table. The table is created in the constructor.

@@ -1,11 +1,11 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Model.DataRepository.LiteDB;
-using IXVEVO.Valvara.ImageGalleryCommonLib.Models;
-using IXVEVO.Valvara.ImageGalleryCommonLib.Repository.Interfaces;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Model.DataRepository.LiteDB;
+using IXVEVO.Omen.ImageGalleryCommonLib.Models;
+using IXVEVO.Omen.ImageGalleryCommonLib.Repository.Interfaces;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace IXVEVO.Valvara.ImageGalleryCommonLib.Repository
+namespace IXVEVO.Omen.ImageGalleryCommonLib.Repository
 {
     /// <summary>
     /// Stores the image tags in a LiteDB database. Test mode uses a separate database name.

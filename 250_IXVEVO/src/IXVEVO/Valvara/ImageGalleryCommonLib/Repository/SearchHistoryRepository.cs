@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using ImageGalleryCommonLib.Models;
 using ImageGalleryCommonLib.Repository.Interfaces;
 using ImageGalleryCommonLib.Repository.Tables;
-using IXVEVO.Valvara.Core.Model.DataRepository;
-using IXVEVO.Valvara.Core.Model.DataRepository.Repository;
+using IXVEVO.Omen.Core.Model.DataRepository;
+using IXVEVO.Omen.Core.Model.DataRepository.Repository;
 
-namespace IXVEVO.Valvara.ImageGalleryCommonLib.Repository
+namespace IXVEVO.Omen.ImageGalleryCommonLib.Repository
 {
     /// <summary>
     /// Search history kept in its own table; every instance opens the store read-only.

@@ -1,14 +1,14 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Model.DataRepository.LiteDB;
-using IXVEVO.Valvara.Core.Utilities;
-using IXVEVO.Valvara.ImageGalleryCommonLib.Models;
-using IXVEVO.Valvara.ImageGalleryCommonLib.Repository.Interfaces;
-using IXVEVO.Valvara.ImageGalleryCommonLib.Utility;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Model.DataRepository.LiteDB;
+using IXVEVO.Omen.Core.Utilities;
+using IXVEVO.Omen.ImageGalleryCommonLib.Models;
+using IXVEVO.Omen.ImageGalleryCommonLib.Repository.Interfaces;
+using IXVEVO.Omen.ImageGalleryCommonLib.Utility;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace IXVEVO.Valvara.ImageGalleryCommonLib.Repository
+namespace IXVEVO.Omen.ImageGalleryCommonLib.Repository
 {
     /// <summary>
     /// Uploads stored in LiteDB in the User_Wallpapers collection, apart from the SQLite tables.

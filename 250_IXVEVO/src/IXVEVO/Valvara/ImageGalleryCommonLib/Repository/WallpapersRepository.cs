@@ -1,15 +1,15 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Model.DataRepository;
-using IXVEVO.Valvara.Core.Model.DataRepository.Repository;
-using IXVEVO.Valvara.ImageGalleryCommonLib.Models;
-using IXVEVO.Valvara.ImageGalleryCommonLib.Repository.Interfaces;
-using IXVEVO.Valvara.ImageGalleryCommonLib.Repository.Tables;
-using IXVEVO.Valvara.ImageGalleryCommonLib.Utility;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Model.DataRepository;
+using IXVEVO.Omen.Core.Model.DataRepository.Repository;
+using IXVEVO.Omen.ImageGalleryCommonLib.Models;
+using IXVEVO.Omen.ImageGalleryCommonLib.Repository.Interfaces;
+using IXVEVO.Omen.ImageGalleryCommonLib.Repository.Tables;
+using IXVEVO.Omen.ImageGalleryCommonLib.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace IXVEVO.Valvara.ImageGalleryCommonLib.Repository
+namespace IXVEVO.Omen.ImageGalleryCommonLib.Repository
 {
 
     /// <summary>

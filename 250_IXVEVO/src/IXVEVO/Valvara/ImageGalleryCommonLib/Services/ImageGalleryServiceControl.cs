@@ -1,16 +1,16 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Utilities;
-using IXVEVO.Valvara.ImageGalleryCommonLib.Models;
-using IXVEVO.Valvara.ImageGalleryCommonLib.Utility;
-using IXVEVO.Valvara.ImageGalleryCommonLib.Utils;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Utilities;
+using IXVEVO.Omen.ImageGalleryCommonLib.Models;
+using IXVEVO.Omen.ImageGalleryCommonLib.Utility;
+using IXVEVO.Omen.ImageGalleryCommonLib.Utils;
 using ImageGalleryCommonLib.Models;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Net;
 
-namespace IXVEVO.Valvara.ImageGalleryCommonLib.Services
+namespace IXVEVO.Omen.ImageGalleryCommonLib.Services
 {
     /// <summary>
     /// Wraps the gallery cloud endpoints. Read calls log a non-OK status and still return whatever
@@ -19,19 +19,19 @@ namespace IXVEVO.Valvara.ImageGalleryCommonLib.Services
     /// </summary>
     public class ImageGalleryServiceControl
     {
-        private IXVEVO.Valvara.ImageGalleryCommonLib.Utils.LoginUtil _loginUtil;
+        private IXVEVO.Omen.ImageGalleryCommonLib.Utils.LoginUtil _loginUtil;
 
         /// <summary>
         /// Created on first use and then reused, so the retry counters given to CheckAPIRetry all
         /// go through one instance per service object.
         /// </summary>
-        private IXVEVO.Valvara.ImageGalleryCommonLib.Utils.LoginUtil loginUtil
+        private IXVEVO.Omen.ImageGalleryCommonLib.Utils.LoginUtil loginUtil
         {
             get
             {
                 if (_loginUtil == null)
                 {
-                    _loginUtil= new IXVEVO.Valvara.ImageGalleryCommonLib.Utils.LoginUtil();
+                    _loginUtil= new IXVEVO.Omen.ImageGalleryCommonLib.Utils.LoginUtil();
                 }
                 return _loginUtil;
             }

@@ -1,9 +1,9 @@
 using System;
 using System.Windows.Media;
-using IXVEVO.Valvara.Xaml.Fonts;
-using IXVEVO.Valvara.Xaml.Localization;
+using IXVEVO.Omen.Xaml.Fonts;
+using IXVEVO.Omen.Xaml.Localization;
 
-namespace IXVEVO.Valvara.Xaml.Observables.Internal
+namespace IXVEVO.Omen.Xaml.Observables.Internal
 {
     internal sealed class ObservableFontPalette : ObservableObject, IObservableFontPalette
     {

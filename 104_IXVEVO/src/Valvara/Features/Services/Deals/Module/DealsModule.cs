@@ -1,14 +1,14 @@
 using System;
 using System.Threading.Tasks;
 using System.Windows;
-using IXVEVO.Valvara.Core.Common.Modularity;
-using IXVEVO.Valvara.Core.UI.Common;
-using IXVEVO.Valvara.Features.Services.Deals.Module.Commons;
-using IXVEVO.Valvara.Features.Services.Deals.Module.Views;
+using IXVEVO.Omen.Core.Common.Modularity;
+using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.Features.Services.Deals.Module.Commons;
+using IXVEVO.Omen.Features.Services.Deals.Module.Views;
 using Prism.Ioc;
 using Prism.Modularity;
 
-namespace IXVEVO.Valvara.Features.Services.Deals.Module
+namespace IXVEVO.Omen.Features.Services.Deals.Module
 {
     /// <summary>
     /// Registers the deals view into the shared feature region and keeps the module out of the base

@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common.Privacy;
-using IXVEVO.Valvara.Core.Analytics.Infrastructure;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Utilities;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common.Privacy;
+using IXVEVO.Omen.Core.Analytics.Infrastructure;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Utilities;
 
-namespace IXVEVO.Valvara.Core.Common.Analytics
+namespace IXVEVO.Omen.Core.Common.Analytics
 {
     public class CloudServiceAnalytics : ModuleAnalyticsBase
     {

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Common.IntelSDK
+namespace IXVEVO.Omen.Core.Common.IntelSDK
 {
     using System.Collections.Generic;
     using System.Linq;
@@ -7,10 +7,10 @@ namespace IXVEVO.Valvara.Core.Common.IntelSDK
     using Newtonsoft.Json.Linq;
     using Ixvevo.Bridge.Client.SDKs.IntelXTUSDK;
 
-    using IXVEVO.Valvara.Core.Common.Enums;
-    using IXVEVO.Valvara.Core.Common.IntelSDK.Models;
-    using IXVEVO.Valvara.Core.Common.Utilities;
-    using IXVEVO.Valvara.Core.Common.Extensions;
+    using IXVEVO.Omen.Core.Common.Enums;
+    using IXVEVO.Omen.Core.Common.IntelSDK.Models;
+    using IXVEVO.Omen.Core.Common.Utilities;
+    using IXVEVO.Omen.Core.Common.Extensions;
     /// <summary>
     /// IntelOCUtility
     /// </summary>

@@ -1,14 +1,14 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.PowerControl.Enum;
-using IXVEVO.Valvara.Core.Common.PowerControl.Struct;
-using IXVEVO.Valvara.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.PowerControl.Enum;
+using IXVEVO.Omen.Core.Common.PowerControl.Struct;
+using IXVEVO.Omen.Core.Common.Utilities;
 using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 
-namespace IXVEVO.Valvara.Core.Common.PowerControl
+namespace IXVEVO.Omen.Core.Common.PowerControl
 {
     public class AdaptivePowerControl : PowerControlBase
     {

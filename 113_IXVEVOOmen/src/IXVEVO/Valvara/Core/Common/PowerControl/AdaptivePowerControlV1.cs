@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using IXVEVO.Valvara.Core.Common.BiosOC;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.PowerControl.Enum;
-using IXVEVO.Valvara.Core.Common.PowerControl.Struct;
-using IXVEVO.Valvara.Core.Common.SharedMemory;
-using IXVEVO.Valvara.Core.Common.SharedMemory.Struct;
+using IXVEVO.Omen.Core.Common.BiosOC;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.PowerControl.Enum;
+using IXVEVO.Omen.Core.Common.PowerControl.Struct;
+using IXVEVO.Omen.Core.Common.SharedMemory;
+using IXVEVO.Omen.Core.Common.SharedMemory.Struct;
 using System.Windows.Forms;
 
-namespace IXVEVO.Valvara.Core.Common.PowerControl
+namespace IXVEVO.Omen.Core.Common.PowerControl
 {
     /// <summary>
     /// Class of Algorithm for Adaptive Power Control V1

@@ -1,10 +1,10 @@
 using System;
 using System.Linq;
-using IXVEVO.Valvara.Core.Common.PowerControl.Enum;
-using IXVEVO.Valvara.Core.Common.PowerControl.Struct;
-using IXVEVO.Valvara.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.PowerControl.Enum;
+using IXVEVO.Omen.Core.Common.PowerControl.Struct;
+using IXVEVO.Omen.Core.Common.Extensions;
 
-namespace IXVEVO.Valvara.Core.Common.PowerControl
+namespace IXVEVO.Omen.Core.Common.PowerControl
 {
     /// <summary>
     /// Maps one reference temperature to a fan speed through a step table; shares its PowerContext

@@ -1,13 +1,13 @@
-using IXVEVO.Valvara.Core.Common.PowerControl.Enum;
-using IXVEVO.Valvara.Core.Common.PowerControl.Struct;
-using IXVEVO.Valvara.Core.Common.Properties;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Common.SharedMemory;
-using IXVEVO.Valvara.Core.Common.SharedMemory.Struct;
-using IXVEVO.Valvara.Core.Common.Enums;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Model.DataStructure.Structs;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.Common.PowerControl.Enum;
+using IXVEVO.Omen.Core.Common.PowerControl.Struct;
+using IXVEVO.Omen.Core.Common.Properties;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Common.SharedMemory;
+using IXVEVO.Omen.Core.Common.SharedMemory.Struct;
+using IXVEVO.Omen.Core.Common.Enums;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Model.DataStructure.Structs;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,11 +15,11 @@ using System.IO;
 using Windows.UI.Notifications;
 using Microsoft.Toolkit.Uwp.Notifications;
 using System.Diagnostics;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Common.PipeUtility;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.Core.Common.PowerControl
+namespace IXVEVO.Omen.Core.Common.PowerControl
 {
     /// <summary>
     /// Runs the once-per-second fan loop: manual mode applies user curves with an overheat floor,

@@ -1,10 +1,10 @@
 using System;
 using System.IO;
 using System.Security.Cryptography;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Logger;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Logger;
 
-namespace IXVEVO.Valvara.Core.Common.Utilities
+namespace IXVEVO.Omen.Core.Common.Utilities
 {
     public class HashUtilities
     {

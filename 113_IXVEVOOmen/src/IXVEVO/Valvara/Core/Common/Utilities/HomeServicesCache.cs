@@ -3,12 +3,12 @@ using System.IO;
 using System.IO.Abstractions;
 using System.Reflection;
 using System.Threading;
-using IXVEVO.Valvara.Core.Logger;
-using IXVEVO.Valvara.Core.Common.CloudService;
+using IXVEVO.Omen.Core.Logger;
+using IXVEVO.Omen.Core.Common.CloudService;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 
-namespace IXVEVO.Valvara.Core.Common.Utilities
+namespace IXVEVO.Omen.Core.Common.Utilities
 {
     public class HomeServicesCache
     {

@@ -1,14 +1,14 @@
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.Events.Mediator;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Events.Mediator;
 using System;
 using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
-using IXVEVO.Valvara.Core.Utilities;
+using IXVEVO.Omen.Core.Utilities;
 using System.Runtime.CompilerServices;
 using Prism.Events;
 
-namespace IXVEVO.Valvara.Core.Common.Utilities
+namespace IXVEVO.Omen.Core.Common.Utilities
 {
     /// <summary>
     /// Downloads one URL to one file and reports progress. The transfer is cut off when the network

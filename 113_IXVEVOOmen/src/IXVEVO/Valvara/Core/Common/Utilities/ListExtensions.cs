@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 
-namespace  IXVEVO.Valvara.Core.Common.Utilities
+namespace  IXVEVO.Omen.Core.Common.Utilities
 {
     public static class ListExtensions
     {

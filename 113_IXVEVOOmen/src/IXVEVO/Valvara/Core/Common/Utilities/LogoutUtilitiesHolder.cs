@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Core.Utilities;
+using IXVEVO.Omen.Core.Utilities;
 
-namespace  IXVEVO.Valvara.Core.Common.Utilities
+namespace  IXVEVO.Omen.Core.Common.Utilities
 {
     public class LogoutUtilitiesHolder
     {

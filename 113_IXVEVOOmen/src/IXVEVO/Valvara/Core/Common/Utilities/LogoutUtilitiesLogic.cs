@@ -1,10 +1,10 @@
 using System;
 using System.Threading;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.Events.Mediator;
-using IXVEVO.Valvara.Core.Utilities;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Events.Mediator;
+using IXVEVO.Omen.Core.Utilities;
 
-namespace IXVEVO.Valvara.Core.Common.Utilities
+namespace IXVEVO.Omen.Core.Common.Utilities
 {
     /// <summary>
     /// Signs the user out by clearing browser data, the store and stored auth data, then raises

@@ -1,4 +1,4 @@
-namespace  IXVEVO.Valvara.Core.Common.Utilities
+namespace  IXVEVO.Omen.Core.Common.Utilities
 {
     /// <summary>
     /// Holds init paramters for mqtt

@@ -1,13 +1,13 @@
-using IXVEVO.Valvara.Core.Utilities;
-using IXVEVO.Valvara.Core.Utilities.Notification;
-using IXVEVO.Valvara.Core.Utilities.Settings;
+using IXVEVO.Omen.Core.Utilities;
+using IXVEVO.Omen.Core.Utilities.Notification;
+using IXVEVO.Omen.Core.Utilities.Settings;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.Core.Common.Utilities
+namespace IXVEVO.Omen.Core.Common.Utilities
 {
     public class NotificationHelper
     {

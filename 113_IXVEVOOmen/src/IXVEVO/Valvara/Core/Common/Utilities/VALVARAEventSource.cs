@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Core.Logger;
+using IXVEVO.Omen.Core.Logger;
 
-namespace IXVEVO.Valvara.Core.Common.Utilities
+namespace IXVEVO.Omen.Core.Common.Utilities
 {
     /// <summary>
     /// Cannot be created. Log forwards to VALVARATrace.Log so all callers share one logger.

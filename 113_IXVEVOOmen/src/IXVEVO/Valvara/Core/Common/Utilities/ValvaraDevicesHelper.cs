@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Core.Common.Enums;
+using IXVEVO.Omen.Core.Common.Enums;
 
-namespace IXVEVO.Valvara.Core.Common.Utilities
+namespace IXVEVO.Omen.Core.Common.Utilities
 {
     public static class ValvaraDevicesHelper
     {

@@ -1,10 +1,10 @@
 using System;
 using System.Net;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Utilities;
-using HttpLogLevel = IXVEVO.Valvara.Core.Utilities.HttpLogLevel;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Utilities;
+using HttpLogLevel = IXVEVO.Omen.Core.Utilities.HttpLogLevel;
 
-namespace IXVEVO.Valvara.Core.Common.Utilities
+namespace IXVEVO.Omen.Core.Common.Utilities
 {
     /// <summary>
     /// Builds single-line messages for HTTP exceptions and responses and passes them to Log at the

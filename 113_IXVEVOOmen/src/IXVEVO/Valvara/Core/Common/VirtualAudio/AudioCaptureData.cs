@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Common.VirtualAudio
+namespace IXVEVO.Omen.Core.Common.VirtualAudio
 {
   /// <summary>
   /// Plain data holder; no validation of the effect name or intensity range.

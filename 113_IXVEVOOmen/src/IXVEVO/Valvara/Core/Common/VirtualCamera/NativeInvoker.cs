@@ -1,4 +1,4 @@
-using IXVEVO.Valvara.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Common.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -7,7 +7,7 @@ using System.Text;
 using System.Threading.Tasks;
 using Windows.Devices.Enumeration;
 
-namespace IXVEVO.Valvara.Core.Common.VirtualCamera
+namespace IXVEVO.Omen.Core.Common.VirtualCamera
 {
   /// <summary>
   /// Thin static wrapper over the native effects engine. Every public wrapper catches and logs

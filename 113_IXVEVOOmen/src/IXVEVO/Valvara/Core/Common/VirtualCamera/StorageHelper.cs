@@ -1,11 +1,11 @@
 using System;
 using System.Globalization;
-using IXVEVO.Valvara.Core.Common.Storage;
-using IXVEVO.Valvara.Core.Common.VirtualCamera.Enum;
-using IXVEVO.Valvara.Core.Utilities.RegistryProvider;
-using IXVEVO.Valvara.Core.Utilities.Settings;
+using IXVEVO.Omen.Core.Common.Storage;
+using IXVEVO.Omen.Core.Common.VirtualCamera.Enum;
+using IXVEVO.Omen.Core.Utilities.RegistryProvider;
+using IXVEVO.Omen.Core.Utilities.Settings;
 
-namespace IXVEVO.Valvara.Core.Common.VirtualCamera
+namespace IXVEVO.Omen.Core.Common.VirtualCamera
 {
   /// <summary>
   /// Typed accessors over IStorage keys. Each getter falls back to a fixed default when the key is

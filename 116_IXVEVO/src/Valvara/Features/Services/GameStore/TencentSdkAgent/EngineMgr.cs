@@ -1,16 +1,16 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Utilities;
-using IXVEVO.Valvara.Core.Utilities.Extensions;
-using IXVEVO.Valvara.Core.Utilities.RegistryProvider;
-using IXVEVO.Valvara.Features.Services.GameStore.Common.FileIpc;
-using IXVEVO.Valvara.Features.Services.GameStore.Common.Utility;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Utilities;
+using IXVEVO.Omen.Core.Utilities.Extensions;
+using IXVEVO.Omen.Core.Utilities.RegistryProvider;
+using IXVEVO.Omen.Features.Services.GameStore.Common.FileIpc;
+using IXVEVO.Omen.Features.Services.GameStore.Common.Utility;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.Features.Services.GameStore.TencentSdkAgent
+namespace IXVEVO.Omen.Features.Services.GameStore.TencentSdkAgent
 {
     /// <summary>
     /// Tracks mobile and cloud engine installs and upgrades through the native SDK, using the

@@ -4,11 +4,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Features.Services.GameStore.Common.FileIpc;
-using IXVEVO.Valvara.Features.Services.GameStore.Common.Utility;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Features.Services.GameStore.Common.FileIpc;
+using IXVEVO.Omen.Features.Services.GameStore.Common.Utility;
 
-namespace IXVEVO.Valvara.Features.Services.GameStore.TencentSdkAgent
+namespace IXVEVO.Omen.Features.Services.GameStore.TencentSdkAgent
 {
     /// <summary>
     /// Tracks the download, pause, cancel and install state of each app package and reports every

@@ -1,8 +1,8 @@
-using IXVEVO.Valvara.Core.Common.Helper;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Features.Services.Supports.Utility;
-using IXVEVO.Valvara.Features.Services.Supports.Utility.Structure;
-using IXVEVO.Valvara.Features.Services.Supports.Utility.Utility;
+using IXVEVO.Omen.Core.Common.Helper;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Features.Services.Supports.Utility;
+using IXVEVO.Omen.Features.Services.Supports.Utility.Structure;
+using IXVEVO.Omen.Features.Services.Supports.Utility.Utility;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
@@ -16,7 +16,7 @@ using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
-namespace IXVEVO.Valvara.Features.Services.Supports.Utility
+namespace IXVEVO.Omen.Features.Services.Supports.Utility
 {
 	public class DataConfigManager
 	{
@@ -531,7 +531,7 @@ namespace IXVEVO.Valvara.Features.Services.Supports.Utility
 		}
 	}
 }
-namespace IXVEVO.Valvara.Features.Services.Supports.Utility.Utility
+namespace IXVEVO.Omen.Features.Services.Supports.Utility.Utility
 {
 	public class FileObject
 	{

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Features.Services.Supports.Utility
+namespace IXVEVO.Omen.Features.Services.Supports.Utility
 {
     public static class VideoTagConsts
     {

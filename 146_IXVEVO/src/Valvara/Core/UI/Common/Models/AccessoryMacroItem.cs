@@ -2,12 +2,12 @@ using System;
 using System.Collections.ObjectModel;
 using System.Windows;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Macro.Data;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Model.Device.Models.AccessoryEnums;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
+using IXVEVO.Omen.Core.UI.Common.Enums;
 using Prism.Mvvm;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Models
+namespace IXVEVO.Omen.Core.UI.Common.Models
 {
     /// <summary>
     /// A bindable macro model. Each setter goes through Prism's SetProperty, which raises

@@ -1,12 +1,12 @@
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.Storage;
-using IXVEVO.Valvara.Core.Model.Device.Models.AccessoryEnums;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Enums.AccessoryMacro;
-using IXVEVO.Valvara.Core.UI.Common.Models.AccessoryMacro.MacroItemHelper;
-using IXVEVO.Valvara.Features.Services.Profiles.Common;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Storage;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro;
+using IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro.MacroItemHelper;
+using IXVEVO.Omen.Features.Services.Profiles.Common;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -17,7 +17,7 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Models
+namespace IXVEVO.Omen.Core.UI.Common.Models
 {
     public class AccessoryMacroItemStorageModel : IAccessoryMacroItemStorageModel
     {

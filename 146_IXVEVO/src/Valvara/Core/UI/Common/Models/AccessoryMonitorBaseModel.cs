@@ -1,9 +1,9 @@
-using IXVEVO.Valvara.Core.Common.Enums;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.Monitor;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Core.Model.Device.Models.AccessoryDisplay;
-using IXVEVO.Valvara.Core.UI.Common.Views;
+using IXVEVO.Omen.Core.Common.Enums;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Monitor;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay;
+using IXVEVO.Omen.Core.UI.Common.Views;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,9 +11,9 @@ using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media.Animation;
-using IXVEVO.Valvara.Features.Services.Profiles.Common.Storage.Monitor;
+using IXVEVO.Omen.Features.Services.Profiles.Common.Storage.Monitor;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Models
+namespace IXVEVO.Omen.Core.UI.Common.Models
 {
     ///// <summary>
     ///// The AccessoryMonitorBaseModel class.

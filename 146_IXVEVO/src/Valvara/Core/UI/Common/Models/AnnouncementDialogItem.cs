@@ -1,8 +1,8 @@
 using System;
 using System.Windows;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.UI.Common.Enums;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Models
+namespace IXVEVO.Omen.Core.UI.Common.Models
 {
     /// <summary>
     /// Describes one announcement dialog. Offset defaults to (0, 0), Top and Left to 0, and the

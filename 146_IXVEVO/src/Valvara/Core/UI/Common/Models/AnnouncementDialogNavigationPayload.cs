@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Models
+namespace IXVEVO.Omen.Core.UI.Common.Models
 {
     /// <summary>
     /// Carries a dialog's key, element and hide flag during navigation.

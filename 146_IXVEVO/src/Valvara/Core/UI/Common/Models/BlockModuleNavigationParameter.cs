@@ -1,7 +1,7 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Extensions;
 using Prism.Commands;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Models
+namespace IXVEVO.Omen.Core.UI.Common.Models
 {
     public class BlockModuleNavigationParameter
     {

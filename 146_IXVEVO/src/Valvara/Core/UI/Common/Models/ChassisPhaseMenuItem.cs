@@ -2,7 +2,7 @@ using Prism.Commands;
 using Prism.Mvvm;
 using System.Windows;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Models
+namespace IXVEVO.Omen.Core.UI.Common.Models
 {
     /// <summary>
     /// MenuName has no change notification, so set it before binding. The other state properties

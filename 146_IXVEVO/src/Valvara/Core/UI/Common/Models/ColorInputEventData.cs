@@ -1,7 +1,7 @@
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels.Lighting;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.UI.Common.ViewModels.Lighting;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Models
+namespace IXVEVO.Omen.Core.UI.Common.Models
 {
     /// <summary>
     /// Records which RGB input raised an event, and the event's name.

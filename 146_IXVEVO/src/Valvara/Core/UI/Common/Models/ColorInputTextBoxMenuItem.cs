@@ -1,6 +1,6 @@
 using Prism.Commands;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Models
+namespace IXVEVO.Omen.Core.UI.Common.Models
 {
     /// <summary>
     /// The common color input textbox menu item.

@@ -3,13 +3,13 @@ using System.IO;
 using System.Reflection;
 using Newtonsoft.Json;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Models
+namespace IXVEVO.Omen.Core.UI.Common.Models
 {
     public class ColorPickerConsts
     {
         #region field
-        private const string colorListJSONFilePath = "IXVEVO.Valvara.Core.UI.Common.JSON.ChassisColorPickerData.json";
-        private const string colorPicker2019DataJsonPath = "IXVEVO.Valvara.Core.UI.Common.JSON.2019BasicColorPickerData.json";
+        private const string colorListJSONFilePath = "IXVEVO.Omen.Core.UI.Common.JSON.ChassisColorPickerData.json";
+        private const string colorPicker2019DataJsonPath = "IXVEVO.Omen.Core.UI.Common.JSON.2019BasicColorPickerData.json";
         private static List<string> _colorList;
         public static List<string> ColorList
         {

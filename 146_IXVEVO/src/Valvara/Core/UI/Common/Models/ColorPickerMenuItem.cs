@@ -1,7 +1,7 @@
 using Prism.Commands;
 using System.Windows.Media;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Models
+namespace IXVEVO.Omen.Core.UI.Common.Models
 {
     /// <summary>
     /// The color picker menu item.

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.UI.Common.Models
+namespace IXVEVO.Omen.Core.UI.Common.Models
 {
     /// <summary>
     /// This Class defines the items of an on/off control

@@ -1,7 +1,7 @@
 using System.Windows;
 using Prism.Commands;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Models
+namespace IXVEVO.Omen.Core.UI.Common.Models
 {
     /// <summary>
     /// The common slider item

@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Extensions;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Models
+namespace IXVEVO.Omen.Core.UI.Common.Models
 {
     /// <summary>
     /// Holds page totals derived once at construction; itemsPerPageCount must be non-zero.

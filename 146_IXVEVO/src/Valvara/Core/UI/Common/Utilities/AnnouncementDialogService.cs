@@ -1,11 +1,11 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.Views;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Views;
 using Prism.Events;
 using System.Windows;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Utilities
+namespace IXVEVO.Omen.Core.UI.Common.Utilities
 {
     /// <summary>
     /// Builds a text-only, one-button, normal-size announcement and shows it modally on the

@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Utilities
+namespace IXVEVO.Omen.Core.UI.Common.Utilities
 {
     /// <summary>
     /// Computes where a tip dialog sits relative to an anchor rectangle; anchor X and Y are divided

@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using System.Windows;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Utilities
+namespace IXVEVO.Omen.Core.UI.Common.Utilities
 {
     public class DispatcherService : IDispatcherService
     {

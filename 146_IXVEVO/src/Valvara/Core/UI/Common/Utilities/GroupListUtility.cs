@@ -1,7 +1,7 @@
-using IXVEVO.Valvara.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Models;
 using System.Collections.ObjectModel;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Utilities
+namespace IXVEVO.Omen.Core.UI.Common.Utilities
 {
     public static class GroupListUtility
     {

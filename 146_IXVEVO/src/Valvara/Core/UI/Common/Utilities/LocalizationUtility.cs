@@ -3,12 +3,12 @@ using System.IO;
 using System.Threading;
 using System.Windows;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Utilities
+namespace IXVEVO.Omen.Core.UI.Common.Utilities
 {
     public class LocalizationUtility
     {
         private static string LANGUAGE_ENGLISH = "en-";
-        private static string RESOURCE_PATH = "/IXVEVO.Valvara.Core.UI.Common;component/Languages/ResourceDictionary_{0}.xaml";
+        private static string RESOURCE_PATH = "/IXVEVO.Omen.Core.UI.Common;component/Languages/ResourceDictionary_{0}.xaml";
 
         public static void LoadLocalizedResourceDictionary()
         {

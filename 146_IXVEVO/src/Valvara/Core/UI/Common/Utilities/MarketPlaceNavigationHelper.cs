@@ -1,8 +1,8 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Extensions;
 using Prism.Regions;
 using System;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Utilities
+namespace IXVEVO.Omen.Core.UI.Common.Utilities
 {
     public class MarketPlaceNavigationHelper
     {

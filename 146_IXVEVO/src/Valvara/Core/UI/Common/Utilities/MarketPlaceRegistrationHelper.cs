@@ -1,15 +1,15 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Utilities;
-using IXVEVO.Valvara.Core.Utilities.Enums;
-using IXVEVO.Valvara.Core.Utilities.RegistryProvider;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Utilities;
+using IXVEVO.Omen.Core.Utilities.Enums;
+using IXVEVO.Omen.Core.Utilities.RegistryProvider;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Globalization;
 using System.Linq;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Utilities
+namespace IXVEVO.Omen.Core.UI.Common.Utilities
 {
     /// <summary>
     /// Holds the state of the marketplace item last passed to SetUpFields and gathers eligible

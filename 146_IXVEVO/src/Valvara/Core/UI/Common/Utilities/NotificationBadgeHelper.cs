@@ -1,9 +1,9 @@
-using IXVEVO.Valvara.Core.Utilities;
+using IXVEVO.Omen.Core.Utilities;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Media;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Utilities
+namespace IXVEVO.Omen.Core.UI.Common.Utilities
 {
     public static class NotificationBadgeHelper
     {

@@ -1,8 +1,8 @@
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Events;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Shared.UI;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.UI.Common.Events;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Shared.UI;
 using Prism.Events;
 using Prism.Mvvm;
 using System;
@@ -10,9 +10,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using IXVEVO.Valvara.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Extensions;
 
-namespace IXVEVO.Valvara.Core.UI.Common.ViewModels
+namespace IXVEVO.Omen.Core.UI.Common.ViewModels
 {
     public class AnnouncementDialogContainerViewModel : BindableBase
     {

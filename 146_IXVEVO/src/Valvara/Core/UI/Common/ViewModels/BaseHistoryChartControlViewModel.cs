@@ -1,13 +1,13 @@
 using System.Collections.ObjectModel;
 using System.Windows;
-using IXVEVO.Valvara.Core.Common.IntelSDK.Models;
-using IXVEVO.Valvara.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.Common.IntelSDK.Models;
+using IXVEVO.Omen.Core.UI.Common.Models;
 using System.ComponentModel;
 using System.Windows.Media;
 using System.Windows.Input;
 using System.Windows.Shapes;
 
-namespace IXVEVO.Valvara.Core.UI.Common.ViewModels
+namespace IXVEVO.Omen.Core.UI.Common.ViewModels
 {
     public class BaseHistoryChartControlViewModel
     {

@@ -1,8 +1,8 @@
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.Models.AccessoryDisplay;
-using IXVEVO.Valvara.Shared.UI;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Models.AccessoryDisplay;
+using IXVEVO.Omen.Shared.UI;
 using Prism.Commands;
 using Prism.Mvvm;
 using System;
@@ -12,9 +12,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using MenuItem = IXVEVO.Valvara.Core.UI.Common.Models.MenuItem;
+using MenuItem = IXVEVO.Omen.Core.UI.Common.Models.MenuItem;
 
-namespace IXVEVO.Valvara.Core.UI.Common.ViewModels
+namespace IXVEVO.Omen.Core.UI.Common.ViewModels
 {
     /// <summary>
     /// Shows a 308 by 156 preview area and maps it onto the dimension's StartPoint to EndPoint

@@ -1,8 +1,8 @@
-using IXVEVO.Valvara.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Models;
 using System.Windows;
 using System.Windows.Media;
 
-namespace IXVEVO.Valvara.Core.UI.Common.ViewModels
+namespace IXVEVO.Omen.Core.UI.Common.ViewModels
 {
     /// <summary>
     /// A menu item whose MenuData carries the slider value. Setting that value notifies

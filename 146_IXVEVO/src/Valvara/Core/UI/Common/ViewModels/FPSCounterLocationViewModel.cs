@@ -1,10 +1,10 @@
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.UI.Common.Models;
 using Prism.Mvvm;
 using System;
 using System.Collections.Generic;
 
-namespace IXVEVO.Valvara.Core.UI.Common.ViewModels
+namespace IXVEVO.Omen.Core.UI.Common.ViewModels
 {
     /// <summary>
     /// Offers four corner choices for the FPS counter and forwards a click on any of them to one

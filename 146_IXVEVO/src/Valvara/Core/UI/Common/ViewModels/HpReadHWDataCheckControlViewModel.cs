@@ -1,9 +1,9 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.Utilities.SystemAdvPerformanceHelper.CommonUtilities;
-using IXVEVO.Valvara.Core.Model.Device.Models;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.Properties;
-using IXVEVO.Valvara.Core.UI.Common.Utilities;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Utilities.SystemAdvPerformanceHelper.CommonUtilities;
+using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Properties;
+using IXVEVO.Omen.Core.UI.Common.Utilities;
 using Ixvevo.Bridge.Client.SDKs.LauncherSDK;
 using Ixvevo.Bridge.Client.SDKs.LauncherSDK.Structs;
 using Prism.Commands;
@@ -15,11 +15,11 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using Trace = IXVEVO.Valvara.Logger.Trace;
-using VALVARAEventSource = IXVEVO.Valvara.Core.Common.Utilities.VALVARAEventSource;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
+using Trace = IXVEVO.Omen.Logger.Trace;
+using VALVARAEventSource = IXVEVO.Omen.Core.Common.Utilities.VALVARAEventSource;
+using IXVEVO.Omen.Core.Common.PipeUtility;
 
-namespace IXVEVO.Valvara.Core.UI.Common.ViewModels
+namespace IXVEVO.Omen.Core.UI.Common.ViewModels
 {
     public class HpReadHWDataCheckControlViewModel : BindableBase
     {
@@ -259,7 +259,7 @@ namespace IXVEVO.Valvara.Core.UI.Common.ViewModels
             };
             // The pipe name carries the session id, so only the overlay in the same user session
             // receives the message.
-            SendPipeMessageToOverlay("IXVEVO.Valvara.Overlay.Plugin.PerformanceControlPlugin" + Process.GetCurrentProcess().SessionId, perseusRev);
+            SendPipeMessageToOverlay("IXVEVO.Omen.Overlay.Plugin.PerformanceControlPlugin" + Process.GetCurrentProcess().SessionId, perseusRev);
 		}
 
 		public void SendPipeMessageToOverlay(string pipeName, PerseusRevMsg message)

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 
-namespace IXVEVO.Valvara.Core.UI.Common.ViewModels
+namespace IXVEVO.Omen.Core.UI.Common.ViewModels
 {
     public interface IPaginationControl
     {

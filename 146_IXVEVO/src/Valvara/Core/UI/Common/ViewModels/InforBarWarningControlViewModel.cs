@@ -1,10 +1,10 @@
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.Properties;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Properties;
 using Prism.Commands;
 using Prism.Mvvm;
 using System.Windows;
 
-namespace IXVEVO.Valvara.Core.UI.Common.ViewModels
+namespace IXVEVO.Omen.Core.UI.Common.ViewModels
 {
     /// <summary>
     /// A warning bar that starts collapsed. WarningText does not raise change notification, so it

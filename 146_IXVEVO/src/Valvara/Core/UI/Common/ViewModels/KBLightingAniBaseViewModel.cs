@@ -1,18 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using IXVEVO.Valvara.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Models;
 using Prism.Commands;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Analytics.Infrastructure;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
-using static IXVEVO.Valvara.Core.UI.Common.Models.KeyboardLightingConsts;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Analytics.Infrastructure;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using static IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
 
-namespace IXVEVO.Valvara.Core.UI.Common.ViewModels
+namespace IXVEVO.Omen.Core.UI.Common.ViewModels
 {
 /// <summary>
 /// Shared view model for the animated keyboard lighting screens. It holds the effect list, the

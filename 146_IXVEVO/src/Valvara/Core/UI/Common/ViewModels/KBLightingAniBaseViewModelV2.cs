@@ -1,8 +1,8 @@
-using IXVEVO.Valvara.Core.Analytics;
-using static IXVEVO.Valvara.Core.UI.Common.Models.KeyboardLightingConsts;
+using IXVEVO.Omen.Core.Analytics;
+using static IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.Core.UI.Common.ViewModels
+namespace IXVEVO.Omen.Core.UI.Common.ViewModels
 {
     /// <summary>
     /// Adds layout values for the basic and advanced colour picker controls. The defaults are fixed

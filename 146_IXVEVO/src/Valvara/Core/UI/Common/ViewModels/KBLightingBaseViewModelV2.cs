@@ -1,7 +1,7 @@
 using Prism.Mvvm;
-using IXVEVO.Valvara.Core.Analytics;
+using IXVEVO.Omen.Core.Analytics;
 
-namespace IXVEVO.Valvara.Core.UI.Common.ViewModels
+namespace IXVEVO.Omen.Core.UI.Common.ViewModels
 {
     /// <summary>
     /// Adds only a bindable height for the Basic picker border, starting at 13; always uses the

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.UI.Common.ViewModels
+namespace IXVEVO.Omen.Core.UI.Common.ViewModels
 {
     /// <summary>
     /// Pairs a zone's current color item with the key item it applies to; both may be null.

@@ -1,5 +1,5 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.UI.Common.Models;
 using Prism.Commands;
 using Prism.Mvvm;
 using System;
@@ -8,7 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-namespace IXVEVO.Valvara.Core.UI.Common.ViewModels
+namespace IXVEVO.Omen.Core.UI.Common.ViewModels
 {
     public class PaginationControlViewModel : BindableBase, IPaginationControl
     {

@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.UI.Common.Events;
-using IXVEVO.Valvara.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.UI.Common.Events;
+using IXVEVO.Omen.Core.UI.Common.Models;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;
@@ -8,7 +8,7 @@ using System;
 using System.Text.RegularExpressions;
 using System.Windows;
 
-namespace IXVEVO.Valvara.Core.UI.Common.ViewModels
+namespace IXVEVO.Omen.Core.UI.Common.ViewModels
 {
     /// <summary>
     /// Represents a bindable view model for handling phone number verification in a user interface. This class extends

@@ -4,7 +4,7 @@ using System;
 using System.Threading;
 using System.Windows;
 
-namespace IXVEVO.Valvara.Core.UI.Common.ViewModels
+namespace IXVEVO.Omen.Core.UI.Common.ViewModels
 {
     /// <summary>
     /// Represents the view model for managing the behavior and state of a popup message within an application. This class

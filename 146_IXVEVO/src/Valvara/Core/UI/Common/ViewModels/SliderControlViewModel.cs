@@ -1,14 +1,14 @@
-using IXVEVO.Valvara.Core.Common.Constants;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.Properties;
-using IXVEVO.Valvara.Core.Utilities;
+using IXVEVO.Omen.Core.Common.Constants;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Properties;
+using IXVEVO.Omen.Core.Utilities;
 using Prism.Commands;
 using Prism.Mvvm;
 using System;
 using System.Windows;
 
-namespace IXVEVO.Valvara.Core.UI.Common.ViewModels
+namespace IXVEVO.Omen.Core.UI.Common.ViewModels
 {
     public class SliderControlViewModel : BindableBase
     {

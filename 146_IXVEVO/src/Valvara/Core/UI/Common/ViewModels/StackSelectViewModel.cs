@@ -1,9 +1,9 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Utilities;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Utilities;
 using Prism.Commands;
 using Prism.Mvvm;
 
-namespace IXVEVO.Valvara.Core.UI.Common.ViewModels
+namespace IXVEVO.Omen.Core.UI.Common.ViewModels
 {
     public class StackSelectViewModel : BindableBase
     {

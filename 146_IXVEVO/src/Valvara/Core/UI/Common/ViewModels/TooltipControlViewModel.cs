@@ -1,12 +1,12 @@
-using IXVEVO.Valvara.Core.UI.Common.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.Services;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Services;
 using Prism.Commands;
 using Prism.Mvvm;
 using System.Diagnostics;
 using System.Windows;
 
-namespace IXVEVO.Valvara.Core.UI.Common.ViewModels
+namespace IXVEVO.Omen.Core.UI.Common.ViewModels
 {
     /// <summary>
     /// View model for one info tooltip: a clickable tip button that opens a popup placed around the
@@ -109,8 +109,8 @@ namespace IXVEVO.Valvara.Core.UI.Common.ViewModels
                 MenuVisibility = false,
                 MenuCommand = TooltipCloseCommand,
                 MenuData = string.Empty,
-                MenuImage = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/info.png",
-                MenuImagePressed = "/IXVEVO.Valvara.Core.UI.Common;component/Assets/info.png",
+                MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/info.png",
+                MenuImagePressed = "/IXVEVO.Omen.Core.UI.Common;component/Assets/info.png",
                 MenuImageOpacity = 1.0d,
                 MenuImagePressedOpacity = 1.0d,
                 MenuEllipseVisibility = true

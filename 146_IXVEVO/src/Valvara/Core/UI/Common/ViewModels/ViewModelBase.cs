@@ -1,7 +1,7 @@
 using System.Collections.ObjectModel;
-using IXVEVO.Valvara.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Models;
 
-namespace IXVEVO.Valvara.Core.UI.Common.ViewModels
+namespace IXVEVO.Omen.Core.UI.Common.ViewModels
 {
     /// <summary>
     /// Plain holder for shared layout data with no change notification; BackgroundImage has no

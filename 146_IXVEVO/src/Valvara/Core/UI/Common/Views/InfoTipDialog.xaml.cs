@@ -1,9 +1,9 @@
 using System.Windows;
 using System.Windows.Media;
-using IXVEVO.Valvara.Core.UI.Common.Utilities;
-using PCUtil = IXVEVO.Valvara.Core.Common.Utilities.PCUtil;
+using IXVEVO.Omen.Core.UI.Common.Utilities;
+using PCUtil = IXVEVO.Omen.Core.Common.Utilities.PCUtil;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Views
+namespace IXVEVO.Omen.Core.UI.Common.Views
 {
     /// <summary>
     /// Interaction logic for InfoTipDialog.xaml

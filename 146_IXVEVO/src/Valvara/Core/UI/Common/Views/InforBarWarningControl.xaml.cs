@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Views
+namespace IXVEVO.Omen.Core.UI.Common.Views
 {
     /// <summary>
     /// Interaction logic for InforBarWarningControl.xaml

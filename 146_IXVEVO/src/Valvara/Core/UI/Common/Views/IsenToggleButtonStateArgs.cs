@@ -1,6 +1,6 @@
 using System;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Views
+namespace IXVEVO.Omen.Core.UI.Common.Views
 {
     /// <summary>
     /// Carries the toggle state in On, where true means switched on.

@@ -1,8 +1,8 @@
 using System;
 using System.Windows;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Views
+namespace IXVEVO.Omen.Core.UI.Common.Views
 {
     public partial class PopMsg
     {

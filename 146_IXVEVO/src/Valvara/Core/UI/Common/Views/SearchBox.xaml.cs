@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Views
+namespace IXVEVO.Omen.Core.UI.Common.Views
 {
     /// <summary>
     /// Interaction logic for SearchBox.xaml

@@ -1,4 +1,4 @@
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -6,7 +6,7 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Views
+namespace IXVEVO.Omen.Core.UI.Common.Views
 {
     /// <summary>
     /// Interaction logic for TipBox.xaml

@@ -5,7 +5,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 
-namespace IXVEVO.Valvara.Core.UI.Common.Views
+namespace IXVEVO.Omen.Core.UI.Common.Views
 {
     public partial class ToggleButton : UserControl
     {

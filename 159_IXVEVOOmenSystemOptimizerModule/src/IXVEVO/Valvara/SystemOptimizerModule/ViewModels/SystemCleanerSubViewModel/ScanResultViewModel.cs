@@ -4,16 +4,16 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Threading;
 using System.Windows.Media;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer;
-using IXVEVO.Valvara.SystemOptimizer;
-using IXVEVO.Valvara.SystemOptimizerModule.Models;
-using IXVEVO.Valvara.SystemOptimizerModule.Properties;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer;
+using IXVEVO.Omen.SystemOptimizer;
+using IXVEVO.Omen.SystemOptimizerModule.Models;
+using IXVEVO.Omen.SystemOptimizerModule.Properties;
 
 using Prism.Mvvm;
 using SystemCleanerLib.CleanupOptimizer;
 using SystemCleanerLib.CommonUtilities;
 
-namespace IXVEVO.Valvara.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
+namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
 {
     public class ScanResultViewModel : BindableBase, IDisposable
     {

@@ -4,21 +4,21 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer;
-using IXVEVO.Valvara.Core.Model.DataStructure.Models;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
-using IXVEVO.Valvara.Logger;
-using IXVEVO.Valvara.SystemOptimizer;
-using IXVEVO.Valvara.SystemOptimizerModule.Models;
-using IXVEVO.Valvara.SystemOptimizerModule.Models.ListItem.TreeStructure;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer;
+using IXVEVO.Omen.Core.Model.DataStructure.Models;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.Logger;
+using IXVEVO.Omen.SystemOptimizer;
+using IXVEVO.Omen.SystemOptimizerModule.Models;
+using IXVEVO.Omen.SystemOptimizerModule.Models.ListItem.TreeStructure;
 using SystemCleanerLib.CleanupOptimizer;
 using SystemCleanerLib.CommonUtilities;
 using Application = System.Windows.Application;
 
 #endregion
 
-namespace IXVEVO.Valvara.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
+namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
 {
     public class SystemCleanerListViewModel : CustomizeListViewModel
     {

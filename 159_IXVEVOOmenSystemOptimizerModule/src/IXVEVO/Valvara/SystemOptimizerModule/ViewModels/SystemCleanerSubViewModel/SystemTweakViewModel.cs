@@ -4,21 +4,21 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using GameBoosterLib.WindowsService;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer;
 using Prism.Commands;
 using SystemCleanerLib;
 using SystemCleanerLib.CleanupOptimizer;
 using SystemCleanerLib.CommonUtilities;
-using IXVEVO.Valvara.SystemOptimizer;
-using IXVEVO.Valvara.SystemOptimizerModule.Models;
-using IXVEVO.Valvara.SystemOptimizerModule.Models.ListItem.TreeStructure;
-using IXVEVO.Valvara.SystemOptimizerModule.Properties;
+using IXVEVO.Omen.SystemOptimizer;
+using IXVEVO.Omen.SystemOptimizerModule.Models;
+using IXVEVO.Omen.SystemOptimizerModule.Models.ListItem.TreeStructure;
+using IXVEVO.Omen.SystemOptimizerModule.Properties;
 using SystemCleanerLib.TweaksOptimizer;
-using IXVEVO.Valvara.Core.UI.Common.ViewModels;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Enums;
 
-namespace IXVEVO.Valvara.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel {
+namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel {
 	public class SystemTweakViewModel : SystemCleanerListViewModel {
 		private DelegateCommand<string> _treeParendSelectChange;
 		private DelegateCommand<string> _resetDefaults;

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Model.DataStructure.AccessoryBg
+namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryBg
 {
     /// <summary>
     /// A counter shared across threads. Every read and write takes the same lock. Nothing stops the

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor
+namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor
 {
     /// <summary>
     /// Zones for monitor lighting. None is 0, so a default value means no zone is selected.

@@ -1,10 +1,10 @@
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
 using System;
 using System.Collections.Generic;
 using System.Windows.Media;
 
-namespace IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor
+namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor
 {
     /// <summary>
     /// Overlay settings for the frame counter, crosshair and timer. Equals treats two instances as

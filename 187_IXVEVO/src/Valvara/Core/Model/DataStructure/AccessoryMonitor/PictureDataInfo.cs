@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 
-namespace IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor
+namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor
 {
     /// <summary>
     /// Gains, brightness and mode for one picture setting. There is no Equals override, so

@@ -1,7 +1,7 @@
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Core.Model.DataStructure.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Enums;
 
-namespace IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor
+namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor
 {
     /// <summary>
     /// Monitor settings. Equals compares every field with no conditions, unlike OverlayDataInfo,

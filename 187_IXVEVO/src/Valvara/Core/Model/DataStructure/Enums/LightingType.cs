@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Model.DataStructure.Enums
+namespace IXVEVO.Omen.Core.Model.DataStructure.Enums
 {
     /// <summary>
     /// Defines the lighting type of the backlight or support product(Chassis, Keyboard, etc.)

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Model.DataStructure.Enums
+namespace IXVEVO.Omen.Core.Model.DataStructure.Enums
 {
     /// <summary>
     /// Defines all settings for different System Vitals functions.

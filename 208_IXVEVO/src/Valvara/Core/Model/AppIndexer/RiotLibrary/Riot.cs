@@ -1,7 +1,7 @@
 using Microsoft.Win32;
 using System.IO;
 
-namespace IXVEVO.Valvara.Core.Model.AppIndexer.RiotLibrary
+namespace IXVEVO.Omen.Core.Model.AppIndexer.RiotLibrary
 {
     internal interface IRiot
     {

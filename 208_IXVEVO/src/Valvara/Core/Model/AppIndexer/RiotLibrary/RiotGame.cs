@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Model.AppIndexer.RiotLibrary
+namespace IXVEVO.Omen.Core.Model.AppIndexer.RiotLibrary
 {
     /// <summary>
     /// Values read from one product metadata file, used to build the listed entry.

@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Model.AppIndexer.Models;
-using IXVEVO.Valvara.Core.Model.AppIndexer.Utilities;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Model.AppIndexer.Models;
+using IXVEVO.Omen.Core.Model.AppIndexer.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -10,7 +10,7 @@ using System.Linq;
 using YamlDotNet.Serialization;
 using YamlDotNet.Serialization.NamingConventions;
 
-namespace IXVEVO.Valvara.Core.Model.AppIndexer.RiotLibrary
+namespace IXVEVO.Omen.Core.Model.AppIndexer.RiotLibrary
 {
     internal class RiotGamesIndexer : IGamesIndexer<AppInfo>
     {

@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Core.Model.AppIndexer.Models;
-using IXVEVO.Valvara.Core.Model.AppIndexer.Utilities;
-using IXVEVO.Valvara.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Model.AppIndexer.Models;
+using IXVEVO.Omen.Core.Model.AppIndexer.Utilities;
+using IXVEVO.Omen.Core.Common.Extensions;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -9,7 +9,7 @@ using System.IO.Abstractions;
 using System.Linq;
 using System.Text.RegularExpressions;
 
-namespace IXVEVO.Valvara.Core.Model.AppIndexer.RockstarLibrary
+namespace IXVEVO.Omen.Core.Model.AppIndexer.RockstarLibrary
 {
     /// <summary>
     /// Provides discovery for Rockstar games installed on the system.

@@ -1,10 +1,10 @@
 using Microsoft.Win32;
 using System;
 using System.IO;
-using IXVEVO.Valvara.Core.Interface.AppIndexer;
-using IXVEVO.Valvara.Core.Utilities.Interface;
+using IXVEVO.Omen.Core.Interface.AppIndexer;
+using IXVEVO.Omen.Core.Utilities.Interface;
 
-namespace IXVEVO.Valvara.Core.Model.AppIndexer.WildTangentLibrary
+namespace IXVEVO.Omen.Core.Model.AppIndexer.WildTangentLibrary
 {
     /// <summary>
     /// Finds the WildTangent install by looking for an uninstall entry whose key name ends with

@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.PritaTor.Views.TutorialViews.TeachingTipViews
+namespace IXVEVO.Omen.PritaTor.Views.TutorialViews.TeachingTipViews
 {
     public partial class TeachingTipPaginationViewAudio2 : UserControl
     {

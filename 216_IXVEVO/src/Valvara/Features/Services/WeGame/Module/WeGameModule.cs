@@ -1,11 +1,11 @@
-using IXVEVO.Valvara.Features.Services.WeGame.Module.Views;
-using IXVEVO.Valvara.Core.Common.Modularity;
-using IXVEVO.Valvara.Core.UI.Common;
+using IXVEVO.Omen.Features.Services.WeGame.Module.Views;
+using IXVEVO.Omen.Core.Common.Modularity;
+using IXVEVO.Omen.Core.UI.Common;
 using Prism.Ioc;
 using Prism.Regions;
-using IXVEVO.Valvara.Features.Services.WeGame.Module.Utilities;
+using IXVEVO.Omen.Features.Services.WeGame.Module.Utilities;
 
-namespace IXVEVO.Valvara.Features.Services.WeGame.Module
+namespace IXVEVO.Omen.Features.Services.WeGame.Module
 {
     /// <summary>
     /// WeGame module.

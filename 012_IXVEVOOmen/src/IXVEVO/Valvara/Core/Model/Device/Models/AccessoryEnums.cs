@@ -1,9 +1,9 @@
-namespace IXVEVO.Valvara.Core.Model.Device.Models
+namespace IXVEVO.Omen.Core.Model.Device.Models
 {
     using System;
     using System.Collections.Generic;
 
-    using IXVEVO.Valvara.Core.Common.MessageHook.Enums;
+    using IXVEVO.Omen.Core.Common.MessageHook.Enums;
 
     /// <summary>
     /// Identifiers used to recognise an accessory; each list may hold several alternatives.

@@ -1,10 +1,10 @@
-namespace IXVEVO.Valvara.Core.Model.Device.Models
+namespace IXVEVO.Omen.Core.Model.Device.Models
 {
    
         using System;
 
-        using IXVEVO.Valvara.Core.Common.Utilities;
-        using IXVEVO.Valvara.Core.Model.Device.Enums;
+        using IXVEVO.Omen.Core.Common.Utilities;
+        using IXVEVO.Omen.Core.Model.Device.Enums;
 
         using static Model.Device.Models.DeviceEnums;
 

@@ -1,13 +1,13 @@
-namespace IXVEVO.Valvara.Core.Model.Device.Models
+namespace IXVEVO.Omen.Core.Model.Device.Models
 {
     public class DeviceModelConst
     {
-        public const string DeviceListJSONFilePath = "IXVEVO.Valvara.Core.Model.Device.JSON.DeviceList.json";
+        public const string DeviceListJSONFilePath = "IXVEVO.Omen.Core.Model.Device.JSON.DeviceList.json";
         public static string SYSTEM_PRODUCT_CLASS { get; } = "SELECT * FROM Win32_ComputerSystemProduct";
         public static string UUID_PROPERTY { get; } = "UUID";
-        public const string AccessoryListJSONFilePath = "IXVEVO.Valvara.Core.Model.Device.JSON.AccessoryList.json";
-        public const string ValvaraOptionalDeviceJSONFilePath = "IXVEVO.Valvara.Core.Model.Device.JSON.ValvaraOptionalList.json";
-        public const string OldValvaraProductsJSONFilePath = "IXVEVO.Valvara.Core.Model.Device.JSON.OldValvaraProducts.json";
+        public const string AccessoryListJSONFilePath = "IXVEVO.Omen.Core.Model.Device.JSON.AccessoryList.json";
+        public const string ValvaraOptionalDeviceJSONFilePath = "IXVEVO.Omen.Core.Model.Device.JSON.ValvaraOptionalList.json";
+        public const string OldValvaraProductsJSONFilePath = "IXVEVO.Omen.Core.Model.Device.JSON.OldValvaraProducts.json";
 
         public const string IntelCpuTypeK = "K";
         public const string IntelCpuTypeX = "X";
@@ -35,6 +35,6 @@ namespace IXVEVO.Valvara.Core.Model.Device.Models
         public const string QueryScope = "root\\CIMV2";
         public const string BaseBoardString = @"SELECT * FROM Win32_BaseBoard";
         public const string ManufacturerStr = "Manufacturer";
-        public const string ThirdPartyAccessoryListJSONFilePath = "IXVEVO.Valvara.Core.Model.Device.JSON.ThirdPartyAccessoryList.json";
+        public const string ThirdPartyAccessoryListJSONFilePath = "IXVEVO.Omen.Core.Model.Device.JSON.ThirdPartyAccessoryList.json";
     }
 }

@@ -1,16 +1,16 @@
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Model.Device.Models.AccessoryDisplay.CCDAPIsNative.Enums;
-using IXVEVO.Valvara.Core.Model.Device.Models.AccessoryDisplay.CCDAPIsNative.Structs;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay.CCDAPIsNative.Enums;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay.CCDAPIsNative.Structs;
 using System;
 using System.Linq;
 using System.Management;
 using System.Runtime.InteropServices;
 using WindowsDisplayAPI.Native.DisplayConfig;
-using static IXVEVO.Valvara.Core.Api.User32;
-using static IXVEVO.Valvara.Core.Api.User32.Imports;
-using static IXVEVO.Valvara.Core.Model.Device.Models.AccessoryDisplay.CCDAPIsNative.CCDAPIsNativeHelper;
+using static IXVEVO.Omen.Core.Api.User32;
+using static IXVEVO.Omen.Core.Api.User32.Imports;
+using static IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay.CCDAPIsNative.CCDAPIsNativeHelper;
 
-namespace IXVEVO.Valvara.Core.Model.Device.Models
+namespace IXVEVO.Omen.Core.Model.Device.Models
 {
     public class DisplayRefreshRateHelper
     {

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Model.Device.Models
+namespace IXVEVO.Omen.Core.Model.Device.Models
 {
     using System.Collections.Generic;
     

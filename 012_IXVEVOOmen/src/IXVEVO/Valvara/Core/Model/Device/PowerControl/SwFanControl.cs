@@ -1,13 +1,13 @@
-namespace IXVEVO.Valvara.Core.Model.Device.PowerControl
+namespace IXVEVO.Omen.Core.Model.Device.PowerControl
 {
     using Common;
     using Common.PowerControl.Struct;
-    using IXVEVO.Valvara.Core.Model.Device.Models;
+    using IXVEVO.Omen.Core.Model.Device.Models;
     using System;
     using System.Collections.Generic;
     using System.Linq;
     using System.Threading.Tasks;
-    using IXVEVO.Valvara.Core.Common.Utilities;
+    using IXVEVO.Omen.Core.Common.Utilities;
 
     /// <summary>
     /// Chooses fan speeds from smoothed CPU, GPU and inlet temperatures and sends one CPU/GPU pair

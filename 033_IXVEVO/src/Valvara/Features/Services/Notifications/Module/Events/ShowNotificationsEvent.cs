@@ -1,8 +1,8 @@
-using IXVEVO.Valvara.Features.Services.Notifications.Module.Models;
+using IXVEVO.Omen.Features.Services.Notifications.Module.Models;
 using Prism.Events;
 using System;
 
-namespace IXVEVO.Valvara.Features.Services.Notifications.Module.Events
+namespace IXVEVO.Omen.Features.Services.Notifications.Module.Events
 {
     public class ShowNotificationsEvent : PubSubEvent
     {

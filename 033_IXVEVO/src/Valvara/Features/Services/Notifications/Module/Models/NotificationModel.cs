@@ -1,8 +1,8 @@
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common.Events.Mediator;
-using IXVEVO.Valvara.Features.Services.Notifications.Common.Utilities;
-using IXVEVO.Valvara.Features.Services.Notifications.Common.Utility;
-using IXVEVO.Valvara.Features.Services.Notifications.Module.Events;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common.Events.Mediator;
+using IXVEVO.Omen.Features.Services.Notifications.Common.Utilities;
+using IXVEVO.Omen.Features.Services.Notifications.Common.Utility;
+using IXVEVO.Omen.Features.Services.Notifications.Module.Events;
 using Prism.Commands;
 using Prism.Mvvm;
 using System.Collections.ObjectModel;
@@ -10,9 +10,9 @@ using System.Threading;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using utilitiesConstant = IXVEVO.Valvara.Features.Services.Notifications.Common.Utilities.NotificationConstants;
+using utilitiesConstant = IXVEVO.Omen.Features.Services.Notifications.Common.Utilities.NotificationConstants;
 
-namespace IXVEVO.Valvara.Features.Services.Notifications.Module.Models
+namespace IXVEVO.Omen.Features.Services.Notifications.Module.Models
 {
     public enum ActionMenuType
     {

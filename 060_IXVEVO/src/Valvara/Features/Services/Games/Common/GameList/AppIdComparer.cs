@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using IXVEVO.Valvara.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Common.Utilities;
 
-namespace IXVEVO.Valvara.Features.Services.Games.Common.GameList
+namespace IXVEVO.Omen.Features.Services.Games.Common.GameList
 {
     /// <summary>
     /// Two apps are equal by friendly name, or by metadata id when the names differ and both ids

@@ -2,18 +2,18 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using System.Windows;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.PowerShellWrapper;
-using IXVEVO.Valvara.Core.Common.ProcessWrapper;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Model.AppIndexer.Models;
-using IXVEVO.Valvara.Core.Utilities.Extensions;
-using IXVEVO.Valvara.Features.Services.Games.Common.GameList.Interfaces;
-using NodeType = IXVEVO.Valvara.Core.Model.AppIndexer.Models.NodeType;
-using Platform = IXVEVO.Valvara.Core.Model.AppIndexer.Models.Platform;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.PowerShellWrapper;
+using IXVEVO.Omen.Core.Common.ProcessWrapper;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Model.AppIndexer.Models;
+using IXVEVO.Omen.Core.Utilities.Extensions;
+using IXVEVO.Omen.Features.Services.Games.Common.GameList.Interfaces;
+using NodeType = IXVEVO.Omen.Core.Model.AppIndexer.Models.NodeType;
+using Platform = IXVEVO.Omen.Core.Model.AppIndexer.Models.Platform;
 
-namespace IXVEVO.Valvara.Features.Services.Games.Common.GameList
+namespace IXVEVO.Omen.Features.Services.Games.Common.GameList
 {
     /// <summary>
     /// Launches games unless they are already running. UWP apps go through the shell apps folder,

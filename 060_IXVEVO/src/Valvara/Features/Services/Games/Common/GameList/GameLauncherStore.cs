@@ -1,7 +1,7 @@
-using IXVEVO.Valvara.Core.Utilities;
-using IXVEVO.Valvara.Features.Services.Games.Common.GameList.Interfaces;
+using IXVEVO.Omen.Core.Utilities;
+using IXVEVO.Omen.Features.Services.Games.Common.GameList.Interfaces;
 
-namespace IXVEVO.Valvara.Features.Services.Games.Common.GameList
+namespace IXVEVO.Omen.Features.Services.Games.Common.GameList
 {
     /// <summary>
     /// Settings for the game card view.

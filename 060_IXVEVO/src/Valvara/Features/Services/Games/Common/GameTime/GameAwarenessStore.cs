@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Core.Utilities;
+using IXVEVO.Omen.Core.Utilities;
 
-namespace IXVEVO.Valvara.Features.Services.Games.Common.GameTime
+namespace IXVEVO.Omen.Features.Services.Games.Common.GameTime
 {
     /// <summary>
     /// Game-time settings that are kept in the shared settings provider.

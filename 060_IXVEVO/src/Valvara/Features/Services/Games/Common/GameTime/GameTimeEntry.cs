@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using IXVEVO.Valvara.Core.Model.DataRepository.Repository;
+using IXVEVO.Omen.Core.Model.DataRepository.Repository;
 
-namespace IXVEVO.Valvara.Features.Services.Games.Common.GameTime
+namespace IXVEVO.Omen.Features.Services.Games.Common.GameTime
 {
     /// <summary>
     /// Repository row holding one game's play time at a timestamp. Each SetProperty overload

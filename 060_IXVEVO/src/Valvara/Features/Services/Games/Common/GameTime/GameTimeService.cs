@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Features.Services.Games.Common.Repository;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Features.Services.Games.Common.Repository;
 
-namespace IXVEVO.Valvara.Features.Services.Games.Common.GameTime
+namespace IXVEVO.Omen.Features.Services.Games.Common.GameTime
 {
     /// <summary>
     /// Reads and writes per-game play time. Timestamps are Unix seconds, and day offsets are

@@ -1,7 +1,7 @@
 using System;
-using IXVEVO.Valvara.Features.Services.Games.Common.GameList;
+using IXVEVO.Omen.Features.Services.Games.Common.GameList;
 
-namespace IXVEVO.Valvara.Features.Services.Games.Common.GameTracking{
+namespace IXVEVO.Omen.Features.Services.Games.Common.GameTracking{
     /// <summary>
     /// Snapshot of one tracked process handed to subscribers. PackageId and PackagePath default to
     /// empty strings, so readers can skip null checks on them.

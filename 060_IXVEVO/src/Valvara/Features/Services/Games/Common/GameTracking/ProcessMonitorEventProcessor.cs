@@ -1,8 +1,8 @@
 using System;
 using System.Diagnostics;
-using IXVEVO.Valvara.Features.Services.Games.Common.GameList;
+using IXVEVO.Omen.Features.Services.Games.Common.GameList;
 
-namespace IXVEVO.Valvara.Features.Services.Games.Common.GameTracking
+namespace IXVEVO.Omen.Features.Services.Games.Common.GameTracking
 {
     /// <summary>
     /// Holds the running state for one tracked process and measures play time with a stopwatch that

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using IXVEVO.Valvara.Features.Services.Games.Common.GameList;
+using IXVEVO.Omen.Features.Services.Games.Common.GameList;
 
-namespace IXVEVO.Valvara.Features.Services.Games.Common.GameTracking
+namespace IXVEVO.Omen.Features.Services.Games.Common.GameTracking
 {
     /// <summary>
     /// Matches one fixed game name, whatever the process id is.

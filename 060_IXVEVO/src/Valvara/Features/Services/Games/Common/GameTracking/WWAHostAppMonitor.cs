@@ -3,12 +3,12 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Text.RegularExpressions;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Features.Services.Games.Common.GameList;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Features.Services.Games.Common.GameList;
 
-namespace IXVEVO.Valvara.Features.Services.Games.Common.GameTracking
+namespace IXVEVO.Omen.Features.Services.Games.Common.GameTracking
 {
     /// <summary>
     /// Resolves streaming apps that run inside a shared host process. It tries the package id first

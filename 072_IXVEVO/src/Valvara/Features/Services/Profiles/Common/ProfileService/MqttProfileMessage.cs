@@ -1,7 +1,7 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Extensions;
 using Newtonsoft.Json;
 
-namespace IXVEVO.Valvara.Features.Services.Profiles.Common.ProfileService
+namespace IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService
 {
     /// <summary>
     /// Property names map to the lower-case keys of the cloud JSON payload.

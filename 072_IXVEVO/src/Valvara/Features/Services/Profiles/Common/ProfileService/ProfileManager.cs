@@ -1,9 +1,9 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Utilities;
-using IXVEVO.Valvara.Features.Services.Profiles.Common.CloudProfiles.ProfileDatabase;
-using IXVEVO.Valvara.Features.Services.Profiles.Common.Storage;
-using IXVEVO.Valvara.ValvaraProfilesBackend.Synchronizer;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Utilities;
+using IXVEVO.Omen.Features.Services.Profiles.Common.CloudProfiles.ProfileDatabase;
+using IXVEVO.Omen.Features.Services.Profiles.Common.Storage;
+using IXVEVO.Omen.ValvaraProfilesBackend.Synchronizer;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -13,9 +13,9 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using OccAuthProv = IXVEVO.Valvara.Core.Utilities.OCCAuthProvider;
+using OccAuthProv = IXVEVO.Omen.Core.Utilities.OCCAuthProvider;
 
-namespace IXVEVO.Valvara.Features.Services.Profiles.Common.ProfileService
+namespace IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService
 {
     /// <summary>
     /// Manage current profile.
@@ -1233,7 +1233,7 @@ namespace IXVEVO.Valvara.Features.Services.Profiles.Common.ProfileService
                 return null;
             }
 
-            return _pipeServerName.Equals("IXVEVO.Valvara.Background.ProfileFg");
+            return _pipeServerName.Equals("IXVEVO.Omen.Background.ProfileFg");
         }
 
         private void SendPersistentProfileUpdatedToServer(bool active)

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Features.Services.Profiles.Common.ProfileService
+namespace IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService
 {
     /// <summary>
     /// Command names shared by senders and receivers; a message matches only when both sides use

@@ -1,9 +1,9 @@
 using System;
 using System.Threading.Tasks;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.PipeUtility;
 
-namespace IXVEVO.Valvara.Features.Services.Profiles.Common.ProfileService
+namespace IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService
 {
     /// <summary>
     /// Receives profile commands over a local secure pipe and hands each one to every subscriber.

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Features.Services.Profiles.Common.ProfileService
+namespace IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService
 {
     public class ProfileSyncParams
     {

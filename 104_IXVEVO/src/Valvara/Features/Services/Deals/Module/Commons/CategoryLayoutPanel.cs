@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.Features.Services.Deals.Module.Commons
+namespace IXVEVO.Omen.Features.Services.Deals.Module.Commons
 {
     /// <summary>
     /// A Grid that always starts with four equal star columns. For example, 800 px of width gives

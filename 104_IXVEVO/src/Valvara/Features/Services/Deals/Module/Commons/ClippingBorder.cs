@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
-namespace IXVEVO.Valvara.Features.Services.Deals.Module.Commons
+namespace IXVEVO.Omen.Features.Services.Deals.Module.Commons
 {
     public class ClippingBorder : Border
     {

@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using IXVEVO.Valvara.Core.Common.CloudService;
+using IXVEVO.Omen.Core.Common.CloudService;
 
-namespace IXVEVO.Valvara.Features.Services.Deals.Module.Commons
+namespace IXVEVO.Omen.Features.Services.Deals.Module.Commons
 {
     public class DealsImageDataTemplateSelector : DataTemplateSelector
     {

@@ -1,13 +1,13 @@
-using IXVEVO.Valvara.Core.Common.CloudService;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Utilities;
-using IXVEVO.Valvara.Features.Services.Deals.Module.Commons;
-using IXVEVO.Valvara.Features.Services.Deals.Module.Constants;
-using IXVEVO.Valvara.Features.Services.Deals.Module.Events;
-using IXVEVO.Valvara.Logger;
+using IXVEVO.Omen.Core.Common.CloudService;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Utilities;
+using IXVEVO.Omen.Features.Services.Deals.Module.Commons;
+using IXVEVO.Omen.Features.Services.Deals.Module.Constants;
+using IXVEVO.Omen.Features.Services.Deals.Module.Events;
+using IXVEVO.Omen.Logger;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;
@@ -21,7 +21,7 @@ using System.Net;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.Features.Services.Deals.Module.ViewModels
+namespace IXVEVO.Omen.Features.Services.Deals.Module.ViewModels
 {
     /// <summary>
     /// Deals page state: category tags with promotion counts, the shown content and banner
@@ -121,7 +121,7 @@ namespace IXVEVO.Valvara.Features.Services.Deals.Module.ViewModels
 
         public void SendNewWallpaperNotification()
         {
-            var client = new SecurePipeClient("IXVEVO.Valvara.Background.MenuModuleServer", false, null);
+            var client = new SecurePipeClient("IXVEVO.Omen.Background.MenuModuleServer", false, null);
             // The send is not awaited, so callers continue without waiting for the menu.
             client.SendMsgAsync(new BasicBgRevMsg() { FuncType = DealsConstants.DEALS_MENU_COUNT_MSG }, 300000);
         }
@@ -189,14 +189,14 @@ namespace IXVEVO.Valvara.Features.Services.Deals.Module.ViewModels
             GetAllCategoryTags();
             CurrentItem = DealsContentHelper.GetHomePage();
             EventAggregator.GetEvent<MenuButtonDefaultVisibilityChange>().Subscribe(OnMenuButtonVisibilityChange);
-            NetworkAvailable = IXVEVO.Valvara.Core.Utilities.Networking.IsInternetAvailable;
+            NetworkAvailable = IXVEVO.Omen.Core.Utilities.Networking.IsInternetAvailable;
         }
 
         private void UpdateNewMetaDataEventE(DealsResponseDataConfig config)
         {
             IsLoading = false;
             GetAllCategoryTags();
-            NetworkAvailable = IXVEVO.Valvara.Core.Utilities.Networking.IsInternetAvailable;
+            NetworkAvailable = IXVEVO.Omen.Core.Utilities.Networking.IsInternetAvailable;
             ResultSuccess = DealsContentHelper.ResultCode == HttpStatusCode.OK;
             // The home page is reset before NavigateToCurrentCategory, which may replace it with a
             // pending category.

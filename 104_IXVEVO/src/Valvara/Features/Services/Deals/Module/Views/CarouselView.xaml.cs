@@ -2,11 +2,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using IXVEVO.Valvara.Core.UI.Common;
-using IXVEVO.Valvara.Features.Services.Deals.Module.Commons;
-using IXVEVO.Valvara.Features.Services.Deals.Module.ViewModels;
+using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.Features.Services.Deals.Module.Commons;
+using IXVEVO.Omen.Features.Services.Deals.Module.ViewModels;
 
-namespace IXVEVO.Valvara.Features.Services.Deals.Module.Views
+namespace IXVEVO.Omen.Features.Services.Deals.Module.Views
 {
     /// <summary>
     /// CarouselView.xaml 的交互逻辑

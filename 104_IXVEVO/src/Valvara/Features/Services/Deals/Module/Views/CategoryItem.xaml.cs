@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.Features.Services.Deals.Module.Views
+namespace IXVEVO.Omen.Features.Services.Deals.Module.Views
 {
     /// <summary>
     /// CategoryItem.xaml 的交互逻辑

@@ -5,17 +5,17 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.UI.Common;
-using IXVEVO.Valvara.Core.UI.Common.NetworkImage;
-using IXVEVO.Valvara.Core.Utilities;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.Core.UI.Common.NetworkImage;
+using IXVEVO.Omen.Core.Utilities;
 using WpfToolkit.Controls;
 using System.Windows.Input;
-using IXVEVO.Valvara.Features.Services.Deals.Module.ViewModels;
-using IXVEVO.Valvara.Core.Common.CloudService;
-using IXVEVO.Valvara.Features.Services.Deals.Module.Commons;
+using IXVEVO.Omen.Features.Services.Deals.Module.ViewModels;
+using IXVEVO.Omen.Core.Common.CloudService;
+using IXVEVO.Omen.Features.Services.Deals.Module.Commons;
 
-namespace IXVEVO.Valvara.Features.Services.Deals.Module.Views
+namespace IXVEVO.Omen.Features.Services.Deals.Module.Views
 {
     public partial class DealsImage : UserControl
     {

@@ -1,4 +1,4 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Extensions;
 using Ixvevo.Bridge.Client.SDKs.IntelXTUSDK;
 using System;
 using System.Collections.Generic;
@@ -9,7 +9,7 @@ using Ixvevo.Bridge.Client;
 using System.Diagnostics;
 
 
-namespace IXVEVO.Valvara.Core.Common.IntelSDK.Models
+namespace IXVEVO.Omen.Core.Common.IntelSDK.Models
 {
     public class HPIntelOCHelper : IIntelOCHelper
     {

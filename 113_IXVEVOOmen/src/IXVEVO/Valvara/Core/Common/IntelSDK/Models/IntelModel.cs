@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Common.IntelSDK.Models
+namespace IXVEVO.Omen.Core.Common.IntelSDK.Models
 {
     using System;
     using System.Collections.Generic;

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace IXVEVO.Valvara.Core.Common.Utilities.SmartAccessGraphicsHelp
+namespace IXVEVO.Omen.Core.Common.Utilities.SmartAccessGraphicsHelp
 {
     /// <summary>
     /// ENABLED is 0 and DISABLED is 1, so casting a bool straight to this enum gives the opposite

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace IXVEVO.Valvara.Core.Common.Utilities.UtilityCPUAffinity
+namespace IXVEVO.Omen.Core.Common.Utilities.UtilityCPUAffinity
 {
     [StructLayout(LayoutKind.Sequential)]
     public struct CPU_CLASS

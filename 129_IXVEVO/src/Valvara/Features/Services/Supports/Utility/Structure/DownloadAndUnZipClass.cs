@@ -1,14 +1,14 @@
-using IXVEVO.Valvara.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Common.Utilities;
 using System.IO.Compression;
 using System.Threading.Tasks;
-using CommonUtilities = IXVEVO.Valvara.Core.Common.Utilities;
-using Logger = IXVEVO.Valvara.Logger.Trace;
+using CommonUtilities = IXVEVO.Omen.Core.Common.Utilities;
+using Logger = IXVEVO.Omen.Logger.Trace;
 using System.IO;
 using System;
 using System.Diagnostics.CodeAnalysis;
 
 
-namespace IXVEVO.Valvara.Features.Services.Supports.Utility.Structure
+namespace IXVEVO.Omen.Features.Services.Supports.Utility.Structure
 {
     public class DownloadAndUnZipClass
     {

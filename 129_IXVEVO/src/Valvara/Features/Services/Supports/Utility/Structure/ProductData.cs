@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Serialization;
 
-namespace IXVEVO.Valvara.Features.Services.Supports.Utility.Structure
+namespace IXVEVO.Omen.Features.Services.Supports.Utility.Structure
 {
     [System.Serializable]
     public class ProductData

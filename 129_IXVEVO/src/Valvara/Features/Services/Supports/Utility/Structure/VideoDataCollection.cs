@@ -1,12 +1,12 @@
-using IXVEVO.Valvara.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Common.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Serialization;
-using Logger = IXVEVO.Valvara.Logger.Trace;
-using CommonUtilities = IXVEVO.Valvara.Core.Common.Utilities;
+using Logger = IXVEVO.Omen.Logger.Trace;
+using CommonUtilities = IXVEVO.Omen.Core.Common.Utilities;
 
-namespace IXVEVO.Valvara.Features.Services.Supports.Utility.Structure
+namespace IXVEVO.Omen.Features.Services.Supports.Utility.Structure
 {
     [System.Serializable]
     public class VideoData

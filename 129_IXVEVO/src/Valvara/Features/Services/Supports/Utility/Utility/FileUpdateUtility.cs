@@ -1,15 +1,15 @@
-using IXVEVO.Valvara.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Common.Utilities;
 using System;
 using System.IO;
-using IXVEVO.Valvara.Core.Utility;
+using IXVEVO.Omen.Core.Utility;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading.Tasks;
 using System.Net.Http;
-using Logger = IXVEVO.Valvara.Logger.Trace;
-using CommonUtilities = IXVEVO.Valvara.Core.Common.Utilities;
+using Logger = IXVEVO.Omen.Logger.Trace;
+using CommonUtilities = IXVEVO.Omen.Core.Common.Utilities;
 
-namespace IXVEVO.Valvara.Features.Services.Supports.Utility.Utility
+namespace IXVEVO.Omen.Features.Services.Supports.Utility.Utility
 {
     public class FileUpdateUtility : IFileUpdateUtility
     {

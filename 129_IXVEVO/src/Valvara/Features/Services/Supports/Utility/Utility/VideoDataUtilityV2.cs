@@ -1,7 +1,7 @@
-namespace IXVEVO.Valvara.Features.Services.Supports.Utility.Utility
+namespace IXVEVO.Omen.Features.Services.Supports.Utility.Utility
 {
-    using IXVEVO.Valvara.Core.Common.Utilities;
-    using IXVEVO.Valvara.Features.Services.Supports.Utility.Structure;
+    using IXVEVO.Omen.Core.Common.Utilities;
+    using IXVEVO.Omen.Features.Services.Supports.Utility.Structure;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -11,8 +11,8 @@ namespace IXVEVO.Valvara.Features.Services.Supports.Utility.Utility
     using System.IO;
     using static System.Net.Mime.MediaTypeNames;
     using System.Threading.Tasks;
-    using Logger = IXVEVO.Valvara.Logger.Trace;
-    using CommonUtilities = IXVEVO.Valvara.Core.Common.Utilities;
+    using Logger = IXVEVO.Omen.Logger.Trace;
+    using CommonUtilities = IXVEVO.Omen.Core.Common.Utilities;
 
     /// <summary>
     /// VideoDataUtilityV2 replaces VideoDataUtility to migrate to new database structure
@@ -228,7 +228,7 @@ namespace IXVEVO.Valvara.Features.Services.Supports.Utility.Utility
             string jsonText = string.Empty;
             try
             {
-                string name = string.Format("IXVEVO.Valvara.Features.Services.Supports.Utility.JSON.platform_video_table.json");
+                string name = string.Format("IXVEVO.Omen.Features.Services.Supports.Utility.JSON.platform_video_table.json");
                 // The resource name must match the embedded file's namespace path exactly. If it
                 // does not, stream is null, the reader constructor throws, and an empty string is
                 // returned.

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Features.Services.Notifications.Common.Enums
+namespace IXVEVO.Omen.Features.Services.Notifications.Common.Enums
 {
     /// <summary>
     /// Names are uppercase, so keep them unchanged if they are stored or matched as text.

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Features.Services.Notifications.Common.Event
+namespace IXVEVO.Omen.Features.Services.Notifications.Common.Event
 {
     using Prism.Events;
 

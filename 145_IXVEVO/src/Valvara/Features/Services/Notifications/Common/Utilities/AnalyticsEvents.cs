@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Features.Services.Notifications.Common.Utilities
+namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utilities
 {
     /// <summary>
     /// Values are explicit numeric ids and are not contiguous, so keep each number unchanged when

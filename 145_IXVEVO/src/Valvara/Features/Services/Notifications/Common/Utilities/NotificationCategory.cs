@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Features.Services.Notifications.Common.Utilities
+namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utilities
 {
     /// <summary>
     /// Member order sets the underlying integer values, so append new members rather than insert

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Features.Services.Notifications.Common.Utilities
+namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utilities
 {
     /// <summary>
     /// Local three-step progression; the server form has only two states.

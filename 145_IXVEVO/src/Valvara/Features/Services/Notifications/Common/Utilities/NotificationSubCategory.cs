@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Features.Services.Notifications.Common.Utilities
+namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utilities
 {
     /// <summary>
     /// Order sets the integer values, so append new subcategories at the end. Names are uppercase.

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Features.Services.Notifications.Common.Utilities
+namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utilities
 {
     /// <summary>
     /// Explicit values 1 and 2, so zero is not a valid member.

@@ -1,11 +1,11 @@
-using IXVEVO.Valvara.Core.Common.Enums;
-using IXVEVO.Valvara.Core.Common.JSON;
-using IXVEVO.Valvara.Core.Common.Models;
-using IXVEVO.Valvara.Core.Common.Utilities.Utility;
-using IXVEVO.Valvara.Core.Utilities;
-using IXVEVO.Valvara.Features.Services.Notifications.Common.Enums;
-using IXVEVO.Valvara.Features.Services.Notifications.Common.Models;
-using IXVEVO.Valvara.Features.Services.Notifications.Module.Models;
+using IXVEVO.Omen.Core.Common.Enums;
+using IXVEVO.Omen.Core.Common.JSON;
+using IXVEVO.Omen.Core.Common.Models;
+using IXVEVO.Omen.Core.Common.Utilities.Utility;
+using IXVEVO.Omen.Core.Utilities;
+using IXVEVO.Omen.Features.Services.Notifications.Common.Enums;
+using IXVEVO.Omen.Features.Services.Notifications.Common.Models;
+using IXVEVO.Omen.Features.Services.Notifications.Module.Models;
 using Microsoft.Toolkit.Uwp.Notifications;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -14,10 +14,10 @@ using System.Security;
 using System.Threading.Tasks;
 using Windows.Foundation;
 using Windows.UI.Notifications;
-using Notification = IXVEVO.Valvara.Features.Services.Notifications.Common.Models.Notification;
-using NotificationRequestJson = IXVEVO.Valvara.Core.Utilities.Notification.NotificationRequestJson;
+using Notification = IXVEVO.Omen.Features.Services.Notifications.Common.Models.Notification;
+using NotificationRequestJson = IXVEVO.Omen.Core.Utilities.Notification.NotificationRequestJson;
 
-namespace IXVEVO.Valvara.Features.Services.Notifications.Common.Utility
+namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utility
 {
     /// <summary>
     /// Wraps downloads, persistence, system-state checks and toast display for notifications.

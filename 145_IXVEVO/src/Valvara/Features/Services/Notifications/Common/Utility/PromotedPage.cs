@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Features.Services.Notifications.Common.Utility
+namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utility
 {
     /// <summary>
     /// Target pages a notification can open.

@@ -1,18 +1,18 @@
 using System.Linq;
 using System.Windows.Ink;
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Utilities;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Enums.AccessoryMacro;
-using IXVEVO.Valvara.Core.UI.Common.Events.AccessoryMacro;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.Properties;
-using IXVEVO.Valvara.Core.UI.Common.Services;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Utilities;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro;
+using IXVEVO.Omen.Core.UI.Common.Events.AccessoryMacro;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Properties;
+using IXVEVO.Omen.Core.UI.Common.Services;
 using Prism.Events;
 using Prism.Mvvm;
 
-namespace IXVEVO.Valvara.Core.UI.Common.ViewModels.AccessoryMacro
+namespace IXVEVO.Omen.Core.UI.Common.ViewModels.AccessoryMacro
 {
     /// <summary>
     /// Keyboard button that macros can be dropped onto. Each macro may be applied to at most

@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Models;
 
-namespace IXVEVO.Valvara.Core.UI.Common.ViewModels.AccessoryMacro
+namespace IXVEVO.Omen.Core.UI.Common.ViewModels.AccessoryMacro
 {
     /// <summary>
     /// Data bag for a macro key popup; normally only one of AssignedKey or AssignedPKey refers to

@@ -1,11 +1,11 @@
 using System.Linq;
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Enums.AccessoryMacro;
-using IXVEVO.Valvara.Core.UI.Common.Events.AccessoryMacro;
-using IXVEVO.Valvara.Core.UI.Common.Models;
-using IXVEVO.Valvara.Core.UI.Common.Services;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro;
+using IXVEVO.Omen.Core.UI.Common.Events.AccessoryMacro;
+using IXVEVO.Omen.Core.UI.Common.Models;
+using IXVEVO.Omen.Core.UI.Common.Services;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;
@@ -13,7 +13,7 @@ using System.Windows.Media;
 using System.Windows;
 
 
-namespace IXVEVO.Valvara.Core.UI.Common.ViewModels.AccessoryMacro
+namespace IXVEVO.Omen.Core.UI.Common.ViewModels.AccessoryMacro
 {
     /// <summary>
     /// Mouse button drop target; the assignment logic matches AccessoryKeyboardMacrosPkey and uses

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 
-namespace IXVEVO.Valvara.Core.UI.Common.ViewModels.AccessoryMacro
+namespace IXVEVO.Omen.Core.UI.Common.ViewModels.AccessoryMacro
 {
     /// <summary>
     /// Macros containing special buttons will be tested against this class

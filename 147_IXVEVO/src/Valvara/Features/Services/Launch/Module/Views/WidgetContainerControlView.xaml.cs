@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace IXVEVO.Valvara.Features.Services.Launch.Module.Views
+namespace IXVEVO.Omen.Features.Services.Launch.Module.Views
 {
     /// <summary>
     /// Defines the <see cref="WidgetContainerControlView" />.

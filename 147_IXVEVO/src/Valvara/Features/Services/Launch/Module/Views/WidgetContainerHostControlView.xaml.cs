@@ -1,9 +1,9 @@
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
-using IXVEVO.Valvara.Features.Services.Launch.Module.ViewModels;
+using IXVEVO.Omen.Features.Services.Launch.Module.ViewModels;
 
-namespace IXVEVO.Valvara.Features.Services.Launch.Module.Views
+namespace IXVEVO.Omen.Features.Services.Launch.Module.Views
 {
     /// <summary>
     /// Defines the <see cref="WidgetContainerHostControlView" />.

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums
+namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
 {
     /// <summary>
     /// The values skip 2 and 5. Keep the numbers exactly as they are rather than treating them as

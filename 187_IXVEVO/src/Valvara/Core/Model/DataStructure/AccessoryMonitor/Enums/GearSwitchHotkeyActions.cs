@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums
+namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
 {
     /// <summary>
     /// Port actions 1–6 equal their port number. The mouse-port action is set apart at 50.

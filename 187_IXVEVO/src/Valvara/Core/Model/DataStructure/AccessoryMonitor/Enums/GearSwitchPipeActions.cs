@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums
+namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
 {
     /// <summary>
     /// The values are grouped in numeric ranges. Port changes start at 49, so Port6Changed is 54.

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums
+namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
 {
     /// <summary>
     /// Differs from the common LightingMode: None is 0 here and there is an extra TaskLight member.

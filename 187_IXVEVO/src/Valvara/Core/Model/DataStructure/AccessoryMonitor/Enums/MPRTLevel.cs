@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums
+namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
 {
     /// <summary>
     /// Backed by uint. Off is 0 and the levels are numbered 1–5.

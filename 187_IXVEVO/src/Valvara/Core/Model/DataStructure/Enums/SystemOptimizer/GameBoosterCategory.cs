@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer
+namespace IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer
 {
     public enum GameBoosterCategory
     {

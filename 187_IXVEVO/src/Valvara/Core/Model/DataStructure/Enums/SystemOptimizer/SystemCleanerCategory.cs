@@ -1,5 +1,5 @@
 using System;
-namespace IXVEVO.Valvara.Core.Model.DataStructure.Enums.SystemOptimizer
+namespace IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer
 {
     /// <summary>
     /// Marked [Serializable], so it can be serialized with the framework's binary and runtime

@@ -1,7 +1,7 @@
 using System;
 using Newtonsoft.Json;
 
-namespace IXVEVO.Valvara.Features.Services.Gallery.Common.Models
+namespace IXVEVO.Omen.Features.Services.Gallery.Common.Models
 {
     /// <summary>
     /// One anonymous like entry, with the like value kept as a string.

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Features.Services.Gallery.Common.Models
+namespace IXVEVO.Omen.Features.Services.Gallery.Common.Models
 {
     /// <summary>
     /// Holds a single author name.

@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using System;
 
-namespace IXVEVO.Valvara.Features.Services.Gallery.Common.Models
+namespace IXVEVO.Omen.Features.Services.Gallery.Common.Models
 {
     /// <summary>
     /// Results of the antivirus and hash checks on an upload. Both parts are created up front, so

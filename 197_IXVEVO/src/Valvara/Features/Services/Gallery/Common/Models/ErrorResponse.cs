@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 
-namespace IXVEVO.Valvara.Features.Services.Gallery.Common.Models
+namespace IXVEVO.Omen.Features.Services.Gallery.Common.Models
 {
     /// <summary>
     /// Error body returned by the server. Every field defaults to empty, so missing fields never

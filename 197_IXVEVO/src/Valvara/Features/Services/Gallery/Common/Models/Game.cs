@@ -1,10 +1,10 @@
-using IXVEVO.Valvara.Core.Model.DataRepository.Repository;
+using IXVEVO.Omen.Core.Model.DataRepository.Repository;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 
 
-namespace IXVEVO.Valvara.Features.Services.Gallery.Common.Models
+namespace IXVEVO.Omen.Features.Services.Gallery.Common.Models
 {
     /// <summary>
     /// Game entry stored in the game name table. Its JSON "displayName" maps to the ID column.

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 
-namespace IXVEVO.Valvara.Features.Services.Gallery.Common.Models
+namespace IXVEVO.Omen.Features.Services.Gallery.Common.Models
 {
     /// <summary>
     /// Paged list of games, with the same paging fields as BaseMetadataV2.

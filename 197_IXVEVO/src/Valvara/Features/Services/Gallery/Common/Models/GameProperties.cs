@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 
-namespace IXVEVO.Valvara.Features.Services.Gallery.Common.Models
+namespace IXVEVO.Omen.Features.Services.Gallery.Common.Models
 {
     /// <summary>
     /// Game as sent by the server, with alternative titles and genres still as lists.

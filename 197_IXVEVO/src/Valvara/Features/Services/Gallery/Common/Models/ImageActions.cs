@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using System;
 
-namespace IXVEVO.Valvara.Features.Services.Gallery.Common.Models
+namespace IXVEVO.Omen.Features.Services.Gallery.Common.Models
 {
     /// <summary>
     /// Actions recorded against a single image item.

@@ -1,6 +1,6 @@
 using System;
 
-namespace IXVEVO.Valvara.Features.Services.Gallery.Common.Models
+namespace IXVEVO.Omen.Features.Services.Gallery.Common.Models
 {
     /// <summary>
     /// Like count, plus whether the current user has liked the image.

@@ -1,7 +1,7 @@
-using IXVEVO.Valvara.Features.Services.Gallery.Common.Utility;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Utility;
 using System;
 
-namespace IXVEVO.Valvara.Features.Services.Gallery.Common.Models
+namespace IXVEVO.Omen.Features.Services.Gallery.Common.Models
 {
     /// <summary>
     /// Like count for the item named by item-id.

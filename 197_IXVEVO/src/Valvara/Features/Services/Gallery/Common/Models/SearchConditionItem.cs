@@ -1,6 +1,6 @@
 using System.Collections.ObjectModel;
 
-namespace IXVEVO.Valvara.Features.Services.Gallery.Common.Models
+namespace IXVEVO.Omen.Features.Services.Gallery.Common.Models
 {
     /// <summary>
     /// Selectable search filter that keeps the shared AllConditions collection in step with its

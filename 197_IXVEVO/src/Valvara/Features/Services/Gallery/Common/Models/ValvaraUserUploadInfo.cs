@@ -1,7 +1,7 @@
 using System;
 using Newtonsoft.Json;
 
-namespace IXVEVO.Valvara.Features.Services.Gallery.Common.Models
+namespace IXVEVO.Omen.Features.Services.Gallery.Common.Models
 {
     /// <summary>
     /// Upload quota record for a user, with created-at and updated-at times.

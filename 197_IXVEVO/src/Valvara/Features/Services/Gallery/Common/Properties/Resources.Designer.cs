@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Features.Services.Gallery.Common.Properties {
+namespace IXVEVO.Omen.Features.Services.Gallery.Common.Properties {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>

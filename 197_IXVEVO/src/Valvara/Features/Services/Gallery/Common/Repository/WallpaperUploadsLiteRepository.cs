@@ -1,14 +1,14 @@
-using IXVEVO.Valvara.Features.Services.Gallery.Common.Models;
-using IXVEVO.Valvara.Features.Services.Gallery.Common.Repository.Interfaces;
-using IXVEVO.Valvara.Features.Services.Gallery.Common.Utility;
-using IXVEVO.Valvara.Core.Model.DataRepository.LiteDB;
-using IXVEVO.Valvara.Core.Utilities;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Models;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Repository.Interfaces;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Utility;
+using IXVEVO.Omen.Core.Model.DataRepository.LiteDB;
+using IXVEVO.Omen.Core.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using IXVEVO.Valvara.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Common.Utilities;
 
-namespace IXVEVO.Valvara.Features.Services.Gallery.Common.Repository
+namespace IXVEVO.Omen.Features.Services.Gallery.Common.Repository
 {
     /// <summary>
     /// Repository for the current user's uploaded wallpapers, all kept in the "User_Wallpapers"

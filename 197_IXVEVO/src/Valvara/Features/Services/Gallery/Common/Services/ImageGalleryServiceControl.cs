@@ -2,17 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Utilities;
-using IXVEVO.Valvara.Features.Services.Gallery.Common.Models;
-using IXVEVO.Valvara.Features.Services.Gallery.Common.Utility;
-using IXVEVO.Valvara.Features.Services.Gallery.Common.Utils;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Utilities;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Models;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Utility;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Utils;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-namespace IXVEVO.Valvara.Features.Services.Gallery.Common.Services
+namespace IXVEVO.Omen.Features.Services.Gallery.Common.Services
 {
     public class ImageGalleryServiceControl
     {

@@ -1,11 +1,11 @@
-using IXVEVO.Valvara.Core.Analytics.Infrastructure;
+using IXVEVO.Omen.Core.Analytics.Infrastructure;
 using Hp.Valvara.AnalyticsLibrary.APIs.Builder;
-using IXVEVO.Valvara.Core.Analytics;
+using IXVEVO.Omen.Core.Analytics;
 using Task = System.Threading.Tasks.Task;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Utilities;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Utilities;
 
-namespace IXVEVO.Valvara.Features.Services.WeGame.Module.Utilities
+namespace IXVEVO.Omen.Features.Services.WeGame.Module.Utilities
 {
     internal sealed class WeGameAnalytics : ModuleAnalyticsBase
     {

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Features.Services.WeGame.Module.Utilities
+namespace IXVEVO.Omen.Features.Services.WeGame.Module.Utilities
 {
     public static class WeGameStatics
     {

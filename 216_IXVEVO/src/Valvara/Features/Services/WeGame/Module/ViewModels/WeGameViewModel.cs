@@ -1,15 +1,15 @@
-using IXVEVO.Valvara.Features.Services.MarketPlace.Common.Enums;
-using IXVEVO.Valvara.Features.Services.WeGame.Module.Utilities;
-using IXVEVO.Valvara.Core.UI.Common;
-using IXVEVO.Valvara.Core.UI.Common.Events;
+using IXVEVO.Omen.Features.Services.MarketPlace.Common.Enums;
+using IXVEVO.Omen.Features.Services.WeGame.Module.Utilities;
+using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.Core.UI.Common.Events;
 using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Utilities;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.UnifiedLogin.Events;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -17,11 +17,11 @@ using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;
 using Prism.Regions;
-using IXVEVO.Valvara.Core.Common;
+using IXVEVO.Omen.Core.Common;
 using Task = System.Threading.Tasks.Task;
-using IXVEVO.Valvara.Features.Services.MarketPlace.Common.Utilities;
+using IXVEVO.Omen.Features.Services.MarketPlace.Common.Utilities;
 
-namespace IXVEVO.Valvara.Features.Services.WeGame.Module.ViewModels
+namespace IXVEVO.Omen.Features.Services.WeGame.Module.ViewModels
 {
     public sealed class WeGameViewModel : BindableBase, INavigationAware
     {

@@ -1,13 +1,13 @@
 using System;
 using System.ComponentModel;
 using System.Windows;
-using IXVEVO.Valvara.Features.Services.MarketPlace.Common.Enums;
-using IXVEVO.Valvara.Features.Services.WeGame.Module.ViewModels;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Utilities;
+using IXVEVO.Omen.Features.Services.MarketPlace.Common.Enums;
+using IXVEVO.Omen.Features.Services.WeGame.Module.ViewModels;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Utilities;
 using Microsoft.Web.WebView2.Core;
 
-namespace IXVEVO.Valvara.Features.Services.WeGame.Module.Views
+namespace IXVEVO.Omen.Features.Services.WeGame.Module.Views
 {
     public partial class WeGameView
     {

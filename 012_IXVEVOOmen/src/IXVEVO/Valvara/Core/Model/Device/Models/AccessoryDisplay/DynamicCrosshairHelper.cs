@@ -6,17 +6,17 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Media;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor;
-using IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Valvara.Core.Common;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.Monitor;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Monitor;
 using WindowsDisplayAPI;
 using Point = System.Windows.Point;
 using Color = System.Windows.Media.Color;
 using ColorConverter = System.Windows.Media.ColorConverter;
 
-namespace IXVEVO.Valvara.Core.Model.Device.Models.AccessoryDisplay
+namespace IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay
 {
     public class DynamicCrosshairHelper
     {
@@ -65,7 +65,7 @@ namespace IXVEVO.Valvara.Core.Model.Device.Models.AccessoryDisplay
         public DynamicCrosshairHelper(DisplayProductEnum displayProduct, nint handle, OSDOpenEvent osdOpenEvent,
             OverlayDataInfo dataInfo = null)
         {
-            int defaultCaptureImgeSize = IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.AccessoryMonitorDefaultConfigHelper.GetCrosshairPicturePixelSize(displayProduct);
+            int defaultCaptureImgeSize = IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.AccessoryMonitorDefaultConfigHelper.GetCrosshairPicturePixelSize(displayProduct);
 
             _handle = handle;
             // Throws if the looked-up name matches no current display, since First requires a
@@ -109,7 +109,7 @@ namespace IXVEVO.Valvara.Core.Model.Device.Models.AccessoryDisplay
                 // The starting colour is read from the monitor before enabling, so the first frame
                 // only sends a command if the colour changes.
                 _crosshairColor = GetCurrentCrosshairColor();
-                IXVEVO.Valvara.Core.Common.Monitor.MonitorVCPConfiguration.SetVCPValue(_handle, (uint)VCPCode.DynCrosshair_OSD, DCM_ENABLE);
+                IXVEVO.Omen.Core.Common.Monitor.MonitorVCPConfiguration.SetVCPValue(_handle, (uint)VCPCode.DynCrosshair_OSD, DCM_ENABLE);
 
                 // A previous loop still running is cancelled and awaited before a new token is
                 // created, so two loops never write the colour at once.
@@ -162,12 +162,12 @@ namespace IXVEVO.Valvara.Core.Model.Device.Models.AccessoryDisplay
             // pass completes.
             _isRunning = false;
             _runTask.Wait();
-            IXVEVO.Valvara.Core.Common.Monitor.MonitorVCPConfiguration.SetVCPValue(_handle, (uint)VCPCode.DynCrosshair_OSD, DCM_QUERY);
-            var value = IXVEVO.Valvara.Core.Common.Monitor.MonitorVCPConfiguration.GetVCPValue(_handle, (uint)VCPCode.DynCrosshair_OSD) as uint?;
+            IXVEVO.Omen.Core.Common.Monitor.MonitorVCPConfiguration.SetVCPValue(_handle, (uint)VCPCode.DynCrosshair_OSD, DCM_QUERY);
+            var value = IXVEVO.Omen.Core.Common.Monitor.MonitorVCPConfiguration.GetVCPValue(_handle, (uint)VCPCode.DynCrosshair_OSD) as uint?;
             // Toggle is sent only if the monitor still reports enabled after the query.
             if (value != null && value == DCM_ENABLE)
             {
-                IXVEVO.Valvara.Core.Common.Monitor.MonitorVCPConfiguration.SetVCPValue(_handle, (uint)VCPCode.DynCrosshair_OSD, DCM_TOGGLE);
+                IXVEVO.Omen.Core.Common.Monitor.MonitorVCPConfiguration.SetVCPValue(_handle, (uint)VCPCode.DynCrosshair_OSD, DCM_TOGGLE);
             }
         }
 
@@ -391,7 +391,7 @@ namespace IXVEVO.Valvara.Core.Model.Device.Models.AccessoryDisplay
         private List<Color> GetColorList(DisplayProductEnum displayProduct)
         {
             List<Color> colorList = new List<Color>();
-            foreach (string color in IXVEVO.Valvara.Core.Model.DataStructure.AccessoryMonitor.AccessoryMonitorDefaultConfigHelper.CrosshairColorList(displayProduct))
+            foreach (string color in IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.AccessoryMonitorDefaultConfigHelper.CrosshairColorList(displayProduct))
             {
                 colorList.Add((Color)ColorConverter.ConvertFromString(color));
             }

@@ -2,12 +2,12 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using IXVEVO.Valvara.Features.Services.Games.Common;
-using IXVEVO.Valvara.Features.Services.Games.Module;
-using IXVEVO.Valvara.Features.Services.Homepage.Common;
-using IXVEVO.Valvara.Features.Services.Homepage.Module.ViewModels;
+using IXVEVO.Omen.Features.Services.Games.Common;
+using IXVEVO.Omen.Features.Services.Games.Module;
+using IXVEVO.Omen.Features.Services.Homepage.Common;
+using IXVEVO.Omen.Features.Services.Homepage.Module.ViewModels;
 
-namespace IXVEVO.Valvara.Features.Services.Homepage.Module.Views
+namespace IXVEVO.Omen.Features.Services.Homepage.Module.Views
 {
     public partial class RamWidget:UserControl
     {

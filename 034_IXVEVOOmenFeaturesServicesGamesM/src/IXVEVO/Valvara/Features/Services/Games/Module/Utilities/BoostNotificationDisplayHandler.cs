@@ -1,18 +1,18 @@
 using System;
-using IXVEVO.Valvara.Core.Common.PowerShellWrapper;
-using IXVEVO.Valvara.Core.Common.ProcessWrapper;
-using IXVEVO.Valvara.Core.Model.AppIndexer.Models;
-using IXVEVO.Valvara.Core.Utilities;
-using IXVEVO.Valvara.Core.Utilities.Extensions;
-using IXVEVO.Valvara.Core.Utilities.RegistryProvider;
-using IXVEVO.Valvara.Core.Utilities.Settings;
-using IXVEVO.Valvara.Features.Services.Games.Common.GameList;
-using IXVEVO.Valvara.Features.Services.Games.Common.GameList.Interfaces;
-using IXVEVO.Valvara.Features.Services.Games.Common.Utils;
-using IXVEVO.Valvara.Features.Services.Games.Module.Models;
-using IXVEVO.Valvara.Features.Services.Games.Module.ViewModels;
+using IXVEVO.Omen.Core.Common.PowerShellWrapper;
+using IXVEVO.Omen.Core.Common.ProcessWrapper;
+using IXVEVO.Omen.Core.Model.AppIndexer.Models;
+using IXVEVO.Omen.Core.Utilities;
+using IXVEVO.Omen.Core.Utilities.Extensions;
+using IXVEVO.Omen.Core.Utilities.RegistryProvider;
+using IXVEVO.Omen.Core.Utilities.Settings;
+using IXVEVO.Omen.Features.Services.Games.Common.GameList;
+using IXVEVO.Omen.Features.Services.Games.Common.GameList.Interfaces;
+using IXVEVO.Omen.Features.Services.Games.Common.Utils;
+using IXVEVO.Omen.Features.Services.Games.Module.Models;
+using IXVEVO.Omen.Features.Services.Games.Module.ViewModels;
 
-namespace IXVEVO.Valvara.Features.Services.Games.Module.Utilities
+namespace IXVEVO.Omen.Features.Services.Games.Module.Utilities
 {
     /// <summary>
     /// This class manages the boost notification display in the ValvaraCommandCenter.

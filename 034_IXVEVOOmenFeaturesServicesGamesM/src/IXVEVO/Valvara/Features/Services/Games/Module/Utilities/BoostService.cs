@@ -1,12 +1,12 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Utilities.Extensions;
-using IXVEVO.Valvara.Core.Utilities.RegistryProvider;
-using IXVEVO.Valvara.Features.Services.Games.Common.Utils;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Utilities.Extensions;
+using IXVEVO.Omen.Core.Utilities.RegistryProvider;
+using IXVEVO.Omen.Features.Services.Games.Common.Utils;
 using Microsoft.Win32;
 using System;
 using System.Linq;
 
-namespace IXVEVO.Valvara.Features.Services.Games.Module.Utilities
+namespace IXVEVO.Omen.Features.Services.Games.Module.Utilities
 {
     public class BoostService : IBoostService
     {
@@ -23,7 +23,7 @@ namespace IXVEVO.Valvara.Features.Services.Games.Module.Utilities
         public bool GetOrCreateBoostAllRegistryKeyValue()
         {
             using (var registryKey = RegistryService.GetOrCreateRegistryKey(
-                       IXVEVO.Valvara.Core.Utilities.RegistryProvider.ValvaraRegistryPaths.SettingsSubKey,
+                       IXVEVO.Omen.Core.Utilities.RegistryProvider.ValvaraRegistryPaths.SettingsSubKey,
                        RegistryHive.CurrentUser, true))
             {
                 // Checks whether the value exists, ignoring case, so an existing user choice is
@@ -48,7 +48,7 @@ namespace IXVEVO.Valvara.Features.Services.Games.Module.Utilities
         public void SetBoostAllRegistryKeyValue(bool value)
         {
             using (var registryKey = RegistryService.GetOrCreateRegistryKey(
-                       IXVEVO.Valvara.Core.Utilities.RegistryProvider.ValvaraRegistryPaths.SettingsSubKey,
+                       IXVEVO.Omen.Core.Utilities.RegistryProvider.ValvaraRegistryPaths.SettingsSubKey,
                        RegistryHive.CurrentUser, true))
             {
                 registryKey.SetBooleanValue(GameLauncherStatics.BoostAll, value);

@@ -1,8 +1,8 @@
-using IXVEVO.Valvara.Features.Services.Games.Module.Models;
+using IXVEVO.Omen.Features.Services.Games.Module.Models;
 using System;
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.Features.Services.Games.Module.Utilities
+namespace IXVEVO.Omen.Features.Services.Games.Module.Utilities
 {
     public class GameDetailsPopUpService : IGameDetailsPopUpService
     {

@@ -12,45 +12,45 @@ using System.Threading.Tasks;
 using System.Windows;
 using Hp.Valvara.AnalyticsLibrary.APIs.Builder;
 using Hp.Valvara.AnalyticsLibrary.APIs.WrapperModels;
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common.Analytics;
-using IXVEVO.Valvara.Core.Common.Analytics.UserRegistration;
-using IXVEVO.Valvara.Core.Common.Config;
-using IXVEVO.Valvara.Core.Common.Events;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Common.Mediator;
-using IXVEVO.Valvara.Core.Common.PipeUtility;
-using IXVEVO.Valvara.Core.Common.Utilities;
-using IXVEVO.Valvara.Core.Common.Utility;
-using IXVEVO.Valvara.Core.UI.Common;
-using IXVEVO.Valvara.Core.UI.Common.Events;
-using IXVEVO.Valvara.Core.Utilities;
-using IXVEVO.Valvara.Core.Utilities.Constants;
-using IXVEVO.Valvara.Core.Utilities.Networking.Exceptions;
-using IXVEVO.Valvara.Features.Services.Gallery.Common.Analytics.CollectionsAnalytics;
-using IXVEVO.Valvara.Features.Services.Gallery.Common.Config;
-using IXVEVO.Valvara.Features.Services.Gallery.Common.Constant;
-using IXVEVO.Valvara.Features.Services.Gallery.Common.Events;
-using IXVEVO.Valvara.Features.Services.Gallery.Common.Models;
-using IXVEVO.Valvara.Features.Services.Gallery.Common.Providers;
-using IXVEVO.Valvara.Features.Services.Gallery.Common.Repository;
-using IXVEVO.Valvara.Features.Services.Gallery.Common.Services;
-using IXVEVO.Valvara.Features.Services.Gallery.Common.Utility;
-using IXVEVO.Valvara.Features.Services.Gallery.Common.Utils;
-using IXVEVO.Valvara.Features.Services.Gallery.Module.Events;
-using IXVEVO.Valvara.Features.Services.Gallery.Module.Models;
-using IXVEVO.Valvara.Features.Services.Gallery.Module.Properties;
-using IXVEVO.Valvara.Features.Services.Gallery.Module.Utility;
-using IXVEVO.Valvara.Features.Services.Gallery.Module.ViewModels.Search;
-using IXVEVO.Valvara.Features.Services.Gallery.Module.ViewModels.Upload;
-using IXVEVO.Valvara.Features.Services.Gallery.Module.Views;
-using IXVEVO.Valvara.Features.Services.Gallery.Module.Views.HomeV2;
-using IXVEVO.Valvara.Features.Services.Gallery.Module.Views.Search;
-using IXVEVO.Valvara.Features.Services.Gallery.Module.Views.Upload;
-using IXVEVO.Valvara.Features.Services.Homepage.Prime.Module.Events;
-using IXVEVO.Valvara.Features.Services.Notifications.Common;
-using IXVEVO.Valvara.Features.Services.Notifications.Common.Utility;
-using IXVEVO.Valvara.Logger;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common.Analytics;
+using IXVEVO.Omen.Core.Common.Analytics.UserRegistration;
+using IXVEVO.Omen.Core.Common.Config;
+using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Mediator;
+using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Common.Utility;
+using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.Core.UI.Common.Events;
+using IXVEVO.Omen.Core.Utilities;
+using IXVEVO.Omen.Core.Utilities.Constants;
+using IXVEVO.Omen.Core.Utilities.Networking.Exceptions;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Analytics.CollectionsAnalytics;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Config;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Constant;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Events;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Models;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Providers;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Repository;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Services;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Utility;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Utils;
+using IXVEVO.Omen.Features.Services.Gallery.Module.Events;
+using IXVEVO.Omen.Features.Services.Gallery.Module.Models;
+using IXVEVO.Omen.Features.Services.Gallery.Module.Properties;
+using IXVEVO.Omen.Features.Services.Gallery.Module.Utility;
+using IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Search;
+using IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload;
+using IXVEVO.Omen.Features.Services.Gallery.Module.Views;
+using IXVEVO.Omen.Features.Services.Gallery.Module.Views.HomeV2;
+using IXVEVO.Omen.Features.Services.Gallery.Module.Views.Search;
+using IXVEVO.Omen.Features.Services.Gallery.Module.Views.Upload;
+using IXVEVO.Omen.Features.Services.Homepage.Prime.Module.Events;
+using IXVEVO.Omen.Features.Services.Notifications.Common;
+using IXVEVO.Omen.Features.Services.Notifications.Common.Utility;
+using IXVEVO.Omen.Logger;
 using IXVEVO.UnifiedLogin.Events;
 using IXVEVO.UnifiedLogin.Utilities;
 using IXVEVO.UnifiedLogin.ViewModels;
@@ -63,9 +63,9 @@ using Prism.Events;
 using Prism.Mvvm;
 using Prism.Regions;
 using Prism.Services.Dialogs;
-using static IXVEVO.Valvara.Features.Services.Gallery.Module.Models.DownloadProgressModel;
+using static IXVEVO.Omen.Features.Services.Gallery.Module.Models.DownloadProgressModel;
 
-namespace IXVEVO.Valvara.Features.Services.Gallery.Module.ViewModels.HomeV2
+namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.HomeV2
 {
 	public class ImageGalleryControlViewModelV2 : BindableBase, IDisposable
 	{
@@ -361,11 +361,11 @@ namespace IXVEVO.Valvara.Features.Services.Gallery.Module.ViewModels.HomeV2
 			ImageGalleryUtility.ResetUnseenWallPaperCount();
 			// Each named pipe server triggers one refresh path when a background process signals
 			// that data changed.
-			new SecurePipeServerV2("IXVEVO.Valvara.Background.ImageGalleryStrFg", ReceiveMessage).StartServer();
-			new SecurePipeServerV2("IXVEVO.Valvara.Background.UpdateImageLikeCount", ReceiveMsgToUpdateLikeCount).StartServer();
-			new SecurePipeServerV2("IXVEVO.Valvara.Background.UpdateArtworkWallpaperSection", ReceiveMsgToUpdateArtworkWallpaperSection).StartServer();
-			new SecurePipeServerV2("IXVEVO.Valvara.Background.UpdateFeaturedCollectionSection", ReceiveMsgToUpdateFeaturedCollectionSection).StartServer();
-			new SecurePipeServerV2("IXVEVO.Valvara.Background.UpdateGlobalWallpaperSection", ReceiveMsgToUpdateGlobalWallpaperSection).StartServer();
+			new SecurePipeServerV2("IXVEVO.Omen.Background.ImageGalleryStrFg", ReceiveMessage).StartServer();
+			new SecurePipeServerV2("IXVEVO.Omen.Background.UpdateImageLikeCount", ReceiveMsgToUpdateLikeCount).StartServer();
+			new SecurePipeServerV2("IXVEVO.Omen.Background.UpdateArtworkWallpaperSection", ReceiveMsgToUpdateArtworkWallpaperSection).StartServer();
+			new SecurePipeServerV2("IXVEVO.Omen.Background.UpdateFeaturedCollectionSection", ReceiveMsgToUpdateFeaturedCollectionSection).StartServer();
+			new SecurePipeServerV2("IXVEVO.Omen.Background.UpdateGlobalWallpaperSection", ReceiveMsgToUpdateGlobalWallpaperSection).StartServer();
 			// Add_regions_first_time is static, so the views are added to the region once per
 			// process. Later loads of a new instance reuse the registered views and skip the
 			// temp-cache cleanup.
@@ -416,7 +416,7 @@ namespace IXVEVO.Valvara.Features.Services.Gallery.Module.ViewModels.HomeV2
 			ImageGalleryLastUpdatedUtil.UpdateGalleryCacheFromUI(IsUserLoggedIn);
 			// Sends an empty message on load. The receiver on this pipe takes it as a signal,
 			// since no payload is carried.
-			_pipeClientGalleryNewWallpaperCount = new SecurePipeClient("IXVEVO.Valvara.Foreground.ValvaraPublishedNewWallpaperCount", isWaitToSend: false, null);
+			_pipeClientGalleryNewWallpaperCount = new SecurePipeClient("IXVEVO.Omen.Foreground.ValvaraPublishedNewWallpaperCount", isWaitToSend: false, null);
 			_pipeClientGalleryNewWallpaperCount.SendMsgAsync(new object());
 			ContentControlZIndex = 1;
 			LoadViewInControl();
@@ -598,7 +598,7 @@ namespace IXVEVO.Valvara.Features.Services.Gallery.Module.ViewModels.HomeV2
 				// The target view is recorded even when offline, so a later retry or re-navigation
 				// with an empty view name can replay it.
 				TrackLastNavigatedView("SearchResultGridView", navigationParameters);
-				if (IXVEVO.Valvara.Core.Utilities.Networking.IsInternetAvailable)
+				if (IXVEVO.Omen.Core.Utilities.Networking.IsInternetAvailable)
 				{
 					_regionManager.RequestNavigate(ImageGalleryModule.FEATURE_SUB_REGION_MAIN_PANEL_V2, _lastNavigationView, _lastNavigationParameters);
 				}
@@ -607,7 +607,7 @@ namespace IXVEVO.Valvara.Features.Services.Gallery.Module.ViewModels.HomeV2
 			{
 				navigationParameters.Add("DC", ImageGalleryCollectionGridViewModel);
 				TrackLastNavigatedView("ImageGalleryGridView", navigationParameters);
-				if (IXVEVO.Valvara.Core.Utilities.Networking.IsInternetAvailable)
+				if (IXVEVO.Omen.Core.Utilities.Networking.IsInternetAvailable)
 				{
 					_regionManager.RequestNavigate(ImageGalleryModule.FEATURE_SUB_REGION_MAIN_PANEL_V2, _lastNavigationView, _lastNavigationParameters);
 				}
@@ -616,7 +616,7 @@ namespace IXVEVO.Valvara.Features.Services.Gallery.Module.ViewModels.HomeV2
 			{
 				navigationParameters.Add("DC", ImageGalleryGridView);
 				TrackLastNavigatedView("ImageGalleryGridView", navigationParameters);
-				if (IXVEVO.Valvara.Core.Utilities.Networking.IsInternetAvailable)
+				if (IXVEVO.Omen.Core.Utilities.Networking.IsInternetAvailable)
 				{
 					_regionManager.RequestNavigate(ImageGalleryModule.FEATURE_SUB_REGION_MAIN_PANEL_V2, _lastNavigationView, _lastNavigationParameters);
 				}
@@ -1272,7 +1272,7 @@ namespace IXVEVO.Valvara.Features.Services.Gallery.Module.ViewModels.HomeV2
 				navigationParameters.Add("DC", SearchResultGridView);
 				navigationParameters.Add("KEYWORD", SearchKeyword);
 				TrackLastNavigatedView("SearchResultGridView", navigationParameters);
-				if (IXVEVO.Valvara.Core.Utilities.Networking.IsInternetAvailable)
+				if (IXVEVO.Omen.Core.Utilities.Networking.IsInternetAvailable)
 				{
 					_regionManager.RequestNavigate(ImageGalleryModule.FEATURE_SUB_REGION_MAIN_PANEL_V2, _lastNavigationView, _lastNavigationParameters);
 				}
@@ -1286,7 +1286,7 @@ namespace IXVEVO.Valvara.Features.Services.Gallery.Module.ViewModels.HomeV2
 			NavigationParameters navigationParameters2 = new NavigationParameters();
 			navigationParameters2.Add("DC", ImageGalleryGridView);
 			TrackLastNavigatedView("ImageGalleryGridView", navigationParameters2);
-			if (IXVEVO.Valvara.Core.Utilities.Networking.IsInternetAvailable)
+			if (IXVEVO.Omen.Core.Utilities.Networking.IsInternetAvailable)
 			{
 				_regionManager.RequestNavigate(ImageGalleryModule.FEATURE_SUB_REGION_MAIN_PANEL_V2, _lastNavigationView, _lastNavigationParameters);
 			}
@@ -1392,7 +1392,7 @@ namespace IXVEVO.Valvara.Features.Services.Gallery.Module.ViewModels.HomeV2
 				this.LogInfo("Opening Gallery Upload");
 				// The single-upload flag is set only when multiple upload is disabled. Loaded
 				// resets it to false.
-				ImageGalleryUtility.LoadUploadnewWallpaper = !IXVEVO.Valvara.Core.Utilities.FeatureToggle.Instance.ShouldEnableMultipleUpload();
+				ImageGalleryUtility.LoadUploadnewWallpaper = !IXVEVO.Omen.Core.Utilities.FeatureToggle.Instance.ShouldEnableMultipleUpload();
 				ValvaraPubSubEventBase<FeatureInitiatedNavigationEvent, FeatureInitiatedNavigationEventArgs>.Instance.Publish(new FeatureInitiatedNavigationEventArgs("ImageGalleryControlV2", "ImageUploadControl"));
 			}
 		}
@@ -1457,7 +1457,7 @@ namespace IXVEVO.Valvara.Features.Services.Gallery.Module.ViewModels.HomeV2
 			}
 		}
 
-		public virtual bool SearchFeatureFlag => IXVEVO.Valvara.Core.Utilities.FeatureToggle.Instance.ShouldEnableGallerySearch();
+		public virtual bool SearchFeatureFlag => IXVEVO.Omen.Core.Utilities.FeatureToggle.Instance.ShouldEnableGallerySearch();
 
 		internal virtual SearchResultGridViewModel SearchResultGridView { get; set; }
 
@@ -1576,7 +1576,7 @@ namespace IXVEVO.Valvara.Features.Services.Gallery.Module.ViewModels.HomeV2
 			_authorInfoViewModel = viewModel;
 			navigationParameters.Add("DATA_CONTEXT", viewModel);
 			TrackLastNavigatedView("CreatorDetailView", navigationParameters);
-			if (IXVEVO.Valvara.Core.Utilities.Networking.IsInternetAvailable)
+			if (IXVEVO.Omen.Core.Utilities.Networking.IsInternetAvailable)
 			{
 				_regionManager.RequestNavigate(ImageGalleryModule.FEATURE_SUB_REGION_MAIN_PANEL_V2, _lastNavigationView, _lastNavigationParameters);
 			}

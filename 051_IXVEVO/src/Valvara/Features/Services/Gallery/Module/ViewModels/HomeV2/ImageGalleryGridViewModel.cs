@@ -1,17 +1,17 @@
-namespace IXVEVO.Valvara.Features.Services.Gallery.Module.ViewModels.HomeV2
+namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.HomeV2
 {
-    using IXVEVO.Valvara.Core.Analytics;
-    using IXVEVO.Valvara.Core.Common.Events;
-    using IXVEVO.Valvara.Core.Common.Extensions;
-    using IXVEVO.Valvara.Core.Common.PipeUtility;
-    using IXVEVO.Valvara.Core.Utilities;
-    using IXVEVO.Valvara.Features.Services.Gallery.Common.Config;
-    using IXVEVO.Valvara.Features.Services.Gallery.Common.Models;
-    using IXVEVO.Valvara.Features.Services.Gallery.Common.Repository;
-    using IXVEVO.Valvara.Features.Services.Gallery.Common.Utility;
-    using IXVEVO.Valvara.Features.Services.Gallery.Module.Events;
-    using IXVEVO.Valvara.Features.Services.Gallery.Module.Models;
-    using IXVEVO.Valvara.Features.Services.Gallery.Module.Utility;
+    using IXVEVO.Omen.Core.Analytics;
+    using IXVEVO.Omen.Core.Common.Events;
+    using IXVEVO.Omen.Core.Common.Extensions;
+    using IXVEVO.Omen.Core.Common.PipeUtility;
+    using IXVEVO.Omen.Core.Utilities;
+    using IXVEVO.Omen.Features.Services.Gallery.Common.Config;
+    using IXVEVO.Omen.Features.Services.Gallery.Common.Models;
+    using IXVEVO.Omen.Features.Services.Gallery.Common.Repository;
+    using IXVEVO.Omen.Features.Services.Gallery.Common.Utility;
+    using IXVEVO.Omen.Features.Services.Gallery.Module.Events;
+    using IXVEVO.Omen.Features.Services.Gallery.Module.Models;
+    using IXVEVO.Omen.Features.Services.Gallery.Module.Utility;
     using Newtonsoft.Json;
     using Prism.Commands;
     using Prism.Events;
@@ -492,7 +492,7 @@ namespace IXVEVO.Valvara.Features.Services.Gallery.Module.ViewModels.HomeV2
             GC.Collect();
             // A new pipe server is created on every load. Messages received on it go to
             // UpdateGalleryOnNoShowNotificationHandler.
-            _pipeForGalleryPublished = new SecurePipeServerV2("IXVEVO.Valvara.NoShow.Gallery", UpdateGalleryOnNoShowNotificationHandler, false, 3);
+            _pipeForGalleryPublished = new SecurePipeServerV2("IXVEVO.Omen.NoShow.Gallery", UpdateGalleryOnNoShowNotificationHandler, false, 3);
             _pipeForGalleryPublished.StartServer();
 
             // These fields are set without change notification. LoadHomePageItems then sets the

@@ -3,14 +3,14 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Logger;
-using IXVEVO.Valvara.Features.Services.Gallery.Module.ViewModels.Upload;
-using IXVEVO.Valvara.Features.Services.Gallery.Module.Utility;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Logger;
+using IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload;
+using IXVEVO.Omen.Features.Services.Gallery.Module.Utility;
 using Prism.Regions;
-using IXVEVO.Valvara.Features.Services.Gallery.Common.Utility;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Utility;
 
-namespace IXVEVO.Valvara.Features.Services.Gallery.Module.Views.Upload
+namespace IXVEVO.Omen.Features.Services.Gallery.Module.Views.Upload
 {
     public partial class EditUpload : UserControl, INavigationAware
     {

@@ -5,12 +5,12 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Documents;
 
-using IXVEVO.Valvara.Core.Utility;
-using IXVEVO.Valvara.Core.Logger;
-using IXVEVO.Valvara.Features.Services.Gallery.Module.ViewModels.Upload;
-using IXVEVO.Valvara.Features.Services.Gallery.Module.Utility;
+using IXVEVO.Omen.Core.Utility;
+using IXVEVO.Omen.Core.Logger;
+using IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload;
+using IXVEVO.Omen.Features.Services.Gallery.Module.Utility;
 
-namespace IXVEVO.Valvara.Features.Services.Gallery.Module.Views.Upload
+namespace IXVEVO.Omen.Features.Services.Gallery.Module.Views.Upload
 {
     public partial class ImageCropView : UserControl
     {

@@ -1,12 +1,12 @@
 using System.Windows;
 using System.Windows.Controls;
-using IXVEVO.Valvara.Core.Logger;
-using IXVEVO.Valvara.Core.Utility;
-using DesignResource=IXVEVO.Valvara.Features.Services.Gallery.Common.DesignResource;
-using IXVEVO.Valvara.Features.Services.Gallery.Module.ViewModels.Upload;
+using IXVEVO.Omen.Core.Logger;
+using IXVEVO.Omen.Core.Utility;
+using DesignResource=IXVEVO.Omen.Features.Services.Gallery.Common.DesignResource;
+using IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload;
 using Prism.Regions;
 
-namespace IXVEVO.Valvara.Features.Services.Gallery.Module.Views.Upload
+namespace IXVEVO.Omen.Features.Services.Gallery.Module.Views.Upload
 {
     public partial class ImageUploadControl : UserControl, INavigationAware
     {

@@ -1,13 +1,13 @@
 using System.Windows;
 using System.Windows.Controls;
-using IXVEVO.Valvara.Features.Services.Gallery.Common;
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Logger;
-using IXVEVO.Valvara.Core.Utility;
+using IXVEVO.Omen.Features.Services.Gallery.Common;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Logger;
+using IXVEVO.Omen.Core.Utility;
 using Prism.Regions;
-using IXVEVO.Valvara.Features.Services.Gallery.Common.Utility;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Utility;
 
-namespace IXVEVO.Valvara.Features.Services.Gallery.Module.Views.Upload
+namespace IXVEVO.Omen.Features.Services.Gallery.Module.Views.Upload
 {
     public partial class MultipleImagesUploadedView : UserControl, INavigationAware
     {

@@ -1,10 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
-using IXVEVO.Valvara.Core.Logger;
-using IXVEVO.Valvara.Core.Utility;
+using IXVEVO.Omen.Core.Logger;
+using IXVEVO.Omen.Core.Utility;
 using Prism.Regions;
 
-namespace IXVEVO.Valvara.Features.Services.Gallery.Module.Views.Upload
+namespace IXVEVO.Omen.Features.Services.Gallery.Module.Views.Upload
 {
     /// <summary>
     /// Interaction logic for MultipleUploadMetaFailureView.xaml

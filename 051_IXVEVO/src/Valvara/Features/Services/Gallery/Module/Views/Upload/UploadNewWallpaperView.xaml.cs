@@ -7,16 +7,16 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using IXVEVO.Valvara.Core.Analytics;
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Features.Services.Gallery.Common.Config;
-using IXVEVO.Valvara.Features.Services.Gallery.Common.Models;
-using IXVEVO.Valvara.Features.Services.Gallery.Common.Repository;
-using IXVEVO.Valvara.Features.Services.Gallery.Common.Utility;
-using IXVEVO.Valvara.Features.Services.Gallery.Module.ViewModels.Upload;
+using IXVEVO.Omen.Core.Analytics;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Config;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Models;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Repository;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Utility;
+using IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload;
 using Prism.Regions;
 
-namespace IXVEVO.Valvara.Features.Services.Gallery.Module.Views.Upload;
+namespace IXVEVO.Omen.Features.Services.Gallery.Module.Views.Upload;
 
 /// <summary>
 ///     Interaction logic for UploadNewWallpaperView.xaml

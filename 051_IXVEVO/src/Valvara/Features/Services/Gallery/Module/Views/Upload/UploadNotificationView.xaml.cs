@@ -1,7 +1,7 @@
-using IXVEVO.Valvara.Core.Common.DPI;
-using IXVEVO.Valvara.Features.Services.Gallery.Module.ViewModels.Upload;
+using IXVEVO.Omen.Core.Common.DPI;
+using IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload;
 
-namespace IXVEVO.Valvara.Features.Services.Gallery.Module.Views.Upload;
+namespace IXVEVO.Omen.Features.Services.Gallery.Module.Views.Upload;
 
 /// <summary>
 ///     Interaction logic for UploadNotificationView.xaml

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace IXVEVO.Valvara.Core.Common.Utilities.SystemAdvPerformanceHelper.CPU
+namespace IXVEVO.Omen.Core.Common.Utilities.SystemAdvPerformanceHelper.CPU
 {
     // Enumerates the CPU Vendors AMD and Intel
     internal enum Vendor

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Common.Utilities.SystemAdvPerformanceHelper.CommonUtilities
+namespace IXVEVO.Omen.Core.Common.Utilities.SystemAdvPerformanceHelper.CommonUtilities
 {
     // CALMETIX_INDEX
     // Definition: Defines the usable CALMETIX indices

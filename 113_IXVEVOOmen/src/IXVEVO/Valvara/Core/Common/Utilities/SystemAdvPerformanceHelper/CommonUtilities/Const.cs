@@ -1,6 +1,6 @@
 using System;
 
-namespace IXVEVO.Valvara.Core.Common.Utilities.SystemAdvPerformanceHelper.CommonUtilities
+namespace IXVEVO.Omen.Core.Common.Utilities.SystemAdvPerformanceHelper.CommonUtilities
 {
     // Usage strings
     public static class Const

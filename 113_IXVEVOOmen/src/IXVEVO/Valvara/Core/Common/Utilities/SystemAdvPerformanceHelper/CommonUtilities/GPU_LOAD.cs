@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Common.Utilities.SystemAdvPerformanceHelper.CommonUtilities
+namespace IXVEVO.Omen.Core.Common.Utilities.SystemAdvPerformanceHelper.CommonUtilities
 {
     // Enumeration GPU_LOAD
     // Definition: Defines usable GPU Load values

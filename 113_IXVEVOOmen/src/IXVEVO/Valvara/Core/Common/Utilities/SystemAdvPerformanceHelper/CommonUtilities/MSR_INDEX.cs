@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Common.Utilities.SystemAdvPerformanceHelper.CommonUtilities
+namespace IXVEVO.Omen.Core.Common.Utilities.SystemAdvPerformanceHelper.CommonUtilities
 {
     // Enumeration MSR_INDEX
     // Definition: Defines usable model specific register indices

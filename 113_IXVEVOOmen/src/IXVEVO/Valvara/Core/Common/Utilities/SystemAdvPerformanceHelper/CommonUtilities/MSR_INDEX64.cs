@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Common.Utilities.SystemAdvPerformanceHelper.CommonUtilities
+namespace IXVEVO.Omen.Core.Common.Utilities.SystemAdvPerformanceHelper.CommonUtilities
 {
     /// <summary>
     /// The underlying type is ulong because every value sets bit 63. None of them can equal an

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace IXVEVO.Valvara.Core.Common.Utilities.SystemAdvPerformanceHelper.GPU
+namespace IXVEVO.Omen.Core.Common.Utilities.SystemAdvPerformanceHelper.GPU
 {
     /// <summary>
     /// Interface ADL GPU value

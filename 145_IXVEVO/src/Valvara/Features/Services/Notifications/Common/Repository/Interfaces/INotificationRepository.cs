@@ -1,8 +1,8 @@
-using IXVEVO.Valvara.Features.Services.Notifications.Common.Enums;
-using IXVEVO.Valvara.Features.Services.Notifications.Common.Models;
+using IXVEVO.Omen.Features.Services.Notifications.Common.Enums;
+using IXVEVO.Omen.Features.Services.Notifications.Common.Models;
 using System.Collections.Generic;
 
-namespace IXVEVO.Valvara.Features.Services.Notifications.Common.Repository.Interfaces
+namespace IXVEVO.Omen.Features.Services.Notifications.Common.Repository.Interfaces
 {
     /// <summary>
     /// Persistence contract for stored notifications; each bool result reports whether the

@@ -1,8 +1,8 @@
-namespace IXVEVO.Valvara.Features.Services.Notifications.Common.Repository.Interfaces
+namespace IXVEVO.Omen.Features.Services.Notifications.Common.Repository.Interfaces
 {
     using System.Collections.Generic;
-    using IXVEVO.Valvara.Features.Services.Notifications.Common.Enums;
-    using IXVEVO.Valvara.Features.Services.Notifications.Common.Models;
+    using IXVEVO.Omen.Features.Services.Notifications.Common.Enums;
+    using IXVEVO.Omen.Features.Services.Notifications.Common.Models;
 
     /// <summary>
     /// Helper layer over notification storage used by the download and toast flow.

@@ -1,7 +1,7 @@
-using IXVEVO.Valvara.Features.Services.Notifications.Common.Models;
+using IXVEVO.Omen.Features.Services.Notifications.Common.Models;
 using System.Collections.Generic;
 
-namespace IXVEVO.Valvara.Features.Services.Notifications.Common.Repository.Interfaces
+namespace IXVEVO.Omen.Features.Services.Notifications.Common.Repository.Interfaces
 {
     /// <summary>
     /// Stores per-category user notification settings.

@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Features.Services.Notifications.Common.Models;
+using IXVEVO.Omen.Features.Services.Notifications.Common.Models;
 
-namespace IXVEVO.Valvara.Features.Services.Notifications.Common.Repository.Interfaces
+namespace IXVEVO.Omen.Features.Services.Notifications.Common.Repository.Interfaces
 {
     /// <summary>
     /// Mirrors the analytics repository and adds AddToastAnalytics, which creates the row the

@@ -1,7 +1,7 @@
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json;
 
-namespace IXVEVO.Valvara.Core.Model.DataStructure.Enums.Lighting.McuChassis
+namespace IXVEVO.Omen.Core.Model.DataStructure.Enums.Lighting.McuChassis
 {
     /// <summary>
     /// Mcu theme animation command name, which used by GetAnimationData &amp; SetAnimationData command.

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Model.DataStructure.Modules.ArticunoLighting.Enums
+namespace IXVEVO.Omen.Core.Model.DataStructure.Modules.ArticunoLighting.Enums
 {
     /// <summary>
     /// Defines the lighting zone mapping to different parts of the product, like lighting bar, arm lighting, etc.

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Model.DataStructure.Modules.ArticunoLighting.Enums
+namespace IXVEVO.Omen.Core.Model.DataStructure.Modules.ArticunoLighting.Enums
 {
     public enum SnowballEvent
     {

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Model.DataStructure.Modules.AudioDevice.Enums
+namespace IXVEVO.Omen.Core.Model.DataStructure.Modules.AudioDevice.Enums
 {
     /// <summary>
     /// Defines all animation options.

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Model.DataStructure.Modules.DojoLighting.Enums
+namespace IXVEVO.Omen.Core.Model.DataStructure.Modules.DojoLighting.Enums
 {
     /// <summary>
     /// Defines the lighting modes of lightbar.

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Model.DataStructure.Modules.DojoLighting.Enums
+namespace IXVEVO.Omen.Core.Model.DataStructure.Modules.DojoLighting.Enums
 {
     /// <summary>
     /// Defines the lighting zone of lightbar as light bar.
@@ -6,8 +6,12 @@ namespace IXVEVO.Valvara.Core.Model.DataStructure.Modules.DojoLighting.Enums
     public enum LightingZone
     {
         /// <summary>
-        /// The only member, with value 0.
+        /// The light bar, with value 0.
         /// </summary>
-        LIGHT_BAR = 0
+        LIGHT_BAR = 0,
+        /// <summary>
+        /// The zone that runs the animation effects.
+        /// </summary>
+        Animation = 1
     }
 }

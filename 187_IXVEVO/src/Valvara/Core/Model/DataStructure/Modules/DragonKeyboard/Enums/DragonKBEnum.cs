@@ -1,6 +1,6 @@
 using System;
 
-namespace IXVEVO.Valvara.Core.Model.DataStructure.Modules.DragonKeyboard.Enums
+namespace IXVEVO.Omen.Core.Model.DataStructure.Modules.DragonKeyboard.Enums
 {
     /// <summary>
     /// Marked [Serializable] so it can be carried inside MessageDragonKB.

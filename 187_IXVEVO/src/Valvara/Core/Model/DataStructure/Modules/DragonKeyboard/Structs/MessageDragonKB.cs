@@ -1,8 +1,8 @@
-using IXVEVO.Valvara.Core.Model.DataStructure.Modules.DragonKeyboard.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.DragonKeyboard.Enums;
 using System;
 using System.Windows;
 
-namespace IXVEVO.Valvara.Core.Model.DataStructure.Modules.DragonKeyboard.Structs
+namespace IXVEVO.Omen.Core.Model.DataStructure.Modules.DragonKeyboard.Structs
 {
     /// <summary>
     /// Marked [Serializable], so KBData must hold a serializable object when the message is

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Model.DataStructure.Modules.FanControl.Enums
+namespace IXVEVO.Omen.Core.Model.DataStructure.Modules.FanControl.Enums
 {
     /// <summary>
     /// Defines the fan mode of the product.

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Model.DataStructure.Modules.FuryMemoryLighting.Enums
+namespace IXVEVO.Omen.Core.Model.DataStructure.Modules.FuryMemoryLighting.Enums
 {
     public enum AnimationEffect
     {

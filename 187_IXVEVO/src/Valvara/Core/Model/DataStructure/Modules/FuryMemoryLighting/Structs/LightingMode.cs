@@ -1,9 +1,9 @@
-using IXVEVO.Valvara.Core.Model.DataStructure.Structs;
+using IXVEVO.Omen.Core.Model.DataStructure.Structs;
 using System.Collections.Generic;
 using System.Windows.Media;
 using Newtonsoft.Json;
 
-namespace IXVEVO.Valvara.Core.Model.DataStructure.Modules.FuryMemoryLighting.Structs
+namespace IXVEVO.Omen.Core.Model.DataStructure.Modules.FuryMemoryLighting.Structs
 {
     /// <summary>
     /// DefaultEffectList has [JsonIgnore], so only Effect and EffectList are written to JSON.

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Model.DataStructure.Modules.GraphicsSwitcher.Enums
+namespace IXVEVO.Omen.Core.Model.DataStructure.Modules.GraphicsSwitcher.Enums
 {
     public enum GraphicsSwitcherMode
     {

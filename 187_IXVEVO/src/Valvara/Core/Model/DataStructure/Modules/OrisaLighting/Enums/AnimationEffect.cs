@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Model.DataStructure.Modules.OrisaLighting.Enums
+namespace IXVEVO.Omen.Core.Model.DataStructure.Modules.OrisaLighting.Enums
 {
     /// <summary>
     /// Defines all Animation Effect options.

@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Model.DataStructure.Modules.PowerOption.Enums
+namespace IXVEVO.Omen.Core.Model.DataStructure.Modules.PowerOption.Enums
 {
     public enum LightingControl
     {

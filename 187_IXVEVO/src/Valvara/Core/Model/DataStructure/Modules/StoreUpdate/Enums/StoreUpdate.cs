@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.Core.Model.DataStructure.Modules.StoreUpdate.Enums
+namespace IXVEVO.Omen.Core.Model.DataStructure.Modules.StoreUpdate.Enums
 {
     public enum StoreUpdate
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace IXVEVO.Valvara.Features.Services.Gallery.Common.Repository.Tables
+namespace IXVEVO.Omen.Features.Services.Gallery.Common.Repository.Tables
 {
     /// <summary>
     /// Table layout for search history, one value per ID.

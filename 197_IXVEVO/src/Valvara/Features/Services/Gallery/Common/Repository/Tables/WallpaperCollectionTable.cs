@@ -1,8 +1,8 @@
-using IXVEVO.Valvara.Features.Services.Gallery.Common.Utility;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Utility;
 using System;
 using System.Collections.Generic;
 
-namespace IXVEVO.Valvara.Features.Services.Gallery.Common.Repository.Tables
+namespace IXVEVO.Omen.Features.Services.Gallery.Common.Repository.Tables
 {
     /// <summary>
     /// Table layout for wallpaper collections, whose columns grow with the stored schema version.

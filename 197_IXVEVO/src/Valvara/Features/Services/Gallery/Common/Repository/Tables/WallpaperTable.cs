@@ -1,9 +1,9 @@
-using IXVEVO.Valvara.Features.Services.Gallery.Common.Utility;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Utility;
 using SQLite.Extensions;
 using System;
 using System.Collections.Generic;
 
-namespace IXVEVO.Valvara.Features.Services.Gallery.Common.Repository.Tables
+namespace IXVEVO.Omen.Features.Services.Gallery.Common.Repository.Tables
 {
     /// <summary>
     /// Table layout for wallpapers, whose columns are built from the stored schema version.

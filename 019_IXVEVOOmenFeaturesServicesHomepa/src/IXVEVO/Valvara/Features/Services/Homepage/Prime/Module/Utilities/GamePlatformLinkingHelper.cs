@@ -1,12 +1,12 @@
-using IXVEVO.Valvara.Core.Common.Extensions;
-using IXVEVO.Valvara.Core.Utilities;
-using IXVEVO.Valvara.Core.Utilities.Enums;
-using IXVEVO.Valvara.Core.Utilities.Extensions;
-using IXVEVO.Valvara.Core.Utilities.RegistryProvider;
-using IXVEVO.Valvara.Features.Services.Games.Common;
-using IXVEVO.Valvara.Features.Services.Homepage.Prime.Module.Analytics;
-using IXVEVO.Valvara.SharedSettings;
-using IXVEVO.Valvara.SharedSettings.Events;
+using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Utilities;
+using IXVEVO.Omen.Core.Utilities.Enums;
+using IXVEVO.Omen.Core.Utilities.Extensions;
+using IXVEVO.Omen.Core.Utilities.RegistryProvider;
+using IXVEVO.Omen.Features.Services.Games.Common;
+using IXVEVO.Omen.Features.Services.Homepage.Prime.Module.Analytics;
+using IXVEVO.Omen.SharedSettings;
+using IXVEVO.Omen.SharedSettings.Events;
 using IXVEVO.UnifiedLogin;
 using IXVEVO.UnifiedLogin.Storage;
 using IXVEVO.UnifiedLogin.Utilities;
@@ -23,13 +23,13 @@ using System.Security;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using IXVEVO.Valvara.Features.Services.Games.Common.Api;
-using IXVEVO.Valvara.Features.Services.Games.Common.Events;
-using IXVEVO.Valvara.Features.Services.Games.Common.GameList;
-using IXVEVO.Valvara.Features.Services.Games.Common.GameList.Models;
-using IXVEVO.Valvara.Features.Services.Games.Common.Repository;
+using IXVEVO.Omen.Features.Services.Games.Common.Api;
+using IXVEVO.Omen.Features.Services.Games.Common.Events;
+using IXVEVO.Omen.Features.Services.Games.Common.GameList;
+using IXVEVO.Omen.Features.Services.Games.Common.GameList.Models;
+using IXVEVO.Omen.Features.Services.Games.Common.Repository;
 
-namespace IXVEVO.Valvara.Features.Services.Homepage.Prime.Module.Utilities
+namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.Utilities
 {
     /// <summary>
     /// Drives Steam account linking through a loopback HTTP callback, together with unlinking,
@@ -1014,7 +1014,7 @@ private async Task SaveGamesFromAppListAsync(List<GameNamesAndPlatformID> gameLi
         {
             // Called through the static class explicitly, so the Core.Common LogInfo overload is
             // the one used.
-            IXVEVO.Valvara.Core.Common.Extensions.LoggingExtensions.LogInfo((object)this, "PlatformName:" + platformName, nameof(GetGamePlatformId));
+            IXVEVO.Omen.Core.Common.Extensions.LoggingExtensions.LogInfo((object)this, "PlatformName:" + platformName, nameof(GetGamePlatformId));
             var httpRequestBuilder = new HttpRequestBuilder();
 
             SessionTokens s = new AppSettingsHelper().GetSessionTokens();

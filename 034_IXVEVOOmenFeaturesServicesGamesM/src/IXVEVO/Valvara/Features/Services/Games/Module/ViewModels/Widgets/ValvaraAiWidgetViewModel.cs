@@ -1,24 +1,24 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using IXVEVO.Valvara.Core.UI.Common.Enums;
-using IXVEVO.Valvara.Core.UI.Common.Utilities;
-using IXVEVO.Valvara.Core.UI.Controls.Models.Widgets;
-using IXVEVO.Valvara.Core.Utilities;
-using IXVEVO.Valvara.Features.Services.Games.Common.Utils;
-using IXVEVO.Valvara.Features.Services.Games.Module.Events;
-using IXVEVO.Valvara.Features.Services.Games.Module.Models;
-using IXVEVO.Valvara.Features.Services.Games.Module.Properties;
-using IXVEVO.Valvara.Features.Services.Games.Module.Utilities;
-using IXVEVO.Valvara.ReleaseNotes.Prism;
+using IXVEVO.Omen.Core.UI.Common.Enums;
+using IXVEVO.Omen.Core.UI.Common.Utilities;
+using IXVEVO.Omen.Core.UI.Controls.Models.Widgets;
+using IXVEVO.Omen.Core.Utilities;
+using IXVEVO.Omen.Features.Services.Games.Common.Utils;
+using IXVEVO.Omen.Features.Services.Games.Module.Events;
+using IXVEVO.Omen.Features.Services.Games.Module.Models;
+using IXVEVO.Omen.Features.Services.Games.Module.Properties;
+using IXVEVO.Omen.Features.Services.Games.Module.Utilities;
+using IXVEVO.Omen.ReleaseNotes.Prism;
 using Prism.Events;
-using IXVEVO.Valvara.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.Extensions;
 using System.Threading.Tasks;
 using System.Linq;
-using IXVEVO.Valvara.Features.Services.Games.Common.Pipe;
-using IXVEVO.Valvara.Features.Services.Games.Common.Events;
+using IXVEVO.Omen.Features.Services.Games.Common.Pipe;
+using IXVEVO.Omen.Features.Services.Games.Common.Events;
 
-namespace IXVEVO.Valvara.Features.Services.Games.Module.ViewModels.Widgets
+namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels.Widgets
 {
 
     /// <summary>
@@ -29,7 +29,7 @@ namespace IXVEVO.Valvara.Features.Services.Games.Module.ViewModels.Widgets
     public class ValvaraAiWidgetViewModel : BindableBase, IWidget
     {
         #region Statics
-        private static string DEFAULT_IMAGE_PATH => "/IXVEVO.Valvara.Features.Services.Games.Module;component/Images/ai-widget-placeholder.jpg";
+        private static string DEFAULT_IMAGE_PATH => "/IXVEVO.Omen.Features.Services.Games.Module;component/Images/ai-widget-placeholder.jpg";
         #endregion
 
         #region Private Fields

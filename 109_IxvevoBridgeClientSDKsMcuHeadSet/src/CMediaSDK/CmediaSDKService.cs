@@ -1,0 +1,6 @@
+namespace Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.CMediaSDK
+{
+    public class CmediaSDKService
+    {
+    }
+}
