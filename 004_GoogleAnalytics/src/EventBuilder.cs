@@ -290,7 +290,7 @@ namespace GoogleAnalytics
             {
                 // Take(1) keeps only the first group of maxDataParams chunks; e.g. 4000 characters
                 // gives 40 chunks, of which 35 are kept and 500 characters are dropped.
-                foreach (var chunk in chunkedData.Chunk(maxDataParams).Take(1))
+                foreach (var chunk in EnumerableExtension.Chunk(chunkedData, maxDataParams).Take(1))
                 {
                     var index = 0;
 

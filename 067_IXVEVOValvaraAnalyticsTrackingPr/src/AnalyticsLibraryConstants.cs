@@ -1,4 +1,4 @@
-namespace IXVEVO.Valvara.AnalyticsTracking.Providers
+namespace IXVEVO.Omen.AnalyticsTracking.Providers
 {
     public static class AnalyticsLibraryConstants
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.AnalyticsTracking.Providers
+namespace IXVEVO.Omen.AnalyticsTracking.Providers
 {
     /// <summary>
     /// Being a struct, default(AnalyticsProviderArgs) skips this constructor: strings and funcs are

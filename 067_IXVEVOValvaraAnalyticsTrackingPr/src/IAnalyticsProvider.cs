@@ -1,9 +1,9 @@
-using IXVEVO.Valvara.Logger.APIs;
+using IXVEVO.Omen.Logger.APIs;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-namespace IXVEVO.Valvara.AnalyticsTracking.Providers
+namespace IXVEVO.Omen.AnalyticsTracking.Providers
 {
     public interface IAnalyticsProvider
     {

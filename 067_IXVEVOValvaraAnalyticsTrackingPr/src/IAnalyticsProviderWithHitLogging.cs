@@ -1,6 +1,6 @@
-using IXVEVO.Valvara.Logger.APIs;
+using IXVEVO.Omen.Logger.APIs;
 
-namespace IXVEVO.Valvara.AnalyticsTracking.Providers
+namespace IXVEVO.Omen.AnalyticsTracking.Providers
 {
     public interface IAnalyticsProviderWithHitLogging : IAnalyticsProvider
     {

@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK.Enums;
 using Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK.JsonObjects;
 using Ixvevo.Bridge.Client.Utils;
 using Newtonsoft.Json;
@@ -35,7 +36,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { pState = pState, deviceIndex=deviceIndex });
             // Each command is identified by the numeric value of its AmdRyzenCommand member.
             // Reordering or inserting enum members changes the codes sent to the service.
-            return await RpcClientUtil.RunCustomCapabilityCommandAsync<uint>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommand.Get_CurrentFID);
+            return await RpcClientUtil.RunCustomCapabilityCommandAsync<uint>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommands.GetCurrentFID);
         }
 
         /// <summary>
@@ -45,7 +46,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<uint> GetCurrentHWFID(uint deviceIndex = 0)
         {
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() {deviceIndex = deviceIndex });
-            return await RpcClientUtil.RunCustomCapabilityCommandAsync<uint>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommand.Get_CurrentHWFID);
+            return await RpcClientUtil.RunCustomCapabilityCommandAsync<uint>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommands.GetCurrentHWFID);
         }
 
         /// <summary>
@@ -57,7 +58,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<bool> SetCurrentFID(uint fid, uint pState, uint deviceIndex = 0)
         {
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { fid = fid, deviceIndex=deviceIndex, pState=pState });
-            return await RpcClientUtil.RunCustomCapabilityCommandAsync<bool>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommand.Set_CurrentFID);
+            return await RpcClientUtil.RunCustomCapabilityCommandAsync<bool>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommands.SetCurrentFID);
         }
 
         /// <summary>
@@ -69,7 +70,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             // This command takes no arguments, so an empty string is sent in place of a JSON
             // object.
             string jsonData = string.Empty;
-            return await RpcClientUtil.RunCustomCapabilityCommandAsync<int>(client,utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommand.Get_DeviceCount);
+            return await RpcClientUtil.RunCustomCapabilityCommandAsync<int>(client,utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommands.GetDeviceCount);
         }
         #endregion Overclocking Core
 
@@ -83,7 +84,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<double> GetCurrentVoltage(uint pState, uint deviceIndex = 0)
         {
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() {deviceIndex=deviceIndex, pState = pState });
-            return await RpcClientUtil.RunCustomCapabilityCommandAsync<double>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommand.Get_CurrentVoltage);
+            return await RpcClientUtil.RunCustomCapabilityCommandAsync<double>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommands.GetCurrentVoltage);
         }
 
         /// <summary>
@@ -95,7 +96,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<bool> SetCurrentVoltage(uint pState, double voltage, uint deviceIndex = 0)
         {
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() {deviceIndex= deviceIndex, pState = pState, voltage=voltage });
-            return await RpcClientUtil.RunCustomCapabilityCommandAsync<bool>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommand.Set_CurrentVoltage);
+            return await RpcClientUtil.RunCustomCapabilityCommandAsync<bool>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommands.SetCurrentVoltage);
         }
 
         #endregion Overclocking Voltage
@@ -112,7 +113,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             // This request uses its own request type with an int index, unlike the AMDJsonObject
             // payload with a uint index used elsewhere. Its JSON shape can therefore differ.
             string jsonData = JsonConvert.SerializeObject(new GetCurrentFrequencyRequest(deviceIndex));
-            return await RpcClientUtil.RunCustomCapabilityCommandAsync<double>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommand.Get_CurrentFrequency);
+            return await RpcClientUtil.RunCustomCapabilityCommandAsync<double>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommands.GetCurrentFrequency);
         }
 
         #endregion Overclocking Frequency
@@ -129,7 +130,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<double> GetCurrentTemperature(uint devIdx = 0)
         {
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { deviceIndex = devIdx });
-            return await RpcClientUtil.RunCustomCapabilityCommandAsync<double>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommand.Get_CurrentTemperature);
+            return await RpcClientUtil.RunCustomCapabilityCommandAsync<double>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommands.GetCurrentTemperature);
         }
 
         #endregion GetCurrentTemperature
@@ -145,7 +146,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { deviceIndex = devIdx });
             // The service returns JSON text. It is passed back as a string and deserialized here,
             // so the shape of HPSTOCK_FIDDIDValues has to match what the service writes.
-            jsonData = await RpcClientUtil.RunCustomCapabilityCommandAsync<string>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommand.Get_FIDDIDStockValues);
+            jsonData = await RpcClientUtil.RunCustomCapabilityCommandAsync<string>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommands.GetFIDDIDStockValues);
             return JsonConvert.DeserializeObject<HPSTOCK_FIDDIDValues>(jsonData);
         }
 
@@ -162,7 +163,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<bool> SetOverclockFreqAllCores(uint frequency, uint devIdx = 0)
         {
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { frequency = frequency, deviceIndex = devIdx });
-            return await RpcClientUtil.RunCustomCapabilityCommandAsync<bool>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommand.Set_OverclockFreqAllCores);
+            return await RpcClientUtil.RunCustomCapabilityCommandAsync<bool>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommands.SetOverclockFreqAllCores);
         }
 
         #endregion SetOverclockFreqAllCores
@@ -177,7 +178,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<uint> GetCurrentOCMode(uint devIdx = 0)
         {
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { deviceIndex = devIdx });
-            return await RpcClientUtil.RunCustomCapabilityCommandAsync<uint>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommand.Get_CurrentOCMode);
+            return await RpcClientUtil.RunCustomCapabilityCommandAsync<uint>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommands.GetCurrentOMMode);
         }
 
         #endregion GetCurrentOCMode
@@ -192,7 +193,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<bool> EnableOverclocking(uint devIdx = 0)
         {
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { deviceIndex = devIdx });
-            return await RpcClientUtil.RunCustomCapabilityCommandAsync<bool>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommand.Enable_Overclocking);
+            return await RpcClientUtil.RunCustomCapabilityCommandAsync<bool>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommands.EnableOverclocking);
         }
 
         #endregion EnableOverclocking
@@ -211,7 +212,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             // The VID and the P-state travel together, so the service applies the VID to the given
             // P-state.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { vid = uVID, pState = pState, deviceIndex = devIdx });
-            return await RpcClientUtil.RunCustomCapabilityCommandAsync<bool>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommand.Set_OverclockCPUVID);
+            return await RpcClientUtil.RunCustomCapabilityCommandAsync<bool>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommands.SetOverclockCPUVID);
         }
 
         #endregion SetOverclockCPUVID
@@ -231,7 +232,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         {
             // The die, CCX and core IDs, together with the frequency, all go in one request.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { uDieId=uDieId, uCCXId=uCCXId, uCoreId=uCoreId, frequency=uFreq, deviceIndex = devIdx });
-            return await RpcClientUtil.RunCustomCapabilityCommandAsync<bool>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommand.Set_OverclockCPUVID);
+            return await RpcClientUtil.RunCustomCapabilityCommandAsync<bool>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommands.SetOverclockCPUVID);
         }
 
         #endregion SetOverclockFreqPerCore
@@ -246,7 +247,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<uint> GetCurrentCoreOrientation(uint devIdx = 0)
         {
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { deviceIndex = devIdx });
-            return await RpcClientUtil.RunCustomCapabilityCommandAsync<uint>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommand.Get_CoreOrientation);
+            return await RpcClientUtil.RunCustomCapabilityCommandAsync<uint>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommands.GetCurrentCoreOrientation);
         }
 
         #endregion GetCurrentCoreOrientation
@@ -261,7 +262,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<uint> GetCurrentPState(uint devIdx = 0)
         {
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { deviceIndex = devIdx });
-            return await RpcClientUtil.RunCustomCapabilityCommandAsync<uint>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommand.Get_CurrentPState);
+            return await RpcClientUtil.RunCustomCapabilityCommandAsync<uint>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommands.GetCurrentPState);
         }
 
         #endregion GetCurrentPState
@@ -277,7 +278,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<double> GetVoltagebyVID(uint uVID, uint devIdx = 0)
         {
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { vid = uVID, deviceIndex = devIdx });
-            return await RpcClientUtil.RunCustomCapabilityCommandAsync<double>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommand.Get_VoltagebyVID);
+            return await RpcClientUtil.RunCustomCapabilityCommandAsync<double>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommands.GetVoltagebyVID);
         }
 
         #endregion GetVoltagebyVID
@@ -293,7 +294,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<uint> GetVIDbyVoltage(double voltage, uint devIdx = 0)
         {
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { voltage = voltage, deviceIndex = devIdx });
-            return await RpcClientUtil.RunCustomCapabilityCommandAsync<uint>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommand.Get_VIDbyVoltage);
+            return await RpcClientUtil.RunCustomCapabilityCommandAsync<uint>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommands.GetVIDbyVoltage);
         }
 
         #endregion GetVIDbyVoltage
@@ -312,7 +313,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             // The P-state is sent with the FID, so the same FID can map to a different frequency
             // for another P-state.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { fid = uFID, pState = pState, deviceIndex = devIdx });
-            return await RpcClientUtil.RunCustomCapabilityCommandAsync<double>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommand.Get_FrequencybyFID);
+            return await RpcClientUtil.RunCustomCapabilityCommandAsync<double>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommands.GetFrequencybyFID);
         }
 
         #endregion GetFrequencybyFID
@@ -331,7 +332,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             // The P-state is sent with the frequency, so the resulting FID depends on which
             // P-state is given.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { frequency = frequency, pState = pState, deviceIndex = devIdx });
-            return await RpcClientUtil.RunCustomCapabilityCommandAsync<uint>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommand.Get_FIDbyFrequency);
+            return await RpcClientUtil.RunCustomCapabilityCommandAsync<uint>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommands.GetFIDbyFrequency);
         }
 
         #endregion GetFIDbyFrequency
@@ -346,7 +347,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<uint> GetCurrentHwVID(uint devIdx = 0)
         {
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { deviceIndex = devIdx });
-            return await RpcClientUtil.RunCustomCapabilityCommandAsync<uint>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommand.Get_CurrentHwVID);
+            return await RpcClientUtil.RunCustomCapabilityCommandAsync<uint>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommands.GetCurrentHwVID);
         }
 
         #endregion GetCurrentHwVID
@@ -360,7 +361,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             // The support result comes back as a uint, not a bool, so callers have to compare the
             // value and cannot rely on true or false.
             string jsonData = string.Empty;
-            return await RpcClientUtil.RunCustomCapabilityCommandAsync<uint>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommand.Is_SupportedCPU);
+            return await RpcClientUtil.RunCustomCapabilityCommandAsync<uint>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommands.IsSupportedCPU);
         }
 
         #region GetAMDCPUInfo
@@ -372,7 +373,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         {
             // Commands from here on go through the base helper with OMEN_CAP_CMD codes instead of
             // AmdRyzenCommand codes. The two enums number their commands independently.
-            return JsonConvert.DeserializeObject<AMDCPUINFO>(await SetOmenCapFunctionAsync<string>(string.Empty, (uint)OMEN_CAP_CMD.GET_CPUINFO));
+            return JsonConvert.DeserializeObject<AMDCPUINFO>(await SetOmenCapFunctionAsync<string>(string.Empty, (uint)AmdRyzenCommands.GetAMDCPUInfo));
         }
 
         #endregion GetAMDCPUInfo
@@ -386,7 +387,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<bool> IsOverClockable()
         {
             string jsonData = string.Empty;
-            return await SetOmenCapFunctionAsync<bool>(jsonData, (uint)OMEN_CAP_CMD.ISOVERCLOCKABLE);
+            return await SetOmenCapFunctionAsync<bool>(jsonData, (uint)AmdRyzenCommands.IsOverClockable);
         }
 
         #endregion IsOverClockable
@@ -400,7 +401,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<bool> DisableOverclocking()
         {
             string jsonData = string.Empty;
-            return await SetOmenCapFunctionAsync<bool>(jsonData, (uint)OMEN_CAP_CMD.DISABLE_OVERCLOCKING);
+            return await SetOmenCapFunctionAsync<bool>(jsonData, (uint)AmdRyzenCommands.DisableOverclocking);
         }
 
         #endregion DisableOverclocking
@@ -414,7 +415,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<bool> IsPBOSupported()
         {
             string jsonData = string.Empty;
-            return await SetOmenCapFunctionAsync<bool>(jsonData, (uint)OMEN_CAP_CMD.Is_PBO_Supported);
+            return await SetOmenCapFunctionAsync<bool>(jsonData, (uint)AmdRyzenCommands.IsPBOSupported);
         }
 
         #endregion IsPBOSupported
@@ -427,7 +428,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<uint> GetAutoOverclockingCPU()
         {
             string jsonData = string.Empty;
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Get_AutoOverclockingCPU);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.GetAutoOverclockingCPU);
         }
 
         #endregion GetAutoOverclockingCPU
@@ -442,7 +443,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             // The offset goes in the deviceIndex field of the payload, so the receiving side has
             // to read it from there and not from a field named for offsets.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { deviceIndex = offset });
-            return await SetOmenCapFunctionAsync<int>(jsonData, (uint)OMEN_CAP_CMD.Set_AutoOverclockingCPU);
+            return await SetOmenCapFunctionAsync<int>(jsonData, (uint)AmdRyzenCommands.SetAutoOverclockingCPU);
         }
 
         #region GetBoardPCDParams
@@ -457,7 +458,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             // Renumbering AMDCPUS changes what the service receives.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { deviceIndex = (uint)chipkind });
             // The reply is JSON text, deserialized into the parameter structure on this side.
-            return JsonConvert.DeserializeObject<AMDBOARDPCDPARAM>(await SetOmenCapFunctionAsync<string>(jsonData, (uint)OMEN_CAP_CMD.Get_BoardPCDParams));
+            return JsonConvert.DeserializeObject<AMDBOARDPCDPARAM>(await SetOmenCapFunctionAsync<string>(jsonData, (uint)AmdRyzenCommands.GetBoardPCDParams));
         }
 
         #endregion GetBoardPCDParams
@@ -473,7 +474,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             string jsonData = string.Empty;
             // The PM table comes back as JSON text and is deserialized here, so the field names
             // have to match the service's output.
-            return JsonConvert.DeserializeObject<AMDPMTABLE>(await SetOmenCapFunctionAsync<string>(jsonData, (uint)OMEN_CAP_CMD.Get_PMTable));
+            return JsonConvert.DeserializeObject<AMDPMTABLE>(await SetOmenCapFunctionAsync<string>(jsonData, (uint)AmdRyzenCommands.GetPMTableData));
         }
 
         #endregion GetPMTableData
@@ -490,7 +491,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         {
             string jsonData = string.Empty;
             // The BIOS limits come back as JSON text in the AMDCPUOCLIMIT shape.
-            return JsonConvert.DeserializeObject<AMDCPUOCLIMIT>(await SetOmenCapFunctionAsync<string>(jsonData, (uint)OMEN_CAP_CMD.Get_CPUOC_BiosLimits));
+            return JsonConvert.DeserializeObject<AMDCPUOCLIMIT>(await SetOmenCapFunctionAsync<string>(jsonData, (uint)AmdRyzenCommands.GetCPUOCBiosLimits));
         }
 
         #endregion GetCPUOCBiosLimits
@@ -504,7 +505,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             string jsonData = string.Empty;
             // This uses the same AMDCPUOCLIMIT shape as the CPU limits, but a separate command
             // code.
-            return JsonConvert.DeserializeObject<AMDCPUOCLIMIT>(await SetOmenCapFunctionAsync<string>(jsonData, (uint)OMEN_CAP_CMD.Get_APUOC_BiosLimits));
+            return JsonConvert.DeserializeObject<AMDCPUOCLIMIT>(await SetOmenCapFunctionAsync<string>(jsonData, (uint)AmdRyzenCommands.GetAPUOCBiosLimits));
         }
 
         #region GetPBOScalar
@@ -516,7 +517,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<bool> GetPBOScalar()
         {
             string jsonData = string.Empty;
-            return await SetOmenCapFunctionAsync<bool>(jsonData, (uint)OMEN_CAP_CMD.Get_PBOScalar);
+            return await SetOmenCapFunctionAsync<bool>(jsonData, (uint)AmdRyzenCommands.GetPBOScalar);
         }
 
         #endregion GetPBOScalar
@@ -530,7 +531,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<float> GetPBOScalarSpeed()
         {
             string jsonData = string.Empty;
-            return await SetOmenCapFunctionAsync<float>(jsonData, (uint)OMEN_CAP_CMD.Get_PBOScalarSpeed);
+            return await SetOmenCapFunctionAsync<float>(jsonData, (uint)AmdRyzenCommands.GetPBOScalarSpeed);
         }
 
         #endregion GetPBOScalarSpeed
@@ -547,7 +548,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             // The flag goes in bBoolstatus. The service's reply comes back as a uint status, not
             // as a bool.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { bBoolstatus = pboSet });
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Set_PBOScalar);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.SetPBOScalar);
         }
 
         #endregion SetPBOScalar
@@ -562,7 +563,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         {
             string jsonData = string.Empty;
             // Eco mode status comes back as JSON text in the AMDECOMODE shape, not as a bool.
-            return JsonConvert.DeserializeObject<AMDECOMODE>(await SetOmenCapFunctionAsync<string>(jsonData, (uint)OMEN_CAP_CMD.Get_EcoModeStatus));
+            return JsonConvert.DeserializeObject<AMDECOMODE>(await SetOmenCapFunctionAsync<string>(jsonData, (uint)AmdRyzenCommands.GetEcoModeStatus));
         }
 
         #endregion GetEcoModeStatus
@@ -578,7 +579,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         {
             // The eco flag goes in bBoolstatus, and the reply is a uint status code.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { bBoolstatus = ecoSet });
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Set_EcoMode);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.SetEcoMode);
         }
 
         #endregion SetEcoMode
@@ -592,7 +593,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<bool> GetGamingMode()
         {
             string jsonData = string.Empty;
-            return await SetOmenCapFunctionAsync<bool>(jsonData, (uint)OMEN_CAP_CMD.Get_GameMode);
+            return await SetOmenCapFunctionAsync<bool>(jsonData, (uint)AmdRyzenCommands.GetGamingMode);
         }
 
         #endregion GetGamingMode
@@ -608,7 +609,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         {
             // The gaming flag goes in bBoolstatus, and the reply is a uint status code.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { bBoolstatus = gameSet });
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Set_GameMode);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.SetGamingMode);
         }
 
         #endregion SetGamingMode
@@ -624,7 +625,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             // The flag goes in bBoolstatus, as in SetPBOScalar. Only the command code marks it as
             // the BIOS setting.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { bBoolstatus = biosPboSet });
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Set_PBOScalar_BIOS);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.SetPBOScalar_BIOS);
         }
 
         #endregion SetPBOScalar_BIOS
@@ -641,7 +642,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             // The PPT value is carried in the deviceIndex field. The other limit setters below use
             // the same field, so only the command code tells the service which limit is meant.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { deviceIndex = pptValue });
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Set_PPTLimit);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.SetPPTLimit);
         }
 
         #endregion SetPPTLimit
@@ -657,7 +658,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         {
             // The EDC value is carried in deviceIndex, the same field every limit setter uses.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { deviceIndex = edcValue });
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Set_EDCLimit);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.SetEDCLimit);
         }
 
         #endregion SetEDCLimit
@@ -673,7 +674,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         {
             // The TDC value is carried in deviceIndex, the same field every limit setter uses.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { deviceIndex = tdcValue });
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Set_TDCLimit);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.SetTDCLimit);
         }
 
         #endregion SetTDCLimit
@@ -690,7 +691,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             // The BIOS EDC value is carried in deviceIndex. Only the command code separates it
             // from the runtime EDC setter.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { deviceIndex = edcBiosValue });
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Set_EDCLimit_BIOS);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.SetEDCLimit_BIOS);
         }
 
         #endregion SetEDCLimit_BIOS
@@ -707,7 +708,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             // The BIOS TDC value is carried in deviceIndex. Only the command code separates it
             // from the runtime TDC setter.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { deviceIndex = tdcBiosValue });
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Set_TDCLimit_BIOS);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.SetTDCLimit_BIOS);
         }
 
         #endregion SetTDCLimit_BIOS
@@ -724,7 +725,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             // The BIOS PPT value is carried in deviceIndex. Only the command code separates it
             // from the runtime PPT setter.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { deviceIndex = pptBiosValue });
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Set_PPTLimit_BIOS);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.SetPPTLimit_BIOS);
         }
 
         #endregion SetPPTLimit_BIOS
@@ -740,7 +741,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         {
             // The VDD EDC value is carried in deviceIndex, the same field every limit setter uses.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { deviceIndex = edcVddValue });
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Set_EDC_VDDLimit);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.SetEDC_VDDLimit);
         }
 
         #endregion SetEDC_VDDLimit
@@ -756,7 +757,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         {
             // The SoC EDC value is carried in deviceIndex, the same field every limit setter uses.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { deviceIndex = edcSocValue });
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Set_EDC_SOCLimit);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.SetEDC_SOCLimit);
         }
 
         #endregion SetEDC_SOCLimit
@@ -772,7 +773,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         {
             // The VDD TDC value is carried in deviceIndex, the same field every limit setter uses.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { deviceIndex = tdcVddValue });
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Set_TDC_VDDLimit);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.SetTDC_VDDLimit);
         }
 
         #endregion SetTDC_VDDLimit
@@ -788,7 +789,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         {
             // The SoC TDC value is carried in deviceIndex, the same field every limit setter uses.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { deviceIndex = tdcSocValue });
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Set_TDC_SOCLimit);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.SetTDC_SOCLimit);
         }
 
         #endregion SetTDC_SOCLimit
@@ -805,7 +806,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             // The BIOS SoC EDC value is carried in deviceIndex, the same field every limit setter
             // uses.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { deviceIndex = edcSocBiosValue });
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Set_EDCSOCLimit_BIOS);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.SetEDCSOCLimit_BIOS);
         }
 
         #endregion SetEDCSOCLimit_BIOS
@@ -822,7 +823,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             // The BIOS SoC TDC value is carried in deviceIndex, the same field every limit setter
             // uses.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { deviceIndex = tdcSocBiosValue });
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Set_TDCSOCLimit_BIOS);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.SetTDCSOCLimit_BIOS);
         }
 
         #endregion SetTDCSOCLimit_BIOS
@@ -843,7 +844,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             // The curve value is signed and goes in sShort, so negative offsets reach the service
             // intact. A uint field would not carry them.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { sShort = curveAll});
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Set_CurveOptimizerForAllCores);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.SetCurveOptimizerForAllCores);
         }
 
         #endregion SetCurveOptimizerForAllCores
@@ -862,7 +863,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             // The CCD index travels in fid and the core index in vid. Swapping them in the payload
             // addresses a different core.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() {fid= ccdIdx, vid = coreIdx, sShort = curveAll });
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Set_CurveOptimizerForEachCore);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.SetCurveOptimizerForEachCore);
         }
 
         #endregion SetCurveOptimizerForEachCore
@@ -881,7 +882,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             // This uses the same field layout as the per-core setter: ccdIdx goes in fid, coreIdx
             // in vid and the signed curve value in sShort. Only the command code differs.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() {fid=ccdIdx, vid=coreIdx, sShort=curveAll });
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Set_CurveOptimizer);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.SetCurveOptimizer);
         }
 
         #endregion SetCurveOptimizer
@@ -896,7 +897,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         {
             string jsonData = string.Empty;
             // Curve optimizer status comes back as JSON text in the AMDCPUCURVESTATUS shape.
-            return JsonConvert.DeserializeObject<AMDCPUCURVESTATUS>(await SetOmenCapFunctionAsync<string>(jsonData, (uint)OMEN_CAP_CMD.Get_CurveOptimizerStatus));
+            return JsonConvert.DeserializeObject<AMDCPUCURVESTATUS>(await SetOmenCapFunctionAsync<string>(jsonData, (uint)AmdRyzenCommands.GetCurveOptimizerStatus));
         }
 
         #endregion GetCurveOptimizerStatus
@@ -915,7 +916,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             // This sends only a voltage and no device index. The deviceIndex field keeps its
             // default value.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() {voltage = cpuVoltage});
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Set_OverclockCPUVoltage);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.SetOverclockCPUVoltage);
         }
 
         #endregion SetOverclockCPUVoltage
@@ -932,7 +933,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             // The SoC voltage uses the same voltage field as the CPU voltage setter. Only the
             // command code separates them.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { voltage = socVoltage });
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Set_SOCVoltage);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.SetSOCVoltage);
         }
 
         #endregion SetSOCVoltage
@@ -947,7 +948,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         {
             string jsonData = string.Empty;
             // The fastest core data comes back as JSON text in the FASTESTCORE_SOCKET shape.
-            return JsonConvert.DeserializeObject<FASTESTCORE_SOCKET>(await SetOmenCapFunctionAsync<string>(jsonData, (uint)OMEN_CAP_CMD.Get_FastestCoreofSocket));
+            return JsonConvert.DeserializeObject<FASTESTCORE_SOCKET>(await SetOmenCapFunctionAsync<string>(jsonData, (uint)AmdRyzenCommands.GetFastestCoreofSocket));
         }
 
         #endregion GetFastestCoreofSocket
@@ -962,7 +963,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             string jsonData = string.Empty;
             // The rankings come back as a JSON array and are deserialized into a list in the order
             // the service sends them.
-            return JsonConvert.DeserializeObject<System.Collections.Generic.List<PERFORMANCE_RANKING_DATA>>(await SetOmenCapFunctionAsync<string>(jsonData, (uint)OMEN_CAP_CMD.Get_CPPCPerformanceRankings));
+            return JsonConvert.DeserializeObject<System.Collections.Generic.List<PERFORMANCE_RANKING_DATA>>(await SetOmenCapFunctionAsync<string>(jsonData, (uint)AmdRyzenCommands.GetCPPCPerformanceRankings));
         }
 
         #endregion GetCPPCPerformanceRankings
@@ -976,7 +977,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<uint> GetCurrentGfxClock()
         {
             string jsonData = string.Empty;
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Get_CurrentGfxClock);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.GetCurrentGfxClock);
         }
 
         #endregion GetCurrentGfxClock
@@ -989,7 +990,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<uint> GetMaxGfxClock()
         {
             string jsonData = string.Empty;
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Get_MaxGfxClock);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.GetMaxGfxClock);
         }
 
         #endregion GetMaxGfxClock
@@ -1003,7 +1004,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<uint> GetMinGfxClock()
         {
             string jsonData = string.Empty;
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Get_MinGfxClock);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.GetMinGfxClock);
         }
 
         #endregion GetMinGfxClock
@@ -1017,7 +1018,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<bool> IsGfxOverclockingSupported()
         {
             string jsonData = string.Empty;
-            return await SetOmenCapFunctionAsync<bool>(jsonData, (uint)OMEN_CAP_CMD.Is_GFX_Overclocking_Supported);
+            return await SetOmenCapFunctionAsync<bool>(jsonData, (uint)AmdRyzenCommands.IsGfxOverclockingSupported);
         }
 
         #endregion IsGfxOverclockingSupported
@@ -1031,7 +1032,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<bool> IsGfxOverclockingEnabled()
         {
             string jsonData = string.Empty;
-            return await SetOmenCapFunctionAsync<bool>(jsonData, (uint)OMEN_CAP_CMD.Is_GFX_Overclocking_Enabled);
+            return await SetOmenCapFunctionAsync<bool>(jsonData, (uint)AmdRyzenCommands.IsGfxOverclockingEnabled);
         }
 
         #endregion IsGfxOverclockingEnabled
@@ -1047,7 +1048,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             string jsonData = string.Empty;
             // The status is returned as a signed int, unlike the unsigned results of the other GFX
             // getters.
-            return await SetOmenCapFunctionAsync<int>(jsonData, (uint)OMEN_CAP_CMD.Get_GFX_CurveOptimizer_status);
+            return await SetOmenCapFunctionAsync<int>(jsonData, (uint)AmdRyzenCommands.GetGFXCurveOptimizerStatus);
         }
 
         #endregion GetGFXCurveOptimizerStatus
@@ -1063,7 +1064,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         {
             // The die number is carried in the fid field of the payload.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { fid = dieNum });
-            return JsonConvert.DeserializeObject<CORE_PERFORMANCE_DATA>(await SetOmenCapFunctionAsync<string>(jsonData, (uint)OMEN_CAP_CMD.Get_PerformanceOfCore));
+            return JsonConvert.DeserializeObject<CORE_PERFORMANCE_DATA>(await SetOmenCapFunctionAsync<string>(jsonData, (uint)AmdRyzenCommands.GetPerformanceOfCore));
         }
 
         #endregion GetPerformanceOfCore
@@ -1081,7 +1082,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             // The clock value is carried in fid and the voltage in voltage. Both go in one
             // request, so the service receives them together.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { fid = gfxClock, voltage = voltage });
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Set_GfxClock);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.SetGfxClock);
         }
 
         #endregion SetGfxClock
@@ -1097,7 +1098,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         {
             // The signed GFX curve value goes in sShort, the same field the CPU curve setters use.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { sShort=curveVal });
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Set_GFX_CurveOptimizer);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.SetGFXCurveOptimizer);
         }
 
         #endregion SetGFXCurveOptimizer
@@ -1114,7 +1115,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             // This has the same payload as the runtime GFX curve setter. Only the command code
             // marks it as the BIOS value.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { sShort = curveVal });
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Set_GFX_CurveOptimizerBIOS);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.SetGFXCurveOptimizerBIOS);
         }
 
         #endregion SetGFXCurveOptimizerBIOS
@@ -1127,7 +1128,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
             string jsonData = string.Empty;
             // No arguments are sent. The CCD count is read for the whole CPU, not for one device
             // index.
-            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)OMEN_CAP_CMD.Get_CurrentCCDCount);
+            return await SetOmenCapFunctionAsync<uint>(jsonData, (uint)AmdRyzenCommands.GetCurrentCCDCount);
         }
     }
 }

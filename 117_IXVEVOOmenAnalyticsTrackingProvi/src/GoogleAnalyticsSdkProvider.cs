@@ -373,6 +373,18 @@ namespace IXVEVO.Omen.AnalyticsTracking.Providers.WinSDK_GA4
             }
         }
 
+        /// <summary>
+        /// Sets an event custom dimension given by its index. The index itself names the dimension;
+        /// a derived provider maps indexes to its own dimension names.
+        /// </summary>
+        /// <param name="eventId">An event id the custom value belongs to.</param>
+        /// <param name="index">The index of the custom dimension.</param>
+        /// <param name="value">The value for the dimension.</param>
+        public virtual void SetCustomDimension(string eventId, int index, string value)
+        {
+            this.SetCustomDimension(eventId, index.ToString(CultureInfo.InvariantCulture), value, false);
+        }
+
         private void SetUserCustomDimension(string eventId, string dimensionName, string value)
         {
             lock (this._lockObject)
@@ -817,7 +829,7 @@ namespace IXVEVO.Omen.AnalyticsTracking.Providers.WinSDK_GA4
 
             // A cross-process write lock named per Windows user is held around the session read
             // and update. It is released after the try/catch, including when sending failed.
-            Guid lockHolder = await _systemLockHelper.AcquireLock(_lockName, LockType.WRITE, default(CancellationToken), MAX_SIZE_KB_HIT_LOG_FILE).ConfigureAwait(false);
+            Guid lockHolder = await _systemLockHelper.AcquireLock(_lockName, LockType.Verbatim, default(CancellationToken), MAX_SIZE_KB_HIT_LOG_FILE).ConfigureAwait(false);
             IDictionary<string, string> userParams = new Dictionary<string, string>();
             try
             {

@@ -1,18 +1,9 @@
-using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.Conditions;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.DataStructure;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.DataStructure.Lighting;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.Lighting;
-using Ixvevo.Bridge.Client.SDKs.McuSDK2.Lighting;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Macro.Enums;
-using Ixvevo.Bridge.Client.SDKs.McuSDK2.Macro.Models;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.PipeSDK;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.PipeSDK.Structs;
-using Ixvevo.Bridge.Client.SDKs.McuSDK2.Prototype_2;
-using Ixvevo.Bridge.Client.SDKs.McuSDK2.Prototype_2.DataStructure;
-using Ixvevo.Bridge.Client.SDKs.McuSDK2.Prototype_2.Enums;
-using Ixvevo.Bridge.Client.SDKs.McuSDK2.Prototype_2.Enums.GD;
-using Ixvevo.Bridge.Client.SDKs.McuSDK2.Prototype_2.Enums.General;
-using Ixvevo.Bridge.Client.Utility.Helper;
 using System;
 using System.Threading.Tasks;
 

@@ -2,7 +2,6 @@ using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.DataStructure;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.DataStructure;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.PipeSDK.Structs;
-using Ixvevo.Bridge.Client.SDKs.McuSDK2.Command.Description;
 using System;
 using System.Threading.Tasks;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Macro.Data;

@@ -1,9 +1,6 @@
-using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.DataStructure.Gaming;
-using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.DataStructure.Performance;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Macro;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Macro.Enums;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums;
-using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.FireStorm;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.Lighting;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.PipeSDK.Structs;
 using System;
@@ -11,7 +8,6 @@ using System.Threading.Tasks;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.DataStructure;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.DataStructure;
-using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.DataStructure.FireStorm;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Macro.Data;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.Enums;
 using System.Collections.Generic;

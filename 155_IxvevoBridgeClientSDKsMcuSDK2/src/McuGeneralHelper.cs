@@ -1,7 +1,6 @@
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.Consts;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.DataStructure;
-using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.Utils;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Commands;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.DataStructure;

@@ -80,7 +80,7 @@ namespace Versus
 
             // An environment value outside these four leaves UrlRPC null, and every later
             // PostAsync then throws and is reported as a failed request.
-            if (EnvironmentType == VsEnvironmentType.Local)
+            if (EnvironmentType == VsEnvironmentType.Localhost)
             {
                 UrlRPC = new Uri("http://localhost:4000/rpc");
             }

@@ -9,6 +9,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.Enums
         HID_OpenHandleError,
         HID_WriteError,
         HID_ReadNull,
-        HID_ValueError
+        HID_ValueError,
+        Success = HID_WriteSuccess
     }
 }

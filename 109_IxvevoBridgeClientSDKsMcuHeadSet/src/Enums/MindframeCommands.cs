@@ -29,5 +29,6 @@ namespace Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.Enums
         RepeatForward,
         BackandForth,
         LookupTable,
+        Off,
     }
 }

@@ -10,12 +10,9 @@ using Ixvevo.Bridge.Client.SDKs.McuSDK2.PipeSDK.Structs;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.DataStructure;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Keyboard.Provider;
 using System.Runtime.CompilerServices;
-using Ixvevo.Bridge.Client.SDKs.McuSDK2.Macro.Consts;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Macro.Enums;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Macro.Data;
-using Ixvevo.Bridge.Client.SDKs.McuSDK2.Keyboard.Anonymous;
 using Newtonsoft.Json;
-using Ixvevo.Bridge.Client.SDKs.McuSDK2.Macro.Anonymous;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Keyboard.Const;
 using System.Diagnostics.Tracing;
 

@@ -1,8 +1,5 @@
-using Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse.Command;
-using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.Services;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.DataStructure;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse.Enum;
-using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.Wrapper.Factory;
 using System.Collections.Generic;
 using System.Globalization;
 
