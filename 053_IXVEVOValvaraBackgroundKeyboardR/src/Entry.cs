@@ -18,7 +18,7 @@ namespace IXVEVO.Omen.Background.KeyboardRemapBg
         private Dictionary<int, MacroItem> _keyAssignTable_light;
         public override bool Initial()
         {
-            VALVARAEventSource.Log.Info("KBREMAP BG Initial TRUE");
+            OMENEventSource.Log.Info("KBREMAP BG Initial TRUE");
             ProfileManager.Instance.SubscribeProfileChanged(OnProfileChanged);
             return true;
         }
@@ -29,7 +29,7 @@ namespace IXVEVO.Omen.Background.KeyboardRemapBg
         /// </summary>
         private void OnProfileChanged()
         {
-            VALVARAEventSource.Log.Info("KBREMAP BG OnProfileChanged");
+            OMENEventSource.Log.Info("KBREMAP BG OnProfileChanged");
             ReloadLinkTable();
             var profileStr = _keyAssignTable_light.ConvertToProfile().ToJsonString();
             SendPipeToHelper(KBRemapActionState.SetRebinds, profileStr);
@@ -42,7 +42,7 @@ namespace IXVEVO.Omen.Background.KeyboardRemapBg
             _keyAssignTable_light = new Dictionary<int, MacroItem>();
             _macroListTable = MacrosHelper.Instance.GetMacroItems();
             var linkTable = MacrosHelper.Instance.GetKeyAssignTable();
-            VALVARAEventSource.Log.Info(
+            OMENEventSource.Log.Info(
                 $"KBREAMP BG {nameof(ReloadLinkTable)}  link table count is {linkTable.Count}");
             foreach (var item in linkTable)
             {
@@ -62,7 +62,7 @@ namespace IXVEVO.Omen.Background.KeyboardRemapBg
                 }
                 catch (Exception e)
                 {
-                    VALVARAEventSource.Log.Error("KBREAMP BG ReloadLinkTable  parse link table error " + e.ToString());
+                    OMENEventSource.Log.Error("KBREAMP BG ReloadLinkTable  parse link table error " + e.ToString());
                     continue;
                 }
             }

@@ -39,7 +39,7 @@ namespace IXVEVO.Omen.Background.Supports.Background
 
         public override bool Initial()
         {
-            VALVARAEventSource.Log.Info("SUPPORT INFO BG Initial TRUE");
+            OMENEventSource.Log.Info("SUPPORT INFO BG Initial TRUE");
             ConfigManager = new DataConfigManager();
 
             worker = new BackgroundWorker();
@@ -66,40 +66,40 @@ namespace IXVEVO.Omen.Background.Supports.Background
 
             tags.ForEach(tag =>
             {
-                VALVARAEventSource.Log.Info($"SupportInfo-- main thread -- set video tag :: {tag}");
+                OMENEventSource.Log.Info($"SupportInfo-- main thread -- set video tag :: {tag}");
             });
             ConfigManager.SetVideoTag(tags);
 
             // init local file to folder
-            VALVARAEventSource.Log.Info("SupportInfo Bg CheckDBUpdate -- main thread -- VideoCkeck V2 init local file");
+            OMENEventSource.Log.Info("SupportInfo Bg CheckDBUpdate -- main thread -- VideoCkeck V2 init local file");
             // Local files are prepared before the culture, product list and videos are read, since
             // those come from the same manager.
             ConfigManager.InitLocalFile();
 
-            VALVARAEventSource.Log.Info("SupportInfo Bg CheckDBUpdate is first init?? " + ConfigManager.IsFirstInit.ToString());
+            OMENEventSource.Log.Info("SupportInfo Bg CheckDBUpdate is first init?? " + ConfigManager.IsFirstInit.ToString());
 
             // try download
             var curInfo = ConfigManager._theCulture;
 
-            VALVARAEventSource.Log.Info("SupportInfo Bg CheckDBUpdate under " + curInfo.ToString());
+            OMENEventSource.Log.Info("SupportInfo Bg CheckDBUpdate under " + curInfo.ToString());
             var productList = ConfigManager.ProductLocal;
             var allVideo = ConfigManager.GetAllVideos_ByCultureInfo(productList, curInfo);
             ConfigManager.DownloadThumbnails(allVideo, curInfo);
 
-            VALVARAEventSource.Log.Info($"SupportInfo Bg CheckDBUpdate DownloadThumbnails in culture {curInfo.Name} task all done");
+            OMENEventSource.Log.Info($"SupportInfo Bg CheckDBUpdate DownloadThumbnails in culture {curInfo.Name} task all done");
         }
 
         bool IsNeedCheckUpdate()
         {
             bool needUpdate = true;
-            VALVARAEventSource.Log.Info($"SupportInfo Bg IsNeedCheckUpdate");
+            OMENEventSource.Log.Info($"SupportInfo Bg IsNeedCheckUpdate");
 
             bool value = false;
             string LastCheckTimeStr = GetUpdateTimeTickString();
             if (string.IsNullOrEmpty(LastCheckTimeStr))
             {
                 value = true;
-                VALVARAEventSource.Log.Info($"SupportInfo Bg IsNeedCheckUpdate LastCheckTime == null, need update!!");
+                OMENEventSource.Log.Info($"SupportInfo Bg IsNeedCheckUpdate LastCheckTime == null, need update!!");
             }
             else
             {
@@ -125,11 +125,11 @@ namespace IXVEVO.Omen.Background.Supports.Background
                     // A tick count outside DateTime's range throws here; it is caught so the
                     // logging alone fails and the computed result is still returned.
                     var parseData = new DateTime(LastCheckTimeTick);
-                    VALVARAEventSource.Log.Info($"SupportInfo Bg IsNeedCheckUpdate LastCheckTime == {parseData.ToString()}, need update?? {value.ToString()}");
+                    OMENEventSource.Log.Info($"SupportInfo Bg IsNeedCheckUpdate LastCheckTime == {parseData.ToString()}, need update?? {value.ToString()}");
                 }
                 catch (Exception e)
                 {
-                    VALVARAEventSource.Log.Info($"SupportInfo Bg IsNeedCheckUpdate {e.ToString()}");
+                    OMENEventSource.Log.Info($"SupportInfo Bg IsNeedCheckUpdate {e.ToString()}");
                 }
             }
 
@@ -142,7 +142,7 @@ namespace IXVEVO.Omen.Background.Supports.Background
             // LastCheckTime is only for reading in the registry.
             GlobalStorage.SetValue(LastCheckTimeTick, dt.Ticks.ToString());
             GlobalStorage.SetValue(LastCheckTime, dt.ToString());
-            VALVARAEventSource.Log.Info($"SupportInfo Bg SetUpdateTimeValue LastCheckTime == {dt.ToString()}");
+            OMENEventSource.Log.Info($"SupportInfo Bg SetUpdateTimeValue LastCheckTime == {dt.ToString()}");
         }
 
         public string GetUpdateTimeTickString()

@@ -34,7 +34,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         public static async Task<uint> GetCurrentFID(uint pState, uint deviceIndex = 0)
         {
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { pState = pState, deviceIndex=deviceIndex });
-            // Each command is identified by the numeric value of its AmdRyzenCommand member.
+            // Each command is identified by the numeric value of its AmdRyzenCommands member.
             // Reordering or inserting enum members changes the codes sent to the service.
             return await RpcClientUtil.RunCustomCapabilityCommandAsync<uint>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommands.GetCurrentFID);
         }
@@ -371,8 +371,8 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         /// </summary>
         public static async Task<AMDCPUINFO> GetAMDCPUInfo()
         {
-            // Commands from here on go through the base helper with OMEN_CAP_CMD codes instead of
-            // AmdRyzenCommand codes. The two enums number their commands independently.
+            // Commands from here on go through the base helper; they use the same AmdRyzenCommands
+            // numbering as the commands above.
             return JsonConvert.DeserializeObject<AMDCPUINFO>(await SetOmenCapFunctionAsync<string>(string.Empty, (uint)AmdRyzenCommands.GetAMDCPUInfo));
         }
 

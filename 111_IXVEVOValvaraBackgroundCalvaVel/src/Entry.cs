@@ -19,7 +19,7 @@ namespace IXVEVO.Omen.Background.CalvaVel
         /// </summary>
         public override bool Initial()
         {
-            VALVARAEventSource.Log.Info($"CalvaVel Initial TRUE");
+            OMENEventSource.Log.Info($"CalvaVel Initial TRUE");
             CPUIntelBackgroundModel.Instance.Initial(); 
             return true;
         }

@@ -27,7 +27,7 @@ namespace IXVEVO.Omen.Background.NoctaliLightingBg
         }
         private PipeServerV2 pipeserver;
         private NoctaliLightingControl lightingControl;
-        private readonly ValvaraHsaClient _hsaClient = new ValvaraHsaClient();
+        private readonly OmenHsaClient _hsaClient = new OmenHsaClient();
 
         public override bool Initial()
         {

@@ -15,7 +15,7 @@ namespace IXVEVO.Omen.Background.NoctaliLightingBg
     /// </summary>
     public class NoctaliChassisLightingWmiHelper
     {
-        private static ValvaraHsaClient _hsaClient = new ValvaraHsaClient();
+        private static OmenHsaClient _hsaClient = new OmenHsaClient();
         /// <summary>
         /// Maps speed to the time interval byte: a larger value means a slower effect.
         /// </summary>
@@ -61,7 +61,7 @@ namespace IXVEVO.Omen.Background.NoctaliLightingBg
             byte[] byteData = new byte[2];
             byteData[0] = 0;
             byteData[1] = 0xFF;
-            VALVARAEventSource.Log.Info($"NoctaliBG: SetOffColorAsync() - byteData[{byteData.Length}]={BitConverter.ToString(byteData)}");
+            OMENEventSource.Log.Info($"NoctaliBG: SetOffColorAsync() - byteData[{byteData.Length}]={BitConverter.ToString(byteData)}");
             await _hsaClient.BiosWmiCmd_SetLedAnimation(byteData);
         }
         /// <summary>
@@ -83,7 +83,7 @@ namespace IXVEVO.Omen.Background.NoctaliLightingBg
                 byteData[count++] = data;
             }
 
-            VALVARAEventSource.Log.Info($"NoctaliBG: SetStaticColorAsync() - byteData[{byteData.Length}]={BitConverter.ToString(byteData)}");
+            OMENEventSource.Log.Info($"NoctaliBG: SetStaticColorAsync() - byteData[{byteData.Length}]={BitConverter.ToString(byteData)}");
             await _hsaClient.BiosWmiCmd_SetLedAnimation(byteData);
         }
         public static async Task SetBreathingEffectAsync(KeyboardLightingConsts.LedRunSpeed speed,
@@ -109,7 +109,7 @@ namespace IXVEVO.Omen.Background.NoctaliLightingBg
                 byteData[count++] = data;
             }
 
-            VALVARAEventSource.Log.Info($"NoctaliBG: SetBreathingEffectAsync() - byteData[{byteData.Length}]={BitConverter.ToString(byteData)}");
+            OMENEventSource.Log.Info($"NoctaliBG: SetBreathingEffectAsync() - byteData[{byteData.Length}]={BitConverter.ToString(byteData)}");
             await _hsaClient.BiosWmiCmd_SetLedAnimation(byteData);
         }
         public static async Task SetBlinkingEffectAsync(KeyboardLightingConsts.LedRunSpeed speed,
@@ -133,7 +133,7 @@ namespace IXVEVO.Omen.Background.NoctaliLightingBg
                 byteData[count++] = data;
             }
 
-            VALVARAEventSource.Log.Info($"NoctaliBG: SetBlinkingEffectAsync() - byteData[{byteData.Length}]={BitConverter.ToString(byteData)}");
+            OMENEventSource.Log.Info($"NoctaliBG: SetBlinkingEffectAsync() - byteData[{byteData.Length}]={BitConverter.ToString(byteData)}");
             await _hsaClient.BiosWmiCmd_SetLedAnimation(byteData);
         }
 
@@ -158,7 +158,7 @@ namespace IXVEVO.Omen.Background.NoctaliLightingBg
                 byteData[count++] = data;
             }
 
-            VALVARAEventSource.Log.Info($"NoctaliBG: SetColorcycleEffectAsync() - byteData[{byteData.Length}]={BitConverter.ToString(byteData)}");
+            OMENEventSource.Log.Info($"NoctaliBG: SetColorcycleEffectAsync() - byteData[{byteData.Length}]={BitConverter.ToString(byteData)}");
             await _hsaClient.BiosWmiCmd_SetLedAnimation(byteData);
         }
 

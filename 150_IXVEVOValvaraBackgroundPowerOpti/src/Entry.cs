@@ -22,7 +22,7 @@ namespace IXVEVO.Omen.Background.PowerOptionBg
         private static DateTime _idleStart = DateTime.Now;
         private static bool _hasUserInput = false;
 
-        private ValvaraHsaClient _hsaClient;
+        private OmenHsaClient _hsaClient;
 
         private const string LogPrefix = "PowerOptionBg";
 
@@ -98,7 +98,7 @@ namespace IXVEVO.Omen.Background.PowerOptionBg
             catch (Exception ex)
             {
                 // On failure idle reads as 0, which the timer handler treats as active input.
-                VALVARAEventSource.Log.Error("GetIdleSeconds : exception - " + ex.Message + "]");
+                OMENEventSource.Log.Error("GetIdleSeconds : exception - " + ex.Message + "]");
             }
             return idleSeconds;
         }
@@ -160,7 +160,7 @@ namespace IXVEVO.Omen.Background.PowerOptionBg
 
             ProfileManager.Instance.SubscribeProfileChanged(OnProfileChanged);
 
-            _hsaClient = new ValvaraHsaClient();
+            _hsaClient = new OmenHsaClient();
             // The timer is created lazily by the property getter, which also attaches the Elapsed
             // handler once.
             PowerOptionNotifyTimer.Start();
@@ -191,7 +191,7 @@ namespace IXVEVO.Omen.Background.PowerOptionBg
             {
                 // IsPowerMonitorOn is always true here; only IsKeyboardMouseTimerStart carries the
                 // state, true for input present and false for idle.
-                ValvaraPubSubEventBase<ValvaraCommonEvents<PowerOptionEventObject>, PowerOptionEventObject>.Instance.Publish(new PowerOptionEventObject
+                OmenPubSubEventBase<OmenCommonEvents<PowerOptionEventObject>, PowerOptionEventObject>.Instance.Publish(new PowerOptionEventObject
                 {
                     IsPowerMonitorOn = true,
                     IsKeyboardMouseTimerStart = obj

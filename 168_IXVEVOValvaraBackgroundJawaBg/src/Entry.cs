@@ -45,7 +45,7 @@ namespace IXVEVO.Omen.Background.JawaBg
         {
             _jawaOSDSyncHelper = new MonitorOSDSyncHelper();
             ProfileManager.Instance.SubscribeProfileChanged(OnProfileChanged);
-            IXVEVO.Omen.Core.Common.ValvaraHwndSourceHook.Instance.RegisterDeviceChangeEvent(DeviceChanged);
+            IXVEVO.Omen.Core.Common.OmenHwndSourceHook.Instance.RegisterDeviceChangeEvent(DeviceChanged);
             foreach (IntPtr curHandle in AccessoryDisplayHelper.Instance.ConnectedJawa)
             {
                 MonitorStorageHelper.CreateProfileStorage(DisplayProductEnum.Jawa.ToString() + AccessoryDisplayHelper.Instance.GetSerialNumber(curHandle));
@@ -306,7 +306,7 @@ namespace IXVEVO.Omen.Background.JawaBg
                     // Blocking and unblocking happen only when the UI is running. Both checks read
                     // the flag live, so if the UI starts or stops mid-apply, one of the two
                     // messages may never be sent.
-                    if (ValvaraSessionHelper.IsValvaraUiRunning)
+                    if (OmenSessionHelper.IsValvaraUiRunning)
                     {
                         SendBlockMessage(bool.TrueString);
                     }
@@ -316,7 +316,7 @@ namespace IXVEVO.Omen.Background.JawaBg
                         await ApplySettingsToDisplay(curHandle, currentProfileID);
                     }).ConfigureAwait(false).GetAwaiter().GetResult();
 
-                    if (ValvaraSessionHelper.IsValvaraUiRunning)
+                    if (OmenSessionHelper.IsValvaraUiRunning)
                     {
                         SendBlockMessage(bool.FalseString);
                     }
@@ -350,7 +350,7 @@ namespace IXVEVO.Omen.Background.JawaBg
                     return;
                 }
 
-                if (ValvaraSessionHelper.IsValvaraUiRunning)
+                if (OmenSessionHelper.IsValvaraUiRunning)
                 {
                     SendBlockMessage(bool.TrueString);
                 }
@@ -387,7 +387,7 @@ namespace IXVEVO.Omen.Background.JawaBg
                     this.LogInfo("ApplySettingsToDisplay end", nameof(OnProfileChanged));
                 }
 
-                if (ValvaraSessionHelper.IsValvaraUiRunning)
+                if (OmenSessionHelper.IsValvaraUiRunning)
                 {
                     SendBlockMessage(bool.FalseString);
                 }

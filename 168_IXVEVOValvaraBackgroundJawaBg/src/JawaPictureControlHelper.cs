@@ -54,7 +54,7 @@ namespace IXVEVO.Omen.Background.JawaBg
             // Only the first connected monitor is used.
             if (AccessoryDisplayHelper.Instance.ConnectedJawa.Count == 0)
             {
-                VALVARAEventSource.Log.Error("Device Do Not Available");
+                OMENEventSource.Log.Error("Device Do Not Available");
                 return null;
             }
 

@@ -100,7 +100,7 @@ namespace IXVEVO.Omen.Background.McCreeBg
             {
                 RunTask();
             }
-            ValvaraHwndSourceHook.Instance.RegisterDeviceChangeEvent(DeviceChanged);
+            OmenHwndSourceHook.Instance.RegisterDeviceChangeEvent(DeviceChanged);
             ProfileManager.Instance.SubscribeProfileChanged(OnProfileChanged);
             return base.Initial();
         }

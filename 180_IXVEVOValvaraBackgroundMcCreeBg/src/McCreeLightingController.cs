@@ -47,7 +47,7 @@ namespace IXVEVO.Omen.Background.McCreeBg
                 {
                     if (Entry.LockCount.GetCount() > 1)
                     {
-                        VALVARAEventSource.Log.Error($"[McCreeBg] {nameof(McCreeLightingController)} - new profile change incoming, cancel current task...");
+                        OMENEventSource.Log.Error($"[McCreeBg] {nameof(McCreeLightingController)} - new profile change incoming, cancel current task...");
                         return false;
                     }
                     success &= await _lightingDataHelper.SetCommand(data);
@@ -59,7 +59,7 @@ namespace IXVEVO.Omen.Background.McCreeBg
             }
             catch (Exception e)
             {
-                VALVARAEventSource.Log.Error($"[McCreeBg] {nameof(McCreeLightingController)} - ResetTwoZoneLightingImpl - exception : {e}");
+                OMENEventSource.Log.Error($"[McCreeBg] {nameof(McCreeLightingController)} - ResetTwoZoneLightingImpl - exception : {e}");
             }
             return success;
         }

@@ -89,7 +89,7 @@ namespace IXVEVO.Omen.Background.McCreeBg
                 {
                     if (Entry.LockCount.GetCount() > 1)
                     {
-                        VALVARAEventSource.Log.Error($"[McCreeBg] {nameof(McCreeMacroController)} - new profile change incoming, cancel current task...");
+                        OMENEventSource.Log.Error($"[McCreeBg] {nameof(McCreeMacroController)} - new profile change incoming, cancel current task...");
                         return false;
                     }
 
@@ -108,7 +108,7 @@ namespace IXVEVO.Omen.Background.McCreeBg
 
                         if (writeResult)
                         {
-                            VALVARAEventSource.Log.Info($"[McCreeBg] {nameof(McCreeMacroController)} - {nameof(ResetMouseMacro)} - Write macro success in {position.ToString()} with retry- {retryCount}");
+                            OMENEventSource.Log.Info($"[McCreeBg] {nameof(McCreeMacroController)} - {nameof(ResetMouseMacro)} - Write macro success in {position.ToString()} with retry- {retryCount}");
                             totalSuccess &= writeResult;
                             break;
                         }
@@ -122,14 +122,14 @@ namespace IXVEVO.Omen.Background.McCreeBg
                         var writeDefaultResult = await _macroModel.SetKeyToDefault(hardwareIndex);
                         if (writeDefaultResult)
                         {
-                            VALVARAEventSource.Log.Info($"[McCreeBg] {nameof(McCreeMacroController)} - {nameof(ResetMouseMacro)} - Write macro finally success in {position.ToString()} with retry- {retryCount}");
+                            OMENEventSource.Log.Info($"[McCreeBg] {nameof(McCreeMacroController)} - {nameof(ResetMouseMacro)} - Write macro finally success in {position.ToString()} with retry- {retryCount}");
                             totalSuccess &= writeDefaultResult;
                             break;
                         }
                     }
                     if (retryCount == 3)
                     {
-                        VALVARAEventSource.Log.Error($"[McCreeBg] {nameof(McCreeMacroController)} - {nameof(ResetMouseMacro)} - Write macro fail in {position.ToString()} with retry- {retryCount}");
+                        OMENEventSource.Log.Error($"[McCreeBg] {nameof(McCreeMacroController)} - {nameof(ResetMouseMacro)} - Write macro fail in {position.ToString()} with retry- {retryCount}");
                         totalSuccess = false;
                     }
                 }
@@ -162,8 +162,8 @@ namespace IXVEVO.Omen.Background.McCreeBg
                         var guid = _appliedBtns[key];
                         if (!_storageModel.GetMacroItemByGUID(guid, ref item))
                         {
-                            VALVARAEventSource.Log.Error($"[KeyBg] {nameof(McCreeMacroController)} - {nameof(MouseKeyPressedEvent)} - Query macro fail;");
-                            VALVARAEventSource.Log.Error($"[KeyBg] {nameof(McCreeMacroController)} - {nameof(MouseKeyPressedEvent)} - macro guid: {guid};");
+                            OMENEventSource.Log.Error($"[KeyBg] {nameof(McCreeMacroController)} - {nameof(MouseKeyPressedEvent)} - Query macro fail;");
+                            OMENEventSource.Log.Error($"[KeyBg] {nameof(McCreeMacroController)} - {nameof(MouseKeyPressedEvent)} - macro guid: {guid};");
 
                             return;
                         }

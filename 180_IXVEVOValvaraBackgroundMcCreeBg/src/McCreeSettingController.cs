@@ -50,7 +50,7 @@ namespace IXVEVO.Omen.Background.McCreeBg
             }
             catch(Exception e)
             {
-                VALVARAEventSource.Log.Error($"[McCreeBg] {nameof(McCreeSettingController)} - {nameof(DPILvChange)} - Catch exception: {e.ToString()}");
+                OMENEventSource.Log.Error($"[McCreeBg] {nameof(McCreeSettingController)} - {nameof(DPILvChange)} - Catch exception: {e.ToString()}");
                 IXVEVO.Omen.Core.Common.VSAppCenterLogger.Instance.SendEvent("RpcCallEvent", $"[McCreeBg] {nameof(McCreeSettingController)} - {nameof(DPILvChange)} - Catch exception: {e.ToString()}");
             }
         }
@@ -70,7 +70,7 @@ namespace IXVEVO.Omen.Background.McCreeBg
                 // superseded reset changes nothing on the device.
                 if (Entry.LockCount.GetCount() > 1)
                 {
-                    VALVARAEventSource.Log.Error($"[McCreeBg] {nameof(McCreeSettingController)} - new profile change incoming, cancel current task...");
+                    OMENEventSource.Log.Error($"[McCreeBg] {nameof(McCreeSettingController)} - new profile change incoming, cancel current task...");
                     return false;
                 }
 
@@ -87,7 +87,7 @@ namespace IXVEVO.Omen.Background.McCreeBg
             }
             catch (Exception e)
             {
-                VALVARAEventSource.Log.Error($"[McCreeBg] {nameof(McCreeSettingController)} - {nameof(ResetMouseSettings)} - Catch exception: {e.ToString()}");
+                OMENEventSource.Log.Error($"[McCreeBg] {nameof(McCreeSettingController)} - {nameof(ResetMouseSettings)} - Catch exception: {e.ToString()}");
                 IXVEVO.Omen.Core.Common.VSAppCenterLogger.Instance.SendEvent("RpcCallEvent", $"[McCreeBg] {nameof(McCreeSettingController)} - {nameof(ResetMouseSettings)} - Catch exception: {e.Message}");
             }
             return false;

@@ -76,7 +76,7 @@ namespace Ixvevo.Bridge.Client
             return RpcServerUnavailable;
         }
 
-        public Task<RpcClientResult> ExecuteCommandAsync(string serviceName, uint command, string message, RpcProgressCallback callback)
+        public Task<RpcClientResult> ExecuteCommandAsync(string serviceName, uint command, string message, RpcProgressCallback callback = null)
         {
             string reply = null;
             int status = ExecuteCommand(serviceName, command, message, callback, ref reply);

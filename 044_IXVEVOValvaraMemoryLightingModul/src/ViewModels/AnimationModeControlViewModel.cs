@@ -156,7 +156,7 @@ namespace IXVEVO.Omen.MemoryLightingModule.ViewModels
                 case KeyboardLightingConsts.CommonButtonActions.Discard:
                     // Discard republishes the mode. The control view model then navigates again to
                     // the saved mode's view, which reloads this view from the model.
-                    ValvaraPubSubEventBase<IXVEVO.Omen.MemoryLightingModule.Events.FuryMemoryLightingEvents, LightingMode>.Instance.Publish(LightingMode.Animation);
+                    OmenPubSubEventBase<IXVEVO.Omen.MemoryLightingModule.Events.FuryMemoryLightingEvents, LightingMode>.Instance.Publish(LightingMode.Animation);
                     break;
                 case KeyboardLightingConsts.CommonButtonActions.Apply:
                     // Cloned, so later edits in the picker leave the stored applied data
@@ -190,7 +190,7 @@ namespace IXVEVO.Omen.MemoryLightingModule.ViewModels
             CommonButtonDataContext.DiscardButton.MenuEnabled = false;
 
             _model.SetAnimationData(applyData);
-            ValvaraPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
+            OmenPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
         }
 
         private void EnableApplyDiscardButton(LightingAnimationData selectedData = null)

@@ -107,7 +107,7 @@ namespace IXVEVO.Omen.MemoryLightingModule.ViewModels
                 if (!isOnNavigationUpdating)
                 {
                     _model.SetLEDBrightness(BrightnessLevel);
-                    ValvaraPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
+                    OmenPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
                 }
             }
         }
@@ -145,7 +145,7 @@ namespace IXVEVO.Omen.MemoryLightingModule.ViewModels
             _regionManager = regionManager;
             // Child views publish this on Discard. The payload is ignored and the mode is read
             // from the model again.
-            ValvaraPubSubEventBase<FuryMemoryLightingEvents, LightingMode>.Instance.Subscribe(ModeChange);
+            OmenPubSubEventBase<FuryMemoryLightingEvents, LightingMode>.Instance.Subscribe(ModeChange);
             // The profile-change subscription follows IsActive, so only an active view reloads
             // when the profile switches.
             IsActiveChanged += OnActiveChanged;

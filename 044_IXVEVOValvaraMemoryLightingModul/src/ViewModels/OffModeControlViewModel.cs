@@ -67,7 +67,7 @@ namespace IXVEVO.Omen.MemoryLightingModule.ViewModels
             {
                 case KeyboardLightingConsts.CommonButtonActions.Discard:
                     // Discard returns to the saved mode's view through the control view model.
-                    ValvaraPubSubEventBase<FuryMemoryLightingEvents, LightingMode>.Instance.Publish(LightingMode.Off);
+                    OmenPubSubEventBase<FuryMemoryLightingEvents, LightingMode>.Instance.Publish(LightingMode.Off);
                     break;
                 case KeyboardLightingConsts.CommonButtonActions.Apply:
                     // Both buttons are disabled because, once saved, off is the active mode and
@@ -76,7 +76,7 @@ namespace IXVEVO.Omen.MemoryLightingModule.ViewModels
                     CommonButtonDataContext.DiscardButton.MenuEnabled = false;
                     _model.SetOffData();
 
-                    ValvaraPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
+                    OmenPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
                     break;
                 case KeyboardLightingConsts.CommonButtonActions.Reset:
                 default:

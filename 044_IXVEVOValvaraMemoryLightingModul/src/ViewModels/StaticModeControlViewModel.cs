@@ -103,12 +103,12 @@ namespace IXVEVO.Omen.MemoryLightingModule.ViewModels
                     CommonButtonDataContext.ApplyButton.MenuEnabled = false;
                     CommonButtonDataContext.DiscardButton.MenuEnabled = false;
                     _model.SetStaticData(applyData);
-                    ValvaraPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
+                    OmenPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
                     break;
                 case KeyboardLightingConsts.CommonButtonActions.Discard:
                     // The control view model handles this by navigating again to the saved mode's
                     // view.
-                    ValvaraPubSubEventBase<FuryMemoryLightingEvents, LightingMode>.Instance.Publish(LightingMode.Static);
+                    OmenPubSubEventBase<FuryMemoryLightingEvents, LightingMode>.Instance.Publish(LightingMode.Static);
                     break;
                 case KeyboardLightingConsts.CommonButtonActions.Apply:
                     // Only the colour is taken from the picker; the rest of the loaded data is
@@ -117,7 +117,7 @@ namespace IXVEVO.Omen.MemoryLightingModule.ViewModels
                     CommonButtonDataContext.ApplyButton.MenuEnabled = false;
                     CommonButtonDataContext.DiscardButton.MenuEnabled = false;
                     _model.SetStaticData(applyData);
-                    ValvaraPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
+                    OmenPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
                     break;
                 default:
                     break;

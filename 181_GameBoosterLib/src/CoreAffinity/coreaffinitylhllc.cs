@@ -27,18 +27,18 @@ namespace GameBoosterLib.CoreAffinity
                 }
                 if (!string.IsNullOrEmpty(cpuName) && cpuName.ToLowerInvariant().Contains("amd"))
                 {
-                    VALVARAEventSource.Log.Info("Core affinity CoreAffinityCheck with " + cpuName + ", disable coreaffinity now");
+                    OMENEventSource.Log.Info("Core affinity CoreAffinityCheck with " + cpuName + ", disable coreaffinity now");
                     return Task.FromResult(false);
                 }
                 if (!IsCoreAffinitySupport())
                 {
-                    VALVARAEventSource.Log.Info("CoreAffinityCheck Core affinity is disabled");
+                    OMENEventSource.Log.Info("CoreAffinityCheck Core affinity is disabled");
                     return System.Threading.Tasks.Task.FromResult(false);
                 }
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("CoreAffinityCheck CheckSupport " + ex.Message);
+                OMENEventSource.Log.Error("CoreAffinityCheck CheckSupport " + ex.Message);
             }
             return System.Threading.Tasks.Task.FromResult(true);
         }

@@ -30,7 +30,7 @@ namespace GameBoosterLib.CoreAffinity
             bool result = true;
 
             Process[] processList = Process.GetProcesses();
-            VALVARAEventSource.Log.Info($"Core affinity API Do Boost, process count = {processList.Length}");
+            OMENEventSource.Log.Info($"Core affinity API Do Boost, process count = {processList.Length}");
             // The first NextValue of a rate counter usually returns 0. The one-second sleep lets
             // the second sample hold a real reading, and the two are summed, for example 0 + 37.5
             // = 37.5.
@@ -96,7 +96,7 @@ namespace GameBoosterLib.CoreAffinity
                     break;
 
             }
-            VALVARAEventSource.Log.Info("Core affinity API Do Boost Information ==> " + skipMsg.ToString() + errMsg.ToString());
+            OMENEventSource.Log.Info("Core affinity API Do Boost Information ==> " + skipMsg.ToString() + errMsg.ToString());
             // Always true; failures appear only in the log.
             return result;
         }
@@ -106,7 +106,7 @@ namespace GameBoosterLib.CoreAffinity
             BoosterStatusChecker.SetStatus(SystemFeatureList.CoreAffinity, false);
             bool result = true;
             Process[] processList = Process.GetProcesses();
-            VALVARAEventSource.Log.Info($"Core affinity API Do Resume, process count = {processList.Length}");
+            OMENEventSource.Log.Info($"Core affinity API Do Resume, process count = {processList.Length}");
             foreach (var p in processList)
             {
                 try
@@ -121,7 +121,7 @@ namespace GameBoosterLib.CoreAffinity
                 }
                 catch (Exception ex)
                 {
-                    VALVARAEventSource.Log.Error("Core affinity Resume API Exception " + p.ProcessName + " : " + ex.Message);
+                    OMENEventSource.Log.Error("Core affinity Resume API Exception " + p.ProcessName + " : " + ex.Message);
                 }
                 if (isTest)
                 {
@@ -154,7 +154,7 @@ namespace GameBoosterLib.CoreAffinity
                     sb.AppendLine(string.Format("-ad {0} ex {1} {2} {3}", proc.ProcessName, proc.Id, b_str, ex.ToString()));
                 }
             }
-            VALVARAEventSource.Log.Info(sb.ToString());
+            OMENEventSource.Log.Info(sb.ToString());
         }
     }
 }

@@ -92,7 +92,7 @@ namespace GameBoosterLib.GPUPriorityMaxine
                 // being set.
                 result &= SetGPUPriority(item, BOOST_PARAM);
             }
-            VALVARAEventSource.Log.Info("GPUPriorityMaxine Boost " + result.ToString());
+            OMENEventSource.Log.Info("GPUPriorityMaxine Boost " + result.ToString());
             return result;
         }
         public bool Resume()
@@ -102,7 +102,7 @@ namespace GameBoosterLib.GPUPriorityMaxine
             {
                 result &= SetGPUPriority(item, RESUME_PARAM);
             }
-            VALVARAEventSource.Log.Info("GPUPriorityMaxine Resume " + result.ToString());
+            OMENEventSource.Log.Info("GPUPriorityMaxine Resume " + result.ToString());
             return result;
         }
 
@@ -118,7 +118,7 @@ namespace GameBoosterLib.GPUPriorityMaxine
             {
                 if (!OpenProcessToken(System.Diagnostics.Process.GetCurrentProcess().Handle, TOKEN_ADJUST_PRIVILEGES | TOKEN_QUERY, out tokenHandle))
                 {
-                    VALVARAEventSource.Log.Error("GPUPriorityMaxine open token fail");
+                    OMENEventSource.Log.Error("GPUPriorityMaxine open token fail");
                     return false;
                 }
                 TokenPrivilegesLuid tp;
@@ -129,7 +129,7 @@ namespace GameBoosterLib.GPUPriorityMaxine
                 tp._attr = SE_PRIVILEGE_ENABLED;
                 if (!LookupPrivilegeValue(null, SE_INC_BASE_PRIORITY_NAME, ref tp._luid))
                 {
-                    VALVARAEventSource.Log.Error("GPUPriorityMaxine LookupPrivilegeValue fail");
+                    OMENEventSource.Log.Error("GPUPriorityMaxine LookupPrivilegeValue fail");
                     if (tokenHandle != IntPtr.Zero) { CloseHandle(tokenHandle); tokenHandle = IntPtr.Zero; }
                     return false;
                 }
@@ -139,7 +139,7 @@ namespace GameBoosterLib.GPUPriorityMaxine
                 // that through the last error.
                 if (!AdjustTokenPrivileges(tokenHandle, false, ref tp, 0, IntPtr.Zero, IntPtr.Zero))
                 {
-                    VALVARAEventSource.Log.Error("GPUPriorityMaxine AdjustTokenPrivileges fail");
+                    OMENEventSource.Log.Error("GPUPriorityMaxine AdjustTokenPrivileges fail");
                     if (tokenHandle != IntPtr.Zero) { CloseHandle(tokenHandle); tokenHandle = IntPtr.Zero; }
                     return false;
                 }
@@ -171,12 +171,12 @@ namespace GameBoosterLib.GPUPriorityMaxine
                 D3DKMT_SCHEDULINGPRIORITYCLASS priorityLevel1;
                 D3DKMTGetProcessSchedulingPriorityClass(proc, out priorityLevel1);
                 string msg = "process " + process.Id + " " + process.ProcessName + " GPU priority level : " + priorityLevel0.ToString() + " ==> " + priorityLevel1.ToString();
-                VALVARAEventSource.Log.Info("GPUPriorityMaxine " + msg);
+                OMENEventSource.Log.Info("GPUPriorityMaxine " + msg);
             }
             catch (Exception ex)
             {
                 result = false;
-                VALVARAEventSource.Log.Error("GPUPriorityMaxine " + ex.ToString());
+                OMENEventSource.Log.Error("GPUPriorityMaxine " + ex.ToString());
             }
             // Placed after the catch so the process handle is released whether or not the calls
             // above threw.

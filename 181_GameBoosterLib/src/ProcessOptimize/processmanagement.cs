@@ -55,7 +55,7 @@ namespace GameBoosterLib.ProcessOptimize
         {
             // A null target is logged and ignored instead of throwing; datas is passed on without
             // a null check.
-            if (target == null) { VALVARAEventSource.Log.Error("ProcessManagement : target object == NULL UpdateTargetList fail"); return; }
+            if (target == null) { OMENEventSource.Log.Error("ProcessManagement : target object == NULL UpdateTargetList fail"); return; }
             target.UpdateData(datas);
 
         }
@@ -68,16 +68,16 @@ namespace GameBoosterLib.ProcessOptimize
         {
             try
             {
-                if (target == null) { VALVARAEventSource.Log.Error("ProcessManagement : target object == NULL UpdateTargetList fail"); return; }
+                if (target == null) { OMENEventSource.Log.Error("ProcessManagement : target object == NULL UpdateTargetList fail"); return; }
                 if (param == null)
                 {
-                    VALVARAEventSource.Log.Error("SystemAPI UpdateWhiteList param == NULL");
+                    OMENEventSource.Log.Error("SystemAPI UpdateWhiteList param == NULL");
                     return;
                 }
                 var data = JsonConvert.DeserializeObject<List<string>>(param.ToString());
                 target.UpdateData(data);
             }
-            catch (Exception ex) { VALVARAEventSource.Log.Error("ProcessManagement : target UpdateTargetList fail " + ex.ToString()); }
+            catch (Exception ex) { OMENEventSource.Log.Error("ProcessManagement : target UpdateTargetList fail " + ex.ToString()); }
         }
         public void UpdateProcessTable()
         {
@@ -88,7 +88,7 @@ namespace GameBoosterLib.ProcessOptimize
             // all four.
             _cache.ForEach(x => { x.ReBuildProcessTable(); logList.Add(x.Name + " list:" + x.List.Count + " \t has " + x.ProcessTable.Count + " active process"); });
             sw.Stop();
-            VALVARAEventSource.Log.Info($"ProcessManagement : UpdateProcessTable done {sw.ElapsedMilliseconds}ms");
+            OMENEventSource.Log.Info($"ProcessManagement : UpdateProcessTable done {sw.ElapsedMilliseconds}ms");
         }
     }
 

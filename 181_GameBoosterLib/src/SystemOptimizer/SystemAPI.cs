@@ -37,7 +37,7 @@ namespace GameBoosterLib.SystemOptimizer
             // different threads could both run the support checks.
             if (_featureEnable == null)
             {
-                VALVARAEventSource.Log.Info("SystemAPI CheckInitialFeature Start");
+                OMENEventSource.Log.Info("SystemAPI CheckInitialFeature Start");
                 _featureEnable = new Dictionary<string, BoostItem>();
 
                 AddFeature(SystemFeatureList.Clipboard.ToString(), null, () => ClearCLipboard(), null);
@@ -65,7 +65,7 @@ namespace GameBoosterLib.SystemOptimizer
                     sb.AppendLine($"| disable : {k}");
                 }
 
-                VALVARAEventSource.Log.Info(sb.ToString());
+                OMENEventSource.Log.Info(sb.ToString());
 
             }
         }
@@ -145,7 +145,7 @@ namespace GameBoosterLib.SystemOptimizer
             }
             catch (Exception e)
             {
-                VALVARAEventSource.Log.Error("System  OnOffFilePrintingSharing  API  Exception : " + e.Message);
+                OMENEventSource.Log.Error("System  OnOffFilePrintingSharing  API  Exception : " + e.Message);
             }
         }
 
@@ -185,7 +185,7 @@ namespace GameBoosterLib.SystemOptimizer
             }
             catch (Exception e)
             {
-                VALVARAEventSource.Log.Error("System  OnOffWindowsUpdate  API  Exception : " + e.Message);
+                OMENEventSource.Log.Error("System  OnOffWindowsUpdate  API  Exception : " + e.Message);
             }
             try
             {
@@ -238,7 +238,7 @@ namespace GameBoosterLib.SystemOptimizer
             }
             catch (Exception e)
             {
-                VALVARAEventSource.Log.Error("System  OnOffWindowsUpdate  API  Exception : " + e.Message);
+                OMENEventSource.Log.Error("System  OnOffWindowsUpdate  API  Exception : " + e.Message);
             }
         }
 
@@ -292,7 +292,7 @@ namespace GameBoosterLib.SystemOptimizer
             }
             catch (Exception e)
             {
-                VALVARAEventSource.Log.Error("System  OnOffPushNotification  API  Exception : " + e.Message);
+                OMENEventSource.Log.Error("System  OnOffPushNotification  API  Exception : " + e.Message);
             }
         }
         [SuppressMessage("Trace Action", "System RestartService API")]
@@ -320,7 +320,7 @@ namespace GameBoosterLib.SystemOptimizer
                 }
                 catch (Exception e)
                 {
-                    VALVARAEventSource.Log.Error("System  RestartService  API  Exception : " + e.Message);
+                    OMENEventSource.Log.Error("System  RestartService  API  Exception : " + e.Message);
                 }
             }
         }
@@ -351,7 +351,7 @@ namespace GameBoosterLib.SystemOptimizer
                         }
                         catch (Exception e)
                         {
-                            VALVARAEventSource.Log.Error("System  Boost  API Item " + featureName + " Exception : " + e.Message);
+                            OMENEventSource.Log.Error("System  Boost  API Item " + featureName + " Exception : " + e.Message);
                         }
 
                         timer.Stop();
@@ -363,7 +363,7 @@ namespace GameBoosterLib.SystemOptimizer
             }
             catch (Exception e)
             {
-                VALVARAEventSource.Log.Error("System  Boost  API  Exception : " + e.Message);
+                OMENEventSource.Log.Error("System  Boost  API  Exception : " + e.Message);
             }
             return retVal;
         }
@@ -387,7 +387,7 @@ namespace GameBoosterLib.SystemOptimizer
             }
             catch (Exception e)
             {
-                VALVARAEventSource.Log.Error("System  Boost  API Item " + memoryFeatureName + " Exception : " + e.Message);
+                OMENEventSource.Log.Error("System  Boost  API Item " + memoryFeatureName + " Exception : " + e.Message);
             }
 
             timer.Stop();
@@ -425,7 +425,7 @@ namespace GameBoosterLib.SystemOptimizer
             }
             catch (Exception e)
             {
-                VALVARAEventSource.Log.Error("System  Resume  API  Exception : " + e.Message);
+                OMENEventSource.Log.Error("System  Resume  API  Exception : " + e.Message);
             }
             return retVal;
         }
@@ -449,7 +449,7 @@ namespace GameBoosterLib.SystemOptimizer
                         {
                             _featureEnable[currentBoostFeature].Resume?.Invoke();
                         }
-                        VALVARAEventSource.Log.Info("SystemAPI DoProfileChanged Remove " + currentBoostFeature + " from Boost List");
+                        OMENEventSource.Log.Info("SystemAPI DoProfileChanged Remove " + currentBoostFeature + " from Boost List");
                         _systemFeatureBoostCache.Remove(currentBoostFeature);
                     }
                 }
@@ -467,7 +467,7 @@ namespace GameBoosterLib.SystemOptimizer
                             // method returns false. The features already handled stay as they are.
                             _featureEnable[newBoostFeature].Boost?.Invoke();
                         }
-                        VALVARAEventSource.Log.Info("SystemAPI DoProfileChanged Add " + newBoostFeature + " from Boost List");
+                        OMENEventSource.Log.Info("SystemAPI DoProfileChanged Add " + newBoostFeature + " from Boost List");
                         _systemFeatureBoostCache.Add(newBoostFeature);
                     }
                 }
@@ -475,13 +475,13 @@ namespace GameBoosterLib.SystemOptimizer
             }
             catch (Exception e)
             {
-                VALVARAEventSource.Log.Error("SystemAPI DoProfileChanged exception : " + e.Message);
+                OMENEventSource.Log.Error("SystemAPI DoProfileChanged exception : " + e.Message);
             }
 
             // The cache contents are logged whether the update succeeded or not.
             foreach (string item in _systemFeatureBoostCache)
             {
-                VALVARAEventSource.Log.Info("SystemAPI DoProfileChanged Boost item: " + item);
+                OMENEventSource.Log.Info("SystemAPI DoProfileChanged Boost item: " + item);
             }
             return retVal;
         }

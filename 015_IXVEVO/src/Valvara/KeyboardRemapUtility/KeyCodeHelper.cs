@@ -66,7 +66,7 @@ namespace IXVEVO.Omen.KeyboardRemapUtility
             }
             catch(Exception ex)
             {
-                VALVARAEventSource.Log.Error("KBREAMP KeyCodeHelper GetSymbol " + ex.ToString());
+                OMENEventSource.Log.Error("KBREAMP KeyCodeHelper GetSymbol " + ex.ToString());
             }
             return symbol;
         }
@@ -96,7 +96,7 @@ namespace IXVEVO.Omen.KeyboardRemapUtility
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("KBREAMP GetVirtualKeyCode VSC " + ex.ToString());
+                OMENEventSource.Log.Error("KBREAMP GetVirtualKeyCode VSC " + ex.ToString());
             }
 
             return vkCode;

@@ -156,7 +156,7 @@ namespace IXVEVO.Omen.KeyboardRemapUtility
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("KBREAMP MacrosHelper GetPreDefineMacros " + ex.ToString());
+                OMENEventSource.Log.Error("KBREAMP MacrosHelper GetPreDefineMacros " + ex.ToString());
             }
             return target;
         }
@@ -192,7 +192,7 @@ namespace IXVEVO.Omen.KeyboardRemapUtility
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("KBREAMP MacrosHelper GetMacroItems " + ex.ToString());
+                OMENEventSource.Log.Error("KBREAMP MacrosHelper GetMacroItems " + ex.ToString());
             }
 
             return target;
@@ -236,7 +236,7 @@ namespace IXVEVO.Omen.KeyboardRemapUtility
                         GetMacrosList(MacroItemType.KEY_COMBINATION, ref temp);
                         target[(MacroItemType)type] = temp;
                     }
-                    VALVARAEventSource.Log.Info("KBREAMP GetAllTypeMacroItems " + ((MacroItemType)type).ToString() +" done");
+                    OMENEventSource.Log.Info("KBREAMP GetAllTypeMacroItems " + ((MacroItemType)type).ToString() +" done");
                 }
             }
 
@@ -255,7 +255,7 @@ namespace IXVEVO.Omen.KeyboardRemapUtility
                 // Early return leaves the caller's dictionary unchanged.
                 if (!_predefinePathTable.ContainsKey(type))
                 {
-                    VALVARAEventSource.Log.Info("KBREAMP GetMacrosList " + type.ToString() + " predefinePath didn't contains this key");
+                    OMENEventSource.Log.Info("KBREAMP GetMacrosList " + type.ToString() + " predefinePath didn't contains this key");
                     return;
                 }
 
@@ -288,17 +288,17 @@ namespace IXVEVO.Omen.KeyboardRemapUtility
                             {
                                 // A disk file named like an existing MacroId is skipped, so
                                 // predefined entries take precedence.
-                                VALVARAEventSource.Log.Error("KBREAMP GetMacrosList ADD FAIL "+ macroId +":: "+ diskMacroItem.Name + ", already have the valud");
+                                OMENEventSource.Log.Error("KBREAMP GetMacrosList ADD FAIL "+ macroId +":: "+ diskMacroItem.Name + ", already have the valud");
                             }
                             else
                             {
                                 target.Add(macroId, diskMacroItem);
-                                VALVARAEventSource.Log.Info("KBREAMP GetMacrosList ADD "+ macroId +":: "+ diskMacroItem.Name);
+                                OMENEventSource.Log.Info("KBREAMP GetMacrosList ADD "+ macroId +":: "+ diskMacroItem.Name);
                             }
                         }
                         catch (Exception ex)
                         {
-                            VALVARAEventSource.Log.Error("KBREAMP GetMacrosList GetMacrosList IO json file " + ex.ToString());
+                            OMENEventSource.Log.Error("KBREAMP GetMacrosList GetMacrosList IO json file " + ex.ToString());
 
                         }
                     }
@@ -306,7 +306,7 @@ namespace IXVEVO.Omen.KeyboardRemapUtility
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("KBREAMP MacrosHelper GetMacrosList " + ex.ToString());
+                OMENEventSource.Log.Error("KBREAMP MacrosHelper GetMacrosList " + ex.ToString());
             }   
         }
 
@@ -321,7 +321,7 @@ namespace IXVEVO.Omen.KeyboardRemapUtility
             {
                 if (!_predefinePathTable.ContainsKey(type))
                 {
-                    VALVARAEventSource.Log.Info("KBREAMP GetSpecialKeysList " + type.ToString() + " predefinePath didn't contains this key");
+                    OMENEventSource.Log.Info("KBREAMP GetSpecialKeysList " + type.ToString() + " predefinePath didn't contains this key");
                     return;
                 }
                 // A null dictionary is replaced, and the caller sees the new one through ref.
@@ -348,12 +348,12 @@ namespace IXVEVO.Omen.KeyboardRemapUtility
                 }
 
                 // Count is the size of the language table, not the number of entries added.
-                VALVARAEventSource.Log.Info("KBREAMP MacrosHelper GetSpecialKeysList done [Count="+ embededData.Count + "] [Path=" + path + "] ");
+                OMENEventSource.Log.Info("KBREAMP MacrosHelper GetSpecialKeysList done [Count="+ embededData.Count + "] [Path=" + path + "] ");
 
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("KBREAMP MacrosHelper GetSpecialKeysList " + ex.ToString());
+                OMENEventSource.Log.Error("KBREAMP MacrosHelper GetSpecialKeysList " + ex.ToString());
             }
         }
 
@@ -364,7 +364,7 @@ namespace IXVEVO.Omen.KeyboardRemapUtility
         public string GetCacheFolder()
         {
             DirectoryInfo d = new DirectoryInfo(SHARE_DATA_CACHE_FOLDER);
-            VALVARAEventSource.Log.Info("KBREAMP MacrosHelper GetCacheFolder EXIST=" + d.Exists.ToString() +"  "+ SHARE_DATA_CACHE_FOLDER.ToString());
+            OMENEventSource.Log.Info("KBREAMP MacrosHelper GetCacheFolder EXIST=" + d.Exists.ToString() +"  "+ SHARE_DATA_CACHE_FOLDER.ToString());
 
             // CreateDirectory also creates missing parent folders, so later reads and writes don't
             // fail on a missing folder.
@@ -396,7 +396,7 @@ namespace IXVEVO.Omen.KeyboardRemapUtility
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("KBREAMP MacrosHelper SetMacroItems " + ex.ToString());
+                OMENEventSource.Log.Error("KBREAMP MacrosHelper SetMacroItems " + ex.ToString());
                 success = false;
             }
             return success;
@@ -422,12 +422,12 @@ namespace IXVEVO.Omen.KeyboardRemapUtility
                     // MacroId is used verbatim as the file name, so it must be a valid file name.
                     // Saving the same MacroId again overwrites the file.
                     File.WriteAllText(jsonFullPath, json);
-                    VALVARAEventSource.Log.Info("KBREAMP SetMacroItem " + jsonFullPath + " done");
+                    OMENEventSource.Log.Info("KBREAMP SetMacroItem " + jsonFullPath + " done");
                 }
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("KBREAMP MacrosHelper SetMacroItems " + ex.ToString());
+                OMENEventSource.Log.Error("KBREAMP MacrosHelper SetMacroItems " + ex.ToString());
                 return false;
             }
 
@@ -451,7 +451,7 @@ namespace IXVEVO.Omen.KeyboardRemapUtility
                     if (File.Exists(jsonFullPath))
                     {
                         File.Delete(jsonFullPath);
-                        VALVARAEventSource.Log.Info("KBREAMP DeleteMacroItem " + jsonFullPath + " done");
+                        OMENEventSource.Log.Info("KBREAMP DeleteMacroItem " + jsonFullPath + " done");
                     }
 
                     // Checks again after the delete. An already missing file counts as success,
@@ -464,7 +464,7 @@ namespace IXVEVO.Omen.KeyboardRemapUtility
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("KBREAMP MacrosHelper DeleteMacroItem " + ex.ToString());
+                OMENEventSource.Log.Error("KBREAMP MacrosHelper DeleteMacroItem " + ex.ToString());
                 success = false;
             }
 
@@ -486,7 +486,7 @@ namespace IXVEVO.Omen.KeyboardRemapUtility
             {
                 // Value names are the decimal key codes written by SetKeyAssignTable.
                 var keys = ProfileStorage.GetValueNames(KeyAssignedRoot).ToList();
-                VALVARAEventSource.Log.Info(string.Format("KBREAMP {0} GetKeyAssignTable count is {1}", nameof(MacrosHelper), keys.Count));
+                OMENEventSource.Log.Info(string.Format("KBREAMP {0} GetKeyAssignTable count is {1}", nameof(MacrosHelper), keys.Count));
 
                 foreach (var key in keys)
                 {
@@ -505,7 +505,7 @@ namespace IXVEVO.Omen.KeyboardRemapUtility
                         }
                         catch (Exception ex)
                         {
-                            VALVARAEventSource.Log.Error("KBREAMP MacrosHelper GetKeyAssignTable " + ex.ToString());
+                            OMENEventSource.Log.Error("KBREAMP MacrosHelper GetKeyAssignTable " + ex.ToString());
                             // If the key can't be added, delete it from the storage and discard it
                             ProfileStorage.DeleteValue(KeyAssignedRoot, key);
                         }
@@ -515,7 +515,7 @@ namespace IXVEVO.Omen.KeyboardRemapUtility
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("KBREAMP MacrosHelper GetKeyAssignTable " + ex.ToString());
+                OMENEventSource.Log.Error("KBREAMP MacrosHelper GetKeyAssignTable " + ex.ToString());
             }
 
             return keyTable;
@@ -534,11 +534,11 @@ namespace IXVEVO.Omen.KeyboardRemapUtility
                 // Only the MacroId is stored, so the item must be found again by MacroId when the
                 // table is read back.
                 success = ProfileStorage.SetValue(KeyAssignedRoot, keyCode.ToString(), item.MacroId);
-                VALVARAEventSource.Log.Info("KBREAMP SetKeyAssignTable " + keyCode.ToString() + " + " + item.MacroId + " done");
+                OMENEventSource.Log.Info("KBREAMP SetKeyAssignTable " + keyCode.ToString() + " + " + item.MacroId + " done");
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("KBREAMP MacrosHelper SetKeyAssignTable " + ex.ToString());
+                OMENEventSource.Log.Error("KBREAMP MacrosHelper SetKeyAssignTable " + ex.ToString());
             }
             return success;
         }
@@ -553,11 +553,11 @@ namespace IXVEVO.Omen.KeyboardRemapUtility
             try
             {
                 success = ProfileStorage.DeleteValue(KeyAssignedRoot, keyCode.ToString());
-                VALVARAEventSource.Log.Info("KBREAMP DeleteKeyAssignment " + keyCode.ToString() + " done");
+                OMENEventSource.Log.Info("KBREAMP DeleteKeyAssignment " + keyCode.ToString() + " done");
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("KBREAMP MacrosHelper DeleteKeyAssignment " + ex.ToString());
+                OMENEventSource.Log.Error("KBREAMP MacrosHelper DeleteKeyAssignment " + ex.ToString());
             }
             return success;
         }

@@ -357,7 +357,7 @@ namespace IXVEVO.Omen.BridaRia
         {
             if (connectStatus == null)
             {
-                VALVARAEventSource.Log.Info("ScanExternalDevices - connectStatus is null.");
+                OMENEventSource.Log.Info("ScanExternalDevices - connectStatus is null.");
                 return;
             }
             lock (_scanExDeviceslocker)
@@ -388,13 +388,13 @@ namespace IXVEVO.Omen.BridaRia
         {
             if (connectStatus == null)
             {
-                VALVARAEventSource.Log.Info("ScanPortStatus - connectStatus is null.");
+                OMENEventSource.Log.Info("ScanPortStatus - connectStatus is null.");
                 return;
             }
 
             if (!connectStatus.ConnectionInfoData.IsHost)
             {
-                VALVARAEventSource.Log.Info(string.Format("{0} - IsHost = {1}.", "ScanPortStatus",
+                OMENEventSource.Log.Info(string.Format("{0} - IsHost = {1}.", "ScanPortStatus",
                     connectStatus.ConnectionInfoData.IsHost));
                 return;
             }
@@ -489,7 +489,7 @@ namespace IXVEVO.Omen.BridaRia
                         }
                         else
                         {
-                            VALVARAEventSource.Log.Info(string.Format("{0} - Rerty[{1}] currentInterface is Unknown", "GetConnectedDisplayInfo", i));
+                            OMENEventSource.Log.Info(string.Format("{0} - Rerty[{1}] currentInterface is Unknown", "GetConnectedDisplayInfo", i));
                             Thread.Sleep(1000);
                         }
                     }
@@ -526,7 +526,7 @@ namespace IXVEVO.Omen.BridaRia
                 }
                 else
                 {
-                    VALVARAEventSource.Log.Info("DBConnectionPreCheck - _connectedDisplayInfoList.Count <= 0 ");
+                    OMENEventSource.Log.Info("DBConnectionPreCheck - _connectedDisplayInfoList.Count <= 0 ");
                     DestroyDeviceBridgeConnection();
                 }
             }
@@ -578,7 +578,7 @@ namespace IXVEVO.Omen.BridaRia
                     }
 
                     var connectionPrint = JsonConvert.SerializeObject(connectStatus);
-                    VALVARAEventSource.Log.Info("DBConnectionPostCheck - Connection information: " + connectionPrint);
+                    OMENEventSource.Log.Info("DBConnectionPostCheck - Connection information: " + connectionPrint);
                     return connectStatus;
                 }
             }
@@ -593,7 +593,7 @@ namespace IXVEVO.Omen.BridaRia
         /// </summary>
         public void DoConnectDisplayDataSync(ConnectedDipslayData connectStatus)
         {
-            VALVARAEventSource.Log.Info($"connectStatus -> Display = {connectStatus.ConnectionInfoData.Display}, " +
+            OMENEventSource.Log.Info($"connectStatus -> Display = {connectStatus.ConnectionInfoData.Display}, " +
                                      $"SerialNumber = {connectStatus.ConnectionInfoData.SerialNumber}");
 
             DoReadConfig(connectStatus);
@@ -639,11 +639,11 @@ namespace IXVEVO.Omen.BridaRia
                 if (Enum.IsDefined(typeof(TransmitEventTypes), receiveData[0]))
                 {
                     var eventTypes = (TransmitEventTypes)receiveData[0];
-                    VALVARAEventSource.Log.Info($"GLHostBridgeCallBackReceive -> {eventTypes}: {receiveData_json_string}");
+                    OMENEventSource.Log.Info($"GLHostBridgeCallBackReceive -> {eventTypes}: {receiveData_json_string}");
                 }
                 else
                 {
-                    VALVARAEventSource.Log.Info($"Byte value {receiveData[0]} does not correspond to any enum value.");
+                    OMENEventSource.Log.Info($"Byte value {receiveData[0]} does not correspond to any enum value.");
                 }
 
                 // Each handler gets clones, so work that runs after this callback returns does not
@@ -659,7 +659,7 @@ namespace IXVEVO.Omen.BridaRia
                     }
                     else
                     {
-                        VALVARAEventSource.Log.Info("displayInfo is null");
+                        OMENEventSource.Log.Info("displayInfo is null");
                     }
                 }
                 else if (receiveData[0] == (byte)TransmitEventTypes.SIDE_CHECK_FLAG)
@@ -667,7 +667,7 @@ namespace IXVEVO.Omen.BridaRia
                     // The slave sends this as its ready flag. The host then sends its first
                     // DATA_REQUEST_SYNC through SendDataRequestSync.
                     _otherSideReady = JsonConvert.DeserializeObject<bool>(receiveData_json_string);
-                    VALVARAEventSource.Log.Info($"_otherSideReady = {_otherSideReady}");
+                    OMENEventSource.Log.Info($"_otherSideReady = {_otherSideReady}");
                     SendDataRequestSync(_currnetConnectedDisplayInfo?.Clone());
                 }
                 else if (receiveData[0] == (byte)TransmitEventTypes.DATA_REQUEST_SYNC)
@@ -699,14 +699,14 @@ namespace IXVEVO.Omen.BridaRia
                     // The payload is only logged. The mouse-enter path runs the same way whichever
                     // side sent it.
                     var content = JsonConvert.DeserializeObject<bool>(receiveData_json_string);
-                    VALVARAEventSource.Log.Info($"isHostSide = {content}");
+                    OMENEventSource.Log.Info($"isHostSide = {content}");
                     MouseenterTimerTrigger(OGSSettingsData?.Clone(),
                         _currnetConnectedDisplayInfo?.Clone());
                 }
                 else if (receiveData[0] == (byte)TransmitEventTypes.SLAVE_HOTKEY_PRESS)
                 {
                     var content = JsonConvert.DeserializeObject<GearSwitchHotkeyActions>(receiveData_json_string);
-                    VALVARAEventSource.Log.Info($"action = {content}");
+                    OMENEventSource.Log.Info($"action = {content}");
                     DoReceivedHotkey(OGSSettingsData?.Clone(),
                         _currnetConnectedDisplayInfo?.Clone(),
                         content);
@@ -725,7 +725,7 @@ namespace IXVEVO.Omen.BridaRia
             }
             catch (Exception e)
             {
-                VALVARAEventSource.Log.Error($"{"GLHostBridgeCallBackReceive"} exception msg: {e}");
+                OMENEventSource.Log.Error($"{"GLHostBridgeCallBackReceive"} exception msg: {e}");
             }
         }
 
@@ -734,10 +734,10 @@ namespace IXVEVO.Omen.BridaRia
             switch (msg)
             {
                 case DeviceBridgeSDKWrapperHelper.WM_HOSTBRIDGE_CONNECT:
-                    VALVARAEventSource.Log.Info($"GLHostBridgeCallBack - WM_HOSTBRIDGE_CONNECT");
+                    OMENEventSource.Log.Info($"GLHostBridgeCallBack - WM_HOSTBRIDGE_CONNECT");
                     break;
                 case DeviceBridgeSDKWrapperHelper.WM_HOSTBRIDGE_CONNECTED:
-                    VALVARAEventSource.Log.Info($"GLHostBridgeCallBack - WM_HOSTBRIDGE_CONNECTED");
+                    OMENEventSource.Log.Info($"GLHostBridgeCallBack - WM_HOSTBRIDGE_CONNECTED");
                     // The bridge can report CONNECTED more than once. The guard sends the display
                     // list once per link, and DoReceivedDisconnectEvent clears it.
                     if (!_dbConnected)
@@ -747,21 +747,21 @@ namespace IXVEVO.Omen.BridaRia
                     }
                     break;
                 case DeviceBridgeSDKWrapperHelper.WM_HOSTBRIDGE_DISCONNECT:
-                    VALVARAEventSource.Log.Info($"GLHostBridgeCallBack - WM_HOSTBRIDGE_DISCONNECT");
+                    OMENEventSource.Log.Info($"GLHostBridgeCallBack - WM_HOSTBRIDGE_DISCONNECT");
                     DoReceivedDisconnectEvent();
                     break;
                 case DeviceBridgeSDKWrapperHelper.WM_HOSTBRIDGE_BROKENCONNECT:
-                    VALVARAEventSource.Log.Info($"GLHostBridgeCallBack - WM_HOSTBRIDGE_BROKENCONNECT");
+                    OMENEventSource.Log.Info($"GLHostBridgeCallBack - WM_HOSTBRIDGE_BROKENCONNECT");
                     DoReceivedDisconnectEvent();
                     break;
                 case DeviceBridgeSDKWrapperHelper.WM_HOSTBRIDGE_FILEXFER_ON:
-                    VALVARAEventSource.Log.Info($"GLHostBridgeCallBack - WM_HOSTBRIDGE_FILEXFER_ON");
+                    OMENEventSource.Log.Info($"GLHostBridgeCallBack - WM_HOSTBRIDGE_FILEXFER_ON");
                     break;
                 case DeviceBridgeSDKWrapperHelper.WM_HOSTBRIDGE_FILEXFER_OFF:
-                    VALVARAEventSource.Log.Info($"GLHostBridgeCallBack - WM_HOSTBRIDGE_FILEXFER_OFF");
+                    OMENEventSource.Log.Info($"GLHostBridgeCallBack - WM_HOSTBRIDGE_FILEXFER_OFF");
                     break;
                 case DeviceBridgeSDKWrapperHelper.WM_HOSTBRIDGE_UPDATESETTING:
-                    VALVARAEventSource.Log.Info($"GLHostBridgeCallBack - WM_HOSTBRIDGE_UPDATESETTING: wParam = {wParam.ToString()}, lParam = {lParam.ToString()}");
+                    OMENEventSource.Log.Info($"GLHostBridgeCallBack - WM_HOSTBRIDGE_UPDATESETTING: wParam = {wParam.ToString()}, lParam = {lParam.ToString()}");
                     // wParam carries a SettingsUpdateTypes value. Unknown values are only logged.
                     if (Enum.IsDefined(typeof(SettingsUpdateTypes), (int)wParam))
                     {
@@ -783,11 +783,11 @@ namespace IXVEVO.Omen.BridaRia
                     }
                     else
                     {
-                        VALVARAEventSource.Log.Info($"SettingsUpdateTypes does not correspond to any enum value.");
+                        OMENEventSource.Log.Info($"SettingsUpdateTypes does not correspond to any enum value.");
                     }
                     break;
                 case DeviceBridgeSDKWrapperHelper.WM_HOSTBRIDGE_FROCECONNECT:
-                    VALVARAEventSource.Log.Info($"GLHostBridgeCallBack - WM_HOSTBRIDGE_FROCECONNECT");
+                    OMENEventSource.Log.Info($"GLHostBridgeCallBack - WM_HOSTBRIDGE_FROCECONNECT");
                     break;
                 default:
                     break;
@@ -812,14 +812,14 @@ namespace IXVEVO.Omen.BridaRia
             {
                 // With no linked display, only an arrival of the monitor's own layer-1 hub
                 // matters. It schedules the display re-check that can start the link.
-                VALVARAEventSource.Log.Info(string.Format("{0} - Null data: connectStatus={1}", "USBHubDeviceChangeReceiver", _currnetConnectedDisplayInfo));
+                OMENEventSource.Log.Info(string.Format("{0} - Null data: connectStatus={1}", "USBHubDeviceChangeReceiver", _currnetConnectedDisplayInfo));
                 if (e != null)
                 {
                     if (e.Type == USBEventType.DeviceArrival)
                     {
                         if (UsbDeviceHelper.IsLayer1HubDevice(e))
                         {
-                            VALVARAEventSource.Log.Info("USBHubDeviceChangeReceiver - Is layer1 hub device.");
+                            OMENEventSource.Log.Info("USBHubDeviceChangeReceiver - Is layer1 hub device.");
 
                             lock (_monitorChangelocker)
                             {
@@ -858,7 +858,7 @@ namespace IXVEVO.Omen.BridaRia
             var connectStatus = _currnetConnectedDisplayInfo?.Clone();
             if (connectStatus == null)
             {
-                VALVARAEventSource.Log.Info("ScanPortStatus - connectStatus is null.");
+                OMENEventSource.Log.Info("ScanPortStatus - connectStatus is null.");
                 return;
             }
 
@@ -884,7 +884,7 @@ namespace IXVEVO.Omen.BridaRia
         {
             if (connectStatus == null)
             {
-                VALVARAEventSource.Log.Info(string.Format("{0} - Null data: connectStatus={1}", "DoReceiveSlaveDeviceChange", connectStatus));
+                OMENEventSource.Log.Info(string.Format("{0} - Null data: connectStatus={1}", "DoReceiveSlaveDeviceChange", connectStatus));
                 return;
             }
 
@@ -919,7 +919,7 @@ namespace IXVEVO.Omen.BridaRia
         {
             if (connectStatus == null || settings == null)
             {
-                VALVARAEventSource.Log.Info(string.Format("{0} - Null data: settings={1}, connectStatus={2}", "DoMouseMovementSwitch", settings, connectStatus));
+                OMENEventSource.Log.Info(string.Format("{0} - Null data: settings={1}, connectStatus={2}", "DoMouseMovementSwitch", settings, connectStatus));
                 return;
             }
 
@@ -928,7 +928,7 @@ namespace IXVEVO.Omen.BridaRia
                 // The cursor is still on the side it came from, so the ports go to the opposite
                 // side. No crossing means the ports follow the cursor back to the host.
                 var switchToHost = !DeviceBridgeSDKWrapperHelper.GLIsMouseCross();
-                VALVARAEventSource.Log.Info(string.Format("{0} - Do mouse movement switch: switchToHost={1}", "DoMouseMovementSwitch", switchToHost));
+                OMENEventSource.Log.Info(string.Format("{0} - Do mouse movement switch: switchToHost={1}", "DoMouseMovementSwitch", switchToHost));
 
                 foreach (var portInfo in settings.InsidePorts)
                 {
@@ -952,7 +952,7 @@ namespace IXVEVO.Omen.BridaRia
         {
             if (connectStatus == null || settings == null)
             {
-                VALVARAEventSource.Log.Info(string.Format("{0} - Null data: settings={1}, connectStatus={2}", "DoReceivedHotkey", settings, connectStatus));
+                OMENEventSource.Log.Info(string.Format("{0} - Null data: settings={1}, connectStatus={2}", "DoReceivedHotkey", settings, connectStatus));
                 return;
             }
 
@@ -1046,7 +1046,7 @@ namespace IXVEVO.Omen.BridaRia
         {
             if (connectStatus == null)
             {
-                VALVARAEventSource.Log.Info(string.Format("{0} - Null data: connectStatus: {1}.", "DoReceivedSettingUpdate", connectStatus));
+                OMENEventSource.Log.Info(string.Format("{0} - Null data: connectStatus: {1}.", "DoReceivedSettingUpdate", connectStatus));
                 return;
             }
 
@@ -1075,7 +1075,7 @@ namespace IXVEVO.Omen.BridaRia
         {
             if (connectStatus == null || e == null)
             {
-                VALVARAEventSource.Log.Info(string.Format("{0} - Null data: connectStatus: {1}, e: {2}.", "ReScanPortStatusCheck", connectStatus, e));
+                OMENEventSource.Log.Info(string.Format("{0} - Null data: connectStatus: {1}, e: {2}.", "ReScanPortStatusCheck", connectStatus, e));
                 return;
             }
 
@@ -1099,7 +1099,7 @@ namespace IXVEVO.Omen.BridaRia
         /// </summary>
         private object MsgParameterConvert(GearSwitchPipeActions actions, GearSwitchData_Simple data)
         {
-            VALVARAEventSource.Log.Info($"{"MsgParameterConvert"} -> actions = {actions}");
+            OMENEventSource.Log.Info($"{"MsgParameterConvert"} -> actions = {actions}");
             switch (actions)
             {
                 case GearSwitchPipeActions.GS_SWITCH_GLOBAL_CONTROL_SET:
@@ -1110,7 +1110,7 @@ namespace IXVEVO.Omen.BridaRia
                 case GearSwitchPipeActions.GS_HOTKEY_ENABLE_RECIEVED:
                     {
                         var status = JsonConvert.DeserializeObject<bool>(data.JsonInformation);
-                        VALVARAEventSource.Log.Info($"{"MsgParameterConvert"} -> status = {status}");
+                        OMENEventSource.Log.Info($"{"MsgParameterConvert"} -> status = {status}");
                         return status;
                     }
                 case GearSwitchPipeActions.GS_SWITCH_INSIDE_PORT_ONE:
@@ -1121,7 +1121,7 @@ namespace IXVEVO.Omen.BridaRia
                 case GearSwitchPipeActions.GS_SWITCH_INSIDE_PORT_SIX:
                     {
                         var status = JsonConvert.DeserializeObject<bool>(data.JsonInformation);
-                        VALVARAEventSource.Log.Info($"{"MsgParameterConvert"} -> status = {status}");
+                        OMENEventSource.Log.Info($"{"MsgParameterConvert"} -> status = {status}");
                         return status;
                     }
                 case GearSwitchPipeActions.GS_PORT_SWITCH_LOCKING_ONE_DISABLE:
@@ -1132,7 +1132,7 @@ namespace IXVEVO.Omen.BridaRia
                 case GearSwitchPipeActions.GS_PORT_SWITCH_LOCKING_SIX_DISABLE:
                     {
                         var status = JsonConvert.DeserializeObject<bool>(data.JsonInformation);
-                        VALVARAEventSource.Log.Info($"{"MsgParameterConvert"} -> status = {status}");
+                        OMENEventSource.Log.Info($"{"MsgParameterConvert"} -> status = {status}");
                         return status;
                     }
             }
@@ -1146,7 +1146,7 @@ namespace IXVEVO.Omen.BridaRia
 
             if (Enum.IsDefined(typeof(GearSwitchPipeActions), eventContent.FuncType))
             {
-                VALVARAEventSource.Log.Info($"{"PipeMsgRecevier"} -> FuncType: {eventContent.FuncType}");
+                OMENEventSource.Log.Info($"{"PipeMsgRecevier"} -> FuncType: {eventContent.FuncType}");
 
                 var action = (GearSwitchPipeActions)eventContent.FuncType;
                 var connectStatus = _currnetConnectedDisplayInfo?.Clone();
@@ -1167,7 +1167,7 @@ namespace IXVEVO.Omen.BridaRia
             }
             else
             {
-                VALVARAEventSource.Log.Warn("FuncType is not defined.");
+                OMENEventSource.Log.Warn("FuncType is not defined.");
             }
         }
 
@@ -1176,7 +1176,7 @@ namespace IXVEVO.Omen.BridaRia
         {
             var eventContent = (PerseusRevMsg)obj;
             var action = (GearSwitchPipeActions)eventContent.FuncType;
-            VALVARAEventSource.Log.Info($"{"DoReceivedPipeMsg"} -> action = {action}");
+            OMENEventSource.Log.Info($"{"DoReceivedPipeMsg"} -> action = {action}");
 
             var perseusData =
                 JsonConvert.DeserializeObject<GearSwitchData_Simple>((string)eventContent.SendParameter);
@@ -1228,7 +1228,7 @@ namespace IXVEVO.Omen.BridaRia
             {
                 if (connectStatus == null || settings == null)
                 {
-                    VALVARAEventSource.Log.Info(string.Format("{0} - Null data: settings={1}, connectStatus={2}", "DoReceivedPipeMsg", settings, connectStatus));
+                    OMENEventSource.Log.Info(string.Format("{0} - Null data: settings={1}, connectStatus={2}", "DoReceivedPipeMsg", settings, connectStatus));
                     return;
                 }
                 using (await _switchPortlocker.LockAsync())
@@ -1236,7 +1236,7 @@ namespace IXVEVO.Omen.BridaRia
                     var msgInformation = MsgParameterConvert(action, perseusData);
                     if (msgInformation == null)
                     {
-                        VALVARAEventSource.Log.Info("DoReceivedPipeMsg - Null data: msgInformation");
+                        OMENEventSource.Log.Info("DoReceivedPipeMsg - Null data: msgInformation");
                     }
 
                     switch (action)
@@ -1339,19 +1339,19 @@ namespace IXVEVO.Omen.BridaRia
         private async Task SendPipeToUI(ConnectedDipslayData connectStatus, GearSwitchPipeActions pipeAction,
             object data, int waiting = 50)
         {
-            if (!ValvaraSessionHelper.IsUserValvaraUiRunning)
+            if (!OmenSessionHelper.IsUserValvaraUiRunning)
             {
-                VALVARAEventSource.Log.Info("SendPipeToUI - ValvaraSessionHelper.IsUserValvaraUiRunning is false.");
+                OMENEventSource.Log.Info("SendPipeToUI - OmenSessionHelper.IsUserValvaraUiRunning is false.");
                 return;
             }
             if (connectStatus == null)
             {
-                VALVARAEventSource.Log.Info("SendPipeToUI - connectStatus is null.");
+                OMENEventSource.Log.Info("SendPipeToUI - connectStatus is null.");
                 return;
             }
             if (!_pipeClientUI.IsServerExist())
             {
-                VALVARAEventSource.Log.Info("SendPipeToUI - SendPipeToUI _pipeClientUI server not exist");
+                OMENEventSource.Log.Info("SendPipeToUI - SendPipeToUI _pipeClientUI server not exist");
                 return;
             }
 
@@ -1388,11 +1388,11 @@ namespace IXVEVO.Omen.BridaRia
                 if (DeviceBridgeSDKWrapperHelper.GLInitHostBridgeAp(ref stru))
                 {
                     _dbSDKInitial = true;
-                    VALVARAEventSource.Log.Info("InitialDeviceBridgeSDK - GLInitHostBridgeAp success.");
+                    OMENEventSource.Log.Info("InitialDeviceBridgeSDK - GLInitHostBridgeAp success.");
                 }
                 else
                 {
-                    VALVARAEventSource.Log.Info("GLInitHostBridgeAp fail.");
+                    OMENEventSource.Log.Info("GLInitHostBridgeAp fail.");
                 }
             }
 
@@ -1404,7 +1404,7 @@ namespace IXVEVO.Omen.BridaRia
                 }
                 else
                 {
-                    VALVARAEventSource.Log.Info("GLRegisterReceiveFunc fail.");
+                    OMENEventSource.Log.Info("GLRegisterReceiveFunc fail.");
                 }
             }
 
@@ -1416,30 +1416,30 @@ namespace IXVEVO.Omen.BridaRia
                 }
                 else
                 {
-                    VALVARAEventSource.Log.Info("GLRegisterMouseEnterFunc fail.");
+                    OMENEventSource.Log.Info("GLRegisterMouseEnterFunc fail.");
                 }
             }
 
             if (!_dbRegisterMouseEventByUserControl) {
-                VALVARAEventSource.Log.Info($"GLRegisterMouseEventByUserControl");
+                OMENEventSource.Log.Info($"GLRegisterMouseEventByUserControl");
                 DeviceBridgeSDKWrapperHelper.GLRegisterMouseEventByUserControl(_gLHBcallbackReceiveMouseEvent);
                 _dbRegisterMouseEventByUserControl = true;
             }
 
             if (!_dbRegisterMousePositionChange) {
-                VALVARAEventSource.Log.Info($"GLRegisterMousePositionChange");
+                OMENEventSource.Log.Info($"GLRegisterMousePositionChange");
                 DeviceBridgeSDKWrapperHelper.GLRegisterMousePositionChange(_gLHBcallbackReceivePointChange_PositionChange);
                 _dbRegisterMousePositionChange = true;
             }
 
             if (!_dbRegisterPositionChangeReceive) {
-                VALVARAEventSource.Log.Info($"GLRegisterMousePositionChangeReceive");
+                OMENEventSource.Log.Info($"GLRegisterMousePositionChangeReceive");
                 DeviceBridgeSDKWrapperHelper.GLRegisterMousePositionChangeReceive(_gLHBcallbackReceivePointChange_PositionChangeReceive);
                 _dbRegisterPositionChangeReceive = true;
             }
 
             if (!_dbRegisterPositionForDrag) {
-                VALVARAEventSource.Log.Info($"GLRegisterMousePositionForDrag");
+                OMENEventSource.Log.Info($"GLRegisterMousePositionForDrag");
                 DeviceBridgeSDKWrapperHelper.GLRegisterMousePositionForDrag(_gLHBcallbackReceivePointChange_PositionForDrag);
                 _dbRegisterPositionForDrag = true;
             }
@@ -1461,11 +1461,11 @@ namespace IXVEVO.Omen.BridaRia
                 if (DeviceBridgeSDKWrapperHelper.GLCreateHostBridgeAp(_gLHBcallback))
                 {
                     _dbSDKCreateBridge = true;
-                    VALVARAEventSource.Log.Info("CreateDeviceBridgeConnection - GLCreateHostBridgeAp success.");
+                    OMENEventSource.Log.Info("CreateDeviceBridgeConnection - GLCreateHostBridgeAp success.");
                 }
                 else
                 {
-                    VALVARAEventSource.Log.Info("GLCreateHostBridgeAp fail.");
+                    OMENEventSource.Log.Info("GLCreateHostBridgeAp fail.");
                 }
             }
 
@@ -1473,7 +1473,7 @@ namespace IXVEVO.Omen.BridaRia
             {
                 DeviceBridgeSDKWrapperHelper.GLResumeHostBridgeAp();
                 _dbAllowConnection = true;
-                VALVARAEventSource.Log.Info($"{"CreateDeviceBridgeConnection"} - GLResumeHostBridgeAp: {_dbAllowConnection}");
+                OMENEventSource.Log.Info($"{"CreateDeviceBridgeConnection"} - GLResumeHostBridgeAp: {_dbAllowConnection}");
             }
         }
 
@@ -1489,7 +1489,7 @@ namespace IXVEVO.Omen.BridaRia
                 {
                     _dbAllowConnection = false;
                     DeviceBridgeSDKWrapperHelper.GLStandbyHostBridgeAp();
-                    VALVARAEventSource.Log.Info($"{"DestroyDeviceBridgeConnection"} - GLStandbyHostBridgeAp(): {_dbAllowConnection}");
+                    OMENEventSource.Log.Info($"{"DestroyDeviceBridgeConnection"} - GLStandbyHostBridgeAp(): {_dbAllowConnection}");
                 }
             }
         }
@@ -1547,7 +1547,7 @@ namespace IXVEVO.Omen.BridaRia
         {
             if (_currnetConnectedDisplayInfo == null)
             {
-                VALVARAEventSource.Log.Info("ScanAllPortAndDeviceInfo - _currnetConnectedDisplayInfo is null.");
+                OMENEventSource.Log.Info("ScanAllPortAndDeviceInfo - _currnetConnectedDisplayInfo is null.");
                 return;
             }
 
@@ -1572,13 +1572,13 @@ namespace IXVEVO.Omen.BridaRia
         {
             if (connectStatus == null || settings == null)
             {
-                VALVARAEventSource.Log.Info(string.Format("{0} - Null data: settings={1}, connectStatus={2}", "MouseenterTimerTrigger", settings, connectStatus));
+                OMENEventSource.Log.Info(string.Format("{0} - Null data: settings={1}, connectStatus={2}", "MouseenterTimerTrigger", settings, connectStatus));
                 return;
             }
 
             if (!settings.MouseMovementEnabled)
             {
-                VALVARAEventSource.Log.Info("MouseenterTimerTrigger - MouseMovementEnabled = false");
+                OMENEventSource.Log.Info("MouseenterTimerTrigger - MouseMovementEnabled = false");
                 return;
             }
 
@@ -1602,7 +1602,7 @@ namespace IXVEVO.Omen.BridaRia
         {
             if (connectStatus == null)
             {
-                VALVARAEventSource.Log.Info(string.Format("{0} - Null data: connectStatus: {1}.", "DeviceChangeTimerTrigger", connectStatus));
+                OMENEventSource.Log.Info(string.Format("{0} - Null data: connectStatus: {1}.", "DeviceChangeTimerTrigger", connectStatus));
                 return;
             }
 
@@ -1610,7 +1610,7 @@ namespace IXVEVO.Omen.BridaRia
             {
                 lock (_scanAllPortDevicelocker)
                 {
-                    VALVARAEventSource.Log.Info("DeviceChangeTimerTrigger - _deviceChangeUpdatetimer trigger.");
+                    OMENEventSource.Log.Info("DeviceChangeTimerTrigger - _deviceChangeUpdatetimer trigger.");
                     _deviceChangeUpdatetimer.Stop();
                     _deviceChangeUpdatetimer.Start();
                 }
@@ -1630,7 +1630,7 @@ namespace IXVEVO.Omen.BridaRia
         {
             if (connectStatus == null)
             {
-                VALVARAEventSource.Log.Info("SendDataRequestSync - connectStatus is null.");
+                OMENEventSource.Log.Info("SendDataRequestSync - connectStatus is null.");
                 return;
             }
             // The host sends its request once per link, and only after the slave has reported
@@ -1659,7 +1659,7 @@ namespace IXVEVO.Omen.BridaRia
         {
             if (connectStatus == null || settings == null)
             {
-                VALVARAEventSource.Log.Info(string.Format("{0} - Null data: settings={1}, connectStatus={2}", "DoReceiveDataSyncRequest", settings, connectStatus));
+                OMENEventSource.Log.Info(string.Format("{0} - Null data: settings={1}, connectStatus={2}", "DoReceiveDataSyncRequest", settings, connectStatus));
                 return;
             }
             ScanExternalDevices(connectStatus);
@@ -1670,7 +1670,7 @@ namespace IXVEVO.Omen.BridaRia
         {
             if (connectStatus == null || settings == null)
             {
-                VALVARAEventSource.Log.Info(string.Format("{0} - Null data: settings={1}, connectStatus={2}", "DoReceiveDataSyncResponse", settings, connectStatus));
+                OMENEventSource.Log.Info(string.Format("{0} - Null data: settings={1}, connectStatus={2}", "DoReceiveDataSyncResponse", settings, connectStatus));
                 return;
             }
 
@@ -1708,7 +1708,7 @@ namespace IXVEVO.Omen.BridaRia
 
             if (needSwitchMouseAfterSendFirstStatus)
             {
-                VALVARAEventSource.Log.Info("DoReceiveDataSyncResponse - Need to switch USB port to the host.");
+                OMENEventSource.Log.Info("DoReceiveDataSyncResponse - Need to switch USB port to the host.");
                 DoMouseMovementSwitch(_currnetConnectedDisplayInfo?.Clone(), OGSSettingsData?.Clone());
             }
         }
@@ -1717,7 +1717,7 @@ namespace IXVEVO.Omen.BridaRia
         {
             if (connectStatus == null || settings == null)
             {
-                VALVARAEventSource.Log.Info(string.Format("{0} - Null data: settings={1}, connectStatus={2}", "DoReceiveDataForceSync", settings, connectStatus));
+                OMENEventSource.Log.Info(string.Format("{0} - Null data: settings={1}, connectStatus={2}", "DoReceiveDataForceSync", settings, connectStatus));
                 return;
             }
 
@@ -1758,13 +1758,13 @@ namespace IXVEVO.Omen.BridaRia
                 var lpSendData = Marshal.AllocCoTaskMem((int)sendLenght);
                 Marshal.Copy(sendData, 0, lpSendData, (int)sendLenght);
 
-                VALVARAEventSource.Log.Info($"{"SendTransmitData"} - send type: {types}, size: {sendLenght}, string: {sendData_json_string}");
+                OMENEventSource.Log.Info($"{"SendTransmitData"} - send type: {types}, size: {sendLenght}, string: {sendData_json_string}");
                 var result = DeviceBridgeSDKWrapperHelper.GLTransmitData(lpSendData, sendLenght); // 发送
                 // Freed right after the call, which relies on GLTransmitData having copied the
                 // buffer before returning.
                 Marshal.FreeCoTaskMem(lpSendData); // 清除緩衝區
 
-                VALVARAEventSource.Log.Info($"{"SendTransmitData"} - error code: {result}");
+                OMENEventSource.Log.Info($"{"SendTransmitData"} - error code: {result}");
                 return result;
             }
         }
@@ -1775,14 +1775,14 @@ namespace IXVEVO.Omen.BridaRia
             // crossing off, it goes to C1 for the host and C2 for the slave.
             var mouseLocates = MouseLocates.MOUSE_LOCATE_C1;
             var ret = DeviceBridgeSDKWrapperHelper.GLEnableMouseCross(status);
-            VALVARAEventSource.Log.Info($"{"DoMouseMovementOnOff"} - status = {status}, ret = {ret}");
+            OMENEventSource.Log.Info($"{"DoMouseMovementOnOff"} - status = {status}, ret = {ret}");
 
             if (!status)
                 mouseLocates = isHostSide ? MouseLocates.MOUSE_LOCATE_C1 : MouseLocates.MOUSE_LOCATE_C2;
 
             if (!status || forceSwitchMouse)
             {
-                VALVARAEventSource.Log.Info($"{"DoMouseMovementOnOff"} - GLSetMouseLocate to {mouseLocates}");
+                OMENEventSource.Log.Info($"{"DoMouseMovementOnOff"} - GLSetMouseLocate to {mouseLocates}");
                 DeviceBridgeSDKWrapperHelper.GLSetMouseLocate((int)mouseLocates);
             }
         }
@@ -1791,7 +1791,7 @@ namespace IXVEVO.Omen.BridaRia
         {
             if (insidePortInfo == null)
             {
-                VALVARAEventSource.Log.Info("CanSwitchPort - insidePortInfo is null.");
+                OMENEventSource.Log.Info("CanSwitchPort - insidePortInfo is null.");
                 return false;
             }
 
@@ -1814,7 +1814,7 @@ namespace IXVEVO.Omen.BridaRia
         {
             if (connectStatus == null)
             {
-                VALVARAEventSource.Log.Info("SendConnectionStatusToUI - connectStatus is null.");
+                OMENEventSource.Log.Info("SendConnectionStatusToUI - connectStatus is null.");
                 return;
             }
             var data = new GearSwitchConnectStatus()
@@ -1869,7 +1869,7 @@ namespace IXVEVO.Omen.BridaRia
         /// <param name="connectedDipslayData">Pointer of connection info</param>
         private void GetSlaveBonds(ConnectedDipslayData connectedDipslayData)
         {
-            VALVARAEventSource.Log.Info("[GetSlaveBonds]");
+            OMENEventSource.Log.Info("[GetSlaveBonds]");
             _slaveBond_Left.Clear();
             _slaveBond_Right.Clear();
             _slaveBond_Top.Clear();
@@ -1882,7 +1882,7 @@ namespace IXVEVO.Omen.BridaRia
             var bottomScrFound = false;
             var slaveInitStatus = true;
 
-            VALVARAEventSource.Log.Info($"[GetSlaveBonds] scrs.Count() = {scrs.Count()}");
+            OMENEventSource.Log.Info($"[GetSlaveBonds] scrs.Count() = {scrs.Count()}");
 
             // With one screen, all four edges are crossable. The found flags stay false, so the
             // init status stays true.
@@ -1917,7 +1917,7 @@ namespace IXVEVO.Omen.BridaRia
             }
             else
             {
-                VALVARAEventSource.Log.Info("[GetSlaveBonds] more than 1 screen");
+                OMENEventSource.Log.Info("[GetSlaveBonds] more than 1 screen");
 
                 int pip_scr_slave_left = 0;
                 int pip_scr_slave_right = 0;
@@ -1927,7 +1927,7 @@ namespace IXVEVO.Omen.BridaRia
                 // Neighbours are compared in physical pixels, so screens with different scaling
                 // line up.
                 GetUnscaledBound(_pipScrSlave, ref pip_scr_slave_left, ref pip_scr_slave_right, ref pip_scr_slave_top, ref pip_scr_slave_bottom);
-                VALVARAEventSource.Log.Info($"[GetSlaveBonds] PIP screen: Left = {pip_scr_slave_left}, Right = {pip_scr_slave_right}, Top = {pip_scr_slave_top}, Bottom = {pip_scr_slave_bottom}");
+                OMENEventSource.Log.Info($"[GetSlaveBonds] PIP screen: Left = {pip_scr_slave_left}, Right = {pip_scr_slave_right}, Top = {pip_scr_slave_top}, Bottom = {pip_scr_slave_bottom}");
 
                 foreach (var scr in scrs)
                 {
@@ -1941,7 +1941,7 @@ namespace IXVEVO.Omen.BridaRia
                         int unscaled_bottom = 0;
 
                         GetUnscaledBound(scr, ref unscaled_left, ref unscaled_right, ref unscaled_top, ref unscaled_bottom);
-                        VALVARAEventSource.Log.Info($"[GetSlaveBonds] Checked screen: {scr.DeviceName} , Left = {unscaled_left}, Right = {unscaled_right}, Top = {unscaled_top}, Bottom = {unscaled_bottom}");
+                        OMENEventSource.Log.Info($"[GetSlaveBonds] Checked screen: {scr.DeviceName} , Left = {unscaled_left}, Right = {unscaled_right}, Top = {unscaled_top}, Bottom = {unscaled_bottom}");
 
                         //left bond , check Y-axis of this screen and pip slave screen
                         if (!leftScrFound)
@@ -1963,15 +1963,15 @@ namespace IXVEVO.Omen.BridaRia
                             if (unscaled_bottom > pip_scr_slave_bottom && unscaled_top >= pip_scr_slave_bottom)
                                 bottomScrFound = CheckIntersect(unscaled_left, unscaled_right, pip_scr_slave_left, pip_scr_slave_right);
 
-                        VALVARAEventSource.Log.Info($"[GetSlaveBonds] check result : leftScrFound: {leftScrFound} , rightScrFound = {rightScrFound} , topScrFound = {topScrFound} , bottomScrFound = {bottomScrFound}");
+                        OMENEventSource.Log.Info($"[GetSlaveBonds] check result : leftScrFound: {leftScrFound} , rightScrFound = {rightScrFound} , topScrFound = {topScrFound} , bottomScrFound = {bottomScrFound}");
                     }
                     else
                     {
-                        VALVARAEventSource.Log.Info("[GetSlaveBonds] pip screen itself , skip");
+                        OMENEventSource.Log.Info("[GetSlaveBonds] pip screen itself , skip");
                     }
                 }
 
-                VALVARAEventSource.Log.Info($"[GetSlaveBonds] Final check result : leftScrFound: {leftScrFound} , rightScrFound = {rightScrFound} , topScrFound = {topScrFound} , bottomScrFound = {bottomScrFound}");
+                OMENEventSource.Log.Info($"[GetSlaveBonds] Final check result : leftScrFound: {leftScrFound} , rightScrFound = {rightScrFound} , topScrFound = {topScrFound} , bottomScrFound = {bottomScrFound}");
 
                 if (!leftScrFound)
                 {
@@ -2025,32 +2025,32 @@ namespace IXVEVO.Omen.BridaRia
                 slaveInitStatus = false;
             }
 
-            VALVARAEventSource.Log.Info($"[GetSlaveBonds] slaveInitStatus = {slaveInitStatus} , leftScrFound={leftScrFound} , rightScrFound={rightScrFound}, topScrFound={topScrFound}, bottomScrFound={bottomScrFound} ");
+            OMENEventSource.Log.Info($"[GetSlaveBonds] slaveInitStatus = {slaveInitStatus} , leftScrFound={leftScrFound} , rightScrFound={rightScrFound}, topScrFound={topScrFound}, bottomScrFound={bottomScrFound} ");
             try
             {
                 if (_slaveBond_Left.Count > 0)
                 {
-                    VALVARAEventSource.Log.Info($"[GetSlaveBonds] [_slaveBond_Left] = {_slaveBond_Left[0].Left} , {_slaveBond_Left[0].Top} , {_slaveBond_Left[0].Right} , {_slaveBond_Left[0].Bottom}");
+                    OMENEventSource.Log.Info($"[GetSlaveBonds] [_slaveBond_Left] = {_slaveBond_Left[0].Left} , {_slaveBond_Left[0].Top} , {_slaveBond_Left[0].Right} , {_slaveBond_Left[0].Bottom}");
                 }
 
                 if (_slaveBond_Right.Count > 0)
                 {
-                    VALVARAEventSource.Log.Info($"[GetSlaveBonds] [_slaveBond_Right] = {_slaveBond_Right[0].Left} , {_slaveBond_Right[0].Top} , {_slaveBond_Right[0].Right} , {_slaveBond_Right[0].Bottom}");
+                    OMENEventSource.Log.Info($"[GetSlaveBonds] [_slaveBond_Right] = {_slaveBond_Right[0].Left} , {_slaveBond_Right[0].Top} , {_slaveBond_Right[0].Right} , {_slaveBond_Right[0].Bottom}");
                 }
 
                 if (_slaveBond_Top.Count > 0)
                 {
-                    VALVARAEventSource.Log.Info($"[GetSlaveBonds] [_slaveBond_Top] = {_slaveBond_Top[0].Left} , {_slaveBond_Top[0].Top} , {_slaveBond_Top[0].Right} , {_slaveBond_Top[0].Bottom}");
+                    OMENEventSource.Log.Info($"[GetSlaveBonds] [_slaveBond_Top] = {_slaveBond_Top[0].Left} , {_slaveBond_Top[0].Top} , {_slaveBond_Top[0].Right} , {_slaveBond_Top[0].Bottom}");
                 }
 
                 if (_slaveBond_Bottom.Count > 0)
                 {
-                    VALVARAEventSource.Log.Info($"[GetSlaveBonds] [_slaveBond_Bottom] = {_slaveBond_Bottom[0].Left} , {_slaveBond_Bottom[0].Top} , {_slaveBond_Bottom[0].Right} , {_slaveBond_Bottom[0].Bottom}");
+                    OMENEventSource.Log.Info($"[GetSlaveBonds] [_slaveBond_Bottom] = {_slaveBond_Bottom[0].Left} , {_slaveBond_Bottom[0].Top} , {_slaveBond_Bottom[0].Right} , {_slaveBond_Bottom[0].Bottom}");
                 }
             }
             catch (Exception e)
             {
-                VALVARAEventSource.Log.Info($"[GetSlaveBonds] [Exception] = {e.Message}");
+                OMENEventSource.Log.Info($"[GetSlaveBonds] [Exception] = {e.Message}");
             }
 
             // The master uses this result locally. The slave sends it to the peer, where
@@ -2068,7 +2068,7 @@ namespace IXVEVO.Omen.BridaRia
                 }
             }
 
-            VALVARAEventSource.Log.Info($"[GetSlaveBonds] end");
+            OMENEventSource.Log.Info($"[GetSlaveBonds] end");
         }
 
         /// <summary>
@@ -2145,7 +2145,7 @@ namespace IXVEVO.Omen.BridaRia
         /// <returns>True if the display device can be found from the PC.</returns>
         public bool GetDisplayHandle(IntPtr displayHandle, out Screen scr)
         {
-            VALVARAEventSource.Log.Info($"[GetDisplayHandle] displayHandle = {displayHandle}");
+            OMENEventSource.Log.Info($"[GetDisplayHandle] displayHandle = {displayHandle}");
             bool bMegadirve = false;
             // Stays the primary screen when no match is found. Callers must check the return value
             // before using scr.
@@ -2155,16 +2155,16 @@ namespace IXVEVO.Omen.BridaRia
             var connectedDisplay = AccessoryDisplayHelper.Instance.GetDeviceDisplay(displayHandle);
             if (connectedDisplay == null)
             {
-                VALVARAEventSource.Log.Info("[GetDisplayHandle] connectedDisplay == null");
+                OMENEventSource.Log.Info("[GetDisplayHandle] connectedDisplay == null");
             }
             else
             {
-                VALVARAEventSource.Log.Info($"[GetDisplayHandle] connectedDisplay.DevicePath = {connectedDisplay.DevicePath}");
+                OMENEventSource.Log.Info($"[GetDisplayHandle] connectedDisplay.DevicePath = {connectedDisplay.DevicePath}");
                 DeviceModel.ValvaraAccessoryInfo.Where(item => item.Type == AccessoryEnums.AccessoryType.Display).First();
                 var allDisplayDevices = Display.GetDisplays().ToList();
                 foreach (var display in allDisplayDevices)
                 {
-                    VALVARAEventSource.Log.Info($"[GetDisplayHandle] display.DevicePath = {display.DevicePath}");
+                    OMENEventSource.Log.Info($"[GetDisplayHandle] display.DevicePath = {display.DevicePath}");
                     // Display device paths tie the monitor handle to a Windows screen through the
                     // display name. A later match overwrites an earlier one.
                     if (display.DevicePath.Equals(connectedDisplay.DevicePath))
@@ -2173,28 +2173,28 @@ namespace IXVEVO.Omen.BridaRia
                             , StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
                         if (screen == null)
                         {
-                            VALVARAEventSource.Log.Info($"[GetDisplayHandle] it is NOT MegaDrive screen, screen is null");
+                            OMENEventSource.Log.Info($"[GetDisplayHandle] it is NOT MegaDrive screen, screen is null");
                         }
                         else
                         {
-                            VALVARAEventSource.Log.Info($"[GetDisplayHandle] it is MegaDrive screen");
+                            OMENEventSource.Log.Info($"[GetDisplayHandle] it is MegaDrive screen");
                             scr = screen;
                             bMegadirve = true;
                         }
                     }
                     else
                     {
-                        VALVARAEventSource.Log.Info($"[GetDisplayHandle] DevicePath not match");
+                        OMENEventSource.Log.Info($"[GetDisplayHandle] DevicePath not match");
                     }
 
                 }
                 if (bMegadirve)
                 {
-                    VALVARAEventSource.Log.Info("Found VALVARA 32K display");
+                    OMENEventSource.Log.Info("Found VALVARA 32K display");
                 }
                 else
                 {
-                    VALVARAEventSource.Log.Info("Not found VALVARA 32k display");
+                    OMENEventSource.Log.Info("Not found VALVARA 32k display");
                 }
             }
             #endregion
@@ -2233,12 +2233,12 @@ namespace IXVEVO.Omen.BridaRia
                             _cursorCross._nY = (int)(((pt._nY - _pipWindowTopLeftY) * (double)MAX_SCREEN_AXIS) /
                                                      (_pipWindowBottomRightY - _pipWindowTopLeftY));
 
-                            VALVARAEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_MOUSEEVENT"} [Master] X,Y = {pt._nX} , {pt._nY}, cursorCross = {_cursorCross._nX} , {_cursorCross._nY}");
+                            OMENEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_MOUSEEVENT"} [Master] X,Y = {pt._nX} , {pt._nY}, cursorCross = {_cursorCross._nX} , {_cursorCross._nY}");
                         }
 
                         catch (Exception e)
                         {
-                            VALVARAEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_MOUSEEVENT"} [Master] exception = {e.Message} + {e.StackTrace}");
+                            OMENEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_MOUSEEVENT"} [Master] exception = {e.Message} + {e.StackTrace}");
                         }
                         return DeviceBridgeSDKWrapperHelper.GLIsEnableMouseCross();
                     }
@@ -2257,11 +2257,11 @@ namespace IXVEVO.Omen.BridaRia
                                 _cursorCross._nX = 0;
                                 _cursorCross._nY = (int)(((pt._nY - e.Top) * (double)MAX_SCREEN_AXIS) /
                                                          (e.Bottom - e.Top));
-                                VALVARAEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_MOUSEEVENT"} [Slave-Left] cursorCross = {_cursorCross._nX} , {_cursorCross._nY}");
+                                OMENEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_MOUSEEVENT"} [Slave-Left] cursorCross = {_cursorCross._nX} , {_cursorCross._nY}");
                             }
                             catch (Exception e2)
                             {
-                                VALVARAEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_MOUSEEVENT"} [Slave-Left] exception = {e2.Message} + {e2.StackTrace}");
+                                OMENEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_MOUSEEVENT"} [Slave-Left] exception = {e2.Message} + {e2.StackTrace}");
                             }
                             return DeviceBridgeSDKWrapperHelper.GLIsEnableMouseCross();
                         }
@@ -2277,12 +2277,12 @@ namespace IXVEVO.Omen.BridaRia
                                 _cursorCross._nX = MAX_SCREEN_AXIS;
                                 _cursorCross._nY = (int)(((pt._nY - e.Top) * (double)MAX_SCREEN_AXIS) /
                                                          (e.Bottom - e.Top));
-                                VALVARAEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_MOUSEEVENT"} [Slave-Right] cursorCross = {_cursorCross._nX} , {_cursorCross._nY}");
+                                OMENEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_MOUSEEVENT"} [Slave-Right] cursorCross = {_cursorCross._nX} , {_cursorCross._nY}");
                             }
 
                             catch (Exception e2)
                             {
-                                VALVARAEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_MOUSEEVENT"} [Slave-Right] exception = {e2.Message} + {e2.StackTrace}");
+                                OMENEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_MOUSEEVENT"} [Slave-Right] exception = {e2.Message} + {e2.StackTrace}");
                             }
 
                             return DeviceBridgeSDKWrapperHelper.GLIsEnableMouseCross();
@@ -2300,11 +2300,11 @@ namespace IXVEVO.Omen.BridaRia
                                                          (e.Right - e.Left));
                                 _cursorCross._nY = 0;
 
-                                VALVARAEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_MOUSEEVENT"} [Slave-Top] cursorCross = {_cursorCross._nX} , {_cursorCross._nY}");
+                                OMENEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_MOUSEEVENT"} [Slave-Top] cursorCross = {_cursorCross._nX} , {_cursorCross._nY}");
                             }
                             catch (Exception e2)
                             {
-                                VALVARAEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_MOUSEEVENT"} [Slave-Top] exception = {e2.Message} + {e2.StackTrace}");
+                                OMENEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_MOUSEEVENT"} [Slave-Top] exception = {e2.Message} + {e2.StackTrace}");
                             }
                             return DeviceBridgeSDKWrapperHelper.GLIsEnableMouseCross();
                         }
@@ -2320,11 +2320,11 @@ namespace IXVEVO.Omen.BridaRia
                                 _cursorCross._nX = (int)(((pt._nX - e.Left) * (double)MAX_SCREEN_AXIS) /
                                                          (e.Right - e.Left));
                                 _cursorCross._nY = MAX_SCREEN_AXIS;
-                                VALVARAEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_MOUSEEVENT"} [Slave-Bottom] cursorCross = {_cursorCross._nX} , {_cursorCross._nY}");
+                                OMENEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_MOUSEEVENT"} [Slave-Bottom] cursorCross = {_cursorCross._nX} , {_cursorCross._nY}");
                             }
                             catch (Exception e2)
                             {
-                                VALVARAEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_MOUSEEVENT"} [Slave-Bottom] exception = {e2.Message} + {e2.StackTrace}");
+                                OMENEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_MOUSEEVENT"} [Slave-Bottom] exception = {e2.Message} + {e2.StackTrace}");
                             }
                             return DeviceBridgeSDKWrapperHelper.GLIsEnableMouseCross();
                         }
@@ -2345,7 +2345,7 @@ namespace IXVEVO.Omen.BridaRia
             var connectStatus = _currnetConnectedDisplayInfo?.Clone();
             if (connectStatus == null)
             {
-                VALVARAEventSource.Log.Info("GLHostBridgeCallBackReceive_POINTCHANGE_PositionChange, _currnetConnectedDisplayInfo is null");
+                OMENEventSource.Log.Info("GLHostBridgeCallBackReceive_POINTCHANGE_PositionChange, _currnetConnectedDisplayInfo is null");
                 return ptSrc;
             }
 
@@ -2355,16 +2355,16 @@ namespace IXVEVO.Omen.BridaRia
                 {
                     if ((bool)_isPIPMaster)
                     {
-                        VALVARAEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_POINTCHANGE_PositionChange"} [Master] cursorCross = {_cursorCross._nX} , {_cursorCross._nY}");
+                        OMENEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_POINTCHANGE_PositionChange"} [Master] cursorCross = {_cursorCross._nX} , {_cursorCross._nY}");
                     }
                     else
                     { // PIP Slave
-                        VALVARAEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_POINTCHANGE_PositionChange"} [Slave] cursorCross = {_cursorCross._nX} , {_cursorCross._nY}");
+                        OMENEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_POINTCHANGE_PositionChange"} [Slave] cursorCross = {_cursorCross._nX} , {_cursorCross._nY}");
                     }
                 }
                 else
                 {
-                    VALVARAEventSource.Log.Info("GLHostBridgeCallBackReceive_POINTCHANGE_PositionChange unknown device");
+                    OMENEventSource.Log.Info("GLHostBridgeCallBackReceive_POINTCHANGE_PositionChange unknown device");
                 }
 
                 // Returns the point stored by the last MOUSEEVENT crossing. It is not recomputed
@@ -2373,7 +2373,7 @@ namespace IXVEVO.Omen.BridaRia
             }
             catch (Exception e)
             {
-                VALVARAEventSource.Log.Error("GLHostBridgeCallBackReceive_POINTCHANGE_PositionChange Exception: " + e.Message);
+                OMENEventSource.Log.Error("GLHostBridgeCallBackReceive_POINTCHANGE_PositionChange Exception: " + e.Message);
                 return ptSrc;
             }
         }
@@ -2385,10 +2385,10 @@ namespace IXVEVO.Omen.BridaRia
         ///<returns>Coordinate of the drag-able window in this side.</returns>
         public HB_POINT GLHostBridgeCallBackReceive_POINTCHANGE_PositionForDrag(HB_POINT ptSrcDrag)
         {
-            VALVARAEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_POINTCHANGE_PositionForDrag"}");
+            OMENEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_POINTCHANGE_PositionForDrag"}");
             try
             {
-                VALVARAEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_POINTCHANGE_PositionForDrag"} X = {ptSrcDrag._nX} , Y = {ptSrcDrag._nY}");
+                OMENEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_POINTCHANGE_PositionForDrag"} X = {ptSrcDrag._nX} , Y = {ptSrcDrag._nY}");
 
                 int drag_X = 0;
                 int drag_Y = 0;
@@ -2406,10 +2406,10 @@ namespace IXVEVO.Omen.BridaRia
                         }
                         catch (Exception e)
                         {
-                            VALVARAEventSource.Log.Info("GLHostBridgeCallBackReceive_POINTCHANGE_PositionForDrag [Master] exception = " + e.Message + " + " + e.StackTrace);
+                            OMENEventSource.Log.Info("GLHostBridgeCallBackReceive_POINTCHANGE_PositionForDrag [Master] exception = " + e.Message + " + " + e.StackTrace);
                         }
 
-                        VALVARAEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_POINTCHANGE_PositionForDrag"} [Master] cursorIn_X = {drag_X} , cursorIn_Y = {drag_Y}");
+                        OMENEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_POINTCHANGE_PositionForDrag"} [Master] cursorIn_X = {drag_X} , cursorIn_Y = {drag_Y}");
                     }
                     else
                     {
@@ -2422,9 +2422,9 @@ namespace IXVEVO.Omen.BridaRia
                         }
                         catch (Exception e)
                         {
-                            VALVARAEventSource.Log.Info("GLHostBridgeCallBackReceive_POINTCHANGE_PositionForDrag [Slave] exception = " + e.Message + " + " + e.StackTrace);
+                            OMENEventSource.Log.Info("GLHostBridgeCallBackReceive_POINTCHANGE_PositionForDrag [Slave] exception = " + e.Message + " + " + e.StackTrace);
                         }
-                        VALVARAEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_POINTCHANGE_PositionForDrag"} [Slave] cursorIn_X = {drag_X} , cursorIn_Y = {drag_Y}");
+                        OMENEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_POINTCHANGE_PositionForDrag"} [Slave] cursorIn_X = {drag_X} , cursorIn_Y = {drag_Y}");
                     }
                 }
                 return new HB_POINT()
@@ -2435,7 +2435,7 @@ namespace IXVEVO.Omen.BridaRia
             }
             catch (Exception e)
             {
-                VALVARAEventSource.Log.Error("GLHostBridgeCallBackReceive_POINTCHANGE_PositionForDrag Exception: " + e.Message);
+                OMENEventSource.Log.Error("GLHostBridgeCallBackReceive_POINTCHANGE_PositionForDrag Exception: " + e.Message);
                 return ptSrcDrag;
             }
         }
@@ -2450,13 +2450,13 @@ namespace IXVEVO.Omen.BridaRia
             var connectStatus = _currnetConnectedDisplayInfo?.Clone();
             if (connectStatus == null)
             {
-                VALVARAEventSource.Log.Info("GLHostBridgeCallBackReceive_POINTCHANGE_PositionChangeReceive, _currnetConnectedDisplayInfo is null");
+                OMENEventSource.Log.Info("GLHostBridgeCallBackReceive_POINTCHANGE_PositionChangeReceive, _currnetConnectedDisplayInfo is null");
                 return ptSrc;
             }
 
             try
             {
-                VALVARAEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_POINTCHANGE_PositionChangeReceive"} X = {ptSrc._nX} , Y = {ptSrc._nY}");
+                OMENEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_POINTCHANGE_PositionChangeReceive"} X = {ptSrc._nX} , Y = {ptSrc._nY}");
 
                 int pos_X = 0;
                 int pos_Y = 0;
@@ -2498,10 +2498,10 @@ namespace IXVEVO.Omen.BridaRia
                         }
                         catch (Exception e)
                         {
-                            VALVARAEventSource.Log.Info("GLHostBridgeCallBackReceive_POINTCHANGE_PositionChangeReceive [Master] exception = " + e.Message + " + " + e.StackTrace);
+                            OMENEventSource.Log.Info("GLHostBridgeCallBackReceive_POINTCHANGE_PositionChangeReceive [Master] exception = " + e.Message + " + " + e.StackTrace);
                         }
 
-                        VALVARAEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_POINTCHANGE_PositionChangeReceive"} [Master] cursorIn_X = {pos_X} , cursorIn_Y = {pos_Y}");
+                        OMENEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_POINTCHANGE_PositionChangeReceive"} [Master] cursorIn_X = {pos_X} , cursorIn_Y = {pos_Y}");
                     }
                     else
                     {
@@ -2528,15 +2528,15 @@ namespace IXVEVO.Omen.BridaRia
                             // 150 = 1770.
                             pos_X = _pipScrSlave.Bounds.X + (int)(ptSrc._nX * (double)_pipScrSlave.Bounds.Width / MAX_SCREEN_AXIS) + offsetX;
                             pos_Y = _pipScrSlave.Bounds.Y + (int)(ptSrc._nY * (double)_pipScrSlave.Bounds.Height / MAX_SCREEN_AXIS) + offsetY;
-                            VALVARAEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_POINTCHANGE_PositionChangeReceive"} [Slave] _pipScrSlave = {_pipScrSlave.Bounds.X} , {_pipScrSlave.Bounds.Y} , {_pipScrSlave.Bounds.Width}, {_pipScrSlave.Bounds.Height}");
-                            VALVARAEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_POINTCHANGE_PositionChangeReceive"} [Slave] offsetX={offsetX}, offsetY={offsetY}");
+                            OMENEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_POINTCHANGE_PositionChangeReceive"} [Slave] _pipScrSlave = {_pipScrSlave.Bounds.X} , {_pipScrSlave.Bounds.Y} , {_pipScrSlave.Bounds.Width}, {_pipScrSlave.Bounds.Height}");
+                            OMENEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_POINTCHANGE_PositionChangeReceive"} [Slave] offsetX={offsetX}, offsetY={offsetY}");
                         }
                         catch (Exception e)
                         {
-                            VALVARAEventSource.Log.Info("GLHostBridgeCallBackReceive_POINTCHANGE_PositionChangeReceive [Slave] exception = " + e.Message + " + " + e.StackTrace);
+                            OMENEventSource.Log.Info("GLHostBridgeCallBackReceive_POINTCHANGE_PositionChangeReceive [Slave] exception = " + e.Message + " + " + e.StackTrace);
                         }
 
-                        VALVARAEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_POINTCHANGE_PositionChangeReceive"} [Slave] cursorIn_X = {pos_X} , cursorIn_Y = {pos_Y}");
+                        OMENEventSource.Log.Info($"{"GLHostBridgeCallBackReceive_POINTCHANGE_PositionChangeReceive"} [Slave] cursorIn_X = {pos_X} , cursorIn_Y = {pos_Y}");
                     }
                 }
 
@@ -2548,7 +2548,7 @@ namespace IXVEVO.Omen.BridaRia
             }
             catch (Exception e)
             {
-                VALVARAEventSource.Log.Error("GLHostBridgeCallBackReceive_POINTCHANGE_PositionChangeReceive Exception: " + e.Message);
+                OMENEventSource.Log.Error("GLHostBridgeCallBackReceive_POINTCHANGE_PositionChangeReceive Exception: " + e.Message);
                 return ptSrc;
             }
         }
@@ -2557,7 +2557,7 @@ namespace IXVEVO.Omen.BridaRia
         {
             if (connectStatus == null)
             {
-                VALVARAEventSource.Log.Info("ScanExternalDevices - connectStatus is null.");
+                OMENEventSource.Log.Info("ScanExternalDevices - connectStatus is null.");
                 return;
             }
 
@@ -2589,7 +2589,7 @@ namespace IXVEVO.Omen.BridaRia
 
         public async Task InitPIPMode(ConnectedDipslayData connectStatus, bool dbAllowConnection)
         {
-            VALVARAEventSource.Log.Info("InitPIPMode - start");
+            OMENEventSource.Log.Info("InitPIPMode - start");
 
             // Cleared before waiting on the lock, so the cursor callbacks stop mapping while the
             // role is detected again.
@@ -2599,13 +2599,13 @@ namespace IXVEVO.Omen.BridaRia
             {
                 if (!dbAllowConnection)
                 {
-                    VALVARAEventSource.Log.Info("InitPIPMode , _dbAllowConnection is false");
+                    OMENEventSource.Log.Info("InitPIPMode , _dbAllowConnection is false");
                     return;
                 }
 
                 if (connectStatus == null)
                 {
-                    VALVARAEventSource.Log.Info("InitPIPMode , _currentConnectedDisplayInfo is null");
+                    OMENEventSource.Log.Info("InitPIPMode , _currentConnectedDisplayInfo is null");
                     // With no link, crossing is handed back to the SDK, which then decides master
                     // or slave itself.
                     DeviceBridgeSDKWrapperHelper.GLMouseCrossByUserControl(false); //把PIPMode控制權給MegaDrive SDK，讓sdk判斷mouse cross to master or slave
@@ -2616,18 +2616,18 @@ namespace IXVEVO.Omen.BridaRia
                 {
                     {
                         var bMouseCrossByUserControl = DeviceBridgeSDKWrapperHelper.GLIsMouseCrossByUserControl();
-                        VALVARAEventSource.Log.Info($"{"InitPIPMode"} - bMouseCrossByUserControl = {bMouseCrossByUserControl}");
+                        OMENEventSource.Log.Info($"{"InitPIPMode"} - bMouseCrossByUserControl = {bMouseCrossByUserControl}");
 
                         byte viewMode = 0;
                         DeviceBridgeSDKWrapperHelper.GLGetViewMode(ref viewMode);
 
-                        VALVARAEventSource.Log.Info($"{"InitPIPMode"} - GLGetViewMode={viewMode}, DisplayHandle={connectStatus.DisplayHandle}");
+                        OMENEventSource.Log.Info($"{"InitPIPMode"} - GLGetViewMode={viewMode}, DisplayHandle={connectStatus.DisplayHandle}");
 
                         // Only true PIP mode needs user-controlled crossing. Any other mode
                         // returns control to the SDK.
                         if ((int)ViewingModeTypes.PIP != viewMode)
                         {
-                            VALVARAEventSource.Log.Info("InitPIPMode - Not PIP mode");
+                            OMENEventSource.Log.Info("InitPIPMode - Not PIP mode");
 
                             if (bMouseCrossByUserControl)
                             {
@@ -2649,7 +2649,7 @@ namespace IXVEVO.Omen.BridaRia
                             MonitorVCPConfiguration.GetViewingModeInput(false, connectStatus.DisplayHandle);
                         //slave vcp 62
 
-                        VALVARAEventSource.Log.Info($"{"InitPIPMode"} - PIP mode , inputType = {inputType} , viewingModeInput_Master = {inputTypeMaster}, viewingModeInput_Slave = {inputTypeSlave}");
+                        OMENEventSource.Log.Info($"{"InitPIPMode"} - PIP mode , inputType = {inputType} , viewingModeInput_Master = {inputTypeMaster}, viewingModeInput_Slave = {inputTypeSlave}");
 
                         if (inputType.HasValue && inputTypeMaster.HasValue && inputTypeSlave.HasValue)
                         {
@@ -2664,7 +2664,7 @@ namespace IXVEVO.Omen.BridaRia
                                 _isPIPMaster = false;
                             }
 
-                            VALVARAEventSource.Log.Info($"{"InitPIPMode"} - PIP mode , continue initializing, IsHost = {connectStatus.ConnectionInfoData.IsHost}, _isPIPMaster = {_isPIPMaster}");
+                            OMENEventSource.Log.Info($"{"InitPIPMode"} - PIP mode , continue initializing, IsHost = {connectStatus.ConnectionInfoData.IsHost}, _isPIPMaster = {_isPIPMaster}");
 
                             if (!bMouseCrossByUserControl)
                             {
@@ -2678,7 +2678,7 @@ namespace IXVEVO.Omen.BridaRia
                                     var pipWinPos = GetPIPWindowPos(connectStatus);
                                     if (pipWinPos.Count == 4)
                                     {
-                                        VALVARAEventSource.Log.Info($"{"InitPIPMode"} [{"GetPIPWindowPos"}] : {pipWinPos[0]}, {pipWinPos[1]}, {pipWinPos[2]}, {pipWinPos[3]}");
+                                        OMENEventSource.Log.Info($"{"InitPIPMode"} [{"GetPIPWindowPos"}] : {pipWinPos[0]}, {pipWinPos[1]}, {pipWinPos[2]}, {pipWinPos[3]}");
                                         _pipWindowTopLeftX = pipWinPos[0];
                                         _pipWindowTopLeftY = pipWinPos[1];
                                         _pipWindowBottomRightX = pipWinPos[2];
@@ -2686,7 +2686,7 @@ namespace IXVEVO.Omen.BridaRia
                                     }
                                     else
                                     {
-                                        VALVARAEventSource.Log.Info($"{"InitPIPMode"} [{"GetPIPWindowPos"}] : pipWinPos.Count == {pipWinPos.Count} , retry");
+                                        OMENEventSource.Log.Info($"{"InitPIPMode"} [{"GetPIPWindowPos"}] : pipWinPos.Count == {pipWinPos.Count} , retry");
                                         // A window read that does not give four values is retried
                                         // through the 5 s debounce, with no retry limit.
                                         DoPIPSettingUpdate();
@@ -2703,12 +2703,12 @@ namespace IXVEVO.Omen.BridaRia
                             }
                             else
                             {
-                                VALVARAEventSource.Log.Info($"{"InitPIPMode"} - PIP mode , device is not master or slave");
+                                OMENEventSource.Log.Info($"{"InitPIPMode"} - PIP mode , device is not master or slave");
                             }
                         }
                         else
                         {
-                            VALVARAEventSource.Log.Info($"{"InitPIPMode"} - PIP mode , cannot identify master or slave, retry");
+                            OMENEventSource.Log.Info($"{"InitPIPMode"} - PIP mode , cannot identify master or slave, retry");
                             DoPIPSettingUpdate();
                         }
                     }
@@ -2717,7 +2717,7 @@ namespace IXVEVO.Omen.BridaRia
                 }
                 catch (Exception e)
                 {
-                    VALVARAEventSource.Log.Error("InitPIPMode Exception: " + e.Message);
+                    OMENEventSource.Log.Error("InitPIPMode Exception: " + e.Message);
                     return;
                 }
             }

@@ -46,13 +46,13 @@ namespace IXVEVO.Omen.BridaRia
                 }
                 avstLogName += "_.log";
                 string localCacheFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-                VALVARALogConfig.Instance.StartTracing(VALVARATrace.Log, localCacheFolder, "OGH", avstLogName);
+                OMENLogConfig.Instance.StartTracing(OMENTrace.Log, localCacheFolder, "OGH", avstLogName);
 
-                VALVARAEventSource.Log.Info("GearSwitch log Start, APP version: " + version);
+                OMENEventSource.Log.Info("GearSwitch log Start, APP version: " + version);
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("InitializeLog exception = " + ex.Message);
+                OMENEventSource.Log.Error("InitializeLog exception = " + ex.Message);
             }
         }
 
@@ -64,13 +64,13 @@ namespace IXVEVO.Omen.BridaRia
 
             string strVersion = Process.GetCurrentProcess().MainModule.FileVersionInfo.ProductVersion;
             InitializeLog(strVersion, args);
-            VALVARAEventSource.Log.Info("----- Log Start, version: " + strVersion);
+            OMENEventSource.Log.Info("----- Log Start, version: " + strVersion);
             
             // Installer command lines (-init, -update, -deinit) run one action and exit, before
             // the single-instance check, so they can run next to a live instance.
             if (ProcessCommands(args))
             {
-                VALVARAEventSource.Log.Info($"----- program exits, returnCode = {_returnCode}");
+                OMENEventSource.Log.Info($"----- program exits, returnCode = {_returnCode}");
                 return _returnCode;
             }
 
@@ -78,7 +78,7 @@ namespace IXVEVO.Omen.BridaRia
             // until exit and any later start returns at once.
             if (IsAnotherInstanceRunning("GearSwitch"))
             {
-                VALVARAEventSource.Log.Info("----- program exits");
+                OMENEventSource.Log.Info("----- program exits");
                 return _returnCode;
             }
 
@@ -122,7 +122,7 @@ namespace IXVEVO.Omen.BridaRia
 
             //RegisterOGHFolderMonitor
             string uwpBase = _iAppInstallUtilities.GetUwpInstalledFolder(applyRedirect: false);
-            VALVARAEventSource.Log.Info("RegisterOGHFolderMonitor uwpBase: " + uwpBase);
+            OMENEventSource.Log.Info("RegisterOGHFolderMonitor uwpBase: " + uwpBase);
             if (uwpBase != null && !uwpBase.Equals(string.Empty))
             {
                 // The watcher is only kept in a local variable; it watches every .exe under the
@@ -157,12 +157,12 @@ namespace IXVEVO.Omen.BridaRia
 
             DisposeUsbDeviceHelper();
             _gearSwitchController.Dispose();
-            VALVARAEventSource.Log.Info("----- program exits");
+            OMENEventSource.Log.Info("----- program exits");
             return _returnCode;
         }
         private static void InstallValvaraInstallMonitor()
         {
-            VALVARAEventSource.Log.Info("InstallValvaraInstallMonitor (GearSwitch)");
+            OMENEventSource.Log.Info("InstallValvaraInstallMonitor (GearSwitch)");
             var iAppInstallUtilitiesValvaraInstallMonitor = AppInstallHelper.ValvaraInstallMonitorAppInstallUtilities.Create();
 
             if (!iAppInstallUtilitiesValvaraInstallMonitor.IsHelperInProgramFiles())
@@ -172,7 +172,7 @@ namespace IXVEVO.Omen.BridaRia
         }
         private static void App_PackageUninstalling(Windows.ApplicationModel.PackageCatalog sender, Windows.ApplicationModel.PackageUninstallingEventArgs args)
         {
-            VALVARAEventSource.Log.Info("App_PackageUninstalling()");
+            OMENEventSource.Log.Info("App_PackageUninstalling()");
             // Stopping and then starting restarts the countdown, so the check runs 0.3 seconds
             // after the last event.
             _checkOGHTimer.Stop();
@@ -180,7 +180,7 @@ namespace IXVEVO.Omen.BridaRia
         }
         private static void OnChanged(object sender, FileSystemEventArgs e)
         {
-            VALVARAEventSource.Log.Info($"FileSystemWatcher OnChanged(), e.ChangeType: {e.ChangeType}");
+            OMENEventSource.Log.Info($"FileSystemWatcher OnChanged(), e.ChangeType: {e.ChangeType}");
             // Only content changes count; other change kinds such as renames are ignored.
             if (e.ChangeType != WatcherChangeTypes.Changed)
             {
@@ -191,7 +191,7 @@ namespace IXVEVO.Omen.BridaRia
         }
         private static void OnDeleted(object sender, FileSystemEventArgs e)
         {
-            VALVARAEventSource.Log.Info("FileSystemWatcher OnDeleted()");
+            OMENEventSource.Log.Info("FileSystemWatcher OnDeleted()");
             _checkOGHTimer.Stop();
             _checkOGHTimer.Start();
         }
@@ -226,7 +226,7 @@ namespace IXVEVO.Omen.BridaRia
             }
             catch(Exception ex)
             {
-                VALVARAEventSource.Log.Error("CheckForUnInstall(), ex: " + ex.Message);
+                OMENEventSource.Log.Error("CheckForUnInstall(), ex: " + ex.Message);
             }
             return !isInstalled;
         }
@@ -252,7 +252,7 @@ namespace IXVEVO.Omen.BridaRia
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("CheckForUpdate(), uwpDir = " + uwpDir + ":::::ex: " + ex.Message);
+                OMENEventSource.Log.Error("CheckForUpdate(), uwpDir = " + uwpDir + ":::::ex: " + ex.Message);
             }
             return needUpdate;
         }
@@ -275,7 +275,7 @@ namespace IXVEVO.Omen.BridaRia
                 if (args.Length == 1)
                 {
                     processed = true; 
-                    VALVARAEventSource.Log.Info("args[0] = " + args[0]);
+                    OMENEventSource.Log.Info("args[0] = " + args[0]);
                     switch (args[0])
                     {
                         case "-init":
@@ -295,7 +295,7 @@ namespace IXVEVO.Omen.BridaRia
             }
             catch (Exception e)
             {
-                VALVARAEventSource.Log.Error($"{nameof(ProcessCommands)} exception: {e}");
+                OMENEventSource.Log.Error($"{nameof(ProcessCommands)} exception: {e}");
             }
 
             return processed;
@@ -303,7 +303,7 @@ namespace IXVEVO.Omen.BridaRia
 
         private static void Cleanup()
         {
-            VALVARAEventSource.Log.Info("Cleanup()");
+            OMENEventSource.Log.Info("Cleanup()");
             Task.Run(() =>
             {
                 _iAppInstallUtilities.TaskSchedulerStopTemp();
@@ -322,7 +322,7 @@ namespace IXVEVO.Omen.BridaRia
                         // exactly equal to it, which leaves only the current install folder.
                         if ((dir.Name.Contains(_iAppInstallUtilities.ProcessName)) && (!dir.Name.Equals(_iAppInstallUtilities.ProcessName)))
                         {
-                            VALVARAEventSource.Log.Info("Cleanup() Find old version " + dir.Name);
+                            OMENEventSource.Log.Info("Cleanup() Find old version " + dir.Name);
                             _iAppInstallUtilities.DeleteFolder(dir.FullName);
                         }
                     }
@@ -333,7 +333,7 @@ namespace IXVEVO.Omen.BridaRia
 
         private static void DoUpdate()
         {
-            VALVARAEventSource.Log.Info("DoUpdate()" + _iAppInstallUtilities.InstallDir);
+            OMENEventSource.Log.Info("DoUpdate()" + _iAppInstallUtilities.InstallDir);
 
             // Other running instances are ended before the tasks are reset and the install folder
             // is replaced, because running executables keep their files locked.
@@ -367,7 +367,7 @@ namespace IXVEVO.Omen.BridaRia
             }
             catch (Exception e)
             {
-                VALVARAEventSource.Log.Error("DoUpdate() " + e.ToString());
+                OMENEventSource.Log.Error("DoUpdate() " + e.ToString());
             }
             // Copies the staged files from the temp folder, which PrepareUpdate filled, into the
             // real install folder, and then starts the scheduled task again.
@@ -380,7 +380,7 @@ namespace IXVEVO.Omen.BridaRia
 
         private static void CleanProcess()
         {
-            VALVARAEventSource.Log.Info("CleanProcess()");
+            OMENEventSource.Log.Info("CleanProcess()");
             try
             {
                 int processId = Process.GetCurrentProcess().Id;
@@ -396,20 +396,20 @@ namespace IXVEVO.Omen.BridaRia
             }
             catch (Exception e)
             {
-                VALVARAEventSource.Log.Error("CleanProcess() " + e.Message);
+                OMENEventSource.Log.Error("CleanProcess() " + e.Message);
             }
         }
 
         private static void PrepareUpdate()
         {
-            VALVARAEventSource.Log.Info("PrepareUpdate()");
+            OMENEventSource.Log.Info("PrepareUpdate()");
             
             string uwpDir = _iAppInstallUtilities.GetUwpInstalledFolder();
             // If the package folder cannot be found, no temp task is created, and this instance
             // carries on even though CheckForUpdate returned true.
             if (!Directory.Exists(uwpDir))
             {
-                VALVARAEventSource.Log.Error("PrepareUpdate folder not exist, method 1 FAIL : " + uwpDir);
+                OMENEventSource.Log.Error("PrepareUpdate folder not exist, method 1 FAIL : " + uwpDir);
                 return;
             }
             // approach 1 
@@ -425,7 +425,7 @@ namespace IXVEVO.Omen.BridaRia
 
         private static void DoInit()
         {
-            VALVARAEventSource.Log.Info("DoInit()");
+            OMENEventSource.Log.Info("DoInit()");
             _iAppInstallUtilities.TaskSchedulerStop();
 
             _iAppInstallUtilities.DirectoryCopy(_iAppInstallUtilities.InstallDirTempWin32, _iAppInstallUtilities.InstallDir);
@@ -442,7 +442,7 @@ namespace IXVEVO.Omen.BridaRia
 
         private static void DoDeInit()
         {
-            VALVARAEventSource.Log.Info("DoDeInit()");
+            OMENEventSource.Log.Info("DoDeInit()");
 
             try
             {
@@ -467,13 +467,13 @@ namespace IXVEVO.Omen.BridaRia
             }
             catch (Exception e)
             {
-                VALVARAEventSource.Log.Error("DoDeInit() exception: "+ e.Message);
+                OMENEventSource.Log.Error("DoDeInit() exception: "+ e.Message);
             }
         }
 
         private static void PrepareDeInit()
         {
-            VALVARAEventSource.Log.Info("PrepareDeInit()");
+            OMENEventSource.Log.Info("PrepareDeInit()");
 
             string currentDir = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName);
             // Copies the running binaries into the temp folder so the -deinit task can run from
@@ -487,12 +487,12 @@ namespace IXVEVO.Omen.BridaRia
 
         private static void SelfDelete()
         {
-            VALVARAEventSource.Log.Info("SelfDelete()");
+            OMENEventSource.Log.Info("SelfDelete()");
 
             _iAppInstallUtilities.TaskSchedulerDeleteTemp();
 
             string currentDir = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName);
-            VALVARAEventSource.Log.Info("currentDir=" + currentDir);
+            OMENEventSource.Log.Info("currentDir=" + currentDir);
             _iAppInstallUtilities.CmdToRemoveDir(currentDir);
         }
 
@@ -500,12 +500,12 @@ namespace IXVEVO.Omen.BridaRia
         {
             if (Enum.TryParse(e, out GearSwitchHotkeys hotkeys))
             {
-                VALVARAEventSource.Log.Info($"KeyboardMessage: {hotkeys}");
+                OMENEventSource.Log.Info($"KeyboardMessage: {hotkeys}");
                 _gearSwitchController?.HotkeyRecevier(hotkeys);
             }
             else
             {
-                VALVARAEventSource.Log.Info("KeyboardMessage: Not included in the enumeration.");
+                OMENEventSource.Log.Info("KeyboardMessage: Not included in the enumeration.");
             }
         }
 
@@ -534,9 +534,9 @@ namespace IXVEVO.Omen.BridaRia
             // waiting for the controller.
             Task.Factory.StartNew(() =>
             {
-                VALVARAEventSource.Log.Info("-----MyUsbHandler");
-                VALVARAEventSource.Log.Info("Type = " + e.Type.ToString());
-                VALVARAEventSource.Log.Info("DevicePath = " + e.DevicePath);
+                OMENEventSource.Log.Info("-----MyUsbHandler");
+                OMENEventSource.Log.Info("Type = " + e.Type.ToString());
+                OMENEventSource.Log.Info("DevicePath = " + e.DevicePath);
                 _gearSwitchController?.USBDeviceChangeRecevier(sender, e);
             });
         }
@@ -545,9 +545,9 @@ namespace IXVEVO.Omen.BridaRia
         {
             Task.Factory.StartNew(() =>
             {
-                VALVARAEventSource.Log.Info("-----MyMonitorHandler");
-                VALVARAEventSource.Log.Info("Type = " + e.Type.ToString());
-                VALVARAEventSource.Log.Info("DevicePath = " + e.DevicePath);
+                OMENEventSource.Log.Info("-----MyMonitorHandler");
+                OMENEventSource.Log.Info("Type = " + e.Type.ToString());
+                OMENEventSource.Log.Info("DevicePath = " + e.DevicePath);
                 _gearSwitchController?.MonitorDeviceChangeRecevier(sender, e);
             });
         }
@@ -556,9 +556,9 @@ namespace IXVEVO.Omen.BridaRia
         {
             Task.Factory.StartNew(() =>
             {
-                VALVARAEventSource.Log.Info("-----MyUsbHubHandler");
-                VALVARAEventSource.Log.Info("Type = " + e.Type.ToString());
-                VALVARAEventSource.Log.Info("DevicePath = " + e.DevicePath);
+                OMENEventSource.Log.Info("-----MyUsbHubHandler");
+                OMENEventSource.Log.Info("Type = " + e.Type.ToString());
+                OMENEventSource.Log.Info("DevicePath = " + e.DevicePath);
                 _gearSwitchController?.USBHubDeviceChangeReceiver(sender, e);
             });
         }
@@ -585,7 +585,7 @@ namespace IXVEVO.Omen.BridaRia
         #region Monitor Resolution / Refresh rate update via PIP Window API
         public static void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)
         {
-            VALVARAEventSource.Log.Info("SystemEvents_DisplaySettingsChanged");
+            OMENEventSource.Log.Info("SystemEvents_DisplaySettingsChanged");
             _displaySettingsChangedTimer.Stop();
             _displaySettingsChangedTimer.Start();
         }
@@ -595,7 +595,7 @@ namespace IXVEVO.Omen.BridaRia
             // Runs on the thread pool, not on the timer's elapsed thread.
             Task.Factory.StartNew(() =>
             {
-                VALVARAEventSource.Log.Info("OnDisplaySettingsChangedTimedEvent");
+                OMENEventSource.Log.Info("OnDisplaySettingsChangedTimedEvent");
                 _gearSwitchController?.DoPIPSettingUpdate();
 
             });

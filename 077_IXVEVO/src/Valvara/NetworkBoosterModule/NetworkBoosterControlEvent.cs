@@ -6,7 +6,7 @@ namespace IXVEVO.Omen.NetworkBoosterModule
     /// Each TPayload closes a separate event type, so publisher and subscriber must use the same
     /// payload type.
     /// </summary>
-    internal class NetworkBoosterControlEvent<TPayload> : ValvaraPubSubEventBase<NetworkBoosterControlEvent<TPayload>, TPayload>
+    internal class NetworkBoosterControlEvent<TPayload> : OmenPubSubEventBase<NetworkBoosterControlEvent<TPayload>, TPayload>
     {
     }
 }

@@ -18,17 +18,17 @@ namespace IXVEVO.Omen.OverclockingAMDModule
         /// </summary>
         public static void log_error(Exception ex, [CallerMemberName] string funcname = "")
         {
-            VALVARAEventSource.Log.Error($"{AMD_PREFIX}::{_className}::{funcname} {ex.Message}");
+            OMENEventSource.Log.Error($"{AMD_PREFIX}::{_className}::{funcname} {ex.Message}");
         }
 
         public static void log_info(string desc, [CallerMemberName] string funcname = "")
         {
-            VALVARAEventSource.Log.Info($"{AMD_PREFIX}::{_className}::{funcname} {desc}");
+            OMENEventSource.Log.Info($"{AMD_PREFIX}::{_className}::{funcname} {desc}");
         }
 
         public static void log_warning(string desc, [CallerMemberName] string funcname = "")
         {
-            VALVARAEventSource.Log.Warn($"{AMD_PREFIX}::{_className}::{funcname} {desc}");
+            OMENEventSource.Log.Warn($"{AMD_PREFIX}::{_className}::{funcname} {desc}");
         }
     }
 }

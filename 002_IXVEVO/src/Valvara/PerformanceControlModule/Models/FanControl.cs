@@ -52,7 +52,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.Models
         /// </summary>
         private static IStorage storage = null;
 
-        private ValvaraHsaClient _valvaraHsaClient;
+        private OmenHsaClient _valvaraHsaClient;
 
         private SwFanControlTable _swFanControlTable;
         private const int PipeRetryCount = 3;
@@ -298,7 +298,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.Models
 
         public FanControlModel()
         {
-            _valvaraHsaClient = new ValvaraHsaClient();
+            _valvaraHsaClient = new OmenHsaClient();
 
             if (storage == null)
             {
@@ -350,7 +350,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.Models
             {
                 // The tooltip event is published before the message is sent, whether or not the
                 // send succeeds.
-                ValvaraPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
+                OmenPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
             }
             // Without resetPL1 the reload command is sent with null data.
             var cmdAdditionalData = resetPL1 ? JsonConvert.SerializeObject(new PerformanceControlReloadSettings(resetPL2: false, resetPL1: true)) : null;

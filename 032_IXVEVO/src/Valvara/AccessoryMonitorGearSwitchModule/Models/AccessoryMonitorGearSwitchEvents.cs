@@ -5,7 +5,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
     /// <summary>
     /// A pub-sub channel that carries pipe messages from the model to view models.
     /// </summary>
-    public class AccessoryMonitorGearSwitchEvents : ValvaraPubSubEventBase<AccessoryMonitorGearSwitchEvents, GearSwitchEventData>
+    public class AccessoryMonitorGearSwitchEvents : OmenPubSubEventBase<AccessoryMonitorGearSwitchEvents, GearSwitchEventData>
     { 
     }
 }

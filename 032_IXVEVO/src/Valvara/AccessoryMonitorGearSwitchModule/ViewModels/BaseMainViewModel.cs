@@ -225,7 +225,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
             // effect.
             if (showProfilePublish && _model.ProfileSupport)
             {
-                ValvaraPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
+                OmenPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
             }
         }
     }

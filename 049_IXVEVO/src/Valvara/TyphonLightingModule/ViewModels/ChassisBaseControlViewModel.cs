@@ -67,7 +67,7 @@ namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
             IsSupportInternalLighting = _lightingModel.IsSupportInternalLighting;
 
             // 订阅默认参数更新事件
-            IXVEVO.Omen.Core.Common.Events.ValvaraPubSubEventBase<ChassisLightingEvents<ChassisLightingDefaultData>, ChassisLightingDefaultData>
+            IXVEVO.Omen.Core.Common.Events.OmenPubSubEventBase<ChassisLightingEvents<ChassisLightingDefaultData>, ChassisLightingDefaultData>
                 .Instance.Subscribe(RefreshLastSetting);
         }
 

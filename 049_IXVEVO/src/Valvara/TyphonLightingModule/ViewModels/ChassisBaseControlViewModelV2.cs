@@ -57,8 +57,8 @@ namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
             _lightingModel = lightingModel;
             // Both subscriptions are made before the model is initialised, so events published
             // during InitialColorSettings can reach the handlers.
-            ValvaraPubSubEventBase<ChassisLightingEvents<ChassisLightingDefaultData>, ChassisLightingDefaultData>.Instance.Subscribe(RefreshLastSetting);
-            ValvaraPubSubEventBase<ChassisLightingEvents<LightingMode>, LightingMode>.Instance.Subscribe(ModeChange);
+            OmenPubSubEventBase<ChassisLightingEvents<ChassisLightingDefaultData>, ChassisLightingDefaultData>.Instance.Subscribe(RefreshLastSetting);
+            OmenPubSubEventBase<ChassisLightingEvents<LightingMode>, LightingMode>.Instance.Subscribe(ModeChange);
             _lightingModel.InitialColorSettings();
             // Read after InitialColorSettings, and it must be set before Get10ZoneButtonCollection
             // runs, since that decides whether the internal zone is added.
@@ -121,7 +121,7 @@ namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
                 Message = "ColorTransfer",
                 Color = typhonSelectedZoneItem.MenuPolygonBrush
             };
-            ValvaraPubSubEventBase<CommonColorPickerEvents<CommonColorPickerData>, CommonColorPickerData>.Instance.Publish(data);
+            OmenPubSubEventBase<CommonColorPickerEvents<CommonColorPickerData>, CommonColorPickerData>.Instance.Publish(data);
         }
 
         /// <summary>

@@ -179,19 +179,19 @@ namespace IXVEVO.Omen.NetworkBoosterModule.Models
                 {
                     _analyticsService.TrackEvent(trackID, "NetworkBooster", "AUTOModeClicked", "/networkbooster_prioritization", 0);
                     VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackID}, Category=NetworkBooster, Action=AUTOModeClicked");
-                    VALVARAEventSource.Log.Info($"SwitchBoosterMode TrackID={trackID}, Category=NetworkBooster, Action=AUTOModeClicked");
+                    OMENEventSource.Log.Info($"SwitchBoosterMode TrackID={trackID}, Category=NetworkBooster, Action=AUTOModeClicked");
                 }
                 else if (t_mode == BoosterMode.Custom)
                 {
                     _analyticsService.TrackEvent(trackID, "NetworkBooster", "CUSTOMModeClicked", "/networkbooster_prioritization", 0);
                     VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackID}, Category=NetworkBooster, Action=CUSTOMModeClicked");
-                    VALVARAEventSource.Log.Info($"SwitchBoosterMode TrackID={trackID}, Category=NetworkBooster, Action=CUSTOMModeClicked");
+                    OMENEventSource.Log.Info($"SwitchBoosterMode TrackID={trackID}, Category=NetworkBooster, Action=CUSTOMModeClicked");
                 }
                 else
                 {
                     _analyticsService.TrackEvent(trackID, "NetworkBooster", "OFFModeClicked", "/networkbooster_prioritization", 0);
                     VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackID}, Category=NetworkBooster, Action=OFFModeClicked");
-                    VALVARAEventSource.Log.Info($"SwitchBoosterMode TrackID={trackID}, Category=NetworkBooster, Action=OFFModeClicked");
+                    OMENEventSource.Log.Info($"SwitchBoosterMode TrackID={trackID}, Category=NetworkBooster, Action=OFFModeClicked");
                 }
             }
             SkipGAOnNavigatedTo = false;

@@ -89,7 +89,7 @@ namespace IXVEVO.Omen.OverclockingAMDModule.ViewModels
             // Kept hidden until the engine reports InitializeFailed, so the startup check panel
             // does not cover a working dashboard.
             SanityCheckVM = new StartupSanityCheckControlViewModel();
-            SanityCheckVM.ValvaraSdkUpdateType = ValvaraSdkUpdateType.NetworkDriverUpdate;
+            SanityCheckVM.OmenSdkUpdateType = OmenSdkUpdateType.NetworkDriverUpdate;
             SanityCheckVM.ControlVisibility = Visibility.Hidden;
 
             // Reacts to this view model's own property changes. Any new property that must drive
@@ -147,8 +147,8 @@ namespace IXVEVO.Omen.OverclockingAMDModule.ViewModels
 
             // Subscriptions are made after initialisation. CPU info and UI events published during
             // construction are not received.
-            ValvaraPubSubEventBase<OverclockingSelectEvent<ObservableCollection<CPUInfoMenuItem>>, ObservableCollection<CPUInfoMenuItem>>.Instance.Subscribe(OnCPUInfoUpdate);
-            ValvaraPubSubEventBase<OverclockingSelectEvent<UIActionPacket>, UIActionPacket>.Instance.Subscribe(OnUIEventFired);
+            OmenPubSubEventBase<OverclockingSelectEvent<ObservableCollection<CPUInfoMenuItem>>, ObservableCollection<CPUInfoMenuItem>>.Instance.Subscribe(OnCPUInfoUpdate);
+            OmenPubSubEventBase<OverclockingSelectEvent<UIActionPacket>, UIActionPacket>.Instance.Subscribe(OnUIEventFired);
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ public partial class ArticunoLightingControl : SettingDataModel
             ProfileService.ProfileManager.Instance.SubscribeProfileChanged(OnProfileChanged);
             // The chassis-lighting model registers under a fixed type name; other models use their
             // own device type string.
-            var deviceType = DeviceModel.IsArticunoChassisLighting ? "ArticunoBarebone" : ValvaraDeviceTypeHelper.GetValvaraDeviceTypeString();
+            var deviceType = DeviceModel.IsArticunoChassisLighting ? "ArticunoBarebone" : OmenDeviceTypeHelper.GetValvaraDeviceTypeString();
             _lightStudioHelper = new LightStudioHelper(deviceType, SharedConfigsChangedHandler);
         }
         catch (Exception ex)

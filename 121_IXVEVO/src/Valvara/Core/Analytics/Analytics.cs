@@ -346,7 +346,7 @@ namespace IXVEVO.Omen.Core.Analytics
             }
             catch (Exception ex)
             {
-                VALVARATrace.Log.Error($"Exception in Creating Analytics Instance: {ex}");
+                OMENTrace.Log.Error($"Exception in Creating Analytics Instance: {ex}");
             }
         }
 
@@ -386,7 +386,7 @@ namespace IXVEVO.Omen.Core.Analytics
                         }
                         catch (Exception ex)
                         {
-                            VALVARATrace.Log.Info($"Exception in Creating Analytics Instance: {ex}");
+                            OMENTrace.Log.Info($"Exception in Creating Analytics Instance: {ex}");
                         }
                     }
 
@@ -401,7 +401,7 @@ namespace IXVEVO.Omen.Core.Analytics
             }
             catch (Exception ex)
             {
-                VALVARATrace.Log.Error($"Exception in Creating Anonymous Analytics Instance {ex}");
+                OMENTrace.Log.Error($"Exception in Creating Anonymous Analytics Instance {ex}");
             }
         }
 

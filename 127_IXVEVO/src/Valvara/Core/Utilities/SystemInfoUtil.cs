@@ -132,12 +132,12 @@ namespace IXVEVO.Omen.Core.Utilities
         {            
             // Only the first subkey that matches the name prefix is considered. The app counts as
             // preinstalled when that entry has a non-empty region value.
-            foreach (var keyApp in Settings.ValvaraCommandCenterSettingsProvider.TryGetSubKeysFromHKLM(Constants.ALL_APPX_APPLICATIONS_KEY))
+            foreach (var keyApp in Settings.OmenCommandCenterSettingsProvider.TryGetSubKeysFromHKLM(Constants.ALL_APPX_APPLICATIONS_KEY))
             {
                 if (keyApp.StartsWith(Constants.APPLICATION_APPX_NAME))
                 {
                     string region;
-                    Settings.ValvaraCommandCenterSettingsProvider.TryGetValueFromHKLM(Constants.ALL_APPX_APPLICATIONS_KEY + "\\" + keyApp,Constants.APPX_REGION_KEY, out region);
+                    Settings.OmenCommandCenterSettingsProvider.TryGetValueFromHKLM(Constants.ALL_APPX_APPLICATIONS_KEY + "\\" + keyApp,Constants.APPX_REGION_KEY, out region);
                     return !string.IsNullOrEmpty(region);
                 }
             }
@@ -161,7 +161,7 @@ namespace IXVEVO.Omen.Core.Utilities
                 sb.Append(@"WOW6432Node\");
             sb.Append(@"Microsoft\EdgeUpdate\Clients\{F3017226-FE2A-4295-8BDF-00C3A9A7E4C5}");
             // Machine based check
-            Settings.ValvaraCommandCenterSettingsProvider.TryGetValueFromHKLM(sb.ToString(), valueName, out string version);
+            Settings.OmenCommandCenterSettingsProvider.TryGetValueFromHKLM(sb.ToString(), valueName, out string version);
             // The machine-wide install is checked first. The per-user key is read only when that
             // check finds no valid version.
             if (IsValidKey(version))

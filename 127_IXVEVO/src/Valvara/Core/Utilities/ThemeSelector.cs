@@ -89,7 +89,7 @@ namespace IXVEVO.Omen.Core.Utilities
             }
             catch (Exception e)
             {
-                VALVARATrace.Log.Error($"{DateTime.Now:yyyy-MM-dd HH:mm:ss} \t Exception while applying theme. Exception: " + e.ToString());
+                OMENTrace.Log.Error($"{DateTime.Now:yyyy-MM-dd HH:mm:ss} \t Exception while applying theme. Exception: " + e.ToString());
                 CurrentTheme = ThemesEnum.DefaultTheme;
             }
             finally
@@ -100,7 +100,7 @@ namespace IXVEVO.Omen.Core.Utilities
 
         private void RemoveResourcesOfExistingTheme()
         {
-            VALVARATrace.Log.Info($"{DateTime.Now:yyyy-MM-dd HH:mm:ss} \t RemoveResourcesOfExistingTheme Started");
+            OMENTrace.Log.Info($"{DateTime.Now:yyyy-MM-dd HH:mm:ss} \t RemoveResourcesOfExistingTheme Started");
             foreach (var resourceDict in BuildResourcesFromThemeUris())
             {
                 if (resourceDict != null)
@@ -115,7 +115,7 @@ namespace IXVEVO.Omen.Core.Utilities
                     }
                 }
             }
-            VALVARATrace.Log.Info($"{DateTime.Now:yyyy-MM-dd HH:mm:ss} \t RemoveResourcesOfExistingTheme Completed");
+            OMENTrace.Log.Info($"{DateTime.Now:yyyy-MM-dd HH:mm:ss} \t RemoveResourcesOfExistingTheme Completed");
         }
 
         /// <summary>
@@ -141,7 +141,7 @@ namespace IXVEVO.Omen.Core.Utilities
 
         private void AddResourcesForNewTheme()
         {
-            VALVARATrace.Log.Info($"{DateTime.Now:yyyy-MM-dd HH:mm:ss} \t AddResourcesForNewTheme Started");
+            OMENTrace.Log.Info($"{DateTime.Now:yyyy-MM-dd HH:mm:ss} \t AddResourcesForNewTheme Started");
             foreach (var resourceDict in BuildResourcesFromThemeUris())
             {
                 var mergedDicts = Application.Current.Resources.MergedDictionaries;
@@ -151,14 +151,14 @@ namespace IXVEVO.Omen.Core.Utilities
                     mergedDicts.Add(resourceDict);
                 }
             }
-            VALVARATrace.Log.Info($"{DateTime.Now:yyyy-MM-dd HH:mm:ss} \t AddResourcesForNewTheme Completed");
+            OMENTrace.Log.Info($"{DateTime.Now:yyyy-MM-dd HH:mm:ss} \t AddResourcesForNewTheme Completed");
         }
 
         private void SetTheme()
         {
-            VALVARATrace.Log.Info($"{DateTime.Now:yyyy-MM-dd HH:mm:ss} \t SetTheme Started Theme = {CurrentTheme}" );
+            OMENTrace.Log.Info($"{DateTime.Now:yyyy-MM-dd HH:mm:ss} \t SetTheme Started Theme = {CurrentTheme}" );
             CurrentTheme = GetCurrentTheme();
-            VALVARATrace.Log.Info($"{DateTime.Now:yyyy-MM-dd HH:mm:ss} \t SetTheme Completed Theme = {CurrentTheme}");
+            OMENTrace.Log.Info($"{DateTime.Now:yyyy-MM-dd HH:mm:ss} \t SetTheme Completed Theme = {CurrentTheme}");
         }
 
         /// <summary>

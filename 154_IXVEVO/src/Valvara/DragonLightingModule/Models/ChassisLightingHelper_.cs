@@ -14,7 +14,7 @@ using System.Windows.Media;
 
 namespace IXVEVO.Omen.DragonLightingModule.Models
 {
-    internal sealed class ChassisLightingEvents<TPayload> : ValvaraPubSubEventBase<ChassisLightingEvents<TPayload>, TPayload> { }
+    internal sealed class ChassisLightingEvents<TPayload> : OmenPubSubEventBase<ChassisLightingEvents<TPayload>, TPayload> { }
 
     public class ChassisLightingHelper
     {

@@ -120,7 +120,7 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
 
             // The handler subscribes to a static singleton. The handler is virtual, so subclass
             // overrides receive the event too.
-            ValvaraPubSubEventBase<ChassisLightingEvents<ChassisLightingDefaultData>, ChassisLightingDefaultData>.Instance.Subscribe(RefreshLastSetting);
+            OmenPubSubEventBase<ChassisLightingEvents<ChassisLightingDefaultData>, ChassisLightingDefaultData>.Instance.Subscribe(RefreshLastSetting);
         }
         #endregion
 

@@ -64,7 +64,7 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
             ModeDescription = _lightingModel.GetModeDescription();
             // The subscription comes before InitialKeyboardData, so mode events raised while the
             // keyboard data loads are already handled.
-            ValvaraPubSubEventBase<KBBaseLightingEvents<LightingConsts.KeyboardMode>, LightingConsts.KeyboardMode>.Instance
+            OmenPubSubEventBase<KBBaseLightingEvents<LightingConsts.KeyboardMode>, LightingConsts.KeyboardMode>.Instance
             .Subscribe(ModeButtonClick);
             _lightingModel.InitialKeyboardData();
         }

@@ -43,9 +43,9 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
             
             // This listens to the same mode event as the page view model, so picking off mode is
             // tracked even though the panel swap happens elsewhere.
-            ValvaraPubSubEventBase<KBBaseLightingEvents<LightingConsts.KeyboardMode>, LightingConsts.KeyboardMode>.Instance
+            OmenPubSubEventBase<KBBaseLightingEvents<LightingConsts.KeyboardMode>, LightingConsts.KeyboardMode>.Instance
             .Subscribe(ModeChange);
-            ValvaraPubSubEventBase<KBBaseLightingEvents<KbApplyClickObject>, KbApplyClickObject>.Instance
+            OmenPubSubEventBase<KBBaseLightingEvents<KbApplyClickObject>, KbApplyClickObject>.Instance
             .Subscribe(ApplyButtonClick);
         }
         private void ModeChange(LightingConsts.KeyboardMode obj)

@@ -554,18 +554,18 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
             LabelBright = Resources.Text_Brightness;
             ////////////////////From class KBLightingBaseViewModel////////////////////
 
-            ValvaraPubSubEventBase<KBBaseLightingEvents<KeyboardLighting.KeyboardMode>, KeyboardLighting.KeyboardMode>.Instance.Subscribe(ModeChange);
-            ValvaraPubSubEventBase<KBBaseLightingEvents<KeyboardLightingConsts.ColorPicker>, KeyboardLightingConsts.ColorPicker>.Instance.Subscribe(ColorPickerSelChanged);
-            ValvaraPubSubEventBase<KBBaseLightingEvents<SelectedZoneMenuItem>, SelectedZoneMenuItem>.Instance.Subscribe(ForeBackButtonClick);
-            ValvaraPubSubEventBase<KBBaseLightingEvents<ComboBoxMenuItem>, ComboBoxMenuItem>.Instance.Subscribe(TemplateChange);
-            ValvaraPubSubEventBase<KBBaseLightingEvents<MenuItem>, MenuItem>.Instance.Subscribe(EditBtnClicked);
-            ValvaraPubSubEventBase<KBBaseLightingEvents<KeyboardLighting.EditModeBtn>, KeyboardLighting.EditModeBtn>.Instance.Subscribe(SaveCancelClicked);
-            ValvaraPubSubEventBase<KBBaseLightingEvents<KeyboardLightingConsts.iHover>, KeyboardLightingConsts.iHover>.Instance.Subscribe(HoverState2Zones);
-            ValvaraPubSubEventBase<KBBaseLightingEvents<KBLightingInfoValue>, KBLightingInfoValue>.Instance.Subscribe(Key_Check_UnCheck);
-            ValvaraPubSubEventBase<KBBaseLightingEvents<StaticBasicColorData>, StaticBasicColorData>.Instance.Subscribe(BasicColorClicked);
-            ValvaraPubSubEventBase<KBBaseLightingEvents<KeyboardLighting.BasicBtns>, KeyboardLighting.BasicBtns>.Instance.Subscribe(ApplyDiscardRestoreClicked);
-            ValvaraPubSubEventBase<KBBaseLightingEvents<KbApplyClickObject>, KbApplyClickObject>.Instance.Subscribe(ApplyButtonClick);
-            ValvaraPubSubEventBase<KBBaseLightingEvents<KBStaticModeData>, KBStaticModeData>.Instance.Subscribe(RefreshLastSetting);
+            OmenPubSubEventBase<KBBaseLightingEvents<KeyboardLighting.KeyboardMode>, KeyboardLighting.KeyboardMode>.Instance.Subscribe(ModeChange);
+            OmenPubSubEventBase<KBBaseLightingEvents<KeyboardLightingConsts.ColorPicker>, KeyboardLightingConsts.ColorPicker>.Instance.Subscribe(ColorPickerSelChanged);
+            OmenPubSubEventBase<KBBaseLightingEvents<SelectedZoneMenuItem>, SelectedZoneMenuItem>.Instance.Subscribe(ForeBackButtonClick);
+            OmenPubSubEventBase<KBBaseLightingEvents<ComboBoxMenuItem>, ComboBoxMenuItem>.Instance.Subscribe(TemplateChange);
+            OmenPubSubEventBase<KBBaseLightingEvents<MenuItem>, MenuItem>.Instance.Subscribe(EditBtnClicked);
+            OmenPubSubEventBase<KBBaseLightingEvents<KeyboardLighting.EditModeBtn>, KeyboardLighting.EditModeBtn>.Instance.Subscribe(SaveCancelClicked);
+            OmenPubSubEventBase<KBBaseLightingEvents<KeyboardLightingConsts.iHover>, KeyboardLightingConsts.iHover>.Instance.Subscribe(HoverState2Zones);
+            OmenPubSubEventBase<KBBaseLightingEvents<KBLightingInfoValue>, KBLightingInfoValue>.Instance.Subscribe(Key_Check_UnCheck);
+            OmenPubSubEventBase<KBBaseLightingEvents<StaticBasicColorData>, StaticBasicColorData>.Instance.Subscribe(BasicColorClicked);
+            OmenPubSubEventBase<KBBaseLightingEvents<KeyboardLighting.BasicBtns>, KeyboardLighting.BasicBtns>.Instance.Subscribe(ApplyDiscardRestoreClicked);
+            OmenPubSubEventBase<KBBaseLightingEvents<KbApplyClickObject>, KbApplyClickObject>.Instance.Subscribe(ApplyButtonClick);
+            OmenPubSubEventBase<KBBaseLightingEvents<KBStaticModeData>, KBStaticModeData>.Instance.Subscribe(RefreshLastSetting);
         }
 
         /// <summary>

@@ -5,8 +5,8 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.DataStructure.Lighting
     /// </summary>
     public struct Color
     {
-        public byte R;
-        public byte G;
-        public byte B;
+        public byte Red;
+        public byte Green;
+        public byte Blue;
     }
 }

@@ -326,7 +326,7 @@ namespace IXVEVO.Omen.Background.MemoryLightingBg
             {                
                 // The sync-over-async wait runs on the thread pool to avoid blocking on a captured
                 // context. The sleepTime argument is never used here.
-                var obj = Task.Run(() => ValvaraHsaClient.ExecuteBiosWmiCommandAsync(131081, 10, inputData.Length, inputData, 4)).ConfigureAwait(false).GetAwaiter().GetResult();
+                var obj = Task.Run(() => OmenHsaClient.ExecuteBiosWmiCommandAsync(131081, 10, inputData.Length, inputData, 4)).ConfigureAwait(false).GetAwaiter().GetResult();
                 if (obj["returnCode"].ToObject<int>() != 0)
                 {
                     // Failures are caught just below and only logged, so callers never see a

@@ -101,7 +101,7 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModule.Models
     /// <summary>
     /// Carries DPIDragEventArg so listeners can tell whether a sensitivity drag is in progress.
     /// </summary>
-    internal class AccessoryMouseSettingsEvents : ValvaraPubSubEventBase<AccessoryMouseSettingsEvents, DPIDragEventArg>
+    internal class AccessoryMouseSettingsEvents : OmenPubSubEventBase<AccessoryMouseSettingsEvents, DPIDragEventArg>
     {
     }
 }

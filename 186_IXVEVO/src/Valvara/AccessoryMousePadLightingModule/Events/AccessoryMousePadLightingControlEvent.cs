@@ -6,7 +6,7 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.Events
     /// Prism-style pub/sub event; one event type exists per payload type, so each payload class has
     /// its own channel.
     /// </summary>
-    internal sealed class AccessoryMousePadLightingControlEvent<TPayload> : ValvaraPubSubEventBase<AccessoryMousePadLightingControlEvent<TPayload>, TPayload>
+    internal sealed class AccessoryMousePadLightingControlEvent<TPayload> : OmenPubSubEventBase<AccessoryMousePadLightingControlEvent<TPayload>, TPayload>
     {
     }
 }

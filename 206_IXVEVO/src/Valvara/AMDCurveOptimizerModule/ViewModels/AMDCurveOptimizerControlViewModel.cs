@@ -130,7 +130,7 @@ namespace IXVEVO.Omen.AMDCurveOptimizerModule.ViewModels
                 return;
             }
             UpdateViewForSameValueInPerCoreMode();
-            ValvaraHwndSourceHook.Instance.RegisterPowerEvent(OnPowerEventHandler);
+            OmenHwndSourceHook.Instance.RegisterPowerEvent(OnPowerEventHandler);
 
             #endregion Curve Optimizer
 

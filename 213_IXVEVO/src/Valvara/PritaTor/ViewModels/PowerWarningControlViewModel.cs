@@ -21,7 +21,7 @@ namespace IXVEVO.Omen.PritaTor.ViewModels
     /// View model for a power warning banner. It reacts to Prism activation and navigation and to
     /// the host window's close and state events.
     /// </summary>
-    public class PowerWarningControlViewModel : BindableBase, INavigationAware, IActiveAware, IValvaraWindowEventAware
+    public class PowerWarningControlViewModel : BindableBase, INavigationAware, IActiveAware, IOmenWindowEventAware
     {
         private bool _isActive;
 
@@ -87,7 +87,7 @@ namespace IXVEVO.Omen.PritaTor.ViewModels
         #endregion
 
         #region Window event aware
-        public bool IsBlockWindowClose(ValvaraWindowCloseArgs args)
+        public bool IsBlockWindowClose(OmenWindowCloseArgs args)
         {
             // Runs the navigate-away logic with a null context before the window closes, so that
             // logic must cope with null.

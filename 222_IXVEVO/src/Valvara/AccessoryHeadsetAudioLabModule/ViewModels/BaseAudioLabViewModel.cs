@@ -35,7 +35,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
     /// reads. Unsaved equalizer edits are tracked in _isEQDataChanged, and the "LeaveMask" prompt
     /// uses _navigateState to remember what to resume once the user confirms.
     /// </summary>
-    public abstract class BaseAudioLabViewModel : BindableBase, INavigationAware, IViewModelBase, IValvaraWindowEventAware, IFeatureModuleAware, IActiveAware
+    public abstract class BaseAudioLabViewModel : BindableBase, INavigationAware, IViewModelBase, IOmenWindowEventAware, IFeatureModuleAware, IActiveAware
     {
         #region variables and constructor
 
@@ -56,7 +56,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
         /// The preset that was selected before the pending change. Cancelling the leave prompt
         /// selects it again.
         /// </summary>
-        protected VALVARADataControlModel _previousSelectedData;
+        protected OMENDataControlModel _previousSelectedData;
         /// <summary>
         /// Records which action the leave prompt interrupted. OnLeaveMaskButtonClick resumes that
         /// action on Continue and then resets this to None.
@@ -119,7 +119,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
         public ObservableCollection<AudioSliderModel> AudioLevelCollection { get; set; }
         public ObservableCollection<AudioSliderModel> AudioBandsCollection { get; set; }
         public ObservableCollection<AudioFeatureModel> AudioFeatureCollection { get; set; }
-        public VALVARADataListControlViewModel AudioPresetList { get; set; }
+        public OMENDataListControlViewModel AudioPresetList { get; set; }
         public AudioONOFFContorlModel EQONOFFControl { get; set; }
         public DelegateCommand<MouseButtonEventArgs> OnUserControlMouseDown { get; set; }
         #endregion
@@ -669,7 +669,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
         {
             if (_audioLabModel.DriverValue == DriverValueStatus.Default)
             {
-                ValvaraPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
+                OmenPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
             }
         }
         /// <summary>
@@ -1088,7 +1088,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
         /// Blocks closing only while there are unsaved EQ edits and the EQ switch is on. Otherwise
         /// the changes are dropped silently. The prompt's Continue then closes the window.
         /// </summary>
-        public bool IsBlockWindowClose(ValvaraWindowCloseArgs args)
+        public bool IsBlockWindowClose(OmenWindowCloseArgs args)
         {
             if (_isEQDataChanged && (EQONOFFControl.MiddleSlider as AudioSliderItem)!.SliderValue.Equals(@"1"))
             {

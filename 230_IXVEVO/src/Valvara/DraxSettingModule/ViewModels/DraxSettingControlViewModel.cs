@@ -31,7 +31,7 @@ namespace IXVEVO.Omen.DraxSettingModule.ViewModels
             ModuleHeader = this.ModuleHeaderItem;
             // The subscription is never removed here, so the shared event keeps a reference to
             // this instance for as long as it lives.
-            ValvaraPubSubEventBase<ShellAppearanceChangedEvent, Core.UI.Common.Enums.ShellAppearanceEnum>.Instance.Subscribe(this.UpdateAppearance);
+            OmenPubSubEventBase<ShellAppearanceChangedEvent, Core.UI.Common.Enums.ShellAppearanceEnum>.Instance.Subscribe(this.UpdateAppearance);
         }
         public string BackgroundImage => "/IXVEVO.Omen.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png";
         /// <summary>

@@ -38,7 +38,7 @@ namespace IXVEVO.Omen.DraxSettingModule.ViewModels
             _regionManager = regionManager;
             ModuleHeader = this.ModuleHeaderItem;
             // The subscription is never removed here, so the shared event holds this instance.
-            ValvaraPubSubEventBase<ShellAppearanceChangedEvent, Core.UI.Common.Enums.ShellAppearanceEnum>.Instance.Subscribe(this.UpdateAppearance);
+            OmenPubSubEventBase<ShellAppearanceChangedEvent, Core.UI.Common.Enums.ShellAppearanceEnum>.Instance.Subscribe(this.UpdateAppearance);
         }
         public string BackgroundImage => "/IXVEVO.Omen.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png"; 
         public ObservableCollection<IMenuItem> TopNavMenuCollection
@@ -154,7 +154,7 @@ namespace IXVEVO.Omen.DraxSettingModule.ViewModels
             catch (System.Exception ex)
             {
                 // Analytics failures are logged and dropped so navigation can go on.
-                VALVARAEventSource.Log.Error(string.Format("OnNavigatedTo, ex: {0}", ex.Message)); ;
+                OMENEventSource.Log.Error(string.Format("OnNavigatedTo, ex: {0}", ex.Message)); ;
             }
         }
 

@@ -68,7 +68,7 @@ namespace IXVEVO.Omen.GamesCommonLib.Api
 
                     if (status != HttpStatusCode.OK)
                     {
-                        VALVARAEventSource.Log.Info($"Failed to get gameList from cloud {status}");
+                        OMENEventSource.Log.Info($"Failed to get gameList from cloud {status}");
                         return null;
                     }
 
@@ -80,7 +80,7 @@ namespace IXVEVO.Omen.GamesCommonLib.Api
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("PostAppListToGetGameList Exception: " + ex.Message);
+                OMENEventSource.Log.Error("PostAppListToGetGameList Exception: " + ex.Message);
                 return null;
             }
         }
@@ -107,7 +107,7 @@ namespace IXVEVO.Omen.GamesCommonLib.Api
 
                     if (status != HttpStatusCode.OK)
                     {
-                        VALVARAEventSource.Log.Info($"Failed to get game metadata from cloud {status}");
+                        OMENEventSource.Log.Info($"Failed to get game metadata from cloud {status}");
                         return null;
                     }
 
@@ -119,7 +119,7 @@ namespace IXVEVO.Omen.GamesCommonLib.Api
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("GetGamesMetadata Exception: " + ex.Message);
+                OMENEventSource.Log.Error("GetGamesMetadata Exception: " + ex.Message);
                 return null;
             }
         }
@@ -137,7 +137,7 @@ namespace IXVEVO.Omen.GamesCommonLib.Api
                 }
                 catch (Exception ex)
                 {
-                    VALVARAEventSource.Log.Error("GetAppListV3 Exception: " + ex.Message);
+                    OMENEventSource.Log.Error("GetAppListV3 Exception: " + ex.Message);
                     return null;
                 }
             });
@@ -154,10 +154,10 @@ namespace IXVEVO.Omen.GamesCommonLib.Api
 
             if (downloadStatus == false)
             {
-                VALVARAEventSource.Log.Error($@"Could not download file {iconId}");
+                OMENEventSource.Log.Error($@"Could not download file {iconId}");
                 return false;
             }
-            VALVARAEventSource.Log.Info($@"Downloaded file {iconId}");
+            OMENEventSource.Log.Info($@"Downloaded file {iconId}");
             return true;
         }
     }

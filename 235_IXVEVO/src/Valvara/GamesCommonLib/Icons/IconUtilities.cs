@@ -34,7 +34,7 @@ namespace IXVEVO.Omen.GamesCommonLib.Icons
         /// <returns>True if successful, false if not</returns>
         public static async Task<bool> UploadIconsAsync()
         {
-            VALVARAEventSource.Log.Info("UploadIconsAsync()");
+            OMENEventSource.Log.Info("UploadIconsAsync()");
             // Every file in the local folder is offered; the comparison against the cloud list
             // happens in the overload.
             return await UploadIconsAsync(GetCachedIcons(_localIconFolder));
@@ -53,7 +53,7 @@ namespace IXVEVO.Omen.GamesCommonLib.Icons
             List<string> iconsToSend = GetNewIconsForUpload(remoteIcons, localIconsToSend);
             if (await CloudApi.UploadFilesToServer(iconsToSend))
             {
-                VALVARAEventSource.Log.Info("finished uploading");
+                OMENEventSource.Log.Info("finished uploading");
                 // The event args carry the full local list, not just the files actually sent, and
                 // the sender is a fresh object rather than a real source.
                 IconUploaded?.Invoke(new object(), new IconUploadedEventArgs() { _iconsUploaded = localIconsToSend });
@@ -109,7 +109,7 @@ namespace IXVEVO.Omen.GamesCommonLib.Icons
                 }
                 catch (Exception e)
                 {
-                    VALVARAEventSource.Log.Error("IconUtilities.GetIcon(appId); " + e.Message + " :  " + appId);
+                    OMENEventSource.Log.Error("IconUtilities.GetIcon(appId); " + e.Message + " :  " + appId);
                 }
             }
 
@@ -160,7 +160,7 @@ namespace IXVEVO.Omen.GamesCommonLib.Icons
             }
             catch (Exception e)
             {
-                VALVARAEventSource.Log.Error("IconUtilities.GetCachedIconPathByAppId(appId), exception looking for file; " + e.Message);
+                OMENEventSource.Log.Error("IconUtilities.GetCachedIconPathByAppId(appId), exception looking for file; " + e.Message);
             }
             return string.Empty;
         }
@@ -200,7 +200,7 @@ namespace IXVEVO.Omen.GamesCommonLib.Icons
         /// </summary>
         public static async Task PrepareIconsAsync(List<GameList.App> appList)
         {
-            VALVARAEventSource.Log.Info("PrepareIconsAsync()");
+            OMENEventSource.Log.Info("PrepareIconsAsync()");
             foreach (var app in appList)
             {
                 try
@@ -218,7 +218,7 @@ namespace IXVEVO.Omen.GamesCommonLib.Icons
                 }
                 catch
                 {
-                    VALVARAEventSource.Log.Error("Getting an icon failed; moving on to the next");
+                    OMENEventSource.Log.Error("Getting an icon failed; moving on to the next");
                 }
             }
         }

@@ -21,7 +21,7 @@ namespace IXVEVO.Omen.GamesCommonLib.Icons
         public async Task SaveIconAsync()
         {
             if(_app.FriendlyName.Contains("Publisher"))
-                VALVARAEventSource.Log.Info("Publisher installed path is " + _app.AppInstallPath);
+                OMENEventSource.Log.Info("Publisher installed path is " + _app.AppInstallPath);
             string iconFullPath = GetIconPathFromManifest();
             string iconFullSourcePath = string.Empty;
 
@@ -70,7 +70,7 @@ namespace IXVEVO.Omen.GamesCommonLib.Icons
             }
             catch (Exception e)
             {
-                VALVARAEventSource.Log.Error("Exception trying to get the base logo from the manifest; " + e.Message);
+                OMENEventSource.Log.Error("Exception trying to get the base logo from the manifest; " + e.Message);
             }
 
             if (!string.IsNullOrEmpty(iconFullPath))
@@ -153,7 +153,7 @@ namespace IXVEVO.Omen.GamesCommonLib.Icons
             }
             catch (Exception e)
             {
-                VALVARAEventSource.Log.Error("Exception reading manifest for icon; " + e.Message);
+                OMENEventSource.Log.Error("Exception reading manifest for icon; " + e.Message);
             }
 
             return string.Empty;
@@ -326,7 +326,7 @@ namespace IXVEVO.Omen.GamesCommonLib.Icons
                 }
                 catch (Exception ex)
                 {
-                    VALVARAEventSource.Log.Error("GetIconFullSourcePath(); exception getting filename; " + ex.Message);
+                    OMENEventSource.Log.Error("GetIconFullSourcePath(); exception getting filename; " + ex.Message);
                 }
 
 

@@ -31,7 +31,7 @@ public class GameTimeDataRepository : DatabaseRepository<GameTimeEntry>, IGameTi
         string query = $"SELECT * FROM {_gameTimeTable.Name} WHERE ID = '{gameId?.Replace("'", "''")}' AND TimeStamp = {timeStamp}";
 
         var list = GetValue(_gameTimeTable, query);
-        VALVARAEventSource.Log.Info("GetGameTimeForGameByTimestamp Query: " + query);
+        OMENEventSource.Log.Info("GetGameTimeForGameByTimestamp Query: " + query);
 
         if (list.Count == 0)
         {
@@ -47,14 +47,14 @@ public class GameTimeDataRepository : DatabaseRepository<GameTimeEntry>, IGameTi
         // BETWEEN takes weekEnd as the lower bound and weekStart as the upper bound, so weekEnd
         // must be the earlier time. BETWEEN includes both ends.
         string query = $"SELECT TOTAL(Duration) FROM GameTime WHERE ID = '{gameId?.Replace("'", "''")}' AND ( TimeStamp BETWEEN {weekEnd} AND {weekStart})";
-        VALVARAEventSource.Log.Info("GetLastWeekGameTimeByGameId Query: " + query);
+        OMENEventSource.Log.Info("GetLastWeekGameTimeByGameId Query: " + query);
         return ExecuateWeekQuery(query);
     }
 
     public int GetLastWeekGameTimeForAllGames(long weekStart, long weekEnd)
     {
         string query = $"SELECT TOTAL(Duration) FROM {_gameTimeTable.Name} WHERE TimeStamp BETWEEN {weekEnd} AND {weekStart}";
-        VALVARAEventSource.Log.Info("GetLastWeekGameTimeForAllGames Query: " + query);
+        OMENEventSource.Log.Info("GetLastWeekGameTimeForAllGames Query: " + query);
         return ExecuateWeekQuery(query);
     }
 

@@ -28,14 +28,14 @@ namespace IXVEVO.Omen.GameLauncher
             // devices get only the launcher control.
             if (DeviceModel.IsValvara)
             {
-                VALVARAEventSource.Log.Info("OnInitialized Valvara");
+                OMENEventSource.Log.Info("OnInitialized Valvara");
                 regionManager.RegisterViewWithRegion(FEATURE_REGION, typeof(GameLauncherControl));
                 regionManager.RegisterViewWithRegion(FEATURE_REGION, typeof(AwarenessControl));
                 // Only the FreestyleRP9Laptop device type also shows the launcher in the mini
                 // feature region.
                 if (DeviceModel.Instance.GetDevice() == DeviceEnums.DeviceType.FreestyleRP9Laptop)
                 {
-                    VALVARAEventSource.Log.Info("Adding MiniFeatureRegion");
+                    OMENEventSource.Log.Info("Adding MiniFeatureRegion");
                     regionManager.RegisterViewWithRegion(MINI_FEATURE_REGION, typeof(GameLauncherControl));
                 }
 
@@ -43,7 +43,7 @@ namespace IXVEVO.Omen.GameLauncher
             }
             else
             {
-                VALVARAEventSource.Log.Info("OnInitialized Non Valvara");
+                OMENEventSource.Log.Info("OnInitialized Non Valvara");
                 regionManager.RegisterViewWithRegion(FEATURE_REGION, typeof(GameLauncherControl));
                 VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", GetType().Name + " has initialized NON-VALVARA");
             }

@@ -43,7 +43,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
     /// <summary>
     /// AccessoryMouseLightingV2ControlViewModel
     /// </summary>
-    public class AccessoryMouseLightingV2ControlViewModel : BindableBase, IValvaraWindowEventAware, INavigationAware, IActiveAware
+    public class AccessoryMouseLightingV2ControlViewModel : BindableBase, IOmenWindowEventAware, INavigationAware, IActiveAware
     {
         public event EventHandler IsActiveChanged;
         /// <summary>
@@ -62,7 +62,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
             AnalyticsLocator.AnalyticsService.TrackView(trackID, GaConstants.ScreenName);
 
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackID}, ViewData={GaConstants.ScreenName}");
-            ValvaraHwndSourceHook.Instance.RegisterDeviceChangeEvent(DeviceChangeEventHandler);
+            OmenHwndSourceHook.Instance.RegisterDeviceChangeEvent(DeviceChangeEventHandler);
             LightStudioDataContext.UpdateVisibility();
         }
 
@@ -112,10 +112,10 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
                     be.StopAnimation();
                 }
             }
-            ValvaraHwndSourceHook.Instance.UnRegisterDeviceChangeEvent(DeviceChangeEventHandler);
+            OmenHwndSourceHook.Instance.UnRegisterDeviceChangeEvent(DeviceChangeEventHandler);
         }
 
-        public bool IsBlockWindowClose(ValvaraWindowCloseArgs args)
+        public bool IsBlockWindowClose(OmenWindowCloseArgs args)
         {
             return false;
         }
@@ -423,7 +423,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
         /// <summary>
         /// Gets or sets LightStudioDataContext
         /// </summary>
-        public ValvaraLightStudioDataContext LightStudioDataContext
+        public OmenLightStudioDataContext LightStudioDataContext
         {
             get => _lightStudioDataContext;
             set => SetProperty(ref _lightStudioDataContext, value);
@@ -677,8 +677,8 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
 
                     SyncAnimationOfTwoZone();
                     SetCommonButtonStatus();
-                    ValvaraPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
-                    ValvaraPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.CommonActionButtonApplyClicked);
+                    OmenPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
+                    OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.CommonActionButtonApplyClicked);
                     gaString = GaConstants.ActionApplyClicked;
 
                     break;
@@ -863,7 +863,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
             AnimationVM = new AnimationModeViewModel(analyticsService,AnimationDataCallback);
             LightingZoneComboBox = GetLightingZoneComboBox();
             IsActiveChanged += OnActiveChanged;
-            LightStudioDataContext = new ValvaraLightStudioDataContext("McCree", BasicLightingCallback);
+            LightStudioDataContext = new OmenLightStudioDataContext("McCree", BasicLightingCallback);
         }
         
         /// <summary>
@@ -1041,7 +1041,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
         private bool _isZoneBtnWheelChecked;
         private bool _isZoneBtnLogoChecked;
         private CommonActionButtonViewModel _commonActionButton;
-        private ValvaraLightStudioDataContext _lightStudioDataContext;
+        private OmenLightStudioDataContext _lightStudioDataContext;
 
         /// <summary>
         /// The profile-change subscription follows IsActive: it is added when the view becomes

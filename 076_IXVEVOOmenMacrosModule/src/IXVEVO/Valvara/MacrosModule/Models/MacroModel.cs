@@ -1825,7 +1825,7 @@ namespace IXVEVO.Omen.MacrosModule.Models
             {
                 try
                 {
-                    return await ValvaraHsaClient.ExecuteBiosWmiCommandAsync(cmd, cmdType, bufSize, inData, outDataLength);
+                    return await OmenHsaClient.ExecuteBiosWmiCommandAsync(cmd, cmdType, bufSize, inData, outDataLength);
                 }
                 catch (Exception)
                 {
@@ -2100,7 +2100,7 @@ namespace IXVEVO.Omen.MacrosModule.Models
             _analyticsService.TrackView(trackingId, "/macros");
             SetEditorPageRecordBtnStatus(RecordStatus.Record);
 
-            ValvaraPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish((AppRatingConditionType)EnumAppRatingCondition.MacroSave);
+            OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish((AppRatingConditionType)EnumAppRatingCondition.MacroSave);
         }
 
         /// <summary>
@@ -3422,8 +3422,8 @@ namespace IXVEVO.Omen.MacrosModule.Models
                     });
                     break;
             }
-            ValvaraHwndSourceHook.Instance.RegisterKeyDownEvent(OnKeyboardKeyDown);
-            ValvaraHwndSourceHook.Instance.RegisterKeyUpEvent(OnKeyboardKeyUp);
+            OmenHwndSourceHook.Instance.RegisterKeyDownEvent(OnKeyboardKeyDown);
+            OmenHwndSourceHook.Instance.RegisterKeyUpEvent(OnKeyboardKeyUp);
         }
 
         private void PrintByteToString(byte[] pData,string msg="")

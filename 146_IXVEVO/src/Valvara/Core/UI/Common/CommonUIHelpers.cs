@@ -522,7 +522,7 @@ namespace IXVEVO.Omen.Core.UI.Common
          if (powerShell.HadErrors)
          {
             string errormessage = string.Format("Error {0} launching {1}", powerShell.Streams.Error, command);
-            VALVARAEventSource.Log.Error(errormessage);
+            OMENEventSource.Log.Error(errormessage);
          }
          // True means nothing was written to the error stream. Start-Process failures arrive as
          // non-terminating errors, not exceptions.
@@ -572,7 +572,7 @@ namespace IXVEVO.Omen.Core.UI.Common
          }
          catch (Exception ex)
          {
-            VALVARAEventSource.Log.Error("Failed To launch package:" + packageName + " command:" + command +
+            OMENEventSource.Log.Error("Failed To launch package:" + packageName + " command:" + command +
                                       " exception:" + ex.Message);
             return Task.FromResult(false);
          }

@@ -38,7 +38,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
         private readonly IAnalyticsService _analyticsService;
         private Visibility _loaderVisibility = Visibility.Collapsed;
         private IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory _selectedCategory;
-        private readonly IValvaraCommandCenterSettingsProvider _valvaraCommandCenterRegistry;
+        private readonly IOmenCommandCenterSettingsProvider _valvaraCommandCenterRegistry;
 
         public SystemCleanerControlViewModel(ISystemOptimizerModel model, IRegionManager regionManager, IAnalyticsService analyticsService)
         {
@@ -57,7 +57,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
             InitializeActionControl();
             InitializePages();
 
-            _valvaraCommandCenterRegistry = new ValvaraCommandCenterSettingsProvider(new WindowsRegistryService());
+            _valvaraCommandCenterRegistry = new OmenCommandCenterSettingsProvider(new WindowsRegistryService());
 
             TutorialVM = new CleanerTutorialMainViewModel();
             FilesWindowViewModel = new FilesWindowViewModel();
@@ -73,7 +73,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
                 LoaderVisibility = Visibility.Visible;
             }
 
-            ValvaraPubSubEventBase<SystemOptimizerEvent<ExitTutorialEventData>, ExitTutorialEventData>.Instance.Subscribe(OnExitTutorialEvent);
+            OmenPubSubEventBase<SystemOptimizerEvent<ExitTutorialEventData>, ExitTutorialEventData>.Instance.Subscribe(OnExitTutorialEvent);
         }
 
         private void InitializeActionControl()
@@ -236,7 +236,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
                     SendPipeToOptimizerHelper(SystemOptimizer.ServiceOperator.AUTOACTIONSCAN);
                     ScanResultVM.SetDefaultString();
                     SetVMStages(SystemOptimizer.ServiceOperator.None);
-                    ValvaraPubSubEventBase<SystemOptimizerEvent<SystemOptimizer.ServiceOperator>, SystemOptimizer.ServiceOperator>.Instance.Publish(SystemOptimizer.ServiceOperator.None);
+                    OmenPubSubEventBase<SystemOptimizerEvent<SystemOptimizer.ServiceOperator>, SystemOptimizer.ServiceOperator>.Instance.Publish(SystemOptimizer.ServiceOperator.None);
                     break;
                 case SystemOptimizer.ServiceOperator.CANCELSCAN:
                     SendPipeToOptimizerHelper(SystemOptimizer.ServiceOperator.CANCELSCAN);
@@ -244,7 +244,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
                     BtnAction.SetStage(SystemOptimizer.ServiceOperator.CANCELSCAN);
                     this.LogInfo("SCAN CANCEL", nameof(Cancel_Back_ActionClick));
                     SendGATrackEvent("CleanerScanCancel", "Manual");
-                    ValvaraPubSubEventBase<SystemOptimizerEvent<SystemOptimizer.ServiceOperator>, SystemOptimizer.ServiceOperator>.Instance.Publish(SystemOptimizer.ServiceOperator.None);
+                    OmenPubSubEventBase<SystemOptimizerEvent<SystemOptimizer.ServiceOperator>, SystemOptimizer.ServiceOperator>.Instance.Publish(SystemOptimizer.ServiceOperator.None);
                     break;
                 case SystemOptimizer.ServiceOperator.CANCELCLEAN:
                     SendPipeToOptimizerHelper(SystemOptimizer.ServiceOperator.CANCELCLEAN);
@@ -254,7 +254,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
                     SendGATrackEvent("CleanerCancel", "Manual");
                     // A cancelled clean goes back to the scan-complete state, because the scan
                     // results are still valid.
-                    ValvaraPubSubEventBase<SystemOptimizerEvent<SystemOptimizer.ServiceOperator>, SystemOptimizer.ServiceOperator>.Instance.Publish(SystemOptimizer.ServiceOperator.SCANCOMPLETE);
+                    OmenPubSubEventBase<SystemOptimizerEvent<SystemOptimizer.ServiceOperator>, SystemOptimizer.ServiceOperator>.Instance.Publish(SystemOptimizer.ServiceOperator.SCANCOMPLETE);
                     break;
             }
         }
@@ -333,8 +333,8 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
 
         private void InitializeEvent()
         {
-            ValvaraPubSubEventBase<SystemOptimizerEvent<PerseusRevMsg>, PerseusRevMsg>.Instance.Subscribe(ReceiveMsg);
-            ValvaraPubSubEventBase<SystemOptimizerEvent<SystemOptimizer.ServiceOperator>, SystemOptimizer.ServiceOperator>.Instance.Subscribe(LauncherActions);
+            OmenPubSubEventBase<SystemOptimizerEvent<PerseusRevMsg>, PerseusRevMsg>.Instance.Subscribe(ReceiveMsg);
+            OmenPubSubEventBase<SystemOptimizerEvent<SystemOptimizer.ServiceOperator>, SystemOptimizer.ServiceOperator>.Instance.Subscribe(LauncherActions);
         }
 
         private void LauncherActions(SystemOptimizer.ServiceOperator obj)
@@ -374,7 +374,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
                     if (BtnAction.CurrentStage == SystemOptimizer.ServiceOperator.CANCELSCAN)
                         return;
                     ScanProgressUpdate(message);
-                    ValvaraPubSubEventBase<SystemOptimizerEvent<SystemOptimizer.ServiceOperator>, SystemOptimizer.ServiceOperator>.Instance.Publish(SystemOptimizer.ServiceOperator.SCANUPDATE);
+                    OmenPubSubEventBase<SystemOptimizerEvent<SystemOptimizer.ServiceOperator>, SystemOptimizer.ServiceOperator>.Instance.Publish(SystemOptimizer.ServiceOperator.SCANUPDATE);
                     break;
                 case SystemOptimizer.ServiceOperator.SCANCOMPLETE:
                     // The text colour is set before the cancel check, so the result text switches
@@ -387,7 +387,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
                     // converted to MB. Both are read from the scan result view model at this
                     // moment.
                     SendGATrackEvent("CleanerScanResults", ScanResultVM.ItemResult_3, ConvertStringToMB(ScanResultVM.SizeResult_3));
-                    ValvaraPubSubEventBase<SystemOptimizerEvent<SystemOptimizer.ServiceOperator>, SystemOptimizer.ServiceOperator>.Instance.Publish(SystemOptimizer.ServiceOperator.SCANCOMPLETE);
+                    OmenPubSubEventBase<SystemOptimizerEvent<SystemOptimizer.ServiceOperator>, SystemOptimizer.ServiceOperator>.Instance.Publish(SystemOptimizer.ServiceOperator.SCANCOMPLETE);
                     break;
                 case SystemOptimizer.ServiceOperator.UPDATEITEMINFO:
                     Report itemInfo = JsonConvert.DeserializeObject<Report>(message.SendParameter.ToString());
@@ -401,7 +401,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
                     Report reportInfo = JsonConvert.DeserializeObject<Report>(message.SendParameter.ToString());
                     BtnAction.UpdateProgress(reportInfo.Progress);
                     _systemCleanerDataDictionary[reportInfo.Category].UpdateInfo(reportInfo);
-                    ValvaraPubSubEventBase<SystemOptimizerEvent<SystemOptimizer.ServiceOperator>, SystemOptimizer.ServiceOperator>.Instance.Publish(SystemOptimizer.ServiceOperator.PREPARECLEAN);
+                    OmenPubSubEventBase<SystemOptimizerEvent<SystemOptimizer.ServiceOperator>, SystemOptimizer.ServiceOperator>.Instance.Publish(SystemOptimizer.ServiceOperator.PREPARECLEAN);
                     break;
                 case SystemOptimizer.ServiceOperator.CLEANUPDATE:
                     if (BtnAction.CurrentStage == SystemOptimizer.ServiceOperator.CANCELCLEAN)
@@ -415,7 +415,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
                     SchedulerVM.UpdateNextCleanTime();
                     SendGATrackEvent("CleanerScanResults", ScanResultVM.ItemResult_2, ConvertStringToMB(ScanResultVM.SizeResult_2));
                     SetVMStages(SystemOptimizer.ServiceOperator.CLEANUPDATE);
-                    ValvaraPubSubEventBase<SystemOptimizerEvent<SystemOptimizer.ServiceOperator>, SystemOptimizer.ServiceOperator>.Instance.Publish(SystemOptimizer.ServiceOperator.CLEANUPDATE);
+                    OmenPubSubEventBase<SystemOptimizerEvent<SystemOptimizer.ServiceOperator>, SystemOptimizer.ServiceOperator>.Instance.Publish(SystemOptimizer.ServiceOperator.CLEANUPDATE);
                     break;
                 // Results of a background scan arrive as lists of reports per category. Lists are
                 // first reset, then refilled from the reports.
@@ -457,7 +457,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
                         SendPipeToOptimizerHelper(SystemOptimizer.ServiceOperator.AUTOACTIONSCAN);
                     }
                     SetVMStages(SystemOptimizer.ServiceOperator.SCANCOMPLETE);
-                    ValvaraPubSubEventBase<SystemOptimizerEvent<SystemOptimizer.ServiceOperator>, SystemOptimizer.ServiceOperator>.Instance.Publish(SystemOptimizer.ServiceOperator.SCANCOMPLETE);
+                    OmenPubSubEventBase<SystemOptimizerEvent<SystemOptimizer.ServiceOperator>, SystemOptimizer.ServiceOperator>.Instance.Publish(SystemOptimizer.ServiceOperator.SCANCOMPLETE);
                     break;
                 case SystemOptimizer.ServiceOperator.AUTOHDDCLEANONCLICK:
                     // The automatic clean result is applied on the UI thread, because the list and
@@ -488,7 +488,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
                             SendPipeToOptimizerHelper(SystemOptimizer.ServiceOperator.AUTOACTIONSCAN);
                         }
                         SetVMStages(SystemOptimizer.ServiceOperator.CLEANUPDATE);
-                        ValvaraPubSubEventBase<SystemOptimizerEvent<SystemOptimizer.ServiceOperator>, SystemOptimizer.ServiceOperator>.Instance.Publish(SystemOptimizer.ServiceOperator.CLEANUPDATE);
+                        OmenPubSubEventBase<SystemOptimizerEvent<SystemOptimizer.ServiceOperator>, SystemOptimizer.ServiceOperator>.Instance.Publish(SystemOptimizer.ServiceOperator.CLEANUPDATE);
                     });
                     break;
                 // A scan started by the scheduler puts a mask over the list and disables cancel,
@@ -498,8 +498,8 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
                     BtnAction.ListMask = true;
                     BtnAction.Btn_Cancel_Back_Action.MenuEnabled = false;
                     ScanResultVM.SetDefaultString();
-                    ValvaraPubSubEventBase<SystemOptimizerEvent<SystemOptimizer.ServiceOperator>, SystemOptimizer.ServiceOperator>.Instance.Publish(SystemOptimizer.ServiceOperator.SCANUPDATE);
-                    VALVARAEventSource.Log.Info($"ServiceOperator.START_AUTOSCAN");
+                    OmenPubSubEventBase<SystemOptimizerEvent<SystemOptimizer.ServiceOperator>, SystemOptimizer.ServiceOperator>.Instance.Publish(SystemOptimizer.ServiceOperator.SCANUPDATE);
+                    OMENEventSource.Log.Info($"ServiceOperator.START_AUTOSCAN");
                     break;
                 case SystemOptimizer.ServiceOperator.AUTOCLEAN:
                     BtnAction.SetStage(SystemOptimizer.ServiceOperator.AUTOCLEAN);
@@ -508,8 +508,8 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
                     ScanResultVM.SetDefaultString();
                     // Publishes PREPARECLEAN so that listeners enter the clean-in-progress state
                     // before any reports arrive.
-                    ValvaraPubSubEventBase<SystemOptimizerEvent<SystemOptimizer.ServiceOperator>, SystemOptimizer.ServiceOperator>.Instance.Publish(SystemOptimizer.ServiceOperator.PREPARECLEAN);
-                    VALVARAEventSource.Log.Info($"ServiceOperator.START_AUTOCLEAN");
+                    OmenPubSubEventBase<SystemOptimizerEvent<SystemOptimizer.ServiceOperator>, SystemOptimizer.ServiceOperator>.Instance.Publish(SystemOptimizer.ServiceOperator.PREPARECLEAN);
+                    OMENEventSource.Log.Info($"ServiceOperator.START_AUTOCLEAN");
                     break;
             }
         }
@@ -559,7 +559,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
             }
             else
             {
-                ValvaraPubSubEventBase<SystemOptimizerEvent<ExitTutorialEventData>, ExitTutorialEventData>.Instance.Publish(new ExitTutorialEventData());
+                OmenPubSubEventBase<SystemOptimizerEvent<ExitTutorialEventData>, ExitTutorialEventData>.Instance.Publish(new ExitTutorialEventData());
             }
 
             ShareDataControllerModel.Instance.CurrentlyPage = GetType().Name;
@@ -568,7 +568,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
             // missing key throws.
             _isNavigateToScanResult = (bool)Application.Current.Properties["omencommandcenter:systemcleanerscan"];
             _isNavigateToCleanResult = (bool)Application.Current.Properties["omencommandcenter:systemcleanerclean"];
-            VALVARAEventSource.Log.Info($"SO: OnNavigatedTo: isNavigateToScan={_isNavigateToScanResult},isNavigateToClean={_isNavigateToCleanResult}");
+            OMENEventSource.Log.Info($"SO: OnNavigatedTo: isNavigateToScan={_isNavigateToScanResult},isNavigateToClean={_isNavigateToCleanResult}");
             Application.Current.Properties["CleanerControlNavigated"] = true;
             // Only one navigation flag is cleared per visit, with scan taking precedence, so the
             // flags act as one-shot triggers.
@@ -624,7 +624,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("SystemCleanerControlViewModel SendGATrackEvent, ex: " + ex.Message);
+                OMENEventSource.Log.Error("SystemCleanerControlViewModel SendGATrackEvent, ex: " + ex.Message);
             }
         }
 
@@ -639,7 +639,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("SystemCleanerControlViewModel SendGATrackView, ex: " + ex.Message);
+                OMENEventSource.Log.Error("SystemCleanerControlViewModel SendGATrackView, ex: " + ex.Message);
             }
         }
 
@@ -662,7 +662,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("SystemCleanerControlViewModel SendCategoryGA, ex: " + ex.Message);
+                OMENEventSource.Log.Error("SystemCleanerControlViewModel SendCategoryGA, ex: " + ex.Message);
             }
         }
 
@@ -747,7 +747,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
                 {
                     consolidateAllItems.Add("");
                 }
-                VALVARAEventSource.Log.Info($"Optimizer Cleaner AnalyticsCategorySelection, category : {category.ToString()} count : {consolidateAllItems.Count}");
+                OMENEventSource.Log.Info($"Optimizer Cleaner AnalyticsCategorySelection, category : {category.ToString()} count : {consolidateAllItems.Count}");
                 foreach (string label in consolidateAllItems)
                 {
                     // When the unit-test flag is set, labels are built and logged but never sent
@@ -762,7 +762,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("AnalyticsCategorySelection, ex: " + ex.Message);
+                OMENEventSource.Log.Error("AnalyticsCategorySelection, ex: " + ex.Message);
             }
         }
         public ScanResultViewModel ScanResultVM

@@ -136,7 +136,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
 
             // The subscription is made before the fields the handler uses are assigned. An event
             // raised during construction would therefore see _model and SanityCheckVM still null.
-            ValvaraPubSubEventBase<DriverDetectEvent, DriverDetecInfo>.Instance.
+            OmenPubSubEventBase<DriverDetectEvent, DriverDetecInfo>.Instance.
                 Subscribe(OnDriverDetectEvent);
 
             MSFTMemoryIntegrity = new MSFTMemoryIntegrityVM
@@ -147,7 +147,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
             _regionManager = regionManager;
             _model = cpuModel;
             SanityCheckVM = new StartupSanityCheckControlViewModel();
-            SanityCheckVM.ValvaraSdkUpdateType = ValvaraSdkUpdateType.OC;
+            SanityCheckVM.OmenSdkUpdateType = OmenSdkUpdateType.OC;
             TopNavMenuCollection = GetTopNavMenuCollection();
 
             // This table is keyed by device type and then by platform cycle. Each entry maps
@@ -322,7 +322,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                             // already shown it. This keeps the first message visible.
                             if (SanityCheckVM.ControlVisibility != Visibility.Visible)
                             {
-                                if (ValvaraHsaClient.IntelSDKInitFailReason == OverClockingSDKFailReason.XTU_SERVICE_LOST)
+                                if (OmenHsaClient.IntelSDKInitFailReason == OverClockingSDKFailReason.XTU_SERVICE_LOST)
                                 {
                                     SanityCheckVM.DeviceWarningMessage = "XTU Service Funtion Lost.";
                                     SanityCheckVM.UpdateButtonVisibility = System.Windows.Visibility.Collapsed;
@@ -332,7 +332,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                                     // The returned array holds the header text at index 0 and the
                                     // warning text at index 1.
                                     String[] resourcekey = SanityCheckUtilities.GetIntelSdkFailReasonDesc();
-                                    HeaderBackgroundTypes colorType = (ValvaraHsaClient.IntelSDKInitFailReason == OverClockingSDKFailReason.HP_DISABLED)
+                                    HeaderBackgroundTypes colorType = (OmenHsaClient.IntelSDKInitFailReason == OverClockingSDKFailReason.HP_DISABLED)
                                         ? HeaderBackgroundTypes.Orange
                                         : HeaderBackgroundTypes.Error;
                                     SanityCheckVM.HeaderItem = SanityCheckVM.GenerateHeaderItem(colorType, resourcekey[0]);
@@ -473,8 +473,8 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
         {
             await SanityCheckUtilities.RunSanityCheck(SanityCheckVM);
 
-            ValvaraHsaClient.CheckIntelServiceFailReason();
-            if (ValvaraHsaClient.IntelSDKInitFailReason != OverClockingSDKFailReason.SUCCESS)
+            OmenHsaClient.CheckIntelServiceFailReason();
+            if (OmenHsaClient.IntelSDKInitFailReason != OverClockingSDKFailReason.SUCCESS)
             {
                 string[] resourcekey = SanityCheckUtilities.GetIntelSdkFailReasonDesc();
                 string errorMsg = resourcekey[0];
@@ -657,7 +657,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
             {
                 try
                 {
-                    return await ValvaraHsaClient.ExecuteBiosWmiCommandAsync(cmd, cmdType, bufSize, inData, outDataLength);
+                    return await OmenHsaClient.ExecuteBiosWmiCommandAsync(cmd, cmdType, bufSize, inData, outDataLength);
                 }
                 catch (Exception)
                 {

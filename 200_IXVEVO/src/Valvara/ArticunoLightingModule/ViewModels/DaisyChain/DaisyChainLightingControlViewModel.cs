@@ -24,7 +24,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.DaisyChain
         public override bool IsArcane => false;
         public DaisyChainLightingControlViewModel(IRegionManager regionManager) : base(regionManager) { }
         protected override void CreateModel() => _model = new DaisyChainLightingControlModel();
-        protected override void CreateLightStudioDataContext() => LightStudioDataContext = new ValvaraLightStudioDataContext("DaisyChain", BasicLightingCallback);
+        protected override void CreateLightStudioDataContext() => LightStudioDataContext = new OmenLightStudioDataContext("DaisyChain", BasicLightingCallback);
         protected override void RequestNavigateToChildRegion(LightingType lightingType)
         {
             // These visibilities are set before the device check, so the scan loader appears in

@@ -100,7 +100,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                 // OnNavigatedTo accepts only Driver messages, so this panel never receives its own
                 // echo.
                 _lightingData.Broadcaster = Broadcaster.Snowball2;
-                ValvaraPubSubEventBase<SnowballLightingDataEvent<SnowballLightingData>, SnowballLightingData>.Instance.Publish(_lightingData);
+                OmenPubSubEventBase<SnowballLightingDataEvent<SnowballLightingData>, SnowballLightingData>.Instance.Publish(_lightingData);
             }
         }
 
@@ -118,7 +118,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                 }
                 _lightingData.Speed = value;
                 _lightingData.Broadcaster = Broadcaster.Snowball2;
-                ValvaraPubSubEventBase<SnowballLightingDataEvent<SnowballLightingData>, SnowballLightingData>.Instance.Publish(_lightingData);
+                OmenPubSubEventBase<SnowballLightingDataEvent<SnowballLightingData>, SnowballLightingData>.Instance.Publish(_lightingData);
             }
         }
 
@@ -653,7 +653,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
             _currentTheme = (CommonAnimationTheme)Enum.Parse(typeof(CommonAnimationTheme), obj);
             _lightingData.Theme = _currentTheme;
             _lightingData.Broadcaster = Broadcaster.Snowball2;
-            ValvaraPubSubEventBase<SnowballLightingDataEvent<SnowballLightingData>, SnowballLightingData>.Instance.Publish(_lightingData);
+            OmenPubSubEventBase<SnowballLightingDataEvent<SnowballLightingData>, SnowballLightingData>.Instance.Publish(_lightingData);
         }
 
         /// <summary>
@@ -685,7 +685,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
             var valueColor = (Color)ColorConverter.ConvertFromString(obj);
             _lightingData.Color = valueColor;
             _lightingData.Broadcaster = Broadcaster.Snowball2;
-            ValvaraPubSubEventBase<SnowballLightingDataEvent<SnowballLightingData>, SnowballLightingData>.Instance.Publish(_lightingData);
+            OmenPubSubEventBase<SnowballLightingDataEvent<SnowballLightingData>, SnowballLightingData>.Instance.Publish(_lightingData);
         }
 
         private void BassTrebleButtonClick(string obj)
@@ -693,7 +693,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
             var mode = (AudioPulse)Enum.Parse(typeof(AudioPulse), obj);
             _lightingData.AudioPulse = mode;
             _lightingData.Broadcaster = Broadcaster.Snowball2;
-            ValvaraPubSubEventBase<SnowballLightingDataEvent<SnowballLightingData>, SnowballLightingData>.Instance.Publish(_lightingData);
+            OmenPubSubEventBase<SnowballLightingDataEvent<SnowballLightingData>, SnowballLightingData>.Instance.Publish(_lightingData);
         }
 
         protected void SystemVitalsSchemeButtonClick(string systemVitalsTheme)
@@ -701,7 +701,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
             var sysVitalEnumType = (SystemVitals)Enum.Parse(typeof(SystemVitals), systemVitalsTheme);
             _lightingData.SystemVitals = sysVitalEnumType;
             _lightingData.Broadcaster = Broadcaster.Snowball2;
-            ValvaraPubSubEventBase<SnowballLightingDataEvent<SnowballLightingData>, SnowballLightingData>.Instance.Publish(_lightingData);
+            OmenPubSubEventBase<SnowballLightingDataEvent<SnowballLightingData>, SnowballLightingData>.Instance.Publish(_lightingData);
         }
 
         protected void SystemVitalsThemeButtonClick(string gradient)
@@ -709,7 +709,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
             var systemVitalsPresetEnumType = (SystemVitalsPreset)Enum.Parse(typeof(SystemVitalsPreset), gradient);
             _lightingData.SystemVitalsPreset = systemVitalsPresetEnumType;
             _lightingData.Broadcaster = Broadcaster.Snowball2;
-            ValvaraPubSubEventBase<SnowballLightingDataEvent<SnowballLightingData>, SnowballLightingData>.Instance.Publish(_lightingData);
+            OmenPubSubEventBase<SnowballLightingDataEvent<SnowballLightingData>, SnowballLightingData>.Instance.Publish(_lightingData);
         }
 
         /// <summary>
@@ -814,7 +814,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
             _isBrightnessDragging = false;
             _lightingData.Brightness = Brightness;
             _lightingData.Broadcaster = Broadcaster.Snowball2;
-            ValvaraPubSubEventBase<SnowballLightingDataEvent<SnowballLightingData>, SnowballLightingData>.Instance.Publish(_lightingData);
+            OmenPubSubEventBase<SnowballLightingDataEvent<SnowballLightingData>, SnowballLightingData>.Instance.Publish(_lightingData);
         }
 
         public bool IsNavigationTarget(NavigationContext navigationContext)
@@ -827,7 +827,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
         /// </summary>
         public void OnNavigatedFrom(NavigationContext navigationContext)
         {
-            ValvaraPubSubEventBase<SnowballLightingDataEvent<SnowballLightingData>, SnowballLightingData>.Instance.Unsubscribe(ReceivedLightingData);
+            OmenPubSubEventBase<SnowballLightingDataEvent<SnowballLightingData>, SnowballLightingData>.Instance.Unsubscribe(ReceivedLightingData);
         }
 
         public void OnNavigatedTo(NavigationContext navigationContext)
@@ -835,7 +835,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
             // Handled on the publisher's thread. The filter lets through only driver messages that
             // carry a real mode, so this panel's own Snowball2 messages and Ignore messages are
             // dropped.
-            ValvaraPubSubEventBase<SnowballLightingDataEvent<SnowballLightingData>, SnowballLightingData>.Instance.Subscribe
+            OmenPubSubEventBase<SnowballLightingDataEvent<SnowballLightingData>, SnowballLightingData>.Instance.Subscribe
                 (
                     ReceivedLightingData,
                     ThreadOption.PublisherThread,

@@ -192,11 +192,11 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
 
         public ConfirmDialogControlViewModel ConfirmDialogVM { get; set; }
 
-        private ValvaraLightStudioDataContext _lightStudioDataContext;
+        private OmenLightStudioDataContext _lightStudioDataContext;
 
         public virtual bool IsArcane => SnowballLightingHelper.IsArcane;
 
-        public ValvaraLightStudioDataContext LightStudioDataContext
+        public OmenLightStudioDataContext LightStudioDataContext
         {
             get => _lightStudioDataContext;
             set => SetProperty(ref _lightStudioDataContext, value);
@@ -250,7 +250,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
 
         protected virtual void CreateLightStudioDataContext()
         {
-            LightStudioDataContext = new ValvaraLightStudioDataContext("Snowball", BasicLightingCallback);
+            LightStudioDataContext = new OmenLightStudioDataContext("Snowball", BasicLightingCallback);
         }
 
         #region Load light studio data

@@ -28,9 +28,9 @@ namespace IXVEVO.Omen.Core.Model.AppIndexer
         {
             // The events are static, so each new instance replaces the handlers of any earlier one
             // instead of adding to them.
-            LogError = (sender, e) => VALVARAEventSource.Log.Error(e);
-            LogWarn = (sender, e) => VALVARAEventSource.Log.Warn(e);
-            LogInfo = (sender, e) => VALVARAEventSource.Log.Info(e);
+            LogError = (sender, e) => OMENEventSource.Log.Error(e);
+            LogWarn = (sender, e) => OMENEventSource.Log.Warn(e);
+            LogInfo = (sender, e) => OMENEventSource.Log.Info(e);
             _indexers = indexers;
         }
 

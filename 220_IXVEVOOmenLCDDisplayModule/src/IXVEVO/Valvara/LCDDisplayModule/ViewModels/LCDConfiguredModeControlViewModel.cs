@@ -25,7 +25,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
     using static IXVEVO.Omen.Core.Common.Utilities;
     using static IXVEVO.Omen.LCDDisplayModule.Utilities.LCDEffectUtility;
 
-    public class LCDConfiguredModeControlViewModel : BindableBase, INavigationAware, IValvaraWindowEventAware, IActiveAware
+    public class LCDConfiguredModeControlViewModel : BindableBase, INavigationAware, IOmenWindowEventAware, IActiveAware
     {
         protected IRegionManager _regionManager;
         private List<Timer> ConfiguredPreviewTimers { get; set; } = new List<Timer>();
@@ -66,7 +66,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
 
             try
             {
-                VALVARAEventSource.Log.Info("LCDConfiguredModeControlViewModel GetLCDConfiguredModeButton");
+                OMENEventSource.Log.Info("LCDConfiguredModeControlViewModel GetLCDConfiguredModeButton");
                 foreach (var structs in LCDConfiguredEffectItemList)
                 {
                     var settings = LoadLCDEffectSettings(structs.LCDEffectItemId);
@@ -235,7 +235,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("LCDConfiguredModeControlViewModel GetLCDConfiguredModeButton ex: " + ex.ToString());
+                OMENEventSource.Log.Error("LCDConfiguredModeControlViewModel GetLCDConfiguredModeButton ex: " + ex.ToString());
             }
 
             return configedCollection;
@@ -245,7 +245,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
         {
             try
             {
-                VALVARAEventSource.Log.Info("LCDConfiguredModeControlViewModel ApplyButtonClicked");
+                OMENEventSource.Log.Info("LCDConfiguredModeControlViewModel ApplyButtonClicked");
                 RadioButton button = obj as RadioButton;
                 LCDConfiguredItem selectedItem = button.DataContext as LCDConfiguredItem;
                 if (selectedItem != null)
@@ -298,7 +298,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("LCDConfiguredModeControlViewModel ApplyButtonClicked ex: " + ex.ToString());
+                OMENEventSource.Log.Error("LCDConfiguredModeControlViewModel ApplyButtonClicked ex: " + ex.ToString());
             }
         }
 
@@ -306,7 +306,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
         {
             try
             {
-                VALVARAEventSource.Log.Info("LCDConfiguredModeControlViewModel EditButtonClicked");
+                OMENEventSource.Log.Info("LCDConfiguredModeControlViewModel EditButtonClicked");
                 RadioButton button = obj as RadioButton;
                 LCDConfiguredItem selectedItem = button.DataContext as LCDConfiguredItem;
                 if (selectedItem != null)
@@ -321,7 +321,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("LCDConfiguredModeControlViewModel EditButtonClicked ex: " + ex.ToString());
+                OMENEventSource.Log.Error("LCDConfiguredModeControlViewModel EditButtonClicked ex: " + ex.ToString());
             }
         }
 
@@ -329,7 +329,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
         {
             try
             {
-                VALVARAEventSource.Log.Info("LCDConfiguredModeControlViewModel DelButtonClicked");
+                OMENEventSource.Log.Info("LCDConfiguredModeControlViewModel DelButtonClicked");
                 RadioButton button = obj as RadioButton;
                 LCDConfiguredItem selectedItem = button.DataContext as LCDConfiguredItem;
                 if (selectedItem != null)
@@ -388,7 +388,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("LCDConfiguredModeControlViewModel DelButtonClicked ex: " + ex.ToString());
+                OMENEventSource.Log.Error("LCDConfiguredModeControlViewModel DelButtonClicked ex: " + ex.ToString());
             }
         }
 
@@ -396,7 +396,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
         {
             try
             {
-                VALVARAEventSource.Log.Info("LCDConfiguredModeControlViewModel CreateNewButtonClicked");
+                OMENEventSource.Log.Info("LCDConfiguredModeControlViewModel CreateNewButtonClicked");
                 Button button = obj as Button;
                 LCDConfiguredItem selectedItem = button.DataContext as LCDConfiguredItem;
                 NavigationParameters navigationParameters = new NavigationParameters();
@@ -408,7 +408,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("LCDConfiguredModeControlViewModel CreateNewButtonClicked ex: " + ex.ToString());
+                OMENEventSource.Log.Error("LCDConfiguredModeControlViewModel CreateNewButtonClicked ex: " + ex.ToString());
             }
         }
 
@@ -573,8 +573,8 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
 
         #endregion
 
-        #region IValvaraWindowEventAware
-        public bool IsBlockWindowClose(Core.Common.Structs.ValvaraWindowCloseArgs args)
+        #region IOmenWindowEventAware
+        public bool IsBlockWindowClose(Core.Common.Structs.OmenWindowCloseArgs args)
         {
             return false;
         }

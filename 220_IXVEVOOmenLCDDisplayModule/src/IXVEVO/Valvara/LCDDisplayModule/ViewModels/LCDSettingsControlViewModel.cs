@@ -115,7 +115,7 @@ public class LCDSettingsControlViewModel : BindableBase, INavigationAware, IActi
     {
         try
         {
-            VALVARAEventSource.Log.Info("LCDSettingsControlViewModel DisplayGameChecked");
+            OMENEventSource.Log.Info("LCDSettingsControlViewModel DisplayGameChecked");
             // The command runs after the binding has updated IsDisplayGameEnabled, so the property
             // already holds the new switch state to save.
             LCDEffectUtility.StorageHelper.LCDDisplayCurrentGame = IsDisplayGameEnabled;
@@ -124,7 +124,7 @@ public class LCDSettingsControlViewModel : BindableBase, INavigationAware, IActi
         {
             // A storage failure is logged and swallowed; the switch keeps its new state even
             // though the stored value may not have changed.
-            VALVARAEventSource.Log.Error("LCDSettingsControlViewModel DisplayGameChecked ex: " + e.ToString());
+            OMENEventSource.Log.Error("LCDSettingsControlViewModel DisplayGameChecked ex: " + e.ToString());
         }
     }
 
@@ -136,14 +136,14 @@ public class LCDSettingsControlViewModel : BindableBase, INavigationAware, IActi
     {
         try
         {
-            VALVARAEventSource.Log.Info("LCDSettingsControlViewModel DisplayOGHEventChecked");
+            OMENEventSource.Log.Info("LCDSettingsControlViewModel DisplayOGHEventChecked");
             // Saves immediately on each toggle; as with the game switch, a failure only reaches
             // the log and the switch is not reverted.
             LCDEffectUtility.StorageHelper.LCDDisplayOGHEvent = IsDisplayOGHEventEnabled;
         }
         catch (Exception e)
         {
-            VALVARAEventSource.Log.Error("LCDSettingsControlViewModel DisplayOGHEventChecked ex: " + e.ToString());
+            OMENEventSource.Log.Error("LCDSettingsControlViewModel DisplayOGHEventChecked ex: " + e.ToString());
         }
     }
 
@@ -155,7 +155,7 @@ public class LCDSettingsControlViewModel : BindableBase, INavigationAware, IActi
     {
         try
         {
-            VALVARAEventSource.Log.Info("LCDSettingsControlViewModel DisplayGameClick");
+            OMENEventSource.Log.Info("LCDSettingsControlViewModel DisplayGameClick");
             // The saved value comes from IsCheckedShowOnce, not from the parameter; a call without
             // a string parameter, including null, saves nothing.
             if (!(obj is string param))
@@ -166,7 +166,7 @@ public class LCDSettingsControlViewModel : BindableBase, INavigationAware, IActi
         }
         catch (Exception e)
         {
-            VALVARAEventSource.Log.Error("LCDSettingsControlViewModel DisplayGameClick ex: " + e.ToString());
+            OMENEventSource.Log.Error("LCDSettingsControlViewModel DisplayGameClick ex: " + e.ToString());
         }
     }
     #endregion

@@ -17,7 +17,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels;
 /// <summary>
 /// The view model for the LCD setup page
 /// </summary>
-public class LCDSetupControlViewModel : BindableBase, INavigationAware, IValvaraWindowEventAware,  IActiveAware
+public class LCDSetupControlViewModel : BindableBase, INavigationAware, IOmenWindowEventAware,  IActiveAware
 {
     private bool _isActive;
 
@@ -52,7 +52,7 @@ public class LCDSetupControlViewModel : BindableBase, INavigationAware, IValvara
     /// <summary>
     /// Returning false means this page never stops the window from closing.
     /// </summary>
-    public bool IsBlockWindowClose(ValvaraWindowCloseArgs args)
+    public bool IsBlockWindowClose(OmenWindowCloseArgs args)
     {
         return false;
     }

@@ -65,7 +65,7 @@ namespace IXVEVO.Omen.Background.RewardsBg.ChallengeRuleBook
             _postEvent = postEvent;
             _postTimedEvent = postTimedEvent;
 
-            ValvaraHwndSourceHook.Instance.RegisterDeviceChangeEvent(DeviceChangeEventHandler);
+            OmenHwndSourceHook.Instance.RegisterDeviceChangeEvent(DeviceChangeEventHandler);
             EnableOverclockingIfSupported();
 
             _processMonitor = new ProcessMonitor();
@@ -283,7 +283,7 @@ namespace IXVEVO.Omen.Background.RewardsBg.ChallengeRuleBook
             }
             catch (Exception e)
             {
-                VALVARAEventSource.Log.Error($"Error when trying to check if file is signed: {filePath} --> {e.Message}");
+                OMENEventSource.Log.Error($"Error when trying to check if file is signed: {filePath} --> {e.Message}");
             }
             return false;
         }
@@ -461,7 +461,7 @@ namespace IXVEVO.Omen.Background.RewardsBg.ChallengeRuleBook
 
         private void EnableOverclockingIfSupported()
         {
-            if (DeviceModel.Instance.IsOverclockingChipsetAvailable(ChipsetEnums.ChipsetType.Intel) && ValvaraHsaClient.IsAutoOCSupported())
+            if (DeviceModel.Instance.IsOverclockingChipsetAvailable(ChipsetEnums.ChipsetType.Intel) && OmenHsaClient.IsAutoOCSupported())
             {
                 _rewardsConfig.EnableIntelligentOverclockingEventsForRewards(true);
             }

@@ -1,7 +1,7 @@
 namespace IXVEVO.Omen.Background.RewardsBg.ChallengeRuleBook
 {
     using Microsoft.Win32;
-    using static IXVEVO.Omen.Core.Common.Utilities.VALVARAEventSource;
+    using static IXVEVO.Omen.Core.Common.Utilities.OMENEventSource;
 
     public class SteamRegistry
     {

@@ -32,14 +32,14 @@ namespace IXVEVO.Omen.ImageGalleryCommonLib.Repository
 
         public bool AddWallpaperUploads(WallpaperUploads wallpaper)
         {
-            VALVARAEventSource.Log.Info($"WallpapersLiteRepository: Adding/Updating {wallpaper.Title} in the database");
+            OMENEventSource.Log.Info($"WallpapersLiteRepository: Adding/Updating {wallpaper.Title} in the database");
             // Upsert: a record whose key already exists is replaced instead of duplicated.
             return UpdateOrInsert(USER_WALLPAPERS, wallpaper);
         }
 
         public int AddWallpaperUploads(List<WallpaperUploads> wallpapers)
         {
-            VALVARAEventSource.Log.Info($"WallpapersLiteRepository: Adding/Updating {wallpapers.Count} wallpaper uploads in the database");
+            OMENEventSource.Log.Info($"WallpapersLiteRepository: Adding/Updating {wallpapers.Count} wallpaper uploads in the database");
             return UpdateOrInsert(USER_WALLPAPERS, wallpapers);
         }
 

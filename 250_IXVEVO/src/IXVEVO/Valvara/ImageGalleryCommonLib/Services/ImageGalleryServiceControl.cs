@@ -44,7 +44,7 @@ namespace IXVEVO.Omen.ImageGalleryCommonLib.Services
             var response = HttpGetWallpaperMetatda(imageMetadataRequestBuilder, out responseStatus);
             if (responseStatus!=HttpStatusCode.OK)
             {
-                VALVARAEventSource.Log.Info(string.Format("Failed to get image metadata. StatusCode: {0}", responseStatus));
+                OMENEventSource.Log.Info(string.Format("Failed to get image metadata. StatusCode: {0}", responseStatus));
             }
             return response;
         }
@@ -63,7 +63,7 @@ namespace IXVEVO.Omen.ImageGalleryCommonLib.Services
             var response = HttpGetWallpaperMetatdaV2(builder, out responseStatus);
             if (responseStatus != HttpStatusCode.OK)
             {
-                VALVARAEventSource.Log.Info(string.Format("Failed to get image metadata. StatusCode: {0}", responseStatus));
+                OMENEventSource.Log.Info(string.Format("Failed to get image metadata. StatusCode: {0}", responseStatus));
             }
             return response;
         }
@@ -75,7 +75,7 @@ namespace IXVEVO.Omen.ImageGalleryCommonLib.Services
             var response = HttpGetBaseMetatda(imageMetadataRequestBuilder, out responseStatus);
             if (responseStatus != HttpStatusCode.OK)
             {
-                VALVARAEventSource.Log.Info(string.Format("Failed to get last changed timestamp. StatusCode: {0}", responseStatus));
+                OMENEventSource.Log.Info(string.Format("Failed to get last changed timestamp. StatusCode: {0}", responseStatus));
             }
             return response;
         }
@@ -87,20 +87,20 @@ namespace IXVEVO.Omen.ImageGalleryCommonLib.Services
             var response = HttpGameNameMetaData(gameNameRequestBuilder, out responseStatus);
             if (responseStatus != HttpStatusCode.OK)
             {
-                VALVARAEventSource.Log.Info(string.Format("Failed to get all game names. StatusCode: {0}", responseStatus));
+                OMENEventSource.Log.Info(string.Format("Failed to get all game names. StatusCode: {0}", responseStatus));
             }
             return response;
         }
 
         public virtual DynamicImageContentMetadata GetImageDynamicContentMetadata(string lastEvaluatedKey, string sectionName)
         {
-            VALVARAEventSource.Log.Info("LikeLog GetImageDynamicContentMetadata: Start");
+            OMENEventSource.Log.Info("LikeLog GetImageDynamicContentMetadata: Start");
             var dynamicConentMetaRequestBuilder = PrepareGetPagableRequestBuilderNoAuthV3(CloudURLStore.GetAllImagesDynamiContentMetadataUrl, lastEvaluatedKey, sectionName);
             var responseStatus = HttpStatusCode.OK;
             var response = HttpGetDynamicImageContentMetatda(dynamicConentMetaRequestBuilder, out responseStatus);
             if (responseStatus != HttpStatusCode.OK)
             {
-                VALVARAEventSource.Log.Info(string.Format("LikeLog {0}: Failed to get dynamic image content metadata with statusCode- {1}.", "GetImageDynamicContentMetadata", responseStatus));
+                OMENEventSource.Log.Info(string.Format("LikeLog {0}: Failed to get dynamic image content metadata with statusCode- {1}.", "GetImageDynamicContentMetadata", responseStatus));
             }
             return response;
         }
@@ -199,13 +199,13 @@ namespace IXVEVO.Omen.ImageGalleryCommonLib.Services
                 if (responseStatus == HttpStatusCode.OK)
                 {
                     response = result;
-                    VALVARAEventSource.Log.Info(string.Format("LikeLog {0}: succeeded in updating image like count with statusCode: {1}", "ImageLikeCount", responseStatus));
+                    OMENEventSource.Log.Info(string.Format("LikeLog {0}: succeeded in updating image like count with statusCode: {1}", "ImageLikeCount", responseStatus));
                     break;
                 }
                 else if (responseStatus == HttpStatusCode.BadRequest)
                 {
                     response = result;
-                    VALVARAEventSource.Log.Info(string.Format("LikeLog {0}: Failed to update image like count with statusCode: {1}", "ImageLikeCount", responseStatus));
+                    OMENEventSource.Log.Info(string.Format("LikeLog {0}: Failed to update image like count with statusCode: {1}", "ImageLikeCount", responseStatus));
                     break;
                 }
                 else
@@ -218,7 +218,7 @@ namespace IXVEVO.Omen.ImageGalleryCommonLib.Services
                     // ends because isExpireToken is false.
                     if (!isExpireToken)
                     {
-                        VALVARAEventSource.Log.Info(string.Format("LikeLog {0}: Failed to update image like count with statusCode: {1}", "ImageLikeCount", responseStatus));
+                        OMENEventSource.Log.Info(string.Format("LikeLog {0}: Failed to update image like count with statusCode: {1}", "ImageLikeCount", responseStatus));
                         response = result;
                     }
                 }
@@ -252,7 +252,7 @@ namespace IXVEVO.Omen.ImageGalleryCommonLib.Services
                     isExpireToken = loginUtil.CheckAPIRetry(responseStatus, retryExpireToken);
                     if (!isExpireToken)
                     {
-                        VALVARAEventSource.Log.Info(string.Format("Failed to delete user image. StatusCode: {0}", responseStatus));
+                        OMENEventSource.Log.Info(string.Format("Failed to delete user image. StatusCode: {0}", responseStatus));
                         // Returns false immediately once CheckAPIRetry rules out another attempt.
                         return status;
                     }
@@ -316,7 +316,7 @@ namespace IXVEVO.Omen.ImageGalleryCommonLib.Services
                     isExpireToken = loginUtil.CheckAPIRetry(postStatusResponse, retryExpireToken);
                     if (!isExpireToken)
                     {
-                        VALVARAEventSource.Log.Info(string.Format("Failed to get user images. StatusCode: {0}", postStatusResponse));
+                        OMENEventSource.Log.Info(string.Format("Failed to get user images. StatusCode: {0}", postStatusResponse));
                     }
                     // After any other failure responseCode is 0, which is not a defined
                     // HttpStatusCode. It stays 0 if the loop ends without success.
@@ -355,7 +355,7 @@ namespace IXVEVO.Omen.ImageGalleryCommonLib.Services
                     isExpireToken = loginUtil.CheckAPIRetry(patchStatusResponse, retryExpireToken);
                     if (!isExpireToken)
                     {
-                        VALVARAEventSource.Log.Info(string.Format("Failed to update user images title. StatusCode: {0}", patchStatusResponse));
+                        OMENEventSource.Log.Info(string.Format("Failed to update user images title. StatusCode: {0}", patchStatusResponse));
                     }
                     // Same convention as the create call: 0 means the request failed and no retry
                     // was allowed.
@@ -484,7 +484,7 @@ namespace IXVEVO.Omen.ImageGalleryCommonLib.Services
                 , out HttpStatusCode responseStatus);
             if (responseStatus != HttpStatusCode.OK)
             {
-                VALVARAEventSource.Log.Info(string.Format("Failed to get image collection recent timestamp. StatusCode: {0}", responseStatus));
+                OMENEventSource.Log.Info(string.Format("Failed to get image collection recent timestamp. StatusCode: {0}", responseStatus));
             }
             return response;
         }
@@ -499,7 +499,7 @@ namespace IXVEVO.Omen.ImageGalleryCommonLib.Services
                 , out HttpStatusCode responseStatus);
             if (responseStatus != HttpStatusCode.OK)
             {
-                VALVARAEventSource.Log.Info(string.Format("Failed to get image collection metadata. StatusCode: {0}", responseStatus));
+                OMENEventSource.Log.Info(string.Format("Failed to get image collection metadata. StatusCode: {0}", responseStatus));
             }
             return response;
         }
@@ -521,7 +521,7 @@ namespace IXVEVO.Omen.ImageGalleryCommonLib.Services
                     // A failure ends paging, but pages already gathered are still returned.
                     if (statusCode != HttpStatusCode.OK)
                     {
-                        VALVARAEventSource.Log.Info(string.Format("Failed to get user uploaded images. StatusCode: {0}", statusCode));
+                        OMENEventSource.Log.Info(string.Format("Failed to get user uploaded images. StatusCode: {0}", statusCode));
                         break;
                     }
                     // A page may carry no Data. Paging goes on if HasNextPage is set.
@@ -549,7 +549,7 @@ namespace IXVEVO.Omen.ImageGalleryCommonLib.Services
             var result = HttpRequestHelper.GetData<ImageTags>(imageCollectionsRequestBuilder, out HttpStatusCode responseStatus);
             if (responseStatus != HttpStatusCode.OK)
             {
-                VALVARAEventSource.Log.Info(string.Format("Failed to get image collection metadata. StatusCode: {0}", responseStatus));
+                OMENEventSource.Log.Info(string.Format("Failed to get image collection metadata. StatusCode: {0}", responseStatus));
                 // Returns null on failure, while the other read methods return the helper's
                 // result.
                 return null;

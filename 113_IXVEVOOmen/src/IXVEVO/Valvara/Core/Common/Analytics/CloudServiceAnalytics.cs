@@ -123,7 +123,7 @@ namespace IXVEVO.Omen.Core.Common.Analytics
                 // disk.
                 WriterStack();
                 CanWriter = true;
-                VALVARAEventSource.Log.Info(DebugNotificationCategory + ":" + ToastNotificationStackText);
+                OMENEventSource.Log.Info(DebugNotificationCategory + ":" + ToastNotificationStackText);
                 if (PrivacyConfigurationSingleton.Instance.IsAnalyticsEnabled)
                 {
                     AnalyticsLocator.AnalyticsService.TrackException(DebugNotificationCategory + ":" + ToastNotificationStackText);
@@ -155,7 +155,7 @@ namespace IXVEVO.Omen.Core.Common.Analytics
                     stack != "_1_2_4" && stack != "_1_3_4")
                 {
                     hasData = true;
-                    VALVARAEventSource.Log.Info(DebugNotificationCategory + ":" + stack);
+                    OMENEventSource.Log.Info(DebugNotificationCategory + ":" + stack);
                     if (PrivacyConfigurationSingleton.Instance.IsAnalyticsEnabled)
                     {
                         AnalyticsLocator.AnalyticsService.TrackException(DebugNotificationCategory + ":" + stack);
@@ -204,7 +204,7 @@ namespace IXVEVO.Omen.Core.Common.Analytics
                 {
                     if (FeatureToggle.Instance != null && FeatureToggle.Instance.ShouldEnableToastNotificationStack())
                     {
-                        VALVARAEventSource.Log.Info(NotifyLogPrefix + ":" + ToastNotificationStackText);
+                        OMENEventSource.Log.Info(NotifyLogPrefix + ":" + ToastNotificationStackText);
                         if (PrivacyConfigurationSingleton.Instance.IsAnalyticsEnabled)
                         {
                             AnalyticsLocator.AnalyticsService.TrackException(NotifyLogPrefix + ":" + ToastNotificationStackText);

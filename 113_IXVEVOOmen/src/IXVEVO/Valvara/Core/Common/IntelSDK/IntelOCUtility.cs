@@ -112,7 +112,7 @@ namespace IXVEVO.Omen.Core.Common.IntelSDK
                     case OCUVGUIView.BIOSOC:
                         // When auto-OC is reported, this view fails before the cache check. The
                         // caller gets the XTU helper instead of the BIOS one.
-                        if (ValvaraHsaClient.IsAutoOCSupported())
+                        if (OmenHsaClient.IsAutoOCSupported())
                         {
                             ocHelper = HPIntelOCHelper.Instance;
                             this.LogError($"VBS ON [{ocUVGUI}] not support.");
@@ -291,7 +291,7 @@ namespace IXVEVO.Omen.Core.Common.IntelSDK
             {
                 // Exceptions are logged and turned into false, so the caller only sees a failed
                 // initialization.
-                return ValvaraHsaClient.InitializeIntelSDKService();
+                return OmenHsaClient.InitializeIntelSDKService();
             }
             catch (System.Exception e)
             {

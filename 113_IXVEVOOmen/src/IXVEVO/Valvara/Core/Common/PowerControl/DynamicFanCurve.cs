@@ -47,7 +47,7 @@ namespace IXVEVO.Omen.Core.Common.PowerControl
         /// </summary>
         private List<int> _oldFanLevelList;
 
-        private ValvaraHsaClient _valvaraHsaClient { get; set; }
+        private OmenHsaClient _valvaraHsaClient { get; set; }
         private PowerContext Context { get; set; }
         private DtSwFanControl SwFanControl { get; set; }
 
@@ -57,7 +57,7 @@ namespace IXVEVO.Omen.Core.Common.PowerControl
         {
             IsCustomFanCurveAlgo = true;
             FanTypeList = PowerControlHelper.FanTypeList;
-            _valvaraHsaClient = new ValvaraHsaClient();
+            _valvaraHsaClient = new OmenHsaClient();
             Context = new PowerContext();
             SwFanControl = new DtSwFanControl(Context);
         }

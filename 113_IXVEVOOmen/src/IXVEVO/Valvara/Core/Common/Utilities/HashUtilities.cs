@@ -31,11 +31,11 @@ namespace IXVEVO.Omen.Core.Common.Utilities
             }
             catch (Exception e)
             {
-                VALVARAEventSource.Log.Error(e.Message);
+                OMENEventSource.Log.Error(e.Message);
                 return string.Empty;
             }
 
-            VALVARAEventSource.Log.Info($"GenerateSha256: {fileName}={result}");
+            OMENEventSource.Log.Info($"GenerateSha256: {fileName}={result}");
 
             return result;
         }
@@ -62,7 +62,7 @@ namespace IXVEVO.Omen.Core.Common.Utilities
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error("GetSHA256Hash " + ex.ToString());
+                OMENEventSource.Log.Error("GetSHA256Hash " + ex.ToString());
             }
 
             return hashString;

@@ -68,7 +68,7 @@ namespace IXVEVO.Omen.Core.Common.Utilities
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error($"{nameof(HomeServicesCache)} {nameof(CacheResponse)}() Exception: {ex.Message}");
+                OMENEventSource.Log.Error($"{nameof(HomeServicesCache)} {nameof(CacheResponse)}() Exception: {ex.Message}");
                 return false;
             }
         }
@@ -92,7 +92,7 @@ namespace IXVEVO.Omen.Core.Common.Utilities
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error($"{nameof(HomeServicesCache)} {nameof(LoadCachedResponseIfAvailable)}() Exception: {ex.Message}");
+                OMENEventSource.Log.Error($"{nameof(HomeServicesCache)} {nameof(LoadCachedResponseIfAvailable)}() Exception: {ex.Message}");
                 return new List<OptionalService>();
             }
         }

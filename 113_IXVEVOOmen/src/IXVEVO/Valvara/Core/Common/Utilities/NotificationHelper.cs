@@ -20,7 +20,7 @@ namespace IXVEVO.Omen.Core.Common.Utilities
         {
             // The setting holds a JSON array of category names, e.g. ["hp_driver_engine_update"].
             // An empty stored value deserializes to null.
-            if (!ValvaraCommandCenterSettingsProvider.TryGetValueFromSettings(ValvaraNotificationConstants.BLACK_LISTED_NOTIFICATIONS, out string blackListedSubsystems))
+            if (!OmenCommandCenterSettingsProvider.TryGetValueFromSettings(ValvaraNotificationConstants.BLACK_LISTED_NOTIFICATIONS, out string blackListedSubsystems))
             {
                 blackListedSubsystems = null;
             }
@@ -63,7 +63,7 @@ namespace IXVEVO.Omen.Core.Common.Utilities
                 // earlier match stop being blocked.
                 if (!isTestMode)
                 {
-                    return ValvaraCommandCenterSettingsProvider.TrySetValueToSettings(ValvaraNotificationConstants.BLACK_LISTED_NOTIFICATIONS, string.Empty);
+                    return OmenCommandCenterSettingsProvider.TrySetValueToSettings(ValvaraNotificationConstants.BLACK_LISTED_NOTIFICATIONS, string.Empty);
                 }
             }
             return false;
@@ -92,7 +92,7 @@ namespace IXVEVO.Omen.Core.Common.Utilities
                 // In test mode a match still returns false, because nothing is saved.
                 if (blackListedCategories != null && !isTestMode)
                 {
-                    return ValvaraCommandCenterSettingsProvider.TrySetValueToSettings(ValvaraNotificationConstants.BLACK_LISTED_NOTIFICATIONS, blackListedCategories.ToString());
+                    return OmenCommandCenterSettingsProvider.TrySetValueToSettings(ValvaraNotificationConstants.BLACK_LISTED_NOTIFICATIONS, blackListedCategories.ToString());
                 }
             }
             return false;

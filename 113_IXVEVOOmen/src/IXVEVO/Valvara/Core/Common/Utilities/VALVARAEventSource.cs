@@ -3,20 +3,20 @@ using IXVEVO.Omen.Core.Logger;
 namespace IXVEVO.Omen.Core.Common.Utilities
 {
     /// <summary>
-    /// Cannot be created. Log forwards to VALVARATrace.Log so all callers share one logger.
+    /// Cannot be created. Log forwards to OMENTrace.Log so all callers share one logger.
     /// </summary>
-    public sealed class VALVARAEventSource
+    public sealed class OMENEventSource
     {
-        VALVARAEventSource()
+        OMENEventSource()
         {
 
         }
 
-        public static VALVARATrace Log
+        public static OMENTrace Log
         {
             get
             {
-                return VALVARATrace.Log;
+                return OMENTrace.Log;
             }
         }
 

@@ -2,7 +2,7 @@ using IXVEVO.Omen.Core.Common.Enums;
 
 namespace IXVEVO.Omen.Core.Common.Utilities
 {
-    public static class ValvaraDevicesHelper
+    public static class OmenDevicesHelper
     {
         /// <summary>
         /// Checks both devices in order and returns the first status that is not Ok. The result is

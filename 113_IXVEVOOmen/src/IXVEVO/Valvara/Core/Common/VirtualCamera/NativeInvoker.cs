@@ -132,7 +132,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       // which for a 32-bit process on 64-bit Windows is the x86 folder.
       string dllDirectory = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + @"\IXVEVO\VALVARA-Broadcast\Common";
 
-      VALVARAEventSource.Log.Info($"SetSdkEnvironment(), dllDirectory = {dllDirectory}");
+      OMENEventSource.Log.Info($"SetSdkEnvironment(), dllDirectory = {dllDirectory}");
       // The return value is ignored. If this fails, the engine DLL is looked up only in the
       // default search locations.
       SetDllDirectory(dllDirectory);
@@ -146,7 +146,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] SharedMemoryInit() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] SharedMemoryInit() failed: {ex.Message}");
       }
     }
 
@@ -158,7 +158,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] SharedMemoryDeInit() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] SharedMemoryDeInit() failed: {ex.Message}");
       }
     }
 
@@ -180,7 +180,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] SharedMemoryRead() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] SharedMemoryRead() failed: {ex.Message}");
       }
 
       return result;
@@ -194,7 +194,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] StartCapture() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] StartCapture() failed: {ex.Message}");
       }
     }
 
@@ -206,7 +206,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] SwitchCamera() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] SwitchCamera() failed: {ex.Message}");
       }
     }
 
@@ -218,7 +218,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] SwitchEffect() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] SwitchEffect() failed: {ex.Message}");
       }
     }
 
@@ -233,7 +233,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] ShowCameraSettings() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] ShowCameraSettings() failed: {ex.Message}");
       }
     }
 
@@ -245,7 +245,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] SetCompModeOn() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] SetCompModeOn() failed: {ex.Message}");
       }
     }
 
@@ -257,7 +257,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] SetBlurStrength() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] SetBlurStrength() failed: {ex.Message}");
       }
     }
 
@@ -269,7 +269,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] SetBgImg() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] SetBgImg() failed: {ex.Message}");
       }
     }
 
@@ -281,7 +281,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] SetMode() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] SetMode() failed: {ex.Message}");
       }
     }
 
@@ -293,7 +293,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] SetDenoiseStrength() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] SetDenoiseStrength() failed: {ex.Message}");
       }
     }
 
@@ -305,7 +305,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] SetModeSuperRes() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] SetModeSuperRes() failed: {ex.Message}");
       }
     }
 
@@ -317,7 +317,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] SetResolution() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] SetResolution() failed: {ex.Message}");
       }
     }
 
@@ -329,7 +329,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] SetIsPreview() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] SetIsPreview() failed: {ex.Message}");
       }
     }
 
@@ -341,7 +341,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] SetIsFlip() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] SetIsFlip() failed: {ex.Message}");
       }
     }
 
@@ -353,7 +353,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] SetZoomSize() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] SetZoomSize() failed: {ex.Message}");
       }
     }
 
@@ -365,7 +365,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] SetIsSuspend() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] SetIsSuspend() failed: {ex.Message}");
       }
     }
 
@@ -386,7 +386,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] GetDeviceList() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] GetDeviceList() failed: {ex.Message}");
       }
 
       return result;
@@ -423,7 +423,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] GetLocalAppDataFolder() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] GetLocalAppDataFolder() failed: {ex.Message}");
       }
 
       return result;
@@ -446,7 +446,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] RegisterCameraOpenCallback() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] RegisterCameraOpenCallback() failed: {ex.Message}");
       }
     }
 
@@ -458,7 +458,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] RegisterCameraStateCallback() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] RegisterCameraStateCallback() failed: {ex.Message}");
       }
     }
 
@@ -470,7 +470,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] RegisterCameraUnplugCallback() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] RegisterCameraUnplugCallback() failed: {ex.Message}");
       }
     }
 
@@ -487,7 +487,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] IsCameraInUse() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] IsCameraInUse() failed: {ex.Message}");
       }
 
       return result;
@@ -501,7 +501,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] SetLogVersion() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] SetLogVersion() failed: {ex.Message}");
       }
     }
 
@@ -513,7 +513,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
       }
       catch (Exception ex)
       {
-        VALVARAEventSource.Log.Error($"[VritualCamera] SetIsStoreBuild() failed: {ex.Message}");
+        OMENEventSource.Log.Error($"[VritualCamera] SetIsStoreBuild() failed: {ex.Message}");
       }
     }
   }

@@ -22,7 +22,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
     /// The registry provider is created here rather than injected, so only
     /// TutorialVirtualCameraShowed bypasses the injected storage.
     /// </summary>
-    private readonly IValvaraCommandCenterSettingsProvider _valvaraCommandCenterRegistry = new ValvaraCommandCenterSettingsProvider(new WindowsRegistryService());
+    private readonly IOmenCommandCenterSettingsProvider _valvaraCommandCenterRegistry = new OmenCommandCenterSettingsProvider(new WindowsRegistryService());
 
     public StorageHelper(IStorage storage)
     {

@@ -53,7 +53,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility
 			// This overrides the "en-US" default with the culture of whichever thread builds the
 			// object.
 			_theCulture = Thread.CurrentThread.CurrentCulture;
-			VALVARAEventSource.Log.Info("SupportInfo Utility DataConfigManager Init Set culture " + _theCulture.ToString() + ".");
+			OMENEventSource.Log.Info("SupportInfo Utility DataConfigManager Init Set culture " + _theCulture.ToString() + ".");
 		}
 
 		[ExcludeFromCodeCoverage]
@@ -102,7 +102,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility
 				isGetBinarySuccess = File.Exists(localPath);
 				retryCount++;
 			}
-			VALVARAEventSource.Log.Info(string.Format("SupportInfo Utility DataConfigManager DoCheckFlow {0} islocaldataexist {1}.", retryCount.ToString(), IsLocalDataExist));
+			OMENEventSource.Log.Info(string.Format("SupportInfo Utility DataConfigManager DoCheckFlow {0} islocaldataexist {1}.", retryCount.ToString(), IsLocalDataExist));
 			if (!isGetBinarySuccess)
 			{
 				return isSuccess;
@@ -129,7 +129,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility
 					{
 						needReplaceFile = true;
 					}
-					VALVARAEventSource.Log.Info("SupportInfo Utility DataConfigManager DoCheckFlow Start.");
+					OMENEventSource.Log.Info("SupportInfo Utility DataConfigManager DoCheckFlow Start.");
 					ProductCache = VideoDataUtilityV2.GetPlatformVideoMapping(localPath, VideoTag);
 					needReplaceFile |= CheckUpdateByTag(VideoTag);
 					// IsFirstInit forces a replace even when nothing differs. It is set only when
@@ -140,7 +140,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility
 						isSuccess = _configUpdateUtility.ReplaceFile("platform_video_table", "platform_video_table_local");
 						if (isSuccess)
 						{
-							VALVARAEventSource.Log.Info("SupportInfo Utility DataConfigManager Replace Video Data SUCCESS!!!!!");
+							OMENEventSource.Log.Info("SupportInfo Utility DataConfigManager Replace Video Data SUCCESS!!!!!");
 							// The downloaded file is deleted only after a successful replace. On
 							// failure it stays on disk, and isSuccess stays false, so
 							// InitLocalFile is skipped.
@@ -148,7 +148,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility
 						}
 						else
 						{
-							VALVARAEventSource.Log.Info("SupportInfo Utility DataConfigManager Replace Config File Fail!!!!!");
+							OMENEventSource.Log.Info("SupportInfo Utility DataConfigManager Replace Config File Fail!!!!!");
 						}
 					}
 					else
@@ -156,11 +156,11 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility
 						isSuccess = true;
 						File.Delete(localPath);
 					}
-					VALVARAEventSource.Log.Info(string.Format("SupportInfo Utility DataConfigManager Update flow NeedUpdate?{0}   IsFirstInit?{1}", needReplaceFile, IsFirstInit));
+					OMENEventSource.Log.Info(string.Format("SupportInfo Utility DataConfigManager Update flow NeedUpdate?{0}   IsFirstInit?{1}", needReplaceFile, IsFirstInit));
 				}
 				catch (Exception ereo)
 				{
-					VALVARAEventSource.Log.Info("SupportInfo Utility DataConfigManager " + ereo.ToString());
+					OMENEventSource.Log.Info("SupportInfo Utility DataConfigManager " + ereo.ToString());
 				}
 			}
 			// Reloading the local file here also runs ReplaceBinaryIfNeed. A packaged "common"
@@ -169,7 +169,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility
 			{
 				InitLocalFile();
 			}
-			VALVARAEventSource.Log.Info($"SupportInfo Utility DataConfigManager DoCheckFlow, need update?? = {needReplaceFile}    Done state {isSuccess}");
+			OMENEventSource.Log.Info($"SupportInfo Utility DataConfigManager DoCheckFlow, need update?? = {needReplaceFile}    Done state {isSuccess}");
 			return isSuccess;
 		}
 
@@ -191,7 +191,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility
 				_configUpdateUtility.IO.SaveFile("platform_video_table_local", BinaryResult, "json");
 				ProductLocal = VideoDataUtilityV2.GetPlatformVideoMapping(_localConfigFullName, VideoTag);
 			}
-			VALVARAEventSource.Log.Info("SupportInfo Utility DataConfigManager ReplaceBinaryIfNeed use binary " + useBinary);
+			OMENEventSource.Log.Info("SupportInfo Utility DataConfigManager ReplaceBinaryIfNeed use binary " + useBinary);
 		}
 
 		public bool InitLocalFile()
@@ -219,18 +219,18 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility
 					// then.
 					if (ProductLocal == null)
 					{
-						VALVARAEventSource.Log.Info("SupportInfo Utility DataConfigManager Init local filelocal data lost!!!!!!!!!!");
+						OMENEventSource.Log.Info("SupportInfo Utility DataConfigManager Init local filelocal data lost!!!!!!!!!!");
 						IsLocalDataExist = false;
 					}
 					ReplaceBinaryIfNeed();
 				}
-				VALVARAEventSource.Log.Info($"SupportInfo Utility DataConfigManager Local Config Exist??      = {IsLocalDataExist}  {_localConfigFullName}");
-				VALVARAEventSource.Log.Info($"SupportInfo Utility DataConfigManager Read data success?? = {ProductLocal != null}");
+				OMENEventSource.Log.Info($"SupportInfo Utility DataConfigManager Local Config Exist??      = {IsLocalDataExist}  {_localConfigFullName}");
+				OMENEventSource.Log.Info($"SupportInfo Utility DataConfigManager Read data success?? = {ProductLocal != null}");
 				isReadLocalConfigSuccess = true;
 			}
 			catch (Exception ex)
 			{
-				VALVARAEventSource.Log.Info("SupportInfo Utility DataConfigManager " + ex.ToString());
+				OMENEventSource.Log.Info("SupportInfo Utility DataConfigManager " + ex.ToString());
 			}
 			return isReadLocalConfigSuccess;
 		}
@@ -238,11 +238,11 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility
 		[ExcludeFromCodeCoverage]
 		public bool CheckUpdateByTag(List<string> tags)
 		{
-			VALVARAEventSource.Log.Info("SupportInfo Utility DataConfigManager CheckUpdateByTag");
+			OMENEventSource.Log.Info("SupportInfo Utility DataConfigManager CheckUpdateByTag");
 			bool needUpdate = false;
 			if (ProductLocal == null || ProductCache == null)
 			{
-				VALVARAEventSource.Log.Info($"SupportInfo Utility DataConfigManager CheckUpdateByTag ERROR ProductLocal == {ProductLocal == null}   || ProductCache == {ProductCache == null}");
+				OMENEventSource.Log.Info($"SupportInfo Utility DataConfigManager CheckUpdateByTag ERROR ProductLocal == {ProductLocal == null}   || ProductCache == {ProductCache == null}");
 				return false;
 			}
 			Dictionary<string, VideoDataCollection2> cache = new Dictionary<string, VideoDataCollection2>();
@@ -268,7 +268,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility
 			});
 			if (local.Count != cache.Count)
 			{
-				VALVARAEventSource.Log.Info($"SupportInfo Utility DataConfigManager CheckUpdateByTag count change, need update DB == L:{local.Count}   C:{cache.Count}");
+				OMENEventSource.Log.Info($"SupportInfo Utility DataConfigManager CheckUpdateByTag count change, need update DB == L:{local.Count}   C:{cache.Count}");
 				needUpdate = true;
 			}
 			foreach (string tag in tags)
@@ -289,7 +289,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility
 					}
 					if (cacheproducts.Count != localproducts.Count)
 					{
-						VALVARAEventSource.Log.Info($"SupportInfo Utility DataConfigManager CheckUpdateByTag count change, need update DB == L:{localproducts.Count}   C:{cacheproducts.Count}");
+						OMENEventSource.Log.Info($"SupportInfo Utility DataConfigManager CheckUpdateByTag count change, need update DB == L:{localproducts.Count}   C:{cacheproducts.Count}");
 						needUpdate = true;
 						continue;
 					}
@@ -300,12 +300,12 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility
 					{
 						bool needupdateitem = SingleItemCheckUpdate(localproducts[i2], cacheproducts[i2]);
 						needUpdate |= needupdateitem;
-						VALVARAEventSource.Log.Info($"SupportInfo Utility DataConfigManager CheckUpdateByTag in [{tag}] {localproducts[i2].Name} need update? {needUpdate}");
+						OMENEventSource.Log.Info($"SupportInfo Utility DataConfigManager CheckUpdateByTag in [{tag}] {localproducts[i2].Name} need update? {needUpdate}");
 					}
 				}
 				catch (Exception ex)
 				{
-					VALVARAEventSource.Log.Info("SupportInfo Utility DataConfigManager CheckUpdateByTag in [" + tag + "] " + ex.ToString());
+					OMENEventSource.Log.Info("SupportInfo Utility DataConfigManager CheckUpdateByTag in [" + tag + "] " + ex.ToString());
 				}
 			}
 			return needUpdate;
@@ -334,23 +334,23 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility
 					if (cachedate > localdate)
 					{
 						isUpdate = true;
-						VALVARAEventSource.Log.Info("SupportInfo Utility DataConfigManager SingleItemCheckUpdate " + cacheData.Name + ", NEED UPDATE DB == " + cachedate.ToString());
+						OMENEventSource.Log.Info("SupportInfo Utility DataConfigManager SingleItemCheckUpdate " + cacheData.Name + ", NEED UPDATE DB == " + cachedate.ToString());
 						return isUpdate;
 					}
 					if (localData.VideoDataDetail.TranslatedVideoData.Count != cacheData.VideoDataDetail.TranslatedVideoData.Count)
 					{
 						isUpdate = true;
-						VALVARAEventSource.Log.Info("SupportInfo Utility DataConfigManager SingleItemCheckUpdate " + cacheData.Name + ", NEED UPDATE DB VIDEO Count == " + cacheData.VideoDataDetail.TranslatedVideoData.Count.ToString());
+						OMENEventSource.Log.Info("SupportInfo Utility DataConfigManager SingleItemCheckUpdate " + cacheData.Name + ", NEED UPDATE DB VIDEO Count == " + cacheData.VideoDataDetail.TranslatedVideoData.Count.ToString());
 					}
 					else
 					{
-						VALVARAEventSource.Log.Info("SupportInfo Utility DataConfigManager SingleItemCheckUpdate " + cacheData.Name + ", NO UPDATE");
+						OMENEventSource.Log.Info("SupportInfo Utility DataConfigManager SingleItemCheckUpdate " + cacheData.Name + ", NO UPDATE");
 					}
 				}
 			}
 			catch (Exception ex)
 			{
-				VALVARAEventSource.Log.Info("SupportInfo Utility DataConfigManager SingleItemCheckUpdate " + ex.ToString());
+				OMENEventSource.Log.Info("SupportInfo Utility DataConfigManager SingleItemCheckUpdate " + ex.ToString());
 			}
 			return isUpdate;
 		}
@@ -375,7 +375,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility
 				}
 				catch (Exception ex)
 				{
-					VALVARAEventSource.Log.Info("SupportInfo Utility DataConfigManager GetAllVideoLanguage in [" + p?.Name + "] " + ex.ToString());
+					OMENEventSource.Log.Info("SupportInfo Utility DataConfigManager GetAllVideoLanguage in [" + p?.Name + "] " + ex.ToString());
 				}
 			}
 			return langs;
@@ -400,10 +400,10 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility
 				// so both names in the log are the same.
 				if (cultureMap.ContainsKey(cs.ToLower()))
 				{
-					VALVARAEventSource.Log.Info("SupportInfo Utility DataConfigManager GetAllVideos_ByCultureInfo convert tag [" + cs.ToLower() + "] ==> [" + cultureName + "] ");
+					OMENEventSource.Log.Info("SupportInfo Utility DataConfigManager GetAllVideos_ByCultureInfo convert tag [" + cs.ToLower() + "] ==> [" + cultureName + "] ");
 					cultureName = cultureMap[cs.ToLower()];
 				}
-				VALVARAEventSource.Log.Info("SupportInfo Utility DataConfigManager GetAllVideos_ByCultureInfo use [" + cultureName + "] ");
+				OMENEventSource.Log.Info("SupportInfo Utility DataConfigManager GetAllVideos_ByCultureInfo use [" + cultureName + "] ");
 				// Each culture part is tried in order, and the first one that matches any video
 				// wins. For "pt-BR" the part "pt" maps to "br" and is tried first; if nothing
 				// matches, "BR" is lowered to "br" and tried again. When no part matches, the
@@ -429,7 +429,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility
 					item.ImagePath = imagePath;
 				}
 			}
-			VALVARAEventSource.Log.Info($"SupportInfo Utility DataConfigManager GetAllVideos_ByCultureInfo in [{cultureInfo.Name}] culture got {findCulture} video, count {result.Count}");
+			OMENEventSource.Log.Info($"SupportInfo Utility DataConfigManager GetAllVideos_ByCultureInfo in [{cultureInfo.Name}] culture got {findCulture} video, count {result.Count}");
 			return result;
 		}
 
@@ -439,7 +439,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility
 			Dictionary<string, VideoDataLight2> map = new Dictionary<string, VideoDataLight2>();
 			if (source == null)
 			{
-				VALVARAEventSource.Log.Info("SupportInfo Utility DataConfigManager GetAllVideos_ByLanguage source can't be null, return...");
+				OMENEventSource.Log.Info("SupportInfo Utility DataConfigManager GetAllVideos_ByLanguage source can't be null, return...");
 				return data;
 			}
 			foreach (ProductData s in source)
@@ -448,7 +448,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility
 				{
 					if (s.VideoDataDetail == null)
 					{
-						VALVARAEventSource.Log.Info("SupportInfo Utility DataConfigManager GetAllVideos_ByLanguage " + s.Name + "'s video data is NULL");
+						OMENEventSource.Log.Info("SupportInfo Utility DataConfigManager GetAllVideos_ByLanguage " + s.Name + "'s video data is NULL");
 						continue;
 					}
 					foreach (KeyValuePair<string, Dictionary<string, VideoDataLight2>> videoList in s.VideoDataDetail.TranslatedVideoData)
@@ -470,7 +470,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility
 				}
 				catch (Exception ex)
 				{
-					VALVARAEventSource.Log.Info("SupportInfo Utility DataConfigManager GetAllVideos_ByLanguage " + ex.ToString());
+					OMENEventSource.Log.Info("SupportInfo Utility DataConfigManager GetAllVideos_ByLanguage " + ex.ToString());
 				}
 			}
 			data = map.Values.ToList();
@@ -486,12 +486,12 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility
 			{
 				try
 				{
-					VALVARAEventSource.Log.Info("SupportInfo Utility DownloadThumbnails " + culture.ToString());
+					OMENEventSource.Log.Info("SupportInfo Utility DownloadThumbnails " + culture.ToString());
 					DownloadThumbnail(v, culture);
 				}
 				catch (Exception ex)
 				{
-					VALVARAEventSource.Log.Info("SupportInfo Utility DownloadThumbnails " + ex.ToString());
+					OMENEventSource.Log.Info("SupportInfo Utility DownloadThumbnails " + ex.ToString());
 				}
 			}
 		}
@@ -503,12 +503,12 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility
 				// Both CID and YTID are required, even when CNImg supplies the image URL.
 				if (string.IsNullOrEmpty(video.CID))
 				{
-					VALVARAEventSource.Log.Info("SupportInfo Utility DownloadThumbnail CID null or empty");
+					OMENEventSource.Log.Info("SupportInfo Utility DownloadThumbnail CID null or empty");
 					return false;
 				}
 				if (string.IsNullOrEmpty(video.YTID))
 				{
-					VALVARAEventSource.Log.Info("SupportInfo Utility DownloadThumbnail YoutubeID null or empty");
+					OMENEventSource.Log.Info("SupportInfo Utility DownloadThumbnail YoutubeID null or empty");
 					return false;
 				}
 				string imgurl = "https://i.ytimg.com/vi/" + video.YTID + "/hqdefault.jpg";
@@ -517,15 +517,15 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility
 				{
 					imgurl = video.CNImg;
 				}
-				VALVARAEventSource.Log.Info("SupportInfo Utility DownloadThumbnail " + video.CID + "    from   " + imgurl);
+				OMENEventSource.Log.Info("SupportInfo Utility DownloadThumbnail " + video.CID + "    from   " + imgurl);
 				string imgLocalFolder = Path.Combine(SHARE_DATA_CACHE_FOLDER, culture.Name);
 				string savefile = await VideoDataUtilityV2.SaveImageFromWeb(video.CID, imgurl, imgLocalFolder);
 				if (string.IsNullOrEmpty(savefile) || !File.Exists(savefile))
 				{
-					VALVARAEventSource.Log.Info("SupportInfo Utility DownloadThumbnail failed to save image from " + imgurl);
+					OMENEventSource.Log.Info("SupportInfo Utility DownloadThumbnail failed to save image from " + imgurl);
 					return false;
 				}
-				VALVARAEventSource.Log.Info("SupportInfo Utility DownloadThumbnail success " + video.CID);
+				OMENEventSource.Log.Info("SupportInfo Utility DownloadThumbnail success " + video.CID);
 				return true;
 			});
 		}
@@ -568,7 +568,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility.Utility
 			// throws.
 			CurrentSaveFileFullName = saveFileName;
 			File.WriteAllText(saveFileName, result);
-			VALVARAEventSource.Log.Info("SupportInfo utility File save to " + saveFileName);
+			OMENEventSource.Log.Info("SupportInfo utility File save to " + saveFileName);
 		}
 
 		[ExcludeFromCodeCoverage]
@@ -577,7 +577,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility.Utility
 			string saveFileName = Path.Combine(SaveFolder, saveName + "."+ fileExt);
 			CurrentSaveFileFullName = saveFileName;
 			File.WriteAllBytes(saveFileName, data);
-			VALVARAEventSource.Log.Info("SupportInfo utility File save to " + saveFileName);
+			OMENEventSource.Log.Info("SupportInfo utility File save to " + saveFileName);
 		}
 	}
 }

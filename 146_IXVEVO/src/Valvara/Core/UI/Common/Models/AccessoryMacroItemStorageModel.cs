@@ -130,7 +130,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
                     // failure in the button cleanup still leaves the macro gone and the method
                     // reports false.
                     GlobalMacroStorage.DeleteSubKey(strGuid);
-                    ValvaraPubSubEventBase<MacroDeletedEvent, string>.Instance.Publish(Path.Combine(AccModuleName, strGuid));
+                    OmenPubSubEventBase<MacroDeletedEvent, string>.Instance.Publish(Path.Combine(AccModuleName, strGuid));
 
                     foreach (var buttonName in AppliedButtonHelper.GetAppliedButtonsByGUID(strGuid))
                     {
@@ -279,7 +279,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
                     // Preset macros are saved without publishing a change event.
                     if (toStoredMacroItem.IsPresetMacro == false)
                     {
-                        ValvaraPubSubEventBase<MacroChangedEvent, string>.Instance.Publish(Path.Combine(AccModuleName, guid));
+                        OmenPubSubEventBase<MacroChangedEvent, string>.Instance.Publish(Path.Combine(AccModuleName, guid));
                     }
 
                     isSuccess = true;
@@ -359,11 +359,11 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
                     : ProfileService.ProfileFactory.CreateProfileStorage(ModuleRootPath);
                 string valueOfKeyName = null;
 
-                if (type == MacroSettings.ValvaraKeyOptions)
+                if (type == MacroSettings.OmenKeyOptions)
                 {
                     // Only the special-key option is supported; any other setting type returns
                     // null.
-                    valueOfKeyName = (string)storage.GetValue(FeaturesStateSettings.ValvaraKeyOptions.ToString());
+                    valueOfKeyName = (string)storage.GetValue(FeaturesStateSettings.OmenKeyOptions.ToString());
                 }
 
                 return valueOfKeyName;
@@ -384,11 +384,11 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
                     ? ProfileService.ProfileFactory.CreateProfileStorage(AccModuleName)
                     : ProfileService.ProfileFactory.CreateProfileStorage(ModuleRootPath);
 
-                if (type == MacroSettings.ValvaraKeyOptions)
+                if (type == MacroSettings.OmenKeyOptions)
                 {
-                    // The value must be a ValvaraKeyOptions; anything else fails the cast and
+                    // The value must be a OmenKeyOptions; anything else fails the cast and
                     // returns false.
-                    storage.SetValue(FeaturesStateSettings.ValvaraKeyOptions.ToString(), ((ValvaraKeyOptions)value).ToString());
+                    storage.SetValue(FeaturesStateSettings.OmenKeyOptions.ToString(), ((OmenKeyOptions)value).ToString());
                 }
             }
             catch (Exception ex)

@@ -150,7 +150,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Utilities
         {
             // Overwrites the stored value even when nothing was gathered, and clears the in-memory
             // list after writing.
-            using (var dataKey = RegistryService.GetOrCreateRegistryKey(ValvaraRegistryPaths.SettingsSubKey, RegistryHive.CurrentUser))
+            using (var dataKey = RegistryService.GetOrCreateRegistryKey(OmenRegistryPaths.SettingsSubKey, RegistryHive.CurrentUser))
             {
                 dataKey.SetValue(_eligibleMarketPlacesRegistryKey, _eligibleMarketPlaces);
                 this.LogInfo("Market places written to registry: " + _eligibleMarketPlaces);
@@ -161,7 +161,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Utilities
         public bool CheckMarketPlaceEligibilityInRegistry(string marketPlaceName)
         {
             bool ret = false;
-            using (var dataKey = RegistryService.GetOrCreateRegistryKey(ValvaraRegistryPaths.SettingsSubKey, RegistryHive.CurrentUser, false))
+            using (var dataKey = RegistryService.GetOrCreateRegistryKey(OmenRegistryPaths.SettingsSubKey, RegistryHive.CurrentUser, false))
             {
                 var marketPlaceNames = dataKey.GetValue<string>(_eligibleMarketPlacesRegistryKey, string.Empty).Split(',');
                 // Matches a whole comma-separated entry ignoring case; an empty stored value

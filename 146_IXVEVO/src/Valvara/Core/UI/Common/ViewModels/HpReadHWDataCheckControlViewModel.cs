@@ -16,7 +16,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using Trace = IXVEVO.Omen.Logger.Trace;
-using VALVARAEventSource = IXVEVO.Omen.Core.Common.Utilities.VALVARAEventSource;
+using OMENEventSource = IXVEVO.Omen.Core.Common.Utilities.OMENEventSource;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 
 namespace IXVEVO.Omen.Core.UI.Common.ViewModels
@@ -133,37 +133,37 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
                 {
                     if (IsFusionInstalled())
                     {
-                        VALVARAEventSource.Log.Info($"InstallDriver() try to install driver (IXVEVO)");
+                        OMENEventSource.Log.Info($"InstallDriver() try to install driver (IXVEVO)");
                         var currentPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                         // If the marker folder is missing, the index is -1 and the prefix becomes
                         // empty, leaving a path rooted at the current drive.
                         var index = currentPath.LastIndexOf(@"\OmenCommandCenterApp");
                         string wholePath = currentPath.Substring(0, index >= 0 ? index : 0) + @"\OmenCommandCenterApp\HPReadHWData\InstallHPReadHWData.exe";
-                        VALVARAEventSource.Log.Info($"InstallHPReadHWData={wholePath}");
+                        OMENEventSource.Log.Info($"InstallHPReadHWData={wholePath}");
                         // Blocks the calling thread until the launcher reports back. Task.Run
                         // avoids capturing the caller's synchronization context.
                         var result = Task.Run(async () =>
                         {
                             return await LauncherHelper.CreateProcess(wholePath, true);
                         }).Result;
-                        VALVARAEventSource.Log.Info($"InstallDriver() RpcClientResult = {result.RpcClientResult.Status}, LaunchedPid = {result.Result.LaunchedPid} , ProcessExitEode = {result.Result.ProcessExitEode}");
+                        OMENEventSource.Log.Info($"InstallDriver() RpcClientResult = {result.RpcClientResult.Status}, LaunchedPid = {result.Result.LaunchedPid} , ProcessExitEode = {result.Result.ProcessExitEode}");
                     }
                     else
                     {
-                        VALVARAEventSource.Log.Info($"InstallDriver() try to install driver (IXVEVO , without Fusion)");
+                        OMENEventSource.Log.Info($"InstallDriver() try to install driver (IXVEVO , without Fusion)");
                         InstallDriverWithUAC();
                     }
       
                 }
                 else
                 {
-                    VALVARAEventSource.Log.Info($"InstallDriver() try to install driver (non-IXVEVO)");
+                    OMENEventSource.Log.Info($"InstallDriver() try to install driver (non-IXVEVO)");
                     InstallDriverWithUAC();
                 }
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Info($"InstallDriver() Exception ={ex.Message}");
+                OMENEventSource.Log.Info($"InstallDriver() Exception ={ex.Message}");
             }
 
             return true;
@@ -189,7 +189,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Info($"InFusionInstalled() Exception ={ex.Message}");
+                OMENEventSource.Log.Info($"InFusionInstalled() Exception ={ex.Message}");
             }
 
             return isFusionInstalled;
@@ -218,7 +218,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Info($"InstallDriverWithUI() Exception ={ex.Message}");
+                OMENEventSource.Log.Info($"InstallDriverWithUI() Exception ={ex.Message}");
             }
         }
 
@@ -227,7 +227,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
             try
             {
                 string sourcePath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), @"HPReadHWData");
-                VALVARAEventSource.Log.Info($"CopyDriverFiles() sourcePath = {sourcePath}");
+                OMENEventSource.Log.Info($"CopyDriverFiles() sourcePath = {sourcePath}");
                 string destinationPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\IXVEVO\HPReadHWData";
                 if (!Directory.Exists(destinationPath))
                 {
@@ -244,7 +244,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Info($"CopyDriverFiles() Exception ={ex.Message}");
+                OMENEventSource.Log.Info($"CopyDriverFiles() Exception ={ex.Message}");
             }
         }
 

@@ -4,9 +4,9 @@ using System.Windows.Input;
 
 namespace IXVEVO.Omen.Core.UI.Common.Views
 {
-    public partial class ValvaraAIAlertNotification : UserControl
+    public partial class OmenAIAlertNotification : UserControl
     {
-        public ValvaraAIAlertNotification()
+        public OmenAIAlertNotification()
         {
             InitializeComponent();
         }

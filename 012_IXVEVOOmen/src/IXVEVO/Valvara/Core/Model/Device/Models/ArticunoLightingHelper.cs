@@ -73,7 +73,7 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
                         return DesktopChassisStyle.Black_Metal;
                     }
 
-                    VALVARAEventSource.Log.Info($"ArticunoLightingHelper : Cannot find the correct string");
+                    OMENEventSource.Log.Info($"ArticunoLightingHelper : Cannot find the correct string");
                     return DesktopChassisStyle.Black_Metal;
                 }
             }

@@ -87,17 +87,17 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
                     {
                         if (!drrCapable)
                         {
-                            VALVARAEventSource.Log.Info("SetRefreshRate: Case1. DRR is not supported");
+                            OMENEventSource.Log.Info("SetRefreshRate: Case1. DRR is not supported");
                             result = false;
                         }
                         else if (drrEnabled)
                         {
-                            VALVARAEventSource.Log.Info("SetRefreshRate: Case2. It's already at DRR");
+                            OMENEventSource.Log.Info("SetRefreshRate: Case2. It's already at DRR");
                             result = true;
                         }
                         else
                         {
-                            VALVARAEventSource.Log.Info("SetRefreshRate: Case3. Enable DRR");
+                            OMENEventSource.Log.Info("SetRefreshRate: Case3. Enable DRR");
                             // SetMaxDrr first moves to the maximum fixed rate and then enables DRR
                             // on top of it.
                             result = SetMaxDrr();
@@ -109,12 +109,12 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
                         // reported rate matches, so turning DRR off goes through a mode change.
                         if (!drrEnabled && Math.Abs(rr - refreshRate) <= 1)// if it's already at the refresh rate
                         {
-                            VALVARAEventSource.Log.Info($"SetRefreshRate: Case4. It's already at the refresh rate {refreshRate}");
+                            OMENEventSource.Log.Info($"SetRefreshRate: Case4. It's already at the refresh rate {refreshRate}");
                             result = true;
                         }
                         else
                         {
-                            VALVARAEventSource.Log.Info($"SetRefreshRate: Case5. Set the refresh rate {refreshRate}");
+                            OMENEventSource.Log.Info($"SetRefreshRate: Case5. Set the refresh rate {refreshRate}");
                             result = SetRefreshRate(dispalyName, refreshRate);
                         }
                     }
@@ -163,7 +163,7 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             var update = false;
             if (GetInternalDisplayInfo(out var _, out var _, out var _, out var _, out var index, out var pathArray, out var modeArray, out var useWin11Flags))
             {
-                VALVARAEventSource.Log.Info($"SetRefreshRateParam: numerator={numerator}, denominator={denominator}, flags={flags}, pixelRate={pixelRate}, hSyncFreqNumerator={hSyncFreqNumerator}, hSyncFreqDenominator={hSyncFreqDenominator}, vSyncFreqNumerator={vSyncFreqNumerator}, vSyncFreqDenominator={vSyncFreqDenominator}");
+                OMENEventSource.Log.Info($"SetRefreshRateParam: numerator={numerator}, denominator={denominator}, flags={flags}, pixelRate={pixelRate}, hSyncFreqNumerator={hSyncFreqNumerator}, hSyncFreqDenominator={hSyncFreqDenominator}, vSyncFreqNumerator={vSyncFreqNumerator}, vSyncFreqDenominator={vSyncFreqDenominator}");
                 Update(ref pathArray[index].TargetInfo.RefreshRate.Numerator, numerator, ref update);
                 Update(ref pathArray[index].TargetInfo.RefreshRate.Denominator, denominator, ref update);
                 Update(ref pathArray[index].Flags, flags, ref update);
@@ -186,13 +186,13 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
                 if (update)
                 {
                     result = SetDisplayConfig((uint)pathArray.Length, pathArray, (uint)modeArray.Length, modeArray, useWin11Flags ? SetWin11Flags : SetWin10Flags);
-                    VALVARAEventSource.Log.Info($"SetRefreshRateParam: SetDisplayConfig result={result}");
+                    OMENEventSource.Log.Info($"SetRefreshRateParam: SetDisplayConfig result={result}");
                 }
                 else
                 {
                     // With a denominator of 0, this division logs Infinity or NaN rather than
                     // throwing.
-                    VALVARAEventSource.Log.Info($"SetRefreshRateParam: It's already at the refresh rate {(double)numerator / denominator}");
+                    OMENEventSource.Log.Info($"SetRefreshRateParam: It's already at the refresh rate {(double)numerator / denominator}");
                     result = 0;
                 }
             }
@@ -255,7 +255,7 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             // below.
             if (GetDisplayConfigBufferSizes(QueryWin11Flags, out numPaths, out numModes) != 0)
             {
-                VALVARAEventSource.Log.Error("GetInternalDisplayInfo: GetDisplayConfigBufferSizes failed");
+                OMENEventSource.Log.Error("GetInternalDisplayInfo: GetDisplayConfigBufferSizes failed");
                 return false;
             }
             pathArray = new DisplayConfigPathInfo[numPaths];
@@ -266,13 +266,13 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             useWin11Flags = result == 0;
             if (result != 0)
             {
-                VALVARAEventSource.Log.Info("GetInternalDisplayInfo: VirtualRefreshRateAware is not supported");
+                OMENEventSource.Log.Info("GetInternalDisplayInfo: VirtualRefreshRateAware is not supported");
                 // Fallback for systems that reject VirtualRefreshRateAware.
                 result = QueryDisplayConfig(QueryWin10Flags, out numPaths, pathArray, out numModes, modeArray, IntPtr.Zero);
             }
             if (result != 0)
             {
-                VALVARAEventSource.Log.Error("GetInternalDisplayInfo: QueryDisplayConfig failed");
+                OMENEventSource.Log.Error("GetInternalDisplayInfo: QueryDisplayConfig failed");
                 return false;
             }
             for (int i = 0; i < pathArray.Length; i++)
@@ -283,20 +283,20 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
                 if (path.TargetInfo.OutputTechnology == DisplayConfigVideoOutputTechnology.DisplayPortEmbedded || path.TargetInfo.OutputTechnology == DisplayConfigVideoOutputTechnology.UDIEmbedded || (int)path.TargetInfo.OutputTechnology == int.MinValue)
                 {
                     displayName = GetDisplayName(path);
-                    VALVARAEventSource.Log.Info("GetInternalDisplayInfo: Internal display " + displayName + " found");
+                    OMENEventSource.Log.Info("GetInternalDisplayInfo: Internal display " + displayName + " found");
                     // Bits 8 and 16 of the path flags are read as DRR capable and DRR enabled; bit
                     // 16 is the one EnableDynamicRefreshRate sets.
                     isDrrCapable = (path.Flags & 8) != 0;
                     isDrrEnabled = (path.Flags & 16) != 0;
                     refreshRate = GetRefreshRate(path);
-                    VALVARAEventSource.Log.Info($"GetInternalDisplayInfo: isDrrCapable={isDrrCapable}, isDrrEnabled={isDrrEnabled}, refreshRate={refreshRate}");
+                    OMENEventSource.Log.Info($"GetInternalDisplayInfo: isDrrCapable={isDrrCapable}, isDrrEnabled={isDrrEnabled}, refreshRate={refreshRate}");
                     index = i;
                     return true;
                 }
             }
             // Reached when no path has an embedded output technology, for example when no internal
             // panel path is active.
-            VALVARAEventSource.Log.Error("GetInternalDisplayInfo: Unknown error, may be relevant to Graphics Switcher");
+            OMENEventSource.Log.Error("GetInternalDisplayInfo: Unknown error, may be relevant to Graphics Switcher");
             return false;
         }
 
@@ -320,7 +320,7 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
                     i++;
                 }
             }
-            VALVARAEventSource.Log.Info($"GetMaxRefreshRate: {rr}");
+            OMENEventSource.Log.Info($"GetMaxRefreshRate: {rr}");
             // Returns -1 when the display was not found, no mode was listed, or every frequency
             // was 0.
             return rr != int.MinValue && rr != 0 ? rr : -1;
@@ -344,7 +344,7 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
                     i++;
                 }
             }
-            VALVARAEventSource.Log.Info($"GetMinRefreshRate: {rr}");
+            OMENEventSource.Log.Info($"GetMinRefreshRate: {rr}");
             // Returns -1 when the display was not found, no mode was listed, or the lowest
             // frequency was 0.
             return rr != int.MaxValue && rr != 0 ? rr : -1;
@@ -364,7 +364,7 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
                         var drr = mo.GetPropertyValue(key);
                         if (drr != null && drr is uint)
                         {
-                            VALVARAEventSource.Log.Info($"GetRefreshRate: {key}, {drr}");
+                            OMENEventSource.Log.Info($"GetRefreshRate: {key}, {drr}");
                             result = Convert.ToInt32(drr);
                             if (result > 0)
                             {
@@ -380,7 +380,7 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error($"GetRefreshRate: {ex}");
+                OMENEventSource.Log.Error($"GetRefreshRate: {ex}");
             }
             return result;
         }
@@ -429,7 +429,7 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             // Always uses the Win11 flags, unlike SetRefreshRateParam, which chooses between the
             // two flag sets.
             var result = SetDisplayConfig((uint)pathInfoArray.Length, pathInfoArray, (uint)modeInfoArray.Length, modeInfoArray, SetWin11Flags);
-            VALVARAEventSource.Log.Info($"EnableDynamicRefreshRate: SetDisplayConfig result={result}");
+            OMENEventSource.Log.Info($"EnableDynamicRefreshRate: SetDisplayConfig result={result}");
             return result == 0;
         }
 
@@ -455,20 +455,20 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
                 {
                     vDevMode.dmDisplayFrequency = refreshRate;
                     var retVal = ChangeDisplaySettingsEx(d.DeviceName, ref vDevMode, IntPtr.Zero, ChangeDisplaySettingsFlags.CDS_UPDATEREGISTRY | ChangeDisplaySettingsFlags.CDS_RESET, IntPtr.Zero);
-                    VALVARAEventSource.Log.Info($"SetRefreshRate: refreshRate={vDevMode.dmDisplayFrequency}, result={retVal}");
+                    OMENEventSource.Log.Info($"SetRefreshRate: refreshRate={vDevMode.dmDisplayFrequency}, result={retVal}");
                     // If the exact rate is rejected as a bad mode, 1 Hz above and then 1 Hz below
                     // are tried, covering rates such as 59 versus 60.
                     if (retVal == DISP_CHANGE.BadMode)
                     {
                         vDevMode.dmDisplayFrequency = refreshRate + 1;
                         retVal = ChangeDisplaySettingsEx(d.DeviceName, ref vDevMode, IntPtr.Zero, ChangeDisplaySettingsFlags.CDS_UPDATEREGISTRY | ChangeDisplaySettingsFlags.CDS_RESET, IntPtr.Zero);
-                        VALVARAEventSource.Log.Info($"SetRefreshRate: Retry refreshRate={vDevMode.dmDisplayFrequency}, result={retVal}");
+                        OMENEventSource.Log.Info($"SetRefreshRate: Retry refreshRate={vDevMode.dmDisplayFrequency}, result={retVal}");
                     }
                     if (retVal == DISP_CHANGE.BadMode)
                     {
                         vDevMode.dmDisplayFrequency = refreshRate - 1;
                         retVal = ChangeDisplaySettingsEx(d.DeviceName, ref vDevMode, IntPtr.Zero, ChangeDisplaySettingsFlags.CDS_UPDATEREGISTRY | ChangeDisplaySettingsFlags.CDS_RESET, IntPtr.Zero);
-                        VALVARAEventSource.Log.Info($"SetRefreshRate: Retry refreshRate={vDevMode.dmDisplayFrequency}, result={retVal}");
+                        OMENEventSource.Log.Info($"SetRefreshRate: Retry refreshRate={vDevMode.dmDisplayFrequency}, result={retVal}");
                     }
                     return retVal == DISP_CHANGE.Successful;
                 }

@@ -32,7 +32,7 @@ namespace IXVEVO.Omen.Core.Model.Device.PowerControl
 
         private PowerContext Context => PerformanceControlHelper.PowerContext;
 
-        private ValvaraHsaClient _valvaraHsaClient { get; set; }
+        private OmenHsaClient _valvaraHsaClient { get; set; }
 
         private SwFanControlTable SwFanControlTable { get; set; }
         #endregion
@@ -42,7 +42,7 @@ namespace IXVEVO.Omen.Core.Model.Device.PowerControl
         public SwFanControl()
         {
             _lastFanSpeed = -1;
-            _valvaraHsaClient = new ValvaraHsaClient();
+            _valvaraHsaClient = new OmenHsaClient();
             Context.ResetEwmaCpuTemp();
             // Blocks the constructor until the table is loaded; a null table only means GPU speeds
             // fall back to CPU speed minus 2.

@@ -34,7 +34,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.GameList
         {
             // Steam games are checked in the registry first. Otherwise the check uses the friendly
             // name and is skipped when that name is empty.
-            return IsSteamLinkRunning(app.LaunchString) || (!string.IsNullOrEmpty(app.FriendlyName) && ValvaraSessionHelper.IsAppRunning(app.FriendlyName, false));
+            return IsSteamLinkRunning(app.LaunchString) || (!string.IsNullOrEmpty(app.FriendlyName) && OmenSessionHelper.IsAppRunning(app.FriendlyName, false));
         }
 
         public bool IsProcessRunning(App app)

@@ -15,8 +15,8 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.GameList
         /// </summary>
         public int ZoomLevel
         {
-            get => ValvaraCommandCenterSettingsProvider.GetIntegerValue(GAME_CARD_ZOOM_LEVEL, -1);
-            set => ValvaraCommandCenterSettingsProvider.SetIntegerValue(GAME_CARD_ZOOM_LEVEL, value);
+            get => OmenCommandCenterSettingsProvider.GetIntegerValue(GAME_CARD_ZOOM_LEVEL, -1);
+            set => OmenCommandCenterSettingsProvider.SetIntegerValue(GAME_CARD_ZOOM_LEVEL, value);
         }
     }
 }

@@ -17,8 +17,8 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.GameTime
         /// </summary>
         public long AwarenessStartTime
         {
-            get => ValvaraCommandCenterSettingsProvider.GetLongValue(GAME_TIME_START_TIME, -1L);
-            set => ValvaraCommandCenterSettingsProvider.SetLongValue(GAME_TIME_START_TIME, value);
+            get => OmenCommandCenterSettingsProvider.GetLongValue(GAME_TIME_START_TIME, -1L);
+            set => OmenCommandCenterSettingsProvider.SetLongValue(GAME_TIME_START_TIME, value);
         }
 
         /// <summary>
@@ -26,16 +26,16 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.GameTime
         /// </summary>
         public bool EnableLocalGameTime
         {
-            get => ValvaraCommandCenterSettingsProvider.GetBooleanValue(LOCAL_GAME_TIME_ENABLED, true);
+            get => OmenCommandCenterSettingsProvider.GetBooleanValue(LOCAL_GAME_TIME_ENABLED, true);
 
-            set => ValvaraCommandCenterSettingsProvider.SetBooleanValue(LOCAL_GAME_TIME_ENABLED, value);
+            set => OmenCommandCenterSettingsProvider.SetBooleanValue(LOCAL_GAME_TIME_ENABLED, value);
         }
 
         public bool IsGameAwarenessEnabled
         {
-            get => ValvaraCommandCenterSettingsProvider.GetBooleanValue(GAME_TIME_PERMISSION_GRANTED, true);
+            get => OmenCommandCenterSettingsProvider.GetBooleanValue(GAME_TIME_PERMISSION_GRANTED, true);
 
-            set => ValvaraCommandCenterSettingsProvider.SetBooleanValue(GAME_TIME_PERMISSION_GRANTED, value);
+            set => OmenCommandCenterSettingsProvider.SetBooleanValue(GAME_TIME_PERMISSION_GRANTED, value);
         }
     }
 }

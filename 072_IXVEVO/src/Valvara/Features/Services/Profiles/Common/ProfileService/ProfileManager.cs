@@ -784,7 +784,7 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService
         /// </summary>
         public static void InitializePipe(string server, string client)
         {
-            VALVARAEventSource.Log.Info("InitializePipe");
+            OMENEventSource.Log.Info("InitializePipe");
             Instance._pipeServerName = server;
             Instance._pipeClientName = client;
         }
@@ -977,7 +977,7 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService
 
         public static void SendProfileSyncToBgServer(ProfileSyncParams syncParams)
         {
-            VALVARAEventSource.Log.Info($"{nameof(SendProfileSyncToBgServer)}");
+            OMENEventSource.Log.Info($"{nameof(SendProfileSyncToBgServer)}");
             ProfileClient.Send(new ProfileCmd
             {
                 Id = "ProfileSync",
@@ -987,7 +987,7 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService
 
         public static void SendProfileImportedToFg(string id)
         {
-            VALVARAEventSource.Log.Info($"{nameof(SendProfileImportedToFg)}");
+            OMENEventSource.Log.Info($"{nameof(SendProfileImportedToFg)}");
             ProfileClient.Send(new ProfileCmd
             {
                 Id = "ProfileImport",
@@ -1005,7 +1005,7 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService
         /// </summary>
         public static void SendProfileDeletedToBgServer(string id, string newId)
         {
-            VALVARAEventSource.Log.Info($"{nameof(SendProfileDeletedToBgServer)}");
+            OMENEventSource.Log.Info($"{nameof(SendProfileDeletedToBgServer)}");
             ProfileClient.Send(new ProfileCmd
             {
                 Id = "ProfileDeleted",
@@ -1020,7 +1020,7 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService
 
         public static void SendMacroChangedToBgServer(ProfileSyncParams syncParams)
         {
-            VALVARAEventSource.Log.Info($"{nameof(SendMacroChangedToBgServer)}");
+            OMENEventSource.Log.Info($"{nameof(SendMacroChangedToBgServer)}");
             ProfileClient.Send(new ProfileCmd
             {
                 Id = "MacroChanged",
@@ -1030,7 +1030,7 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService
 
         public static void SendMacroDeletedToBgServer(ProfileSyncParams syncParams)
         {
-            VALVARAEventSource.Log.Info($"{nameof(SendMacroDeletedToBgServer)}");
+            OMENEventSource.Log.Info($"{nameof(SendMacroDeletedToBgServer)}");
             ProfileClient.Send(new ProfileCmd
             {
                 Id = "MacroDeleted",
@@ -1043,7 +1043,7 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService
         /// </summary>
         public static void SendProfileTimestampDbUpdateToBg(string id, long timestamp)
         {
-            VALVARAEventSource.Log.Info($"{nameof(SendProfileTimestampDbUpdateToBg)}, {id}, {timestamp}");
+            OMENEventSource.Log.Info($"{nameof(SendProfileTimestampDbUpdateToBg)}, {id}, {timestamp}");
             ProfileClient.Send(new ProfileCmd
             {
                 Id = "UpdateProfileTimestamp",
@@ -1057,7 +1057,7 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService
         /// </summary>
         public static void SendProfileValueDeletedToBg(string subkey, string key)
         {
-            VALVARAEventSource.Log.Info($"{nameof(SendProfileValueDeletedToBg)}");
+            OMENEventSource.Log.Info($"{nameof(SendProfileValueDeletedToBg)}");
             ProfileClient.Send(new ProfileCmd
             {
                 Id = "ValueDeleted",
@@ -1067,7 +1067,7 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService
 
         public static void SendProfileSubkeyDeletedToBg(string subkey, string key)
         {
-            VALVARAEventSource.Log.Info($"{nameof(SendProfileSubkeyDeletedToBg)}");
+            OMENEventSource.Log.Info($"{nameof(SendProfileSubkeyDeletedToBg)}");
             ProfileClient.Send(new ProfileCmd
             {
                 Id = "SubkeyDeleted",
@@ -1191,9 +1191,9 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService
         {
             try
             {
-                VALVARAEventSource.Log.Info("OnActiveProfileChanged");
+                OMENEventSource.Log.Info("OnActiveProfileChanged");
                 var activeProfileId = Instance._activeProfileHelper?.GetActiveProfile().Trim('"');
-                VALVARAEventSource.Log.Info("OnActiveProfileChanged: value = " + activeProfileId);
+                OMENEventSource.Log.Info("OnActiveProfileChanged: value = " + activeProfileId);
                 if (!string.IsNullOrEmpty(activeProfileId))
                 {
                     if (Instance.CurrentProfile?.Id != activeProfileId)
@@ -1205,12 +1205,12 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService
                 }
                 else
                 {
-                    VALVARAEventSource.Log.Error("ProfileManager: shared-publisher active profile is equal to null");
+                    OMENEventSource.Log.Error("ProfileManager: shared-publisher active profile is equal to null");
                 }
             }
             catch (Exception ex)
             {
-                VALVARAEventSource.Log.Error($"ProfileManager: error in setting shared-publisher active profile: {ex}");
+                OMENEventSource.Log.Error($"ProfileManager: error in setting shared-publisher active profile: {ex}");
             }
         }
 

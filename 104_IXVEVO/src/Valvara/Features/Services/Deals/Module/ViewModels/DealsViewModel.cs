@@ -138,7 +138,7 @@ namespace IXVEVO.Omen.Features.Services.Deals.Module.ViewModels
                 }
                 catch (Exception ex)
                 {
-                    VALVARAEventSource.Log.Error(ex.Message);
+                    OMENEventSource.Log.Error(ex.Message);
                 }
             }
         });

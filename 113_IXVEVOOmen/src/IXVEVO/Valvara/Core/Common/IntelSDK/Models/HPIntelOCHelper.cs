@@ -36,7 +36,7 @@ namespace IXVEVO.Omen.Core.Common.IntelSDK.Models
         /// </summary>
         public bool InitializeIntelOC()
         {
-            bool isSuccess = ValvaraHsaClient.InitializeIntelSDK();
+            bool isSuccess = OmenHsaClient.InitializeIntelSDK();
             return isSuccess;
         }
 

@@ -35,7 +35,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utility
         /// </summary>
         List<Notification> CheckNewNotifications(List<Notification> latestNotificationsList, List<Notification> localNotifications);
 
-        List<UserNotificationSettings> ConvertToUpdateUserNotificationSettings(List<ValvaraNotificationSettings> valvaraNotificationSettingsList);
+        List<UserNotificationSettings> ConvertToUpdateUserNotificationSettings(List<OmenNotificationSettings> valvaraNotificationSettingsList);
 
         List<Notification> CreateNotificationFromUserNotification(ObservableCollection<UserNotification> userNotificationList);
 
@@ -47,7 +47,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utility
 
         bool DetectIfWindowIsLocked();
 
-        List<ValvaraNotificationSettings> DownloadNotificationsSettings();
+        List<OmenNotificationSettings> DownloadNotificationsSettings();
 
         /// <summary>
         /// The int in the returned tuple is a status code alongside the downloaded templates.
@@ -118,7 +118,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utility
 
         void SystemTrayUpdate();
 
-        void UpdateUserNotificationSettings(List<ValvaraNotificationSettings> valvaraNotificationSettingsList);
+        void UpdateUserNotificationSettings(List<OmenNotificationSettings> valvaraNotificationSettingsList);
 
         bool IsToastNotificationEnabled();
 

@@ -103,7 +103,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels.AccessoryMacro
 
         private void SendUpdateMacroEvent(Commands command, object data)
         {
-            ValvaraPubSubEventBase<UpdateMacroListEvent, UpdateMacroListEventArgs>.Instance.Publish(new UpdateMacroListEventArgs { Command = command, Data = data });
+            OmenPubSubEventBase<UpdateMacroListEvent, UpdateMacroListEventArgs>.Instance.Publish(new UpdateMacroListEventArgs { Command = command, Data = data });
         }
 
         #region IDropableItem

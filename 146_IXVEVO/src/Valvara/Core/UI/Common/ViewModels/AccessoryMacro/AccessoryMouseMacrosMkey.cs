@@ -110,11 +110,11 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels.AccessoryMacro
                 else
                 {
                     // ErrorHandle
-                    ValvaraPubSubEventBase<UpdateMacroListEvent, UpdateMacroListEventArgs>.Instance.Publish(new UpdateMacroListEventArgs { Command = Commands.AssignFailed, Data = Key });
+                    OmenPubSubEventBase<UpdateMacroListEvent, UpdateMacroListEventArgs>.Instance.Publish(new UpdateMacroListEventArgs { Command = Commands.AssignFailed, Data = Key });
                     return;
                 }
             }
-            ValvaraPubSubEventBase<UpdateMacroListEvent, UpdateMacroListEventArgs>.Instance.Publish(new UpdateMacroListEventArgs { Command = Commands.AssignMacro, Data = macroItem });
+            OmenPubSubEventBase<UpdateMacroListEvent, UpdateMacroListEventArgs>.Instance.Publish(new UpdateMacroListEventArgs { Command = Commands.AssignMacro, Data = macroItem });
             MacroModel.PostResordStatuc_DragAssigned(macroItem.AppliedButtons.Count.ToString(), _analyticsService);
         }
 
@@ -124,7 +124,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels.AccessoryMacro
         /// </summary>
         public void AssignDefault(AccessoryMacroItem selectedMacroItem)
         {
-            ValvaraPubSubEventBase<UpdateMacroListEvent, UpdateMacroListEventArgs>.Instance.Publish(new UpdateMacroListEventArgs { Command = Commands.AssignDefault, Data = Key });
+            OmenPubSubEventBase<UpdateMacroListEvent, UpdateMacroListEventArgs>.Instance.Publish(new UpdateMacroListEventArgs { Command = Commands.AssignDefault, Data = Key });
         }
 
         #region IDropableItem

@@ -32,13 +32,13 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Repository
 
         public bool AddWallpaperUploads(WallpaperUploads wallpaper)
         {
-            VALVARAEventSource.Log.Info("WallpapersLiteRepository: Adding/Updating " + wallpaper.Title + " in the database");
+            OMENEventSource.Log.Info("WallpapersLiteRepository: Adding/Updating " + wallpaper.Title + " in the database");
             return UpdateOrInsert(USER_WALLPAPERS, wallpaper);
         }
 
         public int AddWallpaperUploads(List<WallpaperUploads> wallpapers)
         {
-            VALVARAEventSource.Log.Info(string.Format("WallpapersLiteRepository: Adding/Updating {0} wallpaper uploads in the database", wallpapers.Count));
+            OMENEventSource.Log.Info(string.Format("WallpapersLiteRepository: Adding/Updating {0} wallpaper uploads in the database", wallpapers.Count));
             return UpdateOrInsert(USER_WALLPAPERS, wallpapers);
         }
 

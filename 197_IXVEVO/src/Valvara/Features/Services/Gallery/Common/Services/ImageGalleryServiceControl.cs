@@ -58,7 +58,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Services
             {
                 // A failed status is only logged. The caller still receives whatever the helper
                 // returned and must handle a null or empty result.
-                VALVARAEventSource.Log.Info($"Failed to get image metadata. StatusCode: {responseCode}");
+                OMENEventSource.Log.Info($"Failed to get image metadata. StatusCode: {responseCode}");
             }
             return data;
         }
@@ -75,7 +75,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Services
             // unchanged.
             if (responseCode != HttpStatusCode.OK)
             {
-                VALVARAEventSource.Log.Info($"Failed to get all game names. StatusCode: {responseCode}");
+                OMENEventSource.Log.Info($"Failed to get all game names. StatusCode: {responseCode}");
             }
 
             return data;
@@ -83,7 +83,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Services
 
         public virtual DynamicImageContentMetadata GetImageDynamicContentMetadata(string lastEvaluatedKey)
         {
-            VALVARAEventSource.Log.Info($"LikeLog GetImageDynamicContentMetadata: Start");
+            OMENEventSource.Log.Info($"LikeLog GetImageDynamicContentMetadata: Start");
 
             // Request
             HttpRequestBuilder httpBuilder = PrepareGetPagableRequestBuilderNoAuthV4(CloudURLStore.GetAllImagesDynamiContentMetadataUrl, lastEvaluatedKey);
@@ -93,7 +93,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Services
 
             if (responseCode != HttpStatusCode.OK)
             {
-                VALVARAEventSource.Log.Info($"LikeLog {nameof(GetImageDynamicContentMetadata)}: Failed to get dynamic image content metadata with statusCode- {responseCode}.");
+                OMENEventSource.Log.Info($"LikeLog {nameof(GetImageDynamicContentMetadata)}: Failed to get dynamic image content metadata with statusCode- {responseCode}.");
             }
 
             return data;
@@ -190,14 +190,14 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Services
                 // Statuscode OK implies post successful
                 if (statusCode == HttpStatusCode.OK)
                 {
-                    VALVARAEventSource.Log.Info($"LikeLog {nameof(ImageLikeCount)}: succeeded in updating image like count with statusCode: {statusCode}");
+                    OMENEventSource.Log.Info($"LikeLog {nameof(ImageLikeCount)}: succeeded in updating image like count with statusCode: {statusCode}");
                     return data;
                 }
                 else if (statusCode == HttpStatusCode.BadRequest)
                 {
                     // BadRequest is not retried, because the server rejected the like action
                     // itself.
-                    VALVARAEventSource.Log.Info($"LikeLog {nameof(ImageLikeCount)}: Failed to update image like count with statusCode: {statusCode}");
+                    OMENEventSource.Log.Info($"LikeLog {nameof(ImageLikeCount)}: Failed to update image like count with statusCode: {statusCode}");
                     return data;
                 }
                 else
@@ -208,7 +208,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Services
                     isRetry = loginUtil.CheckAPIRetry(statusCode, retryCount);
                     if (!isRetry)
                     {
-                        VALVARAEventSource.Log.Info($"LikeLog {nameof(ImageLikeCount)}: Failed to update image like count with statusCode: {statusCode}");
+                        OMENEventSource.Log.Info($"LikeLog {nameof(ImageLikeCount)}: Failed to update image like count with statusCode: {statusCode}");
                         return data;
                     }
                 }
@@ -245,12 +245,12 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Services
                 // Statuscode OK implies post successful
                 if (statusCode == HttpStatusCode.OK)
                 {
-                    VALVARAEventSource.Log.Info($"LikeLog {nameof(ImageLikeCount)}: succeeded in updating image like count with statusCode: {statusCode}");
+                    OMENEventSource.Log.Info($"LikeLog {nameof(ImageLikeCount)}: succeeded in updating image like count with statusCode: {statusCode}");
                     return data;
                 }
                 else if (statusCode == HttpStatusCode.BadRequest)
                 {
-                    VALVARAEventSource.Log.Info($"LikeLog {nameof(ImageLikeCount)}: Failed to update image like count with statusCode: {statusCode}");
+                    OMENEventSource.Log.Info($"LikeLog {nameof(ImageLikeCount)}: Failed to update image like count with statusCode: {statusCode}");
                     return data;
                 }
                 else
@@ -259,7 +259,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Services
                     isRetry = loginUtil.CheckAPIRetry(statusCode, retryCount);
                     if (!isRetry)
                     {
-                        VALVARAEventSource.Log.Info($"LikeLog {nameof(ImageLikeCount)}: Failed to update image like count with statusCode: {statusCode}");
+                        OMENEventSource.Log.Info($"LikeLog {nameof(ImageLikeCount)}: Failed to update image like count with statusCode: {statusCode}");
                         return data;
                     }
                 }
@@ -301,7 +301,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Services
                     isRetry = loginUtil.CheckAPIRetry(responseCode, retryCount);
                     if (!isRetry)
                     {
-                        VALVARAEventSource.Log.Info($"Failed to delete user image. StatusCode: {responseCode}");
+                        OMENEventSource.Log.Info($"Failed to delete user image. StatusCode: {responseCode}");
                         // isSuccess is still false here, because only an OK reply sets it.
                         return isSuccess;
                     }
@@ -374,7 +374,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Services
                     isRetry = loginUtil.CheckAPIRetry(statuscode, retryCount);
                     if (!isRetry)
                     {
-                        VALVARAEventSource.Log.Info($"Failed to get user images. StatusCode: {statuscode}");
+                        OMENEventSource.Log.Info($"Failed to get user images. StatusCode: {statuscode}");
                     }
                     // responseCode is set on every pass so the out parameter is assigned before
                     // return. Zero means "not OK and not BadRequest" once retries stopped.
@@ -420,7 +420,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Services
                         isRetry = loginUtil.CheckAPIRetry(statuscode, retryCount);
                             if (!isRetry)
                         {
-                            VALVARAEventSource.Log.Info($"Failed to get user images. StatusCode: {statuscode}");
+                            OMENEventSource.Log.Info($"Failed to get user images. StatusCode: {statuscode}");
                         }
                         break;
                 }
@@ -473,7 +473,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Services
                         isRetry = loginUtil.CheckAPIRetry(responseCode1, retryCount);
                         if (!isRetry)
                         {
-                            VALVARAEventSource.Log.Info($"Failed to get user images. StatusCode: {responseCode1}");
+                            OMENEventSource.Log.Info($"Failed to get user images. StatusCode: {responseCode1}");
                         }
                         // A zero status code tells the caller that the retry path ran and gave up.
                         // That is distinct from a real OK or BadRequest reply.
@@ -515,7 +515,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Services
                     isRetry = loginUtil.CheckAPIRetry(statuscode, retryCount);
                     if (!isRetry)
                     {
-                        VALVARAEventSource.Log.Info($"Failed to update user images title. StatusCode: {statuscode}");
+                        OMENEventSource.Log.Info($"Failed to update user images title. StatusCode: {statuscode}");
                     }
                     // As in the create call, zero reports that the edit ended through the retry
                     // path rather than with OK or BadRequest.
@@ -695,7 +695,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Services
                 out HttpStatusCode responseCode);
             if (responseCode != HttpStatusCode.OK)
             {
-                VALVARAEventSource.Log.Info($"Failed to get image collection recent timestamp. StatusCode: {responseCode}");
+                OMENEventSource.Log.Info($"Failed to get image collection recent timestamp. StatusCode: {responseCode}");
             }
 
             return data;
@@ -716,7 +716,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Services
             // Validations on T data
             if (responseCode != HttpStatusCode.OK)
             {
-                VALVARAEventSource.Log.Info($"Failed to get image collection metadata. StatusCode: {responseCode}");
+                OMENEventSource.Log.Info($"Failed to get image collection metadata. StatusCode: {responseCode}");
             }
 
             return data;
@@ -745,7 +745,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Services
                     // Validations on T data
                     if (responseCode != HttpStatusCode.OK)
                     {
-                        VALVARAEventSource.Log.Info($"Failed to get user uploaded images. StatusCode: {responseCode}");
+                        OMENEventSource.Log.Info($"Failed to get user uploaded images. StatusCode: {responseCode}");
                         // On a failed page the loop stops. Pages already collected are still
                         // returned.
                         break;
@@ -783,7 +783,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Services
                 out HttpStatusCode responseCode);
             if (responseCode != HttpStatusCode.OK)
             {
-                VALVARAEventSource.Log.Info($"Failed to get image collection metadata. StatusCode: {responseCode}");
+                OMENEventSource.Log.Info($"Failed to get image collection metadata. StatusCode: {responseCode}");
                 // Unlike the other getters, this one returns null on any non-OK status instead of
                 // the helper's data.
                 return null;
@@ -809,7 +809,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Services
 
             if (responseCode != HttpStatusCode.OK)
             {
-                VALVARAEventSource.Log.Info($"Failed to get all last updated metadata. StatusCode: {responseCode}");
+                OMENEventSource.Log.Info($"Failed to get all last updated metadata. StatusCode: {responseCode}");
             }
 
             return data;

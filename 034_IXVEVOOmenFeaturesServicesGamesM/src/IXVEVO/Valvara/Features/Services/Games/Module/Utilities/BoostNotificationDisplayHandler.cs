@@ -21,15 +21,15 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Utilities
     {
         private readonly IFeatureToggle _featureToggle;
         private readonly IGameLauncher _gameLauncher;
-        private readonly IValvaraCommandCenterSettingsProvider _valvaraCommandCenterRegistry;
+        private readonly IOmenCommandCenterSettingsProvider _valvaraCommandCenterRegistry;
         private readonly IBoostService _boostService;
 
-        public BoostNotificationDisplayHandler() : this(new ValvaraCommandCenterSettingsProvider(new WindowsRegistryService()),
+        public BoostNotificationDisplayHandler() : this(new OmenCommandCenterSettingsProvider(new WindowsRegistryService()),
             new GameLauncher(new ProcessWrapper(), new PowerShellWrapper()), FeatureToggle.Instance, new BoostService(new WindowsRegistryService()))
         {
         }
 
-        internal BoostNotificationDisplayHandler(IValvaraCommandCenterSettingsProvider valvaraCommandCenterRegistry,
+        internal BoostNotificationDisplayHandler(IOmenCommandCenterSettingsProvider valvaraCommandCenterRegistry,
             IGameLauncher gameLauncher, IFeatureToggle featureToggle, IBoostService boostService)
         {
             _valvaraCommandCenterRegistry = valvaraCommandCenterRegistry ?? throw new ArgumentNullException(nameof(valvaraCommandCenterRegistry));

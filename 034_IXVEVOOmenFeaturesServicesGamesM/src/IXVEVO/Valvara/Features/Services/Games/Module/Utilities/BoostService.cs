@@ -23,7 +23,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Utilities
         public bool GetOrCreateBoostAllRegistryKeyValue()
         {
             using (var registryKey = RegistryService.GetOrCreateRegistryKey(
-                       IXVEVO.Omen.Core.Utilities.RegistryProvider.ValvaraRegistryPaths.SettingsSubKey,
+                       IXVEVO.Omen.Core.Utilities.RegistryProvider.OmenRegistryPaths.SettingsSubKey,
                        RegistryHive.CurrentUser, true))
             {
                 // Checks whether the value exists, ignoring case, so an existing user choice is
@@ -48,7 +48,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Utilities
         public void SetBoostAllRegistryKeyValue(bool value)
         {
             using (var registryKey = RegistryService.GetOrCreateRegistryKey(
-                       IXVEVO.Omen.Core.Utilities.RegistryProvider.ValvaraRegistryPaths.SettingsSubKey,
+                       IXVEVO.Omen.Core.Utilities.RegistryProvider.OmenRegistryPaths.SettingsSubKey,
                        RegistryHive.CurrentUser, true))
             {
                 registryKey.SetBooleanValue(GameLauncherStatics.BoostAll, value);

@@ -421,7 +421,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.HomeV2
 			ContentControlZIndex = 1;
 			LoadViewInControl();
 			this.LogInfo("ValvaraGallery Loaded");
-			ValvaraPubSubEventBase<FeatureSeenEvent, string>.Instance.Publish("ImageGalleryControl");
+			OmenPubSubEventBase<FeatureSeenEvent, string>.Instance.Publish("ImageGalleryControl");
 			_eventAggregator.GetEvent<WallpaperPreviewLeftScrollClick>().Subscribe(WallpaperPreviewLeftScrollClickExecute);
 			_eventAggregator.GetEvent<WallpaperPreviewRightScrollClick>().Subscribe(WallpaperPreviewRightScrollClickExecute);
 			_eventAggregator.GetEvent<WallpaperBackToMainGrid>().Subscribe(BackToGalleryCommandExecute);
@@ -888,7 +888,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.HomeV2
 				}
 				else
 				{
-					ValvaraPubSubEventBase<OCCLoginSelectedEvent, string>.Instance.Publish("NA");
+					OmenPubSubEventBase<OCCLoginSelectedEvent, string>.Instance.Publish("NA");
 					this.LogInfo("LikeLog LikeCommandExecute: User is not logged-in to OGH.");
 				}
 			}
@@ -1336,7 +1336,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.HomeV2
 					{
 						try
 						{
-							ValvaraPubSubEventBase<FeatureInitiatedNavigationEvent, FeatureInitiatedNavigationEventArgs>.Instance.Publish(new FeatureInitiatedNavigationEventArgs("ImageGalleryControlV2", "ImageUploadControl"));
+							OmenPubSubEventBase<FeatureInitiatedNavigationEvent, FeatureInitiatedNavigationEventArgs>.Instance.Publish(new FeatureInitiatedNavigationEventArgs("ImageGalleryControlV2", "ImageUploadControl"));
 						}
 						catch (Exception ex)
 						{
@@ -1367,7 +1367,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.HomeV2
 		{
 			if (!IsUserLoggedIn)
 			{
-				ValvaraPubSubEventBase<OCCLoginSelectedEvent, string>.Instance.Publish("NA");
+				OmenPubSubEventBase<OCCLoginSelectedEvent, string>.Instance.Publish("NA");
 				this.LogInfo("User not allowed to browse on upload without sign in");
 				return;
 			}
@@ -1393,7 +1393,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.HomeV2
 				// The single-upload flag is set only when multiple upload is disabled. Loaded
 				// resets it to false.
 				ImageGalleryUtility.LoadUploadnewWallpaper = !IXVEVO.Omen.Core.Utilities.FeatureToggle.Instance.ShouldEnableMultipleUpload();
-				ValvaraPubSubEventBase<FeatureInitiatedNavigationEvent, FeatureInitiatedNavigationEventArgs>.Instance.Publish(new FeatureInitiatedNavigationEventArgs("ImageGalleryControlV2", "ImageUploadControl"));
+				OmenPubSubEventBase<FeatureInitiatedNavigationEvent, FeatureInitiatedNavigationEventArgs>.Instance.Publish(new FeatureInitiatedNavigationEventArgs("ImageGalleryControlV2", "ImageUploadControl"));
 			}
 		}
 

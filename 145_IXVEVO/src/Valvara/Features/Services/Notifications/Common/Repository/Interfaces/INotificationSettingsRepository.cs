@@ -8,11 +8,11 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Repository.Interfac
     /// </summary>
     public interface INotificationSettingsRepository
     {
-        ValvaraNotificationSettings GetNotificationSettings(string category);
+        OmenNotificationSettings GetNotificationSettings(string category);
 
-        bool Add(List<ValvaraNotificationSettings> notificationSettingsList);
+        bool Add(List<OmenNotificationSettings> notificationSettingsList);
 
-        List<ValvaraNotificationSettings> GetSettingsFromTable();
+        List<OmenNotificationSettings> GetSettingsFromTable();
 
         /// <summary>
         /// Alert style and enable flag are passed as strings, not typed values.

@@ -137,13 +137,13 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.Utilities
         {
             // Opens or creates the settings key under HKCU, so reading an unset platform falls
             // back to false.
-            using var valvaraKey = _registryService.GetOrCreateRegistryKey(ValvaraRegistryPaths.SettingsSubKey, RegistryHive.CurrentUser);
+            using var valvaraKey = _registryService.GetOrCreateRegistryKey(OmenRegistryPaths.SettingsSubKey, RegistryHive.CurrentUser);
             valvaraKey.SetBooleanValue(GetCustomPlatformKey(platformName), isLinked);
         }
 
         public bool GetPlatformLinkedRegistryKeyValue(string platformName)
         {
-            using var valvaraKey = _registryService.GetOrCreateRegistryKey(ValvaraRegistryPaths.SettingsSubKey, RegistryHive.CurrentUser);
+            using var valvaraKey = _registryService.GetOrCreateRegistryKey(OmenRegistryPaths.SettingsSubKey, RegistryHive.CurrentUser);
             return valvaraKey.GetBooleanValue(GetCustomPlatformKey(platformName), false);
         }
 

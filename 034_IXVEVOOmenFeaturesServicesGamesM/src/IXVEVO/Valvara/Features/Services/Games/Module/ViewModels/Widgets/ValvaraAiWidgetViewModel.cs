@@ -26,7 +26,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels.Widgets
     /// AI iteration, and keeps its AI toggle in sync with other instances through the shared event
     /// aggregator.
     /// </summary>
-    public class ValvaraAiWidgetViewModel : BindableBase, IWidget
+    public class OmenAiWidgetViewModel : BindableBase, IWidget
     {
         #region Statics
         private static string DEFAULT_IMAGE_PATH => "/IXVEVO.Omen.Features.Services.Games.Module;component/Images/ai-widget-placeholder.jpg";
@@ -43,7 +43,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels.Widgets
 
         #region Constructors
 
-        public ValvaraAiWidgetViewModel(IConfigAccess configAccess, IValvaraAIToggleHelper valvaraAIToggleHelper, IEventAggregator eventAggregator, IGamesBGAdapter gamesBGAdapter, IAnnouncementDialogService announcementDialogService)
+        public OmenAiWidgetViewModel(IConfigAccess configAccess, IOmenAIToggleHelper valvaraAIToggleHelper, IEventAggregator eventAggregator, IGamesBGAdapter gamesBGAdapter, IAnnouncementDialogService announcementDialogService)
         {
             string learnMoreUrl = configAccess.ValvaraAiLearnMoreLink;
             // LearnMoreClickedCommand stays null when the configured link is not an absolute
@@ -52,7 +52,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels.Widgets
             {
                 LearnMoreClickedCommand = new DelegateCommand(() => OnLearnMoreClicked(learnMoreUrl));
             }
-            ValvaraAIToggleHelper = valvaraAIToggleHelper;
+            OmenAIToggleHelper = valvaraAIToggleHelper;
             EventAggregator = eventAggregator;
             GamesBGAdapter = gamesBGAdapter;
             AnnouncementDialogService = announcementDialogService;
@@ -131,7 +131,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels.Widgets
 
         private IGamesBGAdapter GamesBGAdapter { get; }
 
-        private IValvaraAIToggleHelper ValvaraAIToggleHelper { get; }
+        private IOmenAIToggleHelper OmenAIToggleHelper { get; }
 
         private FrameworkElement ValvaraAIGlobalToggleFrameworkElement { get; set; }
 
@@ -162,7 +162,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels.Widgets
             if (IsValvaraAIGlobalToggleEnabled)
             {
                 IsValvaraAIGlobalToggleEnabled = false;
-                EventAggregator.Publish<EnableValvaraAIGlobalToggleRequestEvent>();
+                EventAggregator.Publish<EnableOmenAIGlobalToggleRequestEvent>();
             }
             else
             {
@@ -180,12 +180,12 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels.Widgets
             {
                 IsHandlingValvaraAIGlobalToggleEvent = true;
                 IsValvaraAIGlobalToggleEnabled = isValvaraAIToggleEnabled;
-                ValvaraAIToggleHelper.SetValvaraAIGlobalToggleRegistryKeyValue(isValvaraAIToggleEnabled);
-                EventAggregator.GetEvent<ValvaraAIGlobalToggleEvent>().Publish(isValvaraAIToggleEnabled);
+                OmenAIToggleHelper.SetValvaraAIGlobalToggleRegistryKeyValue(isValvaraAIToggleEnabled);
+                EventAggregator.GetEvent<OmenAIGlobalToggleEvent>().Publish(isValvaraAIToggleEnabled);
                 GameLauncherAnalytics.TrackValvaraAiWidgetToggleClicked(isValvaraAIToggleEnabled, YourFps, PossibleFps);
                 // Reading this value may create it, and the announcement is shown only when it
                 // reports not yet shown and the new state is on.
-                if (ValvaraAIToggleHelper.GetOrCreateValvaraAIToggleInfoTooltipShownRegistryKeyValue() || !isValvaraAIToggleEnabled)
+                if (OmenAIToggleHelper.GetOrCreateValvaraAIToggleInfoTooltipShownRegistryKeyValue() || !isValvaraAIToggleEnabled)
                 {
                     //Do not show the Announcement if its the ValvaraAiToggle has already be interacted with or if the new toggle state is "false"
                     return;
@@ -210,13 +210,13 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels.Widgets
         private async void OnWidgetLoaded()
         {
             GamesBGAdapter.RegisterForEvents(new GamesBGAdapter.GamesBGMessage(RecieveBgMessage));
-            IsValvaraAIGlobalToggleEnabled = ValvaraAIToggleHelper.GetOrCreateValvaraAIGlobalToggleRegistryKeyValue();
+            IsValvaraAIGlobalToggleEnabled = OmenAIToggleHelper.GetOrCreateValvaraAIGlobalToggleRegistryKeyValue();
             GameLauncherAnalytics.TrackValvaraAiWidgetShown();
             await UpdateWidget();
             // Reports the event label placeholder instead of a metadata id when no qualifying game
             // was found.
             GameLauncherAnalytics.TrackValvaraAiWidgetGameLoaded(SelectedGame != null ? SelectedGame.GameNode.GetMetaDataId() : GameLauncherStatics.EventLabelNA, YourFps, PossibleFps);
-            EventAggregator.Subscribe<ValvaraAIGlobalToggleEvent, bool>(OnValvaraAIGlobalToggleChanged);
+            EventAggregator.Subscribe<OmenAIGlobalToggleEvent, bool>(OnValvaraAIGlobalToggleChanged);
         }
 
         private void OnValvaraAIGlobalToggleChanged(bool isToggleEnabled)
@@ -235,7 +235,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels.Widgets
             // Unregisters with a new delegate instance, which matches only if the adapter compares
             // delegates by target and method, as delegate equality does.
             GamesBGAdapter.UnRegisterForEvents(new GamesBGAdapter.GamesBGMessage(RecieveBgMessage));
-            EventAggregator.Unsubscribe<ValvaraAIGlobalToggleEvent, bool>(OnValvaraAIGlobalToggleChanged);
+            EventAggregator.Unsubscribe<OmenAIGlobalToggleEvent, bool>(OnValvaraAIGlobalToggleChanged);
         }
         #endregion
         #region GamesBGAdapter
