@@ -61,39 +61,6 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2
         }
 
         /// <summary>
-        /// Keyboard
-        /// if get current status of key success, change current status and keep current key status
-        /// key value disable(0)
-        ///           enable(1)
-        /// key status false(0)
-        ///            true(1)
-        /// </summary>
-        /// <param name="handleIndex">handle index</param>
-        /// <param name="keyboardStatus">keyboard status disable(0)/enable(1)</param>
-        /// <returns>status</returns>
-        public static async Task<bool> SetKeyboardKeyStatus(int handleIndex, Dictionary<KeyboardStatusType, CommonToggleEnum> keyboardStatus)
-        {
-            var ret = false;
-            var hardware = HardwareCollection.Instance.GetHardware(handleIndex);
-            if (hardware != null)
-            {
-                var _mgr = hardware.Mgr;
-                // All ten key types must be present in keyboardStatus, otherwise the indexer
-                // throws KeyNotFoundException. Convert.ToBoolean turns an enum value of 0 into
-                // false and any other value into true, so a value of 2 or -1 is sent as enabled.
-                IoObject io = _mgr.SetkeyboardKeyStatus(Convert.ToBoolean(keyboardStatus[KeyboardStatusType.BrightUp]), Convert.ToBoolean(keyboardStatus[KeyboardStatusType.BrightDown]),
-                                                    Convert.ToBoolean(keyboardStatus[KeyboardStatusType.KeyboardLight]), Convert.ToBoolean(keyboardStatus[KeyboardStatusType.KeyboardMute]),
-                                                    Convert.ToBoolean(keyboardStatus[KeyboardStatusType.Mic]), Convert.ToBoolean(keyboardStatus[KeyboardStatusType.VolUp]),
-                                                    Convert.ToBoolean(keyboardStatus[KeyboardStatusType.VolDown]), Convert.ToBoolean(keyboardStatus[KeyboardStatusType.KRockerFunction]),
-                                                    Convert.ToBoolean(keyboardStatus[KeyboardStatusType.FRockerFunction]), Convert.ToBoolean(keyboardStatus[KeyboardStatusType.PowerButton]));
-                // Unlike the getters, this send uses the ExecuteCommand defaults and reads no
-                // reply; the returned status covers only the send.
-                ret = await hardware.IO.ExecuteCommand(io);
-            }
-            return ret;
-        }
-
-        /// <summary>
         /// Get keyboard current status
         /// -1: read data fail
         /// </summary>

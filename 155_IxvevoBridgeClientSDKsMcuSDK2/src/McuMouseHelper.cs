@@ -8,6 +8,7 @@ using Ixvevo.Bridge.Client.SDKs.McuSDK2.PipeSDK.Structs;
 using Ixvevo.Bridge.Logging;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.DataStructure;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse.Data;
+using DeviceInfo = Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse.Data.DeviceInfo;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Macro.Data;
 
 namespace Ixvevo.Bridge.Client.SDKs.McuSDK2

@@ -16,14 +16,14 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.Common
     /// </summary>
     public class BasicIO_ForHidSDK : BasicIO
     {
-        private readonly SemaphoreSlim _lock = new SemaphoreSlim(1, 1);
-        private int _handleIndex = -1;
+        protected readonly SemaphoreSlim _lock = new SemaphoreSlim(1, 1);
+        protected int _handleIndex = -1;
 
         public BasicIO_ForHidSDK(HIDIdentity identity, IO ioInfo) : base(identity, ioInfo)
         {
         }
 
-        private async Task<bool> EnsureOpen()
+        protected async Task<bool> EnsureOpen()
         {
             if (_handleIndex > 0)
                 return true;

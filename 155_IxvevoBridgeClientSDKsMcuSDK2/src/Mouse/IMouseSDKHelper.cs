@@ -3,6 +3,7 @@ using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.DataStructure;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.DataStructure;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse.Data;
+using DeviceInfo = Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse.Data.DeviceInfo;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.PipeSDK.Structs;
 
 namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse

@@ -6,6 +6,7 @@ using Ixvevo.Bridge.Client.SDKs.McuSDK2.Macro.Data;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Macro.Enums;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse.Const;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse.Data;
+using DeviceInfo = Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse.Data.DeviceInfo;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.PipeSDK.Structs;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common;
 using Ixvevo.Bridge.Logging;

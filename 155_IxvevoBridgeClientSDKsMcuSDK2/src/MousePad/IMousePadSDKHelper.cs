@@ -1,6 +1,7 @@
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.DataStructure;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.MousePad.Data;
+using DeviceInfo = Ixvevo.Bridge.Client.SDKs.McuSDK2.MousePad.Data.DeviceInfo;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.MousePad.Enum;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.PipeSDK.Structs;
 

@@ -2,6 +2,7 @@ using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.DataStructure;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.MousePad.Const;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.MousePad.Data;
+using DeviceInfo = Ixvevo.Bridge.Client.SDKs.McuSDK2.MousePad.Data.DeviceInfo;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.MousePad.Enum;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.MousePad.Provider;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.PipeSDK.Structs;
@@ -323,6 +324,21 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.MousePad
         #endregion
 
         #region Lighting
+
+        /// <summary>
+        /// Reads back the lighting of one zone; same framing as the other queries.
+        /// </summary>
+        public IoObject GetLightingEffect(byte zone)
+        {
+            IoCommand io = IOInfo.GetIoCommand();
+
+            io.Raw[1] = (byte)ZoneCommand.ZONE_GET_EFFECT;
+            io.Raw[2] = zone;
+            io.Raw[3] = 0;
+            io.Raw[4] = 0;
+
+            return new IoObject() { CommandList = new List<IoCommand> { io } };
+        }
 
         /// <summary>
         /// Length 0x16 = 22 covers bytes 5-26. Bytes 5-10 are settings, byte 11 is reserved as
