@@ -113,7 +113,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
                 // Extra settle time after the service reports running, before the first opcode is
                 // sent to it.
                 await Task.Delay(100);
-                await IntelXTUHelper.XTUFunctionAsync<object>(Message, (uint)XTU3FunctionOpcode.InitIntelSDKService);
+                await IntelXTUHelper.XTUFunctionAsync<object>(Message, (uint)CommandHardwareProb.CMD_INIT_INTEL_SDK_SERVICE);
             }
             // Returns the start status, not the init call's result; a failed init after a
             // successful start still returns success.
@@ -151,7 +151,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
                 } while (status > 0);
 
                 await Task.Delay(100);
-                var result = await IntelXTUHelper.XTUFunctionAsync<string>(Message, (uint)XTU3FunctionOpcode.InitIntelSDKService);
+                var result = await IntelXTUHelper.XTUFunctionAsync<string>(Message, (uint)CommandHardwareProb.CMD_INIT_INTEL_SDK_SERVICE);
                 // An empty or null reply keeps the default result instead of being passed to the
                 // deserializer.
                 if (!string.IsNullOrEmpty(result))
@@ -223,7 +223,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
         /// <returns> true if overclock is supported, or false if not</returns>
         public static async Task<bool> XTUIsOverclockSupported()
         {
-            return await IntelXTUHelper.XTUFunctionAsync<bool>("XTUIsOverclockSupported()", (uint)XTU3FunctionOpcode.IsOverclockSupported);
+            return await IntelXTUHelper.XTUFunctionAsync<bool>("XTUIsOverclockSupported()", (uint)CommandTuning.CMD_IS_OC_SUPPORTED);
         }
 
 
@@ -234,7 +234,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
         /// <returns> true if the system is unlocked, or false if not</returns>
         public static async Task<bool> XTUIsSystemUnlocked()
         {
-            return await IntelXTUHelper.XTUFunctionAsync<bool>("XTUIsSystemUnlocked()", (uint)XTU3FunctionOpcode.IsSystemUnlocked);
+            return await IntelXTUHelper.XTUFunctionAsync<bool>("XTUIsSystemUnlocked()", (uint)CommandTuning.CMD_IS_SYSTEM_UNLOCKED);
         }
 
         /// <summary>
@@ -244,7 +244,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
         /// <returns> true if turbo boost technology is enabled, or false if not</returns>
         public static async Task<bool> XTUIsTurboBoostTechnologyEnabled()
         {
-            return await IntelXTUHelper.XTUFunctionAsync<bool>("XTUIsTurboBoostTechnologyEnabled()", (uint)XTU3FunctionOpcode.IsTurboBoostTechnologyEnabled);
+            return await IntelXTUHelper.XTUFunctionAsync<bool>("XTUIsTurboBoostTechnologyEnabled()", (uint)CommandTuning.CMD_IS_TURBOBOOST_ENABLED);
         }
 
         /// <summary>
@@ -254,7 +254,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
         /// <returns> true if processor IA core OC is enabled, or false if not</returns>
         public static async Task<bool> XTUIsProcessorIACoreOCEnabled()
         {
-            return await IntelXTUHelper.XTUFunctionAsync<bool>("XTUIsProcessorIACoreOCEnabled()", (uint)XTU3FunctionOpcode.IsProcessorIACoreOCEnabled);
+            return await IntelXTUHelper.XTUFunctionAsync<bool>("XTUIsProcessorIACoreOCEnabled()", (uint)CommandTuning.CMD_IS_PROCESSOR_IACORE_OC_ENABLED);
         }
 
         /// <summary>
@@ -265,7 +265,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
         /// <returns> true if processor clr OC is enabled, or false if not</returns>
         public static async Task<bool> XTUIsProcessorClrOCEnabled()
         {
-            return await IntelXTUHelper.XTUFunctionAsync<bool>("XTUIsProcessorClrOCEnabled()", (uint)XTU3FunctionOpcode.IsProcessorClrOCEnabled);
+            return await IntelXTUHelper.XTUFunctionAsync<bool>("XTUIsProcessorClrOCEnabled()", (uint)CommandTuning.CMD_IS_PROCESSOR_CLR_OC_ENABLED);
         }
 
         /// <summary>
@@ -275,7 +275,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
         /// <returns> true if the watchdog timer is present, or false if not</returns>
         public static async Task<bool> XTUIsWatchdogTimerPresent()
         {
-            return await IntelXTUHelper.XTUFunctionAsync<bool>("XTUIsOverclockSupported()", (uint)XTU3FunctionOpcode.IsWatchdogTimerPresent);
+            return await IntelXTUHelper.XTUFunctionAsync<bool>("XTUIsOverclockSupported()", (uint)CommandTuning.CMD_IS_WATCHDOG_TIMER_PRESENT);
         }
 
         /// <summary>
@@ -285,7 +285,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
         /// <returns> true if the watchdog timer has failed, or false if not</returns>
         public static async Task<bool> XTUHasWatchdogTimerFailed()
         {
-            return await IntelXTUHelper.XTUFunctionAsync<bool>("XTUHasWatchdogTimerFailed()", (uint)XTU3FunctionOpcode.HasWatchdogTimerFailed);
+            return await IntelXTUHelper.XTUFunctionAsync<bool>("XTUHasWatchdogTimerFailed()", (uint)CommandTuning.CMD_IS_WATCHDOG_FAILED);
         }
 
         /// <summary>
@@ -295,7 +295,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
         /// <returns> service version</returns>
         public static async Task<string> XTUGetServiceVersion()
         {
-            return await IntelXTUHelper.XTUFunctionAsync<string>("XTUGetServiceVersion()", (uint)XTU3FunctionOpcode.GetServiceVersion);
+            return await IntelXTUHelper.XTUFunctionAsync<string>("XTUGetServiceVersion()", (uint)CommandTuning.CMD_GET_SERVICE_VERSION);
         }
 
         /// <summary>
@@ -305,7 +305,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
         /// <returns> number of physical CPU cores</returns>
         public static async Task<uint> XTUGetPhysicalCpuCoreCount()
         {
-            return await IntelXTUHelper.XTUFunctionAsync<uint>("XTUGetPhysicalCpuCoreCount()", (uint)XTU3FunctionOpcode.GetPhysicalCpuCoreCount);
+            return await IntelXTUHelper.XTUFunctionAsync<uint>("XTUGetPhysicalCpuCoreCount()", (uint)CommandTuning.CMD_GET_PHYSICAL_CORES);
         }
 
         /// <summary>
@@ -315,7 +315,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
         /// <returns> CPU family name</returns>
         public static async Task<string> XTUGetProcessorFamily()
         {
-            return await IntelXTUHelper.XTUFunctionAsync<string>("XTUGetProcessorFamily()", (uint)XTU3FunctionOpcode.GetProcessorFamily);
+            return await IntelXTUHelper.XTUFunctionAsync<string>("XTUGetProcessorFamily()", (uint)CommandTuning.CMD_GET_CPU_FAMILY);
         }
 
         /// <summary>
@@ -325,7 +325,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
         /// <returns> A number of small core (E core)</returns>
         public static async Task<uint> XTUGetPhysicalCpuSmallCoreCount()
         {
-            return await IntelXTUHelper.XTUFunctionAsync<uint>("XTUGetPhysicalCpuSmallCoreCount()", (uint)XTU3FunctionOpcode.GetPhysicalCpuSmallCoreCount);
+            return await IntelXTUHelper.XTUFunctionAsync<uint>("XTUGetPhysicalCpuSmallCoreCount()", (uint)CommandTuning.CMD_GET_PHYSICAL_SMALL_CORES);
         }
     }
 }

@@ -49,7 +49,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
             // Command 2
             return await RpcClientUtil.RunCustomCapabilityCommandAsync<int>(
                 client, utilHelper, logger, WinNTServiceName, message, 
-                (uint)WinNTServiceFunctionOpcode.START_SERVICE);
+                (uint)WinNTServiceCommands.StartNTService);
         }
 
         /// <summary>
@@ -67,7 +67,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
             // Command 4
             return await RpcClientUtil.RunCustomCapabilityCommandAsync<int>(
                 client, utilHelper, logger, WinNTServiceName, message,
-                (uint)WinNTServiceFunctionOpcode.STOP_SERVICE);
+                (uint)WinNTServiceCommands.StopNTService);
         }
 
         /// <summary>
@@ -85,7 +85,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
             // Command 8
             return await RpcClientUtil.RunCustomCapabilityCommandAsync<int>(
                 client, utilHelper, logger, WinNTServiceName, message,
-                (uint)WinNTServiceFunctionOpcode.GET_SERVICE_STATUS);
+                (uint)WinNTServiceCommands.GetNTServiceStatus);
         }
     }
 }

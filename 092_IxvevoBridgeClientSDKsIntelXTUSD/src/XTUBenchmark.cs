@@ -42,7 +42,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
         /// </summary>
         public static async Task XTUStartBenchmarkRun()
         {
-            await IntelXTUHelper.XTUFunctionAsync<object>("XTUStartBenchmarkRun()", (uint)XTUBenchmarkFunctionOpcode.StartBenchmarkRun);
+            await IntelXTUHelper.XTUFunctionAsync<object>("XTUStartBenchmarkRun()", (uint)CommandBenchmark.CMD_START_BENCHMARK);
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
         /// </summary>
         public static async Task XTUStopBenchmarkRun()
         {
-            await IntelXTUHelper.XTUFunctionAsync<object>("XTUStopBenchmarkRun()", (uint)XTUBenchmarkFunctionOpcode.StopBenchmarkRun);
+            await IntelXTUHelper.XTUFunctionAsync<object>("XTUStopBenchmarkRun()", (uint)CommandBenchmark.CMD_STOP_BENCHMARK);
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
         /// <returns> true if benchmark is running</returns>
         public static async Task<bool> XTUIsBenchmarkRunning()
         {
-            return await IntelXTUHelper.XTUFunctionAsync<bool>("XTUIsBenchmarkRunning()", (uint)XTUBenchmarkFunctionOpcode.IsBenchmarkRunning);
+            return await IntelXTUHelper.XTUFunctionAsync<bool>("XTUIsBenchmarkRunning()", (uint)CommandBenchmark.CMD_IS_BENCHMARK_RUNNING);
         }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
         public static async Task<decimal> XTUPollingBenchmarkPercentage()
         {
             // Progress of the current run as reported by the service.
-            return await IntelXTUHelper.XTUFunctionAsync<decimal>("XTUPollingBenchmarkPercentage()", (uint)XTUBenchmarkFunctionOpcode.PollingBenchmarkPercentage);
+            return await IntelXTUHelper.XTUFunctionAsync<decimal>("XTUPollingBenchmarkPercentage()", (uint)CommandBenchmark.CMD_GET_PERCENTAGE);
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
         {
 
             // Opcode is RetrieveBenchmarkScore although the method returns the full data record.
-            string benchmarkData =await IntelXTUHelper.XTUFunctionAsync<string>("XTURetrieveBenchmarkScore()", (uint)XTUBenchmarkFunctionOpcode.RetrieveBenchmarkScore);
+            string benchmarkData =await IntelXTUHelper.XTUFunctionAsync<string>("XTURetrieveBenchmarkScore()", (uint)CommandBenchmark.CMD_GET_RESULT_DATA);
             // Only the first entry is used; an empty array throws, and a null reply fails during
             // deserialization or indexing.
             return JsonConvert.DeserializeObject<XTUBenchmarkDataJson>(benchmarkData).Data[0];

@@ -56,7 +56,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
         public static async Task XTUStartMointors()
         {
             await IntelXTUHelper.XTUFunctionAsync<object>("XTUStartMointors()",
-                (uint)XTUMonitorFunctionOpcode.StartMointors  );
+                (uint)CommandMonitoring.CMD_START_MONITORING  );
 
         }
 
@@ -70,7 +70,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
         {
 
             string monitorsData = await IntelXTUHelper.XTUFunctionAsync<string>("XTUGetAvailableMonitors()",
-                (uint)XTUMonitorFunctionOpcode.GetAvailableMonitors);
+                (uint)CommandMonitoring.CMD_GET_AVAILABLE_MONITORS);
 
             // Returns the list as sent; a reply without "array" yields null rather than an empty
             // list.
@@ -91,7 +91,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
             string message = JsonConvert.SerializeObject(new XTUClientGetValue(id));
 
             return await IntelXTUHelper.XTUFunctionAsync<bool>(message,
-                (uint)XTUMonitorFunctionOpcode.IsMonitorAvailable);
+                (uint)CommandMonitoring.CMD_IS_MONITOR_AVAILABLE);
         }
 
         /// <summary>
@@ -110,7 +110,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
             // A monitor the service cannot query comes back as JSON null, so decimal conversion
             // depends on how the RPC layer handles null.
             return await IntelXTUHelper.XTUFunctionAsync<decimal>(message,
-                (uint)XTUMonitorFunctionOpcode.GetValue);
+                (uint)CommandMonitoring.CMD_GET_VALUE);
         }
     }
 }

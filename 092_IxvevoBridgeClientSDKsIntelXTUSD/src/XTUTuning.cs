@@ -171,7 +171,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
             string message = JsonConvert.SerializeObject(new XTUClientTuningProposalJson(proposals));
 
             string results = await IntelXTUHelper.XTUFunctionAsync<string>(message,
-                (uint)XTU3FunctionOpcode.ChangePropose);
+                (uint)CommandTuning.CMD_CHANGE_PROPOSE);
             // A reply with no "array" key returns null.
             return JsonConvert.DeserializeObject<XTUClientTuningProposalResultJson>(results).results;
 
@@ -192,7 +192,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
             // The flag is sent under forceRestart.
             string message = JsonConvert.SerializeObject(new XTUClientApplyChange(rebootRequired));
             return await IntelXTUHelper.XTUFunctionAsync<bool>(message,
-                (uint)XTU3FunctionOpcode.ApplyChange);
+                (uint)CommandTuning.CMD_APPLY_CHANGE);
         }
 
         /// <summary>
@@ -202,7 +202,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
         /// </summary>
         public static async Task XTURestart()
         {
-            await IntelXTUHelper.XTUFunctionAsync<object>("XTURestart()", (uint)XTU3FunctionOpcode.RestartWatchDog);
+            await IntelXTUHelper.XTUFunctionAsync<object>("XTURestart()", (uint)CommandTuning.CMD_RESTART);
         }
 
         /// <summary>
@@ -223,7 +223,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
         {
             await IntelXTUHelper.XTUFunctionAsync<object>(JsonConvert.SerializeObject(new XTUClientSuspendRestoreOptionsJson(restoreBootValueAtSuspend,
                 restoreExcludeControlList,
-                restoreControlList)), (uint)XTU3FunctionOpcode.SetSuspendRestoreOptions);
+                restoreControlList)), (uint)CommandTuning.CMD_SET_SUSPEND_RESTORE_OPTIONS);
         }
 
 
@@ -242,7 +242,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
             // The reply is parsed straight from the call; a null or malformed reply throws here.
             XTUClientTuningControlJson jsonObj = JsonConvert.DeserializeObject<XTUClientTuningControlJson>
                 (await IntelXTUHelper.XTUFunctionAsync<string>(message,
-                (uint)XTU3FunctionOpcode.GetControl));
+                (uint)CommandTuning.CMD_GET_CONTROL));
             // Only the first control is used; an empty array throws.
             XTUClientTuningControl controlVar = jsonObj.controls[0];
             // Copies the separate "array1" values onto the control, since the control entry does
@@ -263,7 +263,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
 
             // control variable is a bit confusing. XTULib is using this naming control for tuning parameter
             string result = await IntelXTUHelper.XTUFunctionAsync<string>
-                        (JsonConvert.SerializeObject(tuningProposal), (uint)XTU3FunctionOpcode.Tune);
+                        (JsonConvert.SerializeObject(tuningProposal), (uint)CommandTuning.CMD_TUNE);
             // Only the first result is returned; an empty array throws.
             return JsonConvert.DeserializeObject<XTUTuneResultJson>(result).results[0];
         }
@@ -278,7 +278,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
         public static async Task<IList<XTUClientTuningProposalResult>> XTUGetProposeChange()
         {
             string result = await IntelXTUHelper.XTUFunctionAsync<string>("XTUGetProposeChange()",
-                (uint)XTU3FunctionOpcode.GetProposeChange);
+                (uint)CommandTuning.CMD_GET_PROPOSE_CHANGE);
             return JsonConvert.DeserializeObject<XTUClientTuningProposalResultJson>(result).results;
         }
 
@@ -294,7 +294,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
             // The raw int is cast without checking, so values outside HPApplyChangeStatus pass
             // through as undefined members.
             return (HPApplyChangeStatus) await IntelXTUHelper.XTUFunctionAsync<int>("XTUGetApplyChange()", 
-                (uint)XTU3FunctionOpcode.GetApplyChange);
+                (uint)CommandTuning.CMD_GET_APPLY_CHANGE);
         }
 
         /// <summary>
@@ -303,7 +303,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
         /// </summary>
         public static async Task<bool> XTUIsIntelSpeedOptimizerSupported()
         {
-            return await IntelXTUHelper.XTUFunctionAsync<bool>("XTUIsIntelSpeedOptimizerSupported()", (uint)XTU3FunctionOpcode.IsIntelSpeedOptimizerSupported);
+            return await IntelXTUHelper.XTUFunctionAsync<bool>("XTUIsIntelSpeedOptimizerSupported()", (uint)CommandTuning.CMD_ISINTEL_SPEED_OPTIMIZER_SUPPORTED);
         }
 
         /// <summary>
@@ -313,7 +313,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
         /// <returns> 0 = not applied, 1= not available, 2 = applied </returns>
         public static async Task<int> XTUGetSpeedOptimizerState()
         {
-            return await IntelXTUHelper.XTUFunctionAsync<int>("XTUGetSpeedOptimizerState()", (uint)XTU3FunctionOpcode.GetSpeedOptimizerState);
+            return await IntelXTUHelper.XTUFunctionAsync<int>("XTUGetSpeedOptimizerState()", (uint)CommandTuning.CMD_GET_SPEED_OPTIMIZER_STATE);
         }
 
         /// <summary>
@@ -326,7 +326,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
             // Reuses the forceRestart payload, so the state travels under that key.
             string message = JsonConvert.SerializeObject(new XTUClientApplyChange(updateState));
 
-            return await IntelXTUHelper.XTUFunctionAsync<int>(message, (uint)XTU3FunctionOpcode.UpdateSpeedOptimizerState);
+            return await IntelXTUHelper.XTUFunctionAsync<int>(message, (uint)CommandTuning.CMD_UPDATE_SPEED_OPTIMIZER_STATE);
         }
 
         /// <summary>
@@ -340,7 +340,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IntelXTUSDK
 
             // The initial empty value is always replaced by the call's result.
             string results = string.Empty;
-            results = await IntelXTUHelper.XTUFunctionAsync<string>(message, (uint)XTU3FunctionOpcode.GetSpeedOptimizerValues);
+            results = await IntelXTUHelper.XTUFunctionAsync<string>(message, (uint)CommandTuning.CMD_GET_SPEED_OPTIMIZER_VALUES);
             // A reply with no "array" key returns null.
             return JsonConvert.DeserializeObject<XTUClientTuningProposalJson>(results).controls;
         }

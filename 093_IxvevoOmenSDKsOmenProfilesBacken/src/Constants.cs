@@ -1,4 +1,5 @@
 using Ixvevo.Omen.SDKs.OmenProfileInterfaces.DataStructure;
+using Ixvevo.Omen.SDKs.OmenProfilesBackend.Utilities;
 using System;
 using System.Collections.Generic;
 using Windows.Storage;

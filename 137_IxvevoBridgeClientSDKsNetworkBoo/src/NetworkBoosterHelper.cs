@@ -63,7 +63,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                 logger,
                 RealtekNetworkingServiceName,
                 jsonString,
-                (int)RealtekRPCFunction.Initial
+                (int)NetworkBoosterCommands.Initial
             );
             return rtn;
         }
@@ -77,7 +77,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                 logger,
                 RealtekNetworkingServiceName,
                 jsonString,
-                (int)RealtekRPCFunction.UnInitial
+                (int)NetworkBoosterCommands.UnInitial
             );
             return rtn;
         }
@@ -91,7 +91,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                 logger,
                 RealtekNetworkingServiceName,
                 jsonString,
-                (int)RealtekRPCFunction.GetDualforceState
+                (int)NetworkBoosterCommands.SDK_IsCrossFireEnabled
             );
             return rtn;
         }
@@ -152,7 +152,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                             logger,
                             RealtekNetworkingServiceName,
                             jsonString,
-                            (int)RealtekRPCFunction.DllResetDBSetting2Last
+                            (int)NetworkBoosterCommands.SDK_DllResetDBSetting2Last
                         );
                     }
                 }
@@ -168,7 +168,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                     logger,
                     RealtekNetworkingServiceName,
                     jsonString,
-                    (int)RealtekRPCFunction.GetRuleTable
+                    (int)NetworkBoosterCommands.SDK_GetRuleTable
                 );
 
                 int nSRMax = 0;
@@ -181,7 +181,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                     logger,
                     RealtekNetworkingServiceName,
                     jsonString,
-                    (int)RealtekRPCFunction.GetForegroundRuleCount
+                    (int)NetworkBoosterCommands.SDK_GetRuleCount
                 );
                 int backgroudcount;
                 backgroudcount = await RpcClientUtil.RunCustomCapabilityCommandAsync<int>(
@@ -190,7 +190,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                     logger,
                     RealtekNetworkingServiceName,
                     jsonString,
-                    (int)RealtekRPCFunction.GetBackgroundRuleCount
+                    (int)NetworkBoosterCommands.SDK_GetProcessCount
                 );
                 // Upper bound on how many rules are processed. It is the sum of foreground and
                 // background rule counts, and the service is asked to size its vector to match
@@ -206,7 +206,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                     logger,
                     RealtekNetworkingServiceName,
                     jsonString,
-                    (int)RealtekRPCFunction.TAppListRule_Size
+                    (int)NetworkBoosterCommands.SDK_ChkMemSize
                 );
                 List <AppList> result = new List <AppList>();
                 // Visits at most DefaultSize (32) table slots, and stops early once nSRMax rules
@@ -221,7 +221,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                         logger,
                         RealtekNetworkingServiceName,
                         jsonString,
-                        (int)RealtekRPCFunction.GetRuleList
+                        (int)NetworkBoosterCommands.SDK_GetTableRow
                     );
 
                     RequestRule request_RequestRule = new RequestRule();
@@ -233,7 +233,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                         logger,
                         RealtekNetworkingServiceName,
                         jsonString,
-                        (int)RealtekRPCFunction.NextRule
+                        (int)NetworkBoosterCommands.SDK_FirstRule
                     );
                     // Each slot holds a linked chain. Zero ends the chain. The count check stops
                     // mid-chain once the limit is reached.
@@ -247,7 +247,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                             logger,
                             RealtekNetworkingServiceName,
                             jsonString,
-                            (int)RealtekRPCFunction.GetFirstProcess
+                            (int)NetworkBoosterCommands.SDK_FirstProcess
                         );
                         bool IsProcessSupport = await RpcClientUtil.RunCustomCapabilityCommandAsync<bool>(
                             client,
@@ -255,7 +255,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                             logger,
                             RealtekNetworkingServiceName,
                             jsonString,
-                            (int)RealtekRPCFunction.GetProcessSupport
+                            (int)NetworkBoosterCommands.SDK_IsShown
                         );
 
                         // Only rules that are both the first process and supported get copied into
@@ -271,7 +271,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                                 logger,
                                 RealtekNetworkingServiceName,
                                 jsonString,
-                                (int)RealtekRPCFunction.CopyRule2Vector
+                                (int)NetworkBoosterCommands.SDK_SetShapingRuleList
                             );
 
                             request_RequestRule.RuleIdx = psrRule;
@@ -282,7 +282,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                                 logger,
                                 RealtekNetworkingServiceName,
                                 jsonString,
-                                (int)RealtekRPCFunction.GetRulePath
+                                (int)NetworkBoosterCommands.SDK_RuleAppName
                             );
                             // Balanced forces every listed rule to MediumPri (3). Auto stores the
                             // current setting first and then picks High or Low. Custom leaves the
@@ -299,7 +299,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                                         logger,
                                         RealtekNetworkingServiceName,
                                         jsonString,
-                                        (int)RealtekRPCFunction.SetProcessPriority
+                                        (int)NetworkBoosterCommands.SDK_SetRulePriority
                                     );
 
                                     request_RequestRule.RuleIdx = psrRule;
@@ -310,7 +310,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                                         logger,
                                         RealtekNetworkingServiceName,
                                         jsonString,
-                                        (int)RealtekRPCFunction.StoreProcessSetting
+                                        (int)NetworkBoosterCommands.SDK_SetRuleNonBlocked
                                     );
                                     break;
                                 case (int)RealtekNetworkingMode.Auto:
@@ -322,7 +322,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                                         logger,
                                         RealtekNetworkingServiceName,
                                         jsonString,
-                                        (int)RealtekRPCFunction.StoreProcessSetting
+                                        (int)NetworkBoosterCommands.SDK_SetRuleNonBlocked
                                     );
 
                                     // The foreground match is a case-insensitive substring test on
@@ -339,7 +339,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                                             logger,
                                             RealtekNetworkingServiceName,
                                             jsonString,
-                                            (int)RealtekRPCFunction.SetProcessPriority
+                                            (int)NetworkBoosterCommands.SDK_SetRulePriority
                                         );
                                     }
                                     else if(!String.IsNullOrEmpty(RulePath))
@@ -365,7 +365,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                                                 logger,
                                                 RealtekNetworkingServiceName,
                                                 jsonString,
-                                                (int)RealtekRPCFunction.SetProcessPriority
+                                                (int)NetworkBoosterCommands.SDK_SetRulePriority
                                             );
                                         }
                                         else
@@ -379,7 +379,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                                                 logger,
                                                 RealtekNetworkingServiceName,
                                                 jsonString,
-                                                (int)RealtekRPCFunction.SetProcessPriority
+                                                (int)NetworkBoosterCommands.SDK_SetRulePriority
                                             );
                                         }
                                     }
@@ -405,7 +405,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                                     logger,
                                     RealtekNetworkingServiceName,
                                     jsonString,
-                                    (int)RealtekRPCFunction.GetProcessUploadUsage
+                                    (int)NetworkBoosterCommands.SDK_RuleSendActual
                                 );
                                 applist.AppUP = up;
                                 // Scales by 8/1024 in integer arithmetic, which truncates. For
@@ -418,7 +418,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                                     logger,
                                     RealtekNetworkingServiceName,
                                     jsonString,
-                                    (int)RealtekRPCFunction.GetProcessDownloadUsage
+                                    (int)NetworkBoosterCommands.SDK_RuleRecvActual
                                 );
                                 applist.AppDW = down;
                                 applist.AppDW = applist.AppDW * Constants.Hex_8 / Constants.DefaultUnit;
@@ -429,7 +429,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                                     logger,
                                     RealtekNetworkingServiceName,
                                     jsonString,
-                                    (int)RealtekRPCFunction.GetProcessPriority
+                                    (int)NetworkBoosterCommands.SDK_RulePriority
                                 );
                                 applist.AppPri = pri;
                                 int bloc;
@@ -439,7 +439,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                                     logger,
                                     RealtekNetworkingServiceName,
                                     jsonString,
-                                    (int)RealtekRPCFunction.GetProcessBlockMode
+                                    (int)NetworkBoosterCommands.SDK_RuleBlocked
                                 );
 
                                 applist.AppBlk = bloc;
@@ -460,7 +460,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                                 logger,
                                 RealtekNetworkingServiceName,
                                 jsonString,
-                                (int)RealtekRPCFunction.ClearVector
+                                (int)NetworkBoosterCommands.SDK_SetRulePosition
                             );
                         }
 
@@ -473,7 +473,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                             logger,
                             RealtekNetworkingServiceName,
                             jsonString,
-                            (int)RealtekRPCFunction.MoveToNextRulePtr
+                            (int)NetworkBoosterCommands.SDK_NextRule
                         );
                     }
                 }
@@ -501,7 +501,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                     logger,
                     RealtekNetworkingServiceName,
                     jsonString,
-                    (int)RealtekRPCFunction.GetSystemBandwidthUsage
+                    (int)NetworkBoosterCommands.SDK_GetTrafficUsage
                 );
                 TotalBandwidth totalBandwidth = resultToken.ToObject<TotalBandwidth>();
                 // The request string carries no parameters. Only the function id selects the call.
@@ -533,7 +533,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                     logger,
                     RealtekNetworkingServiceName,
                     jsonString,
-                    (int)RealtekRPCFunction.GetAdapterCount
+                    (int)NetworkBoosterCommands.SDK_GetNetAdapterCount
                 );
 
                 JToken resultToken = await RpcClientUtil.RunCustomCapabilityCommandAsync<JToken>(
@@ -542,7 +542,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                     logger,
                     RealtekNetworkingServiceName,
                     jsonString,
-                    (int)RealtekRPCFunction.GetAdapterBindingTable
+                    (int)NetworkBoosterCommands.SDK_DllMapping2EnableAdapter
                 );
                 int[] AdapterBindingTable = resultToken.ToObject<int[]>();
                 // Assumes the binding table has at least m_AdpCount entries. A shorter table
@@ -559,7 +559,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                         logger,
                         RealtekNetworkingServiceName,
                         jsonString,
-                        (int)RealtekRPCFunction.GetAdapterInfo
+                        (int)NetworkBoosterCommands.SDK_DllGetSpeciNedAdapInfo
                     );
                     result[i] = resultToken_AdaInfo.ToObject<AdapterInfo>();
 
@@ -571,7 +571,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                         logger,
                         RealtekNetworkingServiceName,
                         jsonString,
-                        (int) RealtekRPCFunction.GetRecvLinkSpeed
+                        (int)NetworkBoosterCommands.SDK_DllGetAdapterActualRecv
                     );
                     request_IValue.IValue = i;
                     jsonString = JsonConvert.SerializeObject(request_IValue);
@@ -581,7 +581,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                         logger,
                         RealtekNetworkingServiceName,
                         jsonString,
-                        (int) RealtekRPCFunction.GetSendLinkSpeed
+                        (int)NetworkBoosterCommands.SDK_DllGetAdapterActualSend
                     );
                     result[i].AdaSpeed = recvResult + sendSpeed;
                 }
@@ -608,7 +608,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                 logger,
                 RealtekNetworkingServiceName,
                 jsonString,
-                (int)RealtekRPCFunction.CheckSupportDualForce
+                (int)NetworkBoosterCommands.SDK_IsCrossFireSupported
             );
             if ((ulDFresult & Constants.Bit_28) != 0)
             {
@@ -619,7 +619,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                     logger,
                     RealtekNetworkingServiceName,
                     jsonString,
-                    (int)RealtekRPCFunction.GetAdapterBindingTable
+                    (int)NetworkBoosterCommands.SDK_DllMapping2EnableAdapter
                 );
                 int[] AdapterBindingTable = resultToken.ToObject<int[]>();
                 int m_AdpCount = 0;
@@ -629,7 +629,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                     logger,
                     RealtekNetworkingServiceName,
                     jsonString,
-                    (int)RealtekRPCFunction.GetAdapterCount
+                    (int)NetworkBoosterCommands.SDK_GetNetAdapterCount
                 );
 
 
@@ -645,7 +645,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                         logger,
                         RealtekNetworkingServiceName,
                         jsonString,
-                        (int) RealtekRPCFunction.GetAdapterIndex
+                        (int)NetworkBoosterCommands.SDK_DllGetCRPrioprityBindAdapter
                     );
                     // If no bound adapter matches, the slot reports UNDEFINED_VALUE (0xFF). If
                     // several match, the last j wins.
@@ -711,7 +711,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                     logger,
                     RealtekNetworkingServiceName,
                     jsonString,
-                    (int)RealtekRPCFunction.SetProcessPriority
+                    (int)NetworkBoosterCommands.SDK_SetRulePriority
                 );
                 jsonString = "RTK_SetPriority_SaveRule";
                 rtn = await RpcClientUtil.RunCustomCapabilityCommandAsync<bool>(
@@ -720,7 +720,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                     logger,
                     RealtekNetworkingServiceName,
                     jsonString,
-                    (int)RealtekRPCFunction.SaveRule
+                    (int)NetworkBoosterCommands.SDK_SaveRules
                 );
                 return rtn;
             }
@@ -746,7 +746,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                     logger,
                     RealtekNetworkingServiceName,
                     jsonString,
-                    (int)RealtekRPCFunction.SetProcessBlocked
+                    (int)NetworkBoosterCommands.SDK_SetRuleBlocked
                 );
                 jsonString = "RTK_SetBlock_SaveRule";
                 rtn = await RpcClientUtil.RunCustomCapabilityCommandAsync<bool>(
@@ -755,7 +755,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                     logger,
                     RealtekNetworkingServiceName,
                     jsonString,
-                    (int)RealtekRPCFunction.SaveRule
+                    (int)NetworkBoosterCommands.SDK_SaveRules
                 );
             }
             else
@@ -766,7 +766,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                     logger,
                     RealtekNetworkingServiceName,
                     jsonString,
-                    (int)RealtekRPCFunction.SetProcessNonBlocked
+                    (int)NetworkBoosterCommands.SDK_SetRuleNonBlocked
                 );
                 jsonString = "RTK_SetNonBlock_SaveRule";
                 rtn = await RpcClientUtil.RunCustomCapabilityCommandAsync<bool>(
@@ -775,7 +775,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                     logger,
                     RealtekNetworkingServiceName,
                     jsonString,
-                    (int)RealtekRPCFunction.SaveRule
+                    (int)NetworkBoosterCommands.SDK_SaveRules
                 );
             }
             return rtn;
@@ -795,7 +795,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                 logger,
                 RealtekNetworkingServiceName,
                 jsonString,
-                (int)RealtekRPCFunction.GetAdapterBindingTable
+                (int)NetworkBoosterCommands.SDK_DllMapping2EnableAdapter
             );
             int[] AdapterBindingTable = resultToken.ToObject<int[]>();
             int[] request_AdapterIndexArray = { request.AdaIndex_High, request.AdaIndex_Medium, request.AdaIndex_Low };
@@ -814,7 +814,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                         logger,
                         RealtekNetworkingServiceName,
                         jsonString,
-                        (int)RealtekRPCFunction.SetAdapterIndex
+                        (int)NetworkBoosterCommands.SDK_DllSetCRPriorityBindAdapter
                     );
                 }
                 i++;
@@ -828,7 +828,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                 logger,
                 RealtekNetworkingServiceName,
                 jsonString,
-                (int)RealtekRPCFunction.UserConfig_DualForce
+                (int)NetworkBoosterCommands.SDK_EnableCrossFire
             );
         }
 
@@ -845,7 +845,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
                 logger,
                 RealtekNetworkingServiceName,
                 jsonString,
-                (int)RealtekRPCFunction.TAppListRule_Size
+                (int)NetworkBoosterCommands.SDK_ChkMemSize
             );
         }
     }

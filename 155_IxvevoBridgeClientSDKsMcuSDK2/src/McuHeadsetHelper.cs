@@ -38,8 +38,8 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2
                     newHardware.IO = io;
                     // Handlers are attached only when the device is first registered, so a
                     // reopened device never gets a second subscription.
-                    newHardware.IO.AutoReplyMsgHandler += new Consts.ReceiveMsg(HardwareEventHelper.AutoReplyCallback);
-                    newHardware.IO.HardwareStatusChangeHandler += new Consts.ReceiveMsg(HardwareEventHelper.HardwareStatusCallback);
+                    newHardware.IO.AutoReplyMsgHandler += new Common.Consts.ReceiveMsg(HardwareEventHelper.AutoReplyCallback);
+                    newHardware.IO.HardwareStatusChangeHandler += new Common.Consts.ReceiveMsg(HardwareEventHelper.HardwareStatusCallback);
                     hardware = HardwareCollection.Instance.AddSupportHardware(newHardware);
                 }
             }

@@ -1,4 +1,5 @@
 using Ixvevo.Bridge.Client.SDKs.SmbiosSDK;
+using Ixvevo.Bridge.Client.SDKs.SmbiosSDK.Enums;
 using Ixvevo.Bridge.Client.Utils;
 using Ixvevo.Bridge.Logging;
 using System;
@@ -39,7 +40,7 @@ namespace Ixvevo.Bridge.Client.SDKs.IsOMENSDK
             try
             {
                 List<string> SystemID = new List<string>();
-                SystemID = await SMBiosHelper.ReadString((uint)SMBiosStructure.TYPE_2_BASE_BOARD_INFORMATION, TYPE_2_PRODUCT_NAME_INDEX);
+                SystemID = await SMBiosHelper.ReadString((int)SmBiosTypes.TYPE_2, TYPE_2_PRODUCT_NAME_INDEX);
                 // Only the first returned string is checked; an empty result means not in the list
                 // rather than an error.
                 if (SystemID.Count > 0 && systemId.Contains(SystemID[0]))

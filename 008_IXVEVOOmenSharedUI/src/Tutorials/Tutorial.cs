@@ -44,6 +44,17 @@ namespace IXVEVO.Omen.Shared.UI.Tutorials
             set { SetValue(s_isOpen, value); }
         }
 
+        /// <summary>
+        /// The welcome dialog's title, description, image and footer; define all four or none (see TutorialWelcome).
+        /// </summary>
+        public string WelcomeTitle { get; set; }
+
+        public string WelcomeDescription { get; set; }
+
+        public System.Windows.Media.ImageSource WelcomeTutorialImage { get; set; }
+
+        public string WelcomeFooterText { get; set; }
+
         public Tutorial()
         {
             StartCommand = new DelegateCommand(Start);

@@ -43,6 +43,14 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.Common
         /// </summary>
         public abstract Task<byte[]> ReadMCUData(int timeout = DEFAULT_TIMEOUT);
 
+        /// <summary>
+        /// Releases a device lock still held after a command, if the IO keeps one across calls.
+        /// The HID IOs release their lock at the end of every call, so they have nothing left.
+        /// </summary>
+        public virtual void ReleaseIfMutexExist()
+        {
+        }
+
         public static bool IsErrorReply(byte[] report)
         {
             return report == null || (report.Length > 5 && report[4] == 0xEC && report[5] == 0xFA);

@@ -15,6 +15,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Threading.Tasks;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse.Enum;
+using DPILv = Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse.Enum.DPILv;
 
 namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse
 {

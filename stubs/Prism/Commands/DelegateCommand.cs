@@ -54,7 +54,7 @@ namespace Prism.Commands
     // Watches a property chain such as () => A.B.C on INotifyPropertyChanged owners and calls back on change.
     internal sealed class PropertyObserver
     {
-        private readonly List<string> _names = new List<string>();
+        private readonly List<string> _names;
         private readonly Action _action;
         private readonly object[] _owners;
 

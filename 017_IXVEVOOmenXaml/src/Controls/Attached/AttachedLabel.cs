@@ -10,7 +10,7 @@ namespace IXVEVO.Omen.Xaml.Controls.Attached
         /// Inherits lets one Foreground set on a container reach every labelled descendant unless a
         /// nearer element overrides it.
         /// </summary>
-        public static readonly DependencyProperty ForegroundProperty = DependencyProperty.RegisterAttached(nameof(Foreground), typeof(Brush), typeof(AttachedLabel), new FrameworkPropertyMetadata(default(Brush), FrameworkPropertyMetadataOptions.Inherits));
+        public static readonly DependencyProperty ForegroundProperty = DependencyProperty.RegisterAttached("Foreground", typeof(Brush), typeof(AttachedLabel), new FrameworkPropertyMetadata(default(Brush), FrameworkPropertyMetadataOptions.Inherits));
 
         /// <summary>
         /// Defaults to the shared Left box so unset elements reuse one boxed enum instead of
@@ -22,25 +22,25 @@ namespace IXVEVO.Omen.Xaml.Controls.Attached
         /// Not inherited: each element carries its own label margin, defaulting to zero on all
         /// sides.
         /// </summary>
-        public static readonly DependencyProperty MarginProperty = DependencyProperty.RegisterAttached(nameof(Margin), typeof(Thickness), typeof(AttachedLabel), new PropertyMetadata(default(Thickness)));
+        public static readonly DependencyProperty MarginProperty = DependencyProperty.RegisterAttached("Margin", typeof(Thickness), typeof(AttachedLabel), new PropertyMetadata(default(Thickness)));
 
         /// <summary>
         /// Plain PropertyMetadata, so placement is not inherited and each element defaults to Top.
         /// </summary>
-        public static readonly DependencyProperty PlacementProperty = DependencyProperty.RegisterAttached(nameof(Placement), typeof(AttachedLabelPlacement), typeof(AttachedLabel), new PropertyMetadata(AttachedLabelPlacementBox.Top));
+        public static readonly DependencyProperty PlacementProperty = DependencyProperty.RegisterAttached("Placement", typeof(AttachedLabelPlacement), typeof(AttachedLabel), new PropertyMetadata(AttachedLabelPlacementBox.Top));
 
         /// <summary>
         /// Defaults to the empty string rather than null, so GetText returns empty for elements
         /// with no label.
         /// </summary>
-        public static readonly DependencyProperty TextProperty = DependencyProperty.RegisterAttached(nameof(Text), typeof(string), typeof(AttachedLabel), new PropertyMetadata(string.Empty));
+        public static readonly DependencyProperty TextProperty = DependencyProperty.RegisterAttached("Text", typeof(string), typeof(AttachedLabel), new PropertyMetadata(string.Empty));
 
         public static readonly DependencyProperty VerticalAlignmentProperty = DependencyProperty.RegisterAttached(nameof(VerticalAlignment), typeof(VerticalAlignment), typeof(AttachedLabel), new FrameworkPropertyMetadata(VerticalAlignmentBox.Top, FrameworkPropertyMetadataOptions.Inherits));
 
         /// <summary>
         /// A width of zero is the default; the shared DoubleBox.Zero box avoids allocating for it.
         /// </summary>
-        public static readonly DependencyProperty WidthProperty = DependencyProperty.RegisterAttached(nameof(Width), typeof(double), typeof(AttachedLabel), new PropertyMetadata(DoubleBox.Zero));
+        public static readonly DependencyProperty WidthProperty = DependencyProperty.RegisterAttached("Width", typeof(double), typeof(AttachedLabel), new PropertyMetadata(DoubleBox.Zero));
 
         public static Brush GetForeground(DependencyObject dependencyObject)
         {

@@ -13,15 +13,15 @@ namespace IXVEVO.Omen.Xaml.Controls.Attached
         /// <summary>
         /// Defaults to null; no geometry is drawn until one is set.
         /// </summary>
-        public static readonly DependencyProperty DataProperty = DependencyProperty.RegisterAttached(nameof(Data), typeof(Geometry), typeof(AttachedPath), new PropertyMetadata(default(Geometry)));
+        public static readonly DependencyProperty DataProperty = DependencyProperty.RegisterAttached("Data", typeof(Geometry), typeof(AttachedPath), new PropertyMetadata(default(Geometry)));
 
         /// <summary>
         /// The default is a boxed double; metadata defaults must match the registered type exactly,
         /// so an int 16 would fail registration.
         /// </summary>
-        public static readonly DependencyProperty HeightProperty = DependencyProperty.RegisterAttached(nameof(Height), typeof(double), typeof(AttachedPath), new PropertyMetadata(DefaultPathSize));
+        public static readonly DependencyProperty HeightProperty = DependencyProperty.RegisterAttached("Height", typeof(double), typeof(AttachedPath), new PropertyMetadata(DefaultPathSize));
 
-        public static readonly DependencyProperty WidthProperty = DependencyProperty.RegisterAttached(nameof(Width), typeof(double), typeof(AttachedPath), new PropertyMetadata(DefaultPathSize));
+        public static readonly DependencyProperty WidthProperty = DependencyProperty.RegisterAttached("Width", typeof(double), typeof(AttachedPath), new PropertyMetadata(DefaultPathSize));
 
         public static Geometry GetData(DependencyObject dependencyObject)
         {

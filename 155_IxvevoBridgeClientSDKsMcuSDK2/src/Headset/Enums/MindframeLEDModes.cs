@@ -11,6 +11,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.Headset.Enums
         Static = 0,
         RepeatForward = 1,
         BackandForth = 2,
-        LookupTable = 3
+        LookupTable = 3,
+        Off = 4
     }
 }

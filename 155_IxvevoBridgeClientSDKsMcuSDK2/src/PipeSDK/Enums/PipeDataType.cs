@@ -7,6 +7,8 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.PipeSDK.Enums
     {
         Bytes = 0x00,
         String = 0x01,
-        IoObject = 0x02
+        IoObject = 0x02,
+        RawBytes = Bytes,
+        PipeData_Struct = IoObject
     }
 }

@@ -1,5 +1,6 @@
 using System.Windows.Media;
 using IXVEVO.Omen.Xaml.Media;
+using Brushes = System.Windows.Media.Brushes;
 
 namespace IXVEVO.Omen.Xaml.Themes.Infrastructure.Sources
 {

@@ -11,5 +11,6 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.Lighting
         LV_04,
 
         PHYSICAL_VALUE = 0x64,
+        MAX = PHYSICAL_VALUE,
     }
 }

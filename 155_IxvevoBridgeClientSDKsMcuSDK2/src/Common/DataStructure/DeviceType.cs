@@ -1,4 +1,4 @@
-namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.Enums
+namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.DataStructure
 {
     /// <summary>
     /// Device family, as reported in the first byte of the device ID.

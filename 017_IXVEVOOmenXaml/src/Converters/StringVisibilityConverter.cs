@@ -1,0 +1,18 @@
+using System;
+using System.Globalization;
+using System.Windows;
+using System.Windows.Data;
+using IXVEVO.Omen.Xaml.Boxes;
+
+namespace IXVEVO.Omen.Xaml.Converters;
+
+/// <summary>
+/// Shows an element only while its string has text: null or empty gives Collapsed.
+/// </summary>
+public sealed class StringVisibilityConverter : IValueConverter
+{
+    public object Convert(object value, Type targetType, object parameter, CultureInfo culture) =>
+        string.IsNullOrEmpty(value as string) ? VisibilityBox.Collapsed : VisibilityBox.Visible;
+
+    public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
+}

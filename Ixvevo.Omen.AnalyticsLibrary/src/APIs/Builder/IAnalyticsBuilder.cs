@@ -1,0 +1,47 @@
+using System.Threading.Tasks;
+using IXVEVO.Omen.AnalyticsTracking.Providers;
+
+namespace Ixvevo.Omen.AnalyticsLibrary.APIs.Builder
+{
+    public interface IAnalyticsBuilder
+    {
+        IAnalyticsBuilder SetCustomDimension(int index, string customDimensionValue);
+
+        string GetEventId();
+
+        /// <summary>
+        /// Sends using the current consent state.
+        /// </summary>
+        Task SendAsync();
+
+        /// <summary>
+        /// Sends even when permission has not been given.
+        /// </summary>
+        Task ForceSendAsync();
+
+        Task SendAsync(IAnalyticsProvider analyticsProvider);
+    }
+
+    public interface IEventAnalyticsBuilder : IAnalyticsBuilder
+    {
+        IEventAnalyticsBuilder Event(string category, string action, string label, long value = 0L);
+    }
+
+    public interface IViewAnalyticsBuilder : IAnalyticsBuilder
+    {
+        IViewAnalyticsBuilder View(string viewName);
+    }
+
+    public interface IErrorAnalyticsBuilder : IAnalyticsBuilder
+    {
+        IErrorAnalyticsBuilder Error(string exceptionMessage, bool isFatal = false);
+    }
+
+    public interface ITimingAnalyticsBuilder : IAnalyticsBuilder
+    {
+        /// <summary>
+        /// Time is in milliseconds.
+        /// </summary>
+        ITimingAnalyticsBuilder Timing(string category, string action, string label, uint trackingTimeMilliseconds);
+    }
+}
