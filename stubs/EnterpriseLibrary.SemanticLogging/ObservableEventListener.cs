@@ -95,7 +95,6 @@ namespace Microsoft.Practices.EnterpriseLibrary.SemanticLogging
         public DateTimeOffset Timestamp { get; private set; }
         public int ProcessId { get; private set; }
         public int ThreadId { get; private set; }
-        public Guid ActivityId { get; private set; }
 
         internal static EventEntry Create(EventWrittenEventArgs e)
         {
@@ -117,7 +116,6 @@ namespace Microsoft.Practices.EnterpriseLibrary.SemanticLogging
                 Timestamp = e.TimeStamp == default ? DateTimeOffset.Now : new DateTimeOffset(e.TimeStamp.ToLocalTime()),
                 ProcessId = Environment.ProcessId,
                 ThreadId = Environment.CurrentManagedThreadId,
-                ActivityId = e.ActivityId
             };
         }
 

@@ -56,8 +56,6 @@ namespace Prism.Common
 
         public T GetValue<T>(string key) => _entries.GetValue<T>(key);
 
-        public IEnumerable<T> GetValues<T>(string key) => _entries.GetValues<T>(key);
-
         public bool TryGetValue<T>(string key, out T value) => _entries.TryGetValue(key, out value);
 
         public override string ToString()
@@ -86,19 +84,6 @@ namespace Prism.Common
                 }
             }
             return default;
-        }
-
-        public static IEnumerable<T> GetValues<T>(this IEnumerable<KeyValuePair<string, object>> parameters, string key)
-        {
-            var values = new List<T>();
-            foreach (var entry in parameters)
-            {
-                if (string.Equals(entry.Key, key, StringComparison.Ordinal) && TryConvert(entry.Value, typeof(T), out var value))
-                {
-                    values.Add((T)value);
-                }
-            }
-            return values;
         }
 
         public static bool TryGetValue<T>(this IEnumerable<KeyValuePair<string, object>> parameters, string key, out T value)

@@ -36,8 +36,6 @@ namespace Prism.Services.Dialogs
 
         T GetValue<T>(string key);
 
-        IEnumerable<T> GetValues<T>(string key);
-
         bool TryGetValue<T>(string key, out T value);
     }
 

@@ -45,8 +45,6 @@ namespace Prism.Ioc
     public static class IContainerProviderExtensions
     {
         public static T Resolve<T>(this IContainerProvider provider) => (T)provider.Resolve(typeof(T));
-
-        public static T Resolve<T>(this IContainerProvider provider, string name) => (T)provider.Resolve(typeof(T), name);
     }
 
     public static class IContainerRegistryExtensions
@@ -73,9 +71,6 @@ namespace Prism.Ioc
 
         public static IContainerRegistry RegisterInstance<TInterface>(this IContainerRegistry containerRegistry, TInterface instance) =>
             containerRegistry.RegisterInstance(typeof(TInterface), instance);
-
-        public static IContainerRegistry RegisterInstance<TInterface>(this IContainerRegistry containerRegistry, TInterface instance, string name) =>
-            containerRegistry.RegisterInstance(typeof(TInterface), instance, name);
 
         public static IContainerRegistry RegisterSingleton<T>(this IContainerRegistry containerRegistry) =>
             containerRegistry.RegisterSingleton(typeof(T), typeof(T));

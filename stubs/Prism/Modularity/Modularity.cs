@@ -43,19 +43,11 @@ namespace Prism.Modularity
 
     public class ModuleInfo : IModuleInfo
     {
-        public ModuleInfo() : this(null, null)
-        {
-        }
-
-        public ModuleInfo(string name, string type, params string[] dependsOn)
+        public ModuleInfo(string name, string type)
         {
             ModuleName = name;
             ModuleType = type;
-            DependsOn = new Collection<string>(dependsOn ?? new string[0]);
-        }
-
-        public ModuleInfo(Type moduleType) : this(moduleType.Name, moduleType.AssemblyQualifiedName)
-        {
+            DependsOn = new Collection<string>();
         }
 
         public Collection<string> DependsOn { get; set; }
@@ -74,8 +66,6 @@ namespace Prism.Modularity
         IEnumerable<IModuleInfo> Modules { get; }
 
         IModuleCatalog AddModule(IModuleInfo moduleInfo);
-
-        void Initialize();
     }
 
     public class ModuleCatalog : IModuleCatalog
@@ -92,10 +82,6 @@ namespace Prism.Modularity
             }
             _modules.Add(moduleInfo);
             return this;
-        }
-
-        public virtual void Initialize()
-        {
         }
     }
 
@@ -131,7 +117,6 @@ namespace Prism.Modularity
 
         public void Run()
         {
-            _moduleCatalog.Initialize();
             foreach (var moduleInfo in _moduleCatalog.Modules.Where(m => m.InitializationMode == InitializationMode.WhenAvailable).ToList())
             {
                 Load(moduleInfo);

@@ -6,11 +6,8 @@ namespace Prism.Mvvm
 {
     public static class ViewModelLocationProvider
     {
-        private static readonly Dictionary<string, Func<object>> _factories = new Dictionary<string, Func<object>>();
         private static readonly Dictionary<string, Type> _typeFactories = new Dictionary<string, Type>();
-        private static Func<Type, object> _defaultViewModelFactory = Activator.CreateInstance;
-        private static Func<object, Type, object> _defaultViewModelFactoryWithViewParameter;
-        private static Func<Type, Type> _defaultViewTypeToViewModelTypeResolver = DefaultViewTypeToViewModelType;
+        private static Func<object, Type, object> _defaultViewModelFactory = (view, type) => Activator.CreateInstance(type);
 
         // Views.X -> ViewModels.XViewModel, XView -> XViewModel, in the view's assembly.
         private static Type DefaultViewTypeToViewModelType(Type viewType)
@@ -20,47 +17,19 @@ namespace Prism.Mvvm
             return viewType.Assembly.GetType(viewName + suffix);
         }
 
-        public static void SetDefaultViewModelFactory(Func<Type, object> viewModelFactory) => _defaultViewModelFactory = viewModelFactory;
-
-        public static void SetDefaultViewModelFactory(Func<object, Type, object> viewModelFactory) => _defaultViewModelFactoryWithViewParameter = viewModelFactory;
-
-        public static void SetDefaultViewTypeToViewModelTypeResolver(Func<Type, Type> resolver) => _defaultViewTypeToViewModelTypeResolver = resolver;
+        public static void SetDefaultViewModelFactory(Func<object, Type, object> viewModelFactory) => _defaultViewModelFactory = viewModelFactory;
 
         public static void AutoWireViewModelChanged(object view, Action<object, object> setDataContextCallback)
         {
-            object viewModel = null;
-            var key = view.GetType().ToString();
-            Func<object> factory;
-            lock (_factories)
+            Type viewModelType;
+            lock (_typeFactories)
             {
-                _factories.TryGetValue(key, out factory);
+                _typeFactories.TryGetValue(view.GetType().ToString(), out viewModelType);
             }
-            if (factory != null)
-            {
-                viewModel = factory();
-            }
-            if (viewModel == null)
-            {
-                Type viewModelType;
-                lock (_typeFactories)
-                {
-                    _typeFactories.TryGetValue(key, out viewModelType);
-                }
-                viewModelType ??= _defaultViewTypeToViewModelTypeResolver(view.GetType());
-                if (viewModelType == null) return;
-                viewModel = _defaultViewModelFactoryWithViewParameter != null
-                    ? _defaultViewModelFactoryWithViewParameter(view, viewModelType)
-                    : _defaultViewModelFactory(viewModelType);
-            }
-            setDataContextCallback(view, viewModel);
+            viewModelType ??= DefaultViewTypeToViewModelType(view.GetType());
+            if (viewModelType == null) return;
+            setDataContextCallback(view, _defaultViewModelFactory(view, viewModelType));
         }
-
-        public static void Register(string viewTypeName, Func<object> factory)
-        {
-            lock (_factories) _factories[viewTypeName] = factory;
-        }
-
-        public static void Register<T>(Func<object> factory) => Register(typeof(T).ToString(), factory);
 
         public static void Register(string viewTypeName, Type viewModelType)
         {

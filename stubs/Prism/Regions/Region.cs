@@ -58,8 +58,6 @@ namespace Prism.Regions
 
         IRegionManager Add(object view, string viewName);
 
-        IRegionManager Add(object view, string viewName, bool createRegionManagerScope);
-
         void Remove(object view);
 
         void RemoveAll();
@@ -124,7 +122,7 @@ namespace Prism.Regions
             set => _navigationService = value;
         }
 
-        public IRegionManager Add(object view) => Add(view, null, false);
+        public IRegionManager Add(object view) => AddCore(view, null);
 
         public IRegionManager Add(object view, string viewName)
         {
@@ -132,12 +130,12 @@ namespace Prism.Regions
             {
                 throw new ArgumentException("The provided String argument viewName must not be null or empty.", nameof(viewName));
             }
-            return Add(view, viewName, false);
+            return AddCore(view, viewName);
         }
 
-        public virtual IRegionManager Add(object view, string viewName, bool createRegionManagerScope)
+        internal virtual IRegionManager AddCore(object view, string viewName)
         {
-            var manager = createRegionManagerScope ? RegionManager.CreateRegionManager() : RegionManager;
+            var manager = RegionManager;
             if (_items.Any(x => x.Item == view))
             {
                 throw new InvalidOperationException("View already exists in region.");
@@ -283,9 +281,9 @@ namespace Prism.Regions
 
     public class AllActiveRegion : Region
     {
-        public override IRegionManager Add(object view, string viewName, bool createRegionManagerScope)
+        internal override IRegionManager AddCore(object view, string viewName)
         {
-            var manager = base.Add(view, viewName, createRegionManagerScope);
+            var manager = base.AddCore(view, viewName);
             base.Activate(view);
             return manager;
         }

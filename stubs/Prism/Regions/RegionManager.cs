@@ -20,8 +20,6 @@ namespace Prism.Regions
         bool Remove(string regionName);
 
         bool ContainsRegionWithName(string regionName);
-
-        void Add(string regionName, IRegion region);
     }
 
     public interface IRegionManager
@@ -281,16 +279,6 @@ namespace Prism.Regions
                     _regions.Add(region);
                 }
                 region.RegionManager = _regionManager;
-            }
-
-            public void Add(string regionName, IRegion region)
-            {
-                if (region.Name != null && region.Name != regionName)
-                {
-                    throw new ArgumentException($"The region name '{region.Name}' does not match '{regionName}'.", nameof(regionName));
-                }
-                region.Name ??= regionName;
-                Add(region);
             }
 
             public bool Remove(string regionName)

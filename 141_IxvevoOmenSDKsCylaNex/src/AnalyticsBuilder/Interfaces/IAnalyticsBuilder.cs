@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using IXVEVO.Omen.AnalyticsTracking.Providers;
 using Ixvevo.Omen.SDKs.CylaNex.Internal;
 
 namespace Ixvevo.Omen.SDKs.CylaNex.AnalyticsBuilder.Interfaces
