@@ -4,14 +4,11 @@ using System.Linq;
 using System.Diagnostics.Tracing;
 using Ixvevo.Bridge.Logging;
 using Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Provider;
-using Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Utility;
 using Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Enums;
-using Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Utility.RegMap;
 using Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Commands;
 using IoCommand = Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Commands.IoCommand;
 
 //For HID
-using HIDSDK;
 
 namespace Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK
 {

@@ -6,11 +6,7 @@ using System.Threading.Tasks;
 using Ixvevo.Bridge.Client.SDKs.HIDSDK;
 using Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Commands;
 using Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Enums;
-using Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Commands.COMMAND_INFO;
 using Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Provider;
-using Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Commands.Lighting;
-using Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Command;
-using Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Commands.LanguageTool;
 using IoCommand = Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Commands.IoCommand;
 
 namespace Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK

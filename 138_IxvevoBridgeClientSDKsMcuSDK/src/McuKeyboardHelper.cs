@@ -6,7 +6,6 @@ using Ixvevo.Bridge.Client.SDKs.McuSDK.Macro.Data;
 using Ixvevo.Bridge.Logging;
 using System;
 using System.Collections.Generic;
-using System.Runtime.Remoting.Messaging;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,5 +1,6 @@
 // Stands in for System.Windows.Interactivity.Interaction and its attached collection
-// (Blend SDK System.Windows.Interactivity): <i:Interaction.Behaviors> on an element. Items added to a collection are attached to the element, removed items are detached.
+// (Blend SDK System.Windows.Interactivity): <i:Interaction.Behaviors> on an element.
+// Items added to the collection are attached to the element, removed items are detached.
 using System.Collections.Specialized;
 using System.Windows;
 

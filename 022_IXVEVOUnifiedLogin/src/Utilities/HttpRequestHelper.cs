@@ -17,7 +17,7 @@ using IXVEVO.OCBase.RestClients;
 using IXVEVO.UnifiedLogin.Events.Internal;
 using IXVEVO.UnifiedLogin.Services;
 using System.Diagnostics;
-using IXVEVO.Omen.AnalyticsLibrary.APIs;
+using Ixvevo.Omen.AnalyticsLibrary.APIs;
 using IXVEVO.UnifiedLogin.Storage;
 using Newtonsoft.Json.Linq;
 using IXVEVO.Omen.Logger.Services;

@@ -1,4 +1,3 @@
-using IXVEVO.Omen.AnalyticsLibrary.APIs.Constants.GEMS;
 using IXVEVO.Omen.Logger;
 using IXVEVO.UnifiedLogin.Events;
 using IXVEVO.UnifiedLogin.Events.Internal;
@@ -25,7 +24,7 @@ using System.Windows.Controls;
 using XamlAnimatedGif;
 using Windows.ApplicationModel.Activation;
 using IXVEVO.UnifiedLogin.Utilities.DeviceRegistration;
-using IXVEVO.Omen.AnalyticsLibrary.APIs;
+using Ixvevo.Omen.AnalyticsLibrary.APIs;
 
 namespace IXVEVO.UnifiedLogin.Utilities
 {

@@ -1,4 +1,4 @@
-using IXVEVO.Omen.AnalyticsLibrary.APIs;
+using Ixvevo.Omen.AnalyticsLibrary.APIs;
 using IXVEVO.UnifiedLogin.DialogAware;
 using IXVEVO.UnifiedLogin.Events.Internal;
 using IXVEVO.UnifiedLogin.Properties;

@@ -8,7 +8,7 @@ using Prism.Regions;
 using CommonServiceLocator;
 using IXVEVO.UnifiedLogin.Utilities;
 using IXVEVO.UnifiedLogin.Properties;
-using IXVEVO.Omen.AnalyticsLibrary.APIs;
+using Ixvevo.Omen.AnalyticsLibrary.APIs;
 
 namespace IXVEVO.UnifiedLogin.Views
 {

@@ -14,7 +14,7 @@ using System.Windows.Data;
 using System.Windows.Input;
 using Castle.Core.Internal;
 using Flurl.Http;
-using IXVEVO.Omen.AnalyticsLibrary.APIs;
+using Ixvevo.Omen.AnalyticsLibrary.APIs;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Analytics.Infrastructure;
 using IXVEVO.Omen.Core.Common.Events;

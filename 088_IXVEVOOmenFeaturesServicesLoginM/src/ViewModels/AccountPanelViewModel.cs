@@ -21,7 +21,7 @@ using IXVEVO.Omen.Features.Services.Login.Management.Utilities;
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.UnifiedLogin.Utilities;
-using IXVEVO.Omen.AnalyticsLibrary.APIs;
+using Ixvevo.Omen.AnalyticsLibrary.APIs;
 
 namespace IXVEVO.Omen.Features.Services.Login.Management.ViewModels
 {

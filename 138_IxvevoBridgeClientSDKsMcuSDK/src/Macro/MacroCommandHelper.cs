@@ -121,7 +121,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK.Macro
                 {
                     // Copies this chunk into the fixed 60-byte info area. The break stops the copy
                     // at one chunk, and the offset skips earlier chunks.
-                    fixed (byte* infoBytes = &cmd.IoCommand.InfoBytes.FixedElementField)
+                    fixed (byte* infoBytes = cmd.IoCommand.InfoBytes)
                     {
                         int offset = Constants.MAX_DATA_LEN_FOR_WRITE*i;
                         for(int k = offset; k < actionDataBytes.Length; k++)

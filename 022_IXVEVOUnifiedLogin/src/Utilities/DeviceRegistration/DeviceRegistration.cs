@@ -214,12 +214,12 @@ namespace IXVEVO.UnifiedLogin.Utilities.DeviceRegistration
                         LogInfo("Device Has too many devices");
                         // Analytics calls are not awaited; they must not delay or fail
                         // registration.
-                        AnalyticsBridgeWrapper.TrackHttpExceptionWrapper(AnalyticsLibrary.APIs.AnalyticsLibraryEnums.AnalyticsExceptions.RegisterDeviceException, (int)status, "Too many devices").ConfigureAwait(false);
+                        AnalyticsBridgeWrapper.TrackHttpExceptionWrapper(AnalyticsLibraryEnums.AnalyticsExceptions.RegisterDeviceException, (int)status, "Too many devices").ConfigureAwait(false);
                         break;
                     default:
                         LogError(string.Format("Failed to register the device: {0}", status));
                         ret = null;
-                        AnalyticsBridgeWrapper.TrackHttpExceptionWrapper(AnalyticsLibrary.APIs.AnalyticsLibraryEnums.AnalyticsExceptions.RegisterDeviceException, (int)status, "Failed to register device").ConfigureAwait(false);
+                        AnalyticsBridgeWrapper.TrackHttpExceptionWrapper(AnalyticsLibraryEnums.AnalyticsExceptions.RegisterDeviceException, (int)status, "Failed to register device").ConfigureAwait(false);
                         break;
                 }
 
@@ -228,7 +228,7 @@ namespace IXVEVO.UnifiedLogin.Utilities.DeviceRegistration
             catch (Exception e)
             {
                 LogError("Exception while Registering device: " + e.Message);
-                AnalyticsBridgeWrapper.TrackHttpExceptionWrapper(AnalyticsLibrary.APIs.AnalyticsLibraryEnums.AnalyticsExceptions.RegisterDeviceException, -1, e.Message).ConfigureAwait(false);
+                AnalyticsBridgeWrapper.TrackHttpExceptionWrapper(AnalyticsLibraryEnums.AnalyticsExceptions.RegisterDeviceException, -1, e.Message).ConfigureAwait(false);
                 VSAppCenterLogger.Instance?.SendEvent("UnifiedLoginEvent", $"Exception in {nameof(RegisterDeviceHelper)}: {e}");
 
                 return null;

@@ -1,4 +1,3 @@
-using IXVEVO.Omen.AnalyticsLibrary.Common.APIModel;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

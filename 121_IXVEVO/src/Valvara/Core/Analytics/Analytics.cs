@@ -4,12 +4,12 @@ using System.IO;
 using System.Threading.Tasks;
 using System.Timers;
 using System.Windows;
-using Hp.Valvara.AnalyticsLibrary.APIs;
-using Hp.Valvara.AnalyticsLibrary.APIs.Builder;
+using Ixvevo.Omen.AnalyticsLibrary.APIs;
+using Ixvevo.Omen.AnalyticsLibrary.APIs.Builder;
 using IXVEVO.Omen.AnalyticsTracking.Providers;
 using IXVEVO.Omen.Core.Analytics.Infrastructure;
 using IXVEVO.Omen.Core.Logger;
-using Hp.Valvara.SDKs.ValvaraGaAnalyticsSDK;
+using Ixvevo.Omen.SDKs.CylaNex;
 
 namespace IXVEVO.Omen.Core.Analytics
 {
@@ -243,9 +243,9 @@ namespace IXVEVO.Omen.Core.Analytics
             _analyticsLibrary.Value.SetCustomMetric(eventId, index, metricValue);
         }
 
-        public void SetValvaraLoadingCompleted(bool valvaraLoadingCompleted)
+        public void SetOmenLoadingCompleted(bool valvaraLoadingCompleted)
         {
-            _analyticsLibrary.Value.ValvaraLoadingCompleted = valvaraLoadingCompleted;
+            _analyticsLibrary.Value.OmenLoadingCompleted = valvaraLoadingCompleted;
         }
 
         /// <summary>
@@ -327,7 +327,7 @@ namespace IXVEVO.Omen.Core.Analytics
                         analyticsLibrary = _analyticsLibraryFactory.CreateAnalyticsTrackingService(_args, pOSITIVE_INTEGER, logFileName, maxFileSizeKB, maxArchivedFiles);
                         // Marked loaded at once, so events are not held back waiting for a
                         // loading-complete signal.
-                        analyticsLibrary.ValvaraLoadingCompleted = true;
+                        analyticsLibrary.OmenLoadingCompleted = true;
                     }
 
                     return analyticsLibrary;
@@ -381,7 +381,7 @@ namespace IXVEVO.Omen.Core.Analytics
                             // the EnableMessageRequeueStats call below then throws into the outer
                             // catch.
                             analyticsLibrary = _analyticsLibraryFactory.CreateAnonymousAnalyticsTrackingService(anonymousArgs, pOSITIVE_INTEGER, logFileName, maxFileSizeKB, maxArchivedFiles);
-                            analyticsLibrary.ValvaraLoadingCompleted = true;
+                            analyticsLibrary.OmenLoadingCompleted = true;
 
                         }
                         catch (Exception ex)

@@ -1,4 +1,4 @@
-using Hp.Valvara.AnalyticsLibrary.APIs.Builder;
+using Ixvevo.Omen.AnalyticsLibrary.APIs.Builder;
 using IXVEVO.Omen.Core.Analytics.Infrastructure;
 
 namespace IXVEVO.Omen.Core.Analytics

@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using Hp.Valvara.AnalyticsLibrary.APIs;
+using Ixvevo.Omen.AnalyticsLibrary.APIs;
 
 namespace IXVEVO.Omen.Core.Analytics
 {
@@ -10,7 +10,7 @@ namespace IXVEVO.Omen.Core.Analytics
     public class AnalyticsLibraryHelper: IAnalyticsLibraryHelper
     {
         readonly Lazy<IAnalyticsTrackingService> _analyticsLibrary;
-        public AnalyticsLibraryHelper(Lazy<Hp.Valvara.AnalyticsLibrary.APIs.IAnalyticsTrackingService> analyticsLibrary)
+        public AnalyticsLibraryHelper(Lazy<Ixvevo.Omen.AnalyticsLibrary.APIs.IAnalyticsTrackingService> analyticsLibrary)
         {
             _analyticsLibrary = analyticsLibrary;
         }

@@ -9,7 +9,7 @@ using System.Linq;
 using System.Threading;
 using ConsoleLog = Microsoft.Practices.EnterpriseLibrary.SemanticLogging.ConsoleLog;
 using FormatterEventTextFormatting = Microsoft.Practices.EnterpriseLibrary.SemanticLogging.Formatters.EventTextFormatting;
-using IAnalyticsLibrarySlab = Hp.Valvara.SDKs.ValvaraGaAnalyticsSDK.IAnalyticsLibrarySlab;
+using IAnalyticsLibrarySlab = Ixvevo.Omen.SDKs.CylaNex.IAnalyticsLibrarySlab;
 using RollingFlatFileLog = Microsoft.Practices.EnterpriseLibrary.SemanticLogging.RollingFlatFileLog;
 
 namespace IXVEVO.Omen.Core.Analytics

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Hp.Valvara.AnalyticsLibrary.APIs;
+using Ixvevo.Omen.AnalyticsLibrary.APIs;
 using IXVEVO.Omen.AnalyticsTracking.Providers;
-using Hp.Valvara.SDKs.ValvaraGaAnalyticsSDK;
+using Ixvevo.Omen.SDKs.CylaNex;
 
 namespace IXVEVO.Omen.Core.Analytics
 {

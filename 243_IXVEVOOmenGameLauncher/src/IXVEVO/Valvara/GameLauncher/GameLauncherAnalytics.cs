@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using Hp.Valvara.SDKs.ValvaraGaAnalyticsSDK.AnalyticsBuilder.Interfaces;
+using Ixvevo.Omen.SDKs.CylaNex.AnalyticsBuilder.Interfaces;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Analytics.Infrastructure;
 using IXVEVO.Omen.GamesCommonLib.Utils;

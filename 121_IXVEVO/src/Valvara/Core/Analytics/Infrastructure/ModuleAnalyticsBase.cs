@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
-using Hp.Valvara.AnalyticsLibrary.APIs;
-using Hp.Valvara.AnalyticsLibrary.APIs.Builder;
+using Ixvevo.Omen.AnalyticsLibrary.APIs;
+using Ixvevo.Omen.AnalyticsLibrary.APIs.Builder;
 using IXVEVO.Omen.Logger;
 
 namespace IXVEVO.Omen.Core.Analytics.Infrastructure

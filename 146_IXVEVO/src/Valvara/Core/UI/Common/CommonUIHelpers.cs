@@ -1,5 +1,4 @@
 using CommonServiceLocator;
-using IXVEVO.Omen.AnalyticsLibrary.Consts;
 using IXVEVO.Omen.Core.Analytics.Helpers;
 using IXVEVO.Omen.Core.Common.DPI;
 using IXVEVO.Omen.Core.Common.Events.Mediator;

@@ -1,7 +1,7 @@
 using IXVEVO.Omen.AccessoryMouseLightingModule.Event;
 using IXVEVO.Omen.AccessoryMouseLightingModule.Models;
 using IXVEVO.Omen.AccessoryMouseSettingModule.Models;
-using IXVEVO.Omen.AnalyticsLibrary.APIs;
+using Ixvevo.Omen.AnalyticsLibrary.APIs;
 using IXVEVO.Omen.Core.UI.Common.Converter;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.Analytics.Model;

@@ -1,5 +1,5 @@
 using IXVEVO.Omen.Core.Analytics.Infrastructure;
-using Hp.Valvara.AnalyticsLibrary.APIs.Builder;
+using Ixvevo.Omen.AnalyticsLibrary.APIs.Builder;
 using IXVEVO.Omen.Core.Analytics;
 using Task = System.Threading.Tasks.Task;
 using IXVEVO.Omen.Core.Common.Extensions;

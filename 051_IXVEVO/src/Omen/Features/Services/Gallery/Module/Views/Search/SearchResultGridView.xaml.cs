@@ -1,5 +1,4 @@
-using IXVEVO.Omen.AnalyticsLibrary.APIs;
-using IXVEVO.Omen.AnalyticsLibrary.DataStructures;
+using Ixvevo.Omen.AnalyticsLibrary.APIs;
 using IXVEVO.Omen.Features.Services.Gallery.Common.Events.TelemetryEvents;
 using IXVEVO.Omen.Features.Services.Gallery.Common.Services;
 using IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels;
