@@ -5,10 +5,13 @@ using System.Diagnostics.Tracing;
 using Ixvevo.Bridge.Logging;
 using Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Provider;
 using Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Enums;
+using Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Utility.RegMap;
 using Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Commands;
+using Mcu = Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Enums.Mcu;
 using IoCommand = Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Commands.IoCommand;
 
 //For HID
+using HIDSDK;
 
 namespace Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK
 {

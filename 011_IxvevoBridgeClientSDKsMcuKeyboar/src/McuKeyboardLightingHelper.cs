@@ -7,6 +7,8 @@ using Ixvevo.Bridge.Client.SDKs.HIDSDK;
 using Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Commands;
 using Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Enums;
 using Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Provider;
+using Mcu = Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Enums.Mcu;
+using Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Commands.COMMAND_INFO;
 using IoCommand = Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Commands.IoCommand;
 
 namespace Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK

@@ -1,6 +1,5 @@
 using IXVEVO.Omen.Core.Analytics.Infrastructure;
 using System.Threading.Tasks;
-using Ixvevo.Omen.SDKs.CylaNex.AnalyticsBuilder.Models;
 
 namespace IXVEVO.Omen.PrivacyModule
 {

@@ -62,7 +62,7 @@ namespace IXVEVO.Omen.Onboarding.AgeGate
         {
             // Age is worked out from local today and stored alongside the birth date, so it goes
             // stale; the status check works it out again from the birth date.
-            var age = dob.CalculateAge(DateTime.Today);
+            var age = CommonUtilities.CalculateAge(dob, DateTime.Today);
             var fileResult = await _ageGateDataHandler.WriteUserDataToFile(userId, age, dob, _appName, _appVersion);
             // Raised even when the write failed.
             AgeGateEvents.RaiseUserSetDateOfBirth(new AgeGateUserSetDateOfBirthEventArgs(userId));
@@ -74,7 +74,7 @@ namespace IXVEVO.Omen.Onboarding.AgeGate
         /// </summary>
         public async Task<string> SetUserDateOfBirthAsync(string userId, DateTime dob, bool shouldRaiseDateOfBirthChangedEvent)
         {
-            var age = dob.CalculateAge(DateTime.Today);
+            var age = CommonUtilities.CalculateAge(dob, DateTime.Today);
             var fileResult = await _ageGateDataHandler.WriteUserDataToFile(userId, age, dob, _appName, _appVersion);
             if (shouldRaiseDateOfBirthChangedEvent)
             {
@@ -174,7 +174,7 @@ namespace IXVEVO.Omen.Onboarding.AgeGate
                 {
                     // Uses UTC now, while SetUserDateOfBirthAsync uses local today, so the two
                     // ages can differ near midnight.
-                    userAge = userDateOfBirth.CalculateAge(DateTime.UtcNow);
+                    userAge = CommonUtilities.CalculateAge(userDateOfBirth, DateTime.UtcNow);
                 }
 
                 var minimumAgeFromFile = await _ageGateDataHandler.GetMinimumAge();

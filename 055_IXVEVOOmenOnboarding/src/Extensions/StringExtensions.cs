@@ -16,7 +16,7 @@ namespace IXVEVO.Omen.Onboarding.Extensions
 
         internal static string ConvertHtmlStringToXaml(this string htmlString, bool asFlowDocument = true)
         {
-            return HtmlToXamlConverter.ConvertHtmlToXaml(htmlString, asFlowDocument);
+            return HTMLConverter.HtmlToXamlConverter.ConvertHtmlToXaml(htmlString, asFlowDocument);
         }
 
         internal static FlowDocument ConvertXamlStringToFlowDocument(this string xamlString)

@@ -658,9 +658,9 @@ namespace IXVEVO.Omen.Onboarding.Privacy
                 {
                     PrivacyOnboardingConfigurationOption privacyOnboardingConfigurationOption = PrivacyOnboardingControl.ConfigurationOptions[index];
 
-                    // Accept stays disabled while any option is Undefined, so a partial choice
+                    // Accept stays disabled while any option is Unset, so a partial choice
                     // cannot be saved.
-                    if (privacyOnboardingConfigurationOption.Value == PrivacyOnboardingConfigurationOptionValue.Undefined)
+                    if (privacyOnboardingConfigurationOption.Value == PrivacyOnboardingConfigurationOptionValue.Unset)
                     {
                         isConfigurationAcceptButtonEnabled = false;
                     }

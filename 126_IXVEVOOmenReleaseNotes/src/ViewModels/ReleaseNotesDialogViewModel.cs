@@ -68,7 +68,7 @@ namespace IXVEVO.Omen.ReleaseNotes.ViewModels
 			_processHandler = processHandler;
 			// The checkbox reads the inverse of the registry opt-in.
 			_dontShowChecked = !_registryHandler.GetDialogOptIn();
-			var subDomain = (environment == ReleaseNotesEnvironment.Prod) ? "gaminghub" : "stg-gaminghub";
+			var subDomain = (environment == ReleaseNotesEnvironment.Production) ? "gaminghub" : "stg-gaminghub";
 			// Example query: product index 0 or 1, culture "en-US", then the current ticks so each
 			// open bypasses cached copies.
 			BrowserLink = $"https://{subDomain}.example/documents/" + "releaseNotes" +

@@ -136,7 +136,7 @@ namespace IXVEVO.Omen.ReleaseNotes.Views
 
 		private void OnViewOnWebLinkClick(object sender, RoutedEventArgs e)
 		{
-			var subDomain = (_environment == ReleaseNotesEnvironment.Prod) ? "gaminghub" : "stg-gaminghub";
+			var subDomain = (_environment == ReleaseNotesEnvironment.Production) ? "gaminghub" : "stg-gaminghub";
 			Process.Start($"https://{subDomain}.example/documents/whatsNew");
 
 			ReleaseNotesEvents.RaiseReleaseNotesGaEvent(new ReleaseNotesAnalyticsEventArgs(

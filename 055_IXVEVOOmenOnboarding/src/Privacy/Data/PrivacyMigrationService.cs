@@ -61,9 +61,9 @@ namespace IXVEVO.Omen.Onboarding.Privacy.Data
 
             for (var index = 0; index < privacyOnboardingModel.ConfigurationOptions.Length; index++)
             {
-                // If any option is still NotSelected the model is returned through Clone rather
+                // If any option is still Unset the model is returned through Clone rather
                 // than as is.
-                if (privacyOnboardingModel.ConfigurationOptions[index].Value == Enums.ConfigurationOptionValue.NotSelected)
+                if (privacyOnboardingModel.ConfigurationOptions[index].Value == Enums.PrivacyOnboardingConfigurationOptionValue.Unset)
                 {
                     return privacyOnboardingModel.Clone();
                 }

@@ -77,7 +77,7 @@ namespace IXVEVO.Omen.Onboarding.Privacy.Data
         {
             // FileShare.Read lets other readers open the file while it is held, but blocks
             // concurrent writers.
-            return _fileSystem.FileStream.Create(_privacyOnboardingFileInfo.FilePath, fileMode, fileAccess, FileShare.Read);
+            return _fileSystem.FileStream.New(_privacyOnboardingFileInfo.FilePath, fileMode, fileAccess, FileShare.Read);
         }
 
         private Stream CreateReadFileStream()

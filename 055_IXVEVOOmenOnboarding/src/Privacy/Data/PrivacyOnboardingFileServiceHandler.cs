@@ -69,7 +69,7 @@ namespace IXVEVO.Omen.Onboarding.Privacy.Data
                 _privacyOnboardingFileMutex?.Dispose();
                 _privacyOnboardingFileMutex = new Mutex(false, _privacyOnboardingFileInfo.Mutex);
 
-                _fileSystemWatcher = _fileSystem.FileSystemWatcher.CreateNew(_privacyOnboardingFileInfo.DirectoryPath, _privacyOnboardingFileInfo.FileName);
+                _fileSystemWatcher = _fileSystem.FileSystemWatcher.New(_privacyOnboardingFileInfo.DirectoryPath, _privacyOnboardingFileInfo.FileName);
                 // Only LastWrite changes and creation of the named file in that directory raise
                 // the callback.
                 _fileSystemWatcher.EnableRaisingEvents = true;

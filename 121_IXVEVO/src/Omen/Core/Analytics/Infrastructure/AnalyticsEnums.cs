@@ -14,6 +14,10 @@ namespace IXVEVO.Omen.Core.Analytics.Infrastructure
     public enum SharedEventCategoryNames
     {
         HomePage = 8,
-        Account = 10
+        Account = 10,
+        Authentication,
+        Navigation,
+        TopBar,
+        EventFeatureCategory
     };
 }

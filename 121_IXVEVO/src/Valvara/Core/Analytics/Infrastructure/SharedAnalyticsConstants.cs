@@ -24,6 +24,8 @@ namespace IXVEVO.Omen.Core.Analytics.Infrastructure
         public static string Account => "Account";
 
         public static string StepLabel => "NA";
+        public static string SuccessLabel => "success";
+        public static string ErrorLabel => "error";
 
         public static string CloudCatalog => "CloudCatalog";
 
