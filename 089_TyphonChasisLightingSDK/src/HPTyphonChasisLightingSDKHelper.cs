@@ -1,8 +1,5 @@
 using Ixvevo.Bridge.Client.Error;
-using Ixvevo.Bridge.Client.InputParser;
 using Ixvevo.Bridge.Client.SDKs.HIDSDK;
-using Ixvevo.Bridge.Client.Utils.Debugging;
-using Ixvevo.Bridge.Client.Utils.Serialization;
 using Ixvevo.Bridge.Logging;
 using System.Runtime.InteropServices;
 using TyphonChasisLightingSDK.Enums;

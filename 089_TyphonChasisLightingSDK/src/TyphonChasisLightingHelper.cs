@@ -1,7 +1,5 @@
 using Ixvevo.Bridge.Client;
 using Ixvevo.Bridge.Client.Error;
-using Ixvevo.Bridge.Client.InputParser;
-using Ixvevo.Bridge.Client.Safety;
 using Ixvevo.Bridge.Client.SDKs.HIDSDK;
 using Ixvevo.Bridge.Client.SDKs.TyphonChasisLightingSDK;
 using Ixvevo.Bridge.Client.Utils;

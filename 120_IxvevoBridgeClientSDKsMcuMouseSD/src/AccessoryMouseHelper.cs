@@ -1,6 +1,8 @@
 using Ixvevo.Bridge.Client.SDKs.McuMouseSDK.Common;
 using System;
 using System.Threading.Tasks;
+using Enums = Ixvevo.Bridge.Client.SDKs.McuMouseSDK.Common.Enums;
+using HIDSDK;
 using Logging = Ixvevo.Bridge.Logging;
 
 namespace Ixvevo.Bridge.Client.SDKs.McuMouseSDK

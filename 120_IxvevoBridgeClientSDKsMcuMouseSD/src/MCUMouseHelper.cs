@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Ixvevo.Bridge.Client.SDKs.McuMouseSDK.Common;
+using Enums = Ixvevo.Bridge.Client.SDKs.McuMouseSDK.Common.Enums;
 using Logging = Ixvevo.Bridge.Logging;
 using SHD = Ixvevo.Bridge.Client.SDKs.HIDSDK;
 

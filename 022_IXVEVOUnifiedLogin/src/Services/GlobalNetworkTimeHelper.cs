@@ -2,7 +2,7 @@ using IXVEVO.UnifiedLogin.Models;
 using IXVEVO.UnifiedLogin.OAuth;
 using IXVEVO.UnifiedLogin.UI;
 using IXVEVO.UnifiedLogin.Utilities;
-using IXVEVO.UnifiedLogin.Utilities.AnalyticsLibraryEnums;
+using static IXVEVO.UnifiedLogin.Utilities.AnalyticsLibraryEnums;
 using System;
 using System.Net;
 using System.Runtime.Caching;

@@ -25,10 +25,10 @@ namespace Ixvevo.Bridge.Client.SDKs.McuMouseSDK.Common
             // BitConverter has no byte overload, so each byte is widened to a short and copies two
             // bytes. The extra zero spills into the next slot, and only the next write replaces
             // it. Keep these writes in ascending order, with the payload loop last.
-            BitConverter.GetBytes(Command).CopyTo(cmd, 0);
-            BitConverter.GetBytes(Index).CopyTo(cmd, 1);
-            BitConverter.GetBytes(BLength_low).CopyTo(cmd, 2);
-            BitConverter.GetBytes(BLength_high).CopyTo(cmd, 3);
+            BitConverter.GetBytes((short)Command).CopyTo(cmd, 0);
+            BitConverter.GetBytes((short)Index).CopyTo(cmd, 1);
+            BitConverter.GetBytes((short)BLength_low).CopyTo(cmd, 2);
+            BitConverter.GetBytes((short)BLength_high).CopyTo(cmd, 3);
 
             unsafe
             {

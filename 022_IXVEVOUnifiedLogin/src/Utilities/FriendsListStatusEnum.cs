@@ -1,0 +1,17 @@
+namespace IXVEVO.UnifiedLogin.Utilities
+{
+    public enum FriendsListStatusEnum
+    {
+        Online,
+        Away,
+        PlayingGame,
+        InOasisParty,
+        PlayingGameInOasisParty,
+        Offline,
+        NotAFriend,
+        SocialContact,
+        SocialContactSuccess,
+        SocialContactFail,
+        SocialContactFailure
+    }
+}

@@ -1,0 +1,12 @@
+namespace IXVEVO.UnifiedLogin.Utilities
+{
+    public enum FriendsState
+    {
+        Collapsed,
+        Visible,
+        Hover,
+        Pin,
+        Pinned,
+        Full
+    }
+}

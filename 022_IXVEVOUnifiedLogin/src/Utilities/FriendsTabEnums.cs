@@ -1,0 +1,8 @@
+namespace IXVEVO.UnifiedLogin.Utilities
+{
+    public enum FriendsTabEnums
+    {
+        Friends,
+        Request
+    }
+}

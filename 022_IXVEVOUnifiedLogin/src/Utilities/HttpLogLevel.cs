@@ -1,0 +1,8 @@
+namespace IXVEVO.UnifiedLogin.Utilities
+{
+    public enum HttpLogLevel
+    {
+        Info,
+        Error
+    }
+}

@@ -1,0 +1,7 @@
+namespace IXVEVO.UnifiedLogin.Utilities
+{
+    public enum UnifiedAccountInfoFields
+    {
+        GamerHandle
+    }
+}
