@@ -1,5 +1,7 @@
 using IXVEVO.UnifiedLogin.Utilities;
 using IXVEVO.UnifiedLogin.Utilities.Logger;
+using IXVEVO.UnifiedLogin.ViewModels;
+using IXVEVO.UnifiedLogin.Views;
 using Microsoft.Win32;
 using Prism.Ioc;
 using Prism.Modularity;
@@ -17,6 +19,41 @@ namespace IXVEVO.UnifiedLogin
     {
         private ThemeController _themeController;
         private const string LOG_FILE_NAME = @"HPOMEN\HPUNIFIED_.log";
+
+        /// <summary>
+        /// Registers the dialogs and region views that this part opens by name.
+        /// </summary>
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterDialog<AcceptFriendDialog, AcceptFriendDialogViewModel>();
+            containerRegistry.RegisterDialog<AvatarSelectionModal, AvatarSelectionModalViewModel>();
+            containerRegistry.RegisterDialog<BaseModal, BaseModalViewModel>();
+            containerRegistry.RegisterDialog<ConnectSocialMediaModal, ConnectSocialMediaModalViewModel>();
+            containerRegistry.RegisterDialog<DeleteAccounTransitionModal, DeleteAccounTransitionModalViewModel>();
+            containerRegistry.RegisterDialog<DeleteAccountSuccessModal, DeleteAccountSuccessModalViewModel>();
+            containerRegistry.RegisterDialog<DeleteAccountWarningModal, DeleteAccountWarningModalViewModel>();
+            containerRegistry.RegisterDialog<FriendSocialInviteModal, FriendSocialInviteModalViewModel>();
+            containerRegistry.RegisterDialog<LoginDialogControl, LoginDialogControlViewModel>();
+            containerRegistry.RegisterDialog<OffensiveGamerhandleDeletedModal, OffensiveGamerhandleDeletedModalViewModel>();
+            containerRegistry.RegisterDialog<OnboardingDialog, OnboardingDialogViewModel>();
+            containerRegistry.RegisterDialog<PrivacySettingsModal, PrivacySettingsModalViewModel>();
+            containerRegistry.RegisterDialog<SocialContactInviteModal, SocialContactInviteModalViewModel>();
+            containerRegistry.RegisterDialog<RequestSentModal, RequestSentModalViewModal>();
+            containerRegistry.RegisterForNavigation<AvatarSelectUnified, AvatarSelectUnifiedViewModel>();
+            containerRegistry.RegisterForNavigation<BlockUserModal, BlockUserModalViewModel>();
+            containerRegistry.RegisterForNavigation<ErrorModal, ErrorModalViewModel>();
+            containerRegistry.RegisterForNavigation<FriendsActionConfirmationModal, FriendsActionConfirmationModalViewModel>();
+            containerRegistry.RegisterForNavigation<SignOutModal, SignOutModalViewModel>();
+            containerRegistry.RegisterForNavigation<UnavailableNetworkModal, UnavailableNetworkModalViewModel>();
+            containerRegistry.RegisterForNavigation<FriendsEmptyList, FriendsEmptyListViewModel>();
+            containerRegistry.RegisterForNavigation<FriendsEmptyListSocialInvite, FriendsEmptyListSocialInviteViewModel>();
+            containerRegistry.RegisterForNavigation<FriendsListDefault, FriendsListDefaultViewModel>();
+            containerRegistry.RegisterForNavigation<FriendsListOffline, FriendsListOfflineViewModel>();
+            containerRegistry.RegisterForNavigation<FriendsListSearchResults, FriendsListSearchResultsViewModel>();
+            containerRegistry.RegisterForNavigation<FriendsListTabControl, FriendsListTabControlViewModel>();
+            containerRegistry.RegisterForNavigation<FriendsListFailedLoad>();
+            containerRegistry.RegisterForNavigation<NotificationSettingsView>();
+        }
 
         public void OnInitialized(IContainerProvider containerProvider)
         {

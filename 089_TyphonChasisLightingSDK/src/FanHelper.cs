@@ -295,7 +295,7 @@ namespace TyphonChasisLightingSDK
     }
 
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Explicit)]
-    public struct IoCommand
+    public partial struct IoCommand
     {
         [System.Runtime.InteropServices.FieldOffset(0)]
         public byte Length;

@@ -10,7 +10,7 @@ namespace TyphonChasisLightingSDK
     /// Explicit offsets fix the byte order sent to the device: treble at 0 to 3, bass at 4 to 7.
     /// </summary>
     [StructLayout(LayoutKind.Explicit)]
-    public struct LedAudioZoneColorInfo
+    public partial struct LedAudioZoneColorInfo
     {
         [System.Runtime.InteropServices.FieldOffset(0)]
         public byte TrebleColorR;

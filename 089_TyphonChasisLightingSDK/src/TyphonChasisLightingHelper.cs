@@ -231,11 +231,11 @@ namespace TyphonChasisLightingSDK
                     Type = CommandType.SET_ZONE_INFO,
                     Mode = CommandMode.COLOR_SHOW_MODE,
                     Brightness = brightness,
-                    Duration = duration,
+                    Duration = (short)duration,
                     SystemState = systemState,
                     TargetZone = targetZone,
                     NumOfTotalpackages = 1,
-                    ArraySizeUsed = stageSize,
+                    ArraySizeUsed = (byte)stageSize,
                     PackageIndex = 0,
                     ZoneInfoArray = Split(zone, 0, first_package_size)
                 };
@@ -268,12 +268,12 @@ namespace TyphonChasisLightingSDK
                             Type = CommandType.SET_ZONE_INFO,
                             Mode = CommandMode.COLOR_SHOW_MODE,
                             Brightness = brightness,
-                            Duration = duration,
+                            Duration = (short)duration,
                             SystemState = systemState,
                             TargetZone = targetZone,
                             NumOfTotalpackages = Convert.ToByte(Math.Ceiling((double)size_in_bytes / (double)(MCU_DATA_SIZE - 6))),
                             PackageIndex = i,
-                            ArraySizeUsed = stageSize
+                            ArraySizeUsed = (byte)stageSize
                         };
 
                         // With first_package_size 19 and i = 1, start_index is 19 + 0 * 58 = 19;
@@ -589,7 +589,7 @@ namespace TyphonChasisLightingSDK
                 {
                     Type = CommandType.SET_ZONE_INFO,
                     Mode = mode,
-                    Speed = (byte)((double)speed * (double)(0xFE - 1) / 5 + 1),
+                    AnimationSpeed = (byte)((double)speed * (double)(0xFE - 1) / 5 + 1),
                     Brightness = brightness,
                     SystemState = systemState,
                     TargetZone = targetZone,
@@ -597,12 +597,12 @@ namespace TyphonChasisLightingSDK
                     ArraySizeUsed = 5,
                     PackageIndex = 0,
                     ZoneInfoArray = Split(zone, 0, first_package_size),
-                    ThemeIndex = themeIndex,
+                    AnimationThemeIndex = themeIndex,
 
-                    OmenAnimationDirection = direction,
-                    OmenAnimationTriggerOrShiftIndex = shiftIndex,
+                    AnimationDirection = direction,
+                    ShiftIndex = shiftIndex,
                     SubZone = subZone,
-                    AnimationLedNumber = ledNumber
+                    SetARGBGen1Num = ledNumber
                 };
 
 
@@ -631,17 +631,17 @@ namespace TyphonChasisLightingSDK
                             Type = CommandType.SET_ZONE_INFO,
                             Mode = mode,
                             Brightness = brightness,
-                            Speed = speed,
+                            AnimationSpeed = speed,
                             SystemState = systemState,
                             TargetZone = targetZone,
                             NumOfTotalpackages = Convert.ToByte(Math.Ceiling((double)size_in_bytes / (double)(MCU_DATA_SIZE - 6))),
                             PackageIndex = i,
                             ArraySizeUsed = 5,
 
-                            OmenAnimationDirection = direction,
-                            OmenAnimationTriggerOrShiftIndex = shiftIndex,
+                            AnimationDirection = direction,
+                            ShiftIndex = shiftIndex,
                             SubZone = subZone,
-                            AnimationLedNumber = ledNumber
+                            SetARGBGen1Num = ledNumber
                         };
 
                         int start_index = first_package_size + (i - 1) * (MCU_DATA_SIZE - 6);

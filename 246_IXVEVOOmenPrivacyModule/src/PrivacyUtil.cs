@@ -7,7 +7,7 @@ namespace IXVEVO.Omen.PrivacyModule
     public static class PrivacyUtil
     {
         public const PrivacyOnboardingConfigurationOptionValue YES =
-            PrivacyOnboardingConfigurationOptionValue.YES;
+            PrivacyOnboardingConfigurationOptionValue.Yes;
 
 
         /// <summary>
@@ -28,7 +28,7 @@ namespace IXVEVO.Omen.PrivacyModule
                 if (privacyOnboardingModel.ConfigurationOptions[i].Name ==
                     ConfigurationOptionNames.AppAnalytics)
                     return privacyOnboardingModel.ConfigurationOptions[i].Value ==
-                           PrivacyOnboardingConfigurationOptionValue.YES;
+                           PrivacyOnboardingConfigurationOptionValue.Yes;
             }
 
             // Consent is treated as not granted when no AppAnalytics option exists, including an

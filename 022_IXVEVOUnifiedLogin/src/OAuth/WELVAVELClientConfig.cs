@@ -58,9 +58,9 @@ namespace IXVEVO.UnifiedLogin.OAuth
         /// <summary>
         /// A request builder for the given endpoint; the request itself goes through HttpRequestHelper.
         /// </summary>
-        public HttpRequestBuilder WELVAVELRequestBuilder(string endpoint)
+        public HttpRequestBuilder WELVAVELRequestBuilder(OCCCloudUrl url)
         {
-            return new HttpRequestBuilder { Endpoint = endpoint };
+            return new HttpRequestBuilder { Endpoint = url.URL };
         }
     }
 }

@@ -1,6 +1,5 @@
 using IXVEVO.UnifiedLogin.Models;
 using IXVEVO.UnifiedLogin.OAuth;
-using IXVEVO.UnifiedLogin.UI;
 using IXVEVO.UnifiedLogin.Utilities;
 using static IXVEVO.UnifiedLogin.Utilities.AnalyticsLibraryEnums;
 using System;

@@ -6,8 +6,6 @@ using System.Text;
 using System.Threading.Tasks;
 using Ixvevo.Omen.AnalyticsLibrary.APIs.Builder;
 using IXVEVO.Omen.Onboarding;
-using IXVEVO.Omen.Shared.UI.Controls.Activity;
-using IXVEVO.Omen.Shared.UI.Utilities;
 using IXVEVO.UnifiedLogin.Utilities;
 using static IXVEVO.UnifiedLogin.Utilities.AnalyticsLibraryEnums;
 

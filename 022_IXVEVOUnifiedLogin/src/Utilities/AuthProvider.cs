@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Security;
 using System.Threading;
-using IXVEVO.UnifiedLogin.OAuth.Models;
 using IXVEVO.UnifiedLogin.OAuth.Utilities;
 using Newtonsoft.Json;
 using IXVEVO.UnifiedLogin.Utilities;

@@ -716,7 +716,7 @@ namespace IXVEVO.UnifiedLogin.Utilities
 			{
 				// StackFrame(1) is the caller of this getter; it only names the calling method in
 				// the log.
-				Log.Info("UserAgent stack: " + new System.Diagnostics.StackFrame(1, fNeedFileInfo: true).GetMethod().Name + ", currAgent:" + _userAgent);
+				Log.Info("UserAgent stack: " + new System.Diagnostics.StackFrame(1, needFileInfo: true).GetMethod().Name + ", currAgent:" + _userAgent);
 
 				// Built once and then cached. A Descriptor change after the first read has no
 				// effect unless the value is reset through the setter.
@@ -746,7 +746,7 @@ namespace IXVEVO.UnifiedLogin.Utilities
 			}
 			set
 			{
-				Log.Info("UserAgent stack: " + new System.Diagnostics.StackFrame(1, fNeedFileInfo: true).GetMethod().Name + ", currAgent:" + _userAgent + ", uaAgent:" + value);
+				Log.Info("UserAgent stack: " + new System.Diagnostics.StackFrame(1, needFileInfo: true).GetMethod().Name + ", currAgent:" + _userAgent + ", uaAgent:" + value);
 				_userAgent = value;
 			}
 		}

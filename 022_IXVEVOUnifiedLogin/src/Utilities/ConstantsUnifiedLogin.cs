@@ -48,7 +48,9 @@ namespace IXVEVO.UnifiedLogin.Utilities
 			BACKGROUND = 0,
 			OMEN = 1,
 			OASIS = 2,
-			LIGHTSTUDIO = 3
+			LIGHTSTUDIO = 3,
+			UNIFIED_LOGIN = 4,
+			UNSET = -1
 		}
 
 		public const string UPDATE_RELATED_USER_STATE_ENDPOINT = "/gamestream/api/social/updateRelatedUsers";

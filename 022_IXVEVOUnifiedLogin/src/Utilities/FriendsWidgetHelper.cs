@@ -865,12 +865,12 @@ namespace IXVEVO.UnifiedLogin.Utilities
 
             if (eventActionName != null)
             {
-                // For "sent", the event is tracked on both success and failure, with label Fail on
+                // For "sent", the event is tracked on both success and failure, with label error on
                 // failure. Every other state is tracked only on success.
                 if (isReceived)
                 {
                     _analyticsBridge.FriendEventWrapper((AnalyticsLibraryEnums.EventActionNames)eventActionName,
-                        success ? AnalyticsLibraryEnums.EventLabelNames.NA : AnalyticsLibraryEnums.EventLabelNames.Fail);
+                        success ? AnalyticsLibraryEnums.EventLabelNames.NA : AnalyticsLibraryEnums.EventLabelNames.error);
                 }
                 else if (success)
                 {

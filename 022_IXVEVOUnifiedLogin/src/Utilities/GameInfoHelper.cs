@@ -1,6 +1,5 @@
 using Newtonsoft.Json.Linq;
 using Prism.Events;
-using IXVEVO.Omen.Shared;
 using IXVEVO.UnifiedLogin.Events;
 using IXVEVO.UnifiedLogin.Events.Internal;
 using System;

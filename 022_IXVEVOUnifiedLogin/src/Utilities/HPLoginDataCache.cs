@@ -1,10 +1,8 @@
 using CommonServiceLocator;
 using Prism.Events;
-using IXVEVO.Omen.Shared;
 using IXVEVO.UnifiedLogin.Events;
 using IXVEVO.UnifiedLogin.Events.Internal;
 using IXVEVO.UnifiedLogin.OAuth;
-using IXVEVO.UnifiedLogin.Service;
 using IXVEVO.UnifiedLogin.Storage;
 using System;
 using System.Diagnostics.CodeAnalysis;

@@ -13,18 +13,15 @@ using System.Threading.Tasks;
 using IXVEVO.UnifiedLogin.OAuth;
 using Newtonsoft.Json;
 using IXVEVO.Omen.Logger;
-using IXVEVO.OCBase.RestClients;
 using IXVEVO.UnifiedLogin.Events.Internal;
 using IXVEVO.UnifiedLogin.Services;
 using System.Diagnostics;
 using Ixvevo.Omen.AnalyticsLibrary.APIs;
 using IXVEVO.UnifiedLogin.Storage;
 using Newtonsoft.Json.Linq;
-using IXVEVO.Omen.Logger.Services;
 using System.Security;
 using Microsoft.IdentityModel.Tokens;
 using IXVEVO.UnifiedLogin.Models;
-using IXVEVO.Omen.Shared.UI.Util;
 
 namespace IXVEVO.UnifiedLogin.Utilities
 {
@@ -1257,7 +1254,7 @@ namespace IXVEVO.UnifiedLogin.Utilities
             // both entry points so that concurrent renewals cannot deadlock against each other.
             using (TokenRefreshMutex mutex = new TokenRefreshMutex())
             {
-                mutex.GetLock();
+                mutex.GetLock(-1);
                 Log.Info("checkTokenAndRenew: starting");
                 // This tracks whether a branch actually waited on _sem, so the finally block
                 // releases only what was taken. The early return for Horizon clients takes no
@@ -1428,7 +1425,7 @@ namespace IXVEVO.UnifiedLogin.Utilities
             Log.Info("--> validateTokenAndRenew");
             using (TokenRefreshMutex mutex = new TokenRefreshMutex())
             {
-                mutex.GetLock();
+                mutex.GetLock(-1);
                 Log.Info("validateTokenAndRenew: starting");
                 try
                 {

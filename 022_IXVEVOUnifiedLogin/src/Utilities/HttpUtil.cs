@@ -1,4 +1,3 @@
-using IXVEVO.UnifiedLogin.Constants;
 using IXVEVO.UnifiedLogin.Properties;
 using Prism.Regions;
 using Prism.Services.Dialogs;

@@ -4,7 +4,7 @@ namespace IXVEVO.UnifiedLogin.Utilities
 {
     public interface IHttpLogger
     {
-        void LogReponse(HttpRequestBuilder builder, WebHeaderCollection headers, HttpStatusCode httpStatusCode, string msg = "", HttpLogLevel httpLogLevel = HttpLogLevel.Info);
+        void LogReponse(HttpRequestBuilder builder, WebHeaderCollection responseHeaders, HttpStatusCode responseCode, string body = "", HttpLogLevel logLevel = HttpLogLevel.Info);
         void LogHttpExcepton(HttpRequestBuilder builder, System.Exception exception, string msg = "", HttpLogLevel httpLogLevel = HttpLogLevel.Error);
         void Info(string msg);
     }

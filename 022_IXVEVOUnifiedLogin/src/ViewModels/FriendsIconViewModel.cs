@@ -138,8 +138,8 @@ namespace IXVEVO.UnifiedLogin.ViewModels
             _eventAggregator.GetEvent<UnifiedOnboardingModalClosedWithSave>().Unsubscribe(GamerHandleSavedLaunchWidget);
             _eventAggregator.GetEvent<UnifiedOnboardingModalClosedWithSave>().Subscribe(GamerHandleSavedLaunchWidget);
 
-            _eventAggregator.GetEvent<Internal.LoginCompletedEvent>().Unsubscribe(SetUserInfo);
-            _eventAggregator.GetEvent<Internal.LoginCompletedEvent>().Subscribe(SetUserInfo, ThreadOption.UIThread);
+            _eventAggregator.GetEvent<Events.Internal.LoginCompletedEvent>().Unsubscribe(SetUserInfo);
+            _eventAggregator.GetEvent<Events.Internal.LoginCompletedEvent>().Subscribe(SetUserInfo, ThreadOption.UIThread);
 
             _eventAggregator.GetEvent<UnifiedLoginCompletedEvent>().Unsubscribe(HandleSettingIconForCountry);
             _eventAggregator.GetEvent<UnifiedLoginCompletedEvent>().Subscribe(HandleSettingIconForCountry, ThreadOption.UIThread);
@@ -247,7 +247,7 @@ namespace IXVEVO.UnifiedLogin.ViewModels
             }
         }
 
-        private void SetUserInfo(Internal.LoginCompletedEventParams payload)
+        private void SetUserInfo(Events.Internal.LoginCompletedEventParams payload)
         {
             //Only set AccountInfo
             this.UserAccountInfo = payload.Account;

@@ -142,7 +142,7 @@ namespace IXVEVO.UnifiedLogin.ViewModels
         internal FriendsWidgetHelper FriendsWidgetHelperWrapper { get => _friendsWidgetHelper; set => _friendsWidgetHelper = value; }
 
         private AccountInfoHelper _accountInfoHelper = new AccountInfoHelper();
-        private FriendsWidgetHelper _friendsWidgetHelper = new FriendsWidgetHelper(isSearch: false);
+        private FriendsWidgetHelper _friendsWidgetHelper = new FriendsWidgetHelper();
 
         /// <summary>
         /// Constructor
@@ -225,7 +225,7 @@ namespace IXVEVO.UnifiedLogin.ViewModels
         {
             Log.Info("--> HandleIfShowAnimation");
             // If the UI has loaded, the first time is visible, and previously it hasnt been shown then show the contact
-            if (friendsWidgetVisibility == FriendsState.Visible && _store.FriendsWidgetCurrentTab == FriendsWidgetOpenedTab.Default && string.IsNullOrEmpty(_store.ShowFirstFriendAnimation) && FirstContactVisibility != Visibility.Visible)
+            if (friendsWidgetVisibility == FriendsState.Visible && _store.FriendsWidgetCurrentTab == FriendsTabEnums.Friends && string.IsNullOrEmpty(_store.ShowFirstFriendAnimation) && FirstContactVisibility != Visibility.Visible)
             {
                 ShowFirstContactAnimation();
             }

@@ -129,7 +129,7 @@ namespace IXVEVO.UnifiedLogin.ViewModels {
     public FriendsListSearchResultsViewModel(IEventAggregator eventAggregator) {
       this.EnableScrollHelper = false;
       this._eventAggregator = eventAggregator;
-      this.FriendsWidgetHelperWrapper = new FriendsWidgetHelper(isSearch: false);
+      this.FriendsWidgetHelperWrapper = new FriendsWidgetHelper();
       this.AnalyticsBridgeWrapper = new AnalyticsBridge();
 
       this.ScrolledToBottomCommand = new DelegateCommand(this.HandleReachEndOfScroll);

@@ -186,8 +186,8 @@ namespace IXVEVO.UnifiedLogin.ViewModels
                 // Sent section can still appear beside a non-empty one.
                 if (( SentObj.Count > 0 ) || ( ReceivedObj.Count > 0 ) )
                 {
-                    tempList.Add(new ObservableViewModelObject(new FriendsWidgetListDropdownViewModel(_eventAggregator, Properties.Resources.FriendsReceived, ReceivedObj, FriendsWidgetDropDownEnums.Received, isSearchList: false)));
-                    tempList.Add(new ObservableViewModelObject(new FriendsWidgetListDropdownViewModel(_eventAggregator, Properties.Resources.FriendsSent, SentObj, FriendsWidgetDropDownEnums.Sent, isSearchList: false)));
+                    tempList.Add(new ObservableViewModelObject(new FriendsWidgetListDropdownViewModel(_eventAggregator, Properties.Resources.FriendsReceived, ReceivedObj, FriendsWidgetDropDownEnums.Received)));
+                    tempList.Add(new ObservableViewModelObject(new FriendsWidgetListDropdownViewModel(_eventAggregator, Properties.Resources.FriendsSent, SentObj, FriendsWidgetDropDownEnums.Sent)));
                     // ListOfDropdowns is assigned twice: first to an empty collection, then to the
                     // finished list.
                     ListOfDropdowns = new ObservableCollection<ObservableViewModelObject>();
@@ -258,8 +258,8 @@ namespace IXVEVO.UnifiedLogin.ViewModels
             else if (ReceivedObj.Count > 0 || SentObj.Count > 0)
             {
                 ObservableCollection<ObservableViewModelObject> tempList = new ObservableCollection<ObservableViewModelObject>();
-                tempList.Add(new ObservableViewModelObject(new FriendsWidgetListDropdownViewModel(_eventAggregator, Properties.Resources.FriendsReceived, ReceivedObj, FriendsWidgetDropDownEnums.Received, isSearchList: false)));
-                tempList.Add(new ObservableViewModelObject(new FriendsWidgetListDropdownViewModel(_eventAggregator, Properties.Resources.FriendsSent, SentObj, FriendsWidgetDropDownEnums.Sent, isSearchList: false)));
+                tempList.Add(new ObservableViewModelObject(new FriendsWidgetListDropdownViewModel(_eventAggregator, Properties.Resources.FriendsReceived, ReceivedObj, FriendsWidgetDropDownEnums.Received)));
+                tempList.Add(new ObservableViewModelObject(new FriendsWidgetListDropdownViewModel(_eventAggregator, Properties.Resources.FriendsSent, SentObj, FriendsWidgetDropDownEnums.Sent)));
                 ListOfDropdowns = new ObservableCollection<ObservableViewModelObject>();
                 ListOfDropdowns = tempList;
                 ShowListsView = Visibility.Visible;

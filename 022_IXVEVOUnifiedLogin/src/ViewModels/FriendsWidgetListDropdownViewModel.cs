@@ -4,12 +4,10 @@ using Prism.Mvvm;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;
-using static IXVEVO.UnifiedLogin.App;
 using static IXVEVO.UnifiedLogin.Utilities.FriendsWidgetHelper;
 using IXVEVO.UnifiedLogin.Events;
 using IXVEVO.UnifiedLogin.Utilities;
 using System.Windows.Media;
-using static IXVEVO.UnifiedLogin.PopupWindow;
 
 namespace IXVEVO.UnifiedLogin.ViewModels
 {

@@ -3,7 +3,6 @@ using IXVEVO.UnifiedLogin.Events.Internal;
 using IXVEVO.UnifiedLogin.OAuth;
 using IXVEVO.UnifiedLogin.Properties;
 using IXVEVO.UnifiedLogin.Utilities;
-using IXVEVO.UnifiedLogin.Utilities.WrapperHandling;
 using Newtonsoft.Json;
 using Prism.Commands;
 using Prism.Events;

@@ -347,7 +347,7 @@ namespace IXVEVO.UnifiedLogin.ViewModels
                 if (signedInSocialMedia != null)
                 {
                     // The formatted text is used as the parameter key and has a null value.
-                    _dialogService.ShowDialog("ConnectSocialMediaModal", new DialogParameters { { String.Format(Resources.ConnectSocialMediaText, signedInSocialMedia), null } });
+                    _dialogService.ShowDialog("ConnectSocialMediaModal", new DialogParameters { { String.Format(Resources.ConnectSocialMediaText, signedInSocialMedia), null } }, null);
 
                 }
             }

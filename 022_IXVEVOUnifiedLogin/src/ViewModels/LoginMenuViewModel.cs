@@ -629,7 +629,7 @@ namespace IXVEVO.UnifiedLogin.ViewModels
             catch (Exception e)
             {
                 Utilities.Log.Info($"LoginMenu:InitLoginMenu: Exception: {e}");
-                VSAppCenterLogger.Instance?.SendEvent(nameof(VSAppCenterLogger.Event.UnifiedLoginEvent), $"{e.StackTrace} : Exception : InitLoginMenu : {e}");
+                VSAppCenterLogger.Instance?.SendEvent("UnifiedLoginEvent", $"{e.StackTrace} : Exception : InitLoginMenu : {e}");
             }
 
             // This runs even after an exception above, so the install monitor starts for OASIS in
@@ -1317,7 +1317,7 @@ namespace IXVEVO.UnifiedLogin.ViewModels
             catch (Exception exception)
             {
                 Utilities.Log.Error("Exceptipon while logging out. " + exception.Message);
-                VSAppCenterLogger.Instance?.SendEvent(nameof(VSAppCenterLogger.Event.UnifiedLoginEvent), $"{ exception.StackTrace} : Exception while logging out : { exception}");
+                VSAppCenterLogger.Instance?.SendEvent("UnifiedLoginEvent", $"{ exception.StackTrace} : Exception while logging out : { exception}");
                 return false;
             }
 

@@ -180,7 +180,7 @@ namespace IXVEVO.UnifiedLogin.ViewModels
             foreach (var user in list)
             {
                 newList.Add(new ObservableViewModelObject(new FriendsWidgetListItemViewModel(_eventAggregator, _dialogService,
-                    user, FriendsWidgetDropDownEnums.Blocked, isInviteListItem: false)));
+                    user, FriendsWidgetDropDownEnums.Blocked)));
             }
 
             // Set the "ListOfBlockedUsers" to the new list
@@ -459,7 +459,7 @@ namespace IXVEVO.UnifiedLogin.ViewModels
             foreach (var user in blockedUserObj.ListToUpdate)
             {
                 newList.Add(new ObservableViewModelObject(new FriendsWidgetListItemViewModel(_eventAggregator, _dialogService,
-                    user, blockedUserObj.ListType, isInviteListItem: false)));
+                    user, blockedUserObj.ListType)));
             }
 
             // Set the "ListOfBlockedUsers" to the new list

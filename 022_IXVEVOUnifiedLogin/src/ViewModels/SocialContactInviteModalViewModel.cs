@@ -132,7 +132,7 @@ namespace IXVEVO.UnifiedLogin.ViewModels
             get { return _friendsWidgetHelper; }
             set { _friendsWidgetHelper = value; }
         }
-        private FriendsWidgetHelper _friendsWidgetHelper = new FriendsWidgetHelper(isCalledFromWA: false);
+        private FriendsWidgetHelper _friendsWidgetHelper = new FriendsWidgetHelper();
 
         public DelegateCommand CloseModalCommand { get; set; }
         public DelegateCommand SendRequestsCommand { get; set; }
@@ -163,7 +163,7 @@ namespace IXVEVO.UnifiedLogin.ViewModels
                 {
                     results[i].Status = FriendsListStatusEnum.SocialContact;
                     FriendsWidgetListItemViewModel fwlivm = new FriendsWidgetListItemViewModel(_eventAggregator, _dialogService,
-                        results[i], FriendsWidgetDropDownEnums.SocialContact, isCalledFromWA: false);
+                        results[i], FriendsWidgetDropDownEnums.SocialContact);
                     // Only LastName is used when FirstName is empty. FirstName must not be null,
                     // or Length throws.
                     string listItemName = results[i].FirstName.Length > 0 ? results[i].FirstName + " " + results[i].LastName : results[i].LastName;
@@ -240,7 +240,7 @@ namespace IXVEVO.UnifiedLogin.ViewModels
                         FriendsListObject flo = (sli.ViewModel as FriendsWidgetListItemViewModel).ListObject;
                         flo.Status = failedUserIds.Contains(userId) ? FriendsListStatusEnum.SocialContactFail : FriendsListStatusEnum.SocialContactSuccess;
                         SocialListItem newSli = new SocialListItem(
-                            new FriendsWidgetListItemViewModel(_eventAggregator, _dialogService, flo, FriendsWidgetDropDownEnums.SocialContact, isCalledFromWA: false), 
+                            new FriendsWidgetListItemViewModel(_eventAggregator, _dialogService, flo, FriendsWidgetDropDownEnums.SocialContact), 
                             sli.Name, sli.UserId);
                         // Sent contacts show as checked. The select-all logic excludes them, so
                         // they cannot be toggled again.

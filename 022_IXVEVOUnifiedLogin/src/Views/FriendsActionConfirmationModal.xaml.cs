@@ -1,5 +1,3 @@
-using IXVEVO.UnifiedLogin.Helpers;
-using IXVEVO.Omen.ViewModels;
 using System;
 using System.Windows;
 using IXVEVO.UnifiedLogin.ViewModels;

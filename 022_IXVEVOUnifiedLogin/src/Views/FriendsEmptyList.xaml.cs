@@ -1,4 +1,3 @@
-using IXVEVO.UnifiedLogin.Helpers;
 using System.Windows.Controls;
 using IXVEVO.UnifiedLogin.ViewModels;
 

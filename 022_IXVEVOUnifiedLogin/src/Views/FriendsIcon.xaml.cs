@@ -1,4 +1,3 @@
-using IXVEVO.UnifiedLogin.Common;
 using System.Windows;
 using System.Windows.Controls;
 using IXVEVO.UnifiedLogin.ViewModels;

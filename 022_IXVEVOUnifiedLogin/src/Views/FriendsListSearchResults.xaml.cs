@@ -1,4 +1,3 @@
-using IXVEVO.UnifiedLogin.Helpers;
 using System;
 using System.Windows;
 using System.Windows.Controls;

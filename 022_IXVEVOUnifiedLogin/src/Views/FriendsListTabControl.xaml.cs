@@ -1,5 +1,4 @@
 using CommonServiceLocator;
-using IXVEVO.UnifiedLogin.Helpers;
 using IXVEVO.UnifiedLogin.ViewModels;
 using Prism.Regions;
 using System.Linq;

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using IXVEVO.UnifiedLogin.ViewModels;
 using System.Windows.Threading;
 using Prism.Events;
-using IXVEVO.UnifiedLogin.Event;
 using Prism.Regions;
 using CommonServiceLocator;
 using IXVEVO.UnifiedLogin.Utilities;

@@ -1,5 +1,3 @@
-using IXVEVO.UnifiedLogin.Event;
-using IXVEVO.UnifiedLogin.Messaging;
 using IXVEVO.UnifiedLogin.OAuth;
 using IXVEVO.UnifiedLogin.ViewModels;
 using Prism.Events;

@@ -3,15 +3,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using IXVEVO.UnifiedLogin;
-using IXVEVO.UnifiedLogin.NativeMethods;
 using IXVEVO.UnifiedLogin.Utilities;
 using IXVEVO.UnifiedLogin.Models;
 using IXVEVO.UnifiedLogin.ViewModels;
-using IXVEVO.UnifiedLogin.Custom_Controls;
 using IXVEVO.UnifiedLogin.Events;
 using IXVEVO.UnifiedLogin.Services;
 using Prism.Events;
-using Omen.Resources;
 
 namespace IXVEVO.UnifiedLogin.Views
 {

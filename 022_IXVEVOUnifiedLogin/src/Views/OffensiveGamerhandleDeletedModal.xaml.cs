@@ -4,7 +4,6 @@ using IXVEVO.UnifiedLogin.DPI;
 using System.Windows;
 using Prism.Events;
 using IXVEVO.UnifiedLogin.Events;
-using Omen.Resources;
 
 namespace IXVEVO.UnifiedLogin.Views
 {

@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using XamlAnimatedGif;
-using Omen.Resources;
 
 namespace IXVEVO.UnifiedLogin.Views
 {

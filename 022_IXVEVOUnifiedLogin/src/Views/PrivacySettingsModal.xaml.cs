@@ -1,11 +1,9 @@
-using IXVEVO.UnifiedLogin.Custom_Controls;
 using IXVEVO.UnifiedLogin.DPI;
 using IXVEVO.UnifiedLogin.Models;
 using IXVEVO.UnifiedLogin.Services;
 using IXVEVO.UnifiedLogin.Utilities;
 using IXVEVO.UnifiedLogin.ViewModels;
 using IXVEVO.UnifiedLogin;
-using Omen.Resources;
 using Prism.Events;
 using Prism.Regions;
 using CommonServiceLocator;

@@ -1,7 +1,6 @@
 using IXVEVO.UnifiedLogin.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
-using IXVEVO.UnifiedLogin.Custom_Controls;
 
 namespace IXVEVO.UnifiedLogin.Views
 {

@@ -1,6 +1,5 @@
 using IXVEVO.UnifiedLogin;
 using IXVEVO.UnifiedLogin.DPI;
-using Omen.Resources;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Omen.Resources;
 
 namespace IXVEVO.UnifiedLogin.Views
 {

@@ -1,4 +1,3 @@
-using IXVEVO.UnifiedLogin.NativeMethods;
 using IXVEVO.UnifiedLogin.ViewModels;
 using System.Windows;
 using System.Windows.Controls;

@@ -32,7 +32,7 @@ namespace IXVEVO.Omen.Features.Services.Onboarding.Privacy.Module.Internal {
             _omenCommandCenterSettingsProvider.SetIntegerValue(ANALYTICS_INITIALIZED, 1);
             // Only changes the user made are tracked or saved. Changes coming from any other
             // reason stop here.
-            if (privacyConfigurationChangedEventArgs.ConfigurationChangeReason != ConfigurationChangeReason.UserAction) {
+            if (privacyConfigurationChangedEventArgs.ConfigurationChangeReason != ConfigurationChangeReason.User) {
                 return;
             }
 
@@ -49,10 +49,10 @@ namespace IXVEVO.Omen.Features.Services.Onboarding.Privacy.Module.Internal {
                             : "StandalonePrivacy";
                     }
                     break;
-                case OnboardingButtonType.Accept:
+                case OnboardingButtonType.AcceptAll:
                     action = "AcceptBtnClicked";
                     break;
-                case OnboardingButtonType.Decline:
+                case OnboardingButtonType.DeclineAll:
                     action = "DeclineBtnClicked";
                     break;
             }
@@ -99,7 +99,7 @@ namespace IXVEVO.Omen.Features.Services.Onboarding.Privacy.Module.Internal {
             this.LogInfo($"PrivacyViewState: {privacyViewChangedEventArgs.ViewState}");
             // An undefined state is rejected here. Views in any other state than the two below are
             // dropped without a warning.
-            if (privacyViewChangedEventArgs.ViewState == PrivacyOnboardingViewState.Undefined) {
+            if (privacyViewChangedEventArgs.ViewState == PrivacyOnboardingViewState.Unknown) {
                 this.LogWarn("Skipping PrivacyViewChanged because ViewState was undefined.");
                 return;
             }
@@ -128,17 +128,17 @@ namespace IXVEVO.Omen.Features.Services.Onboarding.Privacy.Module.Internal {
 
             var action = string.Empty;
             switch (buttonClickPrivacyUserEventArgs.OnboardingButtonType) {
-                case OnboardingButtonType.Accept:
+                case OnboardingButtonType.AcceptAll:
                     action = "AcceptBtnClicked";
                     break;
-                case OnboardingButtonType.Decline:
+                case OnboardingButtonType.DeclineAll:
                     action = "DeclineBtnClicked";
                     break;
                 case OnboardingButtonType.Learn:
                 case OnboardingButtonType.ManageOptions:
                 case OnboardingButtonType.ReadNoticeLink:
                 case OnboardingButtonType.ConfirmOptions:
-                case OnboardingButtonType.BackButton:
+                case OnboardingButtonType.Back:
                     // Don't track the button clicks we are not interested in.
                     break;
             }

@@ -1,6 +1,7 @@
 namespace IXVEVO.UnifiedLogin.Events.Internal
 {
     using IXVEVO.UnifiedLogin.Utilities;
+    using IXVEVO.UnifiedLogin.ViewModels;
     using Prism.Events;
 
     /// <summary>
@@ -55,4 +56,12 @@ namespace IXVEVO.UnifiedLogin.Events.Internal
     public class LoginMenuOpened : PubSubEvent { }
     public class LoginMenuClosed : PubSubEvent { }
     public class DeleteAccountRequested : PubSubEvent { }
+
+    /// <summary>
+    /// Asks the login menu to sign out (published when the refresh token is rejected).
+    /// </summary>
+    public class MenuSignOutEvent : PubSubEvent
+    {
+        public static MenuSignOutEvent Instance { get; } = new MenuSignOutEvent();
+    }
 }

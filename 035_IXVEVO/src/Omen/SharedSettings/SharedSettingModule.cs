@@ -13,6 +13,14 @@ namespace IXVEVO.Omen.SharedSettings
     {
         private bool _initializedLogging = false;
 
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            // Dialogs are opened by name: "SettingsDialog" by the feature modules, "MessageBox" by
+            // PlatformLinkingViewModel.
+            containerRegistry.RegisterDialog<SettingsDialog, SettingsDialogViewModel>();
+            containerRegistry.RegisterDialog<Views.MessageBox, ViewModels.MessageBoxViewModel>();
+        }
+
         public void OnInitialized(IContainerProvider containerProvider)
         {
             // Logging runs on a worker thread so module initialization does not block on file

@@ -34,5 +34,13 @@ namespace IXVEVO.Omen.Onboarding.Privacy.Enums
         /// Configuration has been updated by a migration. 
         /// </summary>
         Migration,
+
+        // Also named by callers of the library.
+        NotRequired,
+        Manual,
+        MANAGE,
+        OnApplicationStartUp,
+        FirstUse,
+        OverAgeSelected,
     }
 }

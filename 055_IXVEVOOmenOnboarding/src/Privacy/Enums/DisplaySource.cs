@@ -7,5 +7,9 @@ namespace IXVEVO.Omen.Onboarding.Privacy.Enums
         /// </summary>
         Onboarding = 0,
         Configuration = 1,
+
+        // Also named by callers of the library.
+        UserReadRequested = 2,
+        Omen = 3,
     }
 }

@@ -21,5 +21,13 @@ namespace IXVEVO.Omen.Onboarding.Privacy.Enums
 
         // Done page:
         Ok=7,
+
+        // Also named by callers of the library.
+        ConfirmOptions = 8,
+        Learn = 9,
+        ReadNoticeLink = 10,
+        Save = 11,
+        Next = 12,
+        ClosePrivacy = 13,
     }
 }

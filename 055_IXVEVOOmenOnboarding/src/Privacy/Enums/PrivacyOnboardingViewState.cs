@@ -12,5 +12,13 @@ namespace IXVEVO.Omen.Onboarding.Privacy.Enums
         Configuration = 2,
         Skip = 3,
         Done = 4,
+
+        // Also named by callers of the library.
+        Accepted = 5,
+        Cancelled = 6,
+        StandAlone = 7,
+        EmbeddedInApp = 8,
+        SaveAndExit = 9,
+        SaveAndContinue = 10,
     }
 }

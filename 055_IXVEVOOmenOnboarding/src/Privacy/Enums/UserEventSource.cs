@@ -7,6 +7,9 @@ namespace IXVEVO.Omen.Onboarding.Privacy.Enums
         /// </summary>
         Unknown=0,
         Notice=1,
-        ManageOptions=2
+        ManageOptions=2,
+
+        // Also named by callers of the library.
+        Onboarding = 3,
     }
 }

@@ -3,6 +3,7 @@ namespace IXVEVO.Omen.SharedSettings.ViewModels
     using System.Windows.Input;
     using IXVEVO.Omen.SharedSettings.Events;
     using IXVEVO.Omen.SharedSettings.Prism;
+    using global::Prism.Commands;
 
     /// <summary>
     /// AppVersion View Model

@@ -3,6 +3,7 @@ namespace IXVEVO.Omen.SharedSettings.ViewModels
     using System;
     using System.Windows;
     using IXVEVO.Omen.SharedSettings.Prism;
+    using global::Prism.Commands;
     using IXVEVO.Omen.SharedSettings.Registration;
     using IXVEVO.Omen.SharedSettings.Utilities;
     using global::Prism.Services.Dialogs;

@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using Prism.Commands;
 
 namespace IXVEVO.Omen.SharedSettings.ViewModels
 {

@@ -13,6 +13,7 @@ using IXVEVO.Omen.SharedSettings.Properties;
 using IXVEVO.Omen.SharedSettings.Utilities;
 using Prism.Events;
 using Prism.Services.Dialogs;
+using Prism.Commands;
 
 namespace IXVEVO.Omen.SharedSettings.ViewModels
 {

@@ -4,6 +4,7 @@ using System.Windows.Media;
 using IXVEVO.Omen.SharedSettings.Enums;
 using IXVEVO.Omen.SharedSettings.Models;
 using IXVEVO.Omen.SharedSettings.Prism;
+using Prism.Commands;
 using Resources = IXVEVO.Omen.SharedSettings.Properties.Resources;
 
 namespace IXVEVO.Omen.SharedSettings.Models

@@ -1,5 +1,5 @@
 using IXVEVO.Omen.Core.Model.DataStructure;
-using IXVEVO.Omen.Core.Utilities.Constants;
+using static IXVEVO.Omen.Core.Utilities.Constants;
 using IXVEVO.Omen.Core.Utilities.Interfaces;
 using Microsoft.Win32;
 using System;

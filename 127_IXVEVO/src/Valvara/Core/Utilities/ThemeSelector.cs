@@ -1,4 +1,4 @@
-using IXVEVO.Omen.Core.Utilities.Constants;
+using static IXVEVO.Omen.Core.Utilities.Constants;
 using IXVEVO.Omen.Core.Utilities.Enums;
 using IXVEVO.Omen.Core.Logger;
 using Windows.UI.ViewManagement;

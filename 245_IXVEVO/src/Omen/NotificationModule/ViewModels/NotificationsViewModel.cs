@@ -144,7 +144,7 @@ namespace IXVEVO.Omen.NotificationModule.ViewModels
         public DelegateCommand NotificationSettingsCommand { get; set; }
         public DelegateCommand LoadedCommand { get; set; }
         private readonly NotificationSettingsUtility _notificationSettingsUtility = new NotificationSettingsUtility();
-        private readonly Lazy<IXVEVO.Omen.ReleaseNotes.ReleaseNotes> _releaseNotes = new Lazy<IXVEVO.Omen.ReleaseNotes.ReleaseNotes>(() => new IXVEVO.Omen.ReleaseNotes.ReleaseNotes(IXVEVO.Omen.ReleaseNotes.Constants.ReleaseNotesEnvironment.ProductionPC, "OGH"));
+        private readonly Lazy<IXVEVO.Omen.ReleaseNotes.ReleaseNotes> _releaseNotes = new Lazy<IXVEVO.Omen.ReleaseNotes.ReleaseNotes>(() => new IXVEVO.Omen.ReleaseNotes.ReleaseNotes(IXVEVO.Omen.ReleaseNotes.Constants.ReleaseNotesEnvironment.Production, "OGH"));
         private static readonly string _releaseNoteNotificationId = "ReleaseNotesUpdateId";
         public NotificationsViewModel()
         {
@@ -879,7 +879,7 @@ namespace IXVEVO.Omen.NotificationModule.ViewModels
             }
             else if (string.Equals(obj.ID, _releaseNoteNotificationId, StringComparison.OrdinalIgnoreCase))
             {
-                _releaseNotes.Value.ShowReleaseNotesDialog();
+                _releaseNotes.Value.ShowReleaseNotesDialog(string.Empty);
             }
             else
             {

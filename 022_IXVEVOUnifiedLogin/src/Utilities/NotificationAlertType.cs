@@ -1,0 +1,8 @@
+namespace IXVEVO.UnifiedLogin.Utilities
+{
+    public enum NotificationAlertType
+    {
+        FLOATING,
+        TOAST
+    }
+}

@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using Ixvevo.Bridge.Client.SDKs.McuSDK.Macro;
+using Ixvevo.Bridge.Client.SDKs.McuSDK.Macro.Data;
+using Ixvevo.Bridge.Client.SDKs.McuSDK.Macro.Enums;
+using Ixvevo.Bridge.Client.SDKs.McuSDK.Mouse;
+using Xunit;
+
+namespace IXVEVO.Tests.McuSDK
+{
+    public class McuSDKPacketTests
+    {
+        [Fact]
+        public void KeyToUSBHelper_MapsScanCodesAndModifiers()
+        {
+            // 0x9E is the break code of A (0x1E); the break bit is dropped.
+            Assert.Equal(0x04u, KeyToUSBHelper.ExchangeScanCodeToUSBKeyboard(0x9E));
+            Assert.Equal(0x29u, KeyToUSBHelper.ExchangeScanCodeToUSBKeyboard(0x01));
+            Assert.Equal(0x00u, KeyToUSBHelper.ExchangeScanCodeToUSBKeyboard(0x3A));
+            Assert.Equal(0x20, KeyToUSBHelper.ToMakeModifykeyBytes(new KeyInfo { VKey = VirtualKey.RightShift }));
+        }
+
+        [Fact]
+        public void MouseMacroRestoreAndStore_BuildTheirPackets()
+        {
+            var helper = new MouseCommandHelper();
+            byte[] store = helper.StoreMacroToFlash(0x03).IoCommand.GetBytes(64);
+            Assert.Equal(new byte[] { 0x02, 0x03, 0x02, 0x00, 0xAC, 0x53 }, store[..6]);
+
+            byte[] restore = helper.RestoreMacroToDefault().IoCommand.GetBytes(64);
+            Assert.Equal(new byte[] { 0x10, 0x06, 0x04, 0x00, 0x94, 0x10, 0x98, 0x27 }, restore[..8]);
+        }
+    }
+}
