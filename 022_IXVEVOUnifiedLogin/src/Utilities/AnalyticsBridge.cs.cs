@@ -1,4 +1,3 @@
-using Microsoft.Web.WebView2.Wpf;
 using Prism.Ioc;
 using System;
 using System.Linq;

@@ -189,7 +189,7 @@ namespace IXVEVO.Omen.Core.Common
             return await WindowsRegistryHelper.ReadRegistryValuesAsync(keyPath).ConfigureAwait(false);
         }
 
-        public async Task<bool> WriteRegistryValue(string keyPath, string keyName, object keyValue, RegistryValueDataTypes valueKind = RegistryValueDataTypes.REG_SZ)
+        public async Task<bool> WriteRegistryValue(string keyPath, string keyName, object keyValue, RegistryValueDataTypes valueKind = RegistryValueDataTypes.String)
         {
             try
             {

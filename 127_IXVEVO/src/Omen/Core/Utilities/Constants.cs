@@ -129,8 +129,6 @@ namespace IXVEVO.Omen.Core.Utilities
         public const string TOAST_NOTIFICATIONS_FEATURE = "TOAST_NOTIFICATIONS_FEATURE";
         public const string TOAST_NOTIFICATION_STACK = "TOAST_NOTIFICATION_STACK";
         public const string UNIFIED_LOGIN_FEATURE = "UNIFIED_LOGIN_FEATURE";
-        public const string USER_IE_FEATURE_96DPI_PIXEL = "USER_IE_FEATURE_96DPI_PIXEL";
-        public const string USER_IE_FEATURE_BROWSER_EMULATION = "USER_IE_FEATURE_BROWSER_EMULATION";
         public const string USER_SPECIFIC_NOTIFICATIONS_FEATURE = "USER_SPECIFIC_NOTIFICATIONS_FEATURE";
         public const string WECHAT_ICON = "WECHAT_ICON";
         public const string WELCOME_FEATURE = "WELCOME_FEATURE";

@@ -1,6 +1,5 @@
 using IXVEVO.Omen.Core.Model.DataStructure;
 using static IXVEVO.Omen.Core.Utilities.Constants;
-using IXVEVO.Omen.Core.Utilities.Interfaces;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -27,7 +26,7 @@ namespace IXVEVO.Omen.Core.Utilities
         public bool IsHp { get; set; }
 
         /// <inheritdoc />
-        public bool IsValvara { get; set; }
+        public bool IsOmen { get; set; }
 
         /// <inheritdoc />
         public bool IsPavilion { get; set; }

@@ -8,7 +8,7 @@ using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Common.Utilities.HardwareResource.WMI;
 using IXVEVO.Omen.Core.Common.Utilities.SystemAdvPerformanceHelper.CommonUtilities;
-using static IXVEVO.Omen.Core.Common.Utilities.UtilityCPUAffinity;
+using IXVEVO.Omen.Core.Common.Utilities.UtilityCPUAffinity;
 
 namespace IXVEVO.Omen.Core.Common.IntelSDK.Models
 {

@@ -73,7 +73,7 @@ namespace IXVEVO.Omen.Core.Utilities.Features
         {
             if (SystemInfoUtil.IsHp)
             {
-                if (SystemInfoUtil.IsValvara && AutoLaunchSupportedDevices.Contains(_valvara))
+                if (SystemInfoUtil.IsOmen && AutoLaunchSupportedDevices.Contains(_valvara))
                 {
                     return true;
                 }

@@ -1,5 +1,4 @@
 using IXVEVO.Omen.Core.Common.Events;
-using IXVEVO.Omen.Core.Common.Events.Mediator;
 using System;
 using System.IO;
 using System.Net.Http;

@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using IXVEVO.Omen.Core.Common.Events;
-using IXVEVO.Omen.Core.Common.Events.Mediator;
 using IXVEVO.Omen.Core.Utilities;
 
 namespace IXVEVO.Omen.Core.Common.Utilities
