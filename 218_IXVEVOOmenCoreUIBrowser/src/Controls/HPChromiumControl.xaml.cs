@@ -633,7 +633,7 @@ namespace IXVEVO.Omen.Core.UI.Browser.Controls
         /// <summary>
         /// Assign to handle events related to browser requests.
         /// </summary>
-        public IRequestHandler RequestHandler
+        public Interfaces.IRequestHandler RequestHandler
         {
             // Write-only. Null clears the inner handler. Otherwise only Pimpl, read at assignment
             // time, is handed over, so a later change to Pimpl is not seen.
@@ -654,7 +654,7 @@ namespace IXVEVO.Omen.Core.UI.Browser.Controls
         /// <summary>
         /// Set a class that implements ILifeSpanHandler.
         /// </summary>
-        public ILifeSpanHandler LifeSpanHandler
+        public Interfaces.ILifeSpanHandler LifeSpanHandler
         {
             // Same rules as RequestHandler. Null clears the handler, and Pimpl is read once when
             // assigned.

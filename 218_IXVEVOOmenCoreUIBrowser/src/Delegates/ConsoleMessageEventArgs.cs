@@ -15,11 +15,11 @@ namespace IXVEVO.Omen.Core.UI.Browser.Delegates
         }
 
         /// <summary>
-        /// Still exposes CefSharp's LogSeverity type to consumers.
+        /// CefSharp's level as this library's LogSeverity (same values).
         /// </summary>
         public LogSeverity Level
         {
-            get { return _cefArgs.Level; }
+            get { return (LogSeverity)_cefArgs.Level; }
         }
 
         public string Message

@@ -1,6 +1,3 @@
-using IXVEVO.Omen.Core.Interface;
-using IXVEVO.Omen.Core.Logger.Helper;
-using IXVEVO.Omen.Core.Store;
 using IXVEVO.UnifiedLogin.Models;
 using IXVEVO.UnifiedLogin.Services;
 using IXVEVO.UnifiedLogin.Storage;
@@ -13,7 +10,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.Contracts;
 using System.IdentityModel.Tokens.Jwt;
-using IXVEVO.Omen.Core.Analytics.Interfaces;
 using IXVEVO.Omen.Core.Analytics;
 
 using System.IO;

@@ -4,7 +4,6 @@ namespace IXVEVO.Omen.Core.Utilities
     using System.Security;
 
     using IXVEVO.UnifiedLogin.Utilities;
-    using IXVEVO.UnifiedLogin.Utilities.Contracts;
 
     /// <summary>
     /// OCC Authentication Provider

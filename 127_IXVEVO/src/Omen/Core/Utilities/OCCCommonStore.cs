@@ -1,6 +1,5 @@
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Logger;
-using IXVEVO.Omen.Core.Model.ServiceResponse;
 using IXVEVO.Omen.Core.Utilities.Enums;
 using IXVEVO.Omen.Core.Utilities.Extensions;
 using IXVEVO.Omen.Core.Utilities.Properties;

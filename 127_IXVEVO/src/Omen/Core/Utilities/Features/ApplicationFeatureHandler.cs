@@ -41,4 +41,25 @@ namespace IXVEVO.Omen.Core.Utilities.Features
     {
         bool IsLightStudioSupport { get; }
     }
+
+    /// <summary>
+    /// Base of the handlers that decide whether a feature is enabled.
+    /// </summary>
+    public interface IIsFeatureEnabledHandler
+    {
+    }
+
+    /// <summary>
+    /// Enabled state of game awareness; game profiles depend on it.
+    /// </summary>
+    public interface IIsGameAwarenessEnabled : IIsFeatureEnabled
+    {
+    }
+
+    /// <summary>
+    /// Enabled state of the game launcher; game profiles depend on it.
+    /// </summary>
+    public interface IIsGameLauncherEnabled : IIsFeatureEnabled
+    {
+    }
 }
