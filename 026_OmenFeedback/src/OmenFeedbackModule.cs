@@ -1,6 +1,9 @@
 using Microsoft.Practices.EnterpriseLibrary.SemanticLogging.Formatters;
 using OmenFeedback.Enums;
+using OmenFeedback.Services;
 using OmenFeedback.Utilities;
+using OmenFeedback.ViewModels;
+using OmenFeedback.Views;
 using Prism.Ioc;
 using Prism.Modularity;
 using System;
@@ -31,6 +34,16 @@ namespace OmenFeedback
             // Created on first use and then shared by every caller, so all log output uses the
             // same JSON formatter.
             get { return _eventTextFormatter ?? (_eventTextFormatter = new JsonEventTextFormatter()); }
+        }
+
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.Register<FileDownloader>();
+            containerRegistry.Register<HttpRequest>();
+            containerRegistry.RegisterSingleton<IFeedbackService, FeedbackService>();
+            containerRegistry.RegisterDialog<OmenFeedbackControl, OmenFeedbackControlViewModel>();
+            containerRegistry.RegisterDialog<FeedBackContainer, FeedBackContainerViewModel>();
+            containerRegistry.RegisterDialog<ValidationControl, ValidationControlViewModel>();
         }
 
         public void OnInitialized(IContainerProvider containerProvider)

@@ -65,6 +65,7 @@ namespace OmenFeedback.Collectors
         private static string tmpLogFolder = Environment.ExpandEnvironmentVariables(@"%SystemDrive%\System.sav\tmpHPLog");
         private static string logFile = string.Format(@"{0}\OCCLogCollect.log", tmpLogFolder);
         private static string logZip = string.Format(@"{0}\OCCLog.zip", trgFolder);
+        internal static string LogZip => logZip;
 
         // Default collection mode setting
         private static ColMode t_ColMode = ColMode.OCC;
@@ -1474,7 +1475,7 @@ namespace OmenFeedback.Collectors
                             foreach (var tf in t_Files)
                             {
                                 var t_FileInfo = FileVersionInfo.GetVersionInfo(tf);
-                                AuthorizationRuleCollection t_ACLResult = File.GetAccessControl(tf).GetAccessRules(true, true, typeof(SecurityIdentifier));
+                                AuthorizationRuleCollection t_ACLResult = new System.IO.FileInfo(tf).GetAccessControl().GetAccessRules(true, true, typeof(SecurityIdentifier));
 
                                 // Get SDK Name
                                 if (SDKInfo.TryGetValue(Path.GetFileName(tf), out string SDKName))

@@ -131,6 +131,7 @@ namespace IXVEVO.Omen.Core.Utilities
         public const string UNIFIED_LOGIN_FEATURE = "UNIFIED_LOGIN_FEATURE";
         public const string USER_SPECIFIC_NOTIFICATIONS_FEATURE = "USER_SPECIFIC_NOTIFICATIONS_FEATURE";
         public const string WECHAT_ICON = "WECHAT_ICON";
+        public const string WEGAME_FEATURE = "WEGAME_FEATURE";
         public const string WELCOME_FEATURE = "WELCOME_FEATURE";
         public const string WELCOME_NOTIFICATIONS_FEATURE = "WELCOME_NOTIFICATIONS_FEATURE";
         public const string XBOX_PROMOTION_FEATURE = "XBOX_PROMOTION_FEATURE";

@@ -1,4 +1,5 @@
 using IXVEVO.UnifiedLogin.Models;
+using IXVEVO.UnifiedLogin.OAuth;
 using IXVEVO.UnifiedLogin.Services;
 using IXVEVO.UnifiedLogin.Storage;
 using IXVEVO.UnifiedLogin.Utilities;
@@ -708,7 +709,7 @@ namespace IXVEVO.Omen.Core.Utilities
 
                         // Renewal always starts from the caller's original access token, even when
                         // a cached provider exists.
-                        string status = _httpRequestHelper.validateTokenAndRenew(accessToken, ref newAccessToken, ref newRefreshToken, false);
+                        string status = _httpRequestHelper.validateTokenAndRenew(accessToken, out newAccessToken, out newRefreshToken, false);
 
                         // Both "success" and "cachedTokennotExpired" mean newAccessToken and
                         // newRefreshToken were filled in by validateTokenAndRenew. Both outcomes
@@ -877,7 +878,7 @@ namespace IXVEVO.Omen.Core.Utilities
                                                 
                                                 email = history.GetValue("email").ToString();
                                              }
-                                            respModel.email = email;
+                                            respModel.Email = email;
                                             // Convert.ChangeType requires IConvertible unless T is
                                             // already SessionMagrUserInfoResponse. A missing or
                                             // malformed "emails" array falls into the catch and

@@ -44,7 +44,7 @@ namespace IXVEVO.Omen.Core.Utilities
 
             // The privacy tab appears only from that test release onward, and it is shown in hold
             // state.
-            if (FeatureToggle.GetTestReleaseVersion() >= IXVEVO.Omen.Core.Onboarding.OnboardingTestRelease.testRelease9999)
+            if (FeatureToggle.GetTestReleaseVersion() >= ReleaseVersion.ReleaseInf)
                 parameters.Add(SharedSettingsConstants.AppPrivacySettingsLabel, new PrivacyOnboarding() { DisplaySource = DisplaySource.Omen, IsHoldState = true });
 
             if (FeatureToggle.ShouldEnableGamePlatformLinking())

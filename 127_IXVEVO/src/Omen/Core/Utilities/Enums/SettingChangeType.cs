@@ -6,7 +6,7 @@ namespace IXVEVO.Omen.Core.Utilities.Enums
     public enum SettingChangeType
     {
         Unknown = 0,
-        ValueCreated = 1,
+        ValueAdded = 1,
         ValueChanged = 2,
         ValueDeleted = 3
     }

@@ -98,7 +98,7 @@ namespace IXVEVO.Omen.Core.Utilities.Extensions
                     registryHive = RegistryHive.CurrentUser;
                     break;
                 case "HKEY_DYN_DATA":
-                    registryHive = RegistryHive.DynData;
+                    registryHive = (RegistryHive)(-2147483642); // HKEY_DYN_DATA
                     break;
                 case "HKEY_LOCAL_MACHINE":
                     registryHive = RegistryHive.LocalMachine;

@@ -16,7 +16,7 @@ namespace IXVEVO.Omen.Core.Utilities.Features
             _isGloballyDisabledFeatureHandler = isGloballyDisabledFeatureHandler ?? throw new ArgumentNullException(nameof(isGloballyDisabledFeatureHandler));
             // Both branches end in false, because the handler is called with the production flag
             // set and the other branch returns false outright.
-            if (FeatureToggle.TestReleaseVersion >= ReleaseVersion.V9999)
+            if (FeatureToggle.TestReleaseVersion >= ReleaseVersion.ReleaseInf)
             {
                 IsEnabledTask = RunInitializeIsEnabledAsync();
             }

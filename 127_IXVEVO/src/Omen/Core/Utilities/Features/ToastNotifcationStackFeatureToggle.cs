@@ -39,7 +39,7 @@ namespace IXVEVO.Omen.Core.Utilities.Features
                 var isEnabled = await FeatureConfigModel.CheckEnabledDeviceAndCountry(ConfigAccess.NotificationStackConfig, SystemInfoUtil, PolicyAccess);
                 // Short-circuits: when the device or country check fails, the global switch is
                 // never read.
-                return isEnabled && !_isGloballyDisabledFeatureHandler.GetIsGloballyDisabledFeatureOrDefault(Constants.TOAST_NOTIFICATION_STACK, isDisabledByDefault: true);
+                return isEnabled && !_isGloballyDisabledFeatureHandler.GetIsGloballyDisabledFeatureOrDefault(Constants.TOAST_NOTIFICATION_STACK, isDisabledDefault: true);
             });
         }
     }

@@ -32,7 +32,7 @@ namespace IXVEVO.Omen.Core.Utilities.Features
             {
                 // Opt-in through the global switch, and WebView2 support is required before the
                 // slower country and codec checks run.
-                if (!IsGloballyDisabledFeatureHandler.GetIsGloballyDisabledFeatureOrDefault(WEGAME_FEATURE, isDisabledByDefault: true) && SystemInfoUtil.IsWebView2ControlSupported())
+                if (!IsGloballyDisabledFeatureHandler.GetIsGloballyDisabledFeatureOrDefault(WEGAME_FEATURE, isDisabledDefault: true) && SystemInfoUtil.IsWebView2ControlSupported())
                 {
                     Task<bool> IsChinaTask = IsInChina();
                     Task<bool> IsH264DecoderAvailableTask = IsH264DecoderAvailable();

@@ -24,7 +24,7 @@ namespace IXVEVO.Omen.Core.Utilities.Features
         private Task<bool> RunInitializeIsEnabledAsync()
         {
             return Task.Run(() => {
-                return !_isGloballyDisabledFeatureHandler.GetIsGloballyDisabledFeatureOrDefault(WELCOME_NOTIFICATIONS_FEATURE, isDisabledByDefault: true);
+                return !_isGloballyDisabledFeatureHandler.GetIsGloballyDisabledFeatureOrDefault(WELCOME_NOTIFICATIONS_FEATURE, isDisabledDefault: true);
             });
         }
     }

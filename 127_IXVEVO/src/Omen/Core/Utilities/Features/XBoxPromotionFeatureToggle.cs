@@ -40,7 +40,7 @@ namespace IXVEVO.Omen.Core.Utilities.Features
             // means no country is valid.
             var isCountryValid = ConfigAccess.XboxSupportedCountries != null && ConfigAccess.XboxSupportedCountries.Contains(countryCode.ToLowerInvariant());
 
-            return !_isGloballyDisabledFeatureHandler.GetIsGloballyDisabledFeatureOrDefault(Constants.XBOX_PROMOTION_FEATURE, isDisabledByDefault: true) && SystemInfoUtil.IsHp && isCountryValid;
+            return !_isGloballyDisabledFeatureHandler.GetIsGloballyDisabledFeatureOrDefault(Constants.XBOX_PROMOTION_FEATURE, isDisabledDefault: true) && SystemInfoUtil.IsHp && isCountryValid;
         }
     }
 }

@@ -95,5 +95,32 @@ namespace IXVEVO.Omen.Core.Utilities.Properties
                 this["UserName"] = value;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string WindowsStoreUrl {
+            get {
+                return ((string)(this["WindowsStoreUrl"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string AndroidStoreUrl {
+            get {
+                return ((string)(this["AndroidStoreUrl"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string AppStoreUrl {
+            get {
+                return ((string)(this["AppStoreUrl"]));
+            }
+        }
     }
 }
