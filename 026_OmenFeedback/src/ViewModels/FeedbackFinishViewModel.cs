@@ -61,6 +61,14 @@ namespace OmenFeedback.ViewModels
         public static readonly string SUCCESS_IMAGE_URI = "pack://application:,,,/OmenFeedback;component/Resources/Images/icons-success@3x.png";
         public static readonly string FAILURE_IMAGE_URI = "pack://application:,,,/OmenFeedback;component/Resources/Images/icon-error@3x.png";
 
+        /// <summary>
+        /// Used by the XAML DataContext; takes the application's event aggregator.
+        /// </summary>
+        public FeedbackFinishViewModel()
+            : this(CommonServiceLocator.ServiceLocator.Current.GetInstance<IEventAggregator>())
+        {
+        }
+
         public FeedbackFinishViewModel(IEventAggregator eventAggregator)
         {
             _eventAggregator = eventAggregator;

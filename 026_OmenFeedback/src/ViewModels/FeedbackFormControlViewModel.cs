@@ -233,6 +233,15 @@ namespace OmenFeedback.ViewModels
         
         #endregion
 
+        /// <summary>
+        /// Used by the XAML DataContext; takes the application's services.
+        /// </summary>
+        public FeedbackFormControlViewModel()
+            : this(CommonServiceLocator.ServiceLocator.Current.GetInstance<IRegionManager>(), CommonServiceLocator.ServiceLocator.Current.GetInstance<IEventAggregator>(),
+                  CommonServiceLocator.ServiceLocator.Current.GetInstance<IFeedbackService>(), CommonServiceLocator.ServiceLocator.Current.GetInstance<IDialogService>())
+        {
+        }
+
         public FeedbackFormControlViewModel(IRegionManager regionManager, IEventAggregator eventAggregator, IFeedbackService feedbackService, IDialogService dialogService)
         {
             _dialogService = dialogService;
