@@ -143,7 +143,7 @@ namespace IXVEVO.Omen.Core.Analytics.Components
         {
             if (string.IsNullOrEmpty(_cid))
             {
-                var cidLock = await _systemLockHelper.AcquireLock(_cidLock, LockType.ReadWriteLock).ConfigureAwait(false);
+                var cidLock = await _systemLockHelper.AcquireLock(_cidLock, LockType.Verbatim).ConfigureAwait(false);
                 if (string.IsNullOrEmpty(_cid))
                 {
                     GetCID();

@@ -57,9 +57,8 @@ namespace IXVEVO.Omen.Core.Analytics.Components
             // write into the same analytics folder.
             string logsFilePath = Path.Combine(args.AnalyticsFolderPath, $"{LOGFILE_PREFIX}{logName}");
             LogConfig logger = new LogConfig();
-            // Rolls over at 10,000,000 bytes per file, keeps at most 14 files, and keeps logs for
-            // 30 days.
-            logger.StartTracing(logsFilePath, logPeriodDays: 30, isIntuneEnvironment: false, isConsoleLogEnabled: false, maxFileSizeBytes: 10 * 1000 * 1000, maxFilesCount: 14);
+            // Rolls over at 10,000,000 bytes per file and keeps at most 14 files.
+            logger.StartTracing(logsFilePath, maxFileSize: 10 * 1000 * 1000, maxArchivedFiles: 14);
             return new AnalyticsLibrary(args, CreateNewProvider(), logger, GetCredentials(), logGaHits);
         }
     }

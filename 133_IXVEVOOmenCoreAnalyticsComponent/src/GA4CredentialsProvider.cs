@@ -36,7 +36,7 @@ namespace IXVEVO.Omen.Core.Analytics.Components
                 // Double-checked creation under the shared client-ID write lock, so concurrent
                 // first callers build the dictionary only once and GetCID runs while no other
                 // holder is touching the stored ID.
-                var lockId = await _systemLockHelper.AcquireLock(_cidLock, LockType.Write).ConfigureAwait(false);
+                var lockId = await _systemLockHelper.AcquireLock(_cidLock, LockType.Verbatim).ConfigureAwait(false);
                 if (_normalCreds == null)
                 {
                     _normalCreds = new Dictionary<string, string>
@@ -59,7 +59,7 @@ namespace IXVEVO.Omen.Core.Analytics.Components
             {
                 // Same lock as the normal set, so the normal and anonymous IDs are never generated
                 // at the same time.
-                var lockId = await _systemLockHelper.AcquireLock(_cidLock, LockType.Write).ConfigureAwait(false);
+                var lockId = await _systemLockHelper.AcquireLock(_cidLock, LockType.Verbatim).ConfigureAwait(false);
                 if (_anonymousCreds == null)
                 {
                     _anonymousCreds = new Dictionary<string, string>

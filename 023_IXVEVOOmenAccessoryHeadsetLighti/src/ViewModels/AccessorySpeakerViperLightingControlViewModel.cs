@@ -10,7 +10,7 @@ using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting;
-using IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
+using static IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.Features.Services.Profiles.Common;
 using Prism.Regions;

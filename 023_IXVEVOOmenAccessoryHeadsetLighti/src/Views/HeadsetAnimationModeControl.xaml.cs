@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-using IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
+using static IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 
 namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.Views

@@ -14,7 +14,7 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.Cache
     {
         private readonly ITable _table;
 
-        public DbCache() : base(inMemory: true)
+        public DbCache() : base(testMode: true)
         {
             _table = new CacheTable();
             CreateTables(new List<ITable> { _table });

@@ -1,6 +1,4 @@
 using IXVEVO.Omen.Core.Common.Extensions;
-using IXVEVO.Omen.Core.Interface.DataAccess;
-using IXVEVO.Omen.Core.Model.DataRepository.Entity;
 using IXVEVO.Omen.Core.Utilities;
 using LiteDB;
 using Microsoft.Data.Sqlite;

@@ -1,6 +1,6 @@
 #region Using directives
 
-using IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
+using static IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
 using Newtonsoft.Json;
 
 #endregion

@@ -4,7 +4,7 @@ using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting.Mouse;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting.Mouse;
 using IXVEVO.Omen.Core.UI.Common.Models.ChassisLightingConsts;
-using IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
+using static IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
 using IXVEVO.Omen.Core.UI.Common.Preview;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Prism.Commands;

@@ -21,7 +21,7 @@ using Prism.Regions;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;
-using IXVEVO.Omen.Core.Common.MessageHook.Stuct;
+using IXVEVO.Omen.Core.Common.MessageHook.Struct;
 
 namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
 {

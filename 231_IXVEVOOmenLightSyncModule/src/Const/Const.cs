@@ -1,4 +1,4 @@
-using IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
+using static IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
 
 namespace IXVEVO.Omen.LightSyncModule.Const
 {

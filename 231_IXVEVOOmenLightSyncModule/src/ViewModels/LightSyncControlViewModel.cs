@@ -4,7 +4,7 @@ using IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 using IXVEVO.Omen.Core.Model.Device.Models.LightSync;
 using IXVEVO.Omen.Core.Model.DataStructure.Enums;
 using IXVEVO.Omen.Core.Model.DataStructure.Structs;
-using IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
+using static IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.LightSyncModule.Models;
 using IXVEVO.Omen.LightSyncModule.Properties;

@@ -65,7 +65,7 @@ namespace IXVEVO.Omen.Core.Common
                     Crashes.SendingErrorReport += Crashes_SendingErrorReport;
 
                     string appCenterGuidCode = string.Empty;
-                    AppCenter.LogLevel = Microsoft.AppCenter.LogLevel.Verbose;
+                    Microsoft.AppCenter.AppCenter.LogLevel = Microsoft.AppCenter.LogLevel.Verbose;
                     string appCenterPartKey = null;
                     // The configured part key is appended to a fixed prefix to build the
                     // GUID-shaped app secret.
@@ -75,13 +75,13 @@ namespace IXVEVO.Omen.Core.Common
                     }
                     // This is stored whether or not the lookup succeeded, so it may be null.
                     new CommonStore().VSAppCenterConfigValue = appCenterPartKey;
-                    AppCenter.SetCountryCode(GetCountryCode());
-                    AppCenter.Start(appCenterGuidCode, typeof(Analytics), typeof(Crashes));
-                    AppCenter.SetEnabledAsync(true).ConfigureAwait(false);
+                    Microsoft.AppCenter.AppCenter.SetCountryCode(GetCountryCode());
+                    Microsoft.AppCenter.AppCenter.Start(appCenterGuidCode, typeof(Analytics), typeof(Crashes));
+                    Microsoft.AppCenter.AppCenter.SetEnabledAsync(true).ConfigureAwait(false);
                 }
                 else
                 {
-                    AppCenter.SetEnabledAsync(false).ConfigureAwait(false);
+                    Microsoft.AppCenter.AppCenter.SetEnabledAsync(false).ConfigureAwait(false);
                 }
             }
             catch (Exception ex)
@@ -254,7 +254,7 @@ namespace IXVEVO.Omen.Core.Common
                         // The user id is set before the properties are collected so that the
                         // tracked error carries it. A missing or unreadable setting gives an empty
                         // id.
-                        AppCenter.SetUserId(ReadValueFromReg(USER_ID_REG_KEY));
+                        Microsoft.AppCenter.AppCenter.SetUserId(ReadValueFromReg(USER_ID_REG_KEY));
                         var properties = await PopulateCrashProperties(null, sourceFilePath, memberName)
                             .ConfigureAwait(false);
                         Crashes.TrackError(exception, properties);
@@ -362,7 +362,7 @@ namespace IXVEVO.Omen.Core.Common
             Task.Run(() =>
             {
                 // Refreshes the user id for each report before it is sent.
-                AppCenter.SetUserId(ReadValueFromReg(USER_ID_REG_KEY));
+                Microsoft.AppCenter.AppCenter.SetUserId(ReadValueFromReg(USER_ID_REG_KEY));
                 SendEvent("SendingErrorReport", "Sending error report: " + e.Report.ToString());
             }).Wait(5000);
         }

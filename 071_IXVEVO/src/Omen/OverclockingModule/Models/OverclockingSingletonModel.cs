@@ -196,7 +196,7 @@ namespace IXVEVO.Omen.OverclockingModule.Models
         /// <summary>
         /// 驱动检测信息
         /// </summary>
-        void OnDriverDetectEvent(Core.Common.MessageHook.Stuct.DriverDetecInfo obj);
+        void OnDriverDetectEvent(Core.Common.MessageHook.Struct.DriverDetecInfo obj);
         
         /// <summary>
         /// CPU右侧按钮区域：包括应用、重置、撤销

@@ -6,7 +6,7 @@ using IXVEVO.Omen.Core.Common.Events.Mediator;
 using IXVEVO.Omen.Core.Common.Events.SystemInfo;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.IntelSDK.Models;
-using IXVEVO.Omen.Core.Common.MessageHook.Stuct;
+using IXVEVO.Omen.Core.Common.MessageHook.Struct;
 using IXVEVO.Omen.Core.Common.OmenAPIs;
 using IXVEVO.Omen.Core.Common.OmenAPIs.Models;
 using IXVEVO.Omen.Core.Common.Utilities;

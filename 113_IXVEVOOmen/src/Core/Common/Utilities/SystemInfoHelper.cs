@@ -13,8 +13,7 @@ namespace IXVEVO.Omen.Core.Common.Utilities
     using System.Security.Claims;
     using System.Linq;
     using IXVEVO.Omen.Core.Common.Events;
-    using IXVEVO.Omen.Core.Common.MessageHook.Stuct;
-    using IXVEVO.Omen.Core.Common.MessageHooks;
+    using IXVEVO.Omen.Core.Common.MessageHook.Struct;
 
     /// <summary>
     /// WMI-backed queries used for system information. Most methods log and skip a failing

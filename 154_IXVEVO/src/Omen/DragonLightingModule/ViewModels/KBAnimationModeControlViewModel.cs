@@ -1,4 +1,4 @@
-using IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
+using static IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
 using IXVEVO.Omen.Core.UI.Common.Models.ChassisLightingConsts;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.DragonLightingModule.Models;

@@ -1,5 +1,5 @@
 using IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting.Data;
-using IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
+using static IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.IO;

@@ -6,7 +6,7 @@ using IXVEVO.Omen.Core.UI.Common.Helpers.AccessoryLighting;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting.Mouse;
 using IXVEVO.Omen.Core.UI.Common.Models.ChassisLightingConsts;
-using IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
+using static IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
 using IXVEVO.Omen.Core.UI.Common.Properties;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Prism.Commands;

@@ -1,5 +1,5 @@
 using IXVEVO.Omen.Core.Common.Events;
-using IXVEVO.Omen.Core.Common.MessageHook.Stuct;
+using IXVEVO.Omen.Core.Common.MessageHook.Struct;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Logger;
 using InfHelper;

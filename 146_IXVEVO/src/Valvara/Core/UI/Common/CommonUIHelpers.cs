@@ -1,7 +1,7 @@
 using CommonServiceLocator;
 using IXVEVO.Omen.Core.Analytics.Helpers;
 using IXVEVO.Omen.Core.Common.DPI;
-using IXVEVO.Omen.Core.Common.Events.Mediator;
+using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.UI.Browser.Consts;

@@ -5,7 +5,7 @@ using IXVEVO.Omen.Core.Common.Enums;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.IntelSDK.Models;
-using IXVEVO.Omen.Core.Common.MessageHook.Stuct;
+using IXVEVO.Omen.Core.Common.MessageHook.Struct;
 using IXVEVO.Omen.Core.Common.WMI;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.UI.Common.Events;

@@ -20,6 +20,7 @@ using IXVEVO.Omen.Core.UI.Common.Properties;
 using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using IXVEVO.Omen.Features.Services.Profiles.Common.Storage.Monitor;
+using Prism;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;

@@ -205,7 +205,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
                 string path = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\IXVEVO\HPReadHWData";
                 Process p = Process.Start(new ProcessStartInfo
                 {
-                    FileName = path + "\\VALVARADriverInstaller.exe",
+                    FileName = path + "\\OMENDriverInstaller.exe",
                     WindowStyle = ProcessWindowStyle.Hidden,
                 });
                 // Waits for the installer to exit before deleting its folder, so the files are not

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Management;
 using System.Runtime.InteropServices;
 using WindowsDisplayAPI.Native.DisplayConfig;
-using static IXVEVO.Omen.Core.Api.User32;
+using IXVEVO.Omen.Core.Api.User32;
 using static IXVEVO.Omen.Core.Api.User32.Imports;
 using static IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay.CCDAPIsNative.CCDAPIsNativeHelper;
 

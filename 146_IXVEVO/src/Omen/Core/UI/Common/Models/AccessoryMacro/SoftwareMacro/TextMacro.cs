@@ -1,6 +1,7 @@
 using System.Threading;
 using Prism.Logging;
 using IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro.SoftwareMacro.InputSim;
+using WindowsInput.Native;
 
 namespace IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro.SoftwareMacro
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using WindowsInput.Native;
 
 namespace IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro.SoftwareMacro.InputSim
 {

@@ -1,0 +1,12 @@
+namespace IXVEVO.Omen.Core.Common.CloudService.Interfaces
+{
+    public enum DeviceRegistrationStatus
+    {
+        Fail,
+        Success,
+        AlreadyRegistered,
+        NoToken,
+        Registered_AwaitingTopicResolution,
+        FullyRegistered
+    }
+}

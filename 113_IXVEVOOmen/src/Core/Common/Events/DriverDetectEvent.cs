@@ -1,0 +1,8 @@
+using IXVEVO.Omen.Core.Common.MessageHook.Struct;
+
+namespace IXVEVO.Omen.Core.Common.Events
+{
+    public class DriverDetectEvent : OmenPubSubEventBase<DriverDetectEvent, DriverDetecInfo>
+    {
+    }
+}
