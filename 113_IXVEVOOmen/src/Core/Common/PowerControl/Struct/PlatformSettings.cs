@@ -146,11 +146,31 @@ namespace IXVEVO.Omen.Core.Common.PowerControl.Struct
         public List<int> Fan_Table_GPU_Fan_Speed_List { get; set; } = new List<int>();
         public List<int> Fan_Table_IR_Temperature_List { get; set; } = new List<int>();
         public List<int> Fan_Table_IR_Fan_Speed_List { get; set; } = new List<int>();
+        public List<int> Fan_Table_CPU_Temperature_Low_List { get; set; } = new List<int>();
+        public List<int> Fan_Table_GPU_Temperature_Low_List { get; set; } = new List<int>();
+        public List<int> Fan_Table_IR_Temperature_Low_List { get; set; } = new List<int>();
+        public List<int> Fan_Table_CPU_Fan_Speed_List_UI { get; set; } = new List<int>();
+        public List<int> Fan_Table_GPU_Fan_Speed_List_UI { get; set; } = new List<int>();
+        public List<int> Fan_Table_IR_Fan_Speed_List_UI { get; set; } = new List<int>();
+    }
+
+    /// <summary>
+    /// Limits of the fan speed points the user may set on a laptop custom curve.
+    /// </summary>
+    public class FanTableBoundary
+    {
+        public List<int> CPU_Fan_Speed_Lower_Bound_List { get; set; } = new List<int>();
+        public List<int> CPU_Fan_Speed_Upper_Bound_List { get; set; } = new List<int>();
+        public List<int> GPU_Fan_Speed_Lower_Bound_List { get; set; } = new List<int>();
+        public List<int> GPU_Fan_Speed_Upper_Bound_List { get; set; } = new List<int>();
+        public List<int> IR_Fan_Speed_Lower_Bound_List { get; set; } = new List<int>();
+        public List<int> IR_Fan_Speed_Upper_Bound_List { get; set; } = new List<int>();
     }
 
     public class SwFanControlCustom
     {
         public FanTable FanTable { get; set; }
+        public FanTableBoundary Boundary { get; set; }
         public double Lamda_Increase { get; set; }
         public double Lamda_Decrease { get; set; }
     }

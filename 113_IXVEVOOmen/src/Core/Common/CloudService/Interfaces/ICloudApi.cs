@@ -1,0 +1,12 @@
+using System.Threading.Tasks;
+using IXVEVO.Omen.NotificationModule.Models;
+
+namespace IXVEVO.Omen.Core.Common.CloudService.Interfaces
+{
+    public interface ICloudApi
+    {
+        Task<(UserInfoResponse, int)> GetRequesterUserInfo(UserInfoRequest userInfoRequest);
+
+        Task<int> IAmAuthenticatedHelper();
+    }
+}

@@ -1,0 +1,31 @@
+using IXVEVO.Omen.Core.Analytics.Components.GA4.ProviderAdapter;
+using IXVEVO.Omen.Core.Analytics.Components.GA4.ProviderAdapter.Enums;
+using Xunit;
+
+namespace IXVEVO.Tests.CoreAnalyticsComponents
+{
+    public class DimensionLookupTests
+    {
+        [Theory]
+        [InlineData(19, "module_name", DimensionScope.Event)]
+        [InlineData(90, "accessories_connected", DimensionScope.Item)]
+        [InlineData(14, "platform_name", DimensionScope.User)]
+        [InlineData(71, "country_from_os_iso_code", DimensionScope.User)]
+        public void KnownIndexesAreSentUnderTheirGA4NameAndScope(int index, string name, DimensionScope scope)
+        {
+            Assert.True(new DimensionLookup().IsGA4Dimension(index, out GA4DimensionInfo info));
+            Assert.Equal(name, info.Name);
+            Assert.Equal(scope, info.Scope);
+        }
+
+        [Theory]
+        [InlineData(1)]
+        [InlineData(20)]
+        [InlineData(500)]
+        public void UnknownIndexesAreDropped(int index)
+        {
+            Assert.False(new DimensionLookup().IsGA4Dimension(index, out GA4DimensionInfo info));
+            Assert.Null(info);
+        }
+    }
+}
