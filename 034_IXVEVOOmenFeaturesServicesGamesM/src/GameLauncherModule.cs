@@ -11,7 +11,7 @@ using Prism.Container.Extensions;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
-using static IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
+using IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 using IModuleInitializable = IXVEVO.Omen.Core.Analytics.Interface.IModuleInitializable;
 using MyGamesViewV2 = IXVEVO.Omen.Features.Services.Games.Module.Views.GameLauncherControl;
 using GameBoostSettingsViewV2 = IXVEVO.Omen.Features.Services.Games.Module.Views.GameLaunchSettingsControl;

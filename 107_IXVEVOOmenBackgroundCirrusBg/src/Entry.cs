@@ -8,7 +8,7 @@ using IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using System.Collections.Generic;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using static IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using System.Threading.Tasks;

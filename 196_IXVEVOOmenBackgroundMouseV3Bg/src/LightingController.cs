@@ -9,7 +9,6 @@ using IXVEVO.Omen.Core.Model.DataStructure.AccessoryBg;
 using IXVEVO.Omen.Core.Model.General.Consts;
 using IXVEVO.Omen.Core.UI.Common.Consts;
 using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting.Mouse;
-using IXVEVO.Omen.Core.UI.Common.Helper;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting.Mouse;
 using IXVEVO.Omen.Core.UI.Common.Properties;

@@ -1,5 +1,5 @@
 using IXVEVO.Omen.Core.Common.Enums;
-using IXVEVO.Omen.Core.Common.OmenHsaConsts;
+using static IXVEVO.Omen.Core.Common.OmenHsaConsts;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Models.Homepage;

@@ -30,7 +30,7 @@ using System.Diagnostics;
 using IXVEVO.Omen.Core.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.Model.Device.Models;
-using static IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 using IXVEVO.Omen.Core.Common.Structs;
 using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using MenuItem = IXVEVO.Omen.Core.UI.Common.Models.MenuItem;

@@ -8,7 +8,6 @@ using IXVEVO.Omen.Core.Common.Services;
 using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 using IXVEVO.Omen.Core.Model.DataStructure.Enums;
 using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
-using IXVEVO.Omen.Core.UI.Common.Helpers;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting;
 using IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting.Keyboard;
@@ -16,7 +15,6 @@ using IXVEVO.Omen.Core.UI.Common.Services.Events;
 using IXVEVO.Omen.Core.UI.Common.UI;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IToast = IXVEVO.Omen.Core.UI.Common.Interface.IToast;
-using IXVEVO.Omen.Core.UI.Common.Utility;
 
 using static IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.Enums.EventType;
 using static IXVEVO.Omen.Core.UI.Common.Consts.NotificationEventNames;

@@ -31,7 +31,7 @@ using Microsoft.Win32;
 
 using Prism.Events;
 
-using static IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
+using IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 
 #endregion Imports
 

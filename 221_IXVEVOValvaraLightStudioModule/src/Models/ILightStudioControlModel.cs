@@ -1,7 +1,7 @@
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.LightStudioModule.ViewModels;
 using System.Collections.Generic;
-using static IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 
 namespace IXVEVO.Omen.LightStudioModule.Models
 {

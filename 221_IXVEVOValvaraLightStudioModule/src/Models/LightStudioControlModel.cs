@@ -4,7 +4,7 @@ using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.Model.Device.Models.LightSync;
 using IXVEVO.Omen.Features.Services.Profiles.Common;
 using System.Collections.Generic;
-using static IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 
 namespace IXVEVO.Omen.LightStudioModule.Models
 {

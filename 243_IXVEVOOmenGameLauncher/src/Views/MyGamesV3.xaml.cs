@@ -1,6 +1,5 @@
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.UI.Common;
-using IXVEVO.Omen.Core.UI.Common.Extension;
 using IXVEVO.Omen.GameLauncher.Events;
 using IXVEVO.Omen.GameLauncher.ViewModels;
 using OmenGAAnalyticsSDK.Model.Utilities;

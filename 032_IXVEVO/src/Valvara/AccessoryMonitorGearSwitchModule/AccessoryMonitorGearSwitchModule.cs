@@ -4,7 +4,6 @@ using IXVEVO.Omen.Core.Data_Source;
 using IXVEVO.Omen.Core.Model;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
-using IXVEVO.Omen.Core.UI.Common.Utils;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;

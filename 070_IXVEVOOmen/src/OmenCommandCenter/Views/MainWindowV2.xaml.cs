@@ -36,7 +36,6 @@ using IXVEVO.Omen.Core.UI.Common.DesignFeed;
 using IXVEVO.Omen.Core.UI.Common.DPI;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Events;
-using IXVEVO.Omen.Core.UI.Common.Helpers;
 using IXVEVO.Omen.Core.UI.Common.Utilities;
 using IXVEVO.Omen.Core.UI.Common.Utilities.SystemAdvPerformanceHelper;
 using IXVEVO.Omen.Core.UI.Controls.MessageBox;

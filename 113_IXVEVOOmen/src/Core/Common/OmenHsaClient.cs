@@ -1624,6 +1624,12 @@ namespace IXVEVO.Omen.Core.Common
             return FanList;
         }
 
+        public async Task<PowerControl.Struct.SwFanControlTable> GetSwFanControlTable()
+        {
+            byte[] table = await GetFanTable().ConfigureAwait(false);
+            return table == null ? null : new PowerControl.Struct.SwFanControlTable(table);
+        }
+
         public void GetFanType(out List<FanType> types, out List<bool> capabilities)
         {
             byte[] inputData = new byte[4];

@@ -1,5 +1,5 @@
+using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.Common.Utilities;
-using IXVEVO.Omen.Core.UI.Common.Extension;
 using IXVEVO.Omen.SystemOptimizerModule.ViewModels;
 using IXVEVO.Omen.SystemOptimizerModule.ViewModels.Tutorials;
 using System;

@@ -27,7 +27,6 @@ using IXVEVO.Omen.Core.Logger;
 using IXVEVO.Omen.AccessoryMonitorLightingModule.Models;
 using IXVEVO.Omen.AccessoryMonitorLightingModule.Properties;
 using IXVEVO.Omen.AccessoryMonitorLightingModule.Themes.Default;
-using IXVEVO.Omen.Core.UI.Common.Utils;
 using IXVEVO.Omen.Features.Profiles.Common.Enums;
 using IXVEVO.Omen.Features.Profiles.Common.Events;
 using IXVEVO.Omen.Features.Profiles.Common.Services;

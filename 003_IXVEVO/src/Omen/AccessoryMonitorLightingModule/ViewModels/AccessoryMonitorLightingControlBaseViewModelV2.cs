@@ -12,7 +12,6 @@ using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.Model.Device.AccessoryMonitor;
 using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting;
 using IXVEVO.Omen.Core.UI.Common.Models;
-using IXVEVO.Omen.Core.UI.Common.Services;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.Features.Services.Profiles.Common.Enums;
 using IXVEVO.Omen.Logger;

@@ -8,7 +8,6 @@ using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting;
-using IXVEVO.Omen.Core.UI.Common.Helper;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Regions;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;

@@ -13,7 +13,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Prism.Commands;
 using Prism.Mvvm;
-using IXVEVO.Omen.Core.UI.Common.Utils;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using System;
 using System.Collections.Generic;

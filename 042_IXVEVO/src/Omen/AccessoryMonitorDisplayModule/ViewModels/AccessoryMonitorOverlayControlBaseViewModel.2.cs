@@ -3,7 +3,6 @@ using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.Model.DataStructure.Enums;
 using IXVEVO.Omen.Core.UI.Common.Models;
-using IXVEVO.Omen.Core.UI.Common.Utils;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.Core.UI.Common.Views;
 using IXVEVO.Omen.Features.Services.Profiles.Common;

@@ -10,7 +10,6 @@ using IXVEVO.Omen.Core.UI.Common.ControlStyle;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Models.AccessoryDisplay;
-using IXVEVO.Omen.Core.UI.Common.Utils;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.Features.Services.Profiles.Common;
 using Prism.Commands;

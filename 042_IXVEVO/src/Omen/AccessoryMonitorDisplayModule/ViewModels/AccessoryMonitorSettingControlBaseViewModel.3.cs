@@ -12,7 +12,6 @@ using IXVEVO.Omen.Core.Model.Device;
 using IXVEVO.Omen.Core.Model.Interfaces;
 using IXVEVO.Omen.Core.SendAnalytics;
 using IXVEVO.Omen.Core.SendAnalytics.RequestParamsModels;
-using IXVEVO.Omen.Core.UI.Common.Constants;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Models.Navigation;

@@ -18,7 +18,6 @@ using IXVEVO.Omen.Core.DataAccessLayer;
 using System.Windows;
 using IXVEVO.Omen.Core.Common.Contracts;
 using IXVEVO.Omen.Core.Common.Helpers;
-using IXVEVO.Omen.Core.UI.Common.Helpers;
 using IXVEVO.Omen.Core.UI.Common.Helpers.AccessoryMonitorHelper;
 using IXVEVO.Omen.Core.UI.Common.Resources;
 using SAC.BLL;

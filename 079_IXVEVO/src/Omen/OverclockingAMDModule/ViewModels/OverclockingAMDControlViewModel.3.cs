@@ -5,7 +5,6 @@ using IXVEVO.Omen.Core.Common.Helpers;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.UI.Common.Abstracts;
 using IXVEVO.Omen.Core.UI.Common.Events;
-using IXVEVO.Omen.Core.UI.Common.Helpers;
 using IXVEVO.Omen.Core.UI.Common.Messages;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Services.iDevice;

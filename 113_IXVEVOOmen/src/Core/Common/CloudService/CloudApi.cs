@@ -19,7 +19,6 @@ using OmenNotification = IXVEVO.Omen.Core.Common.JSON.OmenNotification;
 using IXVEVO.Omen.Core.Utilities.Notification;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Analytics;
-using IXVEVO.Omen.Core.Common.Health;
 
 namespace IXVEVO.Omen.Core.Common.CloudService
 {

@@ -15,7 +15,7 @@ using Ixvevo.Bridge.Client.SDKs.IntelXTUSDK;
 using IXVEVO.Omen.Core.Common.BiosOC;
 using Microsoft.Win32;
 using IXVEVO.Omen.Core.Common.PowerControl.FanCurve;
-using OmenHsaConsts;
+using static IXVEVO.Omen.Core.Common.OmenHsaConsts;
 
 namespace IXVEVO.Omen.Core.Common.PowerControl
 {

@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using IXVEVO.Omen.Core.Common.Storage.Struct;
 using IXVEVO.Omen.Logger;
 using IXVEVO.Omen.Core.Common.Utilities;
-using IXVEVO.Omen.Core.Common.Interfaces;
 
 namespace IXVEVO.Omen.Core.Common.Storage
 {

@@ -1,5 +1,6 @@
 using IXVEVO.Omen.Core.Common.Enums;
 using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.IntelSDK.Models;
 using IXVEVO.Omen.Core.Common.Models;
 using Newtonsoft.Json.Linq;
 using System;

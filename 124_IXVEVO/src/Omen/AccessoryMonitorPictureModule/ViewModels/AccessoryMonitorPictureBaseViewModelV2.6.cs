@@ -3,7 +3,6 @@ using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
-using IXVEVO.Omen.Core.UI.Common.Utils;
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.OmenGaming.UI.Common;

@@ -21,7 +21,7 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
-using static IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 
 namespace IXVEVO.Omen.AccessoryMouseSettingModule.ViewModels
 {

@@ -11,7 +11,6 @@ using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.ArticunoLightingModule.Models;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
-using IXVEVO.Omen.Core.UI.Common.Constants;
 using IXVEVO.Omen.Core.UI.Common.Events;
 using IXVEVO.Omen.Core.UI.Common.Extensions;
 using IXVEVO.Omen.Core.UI.Common.Models;

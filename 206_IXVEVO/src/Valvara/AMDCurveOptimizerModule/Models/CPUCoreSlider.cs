@@ -1,7 +1,6 @@
 using System.Windows;
 using IXVEVO.Omen.Core.Common.IntelSDK.Models;
 using IXVEVO.Omen.Core.UI.Common.Models;
-using IXVEVO.Omen.Core.UI.Common.Utility;
 using Prism.Commands;
 using Prism.Mvvm;
 

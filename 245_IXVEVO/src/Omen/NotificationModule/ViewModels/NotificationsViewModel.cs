@@ -4,7 +4,6 @@ using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.UI.Common.Events;
 using IXVEVO.Omen.Core.UI.Common.Behaviors;
-using IXVEVO.Omen.Core.UI.Common.Commands;
 using IXVEVO.UnifiedLogin.Events;
 using IXVEVO.Omen.Core.Utilities;
 using Microsoft.Win32;

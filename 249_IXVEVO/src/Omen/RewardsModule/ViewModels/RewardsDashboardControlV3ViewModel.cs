@@ -10,7 +10,6 @@ using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.Core.Utilities.Extensions;
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.UI.Common.Events;
-using IXVEVO.Omen.Core.UI.Common.Extension;
 using IXVEVO.Omen.Core.UI.Common.NavigationParameters;
 using IXVEVO.Omen.Core.UI.Common.Utilities;
 using IXVEVO.Omen.Features.Services.Homepage.Prime.Module.Events;

@@ -2,7 +2,6 @@ using IXVEVO.Omen.AccessoryMonitorLightingModule.Properties;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting;
-using IXVEVO.Omen.Core.UI.Common.Helper;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using Prism.Regions;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using IXVEVO.Omen.Core.UI.Common.Helper;
 using Prism.Regions;
 
 namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels.Mew

@@ -2,11 +2,11 @@ using IXVEVO.Omen.Core.Logger;
 namespace IXVEVO.Omen.Core.Model.Device.Models
 {
     /// <summary>
-    /// Holds only nested enums. Other files import them with a using static directive, so
-    /// DeviceType, DeviceFeature and DeviceBackgroundFeature can be used without the outer class
-    /// name.
+    /// Holds only enums. Other files import this namespace with a using directive, so
+    /// DeviceType, DeviceFeature and DeviceBackgroundFeature can be used without the DeviceEnums
+    /// prefix.
     /// </summary>
-    public class DeviceEnums
+    namespace DeviceEnums
     {
 
         /// <summary>

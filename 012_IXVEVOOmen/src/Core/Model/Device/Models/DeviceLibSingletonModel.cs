@@ -7,7 +7,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
-using static IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
+using IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 using IXVEVO.Omen.Core.Logger;
 namespace IXVEVO.Omen.Core.Model.Device.Models
 {

@@ -12,7 +12,7 @@ using System;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
-using static IXVEVO.Omen.Core.Model.Device.Enums.DeviceEnums;
+using IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 using static IXVEVO.Omen.Core.Model.Device.Models.DeviceModel;
 using WMIBIOSCommandHelper = IXVEVO.Omen.Core.Common.OmenHsaClient;
 namespace IXVEVO.Omen.Core.Model.Device.Models

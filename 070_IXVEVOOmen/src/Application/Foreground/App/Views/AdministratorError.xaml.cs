@@ -2,7 +2,6 @@ using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
-using IXVEVO.Omen.Core.UI.Common.Services;
 using IXVEVO.Omen.Core.Utilities;
 using Window = System.Windows.Window;
 

@@ -1,5 +1,4 @@
 using IXVEVO.Omen.Application.Foreground.App.ViewModels;
-using IXVEVO.Omen.Core.UI.Common.Commands;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.Core.UI.Common.WindowFrame;
 using Prism.Commands;

@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using IXVEVO.Omen.NotificationModule.Models;
+using IXVEVO.Omen.Features.Services.Notifications.Module.Models;
 
 namespace IXVEVO.Omen.Core.Common.CloudService.Interfaces
 {

@@ -60,7 +60,7 @@ public sealed class InitializeModuleAndNavigateEventData
 {
     public string View { get; set; }
     public string Region { get; set; }
-    public NavigationParameters NavigationParams { get; set; }
+    public Prism.Regions.NavigationParameters NavigationParams { get; set; }
 }
 
 public class NetworkBoosterEvent : OmenPubSubEventBase<NetworkBoosterEvent, bool>

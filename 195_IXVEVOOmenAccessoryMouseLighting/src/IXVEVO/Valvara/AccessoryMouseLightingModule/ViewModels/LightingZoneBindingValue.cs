@@ -12,7 +12,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using IXVEVO.Omen.Core.UI.Common.Helper;
 using Duration = System.Windows.Duration;
 using IXVEVO.Omen.Core.Model.Device;
 using System.Windows;

@@ -16,7 +16,6 @@ using Prism.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Omen.Core.UI.Common.Helpers;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 
 namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowflake

@@ -21,7 +21,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Forms;
 using WindowsDisplayAPI;
-using static IXVEVO.Omen.Core.Model.Device.Enums.AccessoryEnums;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 using Application = System.Windows.Application;
 
 namespace IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay

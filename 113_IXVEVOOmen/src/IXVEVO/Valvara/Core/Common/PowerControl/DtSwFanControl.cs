@@ -120,11 +120,11 @@ namespace IXVEVO.Omen.Core.Common.PowerControl
 
             switch (referenceTemp)
             {
-                case ReferenceTemp.Cpu:
+                case ReferenceTemp.CPU:
                     // Truncates toward zero, so 69.9 °C is looked up as 69.
                     settingTemperature = (int)Context.EWMA_CPU_Temp;
                     break;
-                case ReferenceTemp.Gpu:
+                case ReferenceTemp.GPU:
                     settingTemperature = (int)Context.GpuTemp;
                     break;
                 case ReferenceTemp.Ambient:

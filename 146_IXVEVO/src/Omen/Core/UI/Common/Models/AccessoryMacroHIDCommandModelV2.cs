@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro;
 using IXVEVO.Omen.Core.Model.Device.Models;
-using IXVEVO.Omen.Core.UI.Common.Interface;
 using System.Runtime.InteropServices;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Macro.Data;

@@ -1,5 +1,4 @@
 using IXVEVO.Omen.Core.UI.Common.Enums;
-using IXVEVO.Omen.Core.UI.Common.Helper;
 using IXVEVO.Omen.Core.UI.Common.Properties;
 using Newtonsoft.Json;
 using Prism.Mvvm;

@@ -11,7 +11,6 @@ using IXVEVO.Omen.Core.Model.DataStructure.Enums;
 using IXVEVO.Omen.Core.Model.DataStructure.Structs;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Properties;
-using IXVEVO.Omen.Core.UI.Common.Services;
 using Prism.Commands;
 using MenuItem = IXVEVO.Omen.Core.UI.Common.Models.MenuItem;
 

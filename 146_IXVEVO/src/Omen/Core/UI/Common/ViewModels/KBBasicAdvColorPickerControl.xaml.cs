@@ -8,7 +8,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Media;
-using IXVEVO.Omen.Core.UI.Common.Constants;
 using Prism.Commands;
 
 namespace IXVEVO.Omen.Core.UI.Common.ViewModels

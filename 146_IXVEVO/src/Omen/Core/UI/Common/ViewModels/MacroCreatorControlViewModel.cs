@@ -9,7 +9,6 @@ using IXVEVO.Omen.Core.UI.Common.Consts;
 using IXVEVO.Omen.Core.UI.Common.Converter;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Events;
-using IXVEVO.Omen.Core.UI.Common.Helpers;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Properties;
 using IXVEVO.Omen.Core.Utilities.Logging;
@@ -450,7 +449,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
                     MergeAdjacentDelay();
                 }
 
-                NavigationParameters parameters = new NavigationParameters();
+                var parameters = new Prism.Regions.NavigationParameters();
                 parameters.Add("MacroItem", MacroItem);
                 parameters.Add("EditType", _thisMacroType);
 

@@ -588,7 +588,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
                 // instead of being called from this worker thread.
                 Application.Current?.Dispatcher?.BeginInvoke(new Action(() =>
                 {
-                    NavigationParameters parameters = new NavigationParameters();
+                    var parameters = new Prism.Regions.NavigationParameters();
                     parameters.Add("SoftpaqProgress", SoftpaqProgress);
                     _regionManager.RequestNavigate("EntireRegion", "BlockUIControl", parameters);
                 }));
@@ -923,7 +923,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
         {
             Application.Current?.Dispatcher?.BeginInvoke(new Action(() =>
             {
-                NavigationParameters parameters = new NavigationParameters();
+                var parameters = new Prism.Regions.NavigationParameters();
                 parameters.Add("SoftpaqProgress", 100);
                 _regionManager?.RequestNavigate("EntireRegion", "BlockUIControl", parameters);
             }));

@@ -42,7 +42,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Utilities
             return menuData.Substring(menuData.LastIndexOf(CommonUIConsts.MarketplaceSeparator) + _marketplaceSeparatorLenth);
         }
 
-        public NavigationParameters SetNavigationParameters(NavigationParameters navigationParameters, string data)
+        public Prism.Regions.NavigationParameters SetNavigationParameters(Prism.Regions.NavigationParameters navigationParameters, string data)
         {
             navigationParameters.Add(_marketPlaceURL, data.Substring(data.LastIndexOf(CommonUIConsts.MarketplaceSeparator) + _marketplaceSeparatorLenth));
             return navigationParameters;

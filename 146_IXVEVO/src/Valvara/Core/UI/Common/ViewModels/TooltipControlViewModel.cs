@@ -1,6 +1,5 @@
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Models;
-using IXVEVO.Omen.Core.UI.Common.Services;
 using Prism.Commands;
 using Prism.Mvvm;
 using System.Diagnostics;

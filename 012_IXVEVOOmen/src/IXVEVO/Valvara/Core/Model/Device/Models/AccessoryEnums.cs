@@ -29,7 +29,7 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
         public DeviceEventType DeviceEventType { get; set; }
     }
 
-    public class AccessoryEnums
+    namespace AccessoryEnums
     {
         /// <summary>
         /// The values are numbered in order from Unsupported = 0, so inserting an entry renumbers

@@ -6,7 +6,7 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
         using IXVEVO.Omen.Core.Common.Utilities;
         using IXVEVO.Omen.Core.Model.Device.Enums;
 
-        using static Model.Device.Models.DeviceEnums;
+        using Model.Device.Models.DeviceEnums;
 
         /// <summary>
         /// Reads chassis and lighting options as two-character codes in the machine's feature

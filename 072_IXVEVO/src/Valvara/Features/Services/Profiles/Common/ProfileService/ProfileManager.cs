@@ -26,8 +26,8 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService
         /// <summary>
         /// The provider is created on first use, and only GetAllProfiles() reads it.
         /// </summary>
-        private readonly Lazy<Hp.Valvara.SDKs.IProfileProvider> _profileProvider
-            = new Lazy<Hp.Valvara.SDKs.IProfileProvider>(() =>
+        private readonly Lazy<Ixvevo.Omen.SDKs.IProfileProvider> _profileProvider
+            = new Lazy<Ixvevo.Omen.SDKs.IProfileProvider>(() =>
            {
                return ProfileFactory.CreateProfileProvider();
            });
@@ -744,13 +744,13 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService
         /// null or an empty list, a default profile is created and serialized. The result therefore
         /// always has at least one entry.
         /// </summary>
-        public List<IProfile> GetAllProfiles(Hp.Valvara.SDKs.IProfileProvider profileProvider)
+        public List<IProfile> GetAllProfiles(Ixvevo.Omen.SDKs.IProfileProvider profileProvider)
         {
             this.LogInfo("ProfileManager, GetAllProfiles");
             _userId = ProfileStorageUtility.GetUserId();
             profileProvider = profileProvider ?? ProfileFactory.CreateProfileProvider();
             var profileMetadataList = profileProvider.GetAllProfilesMetadata(_userId, ProfileFactory.DefaultProfileName) ??
-                                      new List<Hp.Valvara.SDKs.ValvaraProfileInterfaces.DataStructures.IProfileMetadata>();
+                                      new List<Ixvevo.Omen.SDKs.OmenProfileInterfaces.DataStructures.IProfileMetadata>();
 
             var profileList = new List<IProfile>();
             if (profileMetadataList.Count == 0)

@@ -8,7 +8,6 @@ using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro;
 using IXVEVO.Omen.Core.UI.Common.Events.AccessoryMacro;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Properties;
-using IXVEVO.Omen.Core.UI.Common.Services;
 using Prism.Events;
 using Prism.Mvvm;
 

@@ -5,7 +5,6 @@ using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro;
 using IXVEVO.Omen.Core.UI.Common.Events.AccessoryMacro;
 using IXVEVO.Omen.Core.UI.Common.Models;
-using IXVEVO.Omen.Core.UI.Common.Services;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;
