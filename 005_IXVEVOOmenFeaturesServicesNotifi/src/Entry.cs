@@ -1,6 +1,5 @@
 using IXVEVO.Omen.Core.Background.Basic;
 using IXVEVO.Omen.Core.Common.Analytics;
-using IXVEVO.Omen.Core.Common.Events.Mediator;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Utilities;

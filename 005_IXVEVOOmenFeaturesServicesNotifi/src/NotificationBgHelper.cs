@@ -1,6 +1,5 @@
 using IXVEVO.Omen.Core.Common.Enums;
 using IXVEVO.Omen.Core.Common.Events;
-using IXVEVO.Omen.Core.Common.Events.Mediator;
 using IXVEVO.Omen.Core.Common.JSON;
 using IXVEVO.Omen.Core.Common.Privacy;
 using IXVEVO.Omen.Core.Common.Utilities;

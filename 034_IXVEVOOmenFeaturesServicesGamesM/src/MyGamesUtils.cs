@@ -1,5 +1,4 @@
 using IXVEVO.Omen.Core.Analytics;
-using IXVEVO.Omen.Core.Common.Events.Mediator;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Logger;
 using IXVEVO.Omen.Core.Model.AppIndexer.Models;

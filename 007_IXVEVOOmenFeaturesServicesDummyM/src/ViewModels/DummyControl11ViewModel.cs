@@ -4,7 +4,6 @@ using Prism.Mvvm;
 using IXVEVO.Omen.Core.UI.Common.Events;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using Prism.Commands;
-using IXVEVO.Omen.Core.Common.Events.Mediator;
 using IXVEVO.Omen.Features.Services.Dummy.Module.Views;
 
 namespace IXVEVO.Omen.Features.Services.Dummy.Module.ViewModels

@@ -14,7 +14,7 @@ using BackgroundPolicy;
 using Ixvevo.Bridge.Client;
 using IXVEVO.Omen.BackgroundBasic;
 using IXVEVO.Omen.Core.Common;
-using IXVEVO.Omen.Core.Common.Events.Mediator;
+using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Common.Utilities;

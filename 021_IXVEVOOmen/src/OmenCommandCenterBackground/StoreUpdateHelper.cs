@@ -3,7 +3,6 @@ using Windows.Services.Store;
 using Windows.Foundation;
 using System.Threading.Tasks;
 using System.Linq;
-using IXVEVO.Omen.Core.Common.Events.Mediator;
 using IXVEVO.Omen.Core.Common.Utilities;
 using Microsoft.Win32;
 using System.Diagnostics;

@@ -1,3 +1,4 @@
+using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Model.AppIndexer.SteamLibrary;
 using IXVEVO.Omen.Core.Utilities.Extensions;
 using IXVEVO.Omen.Core.Utilities.RegistryProvider;

@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.UI.Common.Events;
 using static IXVEVO.Omen.Core.UI.Common.Tutorials.TargetingHelper;
 using IXVEVO.Omen.Core.UI.Common.Tutorials;

@@ -1,4 +1,3 @@
-using IXVEVO.Omen.Core.Common.Events.Mediator;
 using System.Windows;
 using System.Windows.Controls;
 using IXVEVO.Omen.Core.Common.Extensions;

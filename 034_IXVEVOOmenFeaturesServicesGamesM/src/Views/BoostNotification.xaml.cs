@@ -1,4 +1,3 @@
-using IXVEVO.Omen.Core.Common.Events.Mediator;
 using IXVEVO.Omen.Features.Services.Games.Common.Events;
 using System.Windows;
 using System.Windows.Controls;

@@ -3,7 +3,6 @@ using IXVEVO.Omen.AutoOverclockingModule.Models;
 using IXVEVO.Omen.AutoOverclockingModule.Views;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Events;
-using IXVEVO.Omen.Core.Common.Events.Mediator;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.GAClient;
 using IXVEVO.Omen.Core.Common.Utilities;

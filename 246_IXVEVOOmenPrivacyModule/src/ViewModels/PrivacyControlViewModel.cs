@@ -9,7 +9,6 @@ using IXVEVO.Omen.Core.Common.CloudService;
 using IXVEVO.Omen.Core.Common.ConsentManager;
 using IXVEVO.Omen.Core.Common.Diagnostics;
 using IXVEVO.Omen.Core.Common.Events;
-using IXVEVO.Omen.Core.Common.Events.Mediator;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.GA;
 using IXVEVO.Omen.Core.Common.OLSCacheValues;

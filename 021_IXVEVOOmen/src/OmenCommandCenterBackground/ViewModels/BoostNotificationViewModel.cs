@@ -1,5 +1,5 @@
 using IXVEVO.Omen.Background.GameAwarenessBg;
-using IXVEVO.Omen.Core.Common.Events.Mediator;
+using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Mqtt.Background.DirectCallingEvents;
 using IXVEVO.Omen.Core.Mqtt.Background.Enums;

@@ -1,6 +1,6 @@
 using IXVEVO.Omen.Core.Common.CloudService;
 using IXVEVO.Omen.Core.Common.CloudService.Interfaces;
-using IXVEVO.Omen.Core.Common.Events.Mediator;
+using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Mqtt.Background.DirectCallingEvents;
 using IXVEVO.Omen.Core.Mqtt.Background.Enums;
 using IXVEVO.Omen.Core.Mqtt.Background.Models;

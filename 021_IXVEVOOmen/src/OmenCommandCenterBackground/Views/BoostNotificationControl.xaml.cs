@@ -1,4 +1,4 @@
-using IXVEVO.Omen.Core.Common.Events.Mediator;
+using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.OmenCommandCenterBackground.Events;
 using Prism.Events;
 using System.Windows;

@@ -1,4 +1,4 @@
-using IXVEVO.Omen.Core.Common.Events.Mediator;
+using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Mqtt.Background.DirectCallingEvents;
 using Prism.Events;
 using System.Windows;

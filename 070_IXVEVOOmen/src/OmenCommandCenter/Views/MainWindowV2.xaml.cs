@@ -18,7 +18,6 @@ using IXVEVO.Omen.Core.Common.Api;
 using IXVEVO.Omen.Core.Common.CommonTypes;
 using IXVEVO.Omen.Core.Common.DPI;
 using IXVEVO.Omen.Core.Common.Events;
-using IXVEVO.Omen.Core.Common.Events.Mediator;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.GA;
 using IXVEVO.Omen.Core.Common.HpseuSetting;

@@ -111,7 +111,7 @@ namespace IXVEVO.Omen.Application.Background.App
             Core.Model.Device.Models.DeviceEnums.DeviceType device = Core.Model.Device.Models.DeviceModel.Instance.GetDevice();
             // An unknown device or an empty feature set yields an empty list, not null. Accessory
             // and extra features still load in that case.
-            if (device == Core.Model.Device.Models.DeviceEnums.DeviceType.Unknown)
+            if (device == Core.Model.Device.Models.DeviceEnums.DeviceType.None)
             {
                 return list;
             }

@@ -1,5 +1,4 @@
 using IXVEVO.Omen.Core.Common.Events;
-using IXVEVO.Omen.Core.Common.Events.Mediator;
 using IXVEVO.Omen.Core.Common.Structs;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Common.Utilities.AppInstallHelper;

@@ -1,6 +1,5 @@
 namespace IXVEVO.Omen.NotificationModule.Models
 {
-    using IXVEVO.Omen.Core.Common.Events.Mediator;
     using IXVEVO.Omen.NotificationModule.Events;
     using Prism.Commands;
     using Prism.Mvvm;

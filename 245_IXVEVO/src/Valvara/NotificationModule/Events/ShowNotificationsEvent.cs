@@ -1,4 +1,3 @@
-using IXVEVO.Omen.Core.Common.Events.Mediator;
 using IXVEVO.Omen.NotificationModule.Models;
 using Prism.Events;
 using System;

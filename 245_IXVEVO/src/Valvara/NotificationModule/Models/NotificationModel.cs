@@ -1,5 +1,4 @@
 using IXVEVO.Omen.Core.Analytics;
-using IXVEVO.Omen.Core.Common.Events.Mediator;
 using IXVEVO.Omen.NotificationModule.Events;
 using NotificationCommonLib.Utilities;
 using NotificationCommonLib.Utility;

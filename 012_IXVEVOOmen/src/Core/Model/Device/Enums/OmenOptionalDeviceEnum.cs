@@ -14,6 +14,7 @@ namespace IXVEVO.Omen.Core.Model.Device.Enums
         Triumph,
         Triumph_S,
         Ducati_D,
-        LCDDisplay
+        LCDDisplay,
+        Ampere
     }
 }

@@ -287,7 +287,7 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
                 // description is the key used by DriverInfo.DriverDescriptionName.
                 string Query = "SELECT Description, DriverVersion FROM Win32_PnPSignedDriver WHERE DeviceClass = 'SOFTWARECOMPONENT' AND Manufacturer = 'IXVEVO'";
 
-                var objEnumOptions = new EnumerationOptions();
+                var objEnumOptions = new System.Management.EnumerationOptions();
                 // Forward-only enumeration; the collection is walked once.
                 objEnumOptions.Rewindable = false;
                 using (ManagementObjectSearcher objWMI = new ManagementObjectSearcher(WMIPath, Query, objEnumOptions))
@@ -369,7 +369,7 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
                     driverMapping = GetDriverInfo();
                 }
                 IsDriverCheckThreadRuning = false;
-                OmenPubSubEventBase<DriverDetectEvent, DriverDetecInfo>.Instance.Publish(new DriverDetecInfo() { EventSender = DriverEnumeration.OMEN, IsDriverDetectThreadRuning = IsDriverCheckThreadRuning });
+                OmenPubSubEventBase<DriverDetectEvent, DriverDetecInfo>.Instance.Publish(new DriverDetecInfo() { EventSender = (int)DriverEnumeration.OMEN, IsDriverDetectThreadRuning = IsDriverCheckThreadRuning });
             }
         }
 

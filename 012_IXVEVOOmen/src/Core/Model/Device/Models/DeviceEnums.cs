@@ -87,6 +87,16 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             /// Stays 64 only while no member is added above it.
             /// </summary>
             Other, // Device 64
+            C0D12SA, // Device 65
+            CometLakeS, // Device 66
+            KiviGG, // Device 67
+            Pirates2Supreme, // Device 68
+            Pirates2, // Device 69
+            Pirates2Supreme_SLK, // Device 70
+            Pirates2_L02, // Device 71
+            KatmaiIT, // Device 72
+            QE20, // Device 73
+            QE30, // Device 74
         }
 
         /// <summary>
@@ -276,6 +286,24 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             /// </summary>
             OMENOverclocking = 166,
             UMAmode = 167,
+            Scenes = 168,
+            MultiZone5 = 169,
+            Zone3 = 170,
+            MultiZone22 = 171,
+            ThermalUndervolting = 172,
+            SoftwareUndervolt = 173,
+            RemapKeys = 174,
+            MultiZone4 = 175,
+            LEDZone = 176,
+            DrugDetection = 177,
+            WindowMirror = 178,
+            DrugLighting = 179,
+            ArticunoOne = 180,
+            ArticunoTwo = 181,
+            ArticunoThree = 182,
+            GpuSwitcher = 183,
+            PowerModeControl = 184,
+            AMDCurveOptimizer = 185,
         }
 
         /// <summary>
@@ -325,7 +353,10 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             LCDDisplayBg = 34,
             CalvaVel = 35,
             DaisyChainFanBg = 36,
-            DaisyChainLightingBg =37
+            DaisyChainLightingBg =37,
+            ChassisLighting = 38,
+            ChargingStation = 39,
+            ChargingStationLighting = 40
         }
 
 

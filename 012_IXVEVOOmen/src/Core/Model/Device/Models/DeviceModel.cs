@@ -4,7 +4,6 @@ using IXVEVO.Omen.Core.Common.Common.Extensions;
 using IXVEVO.Omen.Core.Common.Enums;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
-using IXVEVO.Omen.Core.Common.Extensions.Register;
 using IXVEVO.Omen.Core.Common.LCDDisplay.Utilities;
 using IXVEVO.Omen.Core.Common.Models;
 using IXVEVO.Omen.Core.Common.MessageHook.Enums;
@@ -20,15 +19,9 @@ using IXVEVO.Omen.Core.Common.Utilities.SmartAccessGraphicsHelp;
 using IXVEVO.Omen.Core.Common.WMI;
 using IXVEVO.Omen.Core.Model.DataStructure;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Omen.Core.Model.DataStructure.ThirdpartyLight;
 using IXVEVO.Omen.Core.Model.Device.Enums;
 using IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay;
-using IXVEVO.Omen.Core.Model.Device.Models.Interfaces;
-using IXVEVO.Omen.Core.Model.PlatformOC.Helpers;
-using IXVEVO.Omen.Core.Model.PlatformOC.Interfaces;
 using IXVEVO.Omen.Core.Utilities;
-using IXVEVO.Omen.Core.Utilities.Common.PlatformData;
-using IXVEVO.Omen.Core.Utilities.Structs;
 using Newtonsoft.Json.Linq;
 using Prism.Events;
 using System;
@@ -1085,7 +1078,7 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
                 {
                     DeviceEnums.DeviceType deviceType = (DeviceEnums.DeviceType)ThisDevice;
                     // Requires the display name to contain "OMEN". The result is cached.
-                    _isOmen = ((deviceType != DeviceEnums.DeviceType.Holmesg || deviceType != DeviceEnums.DeviceType.Other) && ThisDisplayname.Contains(OMEN_BRAND));
+                    _isOmen = ((deviceType != DeviceEnums.DeviceType.HolmesG || deviceType != DeviceEnums.DeviceType.Other) && ThisDisplayname.Contains(OMEN_BRAND));
                 }
                 return _isOmen.Value;
             }
@@ -1109,7 +1102,7 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
                             DeviceEnums.DeviceType deviceType = (DeviceEnums.DeviceType)ThisDevice;
                             var isGamingProduct = FeatureByte.Contains("7K") && FeatureByte.Contains("fd");
                             // Duskers and Holmesg are excluded even when the feature bytes match.
-                            _isPavilionGaming = (deviceType != DeviceEnums.DeviceType.Duskers && deviceType != DeviceEnums.DeviceType.Holmesg) && isGamingProduct;
+                            _isPavilionGaming = (deviceType != DeviceEnums.DeviceType.Duskers && deviceType != DeviceEnums.DeviceType.HolmesG) && isGamingProduct;
                         }
                         else
                         {

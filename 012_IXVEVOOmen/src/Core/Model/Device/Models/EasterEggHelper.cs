@@ -1,4 +1,3 @@
-using Ixvevo.Bridge.Client.SDKs.RpcClient;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Structs;
 using IXVEVO.Omen.Core.Common.Utilities;

@@ -14,6 +14,7 @@ using System.Windows;
 using System.Windows.Media;
 using IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 using static IXVEVO.Omen.Core.Model.Device.Models.DeviceModel;
+using DeviceType = IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums.DeviceType;
 using WMIBIOSCommandHelper = IXVEVO.Omen.Core.Common.OmenHsaClient;
 namespace IXVEVO.Omen.Core.Model.Device.Models
 {

@@ -9,7 +9,6 @@ using Prism.Events; // IEventAggregator
 using Prism.Mvvm; // BindableBase
 using IXVEVO.Omen.Application.Background;
 using IXVEVO.Omen.Application.Background.Events;
-using IXVEVO.Omen.Core.Common.Events.Mediator;
 using Microsoft.Win32; // RegistryHive
 using IXVEVO.Omen.Core.Mqtt.Background;
 using IXVEVO.Omen.Core.Mqtt.Background.Models; // ChangeBgVisibilityEventArgs

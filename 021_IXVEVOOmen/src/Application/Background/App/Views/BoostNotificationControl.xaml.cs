@@ -1,4 +1,4 @@
-using IXVEVO.Omen.Core.Common.Events.Mediator; // EventAggregator
+using static IXVEVO.Omen.Core.Common.Events.Mediator; // EventAggregator
 using IXVEVO.Omen.Application.Background.App.Events; // ChangeBoostNotificationBgVisibilityEvent
 using System.Windows;
 using System.Windows.Controls;

@@ -125,7 +125,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.Internal
             var deviceType = DeviceModel.DeviceType;
             // An unknown device type skips every feature module and also the accessory modules
             // below, since the method returns here.
-            if (deviceType == DeviceEnums.DeviceType.Unknown)
+            if (deviceType == DeviceEnums.DeviceType.None)
             {
                 return;
             }
@@ -204,7 +204,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.Internal
                     case DeviceEnums.DeviceFeature.SoftwareUndervolt:
                         moduleCatalog.AddModule<AutoOverclockingModule.AutoOverclockingModule>("Undervolting");
                         break;
-                    case DeviceEnums.DeviceFeature.OmenOverclocking:
+                    case DeviceEnums.DeviceFeature.OMENOverclocking:
                         moduleCatalog.AddModule<OMENOverclockingModule.OMENOverclockingModule>("OMENOverclockingMainControl");
                         break;
                     case DeviceEnums.DeviceFeature.Macros:

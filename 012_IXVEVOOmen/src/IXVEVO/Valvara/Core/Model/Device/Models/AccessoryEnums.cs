@@ -8,7 +8,7 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
     /// <summary>
     /// Identifiers used to recognise an accessory; each list may hold several alternatives.
     /// </summary>
-    public struct Accessory
+    public class Accessory
     {
         public AccessoryEnums.AccessoryType Type { get; set; }
 
@@ -83,6 +83,8 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             Mouse_Jolteon,
             Chassis_Articuno,
             Fan_DaisyChain,
+            OmenChargingStation,
+            Diablo,
         } 
     }
 }

@@ -1,4 +1,3 @@
-using IXVEVO.Omen.Core.Common.Events.Mediator;
 using IXVEVO.Omen.Features.Services.Notifications.Module.Events;
 using Prism.Commands;
 using Prism.Mvvm;

@@ -1,5 +1,4 @@
 using IXVEVO.Omen.Core.Analytics;
-using IXVEVO.Omen.Core.Common.Events.Mediator;
 using IXVEVO.Omen.Features.Services.Notifications.Common.Utilities;
 using IXVEVO.Omen.Features.Services.Notifications.Common.Utility;
 using IXVEVO.Omen.Features.Services.Notifications.Module.Events;

@@ -6,7 +6,6 @@ using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.Features.Services.Games.Common.GameList;
 using Newtonsoft.Json;
-using ObjectDumper = IXVEVO.Omen.Core.Common.Extensions.ObjectDumper;
 
 namespace IXVEVO.Omen.Features.Services.Games.Common.Icons
 {

@@ -13,7 +13,6 @@ using IXVEVO.Omen.Features.Services.Notifications.Common.Utilities;
 using IXVEVO.Omen.Features.Services.Notifications.Common.Repository.Interfaces;
 using IXVEVO.Omen.Features.Services.Notifications.Common.Enums;
 using System.Text;
-using IXVEVO.Omen.Core.Common.Events.Mediator;
 using IXVEVO.Omen.Features.Services.Notifications.Common.Event;
 
 namespace IXVEVO.Omen.Features.Services.Notifications.Common.Repository
