@@ -8,13 +8,11 @@ using System.Threading.Tasks;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Common.PowerControl.Enum;
-using IXVEVO.Omen.Core.Common.PowerControl.ServiceContract;
 using IXVEVO.Omen.Core.Common.PowerControl.Struct;
 using IXVEVO.Omen.Core.Common.Utilities;
 using Ixvevo.Bridge.Client.SDKs.IntelXTUSDK;
 using IXVEVO.Omen.Core.Common.BiosOC;
 using Microsoft.Win32;
-using IXVEVO.Omen.Core.Common.PowerControl.FanCurve;
 using static IXVEVO.Omen.Core.Common.OmenHsaConsts;
 
 namespace IXVEVO.Omen.Core.Common.PowerControl

@@ -1,5 +1,4 @@
 using IXVEVO.Omen.Core.Common.Extensions;
-using IXVEVO.Omen.Core.Common.IntelSDK.Interfaces;
 using IXVEVO.Omen.Core.Common.Utilities;
 using System;
 using System.Collections.Generic;
