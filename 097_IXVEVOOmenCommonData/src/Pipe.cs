@@ -178,7 +178,7 @@ namespace IXVEVO.Omen.CommonData
             PipeAccessRule par = new PipeAccessRule(sid, PipeAccessRights.ReadWrite, AccessControlType.Allow);
             ps.AddAccessRule(par);
 
-            _pipeServer = new NamedPipeServerStream(pipeName, PipeDirection.InOut, -1, PipeTransmissionMode.Message, PipeOptions.WriteThrough, 1024, 1024, ps);
+            _pipeServer = NamedPipeServerStreamAcl.Create(pipeName, PipeDirection.InOut, -1, PipeTransmissionMode.Message, PipeOptions.WriteThrough, 1024, 1024, ps);
             _stream = new StreamString(_pipeServer);
             _pipeName = pipeName;
         }

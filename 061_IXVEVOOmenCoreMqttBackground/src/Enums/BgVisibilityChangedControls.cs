@@ -13,5 +13,7 @@ namespace IXVEVO.Omen.Core.Mqtt.Background.Enums
         /// Event for boost notification
         /// </summary>
         BoostNotification,
+        None,
+        LaunchCenter,
     }
 }

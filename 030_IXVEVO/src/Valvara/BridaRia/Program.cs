@@ -121,7 +121,7 @@ namespace IXVEVO.Omen.BridaRia
             _checkOGHTimer.AutoReset = false;
 
             //RegisterOGHFolderMonitor
-            string uwpBase = _iAppInstallUtilities.GetUwpInstalledFolder(applyRedirect: false);
+            string uwpBase = _iAppInstallUtilities.GetUwpInstalledFolder(bValidate: false);
             OMENEventSource.Log.Info("RegisterOGHFolderMonitor uwpBase: " + uwpBase);
             if (uwpBase != null && !uwpBase.Equals(string.Empty))
             {
@@ -163,7 +163,7 @@ namespace IXVEVO.Omen.BridaRia
         private static void InstallValvaraInstallMonitor()
         {
             OMENEventSource.Log.Info("InstallValvaraInstallMonitor (GearSwitch)");
-            var iAppInstallUtilitiesValvaraInstallMonitor = AppInstallHelper.ValvaraInstallMonitorAppInstallUtilities.Create();
+            var iAppInstallUtilitiesValvaraInstallMonitor = AppInstallHelper.OmenInstallMonitorAppInstallUtilities.Create();
 
             if (!iAppInstallUtilitiesValvaraInstallMonitor.IsHelperInProgramFiles())
             {
@@ -237,7 +237,7 @@ namespace IXVEVO.Omen.BridaRia
 
             try
             {
-                uwpDir = _iAppInstallUtilities.GetUwpInstalledFolder(applyRedirect: false);
+                uwpDir = _iAppInstallUtilities.GetUwpInstalledFolder(bValidate: false);
                 // Reads the version of the helper shipped inside the app package. A missing file
                 // or unparsable version ends up in the catch block and leaves needUpdate false.
                 string otherVersion = FileVersionInfo.GetVersionInfo(Path.Combine(uwpDir, "ValvaraCommandCenterApp") + "\\BridaRia.exe").ProductVersion;

@@ -6,7 +6,6 @@ using Ixvevo.Bridge.Client.SDKs.HPStressTestSDK;
 using Ixvevo.Bridge.Client.SDKs.HPStressTestSDK.Utilities;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.Utilities;
-using IXVEVO.Omen.Core.Common.Utilities.HardwareResource.WMI;
 using IXVEVO.Omen.Core.Common.Utilities.SystemAdvPerformanceHelper.CommonUtilities;
 using IXVEVO.Omen.Core.Common.Utilities.UtilityCPUAffinity;
 
