@@ -1,4 +1,3 @@
-using IntelOverclockingSDK;
 using System;
 using IXVEVO.Omen.Core.Common;
 

@@ -1,6 +1,5 @@
 using IXVEVO.Omen.CommonData;
 using IXVEVO.Omen.Core.Common.Utilities;
-using IntelOverclockingSDK;
 using System;
 
 namespace IXVEVO.Omen.OmenAutoOC

@@ -1,5 +1,4 @@
 using IXVEVO.Omen.CommonData;
-using IntelOverclockingSDK;
 using IXVEVO.Omen.Core.Common.Utilities;
 using Microsoft.Win32.TaskScheduler;
 using System;
@@ -9,7 +8,6 @@ using System.ServiceProcess;
 using System.Security.Principal;
 using System.Runtime.CompilerServices;
 using System.Net.NetworkInformation;
-using IntelBenchmarkSDK;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Model.Device;
 using System.Dynamic;

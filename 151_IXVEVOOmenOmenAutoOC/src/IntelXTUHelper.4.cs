@@ -1,8 +1,5 @@
 using System;
 using System.Runtime.CompilerServices;
-using ConsoleApp1.Logic.Benchmarks;
-using Microsoft.IntelOverclocking.Guardian.Commands;
-using Microsoft.IntelOverclocking.Guardian.Utilities;
 using IXVEVO.Omen.Core.Common.Utilities;
 using System.Linq.Expressions;
 using System.Threading;

@@ -352,6 +352,23 @@ namespace IXVEVO.Omen.OmenAutoOC
             OnApplyChanges(status);
         }
 
+        public static void SetupTune(Action<object, bool> onProposeChanges, Action<object> onApplyChanges)
+        {
+            OnProposeChanges = onProposeChanges;
+            OnApplyChanges = onApplyChanges;
+
+            if (IsNewVer)
+            {
+                _newOcSdkInstance.TuningLib.ProposeChangeComplete += NewOnProposeChangeComplete;
+                _newOcSdkInstance.TuningLib.ApplyChangeComplete += NewOnApplyChanged;
+            }
+            else
+            {
+                _oldOcSdkInstance.TuningLib.ProposeChangeComplete += OldOnProposeChangeComplete;
+                _oldOcSdkInstance.TuningLib.ApplyChangeComplete += OldOnApplyChanged;
+            }
+        }
+
         /// <summary>
         /// Both branches use the same proposal and result types, so the result depends only on
         /// which instance OcSdk holds.

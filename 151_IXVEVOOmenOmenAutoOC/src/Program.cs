@@ -4,7 +4,6 @@ using System.Threading;
 
 using System.ServiceProcess;
 using Microsoft.Win32.TaskScheduler;
-using IntelOverclockingSDK;
 using System.Security.Principal;
 using Newtonsoft.Json;
 using IXVEVO.Omen.Core.Common;

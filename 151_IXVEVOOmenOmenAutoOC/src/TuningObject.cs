@@ -1,4 +1,3 @@
-using IntelOverclockingSDK;
 using System.Collections.Generic;
 
 namespace IXVEVO.Omen.OmenAutoOC

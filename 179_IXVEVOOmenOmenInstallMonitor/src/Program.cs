@@ -766,7 +766,7 @@ namespace IXVEVO.Omen.OmenInstallMonitor
 
             switch (funcType)
             {
-                case OmenInstallMonitorCmd.SetMaxFrameRate:
+                case OmenInstallMonitorCmd.NvidiaMaxFrameRate:
                     if (message.SendParameter != null)
                     {
                         _registry.SetValue(GlobalRegSubKey, @"NvidiaMaxFrameRate", Convert.ToInt32(message.SendParameter));
@@ -776,7 +776,7 @@ namespace IXVEVO.Omen.OmenInstallMonitor
                         _registry.DeleteValue(GlobalRegSubKey, @"NvidiaMaxFrameRate");
                     }
                     break;
-                case OmenInstallMonitorCmd.SetRefreshRate:
+                case OmenInstallMonitorCmd.DisplayRefreshRate:
 
                     if (message.SendParameter != null)
                     {
@@ -825,7 +825,7 @@ namespace IXVEVO.Omen.OmenInstallMonitor
                     }
                     break;
 
-                case OmenInstallMonitorCmd.RestartOGH:
+                case OmenInstallMonitorCmd.RestartOmenGamingHub:
                     bool isOmenUiRunning = OmenSessionHelper.IsUserOmenUiRunning;
                     bool isOverlayRunning = OmenSessionHelper.IsUserOmenOverlayRunning || OmenSessionHelper.IsUserOverlayHelperRunning;
 
@@ -855,7 +855,7 @@ namespace IXVEVO.Omen.OmenInstallMonitor
                     break;
 
                 //metro flag
-                case OmenInstallMonitorCmd.CreateMetroFlag:
+                case OmenInstallMonitorCmd.CreateSoftpaqFlag:
                     if (message.SendParameter != null)
                     {
                         Task.Run(() =>
@@ -866,7 +866,7 @@ namespace IXVEVO.Omen.OmenInstallMonitor
                     break;
 
                 //metro flag
-                case OmenInstallMonitorCmd.DelMetroFlag:
+                case OmenInstallMonitorCmd.DelSoftpaqFlag:
                     if (message.SendParameter != null)
                     {
                         Task.Run(() =>

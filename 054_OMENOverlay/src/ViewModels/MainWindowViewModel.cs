@@ -149,12 +149,12 @@ namespace OMENOverlay.ViewModels
 
             if (_pipeOverlayHelperClient == null)
             {
-                _pipeOverlayHelperClient = new PipeClientV3("HP.Omen.OverlayHelper.DesktopApp" + Process.GetCurrentProcess().SessionId);
+                _pipeOverlayHelperClient = new PipeClientV3("IXVEVO.Omen.OverlayHelper.DesktopApp" + Process.GetCurrentProcess().SessionId);
             }
 
             if (_pipeOverlaySelector_GA == null)
             {
-                _pipeOverlaySelector_GA = new PipeClientV3("HP.Omen.Overlay.BG.GA" + Process.GetCurrentProcess().SessionId);
+                _pipeOverlaySelector_GA = new PipeClientV3("IXVEVO.Omen.Overlay.BG.GA" + Process.GetCurrentProcess().SessionId);
             }
 
             OMENOverlayLib.Models.OverlayWindowManager.Instance.OverlayWindowClosed += OnOverlayWindowClosedEvent;
@@ -303,7 +303,7 @@ namespace OMENOverlay.ViewModels
             if (_pipeServer == null)
             {
                 _log.Info(string.Format("PipeServerV3={0}", Process.GetCurrentProcess().SessionId));
-                _pipeServer = new PipeServerV3("HP.Omen.Overlay.UI" + Process.GetCurrentProcess().SessionId, ReceiveMsg, false, null, 3);
+                _pipeServer = new PipeServerV3("IXVEVO.Omen.Overlay.UI" + Process.GetCurrentProcess().SessionId, ReceiveMsg, false, null, 3);
                 _pipeServer.StartServer();
             }
 

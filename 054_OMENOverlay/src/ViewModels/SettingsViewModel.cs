@@ -305,7 +305,7 @@ namespace OMENOverlay.ViewModels
             _container = container;
             _regionManager = regionManager;
             _eventAggregator = eventAggregator;
-            StyleResource = new ResourceDictionary() { Source = new Uri("/OMENOverlay;component/Styles/OverlayWindowStyle.xaml", UriKind.RelativeOrAbsolute) };
+            StyleResource = new ResourceDictionary() { Source = new Uri("/OMENOverlayLauncher;component/Styles/OverlayWindowStyle.xaml", UriKind.RelativeOrAbsolute) };
             InitSettings();
         }
 

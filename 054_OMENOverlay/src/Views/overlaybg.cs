@@ -58,7 +58,7 @@ namespace OMENOverlay.Views
             {
                 // The session id in the pipe name ties the message to the server in this user
                 // session only.
-                IXVEVO.Omen.Core.Common.PipeUtility.PipeClient pipeClientV3 = new IXVEVO.Omen.Core.Common.PipeUtility.PipeClientV3($"HP.Omen.Overlay.UI{Process.GetCurrentProcess().SessionId.ToString()}", null);
+                IXVEVO.Omen.Core.Common.PipeUtility.PipeClient pipeClientV3 = new IXVEVO.Omen.Core.Common.PipeUtility.PipeClientV3($"IXVEVO.Omen.Overlay.UI{Process.GetCurrentProcess().SessionId.ToString()}", null);
                 // No message is sent when the server is absent, and the click is simply swallowed.
                 if (pipeClientV3.IsServerExist())
                 {

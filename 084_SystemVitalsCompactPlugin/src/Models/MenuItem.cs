@@ -1,4 +1,4 @@
-using IXVEVO.Omen.OverlayPluginCommon;
+using OMENOverlay.OverlayPluginCommon;
 using Prism.Commands;
 using Prism.Mvvm;
 using System.Windows;

@@ -188,19 +188,19 @@ namespace SystemVitalsCompactPlugin.ViewModels
 				// The pipe name ends with the session id, so each Windows session gets its own
 				// pipe. The field is static, so the server is created once per process however
 				// many view models are built.
-				_pipeServer = new PipeServerV3("HP.Omen.Overlay.SystemVitalsCompactPlugin" + Process.GetCurrentProcess().SessionId.ToString(), ReceiveMsg);
+				_pipeServer = new PipeServerV3("IXVEVO.Omen.Overlay.SystemVitalsCompactPlugin" + Process.GetCurrentProcess().SessionId.ToString(), ReceiveMsg);
 				_pipeServer.StartServer();
 			}
 			if (_pipeOverlayHelperClient == null)
 			{
 				// The client is also keyed by session id, so it reaches the helper in the same
 				// session.
-				_pipeOverlayHelperClient = new PipeClientV3("HP.Omen.OverlayHelper.DesktopApp" + Process.GetCurrentProcess().SessionId.ToString());
+				_pipeOverlayHelperClient = new PipeClientV3("IXVEVO.Omen.OverlayHelper.DesktopApp" + Process.GetCurrentProcess().SessionId.ToString());
 			}
 
 			// This name is recomputed on every construction but only bound the first time. It is
 			// also the reply address sent with every monitoring registration.
-			_pipeServer_PerformanceMonitorName = "HP.Omen.Overlay.SystemVitalsCompactPlugin.PerformanceMonitor" + Process.GetCurrentProcess().SessionId.ToString();
+			_pipeServer_PerformanceMonitorName = "IXVEVO.Omen.Overlay.SystemVitalsCompactPlugin.PerformanceMonitor" + Process.GetCurrentProcess().SessionId.ToString();
 			if (_pipeServer_PerformanceMonitor == null)
 			{
 				_pipeServer_PerformanceMonitor = new PipeServerV3(_pipeServer_PerformanceMonitorName, ReceiveMsg_PerformanceMonitor);

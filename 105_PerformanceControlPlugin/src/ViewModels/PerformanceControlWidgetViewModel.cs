@@ -449,13 +449,13 @@ namespace PerformanceControlPlugin.ViewModels
             {
                 // The session id is added to the pipe name so that each logged-on session gets its
                 // own pipe.
-                _pipeServer = new PipeServerV3(@"HP.Omen.Overlay.Plugin.PerformanceControlPlugin" + System.Diagnostics.Process.GetCurrentProcess().SessionId,
+                _pipeServer = new PipeServerV3(@"IXVEVO.Omen.Overlay.Plugin.PerformanceControlPlugin" + System.Diagnostics.Process.GetCurrentProcess().SessionId,
                                                             ReceiveMsg);
                 _pipeServer.StartServer();
             }
 
             // Init PerformanceMonitor
-            _pipeServer_PerformanceMonitorName = @"HP.Omen.Overlay.PerformanceControl.PerformanceMonitor" + System.Diagnostics.Process.GetCurrentProcess().SessionId.ToString();
+            _pipeServer_PerformanceMonitorName = @"IXVEVO.Omen.Overlay.PerformanceControl.PerformanceMonitor" + System.Diagnostics.Process.GetCurrentProcess().SessionId.ToString();
             if (_pipeServer_PerformanceMonitor is null)
             {
                 _pipeServer_PerformanceMonitor = new PipeServerV3(_pipeServer_PerformanceMonitorName, ReceiveMsg_PerformanceMonitor);
@@ -1177,7 +1177,7 @@ namespace PerformanceControlPlugin.ViewModels
             // sent only when that server is present.
             if (_pipeOverlaySelector_GA == null)
             {
-                _pipeOverlaySelector_GA = new PipeClientV3(@"HP.Omen.Overlay.BG.GA" + System.Diagnostics.Process.GetCurrentProcess().SessionId);
+                _pipeOverlaySelector_GA = new PipeClientV3(@"IXVEVO.Omen.Overlay.BG.GA" + System.Diagnostics.Process.GetCurrentProcess().SessionId);
             }
 
             if (_pipeOverlaySelector_GA?.IsServerExist() == true)

@@ -28,7 +28,7 @@ namespace SystemCleanerLib.CleanupOptimizer
         static Browser _chrome = new Chrome(null);
         static Browser _firefox = new Firefox();
         static Browser _edgeChromium = new EdgeChromium();
-        static Browser _microsoftEdge = new MicrosoftEdge();
+        static CleanObject _microsoftEdge = new MicrosoftEdge();
         static RecycleBin _recycleBin = new RecycleBin();
         static HPTempFiles _HPTempFiles = new HPTempFiles();
         static Steam _steam = new Steam();
@@ -119,25 +119,25 @@ namespace SystemCleanerLib.CleanupOptimizer
             { "GamePlatforms_Battlenet_DownloadCache", () => Cleanup(_battlenet) },
             { "GamePlatforms_Origin_DownloadCache", () => Cleanup(_origin) },
             { "GamePlatforms_EpicGames_DownloadCache", () => Cleanup(_epicGames) },
-            { "Browser_Chrome_CompactDatabase", () => Cleanup(_chrome, CacheType.CompactDatabase) },
-            { "Browser_Chrome_Cookies", () => Cleanup(_chrome, CacheType.Cookies) },
-            { "Browser_Chrome_History", () => Cleanup(_chrome, CacheType.History) },
-            { "Browser_Chrome_InternetCache", () => Cleanup(_chrome, CacheType.InternetCache) },
-            { "Browser_Chrome_SavedPassword", () => Cleanup(_chrome, CacheType.SavedPassword) },
-            { "Browser_Chrome_Session", () => Cleanup(_chrome, CacheType.Session) },
-            { "Browser_Edge_CompactDatabase", () => Cleanup(_edgeChromium, CacheType.CompactDatabase) },
-            { "Browser_Edge_Cookies", () => Cleanup(_edgeChromium, CacheType.Cookies) },
-            { "Browser_Edge_History", () => Cleanup(_edgeChromium, CacheType.History) },
-            { "Browser_Edge_InternetCache", () => Cleanup(_edgeChromium, CacheType.InternetCache) },
-            { "Browser_Edge_SavedPassword", () => Cleanup(_edgeChromium, CacheType.SavedPassword) },
-            { "Browser_Edge_Session", () => Cleanup(_edgeChromium, CacheType.Session) },
-            { "Browser_Firefox_Cookies", () => Cleanup(_firefox, CacheType.Cookies) },
-            { "Browser_Firefox_History", () => Cleanup(_firefox, CacheType.History) },
-            { "Browser_Firefox_InternetCache", () => Cleanup(_firefox, CacheType.InternetCache) },
-            { "Browser_Firefox_Session", () => Cleanup(_firefox, CacheType.Session) },
-            { "Browser_IE_History", () => Cleanup(_ie, CacheType.History) },
-            { "Browser_IE_Cookies", () => Cleanup(_ie, CacheType.Cookies) },
-            { "Browser_IE_InternetCache", () => Cleanup(_ie, CacheType.InternetCache) },
+            { "Browser_Chrome_CompactDatabase", () => Cleanup(_chrome, CacheType.BROWSER_COMPACT_DATABASE) },
+            { "Browser_Chrome_Cookies", () => Cleanup(_chrome, CacheType.BROWSER_COOKIES) },
+            { "Browser_Chrome_History", () => Cleanup(_chrome, CacheType.BROWSER_HISTORY) },
+            { "Browser_Chrome_InternetCache", () => Cleanup(_chrome, CacheType.BROWSER_INTERNET_CACHE) },
+            { "Browser_Chrome_SavedPassword", () => Cleanup(_chrome, CacheType.BROWSER_SAVED_PASSWORD) },
+            { "Browser_Chrome_Session", () => Cleanup(_chrome, CacheType.BROWSER_SESSION) },
+            { "Browser_Edge_CompactDatabase", () => Cleanup(_edgeChromium, CacheType.BROWSER_COMPACT_DATABASE) },
+            { "Browser_Edge_Cookies", () => Cleanup(_edgeChromium, CacheType.BROWSER_COOKIES) },
+            { "Browser_Edge_History", () => Cleanup(_edgeChromium, CacheType.BROWSER_HISTORY) },
+            { "Browser_Edge_InternetCache", () => Cleanup(_edgeChromium, CacheType.BROWSER_INTERNET_CACHE) },
+            { "Browser_Edge_SavedPassword", () => Cleanup(_edgeChromium, CacheType.BROWSER_SAVED_PASSWORD) },
+            { "Browser_Edge_Session", () => Cleanup(_edgeChromium, CacheType.BROWSER_SESSION) },
+            { "Browser_Firefox_Cookies", () => Cleanup(_firefox, CacheType.BROWSER_COOKIES) },
+            { "Browser_Firefox_History", () => Cleanup(_firefox, CacheType.BROWSER_HISTORY) },
+            { "Browser_Firefox_InternetCache", () => Cleanup(_firefox, CacheType.BROWSER_INTERNET_CACHE) },
+            { "Browser_Firefox_Session", () => Cleanup(_firefox, CacheType.BROWSER_SESSION) },
+            { "Browser_IE_History", () => Cleanup(_ie, CacheType.BROWSER_HISTORY) },
+            { "Browser_IE_Cookies", () => Cleanup(_ie, CacheType.BROWSER_COOKIES) },
+            { "Browser_IE_InternetCache", () => Cleanup(_ie, CacheType.BROWSER_INTERNET_CACHE) },
             { "System_WindowsTempFiles_DefaultDownloadFolder", () => Cleanup(_tempFile["DefaultDownloadFolder"]) },
             { "System_WindowsTempFiles_DownloadedInstallers", () => Cleanup(_tempFile["DownloadedInstallers"]) },
             { "System_WindowsTempFiles_ErrorReports", () => Cleanup(_tempFile["ErrorReports"]) },
@@ -159,25 +159,25 @@ namespace SystemCleanerLib.CleanupOptimizer
             { "GamePlatforms_Battlenet_DownloadCache", () => Scan(_battlenet) },
             { "GamePlatforms_Origin_DownloadCache", () => Scan(_origin) },
             { "GamePlatforms_EpicGames_DownloadCache", () => Scan(_epicGames) },
-            { "Browser_Chrome_CompactDatabase", () => Scan(_chrome, CacheType.CompactDatabase) },
-            { "Browser_Chrome_InternetCache", () => Scan(_chrome, CacheType.InternetCache) },
-            { "Browser_Chrome_Cookies", () => Scan(_chrome, CacheType.Cookies) },
-            { "Browser_Chrome_History", () => Scan(_chrome, CacheType.History) },
-            { "Browser_Chrome_SavedPassword", () => Scan(_chrome, CacheType.SavedPassword) },
-            { "Browser_Chrome_Session", () => Scan(_chrome, CacheType.Session) },
-            { "Browser_Edge_CompactDatabase", () => Scan(_edgeChromium, CacheType.CompactDatabase) },
-            { "Browser_Edge_InternetCache", () => Scan(_edgeChromium, CacheType.InternetCache) },
-            { "Browser_Edge_Cookies", () => Scan(_edgeChromium, CacheType.Cookies) },
-            { "Browser_Edge_History", () => Scan(_edgeChromium, CacheType.History) },
-            { "Browser_Edge_SavedPassword", () => Scan(_edgeChromium, CacheType.SavedPassword) },
-            { "Browser_Edge_Session", () => Scan(_edgeChromium, CacheType.Session) },
-            { "Browser_Firefox_InternetCache", () => Scan(_firefox, CacheType.InternetCache) },
-            { "Browser_Firefox_Cookies", () => Scan(_firefox, CacheType.Cookies) },
-            { "Browser_Firefox_History", () => Scan(_firefox, CacheType.History) },
-            { "Browser_Firefox_Session", () => Scan(_firefox, CacheType.Session) },
-            { "Browser_IE_History", () => Scan(_ie, CacheType.History) },
-            { "Browser_IE_Cookies", () => Scan(_ie, CacheType.Cookies) },
-            { "Browser_IE_InternetCache", () => Scan(_ie, CacheType.InternetCache) },
+            { "Browser_Chrome_CompactDatabase", () => Scan(_chrome, CacheType.BROWSER_COMPACT_DATABASE) },
+            { "Browser_Chrome_InternetCache", () => Scan(_chrome, CacheType.BROWSER_INTERNET_CACHE) },
+            { "Browser_Chrome_Cookies", () => Scan(_chrome, CacheType.BROWSER_COOKIES) },
+            { "Browser_Chrome_History", () => Scan(_chrome, CacheType.BROWSER_HISTORY) },
+            { "Browser_Chrome_SavedPassword", () => Scan(_chrome, CacheType.BROWSER_SAVED_PASSWORD) },
+            { "Browser_Chrome_Session", () => Scan(_chrome, CacheType.BROWSER_SESSION) },
+            { "Browser_Edge_CompactDatabase", () => Scan(_edgeChromium, CacheType.BROWSER_COMPACT_DATABASE) },
+            { "Browser_Edge_InternetCache", () => Scan(_edgeChromium, CacheType.BROWSER_INTERNET_CACHE) },
+            { "Browser_Edge_Cookies", () => Scan(_edgeChromium, CacheType.BROWSER_COOKIES) },
+            { "Browser_Edge_History", () => Scan(_edgeChromium, CacheType.BROWSER_HISTORY) },
+            { "Browser_Edge_SavedPassword", () => Scan(_edgeChromium, CacheType.BROWSER_SAVED_PASSWORD) },
+            { "Browser_Edge_Session", () => Scan(_edgeChromium, CacheType.BROWSER_SESSION) },
+            { "Browser_Firefox_InternetCache", () => Scan(_firefox, CacheType.BROWSER_INTERNET_CACHE) },
+            { "Browser_Firefox_Cookies", () => Scan(_firefox, CacheType.BROWSER_COOKIES) },
+            { "Browser_Firefox_History", () => Scan(_firefox, CacheType.BROWSER_HISTORY) },
+            { "Browser_Firefox_Session", () => Scan(_firefox, CacheType.BROWSER_SESSION) },
+            { "Browser_IE_History", () => Scan(_ie, CacheType.BROWSER_HISTORY) },
+            { "Browser_IE_Cookies", () => Scan(_ie, CacheType.BROWSER_COOKIES) },
+            { "Browser_IE_InternetCache", () => Scan(_ie, CacheType.BROWSER_INTERNET_CACHE) },
             { "System_WindowsTempFiles_DefaultDownloadFolder", () => Scan(_tempFile["DefaultDownloadFolder"])},
             { "System_WindowsTempFiles_DownloadedInstallers", () => Scan(_tempFile["DownloadedInstallers"])},
             { "System_WindowsTempFiles_ErrorReports", () => Scan(_tempFile["ErrorReports"])},
@@ -474,7 +474,7 @@ namespace SystemCleanerLib.CleanupOptimizer
                             // carrying the size scanned for its key.
                             obj.Value.ForEach(x =>
                             {
-                                reportList.Add(new Report() { Category = SystemCleanerCategory.CacheFilesLogs, Item = x, Size = size });
+                                reportList.Add(new Report() { Category = SystemCleanerCategory.SYSTEM_CLEAN_UP, Item = x, Size = size });
                             });
                         }
                     }
@@ -563,7 +563,7 @@ namespace SystemCleanerLib.CleanupOptimizer
                                 // size[0] throws. That exception lands in the outer catch and ends
                                 // the loop with the reports gathered so far.
                                 if (size != null)
-                                    reportList.Add(new Report() { Category = SystemCleanerCategory.CacheFilesLogs, Item = x, SizeDiff = size[0], Size = size[1].ConvertSizePresent() });
+                                    reportList.Add(new Report() { Category = SystemCleanerCategory.SYSTEM_CLEAN_UP, Item = x, SizeDiff = size[0], Size = size[1].ConvertSizePresent() });
                             }
                         });
                     }

@@ -13,7 +13,6 @@ using SystemCleanerLib.CleanupOptimizer;
 using System.Runtime.InteropServices;
 using IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer;
 using System.Windows;
-using IXVEVO.Omen.GameBoosterLib.SystemOptimizer;
 using System.Windows.Controls;
 using System.Security.Principal;
 
@@ -72,7 +71,7 @@ namespace SystemCleanerLib.Defragment
                     supportDrive.Add(x.DriveLetter);
                 }
             });
-            defragment.Add(SystemCleanerCategory.DiskDefragment.ToString(), supportDrive);
+            defragment.Add(SystemCleanerCategory.DISK_DEFRAGMENT.ToString(), supportDrive);
             return defragment;
         }
 
@@ -224,7 +223,7 @@ namespace SystemCleanerLib.Defragment
                             {
                                 reportList.Add(new Report()
                                 {
-                                    Category = SystemCleanerCategory.DiskDefragment,
+                                    Category = SystemCleanerCategory.DISK_DEFRAGMENT,
                                     Item = myDrive.Value.DriveLetter,
                                     Drive = myDrive.Value
                                 });
@@ -270,7 +269,7 @@ namespace SystemCleanerLib.Defragment
 
                                 reportList.Add(new Report()
                                 {
-                                    Category = SystemCleanerCategory.DiskDefragment,
+                                    Category = SystemCleanerCategory.DISK_DEFRAGMENT,
 
                                     Item = myDrive.Value.DriveLetter,
                                     Drive = myDrive.Value,

@@ -7,7 +7,6 @@ using SystemCleanerLib.CleanupOptimizer;
 using System.Threading.Tasks;
 using System.Diagnostics;
 using System.Text;
-using IXVEVO.Omen.GameBooster.GameBoosterLib;
 using System.Threading;
 
 namespace SystemCleanerLib.TweaksOptimizer
@@ -226,7 +225,7 @@ namespace SystemCleanerLib.TweaksOptimizer
                         {
                             var report = new SystemCleanerLib.CleanupOptimizer.Report()
                             {
-                                Category = SystemCleanerCategory.SystemTweaks,
+                                Category = SystemCleanerCategory.SYSTEM_TWEAKS,
                                 Item = result.Key,
                                 State = result.Value,
                             };
@@ -265,7 +264,7 @@ namespace SystemCleanerLib.TweaksOptimizer
                             {
                                 var report = new SystemCleanerLib.CleanupOptimizer.Report()
                                 {
-                                    Category = SystemCleanerCategory.SystemTweaks,
+                                    Category = SystemCleanerCategory.SYSTEM_TWEAKS,
                                     Item = result.Key,
                                     State = result.Value,
                                 };

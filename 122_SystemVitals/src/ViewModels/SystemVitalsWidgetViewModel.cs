@@ -174,19 +174,19 @@ namespace SystemVitals.ViewModels
 
             if (_pipeServer == null)
             {
-                _pipeServer = new PipeServerV3("HP.Omen.Overlay.SystemVitals" + Process.GetCurrentProcess().SessionId, ReceiveMsg, isSecured: false, serializer: null);
+                _pipeServer = new PipeServerV3("IXVEVO.Omen.Overlay.SystemVitals" + Process.GetCurrentProcess().SessionId, ReceiveMsg, isSecured: false, serializer: null);
                 _pipeServer.StartServer();
             }
 
             if (_pipeOverlayHelperClient == null)
             {
-                _pipeOverlayHelperClient = new PipeClientV3("HP.Omen.OverlayHelper.DesktopApp" + Process.GetCurrentProcess().SessionId);
+                _pipeOverlayHelperClient = new PipeClientV3("IXVEVO.Omen.OverlayHelper.DesktopApp" + Process.GetCurrentProcess().SessionId);
             }
 
             // The name is rebuilt by every instance and is what the monitor is told to send data
             // to. It must match the name the static server was started with, which holds because
             // both come from the same expression.
-            _pipeServer_PerformanceMonitorName = "HP.Omen.Overlay.SystemVitals.PerformanceMonitor" + Process.GetCurrentProcess().SessionId;
+            _pipeServer_PerformanceMonitorName = "IXVEVO.Omen.Overlay.SystemVitals.PerformanceMonitor" + Process.GetCurrentProcess().SessionId;
 
             if (_pipeServer_PerformanceMonitor == null)
             {

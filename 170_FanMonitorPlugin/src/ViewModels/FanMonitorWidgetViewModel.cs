@@ -100,7 +100,7 @@ namespace FanMonitorPlugin.ViewModels
             #region PipeServer, IPC between UWP and BG
             if (_pipeServ == null)
             {
-                _pipeServ = new PipeServerV3("HP.Omen.Overlay.Plugin.FanMonitorPlugin", (object message) => ReceiveMsg_PerformanceMonitor(message));
+                _pipeServ = new PipeServerV3("IXVEVO.Omen.Overlay.Plugin.FanMonitorPlugin", (object message) => ReceiveMsg_PerformanceMonitor(message));
                 _pipeServ.StartServer();
             }
 
@@ -108,7 +108,7 @@ namespace FanMonitorPlugin.ViewModels
             // send back the list of supported fans.
             if (DeviceModel.IsDesktop && (_pipeServPC == null))
             {
-                _pipeServPC = new PipeServerV3("HP.Omen.Overlay.Plugin.FanMonitorPlugin.BG", (object message) => ReceiveMsg_FanMonitorPipeClient(message));
+                _pipeServPC = new PipeServerV3("IXVEVO.Omen.Overlay.Plugin.FanMonitorPlugin.BG", (object message) => ReceiveMsg_FanMonitorPipeClient(message));
                 _pipeServPC.StartServer();
             }
             #endregion
@@ -490,13 +490,13 @@ namespace FanMonitorPlugin.ViewModels
         {
             // Both temperatures and fan speed are requested every 1000 ms under the same name that
             // the first pipe server listens on.
-            PerformanceMonitorHelper.RegisterPerformanceMonitoring(setReg, "HP.Omen.Overlay.Plugin.FanMonitorPlugin", PerformanceMonitorRegisterType.GPU_Temperature, 1000);
-            PerformanceMonitorHelper.RegisterPerformanceMonitoring(setReg, "HP.Omen.Overlay.Plugin.FanMonitorPlugin", PerformanceMonitorRegisterType.CPU_Temperature, 1000);
+            PerformanceMonitorHelper.RegisterPerformanceMonitoring(setReg, "IXVEVO.Omen.Overlay.Plugin.FanMonitorPlugin", PerformanceMonitorRegisterType.GPU_Temperature, 1000);
+            PerformanceMonitorHelper.RegisterPerformanceMonitoring(setReg, "IXVEVO.Omen.Overlay.Plugin.FanMonitorPlugin", PerformanceMonitorRegisterType.CPU_Temperature, 1000);
         }
 
         void RegisterMonitors_Fan(bool setReg)
         {
-            PerformanceMonitorHelper.RegisterPerformanceMonitoring(setReg, "HP.Omen.Overlay.Plugin.FanMonitorPlugin", DeviceModel.IsDesktop ? PerformanceMonitorRegisterType.MultiFanSpeed : PerformanceMonitorRegisterType.Aux_FanSpeed, 1000);
+            PerformanceMonitorHelper.RegisterPerformanceMonitoring(setReg, "IXVEVO.Omen.Overlay.Plugin.FanMonitorPlugin", DeviceModel.IsDesktop ? PerformanceMonitorRegisterType.MultiFanSpeed : PerformanceMonitorRegisterType.Aux_FanSpeed, 1000);
         }
 
         private void SendPipeToBG()

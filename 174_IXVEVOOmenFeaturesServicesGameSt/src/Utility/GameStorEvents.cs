@@ -1,4 +1,3 @@
-using IXVEVO.Omen.Core.Model.Device;
 using Prism.Events;
 
 namespace IXVEVO.Omen.Features.Services.GameStore.Common.Utility

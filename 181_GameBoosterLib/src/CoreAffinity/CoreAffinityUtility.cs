@@ -9,7 +9,6 @@ using System.Linq;
 using System.Management;
 using System.Runtime.InteropServices;
 using System.Text;
-using static GameBoosterLib.GameBoosterUtility;
 
 namespace GameBoosterLib.CoreAffinity
 {

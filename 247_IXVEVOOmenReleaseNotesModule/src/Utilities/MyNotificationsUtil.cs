@@ -1,5 +1,6 @@
 using IXVEVO.Omen.Core.Common.CloudService;
 using IXVEVO.Omen.Core.Common.JSON;
+using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.Core.Utilities.Notification;
 using IXVEVO.Omen.ReleaseNotesModule.Properties;

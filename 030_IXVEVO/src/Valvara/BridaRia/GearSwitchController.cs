@@ -27,7 +27,6 @@ using Display = WindowsDisplayAPI.Display;
 using System.Windows;
 using IXVEVO.Omen.BridaRia.Communications;
 using System.Windows.Forms;
-using MadWizard.WinUSBNet.API;
 
 namespace IXVEVO.Omen.BridaRia
 {

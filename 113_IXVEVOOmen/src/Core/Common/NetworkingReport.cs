@@ -24,7 +24,7 @@ namespace IXVEVO.Omen.Core.Common
                         ? "Available"
                         : "Not Available"), "OnNetworkStateChanged");
 
-                EventAggregator.GetEvent<NetworkStatusChangedEvent>().Publish();
+                Mediator.EventAggregator.GetEvent<NetworkStatusChangedEvent>().Publish();
             }
             catch (Exception)
             {

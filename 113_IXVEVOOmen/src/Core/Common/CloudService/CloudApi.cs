@@ -553,7 +553,7 @@ namespace IXVEVO.Omen.Core.Common.CloudService
                 {
                     this.LogWarn("Store.UserId is empty, request from WELVAVEL.");
                     string errorMessage = default;
-                    HttpRequestHelper.IdentifyWelvavelUserId(authorizationProvider.GetToken(), ref userId, ref errorMessage);
+                    HttpRequestHelper.IdentifyWelvavelUserId(authorizationProvider.GetToken(), out userId, out errorMessage);
 
                     if (string.IsNullOrEmpty(userId))
                     {

@@ -7,6 +7,7 @@ using IXVEVO.UnifiedLogin.Storage;
 using IXVEVO.UnifiedLogin.Utilities;
 using BaseOAuthClient = IXVEVO.UnifiedLogin.OAuth.BaseOAuthClient;
 using HttpRequestBuilder = IXVEVO.Omen.Core.Utilities.HttpRequestBuilder;
+using HttpRequestHelper = IXVEVO.Omen.Core.Utilities.HttpRequestHelper;
 using IAuthorizationProvider = IXVEVO.Omen.Core.Utilities.IAuthorizationProvider;
 using IHttpErrorResponseHandler = IXVEVO.Omen.Core.Utilities.IHttpErrorResponseHandler;
 using OCCCloudUrl = IXVEVO.Omen.Core.Utilities.OCCCloudUrl;
@@ -338,7 +339,7 @@ namespace IXVEVO.Omen.Core.Common.CloudService
         internal virtual void SendRegisterationError(HttpStatusCode statusCode)
         {
             var message = "Device registration failed with error code (" + statusCode + ")";
-            Analytics.AnalyticsLocator.AnalyticsService.TrackException(message);
+            IXVEVO.Omen.Core.Analytics.AnalyticsLocator.AnalyticsService.TrackException(message);
         }
 
         internal virtual T JsonToCloudDeviceJson<T>(string json)

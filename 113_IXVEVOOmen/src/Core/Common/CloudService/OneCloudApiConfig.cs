@@ -19,7 +19,7 @@ namespace IXVEVO.Omen.Core.Common.CloudService
                 case ServerStack.Dev:
                     url = DEV_URL;
                     break;
-                case ServerStack.Stage:
+                case ServerStack.Staging:
                     url = STAGE_URL;
                     break;
                 default:
@@ -37,7 +37,7 @@ namespace IXVEVO.Omen.Core.Common.CloudService
             switch (serverStack)
             {
                 case ServerStack.Dev: return "<DEV_PARAM_LOOKUP_A>";
-                case ServerStack.Stage: return "<STAGE_PARAM_LOOKUP_A>";
+                case ServerStack.Staging: return "<STAGE_PARAM_LOOKUP_A>";
                 default: return "<PROD_PARAM_LOOKUP_A>";
             }
         }
@@ -48,7 +48,7 @@ namespace IXVEVO.Omen.Core.Common.CloudService
             switch (serverStack)
             {
                 case ServerStack.Dev: return "<DEV_PARAM_LOOKUP_C>";
-                case ServerStack.Stage: return "<STAGE_PARAM_LOOKUP_C>";
+                case ServerStack.Staging: return "<STAGE_PARAM_LOOKUP_C>";
                 default: return "<PROD_PARAM_LOOKUP_C>";
             }
         }
@@ -59,7 +59,7 @@ namespace IXVEVO.Omen.Core.Common.CloudService
             switch (serverStack)
             {
                 case ServerStack.Dev: return "<DEV_PARAM_LOOKUP_E>";
-                case ServerStack.Stage: return "<STAGE_PARAM_LOOKUP_E>";
+                case ServerStack.Staging: return "<STAGE_PARAM_LOOKUP_E>";
                 default: return "<PROD_PARAM_LOOKUP_E>";
             }
         }
@@ -70,7 +70,7 @@ namespace IXVEVO.Omen.Core.Common.CloudService
             switch (serverStack)
             {
                 case ServerStack.Dev: return "<DEV_PARAM_LOOKUP_H>";
-                case ServerStack.Stage: return "<STAGE_PARAM_LOOKUP_H>";
+                case ServerStack.Staging: return "<STAGE_PARAM_LOOKUP_H>";
                 default: return "<PROD_PARAM_LOOKUP_H>";
             }
         }

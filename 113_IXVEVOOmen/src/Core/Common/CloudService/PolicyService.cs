@@ -161,7 +161,7 @@ namespace IXVEVO.Omen.Core.Common.CloudService
             {
                 // Dev has no geo-IP endpoint of its own and uses stage.
                 case ServerStack.Dev:
-                case ServerStack.Stage:
+                case ServerStack.Staging:
                     url = URL_GEOIP_STG;
                     break;
                 default:

@@ -8,6 +8,7 @@ namespace IXVEVO.Omen.Core.Common.Enums
         Unknown, // 未知
         Normal,  // 正常
         Warning, // 警告
-        Overheating // 过热
+        Overheating, // 过热
+        High = Overheating
     }
 }

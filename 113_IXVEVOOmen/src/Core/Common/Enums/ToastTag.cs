@@ -11,5 +11,6 @@ namespace IXVEVO.Omen.Core.Common.Enums
         RecommendToUpdateDeviceFirmware,
         CloudbasedToastImages,
         UserNotificationToastImages,
+        Apps,
     }
 }

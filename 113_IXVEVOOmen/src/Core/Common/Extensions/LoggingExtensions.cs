@@ -16,6 +16,14 @@ namespace IXVEVO.Omen.Core.Common.Extensions
             OMENEventSource.Log.Info(Format(source, message, methodName));
         }
 
+        /// <summary>
+        /// Logs the text itself: "message".LogInfo().
+        /// </summary>
+        public static void LogInfo(this string message)
+        {
+            OMENEventSource.Log.Info(message);
+        }
+
         public static void LogWarn(this object source, string message, [CallerMemberName] string methodName = "")
         {
             OMENEventSource.Log.Warn(Format(source, message, methodName));

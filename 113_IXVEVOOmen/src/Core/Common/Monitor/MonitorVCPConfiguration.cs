@@ -12,6 +12,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
 using Screen = System.Windows.Forms.Screen;
+using LightingMode = IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums.LightingMode;
 
 
 namespace IXVEVO.Omen.Core.Common.Monitor
@@ -384,7 +385,7 @@ namespace IXVEVO.Omen.Core.Common.Monitor
         {
             var vcpCode = 0xE9u;
             // Off is sent as 0 and every other level as its enum value plus 2; GetMPRT decodes
-            // 3..7, so Level1..Level5 are expected to be 1..5.
+            // 3..7, so Lv01..Lv05 are expected to be 1..5.
             var value = (uint)(level == MPRTLevel.Off ? 0 : (uint)level + 2);
             SetVCPValue(handle, vcpCode, value);
             await Task.Delay(delayTime);
@@ -671,9 +672,9 @@ namespace IXVEVO.Omen.Core.Common.Monitor
             {
                 switch (x)
                 {
-                    case 1: result = HPEnhanceLevel.Low; break;
-                    case 2: result = HPEnhanceLevel.Medium; break;
-                    case 3: result = HPEnhanceLevel.High; break;
+                    case 1: result = HPEnhanceLevel.LOW; break;
+                    case 2: result = HPEnhanceLevel.MEDIUM; break;
+                    case 3: result = HPEnhanceLevel.HIGH; break;
                 }
             }
 
@@ -821,19 +822,19 @@ namespace IXVEVO.Omen.Core.Common.Monitor
                         result = IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums.MPRTLevel.Off;
                         break;
                     case 3:
-                        result = IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums.MPRTLevel.Level1;
+                        result = IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums.MPRTLevel.Lv01;
                         break;
                     case 4:
-                        result = IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums.MPRTLevel.Level2;
+                        result = IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums.MPRTLevel.Lv02;
                         break;
                     case 5:
-                        result = IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums.MPRTLevel.Level3;
+                        result = IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums.MPRTLevel.Lv03;
                         break;
                     case 6:
-                        result = IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums.MPRTLevel.Level4;
+                        result = IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums.MPRTLevel.Lv04;
                         break;
                     case 7:
-                        result = IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums.MPRTLevel.Level5;
+                        result = IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums.MPRTLevel.Lv05;
                         break;
                 }
 
@@ -1113,7 +1114,7 @@ namespace IXVEVO.Omen.Core.Common.Monitor
                 switch (x)
                 {
                     case 0x300:
-                        result = TimerType.Off;
+                        result = TimerType.OFF;
                         break;
                     case 0x306:
                         result = TimerType.Countdown;
@@ -1272,7 +1273,7 @@ namespace IXVEVO.Omen.Core.Common.Monitor
                         result = AnimationSpeed.Slow;
                         break;
                     case 0x401:
-                        result = AnimationSpeed.Middle;
+                        result = AnimationSpeed.Medium;
                         break;
                     case 0x402:
                         result = AnimationSpeed.Fast;
@@ -1455,7 +1456,7 @@ namespace IXVEVO.Omen.Core.Common.Monitor
                         }
                         else if (settingCode == 2)
                         {
-                            animationSpeed = AnimationSpeed.Middle;
+                            animationSpeed = AnimationSpeed.Medium;
                         }
                         else if (settingCode == 3)
                         {

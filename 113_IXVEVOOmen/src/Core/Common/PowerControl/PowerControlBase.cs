@@ -399,7 +399,7 @@ namespace IXVEVO.Omen.Core.Common.PowerControl
             // monitor loop do not flood the firmware.
             if (PowerControlHelper.IsSwFanControlSupport && _lastFanSpeed != fanSpeed)
             {
-                _omenHsaClient.SetSwFanControlLevel(fanSpeed, mode);
+                _omenHsaClient.SetSwFanControlLevel(fanSpeed, fanSpeed);
                 _lastFanSpeed = fanSpeed;
             }
         }
@@ -711,7 +711,7 @@ namespace IXVEVO.Omen.Core.Common.PowerControl
                 {
                     return await SystemPerformanceHelper.GetPercentage(SystemType.GPU);
                 });
-                context.GpuUsage = task.Result;
+                context.GpuUsage = (int)task.Result;
 
                 // CPU
                 var task1 = Task.Run<string>(async () =>

@@ -48,7 +48,7 @@ namespace IXVEVO.Omen.Core.Common.Utilities
             {
                 string scope = @"root\CIMV2";
                 string query = @"SELECT SerialNumber, Name FROM Win32_BIOS";
-                EnumerationOptions enumOptions = new EnumerationOptions();
+                System.Management.EnumerationOptions enumOptions = new System.Management.EnumerationOptions();
                 enumOptions.EnumerateDeep = false;
                 enumOptions.Rewindable = false;
 

@@ -34,7 +34,7 @@ namespace IXVEVO.Omen.Core.Common.Utilities
 
             // Any change under this subkey calls OnRegChanged, which re-reads LogEnable.
             RegistryChangeMonitor changeMonitor = new RegistryChangeMonitor($"{OmenRegistryPaths.FullSettingsKey}\\{POWER_CONSUMPTION_LOG}");
-            changeMonitor.Changed += new RegistryChangeHandler(OnRegChanged);
+            changeMonitor.Changed += OnRegChanged;
             changeMonitor.Start();
 
             if (_registryKey.GetBooleanValue(LOG_ENABLE, false))

@@ -64,5 +64,42 @@ namespace IXVEVO.Omen.Core.Utilities
 
         public string DecryptData(byte[] key, string encryptedData)
             => _cryptUtil.DecryptData(key, encryptedData);
+
+        public byte[] EncryptData(byte[] dataToEncrypt)
+            => _cryptUtil.EncryptData(dataToEncrypt);
+
+        public byte[] DecryptData(byte[] dataToDecrypt)
+            => _cryptUtil.DecryptData(dataToDecrypt);
+
+        /// <summary>
+        /// Protects a string for the current user with the machine key as entropy, as EncryptData
+        /// does for bytes; DecryptString reverses it.
+        /// </summary>
+        public string EncryptString(string dataToEncrypt)
+            => _cryptUtil.EncryptString(GetDecrypt16bitKey(), dataToEncrypt);
+
+        public string DecryptString(string encryptedData)
+            => _cryptUtil.DecryptData(GetDecrypt16bitKey(), encryptedData);
+
+        /// <summary>
+        /// RSA-encrypts the UTF-8 text with the public key (PEM, or base64 SubjectPublicKeyInfo)
+        /// and returns base64.
+        /// </summary>
+        public string RsaEncrypt(string dataToEncrypt, string publicKey)
+        {
+            using (var rsa = RSA.Create())
+            {
+                if (publicKey.Contains("-----BEGIN"))
+                {
+                    rsa.ImportFromPem(publicKey);
+                }
+                else
+                {
+                    rsa.ImportSubjectPublicKeyInfo(Convert.FromBase64String(publicKey), out _);
+                }
+
+                return Convert.ToBase64String(rsa.Encrypt(Encoding.UTF8.GetBytes(dataToEncrypt), RSAEncryptionPadding.Pkcs1));
+            }
+        }
     }
 }

@@ -7,6 +7,7 @@ namespace IXVEVO.Omen.Core.Utilities
     {
         Dev = 1,
         Staging,
-        Production
+        Production,
+        Intg
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Net;
 
 namespace IXVEVO.Omen.Core.Common.CloudService.Interfaces
 {
@@ -7,5 +8,7 @@ namespace IXVEVO.Omen.Core.Common.CloudService.Interfaces
         DeviceRegistrationStatus DeviceRegistrationStatus { get; set; }
 
         List<CloudDeviceJson> Payload { get; set; }
+
+        HttpStatusCode HttpStatusCode { get; set; }
     }
 }

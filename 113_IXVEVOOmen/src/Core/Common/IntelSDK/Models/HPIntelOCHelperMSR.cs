@@ -45,7 +45,7 @@ namespace IXVEVO.Omen.Core.Common.IntelSDK.Models
             public double MaxVoltageOffset { get; set; }
         }
 
-        private IntelOverclockingInfo _intelOCinfo = null;
+        private IntelOverclockingInfo _intelOCinfo;
         private List<DefaultCoreInfo> _pCoreDef;
 
         private List<DefaultCoreInfo> _eCoreDef;
@@ -733,8 +733,7 @@ namespace IXVEVO.Omen.Core.Common.IntelSDK.Models
                 if (RunMSRCmdWithFullBuff(AssembleMSRCmd(HPMSRCommand.ReadID, 2001), out ulong fullBuf))
                 {
                     // The count is the top byte of the cmdID 2001 read. A failed read returns 0
-                    // and leaves _intelOCinfo unchanged. Only a successful InitPreProcess creates
-                    // _intelOCinfo.
+                    // and leaves _intelOCinfo unchanged.
                     iRev = (uint)(fullBuf >> 56);
                     _intelOCinfo.PhysicalCpuSmallCoreCount = iRev;
                 }

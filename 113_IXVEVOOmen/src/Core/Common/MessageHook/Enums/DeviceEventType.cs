@@ -8,6 +8,8 @@ namespace IXVEVO.Omen.Core.Common.MessageHook.Enums
         ALL,
         USB,
         HID,
-        AUDIO
+        AUDIO,
+        PNP_WithNoClassType,
+        PS2
     }
 }

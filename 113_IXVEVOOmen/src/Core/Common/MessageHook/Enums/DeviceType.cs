@@ -7,6 +7,7 @@ namespace IXVEVO.Omen.Core.Common.MessageHook.Enums
     {
         Unsupported,
         Display,
-        Accessory
+        Accessory,
+        None
     }
 }

@@ -41,6 +41,7 @@ namespace IXVEVO.Omen.Core.Common.PowerControl.Struct
     public class FanDataDT
     {
         public FanType FanType { get; set; }
+        public int FanIndex { get; set; }
         public int FanSpeed { get; set; }
         public ReferenceTemp ReferenceTemp { get; set; }
         public DtCustomFanCurve CustomFanCurve { get; set; }

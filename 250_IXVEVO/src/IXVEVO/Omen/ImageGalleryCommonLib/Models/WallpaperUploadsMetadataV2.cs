@@ -1,4 +1,5 @@
 using System;
+using IXVEVO.Omen.Features.Services.Gallery.Common.Models;
 
 namespace IXVEVO.Omen.ImageGalleryCommonLib.Models
 {

@@ -93,7 +93,7 @@ namespace IXVEVO.Omen.Core.Common.PowerControl
             {
                 // 1. get GPU temperature
                 var gpuTemperature = Convert.ToInt32(Task.Run(async () => await SystemPerformanceHelper
-                    .GetTemperature.Invoke(ValvaraHsaConsts.SystemType.GPU)).Result);
+                    .GetTemperature(OmenHsaConsts.SystemType.GPU)).Result);
 
                 DebugLog(
                     $"gpuTemperature = [{gpuTemperature}], IsPerformanceMode = [{IsPerformanceMode}], IsGraphicsCardMaxQ = [{IsGraphicsCardMaxQ}]");
@@ -176,7 +176,7 @@ namespace IXVEVO.Omen.Core.Common.PowerControl
                 else
                 {
                     var gpuUsage = Task.Run(async () => await SystemPerformanceHelper
-                        .GetPercentage.Invoke(ValvaraHsaConsts.SystemType.GPU)).Result;
+                        .GetPercentage(OmenHsaConsts.SystemType.GPU)).Result;
                     var batteryLifePercent =
                         SystemInformation.PowerStatus.BatteryLifePercent; // old solution with UL has issue
                     // BatteryLifePercent is a fraction from 0 to 1, so 0.9 means 90 % charge.
@@ -237,8 +237,8 @@ namespace IXVEVO.Omen.Core.Common.PowerControl
         private void DetermineGpuScenario(ref PowerContext context)
         {
             int counter = 0;
-            context.GpuUsage = Task.Run(async () => await SystemPerformanceHelper
-                .GetPercentage.Invoke(ValvaraHsaConsts.SystemType.GPU)).Result;
+            context.GpuUsage = (int)Task.Run(async () => await SystemPerformanceHelper
+                .GetPercentage(OmenHsaConsts.SystemType.GPU)).Result;
 
             // Each round adds a 1 or 0 hit to a sliding window of DataCount samples.
             if (context.GpuUsage > PowerContext.Settings.GpuSettings.UsageThreshold)

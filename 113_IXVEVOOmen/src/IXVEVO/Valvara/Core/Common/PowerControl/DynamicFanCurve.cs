@@ -174,7 +174,7 @@ namespace IXVEVO.Omen.Core.Common.PowerControl
                 {
                     SendParameter = new PerformanceControlMsg
                     {
-                        Command = (int)CommandType.DT_ISOVERHEATING,
+                        Command = (int)PerformanceControlCmd.IsOverheating,
                         Data = isOverheating
                     }
                 });

@@ -22,7 +22,7 @@ namespace IXVEVO.Omen.Core.Common.Utilities
         private readonly string _downloadSource;
         private readonly string _downloadDestination;
         private SubscriptionToken subTokenForNetWorkStatusChange;
-        private NetworkStatusChangedEvent StatusChangedEvent = EventAggregator.GetEvent<NetworkStatusChangedEvent>();
+        private NetworkStatusChangedEvent StatusChangedEvent = Mediator.EventAggregator.GetEvent<NetworkStatusChangedEvent>();
 
         public event ProgressChangedHandler ProgressChanged;
         private HttpClient _httpClient;

@@ -55,7 +55,7 @@ namespace IXVEVO.Omen.Core.Common.Utilities
             // logout request.
             if (!_setupForUnitTest)
             {
-                EventAggregator.GetEvent<LogoutUtilEvent>().Publish();
+                Mediator.EventAggregator.GetEvent<LogoutUtilEvent>().Publish();
             }
             //if the device is already logged out, then don't 
             //make the user logout again, also don't clear session for no reason.

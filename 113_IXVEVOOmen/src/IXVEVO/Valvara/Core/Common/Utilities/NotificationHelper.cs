@@ -20,7 +20,7 @@ namespace IXVEVO.Omen.Core.Common.Utilities
         {
             // The setting holds a JSON array of category names, e.g. ["hp_driver_engine_update"].
             // An empty stored value deserializes to null.
-            if (!OmenCommandCenterSettingsProvider.TryGetValueFromSettings(ValvaraNotificationConstants.BLACK_LISTED_NOTIFICATIONS, out string blackListedSubsystems))
+            if (!OmenCommandCenterSettingsProvider.TryGetValueFromSettings(OmenNotificationConstants.BLACK_LISTED_NOTIFICATIONS, out string blackListedSubsystems))
             {
                 blackListedSubsystems = null;
             }
@@ -37,10 +37,10 @@ namespace IXVEVO.Omen.Core.Common.Utilities
             // Returns true only when a matching country entry is found and its categories are
             // saved. Otherwise, outside test mode, the stored list is cleared and the result of
             // that write is returned.
-            if (configFile != null && configFile.ContainsKey(ValvaraNotificationConstants.USER_NOTIFICATION))
+            if (configFile != null && configFile.ContainsKey(OmenNotificationConstants.USER_NOTIFICATION))
             {
                 // Read the Blacklisted Countries from config file. Every Subsystem would have below object.
-                JToken blackListedCountries = configFile[ValvaraNotificationConstants.USER_NOTIFICATION][ValvaraNotificationConstants.BLACK_LISTED_COUNTRIES];
+                JToken blackListedCountries = configFile[OmenNotificationConstants.USER_NOTIFICATION][OmenNotificationConstants.BLACK_LISTED_COUNTRIES];
                 // With no country list the loop is skipped and the stored list is cleared below.
                 if (blackListedCountries != null)
                 {
@@ -63,7 +63,7 @@ namespace IXVEVO.Omen.Core.Common.Utilities
                 // earlier match stop being blocked.
                 if (!isTestMode)
                 {
-                    return OmenCommandCenterSettingsProvider.TrySetValueToSettings(ValvaraNotificationConstants.BLACK_LISTED_NOTIFICATIONS, string.Empty);
+                    return OmenCommandCenterSettingsProvider.TrySetValueToSettings(OmenNotificationConstants.BLACK_LISTED_NOTIFICATIONS, string.Empty);
                 }
             }
             return false;
@@ -84,15 +84,15 @@ namespace IXVEVO.Omen.Core.Common.Utilities
             // object makes JObject.Parse throw, and the exception reaches the caller.
             JObject blackedListedCountry = JObject.Parse(blackedListedCountryObj.ToString());
 
-            JToken countryCode = blackedListedCountry[ValvaraNotificationConstants.COUNTRY_CODE]; // This will return the Country Code in which subsystem has been blacklisted.
+            JToken countryCode = blackedListedCountry[OmenNotificationConstants.COUNTRY_CODE]; // This will return the Country Code in which subsystem has been blacklisted.
             // The comparison is exact and case-sensitive, so "sg" does not match "SG".
             if (countryCode != null && currentCountryCode != null && currentCountryCode.Equals(countryCode.ToString()))
             {
-                JToken blackListedCategories = blackedListedCountry[ValvaraNotificationConstants.BLACK_LISTED_CATEGORIES];
+                JToken blackListedCategories = blackedListedCountry[OmenNotificationConstants.BLACK_LISTED_CATEGORIES];
                 // In test mode a match still returns false, because nothing is saved.
                 if (blackListedCategories != null && !isTestMode)
                 {
-                    return OmenCommandCenterSettingsProvider.TrySetValueToSettings(ValvaraNotificationConstants.BLACK_LISTED_NOTIFICATIONS, blackListedCategories.ToString());
+                    return OmenCommandCenterSettingsProvider.TrySetValueToSettings(OmenNotificationConstants.BLACK_LISTED_NOTIFICATIONS, blackListedCategories.ToString());
                 }
             }
             return false;

@@ -7,6 +7,8 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor
     {
         None,
         Ambient,
-        Bottom
+        Bottom,
+        Zone1,
+        Zone2
     }
 }

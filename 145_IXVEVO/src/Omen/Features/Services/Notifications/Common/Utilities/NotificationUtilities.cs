@@ -6,6 +6,7 @@ using IXVEVO.Omen.Core.Common.Models;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.Model.DataRepository.Repository.Extensions;
+using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.Core.Utilities.Notification;
 using IXVEVO.Omen.Core.Utilities.RegistryProvider;

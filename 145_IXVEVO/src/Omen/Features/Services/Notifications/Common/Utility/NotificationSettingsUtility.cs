@@ -3,6 +3,7 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.Core.Utilities.RegistryProvider;
 using IXVEVO.Omen.Core.Utilities.Settings;

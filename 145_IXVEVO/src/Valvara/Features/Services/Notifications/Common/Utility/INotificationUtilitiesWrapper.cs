@@ -39,7 +39,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utility
 
         List<Notification> CreateNotificationFromUserNotification(ObservableCollection<UserNotification> userNotificationList);
 
-        List<Notification> CreateNotificationObject(ObservableCollection<ValvaraNotification> valvaraNotificationList);
+        List<Notification> CreateNotificationObject(ObservableCollection<OmenNotification> valvaraNotificationList);
 
         void DeleteUserNotificationLastEvaluatedKey();
 
@@ -58,7 +58,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utility
         /// Returns the notifications with a status code. The optional flags select a background
         /// call and a custom-notification query.
         /// </summary>
-        Task<(ObservableCollection<ValvaraNotification>, int)> DownloadToastNotificationAsync(string productNumber, string deviceType, bool isBackgroundCall = false, bool queryCustom = false);
+        Task<(ObservableCollection<OmenNotification>, int)> DownloadToastNotificationAsync(string productNumber, string deviceType, bool isBackgroundCall = false, bool queryCustom = false);
 
         /// <summary>
         /// Builds the request body from product and device; the name is kept as spelled.
@@ -80,7 +80,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utility
 
         string GetNotificationImagePath(Notification notification, bool test);
 
-        Notification GetNotificationObject(ValvaraNotification valvaraNotification);
+        Notification GetNotificationObject(OmenNotification valvaraNotification);
 
         int GetNotificationState(string state);
 

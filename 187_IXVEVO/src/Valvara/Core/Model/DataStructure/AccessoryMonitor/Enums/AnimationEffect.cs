@@ -11,5 +11,10 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         /// None is last here, at 5, not 0. A default value therefore means RandomColor.
         /// </summary>
         None,
+        Static,
+        Random,
+        Blink,
+        BlinkFast,
+        Pulse
     }
 }

@@ -12,6 +12,12 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         DtsMusic,
         DtsVideo,
         HyperX,
-        Custom
+        Custom,
+        StereoFull,
+        StereoLeft,
+        StereoRight,
+        SurroundFull,
+        SurroundFront,
+        Movie
     }
 }

@@ -7,6 +7,8 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         /// </summary>
         None,
         HDMI,
-        DisplayPort
+        DisplayPort,
+        Null = None,
+        DP = DisplayPort
     }
 }

@@ -9,6 +9,10 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         DisplayPort = 1,
         HDMI1 = 2,
         HDMI2 = 3,
-        Unknown = 255
+        Unknown = 255,
+        HDMI1_2 = 4,
+        DisplayPort1 = 5,
+        DisplayPort2 = 6,
+        USBC = 7
     }
 }

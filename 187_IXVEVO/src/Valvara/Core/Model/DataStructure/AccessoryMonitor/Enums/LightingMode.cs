@@ -9,6 +9,9 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         Static,
         Animation,
         Off,
-        TaskLight
+        TaskLight,
+        Disable,
+        Solid,
+        Breath
     }
 }

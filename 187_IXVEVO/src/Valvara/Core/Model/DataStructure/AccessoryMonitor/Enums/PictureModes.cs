@@ -30,6 +30,9 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         RTS,
         USER_DEFINED_1 = 100,
         USER_DEFINED_2,
-        USER_DEFINED_3
+        USER_DEFINED_3,
+        GamingCustom1,
+        GamingCustom2,
+        GamingCustom3
     }
 }

@@ -15,6 +15,15 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         HDMI1,
         DisplayPort,
         USB_C1_Video,
-        Default = 255
+        Default = 255,
+        Rename1 = 1,
+        Rename2 = 2,
+        Rename3 = 3,
+        Rename4 = 4,
+        Rename5 = 5,
+        IsCustom_HDMI1_2 = 256,
+        IsCustom_DisplayPort1,
+        IsCustom_DisplayPort2,
+        IsCustom_USB_Type_C
     }
 }

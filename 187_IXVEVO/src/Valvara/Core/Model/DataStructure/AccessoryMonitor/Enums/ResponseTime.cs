@@ -9,6 +9,11 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         Lv02,
         Lv03,
         Lv04,
-        Lv05
+        Lv05,
+        Off,
+        Fast,
+        Faster,
+        Fastest,
+        Standard
     }
 }

@@ -7,6 +7,7 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         /// </summary>
         Speedrun,
         Countdown,
-        OFF = 255
+        OFF = 255,
+        Elapsed = 256
     }
 }

@@ -13,6 +13,14 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         PIP_TopLeft,
         PIP_BottomLeft,
         PIP_TopRight,
-        PIP_BottomRight
+        PIP_BottomRight,
+        Root,
+        PIP_PBP_Small,
+        PBP_1_1,
+        PIP_PBP_Large,
+        PIP_PBP_LeftTop,
+        PIP_PBP_RightTop,
+        PIP_PBP_LeftBottom,
+        PIP_PBP_RightBottom
     }
 }

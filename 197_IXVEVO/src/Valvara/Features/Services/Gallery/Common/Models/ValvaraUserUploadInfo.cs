@@ -7,7 +7,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Models
     /// Upload quota record for a user, with created-at and updated-at times.
     /// </summary>
     [Serializable]
-    public class ValvaraUserUploadInfo
+    public class OmenUserUploadInfo
     {
         [JsonProperty("uploadConsumedQuota")]
         public virtual long uploadConsumedQuota { get; set; }

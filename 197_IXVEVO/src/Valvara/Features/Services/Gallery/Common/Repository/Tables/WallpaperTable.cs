@@ -1,5 +1,4 @@
 using IXVEVO.Omen.Features.Services.Gallery.Common.Utility;
-using SQLite.Extensions;
 using System;
 using System.Collections.Generic;
 
