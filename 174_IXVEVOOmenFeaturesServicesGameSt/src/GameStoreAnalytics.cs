@@ -1,6 +1,7 @@
 using IXVEVO.Omen.Core.Analytics.Infrastructure;
 using System.Threading.Tasks;
 using Ixvevo.Omen.AnalyticsLibrary.APIs.Builder;
+using IXVEVO.Omen.Features.Services.GameStore.Common.Utility;
 
 namespace IXVEVO.Omen.Features.Services.GameStore.Common
 {

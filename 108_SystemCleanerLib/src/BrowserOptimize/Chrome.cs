@@ -5,7 +5,6 @@ using System.IO;
 using SystemCleanerLib.CleanupOptimizer;
 using SystemCleanerLib.CommonUtilities;
 using System.Linq;
-using IXVEVO.Omen.Core.Common.Interfaces;
 
 namespace SystemCleanerLib.BrowserOptimize
 {

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using IXVEVO.Omen.Core.Common.Extensions;
-using IXVEVO.Omen.Core.Common.Interfaces;
 
 namespace SystemCleanerLib.BrowserOptimize
 {

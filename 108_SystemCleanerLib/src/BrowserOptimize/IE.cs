@@ -5,7 +5,6 @@ using System.IO;
 using Microsoft.Win32;
 using SystemCleanerLib.CleanupOptimizer;
 using SystemCleanerLib.CommonUtilities;
-using IXVEVO.Omen.Core.Common.Interfaces;
 
 namespace SystemCleanerLib.BrowserOptimize
 {

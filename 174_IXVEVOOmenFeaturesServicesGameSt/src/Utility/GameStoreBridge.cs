@@ -1,5 +1,4 @@
 using IXVEVO.Omen.Core.Analytics;
-using IXVEVO.Omen.Core.Analytics.Enums;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Features.Services.GameStore.Common.FileIpc;

@@ -48,7 +48,7 @@ namespace IXVEVO.Omen.Features.Services.GameStore.Common.Utility
             // page.
             if (typedArgs.Length != args.Length)
             {
-                LogError(this, $"Wrong number of arguments, expected: {typedArgs.Length} but got: {args.Length}");
+                this.LogError($"Wrong number of arguments, expected: {typedArgs.Length} but got: {args.Length}");
                 return null;
             }
 

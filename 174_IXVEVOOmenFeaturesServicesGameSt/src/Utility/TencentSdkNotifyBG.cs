@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using IXVEVO.Omen.Core.Analytics.Models;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Utilities;

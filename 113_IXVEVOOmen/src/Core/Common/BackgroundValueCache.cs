@@ -42,7 +42,7 @@ namespace IXVEVO.Omen.Core.Common
         protected static readonly Lazy<string> _lazyToken = new Lazy<string>(() =>
         {
             var list = new List<string> { PolicySdkTokenB, PolicySDkTokenA, PolicySdkTokenC };
-            return CryptUtil.GetSecret(list).ConvertToUnsecureString();
+            return CryptUtil.ConvertToUnsecureString(CryptUtil.GetSecret(list));
         });
         
         public BackgroundValueCache(string offlineCacheId, bool enableTimerRefresh, bool enableInternetConnectedRefresh)

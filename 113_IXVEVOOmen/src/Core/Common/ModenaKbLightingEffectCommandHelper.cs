@@ -70,7 +70,7 @@ namespace IXVEVO.Omen.Core.Common
                     fb.SetValue(lightingSetting, color.B);
                 }
             }
-            return await McuGeneralHelper.SetLightingEffect(handleIndex, lightingSetting, LightingEffectTarget.Keyboard);
+            return await McuGeneralHelper.SetLightingEffect(handleIndex, lightingSetting, LightingEffectTarget.ALL_LED_AREA);
         }
         public static Dictionary<int, byte> EffectCommandTable
         {

@@ -1124,7 +1124,7 @@ namespace IXVEVO.Omen.Core.Common
                 {
                     IntelSDKInitFailReason = OverClockingSDKFailReason.SERVICE_NOT_FOUND;
                 }
-                else if (intelSDKServiceStatus == ServiceStatus.NotRunning)
+                else if (intelSDKServiceStatus == ServiceStatus.Stoped)
                 {
                     IntelSDKInitFailReason = OverClockingSDKFailReason.SERVICE_NOT_RUNNING;
                 }

@@ -100,7 +100,7 @@ namespace IXVEVO.Omen.Core.Common
 
             }
 
-            return await McuGeneralHelper.SetLightingEffect(handleIndex, setting, LightingEffectTarget.Keyboard);
+            return await McuGeneralHelper.SetLightingEffect(handleIndex, setting, LightingEffectTarget.ALL_LED_AREA);
         }
     }
 }

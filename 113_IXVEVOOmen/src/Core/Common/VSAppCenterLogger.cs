@@ -69,14 +69,14 @@ namespace IXVEVO.Omen.Core.Common
                     string appCenterPartKey = null;
                     // The configured part key is appended to a fixed prefix to build the
                     // GUID-shaped app secret.
-                    if (ConfigAccess.RetrieveConfigValue<string>(APP_CENTER_PART_KEY, ref appCenterPartKey))
+                    if (ConfigAccess.RetrieveConfigValue<string>(APP_CENTER_PART_KEY, out appCenterPartKey))
                     {
                         appCenterGuidCode = "00000000-0000-0000-0000-" + appCenterPartKey;
                     }
                     // This is stored whether or not the lookup succeeded, so it may be null.
                     new CommonStore().VSAppCenterConfigValue = appCenterPartKey;
                     Microsoft.AppCenter.AppCenter.SetCountryCode(GetCountryCode());
-                    Microsoft.AppCenter.AppCenter.Start(appCenterGuidCode, typeof(Analytics), typeof(Crashes));
+                    Microsoft.AppCenter.AppCenter.Start(appCenterGuidCode, typeof(Microsoft.AppCenter.Analytics.Analytics), typeof(Crashes));
                     Microsoft.AppCenter.AppCenter.SetEnabledAsync(true).ConfigureAwait(false);
                 }
                 else
@@ -100,7 +100,7 @@ namespace IXVEVO.Omen.Core.Common
                 // Fire-and-forget: the caller never waits for tracking and never sees its
                 // exceptions.
                 Task.Run(() =>
-                    Analytics.TrackEvent(eventName, PopulateProperties(message, sourceFilePath, memberName)));
+                    Microsoft.AppCenter.Analytics.Analytics.TrackEvent(eventName, PopulateProperties(message, sourceFilePath, memberName)));
             }
         }
 
@@ -239,7 +239,7 @@ namespace IXVEVO.Omen.Core.Common
             if (FeatureToggle.Instance != null && FeatureToggle.Instance.ShouldEnableAppCenterLogging())
             {
                 Task.Run(() =>
-                    Analytics.TrackEvent("OnSessionStart", PopulateProperties(null, sourceFilePath, memberName)))
+                    Microsoft.AppCenter.Analytics.Analytics.TrackEvent("OnSessionStart", PopulateProperties(null, sourceFilePath, memberName)))
                     .ConfigureAwait(false);
             }
         }
@@ -352,7 +352,7 @@ namespace IXVEVO.Omen.Core.Common
             // Blocks this SDK callback for up to 5 seconds while the follow-up events are queued.
             Task.Run(() =>
             {
-                Analytics.TrackEvent("FailedToSendErrorReport " + e.Report.ToString());
+                Microsoft.AppCenter.Analytics.Analytics.TrackEvent("FailedToSendErrorReport " + e.Report.ToString());
                 SendEvent("FailedToSendReportEvent", "Failed to send crash report: " + e.Report.ToString());
             }).Wait(5000);
         }

@@ -34,6 +34,14 @@ namespace IXVEVO.Omen.Core.Common.Extensions
             OMENEventSource.Log.Error(Format(source, message, methodName));
         }
 
+        /// <summary>
+        /// Logs the text itself: "message".LogError().
+        /// </summary>
+        public static void LogError(this string message)
+        {
+            OMENEventSource.Log.Error(message);
+        }
+
         public static void LogTrace(this object source, string message = "", [CallerMemberName] string methodName = "")
         {
             OMENEventSource.Log.Verbose(Format(source, message, methodName));

@@ -41,7 +41,7 @@ namespace IXVEVO.Omen.Core.Common.Mqtt
             // switch without doing anything. Only account deletion is handled.
             switch (BaseNotification?.SubCategory)
             {
-                case UserAccountUpdateSubCategory.USER_ACCOUNT_DELETED:
+                case string subCategory when subCategory == UserAccountUpdateSubCategory.USER_ACCOUNT_DELETED:
                     //when User Account Deleted Event is recieved, we log user out of G+O
                     this.LogInfo($"---------User account delete message received. Sending logout message---------");
                     // Signing out is done by publishing an event, not by a direct call.

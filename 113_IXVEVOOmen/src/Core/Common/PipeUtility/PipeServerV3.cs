@@ -26,7 +26,7 @@ namespace IXVEVO.Omen.Core.Common.PipeUtility
             ps.SetAccessRule(new PipeAccessRule(new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null), PipeAccessRights.ReadWrite, System.Security.AccessControl.AccessControlType.Allow));
             while (true)
             {
-                using (var pipeServer = new NamedPipeServerStream(_myPipeName, PipeDirection.InOut, -1, PipeTransmissionMode.Message, PipeOptions.None, 10240, 10240, ps, HandleInheritability.None))
+                using (var pipeServer = NamedPipeServerStreamAcl.Create(_myPipeName, PipeDirection.InOut, -1, PipeTransmissionMode.Message, PipeOptions.None, 10240, 10240, ps, HandleInheritability.None))
                 {
                     try
                     {

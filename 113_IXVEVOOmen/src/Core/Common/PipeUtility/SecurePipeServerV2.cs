@@ -21,7 +21,7 @@ namespace IXVEVO.Omen.Core.Common.PipeUtility
 
             while (true)
             {
-                using (NamedPipeServerStream pipeServer = new NamedPipeServerStream(_myPipeName, PipeDirection.InOut, -1, PipeTransmissionMode.Message, PipeOptions.None, 10240, 10240, pipeSecurity, System.IO.HandleInheritability.None))
+                using (NamedPipeServerStream pipeServer = NamedPipeServerStreamAcl.Create(_myPipeName, PipeDirection.InOut, -1, PipeTransmissionMode.Message, PipeOptions.None, 10240, 10240, pipeSecurity, System.IO.HandleInheritability.None))
                 {
                     try
                     {

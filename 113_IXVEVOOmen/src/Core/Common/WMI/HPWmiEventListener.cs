@@ -81,7 +81,7 @@ namespace IXVEVO.Omen.Core.Common.WMI
         {
             try
             {
-                await WMIHelper.StopBiosEventListeningAsync(0);
+                await WMIHelper.StopBiosEventListeningAsync<object>(0);
             }
             catch (Exception e)
             {

@@ -154,6 +154,15 @@ namespace IXVEVO.Omen.Core.Utilities
         }
 
         /// <summary>
+        /// True when the policy country code is China ("CN", any case).
+        /// </summary>
+        public async Task<bool> IsRewardsInCn()
+        {
+            var countryCode = await GetCountryCodeAsync().ConfigureAwait(false);
+            return string.Equals(countryCode, "CN", StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
         /// Gets the feature configuration.
         /// </summary>
         /// <param name="isBackground">if set to <c>true</c> [is background].</param>

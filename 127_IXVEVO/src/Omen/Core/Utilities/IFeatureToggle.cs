@@ -13,6 +13,7 @@ namespace IXVEVO.Omen.Core.Utilities
         /// region-specific answers.
         /// </summary>
         Task<string> GetCountryCodeAsync();
+        Task<bool> IsRewardsInCn();
         /// <summary>
         /// Fetches the feature configuration; isBackground defaults to false, so callers must pass
         /// true explicitly for background refreshes.

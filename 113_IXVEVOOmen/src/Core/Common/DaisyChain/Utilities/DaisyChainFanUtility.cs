@@ -222,7 +222,7 @@ namespace IXVEVO.Omen.Core.Common.DaisyChain.Utilities
         /// The session id in the pipe name makes each Windows session reach its own background
         /// instance.
         /// </summary>
-        public static PipeClientV3 _pipeClient = new PipeClientV3($"IXVEVO.Omen.Background.DaisyChainFanBgStr{Process.GetCurrentProcess().SessionId}", logger: null, isSystem: false);
+        public static PipeClientV3 _pipeClient = new PipeClientV3($"IXVEVO.Omen.Background.DaisyChainFanBgStr{Process.GetCurrentProcess().SessionId}", null, false);
         /// <summary>
         /// Returns before anything is sent. Commands are dropped when the server is absent,
         /// failures are only logged, and separate calls may arrive in any order.

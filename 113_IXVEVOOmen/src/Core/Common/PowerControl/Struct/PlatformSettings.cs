@@ -76,6 +76,25 @@ namespace IXVEVO.Omen.Core.Common.PowerControl.Struct
         public int UnleashedModeMinIccMax { get; set; }
         public int UnleashedModeMaxIccMax { get; set; }
         public int UnleashedModeDefaultPL2 { get; set; }
+        public int UnleashedModeMinPL2 { get; set; }
+        public int UnleashedModeMaxPL2 { get; set; }
+        public int UnleashedModeDefaultPL1 { get; set; }
+        public int UnleashedModeMinPL1 { get; set; }
+        public int UnleashedModeMaxPL1 { get; set; }
+        public int UnleashedModeDefaultPL4 { get; set; }
+        public int UnleashedModeMinPL4 { get; set; }
+        public int UnleashedModeMaxPL4 { get; set; }
+        public int UnleashedModeDefaultSurfaceTemp { get; set; }
+        public int UnleashedModeMinSurfaceTemp { get; set; }
+        public int UnleashedModeMaxSurfaceTemp { get; set; }
+        public bool? UnleashedModeDefaultCtgp { get; set; }
+
+        public bool AlwaysSupportPerformanceMode { get; set; }
+        public bool TppDefualtMode { get; set; }
+        public int TppMaxValue { get; set; }
+        public int DtManualFanSliderLowerBound { get; set; }
+        public int LightingBoardPid { get; set; }
+        public int LightingBoardVid { get; set; }
 
         public int CleanCreekDuration { get; set; }
         public int CleanCreekCpuFanSpeed { get; set; }

@@ -615,13 +615,13 @@ namespace IXVEVO.Omen.Core.Common.PowerControl
 
                 switch (context.Status)
                 {
-                    case (int)Status.No:
+                    case (int)CpuThrottlingStatusType.No:
                         {
                             ProcessThrottlingNo(ref context, isIrHandled);
                             intervalShort = PowerContext.Settings.IntervalAlgoShort;
                             break;
                         }
-                    case (int)Status.Yes:
+                    case (int)CpuThrottlingStatusType.Yes:
                         {
                             ProcessThrottlingYes(ref context);
                             intervalShort = PowerContext.Settings.IntervalAlgoShort;
