@@ -194,7 +194,7 @@ namespace IXVEVO.Omen.VirtualAudio.EnableOMENAudio
       {
         var scope = @"root\CIMV2";
         var query = "SELECT Description, DriverVersion FROM Win32_PnPSignedDriver WHERE DeviceClass = 'MEDIA' AND Manufacturer = 'IXVEVO Inc.'";
-        var enq = new EnumerationOptions();
+        var enq = new System.Management.EnumerationOptions();
         // A non-rewindable result can be enumerated only once, which this single foreach does.
         enq.Rewindable = false;   // Allow for read ahead processing
         using (ManagementObjectSearcher search = new ManagementObjectSearcher(scope, query, enq))

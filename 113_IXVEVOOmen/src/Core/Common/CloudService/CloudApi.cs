@@ -860,6 +860,14 @@ namespace IXVEVO.Omen.Core.Common.CloudService
             });
         }
 
+        public enum RegisterDeviceStatus
+        {
+            RewardsServiceFailed,
+            Ok,
+            Success,
+            AgeCheckViolation
+        }
+
         private class NewFeaturesToAnnounceResponse
         {
             /// <summary>

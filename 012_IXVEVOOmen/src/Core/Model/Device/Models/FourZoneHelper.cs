@@ -3,7 +3,6 @@ using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.Enums;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Structs;
 using IXVEVO.Omen.Core.Common.Utilities;
-using IXVEVO.Omen.Core.Common.Utils;
 using IXVEVO.Omen.Core.Model.DataStructure.Structs;
 using IXVEVO.Omen.Core.Model.Device.Enums;
 using Newtonsoft.Json;

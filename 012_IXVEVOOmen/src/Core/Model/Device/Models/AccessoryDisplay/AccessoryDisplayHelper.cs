@@ -1,5 +1,4 @@
 using IXVEVO.Omen.Core.Api.User32;
-using IXVEVO.Omen.Core.Common.Command.Handle;
 using IXVEVO.Omen.Core.Common.Enums;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.Monitor;

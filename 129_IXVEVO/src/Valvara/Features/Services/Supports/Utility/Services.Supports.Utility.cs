@@ -1,4 +1,3 @@
-using IXVEVO.Omen.Core.Common.Helper;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Features.Services.Supports.Utility;
 using IXVEVO.Omen.Features.Services.Supports.Utility.Structure;
@@ -176,7 +175,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility
 		public void ReplaceBinaryIfNeed()
 		{
 			string BinaryResult = VideoDataUtilityV2.GetDataBinaryJSON();
-			string BinaryConvertJSON = VideoDataUtilityV2.ConvertData(BinaryResult);
+			var BinaryConvertJSON = VideoDataUtilityV2.ConvertData(BinaryResult);
 			List<ProductData> FrombinaryruningData = VideoDataUtilityV2.GetPlatformVideoMapping(BinaryConvertJSON, VideoTag);
 			ProductData RestulDataCommon = ProductLocal.Where((ProductData i) => i.Name == "common").FirstOrDefault();
 			ProductData BinaryCommon = FrombinaryruningData.Where((ProductData i) => i.Name == "common").FirstOrDefault();

@@ -2,7 +2,6 @@ using IXVEVO.Omen.Core.Common.Utilities;
 using System.IO.Compression;
 using System.Threading.Tasks;
 using CommonUtilities = IXVEVO.Omen.Core.Common.Utilities;
-using Logger = IXVEVO.Omen.Logger.Trace;
 using System.IO;
 using System;
 using System.Diagnostics.CodeAnalysis;
@@ -10,6 +9,7 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace IXVEVO.Omen.Features.Services.Supports.Utility.Structure
 {
+    using Logger = IXVEVO.Omen.Core.Logger.OMENTrace;
     public class DownloadAndUnZipClass
     {
         private readonly Utility.IFileUpdateUtility _configUpdateUtility;

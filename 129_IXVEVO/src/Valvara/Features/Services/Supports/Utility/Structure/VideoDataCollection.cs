@@ -3,11 +3,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Serialization;
-using Logger = IXVEVO.Omen.Logger.Trace;
 using CommonUtilities = IXVEVO.Omen.Core.Common.Utilities;
 
 namespace IXVEVO.Omen.Features.Services.Supports.Utility.Structure
 {
+    using Logger = IXVEVO.Omen.Core.Logger.OMENTrace;
     [System.Serializable]
     public class VideoData
     {

@@ -1,16 +1,15 @@
 using IXVEVO.Omen.Core.Common.Utilities;
 using System;
 using System.IO;
-using IXVEVO.Omen.Core.Utility;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading.Tasks;
 using System.Net.Http;
-using Logger = IXVEVO.Omen.Logger.Trace;
 using CommonUtilities = IXVEVO.Omen.Core.Common.Utilities;
 
 namespace IXVEVO.Omen.Features.Services.Supports.Utility.Utility
 {
+    using Logger = IXVEVO.Omen.Core.Logger.OMENTrace;
     public class FileUpdateUtility : IFileUpdateUtility
     {
         private string _folder = String.Empty;

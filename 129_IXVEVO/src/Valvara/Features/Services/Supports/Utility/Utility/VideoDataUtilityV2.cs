@@ -11,7 +11,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility.Utility
     using System.IO;
     using static System.Net.Mime.MediaTypeNames;
     using System.Threading.Tasks;
-    using Logger = IXVEVO.Omen.Logger.Trace;
+    using Logger = IXVEVO.Omen.Core.Logger.OMENTrace;
     using CommonUtilities = IXVEVO.Omen.Core.Common.Utilities;
 
     /// <summary>
