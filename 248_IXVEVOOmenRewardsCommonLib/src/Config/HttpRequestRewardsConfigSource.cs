@@ -65,10 +65,10 @@ namespace IXVEVO.Omen.RewardsCommonLib.Config
             {
                 switch ( _occCommonStore.CurrentStack )
                 {
-                    case ServerStack.dev:
+                    case ServerStack.Dev:
                         return _configFileNameBase + "-dev";
 
-                    case ServerStack.stg:
+                    case ServerStack.Staging:
                         return _configFileNameBase + "-stg";
 
                     default:

@@ -64,11 +64,11 @@ namespace IXVEVO.Omen.RewardsCommonLib.PipeUtility
 			                                                         nameof(VsChallenge.ExpiresAt),
 			                                                         nameof(VsChallenge.IsInstance),
 			                                                         nameof(VsChallenge.IsExpired),
-			                                                         nameof(VsPrize.ExpiresAt),
+			                                                         "ExpiresAt",
 			                                                         nameof(VsChallenge.CreatedAt),
 			                                                         nameof(VsChallenge.CompletedAt),
 			                                                         nameof(VsChallenge.TimeRemaining),
-			                                                         nameof(VsVirtualCurrencyToken.PrizeTokenFormat),
+			                                                         nameof(VsPrize.PrizeTokenFormat),
 			                                                         nameof(VsPrize.PrizeType),
 			                                                         nameof(VsPrize.IsSweepstakeTicket)
 		                                                         };

@@ -860,6 +860,40 @@ namespace IXVEVO.Omen.Core.Common.CloudService
             });
         }
 
+        /// <summary>
+        /// Reads the signed-in user's metadata; null when the server gives none.
+        /// </summary>
+        public Task<SessionManagerUserMetadata> GetUserMetadata()
+        {
+            return Task.Run(() =>
+            {
+                var httpBuilder = CreateDefaultHttpRequestBuilder(CloudUrlStore.UserMetadataUrl.URL);
+                var result = DownloadInternal<SessionManagerUserMetadata>(httpBuilder, out HttpStatusCode statusCode);
+                this.LogInfo($"StatusCode: {statusCode}", nameof(GetUserMetadata));
+                return result;
+            });
+        }
+
+        /// <summary>
+        /// Stores the signed-in user's metadata; true when the server answers OK.
+        /// </summary>
+        public Task<bool> SetUserMetadata(SessionManagerUserMetadata userMetadata)
+        {
+            return Task.Run(() =>
+            {
+                var httpBuilder = CreateDefaultHttpRequestBuilder(CloudUrlStore.UserMetadataUrl.URL, headers: new WebHeaderCollection());
+                PutInternal(httpBuilder, out HttpStatusCode statusCode, userMetadata);
+                this.LogInfo($"StatusCode: {statusCode}", nameof(SetUserMetadata));
+                return statusCode == HttpStatusCode.OK;
+            });
+        }
+
+        public class SessionManagerUserMetadata
+        {
+            [JsonProperty("isMithrilInit")]
+            public string IsMithrilInit { get; set; }
+        }
+
         public enum RegisterDeviceStatus
         {
             RewardsServiceFailed,

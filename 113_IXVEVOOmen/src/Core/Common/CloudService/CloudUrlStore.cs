@@ -20,5 +20,7 @@ namespace IXVEVO.Omen.Core.Common.CloudService
         public static OCCCloudUrl GameMetadataUrl => new OCCCloudUrl() { URL = $"{_store.MetadataBaseUrl}/games", Version = "1" };
 
         public static OCCCloudUrl AppListUrlForHost => new OCCCloudUrl() { URL = $"{_store.BaseUrl}/api/content/applist", Version = "1" };
+
+        public static OCCCloudUrl UserMetadataUrl => new OCCCloudUrl() { URL = $"{_store.BaseUrl}/api/session/user/metadata", Version = "1" };
     }
 }

@@ -12,5 +12,6 @@ namespace IXVEVO.Omen.Core.Common.Enums
         CloudbasedToastImages,
         UserNotificationToastImages,
         Apps,
+        General,
     }
 }

@@ -67,7 +67,7 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             catch (Exception ex)
             {
                 OMENEventSource.Log.Error($"GetKeyboardTypeAsync(): " + ex.Message);
-                VSAppCenterLogger.Instance.SendEvent(EventName.RpcCallEvent, $"GetKeyboardTypeAsync(): " + ex.Message);
+                VSAppCenterLogger.Instance.SendEvent(RpcCallEvent.EventName, $"GetKeyboardTypeAsync(): " + ex.Message);
             }
 
             return keyboardType;

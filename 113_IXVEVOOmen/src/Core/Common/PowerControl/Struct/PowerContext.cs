@@ -42,6 +42,13 @@ namespace IXVEVO.Omen.Core.Common.PowerControl.Struct
         public int Gps { get; set; }
 
         /// <summary>
+        /// Current step of the stepped fan tables; fields, since the fan loop updates them by ref.
+        /// </summary>
+        public int CpuTriggerStep;
+        public int GpuTriggerStep;
+        public int IrTriggerStep;
+
+        /// <summary>
         /// Smoothed CPU temperature used by the software fan tables.
         /// </summary>
         public double EWMA_CPU_Temp { get; set; }

@@ -1054,7 +1054,7 @@ namespace IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay
            
             try
             {
-                status = MonitorVCPConfiguration.GetVCPFeature(ConnectedJawa[0], (int)MCCSCommandEnum.JawaFirmwareVersion, ref high, ref low);
+                status = MonitorVCPConfiguration.GetVCPFeature(ConnectedJawa[0], (int)MCCSCommandEnum.JawaFirmwareVersion, out high, out low);
             }
             catch(Exception ex)
             {
