@@ -1865,7 +1865,7 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
                     // Access Graphics check, in either direction.
                     if (ThisSystemID == "8A42")
                     {
-                        isSupport = SmartAccessGraphicsHelp.SAGHelper.IsSmartAccessGraphicsSupport(DeviceType.ToString());
+                        isSupport = SAGHelper.IsSmartAccessGraphicsSupport(DeviceType.ToString());
                     }
                     break;
                 case "FanControl":

@@ -386,11 +386,11 @@ namespace IXVEVO.Omen.Core.UI.Common
          try
          {
             var window = System.Windows.Application.Current.MainWindow;
-            // Only ValvaraDpiAwareWindow supplies a scale. A missing MainWindow, any other window
+            // Only OmenDpiAwareWindow supplies a scale. A missing MainWindow, any other window
             // type or an exception gives 1, meaning no scaling.
-            if (window is ValvaraDpiAwareWindow)
+            if (window is OmenDpiAwareWindow)
             {
-               return (window as ValvaraDpiAwareWindow).WindowScale;
+               return (window as OmenDpiAwareWindow).WindowScale;
             }
          }
          catch (Exception e)

@@ -9,6 +9,7 @@ using IXVEVO.Omen.Core.Model.DataStructure.Structs;
 using IXVEVO.Omen.Core.Common.LightSync.Events;
 using IXVEVO.Omen.Core.Model.Device.Enums;
 using IXVEVO.Omen.Features.Services.Profiles.Common;
+using ProfileService = IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 
 namespace IXVEVO.Omen.Core.Model.Device.Models.LightSync
 {

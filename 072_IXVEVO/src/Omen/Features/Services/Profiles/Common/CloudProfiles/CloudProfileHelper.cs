@@ -11,6 +11,7 @@ using System.Text;
 using System.IO;
 using Ixvevo.Omen.SDKs.OmenProfileInterfaces.DataStructure;
 using IXVEVO.Omen.Features.Services.Profiles.Common.CloudProfiles.ProfileDatabase;
+using IProfile = IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService.IProfile;
 
 namespace IXVEVO.Omen.Features.Services.Profiles.Common.CloudProfiles
 {

@@ -14,7 +14,7 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.CloudProfiles
     /// One settings module as it is exchanged with the cloud. Each profile entry in a feature's
     /// data holds one setting key plus the cloud time label.
     /// </summary>
-    public class ProfileSingleModule : IProfileSingleModule
+    public class ProfileSingleModule
     {
         internal ProfileStorage _profileStorage;
 

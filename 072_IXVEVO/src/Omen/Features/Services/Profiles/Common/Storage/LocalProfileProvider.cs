@@ -89,7 +89,7 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.Storage
         /// to store profiles information for multiple users
         /// </summary>
         /// <value>The path of the OMEN publisher cache folder</value>
-        private static string SHARED_PROFILES_FOLDER
+        internal static string SHARED_PROFILES_FOLDER
         {
             get
             {

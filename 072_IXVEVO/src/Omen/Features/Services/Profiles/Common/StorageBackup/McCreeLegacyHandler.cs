@@ -27,9 +27,9 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.StorageBackup
             // rate, tiny DPI and low lift cut-off are saved instead.
             var deviceInfo = Ixvevo.Bridge.Client.SDKs.McuSDK2.McuMouseHelper.GetDeviceInfo(McCreeHandle).Result ?? new DeviceInfo()
             {
-                ReportRateLv = ReportRateLv.RateLv_Low,
-                DPILv = DPILv.DPILv_Tiny,
-                LiftCutOffLv = LiftCutOffLv.LowLv,
+                ReportRateLv = ReportRateLv.HZ_125,
+                DPILv = DPILv.LV_01,
+                LiftCutOffLv = LiftCutOffLv.MM_1,
             };
             // Null members are left out of the JSON.
             var contents = JsonConvert.SerializeObject(deviceInfo, new JsonSerializerSettings()

@@ -3,7 +3,6 @@ using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.Features.Services.Profiles.Common.CloudProfiles.ProfileDatabase;
 using IXVEVO.Omen.Features.Services.Profiles.Common.Storage;
-using IXVEVO.Omen.ValvaraProfilesBackend.Synchronizer;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

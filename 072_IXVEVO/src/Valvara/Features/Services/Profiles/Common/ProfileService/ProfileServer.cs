@@ -34,7 +34,7 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService
             Task.Run(() =>
             {
                 this.LogInfo($"ProfileManager [ProfileService]: Receive profile command");
-                ProfileCmd result = msg.ConvertToObject<ProfileCmd>();
+                ProfileCmd result = CommonStr.ConvertToObject<ProfileCmd>(msg);
                 // Messages that do not convert to a command are dropped without notice.
                 if (result != null)
                 {

@@ -39,7 +39,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Repository
         public int AddWallpaperUploads(List<WallpaperUploads> wallpapers)
         {
             OMENEventSource.Log.Info(string.Format("WallpapersLiteRepository: Adding/Updating {0} wallpaper uploads in the database", wallpapers.Count));
-            return UpdateOrInsert(USER_WALLPAPERS, wallpapers);
+            return UpdateOrInsert<WallpaperUploads>(USER_WALLPAPERS, wallpapers);
         }
 
         /// <summary>

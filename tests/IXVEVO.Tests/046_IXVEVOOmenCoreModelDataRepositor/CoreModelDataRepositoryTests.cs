@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+using IXVEVO.Omen.Core.Model.DataRepository.LiteDB;
+using Xunit;
+
+namespace IXVEVO.Tests.CoreModelDataRepository
+{
+    public class LiteDbRepositoryTests
+    {
+        public class GameRecord
+        {
+            public int Id { get; set; }
+            public string Name { get; set; }
+            public long PlayTimeSeconds { get; set; }
+        }
+
+        [Fact]
+        public void StoresARecordAndReadsItBackFromAnEncryptedFile()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "core5-litedb-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                var builder = new LiteDbBuilder()
+                    .WithFileName(Path.Combine(folder, "games.db"))
+                    .WithPassword("secret")
+                    .IsSharedDB(true);
+                var repository = new LiteDbRespository(builder);
+
+                Assert.True(repository.Insert("games", new GameRecord { Id = 7, Name = "Racer", PlayTimeSeconds = 3600 }));
+                Assert.False(repository.Insert("games", new GameRecord { Id = 7, Name = "Duplicate" }));
+
+                GameRecord read = repository.GetValue<GameRecord>("games", g => g.Name == "Racer");
+                Assert.NotNull(read);
+                Assert.Equal(7, read.Id);
+                Assert.Equal(3600, read.PlayTimeSeconds);
+                Assert.Null(repository.GetValue<GameRecord>("games", g => g.Name == "Missing"));
+
+                var wrongPassword = new LiteDbRespository(new LiteDbBuilder().WithFileName(Path.Combine(folder, "games.db")).WithPassword("other"));
+                Assert.Null(wrongPassword.GetValue<GameRecord>("games", g => g.Id == 7));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
