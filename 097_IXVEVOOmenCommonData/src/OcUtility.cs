@@ -2,6 +2,7 @@ namespace IXVEVO.Omen.CommonData
 {
     using IXVEVO.Omen.Core.Common.Utilities;
     using IXVEVO.Omen.Core.Model.Device.Models;
+    using DeviceEnums = IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
     using Newtonsoft.Json;
     using System;
     using System.Collections.Generic;

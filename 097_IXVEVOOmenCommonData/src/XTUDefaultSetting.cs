@@ -1,6 +1,7 @@
 namespace IXVEVO.Omen.CommonData
 {
     using IXVEVO.Omen.Core.Model.Device.Models;
+    using DeviceEnums = IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
     using System.Collections.Generic;
 
     public class XTUDefaultSetting

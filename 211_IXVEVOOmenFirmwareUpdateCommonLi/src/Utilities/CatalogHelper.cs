@@ -468,14 +468,14 @@ namespace IXVEVO.Omen.FirmwareUpdateCommonLib.Utilities
 
                 bool isEqual = CompareDictionaries(fileHashesFromCatalog, fileHashesFromPath);
 
-                info.Status = isEqual ? CatalogValidationStatus.Ok : CatalogValidationStatus.MissMatch;
+                info.Status = isEqual ? CatalogValidationStatus.Valid : CatalogValidationStatus.ValidationFailed;
 
                 info.HashAlgorithm = hashAlgorithm;
 
                 info.Signature = SignatureHelper.GetSignature(catalogFileName, null);
 
                 // Check Catalog file backward compatible
-                if (info.HashAlgorithm == HashAlgorithmSHA256 && info.Status == CatalogValidationStatus.Ok)
+                if (info.HashAlgorithm == HashAlgorithmSHA256 && info.Status == CatalogValidationStatus.Valid)
                 {
                     foreach(var publicKey in publicKeys)
                     {

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 
 namespace IXVEVO.Omen.FirmwareUpdateCommonLib.Utilities
 {

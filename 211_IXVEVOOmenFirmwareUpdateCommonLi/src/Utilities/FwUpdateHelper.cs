@@ -1,5 +1,6 @@
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 using IXVEVO.Omen.FirmwareUpdateCommonLib.Models;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.Enums;

@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 using IXVEVO.Omen.Core.Common.Storage;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.KeyboardRemapUtility.Structure.Macros;
-using IXVEVO.Omen.Features.Services.Profiles.Common;
+using ProfileService = IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 
 namespace IXVEVO.Omen.KeyboardRemapUtility
 {

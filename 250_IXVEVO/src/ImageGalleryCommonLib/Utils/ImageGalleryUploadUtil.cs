@@ -96,9 +96,9 @@ namespace ImageGalleryCommonLib.Utils
                 else
                 {
                     var exitingWallpaperUplad = wallpaperUploadaLiteRepository.GetUploadStatus(wallpaper.ID);
-                    // Only entries whose local status is -1, ONLINE or UPLOAD_FAILED are
+                    // Only entries whose local status is -1, COMPLETED or FAILED are
                     // refreshed. Any other status keeps its local row and like count unchanged.
-                    if (exitingWallpaperUplad == -1 || exitingWallpaperUplad == (int)WallpaperState.ONLINE || exitingWallpaperUplad == (int)WallpaperState.UPLOAD_FAILED)
+                    if (exitingWallpaperUplad == -1 || exitingWallpaperUplad == (int)IXVEVO.Omen.ImageGalleryCommonLib.Utility.WallPaperUploadStatus.COMPLETED || exitingWallpaperUplad == (int)IXVEVO.Omen.ImageGalleryCommonLib.Utility.WallPaperUploadStatus.FAILED)
                     {
                         wallpapers.Add(wallpaper);
                         // Like counts are written one at a time here, while the kept uploads are

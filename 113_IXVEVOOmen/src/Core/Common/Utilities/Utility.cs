@@ -461,5 +461,46 @@ namespace IXVEVO.Omen.Core.Common.Utilities
         {
             return value != null && (value.ToString() == "1" || string.Equals(value.ToString(), bool.TrueString, StringComparison.OrdinalIgnoreCase));
         }
+
+        /// <summary>
+        /// Whether Windows lets this app show toasts.
+        /// </summary>
+        public enum NotificationSettingState
+        {
+            NotificationAllowed,
+            NotificationBlockedForOghApp,
+            NotificationBlockedForAllApps
+        }
+
+        /// <summary>
+        /// Reads the toast setting Windows keeps for this app: blocked for the app alone, blocked
+        /// for every app, or allowed. An unreadable setting counts as allowed.
+        /// </summary>
+        public static NotificationSettingState DetectNotificationBlockedSetting()
+        {
+            try
+            {
+                switch (ToastNotificationManagerCompat.CreateToastNotifier().Setting)
+                {
+                    case NotificationSetting.DisabledForApplication:
+                        return NotificationSettingState.NotificationBlockedForOghApp;
+                    case NotificationSetting.DisabledForUser:
+                    case NotificationSetting.DisabledByGroupPolicy:
+                        return NotificationSettingState.NotificationBlockedForAllApps;
+                    default:
+                        return NotificationSettingState.NotificationAllowed;
+                }
+            }
+            catch (Exception ex)
+            {
+                OMENEventSource.Log.Error($"DetectNotificationBlockedSetting: {ex.Message}");
+                return NotificationSettingState.NotificationAllowed;
+            }
+        }
+
+        public static bool IsToastNotificationEnabled()
+        {
+            return DetectNotificationBlockedSetting() == NotificationSettingState.NotificationAllowed;
+        }
     }
 }

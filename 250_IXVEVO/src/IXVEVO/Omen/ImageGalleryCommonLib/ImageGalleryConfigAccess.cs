@@ -70,13 +70,13 @@ namespace IXVEVO.Omen.ImageGalleryCommonLib
             // and any unknown stack share the bare name.
             switch (commonStore.CurrentStack)
             {
-                case ServerStack.DEV:
+                case ServerStack.Dev:
                     return defaultGalleryConfig + "-dev";
 
-                case ServerStack.STAGE:
+                case ServerStack.Staging:
                     return defaultGalleryConfig + "-stg";
 
-                case ServerStack.PROD:
+                case ServerStack.Production:
                     return defaultGalleryConfig;
 
                 default:
@@ -330,13 +330,13 @@ namespace IXVEVO.Omen.ImageGalleryCommonLib
             {
                 switch (new OCCCommonStore().CurrentStack)
                 {
-                    case ServerStack.DEV:
+                    case ServerStack.Dev:
                         oasisWallpaperId = "fb12bd51-8b3b-4662-9de3-d79496cb08c6";
                         break;
-                    case ServerStack.STAGE:
+                    case ServerStack.Staging:
                         oasisWallpaperId = "fb12bd51-8b3b-4662-9de3-d79496cb08c6";
                         break;
-                    case ServerStack.PROD:
+                    case ServerStack.Production:
                         oasisWallpaperId = "17c22b0a-2852-4981-bbb2-c83653617ffc";
                         break;
                     default:

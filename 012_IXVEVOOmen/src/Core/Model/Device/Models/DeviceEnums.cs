@@ -97,6 +97,10 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             KatmaiIT, // Device 72
             QE20, // Device 73
             QE30, // Device 74
+            HP_OMEN_MODEL_42263,
+            OmenBetaStation,
+            OMEN_x360,
+            OMEN_X2,
         }
 
         /// <summary>

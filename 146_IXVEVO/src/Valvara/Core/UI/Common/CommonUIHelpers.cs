@@ -1,10 +1,8 @@
 using CommonServiceLocator;
-using IXVEVO.Omen.Core.Analytics.Helpers;
 using IXVEVO.Omen.Core.Common.DPI;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.Utilities;
-using IXVEVO.Omen.Core.UI.Browser.Consts;
 using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
 using IXVEVO.Omen.Core.UI.Common.Events;
 using IXVEVO.Omen.Core.UI.Common.Extensions;

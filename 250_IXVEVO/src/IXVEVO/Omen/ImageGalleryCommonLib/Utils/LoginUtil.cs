@@ -17,6 +17,7 @@ using WallpaperUploadsRepository = IXVEVO.Omen.ImageGalleryCommonLib.Repository.
 using ImageGalleryCommonLib.Repository;
 using ImageGalleryCommonLib.Models;
 using IXVEVO.Omen.Core.Common.PipeUtility;
+using IXVEVO.Omen.Core.Model.DataRepository.Repository.Extensions;
 
 namespace IXVEVO.Omen.ImageGalleryCommonLib.Utils
 {

@@ -40,7 +40,7 @@ namespace IXVEVO.Omen.ImageGalleryCommonLib.Repository
         public int AddWallpaperUploads(List<WallpaperUploads> wallpapers)
         {
             OMENEventSource.Log.Info($"WallpapersLiteRepository: Adding/Updating {wallpapers.Count} wallpaper uploads in the database");
-            return UpdateOrInsert(USER_WALLPAPERS, wallpapers);
+            return UpdateOrInsert<WallpaperUploads>(USER_WALLPAPERS, wallpapers);
         }
 
         public List<WallpaperUploads> GetUserWallpapers()

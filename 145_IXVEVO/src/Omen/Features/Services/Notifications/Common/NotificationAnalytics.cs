@@ -353,13 +353,13 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common
                     // nothing is sent.
                     switch (Utility.DetectNotificationBlockedSetting())
                     {
-                        case NotificationSettingState.BLOCKED_OGH:
+                        case NotificationSettingState.NotificationBlockedForOghApp:
                             // The "R" variants mark reshown blocked notifications, so first-time
                             // and reshow blocks can be told apart.
                             actionValue = reshowBlocked == false ? $"{CATEGORY_MS_NOTIFICATION}-{n.FriendlyId}-{ACTION_MS_BLOCKED_FOR_OGH}" :
                                 $"{CATEGORY_MS_NOTIFICATION}-{n.FriendlyId}-{ACTION_MS_BLOCKED_FOR_OGH_R}";
                             break;
-                        case NotificationSettingState.BLOCKED_ALL:
+                        case NotificationSettingState.NotificationBlockedForAllApps:
                             actionValue = reshowBlocked == false ? $"{CATEGORY_MS_NOTIFICATION}-{n.FriendlyId}-{ACTION_MS_BLOCKED_FOR_ALL}" :
                                 $"{CATEGORY_MS_NOTIFICATION}-{n.FriendlyId}-{ACTION_MS_BLOCKED_FOR_ALL_R}";
                             break;

@@ -1,7 +1,6 @@
 namespace IXVEVO.Omen.Features.Services.Notifications.Common;
 
 using System;
-using global::IXVEVO.Omen.Core.Analytics.Notification;
 using global::IXVEVO.Omen.Core.Common.Extensions;
 using global::IXVEVO.Omen.Core.Common.Utilities;
 using global::IXVEVO.Omen.Core.Utilities;
@@ -87,14 +86,14 @@ public class NotificationAnalyticsNSHelper
     /// Maps a block setting to an action name; the reshow flag picks the reshow variant, and any
     /// other setting gives an empty string.
     /// </summary>
-    public string SetActionBasedOnNotificationBlockSetting(Utility.NotificationSettingState notificationSettingState, bool reshowBlocked)
+    public string SetActionBasedOnNotificationBlockSetting(Core.Common.Utilities.Utility.NotificationSettingState notificationSettingState, bool reshowBlocked)
     {
         switch (notificationSettingState)
         {
-            case Utility.NotificationSettingState.NotificationBlockedForOghApp:
+            case Core.Common.Utilities.Utility.NotificationSettingState.NotificationBlockedForOghApp:
                 return reshowBlocked == false ? NotificationConstants.ACTION_NS_BLOCKOMEN : NotificationConstants.ACTION_NS_RESHOWBLOCKOMEN;
 
-            case Utility.NotificationSettingState.NotificationBlockedForAllApps:
+            case Core.Common.Utilities.Utility.NotificationSettingState.NotificationBlockedForAllApps:
                 return reshowBlocked == false ? NotificationConstants.ACTION_NS_BLOCKALL : NotificationConstants.ACTION_NS_RESHOWBLOCKALL;
 
             default: return string.Empty;

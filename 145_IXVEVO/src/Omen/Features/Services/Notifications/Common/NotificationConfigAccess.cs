@@ -5,7 +5,6 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common
     using IXVEVO.Omen.Core.Utilities.Settings;
     using IXVEVO.Omen.Core.Common;
     using IXVEVO.Omen.Core.Common.Extensions;
-    using IXVEVO.Omen.Core.Common.Settings;
     using IXVEVO.Omen.Core.Common.Utilities;
     using Newtonsoft.Json.Linq;
     using System;

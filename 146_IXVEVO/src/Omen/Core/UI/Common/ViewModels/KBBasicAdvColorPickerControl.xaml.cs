@@ -1,7 +1,6 @@
 using IXVEVO.Omen.Core.Model.DataStructure;
 using IXVEVO.Omen.Core.UI.Common.Events;
 using IXVEVO.Omen.Core.UI.Common.Models;
-using IXVEVO.Omen.Core.UI.Common.Views.ColorPicker;
 using IXVEVO.Omen.Core.Utilities;
 using Prism.Events;
 using System;

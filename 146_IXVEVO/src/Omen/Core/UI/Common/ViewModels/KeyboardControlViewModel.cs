@@ -1,4 +1,3 @@
-using IXVEVO.Omen.Core.Common.Logger;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using Prism.Commands;
 using Prism.Mvvm;

@@ -2,6 +2,7 @@ using IXVEVO.Omen.Core.UI.Common.Models;
 using Prism.Commands;
 using System;
 using System.Windows.Controls;
+using MenuItem = IXVEVO.Omen.Core.UI.Common.Models.MenuItem;
 
 namespace IXVEVO.Omen.Core.UI.Common.ViewModels
 {

@@ -1,4 +1,3 @@
-using IXVEVO.Omen.Core.Model.AccessoryMacro;
 using Prism.Ioc;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,4 +1,3 @@
-using IXVEVO.Omen.Core.UI.Common.Contracts.ViewModels;
 using Prism.Navigation;
 
 using System.Windows.Controls;

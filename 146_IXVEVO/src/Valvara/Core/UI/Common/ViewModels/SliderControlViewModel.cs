@@ -1,4 +1,3 @@
-using IXVEVO.Omen.Core.Common.Constants;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Properties;

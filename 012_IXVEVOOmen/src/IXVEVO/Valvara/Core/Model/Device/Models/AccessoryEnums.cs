@@ -85,6 +85,10 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             Fan_DaisyChain,
             OmenChargingStation,
             Diablo,
+            Mouse2_4,
+            Keyboard,
+            OmenGaming5V2Wireless,
+            OmenGaming5V2Wired,
         } 
     }
 }

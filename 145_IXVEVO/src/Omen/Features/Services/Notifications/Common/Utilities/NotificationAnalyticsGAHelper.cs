@@ -2,7 +2,6 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utilities
 {
     using System;
     using global::IXVEVO.Omen.Core.Analytics;
-    using global::IXVEVO.Omen.Core.Analytics.Notification;
     using global::IXVEVO.Omen.Core.Common.Utilities;
     using global::IXVEVO.Omen.Core.Utilities;
     using global::IXVEVO.Omen.Features.Services.Notifications.Common;

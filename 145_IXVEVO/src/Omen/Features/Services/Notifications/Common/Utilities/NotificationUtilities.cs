@@ -44,7 +44,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utilities
         static readonly object ContentSecretLock = new object();
         #endregion
         #region Public Properties
-        private static ServerStack? LastStack;
+        private static IXVEVO.Omen.Core.Utilities.ServerStack? LastStack;
 
         public static SecureString ContentSecret;
 
@@ -677,12 +677,12 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utilities
 
             return omenNotificationJSON;
         }
-        internal static string ContentSecC(ServerStack stack)
+        internal static string ContentSecC(IXVEVO.Omen.Core.Utilities.ServerStack stack)
         {
             return "CONTENT_SECRET_C_PLACEHOLDER";
         }
 
-        public static SecureString GetContentSecret(ServerStack currentStack)
+        public static SecureString GetContentSecret(IXVEVO.Omen.Core.Utilities.ServerStack currentStack)
         {
             // The secret is rebuilt only when the server stack changes since the last call;
             // repeated calls for the same stack reuse the cached SecureString.

@@ -1,4 +1,3 @@
-using IXVEVO.Omen.Core.Analytics.Manager;
 using IXVEVO.Omen.Core.Common.Enums;
 using IXVEVO.Omen.Core.Common.JSON;
 using IXVEVO.Omen.Core.Common.Models;
@@ -13,6 +12,7 @@ using System.IO;
 using System.Security;
 using System.Threading.Tasks;
 using Windows.Foundation;
+using Notification = IXVEVO.Omen.Features.Services.Notifications.Common.Models.Notification;
 using Windows.UI.Notifications;
 using NotificationRequestJson = IXVEVO.Omen.Core.Utilities.Notification.NotificationRequestJson;
 using ServerStack = IXVEVO.Omen.Core.Utilities.ServerStack;
@@ -41,12 +41,12 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utility
             return NotificationUtilities.CheckNewNotifications(latestNotificationsList, localNotifications);
         }
 
-        public List<UserNotificationSettings> ConvertToUpdateUserNotificationSettings(List<OmenNotificationSettings> omenNotificationSettingsList)
+        public List<SharedSettings.Models.UserNotificationSettings> ConvertToUpdateUserNotificationSettings(List<OmenNotificationSettings> omenNotificationSettingsList)
         {
             return NotificationUtilities.ConvertToUpdateUserNotificationSettings(omenNotificationSettingsList);
         }
 
-        public List<Notification> CreateNotificationFromUserNotification(ObservableCollection<UserNotification> userNotificationList)
+        public List<Notification> CreateNotificationFromUserNotification(ObservableCollection<Module.Models.UserNotification> userNotificationList)
         {
             return NotificationUtilities.CreateNotificationFromUserNotification(userNotificationList);
         }

@@ -1,7 +1,7 @@
 using IXVEVO.Omen.Core.Common.Enums;
 using IXVEVO.Omen.Core.Common.JSON;
 using IXVEVO.Omen.Core.Common.Models;
-using IXVEVO.Omen.Core.Common.Utilities.Utility;
+using static IXVEVO.Omen.Core.Common.Utilities.Utility;
 using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.Features.Services.Notifications.Common.Enums;
 using IXVEVO.Omen.Features.Services.Notifications.Common.Models;
@@ -35,9 +35,9 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utility
         /// </summary>
         List<Notification> CheckNewNotifications(List<Notification> latestNotificationsList, List<Notification> localNotifications);
 
-        List<UserNotificationSettings> ConvertToUpdateUserNotificationSettings(List<OmenNotificationSettings> valvaraNotificationSettingsList);
+        List<SharedSettings.Models.UserNotificationSettings> ConvertToUpdateUserNotificationSettings(List<OmenNotificationSettings> valvaraNotificationSettingsList);
 
-        List<Notification> CreateNotificationFromUserNotification(ObservableCollection<UserNotification> userNotificationList);
+        List<Notification> CreateNotificationFromUserNotification(ObservableCollection<Module.Models.UserNotification> userNotificationList);
 
         List<Notification> CreateNotificationObject(ObservableCollection<OmenNotification> valvaraNotificationList);
 

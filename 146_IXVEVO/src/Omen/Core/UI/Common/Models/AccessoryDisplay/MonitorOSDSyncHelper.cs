@@ -10,6 +10,7 @@ using System;
 using System.Windows.Media;
 using System.Collections.Generic;
 using System.Linq;
+using LightingMode = IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums.LightingMode;
 
 namespace IXVEVO.Omen.Core.UI.Common.Models.AccessoryDisplay
 {

@@ -1,4 +1,4 @@
-using Ixvevo.Bridge.Client.SDKs.McuGeneral.Enums;
+using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums;
 using Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK;
 using Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.Enums;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.DataStructure;

@@ -1,6 +1,5 @@
 using System.Management;
 using Prism.Commands;
-using IXVEVO.Omen.Core.UI.Common.Localization.Resources;
 using IXVEVO.Omen.Core.Model.Device;
 using IXVEVO.Omen.Core.Common;
 

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Net.NetworkInformation;
 using System.Windows;
 using System.Windows.Media;
-using IXVEVO.Omen.Core.UI.Common.Localization.Resources;
 
 namespace IXVEVO.Omen.Core.UI.Common.Models.Homepage
 {

@@ -14,5 +14,8 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Models
 
         [Newtonsoft.Json.JsonProperty("item-id")]
         public string ItemId { get; set; } = string.Empty;
+
+        [Newtonsoft.Json.JsonProperty("author")]
+        public string Author { get; set; } = string.Empty;
     }
 }

@@ -7,7 +7,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Repository.Tables
     /// <summary>
     /// Table layout for wallpapers, whose columns are built from the stored schema version.
     /// </summary>
-    class WallpaperTable : Core.Model.DataRepository.ITable
+    public class WallpaperTable : Core.Model.DataRepository.ITable
     {
         public string Name => "WallpapersV2";
 

@@ -1,0 +1,6 @@
+namespace IXVEVO.Omen.Features.Services.Notifications.Common.Models
+{
+    public class NotificationTemplate
+    {
+    }
+}

@@ -1,0 +1,29 @@
+namespace IXVEVO.Omen.Core.Model.AppIndexer.Models
+{
+    /// <summary>
+    /// Store or launcher an app comes from; none marks start-menu and shortcut entries.
+    /// </summary>
+    public enum Platform
+    {
+        none,
+        android,
+        battlenet,
+        ea,
+        epic,
+        googleplaygames,
+        legacygames,
+        netease,
+        origin,
+        riot,
+        rockstar,
+        steam,
+        uplay,
+        utomik,
+        wegame,
+        wildtangent,
+        uwp,
+        custom,
+        geforcenow,
+        amazongames
+    }
+}
