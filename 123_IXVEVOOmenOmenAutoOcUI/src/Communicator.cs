@@ -92,17 +92,17 @@ namespace IXVEVO.Omen.OmenAutoOcUI
             this.LogInfo($"{this}: enter ProcessCommand(), packet.CommandType = {packet.CommandType}");
             switch (packet.CommandType)
             {
-                case PipeCommandType.StartUV:
+                case PipeCommandType.Init_Undervolting:
                     // The 15 fills the {0} placeholder of the resource text.
                     window.EnhancingTextBlock.Text = string.Format(Resources.Text_Undervolting_Enhancing, "15");
                     break;
-                case PipeCommandType.Show:
+                case PipeCommandType.OC_Start:
                     window.Visibility = Visibility.Visible;
                     break;
-                case PipeCommandType.Progress:
+                case PipeCommandType.OC_Update:
                     window.Progress = packet.Progress;
                     break;
-                case PipeCommandType.ProcessToEnd:
+                case PipeCommandType.OC_END:
                     window.Visibility = Visibility.Hidden;
                     if ("AutoOcGuiPipeDesktop" == pipeName)
                     {
@@ -115,16 +115,16 @@ namespace IXVEVO.Omen.OmenAutoOcUI
                         _clientPipe?.Stop();
                     }
                     break;
-                case PipeCommandType.Toast:
+                case PipeCommandType.Toast_Thermal:
                     if (EnableToast)
                     {
                         OnToast(Resources.Text_Thermal_Warning_Title, Resources.Text_Thermal_Warning_Content);
                     }
                     break;
-                case PipeCommandType.PowerPlugIn:
+                case PipeCommandType.OC_Plugged:
                     window.PowerPlug = true;
                     break;
-                case PipeCommandType.PowerPlugOut:
+                case PipeCommandType.OC_unplugged:
                     window.PowerPlug = false;
                     break;
             }
@@ -184,7 +184,7 @@ namespace IXVEVO.Omen.OmenAutoOcUI
 
             PipePacket message = new PipePacket
             {
-                CommandType = PipeCommandType.Cancel
+                CommandType = PipeCommandType.OC_Cancel
             };
             SendMessage(message);
             if ("AutoOcGuiPipeLogon" == _pipeServerName)
@@ -208,7 +208,7 @@ namespace IXVEVO.Omen.OmenAutoOcUI
         {
             PipePacket message = new PipePacket
             {
-                CommandType = PipeCommandType.RemoveAutoOC
+                CommandType = PipeCommandType.OC_Remove
             };
             SendMessage(message);
         }

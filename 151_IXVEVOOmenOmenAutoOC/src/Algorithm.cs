@@ -4,9 +4,7 @@ using Newtonsoft.Json;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Common;
-using IXVEVO.Omen.Core.Common.Constants;
 using IXVEVO.Omen.CommonData;
-using IXVEVO.Omen.Core.Common.Interfaces;
 using System.Threading;
 
 namespace IXVEVO.Omen.OmenAutoOC

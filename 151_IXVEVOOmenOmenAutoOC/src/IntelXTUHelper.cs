@@ -382,7 +382,7 @@ namespace IXVEVO.Omen.OmenAutoOC
         public static void ThermalWarning()
         {
             OMENEventSource.Log.Info("The current ambient temperature might be too high to overclocking your machine, please move the machine to cooler environment with 20 ~ 25'c ambient temperature");
-            UIHelper.SendMessage(new PipePacket() { CommandType = PipeCommandType.ThermalWarning });
+            UIHelper.SendMessage(new PipePacket() { CommandType = PipeCommandType.Toast_Thermal });
         }
 
         /// <summary>

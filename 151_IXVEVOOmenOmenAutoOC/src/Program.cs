@@ -46,7 +46,7 @@ namespace IXVEVO.Omen.OmenAutoOC
                     {
                         autoOc.AutoOcSettings.WriteArgs("Initial registry");
                     }
-                    UIHelper.SendMessage(new PipePacket { CommandType = PipeCommandType.Undervolting });
+                    UIHelper.SendMessage(new PipePacket { CommandType = PipeCommandType.Init_Undervolting });
                     ShowGuiWindow();
                     autoOc.Start();
                     DismissGuiWindow();
@@ -150,14 +150,14 @@ namespace IXVEVO.Omen.OmenAutoOC
         static void ShowGuiWindow()
         {
             OMENEventSource.Log.Info("enter ShowGuiWindow()");
-            UIHelper.SendMessage(new PipePacket { CommandType = PipeCommandType.Maximize });
+            UIHelper.SendMessage(new PipePacket { CommandType = PipeCommandType.OC_Start });
         }
         private static void DismissGuiWindow()
         {
             OMENEventSource.Log.Info("enter DismissGuiWindow()");
             _screenSaver.Uninstall();
             Thread.Sleep(3);
-            UIHelper.SendMessage(new PipePacket { CommandType = PipeCommandType.Dismiss });
+            UIHelper.SendMessage(new PipePacket { CommandType = PipeCommandType.OC_END });
             if (UIHelper.IsLogon)
             {
                 UIHelper.Disconnect();
@@ -200,7 +200,7 @@ namespace IXVEVO.Omen.OmenAutoOC
         {
             while (true)
             {
-                UIHelper.SendMessage(new PipePacket { CommandType = PipeCommandType.Alert });
+                UIHelper.SendMessage(new PipePacket { CommandType = PipeCommandType.Toast_Thermal });
                 Thread.Sleep(10000);
             }
         }

@@ -44,11 +44,11 @@ namespace IXVEVO.Omen.OmenAutoOC
         {
             switch (packet.CommandType)
             {
-                case PipeCommandType.Cancel:
+                case PipeCommandType.OC_Cancel:
                     IsCancel = true;
                     break;
 
-                case PipeCommandType.RemoveAutoOC:
+                case PipeCommandType.OC_Remove:
                     RemoveAutoOC();
                     break;
 
@@ -179,7 +179,7 @@ namespace IXVEVO.Omen.OmenAutoOC
             {
                 SendMessage(new PipePacket
                 {
-                    CommandType = PipeCommandType.Progress,
+                    CommandType = PipeCommandType.OC_Update,
                     Progress = CurrentProgress,
                 });
             }
@@ -189,7 +189,7 @@ namespace IXVEVO.Omen.OmenAutoOC
         {
             SendMessage(new PipePacket
             {
-                CommandType = isPlugged? PipeCommandType.AC: PipeCommandType.DC
+                CommandType = isPlugged? PipeCommandType.OC_Plugged: PipeCommandType.OC_unplugged
             });
         }
     }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Security.Principal;
+using IXVEVO.Omen.Core.Model.Device.Models;
 
 namespace IXVEVO.Omen.Features.Services.GameStore.Common.FileIpc
 {
@@ -77,6 +78,14 @@ namespace IXVEVO.Omen.Features.Services.GameStore.Common.FileIpc
                 return 0;
             }
             return ((uint)Environment.TickCount - info.dwTime) / 1000;
+        }
+
+        /// <summary>
+        /// True when the HP system-information component (Fusion) is installed.
+        /// </summary>
+        public static bool IsFusionInstalled()
+        {
+            return HpReadHWDataHelper.IsFusionInstalled();
         }
     }
 }

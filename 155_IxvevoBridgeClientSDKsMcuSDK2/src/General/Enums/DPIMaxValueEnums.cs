@@ -7,5 +7,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums
     {
         MAX_16000 = 0, 
         MAX_7200 = 1,
+        MAX_0 = MAX_16000,
+        MAX_1 = MAX_7200,
     }
 }

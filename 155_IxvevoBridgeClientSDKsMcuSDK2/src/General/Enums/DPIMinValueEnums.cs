@@ -7,5 +7,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums
     {
         MIN_50 = 0,
         MIN_200 = 1,
+        MIN_0 = MIN_50,
+        MIN_1 = MIN_200,
     }
 }

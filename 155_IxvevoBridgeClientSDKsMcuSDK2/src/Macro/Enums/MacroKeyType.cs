@@ -40,6 +40,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.Macro.Enums
         MTiltR,
 
         MWheelUP = 0x8e,
-        MWheelDown
+        MWheelDown,
+        ReKey = 0x90,
     }  
 }

@@ -11,5 +11,9 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse.Enum
         PERCENT_75 = 1,
         PERCENT_50 = 2,
         PERCENT_25 = 3,
+        LV_Level_100 = PERCENT_100,
+        LV_Level_25 = PERCENT_25,
+        LV_Level_50 = PERCENT_50,
+        LV_Level_75 = PERCENT_75,
     }
 }

@@ -14,6 +14,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse.Enum
         /// <summary>
         /// Has the value 4, which is the number sent for it.
         /// </summary>
-        MM_1,//should be send to FW as 4
+        MM_1,//should be send to FW as 4,
+        LOD_2mm = MM_2,
     }
 }

@@ -11,5 +11,6 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse.Enum
         HZ_500 = 1,
         HZ_250 = 2,
         HZ_125 = 3,
+        LV_Report_Rate_125 = HZ_125,
     }
 }

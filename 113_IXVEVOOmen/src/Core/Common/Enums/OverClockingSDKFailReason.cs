@@ -13,5 +13,12 @@ namespace IXVEVO.Omen.Core.Common.Enums
         UNEXPECTED_REBOOT,
         INIT_FAIL,
         SERVICE_FUNCTION_LOST,
+        HWIDError = 8,
+        RebootDuringInstall = 9,
+        XTUFunctionLost = 10,
+        XTUNotExisted = 11,
+        XTUNotRunning = 12,
+        XTUOOD = 13,
+        XTUSDKFail = 14,
     }
 }

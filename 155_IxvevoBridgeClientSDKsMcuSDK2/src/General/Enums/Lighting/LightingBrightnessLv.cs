@@ -12,5 +12,13 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.Lighting
 
         PHYSICAL_VALUE = 0x64,
         MAX = PHYSICAL_VALUE,
+        H0 = LV_01,
+        H1 = LV_02,
+        H2 = LV_03,
+        H3 = LV_04,
+        High = 101,
+        Low = 102,
+        Medium = 103,
+        Off = 104,
     }
 }

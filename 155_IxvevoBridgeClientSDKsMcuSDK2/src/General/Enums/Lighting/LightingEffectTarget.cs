@@ -8,5 +8,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.Lighting
         ALL_LED_AREA = 0,
         MOUSE_LOGO = 1,
         MOUSE_WHEEL = 2,
+        Full = ALL_LED_AREA,
+        Mouse = 3,
     }
 }

@@ -15,6 +15,7 @@ namespace IXVEVO.Omen.Core.Model.Device.Enums
         Triumph_S,
         Ducati_D,
         LCDDisplay,
-        Ampere
+        Ampere,
+        UnifiedSettings = 8,
     }
 }

@@ -101,6 +101,8 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             OmenBetaStation,
             OMEN_x360,
             OMEN_X2,
+            Jamaica = 79,
+            Tianna = 80,
         }
 
         /// <summary>
@@ -308,6 +310,14 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             GpuSwitcher = 183,
             PowerModeControl = 184,
             AMDCurveOptimizer = 185,
+            FanV2PowerMode = 186,
+            IntelPowerButtonControlVoodoo = 187,
+            LegacyPowerButtonControl = 188,
+            NonHyPowerButtonControlVoodoo = 189,
+            OmenOptionalUnifiedSettings = 190,
+            PowerButtonControl = 191,
+            PowerButtonControlVoodoo = 192,
+            TUFX = 193,
         }
 
         /// <summary>

@@ -7,6 +7,7 @@ namespace IXVEVO.Omen.Core.Utilities.Enums
     {
         DefaultTheme = 0,
         HighContrastDarkTheme,
-        HighContrastLightTheme
+        HighContrastLightTheme,
+        DefaultLight = 3,
     }
 }

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
-using IXVEVO.Omen.Core.Interface.AppIndexer;
-using IXVEVO.Omen.Core.Model.AppIndexer.Interface;
 using IXVEVO.Omen.Core.Model.AppIndexer.Models;
 using IXVEVO.Omen.Core.Utilities.Extensions;
 using IXVEVO.Omen.Core.Common.Utilities;

@@ -4,7 +4,6 @@ using IXVEVO.Omen.Core.Model.AppIndexer.BattlenetLibrary;
 using IXVEVO.Omen.Core.Model.AppIndexer.ElectronicArtsLibrary;
 using IXVEVO.Omen.Core.Model.AppIndexer.EpicLibrary;
 using IXVEVO.Omen.Core.Model.AppIndexer.GooglePlayGamesLibrary;
-using IXVEVO.Omen.Core.Model.AppIndexer.Interface;
 using IXVEVO.Omen.Core.Model.AppIndexer.LegacyGamesLibrary;
 using IXVEVO.Omen.Core.Model.AppIndexer.Models;
 using IXVEVO.Omen.Core.Model.AppIndexer.NeteaseLibrary;

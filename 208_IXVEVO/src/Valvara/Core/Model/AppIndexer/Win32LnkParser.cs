@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Text;
-using IXVEVO.Omen.Core.Interface.AppIndexer;
 
 namespace IXVEVO.Omen.Core.Model.AppIndexer
 {

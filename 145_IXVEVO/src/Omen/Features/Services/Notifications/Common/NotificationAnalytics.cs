@@ -25,7 +25,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common
         /// <summary>
         /// Instance of Notification Repo for notification specific analytic call
         /// </summary>
-        private static readonly NotificationsRepository _notificationsRepository = new NotificationsRepository();
+        private static readonly NotificationsRepository _notificationsRepository = new NotificationsRepository(false);
 
         private static readonly NotificationAnalyticsGAHelper _notificationAnalyticsGAHelper = new NotificationAnalyticsGAHelper();
 
@@ -351,7 +351,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common
                 {
                     // A blocked-setting state other than OGH or ALL leaves actionValue empty, so
                     // nothing is sent.
-                    switch (Utility.DetectNotificationBlockedSetting())
+                    switch (Core.Common.Utilities.Utility.DetectNotificationBlockedSetting())
                     {
                         case NotificationSettingState.NotificationBlockedForOghApp:
                             // The "R" variants mark reshown blocked notifications, so first-time

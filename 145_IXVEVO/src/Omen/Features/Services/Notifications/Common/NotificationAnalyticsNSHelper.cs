@@ -59,7 +59,7 @@ public class NotificationAnalyticsNSHelper
                 {
                     // A completed notification is reported only as blocked; if no block setting
                     // applies, the action stays empty and nothing is marked.
-                    analytics.Action = SetActionBasedOnNotificationBlockSetting(Utility.DetectNotificationBlockedSetting(), reshowBlocked);
+                    analytics.Action = SetActionBasedOnNotificationBlockSetting(Core.Common.Utilities.Utility.DetectNotificationBlockedSetting(), reshowBlocked);
                 }
 
                 // The submitted flags are set only when there is an action to report, so a

@@ -283,7 +283,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common
                 case ServerStack.Dev: //dev 
                     filename = filename + "-dev";
                     break;
-                case ServerStack.Stg: //staging
+                case ServerStack.Staging: //staging
                     filename = filename + "-stg";
                     break;
                 default: //prod

@@ -9,6 +9,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Enums
         KeyDown,
         KeyUp,
         MouseDown,
-        MouseUp
+        MouseUp,
+        Unknown = 5,
     }
 }

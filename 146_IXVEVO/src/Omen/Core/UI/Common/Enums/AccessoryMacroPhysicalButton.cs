@@ -78,6 +78,9 @@ namespace IXVEVO.Omen.Core.UI.Common.Enums
         /// <summary>
         /// None is 64; inserting members anywhere above renumbers it and everything after.
         /// </summary>
-        None
+        None,
+        P6 = 65,
+        P7 = 66,
+        P8 = 67,
     }
 }

@@ -12,6 +12,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Enums
         DPI = 4,
         Text = 5,
         Mouse = 6,
-        Keyboard = 7
+        Keyboard = 7,
+        Assigned = 8,
     }
 }

@@ -115,7 +115,9 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
         public enum KbColorScheme
         {
             Themes,
-            Custom
+            Custom,
+            COLOR_SCHEME_SINGLE = 2,
+            Preset = 3,
         }
 
         /// <summary>

@@ -193,7 +193,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
                         ServiceStopNotifierVisibility = Visibility.Visible;
                         // NotFound is checked before Stopped. When both are present, only the
                         // missing-service or missing-device message is shown.
-                        if (nonWorkingHpServices.ContainsValue(ServiceStatus.NotFound))
+                        if (nonWorkingHpServices.ContainsValue(ServiceStatus.NotExisting))
                         {
                             if (OmenDevicesHelper.GetHpDeviceStatus() == DeviceStatus.NotFound)
                             {
@@ -215,7 +215,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
                                 TrackGaData(StartupSanityCheckGA.ScreenView.FusionServiceNotFound, StartupSanityCheckGA.Category.FusionServiceModule, StartupSanityCheckGA.Label.FusionServiceNotFound);
                             }
                         }
-                        else if (nonWorkingHpServices.ContainsValue(ServiceStatus.Stopped))
+                        else if (nonWorkingHpServices.ContainsValue(ServiceStatus.Stoped))
                         {
                             WarningMessage = Resources.Text_ServiceStop;
                             TheStoppedServices = OmenServicesHelper.GetStoppedServices(nonWorkingHpServices);

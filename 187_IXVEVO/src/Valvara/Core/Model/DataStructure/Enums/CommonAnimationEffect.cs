@@ -12,6 +12,10 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Enums
         Breathing,     // rainbow breathing
         RightWave,     // rainbow right wave
         LeftWave,      // rainbow left wave
-        Ripple,        // rainbow ripple
+        Ripple,        // rainbow ripple,
+        Contour = 4,
+        Raindrops = 5,
+        Ripples = 6,
+        Wave = 7,
     };
 }

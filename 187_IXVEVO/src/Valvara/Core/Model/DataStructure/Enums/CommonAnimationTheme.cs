@@ -15,5 +15,12 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Enums
         Unicorn,
         Custom,
         Arcane,
+        ARCANE = Arcane,
+        CUSTOM = Custom,
+        GALAXY = Galaxy,
+        JUNGLE = Jungle,
+        OCEAN = Ocean,
+        UNICORN = Unicorn,
+        VOLCANO = Volcano,
     };
 }

@@ -18,6 +18,14 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Enums
         DIRECTION_CLOCKWISE,
         DIRECTION_COUNTER_CLOCKWISE,
 
-        None = -1
+        None = -1,
+        Clockwise = DIRECTION_CLOCKWISE,
+        CounterClockwise = DIRECTION_COUNTER_CLOCKWISE,
+        Down = DIRECTION_DOWN,
+        Inwards = DIRECTION_INWARD,
+        Left = DIRECTION_RIGHT_TO_LEFT,
+        Outwards = DIRECTION_OUTWARD,
+        Right = DIRECTION_LEFT_TO_RIGHT,
+        Up = DIRECTION_UP,
     };
 }

@@ -17,5 +17,9 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Enums
         ARGB_Gen2,
         ChassisV2,
         MemoryV2,
+        ARGB = CustomARGB,
+        Chassis_V2 = ChassisV2,
+        Memory_V2 = MemoryV2,
+        RGB = 8,
     };
 }

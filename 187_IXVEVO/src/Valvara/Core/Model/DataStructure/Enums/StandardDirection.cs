@@ -5,6 +5,8 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Enums
         Left,
         Top,
         Right,
-        Bottom
+        Bottom,
+        Down = 4,
+        Up = 5,
     };
 }

@@ -14,6 +14,10 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Enums
         GpuUtilization,
         CpuTemperature,
         GpuTemperature,
+        CPUPersentage = CpuUtilization,
+        CPUTemperature = CpuTemperature,
+        GPUPersentage = GpuUtilization,
+        GPUTemperature = GpuTemperature,
     };
 
     public enum SystemVitalsPreset
@@ -23,6 +27,8 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Enums
         /// </summary>
         None = -1,
         Gradient1,
-        Gradient2
+        Gradient2,
+        GradientMode1 = Gradient1,
+        GradientMode2 = Gradient2,
     };
 }

@@ -92,7 +92,7 @@ namespace IXVEVO.Omen.Core.Model.AppIndexer.OriginLibrary
                             IconPath = originGame.IconLocation,
                             IconLastModified = FileUtils.GetFileLastModifiedDate(fileSystem, originGame.IconLocation),
                             LaunchString = originGame.LaunchExecutable,
-                            ProcessNames = fileSystem.FileInfo.FromFileName(originGame.LaunchExecutable).Name,
+                            ProcessNames = fileSystem.FileInfo.New(originGame.LaunchExecutable).Name,
                         });
                     }
                 }
@@ -154,7 +154,7 @@ namespace IXVEVO.Omen.Core.Model.AppIndexer.OriginLibrary
                                     originGame.InstallLocation = installPath.TrimEnd('\\');
                                     // Name defaults to the folder containing the manifest; a
                                     // registry DisplayName may replace it later.
-                                    originGame.AppName = fileSystem.DirectoryInfo.FromDirectoryName(filePath).Parent.Name;
+                                    originGame.AppName = fileSystem.DirectoryInfo.New(filePath).Parent.Name;
                                 }
                             }
                             else if (entryPair[0].Equals("totalBytes", StringComparison.OrdinalIgnoreCase))

@@ -1,8 +1,6 @@
 using Microsoft.Win32;
 using System;
 using System.IO;
-using IXVEVO.Omen.Core.Interface.AppIndexer;
-using IXVEVO.Omen.Core.Utilities.Interface;
 
 namespace IXVEVO.Omen.Core.Model.AppIndexer.WildTangentLibrary
 {

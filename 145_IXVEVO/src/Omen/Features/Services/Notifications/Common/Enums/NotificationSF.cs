@@ -7,6 +7,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Enums
     public enum NotificationSF
     {
         NONE = 0,
+        ENABLED = NONE,
         SHOWN_AS_TOAST_TRUE = 1 << 0,
         ANY_USER_ACTION = 1 << 1,
         USER_CANCELLED = 1 << 0 | 1 << 1 | 1 << 2,
@@ -23,6 +24,9 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Enums
         SCHEDULED_AS_TOAST_TRUE = 1 << 9,
         RESHOW_PENDING = 1 << 10,
         GA_BG_SENT = 1 << 6 | 1 << 11,
-        NS_SENT = 1 << 6 | 1 << 13
+        NS_SENT = 1 << 6 | 1 << 13,
+        CLICKED_IN_APP = 1 << 1 | 1 << 12,
+        DISMISS = USER_CANCELLED,
+        BLOCKED_SETTING = USER_BLOCKED
     }
 }

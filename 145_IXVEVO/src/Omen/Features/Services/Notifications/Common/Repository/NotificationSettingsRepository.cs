@@ -50,7 +50,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Repository
         {
             get
             {
-                using (var settingKey = RegistryService.GetOrCreateRegistryKey(OmenRegistryPaths.SettingsSubKey))
+                using (var settingKey = RegistryService.GetOrCreateRegistryKey(OmenRegistryPaths.SettingsSubKey, RegistryHive.CurrentUser))
                 {
                     // Missing value reads as an empty string, which the constructor treats as "no
                     // registry settings".
@@ -72,7 +72,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Repository
         {
             get
             {
-                using (var settingKey = RegistryService.GetOrCreateRegistryKey(OmenRegistryPaths.SettingsSubKey))
+                using (var settingKey = RegistryService.GetOrCreateRegistryKey(OmenRegistryPaths.SettingsSubKey, RegistryHive.CurrentUser))
                 {
                     string notificationEnabled = settingKey.GetValue(_notificationsEnabledSettingsRegKey, string.Empty);
                     // An absent value means enabled. A non-empty value that is not "True" or

@@ -14,6 +14,7 @@ using IXVEVO.Omen.Features.Services.Notifications.Common.Repository.Interfaces;
 using IXVEVO.Omen.Features.Services.Notifications.Common.Enums;
 using System.Text;
 using IXVEVO.Omen.Features.Services.Notifications.Common.Event;
+using static IXVEVO.Omen.Core.Common.Events.Mediator;
 
 namespace IXVEVO.Omen.Features.Services.Notifications.Common.Repository
 {

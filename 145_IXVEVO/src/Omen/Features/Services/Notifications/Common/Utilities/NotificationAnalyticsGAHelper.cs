@@ -249,7 +249,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utilities
             {
                 if ((notification.State & (int)NotificationState.Clicked_NS) == (int)NotificationState.Clicked_NS)
                 {
-                    AnalyticsLocator.AnalyticsService.TrackEvent(Guid.NewGuid().ToString(), CATEGORY_GA_LAUNCH, ACTION_GA_NOTIFICATION_CLICKED, notification.FriendlyId);
+                    AnalyticsLocator.AnalyticsService.TrackEvent(Guid.NewGuid().ToString(), CATEGORY_GA_LAUNCH, ACTION_GA_NOTIFICATION_CLICKED, notification.FriendlyId, 0);
                 }
             }
             catch (Exception ex)
@@ -260,7 +260,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utilities
 
         internal virtual Utility.NotificationSettingState NotificationBlockedSetting(string friendlyId = "")
         {
-            var notificationState = Utility.DetectNotificationBlockedSetting(friendlyId);
+            var notificationState = Utility.DetectNotificationBlockedSetting();
             return notificationState;
         }
 

@@ -74,7 +74,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utility
             // The enum values are written into the SQL text as their integer or name strings, so
             // renaming or renumbering NotificationAction, NotificationSF or NotificationCategory
             // changes which rows match.
-            return _notificationsRepository.Where("NotificationType != '" + NotificationConstants.IN_APP + "'").AndWhere(string.Format($"{{0}} < {{1}}", ((System.DateTimeOffset)System.DateTime.UtcNow).ToUnixTimeSeconds(), nameof(Notification.ExpiryTimeStamp))).AndWhere(nameof(Notification.State), (int)NotificationSF.ENABLED).AndWhere(string.Format($"{{0}} = '{{1}}'", nameof(Notification.NotificationAction), (int)NotificationAction.HiddenNotification)).AndWhere("Category != '" + NotificationCategory.EVENT_BASED.ToString() + "'").Select(_notificationsRepository.Table);
+            return _notificationsRepository.Where("NotificationType != '" + NotificationConstants.IN_APP + "'").AndWhere(string.Format($"{{0}} < {{1}}", ((System.DateTimeOffset)System.DateTime.UtcNow).ToUnixTimeSeconds(), nameof(Notification.ExpiryTimeStamp))).AndWhere(nameof(Notification.State), (int)NotificationSF.ENABLED).AndWhere(string.Format($"{{0}} = '{{1}}'", nameof(Notification.NotificationAction), (int)NotificationActionType.HiddenNotification)).AndWhere("Category != '" + NotificationCategory.EVENT_BASED.ToString() + "'").Select(_notificationsRepository.Table);
         }
 
         public NotificationTemplate GetNotificationTemplateFromRepo(string category, string subcategory)
@@ -105,7 +105,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utility
         {
             return _notificationsRepository.Where("NotificationType != '" + NotificationConstants.IN_APP + "'")
                 .AndWhere(string.Format($"{{0}} < {{1}}", ((System.DateTimeOffset)System.DateTime.UtcNow).ToUnixTimeSeconds(), nameof(Notification.ExpiryTimeStamp)))
-                .AndWhere(string.Format($"{{0}} = '{{1}}'", nameof(Notification.NotificationAction), (int)NotificationAction.ShowNotification))
+                .AndWhere(string.Format($"{{0}} = '{{1}}'", nameof(Notification.NotificationAction), (int)NotificationActionType.ShowNotification))
                 .Select(_notificationsRepository.Table);
         }
     }

@@ -21,7 +21,9 @@ namespace IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro
     /// </summary>
     public enum MacroSettings
     {
-        OmenKey
+        OmenKey,
+        OmenKeyMacroSwitchKeys = 1,
+        OmenKeyOptions = 2,
     }
 
     /// <summary>
@@ -41,6 +43,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro
     public enum OmenKeyOptions
     {
         OmenKey,
-        ScrollLock
+        ScrollLock,
+        OFF = 2,
     }
 }

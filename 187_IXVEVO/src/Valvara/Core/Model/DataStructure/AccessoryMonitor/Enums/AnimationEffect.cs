@@ -15,6 +15,7 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         Random,
         Blink,
         BlinkFast,
-        Pulse
+        Pulse,
+        Colorful = 11,
     }
 }

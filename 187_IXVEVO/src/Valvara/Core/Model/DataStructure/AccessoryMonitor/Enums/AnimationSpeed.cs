@@ -23,5 +23,7 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         Minutes_30 = 15,
         Minutes_45 = 16,
         Hours_1 = 17,
+        Fastest = 18,
+        Slowest = 19,
     }
 }

@@ -6,6 +6,7 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         /// Parent and Child are the only values.
         /// </summary>
         Parent,
-        Child
+        Child,
+        All_Broadcaster = 2,
     }
 }

@@ -7,6 +7,9 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         /// </summary>
         AllToSingle,
         SingleToAll,
-        SingleToSingle
+        SingleToSingle,
+        ScenarioA = 3,
+        ScenarioB = 4,
+        ScenarioC = 5,
     }
 }

@@ -11,5 +11,10 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         TopRight = 3,
         BottomLeft = 4,
         BottomRight = 6,
+        Disable = 7,
+        LeftBottom = 8,
+        LeftTop = 9,
+        RightBottom = 10,
+        RightTop = 11,
     }
 }

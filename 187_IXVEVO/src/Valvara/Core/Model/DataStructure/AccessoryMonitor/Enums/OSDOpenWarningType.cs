@@ -7,6 +7,10 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         /// </summary>
         SNormal,
         GNavigateTo,
-        GDeviceSelection
+        GDeviceSelection,
+        Back = 3,
+        DeviceSelection = GDeviceSelection,
+        Ingore = 4,
+        Navigate = 5,
     }
 }

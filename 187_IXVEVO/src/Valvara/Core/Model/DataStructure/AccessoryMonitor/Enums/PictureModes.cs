@@ -33,6 +33,9 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         USER_DEFINED_3,
         GamingCustom1,
         GamingCustom2,
-        GamingCustom3
+        GamingCustom3,
+        DBCHDR = 106,
+        ExternalHDR = 107,
+        SDRDBCHDR = 108,
     }
 }

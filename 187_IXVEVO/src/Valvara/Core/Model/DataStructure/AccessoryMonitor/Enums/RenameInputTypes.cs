@@ -24,6 +24,11 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         IsCustom_HDMI1_2 = 256,
         IsCustom_DisplayPort1,
         IsCustom_DisplayPort2,
-        IsCustom_USB_Type_C
+        IsCustom_USB_Type_C,
+        DisplayPortAlternateMode = 260,
+        HDMI1AlternateMode = 261,
+        HDMI2AlternateMode = 262,
+        None = 263,
+        USBCAlternateMode = 264,
     }
 }

@@ -8,6 +8,7 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         Speedrun,
         Countdown,
         OFF = 255,
-        Elapsed = 256
+        Elapsed = 256,
+        None = 257,
     }
 }

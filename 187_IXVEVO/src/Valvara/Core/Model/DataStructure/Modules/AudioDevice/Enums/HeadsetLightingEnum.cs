@@ -13,6 +13,9 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Modules.AudioDevice.Enums
         Static,
         OFF,
         Blinking,
-        Breathing
+        Breathing,
+        Animation = 6,
+        Off = OFF,
+        Solid = 7,
     }
 }

@@ -1,4 +1,4 @@
-namespace IXVEVO.Omen.CommonData
+namespace IXVEVO.Omen.Core.Common
 {
     using System;
     using System.Collections.Generic;
