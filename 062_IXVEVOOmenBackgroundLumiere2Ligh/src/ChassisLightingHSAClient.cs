@@ -116,7 +116,7 @@ namespace IXVEVO.Omen.Background.Lumiere2LightingBg
             return await WindowsRegistryHelper.ReadRegistryValuesAsync(keyPath, false);
         }
 
-        public async Task<bool> WriteRegistryValue(string keyPath, string keyName, object keyValue, RegistryValueDataTypes valueKind = RegistryValueDataTypes.REG_SZ)
+        public async Task<bool> WriteRegistryValue(string keyPath, string keyName, object keyValue, RegistryValueDataTypes valueKind = RegistryValueDataTypes.String)
         {
             try
             {

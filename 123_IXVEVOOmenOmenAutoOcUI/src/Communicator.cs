@@ -56,8 +56,8 @@ namespace IXVEVO.Omen.OmenAutoOcUI
                 new ToastButton(Resources.Text_Thermal_Warning_Button_DontShow, "Toast_DoNothingNeverShow")
             };
 
-            Utility.SendToast(title, content, buttonCheckbox: true, buttons: buttons, timeoutSeconds: default,
-                activatedCallback: ToastActivatedCallBack);
+            Utility.SendToast(title, content, toastButtons: buttons,
+                toastActivatedCallback: ToastActivatedCallBack);
         }
 
         /// <summary>

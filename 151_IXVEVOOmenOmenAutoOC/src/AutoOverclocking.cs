@@ -30,14 +30,14 @@ namespace IXVEVO.Omen.OmenAutoOC
             AutoOcSettings = new AutoOcSettings();
         }
         /// <summary>
-        /// Inputs from TestOffset through ResetVfCurveOffsets select the action passed to the
+        /// Inputs from StateOfCpuSpeed through StateOfCompletion select the action passed to the
         /// algorithm. Every other input names the option whose value comes next.
         /// </summary>
         private void ArgumentParser(string var)
         {
             StateMachine input = ArgumentMaps.GetValue(var);
-            if ((input >= StateMachine.TestOffset) &&
-                (input <= StateMachine.ResetVfCurveOffsets))
+            if ((input >= StateMachine.StateOfCpuSpeed) &&
+                (input <= StateMachine.StateOfCompletion))
             {
                 _stateMachine = input;
                 return;

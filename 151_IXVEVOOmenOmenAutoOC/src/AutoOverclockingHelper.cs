@@ -21,7 +21,8 @@ namespace IXVEVO.Omen.OmenAutoOC
         V10 = 0,
         V11 = 1,
         V12 = 2,
-        UndervoltingV0 = 3
+        UndervoltingV0 = 3,
+        UndervoltingV1 = 4
     }
 
     public enum DefaultProfiles

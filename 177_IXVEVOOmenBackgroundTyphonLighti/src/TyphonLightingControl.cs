@@ -377,6 +377,8 @@ namespace IXVEVO.Omen.Background.TyphonLightingBg
             }
         }
 
+        private string GetFullFilePath([CallerFilePath] string filePath = "") => filePath;
+
         private void LogError(string msg, [CallerMemberName] string callerName = "")
         {
             OMENEventSource.Log.Error($"TyphonLightingBg ({callerName}) : {msg}");

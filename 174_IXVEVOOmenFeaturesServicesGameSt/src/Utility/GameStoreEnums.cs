@@ -17,6 +17,13 @@ namespace IXVEVO.Omen.Features.Services.GameStore.Common.Utility
     {
     }
 
+    // The engine kinds whose download and install the agent tracks; sent as numbers.
+    public enum EngineType
+    {
+        MobileEngine,
+        CloudEngine
+    }
+
     public enum AndroidInstallAppState
     {
     }

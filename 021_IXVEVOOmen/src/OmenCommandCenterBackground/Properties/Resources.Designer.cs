@@ -1,4 +1,5 @@
 namespace IXVEVO.Omen.OmenCommandCenterBackground.Properties {
+    using System.CodeDom.Compiler;
     using System.ComponentModel;
     using System.Diagnostics;
     using System.Drawing;

@@ -13,5 +13,7 @@ namespace IXVEVO.Omen.Core.Common
 
         public int VKCode { get; }
         public Key Key { get; }
+        public uint ScanCode { get; set; }
+        public int Time { get; set; }
     }
 }

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.CloudService;
 using IXVEVO.Omen.Core.Common.CloudService.Interfaces;
-using IXVEVO.Omen.Core.Common.CloudService.Providers;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Utilities;
 using Newtonsoft.Json;

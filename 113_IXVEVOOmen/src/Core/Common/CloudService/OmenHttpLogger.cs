@@ -6,7 +6,7 @@ using System.Net;
 namespace IXVEVO.Omen.Core.Common.CloudService
 {
     ///<inheritdoc cref="IHttpLogger" />
-    internal class OmenHttpLogger : IHttpLogger
+    public class OmenHttpLogger : IHttpLogger
     {
         /// <summary>
         /// Header whose value tags each logged response so it can be matched to a request.

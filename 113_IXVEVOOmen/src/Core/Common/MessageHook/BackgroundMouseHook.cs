@@ -187,7 +187,7 @@ namespace IXVEVO.Omen.Core.Common.MessageHook
                 {
                     Msg = message,
                     Flags = wParam,
-                    Object = new MouseEventArgs(button, clicks, data.x, data.y, delta)
+                    Object = new MouseEventExtArgs(button, clicks, data.x, data.y, delta, data.time)
                 }
             };
             new PublishEvent(eventObject).Publish<T>();

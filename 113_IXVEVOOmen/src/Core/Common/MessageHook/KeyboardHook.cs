@@ -71,7 +71,7 @@ namespace IXVEVO.Omen.Core.Common.MessageHook
                 {
                     Msg = message,
                     Flags = wParam,
-                    Object = new KeyboardHookEventArgs(lParam.vkCode)
+                    Object = new KeyboardHookEventArgs(lParam.vkCode) { ScanCode = (uint)lParam.scanCode, Time = lParam.time }
                 };
                 if (message == WM_KEYDOWN || message == WM_SYSKEYDOWN)
                 {

@@ -8,6 +8,7 @@ namespace IXVEVO.Omen.Core.Utilities
         Dev = 1,
         Staging,
         Production,
-        Intg
+        Intg,
+        China
     }
 }

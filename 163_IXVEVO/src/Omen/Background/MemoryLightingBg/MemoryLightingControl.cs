@@ -16,6 +16,7 @@ using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Features.Services.Profiles.Common;
 using IXVEVO.Omen.Features.Services.Profiles.Common.Storage;
 using Newtonsoft.Json;
+using SettingDataModel = IXVEVO.Omen.Core.Model.DataStructure.Modules.FuryMemoryLighting.SettingDataModel;
 
 namespace IXVEVO.Omen.Background.MemoryLightingBg
 {

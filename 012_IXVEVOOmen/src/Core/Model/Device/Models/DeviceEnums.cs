@@ -103,6 +103,22 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             OMEN_X2,
             Jamaica = 79,
             Tianna = 80,
+            MelioVictus,
+            MelioOmen,
+            LarkHalo4080,
+            OMEN_HAS_INTEL_11_GEN,
+            OMEN_HAS_INTEL_12_GEN,
+            OMEN_HAS_INTEL_13_GEN,
+            OMEN_HAS_INTEL_14_GEN,
+            EightZone = 88,
+            FourZone = 89,
+            KingStonFuryThreeZone = 90,
+            OMEN14 = 91,
+            OMEN16 = 92,
+            OMEN17 = 93,
+            ThreeZoneA = 94,
+            ThreeZoneB = 95,
+            ThreeZoneC = 96,
         }
 
         /// <summary>

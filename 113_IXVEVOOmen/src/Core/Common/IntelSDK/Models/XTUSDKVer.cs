@@ -8,6 +8,8 @@ namespace IXVEVO.Omen.Core.Common.IntelSDK.Models
         Other,
         V711,
         V712,
-        V713
+        V713,
+        v3_0_0,
+        v3_1_0
     }
 }

@@ -392,7 +392,7 @@ namespace IXVEVO.Omen.Core.UI.Common
 
         public static void ApplyCommonSettings(OmenListControlViewModelV2 macroListControl)
         {
-            macroListControl.EnableDragging(isCanDragging: true);
+            macroListControl.EnableDragging(enabled: true);
             macroListControl.DataList.EmptyTip = Resources.Text_YouHaveNotCreatedAnyMacro;
             macroListControl.DataList.NonEmptyTip = Resources.Text_DragAndDropToAssign;
             macroListControl.DataList.UnavailableTip = Resources.Text_Unavailable;

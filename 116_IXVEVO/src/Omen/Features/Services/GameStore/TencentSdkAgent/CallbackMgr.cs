@@ -136,7 +136,7 @@ namespace IXVEVO.Omen.Features.Services.GameStore.TencentSdkAgent
             // The same adjusted status is passed for both state arguments. An already-installed
             // engine is therefore recorded as no-operation, and a downgrade is recorded as update
             // failure.
-            _engineMgr.AddOrUpdateEngineState(EngineType.Android, msg.State, status);
+            _engineMgr.AddOrUpdateEngineState(EngineType.MobileEngine, msg.State, status);
         }
 
         //-------------------------------------------------------------------------
@@ -287,9 +287,9 @@ namespace IXVEVO.Omen.Features.Services.GameStore.TencentSdkAgent
             var msg2 = Serializer.SerializeToString<DownloadCloudEngineProgress>(msg);
             IPCMessage message = new IPCMessage() { Id = IPCMessageType.DownloadCloudEngineProgress, Text = msg2 };
             _callbackActionBridge(message, "");
-            // Cloud engine download status is tracked under EngineType.Windows, the same key that
+            // Cloud engine download status is tracked under EngineType.CloudEngine, the same key that
             // install events update.
-            _engineMgr.AddOrUpdateEngineState(EngineType.Windows, (int)e.status, (int)e.status);
+            _engineMgr.AddOrUpdateEngineState(EngineType.CloudEngine, (int)e.status, (int)e.status);
         }
 
         //-------------------------------------------------------------------------
@@ -300,7 +300,7 @@ namespace IXVEVO.Omen.Features.Services.GameStore.TencentSdkAgent
             var msg2 = Serializer.SerializeToString<InstallCloudEngineState>(msg);
             IPCMessage message = new IPCMessage() { Id = IPCMessageType.InstallCloudEngineStatus, Text = msg2 };
             _callbackActionBridge(message, "");
-            _engineMgr.AddOrUpdateEngineState(EngineType.Windows, (int)msg.State, (int)msg.State);
+            _engineMgr.AddOrUpdateEngineState(EngineType.CloudEngine, (int)msg.State, (int)msg.State);
         }
 
         //-------------------------------------------------------------------------

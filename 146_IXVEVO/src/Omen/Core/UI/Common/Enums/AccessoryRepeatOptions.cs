@@ -8,6 +8,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Enums
         NoRepeat = 0,
         RepeatXtime,
         Toggle,
-        WhilePressed
+        WhilePressed,
+        None
     }
 }

@@ -64,7 +64,8 @@ namespace IXVEVO.Omen.Core.UI.Common.Enums
         ALL,
         INTELSDK,
         AMDSDK,
-        RTKSDK
+        RTKSDK,
+        NONE
     }
 
     public enum PavilionColor

@@ -426,14 +426,14 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
                     case AccessoryMacroType.MediaKey:
                         {
                             MediaKeyData media = new MediaKeyData();
-                            media.MediaDefineTable = uiData.MediaKey;
+                            media.MediaDefineTable = (ConsumerDefineTable)uiData.MediaKey;
                             macroData = media;
                         }
                         break;
                     case AccessoryMacroType.Mouse:
                         {
                             ReKeyData rekey = new ReKeyData();
-                            rekey.MDefineTable = uiData.MouseAction;
+                            rekey.MDefineTable = (MouseDefineTable)uiData.MouseAction;
                             macroData = rekey;
                         }
                         break;
@@ -467,7 +467,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
                     KeyInfo info = new KeyInfo();
                     info.DelayTime = key.DelayTime;
                     info.VKey = (VirtualKey)key.VirtualKeyCode;
-                    info.Type = key.MacroKeyType;
+                    info.Type = (KeyInfoType)key.MacroKeyType;
                     info.ScanCode = key.ScanCode;
                     // Applies only when the target key is a mouse macro key and the entry has Type
                     // 0. Any nonzero delay is left as given.

@@ -3,6 +3,7 @@ using IXVEVO.Omen.Core.Common.Storage;
 using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro;
 using IXVEVO.Omen.Features.Services.Profiles.Common;
 using Newtonsoft.Json;
+using ProfileService = IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 
 namespace IXVEVO.Omen.Core.UI.Common.Models
 {

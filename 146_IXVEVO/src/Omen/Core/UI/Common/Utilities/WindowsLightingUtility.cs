@@ -5,6 +5,7 @@ using System.Management;
 using Microsoft.Win32;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Logger;
+using DeviceEnums = IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 
 namespace IXVEVO.Omen.Core.UI.Common.Utilities
 {

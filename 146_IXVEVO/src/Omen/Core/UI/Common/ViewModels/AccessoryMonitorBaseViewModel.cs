@@ -7,6 +7,7 @@ using IXVEVO.Omen.Core.Common.Monitor.Events;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay;
+using IXVEVO.Omen.Core.Model.Device.Models.Events;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.Model.DataStructure.Enums;
@@ -1106,7 +1107,7 @@ public abstract class AccessoryMonitorBaseViewModel : BindableBase, INavigationA
             var trackId = Guid.NewGuid().ToString();
 
             AnalyticsLocator.AnalyticsService.SetCustomDimension(trackId, GaConstants.Cd19_ModuleName, AccessoryMonitorDefaultConfigHelper.GetGAModuleName(_displayProduct));
-            AnalyticsLocator.AnalyticsService.TrackEvent(trackId, GaConstants.CategoryDisplay, gaString, GaConstants.LabelNA);
+            AnalyticsLocator.AnalyticsService.TrackEvent(trackId, GaConstants.CategoryDisplay, gaString, GaConstants.LabelNA, 0);
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackId}, Category=" + GaConstants.CategoryDisplay + ", Action=" + gaString);
         }
         else

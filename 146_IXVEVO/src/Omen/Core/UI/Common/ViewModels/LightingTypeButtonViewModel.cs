@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
+using DeviceEnums = IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 
 namespace IXVEVO.Omen.Core.UI.Common.ViewModels
 {

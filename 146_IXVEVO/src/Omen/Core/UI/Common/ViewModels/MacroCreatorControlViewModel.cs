@@ -27,6 +27,7 @@ using IXVEVO.Omen.Core.UI.Common.ViewModels.AccessoryMacro;
 using WpfAnimatedGif;
 using WinForms = System.Windows.Forms;
 using MenuItem = IXVEVO.Omen.Core.UI.Common.Models.MenuItem;
+using IXVEVO.Omen.Core.Common.MessageHook;
 
 namespace IXVEVO.Omen.Core.UI.Common.ViewModels
 {

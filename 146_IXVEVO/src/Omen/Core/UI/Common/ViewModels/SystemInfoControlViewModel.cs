@@ -8,6 +8,7 @@ using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Media;
+using IXVEVO.Omen.Core.UI.Common.Enums;
 
 namespace IXVEVO.Omen.Core.UI.Common.ViewModels
 {

@@ -16,6 +16,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
+using ProfileService = IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 
 namespace IXVEVO.Omen.Core.UI.Common.Models
 {

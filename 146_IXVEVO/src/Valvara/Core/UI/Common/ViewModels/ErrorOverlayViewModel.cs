@@ -66,7 +66,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
         {
             // MsgDismissed is raised only when the connection is available. When offline the
             // overlay is shown and nothing is raised.
-            if (Utilities.Networking.IsInternetAvailable)
+            if (IXVEVO.UnifiedLogin.Utilities.Networking.IsInternetAvailable)
             {
                 ErrorVisibility = Visibility.Collapsed;
                 if (sendDismissed)

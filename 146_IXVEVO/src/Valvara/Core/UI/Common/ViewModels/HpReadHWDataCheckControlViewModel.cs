@@ -144,7 +144,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
                         // avoids capturing the caller's synchronization context.
                         var result = Task.Run(async () =>
                         {
-                            return await LauncherHelper.CreateProcess(wholePath, true);
+                            return await LauncherHelper.CreateProcess(wholePath, true, false);
                         }).Result;
                         OMENEventSource.Log.Info($"InstallDriver() RpcClientResult = {result.RpcClientResult.Status}, LaunchedPid = {result.Result.LaunchedPid} , ProcessExitEode = {result.Result.ProcessExitEode}");
                     }

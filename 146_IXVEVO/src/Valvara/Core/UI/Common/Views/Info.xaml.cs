@@ -354,7 +354,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
 
             // The icon's screen rectangle includes render transforms, so the dialog can sit next
             // to where the icon actually appears.
-            var sourceRect = PCUtil.GetAbsolutePlacement(this.infoGrid, appliesRenderTransform: true);
+            var sourceRect = PCUtil.GetAbsolutePlacement(this.infoGrid, relativeToScreen: true);
 
             var dialog = new InfoTipDialog
             {

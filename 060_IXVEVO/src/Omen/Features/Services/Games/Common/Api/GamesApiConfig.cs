@@ -77,7 +77,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.Api
             switch (serverStack)
             {
                 case ServerStack.Dev:
-                case ServerStack.Stage:
+                case ServerStack.Staging:
                     return "<GAME_DATA_A_NONPROD_SECRET>";
                 case ServerStack.China:
                 default:
@@ -90,7 +90,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.Api
             switch (serverStack)
             {
                 case ServerStack.Dev:
-                case ServerStack.Stage:
+                case ServerStack.Staging:
                     return "<GAME_DATA_B_NONPROD_SECRET>";
                 case ServerStack.China:
                 default:
@@ -103,7 +103,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.Api
             switch (serverStack)
             {
                 case ServerStack.Dev:
-                case ServerStack.Stage:
+                case ServerStack.Staging:
                     return "<GAME_DATA_C_NONPROD_SECRET>";
                 case ServerStack.China:
                 default:
@@ -124,7 +124,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.Api
             {
                 case ServerStack.Dev:
                     return "<GAMES_LOOKUP_C_DEV_SECRET>";
-                case ServerStack.Stage:
+                case ServerStack.Staging:
                     return "<GAMES_LOOKUP_C_STAGE_SECRET>";
                 case ServerStack.China:
                 default:

@@ -326,7 +326,7 @@ public sealed class App : BindableBase, IEquatable<App>
 
         // Every source except Custom is marked as a game. Custom entries keep an empty type until
         // the type is set elsewhere.
-        if (appInfo.Source != Platform.Custom)
+        if (appInfo.Source != Platform.custom)
         {
             AppType = APPTYPE_GAME;
         }
@@ -364,10 +364,10 @@ public sealed class App : BindableBase, IEquatable<App>
         var launcher = string.Empty;
         switch (Launcher)
         {
-            case Platform.GeForceNOW:
+            case Platform.geforcenow:
                 launcher = GamesCommonLibStatics.GFNGameTag;
                 break;
-            case Platform.GooglePlayGames:
+            case Platform.googleplaygames:
                 launcher = GamesCommonLibStatics.GooglePlayGamesGameTag;
                 break;
         }

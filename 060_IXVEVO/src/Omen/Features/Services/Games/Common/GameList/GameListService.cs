@@ -41,7 +41,7 @@ public class GameListService : IGameListService
     /// </summary>
     private IEnumerable<App> GetNonGfnApps(IEnumerable<App> list)
     {
-        return list.Where(a => a.Launcher != Platform.GeForceNOW);
+        return list.Where(a => a.Launcher != Platform.geforcenow);
     }
 
     public int SendAnalyticsForNewGames(IEnumerable<App> apps)
@@ -180,7 +180,7 @@ public class GameListService : IGameListService
     {
         // Picks only entries that still need details, meaning GameData is present with GameId 0.
         // Entries whose GameData is null do not match this pattern.
-        return gamesList.Where(x => x is { Blacklisted: false, GameData: { GameId: 0 }, Launcher: not Platform.GeForceNOW }).Select(y => y.MetadataId);
+        return gamesList.Where(x => x is { Blacklisted: false, GameData: { GameId: 0 }, Launcher: not Platform.geforcenow }).Select(y => y.MetadataId);
     }
 
     public List<App> GetAppsFromDatabase()
@@ -276,7 +276,7 @@ public class GameListService : IGameListService
         {
             // Cloud-streaming entries are never installed, so they are not marked as missing from
             // the system.
-            if (entry.Value.Launcher != Platform.GeForceNOW)
+            if (entry.Value.Launcher != Platform.geforcenow)
             {
                 entry.Value.NotPresentOnSystem = true;
             }
@@ -314,7 +314,7 @@ public class GameListService : IGameListService
             {
                 app.ID = extendedData.Id;
                 app.NodeType = NodeType.cloudGame;
-                app.Launcher = Platform.GeForceNOW;
+                app.Launcher = Platform.geforcenow;
                 app.IsFreeToPlay = extendedData.AdditionalInformation.FreeToPlay;
                 app.LaunchString = $"https://play.geforcenow.com/games?game-id={extendedData.Id}&utm_source=hp&utm_campaign=ogh";
             }

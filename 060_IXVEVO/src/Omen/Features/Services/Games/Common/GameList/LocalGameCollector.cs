@@ -64,7 +64,7 @@ public class LocalGameCollector : ILocalGameCollector
                FullIconPath = appPath,
                NodeType = NodeType.game,
                IsUserAdded = true,
-               Launcher = Platform.Custom,
+               Launcher = Platform.custom,
                AppType = App.APPTYPE_GAME
            };
     }

@@ -115,7 +115,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.Icons
             {
                 try
                 {
-                    if (app.NodeType == Core.Model.AppIndexer.Models.NodeType.WIN32APP)
+                    if (app.NodeType == Core.Model.AppIndexer.Models.NodeType.win32)
                     {
                         var win32App = new Win32App(app);
                         win32App.SaveIcon();

@@ -274,7 +274,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.Repository
                         games = GetValues<App>(GAMES_COLLECTION,
                             x => x.FriendlyName == gameData.GameTitle && x.Launcher == platform);
 
-                        if (games != null && games.Any() && platform == Platform.Steam)
+                        if (games != null && games.Any() && platform == Platform.steam)
                         {
                             UpdateSteamApp(gameData, games);
                         }
@@ -339,7 +339,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.Repository
                 var appsToDelete =
                     GetAllGamesInDatabase()
                         .Concat(GetAllOtherApps())
-                        .Where(x => x.Launcher == Platform.Steam)
+                        .Where(x => x.Launcher == Platform.steam)
                         .Where(game1 => !_ownedSteamGames
                         .Any(game2 => CompareApps(game1, game2)));
 
@@ -502,7 +502,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.Repository
 
                 if (games != null && games.Any())
                 {
-                    if (platform is Platform.Steam)
+                    if (platform is Platform.steam)
                     {
                         UpdateSteamApp(gameData, games);
                     }
@@ -631,7 +631,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.Repository
                 // Example: [60, 90] is stored as "75", and [60, 61] as "60.5". An empty list
                 // throws, and the method then returns false. Apps are matched on ID, not on
                 // MetadataId.
-                return Update(GAMES_COLLECTION,
+                return Update<App>(GAMES_COLLECTION,
                         x => new App { AverageFPS = averageFPS.Average().ToString() },
                         y => y.ID.Equals(metaDataID)) > 0;
             }
@@ -658,7 +658,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.Repository
             {
                 _mutex.WaitOne();
                 // Apps are matched on MetadataId here. Only the TargetFPS property is set.
-                return Update(GAMES_COLLECTION,
+                return Update<App>(GAMES_COLLECTION,
                         x => new App { TargetFPS = targetFPS },
                         y => y.MetadataId.Equals(metaDataID)) > 0;
             }
@@ -685,7 +685,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.Repository
                 {
                     FriendlyName = gameData.GameTitle,
                     IsUninstalled = true,
-                    NodeType = NodeType.Game,
+                    NodeType = NodeType.game,
                     Launcher = platform,
                     AppType = APPTYPE_GAME,
                     MetadataId = gameData.MetadataId,
@@ -697,7 +697,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.Repository
                 };
 
                 // New Steam apps are tracked as owned so the next deletion pass keeps them.
-                if (app.Launcher.Equals(Platform.Steam))
+                if (app.Launcher.Equals(Platform.steam))
                 {
                     TrackSteamApp(app);
                 }
@@ -1258,7 +1258,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.Repository
             try
             {
                 _mutex.WaitOne();
-                return Update(GAMES_COLLECTION,
+                return Update<App>(GAMES_COLLECTION,
                         x => new App { AppType = APPTYPE_GAME },
                         y => y.ID.Equals(gameId)) > 0;
             }
@@ -1280,7 +1280,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.Repository
             {
                 _mutex.WaitOne();
                 // Only the AppType property is set, on every app whose AppType is null or empty.
-                return Update(GAMES_COLLECTION,
+                return Update<App>(GAMES_COLLECTION,
                         x => new App { AppType = APPTYPE_OTHER },
                         y => string.IsNullOrEmpty(y.AppType)) > 0;
             }
@@ -1302,7 +1302,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.Repository
             try
             {
                 _mutex.WaitOne();
-                return Update(GAMES_COLLECTION,
+                return Update<App>(GAMES_COLLECTION,
                         x => new App { LastUsedDate = lastUsedTime },
                         y => y.ID.Equals(id)) > 0;
             }
@@ -1393,7 +1393,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.Repository
                 _mutex.WaitOne();
                 // The FPS values recorded with that iteration are written back to every app with
                 // this MetadataId.
-                var result = Update(GAMES_COLLECTION,
+                var result = Update<App>(GAMES_COLLECTION,
                         x => new App { AverageFPS = itemToDelete.AverageFPS.ToString(), TargetFPS = itemToDelete.TargetFPS},
                         y => y.MetadataId.Equals(metaDataId));
                 this.LogInfo($"Reverted FPS values for metadataId: {metaDataId}, Result: {result}");

@@ -191,7 +191,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting
         private void ColorLoopAnimation(ColorAnimation ani, ref double speed, ref DependencyProperty dp)
         {
             // The galaxy timing applies only to the preset rainbow theme under the Themes scheme.
-            speed = LightingFormula.GetColorCycleColorInterval(KeyboardLightingConsts.KbThemes.SHOW_MODE_PRESET_RAINBOW == AnimationThemes && AnimationScheme == KeyboardLightingConsts.KbColorScheme.Themes, AnimationSpeed);
+            speed = LightingFormula.GetColorCycleColorInterval(KeyboardLightingConsts.KbThemes.SHOW_MODE_PRESET_RAINBOW == AnimationThemes && AnimationScheme == KeyboardLightingConsts.KbColorScheme.Themes, (KeyboardLightingConsts.LedRunSpeed)AnimationSpeed);
 
             Color preFromColor = (Color)ColorConverter.ConvertFromString(AnimationColorList[_colorIdx].ToString());
             _colorIdx++;
@@ -211,7 +211,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting
         /// </summary>
         private void BlinkingAnimation(DoubleAnimation ani, ref double speed)
         {
-            speed = LightingFormula.GetBlinkingColorInterval(AnimationSpeed) / 2;
+            speed = LightingFormula.GetBlinkingColorInterval((KeyboardLightingConsts.LedRunSpeed)AnimationSpeed) / 2;
             if (_isUpLight)
             {
                 ani.From = _brightnessDictionary[AnimationBrightness];
@@ -234,7 +234,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting
         /// </summary>
         private void BreathingAnimation(DoubleAnimation ani, ref double speed)
         {
-            speed = LightingFormula.GetBreathingColorInterval(AnimationSpeed) / 2;
+            speed = LightingFormula.GetBreathingColorInterval((KeyboardLightingConsts.LedRunSpeed)AnimationSpeed) / 2;
             ani.From = 0;
             ani.To = _brightnessDictionary[AnimationBrightness];
             ani.AutoReverse = true;

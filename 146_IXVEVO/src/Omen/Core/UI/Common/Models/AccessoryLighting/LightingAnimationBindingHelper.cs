@@ -120,7 +120,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting
 
                 // Throws for any MouseLightingEffect that has no entry in _effectMapping.
                 AnimationEffectType = _effectMapping[effectData.Effect];
-                AnimationSpeed = effectData.Speed;
+                AnimationSpeed = (LedRunSpeed)effectData.Speed;
                 AnimationScheme = effectData.Scheme;
                 AnimationThemes = effectData.Themes;
             }

@@ -14,6 +14,7 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
+using ProfileService = IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 
 namespace IXVEVO.Omen.Core.UI.Common.Models.AccessoryMouseModuleV3Helper
 {
@@ -295,7 +296,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Models.AccessoryMouseModuleV3Helper
                 MouseAnimationModeData animation = (data.LightingPartDataSets[MouseMode.Animation].Data as MouseAnimationModeData);
                 AnimationLightingInfo currentEffect = animation.EffectList[animation.Effect];
                 command.Effect = _animationEffectTable[currentEffect.Effect];
-                command.Speed = currentEffect.Speed;
+                command.Speed = (LedRunSpeed)currentEffect.Speed;
                 // A custom scheme sends its own colour list. Otherwise a preset number is sent and
                 // ListColor stays unset.
                 if (currentEffect.Scheme == KeyboardLightingConsts.KbColorScheme.Custom)

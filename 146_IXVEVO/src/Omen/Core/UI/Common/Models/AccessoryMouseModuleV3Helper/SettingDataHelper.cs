@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using ProfileService = IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 
 namespace IXVEVO.Omen.Core.UI.Common.Models.AccessoryMouseModuleV3Helper
 {

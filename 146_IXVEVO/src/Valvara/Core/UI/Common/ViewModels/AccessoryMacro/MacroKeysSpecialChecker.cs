@@ -2,6 +2,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
+using IXVEVO.Omen.Core.UI.Common.Enums;
 
 namespace IXVEVO.Omen.Core.UI.Common.ViewModels.AccessoryMacro
 {
