@@ -7,6 +7,7 @@ using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using Microsoft.Win32;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 namespace IXVEVO.Omen.Background.AccessoryMouseLightingBg
 {
     /// <summary>
@@ -47,7 +48,7 @@ namespace IXVEVO.Omen.Background.AccessoryMouseLightingBg
             // The device change handler is registered only when the mouse is already attached at
             // startup, because Initialize is called only in that case.
             OmenHwndSourceHook.Instance.RegisterDeviceChangeEvent(DeviceChanged);
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.DaisyMouse))
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Mouse_Daisy))
             {
                 ResetTwoZoneLighting();
             }
@@ -66,7 +67,7 @@ namespace IXVEVO.Omen.Background.AccessoryMouseLightingBg
 
             // Only connect events for a PID that the table maps to this mouse type go on to the
             // reset.
-            if (!DeviceModel.PidTable.ContainsKey(obj.Pid) || DeviceModel.PidTable[obj.Pid] != AccessoryEnums.AccessoryType.DaisyMouse)
+            if (!DeviceModel.PidTable.ContainsKey(obj.Pid) || DeviceModel.PidTable[obj.Pid] != AccessoryEnums.AccessoryType.Mouse_Daisy)
             {
                 return;
             }
@@ -83,15 +84,15 @@ namespace IXVEVO.Omen.Background.AccessoryMouseLightingBg
             {
                 // First() throws when no mouse of this type is listed; the catch below logs it as
                 // a failure.
-                IsMouseAttached = DeviceModel.GetAttachedByType(AccessoryEnums.AccessoryType.DaisyMouse).First().Value;
-                var mouseHwid = DeviceModel.GetAttachedByType(AccessoryEnums.AccessoryType.DaisyMouse).First().Key;
+                IsMouseAttached = DeviceModel.GetAttachedByType(AccessoryEnums.AccessoryType.Mouse_Daisy).First().Value;
+                var mouseHwid = DeviceModel.GetAttachedByType(AccessoryEnums.AccessoryType.Mouse_Daisy).First().Key;
                 if (!IsMouseAttached)
                 {
                     return;
                 }
 
-                var zone1 = RootKey.GetValue(LightingZone.ZoneWheel.ToString());
-                var zone2 = RootKey.GetValue(LightingZone.ZoneLogo.ToString());
+                var zone1 = RootKey.GetValue(LightingZone.Wheel.ToString());
+                var zone2 = RootKey.GetValue(LightingZone.Logo.ToString());
                 // PID and VID are held as hex text, so "0A1B" gives 2587.
                 var pid = Convert.ToInt32(mouseHwid.PID, 16);
                 var vid = Convert.ToInt32(mouseHwid.VID, 16);
@@ -114,12 +115,12 @@ namespace IXVEVO.Omen.Background.AccessoryMouseLightingBg
                     if (zone1 != null)
                     {
                         exceptionInfo = "Zone Wheel";
-                        await McuMouseHelper.SetLightingEffect(_handle, (byte[])zone1, (byte)LightingZone.ZoneWheel);
+                        await McuMouseHelper.SetLightingEffect(_handle, (byte[])zone1, (byte)LightingZone.Wheel);
                     }
                     if (zone2 != null)
                     {
                         exceptionInfo = "Zone Logo";
-                        await McuMouseHelper.SetLightingEffect(_handle, (byte[])zone2, (byte)LightingZone.ZoneLogo);
+                        await McuMouseHelper.SetLightingEffect(_handle, (byte[])zone2, (byte)LightingZone.Logo);
                     }
                     exceptionInfo = "Close device";
                     await McuMouseHelper.CloseDevice(_handle);

@@ -1,5 +1,6 @@
 using IXVEVO.Omen.Core.Background.Basic;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 namespace IXVEVO.Omen.Background.AccessoryMouseLightingBg
 {
     public class Entry : BaseEntry
@@ -18,7 +19,7 @@ namespace IXVEVO.Omen.Background.AccessoryMouseLightingBg
         /// </summary>
         public override void UserUnlock()
         {
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.DaisyMouse))
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Mouse_Daisy))
             {
                 DaisyLightingController.ResetTwoZoneLighting();
             }
@@ -29,7 +30,7 @@ namespace IXVEVO.Omen.Background.AccessoryMouseLightingBg
         /// </summary>
         private async void InitAccessory()
         {
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.DaisyMouse))
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Mouse_Daisy))
             {
                 await DaisyLightingController.Initialize();
             }

@@ -50,7 +50,7 @@ namespace IXVEVO.Omen.Background.HpseuDetectionBg
                             new ToastButton(Resources.Text_Toast_Install, ToastArgInstallHpseu),
                             new ToastButton(Resources.Text_Toast_MaybeLater, "Toast_DoNothing")
                         };
-                        Utility.SendToast(Resources.Text_Toast_OmenCommandCenter, Resources.Text_Toast_RecommandIfHpseuNoInstalled, null, imagePath, ToastTag.Broadcast, true, buttons, ToastScenario.Reminder, ToastActivatedCallBack, ToastDismissedCallBack);
+                        Utility.SendToast(Resources.Text_Toast_OmenCommandCenter, Resources.Text_Toast_RecommandIfHpseuNoInstalled, null, imagePath, ToastTag.RecommendToInstallHpseu, true, buttons, ToastScenario.Reminder, ToastActivatedCallBack, ToastDismissedCallBack);
                     }
                 }
                 catch (Exception e)

@@ -31,8 +31,8 @@ namespace IXVEVO.Omen.Background.KeyboardRemapBg
         {
             OMENEventSource.Log.Info("KBREMAP BG OnProfileChanged");
             ReloadLinkTable();
-            var profileStr = _keyAssignTable_light.ConvertToProfile().ToJsonString();
-            SendPipeToHelper(KBRemapActionState.SetRebinds, profileStr);
+            var profileStr = FileIOUtility.ConvertToProfile(_keyAssignTable_light).ToJsonString();
+            SendPipeToHelper(KBRemapActionState.PROFILE_CHANGE, profileStr);
         }
 
         public void ReloadLinkTable()

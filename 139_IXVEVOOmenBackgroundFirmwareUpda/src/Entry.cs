@@ -129,7 +129,7 @@ namespace IXVEVO.Omen.Background.FirmwareUpdateBg
                     string iconPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\images\OCC_Logo.png";
                     ToastButton[] toastButtons = { new ToastButton(Resources.Text_Toast_UpdateNow, ToastArgUpdateFirmware), new ToastButton(Resources.Text_Toast_MaybeLater, ToastArgMaybeLater) };
                     string message = string.Format(Resources.Text_Toast_DeviceUpdateRecommand, _deviceInfo.ExternalName);
-                    Utility.SendToast(Resources.Text_Toast_OmenCommandCenter, message, null, iconPath, ToastTag.FirmwareUpdate, true, toastButtons, ToastScenario.Reminder, ToastActivatedCallBack, ToastDismissedCallBack);
+                    Utility.SendToast(Resources.Text_Toast_OmenCommandCenter, message, null, iconPath, ToastTag.RecommendToUpdateDeviceFirmware, true, toastButtons, ToastScenario.Reminder, ToastActivatedCallBack, ToastDismissedCallBack);
                 }
                 // This is reached only when the internet was available. An offline start returns
                 // early and leaves any snooze flag as it was.
