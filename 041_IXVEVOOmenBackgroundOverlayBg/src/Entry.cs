@@ -146,7 +146,7 @@ namespace IXVEVO.Omen.Background.OverlayBg
         {
             this.LogInfo("OverlayBg Initial()");
 
-            using (var key = this.RegistryService.GetRegistryKey(OmenRegistryPaths.SettingsSubKey))
+            using (var key = this.RegistryService.GetRegistryKeyFromPath(OmenRegistryPaths.FullSettingsKey))
             {
                 // A missing value counts as not switched off, so by default the overlay is
                 // installed and started.

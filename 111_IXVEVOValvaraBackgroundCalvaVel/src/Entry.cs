@@ -1,8 +1,6 @@
 using IXVEVO.Omen.Background.CalvaVel.CPUIntel;
 using IXVEVO.Omen.Core.Background.Basic;
-using IXVEVO.Omen.Core.Background.FunctionList;
 using IXVEVO.Omen.Core.Common.Utilities;
-using IXVEVO.Omen.Core.Common.Utilities.VALVARAEventExtention;
 using IXVEVO.Omen.Core.Model.Device.Models;
 
 namespace IXVEVO.Omen.Background.CalvaVel

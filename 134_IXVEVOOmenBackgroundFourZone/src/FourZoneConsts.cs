@@ -43,8 +43,8 @@ namespace IXVEVO.Omen.Background.FourZone
                     _zONE_NUM = 4;
                     // default is 4 zone lighting
                     var kbType = StarmadeKeyboardHelper.KeyboardLightingType;
-                    if (kbType == Core.Model.Device.Enums.NbKeyboardLightingType.FourZoneLighting_4 ||
-                        kbType == Core.Model.Device.Enums.NbKeyboardLightingType.FourZoneLighting_1)
+                    if (kbType == Core.Model.Device.Enums.NbKeyboardLightingType.OneZoneWithNumpad ||
+                        kbType == Core.Model.Device.Enums.NbKeyboardLightingType.OneZoneWithoutNumpad)
                     {
                         _zONE_NUM = 1;
                     }

@@ -6,7 +6,6 @@ using IXVEVO.Omen.Core.Common.IntelSDK;
 using IXVEVO.Omen.Core.Common.IntelSDK.Models;
 using IXVEVO.Omen.Core.Common.Models;
 using IXVEVO.Omen.Core.Common.PipeUtility;
-using IXVEVO.Omen.Core.Common.PipeUtility.RevMsg;
 using IXVEVO.Omen.Core.Common.Utilities.SystemAdvPerformanceHelper.CommonUtilities;
 using IXVEVO.Omen.Core.Model.Device.Models;
 

@@ -12,7 +12,7 @@ using IXVEVO.Omen.Core.Mqtt.Background.Models;
 using IXVEVO.Omen.LaunchLibrary;
 using IXVEVO.Omen.MSStoreInstall;
 using IXVEVO.Omen.OmenCommandCenterBackground.Enums;
-using IXVEVO.Omen.OmenCommandCenterBackground.Helpers.DirectCallingAnalytics;
+using static IXVEVO.Omen.OmenCommandCenterBackground.Helpers.DirectCallingAnalytics;
 using IXVEVO.UnifiedLogin.Utilities.DirectCalling;
 using Prism.Commands;
 using Prism.Events;

@@ -26,7 +26,7 @@ using IXVEVO.Omen.Features.Services.Install.Updater.Module.Utilities;
 using IXVEVO.Omen.Features.Services.Install.Updater.Module.Views;
 using IXVEVO.Omen.Features.Services.Login.Management.Events;
 using IXVEVO.Omen.Features.Services.Login.Management.Utilities;
-using IXVEVO.Omen.OmenCommandCenter.Properties;
+using IXVEVO.Omen.Application.Foreground.App.Properties;
 using IXVEVO.Omen.NotificationModule;
 using IXVEVO.Omen.NotificationModule.Events;
 using IXVEVO.Omen.Onboarding;
@@ -61,7 +61,7 @@ using NotificationCommonLib.Repository;
 using NotificationCommonLib.Utility;
 using IXVEVO.UnifiedLogin.Storage;
 
-namespace IXVEVO.Omen.OmenCommandCenter.ViewModels
+namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
 {
     /// <summary>
     ///     The viewmodel for the Home/Launch page

@@ -1,6 +1,6 @@
 using Ixvevo.Bridge.Client.SDKs.LauncherSDK;
 using IXVEVO.Omen.Application.Background.App.ActivityTracker;
-using IXVEVO.Omen.Application.Background.Events;
+using IXVEVO.Omen.Core.Mqtt.Background.DirectCallingEvents;
 using IXVEVO.Omen.Core.Background.Basic;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Events;

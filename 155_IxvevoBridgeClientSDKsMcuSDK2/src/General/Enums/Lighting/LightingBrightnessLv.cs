@@ -16,9 +16,9 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.Lighting
         H1 = LV_02,
         H2 = LV_03,
         H3 = LV_04,
-        High = 101,
-        Low = 102,
-        Medium = 103,
-        Off = 104,
+        High = LV_04,
+        Low = LV_02,
+        Medium = LV_03,
+        Off = LV_01,
     }
 }

@@ -9,6 +9,6 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.Lighting
         MOUSE_LOGO = 1,
         MOUSE_WHEEL = 2,
         Full = ALL_LED_AREA,
-        Mouse = 3,
+        Mouse = ALL_LED_AREA,
     }
 }

@@ -30,7 +30,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.Lighting
         LIGHTING_EFFECT_TYPE_STATIC_TEMPLATE = 0xA2,
         Blinking = LIGHTING_EFFECT_TYPE_BLINKING,
         Breathing = LIGHTING_EFFECT_TYPE_BREATHING,
-        BreathingEffect = 163,
+        BreathingEffect = LIGHTING_EFFECT_TYPE_BREATHING,
         ColorLoop = LIGHTING_EFFECT_TYPE_COLOR_LOOP,
         Colorloop = LIGHTING_EFFECT_TYPE_COLOR_LOOP,
         DegreeGradient = 164,

@@ -22,6 +22,7 @@ using System.Threading.Tasks;
 using System.Windows.Media;
 using TyphonChasisLightingSDK;
 using McuThemeCmd = IXVEVO.Omen.Core.Model.DataStructure.Enums.Lighting.McuChassis.McuThemeCmd;
+using ProfileService = IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 
 namespace IXVEVO.Omen.Background.OrisaLightingBg
 {
@@ -161,7 +162,7 @@ namespace IXVEVO.Omen.Background.OrisaLightingBg
                     {
                         // Unsupported zones are skipped before any command is sent, so they
                         // receive no off command either.
-                        case LightingZone.InternalLightBar:
+                        case LightingZone.InternalBar:
                             if (!OrisaLightingHelper.IsSupportInternalLightBar)
                             {
                                 continue;
@@ -173,7 +174,7 @@ namespace IXVEVO.Omen.Background.OrisaLightingBg
                                 continue;
                             }
                             break;
-                        case LightingZone.CPUFan:
+                        case LightingZone.CpuFan:
                             if (!OrisaLightingHelper.IsSupportCPUFan)
                             {
                                 continue;
@@ -195,14 +196,14 @@ namespace IXVEVO.Omen.Background.OrisaLightingBg
 
                     // In logo-only mode every other zone is left dark by the off command above. It
                     // still logs a failed-set warning, because setResult is still false.
-                    if (onlyLogoLightsOn && lightingZoneData.Zone != LightingZone.Power_Logo)
+                    if (onlyLogoLightsOn && lightingZoneData.Zone != LightingZone.Logo)
                     {
                         continue;
                     }
 
                     switch (lightingZoneData.Mode)
                     {
-                        case LightingMode.Color:
+                        case LightingMode.Static:
                             {
                                 // The array length is the zone index itself, not a fixed count, so
                                 // a zone with index 3 sends three entries, all filled with the
@@ -223,7 +224,7 @@ namespace IXVEVO.Omen.Background.OrisaLightingBg
                                         (byte)0);
                                 break;
                             }
-                        case LightingMode.Effect:
+                        case LightingMode.Animation:
                             {
                                 LightingAnimationData lightingAnimationData;
                                 // Saved effects override the defaults; an effect missing from both
@@ -359,7 +360,7 @@ namespace IXVEVO.Omen.Background.OrisaLightingBg
             // LiquidCooler shares the CPUFan hardware index, so both zones address the same
             // channel. Other zones map to their enum value plus one, e.g. a zone whose value is 0
             // becomes index 1.
-            return (byte)(((zone == LightingZone.LiquidCooler ? LightingZone.CPUFan : zone) + 1));
+            return (byte)(((zone == LightingZone.LiquidCooler ? LightingZone.CpuFan : zone) + 1));
         }
         private void ResetAudioPulseForMultiZone(List<Tuple<LightingZoneData, LightingAnimationData>> zoneData)
         {
@@ -398,10 +399,10 @@ namespace IXVEVO.Omen.Background.OrisaLightingBg
                             double value = 0;
                             switch (item.Item2.AudioPulseMode)
                             {
-                                case AudioPulse.Low:
+                                case AudioPulse.Bass:
                                     value = audioMonitor.LowValue;
                                     break;
-                                case AudioPulse.High:
+                                case AudioPulse.Treble:
                                     value = audioMonitor.HighValue;
                                     break;
                             }
@@ -463,10 +464,10 @@ namespace IXVEVO.Omen.Background.OrisaLightingBg
                             double value = 0;
                             switch (item.Item2.SystemVitalsMode)
                             {
-                                case SystemVitals.CPURate:
+                                case SystemVitals.CpuUtilization:
                                     value = _cpu_Perf_Data.UsageInt;
                                     break;
-                                case SystemVitals.GPURate:
+                                case SystemVitals.GpuUtilization:
                                     value = _gpu_Perf_Data.UsageInt;
                                     break;
                                 case SystemVitals.CPUTemperature:

@@ -228,7 +228,7 @@ namespace IXVEVO.Omen.GamesCommonLib.GameList
             this.FullIconPath = appInfo.IconPath;
             this.ExecutablePath = appInfo.ExecutablePath;
             this.IsFreeToPlay = appInfo.IsFreeToPlay;
-            if (appInfo.Source != Platform.Shortcut)
+            if (appInfo.Source != Platform.custom)
             {
                 this.AppType = "game";
             }

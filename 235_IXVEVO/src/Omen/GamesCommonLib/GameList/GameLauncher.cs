@@ -25,7 +25,7 @@ namespace IXVEVO.Omen.GamesCommonLib.GameList
             {
                 // Executables and cloud executables start as a process; every other node type goes
                 // through the shell apps folder.
-                if (app.NodeType.Equals(NodeType.Executable) || app.NodeType.Equals(NodeType.CloudExecutable))
+                if (app.NodeType.Equals(NodeType.win32) || app.NodeType.Equals(NodeType.cloudGame))
                 {
                     return TryLaunchWin32OrCloudGame(app, playEntryPoint, isGFNGame);
                 }
@@ -128,7 +128,7 @@ namespace IXVEVO.Omen.GamesCommonLib.GameList
             GFNGameFlags isGFNGame, string appName, string launchErrorString = "")
         {
             // The cloud tag is appended to the app name only on success.
-            var isGFNGameString = isGFNGame == GFNGameFlags.GfnGame ? GamesCommonLibStatics.GFNGameTag : "";
+            var isGFNGameString = isGFNGame == GFNGameFlags.True ? GamesCommonLibStatics.GFNGameTag : "";
             var entryPoint = playEntryPoint.ToString();
             string launchResult;
             if (launchErrorHappened)
@@ -153,7 +153,7 @@ namespace IXVEVO.Omen.GamesCommonLib.GameList
                 return string.Empty;
             }
 
-            if (app.NodeType == NodeType.Executable)
+            if (app.NodeType == NodeType.win32)
             {
                 return app.FullIconPath;
             }

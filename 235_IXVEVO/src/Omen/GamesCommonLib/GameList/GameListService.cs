@@ -178,7 +178,7 @@ namespace IXVEVO.Omen.GamesCommonLib.GameList
         {
             // Keeps apps not blacklisted whose game data exists with GameId 0, skipping Steam apps
             // ranked above index 8 in popularity; apps with no game data are dropped.
-            return gamesList.Where(x => !x.Blacklisted && x.GameData?.GameId == 0 && !(x.Launcher == Platform.Steam && x.PopularGameIndex > 8)).Select(y => y.MetadataId);
+            return gamesList.Where(x => !x.Blacklisted && x.GameData?.GameId == 0 && !(x.Launcher == Platform.steam && x.PopularGameIndex > 8)).Select(y => y.MetadataId);
         }
 
         public List<App> GetAppsFromDatabase()

@@ -57,10 +57,10 @@ namespace IXVEVO.Omen.GamesCommonLib.GameList
         {
             ID = x.GfnGameId,
             FriendlyName = x.GameName,
-            NodeType = NodeType.ManagedGame,
+            NodeType = NodeType.cloudGame,
             AppType = "game",
             IsFreeToPlay = x.IsFreeToPlay,
-            Launcher = Platform.GFN,
+            Launcher = Platform.geforcenow,
             LaunchString = $"https://play.geforcenow.com/games?game-id={x.GfnGameId}"
         });
 
@@ -105,10 +105,10 @@ namespace IXVEVO.Omen.GamesCommonLib.GameList
         {
             ID = x.Id,
             FriendlyName = x.Title,
-            NodeType = NodeType.ManagedGame,
+            NodeType = NodeType.cloudGame,
             AppType = "game",
             IsFreeToPlay = x.Genres.Exists(y => y == "FREE_TO_PLAY"),
-            Launcher = Platform.GFN,
+            Launcher = Platform.geforcenow,
             LaunchString = $"https://play.geforcenow.com/games?game-id={x.Id}"
         });
     }

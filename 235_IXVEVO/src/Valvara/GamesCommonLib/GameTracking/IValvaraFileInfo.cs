@@ -1,6 +1,6 @@
 namespace IXVEVO.Omen.GamesCommonLib.GameTracking
 {
-    internal interface IValvaraFileInfo {
+    internal interface IOmenFileInfo {
         string ProductName { get; }
         string FileDescription { get; }
         string FilePath { get; }

@@ -205,7 +205,7 @@ namespace IXVEVO.Omen.GamesCommonLib.Icons
             {
                 try
                 {
-                    if (app.NodeType == Core.Model.AppIndexer.Models.NodeType.Win32)
+                    if (app.NodeType == Core.Model.AppIndexer.Models.NodeType.win32)
                     {
                         var win32App = new Win32App(app);
                         await win32App.SaveIconAsync();

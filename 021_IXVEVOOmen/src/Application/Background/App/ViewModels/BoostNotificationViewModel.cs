@@ -8,7 +8,7 @@ using Prism.Commands; // DelegateCommand
 using Prism.Events; // IEventAggregator
 using Prism.Mvvm; // BindableBase
 using IXVEVO.Omen.Application.Background;
-using IXVEVO.Omen.Application.Background.Events;
+using IXVEVO.Omen.Core.Mqtt.Background.DirectCallingEvents;
 using Microsoft.Win32; // RegistryHive
 using IXVEVO.Omen.Core.Mqtt.Background;
 using IXVEVO.Omen.Core.Mqtt.Background.Models; // ChangeBgVisibilityEventArgs

@@ -53,5 +53,8 @@ namespace IXVEVO.Omen.Core.Common.IntelSDK.Models
         EFFICIENT_CORE_RATIO_14 = 0x000011A1,
         EFFICIENT_CORE_RATIO_15 = 0x000011A2,
         EFFICIENT_CORE_RATIO_16 = 0x000011A3,
+        // Undervolting core offset pair (064); ids not given in this tree, chosen apart from the others.
+        IGC_CPU_CORE_V_OFFSET = 0x00001200,
+        IGC_CPU_CORE_V_OFFSET_PREFIX = 0x00001201,
     }
 }

@@ -18,7 +18,7 @@ namespace IXVEVO.Omen.Application.Background.App.Internal.RegistryMigrations
                     OmenRegistryPaths.SettingsSubKey,
                     Microsoft.Win32.RegistryHive.CurrentUser,
                     out var registryKey,
-                    writable: true
+                    writeable: true
                 )
             )
             {

@@ -30,7 +30,7 @@ namespace IXVEVO.Omen.Application.Background.App.Internal.RegistryMigrations
                         OmenRegistryPaths.SubKey + @"\Ipc",
                         RegistryHive.CurrentUser,
                         out ipcRegistryKey,
-                        writable: true
+                        writeable: true
                         )
                     )
                 {
@@ -41,7 +41,7 @@ namespace IXVEVO.Omen.Application.Background.App.Internal.RegistryMigrations
                         OmenRegistryPaths.SettingsSubKey,
                         RegistryHive.CurrentUser,
                         out settingsRegistryKey,
-                        writable: true
+                        writeable: true
                     )
                 )
                 {
@@ -77,7 +77,7 @@ namespace IXVEVO.Omen.Application.Background.App.Internal.RegistryMigrations
                     OmenRegistryPaths.SubKey,
                     RegistryHive.CurrentUser,
                     out var registryKey,
-                    writable: true
+                    writeable: true
                 )
             )
             {
