@@ -18,7 +18,7 @@ namespace IXVEVO.Omen.Features.Hardware.LightStudio.Module
             regionManager.RegisterViewWithRegion(CommonRegionConsts.FeatureRegion, typeof(LightStudioControl));
             // The runtime type name is logged, so a derived module reports its own name.
             var moduleName = GetType().Name;
-            VSAppCenterLogger.Instance.SendEvent(nameof(VSAppCenterEvent.UIActivityEvent), "Module initialized: " + moduleName);
+            VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", "Module initialized: " + moduleName);
         }
 
         public void RegisterTypes(IContainerRegistry containerRegistry)

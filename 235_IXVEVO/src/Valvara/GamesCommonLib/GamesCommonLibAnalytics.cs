@@ -23,6 +23,6 @@ internal sealed class GamesCommonLibAnalytics : ModuleAnalyticsBase
     /// </summary>
     internal static void TrackLaunchGameEvent(string playButtonEntry, string outcome)
     {
-        TrackEvent(GamesCommonLibStatics.MyGamesModule, playButtonEntry, outcome);
+        TrackEvent(GamesCommonLibStatics.MyGamesModule, playButtonEntry, outcome, 0);
     }
 }

@@ -3,7 +3,7 @@ using IXVEVO.Omen.Core.Analytics.Infrastructure;
 
 namespace IXVEVO.Omen.Application.Foreground.App
 {
-    public class OmenCommandCenterAnalytics : ModuleAnalyticsBase
+    public partial class OmenCommandCenterAnalytics : ModuleAnalyticsBase
     {
         public OmenCommandCenterAnalytics() : base()
         {

@@ -9,6 +9,7 @@ namespace IXVEVO.Omen.Core.Utilities
         Staging,
         Production,
         Intg,
-        China
+        China,
+        Radium
     }
 }

@@ -144,6 +144,38 @@ namespace IXVEVO.Omen.GamesCommonLib.Api
 
         }
 
+        // Stand-in address: the tree names the icon store but not its endpoint.
+        private static OCCCloudUrl IconsUrl => new OCCCloudUrl() { URL = $"{new OCCCommonStore().BaseUrl}/api/content/icons", Version = "1" };
+
+        /// <summary>
+        /// File names of the icons on the cloud; empty when the list cannot be read.
+        /// </summary>
+        internal static Task<List<string>> GetIconsList()
+        {
+            return Task.Run(() =>
+            {
+                var icons = HttpRequestHelper.GetData<List<string>>(CreateDefaultDeviceHttpRequest(IconsUrl), out HttpStatusCode status);
+                return status == HttpStatusCode.OK && icons != null ? icons : new List<string>();
+            });
+        }
+
+        internal static Task<bool> UploadFilesToServer(List<string> filePaths)
+        {
+            return HttpRequestHelper.UploadFilesToServer(CreateDefaultDeviceHttpRequest(IconsUrl), filePaths);
+        }
+
+        internal static Task<bool> GetIcon(IAuthorizationProvider authorizationProvider, string isenId, string iconId)
+        {
+            return DownloadIconHelper(authorizationProvider, new OCCCommonStore(), IconsUrl, isenId, iconId);
+        }
+
+        internal static Task DeleteIconFromServer(string fileName)
+        {
+            var requestBuilder = CreateDefaultDeviceHttpRequest(IconsUrl);
+            requestBuilder.Endpoint = requestBuilder.Endpoint + "/" + Uri.EscapeDataString(fileName);
+            return Task.Run(() => HttpRequestHelper.DeleteData(requestBuilder));
+        }
+
         internal static async Task<bool> DownloadIconHelper(IAuthorizationProvider authorizationProvider, IOCCCommonStore store, OCCCloudUrl isenUrl,
             string isenId, string iconId)
         {

@@ -32,7 +32,7 @@ namespace IXVEVO.Omen.GamesCommonLib.Api
             {
                 case ServerStack.Dev      : return "GAMES_LOOKUP_C_DEV_PLACEHOLDER";
                 case ServerStack.Staging  : return "GAMES_LOOKUP_C_STAGING_PLACEHOLDER";
-                case ServerStack.Prod     : return "GAMES_LOOKUP_C_PROD_PLACEHOLDER";
+                case ServerStack.Production     : return "GAMES_LOOKUP_C_PROD_PLACEHOLDER";
                 case ServerStack.Radium   : return "GAMES_LOOKUP_C_PROD_PLACEHOLDER";
                 default                   : return "GAMES_LOOKUP_C_PROD_PLACEHOLDER";
             }
@@ -44,7 +44,7 @@ namespace IXVEVO.Omen.GamesCommonLib.Api
             {
                 case ServerStack.Dev: return "GAME_DATA_A_TEST_PLACEHOLDER";
                 case ServerStack.Staging: return "GAME_DATA_A_TEST_PLACEHOLDER";
-                case ServerStack.Prod: return "GAME_DATA_A_PROD_PLACEHOLDER";
+                case ServerStack.Production: return "GAME_DATA_A_PROD_PLACEHOLDER";
                 case ServerStack.Radium: return "GAME_DATA_A_PROD_PLACEHOLDER";
                 default: return "GAME_DATA_A_PROD_PLACEHOLDER";
             }
@@ -56,7 +56,7 @@ namespace IXVEVO.Omen.GamesCommonLib.Api
             {
                 case ServerStack.Dev: return "GAME_DATA_B_TEST_PLACEHOLDER";
                 case ServerStack.Staging: return "GAME_DATA_B_TEST_PLACEHOLDER";
-                case ServerStack.Prod: return "GAME_DATA_B_PROD_PLACEHOLDER";
+                case ServerStack.Production: return "GAME_DATA_B_PROD_PLACEHOLDER";
                 case ServerStack.Radium: return "GAME_DATA_B_PROD_PLACEHOLDER";
                 default: return "GAME_DATA_B_PROD_PLACEHOLDER";
             }
@@ -68,7 +68,7 @@ namespace IXVEVO.Omen.GamesCommonLib.Api
             {
                 case ServerStack.Dev: return "GAME_DATA_C_TEST_PLACEHOLDER";
                 case ServerStack.Staging: return "GAME_DATA_C_TEST_PLACEHOLDER";
-                case ServerStack.Prod: return "GAME_DATA_C_PROD_PLACEHOLDER";
+                case ServerStack.Production: return "GAME_DATA_C_PROD_PLACEHOLDER";
                 case ServerStack.Radium: return "GAME_DATA_C_PROD_PLACEHOLDER";
                 default: return "GAME_DATA_C_PROD_PLACEHOLDER";
             }

@@ -47,11 +47,11 @@ namespace IXVEVO.Omen.GamesCommonLib.Icons
         /// <returns>True if successful, false if not</returns>
         public static async Task<bool> UploadIconsAsync(List<string> localIconsToSend)
         {
-            var remoteIcons = await CloudApi.GetIconsList();
+            var remoteIcons = await Api.CloudAPI.GetIconsList();
             // Cloud names are matched against local file names only, so both sides must use the
             // same bare file name with extension.
             List<string> iconsToSend = GetNewIconsForUpload(remoteIcons, localIconsToSend);
-            if (await CloudApi.UploadFilesToServer(iconsToSend))
+            if (await Api.CloudAPI.UploadFilesToServer(iconsToSend))
             {
                 OMENEventSource.Log.Info("finished uploading");
                 // The event args carry the full local list, not just the files actually sent, and
@@ -178,7 +178,7 @@ namespace IXVEVO.Omen.GamesCommonLib.Icons
             // propagates.
             foreach (string icon in iconIds)
             {
-                await CloudApi.GetIcon(authProvider, authProvider.UserId, icon);
+                await Api.CloudAPI.GetIcon(authProvider, authProvider.UserId, icon);
             }
 
             return true;
@@ -245,7 +245,7 @@ namespace IXVEVO.Omen.GamesCommonLib.Icons
         /// <param name="fileName">The name of the icon, with extension</param>
         public static async Task ResetIcon(string fileName)
         {
-            await CloudApi.DeleteIconFromServer(fileName);
+            await Api.CloudAPI.DeleteIconFromServer(fileName);
         }
 
         /// <summary>

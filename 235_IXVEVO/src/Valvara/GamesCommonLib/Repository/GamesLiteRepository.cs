@@ -111,7 +111,7 @@ public class GamesLiteRepository : LiteDbRespository, IGamesRepository
         {
             _mutex.WaitOne();
             this.LogInfo($"Adding/Updating {gamesData?.Count} GameData in the database");
-            return UpdateOrInsert(GAMES_DATA_COLLECTION, gamesData);
+            return UpdateOrInsert<GameData>(GAMES_DATA_COLLECTION, gamesData);
         }
         catch (Exception ex)
         {

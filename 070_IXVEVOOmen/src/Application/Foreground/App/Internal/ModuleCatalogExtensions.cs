@@ -318,11 +318,8 @@ namespace IXVEVO.Omen.Application.Foreground.App.Internal
 
             if (featureToggle.ShouldEnableDealsFeature())
             {
-                // The string fills the shouldAddModule-less overload's analytics name, since the
-                // first optional parameter of AddOnDemandModule is a bool only when passed as one;
-                // here "Deals" binds to analyticsName via the string overload resolution of the
-                // shown signature.
-                moduleCatalog.AddOnDemandModule<DealsModule>("Deals");
+                // "Deals" is the analytics name.
+                moduleCatalog.AddOnDemandModule<DealsModule>(analyticsName: "Deals");
             }
 
             // We can only launch WeGame, OR another launcher, but not both

@@ -95,6 +95,12 @@ namespace IXVEVO.Omen.Application.Foreground.App.Properties {
             }
         }
         
+        public static string NavigateFromAnyPageToAccountPageText {
+            get {
+                return ResourceManager.GetString("NavigateFromAnyPageToAccountPageText", resourceCulture);
+            }
+        }
+        
         public static string Network_Unavailable {
             get {
                 return ResourceManager.GetString("Network_Unavailable", resourceCulture);

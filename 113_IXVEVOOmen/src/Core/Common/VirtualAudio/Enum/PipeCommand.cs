@@ -30,5 +30,26 @@ namespace IXVEVO.Omen.Core.Common.VirtualAudio.Enum
         STOP_SPEAKER_GA,
         START_MIC_GA,
         STOP_MIC_GA,
+
+        AudioSpeakerSwitch,
+        AudioMicSwitch,
+        StartVadMicLeverage,
+        StopVadMicLeverage,
+        StartVadRedirectMicLeverage,
+        StopVadRedirectMicLeverage,
+
+        // The names the helper, the background plug-in and the UI use for the commands above.
+        StartMicrophoneProcessing = START_MIC_PROCESSING,
+        StopMicrophoneProcessing = STOP_MIC_PROCESSING,
+        SetMicrophoneProcessingEffect = SET_MIC_PROC_EFFECT,
+        SetMicrophoneProcessingIntensity = SET_MIC_PROC_INTENSITY,
+        RestartMicrophoneProcessing = RESTART_MIC_PROCESSING,
+        StartSpeakerProcessing = START_SPEAKER_PROCESSING,
+        StopSpeakerProcessing = STOP_SPEAKER_PROCESSING,
+        SetSpeakerProcessingIntensity = SET_SPEAKER_PROC_INTENSITY,
+        SetSpeakerProcessingEffect = SET_SPEAKER_PROC_EFFECT,
+        RestartSpeakerProcessing = RESTART_SPEAKER_PROCESSING,
+        UpdateMicrophone = UPDATE_MICROPHONE_DEVICE,
+        UpdateSpeaker = UPDATE_SPEAKER_DEVICE,
     }
 }
