@@ -63,13 +63,13 @@ namespace IXVEVO.Omen.Background.FanControlBg
             PerformanceMode targetFanMode = PerformanceMode.Default;
             switch (mode)
             {
-                case FanMode.Slient:
+                case FanMode.Quiet:
                     targetFanMode = PerformanceMode.Cool;
                     break;
-                case FanMode.Default:
+                case FanMode.Normal:
                     targetFanMode = PerformanceMode.Default;
                     break;
-                case FanMode.Performance:
+                case FanMode.Turbo:
                     targetFanMode = PerformanceMode.Extreme;
                     break;
             }
@@ -80,7 +80,7 @@ namespace IXVEVO.Omen.Background.FanControlBg
         {
             // Null or empty means no saved choice, so Default is applied.
             var fanMode = _profileStorage.GetValue(FanControlConst.FanMode) as string;
-            FanMode fanModeValue = FanMode.Default;
+            FanMode fanModeValue = FanMode.Normal;
             if (!string.IsNullOrEmpty(fanMode))
             {
                 // A stored string that is not a FanMode name or number throws here.

@@ -6,6 +6,7 @@ using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Common.Storage;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using DeviceEnums = IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 using IXVEVO.Omen.Core.Model.DataStructure.Modules.PowerOption.Enums;
 using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using System;
@@ -219,8 +220,8 @@ namespace IXVEVO.Omen.Background.PowerOptionBg
             try
             {
                 DeviceEnums.DeviceType deviceType = (DeviceEnums.DeviceType)DeviceModel.ThisDevice;
-                if (deviceType == DeviceEnums.DeviceType.VALVARA25L || deviceType == DeviceEnums.DeviceType.VALVARA30L ||
-                    deviceType == DeviceEnums.DeviceType.VALVARA35L || deviceType == DeviceEnums.DeviceType.VALVARA45L)
+                if (deviceType == DeviceEnums.DeviceType.OMEN25L || deviceType == DeviceEnums.DeviceType.OMEN30L ||
+                    deviceType == DeviceEnums.DeviceType.OMEN35L || deviceType == DeviceEnums.DeviceType.OMEN45L)
                 {
                     result = false;
                 }

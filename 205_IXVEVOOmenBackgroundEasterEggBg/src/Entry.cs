@@ -7,7 +7,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
-using static WindowsDisplayAPI.DisplayConfig;
+using WindowsDisplayAPI.DisplayConfig;
 
 namespace IXVEVO.Omen.Background.EasterEggBg
 {

@@ -549,7 +549,7 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
                 {
                     Apply_Video(currentEffect.CurrentPath[0], currentEffect.LCDEffectFPS);
                 }
-                else if (currentEffect.LCDEffectMode == LCDEffectMode.SystemMonitor.ToString())
+                else if (currentEffect.LCDEffectMode == LCDEffectMode.System.ToString())
                 {
                     var durationSeconds = Convert.ToInt32(currentEffect.SystemMonitorDuration) * 1000;
                     Apply_SystemMonitor(durationSeconds, currentEffect.SystemMonitorMode, currentEffect.SystemMonitorTheme);
@@ -788,15 +788,15 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
                 else
                 {
                     var path = string.Empty;
-                    if (lcdOGHeEventMode == LCDOGHEvent.Game_Booster)
+                    if (lcdOGHeEventMode == LCDOGHEvent.Booster)
                     {
                         path = Path.Combine(LCDDisplayUtility.GetShareFolder(), "LCD_Booster.mp4");
                     }
-                    else if (lcdOGHeEventMode == LCDOGHEvent.Game_Clean)
+                    else if (lcdOGHeEventMode == LCDOGHEvent.Clean)
                     {
                         path = Path.Combine(LCDDisplayUtility.GetShareFolder(), "LCD_Clean.mp4");
                     }
-                    else if (lcdOGHeEventMode == LCDOGHEvent.Game_Scan)
+                    else if (lcdOGHeEventMode == LCDOGHEvent.Scan)
                     {
                         path = Path.Combine(LCDDisplayUtility.GetShareFolder(), "LCD_Scan.mp4");
                     }
@@ -865,7 +865,7 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
                                             LCD_SynchronizeImage_CM(FrameImage, true);
                                         }
                                         bitMap.Dispose();
-                                        if (lcdOGHeEventMode == LCDOGHEvent.Game_Booster)
+                                        if (lcdOGHeEventMode == LCDOGHEvent.Booster)
                                         {
                                             Thread.Sleep(5);
                                         }
@@ -1190,9 +1190,9 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
             try
             {
                 IsApplyBooting = true;
-                PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, "IXVEVO.Omen.Background.LCDDisplayHelper.PerformanceMonitor", PerformanceMonitorRegisterType.GPU, 1000);
-                PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, "IXVEVO.Omen.Background.LCDDisplayHelper.PerformanceMonitor", PerformanceMonitorRegisterType.CPU, 1000);
-                PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, "IXVEVO.Omen.Background.LCDDisplayHelper.PerformanceMonitor", PerformanceMonitorRegisterType.Fan, 1000);
+                PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, "IXVEVO.Omen.Background.LCDDisplayHelper.PerformanceMonitor", PerformanceMonitorRegisterType.GPU_SIMPLE, 1000);
+                PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, "IXVEVO.Omen.Background.LCDDisplayHelper.PerformanceMonitor", PerformanceMonitorRegisterType.CPU_SIMPLE, 1000);
+                PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, "IXVEVO.Omen.Background.LCDDisplayHelper.PerformanceMonitor", PerformanceMonitorRegisterType.FAN_DT, 1000);
                 StopVideoThread();
                 DisposeApplyImageTimer();
                 DisposeUpdateCurrentImageTimer();
@@ -1246,9 +1246,9 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
                 IsApplyBooting = false;
                 Task.Run(() =>
                 {
-                    PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.Background.LCDDisplayHelper.PerformanceMonitor", PerformanceMonitorRegisterType.GPU, 1000);
-                    PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.Background.LCDDisplayHelper.PerformanceMonitor", PerformanceMonitorRegisterType.CPU, 1000);
-                    PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.Background.LCDDisplayHelper.PerformanceMonitor", PerformanceMonitorRegisterType.Fan, 1000);
+                    PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.Background.LCDDisplayHelper.PerformanceMonitor", PerformanceMonitorRegisterType.GPU_SIMPLE, 1000);
+                    PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.Background.LCDDisplayHelper.PerformanceMonitor", PerformanceMonitorRegisterType.CPU_SIMPLE, 1000);
+                    PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.Background.LCDDisplayHelper.PerformanceMonitor", PerformanceMonitorRegisterType.FAN_DT, 1000);
                     Close_LCD();
                     Thread.Sleep(3000);
                     try
@@ -2394,9 +2394,9 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
                     _pipeServer_PerformanceMonitor = new PipeServerV3("IXVEVO.Omen.Background.LCDDisplayHelper.PerformanceMonitor", ReceiveMsg_PerformanceMonitor, false, null, 3);
                     _pipeServer_PerformanceMonitor.StartServer();
                     OMENEventSource.Log.Info($"LCDDisplayHelper InitialPipe start with string IXVEVO.Omen.Background.LCDDisplayHelper.PerformanceMonitor" + Process.GetCurrentProcess().SessionId.ToString());
-                    PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.Background.LCDDisplayHelper.PerformanceMonitor", PerformanceMonitorRegisterType.GPU, 1000);
-                    PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.Background.LCDDisplayHelper.PerformanceMonitor", PerformanceMonitorRegisterType.CPU, 1000);
-                    PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.Background.LCDDisplayHelper.PerformanceMonitor", PerformanceMonitorRegisterType.Fan, 1000);
+                    PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.Background.LCDDisplayHelper.PerformanceMonitor", PerformanceMonitorRegisterType.GPU_SIMPLE, 1000);
+                    PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.Background.LCDDisplayHelper.PerformanceMonitor", PerformanceMonitorRegisterType.CPU_SIMPLE, 1000);
+                    PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.Background.LCDDisplayHelper.PerformanceMonitor", PerformanceMonitorRegisterType.FAN_DT, 1000);
                 }
             });
         }
@@ -2415,7 +2415,7 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
                 var type = (LCDDisplayCommand)arg.FuncType;
                 switch (type)
                 {
-                    case LCDDisplayCommand.InitialApply:
+                    case LCDDisplayCommand.ApplyCurrent:
                         {
                             LoadJSON();
                             if (IsApplyGameTile)
@@ -2432,7 +2432,7 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
                         }
                         break;
                     case LCDDisplayCommand.Resume:
-                    case LCDDisplayCommand.Unlock:
+                    case LCDDisplayCommand.UserUnlock:
                     case LCDDisplayCommand.SessionUnlock:
                     case LCDDisplayCommand.RequestSessionChange:
                         {
@@ -2604,7 +2604,7 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
                             }
                         }
                         break;
-                    case LCDDisplayCommand.SystemMonitor:
+                    case LCDDisplayCommand.System:
                         {
                             var pp = Newtonsoft.Json.JsonConvert.DeserializeObject<LCDSendParameter>(arg.SendParameter as string);
                             var modeList = pp.CurrentSystemMonitorModeList;
@@ -2633,14 +2633,14 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
                             }
                         }
                         break;
-                    case LCDDisplayCommand.LCDRotation:
+                    case LCDDisplayCommand.Angle:
                         {
                             var pp = Newtonsoft.Json.JsonConvert.DeserializeObject<LCDSendParameter>(arg.SendParameter as string);
                             var rotation = pp.LCDCurrentRotation;
                             LCDCurrentRotation = rotation;
                         }
                         break;
-                    case LCDDisplayCommand.LCDBrightness:
+                    case LCDDisplayCommand.Brightness:
                         {
                             var pp = Newtonsoft.Json.JsonConvert.DeserializeObject<LCDSendParameter>(arg.SendParameter as string);
                             var brightness = pp.LCDCurrentBrightness;
@@ -2648,7 +2648,7 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
                             Apply_Brightness();
                         }
                         break;
-                    case LCDDisplayCommand.LCDOnOff:
+                    case LCDDisplayCommand.OnOff:
                         {
                             var pp = Newtonsoft.Json.JsonConvert.DeserializeObject<LCDSendParameter>(arg.SendParameter as string);
                             var onoff = pp.LCDCurrentOnOff;
@@ -2903,7 +2903,7 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
         private void ReceiveMsg_PerformanceMonitor(object obj)
         {
             var message = (PerseusRevMsg)obj;
-            if (message.FuncType == (int)PerformanceMonitorRegisterType.GPU)
+            if (message.FuncType == (int)PerformanceMonitorRegisterType.GPU_SIMPLE)
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {
@@ -2911,7 +2911,7 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
                     PerformanceMonitorHelper.Copy_PerformanceMonitorData_Simple(ref _gpu_Perf_Data, gpu_Perf_Data);
                 });
             }
-            else if(message.FuncType == (int)PerformanceMonitorRegisterType.CPU)
+            else if(message.FuncType == (int)PerformanceMonitorRegisterType.CPU_SIMPLE)
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {
@@ -2919,7 +2919,7 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
                     PerformanceMonitorHelper.Copy_PerformanceMonitorData_Simple(ref _cpu_Perf_Data, cpu_Perf_Data);
                 });
             }
-            else if (message.FuncType == (int)PerformanceMonitorRegisterType.Fan)
+            else if (message.FuncType == (int)PerformanceMonitorRegisterType.FAN_DT)
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {
@@ -2932,9 +2932,9 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
         private PipeServer _pipeServer = null;
         private PipeServer _pipeServer_PerformanceMonitor = null;
 
-        private PerformanceMonitorData_Simple _gpu_Perf_Data = null;
-        private PerformanceMonitorData_Simple _cpu_Perf_Data = null;
-        private PerformanceMonitorData_Fan _fan_Perf_Data = null;
+        private PerformanceMonitorData_Simple _gpu_Perf_Data;
+        private PerformanceMonitorData_Simple _cpu_Perf_Data;
+        private PerformanceMonitorData_Fan _fan_Perf_Data;
         #endregion
 
         #region Stream Rap
@@ -2979,14 +2979,14 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
                             lcdThemeItem.MenuDetailVisibility = Visibility.Visible;
                             lcdThemeItem.MenuDetail = (_gpu_Perf_Data.TemperatureInt.ToString() == "-1" ? "--" : _gpu_Perf_Data.TemperatureInt.ToString()) + "°C";
                         }
-                        else if (systemMonitorMode == LCDSystemMonitorMode.RAM.ToString())
+                        else if (systemMonitorMode == LCDSystemMonitorMode.Ram.ToString())
                         {
                             var ramUsageInt = LCDDisplayUtility.GetRamData();
                             lcdThemeItem.Usage = ramUsageInt;
                             lcdThemeItem.MenuPercentage = ramUsageInt.ToString() == "-1" ? "--" : ramUsageInt.ToString() + "%";
                             lcdThemeItem.MenuDescription = global::IXVEVO.OMEN.LCDDisplayHelper.Properties.Resources.Text_RAMUTILIZATION;
                         }
-                        else if (systemMonitorMode.Contains(LCDSystemMonitorMode.FAN.ToString()))
+                        else if (systemMonitorMode.Contains(LCDSystemMonitorMode.Fan.ToString()))
                         {
                             style = System.Windows.Application.Current.Resources["ClassicThemeStyle_GPU_FAN"] as Style;
                             contentControl.Style = style;
@@ -3011,11 +3011,11 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
                                     lcdThemeItem.Usage = 0;
                                     lcdThemeItem.MenuDescription = "--";
                                 }
-                                if (DTFanCollection[fanIndex].FanType == FanType.GPU)
+                                if (DTFanCollection[fanIndex].FanType == FanType.Gpu)
                                 {
                                     contentControl.Style = System.Windows.Application.Current.Resources["ClassicThemeStyle_GPU_FAN"] as Style;
                                 }
-                                else if (DTFanCollection[fanIndex].FanType == FanType.CPU)
+                                else if (DTFanCollection[fanIndex].FanType == FanType.Cpu)
                                 {
                                     contentControl.Style = System.Windows.Application.Current.Resources["ClassicThemeStyle_CPU_FAN"] as Style;
                                 }
@@ -3033,7 +3033,7 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
                                 }
                             }
                         }
-                        else if (systemMonitorMode == LCDSystemMonitorMode.DISK.ToString())
+                        else if (systemMonitorMode == LCDSystemMonitorMode.Storage.ToString())
                         {
                             var style_Storage = System.Windows.Application.Current.Resources["ClassicThemeStyle_Storage"] as Style;
                             contentControl.Style = style_Storage;
@@ -3118,14 +3118,14 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
                             lcdThemeItem.MenuDetailVisibility = Visibility.Visible;
                             lcdThemeItem.MenuDetail = (_gpu_Perf_Data.TemperatureInt.ToString() == "-1" ? "--" : _gpu_Perf_Data.TemperatureInt.ToString()) + "°C";
                         }
-                        else if (systemMonitorMode == LCDSystemMonitorMode.RAM.ToString())
+                        else if (systemMonitorMode == LCDSystemMonitorMode.Ram.ToString())
                         {
                             var ramUsageInt = LCDDisplayUtility.GetRamData();
                             lcdThemeItem.Usage = ramUsageInt;
                             lcdThemeItem.MenuPercentage = ramUsageInt.ToString() == "-1" ? "--" : ramUsageInt.ToString() + "%";
                             lcdThemeItem.MenuDescription = global::IXVEVO.OMEN.LCDDisplayHelper.Properties.Resources.Text_RAMUTILIZATION;
                         }
-                        else if (systemMonitorMode.Contains(LCDSystemMonitorMode.FAN.ToString()))
+                        else if (systemMonitorMode.Contains(LCDSystemMonitorMode.Fan.ToString()))
                         {
                             style = System.Windows.Application.Current.Resources["BloodTankThemeStyle_FAN"] as Style;
                             contentControl.Style = style;
@@ -3152,7 +3152,7 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
                                 }
                             }
                         }
-                        else if (systemMonitorMode == LCDSystemMonitorMode.DISK.ToString())
+                        else if (systemMonitorMode == LCDSystemMonitorMode.Storage.ToString())
                         {
                             var style_Storage = System.Windows.Application.Current.Resources["BloodTankThemeStyle_Storage"] as Style;
                             contentControl.Style = style_Storage;
@@ -3238,14 +3238,14 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
                             lcdThemeItem.MenuDetailVisibility = Visibility.Visible;
                             lcdThemeItem.MenuDetail = (_gpu_Perf_Data.TemperatureInt.ToString() == "-1" ? "--" : _gpu_Perf_Data.TemperatureInt.ToString()) + "°C";
                         }
-                        else if (systemMonitorMode == LCDSystemMonitorMode.RAM.ToString())
+                        else if (systemMonitorMode == LCDSystemMonitorMode.Ram.ToString())
                         {
                             var ramUsageInt = LCDDisplayUtility.GetRamData();
                             lcdThemeItem.Usage = 100 - ramUsageInt;
                             lcdThemeItem.MenuPercentage = ramUsageInt.ToString() == "-1" ? "--" : ramUsageInt.ToString() + "%";
                             lcdThemeItem.MenuDescription = global::IXVEVO.OMEN.LCDDisplayHelper.Properties.Resources.Text_RAMUTILIZATION;
                         }
-                        else if (systemMonitorMode.Contains(LCDSystemMonitorMode.FAN.ToString()))
+                        else if (systemMonitorMode.Contains(LCDSystemMonitorMode.Fan.ToString()))
                         {
                             style = System.Windows.Application.Current.Resources["GradientScaleThemeStyle_GPU_FAN"] as Style;
                             contentControl.Style = style;
@@ -3270,11 +3270,11 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
                                     lcdThemeItem.Usage = 100;
                                     lcdThemeItem.MenuDescription = "--";
                                 }
-                                if (DTFanCollection[fanIndex].FanType == FanType.GPU)
+                                if (DTFanCollection[fanIndex].FanType == FanType.Gpu)
                                 {
                                     contentControl.Style = System.Windows.Application.Current.Resources["GradientScaleThemeStyle_GPU_FAN"] as Style;
                                 }
-                                else if (DTFanCollection[fanIndex].FanType == FanType.CPU)
+                                else if (DTFanCollection[fanIndex].FanType == FanType.Cpu)
                                 {
                                     contentControl.Style = System.Windows.Application.Current.Resources["GradientScaleThemeStyle_CPU_FAN"] as Style;
                                 }
@@ -3292,7 +3292,7 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
                                 }
                             }
                         }
-                        else if (systemMonitorMode == LCDSystemMonitorMode.DISK.ToString())
+                        else if (systemMonitorMode == LCDSystemMonitorMode.Storage.ToString())
                         {
                             var style_Storage = System.Windows.Application.Current.Resources["GradientScaleThemeStyle_Storage"] as Style;
                             contentControl.Style = style_Storage;
@@ -3378,14 +3378,14 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
                             lcdThemeItem.MenuDetailVisibility = Visibility.Visible;
                             lcdThemeItem.MenuDetail = (_gpu_Perf_Data.TemperatureInt.ToString() == "-1" ? "--" : _gpu_Perf_Data.TemperatureInt.ToString()) + "°C";
                         }
-                        else if (systemMonitorMode == LCDSystemMonitorMode.RAM.ToString())
+                        else if (systemMonitorMode == LCDSystemMonitorMode.Ram.ToString())
                         {
                             var ramUsageInt = LCDDisplayUtility.GetRamData();
                             lcdThemeItem.Usage = ramUsageInt;
                             lcdThemeItem.MenuPercentage = ramUsageInt.ToString() == "-1" ? "--" : ramUsageInt.ToString() + "%";
                             lcdThemeItem.MenuDescription = global::IXVEVO.OMEN.LCDDisplayHelper.Properties.Resources.Text_RAMUTILIZATION;
                         }
-                        else if (systemMonitorMode.Contains(LCDSystemMonitorMode.FAN.ToString()))
+                        else if (systemMonitorMode.Contains(LCDSystemMonitorMode.Fan.ToString()))
                         {
                             style = System.Windows.Application.Current.Resources["BlurLightThemeStyle_FAN"] as Style;
                             contentControl.Style = style;
@@ -3413,7 +3413,7 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
 
                             }
                         }
-                        else if (systemMonitorMode == LCDSystemMonitorMode.DISK.ToString())
+                        else if (systemMonitorMode == LCDSystemMonitorMode.Storage.ToString())
                         {
                             var style_Storage = System.Windows.Application.Current.Resources["BlurLightThemeStyle_Storage"] as Style;
                             contentControl.Style = style_Storage;

@@ -1,5 +1,4 @@
 using IXVEVO.Omen.Core.Common;
-using IXVEVO.Omen.Core.Model.Device.Models.AppDependencySettings;
 using IXVEVO.Omen.LightSyncModule.Models;
 using IXVEVO.Omen.LightSyncModule.Views;
 using Prism.Ioc;

@@ -4,9 +4,9 @@ using IXVEVO.Omen.Core.Common.Enums;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.UI.Common.Utilities;
 using IXVEVO.Omen.Core.Common.VirtualAudio.Enum;
 using IXVEVO.Omen.Core.Model.Device.Models;
-using IXVEVO.Omen.Core.UI.Common.Utilities;
 using IXVEVO.Omen.VirtualAudio.AudioUtility;
 using System;
 using System.Diagnostics;
@@ -17,6 +17,7 @@ using System.Threading.Tasks;
 using System.Timers;
 using NAudio.CoreAudioApi.Interfaces;
 using NAudio.CoreAudioApi;
+using DeviceState = NAudio.CoreAudioApi.DeviceState;
 using System.Runtime.InteropServices;
 
 namespace IXVEVO.Omen.Background.VirtualAudioBg

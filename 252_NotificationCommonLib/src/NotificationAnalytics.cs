@@ -261,11 +261,11 @@ namespace NotificationCommonLib
             {
                 switch (IXVEVO.Omen.Core.Common.Utilities.Utility.DetectNotificationBlockedSetting())
                 {
-                    case IXVEVO.Omen.Core.Common.Utilities.Utility.NotificationSettingState.AppDisabled:
+                    case IXVEVO.Omen.Core.Common.Utilities.Utility.NotificationSettingState.NotificationBlockedForOghApp:
                         eventType = (reshowBlocked) ? CATEGORY_MS_NOTIFICATION + '-' + n.FriendlyId + '-' + ACTION_MS_BLOCKED_FOR_OGH_R :
                             CATEGORY_MS_NOTIFICATION + '-' + n.FriendlyId + '-' + ACTION_MS_BLOCKED_FOR_OGH;
                         break;
-                    case IXVEVO.Omen.Core.Common.Utilities.Utility.NotificationSettingState.AlertsDisabled:
+                    case IXVEVO.Omen.Core.Common.Utilities.Utility.NotificationSettingState.NotificationBlockedForAllApps:
                         eventType = (reshowBlocked) ? CATEGORY_MS_NOTIFICATION + '-' + n.FriendlyId + '-' + ACTION_MS_BLOCKED_FOR_ALL_R :
                             CATEGORY_MS_NOTIFICATION + '-' + n.FriendlyId + '-' + ACTION_MS_BLOCKED_FOR_ALL;
                         break;

@@ -86,9 +86,9 @@ namespace NotificationCommonLib
         {
             switch (notificationSettingState)
             {
-                case IXVEVO.Omen.Core.Common.Utilities.Utility.NotificationSettingState.StateOghBlocked:
+                case IXVEVO.Omen.Core.Common.Utilities.Utility.NotificationSettingState.NotificationBlockedForOghApp:
                     return !reshowBlocked ? NotificationConstants.ACTION_NS_BLOCKOMEN : NotificationConstants.ACTION_NS_RESHOWBLOCKOMEN;
-                case IXVEVO.Omen.Core.Common.Utilities.Utility.NotificationSettingState.StateAllBlocked:
+                case IXVEVO.Omen.Core.Common.Utilities.Utility.NotificationSettingState.NotificationBlockedForAllApps:
                     return !reshowBlocked ? NotificationConstants.ACTION_NS_BLOCKALL : NotificationConstants.ACTION_NS_RESHOWBLOCKALL;
                 default:
                     return string.Empty;

@@ -106,10 +106,10 @@ namespace NotificationCommonLib
             // DEV and STG get a suffix on the file name; every other stack uses the base name.
             switch (store.CurrentStack)
             {
-                case ServerStack.DEV:
+                case ServerStack.Dev:
                     filename += "-dev";
                     break;
-                case ServerStack.STG:
+                case ServerStack.Staging:
                     filename += "-stg";
                     break;
             }
@@ -151,8 +151,8 @@ namespace NotificationCommonLib
                                 ConfigFile = GetConfigAsync().ConfigureAwait(false).GetAwaiter().GetResult();
                             }
                             // Runs even when the download failed and ConfigFile is null; how that
-                            // is handled is up to UpdateBlackListedCategories.
-                            NotificationHelper.UpdateBlackListedCategories(ConfigFile, skipApi: false);
+                            // is handled is up to UpdateBlackListedCategoriesAsync.
+                            NotificationHelper.UpdateBlackListedCategoriesAsync(ConfigFile).ConfigureAwait(false).GetAwaiter().GetResult();
                         }
                         catch (Exception ex)
                         {

@@ -1,5 +1,6 @@
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Features.Hardware.HidMailroom.Background.HIDHelper.Enums;
+using IXVEVO.Omen.Features.Hardware.HidMailroom.Background.HIDHelper.Structs;
 using System;
 using System.Runtime.InteropServices;
 using System.Text;

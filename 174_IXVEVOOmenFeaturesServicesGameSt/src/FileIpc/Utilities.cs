@@ -81,6 +81,28 @@ namespace IXVEVO.Omen.Features.Services.GameStore.Common.FileIpc
         }
 
         /// <summary>
+        /// The path itself when no file is there, else the first free "name (n).ext" beside it.
+        /// </summary>
+        public static string NextAvailableFilename(string path)
+        {
+            if (!File.Exists(path))
+            {
+                return path;
+            }
+            string directory = Path.GetDirectoryName(path) ?? string.Empty;
+            string name = Path.GetFileNameWithoutExtension(path);
+            string extension = Path.GetExtension(path);
+            for (int number = 1; ; number++)
+            {
+                string candidate = Path.Combine(directory, $"{name} ({number}){extension}");
+                if (!File.Exists(candidate))
+                {
+                    return candidate;
+                }
+            }
+        }
+
+        /// <summary>
         /// True when the HP system-information component (Fusion) is installed.
         /// </summary>
         public static bool IsFusionInstalled()

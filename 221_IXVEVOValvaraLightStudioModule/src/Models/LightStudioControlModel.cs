@@ -3,6 +3,7 @@ using IXVEVO.Omen.Core.Common.Storage;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.Model.Device.Models.LightSync;
 using IXVEVO.Omen.Features.Services.Profiles.Common;
+using ProfileService = IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using System.Collections.Generic;
 using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 

@@ -1,6 +1,4 @@
-using IXVEVO.Omen.Core.Model.Device.Models.AppDependencySettings;
 using IXVEVO.Omen.Core.UI.Common.Models;
-using IXVEVO.Omen.Core.UI.Common.UserControls;
 using IXVEVO.Omen.LightSyncModule.Enums;
 using Prism.Commands;
 

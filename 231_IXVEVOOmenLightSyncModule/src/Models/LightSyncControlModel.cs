@@ -4,6 +4,7 @@ using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 using IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 using IXVEVO.Omen.Core.Model.Device.Models.LightSync;
 using IXVEVO.Omen.Features.Services.Profiles.Common;
+using ProfileService = IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using IXVEVO.Omen.LightSyncModule.Const;
 using System;
 using System.Collections.Generic;
@@ -63,7 +64,7 @@ namespace IXVEVO.Omen.LightSyncModule.Models
 
             // Members of the removed group are deleted, and higher indices drop by one so the
             // stored ids stay contiguous, e.g. removing group 1 turns id 2 into 1.
-            List<string> valueNames = _storage.GetValueNames("Group");
+            string[] valueNames = _storage.GetValueNames("Group");
             foreach (string key in valueNames)
             {
                 int id = (int)_storage.GetValue("Group", key);
@@ -87,7 +88,7 @@ namespace IXVEVO.Omen.LightSyncModule.Models
                 group.Clear();
             }
 
-            List<string> valueNames = _storage.GetValueNames("Group");
+            string[] valueNames = _storage.GetValueNames("Group");
             foreach (string name in valueNames)
             {
                 AccessoryType acc;

@@ -1,4 +1,3 @@
-using IXVEVO.Omen.Core.Common.Resources;
 using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 using IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 using IXVEVO.Omen.Core.Model.Device.Models.LightSync;
@@ -101,7 +100,7 @@ namespace IXVEVO.Omen.LightSyncModule.ViewModels
                         Data = buttonAction
                     });
                     break;
-                case CommonButtonActions.Reset:
+                case CommonButtonActions.Restore:
                     // Reset appends a new empty group and saves the updated group count.
                     _model.CreateGroup();
                     break;

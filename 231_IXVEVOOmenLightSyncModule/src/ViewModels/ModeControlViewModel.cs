@@ -6,7 +6,6 @@ using Prism.Regions;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;
-using IXVEVO.Omen.Core.Common.Resources;
 using IXVEVO.Omen.Core.UI.Common.Models;
 
 namespace IXVEVO.Omen.LightSyncModule.ViewModels

@@ -1,5 +1,4 @@
 using IXVEVO.Omen.Core.Common.Extensions;
-using IXVEVO.Omen.Core.Common.Resources;
 using IXVEVO.Omen.Core.Model.DataStructure.Enums;
 using IXVEVO.Omen.Core.Model.Device.Models.LightSync;
 using IXVEVO.Omen.Core.UI.Common.Models;
@@ -7,7 +6,6 @@ using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.LightSyncModule.Models;
 using Prism.Mvvm;
 using System;
-using System.Device.Location;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;

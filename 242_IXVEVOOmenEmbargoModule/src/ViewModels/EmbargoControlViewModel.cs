@@ -5,7 +5,6 @@ using System.Windows;
 using Prism.Services.Dialogs;
 using IXVEVO.Omen.Core.Analytics;
 using System.Linq;
-using static IXVEVO.Omen.Core.Analytics.AnalyticConstants.Events;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.EmbargoModule.Models;
 using Prism.Events;

@@ -23,6 +23,16 @@ namespace NotificationCommonLib.Enums
         SCHEDULED_AS_TOAST_TRUE = 1 << 9,
         RESHOW_PENDING = 1 << 10,
         GA_BG_SENT = 1 << 6 | 1 << 11,
-        NS_SENT = 1 << 6 | 1 << 13
+        NS_SENT = 1 << 6 | 1 << 13,
+        /// <summary>
+        /// Names the MS analytics step reads: the user outcomes above and the sent bit it marks
+        /// as finished.
+        /// </summary>
+        ACCEPTED = SHOWN_AS_TOAST_TRUE,
+        USER_FOCUSSED = ANY_USER_ACTION,
+        USER_CLICKED = USER_LAUNCHED,
+        USER_DISMISSED = USER_CANCELLED,
+        DISABLED = USER_BLOCKED,
+        FINISHED = NS_SENT
     }
 }

@@ -117,10 +117,10 @@ namespace NotificationCommonLib.Utilities
                     // nothing is sent.
                     switch (this.NotificationBlockedSetting())
                     {
-                        case IXVEVO.Omen.Core.Common.Utilities.Utility.NotificationSettingState.StateOghBlocked:
+                        case IXVEVO.Omen.Core.Common.Utilities.Utility.NotificationSettingState.NotificationBlockedForOghApp:
                             eventActionValue = !reshowBlocked ? ACTION_GA_OGH_BLOCKED : ACTION_GA_RESHOW_OGH_BLOCKED;
                             break;
-                        case IXVEVO.Omen.Core.Common.Utilities.Utility.NotificationSettingState.StateAllBlocked:
+                        case IXVEVO.Omen.Core.Common.Utilities.Utility.NotificationSettingState.NotificationBlockedForAllApps:
                             eventActionValue = !reshowBlocked ? ACTION_GA_ALL_BLOCKED : ACTION_GA_RESHOW_ALL_BLOCKED;
                             break;
                     }
@@ -162,7 +162,7 @@ namespace NotificationCommonLib.Utilities
             {
                 if ((notification.State & 11) == 11)
                 {
-                    Analytics.TrackEvent(Guid.NewGuid().ToString(), CATEGORY_GA_LAUNCH, ACTION_GA_NOTIFICATION_CLICKED, notification.FriendlyId, Constants.ZERO, false);
+                    AnalyticsLocator.AnalyticsService.TrackEvent(Guid.NewGuid().ToString(), CATEGORY_GA_LAUNCH, ACTION_GA_NOTIFICATION_CLICKED, notification.FriendlyId, Constants.ZERO, false);
                 }
             }
             catch (Exception e)
@@ -178,7 +178,7 @@ namespace NotificationCommonLib.Utilities
 
         internal virtual void SubmitAnalyticsWithoutConsent(string eventAction, string eventLabel, int eventValue)
         {
-            Analytics.AnonymousTrackEvent(Guid.NewGuid().ToString(), NotificationConstants.NotificationModule, eventAction, eventLabel, eventValue);
+            AnalyticsLocator.AnalyticsService.AnonymousTrackEvent(Guid.NewGuid().ToString(), NotificationConstants.NotificationModule, eventAction, eventLabel, eventValue);
         }
 
         internal virtual void LogInfo(string msg)

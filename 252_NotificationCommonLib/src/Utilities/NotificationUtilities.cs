@@ -21,20 +21,19 @@ using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.Core.Utilities.Notification;
-using IXVEVO.Omen.NotificationModule.Models;
+using IXVEVO.Omen.Features.Services.Notifications.Module.Models;
 using Newtonsoft.Json;
 using NotificationCommonLib.Models;
 using NotificationCommonLib.Repository;
 using NotificationCommonLib.Utility;
 using Prism.Events;
-using static IXVEVO.Omen.Core.Common.Utilities.Functions;
 using static IXVEVO.Omen.Core.Utilities.Constants;
 using static IXVEVO.Omen.Core.Utilities.FeatureToggle;
 using System.Linq.Expressions;
 using IXVEVO.UnifiedLogin.Utilities;
 using System.Net.Http;
-using IXVEVO.UnifiedLogin.Command;
-using IXVEVO.Omen.Core.Common.MarketTypes;
+using IXVEVO.UnifiedLogin.Models;
+using ServerStack = IXVEVO.Omen.Core.Utilities.ServerStack;
 
 namespace NotificationCommonLib.Utilities
 {
@@ -111,7 +110,7 @@ namespace NotificationCommonLib.Utilities
                 Priority = omenNotification.Priority,
                 ForceReshow = omenNotification.ForceReshow,
                 DontAskAgain = omenNotification.DontAskAgain,
-                MainCategory = NotificationMainCategory.DataRepositoryMessages
+                MainCategory = (int)NotificationMainCategories.Broadcast
             };
         }
 
@@ -155,7 +154,7 @@ namespace NotificationCommonLib.Utilities
                             PromotedPageSecondLevel = userNotification.Action?.PromotedPageSecondLevel,
                             AdditionalProps = JsonConvert.SerializeObject(userNotification.AdditionalProps),
                             UseMessageTemplate = userNotification?.MessageDetails == null,
-                            MainCategory = NotificationMainCategory.UserNotificationMessages
+                            MainCategory = (int)NotificationMainCategories.User
                         };
 
                         // Server-supplied text takes priority, and the icon URL is stored as the
@@ -180,22 +179,22 @@ namespace NotificationCommonLib.Utilities
 
         /// <summary>
         /// Maps the server state string to a local process status. The match is exact and
-        /// case-sensitive: "shown" or null falls through to NotYetShowed, as does any unknown
+        /// case-sensitive: "shown" or null falls through to Unseen, as does any unknown
         /// value.
         /// </summary>
         public static int GetNotificationState(string state)
         {
             if (state == "SHOWN")
             {
-                return (int)NotificationProcessStatus.ShownInAnyForm;
+                return (int)NotificationSeenState.Shown;
             }
             else if (state == "READ")
             {
-                return (int)NotificationProcessStatus.Read;
+                return (int)NotificationSeenState.Read;
             }
             else
             {
-                return (int)NotificationProcessStatus.NotYetShowed;
+                return (int)NotificationSeenState.Unseen;
             }
         }
 
@@ -667,8 +666,8 @@ namespace NotificationCommonLib.Utilities
         /// <returns></returns>
         public static int GetUnseenNotificationsCountFromDB()
         {
-            // Counts entries still in NotYetShowed. Entries that are shown or read are excluded.
-            return NotificationsRepository.GetInAppNotifications("DESC").Where(x => x.ShownState == (int)NotificationProcessStatus.NotYetShowed).Count();
+            // Counts entries still in Unseen. Entries that are shown or read are excluded.
+            return NotificationsRepository.GetInAppNotifications("DESC").Where(x => x.ShownState == (int)NotificationSeenState.Unseen).Count();
         }
 
         /// <summary>
@@ -788,12 +787,12 @@ namespace NotificationCommonLib.Utilities
             OMENEventSource.Log.Info("GetNotificationImagePath(): notification.Category : "+ notification.Category+ "notification.SubCategory : "+ notification.SubCategory+ "notification.NotificationSubType : "+ notification.NotificationSubType+ "notification.ShownState : "+ notification.ShownState.ToString());
             return notification.SubCategory switch
             {
-                "GALLERY_PUBLISHED" => notification.ShownState == (int)NotificationProcessStatus.Read ? GetIconPath("Notification_Published_read", test) : GetIconPath("Notification_Published_unread", test),
-                "GALLERY_REJECTED" => notification.ShownState == (int)NotificationProcessStatus.Read ? GetIconPath("Notification_Rejected_read", test) : GetIconPath("Notification_Rejected_unread", test),
-                "GALLERY_DEACTIVATED" => notification.ShownState == (int)NotificationProcessStatus.Read ? GetIconPath("Notification_TakeDown_read", test) : GetIconPath("Notification_TakeDown_unread", test),
-                "GALLERY_SUBMITTED" => notification.ShownState == (int)NotificationProcessStatus.Read ? GetIconPath("Notification_Submitted_read", test) : GetIconPath("Notification_Submitted_unread", test),
-                "GALLERY_NEW_IMAGE_COUNT" => notification.ShownState == (int)NotificationProcessStatus.Read ? GetIconPath("Notification_New_Added_Wallpaper_read", test) : GetIconPath("Notification_New_Added_Wallpaper_unread", test),
-                "GALLERY_ACTION_REQUIRED" => notification.ShownState == (int)NotificationProcessStatus.Read ? GetIconPath("Notification_Action_Required_read", test) : GetIconPath("Notification_Action_Required_unread", test),
+                "GALLERY_PUBLISHED" => notification.ShownState == (int)NotificationSeenState.Read ? GetIconPath("Notification_Published_read", test) : GetIconPath("Notification_Published_unread", test),
+                "GALLERY_REJECTED" => notification.ShownState == (int)NotificationSeenState.Read ? GetIconPath("Notification_Rejected_read", test) : GetIconPath("Notification_Rejected_unread", test),
+                "GALLERY_DEACTIVATED" => notification.ShownState == (int)NotificationSeenState.Read ? GetIconPath("Notification_TakeDown_read", test) : GetIconPath("Notification_TakeDown_unread", test),
+                "GALLERY_SUBMITTED" => notification.ShownState == (int)NotificationSeenState.Read ? GetIconPath("Notification_Submitted_read", test) : GetIconPath("Notification_Submitted_unread", test),
+                "GALLERY_NEW_IMAGE_COUNT" => notification.ShownState == (int)NotificationSeenState.Read ? GetIconPath("Notification_New_Added_Wallpaper_read", test) : GetIconPath("Notification_New_Added_Wallpaper_unread", test),
+                "GALLERY_ACTION_REQUIRED" => notification.ShownState == (int)NotificationSeenState.Read ? GetIconPath("Notification_Action_Required_read", test) : GetIconPath("Notification_Action_Required_unread", test),
                 _ => GetIconPath("Notification_Default_icon", test)
             };
         }

@@ -13,6 +13,7 @@ namespace NotificationCommonLib.Utility
     using Enums;
     using IXVEVO.Omen.Core.Utilities.Notification;
     using IXVEVO.UnifiedLogin.Utilities;
+    using NotificationAlertType = NotificationCommonLib.Enums.NotificationAlertType;
 
     /// <summary>
     /// Reads per-category alert settings from the local store and the category block list from the
@@ -25,7 +26,7 @@ namespace NotificationCommonLib.Utility
         public NotificationSettingsRepository NotificationsSettingsRepository
         {
             // The repository is created lazily on first use and then reused.
-            get => _notificationSettingsRepository ??= new NotificationSettingsRepository();
+            get => _notificationSettingsRepository ??= new NotificationSettingsRepository(false);
         }
 
         public void DeleteNotificationsSettingsFromDB()
@@ -74,7 +75,7 @@ namespace NotificationCommonLib.Utility
             bool isNotificationsNeedToShow = false;
             foreach (var notification in notificationsList)
             {
-                if (this.IsNotificationSettingsEnabled(notification.Category, NotificationAlertType.floating.ToString()) && notification.ShownState == ShownStates.None)
+                if (this.IsNotificationSettingsEnabled(notification.Category, NotificationAlertType.floating.ToString()) && notification.ShownState == (int)NotificationCommonLib.Utilities.NotificationSeenState.Unseen)
                 {
                     this.LogInfo("CheckFloatingNotificationsEnabled: NotificationSettingsEnabled for category " + notification.Category);
                     isNotificationsNeedToShow = true;

@@ -27,8 +27,7 @@ using IXVEVO.Omen.Features.Services.Install.Updater.Module.Views;
 using IXVEVO.Omen.Features.Services.Login.Management.Events;
 using IXVEVO.Omen.Features.Services.Login.Management.Utilities;
 using IXVEVO.Omen.Application.Foreground.App.Properties;
-using IXVEVO.Omen.NotificationModule;
-using IXVEVO.Omen.NotificationModule.Events;
+using IXVEVO.Omen.Features.Services.Notifications.Module.Events;
 using IXVEVO.Omen.Onboarding;
 using IXVEVO.Omen.Onboarding.Privacy;
 using IXVEVO.Omen.Onboarding.Privacy.Data.Models;
@@ -429,7 +428,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
         internal async Task HandlePrivacyConfigurationChanged(PrivacyOnboardingModel newConfig, ConfigurationChangeReason changeReason, bool isOnboarding, OnboardingButtonType buttonType)
         {
             var analyticsVersionEnabled = PrivacyUtil.IsGAConsentGranted(newConfig);
-            var preferenceType = newConfig.ConfigurationOptionSelections;
+            var preferenceType = (OmenCommandCenterAnalytics.PrivacyPreferenceAction)newConfig.ConfigurationOptionSelections;
 
             switch (changeReason)
             {

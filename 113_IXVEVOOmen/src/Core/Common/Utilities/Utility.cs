@@ -272,6 +272,21 @@ namespace IXVEVO.Omen.Core.Common.Utilities
         }
 
         /// <summary>
+        /// Removes the toast with this tag from the Action Center.
+        /// </summary>
+        public static void RemoveToastNotificationFromActionCenter(string tag)
+        {
+            try
+            {
+                ToastNotificationManagerCompat.History.Remove(tag);
+            }
+            catch (Exception ex)
+            {
+                OMENEventSource.Log.Error($"RemoveToastNotificationFromActionCenter({tag}): {ex.Message}");
+            }
+        }
+
+        /// <summary>
         /// Overrides the settings' public properties with values stored under
         /// HKCU\SOFTWARE\IXVEVO\OMEN Ally\{featureName}, where a value of the same name exists.
         /// </summary>

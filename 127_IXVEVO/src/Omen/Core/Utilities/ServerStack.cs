@@ -10,6 +10,7 @@ namespace IXVEVO.Omen.Core.Utilities
         Production,
         Intg,
         China,
-        Radium
+        Radium,
+        Local
     }
 }

@@ -119,6 +119,11 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             ThreeZoneA = 94,
             ThreeZoneB = 95,
             ThreeZoneC = 96,
+            // Desktop models named by 150 PowerOptionBg; numbers follow on.
+            OMEN25L = 97,
+            OMEN30L = 98,
+            OMEN35L = 99,
+            OMEN45L = 100,
         }
 
         /// <summary>

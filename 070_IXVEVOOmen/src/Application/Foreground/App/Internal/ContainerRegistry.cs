@@ -18,10 +18,7 @@ using Prism.Ioc;
 using Prism.Services.Dialogs;
 using Prism.Regions;
 using IXVEVO.Omen.Core.UI.Common.Views;
-using IXVEVO.Omen.Core.UI.Common.FocusEngine;
 using IXVEVO.Omen.Core.Model.DataRepository.Repository;
-using IXVEVO.Omen.Core.Analytics.APIs;
-using IXVEVO.Omen.Core.Common.Battery;
 
 
 namespace IXVEVO.Omen.Application.Foreground.App.Internal

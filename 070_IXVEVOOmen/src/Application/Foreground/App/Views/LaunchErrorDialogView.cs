@@ -1,6 +1,5 @@
 using System.Windows;
 using IXVEVO.Omen.Application.Foreground.App.ViewModels;
-using IXVEVO.Omen.Core.Common.CommonData;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.Utilities;
 

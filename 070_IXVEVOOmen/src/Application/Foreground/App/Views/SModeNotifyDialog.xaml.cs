@@ -1,6 +1,5 @@
 using IXVEVO.Omen.Application.Foreground.App.ViewModels;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
-using IXVEVO.Omen.Core.UI.Common.WindowFrame;
 using Prism.Commands;
 using System.Windows;
 

@@ -27,6 +27,9 @@ namespace IXVEVO.Omen.Core.Common.LCDDisplay.Enums
         PowerOnSourceFolderClean,
         Delete,
         StopLCDTimer,
-        CloseApp
+        CloseApp,
+        SessionUnlock,
+        RequestSessionChange,
+        ManualSleep
     }
 }

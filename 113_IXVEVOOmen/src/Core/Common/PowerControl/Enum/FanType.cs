@@ -11,6 +11,9 @@ namespace IXVEVO.Omen.Core.Common.PowerControl.Enum
         Exhaust, // 出风口风扇
         Pump, // 水泵
         Intake, //进风口风扇
-        LightingBoard // 灯板
+        LightingBoard, // 灯板
+        PCH,
+        AUX,
+        OTHER
     }
 }

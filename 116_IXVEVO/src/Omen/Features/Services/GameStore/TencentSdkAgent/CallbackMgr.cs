@@ -118,15 +118,15 @@ namespace IXVEVO.Omen.Features.Services.GameStore.TencentSdkAgent
             var status = (int)info.state;
             // Only the generic EINSTALL state is refined by the result code. Any other state is
             // forwarded exactly as the SDK reported it.
-            if (status == (int)AndroidInstallState.EINSTALL)
+            if (status == (int)AndroidInstallEngineState.EINSTALL)
             {
                 if (info.code == AndroidInstallEngineCode.AIE_INSTALL_EXIST)
                 {
-                    status = (int)AndroidInstallState.EINSTALL_no_operation;
+                    status = (int)AndroidInstallEngineState.EINSTALL_no_operation;
                 }
                 else if(info.code == AndroidInstallEngineCode.AIE_INSTALL_DOWNGRADE)
                 {
-                    status = (int)AndroidInstallState.EINSTALL_update_fail;
+                    status = (int)AndroidInstallEngineState.EINSTALL_update_fail;
                 }
             }
             var msg = new InstallMobileEngineState() { State = status };
@@ -181,7 +181,7 @@ namespace IXVEVO.Omen.Features.Services.GameStore.TencentSdkAgent
 
             // A non-success code is only logged. The state is still forwarded and recorded, so
             // callers rely on the state rather than the code.
-            if (e.code != AndroidInstallAppCode.AIA_CODE_SUCCESS)
+            if (e.code != (int)AndroidInstallAppCode.AIA_CODE_SUCCESS)
             {
                 this.LogError($"AndroidAppInstallCallback got error code {e.code} of {e.package_name} with state {e.state}.");
             }
@@ -200,13 +200,13 @@ namespace IXVEVO.Omen.Features.Services.GameStore.TencentSdkAgent
 
             // Both a fresh install and an already-present app are reported to the install manager
             // as Success.
-            if (e.state == MobileAppInstallQueryStatus.EINSTALL || e.state == MobileAppInstallQueryStatus.EINSTALL_no_operation)
+            if ((MobileAppInstallQueryStatus)e.state == MobileAppInstallQueryStatus.EINSTALL || (MobileAppInstallQueryStatus)e.state == MobileAppInstallQueryStatus.EINSTALL_no_operation)
             {
                 msg3.installStatus = MobileAppInstallQueryStatus.Success; // finished
             }
             else
             {
-                msg3.installStatus = e.state;
+                msg3.installStatus = (MobileAppInstallQueryStatus)e.state;
             }
 
             _gameInstallMgr.UpdateAppInstallStatus(msg3);
@@ -225,14 +225,14 @@ namespace IXVEVO.Omen.Features.Services.GameStore.TencentSdkAgent
             var msg2 = Serializer.SerializeToString<UnInstallAppState>(msg);
             IPCMessage message = new IPCMessage() { Id = IPCMessageType.UninstallMobileAppStatus, Text = msg2 };
             _callbackActionBridge(message, e.package_name);
-            if (e.code != AndroidUninstallAppCode.AUIA_CODE_SUCCESS)
+            if (e.code != (int)AndroidUninstallAppCode.AUIA_CODE_SUCCESS)
             {
                 this.LogError($"AndroidAppUnInstallCallback got error code {e.code} of {e.package_name} with state {e.state}.");
             }
 
             // Cached install status is cleared for every state except EUNINSTALL and
             // EUNINSTALL_no_operation.
-            if (e.state != AndroidUninstallState.EUNINSTALL && e.state != AndroidUninstallState.EUNINSTALL_no_operation)
+            if (e.state != AndroidUninstallAppState.EUNINSTALL && e.state != AndroidUninstallAppState.EUNINSTALL_no_operation)
             {
                 _gameInstallMgr.ClearAppInstallStatus(e.package_name);
             }

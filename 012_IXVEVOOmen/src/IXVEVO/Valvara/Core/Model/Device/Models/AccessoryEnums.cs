@@ -158,6 +158,17 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             Woody2Keyboard = 108,
             Woody2Mouse = 109,
             Woody2Mousepad = 110,
+            Monitor = 111,
+            Monitor_Gaming27 = 112,
+            Monitor_Gaming32 = 113,
+            Keyboard_4Zone = 114,
+            Keyboard_5NKro = 115,
+            Mouse_LiftOffDistance = 116,
+            Mouse_DangerZone = 117,
+            Mouse_WirelessDangerZone = 118,
+            Mouse_WirelessPollingRate = 119,
+            OMEN_Headset1 = 120,
+            Headset_Gaming = 121,
         } 
     }
 }

@@ -24,13 +24,10 @@
 //  ProcessMonitor.ClearAppsToMonitor();
 //  ProcessMonitor.StopMonitoring();
 //
-using IXVEVO.Omen.Core.Analytics.Helpers;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Utilities;
-using IXVEVO.Omen.Features.Services.Common;
 using IXVEVO.Omen.Features.Services.Games.Common.GameList;
-using IXVEVO.Omen.Features.Services.Games.Common.Monitors;
 using IXVEVO.Omen.Logger;
 using System;
 using System.Collections;
@@ -63,10 +60,10 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.GameTracking
             // the name key, so one host process can time several apps separately.
             _specialProcess = new ConcurrentDictionary<string, ISpecialAppMonitor>
             {
-                {"javaw", new AppMonitorUsingCmdAgs("(?<=(javaw\\.exe.*))\\s(\\w|\\.)*\\s")},
-                {"wwahost",new WWAHostAppMonitor()},
-                {"hyxd",new SpecialGameMonitor("knives out")},
-                {"filament-win64-shipping", new SpecialGameMonitor("filament") }
+                ["javaw"] = new AppMonitorUsingCmdAgs("(?<=(javaw\\.exe.*))\\s(\\w|\\.)*\\s"),
+                ["wwahost"] = new WWAHostAppMonitor(),
+                ["hyxd"] = new SpecialGameMonitor("knives out"),
+                ["filament-win64-shipping"] = new SpecialGameMonitor("filament")
             };
         }
 
