@@ -1,3 +1,4 @@
+using Prism.Ioc;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Features.Services.Onboarding.Embargo.Module.Utilities;

@@ -29,8 +29,8 @@ namespace IXVEVO.Omen.EmbargoModule
             var regionManager = containerProvider.Resolve<IRegionManager>();
             // Registers the notice view with the whole-window region so later navigation to it can
             // resolve.
-            regionManager.RegisterViewWithRegion(RegionNames.EntireRegion, typeof(Views.EmbargoControl));
-            Analytics.AddToLoadedModules(this.GetType().Name);
+            regionManager.RegisterViewWithRegion(CommonRegionConsts.EntireRegion, typeof(Views.EmbargoControl));
+            AnalyticsLocator.AnalyticsService.AddToLoadedModules(this.GetType().Name);
             string moduleName = this.GetType().Name;
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", "Module initialized: " + moduleName);
 

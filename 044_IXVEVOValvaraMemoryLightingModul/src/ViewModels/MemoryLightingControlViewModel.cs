@@ -7,6 +7,8 @@ using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using IXVEVO.Omen.MemoryLightingModule.Events;
 using IXVEVO.Omen.MemoryLightingModule.Models;
 using IXVEVO.Omen.MemoryLightingModule.Properties;
+using DeviceEnums = IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
+using Prism;
 using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Regions;

@@ -39,7 +39,7 @@ internal class EmbaroCheckHandler
     {
         // ConfigureAwait(false) means the rest may run off the UI thread, which is why UI work
         // below is dispatched.
-        if (await Analytics.IsEmbargoAsync().ConfigureAwait(false))
+        if (await AnalyticsLocator.AnalyticsService.IsEmbargoAsync().ConfigureAwait(false))
         {
             // Go to Embargo Screen.
             Application.Current.Dispatcher.Invoke(DispatcherPriority.Send, new Action(() =>
@@ -49,7 +49,7 @@ internal class EmbaroCheckHandler
                 // Only the first open dialog window is closed; with none open, nothing happens.
                 window?.Close();
 
-                _regionManager.RequestNavigate(RegionNames.EntireRegion, new Uri(ViewNames.EmbargoControl, UriKind.Relative));
+                _regionManager.RequestNavigate(CommonRegionConsts.EntireRegion, new Uri(nameof(Views.EmbargoControl), UriKind.Relative));
                 // A single false in the list asks the top bar to hide while the notice covers the
                 // window.
                 TogglePrimeBarEvent.Instance.Publish(new List<bool>() { false });

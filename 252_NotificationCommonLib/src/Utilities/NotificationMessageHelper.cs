@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 using Prism.Common;
-using IXVEVO.Omen.NotificationModule.Models;
+using IXVEVO.Omen.Features.Services.Notifications.Module.Models;
 using System.Threading.Tasks;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 

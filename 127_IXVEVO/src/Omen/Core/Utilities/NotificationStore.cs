@@ -147,6 +147,19 @@ namespace IXVEVO.Omen.Core.Utilities
             }
         }
 
+        public static OCCCloudUrl NotificationSettingsUrl
+        {
+            get
+            {
+                var url = new OCCCloudUrl()
+                {
+                    URL = GetNotificationSettingUrl()
+                };
+
+                return url;
+            }
+        }
+
         /// <summary>
         /// Requests up to 100 entries. The key is URL-encoded so characters such as '&amp;' or '='
         /// cannot split the query.
