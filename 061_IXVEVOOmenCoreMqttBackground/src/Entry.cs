@@ -330,12 +330,12 @@ namespace IXVEVO.Omen.Core.Mqtt.Background
 				if (_receivingHandler == null)
 				{
 					LoggingExtensions.LogInfo(this, "Initializing _receivingHandler");
-					_receivingHandler = new IpcReceivingHandler(IpcPipeName.MqttToForeground, OnMqttMessageReceived, OnMqttHandlerLogCallback);
+					_receivingHandler = new IpcReceivingHandler(IpcPipeName.ClientOGH, OnMqttMessageReceived, OnMqttHandlerLogCallback);
 				}
 				if (_sendingHandler == null)
 				{
 					LoggingExtensions.LogInfo(this, "Initializing _sendingHandler");
-					_sendingHandler = new IpcSendingHandler(IpcMqttServerPipeName.ForegroundToMqtt, OnMqttHandlerLogCallback, Constants.TIMEOUT_IPC_CONNECT);
+					_sendingHandler = new IpcSendingHandler(IpcMqttServerPipeName.ServerOGH, OnMqttHandlerLogCallback, Constants.TIMEOUT_IPC_CONNECT);
 				}
 				try
 				{

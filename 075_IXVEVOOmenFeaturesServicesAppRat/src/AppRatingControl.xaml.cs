@@ -1,4 +1,4 @@
-using IXVEVO.Omen.Core.Common.DPI;
+using IXVEVO.Omen.SharedSettings.DPI;
 using System.Windows;
 
 namespace IXVEVO.Omen.Features.Services.AppRating.Module

@@ -148,7 +148,7 @@ public class AnimationItem : BindableBase
                     waveToLeftSB = new Storyboard();
                     // LEFT_OR_UP alternates two storyboards via their Completed handlers; the
                     // other direction restarts the left storyboard alone.
-                    if (aniData.Direction == LedDirections.LEFT_OR_UP)
+                    if (aniData.Direction == LedDirections.Left)
                     {
                         waveToRightSB = new Storyboard();
                         waveToLeftSB.Completed += WaveToLeftSB_Completed;
@@ -169,7 +169,7 @@ public class AnimationItem : BindableBase
                         gradientStop.Color = System.Windows.Media.Color.FromArgb(gradientStop.Color.A, nc.R, nc.G, nc.B);
 
                         waveToLeftSB.Children.Add(waveToLeftAniList[i]);
-                        if (aniData.Direction == LedDirections.LEFT_OR_UP)
+                        if (aniData.Direction == LedDirections.Left)
                         {
                             waveToRightSB.Children.Add(waveToRightAniList[i]);
                         }
@@ -191,7 +191,7 @@ public class AnimationItem : BindableBase
                             break;
                     }
                     waveToLeftSB.SpeedRatio = speed;
-                    if (aniData.Direction == LedDirections.LEFT_OR_UP)
+                    if (aniData.Direction == LedDirections.Left)
                     {
                         waveToRightSB.SpeedRatio = speed;
                         // Stored in application resources under a fixed name, replacing any

@@ -145,7 +145,7 @@ namespace IXVEVO.Omen.MemoryLightingModule.ViewModels
 
             switch (action)
             {
-                case KeyboardLightingConsts.CommonButtonActions.Reset:
+                case KeyboardLightingConsts.CommonButtonActions.Restore:
                     // Resets only the selected effect to its default and applies it at once, so it
                     // is saved without pressing Apply.
                     var defaultData = aniModeData.DefaultEffectList[ColorPickerVM.CurrentAniData.Effect];

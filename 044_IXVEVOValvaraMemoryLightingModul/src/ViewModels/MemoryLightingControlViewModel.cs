@@ -132,7 +132,7 @@ namespace IXVEVO.Omen.MemoryLightingModule.ViewModels
                CurrentDevice == DeviceEnums.DeviceType.Shaga ||
                CurrentDevice == DeviceEnums.DeviceType.Gaia ||
                CurrentDevice == DeviceEnums.DeviceType.Gaia_Top;
-        private LEDBrightnessLevel _brightnessLevel = LEDBrightnessLevel.MaximumLed;
+        private LEDBrightnessLevel _brightnessLevel = LEDBrightnessLevel.Brightness_100;
 
         private ObservableCollection<IMenuItem> _modeMenuCollection;
         private DelegateCommand<string> _modeMenuClickCommand;

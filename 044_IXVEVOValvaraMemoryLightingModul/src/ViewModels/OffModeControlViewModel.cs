@@ -78,7 +78,7 @@ namespace IXVEVO.Omen.MemoryLightingModule.ViewModels
 
                     OmenPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
                     break;
-                case KeyboardLightingConsts.CommonButtonActions.Reset:
+                case KeyboardLightingConsts.CommonButtonActions.Restore:
                 default:
                     break;
             }

@@ -95,7 +95,7 @@ namespace IXVEVO.Omen.MemoryLightingModule.ViewModels
 
             switch (action)
             {
-                case KeyboardLightingConsts.CommonButtonActions.Reset:
+                case KeyboardLightingConsts.CommonButtonActions.Restore:
                     // Reset saves the default colour immediately, so no Apply is needed.
                     applyData.Color = applyData.DefaultColor;
                     ColorPickerVM.UpdateColorPickerValue(applyData.Color);

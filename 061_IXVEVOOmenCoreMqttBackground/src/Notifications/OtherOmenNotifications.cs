@@ -1,7 +1,6 @@
 using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.Features.Services.Notifications.Common.Utilities;
 using IXVEVO.Omen.IMqtt;
-using IXVEVO.Omen.IpcMqttLib.Messages;
 using IXVEVO.Omen.Mqtt;
 using Newtonsoft.Json;
 using System;

@@ -32,6 +32,7 @@ namespace IXVEVO.Omen.Lumiere2LightingModule.Enums
     public enum ChassisUiEvent
     {
         NavigationFrom = 0,
-        NavigationTo = 1
+        NavigationTo = 1,
+        Window_Closing = 2
     }
 }

@@ -163,13 +163,13 @@ public class ChassisAnimationControlViewModel : ChassisBaseControlViewModel
         {
             switch (action)
             {
-                // Close persists the current choice; Cancel reloads the saved one.
-                case KeyboardLightingConsts.CommonButtonActions.Close:
+                // Apply persists the current choice; Discard reloads the saved one.
+                case KeyboardLightingConsts.CommonButtonActions.Apply:
                     ChassisLightingHelper.WriteModeReg(Lumiere2LightingControlViewModel.CurrentChassisMode);
                     ChassisLightingHelper.WriteAnimationTypeReg(_animationType);
                     ChassisLightingHelper.WriteSpeedReg(AnimationSpeed);
                     break;
-                case KeyboardLightingConsts.CommonButtonActions.Default:
+                case KeyboardLightingConsts.CommonButtonActions.Restore:
                     _animationType = ChassisLightingHelper.DefaultSetting.AnimationType;
                     EffectComboBox = GetEffectComboBox();
                     AnimationSpeed = ChassisLightingHelper.DefaultSetting.AnimationSpeed;
@@ -183,8 +183,8 @@ public class ChassisAnimationControlViewModel : ChassisBaseControlViewModel
                     ChassisLightingHelper.WriteSpeedReg(ChassisLightingHelper.DefaultSetting.AnimationSpeed);
                     ChassisLightingHelper.InitialLightingSettings();
                     break;
-                case KeyboardLightingConsts.CommonButtonActions.Cancel:
-                    // Cancel reads the saved values with .Value and assumes they exist.
+                case KeyboardLightingConsts.CommonButtonActions.Discard:
+                    // Discard reads the saved values with .Value and assumes they exist.
                     _animationType = ChassisLightingHelper.ReadAnimationTypeReg().Value;
                     EffectComboBox = GetEffectComboBox();
                     AnimationSpeed = ChassisLightingHelper.ReadAnimationSpeedReg().Value;
@@ -202,7 +202,7 @@ public class ChassisAnimationControlViewModel : ChassisBaseControlViewModel
         {
             case ChassisUiEvent.Window_Closing:
                 // Closing the window discards unsaved changes before the preview stops.
-                CommonButtonClickAsync(KeyboardLightingConsts.CommonButtonActions.Cancel);
+                CommonButtonClickAsync(KeyboardLightingConsts.CommonButtonActions.Discard);
                 StopAnimationPreview();
                 break;
             case ChassisUiEvent.NavigationTo:

@@ -79,7 +79,7 @@ namespace IXVEVO.Omen.Lumiere2LightingModule.ViewModels
                 {
                     // Order matters: the in-memory current values are set first, then saved, then
                     // reloaded from saved settings so the screen reflects what was stored.
-                    case KeyboardLightingConsts.CommonButtonActions.ResetDefault:
+                    case KeyboardLightingConsts.CommonButtonActions.Restore:
                         Lumiere2LightingControlViewModel.CurrentChassisMode = ChassisLightingHelper.DefaultSetting.Mode;
                         Lumiere2LightingControlViewModel.CurrentAnimationType = ChassisLightingHelper.DefaultSetting.AnimationType;
                         Lumiere2LightingControlViewModel.CurrentAnimationSpeed = ChassisLightingHelper.DefaultSetting.AnimationSpeed;

@@ -154,7 +154,7 @@ namespace IXVEVO.Omen.Lumiere2LightingModule.ViewModels
                     _resetButton = new MenuItem()
                     {
                         MenuName = Resources.Text_RestoreDefaults,
-                        MenuData = KeyboardLightingConsts.CommonButtonActions.RestoreDefaults.ToString(),
+                        MenuData = KeyboardLightingConsts.CommonButtonActions.Restore.ToString(),
                         MenuCommand = CommonButtonCommand,
                         MenuStyle = ChassisLightingHelper.ResourceDictionary["Lumiere2LeftCommonButtonStyle"] as Style,
                         MenuEnabled = true,

@@ -1,4 +1,4 @@
-using IXVEVO.Omen.Core.Common.DPI;
+using IXVEVO.Omen.SharedSettings.DPI;
 
 namespace IXVEVO.Omen.Features.Services.Onboarding.Privacy.Module.Views
 {

@@ -1,5 +1,5 @@
 using System.Windows;
-using IXVEVO.Omen.Core.Common.DPI;
+using IXVEVO.Omen.SharedSettings.DPI;
 
 
 namespace IXVEVO.Omen.PrivacyModule.Views

@@ -293,6 +293,49 @@ namespace IXVEVO.Omen.Core.Common.CloudService
             return statusCode;
         }
 
+        /// <summary>
+        /// Sends the notification analytics request to the notification service.
+        /// </summary>
+        public Task<int> SubmitNotificationAnalyticsToNS(NotificationAnalyticsRequest analyticsRequest)
+        {
+            return Task.Run(() =>
+            {
+                var httpBuilder = CreateDefaultHttpRequestBuilder(GetNotificationUrl().URL);
+                HttpStatusCode statusCode = NotificationAnalyticsHelper(httpBuilder, analyticsRequest);
+                this.LogInfo($"StatusCode: {statusCode}", nameof(SubmitNotificationAnalyticsToNS));
+                return (int)statusCode;
+            });
+        }
+
+        /// <summary>
+        /// Stores the user's notification settings at the server.
+        /// </summary>
+        public Task<bool> UpdateUserNotificationSettings(List<IXVEVO.UnifiedLogin.Models.UserNotificationSettings> userNotificationSettingsList)
+        {
+            return Task.Run(() =>
+            {
+                var httpBuilder = CreateDefaultHttpRequestBuilder(NotificationStore.NotificationSettingsUrl.URL);
+                var request = new IXVEVO.UnifiedLogin.Models.UserNotificationSettingsRequest() { UserNotificationSettingsList = userNotificationSettingsList };
+                PutInternal(httpBuilder, out HttpStatusCode statusCode, request);
+                this.LogInfo($"StatusCode: {statusCode}", nameof(UpdateUserNotificationSettings));
+                return statusCode == HttpStatusCode.OK;
+            });
+        }
+
+        /// <summary>
+        /// Gets the user's notification settings from the server.
+        /// </summary>
+        public Task<OmenNotificationSettingsResponse> GetNotificationSettings()
+        {
+            return Task.Run(() =>
+            {
+                var httpBuilder = CreateDefaultHttpRequestBuilder(NotificationStore.NotificationSettingsUrl.URL);
+                var result = DownloadInternal<OmenNotificationSettingsResponse>(httpBuilder, out HttpStatusCode statusCode);
+                this.LogInfo($"StatusCode: {statusCode}", nameof(GetNotificationSettings));
+                return result;
+            });
+        }
+
         internal virtual void FillJsonProperties(NotificationRequestJson notificationRequestJson) => NotificationStore.FillJsonPropperties(notificationRequestJson);
 
         public Task<Dictionary<string, Stream>> GetContent(WebHeaderCollection headers)

@@ -16,7 +16,7 @@ namespace IXVEVO.Omen.Core.Utilities
 
         public const string APPLICATION_NAME = "OmenCommandCenter";
         public const string APPLICATION_APPX_NAME = "AD2F1837.OMENCommandCenter";
-        public const string FOREGROUND_APP_EXE_NAME = "OmenCommandCenter";
+        public const string FOREGROUND_APP_EXE_NAME = "IXVEVO.Omen.OmenCommandCenter";
         public const string BACKGROUND_APP_EXE_NAME = "OmenCommandCenterBackground";
         public const string BACKGROUND_APP_MONITOR_EXE_NAME = "OmenBGMonitor";
         public const string BACKGROUND_APP_OMEN_OVERLAY_EXE_NAME = "OMENOverlayLauncher";

@@ -124,6 +124,11 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             OMEN30L = 98,
             OMEN35L = 99,
             OMEN45L = 100,
+            // Orisa desktops named by 044 MemoryLightingModule; numbers follow on.
+            Scylla = 101,
+            Shaga = 102,
+            Gaia = 103,
+            Gaia_Top = 104,
         }
 
         /// <summary>

@@ -131,6 +131,11 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
             SHOW_MODE_PRESET_JUNGLE,
             SHOW_MODE_PRESET_OCEAN,
             SHOW_MODE_PRESET_RAINBOW,
+            Galaxy,
+            Custom,
+            Volcano = SHOW_MODE_PRESET_VOLCANO,
+            Jungle = SHOW_MODE_PRESET_JUNGLE,
+            Ocean = SHOW_MODE_PRESET_OCEAN,
         }
 
         public enum LedRunSpeed
@@ -138,6 +143,12 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
             LED_RUN_SPEED_SLOW = 0,
             LED_RUN_SPEED_MEDIUM,
             LED_RUN_SPEED_FAST,
+            Slow = LED_RUN_SPEED_SLOW,
+            Medium = LED_RUN_SPEED_MEDIUM,
+            Fast = LED_RUN_SPEED_FAST,
+            None = LED_RUN_SPEED_SLOW,
+            Lightningly = LED_RUN_SPEED_MEDIUM,
+            Flashly = LED_RUN_SPEED_FAST,
         }
 
         public enum RaindropFrequencyValue

@@ -22,5 +22,7 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Enums
         OCEAN = Ocean,
         UNICORN = Unicorn,
         VOLCANO = Volcano,
+        Rainbow = Galaxy,
+        None = -1,
     };
 }

@@ -11,5 +11,8 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Enums
         LED_RUN_SPEED_SLOW = 0,
         LED_RUN_SPEED_MEDIUM,
         LED_RUN_SPEED_FAST,
+        Slow = LED_RUN_SPEED_SLOW,
+        Medium = LED_RUN_SPEED_MEDIUM,
+        Fast = LED_RUN_SPEED_FAST,
     };
 }
