@@ -71,7 +71,7 @@ namespace IXVEVO.Omen.FourZoneModule.Models
                     registryValue += brush.Color.G.ToString("X").PadLeft(2, '0');
                     registryValue += brush.Color.B.ToString("X").PadLeft(2, '0');
                     var value = int.Parse(registryValue, System.Globalization.NumberStyles.HexNumber);
-                    await _omenHsaClient.WriteRegistryValue(regPath, $"{FourZoneConsts.KeyZoneName}{zoneControlIndex}", value, RegistryValueDataTypes.DWORD);
+                    await _omenHsaClient.WriteRegistryValue(regPath, $"{FourZoneConsts.KeyZoneName}{zoneControlIndex}", value, RegistryValueDataTypes.Dword);
                 }
             }
         }
@@ -290,7 +290,7 @@ namespace IXVEVO.Omen.FourZoneModule.Models
 
         public static async void WriteModeReg(int mode)
         {
-            await _omenHsaClient.WriteRegistryValue(FourZoneConsts.KeyFourZoneRootPath, FourZoneConsts.KeyModeName, mode, RegistryValueDataTypes.DWORD);
+            await _omenHsaClient.WriteRegistryValue(FourZoneConsts.KeyFourZoneRootPath, FourZoneConsts.KeyModeName, mode, RegistryValueDataTypes.Dword);
         }
 
         public static void WriteModeToStorage(int mode)

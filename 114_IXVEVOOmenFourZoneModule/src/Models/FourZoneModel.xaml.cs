@@ -13,6 +13,7 @@ namespace IXVEVO.Omen.FourZoneModule.Models
     using Core.Model.DataStructure.Structs;
     using Core.Model.Device.Enums;
     using Core.Model.Device.Models;
+    using DeviceEnums = IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
     using Core.UI.Common.Models;
     using Properties;
     using Prism.Events;

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using static IXVEVO.Omen.FourZoneModule.FourZoneConsts;
+using static IXVEVO.Omen.FourZoneModule.Models.FourZoneConsts;
 
 namespace IXVEVO.Omen.FourZoneModule.Models
 {

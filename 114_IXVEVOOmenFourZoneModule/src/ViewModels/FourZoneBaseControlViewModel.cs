@@ -11,7 +11,6 @@ using IXVEVO.Omen.Core.UI.Common.Controls;
 using IXVEVO.Omen.Core.UI.Common.Converter;
 using IXVEVO.Omen.Core.UI.Common.Events;
 using IXVEVO.Omen.Core.UI.Common.Models;
-using IXVEVO.Omen.Core.UI.Common.Resources;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.FourZoneModule.Models;
 using Prism.Commands;

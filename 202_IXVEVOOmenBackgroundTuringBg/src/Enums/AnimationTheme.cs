@@ -13,6 +13,7 @@ public enum AnimationTheme
     Unicorn,
     Custom,
     Arcane,
+    None,
 }
 
 public enum AnimationType

@@ -794,7 +794,7 @@ namespace IXVEVO.Omen.Background.TuringBg.NvApi
             private static void ReceiveMsg_PerformanceMonitor(object obj)
             {
                 var msg = obj as PerseusRevMsg;
-                if (msg.FuncType == (int)FunctionIDs.PerformanceMonitor)
+                if (msg.FuncType == (int)Core.Common.Enums.PerformanceMonitorRegisterType.GPU_SIMPLE)
                 {
                     string json = (string)(msg.SendParameter);
 

@@ -7,6 +7,7 @@ using IXVEVO.Omen.Core.Common.OLSCacheValues;
 using IXVEVO.Omen.Core.Common.Privacy;
 using IXVEVO.Omen.Features.Services.Onboarding.Privacy.Module.Events;
 using IXVEVO.Omen.Onboarding.Privacy.Data.Models;
+using IXVEVO.Omen.Onboarding.Privacy.Enums;
 using IXVEVO.Omen.Onboarding.Privacy.Events;
 using Prism.Events;
 using Prism.Mvvm;

@@ -17,5 +17,9 @@ namespace IXVEVO.Omen.Core.Model.Device.Enums
         LCDDisplay,
         Ampere,
         UnifiedSettings = 8,
+        Ducati_H6000,
+        Ducati_4080,
+        Ducati_4090,
+        Triumph_4070,
     }
 }

@@ -1,0 +1,7 @@
+namespace IXVEVO.Omen.Features.Services.Onboarding.Privacy.Module.Analytics {
+    /// <summary>
+    /// Builds an exception payload.
+    /// </summary>
+    internal interface IExceptionAnalyticBuilder : IAnalyticBuilder {
+    }
+}
