@@ -19,7 +19,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardSettingModule
             var region = regionManager.Regions["FeatureRegion"];
             // The view is added only if a keyboard accessory is attached at initialization; the
             // analytics calls below run either way.
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.KBD))
+            if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Keyboard_Winston))
             {
                 // A view already registered under this name is left in place, so a repeated
                 // initialization never adds a second one.

@@ -24,7 +24,7 @@ namespace IXVEVO.Omen.WelcomeModule
 
             // The type name is used as the module name, so renaming the class changes what
             // analytics and the logged event record.
-            Analytics.AddToLoadedModules(moduleName);
+            AnalyticsLocator.AnalyticsService.AddToLoadedModules(moduleName);
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"Module initialized: {moduleName}");
         }
 

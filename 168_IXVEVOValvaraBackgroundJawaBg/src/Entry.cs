@@ -69,7 +69,7 @@ namespace IXVEVO.Omen.Background.JawaBg
         {
             this.LogInfo($"[JAWA_BACKGROUND] {nameof(DeviceChanged)} type: {obj.Type}, " + $"Attached: { DeviceModel.Instance.IsAccessoryAttached(AccessoryType.Monitor) }", nameof(DeviceChanged));
 
-            if (obj.Type != DeviceType.Monitor)
+            if (obj.Type != DeviceType.Display)
             {
                 return;
             }
@@ -132,7 +132,7 @@ namespace IXVEVO.Omen.Background.JawaBg
             if (!MonitorStorageHelper.CheckKeyExistByProfileId(pID, "Picture", "PictureMode", rootName))
             {
                 MonitorStorageHelper.SetValueByProfileId("Picture", "PictureMode", JawaPictureControlHelper.GetDefaultData(), rootName, pID);
-                MonitorStorageHelper.SetValueByProfileId("Picture", "EnhanceLevel", HPEnhanceLevel.Mid, rootName, pID);
+                MonitorStorageHelper.SetValueByProfileId("Picture", "EnhanceLevel", HPEnhanceLevel.MEDIUM, rootName, pID);
             }
         }
 
@@ -157,7 +157,7 @@ namespace IXVEVO.Omen.Background.JawaBg
             if (!MonitorStorageHelper.CheckKeyExistByProfileId(pID, "Lighting", "LightingInfo", rootName))
             {
                 MonitorStorageHelper.SetValueByProfileId("Lighting", "LightingInfo", JawaLightingControlHelper.DefaultLightingInfo, rootName, pID);
-                MonitorStorageHelper.SetValueByProfileId("Lighting", "Brightness", BrightnessLevel.High, rootName, pID);
+                MonitorStorageHelper.SetValueByProfileId("Lighting", "Brightness", BrightnessLevel.Percent100, rootName, pID);
             }
         }
 
@@ -222,7 +222,7 @@ namespace IXVEVO.Omen.Background.JawaBg
                 || !MonitorStorageHelper.CheckKeyExistByProfileId(pID, "Picture", "EnhanceLevel", rootName))
             {
                 pictureMode = JawaPictureControlHelper.GetDefaultData();
-                hpEnhancelevel = HPEnhanceLevel.Mid;
+                hpEnhancelevel = HPEnhanceLevel.MEDIUM;
             }
             else
             {
@@ -248,7 +248,7 @@ namespace IXVEVO.Omen.Background.JawaBg
                 || lightingInfo is null)
             {
                 lightingInfo = JawaLightingControlHelper.DefaultLightingInfo;
-                brightness = IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting.BrightnessLevel.High;
+                brightness = IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting.BrightnessLevel.Percent100;
             }
 
 
@@ -306,7 +306,7 @@ namespace IXVEVO.Omen.Background.JawaBg
                     // Blocking and unblocking happen only when the UI is running. Both checks read
                     // the flag live, so if the UI starts or stops mid-apply, one of the two
                     // messages may never be sent.
-                    if (OmenSessionHelper.IsValvaraUiRunning)
+                    if (OmenSessionHelper.IsOmenUiRunning)
                     {
                         SendBlockMessage(bool.TrueString);
                     }
@@ -316,7 +316,7 @@ namespace IXVEVO.Omen.Background.JawaBg
                         await ApplySettingsToDisplay(curHandle, currentProfileID);
                     }).ConfigureAwait(false).GetAwaiter().GetResult();
 
-                    if (OmenSessionHelper.IsValvaraUiRunning)
+                    if (OmenSessionHelper.IsOmenUiRunning)
                     {
                         SendBlockMessage(bool.FalseString);
                     }
@@ -350,7 +350,7 @@ namespace IXVEVO.Omen.Background.JawaBg
                     return;
                 }
 
-                if (OmenSessionHelper.IsValvaraUiRunning)
+                if (OmenSessionHelper.IsOmenUiRunning)
                 {
                     SendBlockMessage(bool.TrueString);
                 }
@@ -387,7 +387,7 @@ namespace IXVEVO.Omen.Background.JawaBg
                     this.LogInfo("ApplySettingsToDisplay end", nameof(OnProfileChanged));
                 }
 
-                if (OmenSessionHelper.IsValvaraUiRunning)
+                if (OmenSessionHelper.IsOmenUiRunning)
                 {
                     SendBlockMessage(bool.FalseString);
                 }

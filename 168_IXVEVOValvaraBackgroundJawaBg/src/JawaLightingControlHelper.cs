@@ -28,7 +28,7 @@ namespace IXVEVO.Omen.Background.JawaBg
 
         public static AccessoryMonitorLightingInfo DefaultLightingInfo = new AccessoryMonitorLightingInfo()
         {
-            Mode = LightingMode.Color, Data = new ColorDataInfo() { ColorInfo = Colors.Red, IsCustomColor = false }, Broadcaster = Broadcaster.ToAll
+            Mode = LightingMode.Color, Data = new ColorDataInfo() { ColorInfo = Colors.Red, IsCustomColor = false }, Broadcaster = Broadcaster.All_Broadcaster
         };
 
         /// <summary>

@@ -11,14 +11,14 @@ namespace IXVEVO.Omen.Background.JawaBg
     {
         private static Dictionary<PictureModes, int> _pictureModeData = new Dictionary<PictureModes, int>
         {
-            { PictureModes.Vivid, 1 },
-            { PictureModes.Game, 2 },
-            { PictureModes.Movie, 3 },
+            { PictureModes.VIVID, 1 },
+            { PictureModes.GAMING, 2 },
+            { PictureModes.MOVIE, 3 },
             { PictureModes.Comfort, 4 },
             { PictureModes.Bright, 5 },
             { PictureModes.Custom, 6 },
             { PictureModes.Animation, 7 },
-            { PictureModes.HPEnhance, 8 }
+            { PictureModes.HP_ENHANCE, 8 }
         };
 
         /// <summary>
@@ -29,10 +29,10 @@ namespace IXVEVO.Omen.Background.JawaBg
         /// <param name="handle">The handle.</param>
         public static void SetPictureData(PictureModes mode, HPEnhanceLevel level, nint handle)
         {
-            uint code = (uint)(mode==PictureModes.HPEnhance? 0xDD: 0xDC);
+            uint code = (uint)(mode==PictureModes.HP_ENHANCE? 0xDD: 0xDC);
             // HPEnhance sends the enhancement level on 0xDD; every other mode sends its table
             // value on 0xDC. A mode missing from the table throws KeyNotFoundException.
-            uint value = (uint)(mode == PictureModes.HPEnhance? (int)level: _pictureModeData[mode]);
+            uint value = (uint)(mode == PictureModes.HP_ENHANCE? (int)level: _pictureModeData[mode]);
             MonitorVCPConfiguration.SetVCPValue(handle, code, value);
         }
 
@@ -46,7 +46,7 @@ namespace IXVEVO.Omen.Background.JawaBg
             // also becomes null.
             var displayState = MonitorVCPConfiguration.GetVCPValue(GetConnectedDisplay(), code) as uint?;
             // Only a reading of exactly 0 maps to Vivid; any other value or null maps to Game.
-            return displayState is 0 ? PictureModes.Vivid : PictureModes.Game;
+            return displayState is 0 ? PictureModes.VIVID : PictureModes.GAMING;
         }
 
         private static nint? GetConnectedDisplay()

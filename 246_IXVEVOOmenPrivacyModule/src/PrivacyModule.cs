@@ -16,7 +16,7 @@ namespace IXVEVO.Omen.PrivacyModule
             containerProvider.Resolve<Prism.Regions.IRegionManager>().RegisterViewWithRegion(
                 CommonRegionConsts.EntireRegion, typeof(PrivacyControl));
             // Records the module as loaded for analytics and logs its initialisation.
-            Analytics.AddToLoadedModules(nameof(PrivacyModule));
+            AnalyticsLocator.AnalyticsService.AddToLoadedModules(nameof(PrivacyModule));
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent",
                 "Module initialized: " + nameof(PrivacyModule));
         }

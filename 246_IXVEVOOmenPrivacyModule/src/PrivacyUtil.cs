@@ -15,7 +15,7 @@ namespace IXVEVO.Omen.PrivacyModule
         /// </summary>
         public static PrivacyAnalytics.PrivacyPreferenceAction GetPrivacyPreferenceAction(PrivacyOnboardingModel privacyOnboardingModel)
         {
-            return privacyOnboardingModel.ConfigurationOptionSelections;
+            return (PrivacyAnalytics.PrivacyPreferenceAction)privacyOnboardingModel.ConfigurationOptionSelections;
         }
 
         public static bool IsGAConsentGranted(

@@ -223,14 +223,14 @@ namespace IXVEVO.Omen.AccessoryKeyboardSettingModule.Models
                 if (storeFlash)
                 {
                     // Winston passes null to the flash store, and other types pass only
-                    // KEYBOARD_LIGHT.
-                    if (Type == AccessoryType.Winston)
+                    // SET_KEYBOARD_KEY_STATUS.
+                    if (Type == AccessoryType.Keyboard_Winston)
                     {
                         await HidCommandModel.StoreDeviceSettingsToFlash(null);
                     }
                     else
                     {
-                        await HidCommandModel.StoreDeviceSettingsToFlash(new List<StoreToFlashBitmap>() { StoreToFlashBitmap.KEYBOARD_LIGHT });
+                        await HidCommandModel.StoreDeviceSettingsToFlash(new List<StoreToFlashBitmap>() { StoreToFlashBitmap.SET_KEYBOARD_KEY_STATUS });
                     }
                 }
             }

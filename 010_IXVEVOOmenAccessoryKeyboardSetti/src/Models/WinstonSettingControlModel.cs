@@ -14,6 +14,6 @@ namespace IXVEVO.Omen.AccessoryKeyboardSettingModule.Models
     public class WinstonSettingControlModel : AccessoryKeyboardSettingControlModel
     {
         public override string GaModuleName => GaConstants.AccessoryKeyboardWinstonModuleName;
-        public override AccessoryType Type => AccessoryType.Winston;
+        public override AccessoryType Type => AccessoryType.Keyboard_Winston;
     }
 }

@@ -340,7 +340,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardSettingModule.ViewModels
                 var state = OnOffSwitch.Off;
                 switch (report.ButtonNumber)
                 {
-                    case ButtonPressedType.GameButton:
+                    case ButtonPressedType.OMEN_KEY:
                         // When the sub view model has not been created, the press is ignored and
                         // the applied value is left as it was.
                         if (GameModeControlDataContext != null)
@@ -355,7 +355,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardSettingModule.ViewModels
                             GameModeControlDataContext.UpdateGameModeState(state);
                         }
                         break;
-                    case ButtonPressedType.WinKeyButton:
+                    case ButtonPressedType.WIN_LOGO_KEY:
                         if (KeyEncryptionControlDataContext != null)
                         {
                             state = (report.ButtonStatus == 0) ? OnOffSwitch.Off : OnOffSwitch.On;

@@ -1,5 +1,6 @@
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Enums;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.PipeUtility;
@@ -38,7 +39,7 @@ namespace IXVEVO.Omen.PowerOptionModule.ViewModels
         private const string gaCategory = "PowerOptions";
         private PipeServerV2 _pipeServer;
         private readonly IPowerOptionControlModel _model;
-        private LightingControl _lightingControl = LightingControl.On;
+        private LightingControl _lightingControl = LightingControl.ON;
         #endregion Class members
 
         #region PipeClient
@@ -79,8 +80,8 @@ namespace IXVEVO.Omen.PowerOptionModule.ViewModels
         {
             string idString = Guid.NewGuid().ToString();
             // Every value other than On is reported as "Off".
-            string action = _lightingControl.Equals(LightingControl.On) ? "On" : "Off";
-            AnalyticsLocator.AnalyticsService.TrackEvent(idString, gaCategory, "SelectLightingMode", action);
+            string action = _lightingControl.Equals(LightingControl.ON) ? "On" : "Off";
+            AnalyticsLocator.AnalyticsService.TrackEvent(idString, gaCategory, "SelectLightingMode", action, 0);
             Core.Common.VSAppCenterLogger.Instance?.SendEvent("UIActivityEvent", $"TrackID={idString}, Category=PowerOptions, Action=SelectLightingMode");
         }
         #endregion property - LightingControl
@@ -112,7 +113,7 @@ namespace IXVEVO.Omen.PowerOptionModule.ViewModels
                 // Built on first read and then reused for the life of the view model.
                 if (_tooltipAutoDrr == null)
                 {
-                    _tooltipAutoDrr = new TooltipControlViewModel(Properties.Resources.Text_AutoDrrTooltip, PopMsgType.None, null,"","","");
+                    _tooltipAutoDrr = new TooltipControlViewModel(Properties.Resources.Text_AutoDrrTooltip, PopMsgType.Normal, null,"","","");
                     _tooltipAutoDrr.InfoPopup.TextBlockWidth = 256;
                     _tooltipAutoDrr.InfoPopup.CloseButtonVisibility = true;
                     _tooltipAutoDrr.TipButton.MenuAutomationId = "PowerOptionAutoDrrTipButton";
@@ -164,7 +165,7 @@ namespace IXVEVO.Omen.PowerOptionModule.ViewModels
 
             var msgParam = new PerformanceControlMsg
             {
-                Command = PerformanceControlCmd.AutoDRR
+                Command = (int)PerformanceControlCmd.IsAutoDrrEnabled
             };
 
             pipeClient2?.SendMsgAsync(new PerseusRevMsg() { SendParameter = msgParam });
@@ -198,7 +199,7 @@ namespace IXVEVO.Omen.PowerOptionModule.ViewModels
         {
             // Opens the Smart Access Graphics page on devices that support it, and otherwise the
             // Graphics Switcher page, both under HomeControl.
-            FeatureInitiatedNavigationEvent.Instance.Publish(new FeatureInitiatedNavigationEventArgs("HomeControl", IXVEVO.Omen.Core.Common.Utilities.SmartAccessGraphicsHelp.SmartAccessGraphicsHelp.SAGHelper.IsSmartAccessGraphicsSupport(DeviceModel.DeviceType.ToString()) ? "SmartAccessGraphicsControl" : "GraphicsSwitcherControl"));
+            FeatureInitiatedNavigationEvent.Instance.Publish(new FeatureInitiatedNavigationEventArgs("HomeControl", SAGHelper.IsSmartAccessGraphicsSupport(DeviceModel.DeviceType.ToString()) ? "SmartAccessGraphicsControl" : "GraphicsSwitcherControl"));
         }
         #endregion property - IsAutoDrrDiscreteWarningVisible
 
@@ -281,7 +282,7 @@ namespace IXVEVO.Omen.PowerOptionModule.ViewModels
             SanityCheckVM = new StartupSanityCheckControlViewModel();
 
             // Started last, so GETSTORAGE messages reach a fully constructed view model.
-            _pipeServer = new PipeServerV2("PerformanceControlBgToPowerOptionUi" + Process.GetCurrentProcess().SessionId, (obj) => ReceivePipeMsg(obj), maxWorkerThreads: 3);
+            _pipeServer = new PipeServerV2("PerformanceControlBgToPowerOptionUi" + Process.GetCurrentProcess().SessionId, (obj) => ReceivePipeMsg(obj));
             _pipeServer.StartServer();
         }
 
@@ -292,7 +293,7 @@ namespace IXVEVO.Omen.PowerOptionModule.ViewModels
             PerseusRevMsg receivedMsg = obj as PerseusRevMsg;
             var msgParam = receivedMsg.SendParameter as PerformanceControlMsg;
             var cmd = msgParam.Command;
-            if (cmd == PerformanceControlCmd.GETSTORAGE)
+            if (cmd == (int)PerformanceControlCmd.ReloadSettings)
             {
                 GetStorageData();
             }
@@ -399,7 +400,7 @@ namespace IXVEVO.Omen.PowerOptionModule.ViewModels
             // own tracking id.
             SanityCheckUtilities.RunSanityCheck(SanityCheckVM);
             string id = Guid.NewGuid().ToString();
-            AnalyticsLocator.AnalyticsService.TrackEvent(id, gaCategory, "Launch", GaConstants.LabelNA);
+            AnalyticsLocator.AnalyticsService.TrackEvent(id, gaCategory, "Launch", GaConstants.LabelNA, 0);
 
             id = Guid.NewGuid().ToString();
             AnalyticsLocator.AnalyticsService.SetCustomDimension(id, GaConstants.Cd19_ModuleName, gaCategory);

@@ -3,6 +3,7 @@ using IXVEVO.Omen.Core.UI.Common.Properties;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.DataStructure;
 using IXVEVO.Omen.AccessoryPowerModule.Models;
 using IXVEVO.Omen.AccessoryPowerModule.Enums;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 using Consts = Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.Consts;
 using McuSDK2Common = Ixvevo.Bridge.Client.SDKs.McuSDK2.Common;
 

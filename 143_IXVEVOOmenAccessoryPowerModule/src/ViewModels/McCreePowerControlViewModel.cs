@@ -6,6 +6,7 @@ using Consts = Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.Consts;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.DataStructure;
 using McuSDK2Common = Ixvevo.Bridge.Client.SDKs.McuSDK2.Common;
 using McuSDK2Helper = IXVEVO.Omen.Core.UI.Common.Models.McCreeHelper;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 using System;
 using System.Collections.Generic;
 using System.Windows;

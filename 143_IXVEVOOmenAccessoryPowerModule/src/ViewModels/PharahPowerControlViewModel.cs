@@ -1,5 +1,6 @@
 using System;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 using Domain = IXVEVO.Omen.Core.Model.Device.Models.DeviceModel;
 using IXVEVO.Omen.Core.UI.Common.Properties;
 using McuSDK2Common = Ixvevo.Bridge.Client.SDKs.McuSDK2.Common;

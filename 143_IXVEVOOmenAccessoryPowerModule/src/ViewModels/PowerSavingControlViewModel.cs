@@ -1,7 +1,6 @@
 using IXVEVO.Omen.AccessoryPowerModule.Models;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Events;
-using IXVEVO.Omen.Core.Common.Resource.Converters;
 using IXVEVO.Omen.Core.Model.DataStructure.Enums;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.Features.Services.Profiles.Common;

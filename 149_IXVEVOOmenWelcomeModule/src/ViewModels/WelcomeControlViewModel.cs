@@ -239,7 +239,7 @@ namespace IXVEVO.Omen.WelcomeModule.ViewModels
 
             // This is published even when no dispatcher was found, so the next step is always
             // signalled, whether or not the view state changed.
-            Events.EntireRegionModuleDoneEvent.Instance.Publish();
+            EntireRegionModuleDoneEvent.Instance.Publish();
         }
     }
 }

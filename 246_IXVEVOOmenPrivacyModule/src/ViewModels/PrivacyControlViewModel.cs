@@ -1,3 +1,4 @@
+using static IXVEVO.Omen.Core.Common.Events.Mediator;
 using System;
 using System.Threading.Tasks;
 using System.Windows;
@@ -7,7 +8,6 @@ using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Analytics.Infrastructure;
 using IXVEVO.Omen.Core.Common.CloudService;
 using IXVEVO.Omen.Core.Common.ConsentManager;
-using IXVEVO.Omen.Core.Common.Diagnostics;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.GA;
@@ -399,7 +399,7 @@ namespace IXVEVO.Omen.PrivacyModule.ViewModels
             _store.PrivacySeen = true;
             try
             {
-                Analytics.AnalyticsOptIn(optIn);
+                AnalyticsLocator.AnalyticsService.AnalyticsOptIn(optIn);
             }
             catch
             {

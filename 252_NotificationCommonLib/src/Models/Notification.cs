@@ -46,6 +46,7 @@ namespace NotificationCommonLib.Models
         public bool ClientVisibility { get; set; }
         public string RequesterAvatarName { get; set; } = string.Empty;
         public string AdditionalProps { get; set; } = string.Empty;
+        public string Content { get; set; } = string.Empty;
         public string NotificationSubType { get; set; } = string.Empty;
         public int ShowAfterDays { get; set; }
         public int RepeatCount { get; set; }

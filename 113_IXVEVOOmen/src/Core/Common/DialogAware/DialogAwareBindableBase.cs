@@ -8,7 +8,7 @@ namespace IXVEVO.Omen.Core.Common.DialogAware
     {
         public virtual string Title => string.Empty;
 
-        public event Action<IDialogResult> RequestClose;
+        public virtual event Action<IDialogResult> RequestClose;
 
         /// <summary>
         /// Closing is always allowed by default; override to veto it.

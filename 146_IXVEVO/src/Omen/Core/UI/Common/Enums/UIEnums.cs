@@ -82,7 +82,8 @@ namespace IXVEVO.Omen.Core.UI.Common.Enums
         Down,
         Left,
         Right,
-        RightDown
+        RightDown,
+        Normal
     }
 
     public enum ShellAppearanceEnum

@@ -17,5 +17,6 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         BlinkFast,
         Pulse,
         Colorful = 11,
+        Off,
     }
 }

@@ -9,6 +9,10 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         Cross,
         Side,
         X,
-        Circle
+        Circle,
+        CircleDot,
+        Sight,
+        StretchDot,
+        StretchCross
     }
 }

@@ -12,6 +12,9 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         TaskLight,
         Disable,
         Solid,
-        Breath
+        Breath,
+        Color,
+        Lighting,
+        LightOut
     }
 }

@@ -37,5 +37,9 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         DBCHDR = 106,
         ExternalHDR = 107,
         SDRDBCHDR = 108,
+        Comfort,
+        Bright,
+        Custom,
+        Animation,
     }
 }

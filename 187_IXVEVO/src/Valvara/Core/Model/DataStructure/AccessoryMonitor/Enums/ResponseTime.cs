@@ -14,6 +14,7 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         Fast,
         Faster,
         Fastest,
-        Standard
+        Standard,
+        FaceRaceEsports
     }
 }

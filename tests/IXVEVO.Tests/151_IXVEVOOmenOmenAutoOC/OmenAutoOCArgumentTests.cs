@@ -1,0 +1,68 @@
+using IXVEVO.Omen.OmenAutoOC;
+using Xunit;
+
+namespace IXVEVO.Tests.OmenAutoOC
+{
+    // OmenAutoOC replays its saved command line as option/value pairs: ArgumentMaps turns an
+    // option into a state, ValueMaps stores the value that follows it.
+    public class OmenAutoOCArgumentTests
+    {
+        [Theory]
+        [InlineData("-cpuRatio", StateMachine.cpuRatio)]
+        [InlineData("-cacheRatio", StateMachine.cacheRatio)]
+        [InlineData("-Pid", StateMachine.PID)]
+        [InlineData("-stateOfCompletion", StateMachine.StateOfCompletion)]
+        [InlineData("-VoltageBumpIndx", StateMachine.VoltageBumpIndx)]
+        public void KnownOptionMapsToItsState(string option, StateMachine expected)
+        {
+            Assert.Equal(expected, ArgumentMaps.GetValue(option));
+        }
+
+        [Theory]
+        [InlineData("-bogus")]
+        [InlineData("cpuRatio")]
+        [InlineData("-CPURATIO")]
+        [InlineData("")]
+        public void UnknownOptionStaysAnOption(string option)
+        {
+            Assert.Equal(StateMachine.Options, ArgumentMaps.GetValue(option));
+        }
+
+        [Fact]
+        public void RebootFlagSetsRequiredRebootAndReadsNoValue()
+        {
+            IntelXTUHelper.RequiredReboot = false;
+            Assert.Equal(StateMachine.Options, ArgumentMaps.GetValue("-reboot"));
+            Assert.True(IntelXTUHelper.RequiredReboot);
+            IntelXTUHelper.RequiredReboot = false;
+        }
+
+        [Fact]
+        public void RatioValuesGoIntoTheOcObject()
+        {
+            var oc = new OcObject();
+            ValueMaps.SetValue(StateMachine.cpuRatio, "47", oc);
+            ValueMaps.SetValue(StateMachine.cacheRatio, "42.5", oc);
+            ValueMaps.SetValue(StateMachine.BenchmarkScore, "3100", oc);
+            Assert.Equal(47m, oc.CpuAcoresRatio);
+            Assert.Equal(42.5m, oc.CacheCoreRatio);
+            Assert.Equal(3100m, oc.BenchmarkScore);
+        }
+
+        [Fact]
+        public void TuneIdAndValueGoIntoTheXtuHelper()
+        {
+            var oc = new OcObject();
+            ValueMaps.SetValue(StateMachine.PID, "34", oc);
+            ValueMaps.SetValue(StateMachine.PValue, "-50", oc);
+            Assert.Equal(34u, IntelXTUHelper.ParentTuneId);
+            Assert.Equal(-50m, IntelXTUHelper.ParentTuneValue);
+        }
+
+        [Fact]
+        public void NonNumericRatioIsRejected()
+        {
+            Assert.Throws<System.FormatException>(() => ValueMaps.SetValue(StateMachine.cpuRatio, "fast", new OcObject()));
+        }
+    }
+}
