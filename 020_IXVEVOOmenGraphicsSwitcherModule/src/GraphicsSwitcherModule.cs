@@ -22,7 +22,7 @@ public class GraphicsSwitcherModule : IModule
 		IRegionManager regionManager = containerProvider.Resolve<IRegionManager>();
 		// Only one of the two views is ever registered per run, chosen from the device type name;
 		// the other never appears in the feature region.
-		if (SmartAccessGraphicsHelp.SAGHelper.IsSmartAccessGraphicsSupport(DeviceModel.DeviceType.ToString()))
+		if (SAGHelper.IsSmartAccessGraphicsSupport(DeviceModel.DeviceType.ToString()))
 		{
 			regionManager.RegisterViewWithRegion(CommonRegionConsts.FeatureRegion, typeof(SmartAccessGraphicsControl));
 		}

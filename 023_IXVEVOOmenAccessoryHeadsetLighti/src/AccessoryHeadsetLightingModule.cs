@@ -9,6 +9,7 @@ using IXVEVO.Omen.Core.Model.Device.Models;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 
 namespace IXVEVO.Omen.AccessoryHeadsetLightingModule
 {
@@ -28,7 +29,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule
             IAnalyticsService _analyticsService = containerProvider.Resolve<IAnalyticsService>();
             // Each accessory type is checked on its own, so several pages can be added when
             // several accessories are attached.
-            if(DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Vega))
+            if(DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Headset))
             {
                 // Skips registration when a view of the same type is already in the region, so
                 // initializing again does not add a duplicate page.
@@ -38,7 +39,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule
                 }
             }
 
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Vector))
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Headset_Zazu))
             {
                 if (!_regionManager.Regions["FeatureRegion"].Views.Any(v => v.GetType() == typeof(AccessoryHeadsetZazuLightingControl)))
                 {
@@ -46,7 +47,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule
                 }
             }
 
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Moth))
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Headset_Pharah))
             {
                 if (!_regionManager.Regions["FeatureRegion"].Views.Any(v => v.GetType() == typeof(AccessoryHeadsetPharahLightingControl)))
                 {
@@ -54,7 +55,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule
                 }
             }
 
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.OrisaSpeakers))
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Speaker_Viper))
             {
                 if (!_regionManager.Regions["FeatureRegion"].Views.Any(v => v.GetType() == typeof(AccessorySpeakerViperLightingControl)))
                 {

@@ -6,6 +6,7 @@ using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using Prism.Ioc;
 using Prism.Modularity;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 
 namespace IXVEVO.Omen.AccessoryHeadsetCoolingModule
 {
@@ -18,7 +19,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetCoolingModule
         public void OnInitialized(IContainerProvider containerProvider)
         {
             var regionManager = containerProvider.Resolve<Prism.Regions.IRegionManager>();
-            if(DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.HeadsetLegacy))
+            if(DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Headset))
             {
                 // The type check keeps a re-run of initialization from adding a second copy of the
                 // same panel to the region.
@@ -29,7 +30,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetCoolingModule
             }
             // Checked on its own, not as an else, so both panels are added when both headset types
             // are attached at once.
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.HeadsetZazu))
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Headset_Zazu))
             {
                 if (!regionManager.Regions["FeatureRegion"].Views.Any(v => v.GetType() == typeof(AccessoryHeadsetZazuCoolingControl)))
                 {

@@ -6,7 +6,6 @@ using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Model.Device.Enums;
 using IXVEVO.Omen.Core.Model.Device.Models;
-using McuSDK;
 using Newtonsoft.Json;
 using System;
 using System.Diagnostics;

@@ -53,7 +53,7 @@ namespace IXVEVO.Omen.Features.Services.Install.Installer.Module
                 AnalyticsLocator.AnalyticsService.AddToLoadedModules(GetType().Name);
 
                 string moduleName = GetType().Name;
-                VSAppCenterLogger.Instance.SendEvent(VSAppCenterLogger.UIActivityEvent, $"Module initialized: {moduleName}");
+                VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"Module initialized: {moduleName}");
             }
         }
 
@@ -91,7 +91,7 @@ namespace IXVEVO.Omen.Features.Services.Install.Installer.Module
                         string trackId = Guid.NewGuid().ToString();
                         AnalyticsLocator.AnalyticsService.TrackEvent(trackId, "SuperInstaller", "finish", "super_installer_restart", 0, true);
                         AddGASentFlag();
-                        VSAppCenterLogger.Instance.SendEvent(VSAppCenterLogger.UIActivityEvent, $"TrackID={trackId}, Category=SuperInstaller, Action=finish");
+                        VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackId}, Category=SuperInstaller, Action=finish");
                     }
                 }
                 else
@@ -104,7 +104,7 @@ namespace IXVEVO.Omen.Features.Services.Install.Installer.Module
                             // Check HPSysInfoCap and HPOmenCap
                             // Service status: 1 (0x1):  The given name if installed, but not running
                             IXVEVO.Omen.Core.Common.Enums.ServiceStatus status = Utility.GetServiceStatus("HPSysInfoCap");
-                            if (status == IXVEVO.Omen.Core.Common.Enums.ServiceStatus.Stopped)
+                            if (status == IXVEVO.Omen.Core.Common.Enums.ServiceStatus.Stoped)
                             {
                                 this.LogInfo($"SuperInstallerModule: Doesn't has sysinfo cap, enable super installer. (status: {status})");
                                 isSupported = true;
@@ -112,7 +112,7 @@ namespace IXVEVO.Omen.Features.Services.Install.Installer.Module
                             else
                             {
                                 status = Utility.GetServiceStatus("HPOmenCap");
-                                if (status == IXVEVO.Omen.Core.Common.Enums.ServiceStatus.Stopped)
+                                if (status == IXVEVO.Omen.Core.Common.Enums.ServiceStatus.Stoped)
                                 {
                                     this.LogInfo($"SuperInstallerModule: Doesn't has omen cap, enable super installer. (status: {status})");
                                     isSupported = true;

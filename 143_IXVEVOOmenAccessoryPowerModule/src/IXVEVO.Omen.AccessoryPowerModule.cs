@@ -26,22 +26,22 @@ namespace IXVEVO.Omen.AccessoryPowerModule
 
             // The GetView check keeps a second initialization from adding a duplicate view under
             // the same name.
-            if (Domain.Instance.IsAccessoryAttached(Type.McCreePower) && feature.GetView(nameof(McCreePowerControl)) == null)
+            if (Domain.Instance.IsAccessoryAttached(Type.Mouse_McCree) && feature.GetView(nameof(McCreePowerControl)) == null)
             {
                 feature.Add(new McCreePowerControl(), nameof(McCreePowerControl));
             }
 
-            if (Domain.Instance.IsAccessoryAttached(Type.WinstonPower) && feature.GetView(nameof(WinstonPowerControl)) == null)
+            if (Domain.Instance.IsAccessoryAttached(Type.Keyboard_Winston) && feature.GetView(nameof(WinstonPowerControl)) == null)
             {
                 feature.Add(new WinstonPowerControl(), nameof(WinstonPowerControl));
             }
 
-            if (Domain.Instance.IsAccessoryAttached(Type.JolteonPower) && feature.GetView(nameof(JolteonPowerControl)) == null)
+            if (Domain.Instance.IsAccessoryAttached(Type.Mouse_Jolteon) && feature.GetView(nameof(JolteonPowerControl)) == null)
             {
                 feature.Add(new JolteonPowerControl(), nameof(JolteonPowerControl));
             }
 
-            if (Domain.Instance.IsAccessoryAttached(Type.PharahPower) && feature.GetView(nameof(PharahPowerControl)) == null)
+            if (Domain.Instance.IsAccessoryAttached(Type.Headset_Pharah) && feature.GetView(nameof(PharahPowerControl)) == null)
             {
                 feature.Add(new PharahPowerControl(), nameof(PharahPowerControl));
             }

@@ -6,6 +6,7 @@ using IXVEVO.Omen.Core.Model.Device.Models;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 
 namespace IXVEVO.Omen.AccessoryHeadsetSettingsModule
 {
@@ -22,13 +23,13 @@ namespace IXVEVO.Omen.AccessoryHeadsetSettingsModule
 
             // Each view is added only when its headset is attached and no view of that name is
             // there yet, so initializing again adds no duplicate.
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.HeadsetZazu)
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Headset_Zazu)
                 && region.GetView("AccessoryHeadsetZazuSettingsControl") == null)
             {
                 region.Add(new AccessoryHeadsetZazuSettingsControl(), "AccessoryHeadsetZazuSettingsControl");
             }
 
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.HeadsetPharah)
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Headset_Pharah)
                 && region.GetView("AccessoryHeadsetPharahSettingsControl") == null)
             {
                 region.Add(new AccessoryHeadsetPharahSettingsControl(), "AccessoryHeadsetPharahSettingsControl");

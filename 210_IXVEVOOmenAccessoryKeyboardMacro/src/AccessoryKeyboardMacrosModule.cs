@@ -6,7 +6,6 @@ using Prism.Regions;
 using Prism.Events;
 using System.Reflection;
 using IXVEVO.Omen.AccessoryKeyboardMacrosModule.Models;
-using IXVEVO.Omen.AccessoryKeyboardMacrosModule.Services;
 using IXVEVO.Omen.AccessoryKeyboardMacrosModule.Views;
 using IXVEVO.Omen.Core.UI.Common.Views;
 

@@ -19,7 +19,7 @@ namespace IXVEVO.Omen.AcceleratorModule
 
             // Recording and reporting happen after region registration, so a failure there still
             // leaves the panel registered.
-            Analytics.AddToLoadedModules("AcceleratorModule");
+            AnalyticsLocator.AnalyticsService.AddToLoadedModules("AcceleratorModule");
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", "Module initialized: AcceleratorModule");
         }
 

@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using Prism.Mvvm;
 using IXVEVO.Omen.Core.UI.Common.Events;
+using static IXVEVO.Omen.Core.Common.Events.Mediator;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using Prism.Commands;
 using IXVEVO.Omen.Features.Services.Dummy.Module.Views;

@@ -1,4 +1,5 @@
 using IXVEVO.Omen.Core.UI.Common.Events;
+using static IXVEVO.Omen.Core.Common.Events.Mediator;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Features.Services.Dummy.Module.Views;
 using Prism.Commands;

@@ -48,7 +48,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.Models
         /// <summary>
         /// The black brush
         /// </summary>
-        public static readonly Brush NoColorHWBrush = Brushes.Black;
+        public static readonly SolidColorBrush NoColorHWBrush = Brushes.Black;
         /// <summary>
         /// The no color background color brush
         /// </summary>

@@ -37,7 +37,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.Models
             {
                 if (lightStudioHelper == null)
                 {
-                    lightStudioHelper = new LightStudioHelper("Woodstock");
+                    lightStudioHelper = new LightStudioHelper("Woodstock", null);
                 }
                 return lightStudioHelper.IsLightStudioItem;
             }

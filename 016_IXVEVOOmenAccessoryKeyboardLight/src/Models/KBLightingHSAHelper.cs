@@ -152,7 +152,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.Models
                         var mode = (StaticMode)Enum.Parse(typeof(StaticMode), modeName);
                         modeData.Mode = (int)mode;
 
-                        if (mode == StaticMode.MultiZone)
+                        if (mode == StaticMode.Multizone)
                         {
                             //contains multi zone infomation
                             modeData.MultiZones = new List<MultiZoneData>();
@@ -263,15 +263,15 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.Models
                         {
                             KBLightingAniMcuData effectSetting = KBLightingAniMcuData.GetLightingEffectSetting((byte[])storage.GetValue(effectName, "Command"));
                             KBLightingAniEffectInfo effectInfo = kBAnimationModeData.EffectList[effectNum - 1];
-                            if (effectSetting.ColorNumber == ColorNumbers.Theme)
+                            if (effectSetting.ColorNumber == ColorNumbers.COLOR_NUMBER_PRESET)
                             {
                                 effectInfo.Themes = effectSetting.Theme;
-                                effectInfo.Scheme = KbColorScheme.Theme;
+                                effectInfo.Scheme = KbColorScheme.Themes;
                             }
                             else
                             {
                                 effectInfo.Scheme = KbColorScheme.Custom;
-                                if (effectSetting.ColorNumber == ColorNumbers.One)
+                                if (effectSetting.ColorNumber == ColorNumbers.COLOR_NUMBER_SINGLE_COLOR)
                                 {
                                     effectInfo.ColorArray[0] = new SolidColorBrush(Color.FromRgb(effectSetting.SingleColorR, effectSetting.SingleColorG, effectSetting.SingleColorB));
                                 }
@@ -346,7 +346,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.Models
             // there.
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
-                if (DeviceModel.Instance.IsAccessoryAttached(IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryType.Keyboard_Wired_AKL))
+                if (DeviceModel.Instance.IsAccessoryAttached(IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryType.Keyboard_Woodstock))
                 {
                     // Reopens only after a loss; an attach seen while a handle is still open is
                     // ignored.
@@ -607,16 +607,16 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.Models
         {
             KBLightingAniMcuData effectSetting = new KBLightingAniMcuData();
             effectSetting.Effect = effectItem.Effect;
-            effectSetting.Color = AssigningColors.OnOff;
+            effectSetting.Color = AssigningColors.ASSIGNING_COLORS_ALL_KEY;
 
-            if (effectItem.Scheme == KbColorScheme.Theme)
+            if (effectItem.Scheme == KbColorScheme.Themes)
             {
                 effectSetting.Theme = effectItem.Themes;
-                effectSetting.ColorNumber = ColorNumbers.Theme;
+                effectSetting.ColorNumber = ColorNumbers.COLOR_NUMBER_PRESET;
             }
             else
             {
-                effectSetting.Theme = KbThemes.MultiColor_CustomTheme;
+                effectSetting.Theme = KbThemes.SHOW_MODE_MULTI_COLOR;
                 // ColorNumbers is the color count minus one, e.g. three colors give 2; a single
                 // color uses the SingleColor fields instead.
                 effectSetting.ColorNumber = (ColorNumbers)(effectItem.ColorArray.Count - 1);

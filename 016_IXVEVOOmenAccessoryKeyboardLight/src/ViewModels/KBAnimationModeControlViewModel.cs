@@ -45,14 +45,14 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
 
         private Dictionary<KbLightingEffect, string> EffectDic = new Dictionary<KbLightingEffect, string>()
         {
-            {KbLightingEffect.ColorCycle, "Color Cycle" },
-            {KbLightingEffect.StarLight,"Starlight" },
-            {KbLightingEffect.Breath, "Breathing" },
-            {KbLightingEffect.Ghosting, "Ghosting" },
-            {KbLightingEffect.LightingRipple, "Ripple" },
-            {KbLightingEffect.Wave, "Wave" },
-            {KbLightingEffect.LineStreak, "Line Streak" },
-            {KbLightingEffect.Snowflake, "Raindrop" },
+            {KbLightingEffect.LIGHTING_EFFECT_STATIC_SHUFFLE, "Color Cycle" },
+            {KbLightingEffect.LIGHTING_EFFECT_SPARKLE,"Starlight" },
+            {KbLightingEffect.LIGHTING_EFFECT_BREATHING, "Breathing" },
+            {KbLightingEffect.LIGHTING_EFFECT_GHOSTING, "Ghosting" },
+            {KbLightingEffect.LIGHTING_EFFECT_RIPPLE, "Ripple" },
+            {KbLightingEffect.LIGHTING_EFFECT_WAVE, "Wave" },
+            {KbLightingEffect.LIGHTING_EFFECT_LINE_STREAK, "Line Streak" },
+            {KbLightingEffect.LIGHTING_EFFECT_RAINDROP, "Raindrop" },
         };
         #endregion
 
@@ -139,7 +139,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
             // number.
             int index = int.Parse(obj.ToString());
             index--;
-            ColorPickerEditColorChange(PhaseButtonAction.Selected, index);
+            ColorPickerEditColorChange(PhaseButtonAction.Select, index);
         }
 
         private void OnAniDeleteClick(string obj)
@@ -148,7 +148,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
             // passed to RemoveAt and must lie inside ColorArray.
             int index = int.Parse(obj.ToString());
             index--;
-            ColorPickerEditColorChange(PhaseButtonAction.Remove, index);
+            ColorPickerEditColorChange(PhaseButtonAction.Delete, index);
         }
 
         private void OnAniAddColorClick(string obj)
@@ -173,7 +173,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
 
                     ((MenuItem)ApplyButton).MenuEnabled = true;
                     break;
-                case PhaseButtonAction.Remove:
+                case PhaseButtonAction.Delete:
                     // RemoveAt throws ArgumentOutOfRangeException when index is outside the list.
                     CurrentEffect.ColorArray.RemoveAt(index);
 
@@ -183,7 +183,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
 
                     ((MenuItem)ApplyButton).MenuEnabled = true;
                     break;
-                case PhaseButtonAction.Selected:
+                case PhaseButtonAction.Select:
                     // AddDelColorButtonCollection has four items, so index must be 0 to 3 here.
                     UpdateDeleteBtnVisibility(AddDelColorButtonCollection[index] as KBLightingAniMenuItem, index);
                     break;
@@ -224,7 +224,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
                 // The usage event, rating condition and profile save only follow an Apply aimed at
                 // this mode.
                 HPA_ApplyClicked();
-                OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.KBLight);
+                OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.Hardware);
                 OmenPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
             }
             else
@@ -245,7 +245,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
             if (obj == myKBMode)
                 PreviewGifPlayStatus = GifPlayStatus.Pause;
             else
-                PreviewGifPlayStatus = GifPlayStatus.Stop;
+                PreviewGifPlayStatus = GifPlayStatus.Pause;
 
             // When animation is the applied mode and the previous edit was static, the animation
             // effect is pushed again to the keyboard.
@@ -267,7 +267,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
                     PreviewGifPlayStatus = GifPlayStatus.Pause;
                     break;
                 case Enums.ModuleStatus.Deactivate:
-                    PreviewGifPlayStatus = GifPlayStatus.Stop;
+                    PreviewGifPlayStatus = GifPlayStatus.Pause;
                     break;
             }
         }
@@ -299,7 +299,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
             DirectionSettingVisible = false;
             AddDelColorButtonsVisible = true;
 
-            if (CurrentEffect.Scheme == KeyboardLightingConsts.KbColorScheme.Theme)
+            if (CurrentEffect.Scheme == KeyboardLightingConsts.KbColorScheme.Themes)
                 ThemeButtonsVisible = true;
 
             // Indexing by the scheme's enum value relies on SchemeButtonCollection listing Theme
@@ -308,7 +308,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
 
             // The first theme button is only offered for Wave and Color Cycle; other effects hide
             // it.
-            if (CurrentEffect.Effect == (int)KbLightingEffect.Wave || CurrentEffect.Effect == (int)KbLightingEffect.ColorCycle)
+            if (CurrentEffect.Effect == (int)KbLightingEffect.LIGHTING_EFFECT_WAVE || CurrentEffect.Effect == (int)KbLightingEffect.LIGHTING_EFFECT_STATIC_SHUFFLE)
             {
                 ThemeButtonCollection[0].MenuVisibility = true;
             }
@@ -348,11 +348,11 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
 
             // Ripple size is only shown for Ripple and direction only for Wave; every other effect
             // hides both.
-            if (CurrentEffect.Effect == (int)KbLightingEffect.LightingRipple)
+            if (CurrentEffect.Effect == (int)KbLightingEffect.LIGHTING_EFFECT_RIPPLE)
             {
                 SizeSettingVisible = true;
             }
-            else if (CurrentEffect.Effect == (int)KbLightingEffect.Wave)
+            else if (CurrentEffect.Effect == (int)KbLightingEffect.LIGHTING_EFFECT_WAVE)
             {
                 DirectionSettingVisible = true;
             }
@@ -521,7 +521,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
                 {
                     MenuName = ResourcesStrings.Text_Theme,
                     MenuCommand = SchemeButtonClickCommand,
-                    MenuData = KeyboardLightingConsts.KbColorScheme.Theme.ToString(),
+                    MenuData = KeyboardLightingConsts.KbColorScheme.Themes.ToString(),
                     MenuStyle = Application.Current.Resources["ChassisLightingModeMenuButtonStyle"] as Style,
                     MenuChecked = false,
                     MenuGroupName = "AccessoryColorScheme",
@@ -600,7 +600,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
                     MenuImageOver = string.Format(directionImageFormat, "left", "hover"),
                     MenuImagePressed          = string.Format(directionImageFormat, "left", "active"),
                     MenuCommand = DirectionMenuClickCommand,
-                    MenuData = KeyboardLightingConsts.Directions.left.ToString(),
+                    MenuData = KeyboardLightingConsts.Directions.DIRECTION_RIGHT_TO_LEFT.ToString(),
                     MenuStyle = Application.Current.Resources["AniDirectionButtonStyle"] as Style,
                     MenuChecked = false,
                     MenuGroupName = "AccessoryAniDirection",
@@ -611,7 +611,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
                     MenuImageOver             = string.Format(directionImageFormat, "right", "hover"),
                     MenuImagePressed          = string.Format(directionImageFormat, "right", "active"),
                     MenuCommand = DirectionMenuClickCommand,
-                    MenuData = KeyboardLightingConsts.Directions.right.ToString(),
+                    MenuData = KeyboardLightingConsts.Directions.DIRECTION_LEFT_TO_RIGHT.ToString(),
                     MenuStyle = Application.Current.Resources["AniDirectionButtonStyle"] as Style,
                     MenuChecked = false,
                     MenuGroupName = "AccessoryAniDirection",
@@ -622,7 +622,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
                     MenuImageOver             = string.Format(directionImageFormat, "up", "hover"),
                     MenuImagePressed          = string.Format(directionImageFormat, "up", "active"),
                     MenuCommand = DirectionMenuClickCommand,
-                    MenuData = KeyboardLightingConsts.Directions.up.ToString(),
+                    MenuData = KeyboardLightingConsts.Directions.DIRECTION_UP.ToString(),
                     MenuStyle = Application.Current.Resources["AniDirectionButtonStyle"] as Style,
                     MenuChecked = false,
                     MenuGroupName = "AccessoryAniDirection",
@@ -633,7 +633,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
                     MenuImageOver             = string.Format(directionImageFormat, "down", "hover"),
                     MenuImagePressed          = string.Format(directionImageFormat, "down", "active"),
                     MenuCommand = DirectionMenuClickCommand,
-                    MenuData = KeyboardLightingConsts.Directions.down.ToString(),
+                    MenuData = KeyboardLightingConsts.Directions.DIRECTION_DOWN.ToString(),
                     MenuStyle = Application.Current.Resources["AniDirectionButtonStyle"] as Style,
                     MenuChecked = false,
                     MenuGroupName = "AccessoryAniDirection",
@@ -644,7 +644,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
                     MenuImageOver             = string.Format(directionImageFormat, "inwards", "hover"),
                     MenuImagePressed          = string.Format(directionImageFormat, "inwards", "active"),
                     MenuCommand = DirectionMenuClickCommand,
-                    MenuData = KeyboardLightingConsts.Directions.inwards.ToString(),
+                    MenuData = KeyboardLightingConsts.Directions.DIRECTION_INWARD.ToString(),
                     MenuStyle = Application.Current.Resources["AniDirectionButtonStyle"] as Style,
                     MenuChecked = false,
                     MenuGroupName = "AccessoryAniDirection",
@@ -655,7 +655,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
                     MenuImageOver             = string.Format(directionImageFormat, "outwards", "hover"),
                     MenuImagePressed          = string.Format(directionImageFormat, "outwards", "active"),
                     MenuCommand = DirectionMenuClickCommand,
-                    MenuData = KeyboardLightingConsts.Directions.outwards.ToString(),
+                    MenuData = KeyboardLightingConsts.Directions.DIRECTION_OUTWARD.ToString(),
                     MenuStyle = Application.Current.Resources["AniDirectionButtonStyle"] as Style,
                     MenuChecked = false,
                     MenuGroupName = "AccessoryAniDirection",
@@ -800,8 +800,8 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
             // A fresh ID per Apply ties the custom dimension, the tracked event and the activity
             // log line together.
             string TrackID = Guid.NewGuid().ToString();
-            AnalyticsService.SetCustomDimension(TrackID, (int)CustomDimensions.CD19, GaConstants.AccessoryKeyboardLightingModuleName);
-            _ = AnalyticsService.TrackEvent(TrackID, Category, Action, "N/A", 1, false);
+            AnalyticsService.SetCustomDimension(TrackID, GaConstants.Cd19_ModuleName, GaConstants.AccessoryKeyboardLightingModuleName);
+            AnalyticsService.TrackEvent(TrackID, Category, Action, "N/A", 1, false);
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={TrackID}, Category={Category}, Action={Action}");
         }
 

@@ -300,7 +300,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
             VisibilityBasic = Visibility.Visible;
             TutorialFinishTip.MenuVisibility = false;
             CurrentMode = (AccessoryKeyboardLightingConsts.StaticMode)obj.MenuSelectedIndex;
-            _lightingModel.SetKeyColor(KeysCollection, isSetLightingOn: false, isSetKeyboardZoneColor: true);
+            _lightingModel.SetKeyColor(KeysCollection, isSetLightingOn: false, doWriteHardware: true);
             // Multizone may have no zones; then no zone is selected and the picker keeps its
             // previous target.
             if (ZoneButtonCollection.Count > 0)
@@ -350,7 +350,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
                 _lightingModel.SetMode(myKBMode);
                 SetColorToHW();
                 HPA_ApplyClicked();
-                OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.AccChangeKBLighting);
+                OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.Hardware);
                 OmenPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
             }
             else
@@ -448,7 +448,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
             // applied template.
             CurrentMode = _previoudMode;
             RefreshLastSetting(staticModeData);
-            _lightingModel.SetKeyColor(KeysCollection, isSetLightingOn: false, isSetKeyboardZoneColor: true);
+            _lightingModel.SetKeyColor(KeysCollection, isSetLightingOn: false, doWriteHardware: true);
             if (ZoneButtonCollection.Count > 0)
             {
                 // Discard reselects zone 0 so the colour picker shows a zone that exists after the
@@ -617,7 +617,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
                 // current state is pushed to the device and the changes become discardable.
                 if (IsKeySelected)
                 {
-                    _lightingModel.SetKeyColor(KeysCollection, isSetLightingOn: false, isSetKeyboardZoneColor: true);
+                    _lightingModel.SetKeyColor(KeysCollection, isSetLightingOn: false, doWriteHardware: true);
                     ApplyButton.MenuEnabled = true;
                     DiscardButton.MenuEnabled = true;
                 }
@@ -804,7 +804,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
             }
             // Colours are sent once after the whole rectangle is processed rather than once per
             // key.
-            _lightingModel.SetKeyColor(KeysCollection, isSetLightingOn: false, isSetKeyboardZoneColor: true);
+            _lightingModel.SetKeyColor(KeysCollection, isSetLightingOn: false, doWriteHardware: true);
         }
 
         /// <summary>
@@ -866,7 +866,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
             }
             if (isSetKeyColor)
             {
-                _lightingModel.SetKeyColor(KeysCollection, isSetLightingOn: false, isSetKeyboardZoneColor: true);
+                _lightingModel.SetKeyColor(KeysCollection, isSetLightingOn: false, doWriteHardware: true);
             }
             // Any change to a key makes the view differ from the applied state, so both buttons
             // are enabled.
@@ -999,7 +999,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
                 MultiZoneButtonCollection[0].curcolor.MenuChecked = true;
                 OnZoneButtonClick(MultiZoneButtonCollection[0].curcolor);
             }
-            _lightingModel.SetKeyColor(KeysCollection, isSetLightingOn: false, isSetKeyboardZoneColor: true);
+            _lightingModel.SetKeyColor(KeysCollection, isSetLightingOn: false, doWriteHardware: true);
             ApplyButton.MenuEnabled = true;
             DiscardButton.MenuEnabled = true;
         }
@@ -1011,7 +1011,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
             {
                 SetKeySelectValue(false, item, false);
             }
-            _lightingModel.SetKeyColor(KeysCollection, isSetLightingOn: false, isSetKeyboardZoneColor: true);
+            _lightingModel.SetKeyColor(KeysCollection, isSetLightingOn: false, doWriteHardware: true);
             ApplyButton.MenuEnabled = true;
             DiscardButton.MenuEnabled = true;
         }
@@ -1549,9 +1549,9 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
         private void HPA_SetBasicStaticModeDimension(string inTrackID)
         {
             Category = GaConstants.AccessoryKeyboardLightingModuleName;
-            AnalyticsService.SetCustomDimension(inTrackID, (int)DimensionId.LocalWhoIsThis, Category);
-            AnalyticsService.SetCustomDimension(inTrackID, (int)DimensionId.LocalAccessoryActionKeyboardSubModuleName, subModuleName);
-            AnalyticsService.SetCustomDimension(inTrackID, (int)DimensionId.LocalAccessoryKeyboardLightingMode, LightingModeValue);
+            AnalyticsService.SetCustomDimension(inTrackID, GaConstants.Cd19_ModuleName, Category);
+            AnalyticsService.SetCustomDimension(inTrackID, Core.UI.Common.CommonUiAnalytics.CommonAccessoryAnalytics.CustomDimensionNameSubModuleName, subModuleName);
+            AnalyticsService.SetCustomDimension(inTrackID, GaConstants.Cd75_LightingMode, LightingModeValue);
         }
         private void HPA_ClickOnStaticButton()
         {
@@ -1567,7 +1567,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
         {
             string noKBActionLabel = "N/A";
             string trackID = Guid.NewGuid().ToString();
-            AnalyticsService.SetCustomDimension(trackID, (int)DimensionId.LocalWhoIsThis, GaConstants.AccessoryKeyboardLightingModuleName);
+            AnalyticsService.SetCustomDimension(trackID, GaConstants.Cd19_ModuleName, GaConstants.AccessoryKeyboardLightingModuleName);
             AnalyticsService.TrackEvent(trackID, subModuleName, GaConstants.ActionDiscardClicked, noKBActionLabel, 1);
             VSAppCenterLogger.Instance.SendEvent(
                 "UIActivityEvent",
@@ -1578,7 +1578,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
             string action = GaConstants.ActionApplyClicked;
             string label = "N/A";
             string trackID = Guid.NewGuid().ToString();
-            AnalyticsService.SetCustomDimension(trackID, (int)DimensionId.LocalWhoIsThis, GaConstants.AccessoryKeyboardLightingModuleName);
+            AnalyticsService.SetCustomDimension(trackID, GaConstants.Cd19_ModuleName, GaConstants.AccessoryKeyboardLightingModuleName);
             AnalyticsService.TrackEvent(trackID, subModuleName, action, label, 1);
             VSAppCenterLogger.Instance.SendEvent(
                 "UIActivityEvent",

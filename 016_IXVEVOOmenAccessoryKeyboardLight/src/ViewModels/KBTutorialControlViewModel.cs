@@ -326,7 +326,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
                     MenuName = Resources.Text_ViewLater,
                     MenuStyle = Application.Current.Resources["StyleRestoreDefault"] as Style,
                     MenuCommand = FinishCommand,
-                    MenuData = CommonButtonActions.FinishButton.ToString(),
+                    MenuData = "FinishButton",
                     MenuVisibility = true,
                     MenuEnabled = true
                 },
@@ -335,7 +335,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
                     MenuName = Resources.Text_Next,
                     MenuStyle = Application.Current.Resources["StyleIntelOCButton"] as Style,
                     MenuCommand = NextCommand,
-                    MenuData = CommonButtonActions.NextButton.ToString(),
+                    MenuData = "NextButton",
                     MenuVisibility = true,
                     MenuEnabled = true
                 },
@@ -344,7 +344,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
                     MenuName = Resources.Text_Finish,
                     MenuStyle = Application.Current.Resources["StyleIntelOCButton"] as Style,
                     MenuCommand = FinishCommand,
-                    MenuData = CommonButtonActions.ViewLaterButton.ToString(),
+                    MenuData = "ViewLaterButton",
                     MenuVisibility = false,
                     MenuEnabled = true
                 }

@@ -74,13 +74,13 @@ namespace IXVEVO.Omen.GraphicsSwitcherModule.ViewModels
 				this._model = graphicsSwitcherControlModel;
 				this.ModuleHeader = this.ModuleHeaderItem;
 				//Import the support modes
-				this.IsSupportHybrid = (IXVEVO.Omen.Core.Model.Device.Models.GraphicsSwitcherHelper.SupportedModes & GraphicsModeFlags.Hybrid) != 0;
-				this.IsSupportDIS = (IXVEVO.Omen.Core.Model.Device.Models.GraphicsSwitcherHelper.SupportedModes & GraphicsModeFlags.DISP) != 0;
+				this.IsSupportHybrid = (IXVEVO.Omen.Core.Model.Device.Models.GraphicsSwitcherHelper.SupportedModes & IXVEVO.Omen.Core.Model.Device.Models.GraphicsSwitcherHelper.SupportMode_Hybrid) != 0;
+				this.IsSupportDIS = (IXVEVO.Omen.Core.Model.Device.Models.GraphicsSwitcherHelper.SupportedModes & IXVEVO.Omen.Core.Model.Device.Models.GraphicsSwitcherHelper.SupportMode_Discrete) != 0;
 				this.IsSupportUMA = IXVEVO.Omen.Core.Model.Device.Models.GraphicsSwitcherHelper.SupportedUMAmode;
 				// NVDDS is a separate flag from the supported modes. When it is set,
 				// GetGraphicsModeCollection offers Optimus in place of the Hybrid and Discrete
 				// buttons.
-				this.NVDDSPlatform = (IXVEVO.Omen.Core.Model.Device.Models.GraphicsSwitcherHelper.SupportedModes & GraphicsModeFlags.NvddsOnly) != 0;
+				this.NVDDSPlatform = (IXVEVO.Omen.Core.Model.Device.Models.GraphicsSwitcherHelper.SupportedModes & IXVEVO.Omen.Core.Model.Device.Models.GraphicsSwitcherHelper.SupportMode_DDS) != 0;
 				// The support flags above must be set first, because the collection is filtered by
 				// them.
 				this.GraphicsModeCollection = this.GetGraphicsModeCollection();
@@ -386,7 +386,7 @@ namespace IXVEVO.Omen.GraphicsSwitcherModule.ViewModels
 			else
 			{
 				//If actual mode is not UMA, our UX displays the Optimus selection
-				if (getMode != GraphicsSwitcherMode.UMA)
+				if (getMode != GraphicsSwitcherMode.UMAMode)
 				{
 					this.SelectedMode = GraphicsSwitcherMode.Optimus;
 				}
@@ -478,7 +478,7 @@ namespace IXVEVO.Omen.GraphicsSwitcherModule.ViewModels
 			var umapMenuItem = new PopupMenuItem
 			{
 				MenuName = GraphicsSwitcherResource.Text_UMA,
-				MenuData = GraphicsSwitcherMode.UMA.ToString(),
+				MenuData = GraphicsSwitcherMode.UMAMode.ToString(),
 				MenuStyle = IXVEVO.Omen.GraphicsSwitcherModule.Models.GraphicsSwitcherHelper.ResourceDictionary["GraphicsModeButtonV3Style"] as Style,
 				MenuCommand = new DelegateCommand<string>(this.GraphicsModeClick),
 				MenuGroupName = graphicsModeGroup,
@@ -526,7 +526,7 @@ namespace IXVEVO.Omen.GraphicsSwitcherModule.ViewModels
 			{
 				// Choosing UMA adds a second bold paragraph to the reboot dialog. The content has
 				// to be built before the dialog is shown.
-				this.UpdateConfirmDialogContent(selectMode == GraphicsSwitcherMode.UMA);
+				this.UpdateConfirmDialogContent(selectMode == GraphicsSwitcherMode.UMAMode);
 				this.SelectedMode = selectMode;
 				this.UpdateGraphicsModeSelection(this.SelectedMode);
 				this.ConfirmDialogVM.IsShowConfirmDialog = true;
@@ -547,7 +547,7 @@ namespace IXVEVO.Omen.GraphicsSwitcherModule.ViewModels
 			{
 				return "SelectHybrid";
 			}
-			else if (GraphicsSwitcherMode.UMA == this.SelectedMode)
+			else if (GraphicsSwitcherMode.UMAMode == this.SelectedMode)
 			{
 				return "SelectUMA";
 			}
@@ -581,7 +581,7 @@ namespace IXVEVO.Omen.GraphicsSwitcherModule.ViewModels
 				{
 					var hybridMenuItem = this.GraphicsModeCollection.FirstOrDefault(i => i.MenuData == GraphicsSwitcherMode.Hybrid.ToString()) as MenuItem;
 					var discreteMenuItem = this.GraphicsModeCollection.FirstOrDefault(i => i.MenuData == GraphicsSwitcherMode.Discrete.ToString()) as MenuItem;
-					var umaMenuItem = this.GraphicsModeCollection.FirstOrDefault(i => i.MenuData == GraphicsSwitcherMode.UMA.ToString()) as MenuItem;
+					var umaMenuItem = this.GraphicsModeCollection.FirstOrDefault(i => i.MenuData == GraphicsSwitcherMode.UMAMode.ToString()) as MenuItem;
 					if (hybridMenuItem != null)
 					{
 						hybridMenuItem.MenuChecked = true;
@@ -605,7 +605,7 @@ namespace IXVEVO.Omen.GraphicsSwitcherModule.ViewModels
 				{
 					var hybridMenuItem = this.GraphicsModeCollection.FirstOrDefault(i => i.MenuData == GraphicsSwitcherMode.Hybrid.ToString()) as MenuItem;
 					var discreteMenuItem = this.GraphicsModeCollection.FirstOrDefault(i => i.MenuData == GraphicsSwitcherMode.Discrete.ToString()) as MenuItem;
-					var umaMenuItem = this.GraphicsModeCollection.FirstOrDefault(i => i.MenuData == GraphicsSwitcherMode.UMA.ToString()) as MenuItem;
+					var umaMenuItem = this.GraphicsModeCollection.FirstOrDefault(i => i.MenuData == GraphicsSwitcherMode.UMAMode.ToString()) as MenuItem;
 					if (discreteMenuItem != null)
 					{
 						discreteMenuItem.MenuChecked = true;
@@ -628,7 +628,7 @@ namespace IXVEVO.Omen.GraphicsSwitcherModule.ViewModels
 				case GraphicsSwitcherMode.Optimus:
 				{
 					var optimusMenuItem = this.GraphicsModeCollection.FirstOrDefault(i => i.MenuData == GraphicsSwitcherMode.Optimus.ToString()) as MenuItem;
-					var umaMenuItem = this.GraphicsModeCollection.FirstOrDefault(i => i.MenuData == GraphicsSwitcherMode.UMA.ToString()) as MenuItem;
+					var umaMenuItem = this.GraphicsModeCollection.FirstOrDefault(i => i.MenuData == GraphicsSwitcherMode.UMAMode.ToString()) as MenuItem;
 					if (optimusMenuItem != null)
 					{
 						optimusMenuItem.MenuChecked = true;
@@ -643,11 +643,11 @@ namespace IXVEVO.Omen.GraphicsSwitcherModule.ViewModels
 				}
 
 				break;
-				case GraphicsSwitcherMode.UMA:
+				case GraphicsSwitcherMode.UMAMode:
 				{
 					var hybridMenuItem = this.GraphicsModeCollection.FirstOrDefault(i => i.MenuData == GraphicsSwitcherMode.Hybrid.ToString()) as MenuItem;
 					var discreteMenuItem = this.GraphicsModeCollection.FirstOrDefault(i => i.MenuData == GraphicsSwitcherMode.Discrete.ToString()) as MenuItem;
-					var umaMenuItem = this.GraphicsModeCollection.FirstOrDefault(i => i.MenuData == GraphicsSwitcherMode.UMA.ToString()) as MenuItem;
+					var umaMenuItem = this.GraphicsModeCollection.FirstOrDefault(i => i.MenuData == GraphicsSwitcherMode.UMAMode.ToString()) as MenuItem;
 					if (umaMenuItem != null)
 					{
 						umaMenuItem.MenuChecked = true;
@@ -675,7 +675,7 @@ namespace IXVEVO.Omen.GraphicsSwitcherModule.ViewModels
 			// The factory default goes through the same NVDDS mapping as the displayed mode, so
 			// comparing it with SelectedMode works.
 			var selectedMode = this._model.GetDefaultGraphicsMode();
-			if (this.NVDDSPlatform && selectedMode != GraphicsSwitcherMode.UMA)
+			if (this.NVDDSPlatform && selectedMode != GraphicsSwitcherMode.UMAMode)
 			{
 				selectedMode = GraphicsSwitcherMode.Optimus;
 			}
@@ -747,7 +747,7 @@ namespace IXVEVO.Omen.GraphicsSwitcherModule.ViewModels
 			// lookup finds it.
 			if (this.IsSupportUMA)
 			{
-				var umaMenuItem = this.GraphicsModeCollection.FirstOrDefault(i => i.MenuData == GraphicsSwitcherMode.UMA.ToString()) as MenuItem;
+				var umaMenuItem = this.GraphicsModeCollection.FirstOrDefault(i => i.MenuData == GraphicsSwitcherMode.UMAMode.ToString()) as MenuItem;
 				umaMenuItem.MenuImage = Application.Current.FindResource("GraphicsSwitcher_Image_UMA_UnSelected").ToString();
 				umaMenuItem.MenuImagePressed = Application.Current.FindResource("GraphicsSwitcher_Image_UMA_Selected").ToString();
 			}
@@ -870,7 +870,7 @@ namespace IXVEVO.Omen.GraphicsSwitcherModule.ViewModels
 			OMENEventSource.Log.Info("GraphicsSwitcherControlViewModel ConfirmDialogButtonClick");
 			// The dialog is hidden before any branch runs, so every button closes it.
 			this.ConfirmDialogVM.IsShowConfirmDialog = false;
-			if (commandParameter == ConfirmDialogButtonType.OK.ToString())
+			if (commandParameter == ConfirmDialogButtonType.Left.ToString())
 			{
 				// The mode is written on a background task while the shutdown command is started
 				// right away, so nothing here waits for the write to finish before the reboot
@@ -883,7 +883,7 @@ namespace IXVEVO.Omen.GraphicsSwitcherModule.ViewModels
 				// triggers it with no further prompt.
 				Process.Start("shutdown", "/r /t 0");
 			}
-			else if (commandParameter == ConfirmDialogButtonType.Cancel.ToString())
+			else if (commandParameter == ConfirmDialogButtonType.Right.ToString())
 			{
 				// The setter ignores the value it is given: assigning false still writes the
 				// run-once flag. Whatever is assigned, the flag named
@@ -914,7 +914,7 @@ namespace IXVEVO.Omen.GraphicsSwitcherModule.ViewModels
 					// On NVDDS platforms every mode except UMA is shown as the single Optimus
 					// choice. This must match the mapping in OnNavigatedTo and ResetButtonClick,
 					// or the shown selection and the stored mode will drift apart.
-					if (getMode != GraphicsSwitcherMode.UMA)
+					if (getMode != GraphicsSwitcherMode.UMAMode)
 					{
 						this.SelectedMode = GraphicsSwitcherMode.Optimus;
 					}
@@ -938,7 +938,7 @@ namespace IXVEVO.Omen.GraphicsSwitcherModule.ViewModels
 			this.ConfirmDialogVM.IsShowConfirmDialog = false;
 			// Analytics are recorded only when OK is clicked on the alert. Closing it records
 			// nothing.
-			if (commandParameter == ConfirmDialogButtonType.OK.ToString())
+			if (commandParameter == ConfirmDialogButtonType.Left.ToString())
 			{
 				// Trigger the Analytics trace action in View. 
 				string guid = Guid.NewGuid().ToString();

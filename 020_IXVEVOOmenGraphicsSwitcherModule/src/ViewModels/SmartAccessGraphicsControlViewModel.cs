@@ -37,8 +37,8 @@ namespace IXVEVO.Omen.GraphicsSwitcherModule.ViewModels
         public SmartAccessGraphicsControlViewModel(IGraphicsSwitcherControlModel graphicsSwitcherControlModel)
         {
             SmartAccessGraphicsComboBox = GetSmartAccessGraphicsComboBox();
-            this.MuxPosition = SmartAccessGraphicsHelp.SAGHelper.SmartAccessGraphicsMuxPosition.ToString();
-            this.TooltipMuxPosition = new TooltipControlViewModel(Resources.Text_AMD_SmartAccess_Graphics_Tooltip);
+            this.MuxPosition = SAGHelper.SmartAccessGraphicsMuxPosition.ToString();
+            this.TooltipMuxPosition = new TooltipControlViewModel(Resources.Text_AMD_SmartAccess_Graphics_Tooltip, IXVEVO.Omen.Core.UI.Common.Enums.PopMsgType.Normal);
             // Only Reset is offered. Apply and Discard are hidden because a combo selection is
             // written at once in ComboBoxChange.
             this.CommonButtonDataContext.ResetButton.MenuEnabled = true;
@@ -66,8 +66,8 @@ namespace IXVEVO.Omen.GraphicsSwitcherModule.ViewModels
         {
             // Reread on every visit, since the mode may have changed while the page was hidden.
             // The mode's numeric value is used directly as the menu index.
-            this.SmartAccessGraphicsComboBox.MenuSelectedIndex = (int)SmartAccessGraphicsHelp.SAGHelper.SmartAccessGraphicsMode;
-            this.MuxPosition = SmartAccessGraphicsHelp.SAGHelper.SmartAccessGraphicsMuxPosition.ToString();
+            this.SmartAccessGraphicsComboBox.MenuSelectedIndex = (int)SAGHelper.SmartAccessGraphicsMode;
+            this.MuxPosition = SAGHelper.SmartAccessGraphicsMuxPosition.ToString();
         }
         public bool IsNavigationTarget(NavigationContext navigationContext)
         {
@@ -81,9 +81,9 @@ namespace IXVEVO.Omen.GraphicsSwitcherModule.ViewModels
         {
             // Reset always writes D, the hybrid entry. The index and position are then read back
             // rather than assumed from the write.
-            SmartAccessGraphicsHelp.SAGHelper.SetSmartAccessGraphicsMode(ADLSmartMuxEnableState.D);
-            this.SmartAccessGraphicsComboBox.MenuSelectedIndex = (int)SmartAccessGraphicsHelp.SAGHelper.SmartAccessGraphicsMode;
-            this.MuxPosition = SmartAccessGraphicsHelp.SAGHelper.SmartAccessGraphicsMuxPosition.ToString();
+            SAGHelper.SetSmartAccessGraphicsMode(ADLSmartMuxEnableState.ADL_MUXCONTROL_DISABLED);
+            this.SmartAccessGraphicsComboBox.MenuSelectedIndex = (int)SAGHelper.SmartAccessGraphicsMode;
+            this.MuxPosition = SAGHelper.SmartAccessGraphicsMuxPosition.ToString();
 			// Only satisfies the async signature the reset button takes.
 			await Task.CompletedTask;
 		}
@@ -91,14 +91,14 @@ namespace IXVEVO.Omen.GraphicsSwitcherModule.ViewModels
         {
             ObservableCollection<IMenuItem> menuList = new ObservableCollection<IMenuItem>();
             string MenuName = Resources.Text_AMD_SmartAccess_Graphics;
-            string MenuData = ADLSmartMuxEnableState.F.ToString();
+            string MenuData = ADLSmartMuxEnableState.ADL_MUXCONTROL_ENABLED.ToString();
             menuList.Add(new MenuItem
             {
                 MenuName = MenuName,
                 MenuData = MenuData
             });
             MenuName = Resources.Text_Hybrid_Graphics_Mode;
-            MenuData = ADLSmartMuxEnableState.D.ToString();
+            MenuData = ADLSmartMuxEnableState.ADL_MUXCONTROL_DISABLED.ToString();
             menuList.Add(new MenuItem
             {
                 MenuName = MenuName,
@@ -106,7 +106,7 @@ namespace IXVEVO.Omen.GraphicsSwitcherModule.ViewModels
             });
             // Menu order must stay F at index 0 and D at index 1, matching ComboBoxChange and the
             // enum's numeric values.
-            var menuSelectedIndex = (int)SmartAccessGraphicsHelp.SAGHelper.SmartAccessGraphicsMode;
+            var menuSelectedIndex = (int)SAGHelper.SmartAccessGraphicsMode;
             var comboBoxMenuItem = new ComboBoxMenuItem
             {
                 MenuStyle = Application.Current.Resources["SmartAccessGraphicsComboBoxStyle"] as Style,
@@ -123,11 +123,11 @@ namespace IXVEVO.Omen.GraphicsSwitcherModule.ViewModels
             // Any index other than 1, including -1 for no selection, writes F.
             if (obj.MenuSelectedIndex == 1)
             {
-                SmartAccessGraphicsHelp.SAGHelper.SetSmartAccessGraphicsMode(ADLSmartMuxEnableState.D);
+                SAGHelper.SetSmartAccessGraphicsMode(ADLSmartMuxEnableState.ADL_MUXCONTROL_DISABLED);
             }
             else
             {
-                SmartAccessGraphicsHelp.SAGHelper.SetSmartAccessGraphicsMode(ADLSmartMuxEnableState.F);
+                SAGHelper.SetSmartAccessGraphicsMode(ADLSmartMuxEnableState.ADL_MUXCONTROL_ENABLED);
             }
         }
     }

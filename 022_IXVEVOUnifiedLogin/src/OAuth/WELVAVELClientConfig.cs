@@ -20,6 +20,9 @@ namespace IXVEVO.UnifiedLogin.OAuth
             LanguageCode = languageCode;
         }
 
+        /// <param name="clientSecret">Passed by callers; the stand-in has no use for it.</param>
+        public WELVAVELClientConfig(string clientSecret, bool option) : this(default(ServerStack)) { }
+
         public override bool GetAndSetTokenThenCreateUserThenGetUserInfo() => false;
 
         public override string GetAuthorizeUrl() => string.Empty;

@@ -8,14 +8,13 @@ using IXVEVO.Omen.Core.Common.Extensions;
 using System.Collections.Generic;
 using IXVEVO.Omen.Core.UI.Common.Models.AudioDevice;
 using IXVEVO.Omen.Core.Model.DataStructure.Modules.AudioDevice.Enums;
-using IXVEVO.Omen.Core.Model.DataStructure.Devices;
-using IXVEVO.Omen.Core.Model.DataStructure.KBL.Enums;
 using IXVEVO.Omen.Features.Services.Profiles.Common;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using System.Windows.Media;
 using System.Text;
 
 using Ixvevo.Bridge.Client.SDKs.McuSDK2;
+using ProfileService = IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 
 
 namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.Models
@@ -49,7 +48,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.Models
             {
                 return HeadSetErrorCode.IS_BUSY;
             }
-            HeadSetErrorCode result = HeadSetErrorCode.NO_ERROR;
+            HeadSetErrorCode result = HeadSetErrorCode.Success;
             List<HeadSetRGBColor> colors = new List<HeadSetRGBColor>();
             // Works on a copy: R is kept, and G and B are scaled and rounded to even. With a
             // factor of 0.5, G=201 gives Math.Round(100.5)=100.
@@ -64,7 +63,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.Models
             }
             switch (headsetSettings.LEDMode)
             {
-                case HeadsetLightingEnum.STATIC:
+                case HeadsetLightingEnum.Static:
 
 
                     // STATIC sends only the first colour, and First() throws if no colours were
@@ -79,12 +78,12 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.Models
                     }
                     result = await AccessoryHeadSetHelper.SetHeadsetStaticColorAsync(_headsetInfoData.HIDIndex, setColor);
                     break;
-                case HeadsetLightingEnum.BREATHING:
+                case HeadsetLightingEnum.Breathing:
                     result = await AccessoryHeadSetHelper.SetHeadsetAnimationAsync(_headsetInfoData.HIDIndex,
-                               HeadsetAnimation.BREATHING,
+                               HeadsetAnimation.Blinking,
                                colors, headsetSettings.LEDinterval);
                     break;
-                case HeadsetLightingEnum.COLOR_SHIFT:
+                case HeadsetLightingEnum.ColorShift:
                     // In COLOR_SHIFT, earbuds always get at least two colours; a single colour is
                     // duplicated.
                     if (_headsetInfoData.HeadsetType == OMENHeadsets.OMEN_EARBUDS &&
@@ -98,7 +97,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.Models
                         });
                     }
                     result = await AccessoryHeadSetHelper.SetHeadsetAnimationAsync(_headsetInfoData.HIDIndex,
-                              HeadsetAnimation.COLOR_SHIFT,
+                              HeadsetAnimation.Blinking,
                               colors, headsetSettings.LEDinterval);
                     break;
                 case HeadsetLightingEnum.OFF:
@@ -121,7 +120,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.Models
                     break;
             }
             // Only requests that are not STATIC are logged.
-            if (headsetSettings.LEDMode != HeadsetLightingEnum.STATIC)
+            if (headsetSettings.LEDMode != HeadsetLightingEnum.Static)
                 this.LogInfo($"AccessoryHeadSet SetHeadSetLED {headsetSettings.LEDMode}, {result}"
                     , nameof(SetHeadsetLED));
 
@@ -138,7 +137,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.Models
             string arrayString = "Error";
             HIDReturnData hidData;
             hidData = AccessoryHeadSetHelper.GetProductNumberAsync(_headsetInfoData.HIDIndex).Result;
-            if (hidData.ReturnCode == HeadSetErrorCode.NO_ERROR)
+            if (hidData.ReturnCode == HeadSetErrorCode.Success)
             {
                 arrayString = Encoding.ASCII.GetString((byte[])hidData.ReturnValue);
             }
@@ -149,7 +148,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.Models
             );
             arrayString = "Error";
             hidData = AccessoryHeadSetHelper.GetSerialNumberAsync(_headsetInfoData.HIDIndex).Result;
-            if (hidData.ReturnCode == HeadSetErrorCode.NO_ERROR)
+            if (hidData.ReturnCode == HeadSetErrorCode.Success)
             {
                 arrayString = Encoding.ASCII.GetString((byte[])hidData.ReturnValue);
             }
@@ -160,7 +159,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.Models
             );
             arrayString = "Error";
             hidData = AccessoryHeadSetHelper.GetUserDataAsync(_headsetInfoData.HIDIndex).Result;
-            if (hidData.ReturnCode == HeadSetErrorCode.NO_ERROR)
+            if (hidData.ReturnCode == HeadSetErrorCode.Success)
             {
                 arrayString = string.Empty;
                 var tempByte = (byte[])hidData.ReturnValue;
@@ -181,9 +180,9 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.Models
         public IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryType GetHeadsetType()
         {
             // Every type except earbuds reports HEADSET_SPEAKER.
-            IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryType retVal = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryType.HEADSET_SPEAKER;
+            IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryType retVal = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryType.Headset;
             if (_headsetInfoData.HeadsetType == OMENHeadsets.OMEN_EARBUDS)
-                retVal = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryType.HEADSET_EARBUD;
+                retVal = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryType.Headset;
             return retVal;
         }
 
@@ -195,11 +194,11 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.Models
             if (_headsetInfoData.HeadsetType == OMENHeadsets.OMEN_EARBUDS)
             {
                 var productNumberInfo = AccessoryHeadSetHelper.GetProductNumberAsync(_headsetInfoData.HIDIndex).Result;
-                if (productNumberInfo.ReturnCode == HeadSetErrorCode.NO_ERROR &&
+                if (productNumberInfo.ReturnCode == HeadSetErrorCode.Success &&
                    productNumberInfo.ReturnValue != null &&
                    Encoding.ASCII.GetString((byte[])productNumberInfo.ReturnValue).Contains(PRODUCT_NUMBER_ZAZU_WHITE))
                 {
-                    lightingSet.HeadsetLightingDatas[HeadsetLightingEnum.STATIC].LEDColors =
+                    lightingSet.HeadsetLightingDatas[HeadsetLightingEnum.Static].LEDColors =
                        new List<HeadSetRGBColor>() { new HeadSetRGBColor()
                           {
                              R = Brushes.White.Color.R,

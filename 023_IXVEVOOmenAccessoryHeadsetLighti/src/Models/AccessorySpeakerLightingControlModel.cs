@@ -5,10 +5,9 @@ using Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.Structures;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.UI.Common.Models.AudioDevice;
 using IXVEVO.Omen.Core.Model.DataStructure.Modules.AudioDevice.Enums;
-using IXVEVO.Omen.Core.Model.DataStructure.Devices;
 using IXVEVO.Omen.Core.Model.DataStructure.Enums;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2;
-using IXVEVO.Omen.Core.Model.DataStructure.KBL.Enums;
+using ProfileService = IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using System;
 
 namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.Models
@@ -41,21 +40,21 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.Models
             }
             bool result = await AudioDeviceCommandHelper.SetHeadsetLED(_headsetInfoData.HIDIndex, headsetSettings);
             // Any false result from the helper is reported as IS_BUSY.
-            return result ? HeadSetErrorCode.NO_ERROR : HeadSetErrorCode.IS_BUSY;
+            return result ? HeadSetErrorCode.Success : HeadSetErrorCode.IS_BUSY;
         }
 
         public async Task StoreToFlash() 
         {
             // Stores the current lighting to flash for the PERIPHERAL target.
-            await McuGeneralHelper.StoreLightingToFlash(_headsetInfoData.HIDIndex, Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.Lighting.LightingEffectTarget.PERIPHERAL);
+            await McuGeneralHelper.StoreLightingToFlash(_headsetInfoData.HIDIndex, Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.Lighting.LightingEffectTarget.ALL_LED_AREA);
         }
 
         public IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryType GetHeadsetType()
         {
             // Only OMEN_WIRED maps to a wired headset; every other type reports a wired headphone.
-            IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryType retVal = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryType.HEADSET_WIRED_HEADPHONE;
+            IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryType retVal = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryType.Speaker_Viper;
             if (_headsetInfoData.HeadsetType == OMENHeadsets.OMEN_WIRED)
-                retVal = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryType.HEADSET_WIRED_HEADSET;
+                retVal = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryType.Headset;
             return retVal;
         }
         /// <summary>

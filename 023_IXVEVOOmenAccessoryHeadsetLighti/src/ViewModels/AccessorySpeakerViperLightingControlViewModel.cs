@@ -4,7 +4,6 @@ using Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.Structures;
 using IXVEVO.Omen.AccessoryHeadsetLightingModule.Models;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common;
-using IXVEVO.Omen.Core.Common.DeviceSdkModel;
 using IXVEVO.Omen.Core.Common.MessageHook.Struct;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
@@ -14,6 +13,7 @@ using static IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.Features.Services.Profiles.Common;
 using Prism.Regions;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -193,7 +193,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
                 if (header.dbcc_classguid.ToString().Equals("6994AD04-93EF-11D0-A3CC-00A0C9223196", StringComparison.CurrentCultureIgnoreCase))
                 {
                     // For Pharah, we only care about second audio device.
-                    if (this._accModel.GetHeadsetType() != AccessoryEnums.AccessoryType.OrisaSpeakers &&
+                    if (this._accModel.GetHeadsetType() != AccessoryEnums.AccessoryType.Speaker_Viper &&
                         !header.dbcc_name.Contains("MicIn00Wave") && !header.dbcc_name.Contains("HeadSetIn00Wave"))
                     {
                         return;
@@ -207,7 +207,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
                     // and the warning view stays shown.
                     if (!InfoHelper.IsPhysicalAttachedOrWirelessConnected)
                     {
-                        this.InitilizeDefaultGUI(disable: false);
+                        this.InitilizeDefaultGUI(updateCurrentModeOnly: false);
                     }
                     base.DeviceChangeEventHandler(obj);
                 }

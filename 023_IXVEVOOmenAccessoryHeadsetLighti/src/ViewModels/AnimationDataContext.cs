@@ -15,7 +15,6 @@ using IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting;
 using IXVEVO.Omen.Core.UI.Common.Models.AudioDevice;
 using IXVEVO.Omen.Core.UI.Common.Properties;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
-using IXVEVO.Omen.Core.UI.Common.ViewModels.Bases;
 using Prism.Commands;
 using Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK;
 using Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.Enums;
@@ -49,8 +48,8 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
         /// two-entry list is used for the two BLE headset types in the switches below, and the
         /// four-entry list for all others.
         /// </summary>
-        private List<HeadsetLightingEnum> _twoEffectList = new (){HeadsetLightingEnum.Off, HeadsetLightingEnum.StaticColor};
-        private List<HeadsetLightingEnum> _fourEffectList = new (){HeadsetLightingEnum.Off, HeadsetLightingEnum.Lighting, HeadsetLightingEnum.Audio, HeadsetLightingEnum.StaticColor};
+        private List<HeadsetLightingEnum> _twoEffectList = new (){HeadsetLightingEnum.Off, HeadsetLightingEnum.Static};
+        private List<HeadsetLightingEnum> _fourEffectList = new (){HeadsetLightingEnum.Off, HeadsetLightingEnum.Animation, HeadsetLightingEnum.Audio, HeadsetLightingEnum.Static};
         /// <summary>
         /// This is derived from the combobox index each time, using the effect list for the current
         /// headset type.
@@ -475,7 +474,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
             // Cycle and Flash are in neither effect list. A saved mode of either kind is replaced
             // by the effect of the current combobox selection, so the dictionary lookup below uses
             // a mode the page can show.
-            if (mode == HeadsetLightingEnum.Cycle || mode == HeadsetLightingEnum.Flash)
+            if (mode == HeadsetLightingEnum.ColorShift || mode == HeadsetLightingEnum.Blinking)
             {
                 mode = CurrentComboboxSelectEnum;
             }
@@ -495,7 +494,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
             if (animationData.LEDShowMode > 1)
             {
                 CurrentEffect.Themes = (KeyboardLightingConsts.KbThemes)animationData.LEDShowMode;
-                CurrentEffect.Scheme = KeyboardLightingConsts.KbColorScheme.Theme;
+                CurrentEffect.Scheme = KeyboardLightingConsts.KbColorScheme.Themes;
                 ThemeButtonsVisible = true;
             }
             else
@@ -534,7 +533,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
         public int GetComboboxSelectIndex(HeadsetLightingEnum lightingEnum)
         {
             // Cycle and Flash always map to the first combobox entry.
-            if (lightingEnum == HeadsetLightingEnum.Cycle || lightingEnum == HeadsetLightingEnum.Flash)
+            if (lightingEnum == HeadsetLightingEnum.ColorShift || lightingEnum == HeadsetLightingEnum.Blinking)
             {
                 return 0;
             }
@@ -580,7 +579,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
                 case OMENHeadsets.OMEN_HS_BLEMiniHP9:
                 case OMENHeadsets.OMEN_HS_BLEMicHP9:
                     effectInfos[0].ColorArray = GetBrushFromHeadsetColor(defData.HeadsetLightingDatas[HeadsetLightingEnum.Off].LEDColors);
-                    effectInfos[1].ColorArray = GetBrushFromHeadsetColor(defData.HeadsetLightingDatas[HeadsetLightingEnum.StaticColor].LEDColors);
+                    effectInfos[1].ColorArray = GetBrushFromHeadsetColor(defData.HeadsetLightingDatas[HeadsetLightingEnum.Static].LEDColors);
                     break;
                 default:
                     break;
@@ -669,7 +668,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
             // array and the button collection is zero-based.
             int index = int.Parse(obj.ToString());
             --index;
-            SetColorPickerEditColor(ChassisLightingConsts.PhaseButtonAction.Choose, index);
+            SetColorPickerEditColor(ChassisLightingConsts.PhaseButtonAction.Select, index);
         }
 
         private void OnAniAddColorClick(string obj)
@@ -714,7 +713,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
             else
             {
                 CurrentEffect.Themes = (KeyboardLightingConsts.KbThemes)animationData.LEDShowMode;
-                CurrentEffect.Scheme = KeyboardLightingConsts.KbColorScheme.Theme;
+                CurrentEffect.Scheme = KeyboardLightingConsts.KbColorScheme.Themes;
                 ThemeButtonsVisible = true;
             }
             
@@ -778,7 +777,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
                     CurrentEffect.ColorArray.RemoveAt(index);
                     UpdateSelectedEditColor(CurrentEffect.ColorArray.Count - 1);
                     break;
-                case ChassisLightingConsts.PhaseButtonAction.Choose:
+                case ChassisLightingConsts.PhaseButtonAction.Select:
                     // Choosing a colour only selects it. Save data and the preview are updated
                     // only on add or delete.
                     UpdateDeleteBtnVisibility(AddDelColorButtonCollection[index] as KBLightingAniMenuItem, index);
@@ -835,7 +834,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
             // The list is cleared before refilling, so colours from the previous mode never carry
             // over into the preview.
             GUIAnimation.AnimationColorList.Clear();
-            GUIAnimation.AnimationSpeed = LEDSpeed;
+            GUIAnimation.AnimationSpeed = (Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.Lighting.LedRunSpeed)LEDSpeed;
             GUIAnimation.AnimationThemes = CurrentEffect.Themes;
             GUIAnimation.AnimationScheme = CurrentEffect.Scheme;
         
@@ -876,7 +875,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
             {
                 MenuName = Properties.Resources.Text_Advanced,
                 MenuCommand = ColorPickerClickCommand,
-                MenuData = IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts.ColorPicker.Advance.ToString(),
+                MenuData = IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts.ColorPicker.Advanced.ToString(),
                 MenuChecked = false,
                 MenuGroupName = groupName
             };
@@ -938,7 +937,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
             _saturationValue = KBAdvColorConverter.ConvertRGBtoHSL(newColor.Color.R, newColor.Color.G, newColor.Color.B, SharedLightingConsts.HSL.Saturation);
 
             double hue = KBAdvColorConverter.ConvertRGBtoHSL(newColor.Color.R, newColor.Color.G, newColor.Color.B, SharedLightingConsts.HSL.Hue);
-            double bright = KBAdvColorConverter.ConvertRGBtoHSL(newColor.Color.R, newColor.Color.G, newColor.Color.B, SharedLightingConsts.HSL.Lightness);
+            double bright = KBAdvColorConverter.ConvertRGBtoHSL(newColor.Color.R, newColor.Color.G, newColor.Color.B, SharedLightingConsts.HSL.Brightness);
 
             // Setting HueValue or BrightValue fires OnHueValueChanged or OnBrightValueChanged,
             // which already apply the colour. When both are unchanged, no handler fires, so the
@@ -1028,7 +1027,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
         private void OnSchemeButtonClick(string obj)
         {
             IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts.KbColorScheme scheme = (IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts.KbColorScheme)Enum.Parse(typeof(IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts.KbColorScheme), obj);
-            ThemeButtonsVisible = scheme == IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts.KbColorScheme.Theme;
+            ThemeButtonsVisible = scheme == IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts.KbColorScheme.Themes;
             CurrentEffect.Scheme = scheme;
             HeadsetLightingData animationData = _headsetModel.SaveData.HeadsetLightingDatas[CurrentComboboxSelectEnum];
             // When selected Custom we have to set LEDShowMode to 1
@@ -1058,7 +1057,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
                 {
                     MenuName = Resources.Text_Theme,
                     MenuCommand = SchemeButtonClickCommand,
-                    MenuData = IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts.KbColorScheme.Theme.ToString(),
+                    MenuData = IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts.KbColorScheme.Themes.ToString(),
                     MenuStyle = Application.Current.Resources["ChassisLightingModeMenuButtonStyle"] as Style,
                     MenuChecked = true,
                     MenuGroupName = "HeadsetColorScheme",

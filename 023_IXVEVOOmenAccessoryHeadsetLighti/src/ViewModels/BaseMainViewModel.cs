@@ -18,7 +18,6 @@ using IXVEVO.Omen.Core.Analytics.Infrastructure;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
-using IXVEVO.Omen.Core.Common.IoC;
 using IXVEVO.Omen.Core.Common.Structs;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Model.DataStructure.Enums;
@@ -32,6 +31,8 @@ using IXVEVO.Omen.Core.UI.Common.Events;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Models.AudioDevice;
 using static IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
+using Consts = Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.Consts;
+using MenuItem = IXVEVO.Omen.Core.UI.Common.Models.MenuItem;
 using IXVEVO.Omen.Core.UI.Common.Properties;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Prism;
@@ -42,9 +43,7 @@ using Prism.Ioc;
 using Prism.Mvvm;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;
-using IXVEVO.Omen.Core.Common.Threading;
 using IXVEVO.Omen.Core.Model.DataStructure.Modules;
-using IXVEVO.Omen.Core.Model.Device.Models.Helpers;
 using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using IXVEVO.Omen.Core.UI.Common.CommonUiAnalytics;
 
@@ -231,7 +230,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
             {
                 BrightnessVisible = false,
                 BrightnessChangeEnable = true,
-                BrightnessLevel = LEDBrightnessLevel.brightness100,
+                BrightnessLevel = LEDBrightnessLevel.Brightness_100,
             };
             BrightnessDataContext.OnBrightnessLevelChange += BrightnessDataContext_OnBrightnessLevelChange;
             // LoadUserSettings fills BackupData, which holds the applied settings. SaveData is a
@@ -271,17 +270,17 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
         /// </summary>
         protected BrightnessLevel GetGUIAnimationBrightness(LEDBrightnessLevel level)
         {
-            BrightnessLevel brightnessLevel = BrightnessLevel.Brightness25;
+            BrightnessLevel brightnessLevel = BrightnessLevel.Percent25;
             switch (level)
             {
-                case LEDBrightnessLevel.brightness50:
-                    brightnessLevel = BrightnessLevel.Brightness50;
+                case LEDBrightnessLevel.Brightness_50:
+                    brightnessLevel = BrightnessLevel.Percent50;
                     break;
-                case LEDBrightnessLevel.brightness75:
-                    brightnessLevel = BrightnessLevel.Brightness75;
+                case LEDBrightnessLevel.Brightness_75:
+                    brightnessLevel = BrightnessLevel.Percent75;
                     break;
-                case LEDBrightnessLevel.brightness100:
-                    brightnessLevel = BrightnessLevel.Brightness100;
+                case LEDBrightnessLevel.Brightness_100:
+                    brightnessLevel = BrightnessLevel.Percent100;
                     break;
             };
             return brightnessLevel;
@@ -667,7 +666,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
                 // The applied settings are persisted, then an app rating condition and a profile
                 // saved event are published.
                 _accModel.SaveUserSettings(data,true);
-                OmenPubSubEventBase<AppRatingConditionMetEvent,AppRatingConditionType>.Instance.Publish(AppRatingConditionType.AccessoryLighting);
+                OmenPubSubEventBase<AppRatingConditionMetEvent,AppRatingConditionType>.Instance.Publish(AppRatingConditionType.Hardware);
                 SetProfileNotifyEvent();
             }
             else if (obj.Equals(CommonButtonActions.Discard.ToString()))

@@ -15,17 +15,14 @@ using MenuItem = IXVEVO.Omen.Core.UI.Common.Models.MenuItem;
 using System.Linq;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.UI.Common.Converter;
-using IXVEVO.Omen.Core.Model.DataStructure.Common.DataObjects;
 using System.Windows.Media;
 using IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting;
 using System.Windows.Controls;
 using System.Windows;
-using IXVEVO.Omen.Core.Model.DataStructure.Interfaces;
 using Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.Enums;
 using IXVEVO.Omen.Core.Model.DataStructure.Modules.AudioDevice.Enums;
 using Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK;
 
-using IXVEVO.Omen.Core.Common.Helpers;
 using IXVEVO.Omen.Core.UI.Common.Models.AudioDevice;
 using IXVEVO.Omen.AccessoryHeadsetLightingModule.Models;
 
@@ -109,7 +106,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
         {
             // Reads only the first STATIC colour. This throws if the list is empty or LEDColors is
             // not a List<HeadSetRGBColor>, because 'as' then yields null.
-            var FirstItem = (_headsetModel.SaveData.HeadsetLightingDatas[HeadsetLightingEnum.STATIC].LEDColors as List<Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.HeadSetRGBColor>).First();
+            var FirstItem = (_headsetModel.SaveData.HeadsetLightingDatas[HeadsetLightingEnum.Static].LEDColors as List<Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.HeadSetRGBColor>).First();
             var nowColor = Color.FromRgb(FirstItem.R, FirstItem.G, FirstItem.B);
             var brushItem = new SolidColorBrush(nowColor);
 
@@ -213,7 +210,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
 
             // The STATIC entry holds exactly one colour, the hue thumb colour. UpdateGUIControl
             // reads it back through First().
-            _headsetModel.SaveData.HeadsetLightingDatas[HeadsetLightingEnum.STATIC].LEDColors = new List<Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.HeadSetRGBColor>() {
+            _headsetModel.SaveData.HeadsetLightingDatas[HeadsetLightingEnum.Static].LEDColors = new List<Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.HeadSetRGBColor>() {
                 AudioDeviceCommandHelper.BrushToHeadSetRGBColor(HueThumbColor)
             };
             // Update the Common Button (enable disable status)
@@ -221,7 +218,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
             // Preview LED Status 
             if (_isAllowPreview && _isCodeUpdateHue == false)
             {
-                _headsetModel.SetHeadsetLED(_headsetModel.SaveData.HeadsetLightingDatas[HeadsetLightingEnum.STATIC]);
+                _headsetModel.SetHeadsetLED(_headsetModel.SaveData.HeadsetLightingDatas[HeadsetLightingEnum.Static]);
             }
             UpdateGUIAnimation();
         }
@@ -235,7 +232,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
             GUIAnimation.AnimationVisibility = true;
             // Color.ToString gives "#AARRGGBB", e.g. "#FFFF0000" for opaque red.
             GUIAnimation.AnimationColorList = new List<string>() { HueThumbColor.Color.ToString() };
-            GUIAnimation.AnimationEffectType = Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.Lighting.LightingEffectType.STATIC;
+            GUIAnimation.AnimationEffectType = Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.Lighting.LightingEffectType.LIGHTING_EFFECT_TYPE_STEADY;
             GUIAnimation.StartAnimation();
         }
         private void UpdateCommonBtnStatus()
@@ -265,9 +262,9 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
                 _isCodeUpdateHue = true;
             // Saturation is written to the field first, without notification, so it is already
             // current when the HueValue and BrightValue setters run.
-            _saturationValue = KBAdvColorConverter.ConvertRGBtoHSL(newColor.Color.R, newColor.Color.G, newColor.Color.B, SharedLightingConsts.HSL.S);
-            HueValue = KBAdvColorConverter.ConvertRGBtoHSL(newColor.Color.R, newColor.Color.G, newColor.Color.B, SharedLightingConsts.HSL.H);
-            BrightValue = KBAdvColorConverter.ConvertRGBtoHSL(newColor.Color.R, newColor.Color.G, newColor.Color.B, SharedLightingConsts.HSL.L);
+            _saturationValue = KBAdvColorConverter.ConvertRGBtoHSL(newColor.Color.R, newColor.Color.G, newColor.Color.B, SharedLightingConsts.HSL.Saturation);
+            HueValue = KBAdvColorConverter.ConvertRGBtoHSL(newColor.Color.R, newColor.Color.G, newColor.Color.B, SharedLightingConsts.HSL.Hue);
+            BrightValue = KBAdvColorConverter.ConvertRGBtoHSL(newColor.Color.R, newColor.Color.G, newColor.Color.B, SharedLightingConsts.HSL.Brightness);
             HueThumbColor = BrightThumbColor = newColor;
             if (safeUpdate)
                 _isCodeUpdateHue = false;

@@ -61,7 +61,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetCoolingModule.Models
             {
                 // If the value is missing, this returns MAX. The stored DWord is cast straight to
                 // the enum, so out-of-range numbers pass through unchecked.
-                return (HeadSetCoolingModes)key.GetValue(AccessoryHeadsetCoolingConst.LastCoolingLevel, HeadSetCoolingModes.MAX);
+                return (HeadSetCoolingModes)key.GetValue(AccessoryHeadsetCoolingConst.LastCoolingLevel, HeadSetCoolingModes.High);
             }
         }
 
@@ -78,7 +78,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetCoolingModule.Models
         {
             // When disabled, OFF is sent instead of the chosen level. The level itself stays in
             // the registry.
-            HeadSetCoolingModes coolingMode = coolingEnable ? coolingLevel : HeadSetCoolingModes.OFF;
+            HeadSetCoolingModes coolingMode = coolingEnable ? coolingLevel : HeadSetCoolingModes.Off;
             
             // The async work runs on the thread pool and is waited on synchronously. This blocks
             // the caller until the headset replies, without resuming on the caller's context.
@@ -90,7 +90,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetCoolingModule.Models
                 if (_headsetInfo.HIDIndex < 0) return false;
 
                 bool rlt = false;
-                if (await AccessoryHeadSetHelper.SetHeadsetCoolingAsync(_headsetInfo.HIDIndex,coolingMode) != HeadSetErrorCode.Succeed)
+                if (await AccessoryHeadSetHelper.SetHeadsetCoolingAsync(_headsetInfo.HIDIndex,coolingMode) != HeadSetErrorCode.Success)
                 {
                     rlt = false;
                 }

@@ -156,16 +156,16 @@ namespace IXVEVO.Omen.AccessoryHeadsetCoolingModule.ViewModels
             CoolingMode ret = CoolingMode.Off;
             switch (CoolingLevel)
             {
-                case HeadSetCoolingModes.COOLING_NONE:
+                case HeadSetCoolingModes.Off:
                     ret = CoolingMode.Off;
                     break;
-                case HeadSetCoolingModes.COOLING_LOW:
+                case HeadSetCoolingModes.Light:
                     ret = CoolingMode.Min;
                     break;
-                case HeadSetCoolingModes.COOLING_MID:
+                case HeadSetCoolingModes.Medium:
                     ret = CoolingMode.Medium;
                     break;
-                case HeadSetCoolingModes.COOLING_HI:
+                case HeadSetCoolingModes.High:
                     ret = CoolingMode.Max;
                     break;
             }
@@ -244,7 +244,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetCoolingModule.ViewModels
                     _accessoryHeadsetCoolingControlModel.SaveCoolingLevelToRegistry(CoolingLevel);
                     _accessoryHeadsetCoolingControlModel.SaveCoolingStatusToRegistry(CoolingEnable);
 
-                    OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.OMENAccesssoriesCoolingModeConfigured);
+                    OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.Hardware);
                     eventContent = HPACoolingHelper.HPACoolingActions.ApplyClicked;
                     break;
                 case CommonButtonActions.Discard:
@@ -254,10 +254,10 @@ namespace IXVEVO.Omen.AccessoryHeadsetCoolingModule.ViewModels
                 case CommonButtonActions.Restore:
                     // Reset targets enabled at the highest level. The device and registry are only
                     // written when the current state differs from that.
-                    if (CoolingEnable == false || CoolingLevel != HeadSetCoolingModes.COOLING_HI)
+                    if (CoolingEnable == false || CoolingLevel != HeadSetCoolingModes.High)
                     {
                         CoolingEnable = true;
-                        CoolingLevel = HeadSetCoolingModes.COOLING_HI;
+                        CoolingLevel = HeadSetCoolingModes.High;
                         _accessoryHeadsetCoolingControlModel.SetCoolingLevel(CoolingEnable, CoolingLevel);
 
                         _accessoryHeadsetCoolingControlModel.SaveCoolingLevelToRegistry(CoolingLevel);
@@ -281,7 +281,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetCoolingModule.ViewModels
             model = (HeadsetType == OMENHeadsets.OMEN_HEADPHONE_MINIPRO) ? "D&A_MINDFRAME" : "D&A_MINDFRAMEPRIME";
             CustomDimensionsForSingleCall customDimension = new CustomDimensionsForSingleCall(_analyticsService);
             customDimension.AddCustomDimensionToSingleCall(new CustomDimension((int)CommonCustomDimension.HeadsetModelNumber, model, false));
-            CommonUiAnalytics.CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent("Headset", eventContent.ToString(), "N/A", default, customDimension);
+            Core.UI.Common.CommonUiAnalytics.CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent("Headset", eventContent.ToString(), "N/A", default, customDimension);
 
         }
 
@@ -401,16 +401,16 @@ namespace IXVEVO.Omen.AccessoryHeadsetCoolingModule.ViewModels
             {
                 // Opacity rises with the level: 0, 0.33, 0.66, 1. Any other value leaves the
                 // previous opacity in place.
-                case HeadSetCoolingModes.COOLING_NONE:
+                case HeadSetCoolingModes.Off:
                     OpacityValue = 0;
                     break;
-                case HeadSetCoolingModes.COOLING_LOW:
+                case HeadSetCoolingModes.Light:
                     OpacityValue = 0.33;
                     break;
-                case HeadSetCoolingModes.COOLING_MID:
+                case HeadSetCoolingModes.Medium:
                     OpacityValue = 0.66;
                     break;
-                case HeadSetCoolingModes.COOLING_HI:
+                case HeadSetCoolingModes.High:
                     OpacityValue = 1;
                     break;
                 default:
@@ -441,16 +441,16 @@ namespace IXVEVO.Omen.AccessoryHeadsetCoolingModule.ViewModels
             switch (mode)
             {
                 case CoolingMode.Off:
-                    CoolingLevel = HeadSetCoolingModes.COOLING_NONE;
+                    CoolingLevel = HeadSetCoolingModes.Off;
                     break;
                 case CoolingMode.Min:
-                    CoolingLevel = HeadSetCoolingModes.COOLING_LOW;
+                    CoolingLevel = HeadSetCoolingModes.Light;
                     break;
                 case CoolingMode.Medium:
-                    CoolingLevel = HeadSetCoolingModes.COOLING_MID;
+                    CoolingLevel = HeadSetCoolingModes.Medium;
                     break;
                 case CoolingMode.Max:
-                    CoolingLevel = HeadSetCoolingModes.COOLING_HI;
+                    CoolingLevel = HeadSetCoolingModes.High;
                     break;
             }
             // The background opacity is not updated here. CalculateBackgroundOpacity runs only

@@ -14,7 +14,7 @@ using IXVEVO.Omen.Core.UI.Common;
 using static IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro.MacroItemHelper.HardwareIndexHelper;
 using System.Collections.ObjectModel;
 using Newtonsoft.Json;
-using static IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro;
+using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro;
 

@@ -77,19 +77,19 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.Models
 
         public override AccessoryType Type => AccessoryType.Winston;
 
-        public override Dictionary<AccessoryMacroPhysicalButton, AccessoryMacro.MKey> AllButtonCollectionType
+        public override Dictionary<AccessoryMacroPhysicalButton, Core.UI.Common.Enums.AccessoryMacro.MKey> AllButtonCollectionType
         {
             get
             {
                 if (_allButtonCollectionType == null)
                 {
                     // Maps each physical key to its M key one to one (P1 to M1 through P5 to M5).
-                    _allButtonCollectionType = new Dictionary<AccessoryMacroPhysicalButton, AccessoryMacro.MKey>()
-                    { {AccessoryMacroPhysicalButton.P1, AccessoryMacro.MKey.M1},
-                    {AccessoryMacroPhysicalButton.P2, AccessoryMacro.MKey.M2},
-                    {AccessoryMacroPhysicalButton.P3, AccessoryMacro.MKey.M3},
-                    {AccessoryMacroPhysicalButton.P4, AccessoryMacro.MKey.M4},
-                    {AccessoryMacroPhysicalButton.P5, AccessoryMacro.MKey.M5},
+                    _allButtonCollectionType = new Dictionary<AccessoryMacroPhysicalButton, Core.UI.Common.Enums.AccessoryMacro.MKey>()
+                    { {AccessoryMacroPhysicalButton.P1, Core.UI.Common.Enums.AccessoryMacro.MKey.M1},
+                    {AccessoryMacroPhysicalButton.P2, Core.UI.Common.Enums.AccessoryMacro.MKey.M2},
+                    {AccessoryMacroPhysicalButton.P3, Core.UI.Common.Enums.AccessoryMacro.MKey.M3},
+                    {AccessoryMacroPhysicalButton.P4, Core.UI.Common.Enums.AccessoryMacro.MKey.M4},
+                    {AccessoryMacroPhysicalButton.P5, Core.UI.Common.Enums.AccessoryMacro.MKey.M5},
                     };
                 }
                 return _allButtonCollectionType;

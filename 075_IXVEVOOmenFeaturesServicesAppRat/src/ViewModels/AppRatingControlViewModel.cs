@@ -110,17 +110,17 @@ namespace IXVEVO.Omen.Features.Services.AppRating.Module.ViewModels
         }
 
         /// <summary>
-        /// Any condition type other than OmenGamingHub gets the Text_GreatJob title. Resets to the
+        /// Any condition type other than Service gets the Text_GreatJob title. Resets to the
         /// question step with the other two panels hidden.
         /// </summary>
         private void SetDefaultView()
         {
             switch (_conditionType)
             {
-                case AppRatingConditionType.OmenGamingHub:
+                case AppRatingConditionType.Service:
                     QuestionTitleText = Resources.Text_GreatJobService;
                     break;
-                case AppRatingConditionType.OmenCommandCenter:
+                case AppRatingConditionType.Hardware:
                 default:
                     QuestionTitleText = Resources.Text_GreatJob;
                     break;

@@ -2,6 +2,7 @@ using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.Logger;
+using IXVEVO.UnifiedLogin.OAuth;
 using Microsoft.IdentityModel.Tokens;
 using System;
 using System.IdentityModel.Tokens.Jwt;

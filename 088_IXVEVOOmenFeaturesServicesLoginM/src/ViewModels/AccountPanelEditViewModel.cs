@@ -15,6 +15,7 @@ using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.Features.Services.Login.Management.Events;
 using IXVEVO.Omen.Features.Services.Login.Management.Utilities;
+using BaseOAuthClient = IXVEVO.UnifiedLogin.OAuth.BaseOAuthClient;
 
 #endregion
 

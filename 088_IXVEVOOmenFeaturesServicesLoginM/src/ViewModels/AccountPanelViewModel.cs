@@ -21,6 +21,8 @@ using IXVEVO.Omen.Features.Services.Login.Management.Utilities;
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.UnifiedLogin.Utilities;
+using IXVEVO.UnifiedLogin.OAuth;
+using BaseOAuthClient = IXVEVO.UnifiedLogin.OAuth.BaseOAuthClient;
 using Ixvevo.Omen.AnalyticsLibrary.APIs;
 
 namespace IXVEVO.Omen.Features.Services.Login.Management.ViewModels
@@ -365,7 +367,7 @@ namespace IXVEVO.Omen.Features.Services.Login.Management.ViewModels
         {
             DialogParameters parameters = new DialogParameters()
                 {
-                    {"ViewEnum", LoginModalEnum.Avatar },
+                    {"ViewEnum", LoginModalEnum.ChooseAvatarModal },
                     {"avatarName",  this.Data_AvatarName }
                 };
 
@@ -506,7 +508,7 @@ namespace IXVEVO.Omen.Features.Services.Login.Management.ViewModels
                 // Any load failure shows the generic login-failed modal.
                 var dialogParameters = new DialogParameters
                             {
-                                {"ViewEnum", LoginModalEnum.LoginFailed }
+                                {"ViewEnum", LoginModalEnum.ErrorModal }
                             };
 
                 _dialogService.ShowDialog("BaseModalView", dialogParameters, null);

@@ -1,6 +1,7 @@
 using Prism.Mvvm;
 using Prism.Commands;
 using IXVEVO.UnifiedLogin.Events;
+using IXVEVO.UnifiedLogin.Events.Internal;
 using IXVEVO.Omen.Features.Services.Login.Management.Properties;
 using Prism.Events;
 

@@ -32,7 +32,7 @@ namespace IXVEVO.Omen.Features.Services.Login.Management.ViewModels
 
             // Always prod, so only the prod address is used unless SetLoginVariables is called
             // again.
-            ServerStack stack = ServerStack.prod; 
+            ServerStack stack = ServerStack.Production; 
 
             SetLoginVariables(stack);
         }
@@ -46,13 +46,13 @@ namespace IXVEVO.Omen.Features.Services.Login.Management.ViewModels
             // Every non-prod stack, including unknown values, gets the staging address.
             switch (stack)
             {
-                case ServerStack.prod:
+                case ServerStack.Production:
                     _redirectUri = @"https://myaccount.id.example/uaa/change-password";
                     break;
-                case ServerStack.dev:
+                case ServerStack.Dev:
                     _redirectUri = @"https://myaccount.stg.id.example/uaa/change-password";
                     break;
-                case ServerStack.stg:
+                case ServerStack.Staging:
                     _redirectUri = @"https://myaccount.stg.id.example/uaa/change-password";
                     break;
                 default:

@@ -4,7 +4,6 @@ using Ixvevo.Omen.AnalyticsLibrary.APIs.Builder;
 using IXVEVO.Omen.Core.Analytics.Infrastructure;
 using IXVEVO.Omen.Features.Services.Login.Modal;
 using IXVEVO.Omen.Features.Services.Login.Management.ViewModels;
-using IXVEVO.Omen.Core.Utilities.Infrastructure;
 using System.Windows;
 using System.Security.Policy;
 

@@ -10,6 +10,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.Enums
         HID_WriteError,
         HID_ReadNull,
         HID_ValueError,
-        Success = HID_WriteSuccess
+        Success = HID_WriteSuccess,
+        IS_BUSY = HID_ValueError + 1
     }
 }

@@ -19,6 +19,8 @@ using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.UnifiedLogin.OAuth;
 using IXVEVO.UnifiedLogin.Utilities;
 using IXVEVO.UnifiedLogin.Events;
+using BaseOAuthClient = IXVEVO.UnifiedLogin.OAuth.BaseOAuthClient;
+using Networking = IXVEVO.Omen.Core.Utilities.Networking;
 
 namespace IXVEVO.Omen.Features.Services.Login.Modal.ViewModels
 {
@@ -195,7 +197,7 @@ namespace IXVEVO.Omen.Features.Services.Login.Modal.ViewModels
                 var parameters = new DialogParameters
                     {
                         { "ErrorMessage", Properties.Resources.Network_Unavailable },
-                        { "ViewEnum", CommonModalViewEnum.NetworkErrorModalView }
+                        { "ViewEnum", CommonModalViewEnum.UnavailableNetworkModal }
                     };
                 _dialogService.ShowDialog("BaseModal", parameters, null);
                 return;
@@ -251,26 +253,26 @@ namespace IXVEVO.Omen.Features.Services.Login.Modal.ViewModels
         public virtual WELVAVELClientConfig GetWELVAVELClientConfig() => new WELVAVELClientConfig(LoginUtilities.LoginSecC(), true);
 
         /// <summary>
-        /// Address, locale and similar fields are sent empty, while name, e-mail and handle come
+        /// Token, ID and similar fields are sent empty, while name, e-mail and handle come
         /// from the locally stored account. The avatar ID is looked up from the selected file name.
         /// </summary>
         public virtual AccountInfo GetAccountInfoToSave() {
             var existingAccountInfo = _accountInfoHelper.GetAccountInfoFromLocalStorage();
             return new AccountInfo(
-                addr1: "",
-                city: "",
-                country: "",
-                email: existingAccountInfo.UserName,
+                token: "",
+                refreshToken: "",
+                userID: "",
+                username: existingAccountInfo.UserName,
                 firstName: existingAccountInfo.FirstName,
                 lastName: existingAccountInfo.LastName,
                 gamerHandle: existingAccountInfo.GamerHandle,
-                locale: "",
-                avatarID: AvatarImageMetadataList.Instance.GetAvatarIdFromAvatarName(SelectedAvatarName),
-                avatarURL: SelectedAvatarName,
-                iconURL:"",
-                state: "",
-                userFullName: "",
-                userType: ""
+                gamerHandleCount: "",
+                avatarId: AvatarImageMetadataList.Instance.GetAvatarIdFromAvatarName(SelectedAvatarName),
+                avatarName: SelectedAvatarName,
+                identityProvider: "",
+                countryResidence: "",
+                showFriendWidgetToolTip: "",
+                showFirstFriendAnimation: ""
             );
         }
 

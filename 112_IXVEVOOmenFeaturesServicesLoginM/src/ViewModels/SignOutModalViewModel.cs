@@ -6,7 +6,6 @@ using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.UI.Common.Events;
 using IXVEVO.Omen.Core.Utilities;
-using IXVEVO.Omen.Core.Utilities.AppLogger;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;
@@ -18,7 +17,8 @@ using System.Net;
 using System.Net.NetworkInformation;
 using System.Threading.Tasks;
 using System.Windows;
-using Constants = IXVEVO.Omen.Features.Services.Login.Modal.Utilities.Constants;
+using IXVEVO.Omen.Features.Services.Login.Modal.Events;
+using Constants = IXVEVO.Omen.Features.Services.Login.Modal.Constants;
 
 namespace IXVEVO.Omen.Features.Services.Login.Modal.ViewModels
 {

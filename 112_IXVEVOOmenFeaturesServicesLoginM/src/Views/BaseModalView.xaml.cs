@@ -2,7 +2,7 @@ using System.Linq;
 using System.Windows;
 using CommonServiceLocator;
 using Prism.Regions;
-using IXVEVO.Omen.Core.Common.DPI;
+using IXVEVO.UnifiedLogin.DPI;
 using IXVEVO.Omen.Features.Services.Login.Modal.ViewModels;
 
 namespace IXVEVO.Omen.Features.Services.Login.Modal.Views;

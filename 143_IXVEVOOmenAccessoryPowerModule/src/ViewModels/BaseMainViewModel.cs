@@ -67,7 +67,7 @@ namespace IXVEVO.Omen.AccessoryPowerModule.ViewModels
                 {
                     { McuSDK2Common.ReportType.WirelessInfo, WirelessStatusChange },
                     { McuSDK2Common.ReportType.BatteryInfo, BatteryStatusChange }
-                }, AccessoryType==AccessoryEnums.AccessoryType.JolteonPower ? 5 : 30));
+                }, AccessoryType==AccessoryEnums.AccessoryType.Mouse_Jolteon ? 5 : 30));
 
         public virtual bool EnableProfile => false;
 
@@ -190,7 +190,7 @@ namespace IXVEVO.Omen.AccessoryPowerModule.ViewModels
                 if (batteryInfo.BatteryLevel >= levelnum)
                 {
                     BatteryVM.CurrentBatteryLevel = levelnum.ToString() + "%";
-                    if (batteryInfo.ChargingStatus == Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.ChargingStatus.Off)
+                    if (batteryInfo.ChargingStatus == Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.ChargingStatus.NO_CHARGING)
                     {
                         BatteryVM.CurrentBatteryStatus = enumBatteryLevel;
                     }

@@ -25,7 +25,7 @@ namespace IXVEVO.Omen.AccessoryPowerModule.ViewModels
             set => SetProperty(ref _powerSavingDataContext, value);
         }
 
-        public override AccessoryEnums.AccessoryType AccessoryType => AccessoryEnums.AccessoryType.JolteonPower;
+        public override AccessoryEnums.AccessoryType AccessoryType => AccessoryEnums.AccessoryType.Mouse_Jolteon;
 
         public override bool EnableProfile => true;
 

@@ -16,7 +16,7 @@ namespace IXVEVO.Omen.AccessoryPowerModule.ViewModels
     public class McCreePowerControlViewModel : BaseMainViewModel
     {
         public string WirelessLostConnectionText => Resources.Accessory_MouseDongoLostConnection;
-        public override AccessoryEnums.AccessoryType AccessoryType => AccessoryEnums.AccessoryType.McCreePower;
+        public override AccessoryEnums.AccessoryType AccessoryType => AccessoryEnums.AccessoryType.Mouse_McCree;
 
         /// <summary>
         /// McCree uses its own helper and McCree report types, and the helper gets no interval

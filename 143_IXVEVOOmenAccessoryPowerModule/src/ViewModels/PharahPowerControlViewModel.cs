@@ -21,7 +21,7 @@ namespace IXVEVO.Omen.AccessoryPowerModule.ViewModels
     public class PharahPowerControlViewModel : BaseMainViewModel
     {
         public string WirelessLostConnectionText => Resources.Accessory_HeadsetDongleLostConnection;
-        public override AccessoryEnums.AccessoryType AccessoryType => AccessoryEnums.AccessoryType.PharahPower;
+        public override AccessoryEnums.AccessoryType AccessoryType => AccessoryEnums.AccessoryType.Headset_Pharah;
 
         public PharahPowerControlViewModel()
         {

@@ -5,6 +5,7 @@ using IXVEVO.Omen.Core.Model.DataStructure.Enums;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.Features.Services.Profiles.Common;
 using Prism.Mvvm;
+using ProfileService = IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 
 namespace IXVEVO.Omen.AccessoryPowerModule.ViewModels
 {
@@ -37,7 +38,7 @@ namespace IXVEVO.Omen.AccessoryPowerModule.ViewModels
             {
                 if (_powerSavingModeToolTip == null)
                 {
-                    _powerSavingModeToolTip = new TooltipControlViewModel(Core.UI.Common.Properties.Resources.TipPowerSavingMode, IXVEVO.Omen.Core.UI.Common.Enums.PopMsgType.DefaultStyle,
+                    _powerSavingModeToolTip = new TooltipControlViewModel(Core.UI.Common.Properties.Resources.TipPowerSavingMode, IXVEVO.Omen.Core.UI.Common.Enums.PopMsgType.Normal,
                         null, "", "", "");
 
                     _powerSavingModeToolTip.TipButton.MenuEnabled = true;

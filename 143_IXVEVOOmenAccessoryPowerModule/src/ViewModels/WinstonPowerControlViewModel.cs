@@ -21,6 +21,6 @@ namespace IXVEVO.Omen.AccessoryPowerModule.ViewModels
         /// </summary>
         public string WirelessLostConnectionText => Core.UI.Common.Properties.Resources.Accessory_KeyboardDongleLostConnection;
 
-        public override AccessoryType AccessoryType => AccessoryType.Winston;
+        public override AccessoryType AccessoryType => AccessoryType.Keyboard_Winston;
     }
 }

@@ -22,8 +22,8 @@ namespace IXVEVO.Omen.FanControlModule.Models
         private const int RetryCount = 3;
         public FanMode GetFanMode()
         {
-            // No saved value means Performance; an unknown name makes Enum.Parse throw.
-            var mode = FanMode.Performance;
+            // No saved value means Normal; an unknown name makes Enum.Parse throw.
+            var mode = FanMode.Normal;
             var modeFromProfile = _profileStorage.GetValue(FanControlConst.FanMode) as string;
             if (!string.IsNullOrEmpty(modeFromProfile))
             {

@@ -224,7 +224,7 @@ namespace IXVEVO.Omen.FanControlModule.ViewModels
                 new PopupMenuItem
                 {
                     MenuName = Properties.Resources.Text_Normal,
-                    MenuData = FanMode.Performance.ToString(),
+                    MenuData = FanMode.Normal.ToString(),
                     MenuStyle = Application.Current.Resources["FanModeButtonV2Style"] as Style,
                     MenuCommand = new DelegateCommand<string>(FanModeClick),
                     MenuGroupName = fanModeGroupName,
@@ -235,7 +235,7 @@ namespace IXVEVO.Omen.FanControlModule.ViewModels
                 new PopupMenuItem
                 {
                     MenuName = Properties.Resources.Text_Turbo,
-                    MenuData = FanMode.CoolSoft.ToString(),
+                    MenuData = FanMode.Turbo.ToString(),
                     MenuStyle = Application.Current.Resources["FanModeButtonV2Style"] as Style,
                     MenuCommand = new DelegateCommand<string>(FanModeClick),
                     MenuGroupName = fanModeGroupName,
@@ -258,15 +258,15 @@ namespace IXVEVO.Omen.FanControlModule.ViewModels
         }
 
         /// <summary>
-        /// The label is the lowercase enum name, so Turbo sends "coolsoft". Reset passes no mode
-        /// and therefore sends "performance".
+        /// The label is the lowercase enum name, so Turbo sends "turbo". Reset passes no mode
+        /// and therefore sends "normal".
         /// </summary>
-        private void SendGA(bool isResetClicked, FanMode mode = FanMode.Performance)
+        private void SendGA(bool isResetClicked, FanMode mode = FanMode.Normal)
         {
             string actionName = isResetClicked ? Models.FanControlConst.Action_Reset : Models.FanControlConst.Action_Toggle;
             var cd = new CustomDimensionsForSingleCall(_analyticsService);
             cd.AddCustomDimensionToSingleCall(new CustomDimension(19, Models.FanControlConst.Category));
-            CommonUiAnalytics.CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent(Models.FanControlConst.Category, actionName, mode.ToString().ToLower(), 0, cd);
+            Core.UI.Common.CommonUiAnalytics.CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent(Models.FanControlConst.Category, actionName, mode.ToString().ToLower(), 0, cd);
         }
 
         /// <summary>
@@ -275,8 +275,8 @@ namespace IXVEVO.Omen.FanControlModule.ViewModels
         /// </summary>
         protected async Task ResetButtonClick(object obj)
         {
-            _model.SetFanMode(FanMode.Performance);
-            RefreshFanModeButton(FanMode.Performance);
+            _model.SetFanMode(FanMode.Normal);
+            RefreshFanModeButton(FanMode.Normal);
             SendGA(true);
             await Task.CompletedTask;
         }

@@ -15,6 +15,7 @@ using IXVEVO.Omen.Core.Common.Updater;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Model.DataStructure;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using DeviceEnums = IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Events;
@@ -203,13 +204,13 @@ namespace IXVEVO.Omen.Features.Services.Launch.Validation.Module.ViewModels
 
         private readonly StartupSanityCheckHeader _infoHeaderItem = new StartupSanityCheckHeader
             {
-                HeaderBackgroundType = HeaderBackgroundTypes.BorderLess,
+                HeaderBackgroundType = HeaderBackgroundTypes.Info,
                 MenuName = Core.UI.Common.Properties.Resources.Text_INFO,
                 MenuData = "/IXVEVO.Omen.Core.UI.Common;component/Assets/icon_info_blue.png"
             };
         private readonly StartupSanityCheckHeader _warningHeaderItem = new StartupSanityCheckHeader
             {
-                HeaderBackgroundType = HeaderBackgroundTypes.WarningBackground,
+                HeaderBackgroundType = HeaderBackgroundTypes.Warning,
                 MenuName = Core.UI.Common.Properties.Resources.Text_Warning_Capital,
                 MenuData = "/IXVEVO.Omen.Core.UI.Common;component/Assets/icon_warning_black.png"
             };
@@ -264,11 +265,11 @@ namespace IXVEVO.Omen.Features.Services.Launch.Validation.Module.ViewModels
                         IsDone = true;
                     }
                     //service is not exist
-                    else if (hpNonWorkingServices.ContainsValue(ServiceStatus.NotExist))
+                    else if (hpNonWorkingServices.ContainsValue(ServiceStatus.NotExisting))
                     {
                         HeaderItem = _warningHeaderItem;
                         //IXVEVO device not exist
-                        if (deviceStatus == DeviceStatus.NotExist)
+                        if (deviceStatus == DeviceStatus.NotExisting)
                         {
                             WarningMessage = Core.UI.Common.Properties.Resources.Text_DeviceMissing;
                             WarningMessagePart2 = Core.UI.Common.Properties.Resources.Text_DeviceMissingPart2;
@@ -289,7 +290,7 @@ namespace IXVEVO.Omen.Features.Services.Launch.Validation.Module.ViewModels
                         }
                     }
                     //service stop
-                    else if (hpNonWorkingServices.ContainsValue(ServiceStatus.Stop))
+                    else if (hpNonWorkingServices.ContainsValue(ServiceStatus.Stoped))
                     {
                         _isIntelXTUSupport = CheckXTUVersionSuccessfull();
                         if (!_isIntelXTUSupport)
@@ -386,7 +387,7 @@ namespace IXVEVO.Omen.Features.Services.Launch.Validation.Module.ViewModels
                 {
                     // This changes the shared warning header instance, so every later use of
                     // _warningHeaderItem shows the error style too.
-                    _warningHeaderItem.HeaderBackgroundType = HeaderBackgroundTypes.ErrorBackground;
+                    _warningHeaderItem.HeaderBackgroundType = HeaderBackgroundTypes.Error;
                     _warningHeaderItem.MenuName = Core.UI.Common.Properties.Resources.Text_Sanity_Title_Error_Intel_Xtu_Version_Out_Of_Date;
                     _warningHeaderItem.MenuData = "/IXVEVO.Omen.Core.UI.Common;component/Assets/2023-Icons/2023-Error.png";
                     HeaderItem = _warningHeaderItem;
@@ -440,7 +441,7 @@ namespace IXVEVO.Omen.Features.Services.Launch.Validation.Module.ViewModels
             {
                 StartupSanityCheckGA.TrackEvent(
                         StartupSanityCheckGA.Category.Install_driver_OGH,
-                        StartupSanityCheckGA.Action.OpenServicesMsc,
+                        StartupSanityCheckGA.Action.Services_Clicked,
                         GaEventLabel);
                 Process process = new Process
                 {
@@ -502,7 +503,7 @@ namespace IXVEVO.Omen.Features.Services.Launch.Validation.Module.ViewModels
         private void OnFeedbackClick(object obj)
         {
             OmenPubSubEventBase<FeedbackClickEvent>.Instance.Publish();
-            StartupSanityCheckGA.TrackEvent(GaEventCategory, StartupSanityCheckGA.Action.FeedbackClick, GaEventLabel);
+            StartupSanityCheckGA.TrackEvent(GaEventCategory, StartupSanityCheckGA.Action.Feedback_Clicked, GaEventLabel);
         }
 
         #region Error Message
@@ -911,14 +912,14 @@ namespace IXVEVO.Omen.Features.Services.Launch.Validation.Module.ViewModels
             if (obj == "rebootLater")
             {
                 StartupSanityCheckGA.TrackEvent(StartupSanityCheckGA.Category.Remind_restart,
-                    StartupSanityCheckGA.Action.RebootLater_Click, StartupSanityCheckGA.Label.Close_OGH_after_driver_install);
+                    StartupSanityCheckGA.Action.RebootLater_Clicked, StartupSanityCheckGA.Label.Close_OGH_after_driver_install);
                 this.LogInfo($"OnRestartButtonClick(), action = rebootLater, Close OGH");
                 Application.Current.MainWindow.Close();
             }
             else
             {
                 StartupSanityCheckGA.TrackEvent(StartupSanityCheckGA.Category.Remind_restart,
-                    StartupSanityCheckGA.Action.RebootNow_Click, StartupSanityCheckGA.Label.Close_OGH_after_driver_install);
+                    StartupSanityCheckGA.Action.RebootNow_Clicked, StartupSanityCheckGA.Label.Close_OGH_after_driver_install);
                 // Restarts immediately; "p:4:1" records the restart as planned.
                 Process.Start("shutdown", "/r /t 0 /d p:4:1");
             }

@@ -144,7 +144,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetSettingsModule.Models
                     {
                         var result = await AccessoryHeadSetHelper.GetUserDataAsync(_headsetInfo.HIDIndex);
                         LoggingExtensions.LogInfo(this, $"GetHeadsetUserSettings(), ReturnCode = {result.ReturnCode}");
-                        if (result.ReturnCode == HeadSetErrorCode.Normal)
+                        if (result.ReturnCode == HeadSetErrorCode.Success)
                         {
                             var data = (byte[])result.ReturnValue;
                             // Byte indices 2, 3 and 4 match HeadsetSettings values RedLedOnOff =

@@ -1,6 +1,7 @@
 using IXVEVO.Omen.AccessoryHeadsetSettingsModule.Models;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 using Prism.Regions;
 using System;
 using System.Linq;
@@ -29,7 +30,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetSettingsModule.ViewModels
             VID = 1008,
             CompareString = "mi_03",
         });
-        protected override AccessoryEnums.AccessoryType DeviceType => AccessoryEnums.AccessoryType.HeadsetPharah;
+        protected override AccessoryEnums.AccessoryType DeviceType => AccessoryEnums.AccessoryType.Headset_Pharah;
         protected override string GAModuleName => GaConstants.AccessoryHeadsetPharahModuleName;
         protected override string GACategory => GaConstants.CategoryHeadset;
 

@@ -152,7 +152,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetSettingsModule.ViewModels
         /// </summary>
         private void DeviceChangeEventHandler(DeviceChangeEventObject obj)
         {
-            if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.HeadsetZazu))
+            if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Headset_Zazu))
             {
                 // CurrentDispatcher is the dispatcher of the thread raising the event, not
                 // necessarily the UI thread.

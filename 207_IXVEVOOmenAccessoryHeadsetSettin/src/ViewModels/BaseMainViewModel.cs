@@ -14,6 +14,7 @@ using IXVEVO.Omen.AccessoryHeadsetSettingsModule.Enums;
 using IXVEVO.Omen.AccessoryHeadsetSettingsModule.Properties;
 using IXVEVO.Omen.Core.UI.Common.CommonUiAnalytics;
 using Prism.Commands;
+using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 using Prism.Mvvm;
 using Prism.Regions;
 using System;

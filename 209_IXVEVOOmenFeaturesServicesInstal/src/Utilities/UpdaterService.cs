@@ -25,7 +25,7 @@ public class UpdaterService : IUpdaterService
     {
         _eventAggregator = eventAggregator;
         _canSilentlyUpdate = true;
-        UpdateCheckState = StoreCheckState.UpdateCheckNotStarted;
+        UpdateCheckState = StoreCheckState.Unknown;
         _log = new Log();
         _updater = new StoreUpdate(_log);
     }
@@ -44,7 +44,7 @@ public class UpdaterService : IUpdaterService
         catch (Exception ex)
         {
             this.LogException(ex);
-            return StoreCheckState.UpdateCheckError;
+            return StoreCheckState.Error;
         }
     }
 
@@ -75,11 +75,11 @@ public class UpdaterService : IUpdaterService
         {
             return false;
         }
-        var updateState = StoreUpdateState.UpdateStateNotStarted;
+        var updateState = StoreUpdateState.Unknown;
         _canSilentlyUpdate = true;
         try
         {
-            if (UpdateCheckState == StoreCheckState.UpdateCheckRequired)
+            if (UpdateCheckState == StoreCheckState.UpdateNeeded)
             {
                 _log.Info($"UpdateAsync: Mandatory Updates detected");
                 // Checked again on every run, so a retry can switch between a silent install and
@@ -100,7 +100,7 @@ public class UpdaterService : IUpdaterService
 
                 PublishFinished(retry, updateState);
                 _log.Info($"UpdateAsync:  End");
-                return updateState == StoreUpdateState.Finished;
+                return updateState == StoreUpdateState.Completed;
             }
         }
         catch (Exception e)
@@ -108,9 +108,9 @@ public class UpdaterService : IUpdaterService
             _log.Info($"UpdateAsync: failed with exception: {e.Message}");
 
             await UpdaterAnalytics.UpdateStatus(UpdaterAnalytics.EventLabelNames.Error, $"Update failed: {e.Message}");
-            if (UpdateCheckState == StoreCheckState.UpdateCheckRequired)
+            if (UpdateCheckState == StoreCheckState.UpdateNeeded)
             {
-                PublishFinished(retry, StoreUpdateState.UpdateCheckError);
+                PublishFinished(retry, StoreUpdateState.Exception);
             }
             PublishFinished(retry, updateState);
         }
@@ -132,7 +132,7 @@ public class UpdaterService : IUpdaterService
         // Analytics are sent without waiting, so the finished event is not held up by the network.
         Task.Run(async () =>
             await UpdaterAnalytics.UpdateStatus(
-                state == StoreUpdateState.Finished
+                state == StoreUpdateState.Completed
                     ? UpdaterAnalytics.EventLabelNames.Success
                     : UpdaterAnalytics.EventLabelNames.Error, state.ToString()));
 

@@ -96,7 +96,7 @@ namespace IXVEVO.Omen.Features.Services.Install.Updater.Module.ViewModels
     {
       // Events may arrive off the UI thread; BeginInvoke queues the bound property updates on the
       // dispatcher without blocking the publisher.
-      Application.Current.Dispatcher.BeginInvoke(new Action(delegate () { UpdateUI(progress); }));
+      Application.Current.Dispatcher.BeginInvoke(new System.Action(delegate () { UpdateUI(progress); }));
     }
 
     /// <summary>
@@ -127,7 +127,7 @@ namespace IXVEVO.Omen.Features.Services.Install.Updater.Module.ViewModels
       this.CloseView<UpdateProgressView>("StoreUpdateRegion");
 
       // Any finished result other than MoveToNextModule is treated as a failure.
-      if (StoreUpdateState.MoveToNextModule == results)
+      if (StoreUpdateState.Completed == results)
       {
         // we are done
         return;

@@ -44,7 +44,7 @@ namespace IXVEVO.Omen.Features.Services.Install.Updater.Module.ViewModels
       // Common Header Properties
       StartupSanityCheckHeader header = new StartupSanityCheckHeader
       {
-        HeaderBackgroundType = HeaderBackgroundTypes.Teal,
+        HeaderBackgroundType = HeaderBackgroundTypes.Reminder,
         MenuName = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Reminder,
         MenuData = "/IXVEVO.Omen.Core.UI.Common;component/Assets/icon_Reminder.png",
       };

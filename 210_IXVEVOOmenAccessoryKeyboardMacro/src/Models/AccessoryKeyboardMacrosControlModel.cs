@@ -1,6 +1,5 @@
 using IXVEVO.Omen.AccessoryKeyboardMacrosModule.Properties;
 using IXVEVO.Omen.AccessoryKeyboardMacrosModule.ViewModels;
-using IXVEVO.Omen.Core.Model.Device.Accessories;
 
 namespace IXVEVO.Omen.AccessoryKeyboardMacrosModule.Models
 {

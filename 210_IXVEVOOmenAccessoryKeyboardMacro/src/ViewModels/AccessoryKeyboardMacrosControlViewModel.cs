@@ -16,6 +16,8 @@ using Prism.Regions;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using System.Collections.Generic;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using AccessoryType = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryType;
+using PkeyMenuItem = IXVEVO.Omen.AccessoryKeyboardMacrosModule.Models.PkeyMenuItem;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using IXVEVO.Omen.Core.Common;
@@ -59,21 +61,21 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModule.ViewModels
         #region Private Variable
 
         /// <summary>
-        /// Storage and HID commands are fixed to the OmenKeyboardLight device. The same storage
+        /// Storage and HID commands are fixed to the Keyboard_Woodstock device. The same storage
         /// model goes to the creator and assign screens through CreateMacroParameters, so those
         /// screens write to this store.
         /// </summary>
-        private IAccessoryMacroItemStorageModel _storageModel = new AccessoryMacroItemStorageModel("AccMacros", AccessoryType.OmenKeyboardLight);
-        private IAccessoryMacroHIDCommandModel _hidCommandModel = new AccessoryMacroHIDCommandModelV2(AccessoryType.OmenKeyboardLight);
+        private IAccessoryMacroItemStorageModel _storageModel = new AccessoryMacroItemStorageModel("AccMacros", AccessoryType.Keyboard_Woodstock);
+        private IAccessoryMacroHIDCommandModel _hidCommandModel = new AccessoryMacroHIDCommandModelV2(AccessoryType.Keyboard_Woodstock);
 
         private IMenuItem _moduleHeader;
         private string _backgroundImage;
-        private readonly AccessoryType _deviceType = AccessoryType.OmenKeyboardLight;
+        private readonly AccessoryType _deviceType = AccessoryType.Keyboard_Woodstock;
         /// <summary>
         /// The macro modes the creator screen may offer for this keyboard. Passed as
         /// "SupportMacroModes" on every navigation to the creator.
         /// </summary>
-        private readonly List<AccessoryMacroType> _supportModesParameter = new List<AccessoryMacroType> { AccessoryMacroType.ClickMacro, AccessoryMacroType.RepeatMacro, AccessoryMacroType.ToggleMacro, AccessoryMacroType.HoldMacro };
+        private readonly List<AccessoryMacroType> _supportModesParameter = new List<AccessoryMacroType> { AccessoryMacroType.Shortcut, AccessoryMacroType.Multikey, AccessoryMacroType.Launcher, AccessoryMacroType.MediaKey };
 
         #region Top Menus
         private ObservableCollection<IMenuItem> _modeMenuCollection;
@@ -201,7 +203,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModule.ViewModels
             parameters.Add("MacroItem", macroItem);
             parameters.Add("SupportMacroModes", _supportModesParameter);
             parameters.Add("SupportMouseEventRecord", false);
-            parameters.Add("DeviceType", AccessoryType.OmenKeyboardLight.ToString());
+            parameters.Add("DeviceType", AccessoryType.Keyboard_Woodstock.ToString());
 
             if (pkey != null)
             {
@@ -583,7 +585,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModule.ViewModels
                     MenuStyle = Application.Current.Resources["AccessoryKbMacrosModeMenuButtonStyle"] as Style,
                     MenuChecked = false,
                     MenuGroupName = KeyboardMacrosGroupName,
-                    MenuVisibility = DeviceModel.Instance.IsAccessoryAttached(AccessoryType.OMENAccessoryMouse)
+                    MenuVisibility = DeviceModel.Instance.IsAccessoryAttached(AccessoryType.Mouse)
                 }
             };
         }
@@ -761,7 +763,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModule.ViewModels
                 {
                     MenuTop = PkeyPopupTop1
                 },
-                Key = AccessoryMacroPhysicalButton.OmenKeyboardLight_P1
+                Key = AccessoryMacroPhysicalButton.Keyboard_Woodstock_P1
             });
 
             pkeyCollection.Add(new AccessoryKeyboardMacrosPkey(_analyticsService)
@@ -792,7 +794,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModule.ViewModels
                 {
                     MenuTop = PkeyPopupTop2
                 },
-                Key = AccessoryMacroPhysicalButton.OmenKeyboardLight_P2
+                Key = AccessoryMacroPhysicalButton.Keyboard_Woodstock_P2
             });
 
             pkeyCollection.Add(new AccessoryKeyboardMacrosPkey(_analyticsService)
@@ -823,7 +825,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModule.ViewModels
                 {
                     MenuTop = PkeyPopupTop3
                 },
-                Key = AccessoryMacroPhysicalButton.OmenKeyboardLight_P3
+                Key = AccessoryMacroPhysicalButton.Keyboard_Woodstock_P3
             });
 
             pkeyCollection.Add(new AccessoryKeyboardMacrosPkey(_analyticsService)
@@ -855,7 +857,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModule.ViewModels
                 {
                     MenuTop = PkeyPopupTop4
                 },
-                Key = AccessoryMacroPhysicalButton.OmenKeyboardLight_P4
+                Key = AccessoryMacroPhysicalButton.Keyboard_Woodstock_P4
             });
 
             pkeyCollection.Add(new AccessoryKeyboardMacrosPkey(_analyticsService)
@@ -887,7 +889,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModule.ViewModels
                 {
                     MenuTop = PkeyPopupTop5
                 },
-                Key = AccessoryMacroPhysicalButton.OmenKeyboardLight_P5
+                Key = AccessoryMacroPhysicalButton.Keyboard_Woodstock_P5
             });
 
             return pkeyCollection;
@@ -1172,7 +1174,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModule.ViewModels
         /// </summary>
         private void OnReceiveDraggingEvent(DragState state)
         {
-            if (state == DragState.Started)
+            if (state == DragState.Begin)
             {
                 foreach (var item in PkeyButtonCollection)
                 {
@@ -1214,6 +1216,43 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModule.ViewModels
         }
 
         /// <summary>
+        /// The assigned macro takes its keys from every other macro, is stored (replacing the copy
+        /// with the same Guid, which saves it) and its name is shown on each key it holds.
+        /// </summary>
+        private void DoAssignMacroCommand(AccessoryMacroItem macroItem)
+        {
+            foreach (var item in _macroListAll)
+            {
+                if (item.Guid != macroItem.Guid)
+                {
+                    foreach (var button in macroItem.AppliedButtons)
+                    {
+                        item.AppliedButtons.Remove(button);
+                    }
+                }
+            }
+            int foundIdx = GetMacroItemIndex(_macroListAll, macroItem);
+            if (foundIdx >= 0)
+            {
+                _macroListAll[foundIdx] = macroItem;
+            }
+            else
+            {
+                _macroListAll.Add(macroItem);
+            }
+            foreach (var pkey in PkeyButtonCollection)
+            {
+                var assignedButtonToken = pkey.Key.ToString().Replace(string.Format("{0}_", _deviceType), "");
+                if (macroItem.AppliedButtons.Contains(assignedButtonToken))
+                {
+                    pkey.MacrokeyData = macroItem;
+                    pkey.PkeySettingMenuItem.MenuName = macroItem.Name;
+                    pkey.PkeySettingMenuItem.AssignTextStyle = Constants.PkeyAssignTextStyle;
+                }
+            }
+        }
+
+        /// <summary>
         /// Resets one key. The label is updated first, then the applied-button record is deleted,
         /// then the short label (for example "P4") is removed from every macro, and finally the key
         /// is restored on the device. MacrokeyData is left as it was.
@@ -1240,7 +1279,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModule.ViewModels
 
             // The device expects its own byte index for the key, looked up by device type and key.
             // It is not the enum value itself.
-            byte hwEnum = AccessoryMacro.MacroItemHelper.HardwareIndexHelper.MacroHardwareIndexTable[_deviceType][key];
+            byte hwEnum = Core.UI.Common.Models.AccessoryMacro.MacroItemHelper.HardwareIndexHelper.MacroHardwareIndexTable[_deviceType][key];
             await _hidCommandModel.SetKeyToDefault(hwEnum);
         }
 
@@ -1253,23 +1292,23 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModule.ViewModels
             switch (pkey)
             {
                 case AccessoryMacroPhysicalButton.P1:
-                case AccessoryMacroPhysicalButton.OmenKeyboardLight_P1:
+                case AccessoryMacroPhysicalButton.Keyboard_Woodstock_P1:
                     WarningMessageItem.MenuData = WarningMessagePopupTop1.ToString();
                     break;
                 case AccessoryMacroPhysicalButton.P2:
-                case AccessoryMacroPhysicalButton.OmenKeyboardLight_P2:
+                case AccessoryMacroPhysicalButton.Keyboard_Woodstock_P2:
                     WarningMessageItem.MenuData = WarningMessagePopupTop2.ToString();
                     break;
                 case AccessoryMacroPhysicalButton.P3:
-                case AccessoryMacroPhysicalButton.OmenKeyboardLight_P3:
+                case AccessoryMacroPhysicalButton.Keyboard_Woodstock_P3:
                     WarningMessageItem.MenuData = WarningMessagePopupTop3.ToString();
                     break;
                 case AccessoryMacroPhysicalButton.P4:
-                case AccessoryMacroPhysicalButton.OmenKeyboardLight_P4:
+                case AccessoryMacroPhysicalButton.Keyboard_Woodstock_P4:
                     WarningMessageItem.MenuData = WarningMessagePopupTop4.ToString();
                     break;
                 case AccessoryMacroPhysicalButton.P5:
-                case AccessoryMacroPhysicalButton.OmenKeyboardLight_P5:
+                case AccessoryMacroPhysicalButton.Keyboard_Woodstock_P5:
                     WarningMessageItem.MenuData = WarningMessagePopupTop5.ToString();
                     break;
             }
@@ -1282,18 +1321,18 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModule.ViewModels
         /// The default NA returns false. Only the generic and OmenKeyboardLight P1 to P5 values
         /// count as programmable keys.
         /// </summary>
-        private bool IsPKey(AccessoryMacroPhysicalButton pkey = AccessoryMacroPhysicalButton.NA)
+        private bool IsPKey(AccessoryMacroPhysicalButton pkey = AccessoryMacroPhysicalButton.None)
         {
             if (pkey == AccessoryMacroPhysicalButton.P1 ||
                 pkey == AccessoryMacroPhysicalButton.P2 ||
                 pkey == AccessoryMacroPhysicalButton.P3 ||
                 pkey == AccessoryMacroPhysicalButton.P4 ||
                 pkey == AccessoryMacroPhysicalButton.P5 ||
-                pkey == AccessoryMacroPhysicalButton.OmenKeyboardLight_P1 ||
-                pkey == AccessoryMacroPhysicalButton.OmenKeyboardLight_P2 ||
-                pkey == AccessoryMacroPhysicalButton.OmenKeyboardLight_P3 ||
-                pkey == AccessoryMacroPhysicalButton.OmenKeyboardLight_P4 ||
-                pkey == AccessoryMacroPhysicalButton.OmenKeyboardLight_P5)
+                pkey == AccessoryMacroPhysicalButton.Keyboard_Woodstock_P1 ||
+                pkey == AccessoryMacroPhysicalButton.Keyboard_Woodstock_P2 ||
+                pkey == AccessoryMacroPhysicalButton.Keyboard_Woodstock_P3 ||
+                pkey == AccessoryMacroPhysicalButton.Keyboard_Woodstock_P4 ||
+                pkey == AccessoryMacroPhysicalButton.Keyboard_Woodstock_P5)
             {
                 return true;
             }
@@ -1332,7 +1371,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModule.ViewModels
             }
         }
 
-        private void HPA_CreateNewClick(AccessoryMacroPhysicalButton pkey = AccessoryMacroPhysicalButton.NA)
+        private void HPA_CreateNewClick(AccessoryMacroPhysicalButton pkey = AccessoryMacroPhysicalButton.None)
         {
             var label = GetCommonLabel(pkey);
             var function = GetCommonFunction(IsPKey(pkey));
@@ -1344,14 +1383,14 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModule.ViewModels
             MacroModel.Common_DeleteMacroClick("MacroList", _analyticsService);
         }
 
-        private void HPA_EditMacroClick(AccessoryMacroPhysicalButton pkey = AccessoryMacroPhysicalButton.NA)
+        private void HPA_EditMacroClick(AccessoryMacroPhysicalButton pkey = AccessoryMacroPhysicalButton.None)
         {
             var label = GetCommonLabel(pkey);
             var function = GetCommonFunction(IsPKey(pkey));
             MacroModel.Common_EditMacroClick(label, function, _analyticsService);
         }
 
-        private void HPA_UnassignMacroClick(AccessoryMacroPhysicalButton pkey = AccessoryMacroPhysicalButton.NA)
+        private void HPA_UnassignMacroClick(AccessoryMacroPhysicalButton pkey = AccessoryMacroPhysicalButton.None)
         {
             var label = GetCommonLabel(pkey);
             var function = GetCommonFunction(IsPKey(pkey));

@@ -1,11 +1,11 @@
 using IXVEVO.Omen.AccessoryKeyboardMacrosModule.Events;
 using IXVEVO.Omen.AccessoryKeyboardMacrosModule.Models;
-using IXVEVO.Omen.AccessoryKeyboardMacrosModule.Services;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Models;
+using PkeyMenuItem = IXVEVO.Omen.AccessoryKeyboardMacrosModule.Models.PkeyMenuItem;
 using Prism.Mvvm;
 using System;
 	using IXVEVO.Omen.AccessoryKeyboardMacrosModule;
@@ -56,7 +56,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModule.ViewModels
             }
             // The key name loses its keyboard-type prefix, so a key such as ACCESSORY_KEYBOARD_X
             // is stored as X.
-            string currentKey = this.Key.ToString().Replace(string.Format("{0}_", Core.Model.Device.Models.AccessoryEnums.AccessoryType.ACCESSORY_KEYBOARD), "");
+            string currentKey = this.Key.ToString().Replace(string.Format("{0}_", Core.Model.Device.Models.AccessoryEnums.AccessoryType.Keyboard_Woodstock), "");
             //To avoid duplicate removal of key in the macro
             macroItem.AppliedButtons.Remove(this.Key.ToString());
             // A macro already on this key is left unchanged but the assignment is still published

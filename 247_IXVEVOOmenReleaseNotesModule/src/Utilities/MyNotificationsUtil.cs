@@ -93,7 +93,7 @@ namespace IXVEVO.Omen.ReleaseNotesModule.Utilities
             long lastLaunchTs = 0;
 
             // Get omen launch count details from the repository
-            omenLaunchTimeStampRepository.GetAppLaunchTimeStampDetails(days, out launchCount, out firstLaunchTs, out lastLaunchTs);
+            omenLaunchTimeStampRepository.GetAppLaunchTimeStampDetails(days, ref launchCount, ref firstLaunchTs, ref lastLaunchTs);
 
             // If the DAY constant is -1, get the datapoints from IXVEVO.Omen.Core.Common.Core.OCC.Store.json
             if (days == (int)OmenNotificationConstants.AppLaunchDays.ALLTIME)

@@ -134,13 +134,13 @@ namespace IXVEVO.Omen.ReleaseNotesModule.ViewModels
         private void ShowNotifications()
         {
             // Analytics
-            Analytics.AnaLibTrackEvent?.TrackView(ReleaseNotesAnalytics.NotificationsModuleNameView, ReleaseNotesAnalytics.NotificationsModuleNameView, true).ConfigureAwait(false);
+            AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.TrackView(ReleaseNotesAnalytics.NotificationsModuleNameView, ReleaseNotesAnalytics.NotificationsModuleNameView, true).ConfigureAwait(false);
 
             LoadSavedNotifications();
 
             foreach (var n in MyNotifications)
             {
-                Analytics.AnaLibTrackEvent?.TrackNotificationListItem(n.Message).ConfigureAwait(false);
+                AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.TrackNotificationListItem(n.Message).ConfigureAwait(false);
             }
 
             // Done here so that when app first launches, empty has the right info. 

@@ -184,7 +184,7 @@ namespace IXVEVO.Omen.OmenCommandCenterBackground.Helpers
         {
             // If AnaLibTrackEvent is null, the conditional access yields a null task, and awaiting
             // it throws NullReferenceException inside the unobserved task.
-            await AnaLibTrackEvent?
+            await AnalyticsLocator.AnalyticsService?.AnaLibTrackEvent?
                 .SetEventAnalytics(
                 category.ToString(),
                 action.ToString(),
@@ -196,7 +196,7 @@ namespace IXVEVO.Omen.OmenCommandCenterBackground.Helpers
         {
             // Nothing is tracked when AnaLibTrackEvent is null; a null view throws at once, in the
             // caller's thread.
-            AnaLibTrackEvent?.SetCurrentViewAndTrackView(
+            AnalyticsLocator.AnalyticsService?.AnaLibTrackEvent?.SetCurrentViewAndTrackView(
                 MODULE_NAME,
                 view ?? throw new ArgumentNullException(nameof(view))).ConfigureAwait(false);
         }

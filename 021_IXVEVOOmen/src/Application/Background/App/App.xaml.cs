@@ -39,7 +39,6 @@ using IXVEVO.Omen.Core.Utilities.Settings;
 using IXVEVO.Omen.Features.Services.Games.Common.Utils;
 using IXVEVO.Omen.Features.Services.Games.Module.Models;
 using IXVEVO.Omen.Features.Services.Games.Module.Utilities;
-using IXVEVO.Omen.Features.Services.Notifications.Common.Premium;
 using IXVEVO.Omen.Features.Services.Onboarding.Privacy.Module;
 using IXVEVO.Omen.Features.Services.SystemTray.Background;
 using Ixvevo.Bridge.Client.SDKs.LauncherSDK.Structs;

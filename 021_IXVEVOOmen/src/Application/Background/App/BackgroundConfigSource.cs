@@ -7,6 +7,9 @@ using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.UnifiedLogin.Storage;
 using IXVEVO.UnifiedLogin.Utilities;
 using Newtonsoft.Json.Linq;
+using HttpRequestBuilder = IXVEVO.Omen.Core.Utilities.HttpRequestBuilder;
+using HttpRequestHelper = IXVEVO.Omen.Core.Utilities.HttpRequestHelper;
+using Networking = IXVEVO.Omen.Core.Utilities.Networking;
 
 namespace IXVEVO.Omen.Application.Background.App
 {
@@ -33,14 +36,14 @@ namespace IXVEVO.Omen.Application.Background.App
             // always point at the same environment; unknown stages fall to production.
             switch (_occCommonStore.CurrentStack)
             {
-                case IXVEVO.Omen.Core.Utilities.ServerStack.PreProduction:
+                case IXVEVO.Omen.Core.Utilities.ServerStack.Dev:
                     _configFileName = "omencc-config-4.0-dev";
-                    _unifiedLoginStore.CurrentServerStack = IXVEVO.UnifiedLogin.Utilities.ServerStack.PreProduction;
+                    _unifiedLoginStore.CurrentServerStack = IXVEVO.UnifiedLogin.Utilities.ServerStack.Dev;
                     break;
 
-                case IXVEVO.Omen.Core.Utilities.ServerStack.UAT:
+                case IXVEVO.Omen.Core.Utilities.ServerStack.Staging:
                     _configFileName = "omencc-config-4.0-stg";
-                    _unifiedLoginStore.CurrentServerStack = IXVEVO.UnifiedLogin.Utilities.ServerStack.UAT;
+                    _unifiedLoginStore.CurrentServerStack = IXVEVO.UnifiedLogin.Utilities.ServerStack.Staging;
                     break;
                 default:
                     _configFileName = "omencc-config-4.0";

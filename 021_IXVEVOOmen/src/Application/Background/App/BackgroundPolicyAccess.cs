@@ -26,7 +26,7 @@ namespace IXVEVO.Omen.Application.Background.App
         private string _previousCachedValue;
         private Stopwatch _stopwatch = new Stopwatch();
 
-        internal BackgroundPolicyAccess(IOCCCommonStore occCommonStore) : base("GetCountryCodeEvent", refreshOnStartUp: true, allowCaching: true)
+        internal BackgroundPolicyAccess(IOCCCommonStore occCommonStore) : base("GetCountryCodeEvent", true, true)
         {
             _occCommonStore = occCommonStore;
             OnRequestNewValue += RequestNewValue;

@@ -537,28 +537,28 @@ namespace IXVEVO.Omen.Application.Background.App
                         // arg[2].
                         switch ((EventEnum)arg[0])
                         {
-                            case EventEnum.Lock:
+                            case EventEnum.USER_LOCK:
                                 gb.UserLock();
                                 break;
-                            case EventEnum.Unlock:
+                            case EventEnum.USER_UNLOCK:
                                 gb.UserUnlock();
                                 break;
-                            case EventEnum.LogOn:
+                            case EventEnum.USER_LOGON:
                                 gb.UserLogon();
                                 break;
-                            case EventEnum.LogOff:
+                            case EventEnum.USER_LOGOUT:
                                 gb.UserLogout();
                                 break;
-                            case EventEnum.RemoteLogOn:
+                            case EventEnum.REMOTE_LOGON:
                                 gb.RemoteLogon();
                                 break;
-                            case EventEnum.RemoteLogOff:
+                            case EventEnum.REMOTE_LOGOUT:
                                 gb.RemoteLogout();
                                 break;
-                            case EventEnum.Power:
+                            case EventEnum.POWER:
                                 gb.PowerEvent(arg[1]);
                                 break;
-                            case EventEnum.WMI:
+                            case EventEnum.WMI_EVENT:
                                 gb.WmiEvent(arg[1], arg[2]);
                                 break;
                             default:
@@ -579,27 +579,27 @@ namespace IXVEVO.Omen.Application.Background.App
             switch ((uint)(int)obj.Payload.Flags)
             {
                 case (uint)0x0007:
-                    ExecuteFunction(EventEnum.Lock);
+                    ExecuteFunction(EventEnum.USER_LOCK);
                     break;
                 case (uint)0x0008:
-                    ExecuteFunction(EventEnum.Unlock);
+                    ExecuteFunction(EventEnum.USER_UNLOCK);
                     break;
                 case (uint)0x0005:
-                    ExecuteFunction(EventEnum.LogOn);
+                    ExecuteFunction(EventEnum.USER_LOGON);
                     break;
                 case (uint)0x0001:
-                    ExecuteFunction(EventEnum.LogOn);
+                    ExecuteFunction(EventEnum.USER_LOGON);
                     break;
                 case (uint)0x0002:
-                    ExecuteFunction(EventEnum.LogOff);
+                    ExecuteFunction(EventEnum.USER_LOGOUT);
                     break;
                 case (uint)0x0003:
-                    ExecuteFunction(EventEnum.RemoteLogOn);
+                    ExecuteFunction(EventEnum.REMOTE_LOGON);
                     break;
                 case (uint)0x0006:
                 // Both 0x0004 and 0x0006 are passed on as a remote log-off.
                 case (uint)0x0004:
-                    ExecuteFunction(EventEnum.RemoteLogOff);
+                    ExecuteFunction(EventEnum.REMOTE_LOGOUT);
                     break;
                 default:
                     break;
@@ -611,15 +611,15 @@ namespace IXVEVO.Omen.Application.Background.App
             switch ((uint)(int)obj.Payload.Flags)
             {
                 case 1:
-                    ExecuteFunction(EventEnum.LogOff);
+                    ExecuteFunction(EventEnum.USER_LOGOUT);
                     break;
                 // Bits 30 and 31 of the flags, like the value 1, are each passed on as a log-off;
                 // any other mix of bits is ignored.
                 case 0b01000000000000000000000000000000:
-                    ExecuteFunction(EventEnum.LogOff);
+                    ExecuteFunction(EventEnum.USER_LOGOUT);
                     break;
                 case 0b10000000000000000000000000000000:
-                    ExecuteFunction(EventEnum.LogOff);
+                    ExecuteFunction(EventEnum.USER_LOGOUT);
                     break;
                 default:
                     break;
@@ -628,7 +628,7 @@ namespace IXVEVO.Omen.Application.Background.App
 
         private void PowerEventHandler(PowerEventObject obj)
         {
-            ExecuteFunction(EventEnum.Power, obj);
+            ExecuteFunction(EventEnum.POWER, obj);
         }
 
         protected override void OnClosed(EventArgs e)
@@ -663,7 +663,7 @@ namespace IXVEVO.Omen.Application.Background.App
             // Both EventId and EventData must be present and must convert to int; a malformed
             // payload throws from here.
             this.LogInfo($"OMEN Key ID: {receivedEvent["EventId"].ToObject<int>()}, Data: {receivedEvent["EventData"].ToObject<int>()}");
-            ExecuteFunction(EventEnum.WMI, receivedEvent["EventId"].ToObject<int>(), receivedEvent["EventData"].ToObject<int>());
+            ExecuteFunction(EventEnum.WMI_EVENT, receivedEvent["EventId"].ToObject<int>(), receivedEvent["EventData"].ToObject<int>());
         }
     }
 }

@@ -21,8 +21,6 @@ using IXVEVO.Omen.Core.UI.Common.Events;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Ixvevo.Bridge.Client.SDKs.RealtekNetworkingSDK;
-using RealtekNetworkingSDKCLR;
-using RpcClient;
 using System.ComponentModel;
 using System.Windows.Controls;
 using IXVEVO.Omen.Core.UI.Common.Enums;
@@ -112,7 +110,7 @@ namespace IXVEVO.Omen.NetworkBoosterModule.Models
                 return default(T);
             }
         }
-        public async Task<bool> WriteRegistryValue(string keyPath, string keyName, object keyValue, RegistryValueDataTypes valueKind = RegistryValueDataTypes.REG_DWORD)
+        public async Task<bool> WriteRegistryValue(string keyPath, string keyName, object keyValue, RegistryValueDataTypes valueKind = RegistryValueDataTypes.Dword)
         {
             try
             {

@@ -126,7 +126,7 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModule.ViewModels
         /// </summary>
         private void ButtonDownEventHandler(KeyDownEventObject obj)
         {
-            if (obj.Payload.Object.Key == System.Windows.Input.Key.F24)
+            if (((Core.Common.KeyboardHookEventArgs)obj.Payload.Object).Key == System.Windows.Input.Key.F24)
             {
                 RestartDPITimer();
                 SetMouseDatas();
@@ -147,7 +147,7 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModule.ViewModels
             // so the attach handler fires after the current event finishes.
             Dispatcher.CurrentDispatcher.BeginInvoke(new Action(() =>
             {
-                if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.HP_PM_Mouse))
+                if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.Mouse))
                 {
                     IsMouseAttached = true;
                     MouseAttachedHandler?.Invoke();

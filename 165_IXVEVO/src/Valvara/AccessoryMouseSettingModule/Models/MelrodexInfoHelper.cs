@@ -45,41 +45,41 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModule.Models
                 SensitivityDPI _dpiLv = SensitivityDPI.DPI_1200;
                 switch (_deviceInfo.DPILv)
                 {
-                    case DPILv.DPI_1200: 
+                    case DPILv.LV_03: 
                         _dpiLv = SensitivityDPI.DPI_1200;
                         break;
-                    case DPILv.DPI_1800:
+                    case DPILv.LV_04:
                         _dpiLv = SensitivityDPI.DPI_1800;
                         break;
-                    case DPILv.DPI_2400: 
+                    case DPILv.LV_05: 
                         _dpiLv = SensitivityDPI.DPI_2400;
                         break;
-                    case DPILv.DPI_3600:
+                    case DPILv.LV_06:
                         _dpiLv = SensitivityDPI.DPI_3600;
                         break;
-                    case DPILv.DPI_4800: 
+                    case DPILv.LV_07: 
                         _dpiLv = SensitivityDPI.DPI_4800;
                         break;
-                    case DPILv.DPI_7200:
+                    case DPILv.LV_08:
                         _dpiLv = SensitivityDPI.DPI_7200;
                         break;
-                    case DPILv.DPI_9600:
+                    case DPILv.LV_09:
                         _dpiLv = SensitivityDPI.DPI_9600;
                         break;
-                    case DPILv.DPI_12000: 
+                    case DPILv.LV_10: 
                         _dpiLv = SensitivityDPI.DPI_12000;
                         break;
-                    case DPILv.DPI_14200:
+                    case DPILv.LV_11:
                         _dpiLv = SensitivityDPI.DPI_14200;
                         break;
-                    case DPILv.DPI_16000: 
+                    case DPILv.LV_12: 
                         _dpiLv = SensitivityDPI.DPI_16000;
                         break;
 
-                    case DPILv.DPI_400: 
+                    case DPILv.LV_01: 
                         _dpiLv = SensitivityDPI.DPI_400;
                         break;
-                    case DPILv.DPI_800: 
+                    case DPILv.LV_02: 
                         _dpiLv = SensitivityDPI.DPI_800;
                         break;
                 }
@@ -94,16 +94,16 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModule.Models
                 PollingRate _pollingRate = PollingRate.Rate_1000;
                 switch (_deviceInfo.ReportRateLv)
                 {
-                    case ReportRateLv.Rate1000: 
+                    case ReportRateLv.HZ_1000: 
                         _pollingRate = PollingRate.Rate_1000;
                         break;
-                    case ReportRateLv.Rate500: 
+                    case ReportRateLv.HZ_500: 
                         _pollingRate = PollingRate.Rate_500;
                         break;
-                    case ReportRateLv.Rate250: 
+                    case ReportRateLv.HZ_250: 
                         _pollingRate = PollingRate.Rate_250;
                         break;
-                    case ReportRateLv.Rate125:
+                    case ReportRateLv.HZ_125:
                         _pollingRate = PollingRate.Rate_125;
                         break;
                 }
@@ -116,18 +116,18 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModule.Models
         {
             get 
             {
-                // Both LiftLv0 and LiftLv1 map to Low. Setting Low always writes LiftLv1, so the
-                // device never returns to LiftLv0 through this class.
+                // Both OFF and MM_2 map to Low. Setting Low always writes MM_2, so the
+                // device never returns to OFF through this class.
                 LiftoffDistance _distance = LiftoffDistance.Low;
                 switch (_deviceInfo.LiftCutOffLv)
                 {
-                    case LiftCutOffLv.LiftLv0:
+                    case LiftCutOffLv.OFF:
                         _distance = LiftoffDistance.Low;
                         break;
-                    case LiftCutOffLv.LiftLv1:
+                    case LiftCutOffLv.MM_2:
                         _distance = LiftoffDistance.Low;
                         break;
-                    case LiftCutOffLv.LiftLv2:
+                    case LiftCutOffLv.MM_3:
                         _distance = LiftoffDistance.High;
                         break;
                 }
@@ -180,30 +180,30 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModule.Models
         /// Keep both sides in step when adding a level.
         /// </summary>
         readonly static Dictionary<SensitivityDPI, DPILv> SensitivityDic = new Dictionary<SensitivityDPI, DPILv>() {
-                                                                                                                {SensitivityDPI.DPI_400, DPILv.DPI_400},
-                                                                                                                {SensitivityDPI.DPI_800, DPILv.DPI_800},
-                                                                                                                {SensitivityDPI.DPI_1200, DPILv.DPI_1200},
-                                                                                                                {SensitivityDPI.DPI_1800, DPILv.DPI_1800},
-                                                                                                                {SensitivityDPI.DPI_2400, DPILv.DPI_2400},
-                                                                                                                {SensitivityDPI.DPI_3600, DPILv.DPI_3600},
-                                                                                                                {SensitivityDPI.DPI_4800, DPILv.DPI_4800},
-                                                                                                                {SensitivityDPI.DPI_7200, DPILv.DPI_7200},
-                                                                                                                {SensitivityDPI.DPI_9600, DPILv.DPI_9600},
-                                                                                                                {SensitivityDPI.DPI_12000, DPILv.DPI_12000},
-                                                                                                                {SensitivityDPI.DPI_14200,DPILv.DPI_14200},
-                                                                                                                {SensitivityDPI.DPI_16000, DPILv.DPI_16000}
+                                                                                                                {SensitivityDPI.DPI_400, DPILv.LV_01},
+                                                                                                                {SensitivityDPI.DPI_800, DPILv.LV_02},
+                                                                                                                {SensitivityDPI.DPI_1200, DPILv.LV_03},
+                                                                                                                {SensitivityDPI.DPI_1800, DPILv.LV_04},
+                                                                                                                {SensitivityDPI.DPI_2400, DPILv.LV_05},
+                                                                                                                {SensitivityDPI.DPI_3600, DPILv.LV_06},
+                                                                                                                {SensitivityDPI.DPI_4800, DPILv.LV_07},
+                                                                                                                {SensitivityDPI.DPI_7200, DPILv.LV_08},
+                                                                                                                {SensitivityDPI.DPI_9600, DPILv.LV_09},
+                                                                                                                {SensitivityDPI.DPI_12000, DPILv.LV_10},
+                                                                                                                {SensitivityDPI.DPI_14200,DPILv.LV_11},
+                                                                                                                {SensitivityDPI.DPI_16000, DPILv.LV_12}
                                                                                                             };
 
         readonly static Dictionary<PollingRate, ReportRateLv> PollingRateDic = new Dictionary<PollingRate, ReportRateLv>() {
-                                                                                                                {PollingRate.Rate_125, ReportRateLv.Rate125},
-                                                                                                                {PollingRate.Rate_250, ReportRateLv.Rate250},
-                                                                                                                {PollingRate.Rate_500, ReportRateLv.Rate500},
-                                                                                                                {PollingRate.Rate_1000, ReportRateLv.Rate1000}
+                                                                                                                {PollingRate.Rate_125, ReportRateLv.HZ_125},
+                                                                                                                {PollingRate.Rate_250, ReportRateLv.HZ_250},
+                                                                                                                {PollingRate.Rate_500, ReportRateLv.HZ_500},
+                                                                                                                {PollingRate.Rate_1000, ReportRateLv.HZ_1000}
                                                                                                             };
 
         readonly static Dictionary<LiftoffDistance, LiftCutOffLv> DistanceDic = new Dictionary<LiftoffDistance, LiftCutOffLv>() {
-                                                                                                                {LiftoffDistance.Low, LiftCutOffLv.LiftLv1},
-                                                                                                                {LiftoffDistance.High, LiftCutOffLv.LiftLv2}
+                                                                                                                {LiftoffDistance.Low, LiftCutOffLv.MM_2},
+                                                                                                                {LiftoffDistance.High, LiftCutOffLv.MM_3}
                                                                                                             };
 
         readonly static Dictionary<DpiIndicator, bool> DpiIndicatorDic = new Dictionary<DpiIndicator, bool>() {

@@ -4,10 +4,9 @@ using System.Text;
 
 using Newtonsoft.Json;
 using IXVEVO.Omen.AccessoryMousePadLightingModule.Enums;
-using IXVEVO.Omen.AccessoryMousePadLightingModule.Helpers;
 using IXVEVO.Omen.Core.Common.Storage;
 using IXVEVO.Omen.Features.Services.Profiles.Common;
-using static IXVEVO.Omen.AccessoryMousePadLightingModule.Consts;
+using static IXVEVO.Omen.AccessoryMousePadLightingModule.Models.Consts;
 
 namespace IXVEVO.Omen.AccessoryMousePadLightingModule.Models
 {

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Media;
 using System.Collections.Generic;
 using IXVEVO.Omen.AccessoryMousePadLightingModule.Views;
-using static IXVEVO.Omen.AccessoryMousePadLightingModule.Enums.AccessoryMousePadLightingEnum;
 using Prism.Commands;
 using Prism.Events;
 using System.Windows.Controls;

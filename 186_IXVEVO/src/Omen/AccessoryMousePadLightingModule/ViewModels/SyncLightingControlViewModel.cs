@@ -6,7 +6,7 @@ using IXVEVO.Omen.Core.UI.Common.Models;
 using Prism.Events;
 using System.Windows;
 using System.Windows.Media;
-using static IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting;
+using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting;
 
 namespace IXVEVO.Omen.AccessoryMousePadLightingModule.ViewModels
 {

@@ -344,6 +344,8 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             PowerButtonControl = 191,
             PowerButtonControlVoodoo = 192,
             TUFX = 193,
+            OverclockingControl = 194,
+            IntelPerformanceTuningProtection = 195,
         }
 
         /// <summary>

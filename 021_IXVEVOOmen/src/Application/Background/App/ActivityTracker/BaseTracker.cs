@@ -111,7 +111,7 @@ namespace IXVEVO.Omen.Application.Background.App.ActivityTracker
                     // This operation increased strick time as extra time.
                     _retriedTimes = 0;
                     UpdateLastSendTime(DateTimeUtil.GetCurrentMilliSecondSinceEpochUtc() 
-                                       - OmenCommandCenterSettingsProvider.MILLISECONDES_IN_DAY); // 2days - 1 days (registry file) = 1 day
+                                       - ActivityTrackerConstants.MILLISECOND_IN_DAY); // 2days - 1 days (registry file) = 1 day
                 }
             }
             finally
@@ -129,8 +129,8 @@ namespace IXVEVO.Omen.Application.Background.App.ActivityTracker
         /// <returns></returns>
         protected bool HasSentToday()
         {
-            return (DateTimeUtil.GetCurrentMilliSecondSinceEpochUtc() / OmenCommandCenterSettingsProvider.MILLISECONDES_IN_DAY)
-                   == (LastSentTime() / OmenCommandCenterSettingsProvider.MILLISECONDES_IN_DAY);
+            return (DateTimeUtil.GetCurrentMilliSecondSinceEpochUtc() / ActivityTrackerConstants.MILLISECOND_IN_DAY)
+                   == (LastSentTime() / ActivityTrackerConstants.MILLISECOND_IN_DAY);
         }
         
         /// <summary>
@@ -143,7 +143,7 @@ namespace IXVEVO.Omen.Application.Background.App.ActivityTracker
         protected bool HasSentEarlier()
         {
             return DateTimeUtil.GetCurrentMilliSecondSinceEpochUtc() - LastSentTime() + _retriedTimes * MIN_WAITING_TIME
-                   >= OmenCommandCenterSettingsProvider.MILLISECONDES_IN_DAY * 2;
+                   >= ActivityTrackerConstants.MILLISECOND_IN_DAY * 2;
         }
 
         private long LastSentTime()

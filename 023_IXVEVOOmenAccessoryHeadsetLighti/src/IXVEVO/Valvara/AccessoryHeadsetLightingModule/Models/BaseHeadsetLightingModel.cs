@@ -257,7 +257,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.Models
             {
                 // With lighting off in both, there is no colour data to compare, so nothing counts
                 // as changed.
-                if(BackupData.HeadsetLEDMode == HeadsetLightingEnum.LightingOff)
+                if(BackupData.HeadsetLEDMode == HeadsetLightingEnum.Off)
                 {
                     return false;
                 }

@@ -9,6 +9,10 @@ namespace IXVEVO.Omen.Core.UI.Common.Events
     /// </summary>
     public class AppRatingConditionMetEvent : OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>
     {
+        /// <summary>
+        /// Dialog parameter key under which the met condition type is passed to the rating dialog.
+        /// </summary>
+        public const string CONDITION_TYPE_STRING = "ConditionType";
     }
 
     /// <summary>

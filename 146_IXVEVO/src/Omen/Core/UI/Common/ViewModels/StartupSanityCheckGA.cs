@@ -39,7 +39,13 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
             ProblemDownloadingPackage, // Network issue. Such as: We were unable to connect to the server. Please check your network connection.
             UpdateIsPendingReboot,    // pending reboot for latest windows update
             BIOSUpdateNeeded, // TPM BIOS update survey.
-            RebootAfterUpdate // pending reboot for OGLE update
+            RebootAfterUpdate, // pending reboot for OGLE update
+            View_Remind_to_reboot_after_driver_install,
+            View_HP_related_device_missing_warning,
+            View_Service_missing_warning,
+            View_Service_stopped_warning,
+            View_OMEN_by_HP_software_support_for_legacy_devices_warning,
+            RemindRestartBackground_After_Driver_Installed
         }
 
         // Error Screens' Action
@@ -54,7 +60,10 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
             Feature_Clicked,
             RebootNow_Clicked,
             RebootLater_Clicked,
-            Services_Clicked // link to services 
+            Services_Clicked, // link to services
+            InstallDriverRequireDialog_Click,
+            LinkClick,
+            RebootAfterDriverInstall 
         }
 
         // module categories (X for targeting)
@@ -73,7 +82,9 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
             Download, // problem downloading package,
             RebootAfterUpdate,
             UpdateIsPendingReboot,
-            Info
+            Info,
+            Install_driver_OGH,
+            Remind_restart
         }
 
         /// <summary>
@@ -104,7 +115,12 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
             FusionDeviceNotFound,
             OMENPCNotSupported,
             NA,
-            VBSOnFeatureOff
+            VBSOnFeatureOff,
+            Close_OGH_after_driver_install,
+            Hp_related_device_missing,
+            Service_missing_warning,
+            Service_stopped_warning,
+            Service_missing_warning_legacy
         }
 
         /// <summary>
