@@ -57,7 +57,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModule.Models
         /// </summary>
         HWID GetHWID()
         {
-            foreach (var idPair in DeviceModel.AccessoryHWIDTable[AccessoryEnums.AccessoryType.Mouse])
+            foreach (var idPair in DeviceModel.AccessoryHWIDTable[Core.Model.Device.Models.AccessoryEnums.AccessoryType.Mouse])
             {
                 if (idPair.Value)
                 {

@@ -3,6 +3,7 @@ using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using AccessoryType = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryType;
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro;
@@ -34,17 +35,17 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModule.ViewModels
         private const string PkeyPrefix = "P";
         private const string MkeyPrefix = "M";
 
-        private IAccessoryMacroItemStorageModel _storageModel = new AccessoryMacroItemStorageWithoutProfileModel("AccMacros", AccessoryType.AccessoryMouse);
-        private IAccessoryMacroHIDCommandModel _hidCommandModel = new AccessoryMacroHIDCommandModelV2(AccessoryType.AccessoryMouse);
+        private IAccessoryMacroItemStorageModel _storageModel = new AccessoryMacroItemStorageWithoutProfileModel("AccMacros", AccessoryType.Mouse_Daisy);
+        private IAccessoryMacroHIDCommandModel _hidCommandModel = new AccessoryMacroHIDCommandModelV2(AccessoryType.Mouse_Daisy);
         private readonly string MouseMacrosGroupName = "MouseMocrosGroup";
-        private readonly AccessoryType _deviceType = AccessoryType.AccessoryMouse;
+        private readonly AccessoryType _deviceType = AccessoryType.Mouse_Daisy;
 
         private readonly List<AccessoryMacroType> _supportModesParameter = new List<AccessoryMacroType>
         {
-            AccessoryMacroType.Software_Macro,
-            AccessoryMacroType.Software_Macro_3_Key,
-            AccessoryMacroType.QuickCast3,
-            AccessoryMacroType.PlayAndHold
+            AccessoryMacroType.Shortcut,
+            AccessoryMacroType.Multikey,
+            AccessoryMacroType.DPI,
+            AccessoryMacroType.Mouse
         };
 
         private readonly static AccessoryMacroItem EmptyMKeyData = new AccessoryMacroItem
@@ -52,7 +53,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModule.ViewModels
             Name = Properties.Resources.Text_Default,
             Guid = Guid.Empty.ToString(),
             AppliedButtons = new ObservableCollection<string>(),
-            MacroType = AccessoryMacroType.Software_Macro_3_Key
+            MacroType = AccessoryMacroType.Multikey
         };
 
         private IRegionManager _regionManager;
@@ -227,14 +228,14 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModule.ViewModels
             if (macroItem == null)
             {
                 // This item has no AppliedButtons collection assigned here.
-                macroItem = new AccessoryMacroItem{Guid = Guid.NewGuid().ToString(),MultiKeyType = AccessoryMultiKeyType.FourKeys};
+                macroItem = new AccessoryMacroItem{Guid = Guid.NewGuid().ToString(),MultiKeyType = AccessoryMultiKeyType.Default};
             }
             parameters.Add("KeyMacroStorageModel", _storageModel);
             parameters.Add("LaunchFrom", "AccessoryMouseMacroControl");
             parameters.Add("MacroItem", macroItem);
             parameters.Add("SupportMacroModes", _supportModesParameter);
             parameters.Add("SupportMouseEventRecord", false);
-            parameters.Add("DeviceType", AccessoryType.AccessoryMouse.ToString());
+            parameters.Add("DeviceType", AccessoryType.Mouse_Daisy.ToString());
             if (pkey != null)
             {
                 parameters.Add("Macrokey", pkey);
@@ -703,10 +704,10 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModule.ViewModels
         {
             return new ObservableCollection<AccessoryMouseMacrosMkey>
             {
-                GetMouseMacroKeyItem(MKey.M1, AccessoryMacroPhysicalButton.Mouse_M1,EmptyMKeyData),
-                GetMouseMacroKeyItem(MKey.M2, AccessoryMacroPhysicalButton.Mouse_M2,EmptyMKeyData),
-                GetMouseMacroKeyItem(MKey.M3, AccessoryMacroPhysicalButton.Mouse_M3,EmptyMKeyData),
-                GetMouseMacroKeyItem(MKey.M4, AccessoryMacroPhysicalButton.Mouse_M4,EmptyMKeyData)
+                GetMouseMacroKeyItem(MKey.M1, AccessoryMacroPhysicalButton.M1,EmptyMKeyData),
+                GetMouseMacroKeyItem(MKey.M2, AccessoryMacroPhysicalButton.M2,EmptyMKeyData),
+                GetMouseMacroKeyItem(MKey.M3, AccessoryMacroPhysicalButton.M3,EmptyMKeyData),
+                GetMouseMacroKeyItem(MKey.M4, AccessoryMacroPhysicalButton.M4,EmptyMKeyData)
             };
         }
         /// <summary>
@@ -733,7 +734,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModule.ViewModels
                     MenuCommand = ModeMenuClickCommand,
                     MenuData = AccessoryMacroFilter.Keyboard.ToString(),
                     MenuStyle = Application.Current.Resources["AccessoryKbMacrosModeMenuButtonStyle"] as Style,
-                    MenuVisibility = DeviceModel.Instance.IsAccessoryAttached(AccessoryType.AccessoryKeyboard),
+                    MenuVisibility = DeviceModel.Instance.IsAccessoryAttached(AccessoryType.Keyboard),
                     MenuChecked = false,
                     MenuGroupName = MouseMacrosGroupName
                 },
@@ -903,11 +904,11 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModule.ViewModels
         #region OmenPubSubEvent
         /// <summary>
         /// While a drag is in progress, each key switches to its "{Type}InfoDropableStyle" style,
-        /// and it goes back to "{Type}InfoDisplayStyle" on Stop.
+        /// and it goes back to "{Type}InfoDisplayStyle" on End.
         /// </summary>
         private void OnReceiveDraggingEvent(DragState state)
         {
-            if (state == DragState.Stop)
+            if (state == DragState.End)
             {
                 foreach (var mkeyItem in MKeyItemCollection)
                 {
@@ -969,7 +970,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModule.ViewModels
             if (table.ContainsKey(target))
             {
                 _storageModel.AppliedButtonHelper.DeleteAppliedButton(target); //Delete the applied setting
-                await _hidCommandModel.SetKeyToDefault(MacroItemHelper.HardwareIndexHelper.MacroHardwareIndexTable[_deviceType][target]);
+                await _hidCommandModel.SetKeyToDefault(Core.UI.Common.Models.AccessoryMacro.MacroItemHelper.HardwareIndexHelper.MacroHardwareIndexTable[_deviceType][target]);
 
                 var guid = table[target];
                 var oldItem = _macroListAll.FirstOrDefault((item) => item.Guid.Equals(guid));
@@ -1023,7 +1024,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModule.ViewModels
             {
                 item.AppliedButtons.Remove(hardwareSymbol);
             }
-            byte index = MacroItemHelper.HardwareIndexHelper.MacroHardwareIndexTable[_deviceType][key];
+            byte index = Core.UI.Common.Models.AccessoryMacro.MacroItemHelper.HardwareIndexHelper.MacroHardwareIndexTable[_deviceType][key];
             await _hidCommandModel.SetKeyToDefault(index);
         }
 
@@ -1038,26 +1039,26 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModule.ViewModels
                 Thread.Sleep(500);
                 switch (pkey)
                 {
-                    case AccessoryMacroPhysicalButton.Mouse_M1:
-                    case AccessoryMacroPhysicalButton.Mouse_DPIDown:
+                    case AccessoryMacroPhysicalButton.M1:
+                    case AccessoryMacroPhysicalButton.Mouse_Daisy_M1:
                         (WarningMessageItem as PopupMenuItem).VerticalOffset = 155;
                         (WarningMessageItem as PopupMenuItem).HorizontalOffset = 740;
                         WarningMessageItem.MenuVisibility = true;
                         break;
-                    case AccessoryMacroPhysicalButton.Mouse_M2:
-                    case AccessoryMacroPhysicalButton.Mouse_DPIDefault:
+                    case AccessoryMacroPhysicalButton.M2:
+                    case AccessoryMacroPhysicalButton.Mouse_Daisy_M2:
                         (WarningMessageItem as PopupMenuItem).VerticalOffset = 290;
                         (WarningMessageItem as PopupMenuItem).HorizontalOffset = 740;
                         WarningMessageItem.MenuVisibility = true;
                         break;
-                    case AccessoryMacroPhysicalButton.Mouse_M3:
-                    case AccessoryMacroPhysicalButton.Mouse_DPIUp:
+                    case AccessoryMacroPhysicalButton.M3:
+                    case AccessoryMacroPhysicalButton.Mouse_Daisy_M3:
                         (WarningMessageItem as PopupMenuItem).VerticalOffset = 290;
                         (WarningMessageItem as PopupMenuItem).HorizontalOffset = 425;
                         WarningMessageItem.MenuVisibility = true;
                         break;
-                    case AccessoryMacroPhysicalButton.Mouse_M4:
-                    case AccessoryMacroPhysicalButton.Mouse_PollingRateSwitch:
+                    case AccessoryMacroPhysicalButton.M4:
+                    case AccessoryMacroPhysicalButton.Mouse_Daisy_M4:
                         (WarningMessageItem as PopupMenuItem).VerticalOffset = 420;
                         (WarningMessageItem as PopupMenuItem).HorizontalOffset = 420;
                         WarningMessageItem.MenuVisibility = true;
@@ -1075,10 +1076,10 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModule.ViewModels
         /// </summary>
         private bool IsMKey(AccessoryMacroPhysicalButton mkey = default)
         {
-            if (mkey == AccessoryMacroPhysicalButton.Mouse_M1 || mkey == AccessoryMacroPhysicalButton.Mouse_M2
-                                                    || mkey == AccessoryMacroPhysicalButton.Mouse_M3 || mkey == AccessoryMacroPhysicalButton.Mouse_M4
-                                                    || mkey == AccessoryMacroPhysicalButton.Mouse_DPIUp || mkey == AccessoryMacroPhysicalButton.Mouse_DPIDown
-                                                    || mkey == AccessoryMacroPhysicalButton.Mouse_DPIDefault || mkey == AccessoryMacroPhysicalButton.Mouse_PollingRateSwitch)
+            if (mkey == AccessoryMacroPhysicalButton.M1 || mkey == AccessoryMacroPhysicalButton.M2
+                                                    || mkey == AccessoryMacroPhysicalButton.M3 || mkey == AccessoryMacroPhysicalButton.M4
+                                                    || mkey == AccessoryMacroPhysicalButton.Mouse_Daisy_M3 || mkey == AccessoryMacroPhysicalButton.Mouse_Daisy_M1
+                                                    || mkey == AccessoryMacroPhysicalButton.Mouse_Daisy_M2 || mkey == AccessoryMacroPhysicalButton.Mouse_Daisy_M4)
             {
                 return true;
             }

@@ -13,6 +13,7 @@ using System.Threading.Tasks;
 using IXVEVO.Omen.Features.Services.GameStore.Common.Utility;
 using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.UnifiedLogin.Events;
+using IXVEVO.UnifiedLogin.Events.Internal;
 using System.Timers;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.UI.Common.Events;

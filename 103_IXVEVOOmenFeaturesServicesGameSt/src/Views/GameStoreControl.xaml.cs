@@ -3,6 +3,7 @@ using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.UI.Common.Controls;
 using IXVEVO.Omen.Features.Services.GameStore.Common.Utility;
+using IXVEVO.Omen.Features.Services.GameStore.Common;
 using IXVEVO.Omen.Features.Services.GameStore.Module.ViewModels;
 using IXVEVO.Omen.Core.Utilities;
 using Prism.Events;
@@ -185,15 +186,15 @@ namespace IXVEVO.Omen.Features.Services.GameStore.Module.Views
         {
             switch (_store.CurrentStack)
             {
-                case ServerStack.DEV:
+                case ServerStack.Dev:
                     _vm.GameStoreBaseUri = _gameStoreBaseUriForDev;
                     break;
 
-                case ServerStack.STG:
+                case ServerStack.Staging:
                     _vm.GameStoreBaseUri = _gameStoreBaseUriForStg;
                     break;
 
-                case ServerStack.PROD:
+                case ServerStack.Production:
                     _vm.GameStoreBaseUri = _gameStoreBaseUriForProd;
                     break;
             }

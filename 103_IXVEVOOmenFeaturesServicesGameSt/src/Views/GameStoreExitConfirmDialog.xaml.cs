@@ -1,4 +1,4 @@
-using IXVEVO.Omen.Core.Common.DPI;
+using IXVEVO.Omen.SharedSettings.DPI;
 using IXVEVO.Omen.Features.Services.GameStore.Module.ViewModels;
 
 namespace IXVEVO.Omen.Features.Services.GameStore.Module.Views

@@ -1,7 +1,7 @@
 namespace IXVEVO.Omen.AccessoryMouseSettingModule.Enums
 {
     /// <summary>
-    /// Low is written as LiftLv1 and High as LiftLv2.
+    /// Low is written as MM_2 and High as MM_3.
     /// </summary>
     public enum LiftoffDistance
     {

@@ -3,6 +3,8 @@ using IXVEVO.Omen.AccessoryDisplayPerformanceModule.Enums;
 using IXVEVO.Omen.Core.Common.Monitor;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
+using FPSCounterLocation = IXVEVO.Omen.AccessoryDisplayPerformanceModule.Enums.FPSCounterLocation;
+using ResponseTime = IXVEVO.Omen.AccessoryDisplayPerformanceModule.Enums.ResponseTime;
 
 namespace IXVEVO.Omen.AccessoryDisplayPerformanceModule.Models
 {
@@ -82,7 +84,7 @@ namespace IXVEVO.Omen.AccessoryDisplayPerformanceModule.Models
 
         private object GetVCPValue(uint code)
         {
-            uint? realValue = MonitorVCPConfiguration.GetVCPValue(GetConnectedDisplay(), code);
+            uint? realValue = MonitorVCPConfiguration.GetVCPValue(GetConnectedDisplay(), code) as uint?;
             return realValue;
         }
 

@@ -61,8 +61,8 @@ namespace IXVEVO.Omen.AccessoryDisplayPerformanceModule.ViewModels
             GetCommonButtonCollection();
 
             //Tooltip
-            TooltipFPSCounter = new TooltipControlViewModel(Properties.Resources.Text_Real_Time_Disaply_Discription);
-            TooltipResponseTime = new TooltipControlViewModel(Properties.Resources.Text_Speed_Descrption);
+            TooltipFPSCounter = new TooltipControlViewModel(Properties.Resources.Text_Real_Time_Disaply_Discription, Core.UI.Common.Enums.PopMsgType.Normal);
+            TooltipResponseTime = new TooltipControlViewModel(Properties.Resources.Text_Speed_Descrption, Core.UI.Common.Enums.PopMsgType.Normal);
 
             // The FPS location control calls FPSRadioClick on a radio selection, so choosing a
             // location refreshes the buttons.
