@@ -1,5 +1,4 @@
 using IXVEVO.Omen.Core.Model.Device.Models;
-using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.DataResource;
 using IXVEVO.Omen.Features.Services.Supports.Module.Events;
 using IXVEVO.Omen.Features.Services.Supports.Utility;
 using IXVEVO.Omen.Features.Services.Supports.Utility.Structure;

@@ -20,7 +20,5 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse.Enum
         LV_11,
         LV_12,
         LV_1600dpi = 12,
-        DPILevel_1 = LV_01,
-        DPILevel_7 = LV_07,
     }
 }

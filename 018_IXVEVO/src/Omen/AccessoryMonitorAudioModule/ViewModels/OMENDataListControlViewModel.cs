@@ -1,12 +1,5 @@
-using BaseUI.ViewModels;
 using IXVEVO.Omen.AccessoryMonitorAudioModule.Models;
-using IXVEVO.Omen.AccessoryMonitorAudioModule.Services;
 using IXVEVO.Omen.AccessoryMonitorAudioModule.Structs;
-using IXVEVO.Omen.AccessoryMonitorAudioModule.Utils;
-using IXVEVO.Omen.Core.Extensions;
-using IXVEVO.Omen.Core.Interface.UI.Common.Contracts.ViewModels;
-using IXVEVO.Omen.Core.Model.DataBase;
-using IXVEVO.Omen.Core.Model.DataStructure.Common.Enum;
 using IXVEVO.Omen.Core.Model.DataStructure.Modules.AudioDevice.Structs;
 using Microsoft.Win32;
 using Newtonsoft.Json;

@@ -64,7 +64,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Models.McCreeHelper
                 Result &= (source.DpiSupportLevels == target.DpiSupportLevels);
             if (Result)
             {
-                for (Byte i = (Byte)DPILv.DPILevel_1; i <= (Byte)DPILv.DPILevel_7; i++)
+                for (Byte i = (Byte)DPILv.LV_01; i <= (Byte)DPILv.LV_07; i++)
                 {
                     if (source.DpiValueTable.ContainsKey((DPILv)i) && target.DpiValueTable.ContainsKey((DPILv)i))
                         Result &= (source.DpiValueTable[(DPILv)i] == target.DpiValueTable[(DPILv)i]);
