@@ -120,6 +120,14 @@ namespace IXVEVO.UnifiedLogin.OAuth
         {
             return Task.FromResult<AccountInfo>(null);
         }
+        public virtual bool GetUserManagementInfo(ref string givenName, ref string familyName, ref string emailAddress, ref string gamerHandle, ref string avatarId, ref string avatarName, ref string identityProvider)
+        {
+            return false;
+        }
+        public virtual object GamerHandleValidation(bool checkUniqueness, bool checkLength, bool checkProfanity, string gamerHandle)
+        {
+            return null;
+        }
         public abstract AccountInfo GetAccountInfo();
         public abstract Task GetAvatarImageMetadata();
         public abstract bool SocialUpdateUserState(string state);

@@ -135,6 +135,15 @@ namespace IXVEVO.UnifiedLogin.OAuth
     }
 
     /// <summary>
+    /// Error body of the account service with a string code.
+    /// </summary>
+    public class SessionHPBPErrorResponse
+    {
+        [JsonProperty("code")]
+        public string Code { get; set; }
+    }
+
+    /// <summary>
     /// autoSuggestion is read as a string array and stays null when the key is absent.
     /// </summary>
     public class GamerHandleErrorResponse : SessionErrorResponse

@@ -94,7 +94,7 @@ namespace IXVEVO.Omen.Features.Services.Login.Management.Utilities
                     {
                         // The body is empty and the token travels through the auth provider.
                         var rawPayload = "";
-                        var builder = welvavelConfig.WELVAVELRequestBuidler(_store.SessionManagementTokenExchangeUrl);
+                        var builder = welvavelConfig.WELVAVELRequestBuilder(_store.SessionManagementTokenExchangeUrl);
                         builder.AuthProvider = welvavelConfig.GetExchangeTokenAuthProvider(authProvider.GetToken());
                         HttpStatusCode status;
                         IsenTokenExchangeResponse responseBody = PostData<IsenTokenExchangeResponse>(builder, rawPayload, out status);
@@ -118,7 +118,7 @@ namespace IXVEVO.Omen.Features.Services.Login.Management.Utilities
                     // An unreadable token is exchanged whatever the migration toggle says.
                     this.LogInfo("Cannot identify token Issuer. Still Attempt to exchange for HPBP token.");
                     var rawPayload = "";
-                    var builder = welvavelConfig.WELVAVELRequestBuidler(_store.SessionManagementTokenExchangeUrl);
+                    var builder = welvavelConfig.WELVAVELRequestBuilder(_store.SessionManagementTokenExchangeUrl);
                     builder.AuthProvider = welvavelConfig.GetExchangeTokenAuthProvider(authProvider.GetToken());
                     HttpStatusCode status;
                     IsenTokenExchangeResponse responseBody = PostData<IsenTokenExchangeResponse>(builder, rawPayload, out status);

@@ -527,7 +527,7 @@ namespace IXVEVO.Omen.Features.Services.Login.Management.ViewModels
         private void HandleOpenAvatarModal()
         {
             var parameters = new DialogParameters();
-            parameters.Add("ViewEnum", Modal.Utilities.LoginModalEnum.AvatarModal);
+            parameters.Add("ViewEnum", Modal.Utilities.LoginModalEnum.ChooseAvatarModal);
             parameters.Add("avatarName", _originalAvatarName);
             _dialogService.ShowDialog("BaseModalView", parameters, null);
         }
@@ -547,7 +547,7 @@ namespace IXVEVO.Omen.Features.Services.Login.Management.ViewModels
             {
                 var parameters = new DialogParameters();
                 parameters.Add("ErrorMessage", Properties.Resources.Network_Unavailable);
-                parameters.Add("ViewEnum", CommonModalViewEnum.HPBaseModal);
+                parameters.Add("ViewEnum", CommonModalViewEnum.UnavailableNetworkModal);
                 _dialogService.ShowDialog("BaseModal", parameters, null);
             }
         }

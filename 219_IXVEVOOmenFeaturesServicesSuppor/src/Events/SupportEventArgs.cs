@@ -48,7 +48,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Module.Events
                 {DisplayProductEnum.omenx24c, "omen x 24c"},
                 {DisplayProductEnum.x24ih, "x24ih"},
                 {DisplayProductEnum.omen25i, "omen 25i"},
-                {DisplayProductEnum.x27, "x27"},
+                {DisplayProductEnum.X27, "x27"},
                 {DisplayProductEnum.x27q, "x27q"},
                 {DisplayProductEnum.x32, "x32"},
                 {DisplayProductEnum.x34, "x34"},

@@ -187,7 +187,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Module.ViewModels
                 {
                     try
                     {
-                        ProductData linkInfo = Model.GetProduct(showInfo.TagString);
+                        ProductData linkInfo = Model.GetProduct(showInfo.TagString, "");
 
                         MenuItem sub = GetSubProductVM(showInfo, linkInfo);
                         Core.Common.Utilities.OMENEventSource.Log.Info("Support Module UpdateData Add display data " + sub?.MenuName + ".");
@@ -255,7 +255,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Module.ViewModels
 
             // The display type doubles as the platform marker: NULL means the entry is the
             // computer itself.
-            if (showInfo.Type != Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.NULL)
+            if (showInfo.Type != Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.None)
             {
                 subVM.SetDisplayInfo(showInfo.Type);
             }

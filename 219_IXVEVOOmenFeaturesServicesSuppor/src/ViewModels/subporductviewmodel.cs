@@ -152,7 +152,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Module.ViewModels
             try
             {
                 // If the query throws, the serial number stays hidden.
-                SerialNumber = DeviceHelper.QuerySerialNumberInfo();
+                SerialNumber = DeviceSerialNumber.QuerySerialNumberInfo();
                 SerialNumberVisibility = true;
             }
             catch (Exception ex)

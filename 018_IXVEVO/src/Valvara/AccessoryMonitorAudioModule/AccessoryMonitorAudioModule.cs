@@ -22,7 +22,7 @@ public class AccessoryMonitorAudioModule : IModule
         // Throws if no region named "FeatureRegion" is registered, so the shell must define it
         // before this module initializes.
         IRegion featureRegion = regionManager.Regions["FeatureRegion"];
-        var isDrakeConnected = DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.DrakeUSBDevice);
+        var isDrakeConnected = DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Display_Drake);
         // Each view is added under its type name, so looking that name up here keeps a second copy
         // from being added when this runs again.
         var isHasDrakeControl = featureRegion.GetView(nameof(DrakeAudioControl)) != null;
@@ -34,7 +34,7 @@ public class AccessoryMonitorAudioModule : IModule
             featureRegion.Add(new DrakeAudioControl(), nameof(DrakeAudioControl));
         }
 
-        var isCrashConnected = DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.CrashUSBDevice);
+        var isCrashConnected = DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Display_Crash);
         var isHasCrashControl = featureRegion.GetView(nameof(CrashAudioControl)) != null;
 
         if (isCrashConnected && !isHasCrashControl)
@@ -42,7 +42,7 @@ public class AccessoryMonitorAudioModule : IModule
             featureRegion.Add(new CrashAudioControl(), nameof(CrashAudioControl));
         }
 
-        var isSpikeConnected = DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.SpikeUSBDevice);
+        var isSpikeConnected = DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Display_Spike);
         var isHasSpikeControl = featureRegion.GetView(nameof(SpikeAudioControl)) != null;
 
         if (isSpikeConnected && !isHasSpikeControl)
@@ -50,7 +50,7 @@ public class AccessoryMonitorAudioModule : IModule
             featureRegion.Add(new SpikeAudioControl(), nameof(SpikeAudioControl));
         }
 
-        var isSlyConnected = DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.SlyUSBDevice);
+        var isSlyConnected = DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Display_Sly);
         var isHasSlyControl = featureRegion.GetView(nameof(SlyAudioControl)) != null;
 
         if (isSlyConnected && !isHasSlyControl)
@@ -58,7 +58,7 @@ public class AccessoryMonitorAudioModule : IModule
             featureRegion.Add(new SlyAudioControl(), nameof(SlyAudioControl));
         }
 
-        var isMegaDriveConnected = DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.MegaDriveUSBDevice);
+        var isMegaDriveConnected = DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Display_MegaDrive);
         var isHasMegaDriveControl = featureRegion.GetView(nameof(MegaDriveAudioControl)) != null;
 
         if (isMegaDriveConnected && !isHasMegaDriveControl)

@@ -1,9 +1,7 @@
-using IXVEVO.Omen.Core.Common.Logger;
 using IXVEVO.Omen.Core.Common.Monitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.UI.Common.Converter;
-using IXVEVO.Omen.Core.UI.Common.Device;
 using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using System;
@@ -58,7 +56,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
         /// Set a new lighting information.
         /// </summary>
         /// <param name="lightingInfo">The new light info.</param>
-        public async virtual Task SetDisplayLightingInfo(AccessoryMonitorLightingInfo lightingInfo, LightingZone zone = LightingZone.StandArea)
+        public async virtual Task SetDisplayLightingInfo(AccessoryMonitorLightingInfo lightingInfo, LightingZone zone = LightingZone.Bottom)
         {
             // For custom colour, GetCommandCode writes the RGB values as a side effect before
             // returning the code list.
@@ -82,7 +80,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
         /// Get the current light info of the display.
         /// </summary>
         /// <returns>The light info of the display.</returns>
-        public virtual AccessoryMonitorLightingInfo GetDisplayLightingInfo(LightingZone zone = LightingZone.StandArea)
+        public virtual AccessoryMonitorLightingInfo GetDisplayLightingInfo(LightingZone zone = LightingZone.Bottom)
         {
             LightingMode mode = default;
             uint lightCode = 0;
@@ -190,7 +188,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
         /// Reset the AccessoryMonitor to default config.
         /// </summary>
         /// <param name="defaultLightingInfo">The default light info.</param>
-        public async virtual Task ResetDeviceToDefault(AccessoryMonitorLightingInfo defaultLightingInfo, LightingZone zone = LightingZone.StandArea)
+        public async virtual Task ResetDeviceToDefault(AccessoryMonitorLightingInfo defaultLightingInfo, LightingZone zone = LightingZone.Bottom)
         {
             if (defaultLightingInfo.Mode == LightingMode.CustomLighting)
             {
@@ -298,7 +296,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
         /// </summary>
         /// <param name="info">The light info.</param>
         /// <returns>code list of specific light info.</returns>
-        protected virtual List<uint> GetCommandCode(AccessoryMonitorLightingInfo lightingInfo, LightingZone zone = LightingZone.StandArea)
+        protected virtual List<uint> GetCommandCode(AccessoryMonitorLightingInfo lightingInfo, LightingZone zone = LightingZone.Bottom)
         {
             var result = new List<uint>();
             switch (lightingInfo.Mode)
@@ -364,7 +362,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
         /// Set the current color of display.(Custom color)
         /// </summary>
         /// <param name="color">The new color.</param>
-        protected void SetCustomColor(System.Windows.Media.Color color, LightingZone zone = LightingZone.StandArea)
+        protected void SetCustomColor(System.Windows.Media.Color color, LightingZone zone = LightingZone.Bottom)
         {
             uint rCode = 0;
             uint gCode = 0;
@@ -373,7 +371,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
             // code 0.
             switch (zone)
             {
-                case LightingZone.StandArea:
+                case LightingZone.Bottom:
                 case LightingZone.TopArea:
                     rCode = RColorCode;
                     gCode = GColorCode;
@@ -400,7 +398,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
         /// Set the <see cref="BrightnessLevel"/> of AccessoryMonitor.
         /// </summary>
         /// <param name="brightnessLevel">The new brightness level.</param>
-        public virtual void SetLEDBrightness(BrightnessLevel brightnessLevel, LightingZone zone = LightingZone.StandArea)
+        public virtual void SetLEDBrightness(BrightnessLevel brightnessLevel, LightingZone zone = LightingZone.Bottom)
         {
             // Level n maps to 9*(n+1)/4 with integer division before rounding, e.g. level 0 gives
             // 2, level 3 gives 9. The Round call therefore never changes the value.
@@ -413,7 +411,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
         /// Get the current <see cref="BrightnessLevel"/> of LED.
         /// </summary>
         /// <returns>Current brightness level,</returns>
-        public virtual BrightnessLevel GetLEDBrightness(LightingZone zone = LightingZone.StandArea)
+        public virtual BrightnessLevel GetLEDBrightness(LightingZone zone = LightingZone.Bottom)
         {
             var ret = BrightnessLevel.Max;
             uint currentBrightnessValue = 0;

@@ -1,5 +1,4 @@
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Omen.Core.UI.Common.Device;
 
 namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
 {

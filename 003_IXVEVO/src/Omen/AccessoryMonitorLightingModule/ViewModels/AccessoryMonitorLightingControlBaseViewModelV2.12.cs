@@ -2,16 +2,12 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
 {
     using System;
     using IXVEVO.Omen.Core.Analytics;
-    using IXVEVO.Omen.Core.Common.Interfaces;
     using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
     using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
     using IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay;
-    using IXVEVO.Omen.Core.Model.Device.Models.Interfaces;
-    using IXVEVO.Omen.Core.UI.Common.Model;
     using IXVEVO.Omen.Core.UI.Common.ViewModels;
     using Microsoft.Win32;
     using Prism.Events;
-    using OmenLogger = Omen.Core.Logger.OmenLogger;
 
     public partial class AccessoryMonitorLightingControlBaseViewModelV2 : AccessoryMonitorBaseViewModel,
         IOmenWindowEventAware

@@ -12,12 +12,10 @@ using System.Windows.Threading;
 using Prism.Commands;
 using Prism.Mvvm;
 
-using IXVEVO.Omen.Core.Analytics.Antlr.Utils;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.Model.Device;
-using IXVEVO.Omen.Core.UI.Common.Communicators.AccessoryLighting;
 using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.Core.UI.Common.Views;
@@ -26,12 +24,6 @@ using IXVEVO.Omen.Core.Logger;
 
 using IXVEVO.Omen.AccessoryMonitorLightingModule.Models;
 using IXVEVO.Omen.AccessoryMonitorLightingModule.Properties;
-using IXVEVO.Omen.AccessoryMonitorLightingModule.Themes.Default;
-using IXVEVO.Omen.Features.Profiles.Common.Enums;
-using IXVEVO.Omen.Features.Profiles.Common.Events;
-using IXVEVO.Omen.Features.Profiles.Common.Services;
-using IXVEVO.Omen.Features.Profiles.Common.Settings;
-using IXVEVO.Omen.Features.Services.Profiles.Common.Models;
 
 namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
 {

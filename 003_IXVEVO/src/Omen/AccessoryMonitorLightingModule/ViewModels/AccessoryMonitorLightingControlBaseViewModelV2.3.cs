@@ -10,27 +10,14 @@ using Prism.Events;
 using Prism.Ioc;
 using Microsoft.Win32;
 using IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels;
-using IXVEVO.Omen.AccessoryMonitorLightingModule.Interface;
-using IXVEVO.Omen.AccessoryMonitorLightingModule.Model;
-using IXVEVO.Omen.AccessoryMonitorLightingModule.Enum;
-using IXVEVO.Omen.AccessoryMonitorLightingModule.View;
-using IXVEVO.Omen.Core.UI.Common.Extention;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.Core.UI.Common.Models;
-using IXVEVO.Omen.Core.UI.Common.Command;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Omen.Core.Model.Device.Interface;
-using IXVEVO.Omen.Core.Model.Device.AccessoryMonitorLighting;
-using IXVEVO.Omen.Core.Model.Device.System;
 using IXVEVO.Omen.Features.Services.Profiles.Common;
-using IXVEVO.Omen.Core.Common.Helper;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Logger;
 
-using static IXVEVO.Omen.AccessoryMonitorLightingModule.Common.Constants;
-using static IXVEVO.Omen.AccessoryMonitorLightingModule.Common.Extensions;
-using static IXVEVO.Omen.AccessoryMonitorLightingModule.Common.Helper;
 
 namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
 {

@@ -7,21 +7,14 @@ using IXVEVO.Omen.Core.Common.Events;
 using System.Threading.Tasks;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.AccessoryMonitorLightingModule.Models;
-using IXVEVO.Omen.AccessoryMonitorLightingModule.Services;
 using Prism.Commands;
 using System.Windows.Interop;
 using System.Windows.Controls;
-using IXVEVO.Omen.AccessoryMonitorLightingModule.AsyncAwaitCommands;
-using IXVEVO.Omen.Core.Common.Languages.LightingModuleTextResource;
 using IXVEVO.Omen.Core.Common.Utilities;
-using IXVEVO.Omen.Core.Model.Device.AccessoryMonitorLighting;
 using IXVEVO.Omen.Core.Model.Device.Enums;
-using IXVEVO.Omen.Core.Model.Device.EventArgsModel;
 using IXVEVO.Omen.Core.UI.Common.Extensions;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.AccessoryMonitorLightingModule.Views;
-using IXVEVO.Omen.Core.Analytics.Events;
-using IXVEVO.Omen.Core.Model.Device.Interfaces;
 
 namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
 {

@@ -130,7 +130,7 @@ namespace IXVEVO.Omen.AccessoryMonitorAudioModule.ViewModels
             VolumeControl = GetVolumeSliderControl(
                 @"/IXVEVO.Omen.Core.UI.Common;component/Assets/AccessoryDisplay/icon_headphone@3x.png",
                 @"/IXVEVO.Omen.Core.UI.Common;component/Assets/AccessoryDisplay/img_bar@3x.png");
-            VolumeControlTooltipVM = new TooltipControlViewModel(Resources.Text_VolumeControlDescription, PopMsgType.ArrowLeft);
+            VolumeControlTooltipVM = new TooltipControlViewModel(Resources.Text_VolumeControlDescription, PopMsgType.Left);
 
             // init audio peak meter 
             if (_volumePeakTimer == null)
@@ -150,7 +150,7 @@ namespace IXVEVO.Omen.AccessoryMonitorAudioModule.ViewModels
 
         private async Task CommonButtonClick(object obj)
         {
-            LogInfo($"[AUDIO] CommonButtonClick: {obj.ToString()}");
+            this.LogInfo($"[AUDIO] CommonButtonClick: {obj.ToString()}");
 
             string customGAEvent = string.Empty;
             // Enum.Parse throws if the button payload is not a CommonButtonAction name; any action
@@ -161,7 +161,7 @@ namespace IXVEVO.Omen.AccessoryMonitorAudioModule.ViewModels
                 case CommonButtonAction.ResetToDefault:
                     // When the on-screen display is open, the reset is abandoned before the
                     // loading style is shown, so no matching LoadingStyleChange(false) is needed.
-                    if (CheckIsOSDOpen(null, OSDOpenWarningType.None)) { return; };
+                    if (CheckIsOSDOpen(null, OSDOpenWarningType.SNormal)) { return; };
 
                     LoadingStyleChange(true);
                     // Only the volume survives a reset: it is read before the defaults overwrite
@@ -241,12 +241,12 @@ namespace IXVEVO.Omen.AccessoryMonitorAudioModule.ViewModels
         /// <param name="obj"></param>
         protected override async void DeviceChanged(DeviceChangeEventObject obj)
         {
-            LogInfo($"----------[AUDIO] DeviceChanged----------");
+            this.LogInfo($"----------[AUDIO] DeviceChanged----------");
             // Events for other device types, or arriving when this display product is not
             // attached, are ignored before the base handler runs.
             if (obj.Type != DeviceType.Display || !DeviceModel.Instance.IsAccessoryAttached(DisplayProductConvertAccessoryType(_displayProduct)))
             {
-                LogInfo("Not a display device or not found attached");
+                this.LogInfo("Not a display device or not found attached");
                 return;
             }
             base.DeviceChanged(obj);
@@ -264,7 +264,7 @@ namespace IXVEVO.Omen.AccessoryMonitorAudioModule.ViewModels
 
         protected override void OnProfileChanged()
         {
-            LogInfo("----------[AUDIO] OnProfileChanged----------");
+            this.LogInfo("----------[AUDIO] OnProfileChanged----------");
             if (IsActive && _model.ProfileSupport)
             {
                 // Profile events can arrive off the UI thread, so the loading style is switched
@@ -278,7 +278,7 @@ namespace IXVEVO.Omen.AccessoryMonitorAudioModule.ViewModels
 
         protected override void OnProfileChangedFinish()
         {
-            LogInfo("----------[AUDIO] OnProfileChangedFinish----------");
+            this.LogInfo("----------[AUDIO] OnProfileChangedFinish----------");
 
             if (IsActive && _model.ProfileSupport)
             {
@@ -317,7 +317,7 @@ namespace IXVEVO.Omen.AccessoryMonitorAudioModule.ViewModels
         /// <param name="obj"></param>
         protected override async void DeviceSelectionChanged(ComboBoxMenuItem obj)
         {
-            LogInfo($"----------[AUDIO] DeviceSelectionChanged----------");
+            this.LogInfo($"----------[AUDIO] DeviceSelectionChanged----------");
             if (!DeviceSelectionVisible)
             {
                 return;
@@ -328,7 +328,7 @@ namespace IXVEVO.Omen.AccessoryMonitorAudioModule.ViewModels
 
         public override async Task DoRetryDeviceSelectionChanged(ComboBoxMenuItem obj)
         {
-            LogInfo($"----------[AUDIO] DoRetryDeviceSelectionChanged----------");
+            this.LogInfo($"----------[AUDIO] DoRetryDeviceSelectionChanged----------");
 
             // Returns before the loading style is turned on, so an early exit never leaves the
             // page stuck in loading.
@@ -353,12 +353,12 @@ namespace IXVEVO.Omen.AccessoryMonitorAudioModule.ViewModels
         /// <param name="navigationContext"></param>
         public override async void OnNavigatedTo(NavigationContext navigationContext)
         {
-            LogInfo($"----------[AUDIO] OnNavigatedTo----------");
+            this.LogInfo($"----------[AUDIO] OnNavigatedTo----------");
             // Without a serial number the display cannot be addressed, so navigation stops and no
             // view event is sent.
             if (!_model.CheckSerialNumberExist())
             {
-                LogInfo($"{_displayProduct} {_deviceIndex} SerialNumber is empty.");
+                this.LogInfo($"{_displayProduct} {_deviceIndex} SerialNumber is empty.");
                 return;
             }
 
@@ -368,9 +368,9 @@ namespace IXVEVO.Omen.AccessoryMonitorAudioModule.ViewModels
 
         public override async Task DoRetryNavigatedTo()
         {
-            LogInfo($"----------[AUDIO] DoRetryNavigatedTo----------");
+            this.LogInfo($"----------[AUDIO] DoRetryNavigatedTo----------");
             //OSD disabled or open
-            if (CheckIsOSDOpen(null, OSDOpenWarningType.Login))
+            if (CheckIsOSDOpen(null, OSDOpenWarningType.Navigate))
             {
                 return;
             }
@@ -400,7 +400,7 @@ namespace IXVEVO.Omen.AccessoryMonitorAudioModule.ViewModels
 
         public override void OnNavigatedFrom(NavigationContext navigationContext)
         {
-            LogInfo($"----------[AUDIO] OnNavigatedFrom----------");
+            this.LogInfo($"----------[AUDIO] OnNavigatedFrom----------");
             // The timer is stopped before leaving, so no ticks keep polling the peak value while
             // the page is hidden.
             EnableVolumePeakTimer(false);
@@ -491,7 +491,7 @@ namespace IXVEVO.Omen.AccessoryMonitorAudioModule.ViewModels
         {
             // While the on-screen display is open, the change is refused and the check mark is put
             // back on the applied mode.
-            if (CheckIsOSDOpen(null, OSDOpenWarningType.None))
+            if (CheckIsOSDOpen(null, OSDOpenWarningType.SNormal))
             {
                 foreach (var item in AudioModeCollection)
                 {
@@ -523,7 +523,7 @@ namespace IXVEVO.Omen.AccessoryMonitorAudioModule.ViewModels
         {
             // With the on-screen display open, the slider snaps back to the applied volume and
             // nothing is sent.
-            if (CheckIsOSDOpen(null, OSDOpenWarningType.None))
+            if (CheckIsOSDOpen(null, OSDOpenWarningType.SNormal))
             {
                 ((AudioSliderItem)VolumeControl.AudioSlider).SliderValue = _model.AppliedDataInfo.VolumeLevel.ToString();
                 return;

@@ -589,7 +589,7 @@ namespace IXVEVO.Omen.AccessoryMonitorAudioModule.ViewModels
                 {
                     MenuGroupName = "AudioModeGroup",
                     MenuCommand = AudioModeClickCommand,
-                    MenuData = DisplayAudioMode.DTSmusic.ToString(),
+                    MenuData = DisplayAudioMode.DtsMusic.ToString(),
                     MenuVisibility = true,
                     MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/AccessoryDisplay/AudioModeDTSmusic.png",
                     MenuName = Resources.Text_DtsMusic
@@ -598,7 +598,7 @@ namespace IXVEVO.Omen.AccessoryMonitorAudioModule.ViewModels
                 {
                     MenuGroupName = "AudioModeGroup",
                     MenuCommand = AudioModeClickCommand,
-                    MenuData = DisplayAudioMode.DTSvideo.ToString(),
+                    MenuData = DisplayAudioMode.DtsVideo.ToString(),
                     MenuVisibility = true,
                     MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/AccessoryDisplay/AudioModeDTSvideo.png",
                     MenuName=Resources.Text_DtsVideo
@@ -607,7 +607,7 @@ namespace IXVEVO.Omen.AccessoryMonitorAudioModule.ViewModels
                 {
                     MenuGroupName = "AudioModeGroup",
                     MenuCommand = AudioModeClickCommand,
-                    MenuData = DisplayAudioMode.HyperXGaming.ToString(),
+                    MenuData = DisplayAudioMode.HyperX.ToString(),
                     MenuVisibility = true,
                     MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/AccessoryDisplay/AudioModeHyperXGaming.png",
                     MenuName=Resources.Text_HyperxGaming
@@ -627,8 +627,8 @@ namespace IXVEVO.Omen.AccessoryMonitorAudioModule.ViewModels
 
         private void InitUiControls()
         {
-            EqualizerPresetsTooltipVM = new TooltipControlViewModel(Resources.Text_EqualizerPresetsDescription, PopMsgType.Success_M, null);
-            TenBandEqualizerTooltipVM = new TooltipControlViewModel(Resources.Text_10BandEqualizerDescription, PopMsgType.Success_M, null);
+            EqualizerPresetsTooltipVM = new TooltipControlViewModel(Resources.Text_EqualizerPresetsDescription, PopMsgType.Normal, null);
+            TenBandEqualizerTooltipVM = new TooltipControlViewModel(Resources.Text_10BandEqualizerDescription, PopMsgType.Normal, null);
             MaskPageCollection = InitializeMaskPages();
         }
 
@@ -1245,7 +1245,7 @@ namespace IXVEVO.Omen.AccessoryMonitorAudioModule.ViewModels
                         MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/AccessoryMacro/tooltip-close.png"
                     }
                 },
-                TooltipVM = new TooltipControlViewModel(tipInfo, PopMsgType.Success_M, null)
+                TooltipVM = new TooltipControlViewModel(tipInfo, PopMsgType.Normal, null)
             };
         }
 

@@ -1,3 +1,4 @@
+using static IXVEVO.Omen.Core.Common.Events.Mediator;
 namespace IXVEVO.Omen.NotificationModule.Models
 {
     using IXVEVO.Omen.NotificationModule.Events;

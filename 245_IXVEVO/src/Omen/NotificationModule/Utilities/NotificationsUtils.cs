@@ -7,7 +7,6 @@ namespace IXVEVO.Omen.NotificationModule.Utilities
     using IXVEVO.Omen.Core.Model;
     using IXVEVO.Omen.Core.Utilities;
     using IXVEVO.Omen.Core.Utilities.Notification;
-    using IXVEVO.Omen.Core.UI.Common.Windows;
     using IXVEVO.Omen.ImageGalleryCommonLib.Models;
     using IXVEVO.Omen.ImageGalleryCommonLib.Repository;
     using IXVEVO.Omen.ImageGalleryCommonLib.Utility;

@@ -4,6 +4,7 @@ using NotificationCommonLib.Utilities;
 using NotificationCommonLib.Utility;
 using Prism.Commands;
 using Prism.Mvvm;
+using static IXVEVO.Omen.Core.Common.Events.Mediator;
 using System.Collections.ObjectModel;
 
 namespace IXVEVO.Omen.NotificationModule.Models

@@ -2,7 +2,6 @@ using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Properties;
-using IXVEVO.Omen.Core.Model.Device.Commands;
 using IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels.Mew;
 using System.Collections.Generic;
 using HP1 = IXVEVO.Omen.AccessoryMonitorLightingModule.Properties;

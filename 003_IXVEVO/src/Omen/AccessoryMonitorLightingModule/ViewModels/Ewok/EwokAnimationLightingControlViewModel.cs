@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
-using IXVEVO.Omen.AccessoryMonitorLightingModule.Model.Enums;
 using IXVEVO.Omen.AccessoryMonitorLightingModule.Models;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;

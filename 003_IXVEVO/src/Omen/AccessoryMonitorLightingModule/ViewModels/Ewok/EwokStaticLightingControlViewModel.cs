@@ -5,7 +5,6 @@ using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.AccessoryMonitorLightingModule.Models;
 using Prism.Regions;
 using IXVEVO.Omen.AccessoryMonitorLightingModule.Views.Ewok;
-using IXVEVO.Omen.Core.Model.Device.Commands;
 using IXVEVO.Omen.Core.UI.Common.Properties;
 
 namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels.Ewok

@@ -1,6 +1,7 @@
 using IXVEVO.Omen.Features.Services.Notifications.Module.Events;
 using Prism.Commands;
 using Prism.Mvvm;
+using static IXVEVO.Omen.Core.Common.Events.Mediator;
 using System;
 
 namespace IXVEVO.Omen.Features.Services.Notifications.Module.Models

@@ -31,6 +31,7 @@ using IXVEVO.Omen.Features.Services.Notifications.Module.Utilities;
 using IXVEVO.Omen.Features.Services.Notifications.Module.Views;
 using ActionMenu = IXVEVO.Omen.Features.Services.Notifications.Module.Models.ActionMenu;
 using IXVEVO.UnifiedLogin.Events;
+using IXVEVO.UnifiedLogin.Events.Internal;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;
@@ -373,7 +374,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Module.ViewModels
                 {
                     ToastOrFloatingNotification toastOrFloatingNotification = new NotificationSettingsUtility().IsNotificationSettingsEnabled(notif.Category, NotificationEventTypes.Floating) ? ToastOrFloatingNotification.Floating : ToastOrFloatingNotification.Toast;
                     AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.SetEventAnalytics(
-                        AnalyticsEventCategoryNames.Notofications.ToString(),
+                        AnalyticsEventCategoryNames.Notifications.ToString(),
                         AnalyticsEventActionNames.NotificationLoaded.ToString(),
                         notif.Title,
                         (long)toastOrFloatingNotification
@@ -383,8 +384,8 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Module.ViewModels
             else
             {
                 AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.SetEventAnalytics(
-                        AnalyticsEventCategoryNames.Notofications.ToString(),
-                        AnalyticsEventActionNames.NotificationNotPresent.ToString(),
+                        AnalyticsEventCategoryNames.Notifications.ToString(),
+                        AnalyticsEventActionNames.NotificationEmpty.ToString(),
                         "NA"
                     ).SendAsync().ConfigureAwait(false);
             }
@@ -540,8 +541,8 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Module.ViewModels
 
             // The analytics event is sent right away, before the queued clear has run.
             AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.SetEventAnalytics(
-                    AnalyticsEventCategoryNames.Notofications.ToString(),
-                    AnalyticsEventActionNames.ClickedClearAll.ToString(),
+                    AnalyticsEventCategoryNames.Notifications.ToString(),
+                    AnalyticsEventActionNames.NotificationClearAll.ToString(),
                     "NA"
                 ).SendAsync().ConfigureAwait(false);
         }
@@ -607,8 +608,8 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Module.ViewModels
                     MyNotifications.Remove(notification);
 
                     AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.SetEventAnalytics(
-                        AnalyticsEventCategoryNames.Notofications.ToString(),
-                        AnalyticsEventActionNames.NotificationCleared.ToString(),
+                        AnalyticsEventCategoryNames.Notifications.ToString(),
+                        AnalyticsEventActionNames.DeleteNotification.ToString(),
                         analyticsPayload
                     ).SendAsync().ConfigureAwait(false);
                 }));
@@ -664,8 +665,8 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Module.ViewModels
             _isInAppNotificationSettingChanged = true;
             IsToggled = true;
             AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.SetEventAnalytics(
-                    AnalyticsEventCategoryNames.Notofications.ToString(),
-                    AnalyticsEventActionNames.TurnOffAlertsFromContextMenu.ToString(),
+                    AnalyticsEventCategoryNames.Notifications.ToString(),
+                    AnalyticsEventActionNames.NotificationToggleNo.ToString(),
                     notificationModel.NotificationType
                 ).SendAsync().ConfigureAwait(false);
         }
@@ -678,8 +679,8 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Module.ViewModels
             _isInAppNotificationSettingChanged = true;
             IsToggled = true;
             AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.SetEventAnalytics(
-                    AnalyticsEventCategoryNames.Notofications.ToString(),
-                    AnalyticsEventActionNames.TurnOnAlertsFromContextMenu.ToString(),
+                    AnalyticsEventCategoryNames.Notifications.ToString(),
+                    AnalyticsEventActionNames.NotificationToggleYes.ToString(),
                     notificationModel.NotificationType
                 ).SendAsync().ConfigureAwait(false);
         }
@@ -740,7 +741,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Module.ViewModels
                 ToastOrFloatingNotification toastOrFloatingNotification = new NotificationSettingsUtility().IsNotificationSettingsEnabled(obj.Category, NotificationEventTypes.Floating) ? ToastOrFloatingNotification.Floating : ToastOrFloatingNotification.Toast;
 
                 AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.SetEventAnalytics(
-                        AnalyticsEventCategoryNames.Notofications.ToString(),
+                        AnalyticsEventCategoryNames.Notifications.ToString(),
                         AnalyticsEventActionNames.NotificationClicked.ToString(),
                         analyticsPayload,
                         (long)toastOrFloatingNotification

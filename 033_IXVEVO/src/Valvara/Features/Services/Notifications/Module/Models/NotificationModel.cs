@@ -4,6 +4,7 @@ using IXVEVO.Omen.Features.Services.Notifications.Common.Utility;
 using IXVEVO.Omen.Features.Services.Notifications.Module.Events;
 using Prism.Commands;
 using Prism.Mvvm;
+using static IXVEVO.Omen.Core.Common.Events.Mediator;
 using System.Collections.ObjectModel;
 using System.Threading;
 using System.Windows.Controls;
@@ -134,10 +135,10 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Module.Models
             {
                 // The event value records whether the category has the "floating" setting on:
                 // Integrated if so, Standard otherwise.
-                ToastOrFloatingNotification toastValue = new NotificationSettingsUtility().IsNotificationSettingsEnabled(this.Category, "floating") ? ToastOrFloatingNotification.Integrated : ToastOrFloatingNotification.Standard;
+                ToastOrFloatingNotification toastValue = new NotificationSettingsUtility().IsNotificationSettingsEnabled(this.Category, "floating") ? ToastOrFloatingNotification.Floating : ToastOrFloatingNotification.Toast;
                 // The null-conditional skips the whole send when no tracker is available.
                 AnalyticsLocator.AnalyticsService.AnaLibTrackEvent
-                    ?.SetEventAnalytics(AnalyticsEventCategoryNames.Notification.ToString(), AnalyticsEventActionNames.NotificationToastExpanded.ToString(), this.Title,(long)toastValue)
+                    ?.SetEventAnalytics(AnalyticsEventCategoryNames.Notifications.ToString(), AnalyticsEventActionNames.NotificationExpanded.ToString(), this.Title,(long)toastValue)
                     .SendAsync().ConfigureAwait(false);
             }
         }
@@ -159,7 +160,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Module.Models
             string str = !string.IsNullOrEmpty(FriendlyId) ? FriendlyId : ID;
             string friendlyIdValue = $"{Category} - {str}";
             AnalyticsLocator.AnalyticsService.AnaLibTrackEvent
-                ?.SetEventAnalytics(AnalyticsEventCategoryNames.Notification.ToString(), AnalyticsEventActionNames.NotificationActionDotOpened.ToString(),friendlyIdValue)
+                ?.SetEventAnalytics(AnalyticsEventCategoryNames.Notifications.ToString(), AnalyticsEventActionNames.NotificationAction.ToString(),friendlyIdValue)
                 .SendAsync().ConfigureAwait(false);
         }
 
