@@ -41,7 +41,7 @@ namespace IXVEVO.Omen.NetworkBoosterModule
             regionManager.RegisterViewWithRegion("FeatureRegion", typeof(NetworkBoosterControl));
             analytics.AddToLoadedModules(GetType().Name);
             var moduleName = GetType().Name;
-            VSAppCenterLogger.Instance.SendEvent(nameof(UIActivityEvent), "Module initialized: " + moduleName);
+            VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", "Module initialized: " + moduleName);
         }
 
         public void RegisterTypes(IContainerRegistry containerRegistry)

@@ -24,6 +24,7 @@ using Ixvevo.Bridge.Client.SDKs.RealtekNetworkingSDK;
 using System.ComponentModel;
 using System.Windows.Controls;
 using IXVEVO.Omen.Core.UI.Common.Enums;
+using Prism.Commands;
 using static IXVEVO.Omen.NetworkBoosterModule.Models.NetworkBoosterEnums;
 
 namespace IXVEVO.Omen.NetworkBoosterModule.Models
@@ -482,7 +483,7 @@ namespace IXVEVO.Omen.NetworkBoosterModule.Models
                         string trackID = Guid.NewGuid().ToString();
                         _analyticsService.SetCustomDimension(trackID, 19, "NetworkBooster", false);
                         _analyticsService.SetCustomDimension(trackID, 0, "No internet error", false);
-                        _analyticsService.TrackEvent(trackID, "CustomError", "Displayed", "<name>=No internet found");
+                        _analyticsService.TrackEvent(trackID, "CustomError", "Displayed", "<name>=No internet found", 0);
                         VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackID}, Category=CustomError, Action=Displayed");
                     }
                     var legendItem = new TotalBandwidthLegendMenuItem()
@@ -620,7 +621,7 @@ namespace IXVEVO.Omen.NetworkBoosterModule.Models
                                                 trackID = Guid.NewGuid().ToString();
                                                 _analyticsService.SetCustomDimension(trackID, 19, "NetworkBooster", false);
                                                 _analyticsService.SetCustomDimension(trackID, 66, "/networkbooster_prioritization", false);
-                                                _analyticsService.TrackEvent(trackID, "CustomError", "Clicked", $"< name >={Properties.Resources.Text_Dual_Force_Setting_TroubleShoot}");
+                                                _analyticsService.TrackEvent(trackID, "CustomError", "Clicked", $"< name >={Properties.Resources.Text_Dual_Force_Setting_TroubleShoot}", 0);
                                                 VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackID}, Category=CustomError, Action=Clicked");
                                             }
                                             menuWarningText = Properties.Resources.Text_Dual_Force_Setting_TroubleShoot;
@@ -644,7 +645,7 @@ namespace IXVEVO.Omen.NetworkBoosterModule.Models
                                     trackID = Guid.NewGuid().ToString();
                                     _analyticsService.SetCustomDimension(trackID, 19, "NetworkBooster", false);
                                     _analyticsService.SetCustomDimension(trackID, 66, "/networkbooster_settings", false);
-                                    _analyticsService.TrackEvent(trackID, "CustomError", "Displayed", $"< name >={Properties.Resources.Text_Connect_the_Ethernet_cable}");
+                                    _analyticsService.TrackEvent(trackID, "CustomError", "Displayed", $"< name >={Properties.Resources.Text_Connect_the_Ethernet_cable}", 0);
                                     VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackID}, Category=CustomError, Action=Displayed");
                                 }
                                 // With dual force off, the toggle is enabled only when the feature
@@ -668,7 +669,7 @@ namespace IXVEVO.Omen.NetworkBoosterModule.Models
                                         trackID = Guid.NewGuid().ToString();
                                         _analyticsService.SetCustomDimension(trackID, 19, "NetworkBooster", false);
                                         _analyticsService.SetCustomDimension(trackID, 66, "/networkbooster_prioritization", false);
-                                        _analyticsService.TrackEvent(trackID, "CustomError", "Clicked", $"< name >={Properties.Resources.Text_Dual_Force_Setting_TroubleShoot}");
+                                        _analyticsService.TrackEvent(trackID, "CustomError", "Clicked", $"< name >={Properties.Resources.Text_Dual_Force_Setting_TroubleShoot}", 0);
                                         VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackID}, Category=CustomError, Action=Clicked");
                                     }
                                     menuWarningText = Properties.Resources.Text_Dual_Force_TroubleShoot;
@@ -683,7 +684,7 @@ namespace IXVEVO.Omen.NetworkBoosterModule.Models
                             {
                                 trackID = Guid.NewGuid().ToString();
                                 _analyticsService.SetCustomDimension(trackID, 0, "Setting info from auto", false);
-                                _analyticsService.TrackEvent(trackID, "CustomError", "Displayed", $"< name >={Properties.Resources.Text_Set_To_Custom}");
+                                _analyticsService.TrackEvent(trackID, "CustomError", "Displayed", $"< name >={Properties.Resources.Text_Set_To_Custom}", 0);
                                 VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackID}, Category=CustomError, Action=Displayed");
                             }
                         }
@@ -693,7 +694,7 @@ namespace IXVEVO.Omen.NetworkBoosterModule.Models
                             {
                                 trackID = Guid.NewGuid().ToString();
                                 _analyticsService.SetCustomDimension(trackID, 0, "Setting info from off", false);
-                                _analyticsService.TrackEvent(trackID, "CustomError", "Displayed", $"< name >={Properties.Resources.Text_Set_To_Custom}");
+                                _analyticsService.TrackEvent(trackID, "CustomError", "Displayed", $"< name >={Properties.Resources.Text_Set_To_Custom}", 0);
                                 VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackID}, Category=CustomError, Action=Displayed");
                             }
                         }
@@ -812,12 +813,12 @@ namespace IXVEVO.Omen.NetworkBoosterModule.Models
                             {
                                 if (config[1] == 1)
                                 {
-                                    _analyticsService.TrackEvent(trackID, "NetworkBooster", "ChangeHigh", "Wifi");
+                                    _analyticsService.TrackEvent(trackID, "NetworkBooster", "ChangeHigh", "Wifi", 0);
                                     VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackID}, Category=NetworkBooster, Action=ChangeHigh");
                                 }
                                 else
                                 {
-                                    _analyticsService.TrackEvent(trackID, "NetworkBooster", "ChangeHigh", "Ethernet");
+                                    _analyticsService.TrackEvent(trackID, "NetworkBooster", "ChangeHigh", "Ethernet", 0);
                                     VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackID}, Category=NetworkBooster, Action=ChangeHigh");
                                 }
                                 saveDualForce.High = config[1];
@@ -831,12 +832,12 @@ namespace IXVEVO.Omen.NetworkBoosterModule.Models
                             {
                                 if (config[1] == 1)
                                 {
-                                    _analyticsService.TrackEvent(trackID, "NetworkBooster", "ChangeMedium", "Wifi");
+                                    _analyticsService.TrackEvent(trackID, "NetworkBooster", "ChangeMedium", "Wifi", 0);
                                     VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackID}, Category=NetworkBooster, Action=ChangeMedium");
                                 }
                                 else
                                 {
-                                    _analyticsService.TrackEvent(trackID, "NetworkBooster", "ChangeMedium", "Ethernet");
+                                    _analyticsService.TrackEvent(trackID, "NetworkBooster", "ChangeMedium", "Ethernet", 0);
                                     VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackID}, Category=NetworkBooster, Action=ChangeMedium");
                                 }
                                 saveDualForce.Medium = config[1];
@@ -850,12 +851,12 @@ namespace IXVEVO.Omen.NetworkBoosterModule.Models
                             {
                                 if (config[1] == 1)
                                 {
-                                    _analyticsService.TrackEvent(trackID, "NetworkBooster", "ChaangeLow", "Wifi");
+                                    _analyticsService.TrackEvent(trackID, "NetworkBooster", "ChaangeLow", "Wifi", 0);
                                     VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackID}, Category=NetworkBooster, Action=ChaangeLow");
                                 }
                                 else
                                 {
-                                    _analyticsService.TrackEvent(trackID, "NetworkBooster", "ChaangeLow", "Ethernet");
+                                    _analyticsService.TrackEvent(trackID, "NetworkBooster", "ChaangeLow", "Ethernet", 0);
                                     VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackID}, Category=NetworkBooster, Action=ChaangeLow");
                                 }
                                 saveDualForce.Low = config[1];
@@ -909,7 +910,7 @@ namespace IXVEVO.Omen.NetworkBoosterModule.Models
             if (IsNetworkConnected()) { _networkConnectStatus = true; }
             _analyticsService.SetCustomDimension(trackID, 19, "NetworkBooster", false);
             _analyticsService.SetCustomDimension(trackID, 0, "/networkbooster_prioritization-Custom", false);
-            _analyticsService.TrackEvent(trackID, "Tooltips", "Clicked", "< Tooltip name >=Dual Force");
+            _analyticsService.TrackEvent(trackID, "Tooltips", "Clicked", "< Tooltip name >=Dual Force", 0);
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackID}, Category=Tooltips, Action=Clicked");
             NetworkBoosterControlEvent<ObservableCollection<PrioritizationDualForceMenuItem>>
                 .Instance.Publish(PrioritizationDualForceCollection);
@@ -919,7 +920,7 @@ namespace IXVEVO.Omen.NetworkBoosterModule.Models
             string trackID = Guid.NewGuid().ToString();
             _analyticsService.SetCustomDimension(trackID, 19, "NetworkBooster", false);
             _analyticsService.SetCustomDimension(trackID, 0, "/networkbooster_prioritization-Custom", false);
-            _analyticsService.TrackEvent(trackID, "CustomError", "Clicked", "< Tooltip name >=Dual Force");
+            _analyticsService.TrackEvent(trackID, "CustomError", "Clicked", "< Tooltip name >=Dual Force", 0);
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackID}, Category=CustomError, Action=Clicked");
             NetworkBoosterControlEvent<ObservableCollection<PrioritizationDualForceMenuItem>>
                 .Instance.Publish(PrioritizationDualForceCollection);
@@ -933,13 +934,13 @@ namespace IXVEVO.Omen.NetworkBoosterModule.Models
             if ((_popUpClickCount % 2) == 0)
             {
                 _analyticsService.SetCustomDimension(trackID, 19, "NetworkBooster", false);
-                _analyticsService.TrackEvent(trackID, "CustomError", "Clicked", "< name >=Connect Ethernet Cable to enable Dual Force");
+                _analyticsService.TrackEvent(trackID, "CustomError", "Clicked", "< name >=Connect Ethernet Cable to enable Dual Force", 0);
                 VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"DualForceWarningButtonClick: Action = Clicked");
             }
             else
             {
                 _analyticsService.SetCustomDimension(trackID, 19, "NetworkBooster", false);
-                _analyticsService.TrackEvent(trackID, "CustomError", "Displayed", "< name >=Connect Ethernet Cable to enable Dual Force");
+                _analyticsService.TrackEvent(trackID, "CustomError", "Displayed", "< name >=Connect Ethernet Cable to enable Dual Force", 0);
                 VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"DualForceWarningButtonClick: Action = Displayed");
             }
 
@@ -1016,10 +1017,10 @@ namespace IXVEVO.Omen.NetworkBoosterModule.Models
                         {
                             InfoTooltip = new TooltipControlViewModel(
                                 Properties.Resources.Text_Dual_Force_Description,
-                                PopMsgType.text, null, "", "", ""),
+                                PopMsgType.Normal, null, "", "", ""),
                             WarningTooltip = new TooltipControlViewModel(
                                 Properties.Resources.Text_Dual_Force_TroubleShoot,
-                                PopMsgType.text, null, "", "", ""),
+                                PopMsgType.Normal, null, "", "", ""),
                             MenuEnabled = menuEnabled,
                             MenuVisibility = menuVisibility,
                             MenuDualForceInfo = dualForceInfo,
@@ -1157,19 +1158,19 @@ namespace IXVEVO.Omen.NetworkBoosterModule.Models
                             // Medium.
                             if (value == 0)
                             {
-                                _analyticsService.TrackEvent(trackID, "NetworkBooster", "ChangePriority", "<change to value>LOW");
+                                _analyticsService.TrackEvent(trackID, "NetworkBooster", "ChangePriority", "<change to value>LOW", 0);
                                 VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackID}, Category=NetworkBooster, Action=ChangePriority");
                                 result = await NetworkBoosterHSAClient.SetAppPriority(selectedItem, NetworkBoosterEnums.Priority.Low);
                             }
                             else if (value == 1)
                             {
-                                _analyticsService.TrackEvent(trackID, "NetworkBooster", "ChangePriority", "<change to value>HIGH");
+                                _analyticsService.TrackEvent(trackID, "NetworkBooster", "ChangePriority", "<change to value>HIGH", 0);
                                 VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackID}, Category=NetworkBooster, Action=ChangePriority");
                                 result = await NetworkBoosterHSAClient.SetAppPriority(selectedItem, NetworkBoosterEnums.Priority.High);
                             }
                             else
                             {
-                                _analyticsService.TrackEvent(trackID, "NetworkBooster", "ChangePriority", "<change to value>MEDIUM");
+                                _analyticsService.TrackEvent(trackID, "NetworkBooster", "ChangePriority", "<change to value>MEDIUM", 0);
                                 VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackID}, Category=NetworkBooster, Action=ChangePriority");
                                 result = await NetworkBoosterHSAClient.SetAppPriority(selectedItem, NetworkBoosterEnums.Priority.Medium);
                             }
@@ -1178,7 +1179,7 @@ namespace IXVEVO.Omen.NetworkBoosterModule.Models
                             if (result == true)
                             {
                                 _appUpdating = true;
-                                AppRatingConditionMetEvent.Instance.Publish(AppRatingConditionType.NetworkConditions);
+                                AppRatingConditionMetEvent.Instance.Publish(AppRatingConditionType.Service);
                             }
                             break;
                         }
@@ -1188,13 +1189,13 @@ namespace IXVEVO.Omen.NetworkBoosterModule.Models
                             _analyticsService.SetCustomDimension(trackID, 66, selectedItem.AppName, false);
                             if (value == 0)
                             {
-                                _analyticsService.TrackEvent(trackID, "NetworkBooster", "Block", "<change to value>No");
+                                _analyticsService.TrackEvent(trackID, "NetworkBooster", "Block", "<change to value>No", 0);
                                 VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackID}, Category=NetworkBooster, Action=Block");
                                 result = await NetworkBoosterHSAClient.SetAppBlock(selectedItem, false);
                             }
                             else
                             {
-                                _analyticsService.TrackEvent(trackID, "NetworkBooster", "Block", "<change to value>Yes");
+                                _analyticsService.TrackEvent(trackID, "NetworkBooster", "Block", "<change to value>Yes", 0);
                                 VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackID}, Category=NetworkBooster, Action=Block");
                                 result = await NetworkBoosterHSAClient.SetAppBlock(selectedItem, true);
                             }
@@ -1738,7 +1739,7 @@ namespace IXVEVO.Omen.NetworkBoosterModule.Models
         {
             int err = await NetworkBoosterHSAClient.InitialRealtekSDK();
             DualForceInitial fail_reason = (DualForceInitial)err;
-            if (fail_reason == DualForceInitial.OK)
+            if (fail_reason == DualForceInitial.Succeed)
             {
                 var regMode = await ProcNBReadRegistryValues("Mode", RegistryValueKind.DWord);
                 _boosterMode = regMode;
@@ -1802,7 +1803,7 @@ namespace IXVEVO.Omen.NetworkBoosterModule.Models
                 FuncType = 1
             }, PIPE_CONNECT_TIMEOUT);
             DualForceInitial fail_reason = await InitRealtekSDK();
-            if (fail_reason != DualForceInitial.OK)
+            if (fail_reason != DualForceInitial.Succeed)
             {
                 NetworkBoosterControlEvent<NetworkBoosterEnums.SdkInitFailReason>
                     .Instance.Publish((NetworkBoosterEnums.SdkInitFailReason)fail_reason);
@@ -1934,7 +1935,7 @@ namespace IXVEVO.Omen.NetworkBoosterModule.Models
             while (retryInit < 3)
             {
                 fail_reason = await Initialize();
-                if (fail_reason == DualForceInitial.OK)
+                if (fail_reason == DualForceInitial.Succeed)
                 {
                     break;
                 }
