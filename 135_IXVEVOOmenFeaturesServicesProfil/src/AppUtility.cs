@@ -41,7 +41,7 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Module
                 }
                 // Runs inside the try so a failure here also returns the empty list; it applies to
                 // both games and other apps.
-                appList.RemoveAll((app) => { return app.Launcher == Platform.GoogleStore; });   //  Exclude Google Play Store
+                appList.RemoveAll((app) => { return app.Launcher == Platform.googleplaygames; });   //  Exclude Google Play Store
             }
             catch (Exception e)
             {

@@ -191,7 +191,7 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Module.Model
 
                     // Assigning through the property rather than the field raises PropertyChanged,
                     // so bindings refresh after this lazy fill.
-                    lastUsedDate = DateTimeUtil.TransformTimeStamp(gameNode.LastUsedDate).ToShortDateString();
+                    lastUsedDate = DateTimeUtil.EpochSecondsToDateTime(gameNode.LastUsedDate).ToShortDateString();
                 }
 
                 return _lastUsedDate;

@@ -4,6 +4,7 @@ using IXVEVO.Omen.Core.Model.AppIndexer;
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Features.Services.Games.Common.Icons;
 using IXVEVO.Omen.Features.Services.Games.Common.Repository;
+using IXVEVO.Omen.Features.Services.Profiles.Common;
 using IXVEVO.Omen.Features.Services.Profiles.Common.GameProfile;
 using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using IXVEVO.Omen.Features.Services.Profiles.Common.Storage;

@@ -16,6 +16,7 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Module.ViewModels
     using IXVEVO.Omen.Core.UI.Common.Views;
     using IXVEVO.Omen.Core.Utilities;
     using IXVEVO.Omen.Features.Services.Games.Common.Repository;
+    using IXVEVO.Omen.Features.Services.Profiles.Common;
     using IXVEVO.Omen.Features.Services.Profiles.Common.GameProfile;
     using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
     using IXVEVO.Omen.Features.Services.Profiles.Module.Analytics;

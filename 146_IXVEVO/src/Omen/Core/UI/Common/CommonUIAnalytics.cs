@@ -33,7 +33,11 @@ namespace IXVEVO.Omen.Core.UI.Common
             game_services_constent_needed = 2,
             NA = 3,
             On = 10,
-            Off = 11
+            Off = 11,
+            Succeeded = 12,
+            Failed = 13,
+            Enable = 14,
+            Disable = 15
         }
 
         /// <summary>

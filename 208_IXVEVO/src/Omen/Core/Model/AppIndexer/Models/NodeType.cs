@@ -9,6 +9,7 @@ namespace IXVEVO.Omen.Core.Model.AppIndexer.Models
         uwp,
         win32,
         game,
-        cloudGame
+        cloudGame,
+        root
     }
 }
