@@ -80,8 +80,8 @@ namespace IXVEVO.Omen.FourZoneModule.Models
                     var lighting = StarmadeKeyboardHelper.KeyboardLightingType;
                     switch (lighting)
                     {
-                        case NbKeyboardLightingType.OneZone:
-                        case NbKeyboardLightingType.OneZoneNumpad:
+                        case NbKeyboardLightingType.OneZoneWithoutNumpad:
+                        case NbKeyboardLightingType.OneZoneWithNumpad:
                             _zONE_NUM = 1;
                             break;
                         default:
@@ -134,6 +134,7 @@ namespace IXVEVO.Omen.FourZoneModule.Models
         {
             Basic,
             Advanced,
+            None,
         }
 
         public enum CommonButtons

@@ -120,19 +120,19 @@ namespace IXVEVO.Omen.FourZoneModule.Models
                             // Lighting types not listed here fall back to the Starmade numpad map.
                             switch (StarmadeKeyboardHelper.KeyboardLightingType)
                             {
-                                case NbKeyboardLightingType.StarmadeNumpad:
+                                case NbKeyboardLightingType.FourZoneWithNumpad:
                                     kbList = _starmadeNumpadJsonFile;
                                     break;
 
-                                case NbKeyboardLightingType.Starmade:
+                                case NbKeyboardLightingType.FourZoneWithoutNumpad:
                                     kbList = _starmadeJsonFile;
                                     break;
 
-                                case NbKeyboardLightingType.OneZone:
+                                case NbKeyboardLightingType.OneZoneWithoutNumpad:
                                     kbList = _oneZoneJsonFile;
                                     break;
 
-                                case NbKeyboardLightingType.OneZoneNumpad:
+                                case NbKeyboardLightingType.OneZoneWithNumpad:
                                     kbList = _oneZoneNumpadJsonFile;
                                     break;
 

@@ -468,7 +468,7 @@ namespace IXVEVO.Omen.FourZoneModule.ViewModels
                     }
                     // Applying counts toward the app-rating condition and tells listeners that
                     // profile settings were saved.
-                    OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.LightingKeyboardV4);
+                    OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.Hardware);
                     OmenPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
                     break;
                 case FourZoneConsts.CommonButtons.Cancel:
@@ -521,7 +521,7 @@ namespace IXVEVO.Omen.FourZoneModule.ViewModels
                 // Abort !
                 return;
             }
-            if (eventObject.Type == FourZoneConsts.ZoneButtonEventType.None)
+            if (eventObject.Type == FourZoneConsts.ZoneButtonEventType.Unknown)
             {
                 return;
             }
@@ -773,9 +773,9 @@ namespace IXVEVO.Omen.FourZoneModule.ViewModels
             _isUpdateDone = false;
             // Saturation has no slider, so it is kept here and reused by every later hue or
             // brightness change.
-            _saturationValue = KBAdvColorConverter.ConvertRGBtoHSL(color.R, color.G, color.B, SharedLightingConsts.HSL.STURATION);
+            _saturationValue = KBAdvColorConverter.ConvertRGBtoHSL(color.R, color.G, color.B, SharedLightingConsts.HSL.Saturation);
             HueValue = KBAdvColorConverter.ConvertRGBtoHSL(color.R, color.G, color.B, SharedLightingConsts.HSL.Hue);
-            BrightValue = KBAdvColorConverter.ConvertRGBtoHSL(color.R, color.G, color.B, SharedLightingConsts.HSL.BRIGHT);
+            BrightValue = KBAdvColorConverter.ConvertRGBtoHSL(color.R, color.G, color.B, SharedLightingConsts.HSL.Brightness);
             _isUpdateDone = true;
         }
         private void SliderValueChangedProcess(double hValue, double lValue)

@@ -367,7 +367,7 @@ namespace IXVEVO.Omen.FourZoneModule.ViewModels
             var TrackID = Guid.NewGuid().ToString();
 
             AnalyticsLocator.AnalyticsService.SetCustomDimension(TrackID, (int)AnalyticsDimension.LightingMode, lightingMode);
-            AnalyticsLocator.AnalyticsService.TrackEvent(TrackID, "Launch", "ReadSavedLightingMode", "Lighting4Zone");
+            AnalyticsLocator.AnalyticsService.TrackEvent(TrackID, "Launch", "ReadSavedLightingMode", "Lighting4Zone", 0);
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={TrackID}, Category=Launch, Action=ReadSavedLightingMode");
         }
 
@@ -377,7 +377,7 @@ namespace IXVEVO.Omen.FourZoneModule.ViewModels
 
             AnalyticsLocator.AnalyticsService.SetCustomDimension(TrackID, (int)AnalyticsDimension.Platform, "Lighting4Zone");
             AnalyticsLocator.AnalyticsService.SetCustomDimension(TrackID, (int)AnalyticsDimension.LightingMode, FourZoneConsts.FourZoneModeSetting.Static.ToString());
-            AnalyticsLocator.AnalyticsService.TrackEvent(TrackID, "Lighting4Zone", "StaticColorModeClicked", "/lighting");
+            AnalyticsLocator.AnalyticsService.TrackEvent(TrackID, "Lighting4Zone", "StaticColorModeClicked", "/lighting", 0);
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={TrackID}, Category=Lighting4Zone, Action=StaticColorModeClicked");
         }
 
@@ -387,7 +387,7 @@ namespace IXVEVO.Omen.FourZoneModule.ViewModels
 
             AnalyticsLocator.AnalyticsService.SetCustomDimension(TrackID, (int)AnalyticsDimension.Platform, "Lighting4Zone");
             AnalyticsLocator.AnalyticsService.SetCustomDimension(TrackID, (int)AnalyticsDimension.LightingMode, FourZoneConsts.FourZoneModeSetting.Off.ToString());
-            AnalyticsLocator.AnalyticsService.TrackEvent(TrackID, "Lighting4Zone", "OffModeClicked", "/lighting");
+            AnalyticsLocator.AnalyticsService.TrackEvent(TrackID, "Lighting4Zone", "OffModeClicked", "/lighting", 0);
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={TrackID}, Category=Lighting4Zone, Action=OffModeClicked");
         }
 

@@ -41,5 +41,15 @@ namespace IXVEVO.Omen.Core.Model.Device.Enums
         /// Keyboard lighting is one zone and does not contain numpad.
         /// </summary>
         OneZoneWithoutNumpad = 5,
+
+        /// <summary>
+        /// Short-alpha 103-key ANSI layout.
+        /// </summary>
+        AlphaExtShort103ANSI = 6,
+
+        /// <summary>
+        /// 106-key ISO layout with numpad.
+        /// </summary>
+        NumPad106ISO = 7,
     }
 }
