@@ -23,6 +23,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
+using LightingMode = IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums.LightingMode;
+
 namespace IXVEVO.Omen.Background.EwokBg
 {
     /// <summary>
@@ -74,7 +76,7 @@ namespace IXVEVO.Omen.Background.EwokBg
 
             // Runs synchronously here, so Initial does not return until every connected monitor
             // has been synced or had its settings applied.
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.Accessory_5))
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.Display_Ewok))
             {
                 // 开机启动和插入时触发
                 OSDSyncFlowForStartAndPlugIn();
@@ -94,11 +96,11 @@ namespace IXVEVO.Omen.Background.EwokBg
         private void DeviceChanged(DeviceChangeEventObject obj)
         {
             LoggingExtensions.LogInfo(this, $"[EWOK_BACKGROUND] {nameof(DeviceChanged)} type: {obj.Type}, "
-                + $"Attached: {DeviceModel.Instance.IsAccessoryAttached(AccessoryType.Accessory_5)}");
+                + $"Attached: {DeviceModel.Instance.IsAccessoryAttached(AccessoryType.Display_Ewok)}");
 
             // Only HID USB changes can mean an Ewok was plugged in or removed; other device types
             // are ignored.
-            if (obj.Type != Core.Common.MessageHook.Enums.DeviceType.HIDUsb)
+            if (obj.Type != Core.Common.MessageHook.Enums.DeviceType.Accessory)
             {
                 return;
             }
@@ -111,7 +113,7 @@ namespace IXVEVO.Omen.Background.EwokBg
                 MonitorStorageHelper.CreateProfileStorage(rootName);
             }
 
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.Accessory_5))
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.Display_Ewok))
             {
                 // 拔插时触发
                 Task.Run(() =>
@@ -165,7 +167,7 @@ namespace IXVEVO.Omen.Background.EwokBg
             if (!MonitorStorageHelper.CheckKeyExistByProfileId(pID, "Picture", "PictureMode", rootName))
             {
                 MonitorStorageHelper.SetValueByProfileId("Picture", "PictureMode", EwokPictureControlHelper.GetDefaultData(), rootName, pID);
-                MonitorStorageHelper.SetValueByProfileId("Picture", "EnhanceLevel", HPEnhanceLevel.Level2, rootName, pID);
+                MonitorStorageHelper.SetValueByProfileId("Picture", "EnhanceLevel", HPEnhanceLevel.MEDIUM, rootName, pID);
             }
         }
 
@@ -193,9 +195,9 @@ namespace IXVEVO.Omen.Background.EwokBg
             if (!MonitorStorageHelper.CheckKeyExistByProfileId(pID, "Lighting", "BrightnessAmbient", rootName))
             {
                 MonitorStorageHelper.SetValueByProfileId("Lighting", "LightingInfoAmbient", EwokLightingControlHelper.DefaultLightingInfo, rootName, pID);
-                MonitorStorageHelper.SetValueByProfileId("Lighting", "BrightnessAmbient", BrightnessLevel.Level3, rootName, pID);
+                MonitorStorageHelper.SetValueByProfileId("Lighting", "BrightnessAmbient", BrightnessLevel.Percent100, rootName, pID);
                 MonitorStorageHelper.SetValueByProfileId("Lighting", "LightingInfoBottom", EwokLightingControlHelper.DefaultLightingInfo, rootName, pID);
-                MonitorStorageHelper.SetValueByProfileId("Lighting", "BrightnessBottom", BrightnessLevel.Level3, rootName, pID);
+                MonitorStorageHelper.SetValueByProfileId("Lighting", "BrightnessBottom", BrightnessLevel.Percent100, rootName, pID);
 
                 // 静态颜色需要额外写数据到注册表才能生效
                 var lightingZones = Enum.GetValues(typeof(LightingZone));
@@ -206,7 +208,7 @@ namespace IXVEVO.Omen.Background.EwokBg
                     if (zone == LightingZone.MonitorRight || zone == LightingZone.MonitorBottom)
                     {
                         var model = EwokLightingControlHelper.DefaultLightingInfo;
-                        if (model.Mode == LightingMode.LightingModeStatic)
+                        if (model.Mode == LightingMode.Static)
                         {
                             // Registry name is "LastStaticColor" plus the zone name, e.g.
                             // "LastStaticColorMonitorBottom".
@@ -230,9 +232,9 @@ namespace IXVEVO.Omen.Background.EwokBg
             try
             {
                 var constRootName = "Ewok" + AccessoryDisplayHelper.Instance.GetSerialNumber(handle);
-                _ewokOSDSyncHelper.SavePhysicalPictureData(handle, DisplayProductEnum.Beholder, constRootName, profileID);
-                _ewokOSDSyncHelper.SavePhysicalDisplayData(handle, DisplayProductEnum.Beholder, constRootName, profileID);
-                _ewokOSDSyncHelper.SavePhysicalLightingData(handle, DisplayProductEnum.Beholder, constRootName, profileID);
+                _ewokOSDSyncHelper.SavePhysicalPictureData(handle, DisplayProductEnum.Ewok, constRootName, profileID);
+                _ewokOSDSyncHelper.SavePhysicalDisplayData(handle, DisplayProductEnum.Ewok, constRootName, profileID);
+                _ewokOSDSyncHelper.SavePhysicalLightingData(handle, DisplayProductEnum.Ewok, constRootName, profileID);
             }
             catch (Exception e)
             {
@@ -331,7 +333,7 @@ namespace IXVEVO.Omen.Background.EwokBg
             // Static lock, so overlapping profile-change events are handled one at a time.
             lock (_profileLocker)
             {
-                if (!DeviceModel.Instance.IsAccessoryAttached(AccessoryType.Accessory_5))
+                if (!DeviceModel.Instance.IsAccessoryAttached(AccessoryType.Display_Ewok))
                 {
                     return;
                 }
@@ -397,7 +399,7 @@ namespace IXVEVO.Omen.Background.EwokBg
                 !MonitorStorageHelper.CheckKeyExistByProfileId(pID, "Picture", "EnhanceLevel", rootName))
             {
                 pictureMode = EwokPictureControlHelper.GetDefaultData();
-                hPEnhanceLevel = HPEnhanceLevel.Level2;
+                hPEnhanceLevel = HPEnhanceLevel.MEDIUM;
             }
             else
             {
@@ -468,7 +470,7 @@ namespace IXVEVO.Omen.Background.EwokBg
                     if (!MonitorStorageHelper.CheckKeyExistByProfileId(pID, "Lighting", brightKey, rootName) || model == null)
                     {
                         model = EwokLightingControlHelper.DefaultLightingInfo;
-                        bright = BrightnessLevel.Level3;
+                        bright = BrightnessLevel.Percent100;
                     }
                     EwokLightingControlHelper.SetMonitorLightingInfo(model, zone, handle);
                     EwokLightingControlHelper.SetBrightnessLevel(bright, zone, handle);

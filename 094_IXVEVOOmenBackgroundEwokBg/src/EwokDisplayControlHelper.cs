@@ -89,7 +89,7 @@ namespace IXVEVO.Omen.Background.EwokBg
         {
             // The VCP value is the 1-based position of the colour's text in the product's
             // crosshair colour list; a colour not in the list gives IndexOf -1 + 1 = 0.
-            var value = (uint)(AccessoryMonitorDefaultConfigHelper.CrosshairColorList(DisplayProductEnum.Beholder).FindIndex(str => str == color.ToString()) + 1);
+            var value = (uint)(AccessoryMonitorDefaultConfigHelper.CrosshairColorList(DisplayProductEnum.Ewok).FindIndex(str => str == color.ToString()) + 1);
             MonitorVCPConfiguration.SetVCPValue(handle, 0xF6, value);
             await Task.Delay(_commandDelayTime);
         }
@@ -170,7 +170,7 @@ namespace IXVEVO.Omen.Background.EwokBg
                     { CrosshairStyle.Small, true },
                     { CrosshairStyle.Medium, true},
                     { CrosshairStyle.Large, true },
-                    { CrosshairStyle.Plus, false },
+                    { CrosshairStyle.Cross, false },
                     { CrosshairStyle.Dot, false },
                 },
             Position_X = 1210,

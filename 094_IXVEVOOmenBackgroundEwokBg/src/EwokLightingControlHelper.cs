@@ -7,6 +7,8 @@ using IXVEVO.Omen.Core.Model.DataStructure.Enums;
 using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting;
 using static IXVEVO.Omen.Core.Common.Monitor.MonitorVCPConfiguration;
 
+using LightingMode = IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums.LightingMode;
+
 namespace IXVEVO.Omen.Background.EwokBg
 {
     public class EwokLightingControlHelper
@@ -74,7 +76,7 @@ namespace IXVEVO.Omen.Background.EwokBg
             uint code = 0;
             switch (lightingInfo.Mode)
             {
-                case LightingMode.Effect:
+                case LightingMode.Animation:
                     // If Data is not an AnimationInfo, the as-cast yields null and reading Effect
                     // throws.
                     AnimationInfo animationData = lightingInfo.Data as AnimationInfo;
@@ -85,7 +87,7 @@ namespace IXVEVO.Omen.Background.EwokBg
                             // and speed 5 gives 0x401.
                             code = 6 - (uint)animationData.Speed + 0x400;
                             break;
-                        case AnimationEffect.OMENSpectrum:
+                        case AnimationEffect.ColorCycle:
                             code = 0x100;
                             break;
                         case AnimationEffect.Pulse:

@@ -13,21 +13,21 @@ namespace IXVEVO.Omen.Background.EwokBg
         private static Dictionary<PictureModes, int> _pictureModeData = new Dictionary<PictureModes, int>
         {
             { PictureModes.Dynamic, 1 },
-            { PictureModes.Standard, 2 },
-            { PictureModes.Movie, 3 },
-            { PictureModes.Srgb, 4 },
+            { PictureModes.STANDARD, 2 },
+            { PictureModes.MOVIE, 3 },
+            { PictureModes.SRGB, 4 },
             { PictureModes.DCI_P3, 5 },
-            { PictureModes.Cinema, 6 },
+            { PictureModes.CINEMA, 6 },
             { PictureModes.DolbyVision, 7 },
-            { PictureModes.HPEnhance, 8 }
+            { PictureModes.HP_ENHANCE, 8 }
         };
 
         public static void SetPictureData(PictureModes mode, HPEnhanceLevel level, nint handle)
         {
-            uint vcpCode = mode == PictureModes.HPEnhance ? (uint)0xDD : (uint)0xDC;
+            uint vcpCode = mode == PictureModes.HP_ENHANCE ? (uint)0xDD : (uint)0xDC;
             // IXVEVO Enhance sends the level's enum value on 0xDD. Every other mode sends its
             // table number on 0xDC, and a mode missing from the table throws KeyNotFoundException.
-            uint value = mode == PictureModes.HPEnhance ? (uint)level : (uint)_pictureModeData[mode];
+            uint value = mode == PictureModes.HP_ENHANCE ? (uint)level : (uint)_pictureModeData[mode];
             SetVCPValue(handle, vcpCode, value);
         }
 
@@ -37,7 +37,7 @@ namespace IXVEVO.Omen.Background.EwokBg
             // With no connected display, a null handle is passed in. A result that is not a uint
             // becomes null.
             uint? value = GetVCPValue(GetConnectedDisplay(), vcpCode) as uint?;
-            PictureModes mode = PictureModes.Standard;
+            PictureModes mode = PictureModes.STANDARD;
             // Only a read value of 0 selects Dynamic. Any other value, or a null result, keeps
             // Standard.
             if(value!=null && value == 0)

@@ -208,6 +208,8 @@ public abstract class AccessoryMonitorBaseViewModel : BindableBase, INavigationA
         set => SetProperty(ref _addEmptySpace, value);
     }
 
+    public virtual ObservableCollection<string> LightingModeAnalyticModeNames { get; set; } = new ObservableCollection<string>();
+
     public virtual bool? HDREnable
     {
         get => _hdrEnable;

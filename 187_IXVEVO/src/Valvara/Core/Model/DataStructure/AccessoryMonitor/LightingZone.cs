@@ -9,6 +9,9 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor
         Ambient,
         Bottom,
         Zone1,
-        Zone2
+        Zone2,
+        Monitor,
+        MonitorRight,
+        MonitorBottom
     }
 }

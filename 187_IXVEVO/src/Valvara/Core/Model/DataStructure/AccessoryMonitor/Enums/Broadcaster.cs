@@ -8,5 +8,6 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         Parent,
         Child,
         All_Broadcaster = 2,
+        None,
     }
 }

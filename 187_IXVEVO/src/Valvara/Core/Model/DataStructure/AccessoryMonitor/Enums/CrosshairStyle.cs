@@ -13,6 +13,9 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         CircleDot,
         Sight,
         StretchDot,
-        StretchCross
+        StretchCross,
+        Small,
+        Medium,
+        Large
     }
 }

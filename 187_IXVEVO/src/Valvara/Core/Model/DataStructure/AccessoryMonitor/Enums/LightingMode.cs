@@ -15,6 +15,7 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         Breath,
         Color,
         Lighting,
-        LightOut
+        LightOut,
+        Rainbow
     }
 }

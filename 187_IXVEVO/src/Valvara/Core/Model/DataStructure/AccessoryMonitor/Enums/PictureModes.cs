@@ -41,5 +41,8 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         Bright,
         Custom,
         Animation,
+        Dynamic,
+        DCI_P3,
+        DolbyVision,
     }
 }
