@@ -22,13 +22,15 @@ using System.Threading.Tasks;
 using System.Timers;
 using Windows.Foundation;
 using Windows.UI.Notifications;
+using Notification = IXVEVO.Omen.Features.Services.Notifications.Common.Models.Notification;
 using System.Threading;
-using Prism.Events;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Features.Services.Notifications.Background.NotificationPriorityEngine;
 using IXVEVO.Omen.Core.Analytics;
-using IXVEVO.Omen.Core.Utilities.Helpers;
 using Timer = System.Timers.Timer;
+using IXVEVO.UnifiedLogin.OAuth;
+using ServerStack = IXVEVO.Omen.Core.Utilities.ServerStack;
+using static IXVEVO.Omen.Core.Common.Events.Mediator;
 
 namespace IXVEVO.Omen.Features.Services.Notifications.Background
 {
@@ -435,13 +437,13 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Background
             }
             switch (focusAssistResult)
             {
-                case FocusAssistResult.STATE_UNRESTRICTED:
+                case FocusAssistResult.OFF:
                     ShowNotificationsFromRepository();
                     return;
                 // Priority-only and alarms-only states defer the toasts to the focus assist timer;
                 // unrestricted and any other or unknown state show immediately.
-                case FocusAssistResult.STATE_PRIORITYONLY:
-                case FocusAssistResult.STATE_ALARMSONLY:
+                case FocusAssistResult.PRIORITY_ONLY:
+                case FocusAssistResult.ALARMS_ONLY:
                     //set FA timer
                     StartFocusAssistTimer();
                     break;
@@ -611,7 +613,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Background
                     notificationObj.MainCategory = 0;
                     // Enum.Parse throws for an action name that is not a NotificationToastAction
                     // member, which fails the whole query.
-                    notificationObj.NotificationAction = (int)Enum.Parse(typeof(NotificationToastAction), on.NotificationAction);
+                    notificationObj.NotificationAction = (NotificationActionType)(int)Enum.Parse(typeof(NotificationToastAction), on.NotificationAction);
                     return notificationObj;
                 }).ToList();
 
@@ -792,7 +794,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Background
 
         internal string GetAppLogoUrl()
         {
-            return _oCCCommonStore.CurrentStack == ServerStack.PROD ? "https://content.example/homepageContent/notification/App_Logo.png" : "https://staging-content.example/homepageContent/notification/App_Logo.png";
+            return _oCCCommonStore.CurrentStack == ServerStack.Production ? "https://content.example/homepageContent/notification/App_Logo.png" : "https://staging-content.example/homepageContent/notification/App_Logo.png";
         }
 
         internal bool CheckNewlyAddedWallpaperTimestampKeyValid()
@@ -995,13 +997,13 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Background
                 }
 
                 Utility.NotificationSettingState blockState = NotificationBlockedSetting();
-                if (blockState == Utility.NotificationSettingState.BLOCKED_FOR_OGH)
+                if (blockState == Utility.NotificationSettingState.NotificationBlockedForOghApp)
                 {
                     NotificationAnalytics.AppendDebugLabel("b16");
                     _toastNotificationAnalyticsRepositoryHelper.UpdateToastBlockForOGHAnalytics(notificationObj.ID, DateTime.UtcNow.Ticks);
                     NotificationAnalytics.SubmitDebugAnalytics();
                 }
-                else if (blockState == Utility.NotificationSettingState.BLOCKED_FOR_ALL)
+                else if (blockState == Utility.NotificationSettingState.NotificationBlockedForAllApps)
                 {
                     NotificationAnalytics.AppendDebugLabel("c16");
                     _toastNotificationAnalyticsRepositoryHelper.UpdateToastBlockForAllAnalytics(notificationObj.ID, DateTime.UtcNow.Ticks);
@@ -1185,7 +1187,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Background
         {
             if (notificationObj.Category == "GALLERY" && isUserNotification)
             {
-                return _oCCCommonStore.CurrentStack == ServerStack.PROD ? "https://content.example/homepageContent/notification/App_Logo.png" : "https://staging-content.example/homepageContent/notification/App_Logo.png";
+                return _oCCCommonStore.CurrentStack == ServerStack.Production ? "https://content.example/homepageContent/notification/App_Logo.png" : "https://staging-content.example/homepageContent/notification/App_Logo.png";
             }
             if (isUserNotification && notificationObj.UseMessageTemplate)
             {

@@ -12,7 +12,6 @@ using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.LCDDisplay.Enums;
 using IXVEVO.Omen.Core.Common.LCDDisplay.Structs;
 using IXVEVO.Omen.Core.Common.LCDDisplay.Utilities;
-using IXVEVO.Omen.Core.Common.SessionState;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Features.Services.Games.Common;
 using IXVEVO.Omen.Features.Services.Games.Common.Api;

@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Analytics.Infrastructure;
 using IXVEVO.Omen.Features.Services.Games.Common;
-using IXVEVO.Omen.Features.Services.Games.Common.Interfaces.Module;
 using IXVEVO.Omen.Features.Services.Games.Common.Utils;
 using IXVEVO.Omen.Features.Services.Games.Module.Models;
 
@@ -216,7 +215,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module
         {
             // This overload goes to the MyGamesModule category with a caller-supplied action. The
             // single-argument overload goes to MyGames.
-            TrackEvent(GamesCommonLibStatics.MyGamesModule, playButtonEntry, outcome);
+            TrackEvent(GamesCommonLibStatics.MyGamesModule, playButtonEntry, outcome, 0);
         }
 
         internal static Task TrackMyGamesWidgetEvent(string action, string label)
@@ -324,7 +323,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module
         internal static void TrackOmenAiWidgetLearnMoreClicked()
         {
             TrackEvent(GameLauncherStatics.OmenAiWidgetEventCategory, "LearnMoreClicked",
-                GameLauncherStatics.EventLabelNA);
+                GameLauncherStatics.EventLabelNA, 0);
         }
         /// <summary>
         /// Track event when user toggles the AI toggle in the widget

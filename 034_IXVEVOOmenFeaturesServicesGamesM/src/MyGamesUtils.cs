@@ -72,7 +72,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module
                 myGame.Favorite = app.IsLauncherFavorite;
                 // GeForce NOW games are never shown as boost-enabled, whatever the app's boosted
                 // flag says.
-                myGame.IsGameBoosterEnabled = app.Launcher != Platform.GeForceNOW && app.IsGameBoosted;
+                myGame.IsGameBoosterEnabled = app.Launcher != Platform.geforcenow && app.IsGameBoosted;
                 myGame.IsOmenAIActive = app.IsOmenAIActive;
                 myLibrary.Add(myGame);
                 ToggleShouldPublishGameBoosterValueChangedEvent(myGame, true);

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common;
-using IXVEVO.Omen.Core.Common.Interfaces;
 using IXVEVO.Omen.FirmwareUpdateCommonLib.Models;
 using IXVEVO.Omen.FirmwareUpdateCommonLib.Utilities;
 using IXVEVO.Omen.FirmwareUpdateModule.ViewModels;

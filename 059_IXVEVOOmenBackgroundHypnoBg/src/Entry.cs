@@ -75,7 +75,7 @@ namespace IXVEVO.Omen.Background.HypnoBg
                         // finds a stored value.
                         if (!MonitorStorageHelper.CheckKeyExist("Overlay", "DisplayInfo", rootName))
                         {
-                            MonitorStorageHelper.SetProfileValue("Overlay", "DisplayInfo", AccessoryMonitorDefaultConfigHelper.OverlayDefaultConfiguration(Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.HypnoHD), rootName);
+                            MonitorStorageHelper.SetProfileValue("Overlay", "DisplayInfo", AccessoryMonitorDefaultConfigHelper.OverlayDefaultConfiguration(Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.Hypno), rootName);
                         }
                         var overlayData = MonitorStorageHelper.GetProfileValue<OverlayDataInfo>("Overlay", "DisplayInfo", rootName);
                         if (overlayData != null && overlayData.DynamicCrosshairEnable)
@@ -91,7 +91,7 @@ namespace IXVEVO.Omen.Background.HypnoBg
         {
             this.LogInfo($"[HYPNO_BACKGROUND] {nameof(DeviceChanged)} type: {obj.Type}, " +
                 $"Attached: {DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Hypno)}");
-            if (obj.Type == Core.Common.MessageHook.Enums.DeviceType.Monitor)
+            if (obj.Type == Core.Common.MessageHook.Enums.DeviceType.Display)
             {
                 // Any monitor arrival or removal stops every crosshair first; storage is then
                 // created for whichever Hypno displays are still connected.
@@ -227,14 +227,14 @@ namespace IXVEVO.Omen.Background.HypnoBg
         {
             this.LogInfo($"----------[HYPNO_BACKGROUND] ResetPicture----------");
             var rootName = "Hypno" + AccessoryDisplayHelper.Instance.GetSerialNumber(handle);
-            var mode = Core.Model.DataStructure.AccessoryMonitor.AccessoryMonitorDefaultConfigHelper.GetPictureCode(Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.HypnoHD);
+            var mode = Core.Model.DataStructure.AccessoryMonitor.AccessoryMonitorDefaultConfigHelper.GetPictureCode(Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.Hypno);
             // If either picture key is missing, both values fall back to defaults together, so a
             // stored mode is never paired with a default level or the other way round.
             bool reset = MonitorStorageHelper.CheckKeyExistByProfileId(pID, "Picture", "PictureMode", rootName) == false ||
                          MonitorStorageHelper.CheckKeyExistByProfileId(pID, "Picture", "EnhanceLevel", rootName) == false;
 
-            var pictureMode = reset ? Core.Common.Monitor.MonitorVCPConfiguration.GetDefaultPicture(Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.HypnoHD, mode, handle) : MonitorStorageHelper.GetProfileValueByProfileId<Core.Model.DataStructure.AccessoryMonitor.Enums.PictureModes>(pID, "Picture", "PictureMode", rootName);
-            var enhanceLevel = reset ? Core.Model.DataStructure.AccessoryMonitor.Enums.HPEnhanceLevel.Low : MonitorStorageHelper.GetProfileValueByProfileId<Core.Model.DataStructure.AccessoryMonitor.Enums.HPEnhanceLevel>(pID, "Picture", "EnhanceLevel", rootName);
+            var pictureMode = reset ? Core.Common.Monitor.MonitorVCPConfiguration.GetDefaultPicture(Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.Hypno, mode, handle) : MonitorStorageHelper.GetProfileValueByProfileId<Core.Model.DataStructure.AccessoryMonitor.Enums.PictureModes>(pID, "Picture", "PictureMode", rootName);
+            var enhanceLevel = reset ? Core.Model.DataStructure.AccessoryMonitor.Enums.HPEnhanceLevel.LOW : MonitorStorageHelper.GetProfileValueByProfileId<Core.Model.DataStructure.AccessoryMonitor.Enums.HPEnhanceLevel>(pID, "Picture", "EnhanceLevel", rootName);
             Task.Run(async () =>
             {
                 await Core.Common.Monitor.MonitorVCPConfiguration.SetPictureData(mode, pictureMode, enhanceLevel, handle, HypnoBackgroundConst.NormalDelayTime);
@@ -253,7 +253,7 @@ namespace IXVEVO.Omen.Background.HypnoBg
                 var picture = MonitorStorageHelper.GetProfileValueByProfileId<Core.Model.DataStructure.AccessoryMonitor.Enums.PictureModes>(pID, "Picture", "PictureMode", rootName);
                 // The shared default object is cloned so SetSettingsDataInfo cannot change the
                 // default configuration through this reference.
-                info = AccessoryMonitorDefaultConfigHelper.SettingsDefaultConfiguration(Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.HypnoHD, picture).Clone() as SettingDataInfo;
+                info = AccessoryMonitorDefaultConfigHelper.SettingsDefaultConfiguration(Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.Hypno, picture).Clone() as SettingDataInfo;
             }
             Task.Run(async () =>
             {
@@ -270,7 +270,7 @@ namespace IXVEVO.Omen.Background.HypnoBg
             {
                 // Cloned for the same reason as the settings default: the shared default instance
                 // must stay unchanged.
-                info = AccessoryMonitorDefaultConfigHelper.OverlayDefaultConfiguration(Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.HypnoHD).Clone() as OverlayDataInfo;
+                info = AccessoryMonitorDefaultConfigHelper.OverlayDefaultConfiguration(Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.Hypno).Clone() as OverlayDataInfo;
             }
             Task.Run(async () =>
             {
@@ -294,10 +294,10 @@ namespace IXVEVO.Omen.Background.HypnoBg
             var serialNumber = "Hypno" + AccessoryDisplayHelper.Instance.GetSerialNumber(handle);
             if (MonitorStorageHelper.CheckKeyExistByProfileId(pID, "Picture", "PictureMode", serialNumber) == false)
             {
-                var mode = Core.Model.DataStructure.AccessoryMonitor.AccessoryMonitorDefaultConfigHelper.GetPictureCode(Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.HypnoHD);
-                var picture = Core.Common.Monitor.MonitorVCPConfiguration.GetDefaultPicture(Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.HypnoHD, mode, handle);
+                var mode = Core.Model.DataStructure.AccessoryMonitor.AccessoryMonitorDefaultConfigHelper.GetPictureCode(Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.Hypno);
+                var picture = Core.Common.Monitor.MonitorVCPConfiguration.GetDefaultPicture(Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.Hypno, mode, handle);
                 MonitorStorageHelper.SetValueByProfileId("Picture", "PictureMode", picture, serialNumber, pID);
-                MonitorStorageHelper.SetValueByProfileId("Picture", "EnhanceLevel", Core.Model.DataStructure.AccessoryMonitor.Enums.HPEnhanceLevel.Low, serialNumber, pID);
+                MonitorStorageHelper.SetValueByProfileId("Picture", "EnhanceLevel", Core.Model.DataStructure.AccessoryMonitor.Enums.HPEnhanceLevel.LOW, serialNumber, pID);
             }
         }
 
@@ -307,7 +307,7 @@ namespace IXVEVO.Omen.Background.HypnoBg
             if (MonitorStorageHelper.CheckKeyExistByProfileId(pID, "Settings", "DisplayInfo", serialNumber) == false)
             {
                 var picture = MonitorStorageHelper.GetProfileValueByProfileId<Core.Model.DataStructure.AccessoryMonitor.Enums.PictureModes>(pID, "Picture", "PictureMode", serialNumber);
-                SettingDataInfo info = Core.Model.DataStructure.AccessoryMonitor.AccessoryMonitorDefaultConfigHelper.SettingsDefaultConfiguration(Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.HypnoHD, picture);
+                SettingDataInfo info = Core.Model.DataStructure.AccessoryMonitor.AccessoryMonitorDefaultConfigHelper.SettingsDefaultConfiguration(Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.Hypno, picture);
                 MonitorStorageHelper.SetValueByProfileId("Settings", "DisplayInfo", info, serialNumber, pID);
             }
         }
@@ -317,7 +317,7 @@ namespace IXVEVO.Omen.Background.HypnoBg
             var serialNumber = "Hypno" + AccessoryDisplayHelper.Instance.GetSerialNumber(handle);
             if (MonitorStorageHelper.CheckKeyExistByProfileId(pID, "Overlay", "DisplayInfo", serialNumber) == false)
             {
-                OverlayDataInfo info = Core.Model.DataStructure.AccessoryMonitor.AccessoryMonitorDefaultConfigHelper.OverlayDefaultConfiguration(Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.HypnoHD);
+                OverlayDataInfo info = Core.Model.DataStructure.AccessoryMonitor.AccessoryMonitorDefaultConfigHelper.OverlayDefaultConfiguration(Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.Hypno);
                 MonitorStorageHelper.SetValueByProfileId("Overlay", "DisplayInfo", info, serialNumber, pID);
             }
             // Besides the per-profile copy, a global overlay record in REG is kept per display and
@@ -325,7 +325,7 @@ namespace IXVEVO.Omen.Background.HypnoBg
             var overlayInfo = MonitorStorageHelper.GetGlobalValueFromREG<OverlayDataInfo>("Overlay", "DisplayInfo", serialNumber);
             if (overlayInfo == null)
             {
-                OverlayDataInfo info = Core.Model.DataStructure.AccessoryMonitor.AccessoryMonitorDefaultConfigHelper.OverlayDefaultConfiguration(Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.HypnoHD);
+                OverlayDataInfo info = Core.Model.DataStructure.AccessoryMonitor.AccessoryMonitorDefaultConfigHelper.OverlayDefaultConfiguration(Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.Hypno);
                 MonitorStorageHelper.SetGlobalValueToREG("Overlay", "DisplayInfo", info, serialNumber);
             }
         }
@@ -338,9 +338,9 @@ namespace IXVEVO.Omen.Background.HypnoBg
                 var rootName = "Hypno" + AccessoryDisplayHelper.Instance.GetSerialNumber(handle);
                 // All three groups are read back from the monitor under one try, so a failure
                 // partway leaves the later groups unsaved and only logs the error.
-                _hypnoOSDSyncHelper.SavePhysicalPictureData(handle, Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.HypnoHD, rootName, profileID);
-                _hypnoOSDSyncHelper.SavePhysicalOverlayData(handle, Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.HypnoHD, rootName, profileID);
-                _hypnoOSDSyncHelper.SavePhysicalSettingsData(handle, Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.HypnoHD, rootName, profileID);
+                _hypnoOSDSyncHelper.SavePhysicalPictureData(handle, Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.Hypno, rootName, profileID);
+                _hypnoOSDSyncHelper.SavePhysicalOverlayData(handle, Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.Hypno, rootName, profileID);
+                _hypnoOSDSyncHelper.SavePhysicalSettingsData(handle, Core.Model.DataStructure.AccessoryMonitor.Enums.DisplayProductEnum.Hypno, rootName, profileID);
             }
             catch (Exception e)
             {

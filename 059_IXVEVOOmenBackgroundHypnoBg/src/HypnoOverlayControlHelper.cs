@@ -28,11 +28,11 @@ namespace IXVEVO.Omen.Background.HypnoBg
             // only the enabled ones are turned back on at the end.
             await MonitorVCPConfiguration.SetFPSCounterStatus(OnOffSwitch.OFF, handle);
             await MonitorVCPConfiguration.SetCrosshairStatus(OnOffSwitch.OFF, handle);
-            await MonitorVCPConfiguration.SetCrosshairColor(AccessoryMonitorDefaultConfigHelper.CrosshairColorList(DisplayProductEnum.HypnoWifi), dataInfo.CrosshairColor, handle);
+            await MonitorVCPConfiguration.SetCrosshairColor(AccessoryMonitorDefaultConfigHelper.CrosshairColorList(DisplayProductEnum.Hypno), dataInfo.CrosshairColor, handle);
             await MonitorVCPConfiguration.SetCrosshairStyle(dataInfo.CrosshairStyleTable, handle);
             await MonitorVCPConfiguration.SetCrosshairPosition(dataInfo.Position_X, dataInfo.Position_Y, handle);
             await MonitorVCPConfiguration.SetFPSCounterLocation(dataInfo.FpsCounterLocation, handle);
-            await MonitorVCPConfiguration.SetFPSCounterColor(AccessoryMonitorDefaultConfigHelper.CrosshairColorList(DisplayProductEnum.HypnoWifi), dataInfo.FrameRateCounterColor, handle);
+            await MonitorVCPConfiguration.SetFPSCounterColor(AccessoryMonitorDefaultConfigHelper.CrosshairColorList(DisplayProductEnum.Hypno), dataInfo.FrameRateCounterColor, handle);
             if (dataInfo.FpsCounterStatus == OnOffSwitch.ON)
             {
                 await MonitorVCPConfiguration.SetFPSCounterStatus(OnOffSwitch.ON, handle);
@@ -63,7 +63,7 @@ namespace IXVEVO.Omen.Background.HypnoBg
         {
             if (enable)
             {
-                _dynamicCrosshairHelper = new DynamicCrosshairHelper(DisplayProductEnum.HypnoWifi, handle.Value, OSDOpenEvent);
+                _dynamicCrosshairHelper = new DynamicCrosshairHelper(DisplayProductEnum.Hypno, handle.Value, OSDOpenEvent);
                 _dynamicCrosshairHelper.Run();
             }
             else if (_dynamicCrosshairHelper != null && handle == _dynamicCrosshairHelper.GetHandle())
@@ -102,12 +102,12 @@ namespace IXVEVO.Omen.Background.HypnoBg
             // value is an index offset from 0xB00: 0xB02 selects entry 2 of the color list. A
             // value below 0xB00 or past the list end throws.
             int minValue = 0xB00;
-            string selectedColor = AccessoryMonitorDefaultConfigHelper.CrosshairColorList(DisplayProductEnum.HypnoWifi)[(int)value - minValue];
+            string selectedColor = AccessoryMonitorDefaultConfigHelper.CrosshairColorList(DisplayProductEnum.Hypno)[(int)value - minValue];
             string serialNum = "Hypno" + AccessoryDisplayHelper.Instance.GetSerialNumber(deviceHwnd);
             var monitorDataInfo = MonitorStorageHelper.GetProfileValue<OverlayDataInfo>("Overlay", "DisplayInfo", serialNum);
             if (monitorDataInfo == null)
             {
-                monitorDataInfo = AccessoryMonitorDefaultConfigHelper.OverlayDefaultConfiguration(DisplayProductEnum.HypnoWifi);
+                monitorDataInfo = AccessoryMonitorDefaultConfigHelper.OverlayDefaultConfiguration(DisplayProductEnum.Hypno);
             }
 
             monitorDataInfo.CrosshairColor = (Color)ColorConverter.ConvertFromString(selectedColor);

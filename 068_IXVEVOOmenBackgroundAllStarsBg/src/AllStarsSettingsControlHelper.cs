@@ -12,10 +12,10 @@ public static class AllStarsSettingsControlHelper
         await MonitorVCPConfiguration.SetResponseTime(dataInfo.ResponseTime, handle, 100);
         // MPRT is turned off before brightness and contrast are written, then set to the saved
         // level afterwards.
-        await MonitorVCPConfiguration.SetMPRT(MPRTLevel.MPRTOff, handle, 100);
+        await MonitorVCPConfiguration.SetMPRT(MPRTLevel.Off, handle, 100);
         await MonitorVCPConfiguration.SetDisplayBrightness(dataInfo.DisplayBrightness, handle, 100);
         await MonitorVCPConfiguration.SetDisplayContrast(dataInfo.DisplayContrast, handle, 100);
-        if (dataInfo.MPRTValue != MPRTLevel.MPRTOff)
+        if (dataInfo.MPRTValue != MPRTLevel.Off)
         {
             await MonitorVCPConfiguration.SetMPRT(dataInfo.MPRTValue, handle, 100);
         }

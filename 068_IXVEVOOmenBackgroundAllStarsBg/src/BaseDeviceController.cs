@@ -43,38 +43,38 @@ namespace IXVEVO.Omen.Background.AllStarsBg
                     $"IXVEVO.Omen.Background.RaidenSettings",
                     $"IXVEVO.Omen.Background.RaidenOverlay",
                 } },
-            { AccessoryType.Spyro,new List<string>()
+            { AccessoryType.Display_Spyro,new List<string>()
                 {
                     $"IXVEVO.Omen.Background.SpyroPicture",
                     $"IXVEVO.Omen.Background.SpyroOverlay",
                     $"IXVEVO.Omen.Background.SpyroSettings",
                 } },
-            { AccessoryType.PaRappa,new List<string>()
+            { AccessoryType.Display_PaRappa,new List<string>()
                 {
                     $"IXVEVO.Omen.Background.PaRappaPicture",
                     $"IXVEVO.Omen.Background.PaRappaOverlay",
                     $"IXVEVO.Omen.Background.PaRappaSettings",
                 } },
-            { AccessoryType.Ratchet,new List<string>()
+            { AccessoryType.Display_Ratchet,new List<string>()
                 {
                     $"IXVEVO.Omen.Background.RatchetPicture",
                     $"IXVEVO.Omen.Background.RatchetOverlay",
                     $"IXVEVO.Omen.Background.RatchetSettings",
                 } },
-            { AccessoryType.Clank,new List<string>()
+            { AccessoryType.Display_Clank,new List<string>()
                 {
                     $"IXVEVO.Omen.Background.ClankPicture",
                     $"IXVEVO.Omen.Background.ClankOverlay",
                     $"IXVEVO.Omen.Background.ClankSettings",
                 } },
-            { AccessoryType.Drake,new List<string>()
+            { AccessoryType.Display_Drake,new List<string>()
                 {
                     $"IXVEVO.Omen.Background.DrakePicture",
                     $"IXVEVO.Omen.Background.DrakeOverlay",
                     $"IXVEVO.Omen.Background.DrakeSettings",
                     $"IXVEVO.Omen.Background.DrakeAudio",
                 } },
-            { AccessoryType.Crash,new List<string>()
+            { AccessoryType.Display_Crash,new List<string>()
                 {
                     $"IXVEVO.Omen.Background.CrashPicture",
                     $"IXVEVO.Omen.Background.CrashLighting",
@@ -82,7 +82,7 @@ namespace IXVEVO.Omen.Background.AllStarsBg
                     $"IXVEVO.Omen.Background.CrashSettings",
                     $"IXVEVO.Omen.Background.CrashAudio",
                 } },
-            { AccessoryType.Spike,new List<string>()
+            { AccessoryType.Display_Spike,new List<string>()
                 {
                     $"IXVEVO.Omen.Background.SpikePicture",
                     $"IXVEVO.Omen.Background.SpikeLighting",
@@ -90,7 +90,7 @@ namespace IXVEVO.Omen.Background.AllStarsBg
                     $"IXVEVO.Omen.Background.SpikeSettings",
                     $"IXVEVO.Omen.Background.SpikeAudio",
                 } },
-            { AccessoryType.Sly,new List<string>()
+            { AccessoryType.Display_Sly,new List<string>()
                 {
                     $"IXVEVO.Omen.Background.SlyPicture",
                     $"IXVEVO.Omen.Background.SlyLighting",
@@ -98,7 +98,7 @@ namespace IXVEVO.Omen.Background.AllStarsBg
                     $"IXVEVO.Omen.Background.SlySettings",
                     $"IXVEVO.Omen.Background.SlyAudio",
                 } },
-            { AccessoryType.SackBoy,new List<string>()
+            { AccessoryType.Display_Sackboy,new List<string>()
                 {
                     $"IXVEVO.Omen.Background.SackboyPicture",
                     $"IXVEVO.Omen.Background.SackboyOverlay",
@@ -153,23 +153,23 @@ namespace IXVEVO.Omen.Background.AllStarsBg
                 {
                     case AccessoryType.Raiden:
                         return AccessoryDisplayHelper.Instance.ConnectedRaiden;
-                    case AccessoryType.Spyro:
+                    case AccessoryType.Display_Spyro:
                         return AccessoryDisplayHelper.Instance.ConnectedSpyro;
-                    case AccessoryType.PaRappa:
+                    case AccessoryType.Display_PaRappa:
                         return AccessoryDisplayHelper.Instance.ConnectedPaRappa;
-                    case AccessoryType.Ratchet:
+                    case AccessoryType.Display_Ratchet:
                         return AccessoryDisplayHelper.Instance.ConnectedRatchet;
-                    case AccessoryType.Clank:
+                    case AccessoryType.Display_Clank:
                         return AccessoryDisplayHelper.Instance.ConnectedClank;
-                    case AccessoryType.Drake:
+                    case AccessoryType.Display_Drake:
                         return AccessoryDisplayHelper.Instance.ConnectedDrake;
-                    case AccessoryType.Crash:
+                    case AccessoryType.Display_Crash:
                         return AccessoryDisplayHelper.Instance.ConnectedCrash;
-                    case AccessoryType.Spike:
+                    case AccessoryType.Display_Spike:
                         return AccessoryDisplayHelper.Instance.ConnectedSpike;
-                    case AccessoryType.Sly:
+                    case AccessoryType.Display_Sly:
                         return AccessoryDisplayHelper.Instance.ConnectedSly;
-                    case AccessoryType.SackBoy:
+                    case AccessoryType.Display_Sackboy:
                         return AccessoryDisplayHelper.Instance.ConnectedSackboy;
                     default:
                         return AccessoryDisplayHelper.Instance.ConnectedRaiden;
@@ -210,7 +210,7 @@ namespace IXVEVO.Omen.Background.AllStarsBg
         {
             this.LogInfo($"[{_type.ToString()}] {nameof(DeviceChanged)} type: {obj.Type}, " + $"Attached: {DeviceModel.Instance.IsAccessoryAttached(_type)}", nameof(DeviceChanged));
 
-            if (obj.Type != DeviceType.Monitor)
+            if (obj.Type != DeviceType.Display)
             {
                 return;
             }
@@ -536,7 +536,7 @@ namespace IXVEVO.Omen.Background.AllStarsBg
             if (!MonitorStorageHelper.CheckKeyExistByProfileId(pID, "Picture", $"PictureMode", pKey) || !MonitorStorageHelper.CheckKeyExistByProfileId(pID, "Picture", $"EnhanceLevel", pKey))
             {
                 pictureMode = MonitorVCPConfiguration.GetDefaultPicture(_display, AccessoryMonitorDefaultConfigHelper.GetPictureCode(_display), handle);
-                enhanceLevel = HPEnhanceLevel.Medium;
+                enhanceLevel = HPEnhanceLevel.MEDIUM;
             }
             else
             {
@@ -546,7 +546,7 @@ namespace IXVEVO.Omen.Background.AllStarsBg
             // Task.Run plus GetResult blocks the caller until the monitor write finishes, so the
             // reset steps run one after another. Running the await on a pool thread keeps any
             // captured context out of the wait.
-            _ = Task.Run(async () => await MonitorVCPConfiguration.SetPictureData(AccessoryMonitorDefaultConfigHelper.GetPictureCode(_display), pictureMode, enhanceLevel, handle))
+            Task.Run(async () => await MonitorVCPConfiguration.SetPictureData(AccessoryMonitorDefaultConfigHelper.GetPictureCode(_display), pictureMode, enhanceLevel, handle))
                         .ConfigureAwait(false)
                         .GetAwaiter()
                         .GetResult();
@@ -564,7 +564,7 @@ namespace IXVEVO.Omen.Background.AllStarsBg
                 var pictureMode = MonitorStorageHelper.GetProfileValueByProfileId<PictureModes>(pID, "Picture", $"PictureMode", pKey, default);
                 settingDataInfo = AccessoryMonitorDefaultConfigHelper.SettingsDefaultConfiguration(_display, pictureMode).Clone() as SettingDataInfo;
             }
-            _ = Task.Run(async () => await AllStarsSettingsControlHelper.SetSettingsDataInfo(settingDataInfo, handle))
+            Task.Run(async () => await AllStarsSettingsControlHelper.SetSettingsDataInfo(settingDataInfo, handle))
                          .ConfigureAwait(false)
                          .GetAwaiter()
                          .GetResult();
@@ -579,7 +579,7 @@ namespace IXVEVO.Omen.Background.AllStarsBg
             {
                 overlayDataInfo = AccessoryMonitorDefaultConfigHelper.OverlayDefaultConfiguration(_display).Clone() as OverlayDataInfo;
             }
-            _ = Task.Run(async () => await _overlayControlHelper.SetOverlayDataInfo(overlayDataInfo, handle))
+            Task.Run(async () => await _overlayControlHelper.SetOverlayDataInfo(overlayDataInfo, handle))
                           .ConfigureAwait(false)
                           .GetAwaiter()
                           .GetResult();
@@ -609,10 +609,10 @@ namespace IXVEVO.Omen.Background.AllStarsBg
                         // The default is cloned so later changes cannot alter the shared default
                         // configuration.
                         lightingInfo = AccessoryMonitorDefaultConfigHelper.LightingDefaultConfiguration(_display)[LightingMode.Static].Clone() as AccessoryMonitorLightingInfo;
-                        brightness = BrightnessLevel.Bright;
+                        brightness = BrightnessLevel.Percent100;
                     }
 
-                    _ = Task.Run(async () => await MonitorVCPConfiguration.SetMonitorLightingInfo(lightingInfo, (uint)brightness, zone, _display, handle))
+                    Task.Run(async () => await MonitorVCPConfiguration.SetMonitorLightingInfo(lightingInfo, (uint)brightness, zone, _display, handle))
                                   .ConfigureAwait(false)
                                   .GetAwaiter()
                                   .GetResult();
@@ -630,7 +630,7 @@ namespace IXVEVO.Omen.Background.AllStarsBg
                 audiogDataInfo = AccessoryMonitorDefaultConfigHelper.AudioDefaultConfiguration(_display).Clone() as AudioDataInfo;
             }
             // Only the audio mode is pushed to the monitor from the stored audio info.
-            _ = Task.Run(async () => await MonitorVCPConfiguration.SetAudioMode(audiogDataInfo.AudioMode, handle))
+            Task.Run(async () => await MonitorVCPConfiguration.SetAudioMode(audiogDataInfo.AudioMode, handle))
                                           .ConfigureAwait(false)
                                           .GetAwaiter()
                                           .GetResult();
@@ -664,7 +664,7 @@ namespace IXVEVO.Omen.Background.AllStarsBg
             if (!MonitorStorageHelper.CheckKeyExistByProfileId(pID, "Picture", $"PictureMode", pKey))
             {
                 MonitorStorageHelper.SetValueByProfileId("Picture", $"PictureMode", MonitorVCPConfiguration.GetDefaultPicture(_display, AccessoryMonitorDefaultConfigHelper.GetPictureCode(_display), handle), pKey, pID);
-                MonitorStorageHelper.SetValueByProfileId("Picture", $"EnhanceLevel", HPEnhanceLevel.Medium, pKey, pID);
+                MonitorStorageHelper.SetValueByProfileId("Picture", $"EnhanceLevel", HPEnhanceLevel.MEDIUM, pKey, pID);
             }
         }
 
@@ -705,7 +705,7 @@ namespace IXVEVO.Omen.Background.AllStarsBg
                 MonitorStorageHelper.GetProfileValueByProfileId<AccessoryMonitorLightingInfo>(pID, "Lighting", $"LightingInfoAmbient", pKey, default) == null)
             {
                 MonitorStorageHelper.SetValueByProfileId("Lighting", $"LightingInfoAmbient", AccessoryMonitorDefaultConfigHelper.LightingDefaultConfiguration(_display)[LightingMode.Static], pKey, pID);
-                MonitorStorageHelper.SetValueByProfileId("Lighting", $"BrightnessAmbient", BrightnessLevel.Bright, pKey, pID);
+                MonitorStorageHelper.SetValueByProfileId("Lighting", $"BrightnessAmbient", BrightnessLevel.Percent100, pKey, pID);
 
                 // This loop writes the last static colour only for the ambient zone. The registry
                 // name is "LastStaticColor" followed by the zone name.

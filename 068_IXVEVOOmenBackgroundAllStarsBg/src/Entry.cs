@@ -86,15 +86,15 @@ namespace IXVEVO.Omen.Background.AllStarsBg
         private readonly List<IDeviceController> _controllerList = new List<IDeviceController>()
         {
             new BaseDeviceController(DisplayProductEnum.Raiden, AccessoryType.Raiden, "Raiden", true),
-            new BaseDeviceController(DisplayProductEnum.Spyro, AccessoryType.Spyro, "Spyro", true),
-            new BaseDeviceController(DisplayProductEnum.PaRappa, AccessoryType.PaRappa, "PaRappa", true),
-            new BaseDeviceController(DisplayProductEnum.Ratchet, AccessoryType.Ratchet, "Ratchet", true),
-            new BaseDeviceController(DisplayProductEnum.Clank, AccessoryType.Clank, "Clank", true),
-            new BaseDeviceController(DisplayProductEnum.Drake, AccessoryType.Drake, "Drake", true),
-            new BaseDeviceController(DisplayProductEnum.Crash, AccessoryType.Crash, "Crash", true),
-            new BaseDeviceController(DisplayProductEnum.Spike, AccessoryType.Spike, "Spike", true),
-            new BaseDeviceController(DisplayProductEnum.Sly, AccessoryType.Sly, "Sly", true),
-            new BaseDeviceController(DisplayProductEnum.Sackboy, AccessoryType.Sackboy, "Sackboy", true),
+            new BaseDeviceController(DisplayProductEnum.Spyro, AccessoryType.Display_Spyro, "Spyro", true),
+            new BaseDeviceController(DisplayProductEnum.PaRappa, AccessoryType.Display_PaRappa, "PaRappa", true),
+            new BaseDeviceController(DisplayProductEnum.Ratchet, AccessoryType.Display_Ratchet, "Ratchet", true),
+            new BaseDeviceController(DisplayProductEnum.Clank, AccessoryType.Display_Clank, "Clank", true),
+            new BaseDeviceController(DisplayProductEnum.Drake, AccessoryType.Display_Drake, "Drake", true),
+            new BaseDeviceController(DisplayProductEnum.Crash, AccessoryType.Display_Crash, "Crash", true),
+            new BaseDeviceController(DisplayProductEnum.Spike, AccessoryType.Display_Spike, "Spike", true),
+            new BaseDeviceController(DisplayProductEnum.Sly, AccessoryType.Display_Sly, "Sly", true),
+            new BaseDeviceController(DisplayProductEnum.Sackboy, AccessoryType.Display_Sackboy, "Sackboy", true),
         };
     }
 }

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro.SoftwareMacro;
@@ -53,7 +54,7 @@ namespace IXVEVO.Omen.Background.AccessoryMacroBg
         {
             get
             {
-                return DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.DAISY_MOUSE);
+                return DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Mouse_Daisy);
             }
         }
 
@@ -71,12 +72,12 @@ namespace IXVEVO.Omen.Background.AccessoryMacroBg
 
         private static Dictionary<MouseButtons, AccessoryMacroPhysicalButton> DaisyMouseCodeTable = new Dictionary<MouseButtons, AccessoryMacroPhysicalButton>()
         {
-            { MouseButtons.Right,   AccessoryMacroPhysicalButton.RIGHT_CLICK},
-            { MouseButtons.Middle,  AccessoryMacroPhysicalButton.MIDDLE_CLICK},
-            { MouseButtons.XButton1,AccessoryMacroPhysicalButton.MOUSE_BACK },
-            { MouseButtons.XButton2,AccessoryMacroPhysicalButton.MOUSE_FORWARD }
+            { MouseButtons.Right,   AccessoryMacroPhysicalButton.Mouse_Daisy_M1},
+            { MouseButtons.Middle,  AccessoryMacroPhysicalButton.Mouse_Daisy_M2},
+            { MouseButtons.XButton1,AccessoryMacroPhysicalButton.Mouse_Daisy_M4 },
+            { MouseButtons.XButton2,AccessoryMacroPhysicalButton.Mouse_Daisy_M3 }
         };
-        private static IAccessoryMacroItemStorageModel _storageModel = new AccessoryMacroItemStorageWithoutProfileModel(KeyMarcoPath, AccessoryEnums.AccessoryType.DAISY_MOUSE);
+        private static IAccessoryMacroItemStorageModel _storageModel = new AccessoryMacroItemStorageWithoutProfileModel(KeyMarcoPath, AccessoryEnums.AccessoryType.Mouse_Daisy);
 
         /// <summary>
         /// Handlers are passed as new delegates; unregistering relies on delegate equality with the
@@ -156,7 +157,7 @@ namespace IXVEVO.Omen.Background.AccessoryMacroBg
                 // Reloaded on every release so that button assignments saved elsewhere take effect
                 // without a restart.
                 _storageModel.AppliedButtonHelper.ReloadAppliedTable();
-                var _appliedBtns = _storageModel.AppliedButtonHelper.GetAppliedButtonsByDevice(AccessoryEnums.AccessoryType.DAISY_MOUSE);
+                var _appliedBtns = _storageModel.AppliedButtonHelper.GetAppliedButtonsByDevice(AccessoryEnums.AccessoryType.Mouse_Daisy);
                 if (_appliedBtns.Count > 0)
                 {
                     if (!DaisyMouseCodeTable.ContainsKey(eventArgs.Button))
@@ -215,7 +216,7 @@ namespace IXVEVO.Omen.Background.AccessoryMacroBg
 
             // First() throws if no DAISY_MOUSE is attached; callers check IsDaisyMouseAttached
             // first.
-            var daisyInfo = DeviceModel.GetAttachedByType(AccessoryEnums.AccessoryType.DAISY_MOUSE).First();
+            var daisyInfo = DeviceModel.GetAttachedByType(AccessoryEnums.AccessoryType.Mouse_Daisy).First();
             // PID and VID are stored as hex strings, e.g. "1F41" parses to 8001.
             int daisyPid = System.Convert.ToInt32(daisyInfo.Key.PID, 16);
             int daisyVid = System.Convert.ToInt32(daisyInfo.Key.VID, 16);

@@ -5,6 +5,7 @@ using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using IXVEVO.Omen.Core.Logger;
 
@@ -24,13 +25,13 @@ namespace IXVEVO.Omen.Background.AccessoryMacroBg
             ProfileManager.Instance.SubscribeProfileChanged(new ProfileChangeHandler(OnProfileChanged));
             OmenHwndSourceHook.Instance.RegisterDeviceChangeEvent(new Action<DeviceChangeEventObject>(DeviceChanged));
 
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.WOODSTOCK))
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Keyboard_Woodstock))
             {
                 WoodstockHelper.ResetWoodstockEvents(true);
                 WoodstockHelper.ResetWoodstockMacros(true);
             }
 
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.DAISY_MOUSE))
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Mouse_Daisy))
             {
                 // Only the handlers are registered here; the mouse hook is initialised on a
                 // connect event in DeviceChanged.
@@ -60,12 +61,12 @@ namespace IXVEVO.Omen.Background.AccessoryMacroBg
                 default:
                     break;
 
-                case AccessoryEnums.AccessoryType.WOODSTOCK:
+                case AccessoryEnums.AccessoryType.Keyboard_Woodstock:
                     WoodstockHelper.ResetWoodstockEvents(obj.IsConnected);
                     WoodstockHelper.ResetWoodstockMacros(obj.IsConnected);                    
                     break;
 
-                case AccessoryEnums.AccessoryType.DAISY_MOUSE:
+                case AccessoryEnums.AccessoryType.Mouse_Daisy:
                 {
                     if (obj.IsConnected)
                     {

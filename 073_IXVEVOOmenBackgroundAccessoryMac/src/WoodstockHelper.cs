@@ -7,6 +7,7 @@ using Ixvevo.Bridge.Client.SDKs.McuSDK2;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro.SoftwareMacro;
@@ -28,14 +29,14 @@ namespace IXVEVO.Omen.Background.AccessoryMacroBg
         /// Interface selector string passed to the keyboard SDK calls to pick the device interface.
         /// </summary>
         public const string keyboardCompareString = "mi_02";
-        private const AccessoryEnums.AccessoryType WOODSTOCK = AccessoryEnums.AccessoryType.WOODSTOCK;
+        private const AccessoryEnums.AccessoryType WOODSTOCK = AccessoryEnums.AccessoryType.Keyboard_Woodstock;
         private static readonly Dictionary<byte, AccessoryMacroPhysicalButton> WoodstockMouseCodeTable = new Dictionary<byte, AccessoryMacroPhysicalButton>()
         {
-            { 0x10, AccessoryMacroPhysicalButton.WOODSTOCK_P1 },
-            { 0x11, AccessoryMacroPhysicalButton.WOODSTOCK_P2 },
-            { 0x12, AccessoryMacroPhysicalButton.WOODSTOCK_P3 },
-            { 0x13, AccessoryMacroPhysicalButton.WOODSTOCK_P4 },
-            { 0x14, AccessoryMacroPhysicalButton.WOODSTOCK_P5 },
+            { 0x10, AccessoryMacroPhysicalButton.Keyboard_Woodstock_P1 },
+            { 0x11, AccessoryMacroPhysicalButton.Keyboard_Woodstock_P2 },
+            { 0x12, AccessoryMacroPhysicalButton.Keyboard_Woodstock_P3 },
+            { 0x13, AccessoryMacroPhysicalButton.Keyboard_Woodstock_P4 },
+            { 0x14, AccessoryMacroPhysicalButton.Keyboard_Woodstock_P5 },
         };
         private static int keyboardPid = 0x1F41;//magnetic spitfire 8001	
         private static int keyboardVid = 0x3F0;//vendor 1008
@@ -48,7 +49,7 @@ namespace IXVEVO.Omen.Background.AccessoryMacroBg
         }
 
         private static readonly object macroLock = new object();
-        private static readonly IAccessoryMacroItemStorageModel _storageModel = new AccessoryMacroItemStorageModel(KeyMarcoPath, AccessoryEnums.AccessoryType.WOODSTOCK);
+        private static readonly IAccessoryMacroItemStorageModel _storageModel = new AccessoryMacroItemStorageModel(KeyMarcoPath, AccessoryEnums.AccessoryType.Keyboard_Woodstock);
         private static readonly string ClassName = nameof(WoodstockHelper);
 
         #region Public
@@ -110,7 +111,7 @@ namespace IXVEVO.Omen.Background.AccessoryMacroBg
                         case 0x14: // Macro Key
                             {
                                 _storageModel.AppliedButtonHelper.ReloadAppliedTable();
-                                var binding = _storageModel.AppliedButtonHelper.GetAppliedButtonsByDevice(AccessoryEnums.AccessoryType.WOODSTOCK);
+                                var binding = _storageModel.AppliedButtonHelper.GetAppliedButtonsByDevice(AccessoryEnums.AccessoryType.Keyboard_Woodstock);
                                 var input = WoodstockMouseCodeTable[f24];
                                 if (binding.ContainsKey(input))
                                 {
@@ -219,7 +220,7 @@ namespace IXVEVO.Omen.Background.AccessoryMacroBg
             bool totalSuccess = true;
             try
             {
-                IAccessoryMacroHIDCommandModel hidCommandModel = new AccessoryMacroHIDCommandModelV2(AccessoryEnums.AccessoryType.WOODSTOCK);
+                IAccessoryMacroHIDCommandModel hidCommandModel = new AccessoryMacroHIDCommandModelV2(AccessoryEnums.AccessoryType.Keyboard_Woodstock);
                 // Clears the device first so keys whose assignment was removed do not keep an old
                 // macro.
                 await hidCommandModel.RestoreDeviceToDefault();
@@ -229,13 +230,13 @@ namespace IXVEVO.Omen.Background.AccessoryMacroBg
                  {
                      // Macro items are read from the DAISY_MOUSE storage while bindings come from
                      // the WOODSTOCK store, so both devices draw on one macro list.
-                     return await new AccessoryMacroItemStorageModel(KeyMarcoPath, AccessoryEnums.AccessoryType.DAISY_MOUSE).GetAllMacroItemsAsync();
+                     return await new AccessoryMacroItemStorageModel(KeyMarcoPath, AccessoryEnums.AccessoryType.Mouse_Daisy).GetAllMacroItemsAsync();
                  });
                 macroList = task.Result;
                 if (macroList == null)
                     return false;
                 _storageModel.AppliedButtonHelper.ReloadAppliedTable();
-                var _appliedBtns = _storageModel.AppliedButtonHelper.GetAppliedButtonsByDevice(AccessoryEnums.AccessoryType.WOODSTOCK);
+                var _appliedBtns = _storageModel.AppliedButtonHelper.GetAppliedButtonsByDevice(AccessoryEnums.AccessoryType.Keyboard_Woodstock);
 
                 int retryCount = 0;
                 // Short pause after the restore before writing.

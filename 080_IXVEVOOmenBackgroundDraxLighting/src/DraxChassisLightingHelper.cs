@@ -452,7 +452,7 @@ namespace IXVEVO.Omen.Background.DraxLightingBg
                             {
                                 switch (mode)
                                 {
-                                    case AudioTrebleBass.Trelve:
+                                    case AudioTrebleBass.Treble:
                                         // The audio level is cast to a byte before the range check
                                         // in the setter, so values above 255 wrap around instead
                                         // of being ignored.
@@ -547,7 +547,7 @@ namespace IXVEVO.Omen.Background.DraxLightingBg
             List<SolidColorBrush> customColors = new List<SolidColorBrush>();
             // The custom theme takes the user's colours; any other theme takes the colours of that
             // theme from the JSON.
-            if (data.Theme.Equals(CommonAnimationTheme.CustomSetting))
+            if (data.Theme.Equals(CommonAnimationTheme.Custom))
             {
                 customColors = data.CustomColor;
             }
@@ -583,7 +583,7 @@ namespace IXVEVO.Omen.Background.DraxLightingBg
         {
             var valueIdx = 5;
             List<SolidColorBrush> customColors = new List<SolidColorBrush>();
-            if (data.Theme.Equals(CommonAnimationTheme.CustomSetting))
+            if (data.Theme.Equals(CommonAnimationTheme.Custom))
             {
                 customColors = data.CustomColor;
             }

@@ -6,6 +6,7 @@ using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Model.Device.Enums;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using DeviceEnums = IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 using Newtonsoft.Json;
 using System;
 using System.Diagnostics;
@@ -43,7 +44,7 @@ namespace IXVEVO.Omen.Background.DraxLightingBg
 					PipeServerV2 pipeServerV;
 					// The pipe name ends in the session id, so each user session gets its own
 					// channel.
-					pipeServers.Add(pipeServerV = new PipeServerV2("IXVEVO.Omen.Background.DraxLightingBg" + Process.GetCurrentProcess().SessionId, ReceiveMsg, null, noneAdmin: false, 3));
+					pipeServers.Add(pipeServerV = new PipeServerV2("IXVEVO.Omen.Background.DraxLightingBg" + Process.GetCurrentProcess().SessionId, ReceiveMsg, null, isNameRandomized: false, 3));
 					pipeServerV.StartServer();
 					// InitializeKb is async void: it returns at its first await, so chassis setup
 					// starts before the keyboard finishes, and its exceptions never reach the
@@ -51,7 +52,7 @@ namespace IXVEVO.Omen.Background.DraxLightingBg
 					InitializeKb();
 					InitializeChassis();
 				}
-				else if (StarmadeKeyboardHelper.KeyboardLightingType == NbKeyboardLightingType.PerKeyRgb)
+				else if (StarmadeKeyboardHelper.KeyboardLightingType == NbKeyboardLightingType.RgbPerKey)
 				{
 					// Per-key RGB machines that match none of these cases fall to default and get
 					// no controller and no pipe.
@@ -66,7 +67,7 @@ namespace IXVEVO.Omen.Background.DraxLightingBg
 						lightingControl4.ResetLighting();
 						lightingControls.Add(lightingControl4);
 						PipeServerV2 pipeServerV4;
-						pipeServers.Add(pipeServerV4 = new PipeServerV2("IXVEVO.Omen.Background.StarmadeLightingBg" + Process.GetCurrentProcess().SessionId, lightingControl4.PipeReceiveMsg, null, noneAdmin: false, 3));
+						pipeServers.Add(pipeServerV4 = new PipeServerV2("IXVEVO.Omen.Background.StarmadeLightingBg" + Process.GetCurrentProcess().SessionId, lightingControl4.PipeReceiveMsg, null, isNameRandomized: false, 3));
 						pipeServerV4.StartServer();
 						break;
 					}
@@ -90,7 +91,7 @@ namespace IXVEVO.Omen.Background.DraxLightingBg
 						lightingControl2.ResetLighting();
 						lightingControls.Add(lightingControl2);
 						PipeServerV2 pipeServerV2;
-						pipeServers.Add(pipeServerV2 = new PipeServerV2("IXVEVO.Omen.Background.NbPerKeyRgbLightingBg" + Process.GetCurrentProcess().SessionId, lightingControl2.PipeReceiveMsg, null, noneAdmin: false, 3));
+						pipeServers.Add(pipeServerV2 = new PipeServerV2("IXVEVO.Omen.Background.NbPerKeyRgbLightingBg" + Process.GetCurrentProcess().SessionId, lightingControl2.PipeReceiveMsg, null, isNameRandomized: false, 3));
 						pipeServerV2.StartServer();
 						break;
 					}
@@ -105,7 +106,7 @@ namespace IXVEVO.Omen.Background.DraxLightingBg
 					lightingControl.ResetLighting();
 					lightingControls.Add(lightingControl);
 					PipeServerV2 pipeServerV3;
-					pipeServers.Add(pipeServerV3 = new PipeServerV2("IXVEVO.Omen.Background.ModenaLightingBg" + Process.GetCurrentProcess().SessionId, lightingControl.PipeReceiveMsg, null, noneAdmin: false, 3));
+					pipeServers.Add(pipeServerV3 = new PipeServerV2("IXVEVO.Omen.Background.ModenaLightingBg" + Process.GetCurrentProcess().SessionId, lightingControl.PipeReceiveMsg, null, isNameRandomized: false, 3));
 					pipeServerV3.StartServer();
 				}
 			}

@@ -18,5 +18,7 @@ namespace IXVEVO.Omen.Background.DraxLightingBg
 		void SetLightingOff();
 
 		void SetLightingOnForOls();
+
+		void CreateEasterEggData();
 	}
 }

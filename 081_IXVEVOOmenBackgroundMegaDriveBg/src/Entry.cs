@@ -5,19 +5,18 @@ using System.Linq;
 using System.Threading.Tasks;
 using IXVEVO.Omen.Core.Background.Basic;
 using IXVEVO.Omen.Core.Common;
-using IXVEVO.Omen.Core.Common.Enums.CommonWmiEnum;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.LightStudio;
 using IXVEVO.Omen.Core.Common.MessageHook.Enums;
 using IXVEVO.Omen.Core.Common.Monitor;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Common.Utilities;
-using IXVEVO.Omen.Core.Common.WmiHelper;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using Microsoft.Win32;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 
 namespace IXVEVO.Omen.Background.MegaDriveBg
 {
@@ -90,7 +89,7 @@ namespace IXVEVO.Omen.Background.MegaDriveBg
 
             // The firmware check is only scheduled while a display accessory is attached, with the
             // short command delay used at startup.
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Display))
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Display_MegaDrive))
             {
                 _displayFirmwareUpdateHelper.FirmwareUpdateTimerTrigger(MegaDriveBackgroundConst.COMMAND_DELAY_TIME);
             }
@@ -106,10 +105,10 @@ namespace IXVEVO.Omen.Background.MegaDriveBg
         private async Task DeviceChanged(DeviceChangeEventObject obj)
         {
             this.LogInfo($"[MEGADRIVE_BACKGROUND] {nameof(DeviceChanged)} type: {obj.Type}, " +
-                         $"Attached: {DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Display)}");
+                         $"Attached: {DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Display_MegaDrive)}");
             // Only platform-interface changes matter here; every other device type is logged and
             // ignored.
-            if (obj.Type != DeviceType.DEVICE_PLATFORM_INTERFACE)
+            if (obj.Type != DeviceType.Accessory)
             {
                 return;
             }
@@ -118,7 +117,7 @@ namespace IXVEVO.Omen.Background.MegaDriveBg
             // have just been unplugged.
             _overlayControlHelper.StopAllDynamicCrosshair();
 
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Display))
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Display_MegaDrive))
             {
                 // A longer delay than at startup gives a freshly plugged display time to settle
                 // before the firmware check runs.
@@ -134,7 +133,7 @@ namespace IXVEVO.Omen.Background.MegaDriveBg
             // display-change notification.
             Task.Run(async () =>
             {
-                if (!DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Display))
+                if (!DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Display_MegaDrive))
                 {
                     return;
                 }

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Media;
 using IXVEVO.Omen.Core.Common.Monitor;
 using IXVEVO.Omen.Core.Common.Utilities;
-using IXVEVO.Omen.Core.Common.WmiHelper;
 using IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
@@ -55,7 +54,7 @@ namespace IXVEVO.Omen.Background.MegaDriveBg
             // The VCP value is shifted by this offset to give a crosshair color list index; a
             // value outside the list throws.
             var index = (int)value - CROSSHAIR_COLOR_OFFSET;
-            Color color = AccessoryMonitorDefaultConfigHelper.CrosshairColorList(_display)[index];
+            Color color = (Color)ColorConverter.ConvertFromString(AccessoryMonitorDefaultConfigHelper.CrosshairColorList(_display)[index]);
             var handle = _dynamicCrosshairHelper.GetHandle();
             // Registration happens before any helper exists, so a crosshair event never finds a
             // null callback.

@@ -1,5 +1,5 @@
 using IXVEVO.Omen.Core.Background.Basic;
-using IXVEVO.Omen.Core.Background.Interface;
+using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Analytics;
@@ -30,10 +30,8 @@ using System.Linq;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Privacy;
-using IXVEVO.Omen.Core.Model.CustomDataModel;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Features.Services.Games.Background.Properties;
-using IXVEVO.Omen.Features.Services.Games.Common.Repository.Models;
 using IXVEVO.Omen.Features.Services.Games.Common.Utils;
 using IXVEVO.Omen.Features.Services.Games.Common.GameTracking;
 

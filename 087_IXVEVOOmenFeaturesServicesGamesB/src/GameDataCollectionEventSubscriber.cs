@@ -1,8 +1,10 @@
 using System;
+using SystemAdvPerformanceHelper = IXVEVO.Omen.Core.Common.Utilities.SystemAdvPerformanceHelper;
 using System.IO;
 using System.IO.Abstractions;
 using System.Linq;
 using System.Threading;
+using ITimer = IXVEVO.Omen.Features.Services.Games.Background.Utils.ITimer;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -27,7 +29,6 @@ using IXVEVO.Omen.Features.Services.Games.Common.Events;
 using IXVEVO.Omen.Features.Services.Games.Common.GameList;
 using IXVEVO.Omen.Features.Services.Games.Common.Models;
 using IXVEVO.Omen.Features.Services.Games.Common.Repository;
-using IXVEVO.Omen.PerformanceControlModule.Interface; 
 
 namespace IXVEVO.Omen.Features.Services.Games.Background
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO.Abstractions;
 using System.Linq;
 using System.Threading;
+using ITimer = IXVEVO.Omen.Features.Services.Games.Background.Utils.ITimer;
 using System.Threading.Tasks;
 using Castle.Core.Internal;
 using IXVEVO.Omen.Core.Common.Extensions;

@@ -1,5 +1,4 @@
 using IXVEVO.Omen.Features.Services.Games.Common;
-using IXVEVO.Omen.Features.Services.Games.Common.Btm1004;
 using IXVEVO.Omen.Features.Services.Games.Common.Booster;
 using IXVEVO.Omen.Features.Services.Games.Common.Events;
 using IXVEVO.Omen.Features.Services.Games.Common.GameList;
@@ -74,7 +73,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Background
             _cache = new DbCache();
 
             _appUsageDelegate = appUsage;
-            _gameTimeLogic = new GameTimeService(new GameTimeDataRepository(), new GameAwarenessStore());
+            _gameTimeLogic = new GameTimeService(new GameTimeDataRepository(false), new GameAwarenessStore());
             _commonStore = new OCCCommonStore();
             _gameAwarenessStore = new GameAwarenessStore();
             _gamesRepository = gamesRepository;
@@ -159,7 +158,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Background
 
         public async Task StopTracking(bool hasLoggedOut)
         {
-            await AppTrackingManager.Instance.StopMonitioring();
+            await AppTrackingManager.Instance.StopMonitoring();
             _setupdone = false;
 
             if (hasLoggedOut)
@@ -406,7 +405,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Background
                     lastApp.Duration);
 
                 // Offline usage is cached and uploaded by ProcessCachedItems once logged in.
-                if (Networking.IsInternetAvailable)
+                if (IXVEVO.Omen.Core.Utilities.Networking.IsInternetAvailable)
                 {
                     UploadAppUsage(mustBeTrackedApp);
                 }

@@ -18,7 +18,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Background
         public Task<string?> GetActiveUserIdAsync()
         {
             // The key is disposed when the method returns, after the value has been read.
-            using var key = _registryService.GetRegistryKey(@"Software\Valve\Steam\ActiveProcess", RegistryHive.CurrentUser, view: RegistryView.Default);
+            using var key = _registryService.GetRegistryKey(@"Software\Valve\Steam\ActiveProcess", RegistryHive.CurrentUser, registryView: RegistryView.Default);
             // Returns null when the key or the ActiveUser value is missing; otherwise the integer
             // id as decimal text.
             return Task.FromResult(key?.GetValue<int?>("ActiveUser")?.ToString());

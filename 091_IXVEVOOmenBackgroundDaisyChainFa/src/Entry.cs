@@ -6,8 +6,6 @@ using IXVEVO.Omen.Core.Common.DaisyChain.Utilities;
 using IXVEVO.Omen.Core.Common.DialogAware.DaisyChain;
 using IXVEVO.Omen.Core.Common.Enums;
 using IXVEVO.Omen.Core.Common.Extensions;
-using IXVEVO.Omen.Core.Common.OmenFan;
-using IXVEVO.Omen.Core.Common.PerformanceMonitorV1.Protocol.V0;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Common.PowerControl.Struct;
 using IXVEVO.Omen.Core.Common.Utilities;
@@ -20,7 +18,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using static IXVEVO.Omen.Core.Common.Famc.AsicCommand.PerformanceMonitor;
 
 namespace IXVEVO.Omen.Background.DaisyChainFanBg
 {
@@ -89,8 +86,8 @@ namespace IXVEVO.Omen.Background.DaisyChainFanBg
                     OMENEventSource.Log.Info("DaisyChainFanBg InitialPipe start with string IXVEVO.Omen.Background.LCDDisplayHelper.PerformanceMonitor" + Process.GetCurrentProcess().SessionId);
                     // Temperature and utilization are both registered on the same pipe name that
                     // ReceiveMsg_PerformanceMonitor listens on, so readings arrive there.
-                    PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.Background.DaisyChainFanBgStr.PerformanceMonitor", PerformanceMonitorRegisterType.TemperatureCelsius);
-                    PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.Background.DaisyChainFanBgStr.PerformanceMonitor", PerformanceMonitorRegisterType.Utilization);
+                    PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.Background.DaisyChainFanBgStr.PerformanceMonitor", PerformanceMonitorRegisterType.GPU_SIMPLE);
+                    PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.Background.DaisyChainFanBgStr.PerformanceMonitor", PerformanceMonitorRegisterType.CPU_SIMPLE);
                 }
             });
         }
@@ -362,14 +359,14 @@ namespace IXVEVO.Omen.Background.DaisyChainFanBg
             // The cast has no null check: a null payload would throw here.
             PerseusRevMsg msg = (PerseusRevMsg)obj;
 
-            if (msg.FuncType == (int)EPerformanceMonitorCommand.GPU)
+            if (msg.FuncType == (int)PerformanceMonitorRegisterType.GPU_SIMPLE)
             {
                 PerformanceMonitorData_Simple perfData = JsonConvert.DeserializeObject<PerformanceMonitorData_Simple>(msg.SendParameter as String);
                 // Readings are copied into fields that the monitor loop reads later, so the loop
                 // uses the latest values received.
                 PerformanceMonitorHelper.Copy_PerformanceMonitorData_Simple(ref _gpu_Perf_Data, perfData);
             }
-            else if (msg.FuncType == (int)EPerformanceMonitorCommand.CPU)
+            else if (msg.FuncType == (int)PerformanceMonitorRegisterType.CPU_SIMPLE)
             {
                 PerformanceMonitorData_Simple perfData = JsonConvert.DeserializeObject<PerformanceMonitorData_Simple>(msg.SendParameter as String);
                 PerformanceMonitorHelper.Copy_PerformanceMonitorData_Simple(ref _cpu_Perf_Data, perfData);
@@ -556,11 +553,11 @@ namespace IXVEVO.Omen.Background.DaisyChainFanBg
             int temperature = 0;
             switch (referenceTemp)
             {
-                case DaisyChainFanCurveType.ByCpu:
+                case DaisyChainFanCurveType.CPU:
                     // The cast truncates toward zero, so 59.9 becomes 59.
                     temperature = (int)EWMA_CPU_Temp;
                     break;
-                case DaisyChainFanCurveType.ByGpu:
+                case DaisyChainFanCurveType.GPU:
                     temperature = (int)GpuTemp;
                     break;
                 default:
@@ -589,8 +586,8 @@ namespace IXVEVO.Omen.Background.DaisyChainFanBg
         public void StartDaisyChainFanCurveAlgorithm()
         {
             // Monitoring is registered again because stopping unregisters it.
-            PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.Background.DaisyChainFanBgStr.PerformanceMonitor", PerformanceMonitorRegisterType.TemperatureCelsius);
-            PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.Background.DaisyChainFanBgStr.PerformanceMonitor", PerformanceMonitorRegisterType.Utilization);
+            PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.Background.DaisyChainFanBgStr.PerformanceMonitor", PerformanceMonitorRegisterType.GPU_SIMPLE);
+            PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.Background.DaisyChainFanBgStr.PerformanceMonitor", PerformanceMonitorRegisterType.CPU_SIMPLE);
 
             StartMonitorThread();
         }
@@ -611,8 +608,8 @@ namespace IXVEVO.Omen.Background.DaisyChainFanBg
                     _threadMonitor = null;
                 }
 
-                PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, "IXVEVO.Omen.Background.DaisyChainFanBgStr.PerformanceMonitor", PerformanceMonitorRegisterType.TemperatureCelsius);
-                PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, "IXVEVO.Omen.Background.DaisyChainFanBgStr.PerformanceMonitor", PerformanceMonitorRegisterType.Utilization);
+                PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, "IXVEVO.Omen.Background.DaisyChainFanBgStr.PerformanceMonitor", PerformanceMonitorRegisterType.GPU_SIMPLE);
+                PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, "IXVEVO.Omen.Background.DaisyChainFanBgStr.PerformanceMonitor", PerformanceMonitorRegisterType.CPU_SIMPLE);
 
                 ResetParameters();
             }

@@ -1,4 +1,3 @@
-using HID_Protocol;
 using Ixvevo.Bridge.Client.SDKs.TyphonChasisLightingSDK;
 
 namespace IXVEVO.Omen.Background.SnowballLightingBg;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading.Tasks;
-using HIDV2;
 using IXVEVO.Omen.Core.Background.Basic;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Extensions;
@@ -79,7 +78,7 @@ public class Entry : BaseEntry
     {
         // The handler runs on the thread pool but is waited on. Each pipe message is therefore
         // fully handled before ReceiveMsg returns.
-        _ = Task.Run(async () =>
+        Task.Run(async () =>
         {
             // A message that is not a PerseusRevMsg leaves msgData null, and the next line then
             // throws inside the task. That surfaces through Wait().
@@ -93,18 +92,18 @@ public class Entry : BaseEntry
                 case SnowballEvent.ACD_POWER_OFF:
                     await lightingControl.ResetLighting(false);
                     break;
-                case SnowballEvent.SCAN_CONNECT_DEVICE:
+                case SnowballEvent.ScanDevice:
                     this.LogInfo("Re-scan device");
                     await lightingControl.DetectConnectedDevice(true, 0, false);
                     // The request is echoed back to the app only after the scan finishes, so the
                     // echo doubles as the completion signal.
                     await pipeclient.SendMsgAsync(msgData);
                     break;
-                case SnowballEvent.SELECT_DEVICE:
+                case SnowballEvent.ScanPortDevice:
                     // SendParameter carries the device id. Convert.ToInt32 throws on text that is
                     // not a number.
                     var deviceId = Convert.ToInt32(msgData.SendParameter);
-                    await lightingControl.DetectConnectedDevice(isScan: true, id: deviceId, false);
+                    await lightingControl.DetectConnectedDevice(ignoreLocalData: true, targetPort: deviceId, false);
                     // The waits give the selected device time to settle before the reset. Together
                     // with the later wait, the reply comes at least 2 seconds after the scan.
                     await Task.Delay(500);
@@ -112,27 +111,27 @@ public class Entry : BaseEntry
                     await Task.Delay(1500);
                     await pipeclient.SendMsgAsync(msgData);
                     break;
-                case SnowballEvent.UPDATE_FIRMWARE:
+                case SnowballEvent.UpdateDevice:
                     var deviceId1 = Convert.ToInt32(msgData.SendParameter);
-                    await lightingControl.DetectConnectedDevice(isScan: true, id: deviceId1, updateFirmware: true);
+                    await lightingControl.DetectConnectedDevice(ignoreLocalData: true, targetPort: deviceId1);
                     await lightingControl.ResetLighting(false);
                     await pipeclient.SendMsgAsync(msgData);
                     break;
                 case SnowballEvent.PANEL_CHANGE:
                     // A panel change rescans without scan mode and with id 0, then reapplies
                     // lighting.
-                    await lightingControl.DetectConnectedDevice(isScan: false, 0, false);
+                    await lightingControl.DetectConnectedDevice(ignoreLocalData: false, 0, false);
                     await lightingControl.ResetLighting(false);
                     break;
-                case SnowballEvent.IDENTIFY_DEVICE:
+                case SnowballEvent.IdentifyDevice:
                     var identifyId = Convert.ToInt32(msgData.SendParameter);
                     await lightingControl.IdentifyDevice(identifyId);
                     break;
-                case SnowballEvent.SET_ROTATE:
+                case SnowballEvent.SetRotate:
                     var rotateConfig = JsonConvert.DeserializeObject<SnowballDeviceConfigData>(msgData.SendParameter.ToString());
                     await lightingControl.SetRotate(rotateConfig.DeviceID, rotateConfig.Rotate);
                     break;
-                case SnowballEvent.SET_DEVICE_TYPE:
+                case SnowballEvent.SetDeviceType:
                     var deviceTypeConfig = JsonConvert.DeserializeObject<SnowballDeviceConfigData>(msgData.SendParameter.ToString());
                     lightingControl.SetDeviceType(deviceTypeConfig.DeviceID, deviceTypeConfig.DeviceType);
                     break;
@@ -205,7 +204,7 @@ public class Entry : BaseEntry
                         case OmenCommonConsts.MONITOR_STATE.SCREEN_OFF:
                         case OmenCommonConsts.MONITOR_STATE.CHANGE_TO_SECONDARY_MUX:
                             {
-                                await lightingControl.ResetLighting(isScreenOff: true);
+                                await lightingControl.ResetLighting(setAllZoneOff: true);
                                 break;
                             }
                         case OmenCommonConsts.MONITOR_STATE.CHANGE_TO_PRIMARY_MUX:
@@ -232,7 +231,7 @@ public class Entry : BaseEntry
         if (pipeclient.IsServerExist())
         {
             PerseusRevMsg message = new PerseusRevMsg();
-            message.FuncType = (int)SnowballEvent.AUDIO_VISUALIZFBRATION;
+            message.FuncType = (int)SnowballEvent.AudioData;
             message.SendParameter = JsonConvert.SerializeObject(audioDatas);
             pipeclient.SendMsgAsync(message);
         }

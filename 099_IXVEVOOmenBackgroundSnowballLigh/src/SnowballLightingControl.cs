@@ -25,6 +25,7 @@ using SDK = TyphonChasisLightingSDK.TyphonChasisLightingHelper;
 using LedZoneColorInfo = TyphonChasisLightingSDK.LedZoneColorInfo;
 using LedAudioZoneColorInfoV2 = TyphonChasisLightingSDK.LedAudioZoneColorInfoV2;
 using LedPerformanceZoneColorInfo = TyphonChasisLightingSDK.LedPerformanceZoneColorInfo;
+using DeviceEnums = IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 
 namespace IXVEVO.Omen.Background.SnowballLightingBg
 {
@@ -397,7 +398,7 @@ namespace IXVEVO.Omen.Background.SnowballLightingBg
 
                     switch (item.Value.LightingMode)
                     {
-                        case ArgbGen2ChassisLightingMode.Omen_Mode:
+                        case ArgbGen2ChassisLightingMode.VALVARA:
                             ret = await SDK.SetAnimationOmenMode(
                                  _handleIndex,
                                  (byte)item.Key,
@@ -411,7 +412,7 @@ namespace IXVEVO.Omen.Background.SnowballLightingBg
                                  (byte)0,
                                  ledsPerLogicalZone);
                             break;
-                        case ArgbGen2ChassisLightingMode.Wave:
+                        case ArgbGen2ChassisLightingMode.WAVE:
                             ret = await SDK.SetAnimationWaveMode(
                                  _handleIndex,
                                  (byte)item.Key,
@@ -425,7 +426,7 @@ namespace IXVEVO.Omen.Background.SnowballLightingBg
                                  (byte)0,
                                  ledsPerLogicalZone);
                             break;
-                        case ArgbGen2ChassisLightingMode.ColorCycle:
+                        case ArgbGen2ChassisLightingMode.COLOR_CYCLE:
                             ret = await SDK.SetAnimationColorCycleMode(
                                 _handleIndex,
                                 (byte)item.Key,
@@ -437,7 +438,7 @@ namespace IXVEVO.Omen.Background.SnowballLightingBg
                                 (byte)0
                                 );
                             break;
-                        case ArgbGen2ChassisLightingMode.Breathing:
+                        case ArgbGen2ChassisLightingMode.BREATHING:
                             ret = await SDK.SetAnimationBreathingMode(
                                 _handleIndex,
                                 (byte)item.Key,
@@ -449,7 +450,7 @@ namespace IXVEVO.Omen.Background.SnowballLightingBg
                                 (byte)0
                                 );
                             break;
-                        case ArgbGen2ChassisLightingMode.Blinking:
+                        case ArgbGen2ChassisLightingMode.BLINKING:
                             ret = await SDK.SetAnimationBlinkingMode(
                                 _handleIndex,
                                 (byte)item.Key,
@@ -461,7 +462,7 @@ namespace IXVEVO.Omen.Background.SnowballLightingBg
                                 (byte)0
                                 );
                             break;
-                        case ArgbGen2ChassisLightingMode.Spiral:
+                        case ArgbGen2ChassisLightingMode.SPIRAL:
                             ret = await SDK.SetAnimationSpiralMode(
                                 _handleIndex,
                                 (byte)item.Key,
@@ -475,7 +476,7 @@ namespace IXVEVO.Omen.Background.SnowballLightingBg
                                 (byte)0,
                                 ledsPerLogicalZone);
                             break;
-                        case ArgbGen2ChassisLightingMode.Static_Color:
+                        case ArgbGen2ChassisLightingMode.STATIC:
                             LedZoneColorInfo[] zoneInfo = new LedZoneColorInfo[1];
                             for (int j = 0; j < zoneInfo.Length; j++)
                             {
@@ -485,16 +486,16 @@ namespace IXVEVO.Omen.Background.SnowballLightingBg
                             }
                             ret = await SDK.SetStaticColorMode(_handleIndex, zoneInfo, (byte)item.Value.Brightness, (byte)0, (byte)item.Key, (byte)0);
                             break;
-                        case ArgbGen2ChassisLightingMode.Off:
+                        case ArgbGen2ChassisLightingMode.OFF:
                             ret = await SDK.SetLightingOff(_handleIndex, 0, (byte)item.Key, 0);
                             break;
                         // SystemVitals and AudioPulse are not sent here. They are collected and
                         // driven by polling threads after the handle is closed. In these cases ret
                         // keeps its earlier value.
-                        case ArgbGen2ChassisLightingMode.SystemVitals:
+                        case ArgbGen2ChassisLightingMode.SYSTEM_VITALS:
                             lightingForSystemVitals.Add(Tuple.Create(item.Key, item.Value));
                             break;
-                        case ArgbGen2ChassisLightingMode.AudioPulse:
+                        case ArgbGen2ChassisLightingMode.MUSIC:
                             lightingForAudioPulse.Add(Tuple.Create(item.Key, item.Value));
                             break;
                     }
@@ -552,8 +553,8 @@ namespace IXVEVO.Omen.Background.SnowballLightingBg
             
             if (isArcane)
             {
-                data.LightingMode = ArgbGen2ChassisLightingMode.ColorCycle;
-                data.Speed = LedRunSpeed.Normal;
+                data.LightingMode = ArgbGen2ChassisLightingMode.COLOR_CYCLE;
+                data.Speed = LedRunSpeed.Medium;
             }
 
             var storageData = _storage.GetValue(keyName, "LightingData");
@@ -625,8 +626,8 @@ namespace IXVEVO.Omen.Background.SnowballLightingBg
             foreach (var item in _deviceList)
             {
                 var customData = new SnowballLightingData(isArcane);
-                customData.LightingMode = ArgbGen2ChassisLightingMode.ColorCycle;
-                customData.Speed = LedRunSpeed.Normal;
+                customData.LightingMode = ArgbGen2ChassisLightingMode.COLOR_CYCLE;
+                customData.Speed = LedRunSpeed.Medium;
                 customLighting.Add(item.FanInfo.ZoneNumber, customData);
             }
 
@@ -699,10 +700,10 @@ namespace IXVEVO.Omen.Background.SnowballLightingBg
                             // Any AudioPulse value other than LowTone or HighTone sends volume 0.
                             switch(item.Item2.AudioPulse)
                             {
-                                case AudioPulse.LowTone:
+                                case AudioPulse.Bass:
                                     volume = (byte)lowToneRatio;
                                     break;
-                                case AudioPulse.HighTone:
+                                case AudioPulse.Treble:
                                     volume = (byte)highToneRatio;
                                     break;
                             }
@@ -761,16 +762,16 @@ namespace IXVEVO.Omen.Background.SnowballLightingBg
                                 double systemVitalRatio = 0.0f;
                                 switch (item.Item2.SystemVitals)
                                 {
-                                    case SystemVitals.CpuUsage:
+                                    case SystemVitals.CpuUtilization:
                                         systemVitalRatio = _cpu_Perf_Data.UsageInt;
                                         break;
-                                    case SystemVitals.GpuUsage:
+                                    case SystemVitals.GpuUtilization:
                                         systemVitalRatio = _gpu_Perf_Data.UsageInt;
                                         break;
-                                    case SystemVitals.CpuTemp:
+                                    case SystemVitals.CpuTemperature:
                                         systemVitalRatio = _cpu_Perf_Data.TemperatureInt;
                                         break;
-                                    case SystemVitals.GpuTemp:
+                                    case SystemVitals.GpuTemperature:
                                         systemVitalRatio = _gpu_Perf_Data.TemperatureInt;
                                         break;
                                 }
@@ -892,7 +893,7 @@ namespace IXVEVO.Omen.Background.SnowballLightingBg
             await ResetLighting(false);
             //restart custom mode
 
-            _devicePreviewAction.Invoke(SnowballEvent.StopIdentifyDevice, deviceId);
+            _devicePreviewAction.Invoke(SnowballEvent.IdentifyDeviceCompleted, deviceId);
         }
 
         private void CreatePreviewTimer()
@@ -969,7 +970,7 @@ namespace IXVEVO.Omen.Background.SnowballLightingBg
             await SDK.SetPerLedCommand(_handleIndex, (byte)deviceId, colors);
             await CloseHandle();
 
-            _devicePreviewAction.Invoke(SnowballEvent.StartRotate, deviceId);
+            _devicePreviewAction.Invoke(SnowballEvent.SetRotateCompleted, deviceId);
         }
 
 

@@ -185,9 +185,9 @@ namespace IXVEVO.Omen.Background.DojoLightingBg
         {
             switch (aniData.Direction)
             {
-            case LedDirections.RightToLeft:
+            case LedDirections.DIRECTION_RIGHT_TO_LEFT:
                 return AnimationDirection.LEFT;
-            case LedDirections.LeftToRight:
+            case LedDirections.DIRECTION_LEFT_TO_RIGHT:
                 return AnimationDirection.RIGHT;
             default:
                 return AnimationDirection.LEFT;
@@ -267,7 +267,7 @@ namespace IXVEVO.Omen.Background.DojoLightingBg
             {
                 // Stays Wave unless the stored mode is an animated one. That means Static and Off
                 // still fill in Wave's effect data below.
-                AnimationEffect defaultEffect = AnimationEffect.Wave;
+                AnimationEffect defaultEffect = AnimationEffect.WAVE;
                 foreach (LightingZoneData zone in zoneList)
                 {
                     // Every zone reads the same key, so all zones receive identical settings.
@@ -280,10 +280,10 @@ namespace IXVEVO.Omen.Background.DojoLightingBg
                     }
                     switch (lightingData.LightingMode)
                     {
-                    case LightBarLightingMode.Static:
+                    case LightBarLightingMode.STATIC:
                         zone.Mode = LightingMode.Static;
                         break;
-                    case LightBarLightingMode.Off:
+                    case LightBarLightingMode.OFF:
                         zone.Mode = LightingMode.Off;
                         break;
                     default:
@@ -292,7 +292,7 @@ namespace IXVEVO.Omen.Background.DojoLightingBg
                         // Produces the AnimationEffect member whose name matches zone.Effect cast
                         // to AnimationEffect. An undefined number makes Enum.Parse throw, and the
                         // outer catch ends the loop.
-                        defaultEffect = (AnimationEffect)Enum.Parse(typeof(AnimationEffect), ((AnimationEffect)zone.Effect).ToString());
+                        defaultEffect = (AnimationEffect)System.Enum.Parse(typeof(AnimationEffect), ((AnimationEffect)zone.Effect).ToString());
                         break;
                     }
                     this.LogInfo($"DojoLightingControl GetLightingZoneData zone {zoneKeyName} mode = {zone.Mode}");
@@ -306,7 +306,7 @@ namespace IXVEVO.Omen.Background.DojoLightingBg
                     LightingAnimationData aniEffectData = zone.DefaultEffectList[animationIndex].Clone();
                     switch (defaultEffect)
                     {
-                    case AnimationEffect.Wave:
+                    case AnimationEffect.WAVE:
                     case AnimationEffect.Meteor:
                     case AnimationEffect.Step:
                     case AnimationEffect.Triple:
@@ -317,7 +317,7 @@ namespace IXVEVO.Omen.Background.DojoLightingBg
                         aniEffectData.Speed = lightingData.Speed;
                         aniEffectData.Direction = lightingData.Direction;
                         break;
-                    case AnimationEffect.AudioPulse:
+                    case AnimationEffect.AUDIO_PULSE:
                         aniEffectData.AudioPulseMode = lightingData.AudioPulse;
                         break;
                     }
@@ -352,7 +352,7 @@ namespace IXVEVO.Omen.Background.DojoLightingBg
 
         private static async Task SetAudioPulseLighting(List<Color> customColors = null, byte tribe = 100, byte bass = 100)
         {
-            await DojoLightingWmiHelperV2.SetAnimationEffectAsync(AnimationEffect.AudioPulse, KeyboardLightingConsts.LedRunSpeed.Medium, customColors, isSync: false, 100, tribe, bass, AnimationDirection.LEFT, AnimationTheme.CUSTOM);
+            await DojoLightingWmiHelperV2.SetAnimationEffectAsync(AnimationEffect.AUDIO_PULSE, KeyboardLightingConsts.LedRunSpeed.Medium, customColors, lightingSync: false, 100, tribe, bass, AnimationDirection.LEFT, AnimationTheme.CUSTOM);
         }
 
         public void StopAudioPulseThread()
@@ -362,7 +362,7 @@ namespace IXVEVO.Omen.Background.DojoLightingBg
                 // The event is set first so the loop's WaitOne returns true and the loop exits.
                 // Audio sampling is then turned off.
                 _audioPulseManualResetEvent.Set();
-                _audioMonitor.SetAudioMonitor(isEnable: false);
+                _audioMonitor.SetAudioMonitor(audioMonitorflag: false);
                 _audioPulseThread.Abort();
                 _audioPulseThread = null;
             }
@@ -380,7 +380,7 @@ namespace IXVEVO.Omen.Background.DojoLightingBg
             _audioPulseThread = new Thread((ThreadStart)async delegate
             {
                 _audioPulseManualResetEvent.Reset();
-                _audioMonitor.SetAudioMonitor(isEnable: true);
+                _audioMonitor.SetAudioMonitor(audioMonitorflag: true);
                 // WaitOne returns false after each 200 ms timeout, so the body runs about five
                 // times a second. It returns true once StopAudioPulseThread sets the event.
                 while (!_audioPulseManualResetEvent.WaitOne(TimeSpan.FromMilliseconds(200.0)))

@@ -12,6 +12,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
 using static IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
+using LedRunSpeed = IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts.LedRunSpeed;
 
 namespace IXVEVO.Omen.Background.DojoLightingBg
 {
@@ -28,15 +29,15 @@ namespace IXVEVO.Omen.Background.DojoLightingBg
         /// </summary>
         private static readonly Dictionary<LedRunSpeed, byte> _breathingTimeInterval = new Dictionary<LedRunSpeed, byte>()
         {
-            { LedRunSpeed.SLOW,10},
-            { LedRunSpeed.MEDIUM, 5 },
-            { LedRunSpeed.FAST, 2 }
+            { LedRunSpeed.Slow,10},
+            { LedRunSpeed.Medium, 5 },
+            { LedRunSpeed.Fast, 2 }
         };
         private static readonly Dictionary<LedRunSpeed, byte> _colorCycleTimeInterval = new Dictionary<LedRunSpeed, byte>()
         {
-            { LedRunSpeed.SLOW,10},
-            { LedRunSpeed.MEDIUM, 5 },
-            { LedRunSpeed.FAST, 2 }
+            { LedRunSpeed.Slow,10},
+            { LedRunSpeed.Medium, 5 },
+            { LedRunSpeed.Fast, 2 }
 
         };
 
@@ -171,7 +172,7 @@ namespace IXVEVO.Omen.Background.DojoLightingBg
         /// <param name="theme"></param>
         /// <returns></returns>
         public static async Task<int> BiosLightBarWmiCmd_SetAnimationMode(LightingMode mode, AnimationEffect effect = AnimationEffect.STATIC_COLOR,
-            bool lightingSync = false, SpeakerLightPosition speakerLightPosition = SpeakerLightPosition.BOTTOM_TO_TOP, LedRunSpeed speed = LedRunSpeed.MEDIUM,
+            bool lightingSync = false, SpeakerLightPosition speakerLightPosition = SpeakerLightPosition.BOTTOM_TO_TOP, LedRunSpeed speed = LedRunSpeed.Medium,
             AnimationDirection direction = AnimationDirection.LEFT, AnimationTheme theme = AnimationTheme.GALAXY)
         {
             // A new array starts at zero, so the masks below only clear bits that are already
@@ -200,13 +201,13 @@ namespace IXVEVO.Omen.Background.DojoLightingBg
                 // other value leaves the bits at 0, the same as SLOW.
                 switch (speed)
                 {
-                    case LedRunSpeed.SLOW:
+                    case LedRunSpeed.Slow:
                         inputData[2] += 0x00;
                         break;
-                    case LedRunSpeed.MEDIUM:
+                    case LedRunSpeed.Medium:
                         inputData[2] += 0x01;
                         break;
-                    case LedRunSpeed.FAST:
+                    case LedRunSpeed.Fast:
                         inputData[2] += 0x02;
                         break;
                 }

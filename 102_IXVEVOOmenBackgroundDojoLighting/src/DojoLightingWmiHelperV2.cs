@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows.Media;
 using static IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
+using LedRunSpeed = IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts.LedRunSpeed;
 
 namespace IXVEVO.Omen.Background.DojoLightingBg
 {
@@ -27,15 +28,15 @@ namespace IXVEVO.Omen.Background.DojoLightingBg
 
         private static readonly Dictionary<LedRunSpeed, byte> _breathingTimeInterval = new Dictionary<LedRunSpeed, byte>()
         {
-            { LedRunSpeed.SLOW,10},
-            { LedRunSpeed.MEDIUM, 5 },
-            { LedRunSpeed.FAST, 2 }
+            { LedRunSpeed.Slow,10},
+            { LedRunSpeed.Medium, 5 },
+            { LedRunSpeed.Fast, 2 }
         };
         private static readonly Dictionary<LedRunSpeed, byte> _colorCycleTimeInterval = new Dictionary<LedRunSpeed, byte>()
         {
-            { LedRunSpeed.SLOW,10},
-            { LedRunSpeed.MEDIUM, 5 },
-            { LedRunSpeed.FAST, 2 }
+            { LedRunSpeed.Slow,10},
+            { LedRunSpeed.Medium, 5 },
+            { LedRunSpeed.Fast, 2 }
 
         };
 
@@ -184,7 +185,7 @@ namespace IXVEVO.Omen.Background.DojoLightingBg
         /// <param name="theme"></param>
         /// <returns></returns>
         public static async Task<int> BiosLightBarWmiCmd_SetAnimationMode(LightingMode mode, AnimationEffect effect = AnimationEffect.STATIC_COLOR,
-            List<Color> colors = null, bool lightingSync = false, byte brightness = 100, byte tribe = 100, byte bass = 100, LedRunSpeed speed = LedRunSpeed.MEDIUM,
+            List<Color> colors = null, bool lightingSync = false, byte brightness = 100, byte tribe = 100, byte bass = 100, LedRunSpeed speed = LedRunSpeed.Medium,
             AnimationDirection direction = AnimationDirection.LEFT, AnimationTheme theme = AnimationTheme.GALAXY)
         {
             byte[] inputData = new byte[INPUT_DATA_SIZE];
@@ -203,13 +204,13 @@ namespace IXVEVO.Omen.Background.DojoLightingBg
                 // to 7, laid out the same way as byte 2 of the older command.
                 switch (speed)
                 {
-                    case LedRunSpeed.SLOW:
+                    case LedRunSpeed.Slow:
                         inputData[(int)LightBarCmdByte.CONFIG] += 0x00;
                         break;
-                    case LedRunSpeed.MEDIUM:
+                    case LedRunSpeed.Medium:
                         inputData[(int)LightBarCmdByte.CONFIG] += 0x01;
                         break;
-                    case LedRunSpeed.FAST:
+                    case LedRunSpeed.Fast:
                         inputData[(int)LightBarCmdByte.CONFIG] += 0x02;
                         break;
                 }

@@ -17,7 +17,7 @@ namespace IXVEVO.Omen.Background.CirrusBg
             FpsCounterStatus = OnOffSwitch.Off,
             CrosshairOverlayStatus = OnOffSwitch.Off,
             FpsCounterLocation = FPSCounterLocation.BottomLeft,
-            ResponseTime = ResponseTime.NormalMode,
+            ResponseTime = ResponseTime.Lv01,
             CrosshairColor = System.Windows.Media.Color.FromRgb(255, 255, 255),
             CrosshairStyleTable = new Dictionary<Core.Model.DataStructure.AccessoryMonitor.Enums.CrosshairStyle, bool>
             {

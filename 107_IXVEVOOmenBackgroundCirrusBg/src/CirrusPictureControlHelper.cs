@@ -2,7 +2,6 @@ using IXVEVO.Omen.Core.Common.Monitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using System;
 using System.Collections.Generic;
-using System.Runtime.Remoting.Messaging;
 
 namespace IXVEVO.Omen.Background.CirrusBg
 {
@@ -17,14 +16,14 @@ namespace IXVEVO.Omen.Background.CirrusBg
         /// </summary>
         private static Dictionary<PictureModes, int> _pictureModeData = new Dictionary<PictureModes, int>
         {
-            { PictureModes.Game, 0x17 },
+            { PictureModes.GAMING, 0x17 },
             { PictureModes.Custom, 0x15 },
-            { PictureModes.sRGB, 0x1A },
-            { PictureModes.Night, 0x13 },
-            { PictureModes.Movie, 0x14 },
-            { PictureModes.Standard, 0x00 },
-            { PictureModes.Vivid, 0x10 },
-            { PictureModes.HPEnhance, 0x1D },
+            { PictureModes.SRGB, 0x1A },
+            { PictureModes.NIGHT, 0x13 },
+            { PictureModes.MOVIE, 0x14 },
+            { PictureModes.STANDARD, 0x00 },
+            { PictureModes.VIVID, 0x10 },
+            { PictureModes.HP_ENHANCE, 0x1D },
         };
 
         public static void SetPictureData(PictureModes mode, HPEnhanceLevel level, IntPtr handle)
@@ -35,7 +34,7 @@ namespace IXVEVO.Omen.Background.CirrusBg
             MonitorVCPConfiguration.SetVCPValue(handle, propertyID, reg);
             // The enhance level applies only in HPEnhance mode, so it is written after that mode
             // is selected and skipped for every other mode.
-            if (mode == PictureModes.HPEnhance)
+            if (mode == PictureModes.HP_ENHANCE)
             {
                 SetHPEnhanceLevel(level, handle);
             }

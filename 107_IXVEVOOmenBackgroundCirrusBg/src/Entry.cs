@@ -62,7 +62,7 @@ namespace IXVEVO.Omen.Background.CirrusBg
 
             // Only USB device changes can add or remove the monitor, so other device types are
             // ignored.
-            if (obj.Type != Core.Common.MessageHook.Enums.DeviceType.USB)
+            if (obj.Type != Core.Common.MessageHook.Enums.DeviceType.Accessory)
             {
                 return;
             }
@@ -156,7 +156,7 @@ namespace IXVEVO.Omen.Background.CirrusBg
             if (!MonitorStorageHelper.CheckKeyExistByProfileId(pID, "Picture", "PictureMode", rootName))
             {
                 MonitorStorageHelper.SetValueByProfileId("Picture", "PictureMode", CirrusPictureControlHelper.GetDefaultData(), rootName, pID);
-                MonitorStorageHelper.SetValueByProfileId("Picture", "EnhanceLevel", HPEnhanceLevel.Medium, rootName, pID);
+                MonitorStorageHelper.SetValueByProfileId("Picture", "EnhanceLevel", HPEnhanceLevel.MEDIUM, rootName, pID);
             }
         }
 
@@ -255,7 +255,7 @@ namespace IXVEVO.Omen.Background.CirrusBg
                 !MonitorStorageHelper.CheckKeyExistByProfileId(pID, "Picture", "EnhanceLevel", rootName))
             {
                 mode = CirrusPictureControlHelper.GetDefaultData();
-                enhanceLevel = HPEnhanceLevel.Medium;
+                enhanceLevel = HPEnhanceLevel.MEDIUM;
             }
             else
             {

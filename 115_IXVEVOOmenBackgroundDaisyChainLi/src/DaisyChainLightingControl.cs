@@ -1,8 +1,7 @@
-using IXVEVO.Omen.Background.Basic;
+using IXVEVO.Omen.Core.Background.Basic;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.DaisyChain;
 using IXVEVO.Omen.Core.Common.DialogAware.DaisyChain;
-using IXVEVO.Omen.Core.Common.DialogAware.Omen_Device;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Common.Storage;
@@ -15,6 +14,7 @@ using IXVEVO.Omen.Core.Model.DataStructure.Modules.ArticunoLighting.Structs;
 using IXVEVO.Omen.Core.Model.DataStructure.Modules.OrisaLighting;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
+using ProfileService = IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -19,6 +19,11 @@ namespace IXVEVO.Omen.Core.Background.Basic
 
         public bool IsEasterEggMode => EasterEggHelper.IsEasterEggMode;
 
+        /// <summary>
+        /// The process-wide event aggregator (Mediator) that plug-ins subscribe to.
+        /// </summary>
+        protected IEventAggregator EventAggregator => Mediator.EventAggregator;
+
         public virtual bool Dispose()
         {
             return true;

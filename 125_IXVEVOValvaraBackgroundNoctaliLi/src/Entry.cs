@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using IXVEVO.Omen.Core.Background.Basic;
-using IXVEVO.Omen.Core.Background.Basic.Interfaces;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.PipeUtility;
@@ -83,7 +82,7 @@ namespace IXVEVO.Omen.Background.NoctaliLightingBg
 
             // Automatic resume restores lighting only when the user is not locked; in the locked
             // case UserUnlock restores it later.
-            if ((int)event23.Payload.Flags == PBT_APMRESUMEAUTOMATIC && !IsUserLock)
+            if ((int)event23.Payload.Flags == (int)OmenCommonConsts.WmPowerMsgType.RESUME_FROM_SUSPEND && !IsUserLock)
             {
                 //sleep 且不是锁后立刻触发恢复灯光
                 Task.Run(async () =>
@@ -94,15 +93,15 @@ namespace IXVEVO.Omen.Background.NoctaliLightingBg
                 return;
             }
 
-            if ((int)event23.Payload.Flags == PBT_POWERSETTINGCHANGE)
+            if ((int)event23.Payload.Flags == (int)OmenCommonConsts.WmPowerMsgType.POWERBROADCAST_SETTING)
             {
                 PowerbroadcastSetting setting23 = (PowerbroadcastSetting)event23.Payload.Object;
 
                 // Only the console display state setting is handled; other power settings and
                 // broadcast types are ignored.
-                if (setting23.PowerSetting == ValvaraCommonConsts.GUID_CONSOLE_DISPLAY_STATE)//控制台展示状态
+                if (setting23.PowerSetting == OmenCommonConsts.GUID_CONSOLE_DISPLAY_STATE)//控制台展示状态
                 {
-                    ValvaraCommonConsts.MONITOR_STATE _monitorState = (ValvaraCommonConsts.MONITOR_STATE)setting23.Data;
+                    OmenCommonConsts.MONITOR_STATE _monitorState = (OmenCommonConsts.MONITOR_STATE)setting23.Data;
                     Task.Run(async () =>
                     {
                        
@@ -110,15 +109,15 @@ namespace IXVEVO.Omen.Background.NoctaliLightingBg
                         switch (_monitorState)
                         {
                             //0代表屏关闭，2代表系统闲置
-                            case ValvaraCommonConsts.MONITOR_STATE.MONITOR_OFF:
-                            case ValvaraCommonConsts.MONITOR_STATE.SYSTEM_IDLE:
+                            case OmenCommonConsts.MONITOR_STATE.MONITOR_OFF:
+                            case OmenCommonConsts.MONITOR_STATE.MONITOR_DIM:
                                 await lightingControl.SetLightingOffAsync();
                                 // The idle command is switched on only after the lights are
                                 // already off; on wake the lights come back before it is cleared.
                                 _hsaClient?.SetIdleCommandOnOff(true);
                                 break;
                             //1代表屏活动
-                            case ValvaraCommonConsts.MONITOR_STATE.MONITOR_ON:
+                            case OmenCommonConsts.MONITOR_STATE.MONITOR_ON:
                                 await lightingControl.ResetLightingAsync();
                                 _hsaClient?.SetIdleCommandOnOff(false);
                                 break;

@@ -21,16 +21,16 @@ namespace IXVEVO.Omen.Background.NoctaliLightingBg
         /// </summary>
         private static readonly Dictionary<KeyboardLightingConsts.LedRunSpeed, byte> BreathingTimeInterval = new Dictionary<KeyboardLightingConsts.LedRunSpeed, byte>()
         {
-            { KeyboardLightingConsts.LedRunSpeed.slow, 10 },
-            { KeyboardLightingConsts.LedRunSpeed.medium, 5 },
-            { KeyboardLightingConsts.LedRunSpeed.fast, 2 },
+            { KeyboardLightingConsts.LedRunSpeed.Slow, 10 },
+            { KeyboardLightingConsts.LedRunSpeed.Medium, 5 },
+            { KeyboardLightingConsts.LedRunSpeed.Fast, 2 },
         };
 
         private static readonly Dictionary<KeyboardLightingConsts.LedRunSpeed, byte> ColorCycleTimeInterval = new Dictionary<KeyboardLightingConsts.LedRunSpeed, byte>()
         {
-            { KeyboardLightingConsts.LedRunSpeed.slow, 10 },
-            { KeyboardLightingConsts.LedRunSpeed.medium, 5 },
-            { KeyboardLightingConsts.LedRunSpeed.fast, 2 },
+            { KeyboardLightingConsts.LedRunSpeed.Slow, 10 },
+            { KeyboardLightingConsts.LedRunSpeed.Medium, 5 },
+            { KeyboardLightingConsts.LedRunSpeed.Fast, 2 },
         };
 
         /// <summary>

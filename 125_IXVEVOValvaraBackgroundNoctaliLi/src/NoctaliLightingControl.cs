@@ -15,9 +15,10 @@ using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using TyphonChasisLightingSDK;
 using Newtonsoft.Json;
 using System;
-using ValvaraCommandCenter_Win.Common;
 using IXVEVO.Omen.Core.Common.Extensions;
 using System.IO;
+using ProfileService = IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
+using SettingDataModel = IXVEVO.Omen.Core.Model.DataStructure.Modules.ArticunoLighting.SettingDataModel;
 
 namespace IXVEVO.Omen.Background.NoctaliLightingBg
 {
@@ -163,10 +164,10 @@ namespace IXVEVO.Omen.Background.NoctaliLightingBg
                     // stored values must match its numbering.
                     await NoctaliChassisLightingWmiHelper.SetBreathingEffectAsync((KeyboardLightingConsts.LedRunSpeed)speed, customColors);
                     break;
-                case AnimationEffect.ColorCycling:
+                case AnimationEffect.ColorCycle:
                     await NoctaliChassisLightingWmiHelper.SetColorcycleEffectAsync((KeyboardLightingConsts.LedRunSpeed)speed, customColors);
                     break;
-                case AnimationEffect.Blink:
+                case AnimationEffect.Blinking:
                     await NoctaliChassisLightingWmiHelper.SetBlinkingEffectAsync((KeyboardLightingConsts.LedRunSpeed)speed, customColors);
                     break;
             }
@@ -215,8 +216,8 @@ namespace IXVEVO.Omen.Background.NoctaliLightingBg
                     {
                         switch (lightingZoneData.Zone)
                         {
-                            case LightingZone.ZONE00:
-                            case LightingZone.ZONE0:
+                            case LightingZone.Logo:
+                            case LightingZone.InternalBar:
                                 lightingZoneData.IsInstall = true;
                                 break;
 
@@ -268,8 +269,8 @@ namespace IXVEVO.Omen.Background.NoctaliLightingBg
                         // Wave + 1 covers the value just after Wave, which has no named member
                         // here.
                         if (aniEffect == AnimationEffect.Breathing ||
-                            aniEffect == AnimationEffect.ColorCycling ||
-                            aniEffect == AnimationEffect.Blink ||
+                            aniEffect == AnimationEffect.ColorCycle ||
+                            aniEffect == AnimationEffect.Blinking ||
                             aniEffect == AnimationEffect.Wave ||
                             aniEffect == AnimationEffect.Wave + 1)
                         {

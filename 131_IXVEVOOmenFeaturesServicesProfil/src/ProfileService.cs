@@ -1,7 +1,6 @@
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.Storage;
-using IXVEVO.Omen.Core.Model.Device.Enum;
 using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.Core.Utilities.RegistryProvider;
 using IXVEVO.Omen.Features.Services.Games.Common.GameList;
@@ -11,7 +10,6 @@ using IXVEVO.Omen.Features.Services.Profiles.Common.CloudService;
 using IXVEVO.Omen.Features.Services.Profiles.Common.GameProfile;
 using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using IXVEVO.Omen.Features.Services.Profiles.Common.Storage;
-using IXVEVO.Omen.Features.Services.Profiles.Common.UI;
 using Ixvevo.Omen.SDKs.OmenProfilesBackend.Utilities;
 using System;
 using System.Collections.Generic;

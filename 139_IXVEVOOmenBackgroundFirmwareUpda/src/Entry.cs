@@ -42,7 +42,7 @@ namespace IXVEVO.Omen.Background.FirmwareUpdateBg
         private const string keyIsDuration = "IsDuration";
         private const int MaybeLaterTime = 7;// 7 days;
         private RegistryKey _regPath = null;
-        private FirmwareUpdateCommonLib _firmwareUpdateCommonLib;
+        private FirmwareUpdateCommonLib.FirmwareUpdateCommonLib _firmwareUpdateCommonLib;
 
         #endregion Fields
 
@@ -56,7 +56,7 @@ namespace IXVEVO.Omen.Background.FirmwareUpdateBg
             }
             FirmwareUpdateControlModel firmwareUpdateControlModel = new FirmwareUpdateControlModel();
             IEventAggregator eventAggregator = Mediator.EventAggregator;
-            _firmwareUpdateCommonLib = new FirmwareUpdateCommonLib(firmwareUpdateControlModel, eventAggregator);
+            _firmwareUpdateCommonLib = new FirmwareUpdateCommonLib.FirmwareUpdateCommonLib(firmwareUpdateControlModel, eventAggregator);
 
             bool bCheckNow = true;
             try

@@ -73,7 +73,7 @@ namespace IXVEVO.Omen.Background.McCreeBg
                         { ReportType.BatteryInfo, BatteryLevelHandler }
                     };
 
-                    _infoHelper = new McCreeAutoReportHelper(AccessoryType.McCree, reportTable);
+                    _infoHelper = new McCreeAutoReportHelper(AccessoryType.Mouse_McCree, reportTable);
                 }
 
                 return _infoHelper;
@@ -96,7 +96,7 @@ namespace IXVEVO.Omen.Background.McCreeBg
 
             // The attach check runs before the device-change event is registered, so a mouse that
             // is already plugged in at startup still gets a reset.
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.McCree))
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.Mouse_McCree))
             {
                 RunTask();
             }
@@ -134,7 +134,7 @@ namespace IXVEVO.Omen.Background.McCreeBg
             // KeyNotFoundException from the indexer.
             if (DeviceModel.PidTable.ContainsKey(obj.Pid))
             {
-                if (DeviceModel.PidTable[obj.Pid] == AccessoryType.McCree)
+                if (DeviceModel.PidTable[obj.Pid] == AccessoryType.Mouse_McCree)
                 {
                     RunTask();
                 }
@@ -191,7 +191,7 @@ namespace IXVEVO.Omen.Background.McCreeBg
                 // The icon is resolved next to the executing assembly, not the working directory,
                 // because a background process may start elsewhere.
                 string iconPath = currentPath + "\\images\\OCC_Logo.png";
-                string messageTitle = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_ValvaraCommandCenterTitle;
+                string messageTitle = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_OmenCommandCenterTitle;
                 string MessageMouseLowBattery = string.Format(IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_MouseLowBatteryInfirm, IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_McCreeMouse);
 
                 IXVEVO.Omen.Core.Common.Utilities.Utility.SendToast(messageTitle, MessageMouseLowBattery, string.Empty, iconPath);

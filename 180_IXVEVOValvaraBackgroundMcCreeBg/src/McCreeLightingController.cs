@@ -11,7 +11,6 @@ using IXVEVO.Omen.Core.UI.Common.Consts;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.Utilities;
-using IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting.AccessoryLightingCommand;
 using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 
 namespace IXVEVO.Omen.Background.McCreeBg

@@ -1,6 +1,5 @@
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Model.Device.Models;
-using IXVEVO.Omen.Core.Model.Device.Utilities;
 using IXVEVO.Omen.Core.UI.Common.Consts;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Models;
@@ -12,12 +11,9 @@ using System.Threading.Tasks;
 using System.Windows;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro;
-using IXVEVO.Omen.Core.UI.Common.Models.ModeManageModel;
-using IXVEVO.Model.HW;
 using MacroLayout = IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro.MouseMacroLayout;
 using ms = IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro.SoftwareMacro;
 using m = IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro;
-using m0 = IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro_LEGACY;
 using m1 = IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro.MacroItemHelper;
 using mi = IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro.MacroItemHelper;
 using IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro.SoftwareMacro;
@@ -34,17 +30,17 @@ namespace IXVEVO.Omen.Background.McCreeBg
         /// outside 1 to 11 are ignored.
         /// </summary>
         private static readonly Dictionary<byte, AccessoryMacroPhysicalButton> AutoReportMap = new Dictionary<byte, AccessoryMacroPhysicalButton>() {
-            {1,AccessoryMacroPhysicalButton.LeftSideTopButton_McCreeCE},
-            {2,AccessoryMacroPhysicalButton.LeftSideBottomButton_McCreeCE},
-            {3,AccessoryMacroPhysicalButton.RightSideTopButton_McCreeCE},
-            {4,AccessoryMacroPhysicalButton.RightSideMiddleButton_McCreeCE},
-            {5,AccessoryMacroPhysicalButton.RightSideBottomButton_McCreeCE},
-            {6,AccessoryMacroPhysicalButton.RightSideFrontButton_McCreeCE},
-            {7,AccessoryMacroPhysicalButton.LeftSideFrontButton_McCreeCE},
-            {8,AccessoryMacroPhysicalButton.BottomRightUpperSideButton_McCreeCE},
-            {9,AccessoryMacroPhysicalButton.BottomRightLowerSideButton_McCreeCE},
-            {10,AccessoryMacroPhysicalButton.MiddleLeftSideBottomLeftButton_McCreeCE},
-            {11,AccessoryMacroPhysicalButton.MiddleLeftSideBottomButton_McCreeCE},
+            {1,AccessoryMacroPhysicalButton.Mouse_McCree_M1},
+            {2,AccessoryMacroPhysicalButton.Mouse_McCree_M2},
+            {3,AccessoryMacroPhysicalButton.Mouse_McCree_M3},
+            {4,AccessoryMacroPhysicalButton.Mouse_McCree_M4},
+            {5,AccessoryMacroPhysicalButton.Mouse_McCree_M5},
+            {6,AccessoryMacroPhysicalButton.Mouse_McCree_M6},
+            {7,AccessoryMacroPhysicalButton.Mouse_McCree_M7},
+            {8,AccessoryMacroPhysicalButton.Mouse_McCree_M8},
+            {9,AccessoryMacroPhysicalButton.Mouse_McCree_M9},
+            {10,AccessoryMacroPhysicalButton.Mouse_McCree_M10},
+            {11,AccessoryMacroPhysicalButton.Mouse_McCree_M11},
         };
 
         /// <summary>
@@ -53,15 +49,15 @@ namespace IXVEVO.Omen.Background.McCreeBg
         /// have an entry here, or it throws.
         /// </summary>
         private static readonly Dictionary<MacroLayout, List<AccessoryMacroPhysicalButton>> IgnoreTable = new Dictionary<MacroLayout, List<AccessoryMacroPhysicalButton>> {
-            { MacroLayout.Default6, new List<AccessoryMacroPhysicalButton>() { AccessoryMacroPhysicalButton.BottomRightLowerSideButton_McCreeCE, AccessoryMacroPhysicalButton.BottomRightUpperSideButton_McCreeCE } },
-            { MacroLayout.Product15,new List<AccessoryMacroPhysicalButton>() { AccessoryMacroPhysicalButton.RightSideBottomButton_McCreeCE, AccessoryMacroPhysicalButton.RightSideMiddleButton_McCreeCE } },
+            { MacroLayout.Default6, new List<AccessoryMacroPhysicalButton>() { AccessoryMacroPhysicalButton.Mouse_McCree_M9, AccessoryMacroPhysicalButton.Mouse_McCree_M8 } },
+            { MacroLayout.Product15,new List<AccessoryMacroPhysicalButton>() { AccessoryMacroPhysicalButton.Mouse_McCree_M5, AccessoryMacroPhysicalButton.Mouse_McCree_M4 } },
             { MacroLayout.Beginner3,new List<AccessoryMacroPhysicalButton>(){ } },
             { MacroLayout.Professional7, new List<AccessoryMacroPhysicalButton>() { }}
         };
         #endregion
 
-        private static IAccessoryMacroItemStorageModel _storageModel = new AccessoryMacroItemStorageModel("AccMacrosV2", AccessoryType.McCree);
-        private static AccessoryMacroHIDCommandModelV2 _macroModel = new AccessoryMacroHIDCommandModelV2(AccessoryType.McCree);
+        private static IAccessoryMacroItemStorageModel _storageModel = new AccessoryMacroItemStorageModel("AccMacrosV2", AccessoryType.Mouse_McCree);
+        private static AccessoryMacroHIDCommandModelV2 _macroModel = new AccessoryMacroHIDCommandModelV2(AccessoryType.Mouse_McCree);
 
         /// <summary>
         /// Writes the assigned macro for each McCree button, or sets the button to default when
@@ -80,7 +76,7 @@ namespace IXVEVO.Omen.Background.McCreeBg
 
             //獲取應被應用的宏配置
             _storageModel.AppliedButtonHelper.ReloadAppliedTable();
-            var _appliedBtns = _storageModel.AppliedButtonHelper.GetAppliedButtonsByDevice(AccessoryType.McCree);
+            var _appliedBtns = _storageModel.AppliedButtonHelper.GetAppliedButtonsByDevice(AccessoryType.Mouse_McCree);
 
             foreach (var position in AccessoryMacroConsts.AllButtonCollection_McCree)
             {
@@ -118,7 +114,7 @@ namespace IXVEVO.Omen.Background.McCreeBg
                     {
                         // A button not in the hardware index table throws here and ends the whole
                         // reset.
-                        var hardwareIndex = mi.HardwareIndexHelper.MacroHardwareIndexTable[AccessoryType.McCree][position];
+                        var hardwareIndex = mi.HardwareIndexHelper.MacroHardwareIndexTable[AccessoryType.Mouse_McCree][position];
                         var writeDefaultResult = await _macroModel.SetKeyToDefault(hardwareIndex);
                         if (writeDefaultResult)
                         {
@@ -152,7 +148,7 @@ namespace IXVEVO.Omen.Background.McCreeBg
             try
             {
                 _storageModel.AppliedButtonHelper.ReloadAppliedTable();
-                var _appliedBtns = _storageModel.AppliedButtonHelper.GetAppliedButtonsByDevice(AccessoryType.McCree);
+                var _appliedBtns = _storageModel.AppliedButtonHelper.GetAppliedButtonsByDevice(AccessoryType.Mouse_McCree);
                 if (AutoReportMap.ContainsKey(value))
                 {
                     var key = AutoReportMap[value];
@@ -160,7 +156,7 @@ namespace IXVEVO.Omen.Background.McCreeBg
                     {
                         AccessoryMacroItem item = null;
                         var guid = _appliedBtns[key];
-                        if (!_storageModel.GetMacroItemByGUID(guid, ref item))
+                        if (!_storageModel.GetMacroItemByGUID(guid, out item))
                         {
                             OMENEventSource.Log.Error($"[KeyBg] {nameof(McCreeMacroController)} - {nameof(MouseKeyPressedEvent)} - Query macro fail;");
                             OMENEventSource.Log.Error($"[KeyBg] {nameof(McCreeMacroController)} - {nameof(MouseKeyPressedEvent)} - macro guid: {guid};");
@@ -170,7 +166,7 @@ namespace IXVEVO.Omen.Background.McCreeBg
                         var macro = ms.MacroFactory.CreateMacro(item);
                         // A null from the factory means the item has no runnable macro, and the
                         // press is then ignored.
-                        if (macro != null) macro.Run(false);
+                        if (macro != null) macro.run(false);
                     }
 
                 }

@@ -3,6 +3,7 @@ using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.Features.Services.GameStore.Common.FileIpc;
 using IXVEVO.Omen.Features.Services.GameStore.Common.Utility;
+using IXVEVO.Omen.Features.Services.GameStore.Common;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;

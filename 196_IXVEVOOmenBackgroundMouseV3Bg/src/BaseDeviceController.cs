@@ -7,8 +7,6 @@ using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.LightStudio;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
-using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryLighting.Peripherals;
-using IXVEVO.Omen.Core.Model.Device.Models.AccessoryLighting.Oberon;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryBg;
 using IXVEVO.Omen.Core.UI.Common.Consts;
 using IXVEVO.Omen.Core.UI.Common.Models;

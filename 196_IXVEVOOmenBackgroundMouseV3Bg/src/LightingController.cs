@@ -4,9 +4,7 @@ using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
-using IXVEVO.Omen.Core.Model.Device.Models.AccessoryLighting.Oberon;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryBg;
-using IXVEVO.Omen.Core.Model.General.Consts;
 using IXVEVO.Omen.Core.UI.Common.Consts;
 using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting.Mouse;
 using IXVEVO.Omen.Core.UI.Common.Models;
@@ -30,7 +28,7 @@ public class LightingController
 {
     protected LockCount _lockCount;
 
-    private AccessoryMouseModuleV3Helper.LightingDataHelper _lightingDataHelper; 
+    private Core.UI.Common.Models.AccessoryMouseModuleV3Helper.LightingDataHelper _lightingDataHelper; 
 
     public LightingController(LockCount lockCount, AccessoryType type, bool supportProfile)
     {

@@ -2,7 +2,6 @@ using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.DataStructure;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
-using IXVEVO.Omen.Core.Model.Device.Models.AccessoryLighting.Oberon;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryBg;
 using IXVEVO.Omen.Core.UI.Common.Consts;
 using IXVEVO.Omen.Core.UI.Common.Enums;
@@ -30,28 +29,28 @@ public class MacroController
     /// the numeric order.
     /// </summary>
     private static readonly Dictionary<byte, AccessoryMacroPhysicalButton> PhysicalButtonMap_Daffy2 = new Dictionary<byte, AccessoryMacroPhysicalButton> {
-        {0x01, AccessoryMacroPhysicalButton.G1 },
-        {0x02, AccessoryMacroPhysicalButton.G2 },
-        {0x03, AccessoryMacroPhysicalButton.G3 },
-        {0x06, AccessoryMacroPhysicalButton.Middle },
-        {0x05, AccessoryMacroPhysicalButton.Left },
-        {0x04, AccessoryMacroPhysicalButton.Right }
+        {0x01, AccessoryMacroPhysicalButton.Mouse_Daffy2_M1 },
+        {0x02, AccessoryMacroPhysicalButton.Mouse_Daffy2_M2 },
+        {0x03, AccessoryMacroPhysicalButton.Mouse_Daffy2_M3 },
+        {0x06, AccessoryMacroPhysicalButton.Mouse_Daffy2_M4 },
+        {0x05, AccessoryMacroPhysicalButton.Mouse_Daffy2_M5 },
+        {0x04, AccessoryMacroPhysicalButton.Mouse_Daffy2_M6 }
     };
     private static readonly Dictionary<byte, AccessoryMacroPhysicalButton> PhysicalButtonMap_Drake2 = new Dictionary<byte, AccessoryMacroPhysicalButton> {
-        { 0x01,AccessoryMacroPhysicalButton.G1_Drake2 },
-        { 0x02,AccessoryMacroPhysicalButton.G2_Drake2 },
-        { 0x03,AccessoryMacroPhysicalButton.G3_Drake2 },
-        { 0x06,AccessoryMacroPhysicalButton.Middle_Drake2 },
-        { 0x05,AccessoryMacroPhysicalButton.Left_Drake2 },
-        { 0x04,AccessoryMacroPhysicalButton.Right_Drake2 }
+        { 0x01,AccessoryMacroPhysicalButton.Mouse_Drake2_M1 },
+        { 0x02,AccessoryMacroPhysicalButton.Mouse_Drake2_M2 },
+        { 0x03,AccessoryMacroPhysicalButton.Mouse_Drake2_M3 },
+        { 0x06,AccessoryMacroPhysicalButton.Mouse_Drake2_M4 },
+        { 0x05,AccessoryMacroPhysicalButton.Mouse_Drake2_M5 },
+        { 0x04,AccessoryMacroPhysicalButton.Mouse_Drake2_M6 }
     };
     private static readonly Dictionary<byte, AccessoryMacroPhysicalButton> PhysicalButtonMap_Jolteon = new Dictionary<byte, AccessoryMacroPhysicalButton> {
-        {0x01, AccessoryMacroPhysicalButton.G1_Jolteon },
-        {0x02, AccessoryMacroPhysicalButton.G2_Jolteon },
-        {0x03, AccessoryMacroPhysicalButton.G3_Jolteon },
-        {0x06, AccessoryMacroPhysicalButton.Middle_Jolteon },
-        {0x05, AccessoryMacroPhysicalButton.Left_Jolteon },
-        {0x04, AccessoryMacroPhysicalButton.Right_Jolteon }
+        {0x01, AccessoryMacroPhysicalButton.Mouse_Jolteon_M1 },
+        {0x02, AccessoryMacroPhysicalButton.Mouse_Jolteon_M2 },
+        {0x03, AccessoryMacroPhysicalButton.Mouse_Jolteon_M3 },
+        {0x06, AccessoryMacroPhysicalButton.Mouse_Jolteon_M4 },
+        {0x05, AccessoryMacroPhysicalButton.Mouse_Jolteon_M5 },
+        {0x04, AccessoryMacroPhysicalButton.Mouse_Jolteon_M6 }
     };
 
     protected LockCount _lockCount;
@@ -121,7 +120,7 @@ public class MacroController
                 AccessoryMacroItem querryResult = null;
                 // Short-circuit: if the GUID lookup fails, nothing is written and the button
                 // counts as a failure.
-                if (!_storageModel.GetMacroItemByGUID(guid, ref querryResult) || !await _macroModel.WriteAsync(querryResult, button))
+                if (!_storageModel.GetMacroItemByGUID(guid, out querryResult) || !await _macroModel.WriteAsync(querryResult, button))
                 {
                     this.LogInfo($"[MouseV3Bg] MacroController - ResetMacro - Write macro failed");
                     result = false;
@@ -165,7 +164,7 @@ public class MacroController
                 {
                     AccessoryMacroItem querryResult = null;
                     string guid = table[physicalButton];
-                    if (!_storageModel.GetMacroItemByGUID(guid, ref querryResult))
+                    if (!_storageModel.GetMacroItemByGUID(guid, out querryResult))
                     {
                         this.LogError($"[{_type}] {nameof(MacroController)} - {nameof(KeyPressedAutoReport)} - {"Query macro fail;"}");
                         this.LogError($"[{_type}] {nameof(MacroController)} - {nameof(KeyPressedAutoReport)} - macro guid: {guid};");

@@ -34,7 +34,7 @@ namespace IXVEVO.Omen.Background.MouseV3Bg
                 // A message that is not a ButtonPressedInfoReport becomes null here and the
                 // exception from the next line is logged by the catch below.
                 var report = msg as ButtonPressedInfoReport;
-                if (report.ButtonNumber == ButtonPressedType.Setting)
+                if (report.ButtonNumber == ButtonPressedType.MOUSE_DPI_CHANGE)
                 {
                     var info = this._settingdataHelper.GetMouseInfoSettings();
                     // ButtonStatus is one-based while the stored resolution level is zero-based,
@@ -111,9 +111,9 @@ namespace IXVEVO.Omen.Background.MouseV3Bg
                 // The device, resolution and angle-snapping writes and the system motion write
                 // each run even if an earlier one failed; the result is true only when all four
                 // succeed.
-                ret = await this._settingdataHelper.Handle.SetDeviceSettings(info);
-                ret &= await this._settingdataHelper.Handle.SetMouseDPIData(this._dpiInfo);
-                ret &= await this._settingdataHelper.Handle.SetMouseAngleSnappingLevel(angleSnappingLv);
+                ret = await McuGeneralHelper.SetDeviceSettings(this._settingdataHelper.Handle, info);
+                ret &= await McuGeneralHelper.SetMouseDPIData(this._settingdataHelper.Handle, this._dpiInfo);
+                ret &= await McuGeneralHelper.SetMouseAngleSnappingLevel(this._settingdataHelper.Handle, angleSnappingLv);
                 ret &= this._settingdataHelper.SetMotionDataToSys(motionData);
             }
             catch (Exception ex)

@@ -163,9 +163,9 @@ namespace IXVEVO.Omen.Background.VirtualCamera
         public void InitEffectSettings()
         {
             var featureStausMap = new Dictionary<EffectMode, Status>();
-            featureStausMap.Add(EffectMode.Background, StorageHelper.BackgroundEffectsOnOff);
-            featureStausMap.Add(EffectMode.VideoNoiseRemoval, StorageHelper.VideoNoiseRemovalOnOff);
-            featureStausMap.Add(EffectMode.AUTO_FRAME, StorageHelper.AutoFrameOnOff);
+            featureStausMap.Add(EffectMode.backgroundBlur, StorageHelper.BackgroundEffectsOnOff);
+            featureStausMap.Add(EffectMode.denoise, StorageHelper.VideoNoiseRemovalOnOff);
+            featureStausMap.Add(EffectMode.autoframe, StorageHelper.AutoFrameOnOff);
 
             // Dictionary order here follows insertion, so the background mode is added first, then
             // noise removal, then auto framing.
@@ -178,20 +178,20 @@ namespace IXVEVO.Omen.Background.VirtualCamera
                 {
                     switch (mode)
                     {
-                        case EffectMode.Background:
+                        case EffectMode.backgroundBlur:
                             switch (StorageHelper.BackgroundEffectsType)
                             {
                                 // A stored type of None still turns on plain scene segmentation
                                 // rather than nothing, while the background feature is on.
-                                case BackgroundEffectsType.None:
-                                    _effectModes.Add((int)EffectMode.SCENE_SEGMENTATION);
+                                case BackgroundEffectsType.Remove:
+                                    _effectModes.Add((int)EffectMode.backgroundRemove);
                                     break;
                                 case BackgroundEffectsType.Blur:
-                                    _effectModes.Add((int)EffectMode.Background);
+                                    _effectModes.Add((int)EffectMode.backgroundBlur);
                                     SetBlurStrength(StorageHelper.BackgroundEffectsStrength);
                                     break;
-                                case BackgroundEffectsType.CustomizedBG:
-                                    _effectModes.Add((int)EffectMode.CHANGE_BG);
+                                case BackgroundEffectsType.Image:
+                                    _effectModes.Add((int)EffectMode.backgroundReplace);
                                     if (!String.IsNullOrEmpty(StorageHelper.BackgroundEffectsImagePath))
                                     {
                                         SetBgImg(StorageHelper.BackgroundEffectsImagePath);
@@ -203,7 +203,7 @@ namespace IXVEVO.Omen.Background.VirtualCamera
                             // None.
                             SetMode((int)StorageHelper.BackgroundEffectsLevel);
                             break;
-                        case EffectMode.VideoNoiseRemoval:
+                        case EffectMode.denoise:
 
                             // Noise removal is only added to the active modes at 1080 lines or
                             // fewer, but its strength is still pushed so a later switch to a lower
@@ -211,17 +211,17 @@ namespace IXVEVO.Omen.Background.VirtualCamera
                             if (this._height <= 1080)
                             {
                                 //AI effect is not supported for 1440p and 2160p
-                                _effectModes.Add((int)EffectMode.VideoNoiseRemoval);
+                                _effectModes.Add((int)EffectMode.denoise);
                             }
                             SetDenoiseStrength((float)(int)StorageHelper.VideoNoiseRemovalLevel);
 
                             break;
-                        case EffectMode.AUTO_FRAME:
-                            _effectModes.Add((int)EffectMode.AUTO_FRAME);
+                        case EffectMode.autoframe:
+                            _effectModes.Add((int)EffectMode.autoframe);
                             SetZoomSize(StorageHelper.ZoomSizeValue);
                             break;
-                        case EffectMode.SCENE_SEGMENTATION:
-                            _effectModes.Add((int)EffectMode.SCENE_SEGMENTATION);
+                        case EffectMode.backgroundRemove:
+                            _effectModes.Add((int)EffectMode.backgroundRemove);
                             break;
                     }
                 }
@@ -266,11 +266,11 @@ namespace IXVEVO.Omen.Background.VirtualCamera
 
             switch ((uint)message.FuncType)
             {
-                case (uint)PipeCommand.CHANGE_CAMERA:
+                case (uint)PipeCommand.SwitchCamera:
                     var index = JsonConvert.DeserializeObject<int>(value);
                     SwitchCamera(index);
                     break;
-                case (uint)PipeCommand.SWITCH_EFFECT:
+                case (uint)PipeCommand.SwitchEffect:
                     // Each entry adds or removes one mode, and Contains checks keep the list free
                     // of duplicates, so repeating the same command changes nothing.
                     var dic = JsonConvert.DeserializeObject<Dictionary<EffectMode, bool>>(value);
@@ -296,36 +296,36 @@ namespace IXVEVO.Omen.Background.VirtualCamera
                     }
                     NativeInvoker.SwitchEffect(_effectModes.ToArray(), _effectModes.Count());
                     break;
-                case (uint)PipeCommand.COMP_MODE:
+                case (uint)PipeCommand.SetCompModeOn:
                     var isCompModeOn = JsonConvert.DeserializeObject<bool>(value);
                     NativeInvoker.SetCompModeOn(isCompModeOn);
                     break;
-                case (uint)PipeCommand.SET_BLUR_STRENGTH:
+                case (uint)PipeCommand.SetBlurStrength:
                     var blurLevel = JsonConvert.DeserializeObject<float>(value);
                     NativeInvoker.SetBlurStrength(blurLevel);
                     break;
 
-                case (uint)PipeCommand.SET_BG_IMG:
+                case (uint)PipeCommand.SetBgImg:
                     var imgPath = JsonConvert.DeserializeObject<string>(value);
                     NativeInvoker.SetBgImg(imgPath);
                     break;
-                case (uint)PipeCommand.SET_SEG_LEVEL:
+                case (uint)PipeCommand.SetMode:
                     var level = JsonConvert.DeserializeObject<int>(value);
 
                     NativeInvoker.SetMode(level);
                     break;
-                case (uint)PipeCommand.SET_DENOISE_LEVEL:
+                case (uint)PipeCommand.SetDenoiseStrength:
                     var denoiseLevel = JsonConvert.DeserializeObject<float>(value);
 
                     NativeInvoker.SetDenoiseStrength(denoiseLevel);
                     break;
-                case (uint)PipeCommand.SET_RESOLUTION:
+                case (uint)PipeCommand.SetResolution:
                     var resolutionStr = JsonConvert.DeserializeObject<string>(value);
 
                     SetResolution(resolutionStr);
 
                     break;
-                case (uint)PipeCommand.IS_PREVIEW:
+                case (uint)PipeCommand.SetIsPreview:
                     var isPreview = JsonConvert.DeserializeObject<bool>(value);
                     NativeInvoker.SetIsPreview(isPreview);
                     this.LogInfo($"[VritualCamera] SetIsPreview(), isPreview = {isPreview}");
@@ -333,7 +333,7 @@ namespace IXVEVO.Omen.Background.VirtualCamera
                     StorageHelper.IsPreview = false;
                     break;
 
-                case (uint)PipeCommand.IsFlip:
+                case (uint)PipeCommand.SetIsFlip:
                     var isFlip = JsonConvert.DeserializeObject<bool>(value);
 
                     NativeInvoker.SetIsFlip(isFlip);
@@ -342,17 +342,17 @@ namespace IXVEVO.Omen.Background.VirtualCamera
                     StorageHelper.IsCameraFlip = isFlip;
 
                     break;
-                case (uint)PipeCommand.SET_ZOOM_SIZE:
+                case (uint)PipeCommand.SetZoomSize:
                     var zoomSize = JsonConvert.DeserializeObject<int>(value);
                     NativeInvoker.SetZoomSize(zoomSize);
                     break;
 
                 // These two commands gate the unplug callback and OnProfileChanged through
                 // _isBgStart, which starts as true.
-                case (uint)PipeCommand.VIRTUALCAMERA_PROCESS_START:
+                case (uint)PipeCommand.BgStart:
                     this._isBgStart = true;
                     break;
-                case (uint)PipeCommand.VIRTUALCAMERA_PROCESS_END:
+                case (uint)PipeCommand.BgStop:
                     this._isBgStart = false;
                     break;
 
@@ -449,7 +449,7 @@ namespace IXVEVO.Omen.Background.VirtualCamera
 
                 if ((IntPtr)powerBroadcast.Payload.Flags == Enums.PBT_POWERSETTINGCHANGE)
                 {
-                    PowerbroadcastSetting broadcastSetting = powerBroadcast.Payload.Object as PowerbroadcastSetting;
+                    PowerbroadcastSetting broadcastSetting = (PowerbroadcastSetting)powerBroadcast.Payload.Object;
 
                     //Console-Display
                     if (broadcastSetting.PowerSetting == GUID_CONSOLE_DISPLAY_STATE)

@@ -65,7 +65,7 @@ public class Entry : BaseEntry
             "DeviceChanged");
 
         // Only OMNINIT notifications trigger a resync; other device types are only logged.
-        if (obj.Type != DeviceType.OMNINIT) return;
+        if (obj.Type != DeviceType.Display) return;
         foreach (var item in AccessoryDisplayHelper.Instance.ConnectedRath)
             MonitorStorageHelper.CreateProfileStorage("Rath" +
                                                       AccessoryDisplayHelper.Instance.GetSerialNumber(item));
@@ -154,7 +154,7 @@ public class Entry : BaseEntry
             !MonitorStorageHelper.CheckKeyExistByProfileId(pID, "Picture", "EnhanceLevel", serialNumber))
         {
             mode = RathPictureControlHelper.GetDefaultData();
-            level = HPEnhanceLevel.Off;
+            level = HPEnhanceLevel.NONE;
         }
         else
         {
@@ -196,7 +196,7 @@ public class Entry : BaseEntry
             MonitorStorageHelper.SetValueByProfileId("Picture", "PictureMode",
                 RathPictureControlHelper.GetDefaultData(), serialNumber, pID);
             MonitorStorageHelper.SetValueByProfileId("Picture", "EnhanceLevel",
-                HPEnhanceLevel.Off, serialNumber, pID);
+                HPEnhanceLevel.NONE, serialNumber, pID);
         }
     }
 

@@ -16,7 +16,7 @@ public class RathDisplayControlHelper
 		CrosshairOverlayStatus = OnOffSwitch.Off,
 		AdaptiveSyncStatus = OnOffSwitch.On,
 		FpsCounterLocation = FPSCounterLocation.TopLeft,
-		ResponseTime = ResponseTime.Normal,
+		ResponseTime = ResponseTime.Lv01,
 		CrosshairColor = new Color
 		{
 			A = byte.MaxValue,

@@ -13,7 +13,7 @@ public class RathPictureControlHelper
 	private static Dictionary<PictureModes, int> _pictureModeData = new Dictionary<PictureModes, int>
 	{
 		{
-			PictureModes.Brightmode,
+			PictureModes.Bright,
 			23
 		},
 		{
@@ -21,7 +21,7 @@ public class RathPictureControlHelper
 			21
 		},
 		{
-			PictureModes.Game,
+			PictureModes.GAMING,
 			26
 		},
 		{
@@ -41,7 +41,7 @@ public class RathPictureControlHelper
 			16
 		},
 		{
-			PictureModes.Native,
+			PictureModes.NATIVE,
 			29
 		}
 	};
@@ -53,7 +53,7 @@ public class RathPictureControlHelper
 		MonitorVCPConfiguration.SetVCPValue(handle, gCCCode, value);
 		// The enhance level is written only in Native mode; in other modes it stays stored but is
 		// not applied.
-		if (mode == PictureModes.Native) SetHPEnhanceLevel(level, handle);
+		if (mode == PictureModes.NATIVE) SetHPEnhanceLevel(level, handle);
 	}
 
 	public static void SetHPEnhanceLevel(HPEnhanceLevel level, nint handle)

@@ -60,7 +60,7 @@ namespace IXVEVO.Omen.Background.KeyboardV3Bg
             {
                 _settingController = new SettingController(_lockCount, type, supportProfile);
             }
-            if (type == AccessoryType.Woody2)
+            if (type == AccessoryType.Keyboard_Woody2)
             {
                 // Woody2 listens only for button reports, so it never receives wireless or battery
                 // updates.

@@ -20,8 +20,8 @@ namespace IXVEVO.Omen.Background.KeyboardV3Bg
         /// </summary>
         List<IDeviceController> _controllerList = new List<IDeviceController>()
         {
-            new BaseDeviceController(type: AccessoryType.Legacy108, supportProfile: true,  hasBattery: true, hasSettings: true),
-            new BaseDeviceController(type: AccessoryType.Woody2,    supportProfile: true,  hasBattery: false, hasSettings: false),
+            new BaseDeviceController(type: AccessoryType.Keyboard_Winston, supportProfile: true,  hasBattery: true, hasSettings: true),
+            new BaseDeviceController(type: AccessoryType.Keyboard_Woody2,    supportProfile: true,  hasBattery: false, hasSettings: false),
         };
 
         #endregion

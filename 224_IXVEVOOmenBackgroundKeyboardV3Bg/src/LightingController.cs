@@ -88,7 +88,7 @@ namespace IXVEVO.Omen.Background.KeyboardV3Bg
                     await _hidHelper.SetStaticLighting(_storage.RegLoadStaticSettings());
                     // Woody2 is left out of the flash store for static lighting, though it still
                     // stores for animation and off.
-                    if (LightingCapabilities.AlwaysStoreToFlash[_type] && _type != AccessoryType.Woody2)
+                    if (LightingCapabilities.AlwaysStoreToFlash[_type] && _type != AccessoryType.Keyboard_Woody2)
                     {
                         await _hidHelper.StoreLightingEffectDataToFlash();
                     }
@@ -118,9 +118,9 @@ namespace IXVEVO.Omen.Background.KeyboardV3Bg
         /// </summary>
         public async Task KeyPressedAutoReport(ButtonPressedInfoReport report)
         {
-            if ((_type != AccessoryType.Woody2) &&
-                (report.ButtonNumber != ButtonPressedType.AB_Report_Lighting_AllLed) &&
-                (report.ButtonNumber != ButtonPressedType.AB_Report_Lighting))
+            if ((_type != AccessoryType.Keyboard_Woody2) &&
+                (report.ButtonNumber != ButtonPressedType.BRIGHTNESS_CHANGE) &&
+                (report.ButtonNumber != ButtonPressedType.LIGHTING_CHANGE))
             {
                 return;
             }
@@ -155,7 +155,7 @@ namespace IXVEVO.Omen.Background.KeyboardV3Bg
             }
             else if (IsAllLedOn(report))
             {
-                staticTemplate = CommonStaticTemplate.AllLedOn;
+                staticTemplate = CommonStaticTemplate.ALL;
             }
             else if (IsBreathing(report))
             {
@@ -163,11 +163,11 @@ namespace IXVEVO.Omen.Background.KeyboardV3Bg
             }
             else if (IsWaveLeftToRight(report))
             {
-                animationEffect = CommonAnimationEffect.Wave_Left_To_Right;
+                animationEffect = CommonAnimationEffect.RightWave;
             }
             else if (IsWaveRightToLeft(report))
             {
-                animationEffect = CommonAnimationEffect.Wave_Right_To_Left;
+                animationEffect = CommonAnimationEffect.LeftWave;
             }
             else if (IsRipple(report))
             {
@@ -200,7 +200,7 @@ namespace IXVEVO.Omen.Background.KeyboardV3Bg
                         if (changeManual)
                         {
                             await _hidHelper.SetStaticLighting(settings);
-                            if (LightingCapabilities.AlwaysStoreToFlash[_type] && _type != AccessoryType.Woody2)
+                            if (LightingCapabilities.AlwaysStoreToFlash[_type] && _type != AccessoryType.Keyboard_Woody2)
                             {
                                 await _hidHelper.StoreLightingEffectDataToFlash();
                             }
@@ -246,7 +246,7 @@ namespace IXVEVO.Omen.Background.KeyboardV3Bg
 
         private bool IsBrightnessChange(ButtonPressedInfoReport report)
         {
-            if (_type == AccessoryType.Woody2)
+            if (_type == AccessoryType.Keyboard_Woody2)
             {
                 // On Woody2 the brightness key has its own button number, and its status carries
                 // the level.
@@ -255,27 +255,27 @@ namespace IXVEVO.Omen.Background.KeyboardV3Bg
             else
             {
                 // On other types the AllLed report is treated only as a brightness change.
-                return report.ButtonNumber == ButtonPressedType.AB_Report_Lighting_AllLed;
+                return report.ButtonNumber == ButtonPressedType.BRIGHTNESS_CHANGE;
             }
         }
 
         private bool IsAllLedOff(ButtonPressedInfoReport report)
         {
-            if (_type == AccessoryType.Woody2)
+            if (_type == AccessoryType.Keyboard_Woody2)
             {
                 return (report.ButtonNumber == (ButtonPressedType)AB_LIGHTING_HOTKEY01) &&
                        (report.ButtonStatus == 0);
             }
             else
             {
-                return (report.ButtonNumber == ButtonPressedType.AB_Report_Lighting) &&
+                return (report.ButtonNumber == ButtonPressedType.LIGHTING_CHANGE) &&
                        (report.ButtonStatus == 0);
             }
         }
 
         private bool IsAllLedOn(ButtonPressedInfoReport report)
         {
-            if (_type == AccessoryType.Woody2)
+            if (_type == AccessoryType.Keyboard_Woody2)
             {
                 return (report.ButtonNumber == (ButtonPressedType)AB_LIGHTING_HOTKEY01) &&
                        (report.ButtonStatus != 0);
@@ -284,72 +284,72 @@ namespace IXVEVO.Omen.Background.KeyboardV3Bg
             {
                 // On other types each lighting effect is a fixed status value of the same Lighting
                 // report, and an unmatched status changes nothing.
-                return (report.ButtonNumber == ButtonPressedType.AB_Report_Lighting) &&
+                return (report.ButtonNumber == ButtonPressedType.LIGHTING_CHANGE) &&
                        (report.ButtonStatus == 159);
             }
         }
 
         private bool IsBreathing(ButtonPressedInfoReport report)
         {
-            if (_type == AccessoryType.Woody2)
+            if (_type == AccessoryType.Keyboard_Woody2)
             {
                 return report.ButtonNumber == (ButtonPressedType)AB_LIGHTING_HOTKEY02;
             }
             else
             {
-                return (report.ButtonNumber == ButtonPressedType.AB_Report_Lighting) &&
+                return (report.ButtonNumber == ButtonPressedType.LIGHTING_CHANGE) &&
                        (report.ButtonStatus == 2);
             }
         }
 
         private bool IsWaveLeftToRight(ButtonPressedInfoReport report)
         {
-            if (_type == AccessoryType.Woody2)
+            if (_type == AccessoryType.Keyboard_Woody2)
             {
                 return report.ButtonNumber == (ButtonPressedType)AB_LIGHTING_HOTKEY03;
             }
             else
             {
-                return (report.ButtonNumber == ButtonPressedType.AB_Report_Lighting) &&
+                return (report.ButtonNumber == ButtonPressedType.LIGHTING_CHANGE) &&
                        (report.ButtonStatus == 161);
             }
         }
 
         private bool IsWaveRightToLeft(ButtonPressedInfoReport report)
         {
-            if (_type == AccessoryType.Woody2)
+            if (_type == AccessoryType.Keyboard_Woody2)
             {
                 return report.ButtonNumber == (ButtonPressedType)AB_LIGHTING_HOTKEY04;
             }
             else
             {
-                return (report.ButtonNumber == ButtonPressedType.AB_Report_Lighting) &&
+                return (report.ButtonNumber == ButtonPressedType.LIGHTING_CHANGE) &&
                        (report.ButtonStatus == 160);
             }
         }
 
         private bool IsRipple(ButtonPressedInfoReport report)
         {
-            if (_type == AccessoryType.Woody2)
+            if (_type == AccessoryType.Keyboard_Woody2)
             {
                 return report.ButtonNumber == (ButtonPressedType)AB_LIGHTING_HOTKEY05;
             }
             else
             {
-                return (report.ButtonNumber == ButtonPressedType.AB_Report_Lighting) &&
+                return (report.ButtonNumber == ButtonPressedType.LIGHTING_CHANGE) &&
                        (report.ButtonStatus == 9);
             }
         }
 
         private bool IsStaticLightingMode(ButtonPressedInfoReport report)
         {
-            if (_type == AccessoryType.Woody2)
+            if (_type == AccessoryType.Keyboard_Woody2)
             {
                 return report.ButtonNumber == (ButtonPressedType)AB_LIGHTING_HOTKEY06;
             }
             else
             {
-                return (report.ButtonNumber == ButtonPressedType.AB_Report_Lighting) &&
+                return (report.ButtonNumber == ButtonPressedType.LIGHTING_CHANGE) &&
                        (report.ButtonStatus == 162);
             }
         }

@@ -33,53 +33,53 @@ public class MacroController
     private static readonly Dictionary<ButtonPressedType, AccessoryMacroPhysicalButton> physicalButtonMap_Winston = new Dictionary<ButtonPressedType, AccessoryMacroPhysicalButton>
     {
         {
-            ButtonPressedType.MacroKey1,
-            AccessoryMacroPhysicalButton.WinstonButton1
+            ButtonPressedType.MACRO_BUTTON01,
+            AccessoryMacroPhysicalButton.Keyboard_Winston_P1
         },
         {
-            ButtonPressedType.MacroKey2,
-            AccessoryMacroPhysicalButton.WinstonButton2
+            ButtonPressedType.MACRO_BUTTON02,
+            AccessoryMacroPhysicalButton.Keyboard_Winston_P2
         },
         {
-            ButtonPressedType.MacroKey3,
-            AccessoryMacroPhysicalButton.WinstonButton3
+            ButtonPressedType.MACRO_BUTTON03,
+            AccessoryMacroPhysicalButton.Keyboard_Winston_P3
         },
         {
-            ButtonPressedType.MacroKey4,
-            AccessoryMacroPhysicalButton.WinstonButton4
+            ButtonPressedType.MACRO_BUTTON04,
+            AccessoryMacroPhysicalButton.Keyboard_Winston_P4
         },
         {
-            ButtonPressedType.MacroKey5,
-            AccessoryMacroPhysicalButton.WinstonButton5
+            ButtonPressedType.MACRO_BUTTON05,
+            AccessoryMacroPhysicalButton.Keyboard_Winston_P5
         }
     };
     private static readonly Dictionary<ButtonPressedType, AccessoryMacroPhysicalButton> physicalButtonMap_Woody2 = new Dictionary<ButtonPressedType, AccessoryMacroPhysicalButton>
     {
         {
-            ButtonPressedType.KeyCode1,
-            AccessoryMacroPhysicalButton.Woody2Button1
+            (ButtonPressedType)0x01,
+            AccessoryMacroPhysicalButton.Keyboard_Woody2_M1
         },
         {
-            ButtonPressedType.KeyCode2,
-            AccessoryMacroPhysicalButton.Woody2Button2
+            (ButtonPressedType)0x02,
+            AccessoryMacroPhysicalButton.Keyboard_Woody2_M2
         },
         {
-            ButtonPressedType.KeyCode3,
-            AccessoryMacroPhysicalButton.Woody2Button3
+            (ButtonPressedType)0x03,
+            AccessoryMacroPhysicalButton.Keyboard_Woody2_M3
         },
         {
-            ButtonPressedType.KeyCode4,
-            AccessoryMacroPhysicalButton.Woody2Button4
+            (ButtonPressedType)0x04,
+            AccessoryMacroPhysicalButton.Keyboard_Woody2_M4
         },
         {
-            ButtonPressedType.KeyCode5,
-            AccessoryMacroPhysicalButton.Woody2Button5
+            (ButtonPressedType)0x05,
+            AccessoryMacroPhysicalButton.Keyboard_Woody2_M5
         }
     };
     private static readonly Dictionary<AccessoryType, bool> omenKeySupportList = new Dictionary<AccessoryType, bool>
     {
-        { AccessoryType.AccBeastWinston, true },
-        { AccessoryType.AccBeastWoody2, true }
+        { AccessoryType.Keyboard_Winston, true },
+        { AccessoryType.Keyboard_Woody2, true }
     };
 
     public MacroController(LockCount lockCount, AccessoryType type, bool supportProfile)
@@ -95,14 +95,14 @@ public class MacroController
         // stay null, and ResetMacro and KeyPressedAutoReport would throw on them.
         switch (type)
         {
-            case AccessoryType.AccBeastWoody2:
+            case AccessoryType.Keyboard_Woody2:
                 _allButtonCollection = AccessoryMacroConsts.AllButtonCollection_Woody2;
                 _physicalButtonMap = MacroController.physicalButtonMap_Woody2;
                 // Woody2 uses 0 here, so a report with button number 0 launches the app instead of
                 // a macro lookup.
                 _omenKeyButtonNumber = 0;
                 break;
-            case AccessoryType.AccBeastWinston:
+            case AccessoryType.Keyboard_Winston:
                 _allButtonCollection = AccessoryMacroConsts.AllButtonCollection_Winston;
                 _physicalButtonMap = MacroController.physicalButtonMap_Winston;
                 _omenKeyButtonNumber = 32;

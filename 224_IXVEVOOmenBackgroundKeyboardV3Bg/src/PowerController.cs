@@ -48,7 +48,7 @@ public class PowerController
             _isBatteryInformed = true;
             string empty = string.Empty;
             // Other types get an empty device name in the message.
-            if (_type == AccessoryType.AccBeastWinston)
+            if (_type == AccessoryType.Keyboard_Winston)
                 empty = Resources.Text_Keyboard_Winston;
             string body = string.Format(Resources.Text_KeyboardLowBatteryInform, empty);
             Utility.SendToast(Resources.Text_OmenCommandCenterTitle, body, string.Empty, ToastImagePath, ToastTag.MacroConfig);

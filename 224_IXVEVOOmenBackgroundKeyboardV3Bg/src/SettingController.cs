@@ -24,14 +24,14 @@ public class SettingController
     private static readonly Dictionary<AccessoryType, bool> gameModeSupportList = new Dictionary<AccessoryType, bool>()
     {
       {
-        AccessoryType.AccBeastWinston,
+        AccessoryType.Keyboard_Winston,
         true
       }
     };
     private static readonly Dictionary<AccessoryType, bool> keyEncryptionSupportList = new Dictionary<AccessoryType, bool>()
     {
       {
-        AccessoryType.AccBeastWinston,
+        AccessoryType.Keyboard_Winston,
         true
       }
     };
@@ -57,10 +57,10 @@ public class SettingController
             {
                 // A status of 0 is saved as game mode On, which is the inverse of the key-lock
                 // mapping below.
-                case ButtonPressedType.GameModeKey:
+                case ButtonPressedType.WIN_LOGO_KEY:
                     _storage.SaveFeaturesStateValue(SettingTypes.GameMode, report.ButtonStatus == 0 ? OnOffSwitch.On : OnOffSwitch.Off);
                     break;
-                case ButtonPressedType.KeyEncryptionKey:
+                case ButtonPressedType.WIRELESS_ENCRYPTION:
                     // Here a status of 0 means Off.
                     _storage.SaveFeaturesStateValue(SettingTypes.KeyEncryption, report.ButtonStatus == 0 ? OnOffSwitch.Off : OnOffSwitch.On);
                     break;

@@ -97,7 +97,7 @@ namespace IXVEVO.Omen.Background.JynxBg
                 $"Attached: {DeviceModel.Instance.IsAccessoryAttached(AccessoryType.Monitor)}", nameof(DeviceChanged));
             // Only handle changes matter here; other device change types leave the monitor list as
             // it is.
-            if (obj.Type != DeviceType.Handle)
+            if (obj.Type != DeviceType.Display)
             {
                 return;
             }
@@ -195,9 +195,9 @@ namespace IXVEVO.Omen.Background.JynxBg
             {
                 // The default picture mode is read from the monitor through its handle, so a
                 // first-time profile starts from what the screen already shows.
-                MonitorStorageHelper.SetValueByProfileId("Picture", "PictureMode", MonitorVCPConfiguration.GetDefaultPicture(DisplayProductEnum.JynxII, AccessoryMonitorDefaultConfigHelper.GetPictureCode(DisplayProductEnum.JynxII), handle), rootName, pID);
+                MonitorStorageHelper.SetValueByProfileId("Picture", "PictureMode", MonitorVCPConfiguration.GetDefaultPicture(DisplayProductEnum.Jynx, AccessoryMonitorDefaultConfigHelper.GetPictureCode(DisplayProductEnum.Jynx), handle), rootName, pID);
                 //reset the enhance level to normal (960 jynx)
-                MonitorStorageHelper.SetValueByProfileId("Picture", "EnhanceLevel", HPEnhanceLevel.Normal, rootName, pID);
+                MonitorStorageHelper.SetValueByProfileId("Picture", "EnhanceLevel", HPEnhanceLevel.NONE, rootName, pID);
             }
 
         }
@@ -207,7 +207,7 @@ namespace IXVEVO.Omen.Background.JynxBg
             if (!MonitorStorageHelper.CheckKeyExistByProfileId(pID, "Settings", "DisplayInfo", rootName))
             {
                 var currentPicturMode = MonitorStorageHelper.GetProfileValueByProfileId<PictureModes>(pID, "Picture", "PictureMode", rootName);
-                MonitorStorageHelper.SetValueByProfileId("Settings", "DisplayInfo", AccessoryMonitorDefaultConfigHelper.SettingsDefaultConfiguration(DisplayProductEnum.JynxII, currentPicturMode), rootName, pID);
+                MonitorStorageHelper.SetValueByProfileId("Settings", "DisplayInfo", AccessoryMonitorDefaultConfigHelper.SettingsDefaultConfiguration(DisplayProductEnum.Jynx, currentPicturMode), rootName, pID);
             }
         }
         private void WriteOverlayDefaulToStorage(IntPtr handle, string pID)
@@ -215,13 +215,13 @@ namespace IXVEVO.Omen.Background.JynxBg
             var rootName = $"Jynx{AccessoryDisplayHelper.Instance.GetSerialNumber(handle)}";
             if (!MonitorStorageHelper.CheckKeyExistByProfileId(pID, "Overlay", "DisplayInfo", rootName))
             {
-                MonitorStorageHelper.SetValueByProfileId("Overlay", "DisplayInfo", AccessoryMonitorDefaultConfigHelper.OverlayDefaultConfiguration(DisplayProductEnum.JynxII), rootName, pID);
+                MonitorStorageHelper.SetValueByProfileId("Overlay", "DisplayInfo", AccessoryMonitorDefaultConfigHelper.OverlayDefaultConfiguration(DisplayProductEnum.Jynx), rootName, pID);
             }
             // Besides the per-profile copy, a global overlay value in the registry is seeded once
             // if absent.
             if (MonitorStorageHelper.GetGlobalValueFromREG<OverlayDataInfo>("Overlay", "DisplayInfo", rootName) is null)
             {
-                MonitorStorageHelper.SetGlobalValueToREG("Overlay", "DisplayInfo", AccessoryMonitorDefaultConfigHelper.OverlayDefaultConfiguration(DisplayProductEnum.JynxII), rootName);
+                MonitorStorageHelper.SetGlobalValueToREG("Overlay", "DisplayInfo", AccessoryMonitorDefaultConfigHelper.OverlayDefaultConfiguration(DisplayProductEnum.Jynx), rootName);
             }
         }
         /// <summary>
@@ -238,9 +238,9 @@ namespace IXVEVO.Omen.Background.JynxBg
             try
             {
                 var rootName = $"Jynx{AccessoryDisplayHelper.Instance.GetSerialNumber(handle)}";
-                _jynxOSDSyncHelper.SavePhysicalPictureData(handle, DisplayProductEnum.JynxII, rootName, profileID);
-                _jynxOSDSyncHelper.SavePhysicalOverlayData(handle, DisplayProductEnum.JynxII, rootName, profileID);
-                _jynxOSDSyncHelper.SavePhysicalSettingsData(handle, DisplayProductEnum.JynxII, rootName, profileID);
+                _jynxOSDSyncHelper.SavePhysicalPictureData(handle, DisplayProductEnum.Jynx, rootName, profileID);
+                _jynxOSDSyncHelper.SavePhysicalOverlayData(handle, DisplayProductEnum.Jynx, rootName, profileID);
+                _jynxOSDSyncHelper.SavePhysicalSettingsData(handle, DisplayProductEnum.Jynx, rootName, profileID);
             }
             catch (Exception ex)
             {
@@ -404,8 +404,8 @@ namespace IXVEVO.Omen.Background.JynxBg
             {
                 //Key does not exist because of OMEN first install or not first plug in monitor,
                 //So read from adapter to avoid the mess new data cause the user confused.
-                currentPictureMode = MonitorVCPConfiguration.GetDefaultPicture(DisplayProductEnum.JynxII, AccessoryMonitorDefaultConfigHelper.GetPictureCode(DisplayProductEnum.JynxII), handle);
-                currentEhanceLevel = HPEnhanceLevel.Normal;
+                currentPictureMode = MonitorVCPConfiguration.GetDefaultPicture(DisplayProductEnum.Jynx, AccessoryMonitorDefaultConfigHelper.GetPictureCode(DisplayProductEnum.Jynx), handle);
+                currentEhanceLevel = HPEnhanceLevel.NONE;
             }
             else
             {
@@ -414,7 +414,7 @@ namespace IXVEVO.Omen.Background.JynxBg
             }
             // PictureDelayTime is passed through so the monitor has time to switch modes before
             // further commands.
-            Task.Run(async () => await MonitorVCPConfiguration.SetPictureData(AccessoryMonitorDefaultConfigHelper.GetPictureCode(DisplayProductEnum.JynxII), currentPictureMode, currentEhanceLevel, handle, JynxBackgroundConst.PictureDelayTime)).ConfigureAwait(false).GetAwaiter().GetResult();
+            Task.Run(async () => await MonitorVCPConfiguration.SetPictureData(AccessoryMonitorDefaultConfigHelper.GetPictureCode(DisplayProductEnum.Jynx), currentPictureMode, currentEhanceLevel, handle, JynxBackgroundConst.PictureDelayTime)).ConfigureAwait(false).GetAwaiter().GetResult();
         }
         private void ResetOverlay(IntPtr handle, string pID)
         {
@@ -424,7 +424,7 @@ namespace IXVEVO.Omen.Background.JynxBg
             if (overlayData is null)
             {
                 // The data would be null, IF local storage has been clean 
-                overlayData = AccessoryMonitorDefaultConfigHelper.OverlayDefaultConfiguration(DisplayProductEnum.JynxII).Clone() as OverlayDataInfo;
+                overlayData = AccessoryMonitorDefaultConfigHelper.OverlayDefaultConfiguration(DisplayProductEnum.Jynx).Clone() as OverlayDataInfo;
             }
             Task.Run(async () => await JynxOverlayControlHelper.SetOverlayDataInfo(overlayData, handle)).ConfigureAwait(false).GetAwaiter().GetResult();
         }
@@ -439,7 +439,7 @@ namespace IXVEVO.Omen.Background.JynxBg
                 var pictureMode = MonitorStorageHelper.GetProfileValueByProfileId<PictureModes>(pID, "Picture", "PictureMode", rootName);
                 // Settings default depends on the picture mode, so it is read first; a missing
                 // mode gives the enum's default value.
-                settingData = AccessoryMonitorDefaultConfigHelper.SettingsDefaultConfiguration(DisplayProductEnum.JynxII, pictureMode).Clone() as SettingDataInfo;
+                settingData = AccessoryMonitorDefaultConfigHelper.SettingsDefaultConfiguration(DisplayProductEnum.Jynx, pictureMode).Clone() as SettingDataInfo;
             }
 
             Task.Run(async () => await JynxSettingsControlHelper.SetSettingsDataInfo(settingData, handle)).ConfigureAwait(false).GetAwaiter().GetResult();
@@ -469,7 +469,7 @@ namespace IXVEVO.Omen.Background.JynxBg
 
                     if (!MonitorStorageHelper.CheckKeyExist("Overlay", "DisplayInfo", rootName))
                     {
-                        MonitorStorageHelper.SetProfileValue("Overlay", "DisplayInfo", AccessoryMonitorDefaultConfigHelper.OverlayDefaultConfiguration(DisplayProductEnum.JynxII), rootName);
+                        MonitorStorageHelper.SetProfileValue("Overlay", "DisplayInfo", AccessoryMonitorDefaultConfigHelper.OverlayDefaultConfiguration(DisplayProductEnum.Jynx), rootName);
                     }
 
                     var overlayData = MonitorStorageHelper.GetProfileValue<OverlayDataInfo>("Overlay", "DisplayInfo", rootName);

@@ -6,7 +6,7 @@ namespace IXVEVO.Omen.Background.NotificationBg
     using global::NotificationCommonLib.Models;
     using global::NotificationCommonLib.Utilities;
     using IXVEVO.Omen.Background.NotificationBg.PublisherCache;
-    using IXVEVO.Omen.BackgroundBasic;
+    using IXVEVO.Omen.Core.Background.Basic;
     using IXVEVO.Omen.Core.Common;
     using IXVEVO.Omen.Core.Common.Extensions;
     using IXVEVO.Omen.Core.Common.PipeUtility;

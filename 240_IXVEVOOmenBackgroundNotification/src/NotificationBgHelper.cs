@@ -30,6 +30,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
 using Windows.UI.Notifications;
+using Notification = NotificationCommonLib.Models.Notification;
 using static IXVEVO.Omen.Core.Common.Utilities.Utility;
 using Timer = System.Timers.Timer;
 

@@ -113,6 +113,19 @@ namespace IXVEVO.Omen.RewardsCommonLib
             }
         }
 
+        /// <summary>
+        /// Undoes StartListening: polling stops and status changes are no longer followed, until
+        /// StartListening is called again.
+        /// </summary>
+        public void StopListening()
+        {
+            _listeningEnabled = false;
+            _requestLocationTimer.Enabled = false;
+            _geolocator.StatusChanged -= Geolocator_StatusChanged;
+
+            this.LogInfo("Stopped listening for geolocation");
+        }
+
         private void Geolocator_StatusChanged(Geolocator sender, StatusChangedEventArgs args)
         {
             switch (args.Status)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using IXVEVO.Omen.Core.Common.Events;
+using static IXVEVO.Omen.Core.Common.Events.Mediator;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Features.Services.Notifications.Common;
 using IXVEVO.Omen.Features.Services.Notifications.Common.Models;

@@ -48,11 +48,11 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Models
             {
                 newList = new ExpandableListGroup()
                 {
-                    ListHeader = gameGroup.Equals(GameGroup.None) ? localizedHeader : gameFilter.Key,
+                    ListHeader = gameGroup.Equals(GameGroup.NoGroup) ? localizedHeader : gameFilter.Key,
                     GroupList = CollectionViewSource.GetDefaultView(gameFilter.Value) as ListCollectionView,
                     Id = id,
                     Group = gameFilter.Key,
-                    GFNRecallVisibility = (id.Equals(ListType.FullCatalog) || id.Equals(ListType.FreeToPlay) || id.Equals(ListType.Owned)) && Networking.IsInternetAvailable ? Visibility.Visible : Visibility.Collapsed,
+                    GFNRecallVisibility = (id.Equals(ListType.GFNFullCatalog) || id.Equals(ListType.GFNFreeToPlay) || id.Equals(ListType.OwnedAndOnGFN)) && Networking.IsInternetAvailable ? Visibility.Visible : Visibility.Collapsed,
                     RecentlyAddedVisibility = Visibility.Collapsed,
                     ListVisibility = listVisibility ? Visibility.Visible : Visibility.Collapsed
                 };

@@ -78,7 +78,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Models
                 }
                 catch (Exception e)
                 {
-                    this.LogException(e, source: nameof(GetFilterInfoFromRegistry));
+                    this.LogException(e, methodName: nameof(GetFilterInfoFromRegistry));
                     selectedFilters.Clear();
                 }
             }

@@ -14,11 +14,11 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Models
         public IEnumerable<ListType> DiscoverCategories => new List<ListType>()
         {
             ListType.Discover,
-            ListType.All,
-            ListType.Aigcgames,
-            ListType.OwnedAndOnGeForceNow,
-            ListType.GeForceNowFreeToPlay,
-            ListType.GeForceNowAllGames
+            ListType.AllGames,
+            ListType.OmenAI,
+            ListType.OwnedAndOnGFN,
+            ListType.GFNFreeToPlay,
+            ListType.GFNFullCatalog
 
         };
         /// <summary>
@@ -27,22 +27,22 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Models
         /// </summary>
         private IEnumerable<ListType> MyLibraryCategories => new List<ListType>()
         {
-            ListType.All
+            ListType.AllGames
         };
 
         private IEnumerable<ListType> GeForceNowAllCategories => new List<ListType>()
         {
-            ListType.GeForceNowAllGames
+            ListType.GFNFullCatalog
         };
 
         private IEnumerable<ListType> GeForceNowFreeToPlayCategories => new List<ListType>()
         {
-            ListType.GeForceNowFreeToPlay
+            ListType.GFNFreeToPlay
         };
 
         private IEnumerable<ListType> InstalledCategories => new List<ListType>()
         {
-            ListType.Installed_Folders
+            ListType.Installed
         };
 
         private IEnumerable<ListType> FavoritesCategories => new List<ListType>()
@@ -52,11 +52,11 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Models
 
         private IEnumerable<ListType> OwnedAndOnGeForceNowCategories => new List<ListType>()
         {
-            ListType.OwnedAndOnGeForceNow
+            ListType.OwnedAndOnGFN
         };
         private IEnumerable<ListType> OmenAICategories => new List<ListType>()
         {
-            ListType.Aigcgames
+            ListType.OmenAI
         };
 
         /// <summary>

@@ -37,13 +37,13 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Models
 
             switch (gameGroup)
             {
-                case GameGroup.Genre:
+                case GameGroup.GenreName:
                     if (game.GameData?.Genres != null)
                     {
                         return game.GameData.Genres;
                     }
                     break;
-                case GameGroup.Subgenre:
+                case GameGroup.SubGenre:
                     if (game.GameData?.SubGenres != null)
                     {
                         return game.GameData.SubGenres;
@@ -71,7 +71,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Models
                 case GameGroup.Developer:
                     groups = game.GameData?.Companies?.Developers?.Select(x => x.Name).ToList();
                     break;
-                case GameGroup.Release:
+                case GameGroup.ReleaseYear:
                     var releaseYear = game.GameData?.ReleaseDate;
                     if (releaseYear != null)
                     {
@@ -82,7 +82,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Models
                         }
                     }
                     break;
-                case GameGroup.LastPlayedDate:
+                case GameGroup.SortLastPlayed:
                     var time = game.GameNode.LastUsedDate;
                     // A zero or negative last-used time means never played, so the game gets no
                     // date group.
@@ -92,7 +92,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Models
                     }
                     break;
                 // For None do not Group the Games
-                case GameGroup.None:
+                case GameGroup.NoGroup:
                     break;
             }
 
@@ -106,12 +106,12 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Models
             // replaces the field on every call.
             _subCatogoryDictionary = new SortedDictionary<string, ObservableCollection<MyGame>>(new KeyComparer<string>(gameGroup));
 
-            if (gameGroup.Equals(GameGroup.None))
+            if (gameGroup.Equals(GameGroup.NoGroup))
             {
                 // For None, the source collection itself is the single group, unsorted and
                 // unfiltered by the view; if it is not an ObservableCollection<MyGame> the value
                 // is null.
-                _subCatogoryDictionary.Add(GameGroup.None.ToString(), source_list.SourceCollection as ObservableCollection<MyGame>);
+                _subCatogoryDictionary.Add(GameGroup.NoGroup.ToString(), source_list.SourceCollection as ObservableCollection<MyGame>);
                 return _subCatogoryDictionary;
             }
 

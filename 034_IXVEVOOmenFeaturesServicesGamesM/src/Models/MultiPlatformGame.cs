@@ -46,7 +46,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Models
         {
             foreach (var game in Games)
             {
-                if (game.GameNode.Launcher == Platform.Steam)
+                if (game.GameNode.Launcher == Platform.steam)
                 {
                     return game;
                 }

@@ -14,24 +14,19 @@ using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Model.AppIndexer.Models;
 using IXVEVO.Omen.Core.Model.Device;
 using IXVEVO.Omen.Core.UI.Common.NetworkImage;
-using IXVEVO.Omen.Core.UI.Common.UISurface;
 using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.Core.Utilities.RegistryProvider;
 using IXVEVO.Omen.Features.Services.Games.Common.Api;
 using IXVEVO.Omen.Features.Services.Games.Common.Events;
-using IXVEVO.Omen.Features.Services.Games.Common.GameLibrary;
 using IXVEVO.Omen.Features.Services.Games.Common.GameList;
 using IXVEVO.Omen.Features.Services.Games.Common.GameList.Models;
 using IXVEVO.Omen.Features.Services.Games.Common.Icons;
 using IXVEVO.Omen.Features.Services.Games.Common.Utils;
 using IXVEVO.Omen.Features.Services.Games.Module.Enums;
 using IXVEVO.Omen.Features.Services.Games.Module.Events;
-using IXVEVO.Omen.Features.Services.Games.Module.Exceptions;
-using IXVEVO.Omen.Features.Services.Games.Module.Extensions;
 using IXVEVO.Omen.Features.Services.Games.Module.Properties;
 using IXVEVO.Omen.Features.Services.Games.Module.Services;
 using IXVEVO.Omen.Features.Services.Games.Module.Utilities;
-using IXVEVO.Omen.Features.Services.Games.Module.ViewModels.GameLibrary;
 using IXVEVO.UnifiedLogin;
 using Prism.Commands;
 using Prism.Container.Extensions;
@@ -156,7 +151,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Models {
         /// </summary>
         public string AppIcon {
             get {
-                var imagePath = IconUtilities.GetCachedIconPathByAppId(GameNode.ID);
+                var imagePath = IconUtilities.GetCachedIconPathByAppId(GameNode.ID, true);
                 _appIcon = string.IsNullOrEmpty(imagePath) ? _defaultIconSource.ToString() : imagePath;
                 return _appIcon;
             }
@@ -456,7 +451,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Models {
         public MyGamesWidgetType MyGamesWidgetType { get; set; }
 
         public OS Platform {
-            get => _platform = GameDataNotNull() && GameData.Platform != null ? GameData.Platform : new OS(0);
+            get => _platform = GameDataNotNull() && GameData.Platform != null ? GameData.Platform : new OS(0, string.Empty);
             set => SetProperty(ref _platform, value);
         }
 
@@ -492,7 +487,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Models {
         }
 
         public Region Region {
-            get => _region = GameDataNotNull() && GameData.Region != null ? GameData.Region : new Region(0);
+            get => _region = GameDataNotNull() && GameData.Region != null ? GameData.Region : new Region(0, string.Empty);
             set => SetProperty(ref _region, value);
         }
 
@@ -709,7 +704,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Models {
             return GameNode.GetHashCode();
         }
 
-        public bool IsGfnGame() => GameNode?.Launcher == LauncherPlatform.Gfn;
+        public bool IsGfnGame() => GameNode?.Launcher == LauncherPlatform.geforcenow;
 
         public override string ToString() {
             return GameNode != null ? GameNode.FriendlyName : base.ToString();
@@ -821,7 +816,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Models {
         /// Google Play Games titles are excluded from delete, favorite and boost.
         /// </summary>
         private bool ShouldExecuteCommand() {
-            return GameNode.Launcher != LauncherPlatform.GooglePlayGames;
+            return GameNode.Launcher != LauncherPlatform.googleplaygames;
         }
 
         private void DismissTileMenuExecute() {
@@ -919,13 +914,13 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Models {
             if (GameNode.IsUninstalled) {
                 this.LogInfo($"{GameTitle} is not installed");
                 switch (GameNode.Launcher) {
-                    case LauncherPlatform.GooglePlayGames:
+                    case LauncherPlatform.googleplaygames:
                         {
                             SendInstallButtonClickedEvent(UninstalledGameLibrary.GooglePlayGames);
                             _eventAggregator.Publish<GooglePlayGamesLaunchEvent>();
                             break;
                         }
-                    case LauncherPlatform.Steam:
+                    case LauncherPlatform.steam:
                     {
                         // The platform id must be set on the service before the install status is
                         // queried.

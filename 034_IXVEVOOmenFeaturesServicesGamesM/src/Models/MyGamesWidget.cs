@@ -56,7 +56,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Models
 
             if (_widgetType == MyGamesWidgetType.FavoriteGames)
             {
-                _listType = ListType.FavoriteHeader;
+                _listType = ListType.Favorites;
                 _gameGroup = Resources.FavoritesLC;
             }
             else
@@ -132,7 +132,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Models
         {
             SetGameList(gameList);
 
-            _gameCategorizedList.AddOrUpdateCustomList(_listType, CollectionViewSource.GetDefaultView(GameList) as ListCollectionView, _gameGroup, CategorizedGameList, GameGroup.Default);
+            _gameCategorizedList.AddOrUpdateCustomList(_listType, CollectionViewSource.GetDefaultView(GameList) as ListCollectionView, _gameGroup, CategorizedGameList, GameGroup.NoGroup);
 
             SortAlgo.AddOrUpdateSortInfo(CategorizedGameList);
 

@@ -6,5 +6,6 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Models
         /// Only one kind of favourite exists at present.
         /// </summary>
         Normal, // aka uncategorized
+        None,
     }
 }

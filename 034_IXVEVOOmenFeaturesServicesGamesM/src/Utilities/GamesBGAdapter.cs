@@ -200,7 +200,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Utilities
 
             System.Windows.Input.Mouse.SetCursor(cursor);
 
-            if (game.MyGamesWidgetType == MyGamesWidgetType.GAMES_PAGE)
+            if (game.MyGamesWidgetType == Enums.MyGamesWidgetType.NoWidget)
                 SendLaunchGameAnalytics(game, errorMessages);
 
             // An empty or null error string counts as a successful launch, and only then is the

@@ -42,7 +42,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
             _configAccess = configAccess;
             _store = store;
             // Every stack other than Prod uses the staging URL.
-            _urlToUse = _store.CurrentStack == ServerStack.Prod
+            _urlToUse = _store.CurrentStack == ServerStack.Production
                 ? GameLauncherStatics.Production_URL
                 : GameLauncherStatics.Staging_URL;
             _geForceNowDeviceToken = new GeForceNowDeviceToken(_configAccess);

@@ -6,6 +6,7 @@ using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.ProcessWrapper;
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.UI.Common.CommonUiAnalytics;
+using CommonUiAnalytics = IXVEVO.Omen.Core.UI.Common.CommonUiAnalytics;
 using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.Core.Utilities.Extensions;
 using IXVEVO.Omen.Features.Services.Games.Common.Utils;

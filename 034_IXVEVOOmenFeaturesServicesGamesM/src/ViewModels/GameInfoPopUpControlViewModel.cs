@@ -91,7 +91,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
         private Visibility _platformListSelectorVisibility = Visibility.Collapsed;
         private readonly IEnumerable<Platform> _hiddenGameTimePlatforms = new List<Platform>
                                                                 {
-                                                                    Platform.GeForceNOW,
+                                                                    Platform.geforcenow,
                                                                     Platform.XboxPass,
                                                                     Platform.XboxCloudGaming
                                                                 };
@@ -771,8 +771,8 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
             var duplicateGameList = await GetDuplicateGamesListAsync();
             // GeForce NOW entries are moved to the end of the list, and only the first one is
             // kept.
-            var duplicateGamesListFiltered = duplicateGameList.Where(gameEntry => gameEntry.GameNode.Launcher != Platform.GeForceNOW).ToList();
-            var geforceEntry = duplicateGameList.FirstOrDefault(gameEntry => gameEntry.GameNode.Launcher == Platform.GeForceNOW);
+            var duplicateGamesListFiltered = duplicateGameList.Where(gameEntry => gameEntry.GameNode.Launcher != Platform.geforcenow).ToList();
+            var geforceEntry = duplicateGameList.FirstOrDefault(gameEntry => gameEntry.GameNode.Launcher == Platform.geforcenow);
             if (geforceEntry != null)
             {
                 duplicateGamesListFiltered.Add(geforceEntry);

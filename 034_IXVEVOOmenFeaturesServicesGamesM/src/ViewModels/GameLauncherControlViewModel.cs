@@ -1887,7 +1887,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
                 {
                     // Dont remove GFN games during delete because we don't have any type of real
                     // library management there
-                    if (game.GameNode.Launcher != Platform.GeForceNow)
+                    if (game.GameNode.Launcher != Platform.geforcenow)
                     {
                         RemoveGame(game);
                     }
@@ -1920,7 +1920,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
 
             if (SelectedGameList == null)
             {
-                categoryExceptionList.Add(ListType.GFNFreeGames);
+                categoryExceptionList.Add(ListType.GFNFreeToPlay);
                 categoryExceptionList.Add(ListType.GFNFullCatalog);
             }
 
@@ -2009,7 +2009,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
 
                     // Only the favorites See-All view needs its items redrawn when a favorite is
                     // removed.
-                    if (SelectedGameList != null && SelectedGameList.Id == ListType.MyFavorites)
+                    if (SelectedGameList != null && SelectedGameList.Id == ListType.Favorites)
                     {
                         SetDisplayingItems();
                     }
@@ -2035,7 +2035,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
             TopGooglePlayGamesCollection = CollectionViewSource.GetDefaultView(TopGooglePlayGames) as ListCollectionView;
             InstalledGamesCollection = CollectionViewSource.GetDefaultView(GetInstalledGamesFromList(filteredGames)) as ListCollectionView;
             OwnedAndOnGeforceNowCollection = CollectionViewSource.GetDefaultView(new ObservableCollection<MyGame>(GetOwnedGamesAvailableOnGeForceNow(filteredGames))) as ListCollectionView;
-            GFNFreeGamesCollection = CollectionViewSource.GetDefaultView(GetGEForceNowGameCategory(ListType.GFNFreeGames, filteredGames)) as ListCollectionView;
+            GFNFreeGamesCollection = CollectionViewSource.GetDefaultView(GetGEForceNowGameCategory(ListType.GFNFreeToPlay, filteredGames)) as ListCollectionView;
             GFNFullGameCollection = CollectionViewSource.GetDefaultView(GetGEForceNowGameCategory(ListType.GFNFullCatalog, filteredGames)) as ListCollectionView;
             OmenAIGamesCollection = CollectionViewSource.GetDefaultView(GetOmenAIGames(filteredGames)) as ListCollectionView;
         }
@@ -2172,13 +2172,13 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
         /// </summary>
         private bool InFavoriteList(MyGame game) => MyFavoriteList.Any(favoriteGame => favoriteGame.GameNode.ID == game.GameNode.ID);
 
-        private bool IsGfnGame(MyGame game) => game.GameNode.Launcher == Platform.GeForceNow;
+        private bool IsGfnGame(MyGame game) => game.GameNode.Launcher == Platform.geforcenow;
         
         private bool IsListGroupOfTypeGFN(ExpandableListGroup expandableListGroup) =>
             !(expandableListGroup is null) &&
             (expandableListGroup.Id.Equals(ListType.GFNFullCatalog) ||
-             expandableListGroup.Id.Equals(ListType.GFNFreeGames) ||
-             expandableListGroup.Id.Equals(ListType.OwnedAndOnGeForceNow));
+             expandableListGroup.Id.Equals(ListType.GFNFreeToPlay) ||
+             expandableListGroup.Id.Equals(ListType.OwnedAndOnGFN));
 
         private void LaunchGameHandlerContinued(MyGame game)
         {
@@ -2228,13 +2228,13 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
                 // through the redirection check.
                 bool hasLaunchedGeForceNowGame = gameLauncherKey.GetBooleanValue(GameLauncherStatics.HasLaunchedGeForceNowGame, false);
 
-                if (game.GameNode.Launcher == Platform.GeForceNow && !IsInternetAvailable())
+                if (game.GameNode.Launcher == Platform.geforcenow && !IsInternetAvailable())
                 {
                     ShowCloudGameOfflineNotification();
                 }
                 else if (!hasLaunchedGeForceNowGame)
                 {
-                    if (FeatureToggle.ShouldDisplayGeForceNowValuePropOnGameLaunch() && game.GameNode.Launcher == Platform.GeForceNow)
+                    if (FeatureToggle.ShouldDisplayGeForceNowValuePropOnGameLaunch() && game.GameNode.Launcher == Platform.geforcenow)
                     {
                         // The flag is written before the dialog opens, so the on-play dialog is
                         // shown at most once. The launch then continues from
@@ -2258,7 +2258,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
                     // For cloud games, the redirection alert is shown while the store's
                     // ShowGfnRedirectionAlert is false. OK in that alert resumes the launch
                     // through GfnRedirectionAlertClosed.
-                    if (game.GameNode.Launcher == Platform.GeForceNow && !occCommonStore.ShowGfnRedirectionAlert)
+                    if (game.GameNode.Launcher == Platform.geforcenow && !occCommonStore.ShowGfnRedirectionAlert)
                     {
                         ShowGFNRedirectionAlertDialog();
                     }
@@ -2287,11 +2287,11 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
                 // else is reported as None.
                 var game = Enums.UninstalledGameLibrary.None;
 
-                if (_lastGameInstalled.GameNode.Launcher == Platform.Steam)
+                if (_lastGameInstalled.GameNode.Launcher == Platform.steam)
                 {
                     game = Enums.UninstalledGameLibrary.Steam;
                 }
-                else if (_lastGameInstalled.GameNode.Launcher == Platform.GooglePlayGames)
+                else if (_lastGameInstalled.GameNode.Launcher == Platform.googleplaygames)
                 {
                     game = Enums.UninstalledGameLibrary.GooglePlayGames;
                 }
@@ -2497,7 +2497,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
             // newly installed game get its launcher-favorite flag. The result is persisted and the
             // pending install is cleared.
             var games = GamesBGInterface.GetAllGamesInDatabase().AddRange(GamesBGInterface.GetAllOtherApps())
-                .Where(x => x.GameNode.MetadataId != string.Empty && x.GameNode.Launcher == Platform.Steam &&
+                .Where(x => x.GameNode.MetadataId != string.Empty && x.GameNode.Launcher == Platform.steam &&
                 x.GameNode.FriendlyName == _lastGameInstalled.GameNode.FriendlyName);
             // When nothing matches, _lastGameInstalled is kept, so the sync is retried on the next
             // database refresh.
@@ -2540,7 +2540,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
         /// </summary>
         private IEnumerable<MyGame> GetDuplicateSteamGamesByFriendlyAndMetadataId() =>
             GamesBGInterface.GetAllGamesInDatabase().AddRange(GamesBGInterface.GetAllOtherApps())
-                .Where(x => x.GameNode.Launcher == Platform.Steam)
+                .Where(x => x.GameNode.Launcher == Platform.steam)
                 .Where(x => !string.IsNullOrEmpty(x.GameNode.MetadataId)
                              && !string.IsNullOrEmpty(x.GameNode.FriendlyName))
                 .GroupBy(x => new {
@@ -2556,7 +2556,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
         /// </summary>
         private IEnumerable<MyGame> GetDuplicateSteamGamesWithEmptyMetadataId() =>
             GamesBGInterface.GetAllGamesInDatabase().AddRange(GamesBGInterface.GetAllOtherApps())
-                .Where(x => x.GameNode.Launcher == Platform.Steam)
+                .Where(x => x.GameNode.Launcher == Platform.steam)
                 .Where(x => !string.IsNullOrEmpty(x.GameNode.FriendlyName))
                 .GroupBy(x => x.GameNode.FriendlyName)
                 .Where(group => group.Any(g => string.IsNullOrEmpty(g.GameNode.MetadataId)) &&
@@ -2961,7 +2961,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
             var displayFavoriteList =
                 MyFavoriteList;
 
-            GfnFreeToPlay = GetGEForceNowGameCategory(ListType.GFNFreeGames, MyGameList);
+            GfnFreeToPlay = GetGEForceNowGameCategory(ListType.GFNFreeToPlay, MyGameList);
             GfnFull = GetGEForceNowGameCategory(ListType.GFNFullCatalog, MyGameList);
             // The full catalog also contains the free titles, appended after its own sorted
             // entries.
@@ -2987,7 +2987,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
         private ObservableCollection<MyGame> GetGEForceNowGameCategory(ListType listType, IEnumerable<MyGame> gameList)
         {
             var unsortedValues =
-                gameList.Where(x => IsGfnGame(x) && x.GameNode.IsFreeToPlay == (listType == ListType.GFNFreeGames));
+                gameList.Where(x => IsGfnGame(x) && x.GameNode.IsFreeToPlay == (listType == ListType.GFNFreeToPlay));
             // Lower PopularGameIndex first, with ties broken by title.
             return new ObservableCollection<MyGame>(unsortedValues
                 .OrderBy(x => x.GameNode.PopularGameIndex)
@@ -3019,19 +3019,19 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
                 _eligibleChips.Add(GameFilteringChipType.Discover, 0);
             }
 
-            AddChipIfEligible(GameFilteringChipType.MyLibrary, ListType.MyLibrary);
-            AddChipIfEligible(GameFilteringChipType.Installed, ListType.InstalledGames);
-            AddChipIfEligible(GameFilteringChipType.Favorites, ListType.MyFavorites);
+            AddChipIfEligible(GameFilteringChipType.MyLibrary, ListType.AllGames);
+            AddChipIfEligible(GameFilteringChipType.Installed, ListType.Installed);
+            AddChipIfEligible(GameFilteringChipType.Favorites, ListType.Favorites);
 
             if (IsOmenAIFeatureEnabled)
             {
-                AddChipIfEligible(GameFilteringChipType.OMENAI, ListType.OmenAiSupported);
+                AddChipIfEligible(GameFilteringChipType.OMENAI, ListType.OmenAI);
             }
 
             if (FeatureToggle.ShouldEnableGFN())
             {
-                AddChipIfEligible(GameFilteringChipType.OwnedAndOnGeForceNow, ListType.OwnedAndOnGeForceNow);
-                AddChipIfEligible(GameFilteringChipType.GeForceNowFreeToPlay, ListType.GFNFreeGames);
+                AddChipIfEligible(GameFilteringChipType.OwnedAndOnGeForceNow, ListType.OwnedAndOnGFN);
+                AddChipIfEligible(GameFilteringChipType.GeForceNowFreeToPlay, ListType.GFNFreeToPlay);
                 AddChipIfEligible(GameFilteringChipType.GeForceNowAll, ListType.GFNFullCatalog);
             }
 
@@ -3108,21 +3108,21 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
         {
             switch (listType)
             {
-                case ListType.MyLibrary:
+                case ListType.AllGames:
                     // Returns true when the list has items, which is why AddChipIfEligible adds a
                     // chip only on true.
                     return MyGameList?.Count > 0;
-                case ListType.InstalledGames:
+                case ListType.Installed:
                     return InstalledGames?.Count() > 0;
-                case ListType.MyFavorites:
+                case ListType.Favorites:
                     return MyFavoriteList?.Count > 0;
-                case ListType.GFNFreeGames:
+                case ListType.GFNFreeToPlay:
                     return GfnFreeToPlay?.Count > 0;
                 case ListType.GFNFullCatalog:
                     return GfnFull?.Count > 0; // GFN Full Catalogue contains GFN Free Games too
-                case ListType.OwnedAndOnGeForceNow:
+                case ListType.OwnedAndOnGFN:
                     return OwnedAndOnGeForceNow?.Count > 0;
-                case ListType.OmenAiSupported:
+                case ListType.OmenAI:
                     return OmenAIGamesCollection?.Count > 0;
                 default:
                     return false;
@@ -3357,60 +3357,60 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
             {
                 GameCategorizedListHelper.AddOrUpdateCustomList(ListType.TopGooglePlayGames,
                     TopGooglePlayGamesCollection, Resources.TopGooglePlayGamesCatalogHeader, CategorizedGameList,
-                    GameGroup.none, _gameFilteringChipList.DiscoverCategories.Contains(ListType.TopGooglePlayGames));
+                    GameGroup.NoGroup, _gameFilteringChipList.DiscoverCategories.Contains(ListType.TopGooglePlayGames));
             }
 
             if (FilteredNonGfnGamesCollection != null)
             {
-                GameCategorizedListHelper.AddOrUpdateCustomList(ListType.MyLibrary, FilteredNonGfnGamesCollection,
+                GameCategorizedListHelper.AddOrUpdateCustomList(ListType.AllGames, FilteredNonGfnGamesCollection,
                     Resources.MyLibrary, CategorizedGameList,
-                    GameGroup.none, _gameFilteringChipList.DiscoverCategories.Contains(ListType.MyLibrary));
+                    GameGroup.NoGroup, _gameFilteringChipList.DiscoverCategories.Contains(ListType.AllGames));
             }
 
             if (FilteredFavorites != null)
             {
-                GameCategorizedListHelper.AddOrUpdateCustomList(ListType.MyFavorites, FilteredFavorites,
+                GameCategorizedListHelper.AddOrUpdateCustomList(ListType.Favorites, FilteredFavorites,
                     Resources.FavoritesLC, CategorizedGameList,
-                    GameGroup.none, _gameFilteringChipList.DiscoverCategories.Contains(ListType.MyFavorites));
+                    GameGroup.NoGroup, _gameFilteringChipList.DiscoverCategories.Contains(ListType.Favorites));
             }
 
             if (FeatureToggle.ShouldEnableGFN())
             {
                 if (OwnedAndOnGeForceNow != null)
                 {
-                    GameCategorizedListHelper.AddOrUpdateCustomList(ListType.OwnedAndOnGeForceNow,
+                    GameCategorizedListHelper.AddOrUpdateCustomList(ListType.OwnedAndOnGFN,
                         OwnedAndOnGeforceNowCollection, Resources.OwnedGamesAvailableOnGeForceNOW,
                         CategorizedGameList,
-                        GameGroup.none, _gameFilteringChipList.DiscoverCategories.Contains(ListType.OwnedAndOnGeForceNow));
+                        GameGroup.NoGroup, _gameFilteringChipList.DiscoverCategories.Contains(ListType.OwnedAndOnGFN));
                 }
 
                 if (GFNFreeGamesCollection != null)
                 {
-                    GameCategorizedListHelper.AddOrUpdateCustomList(ListType.GFNFreeGames, GFNFreeGamesCollection,
-                        Resources.GFNFreeToPlayHeader, CategorizedGameList, GameGroup.none,
-                        _gameFilteringChipList.DiscoverCategories.Contains(ListType.GFNFreeGames));
+                    GameCategorizedListHelper.AddOrUpdateCustomList(ListType.GFNFreeToPlay, GFNFreeGamesCollection,
+                        Resources.GFNFreeToPlayHeader, CategorizedGameList, GameGroup.NoGroup,
+                        _gameFilteringChipList.DiscoverCategories.Contains(ListType.GFNFreeToPlay));
                 }
 
                 if (GFNFullGameCollection != null)
                 {
                     GameCategorizedListHelper.AddOrUpdateCustomList(ListType.GFNFullCatalog, GFNFullGameCollection,
-                        Resources.GFNFullCatalogHeader, CategorizedGameList, GameGroup.none,
+                        Resources.GFNFullCatalogHeader, CategorizedGameList, GameGroup.NoGroup,
                         _gameFilteringChipList.DiscoverCategories.Contains(ListType.GFNFullCatalog));
                 }
             }
 
             if (InstalledGames != null)
             {
-                GameCategorizedListHelper.AddOrUpdateCustomList(ListType.InstalledGames, InstalledGamesCollection,
-                    Resources.InstalledFilterChip, CategorizedGameList, GameGroup.none,
-                    _gameFilteringChipList.DiscoverCategories.Contains(ListType.InstalledGames));
+                GameCategorizedListHelper.AddOrUpdateCustomList(ListType.Installed, InstalledGamesCollection,
+                    Resources.InstalledFilterChip, CategorizedGameList, GameGroup.NoGroup,
+                    _gameFilteringChipList.DiscoverCategories.Contains(ListType.Installed));
             }
 
             if (IsOmenAIFeatureEnabled)
             {
-                GameCategorizedListHelper.AddOrUpdateCustomList(ListType.OmenAiSupported, OmenAIGamesCollection,
-                    Resources.OmenAIToggleText, CategorizedGameList, GameGroup.none,
-                    _gameFilteringChipList.DiscoverCategories.Contains(ListType.OmenAiSupported));
+                GameCategorizedListHelper.AddOrUpdateCustomList(ListType.OmenAI, OmenAIGamesCollection,
+                    Resources.OmenAIToggleText, CategorizedGameList, GameGroup.NoGroup,
+                    _gameFilteringChipList.DiscoverCategories.Contains(ListType.OmenAI));
             }
             
             // Categories follow the order of the Discover category list. An id not in that list
@@ -3425,7 +3425,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
         private void UpdateFavoriteListVisibility()
         {
             var favoriteCategory =
-                CategorizedGameList.FirstOrDefault(x => x.Id == ListType.MyFavorites);
+                CategorizedGameList.FirstOrDefault(x => x.Id == ListType.Favorites);
 
             if (favoriteCategory != null)
             {

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using IXVEVO.Omen.Core.Analytics.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.Privacy;
 using IXVEVO.Omen.Core.UI.Common;
@@ -14,7 +13,7 @@ using IXVEVO.Omen.Features.Services.Onboarding.Privacy.Module;
 using IXVEVO.Omen.Features.Services.Onboarding.Privacy.Module.Events;
 using IXVEVO.Omen.ReleaseNotes.Prism;
 using Prism.Services.Dialogs;
-using static IXVEVO.Omen.Core.UI.Common.CommonUiAnalytics;
+using IXVEVO.Omen.Core.UI.Common.CommonUiAnalytics;
 
 namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
 {

@@ -1,3 +1,4 @@
+using static IXVEVO.Omen.Core.Common.Events.Mediator; // EventAggregator
 using IXVEVO.Omen.Features.Services.Games.Common.Events;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,7 +1,6 @@
 namespace IXVEVO.Omen.Features.Services.Games.Module.Views
 {
     using IXVEVO.Omen.Core.Common.Extensions;
-    using IXVEVO.Omen.Core.UI.Controls.ListItems;
     using IXVEVO.Omen.Features.Services.Games.Common.Utils;
     using System;
     using System.Diagnostics.CodeAnalysis;

@@ -1,6 +1,5 @@
 namespace IXVEVO.Omen.Features.Services.Games.Module.Views
 {
-    using IXVEVO.Omen.Core.UI.Controls.ListItems;
     using IXVEVO.Omen.Features.Services.Games.Common.GameList.Models;
     using System.Collections.Generic;
     using System.Windows;

@@ -90,7 +90,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Views
         {
             if (_parent is null)
             {
-                _parent = FilterMenu.FindLogicalParent<Popup>(_parentName);
+                _parent = CommonUIHelpers.FindLogicalParent<Popup>(FilterMenu, _parentName);
                 _startingHorizontalOffset = _endingHorizontalOffset = _parent.HorizontalOffset;
                 _startingVerticalOffset = _endingVerticalOffset = _parent.VerticalOffset;
             }

@@ -63,8 +63,8 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
         /// These are static, so every zone shares one GPU snapshot and one CPU snapshot. Each stays
         /// null until a message of its type arrives.
         /// </summary>
-        private static PerformanceMonitorData_Simple _gpu_Perf_Data = null;
-        private static PerformanceMonitorData_Simple _cpu_Perf_Data = null;
+        private static PerformanceMonitorData_Simple _gpu_Perf_Data = new PerformanceMonitorData_Simple();
+        private static PerformanceMonitorData_Simple _cpu_Perf_Data = new PerformanceMonitorData_Simple();
         #endregion properties
 
 
@@ -160,7 +160,7 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
                         // Gradient1ColorTable. A reading is used directly as an index, so the
                         // table must have more entries than the largest reading.
                         ThisEffectColors = ColorTableHelper.Gradient2ColorTable;
-                        if (SystemVitalsData.Preset == SystemVitalsPreset.Option1)
+                        if (SystemVitalsData.Preset == SystemVitalsPreset.Gradient1)
                         {
                             ThisEffectColors = ColorTableHelper.Gradient1ColorTable;
                         }
@@ -186,7 +186,7 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
                 // With AllTheme, the theme's colours replace the zone's own brushes, so
                 // ThemeColorTable must contain the theme. The list must not be empty, because
                 // entry 0 is read next.
-                if (scheme == KeyboardLightingConsts.KbColorScheme.AllTheme)
+                if (scheme == KeyboardLightingConsts.KbColorScheme.Themes)
                 {
                     ThisEffectColors = ThemeColorTable[theme];
                 }
@@ -251,7 +251,7 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
             // Invoke is synchronous, so the snapshot is updated before the reading below. The
             // reading comes from whichever snapshot matches the mode, which may come from an
             // earlier message.
-            if (message.FuncType == (int)ZoneEnum.GPU)
+            if (message.FuncType == (int)IXVEVO.Omen.Core.Common.Enums.PerformanceMonitorRegisterType.GPU_SIMPLE)
             {
                 Application.Current.Dispatcher.Invoke(new Action(() =>
                 {
@@ -259,7 +259,7 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
                     PerformanceMonitorHelper.Copy_PerformanceMonitorData_Simple(ref _gpu_Perf_Data, data);
                 }));
             }
-            else if (message.FuncType == (int)ZoneEnum.CPU)
+            else if (message.FuncType == (int)IXVEVO.Omen.Core.Common.Enums.PerformanceMonitorRegisterType.CPU_SIMPLE)
             {
 
                 Application.Current.Dispatcher.Invoke(new Action(() =>

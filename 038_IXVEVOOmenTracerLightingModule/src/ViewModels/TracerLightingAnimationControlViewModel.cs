@@ -275,7 +275,7 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
                 {
                     MenuName = Resources.Text_Themes,
                     MenuCommand = this.SchemeButtonClickCommand,
-                    MenuData = KeyboardLightingConsts.KbColorScheme.RainbowScheme.ToString(),
+                    MenuData = KeyboardLightingConsts.KbColorScheme.Themes.ToString(),
                     MenuStyle = Application.Current.Resources["ChassisLightingModeMenuButtonStyle"] as System.Windows.Style,
                     MenuChecked = true,
                     MenuGroupName = "TracerLightingAniColorScheme"
@@ -284,7 +284,7 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
                 {
                     MenuName = Resources.Text_Custom,
                     MenuCommand = this.SchemeButtonClickCommand,
-                    MenuData = KeyboardLightingConsts.KbColorScheme.CustomScheme.ToString(),
+                    MenuData = KeyboardLightingConsts.KbColorScheme.Custom.ToString(),
                     MenuStyle = Application.Current.Resources["ChassisLightingModeMenuButtonStyle"] as System.Windows.Style,
                     MenuChecked = false,
                     MenuGroupName = "TracerLightingAniColorScheme"
@@ -356,7 +356,7 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
                     MenuName = Resources.Text_Galaxy,
                     MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-galaxy-gradient.png",
                     MenuCommand = this.ThemesMenuClickCommand,
-                    MenuData = KeyboardLightingConsts.KbThemes.GalaxyTheme.ToString(),
+                    MenuData = KeyboardLightingConsts.KbThemes.Galaxy.ToString(),
                     MenuStyle = Application.Current.Resources["ThemeMenuButtonStyle"] as System.Windows.Style,
                     MenuChecked = false,
                     MenuVisibility = true,
@@ -367,7 +367,7 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
                     MenuName = Resources.Text_Volcano,
                     MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-volcano-gradient.png",
                     MenuCommand = this.ThemesMenuClickCommand,
-                    MenuData = KeyboardLightingConsts.KbThemes.VolcanoTheme.ToString(),
+                    MenuData = KeyboardLightingConsts.KbThemes.Volcano.ToString(),
                     MenuStyle = Application.Current.Resources["ThemeMenuButtonStyle"] as System.Windows.Style,
                     MenuChecked = false,
                     MenuVisibility = true,
@@ -378,7 +378,7 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
                     MenuName = Resources.Text_Jungle,
                     MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-jungle-gradient.png",
                     MenuCommand = this.ThemesMenuClickCommand,
-                    MenuData = KeyboardLightingConsts.KbThemes.JungleTheme.ToString(),
+                    MenuData = KeyboardLightingConsts.KbThemes.Jungle.ToString(),
                     MenuStyle = Application.Current.Resources["ThemeMenuButtonStyle"] as System.Windows.Style,
                     MenuChecked = false,
                     MenuVisibility = true,
@@ -389,7 +389,7 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
                     MenuName = Resources.Text_Ocean,
                     MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-ocean-gradient.png",
                     MenuCommand = this.ThemesMenuClickCommand,
-                    MenuData = KeyboardLightingConsts.KbThemes.OceanTheme.ToString(),
+                    MenuData = KeyboardLightingConsts.KbThemes.Ocean.ToString(),
                     MenuStyle = Application.Current.Resources["ThemeMenuButtonStyle"] as System.Windows.Style,
                     MenuChecked = false,
                     MenuVisibility = true,
@@ -526,8 +526,8 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
         {
             return new ObservableCollection<IMenuItem>()
             {
-                this.GetMenuItem(Resources.Text_Discard, this.ApplyDiscardCommand, KeyboardLightingConsts.CommonButtonActions.DISCARD.ToString(), Application.Current.Resources["StyleIntelOCButton"] as System.Windows.Style, string.Empty, true),
-                this.GetMenuItem(Resources.Text_Apply, this.ApplyDiscardCommand, KeyboardLightingConsts.CommonButtonActions.APPLY.ToString(), Application.Current.Resources["StyleIntelOCButton"] as System.Windows.Style, string.Empty, true)
+                this.GetMenuItem(Resources.Text_Discard, this.ApplyDiscardCommand, KeyboardLightingConsts.CommonButtonActions.Discard.ToString(), Application.Current.Resources["StyleIntelOCButton"] as System.Windows.Style, string.Empty, true),
+                this.GetMenuItem(Resources.Text_Apply, this.ApplyDiscardCommand, KeyboardLightingConsts.CommonButtonActions.Apply.ToString(), Application.Current.Resources["StyleIntelOCButton"] as System.Windows.Style, string.Empty, true)
             };
         }
 
@@ -647,7 +647,7 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
                 // The theme buttons appear only when the Rainbow scheme is active. Setting Speed
                 // at the end also publishes the effect through the Speed setter.
                 this.OtherSettingVisible = true;
-                if (this.CurrentEffect.AniModeInfo.Scheme == KeyboardLightingConsts.KbColorScheme.RainbowScheme)
+                if (this.CurrentEffect.AniModeInfo.Scheme == KeyboardLightingConsts.KbColorScheme.Themes)
                 {
                     this.ThemeButtonsVisible = true;
                 }
@@ -749,22 +749,22 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
             }
             switch (this.CurrentEffect.AniModeInfo.Theme)
             {
-                case KeyboardLightingConsts.KbThemes.GalaxyTheme:
+                case KeyboardLightingConsts.KbThemes.Galaxy:
                     this.ThemeButtonCollection[0].MenuChecked = true;
                     return;
-                case KeyboardLightingConsts.KbThemes.VolcanoTheme:
+                case KeyboardLightingConsts.KbThemes.Volcano:
                     this.ThemeButtonCollection[1].MenuChecked = true;
                     return;
-                case KeyboardLightingConsts.KbThemes.JungleTheme:
+                case KeyboardLightingConsts.KbThemes.Jungle:
                     this.ThemeButtonCollection[2].MenuChecked = true;
                     return;
-                case KeyboardLightingConsts.KbThemes.OceanTheme:
+                case KeyboardLightingConsts.KbThemes.Ocean:
                     this.ThemeButtonCollection[3].MenuChecked = true;
                     return;
                 // An unknown theme is replaced with Jungle and written back into the effect. This
                 // keeps the checked button and the published data in agreement.
                 default:
-                    this.CurrentEffect.AniModeInfo.Theme = KeyboardLightingConsts.KbThemes.JungleTheme;
+                    this.CurrentEffect.AniModeInfo.Theme = KeyboardLightingConsts.KbThemes.Jungle;
                     this.ThemeButtonCollection[2].MenuChecked = true;
                     return;
             }
@@ -832,13 +832,13 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
 
         protected void SystemVitals_SchemeButtonClick(string systemVitalsTheme)
         {
-            TracerLightingModule.Enums.SystemVitals gotoSystemVitals = (TracerLightingModule.Enums.SystemVitals)Enum.Parse(typeof(TracerLightingModule.Enums.SystemVitals), systemVitalsTheme);
+            Enums.SystemVitals gotoSystemVitals = (Enums.SystemVitals)Enum.Parse(typeof(Enums.SystemVitals), systemVitalsTheme);
             int index = this.SystemVitalsComboTable[gotoSystemVitals];
             this.SystemVitalsScheme_Collection[index].MenuChecked = true;
             this.SystemVitals_SchemeChange(gotoSystemVitals);
         }
 
-        private void SystemVitals_SchemeChange(TracerLightingModule.Enums.SystemVitals systemVitals)
+        private void SystemVitals_SchemeChange(Enums.SystemVitals systemVitals)
         {
             this.CurrentEffect.SysVitalData.Mode = systemVitals;
             this.SubmitCurrentSetting();
@@ -857,7 +857,7 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
 
         protected void SchemeButtonClick(KeyboardLightingConsts.KbColorScheme obj)
         {
-            this.ThemeButtonsVisible = obj == KeyboardLightingConsts.KbColorScheme.RainbowScheme;
+            this.ThemeButtonsVisible = obj == KeyboardLightingConsts.KbColorScheme.Themes;
             this.CurrentEffect.AniModeInfo.Scheme = obj;
             this.SubmitCurrentSetting();
         }
@@ -883,14 +883,14 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
         {
             int index = int.Parse(obj.ToString());
             index--;
-            this.ColorPickerEditColorChange(ChassisLightingConsts.PhaseButtonAction.SELECTED, index);
+            this.ColorPickerEditColorChange(ChassisLightingConsts.PhaseButtonAction.Select, index);
         }
 
         protected void OnAniDeleteClick(string obj)
         {
             int index = int.Parse(obj.ToString());
             index--;
-            this.ColorPickerEditColorChange(ChassisLightingConsts.PhaseButtonAction.DELETE, index);
+            this.ColorPickerEditColorChange(ChassisLightingConsts.PhaseButtonAction.Delete, index);
         }
 
         /// <summary>
@@ -898,7 +898,7 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
         /// </summary>
         protected void OnAniAddColorClick(string obj)
         {
-            this.ColorPickerEditColorChange(ChassisLightingConsts.PhaseButtonAction.ADD, -1);
+            this.ColorPickerEditColorChange(ChassisLightingConsts.PhaseButtonAction.Add, -1);
         }
 
         protected void ColorPickerEditColorChange(ChassisLightingConsts.PhaseButtonAction act, int index = -1)
@@ -907,19 +907,19 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
             {
                 // A new colour starts as red and becomes the selected slot, so the picker edits it
                 // straight away.
-                case ChassisLightingConsts.PhaseButtonAction.ADD:
+                case ChassisLightingConsts.PhaseButtonAction.Add:
                     this.CurrentEffect.Brushs.Add((SolidColorBrush)(KBAdvColorConverter.conv.ConvertFromString("#FF0000")));
                     this.UpdateSelectedEditColor(this.CurrentEffect.Brushs.Count - 1);
                     this.SubmitCurrentSetting();
                     return;
                 // After a delete, the last remaining colour is selected. The delete button is
                 // shown only when more than one colour exists, so at least one always remains.
-                case ChassisLightingConsts.PhaseButtonAction.DELETE:
+                case ChassisLightingConsts.PhaseButtonAction.Delete:
                     this.CurrentEffect.Brushs.RemoveAt(index);
                     this.UpdateSelectedEditColor(this.CurrentEffect.Brushs.Count - 1);
                     this.SubmitCurrentSetting();
                     return;
-                case ChassisLightingConsts.PhaseButtonAction.SELECTED:
+                case ChassisLightingConsts.PhaseButtonAction.Select:
                     this.UpdateDeleteBtnVisibility((KBLightingAniMenuItem)this.AddDelColorButtonCollection[index], index);
                     return;
                 default:
@@ -1034,14 +1034,14 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
             KeyboardLightingConsts.CommonButtonActions act = (KeyboardLightingConsts.CommonButtonActions)Enum.Parse(typeof(KeyboardLightingConsts.CommonButtonActions), obj.ToString());
             switch (act)
             {
-                case KeyboardLightingConsts.CommonButtonActions.APPLY:
+                case KeyboardLightingConsts.CommonButtonActions.Apply:
                     // Apply tells the model to commit the cached data for this mode and zone.
                     this.CurrentModel.SetZoneData(this.CurrentWakeSleepMode, this.CurrentZone);
-                    OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.Edit_Feature);
+                    OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.Hardware);
                     break;
                 // Discard copies the model's original collection back into the cache. The effect
                 // table is then rebuilt from it, so the controls show the original values again.
-                case KeyboardLightingConsts.CommonButtonActions.DISCARD:
+                case KeyboardLightingConsts.CommonButtonActions.Discard:
                     {
                         ZoneDataCollection compareObj = this.CurrentModel.GetOriginZoneDataCollection(this.CurrentWakeSleepMode, this.CurrentZone);
                         this.CurrentModel.GetCacheData()[this.CurrentWakeSleepMode].ZoneDataCollection[this.CurrentZone] = compareObj;

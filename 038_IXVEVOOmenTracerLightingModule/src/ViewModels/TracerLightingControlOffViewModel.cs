@@ -25,7 +25,7 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
         /// <summary>
         /// Reads the Off entry from the cache collection, which is the data published for preview.
         /// </summary>
-        private ZoneData CurrentData => CacheDataCollection.DataCollection[TracerLightIngMode.Off];
+        private ZoneData CurrentData => CacheDataCollection.DataCollection[TracerLightIngMode.OFF];
         #endregion
 
         #region Constructor 

@@ -30,7 +30,7 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
         private ZoneData CurrentDataFromCache
         {
             get => CurrentModel.GetCacheData()[CurrentWakeSleepMode].ZoneDataCollection[CurrentZone].GetStaticObj();
-            set => CurrentModel.GetCacheData()[CurrentWakeSleepMode].ZoneDataCollection[CurrentZone].DataCollection[TracerLightIngMode.Static] = value;
+            set => CurrentModel.GetCacheData()[CurrentWakeSleepMode].ZoneDataCollection[CurrentZone].DataCollection[TracerLightIngMode.StaticColor] = value;
         }
         /// <summary>
         /// The stored data for this zone. It is the baseline for IsDataDirty and the value Discard
@@ -160,7 +160,7 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
             CurrentModel.SetZoneData(CurrentWakeSleepMode, CurrentZone);
             ShowApplyBtn();
             // Only a confirmed Apply publishes this event; previews never do.
-            AppRatingConditionMetEvent.Instance.Publish(AppRatingConditionType.SettingChange);
+            AppRatingConditionMetEvent.Instance.Publish(AppRatingConditionType.Hardware);
         }
 
         #endregion

@@ -74,11 +74,11 @@ namespace IXVEVO.Omen.Background.OverclockingAMDBg.Models
                     // Sleep to avoid CPUMSR driver not ready
                     System.Threading.Thread.Sleep(OverclockingAMDBgConstants.THREAD_DELAY_LONG);
                     // The current FID is read only for the log.
-                    var f = Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK.AmdRyzenHelper.GetCurrentFID();
+                    var f = Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK.AmdRyzenHelper.GetCurrentFID(0);
                     f.Wait();
                     this.LogInfo($"{OverclockingAMDBgConstants.AMDBGLOGPREFIX} [{i}] SetOverclockingValue GetCurrentFID [{f.Result}]");
                     System.Threading.Thread.Sleep(OverclockingAMDBgConstants.THREAD_DELAY_SHORT);
-                    var m = Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK.AmdRyzenHelper.SetCurrentFID(multiplier);
+                    var m = Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK.AmdRyzenHelper.SetCurrentFID(multiplier, 0);
                     // Reading m.Result already blocks until the set finishes, so logging before
                     // Wait is harmless.
                     this.LogInfo($"{OverclockingAMDBgConstants.AMDBGLOGPREFIX} [{i}] SetOverclockingValue M [{m.Result}]");

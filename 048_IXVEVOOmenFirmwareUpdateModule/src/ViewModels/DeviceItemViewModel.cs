@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
-using IXVEVO.Omen.Core.Common.Interfaces;
 using IXVEVO.Omen.FirmwareUpdateCommonLib;
 using IXVEVO.Omen.FirmwareUpdateCommonLib.Events;
 using IXVEVO.Omen.FirmwareUpdateCommonLib.Models;

@@ -17,7 +17,7 @@ using System.Windows;
 
 namespace IXVEVO.Omen.FirmwareUpdateModule.ViewModels
 {
-    public class FirmwareUpdateControlViewModel : BindableBase
+    public partial class FirmwareUpdateControlViewModel : BindableBase
     {
         private DelegateCommand _checkUpdateButtonCommand;
         private DelegateCommand _initializeCommand;

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Events;
-using IXVEVO.Omen.Core.Common.Interfaces;
 using IXVEVO.Omen.FirmwareUpdateCommonLib.Events;
 using IXVEVO.Omen.FirmwareUpdateCommonLib.Models;
 using Prism.Commands;
@@ -17,19 +16,10 @@ namespace IXVEVO.Omen.FirmwareUpdateModule.ViewModels
     /// <summary>
     /// Owns the firmware update library for the page and routes device and power events to it.
     /// </summary>
-    public class FirmwareUpdateControlViewModel : BindableBase
+    public partial class FirmwareUpdateControlViewModel : BindableBase
     {
-        private FirmwareUpdateCommonLib.FirmwareUpdateCommonLib _firmwareUpdateCommonLib;
-        private bool _initialized;
-        private IFirmwareUpdateControlModel _firmwareUpdateControlModel;
-        private IEventAggregator _ea;
 
         public FirmwareUpdateCommonLib.FirmwareUpdateCommonLib FirmwareUpdateCommonLib => _firmwareUpdateCommonLib;
-        /// <summary>
-        /// Published from the constructor so FirmwareUpdateModule can keep a reference to this view
-        /// model.
-        /// </summary>
-        public class ViewModelChangeEvent : PubSubEvent<FirmwareUpdateControlViewModel> { }
 
         public FirmwareUpdateControlViewModel(IFirmwareUpdateControlModel firmwareUpdateControlModel, IDialogService dialogService, IEventAggregator ea)
         {
@@ -39,7 +29,7 @@ namespace IXVEVO.Omen.FirmwareUpdateModule.ViewModels
             ea.GetEvent<ViewModelChangeEvent>().Publish(this);
             ea.GetEvent<DevicesArrivalEvent>().Subscribe(DevicesPreparedToUpdateHandler);
             ea.GetEvent<AllDevicesRemovalEvent>().Subscribe(DeviceLostHandler);
-            ea.GetEvent<DeviceStateChangedEven>().Subscribe(DeviceStateChangeHandler);
+            ea.GetEvent<IXVEVO.Omen.FirmwareUpdateCommonLib.Events.DeviceStateChangedEvent>().Subscribe(DeviceStateChangeHandler);
             ea.GetEvent<PowerStateChangeEvent>().Subscribe(PowerStateChangeHandler);
         }
 
@@ -104,8 +94,6 @@ namespace IXVEVO.Omen.FirmwareUpdateModule.ViewModels
 
             CommonHelper.TraceLogInfo("End.");
         }
-
-        public FirmwareUpdateControlModel FirmwareModel => _firmwareUpdateControlModel as FirmwareUpdateControlModel;
 
         /// <summary>
         /// Logs each load, but creates the library only once until all devices are removed.

@@ -21,6 +21,7 @@ namespace IXVEVO.Omen.Background.DraxLightingBg.Starmade
 
 	using Newtonsoft.Json;
 	using IXVEVO.Omen.Core.Model.Device.Models;
+	using DeviceEnums = IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 	using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 	using Ixvevo.Bridge.Client.SDKs.McuSDK2;
 
@@ -52,34 +53,34 @@ namespace IXVEVO.Omen.Background.DraxLightingBg.Starmade
 				// Unlisted models add no ids, so no device is opened and handleIndex stays 0.
 				switch ((DeviceEnums.DeviceType)DeviceModel.ThisDevice)
 				{
-					case DeviceEnums.DeviceType.CYBUG:
+					case DeviceEnums.DeviceType.Cybug:
 						handleIndexs.Add(0x4E9A);
 						lightingType = "CybugPerKeyRGB";
 						break;
-					case DeviceEnums.DeviceType.RALPH:
+					case DeviceEnums.DeviceType.Ralph:
 						handleIndexs.Add(0x4E9B);
 						lightingType = "RalphPerKeyRGB";
 						break;
-					case DeviceEnums.DeviceType.HENDRICKS:
+					case DeviceEnums.DeviceType.Hendricks:
 						handleIndexs.Add(0x4F03);
 						lightingType = "HendricksPerKeyRGB";
 						break;
-					case DeviceEnums.DeviceType.MODENA:
+					case DeviceEnums.DeviceType.Modena:
 						handleIndexs.Add(0x2238);
 						vid = 0x1FC9;
 						lightingType = "ModenaPerKeyRGB";
 						break;
-					case DeviceEnums.DeviceType.BRUNOBEAR:
+					case DeviceEnums.DeviceType.Brunobear:
 						handleIndexs.Add(0x4F11);
 						handleIndexs.Add(0x4F1E);
 						lightingType = "BrunobearPerKeyRGB";
 						break;
-					case DeviceEnums.DeviceType.QUAKER:
+					case DeviceEnums.DeviceType.Quaker:
 						handleIndexs.Add(0x4F11);
 						handleIndexs.Add(0x4F1E);
 						lightingType = "QuakerPerKeyRGB";
 						break;
-					case DeviceEnums.DeviceType.VOCO:
+					case DeviceEnums.DeviceType.Voco:
 						// This model replaces the animation defaults loaded by the base
 						// constructor, so effect numbers index into this list instead.
 						using (var stream = CommonDataStructureHelper.GetAJsonStreamFromCommonDataStructure("IXVEVO.Omen.Core.Model.DataStructure.Modules.RgbKbLighting.JSON.KbAnimationDefaultSetting_Voco.json"))
@@ -158,7 +159,7 @@ namespace IXVEVO.Omen.Background.DraxLightingBg.Starmade
 				byte[] red = new byte[144];
 				byte[] green = new byte[144];
 				byte[] blue = new byte[144];
-				if (DeviceModel.ThisDevice == (int)DeviceEnums.DeviceType.HENDRICKS)
+				if (DeviceModel.ThisDevice == (int)DeviceEnums.DeviceType.Hendricks)
 				{
 					// On this model blue is set to 1 on every key instead of 0, so the frame
 					// written here is not all zero.

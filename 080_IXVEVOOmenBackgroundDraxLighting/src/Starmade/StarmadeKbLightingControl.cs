@@ -22,6 +22,7 @@ namespace IXVEVO.Omen.Background.DraxLightingBg.Starmade
 	using System.Threading.Tasks;
 	using System.Windows.Media;
 	using Newtonsoft.Json;
+	using PipeUtility = IXVEVO.Omen.Core.Common.PipeUtility;
 	using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 
 	/// <summary>
@@ -114,7 +115,7 @@ namespace IXVEVO.Omen.Background.DraxLightingBg.Starmade
 						int effect;
 						switch (info.ButtonNumber)
 						{
-							case ButtonPressedType.XDECK_BUTTON_TWO:
+							case ButtonPressedType.LIGHTING_CHANGE:
 								// The effect is looked up from the button status; an unknown
 								// status yields the default key, 0, which later indexes defaults
 								// at -1.
@@ -128,7 +129,7 @@ namespace IXVEVO.Omen.Background.DraxLightingBg.Starmade
 								this.ResetLighting();
 								this.LogInfo($"StarmadeKbLightingControl (AutoReportCallback, ButtonNumber:{info.ButtonNumber.ToString()}, ButtonStatus: {info.ButtonStatus}): SetLightingEffect Done");
 								break;
-							case ButtonPressedType.XDECK_BUTTON_ONE:
+							case ButtonPressedType.LED_ON_OFF:
 								switch (info.ButtonStatus)
 								{
 									case 0:
@@ -207,7 +208,7 @@ namespace IXVEVO.Omen.Background.DraxLightingBg.Starmade
 						this.StopAudioPulseThread();
 						await McuGeneralHelper.SetKeyboardLightingOn(this.handleIndex);
 						await McuGeneralHelper.SetKeyboardStaticLighting(this.handleIndex, cmdRed, cmdGreen, cmdBlue);
-						await McuGeneralHelper.StoreLightingToFlash(this.handleIndex, LightingEffectTarget.BottomArea);
+						await McuGeneralHelper.StoreLightingToFlash(this.handleIndex, LightingEffectTarget.ALL_LED_AREA);
 						break;
 
 					// animation mode
@@ -259,12 +260,12 @@ namespace IXVEVO.Omen.Background.DraxLightingBg.Starmade
 							}
 						}
 
-						await McuGeneralHelper.StoreLightingToFlash(this.handleIndex, LightingEffectTarget.BottomArea);
+						await McuGeneralHelper.StoreLightingToFlash(this.handleIndex, LightingEffectTarget.ALL_LED_AREA);
 						break;
 					case (int)RegistryLightMode.LightOff:
 						this.StopAudioPulseThread();
 						await McuGeneralHelper.SetKeyboardLightingOff(this.handleIndex);
-						await McuGeneralHelper.StoreLightingToFlash(this.handleIndex, LightingEffectTarget.BottomArea);
+						await McuGeneralHelper.StoreLightingToFlash(this.handleIndex, LightingEffectTarget.ALL_LED_AREA);
 						break;
 				}
 			}
@@ -303,7 +304,7 @@ namespace IXVEVO.Omen.Background.DraxLightingBg.Starmade
 			}
 		}
 
-		private void StartAudioPulseThread(List<Color> colorBrushes)
+		internal void StartAudioPulseThread(List<Color> colorBrushes)
 		{
 			// At least two colours are needed; fewer leaves any running pulse as it is.
 			if (colorBrushes == null || colorBrushes.Count < 2)
@@ -356,7 +357,7 @@ namespace IXVEVO.Omen.Background.DraxLightingBg.Starmade
 
 						this.audioLightingSetting.InnerBrightness = highValue;
 						this.audioLightingSetting.OuterBrightness = lowValue;
-						await McuGeneralHelper.SetLightingEffect(this.handleIndex, this.audioLightingSetting);
+						await McuGeneralHelper.SetLightingEffect(this.handleIndex, this.audioLightingSetting, LightingEffectTarget.ALL_LED_AREA);
 					}
 					catch (Exception ex)
 					{

@@ -5,6 +5,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Threading;
+using ITimer = IXVEVO.Omen.Features.Services.Games.Background.Utils.ITimer;
 using System.Threading.Tasks;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common.Extensions;

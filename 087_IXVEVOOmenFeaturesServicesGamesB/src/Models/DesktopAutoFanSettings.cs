@@ -69,7 +69,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Background.Models
                 case "PerformanceControl":
                     if (PerformanceControlHelper.IsMaxFanSupported)
                     {
-                        bool isMax = (currentLaptopSettings.MaxFan == MaxFanMode.MaxFanOn);
+                        bool isMax = (currentLaptopSettings.MaxFan == MaxFanMode.On);
                         Max = isMax.ToString();
                         Auto = (!isMax).ToString();
                         Manual = bool.FalseString;

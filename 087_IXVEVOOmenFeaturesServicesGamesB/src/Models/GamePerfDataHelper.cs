@@ -1,5 +1,4 @@
 using IXVEVO.Omen.Core.Analytics;
-using IXVEVO.Omen.Core.Analytics.Models;
 using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.Logger;
 using Newtonsoft.Json.Linq;

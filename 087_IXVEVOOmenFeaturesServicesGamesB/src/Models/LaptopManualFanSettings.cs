@@ -41,7 +41,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Background.Models
             // Without a custom curve, both point lists stay null and are written as JSON null.
             if (currentSettingsV1.CustomFanCurve != null)
             {
-                this.DynamicFanCurve = currentSettingsV1.CustomFanCurve.IsEnabled.ToString();
+                this.DynamicFanCurve = currentSettingsV1.CustomFanCurve.IsEanble.ToString();
                 OMENEventSource.Log.Info("LaptopManualFanSettings SystemFan: " + SystemFan);
 
                 // Assumes CustomTable and FanTable are non-null whenever CustomFanCurve is set.

@@ -2,7 +2,6 @@ using System.Linq;
 using IXVEVO.Omen.Core.Common.PowerControl.Enum;
 using Newtonsoft.Json;
 using IXVEVO.Omen.Core.Model.Device.Models;
-using IXVEVO.Omen.Features.Services.Games.Common.PerformanceControl;
 using IXVEVO.Omen.Core.Common.Utilities;
 
 namespace IXVEVO.Omen.Features.Services.Games.Background.Models

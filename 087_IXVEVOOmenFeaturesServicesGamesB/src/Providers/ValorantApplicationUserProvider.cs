@@ -69,7 +69,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Background.Providers
                 {
                     // FileMode.Open throws when the file is missing. The handler below turns that
                     // into an empty user ID.
-                    using (Stream fileStream = FileSystem.FileStream.Create(riotLocalMachineIniPath, FileMode.Open))
+                    using (Stream fileStream = FileSystem.FileStream.New(riotLocalMachineIniPath, FileMode.Open))
                     {
                         IniConfigProvider.Load(fileStream);
 

@@ -59,14 +59,14 @@ namespace IXVEVO.Omen.Features.Services.Games.Background.Utils
                 var gpu = await GPUUsageProvider.GetGPUUsageByProcessID(((int)item.Pid).ToString());
                 var sGpu = gpu.ToString("N2", CultureInfo.InvariantCulture);
 
-                var memory = (item.Process.VirtualMemoryCounters.WorkingSetSize.ToUInt64() / BYTES_PER_MIB).ToString("N0", CultureInfo.InvariantCulture);
+                var memory = ((ulong)item.Process.VirtualMemoryCounters.WorkingSetSize / BYTES_PER_MIB).ToString("N0", CultureInfo.InvariantCulture);
 
 
                 var processInfo = new ProcessInfo(
                      name: name,
-                     cpu: cpu,
-                     gpu: sGpu,
-                     memory: memory
+                     cpuLoad: cpu,
+                     gpuLoad: sGpu,
+                     ram: memory
                  );
                 return processInfo;
             }));
@@ -80,7 +80,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Background.Utils
             UpdatePerformance();
             UpdateProcessorPerf((int)SystemBasicInfo.NumberOfProcessors);
 
-            var procs = Utility.GetProcesses();
+            var procs = IXVEVO.Omen.Core.Common.Utilities.ProcessMonitor.Utility.GetProcesses();
             // Works on a copy and swaps it in at the end, so readers of _currentProcesses never
             // see a half-updated map.
             var newProcesses = new Dictionary<int, ProcessItem>(_currentProcesses);

@@ -11,7 +11,6 @@ using IXVEVO.Omen.Features.Services.Games.Background.Models;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Common.WinSdk;
 using IXVEVO.Omen.Core.UI.Common.Models;
-using IXVEVO.Omen.Core.Common.Utilities.SystemAdvPerformanceHelper.GPU.Status;
 
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Logger;

@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using IXVEVO.Omen.Core.Common.Constants;
 
 namespace IXVEVO.Omen.Features.Services.Games.Background.Utils
 {

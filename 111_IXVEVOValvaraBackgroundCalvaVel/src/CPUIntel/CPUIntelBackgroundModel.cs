@@ -97,7 +97,7 @@ namespace IXVEVO.Omen.Background.CalvaVel.CPUIntel
         /// </summary>
         private bool IntelOCInit()
         {
-            if (DeviceModel.ValvaraPlatform.ChipsetVendor != ChipsetType.Intel)
+            if (DeviceModel.OmenPlatform.ChipsetVendor != ChipsetType.Intel)
             {
                 return false;
             }
@@ -113,7 +113,7 @@ namespace IXVEVO.Omen.Background.CalvaVel.CPUIntel
                 return true;
             }
 
-            _ocSupport = IntelOCUtility.Instance.IsMSROCSupport(DeviceModel.IsHP, ref _intelOCHelper);
+            _ocSupport = IntelOCUtility.Instance.IsMSROCSupport(DeviceModel.IsHP, out _intelOCHelper);
 
             return true;
         }

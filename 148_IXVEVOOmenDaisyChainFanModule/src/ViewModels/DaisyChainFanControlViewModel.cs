@@ -369,7 +369,7 @@ namespace IXVEVO.Omen.DaisyChainFanModule.ViewModels
                         FanId = fanId,
                         FanRPM = CurrentFanInfoRPM
                     };
-                    DaisyChainFanUtility.SendDaisyChainFanCommandToBg(DaisyChainFanCommand.SetRPM, fanSend);
+                    DaisyChainFanUtility.SendDaisyChainFanCommandToBg(DaisyChainFanCommand.Fan, fanSend);
                 }
             }
             else
@@ -400,7 +400,7 @@ namespace IXVEVO.Omen.DaisyChainFanModule.ViewModels
                         GroupId = groupId, 
                         FanRPM = CurrentFanInfoRPM 
                     };
-                    DaisyChainFanUtility.SendDaisyChainFanCommandToBg(DaisyChainFanCommand.SetGroupRPM, groupSend);                    
+                    DaisyChainFanUtility.SendDaisyChainFanCommandToBg(DaisyChainFanCommand.Group, groupSend);                    
                 }
             }
         }
@@ -1155,7 +1155,7 @@ namespace IXVEVO.Omen.DaisyChainFanModule.ViewModels
         /// instance reads and writes the same profile storage.
         /// </summary>
         public static DaisyChainFanUtility DaisyChainFanStorageHelper { get; set; }
-            = new DaisyChainFanUtility(ProfileFactory.CreateProfileStorage(nameof(ProfileManager.StorageLocation.DaisyChain)));
+            = new DaisyChainFanUtility(ProfileFactory.CreateProfileStorage("DaisyChain"));
 
         #region IActiveAware
         private bool _isActive;
@@ -1194,7 +1194,7 @@ namespace IXVEVO.Omen.DaisyChainFanModule.ViewModels
         /// </summary>
         protected void OnProfileChanged()
         {
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.DaisyChainFan) == false) return;
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.Fan_DaisyChain) == false) return;
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
                 OnNavigatedFrom(null);
@@ -1235,7 +1235,7 @@ namespace IXVEVO.Omen.DaisyChainFanModule.ViewModels
             _regionManager = regionManager;
             _eventAggregator = eventAggregator;
             IsActiveChanged += OnActiveChanged;
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.DaisyChainFan) == false) return;
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.Fan_DaisyChain) == false) return;
             AllDaisyChainFanGroupList = DaisyChainFanStorageHelper.GetAllDaisyChainFanGroups();
             DaisyChainGroupsVM = InitDaisyChainGroupsVM();
             InitDaisyChainGroupsItem();
@@ -1247,9 +1247,9 @@ namespace IXVEVO.Omen.DaisyChainFanModule.ViewModels
             // InitializeFanItem will be called in OnNavigatedTo function
 
             //Tooltip          
-            TooltipIdentifyButton = new TooltipControlViewModel("Click Identify Device to physically identify the fan(s) that is currently being configured.", PopMsgType.TitleNone);
-            TooltipDynamicFanCurve = new TooltipControlViewModel("Allows users to adjust fan speed based on temperature. Users can set the reference temperature to CPU or GPU, optimizing cooling performance and noise levels.", PopMsgType.TitleNone);
-            TooltipReferenceTemp = new TooltipControlViewModel("Adjust fan curves against a chosen reference temperature.\r\n\r\nNote: the system preserves absolute temperature limits and higher fan speeds may still take precedence over manual settings when necessary.", PopMsgType.TitleNone);
+            TooltipIdentifyButton = new TooltipControlViewModel("Click Identify Device to physically identify the fan(s) that is currently being configured.", PopMsgType.Normal);
+            TooltipDynamicFanCurve = new TooltipControlViewModel("Allows users to adjust fan speed based on temperature. Users can set the reference temperature to CPU or GPU, optimizing cooling performance and noise levels.", PopMsgType.Normal);
+            TooltipReferenceTemp = new TooltipControlViewModel("Adjust fan curves against a chosen reference temperature.\r\n\r\nNote: the system preserves absolute temperature limits and higher fan speeds may still take precedence over manual settings when necessary.", PopMsgType.Normal);
         }
 
         /// <summary>
@@ -1691,7 +1691,7 @@ namespace IXVEVO.Omen.DaisyChainFanModule.ViewModels
                         FanId = fanItem.FanId,
                         FanRPM = fanItem.FanRPM
                     };
-                    DaisyChainFanUtility.SendDaisyChainFanCommandToBg(DaisyChainFanCommand.SetRPM, fanSend);
+                    DaisyChainFanUtility.SendDaisyChainFanCommandToBg(DaisyChainFanCommand.Fan, fanSend);
                 }                
             }
             catch (Exception ex)
@@ -2197,7 +2197,7 @@ namespace IXVEVO.Omen.DaisyChainFanModule.ViewModels
         /// </summary>
         public void OnNavigatedTo(NavigationContext navigationContext)
         {
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.DaisyChainFan) == false) return;
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.Fan_DaisyChain) == false) return;
             InitialPerformanceMonitorPipe();
 
             // Waits for a pending FanChange reload so it cannot replace the lists while they are

@@ -9,7 +9,6 @@ namespace IXVEVO.Omen.TuringLightingModule.Event
     /// </summary>
     /// <typeparam name="TPayload">Define the payload.</typeparam>
     internal sealed class TuringLightingEvent<TPayload> : OmenPubSubEventBase<TuringLightingEvent<TPayload>, TPayload>
-        where TPayload : EventArgs
     {
         /// <summary>
         /// The ctor of <see cref="TuringLightingEvent{TPayload}"/>

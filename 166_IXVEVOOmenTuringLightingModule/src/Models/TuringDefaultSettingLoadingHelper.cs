@@ -26,10 +26,10 @@ namespace IXVEVO.Omen.TuringLightingModule.Models
             // SnowballLightingHelper.IsArcane. Every other device gets the generic file.
             switch (DeviceModel.OmenOptionalDevice.Value)
             {
-                case OmenOptionalDeviceEnum.KeyboardFullSize:
-                case OmenOptionalDeviceEnum.KeyboardTenKeyLess:
-                case OmenOptionalDeviceEnum.KeyboardTenKeyless96:
-                case OmenOptionalDeviceEnum.KeyboardTenKeyless100:
+                case OmenOptionalDeviceEnum.Ducati_H6000:
+                case OmenOptionalDeviceEnum.Ducati_4080:
+                case OmenOptionalDeviceEnum.Ducati_4090:
+                case OmenOptionalDeviceEnum.Triumph_4070:
                     {
                         if (SnowballLightingHelper.IsArcane)
                         {

@@ -6,7 +6,6 @@ using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.UI.Common.Models;
-using IXVEVO.Omen.Core.UI.Common.Protocol;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.TuringLightingModule.Enum;
 using IXVEVO.Omen.TuringLightingModule.Event;
@@ -32,7 +31,6 @@ using System.Windows.Media.Animation;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Converter;
 using IXVEVO.Omen.Core.Model.Device.Enums;
-using IXVEVO.Omen.Core.UI.Common.ViewModels.Components;
 using MenuItem = IXVEVO.Omen.Core.UI.Common.Models.MenuItem;
 
 namespace IXVEVO.Omen.TuringLightingModule.ViewModels
@@ -64,7 +62,7 @@ namespace IXVEVO.Omen.TuringLightingModule.ViewModels
                 {
                     MenuName = Properties.Resources.Text_ThemesCapital,
                     MenuCommand = SchemeBtnClickedCmd,
-                    MenuData = KeyboardLightingConsts.KbColorScheme.Theme.ToString(),
+                    MenuData = KeyboardLightingConsts.KbColorScheme.Themes.ToString(),
                     MenuStyle = Application.Current.Resources["ChassisLightingModeMenuButtonStyle"] as Style,
                     MenuChecked = true,
                     MenuGroupName = menuGroupName
@@ -86,7 +84,7 @@ namespace IXVEVO.Omen.TuringLightingModule.ViewModels
 
         private void OnShcemeBtnClicked(string obj)
         {
-            if (obj == KeyboardLightingConsts.KbColorScheme.Theme.ToString())
+            if (obj == KeyboardLightingConsts.KbColorScheme.Themes.ToString())
             {
                 BasicAdvColorPickerVisible = false;
                 ThemeButtonsVisible = true;
@@ -972,15 +970,7 @@ namespace IXVEVO.Omen.TuringLightingModule.ViewModels
         /// Blinking and Wave are offered only on cards whose type maps to Visible; unknown types
         /// are treated as Visible.
         /// </summary>
-        public Visibility TuringVisibility => DeviceModel.OmenOptionalDevice.Value switch
-        {
-            OmenOptionalDeviceEnum.NotWhiteRTXCard => Visibility.Visible,
-            OmenOptionalDeviceEnum.WhiteRTXCard => Visibility.Collapsed,
-            OmenOptionalDeviceEnum.NotWhiteWithWhiteLedRTXCard => Visibility.Collapsed,
-            OmenOptionalDeviceEnum.WhiteRTXCardWhiteLed => Visibility.Collapsed,
-            OmenOptionalDeviceEnum.IncorrectWhiteRTXCard => Visibility.Collapsed,
-            _ => Visibility.Visible,
-        };
+        public Visibility TuringVisibility => DeviceModel.IsWhiteRTXCard ? Visibility.Collapsed : Visibility.Visible;
 
         public string RtxImage => DeviceModel.IsWhiteRTXCard ? "/IXVEVO.Omen.TuringLightingModule;component/Assets/img_geforcertx_white.png" : "/IXVEVO.Omen.TuringLightingModule;component/Assets/img_geforce rtx4080_4090.png";
         #endregion
@@ -1069,7 +1059,7 @@ namespace IXVEVO.Omen.TuringLightingModule.ViewModels
                     {
                         foreach (IMenuItem btn in SchemeButtonCollection)
                         {
-                            btn.MenuChecked = btn.MenuData == KeyboardLightingConsts.KbColorScheme.Theme.ToString();
+                            btn.MenuChecked = btn.MenuData == KeyboardLightingConsts.KbColorScheme.Themes.ToString();
                         }
                         foreach (IMenuItem btn in ThemeButtonCollection)
                         {

@@ -18,7 +18,7 @@ namespace IXVEVO.Omen.TuringLightingModule.ViewModels
     using System.Xaml;
     using Core.UI.Common.ViewModels;
     using Core.Common.Structs;
-    using TuringLightingModule.Event;
+    using IXVEVO.Omen.TuringLightingModule.Event;
     using Core.Analytics;
     using System.ComponentModel;
 

@@ -306,7 +306,7 @@ namespace IXVEVO.Omen.FirmwareUpdateCommonLib.Utilities
                     return await KeyboardGetFirmwareVersion(vid, pid, hidInterfaceString);
 
                 case AccessoryEnums.AccessoryType.Mouse:
-                case AccessoryEnums.AccessoryType.MouseWireless:
+                case AccessoryEnums.AccessoryType.Mouse_Wireless:
                     return await MouseGetFirmwareVersion(vid, pid, hidInterfaceString);
 
                 default:

@@ -36,7 +36,27 @@ namespace IXVEVO.Omen.FirmwareUpdateCommonLib.Utilities
         FWUpdatecbMsgDeviceReportedError,
         FWUpdatecbMsgUsbCreateError,
         FWUpdatecbMsgUsbWriteError,
-        FWUpdatecbMsgUnexpectedHeaderError
+        FWUpdatecbMsgUnexpectedHeaderError,
+        // Messages of the HID flashing routine (FwUpdateHelper.dll), appended so the values above
+        // keep their numbers.
+        WRITE,
+        OpenError,
+        WriteError,
+        ReadError,
+        Mpu1Error,
+        Mpu2Error,
+        FileError,
+        FWChecksumError,
+        FmapUnlockError,
+        WriteDataError,
+        ReadDataError,
+        Mpu1ProgramError,
+        Mpu1ParameterError,
+        Mpu1UpdateRunError,
+        Mpu1WriteDataTimeout,
+        Mpu1ReadDataTimeout,
+        Mpu2UpdateRunError,
+        HidDeviceError
     }
 
     /// <summary>

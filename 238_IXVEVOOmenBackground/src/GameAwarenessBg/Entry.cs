@@ -1,4 +1,4 @@
-using IXVEVO.Omen.BackgroundBasic;
+using IXVEVO.Omen.Core.Background.Basic;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.ConsentManager;
 using IXVEVO.Omen.Core.Common.PipeUtility;

@@ -1,5 +1,6 @@
 using IXVEVO.Omen.Background.GameAwaenessBg.Models;
 using IXVEVO.Omen.Core.Common;
+using Enums = IXVEVO.Omen.Core.Common.Enums;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Model.AppIndexer;

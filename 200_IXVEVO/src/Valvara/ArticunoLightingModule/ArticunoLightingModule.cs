@@ -7,6 +7,7 @@ using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using DeviceEnums = IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 
 namespace IXVEVO.Omen.ArticunoLightingModule
 {

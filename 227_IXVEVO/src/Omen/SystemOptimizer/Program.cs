@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Windows.Forms;
-using IXVEVO.Omen.Core.Common.Constant;
 using IXVEVO.Omen.Core.Common.Enums;
 using IXVEVO.Omen.Core.Common.LCDDisplay.Enums;
 using IXVEVO.Omen.Core.Common.LCDDisplay.Structs;
@@ -10,7 +9,7 @@ using IXVEVO.Omen.Core.Common.LCDDisplay.Utilities;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Common.Utilities.AppInstallHelper;
-using IXVEVO.Omen.Core.Common.Utilities.Registry;
+using AppInstallHelper = IXVEVO.Omen.Core.Common.Utilities.AppInstallHelper;
 using IXVEVO.Omen.Core.Logger;
 using IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer;
 using IXVEVO.Omen.Core.Utilities;
@@ -35,6 +34,7 @@ using System.Threading.Tasks;
 using System.IO;
 using SystemCleanerLib;
 using IXVEVO.Omen.Features.Services.Games.Common;
+using GameList = IXVEVO.Omen.Features.Services.Games.Common.GameList;
 using GameBoosterLib.ProcessOptimize;
 using GameBoosterLib.SystemOptimizer;
 using GameBoosterLib.WindowsService;
@@ -886,10 +886,10 @@ namespace IXVEVO.Omen.SystemOptimizer
 
         private static void DoProfileChanged()
         {
-            SystemAPI.DoProfileChanged(_boosterSettings.BoosterItems[GameBoosterCategory.OMEN]);
-            ProcessAPI.DoProfileChanged(_boosterSettings.BoosterItems[GameBoosterCategory.PROCESS]);
-            ServiceAPI.DoProfileChanged(_boosterSettings.BoosterItems[GameBoosterCategory.SERVICE], GameBoosterCategory.SERVICE);
-            ServiceAPI.DoProfileChanged(_boosterSettings.BoosterItems[GameBoosterCategory.SERVICESCAN], GameBoosterCategory.SERVICESCAN);
+            SystemAPI.DoProfileChanged(_boosterSettings.BoosterItems[GameBoosterCategory.SYSTEM]);
+            ProcessAPI.DoProfileChanged(_boosterSettings.BoosterItems[GameBoosterCategory.PROCESSES]);
+            ServiceAPI.DoProfileChanged(_boosterSettings.BoosterItems[GameBoosterCategory.BASIC_WINDOWS_SERVICES], GameBoosterCategory.BASIC_WINDOWS_SERVICES);
+            ServiceAPI.DoProfileChanged(_boosterSettings.BoosterItems[GameBoosterCategory.ADVANCED_SERVICES], GameBoosterCategory.ADVANCED_SERVICES);
             PopupProfileChangedCompleteToast();
         }
 
@@ -1198,23 +1198,23 @@ namespace IXVEVO.Omen.SystemOptimizer
                 Dictionary<SystemCleanerCategory, Dictionary<string, List<string>>> cleanerItems = ConverCleanerItems(message);
 
                 // Auto Clean
-                _cleanupReport = SystemCleanupAPI.AutoClean(cleanerItems[SystemCleanerCategory.CLEANUP]);
+                _cleanupReport = SystemCleanupAPI.AutoClean(cleanerItems[SystemCleanerCategory.SYSTEM_CLEAN_UP]);
                 if (_cleanupReport.Count > 0)
-                    _cleanerAutoCleanReport.Add(SystemCleanerCategory.CLEANUP, _cleanupReport);
+                    _cleanerAutoCleanReport.Add(SystemCleanerCategory.SYSTEM_CLEAN_UP, _cleanupReport);
 
                 await Task.Delay(WAIT_INTERVAL_MS);
 
                 // Auto Tweaks
-                _tweaksReport = SystemTweaksAPI.AutoTweaks(cleanerItems[SystemCleanerCategory.TWEAKS]);
+                _tweaksReport = SystemTweaksAPI.AutoTweaks(cleanerItems[SystemCleanerCategory.SYSTEM_TWEAKS]);
                 if (_tweaksReport?.Count > 0)
-                    _cleanerAutoCleanReport.Add(SystemCleanerCategory.TWEAKS, _tweaksReport);
+                    _cleanerAutoCleanReport.Add(SystemCleanerCategory.SYSTEM_TWEAKS, _tweaksReport);
 
                 await Task.Delay(WAIT_INTERVAL_MS);
 
                 // Auto Defrag
-                _defragReport = DefragmentAPI.AutoDefrag(cleanerItems[SystemCleanerCategory.DEFRAGMENT]);
+                _defragReport = DefragmentAPI.AutoDefrag(cleanerItems[SystemCleanerCategory.DISK_DEFRAGMENT]);
                 if (_defragReport?.Count > 0)
-                    _cleanerAutoCleanReport.Add(SystemCleanerCategory.DEFRAGMENT, _defragReport);
+                    _cleanerAutoCleanReport.Add(SystemCleanerCategory.DISK_DEFRAGMENT, _defragReport);
 
                 await Task.Delay(WAIT_INTERVAL_MS);
 
@@ -1427,29 +1427,29 @@ namespace IXVEVO.Omen.SystemOptimizer
                 timer.Start();
                 SendBoostProgress(25);
                 sb.AppendLine("------------------------------------------------");
-                sb.AppendLine($"BOOST {GameBoosterCategory.PROCESS.ToString()} {boostItems[GameBoosterCategory.PROCESS].Count} ");
-                ProcessAPI.Boost(boostItems[GameBoosterCategory.PROCESS], sb);
+                sb.AppendLine($"BOOST {GameBoosterCategory.PROCESSES.ToString()} {boostItems[GameBoosterCategory.PROCESSES].Count} ");
+                ProcessAPI.Boost(boostItems[GameBoosterCategory.PROCESSES], sb);
                 System.Threading.Tasks.Task.Delay(WAIT_INTERVAL_MS);
 
                 SendBoostProgress(50);
                 sb.AppendLine("------------------------------------------------");
-                sb.AppendLine($"BOOST {GameBoosterCategory.SERVICE.ToString()} {boostItems[GameBoosterCategory.SERVICE].Count} ");
-                ServiceAPI.Boost(GameBoosterCategory.SERVICE, boostItems[GameBoosterCategory.SERVICE], sb);
+                sb.AppendLine($"BOOST {GameBoosterCategory.BASIC_WINDOWS_SERVICES.ToString()} {boostItems[GameBoosterCategory.BASIC_WINDOWS_SERVICES].Count} ");
+                ServiceAPI.Boost(GameBoosterCategory.BASIC_WINDOWS_SERVICES, boostItems[GameBoosterCategory.BASIC_WINDOWS_SERVICES], sb);
                 System.Threading.Tasks.Task.Delay(WAIT_INTERVAL_MS);
 
                 SendBoostProgress(75);
                 sb.AppendLine("------------------------------------------------");
-                sb.AppendLine($"BOOST {GameBoosterCategory.SERVICESCAN.ToString()} {boostItems[GameBoosterCategory.SERVICESCAN].Count} ");
-                ServiceAPI.Boost(GameBoosterCategory.SERVICESCAN, boostItems[GameBoosterCategory.SERVICESCAN], sb);
+                sb.AppendLine($"BOOST {GameBoosterCategory.ADVANCED_SERVICES.ToString()} {boostItems[GameBoosterCategory.ADVANCED_SERVICES].Count} ");
+                ServiceAPI.Boost(GameBoosterCategory.ADVANCED_SERVICES, boostItems[GameBoosterCategory.ADVANCED_SERVICES], sb);
                 System.Threading.Tasks.Task.Delay(WAIT_INTERVAL_MS);
                 ProcessManagement.Instance.UpdateProcessTable();
 
                 SendBoostProgress(85);
                 sb.AppendLine("------------------------------------------------");
-                sb.AppendLine($"BOOST {GameBoosterCategory.OMEN.ToString()} {boostItems[GameBoosterCategory.OMEN].Count} ");
-                SystemAPI.Boost(boostItems[GameBoosterCategory.OMEN], sb);
+                sb.AppendLine($"BOOST {GameBoosterCategory.SYSTEM.ToString()} {boostItems[GameBoosterCategory.SYSTEM].Count} ");
+                SystemAPI.Boost(boostItems[GameBoosterCategory.SYSTEM], sb);
 
-                if (boostItems[GameBoosterCategory.OMEN].Contains(BoosterItemType.Memory.ToString()))
+                if (boostItems[GameBoosterCategory.SYSTEM].Contains(SystemFeatureList.Memory.ToString()))
                 {
                     SystemAPI.OnlyBoostMemory(sb);
                 }
@@ -1491,24 +1491,24 @@ namespace IXVEVO.Omen.SystemOptimizer
                     System.Threading.Tasks.Task.Delay(WAIT_INTERVAL_MS);
                     SendBoostProgress(90);
                     sb.AppendLine("------------------------------------------------")
-                        .AppendLine("RESUME " + GameBoosterCategory.SERVICESCAN.ToString() + " ");
-                    ServiceAPI.Resume(GameBoosterCategory.SERVICESCAN, sb);
+                        .AppendLine("RESUME " + GameBoosterCategory.ADVANCED_SERVICES.ToString() + " ");
+                    ServiceAPI.Resume(GameBoosterCategory.ADVANCED_SERVICES, sb);
 
                     SendBoostProgress(75);
                     System.Threading.Tasks.Task.Delay(WAIT_INTERVAL_MS);
                     sb.AppendLine("------------------------------------------------")
-                        .AppendLine("RESUME " + GameBoosterCategory.SERVICE.ToString() + " ");
-                    ServiceAPI.Resume(GameBoosterCategory.SERVICE, sb);
+                        .AppendLine("RESUME " + GameBoosterCategory.BASIC_WINDOWS_SERVICES.ToString() + " ");
+                    ServiceAPI.Resume(GameBoosterCategory.BASIC_WINDOWS_SERVICES, sb);
 
                     SendBoostProgress(50);
                     sb.AppendLine("------------------------------------------------")
-                        .AppendLine("RESUME " + GameBoosterCategory.PROCESS.ToString() + " ");
+                        .AppendLine("RESUME " + GameBoosterCategory.PROCESSES.ToString() + " ");
                     ProcessAPI.Resume(sb);
                     System.Threading.Tasks.Task.Delay(WAIT_INTERVAL_MS);
 
                     SendBoostProgress(25);
                     sb.AppendLine("------------------------------------------------")
-                        .AppendLine("RESUME " + GameBoosterCategory.OMEN.ToString() + " ");
+                        .AppendLine("RESUME " + GameBoosterCategory.SYSTEM.ToString() + " ");
                     SystemAPI.Resume(sb);
                     System.Threading.Tasks.Task.Delay(WAIT_INTERVAL_MS);
 
@@ -1575,19 +1575,19 @@ namespace IXVEVO.Omen.SystemOptimizer
                 // Do Clean
                 _cleanerAutoScanResult.Clear();
                 List<Report> cleanupReports = SystemCleanupAPI.AutoScanAll();
-                _cleanerAutoScanResult.Add(SystemCleanerCategory.CLEANUP, cleanupReports);
+                _cleanerAutoScanResult.Add(SystemCleanerCategory.SYSTEM_CLEAN_UP, cleanupReports);
 
 
                 System.Threading.Tasks.Task.Delay(WAIT_INTERVAL_MS);
 
                 // Do Tweaks
                 List<Report> tweaksReports = SystemTweaksAPI.AutoScanAll();
-                _cleanerAutoScanResult.Add(SystemCleanerCategory.TWEAKS, tweaksReports);
+                _cleanerAutoScanResult.Add(SystemCleanerCategory.SYSTEM_TWEAKS, tweaksReports);
                 System.Threading.Tasks.Task.Delay(WAIT_INTERVAL_MS);
 
                 // Do Defrag
                 List<Report> defragReports = DefragmentAPI.AutoScanAll();
-                _cleanerAutoScanResult.Add(SystemCleanerCategory.DEFRAGMENT, defragReports);
+                _cleanerAutoScanResult.Add(SystemCleanerCategory.DISK_DEFRAGMENT, defragReports);
                 System.Threading.Tasks.Task.Delay(WAIT_INTERVAL_MS);
 
                 if (!isAutoScanFlow)
@@ -1646,13 +1646,13 @@ namespace IXVEVO.Omen.SystemOptimizer
                 {
                     switch (category)
                     {
-                        case SystemCleanerCategory.CLEANUP:
+                        case SystemCleanerCategory.SYSTEM_CLEAN_UP:
                             SystemCleanupAPI.Scan2(_scanCancellationToken, CleanupScanProgressUpdate);
                             break;
-                        case SystemCleanerCategory.TWEAKS:
+                        case SystemCleanerCategory.SYSTEM_TWEAKS:
                             SystemTweaksAPI.Scan(_scanCancellationToken, TweaksScanProgressUpdate);
                             break;
-                        case SystemCleanerCategory.DEFRAGMENT:
+                        case SystemCleanerCategory.DISK_DEFRAGMENT:
                             DefragmentAPI.Scan2(_scanCancellationToken, DefragmentScanProgressUpdate);
                             break;
                         default:
@@ -1668,7 +1668,7 @@ namespace IXVEVO.Omen.SystemOptimizer
         {
             Report result = new Report
             {
-                Category = SystemCleanerCategory.CLEANUP,
+                Category = SystemCleanerCategory.SYSTEM_CLEAN_UP,
                 Item = item,
                 Progress = (int)((progress / 100f) * 33f),  //Cleanup: 0% -> 33%; Tweaks: 34% -> 66%; Defrage: 67% -> 99%
                 Size = size
@@ -1681,7 +1681,7 @@ namespace IXVEVO.Omen.SystemOptimizer
         {
             Report result = new Report
             {
-                Category = SystemCleanerCategory.DEFRAGMENT,
+                Category = SystemCleanerCategory.DISK_DEFRAGMENT,
                 Item = item,
                 Progress = 67 + (int)((progress / 100f) * 33f),  //Cleanup: 0% -> 33%; Tweaks: 34% -> 66%; Defrage: 67% -> 99%
                 Drive = drive
@@ -1694,7 +1694,7 @@ namespace IXVEVO.Omen.SystemOptimizer
         {
             Report result = new Report
             {
-                Category = SystemCleanerCategory.TWEAKS,
+                Category = SystemCleanerCategory.SYSTEM_TWEAKS,
                 Item = item,
                 Progress = 33 + (int)((progress / 100f) * 33f),  //Cleanup: 0% -> 33%; Tweaks: 34% -> 66%; Defrage: 67% -> 99%
                 State = boosted
@@ -1717,14 +1717,14 @@ namespace IXVEVO.Omen.SystemOptimizer
             Task.Run(() =>
             {
                 Dictionary<SystemCleanerCategory, Dictionary<string, List<string>>> cleanerItems = JsonConvert.DeserializeObject<Dictionary<SystemCleanerCategory, Dictionary<string, List<string>>>>(message.SendParameter.ToString());
-                SystemCleanupAPI.Clean2(cleanerItems[SystemCleanerCategory.CLEANUP], ReportCleanupProgress);
+                SystemCleanupAPI.Clean2(cleanerItems[SystemCleanerCategory.SYSTEM_CLEAN_UP], ReportCleanupProgress);
 
                 System.Threading.Tasks.Task.Delay(WAIT_INTERVAL_MS);
 
-                SystemTweaksAPI.DoTweaks(cleanerItems[SystemCleanerCategory.TWEAKS], ReportTweakProgress);
+                SystemTweaksAPI.DoTweaks(cleanerItems[SystemCleanerCategory.SYSTEM_TWEAKS], ReportTweakProgress);
                 System.Threading.Tasks.Task.Delay(WAIT_INTERVAL_MS);
 
-                DefragmentAPI.DefragV2(cleanerItems[SystemCleanerCategory.DEFRAGMENT], ReportDefragmentProgress);
+                DefragmentAPI.DefragV2(cleanerItems[SystemCleanerCategory.DISK_DEFRAGMENT], ReportDefragmentProgress);
                 System.Threading.Tasks.Task.Delay(WAIT_INTERVAL_MS);
 
                 SendPipeToUI(ServiceOperator.CLEAN_COMPLETE);
@@ -1744,7 +1744,7 @@ namespace IXVEVO.Omen.SystemOptimizer
         {
             Report result = new Report
             {
-                Category = SystemCleanerCategory.CLEANUP,
+                Category = SystemCleanerCategory.SYSTEM_CLEAN_UP,
                 Item = item,
                 Progress = (int)((progress / 100f) * 33f),
                 Size = size
@@ -1757,7 +1757,7 @@ namespace IXVEVO.Omen.SystemOptimizer
         {
             Report result = new Report
             {
-                Category = SystemCleanerCategory.TWEAKS,
+                Category = SystemCleanerCategory.SYSTEM_TWEAKS,
                 Item = item,
                 Progress = 33 + (int)((progress / 100f) * 33f),
                 State = hasBoosted
@@ -1770,7 +1770,7 @@ namespace IXVEVO.Omen.SystemOptimizer
         {
             Report result = new Report
             {
-                Category = SystemCleanerCategory.TWEAKS,
+                Category = SystemCleanerCategory.SYSTEM_TWEAKS,
                 Item = item,
                 Progress = progress,
                 State = restoredDefault ? !restoredDefault : restoredDefault
@@ -1785,7 +1785,7 @@ namespace IXVEVO.Omen.SystemOptimizer
         {
             Report result = new Report
             {
-                Category = SystemCleanerCategory.DEFRAGMENT,
+                Category = SystemCleanerCategory.DISK_DEFRAGMENT,
                 Item = item,
                 ItemProgress = progress,
                 Progress = 67 + (int)((progress / 100f) * 33f),
@@ -1805,22 +1805,22 @@ namespace IXVEVO.Omen.SystemOptimizer
                 LCDOGHEvent lcdOGHEvent = default(LCDOGHEvent);
                 if (mode == ServiceOperator.PROGRESS)
                 {
-                    lcdOGHEvent = LCDOGHEvent.OGHBOOSTSTART;
+                    lcdOGHEvent = LCDOGHEvent.Booster;
                 }
                 else if (mode == ServiceOperator.CLEAN_PROGRESS)
                 {
-                    lcdOGHEvent = LCDOGHEvent.OGHCLEANSTART;
+                    lcdOGHEvent = LCDOGHEvent.Clean;
                 }
                 else if (mode == ServiceOperator.SCAN_PROGRESS)
                 {
-                    lcdOGHEvent = LCDOGHEvent.OGHSCANSTART;
+                    lcdOGHEvent = LCDOGHEvent.Scan;
                 }
 
                 var lcdSendParam = new LCDSendParameter
                 {
                     CurrentOGHEvent = lcdOGHEvent
                 };
-                LCDDisplayUtility.ApplyLCDOGHEventToBg(LCDDisplayCommand.LUCIDBACKGROUNDLIGHTINGCOMMAND, lcdSendParam);
+                LCDDisplayUtility.ApplyLCDOGHEventToBg(LCDDisplayCommand.OGHEvent, lcdSendParam);
             }
         }
         #endregion CleanAsnyc
@@ -1928,14 +1928,14 @@ namespace IXVEVO.Omen.SystemOptimizer
             string iconPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\images\\Cleaner_Icon.png";
             ToastButton[] toastButtons = new ToastButton[]
             {
-                new ToastButton(Properties.Resources.Text_Open_OMEN_Optimizer, ToastArgOpenSystemCleanerAutoClean),
+                new ToastButton(Properties.Resources.Text_Open_VALVARA_Optimizer, ToastArgOpenSystemCleanerAutoClean),
             };
 
             Utility.SendToast(Properties.Resources.Text_System_Clean_Complete,
                                string.Format(Properties.Resources.Text_System_Clean_Complete_Description, size.ShowString),
                                null,
                                iconPath,
-                               definedAudio: ToastTag.DEFAULT,
+                               definedAudio: ToastTag.Default,
                                callback: ToastActivatedCallBack,
                                toastButtons: toastButtons,
                                toastScenario: ToastScenario.Alarm);
@@ -1947,14 +1947,14 @@ namespace IXVEVO.Omen.SystemOptimizer
             ToastButton[] toastButtons = new ToastButton[]
             {
                 new ToastButton(Properties.Resources.Text_Clean_Now_UpperCase, ToastArgCleanNow),
-                new ToastButton(Properties.Resources.Text_Open_OMEN_Optimizer, ToastArgOpenSystemCleanerAutoScan),
+                new ToastButton(Properties.Resources.Text_Open_VALVARA_Optimizer, ToastArgOpenSystemCleanerAutoScan),
             };
 
             Utility.SendToast(Properties.Resources.Text_System_Scan_Complete,
                                string.Format(Properties.Resources.Text_System_Scan_Complete_Description, size.ShowString),
                                null,
                                iconPath,
-                               definedAudio: ToastTag.DEFAULT,
+                               definedAudio: ToastTag.Default,
                                callback: ToastActivatedCallBack,
                                toastButtons: toastButtons,
                                toastScenario: ToastScenario.Alarm);
@@ -1989,7 +1989,7 @@ namespace IXVEVO.Omen.SystemOptimizer
                                     null,
                                     null,
                                     iconPath,
-                                    definedAudio: ToastTag.DEFAULT,
+                                    definedAudio: ToastTag.Default,
                                     callback: ToastActivatedCallBack,
                                     toastButtons: toastButtons,
                                     toastScenario: ToastScenario.Reminder);
@@ -2102,7 +2102,7 @@ namespace IXVEVO.Omen.SystemOptimizer
                                       $"{message}",
                                       null,
                                       iconPath,
-                                      definedAudio: ToastTag.DEFAULT,
+                                      definedAudio: ToastTag.Default,
                                       toastButtons: toastButtons,
                                       callback: ToastActivatedCallBack,
                                       notificationid: "PopupBoostEnabledToast",

@@ -8,6 +8,9 @@ namespace IXVEVO.Omen.SystemOptimizer
     using IXVEVO.Omen.Features.Services.Games.Common.GameList;
     using Microsoft.Toolkit.Uwp.Notifications;
     using IXVEVO.Omen.Features.Services.Notifications.Common;
+    using IXVEVO.Omen.Core.Common.Enums;
+    using Windows.Foundation;
+    using Windows.UI.Notifications;
 
     /// <summary>
     /// Utility class
@@ -98,6 +101,20 @@ namespace IXVEVO.Omen.SystemOptimizer
             }
             OMENEventSource.Log.Info("OPTIMIZER, GetWhiteList == " + list.ToString());
             return ProcessNames;
+        }
+
+        /// <summary>
+        /// Shows an optimizer toast. definedAudio is the toast tag (Default unless given);
+        /// notificationid and toastGroup replace the tag and group so a later toast of the same
+        /// id replaces the earlier one; callback runs when the user activates the toast.
+        /// </summary>
+        public static void SendToast(string title, string content1, string content2 = null, string imagePath = null,
+            ToastTag definedAudio = ToastTag.Default, TypedEventHandler<ToastNotification, object> callback = null,
+            ToastButton[] toastButtons = null, ToastScenario toastScenario = ToastScenario.Default,
+            string notificationid = null, string toastGroup = null)
+        {
+            IXVEVO.Omen.Core.Common.Utilities.Utility.SendToast(title, content1, content2, imagePath, definedAudio, true,
+                toastButtons, toastScenario, toastActivatedCallback: callback, toastTag: notificationid, toastGroup: toastGroup);
         }
     }
 }

@@ -1,11 +1,9 @@
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common;
-using IXVEVO.Omen.Core.Common.Expansion;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Logger;
 using IXVEVO.Omen.DraxSettingModule.Models;
 using IXVEVO.Omen.DraxSettingModule.Properties;
-using IXVEVO.Omen.DraxSettingModule.Services;
 using IXVEVO.Omen.DraxSettingModule.ViewModels;
 using IXVEVO.Omen.DraxSettingModule.Views;
 using Prism.Ioc;

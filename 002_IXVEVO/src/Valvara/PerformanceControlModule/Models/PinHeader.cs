@@ -1,7 +1,5 @@
 using IXVEVO.Omen.Core.Common.PowerControl;
-using IXVEVO.Omen.Core.Common.PowerControl.Base;
 using IXVEVO.Omen.Core.Common.PowerControl.Enum;
-using IXVEVO.Omen.Core.Common.Tools;
 using IXVEVO.Omen.Core.UI.Common.Extensions;
 using Prism.Mvvm;
 using System.Windows;

@@ -4,7 +4,6 @@ using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Model.DataStructure.Enums.Lighting.McuChassis;
 using IXVEVO.Omen.Core.Model.DataStructure.Modules.ArticunoLighting.Enums;
 using IXVEVO.Omen.Core.Model.DataStructure.Modules.ArticunoLighting.Structs;
-using IXVEVO.Omen.Core.Model.DataStructure.Modules.LedControl;
 using IXVEVO.Omen.Features.Services.Profiles.Common;
 using Newtonsoft.Json;
 using System;
@@ -59,8 +58,8 @@ namespace IXVEVO.Omen.Background.ArticunoLightingBg
                     this.LogInfo($"ChangeEasterEggLightingSetting {zoneData.Zone} is None","ChangeEasterEggLightingSetting");
                 }
                 // Only the AC branch is written, so the scheme is stored only under
-                // WakeSleepMode.AC. Example path: "AC\Logo".
-                var path1 = Path.Combine(WakeSleepMode.AC.ToString(), zoneData.Zone.ToString());
+                // WakeSleepMode.Wake. Example path: "AC\Logo".
+                var path1 = Path.Combine(WakeSleepMode.Wake.ToString(), zoneData.Zone.ToString());
                 // Each SetValue result is only logged. A failed write does not stop the later
                 // steps or the other zones.
                 if (lightingControl.Storage.SetValue(path1, "Mode", (int)LightingMode.Override))
@@ -165,7 +164,7 @@ namespace IXVEVO.Omen.Background.ArticunoLightingBg
             if (IsEasterEggMode)
             {
                 this.LogInfo("ArticunoLightingBg Enter the Easter Egg process", nameof(InitializeLightingControl));
-                ChangeEasterEggLightingSetting(lightingControl.GetLightingZoneData(WakeSleepMode.AC));
+                ChangeEasterEggLightingSetting(lightingControl.GetLightingZoneData(WakeSleepMode.Wake));
 
                 lightingControl.ControlDeviceLighting();
                 // The pause gives the controller time to apply the easter egg settings before

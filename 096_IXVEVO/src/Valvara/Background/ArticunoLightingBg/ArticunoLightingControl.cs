@@ -54,7 +54,7 @@ public partial class ArticunoLightingControl : SettingDataModel
             ProfileService.ProfileManager.Instance.SubscribeProfileChanged(OnProfileChanged);
             // The chassis-lighting model registers under a fixed type name; other models use their
             // own device type string.
-            var deviceType = DeviceModel.IsArticunoChassisLighting ? "ArticunoBarebone" : OmenDeviceTypeHelper.GetValvaraDeviceTypeString();
+            var deviceType = DeviceModel.IsArticunoChassisLighting ? "ArticunoBarebone" : OmenDeviceTypeHelper.GetOmenDeviceTypeString();
             _lightStudioHelper = new LightStudioHelper(deviceType, SharedConfigsChangedHandler);
         }
         catch (Exception ex)
@@ -159,7 +159,7 @@ public partial class ArticunoLightingControl : SettingDataModel
         // An async delegate passed to Thread returns at its first await, so the thread ends almost
         // at once and the loop continues on pool threads; Abort and IsBackground therefore do not
         // reach the loop, and only the event stops it.
-        audioPulseThread = new Thread(async delegate
+        audioPulseThread = new Thread(async delegate ()
         {
             // Clearing the event here, inside the new thread, is what lets the loop run after an
             // earlier Stop set it; a Stop between Start and this line is lost.
@@ -179,12 +179,12 @@ public partial class ArticunoLightingControl : SettingDataModel
                         byte volume = 0;
                         switch (item.Item2.AudioPulseMode)
                         {
-                            case AudioPulse.Low:
+                            case AudioPulse.Bass:
                                 // The cast to byte wraps values outside 0..255 rather than
                                 // clamping them.
                                 volume = (byte)audioMonitor.LowValue;
                                 break;
-                            case AudioPulse.High:
+                            case AudioPulse.Treble:
                                 volume = (byte)audioMonitor.HighValue;
                                 break;
                         }
@@ -222,7 +222,7 @@ public partial class ArticunoLightingControl : SettingDataModel
     }
     private void ResetSystemVitalForMultiZone(List<Tuple<LightingZoneData, LightingAnimationData>> zoneData)
     {
-        systemVitalsThread = new Thread(async delegate
+        systemVitalsThread = new Thread(async delegate ()
         {
             // The callback is registered before the loop so the static performance data starts to
             // fill; until the first message arrives the values are default, read here as 0.
@@ -239,10 +239,10 @@ public partial class ArticunoLightingControl : SettingDataModel
                         double vitalValue = 0;
                         switch (item.Item2.SystemVitalsMode)
                         {
-                            case SystemVitals.Cpu:
+                            case SystemVitals.CpuUtilization:
                                 vitalValue = _cpu_Perf_Data.UsageInt;
                                 break;
-                            case SystemVitals.Gpu:
+                            case SystemVitals.GpuUtilization:
                                 vitalValue = _gpu_Perf_Data.UsageInt;
                                 break;
                             case SystemVitals.CpuTemperature:
@@ -347,7 +347,7 @@ public partial class ArticunoLightingControl : SettingDataModel
     /// Sleep mode starts from gray solid for every non-logo zone and a white audio-pulse logo;
     /// values saved under the Sleep path then override these defaults.
     /// </summary>
-    public List<LightingZoneData> GetLightingZoneData(WakeSleepMode wakeSleepMode = WakeSleepMode.On)
+    public List<LightingZoneData> GetLightingZoneData(WakeSleepMode wakeSleepMode = WakeSleepMode.Wake)
     {
         var lightingZoneData = base.GetLightingZoneData();
         if (wakeSleepMode == WakeSleepMode.Sleep)
@@ -394,7 +394,7 @@ public partial class ArticunoLightingControl : SettingDataModel
                         case LightingZone.MultiZone:
                             item.IsInstall = ArticunoLightingHelper.IsARGBDevice ? ArticunoLightingHelper.IsRGB : OrisaLightingHelper.IsSupportFrontFan;
                             break;
-                        case LightingZone.CPUFan:
+                        case LightingZone.CpuFan:
                             item.IsInstall = (OrisaLightingHelper.IsSupportCPUFan || OrisaLightingHelper.IsSupportLiquidCooler) && !ArticunoLightingHelper.IsLcdCpuCap;
                             break;
                         case LightingZone.TwoFans:

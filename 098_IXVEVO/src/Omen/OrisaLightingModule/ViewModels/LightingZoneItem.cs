@@ -107,11 +107,11 @@ namespace IXVEVO.Omen.OrisaLightingModule.ViewModels
             effectColorIndex = 0;
             switch (aniData.Theme)
             {
-                case CommonAnimationTheme.Wave:
-                case CommonAnimationTheme.Pulse:
-                case CommonAnimationTheme.Twinkling:
-                case CommonAnimationTheme.BubblingUp:
-                case CommonAnimationTheme.Jump:
+                case CommonAnimationTheme.Galaxy:
+                case CommonAnimationTheme.Volcano:
+                case CommonAnimationTheme.Jungle:
+                case CommonAnimationTheme.Ocean:
+                case CommonAnimationTheme.Unicorn:
                     // Predefined themes reuse the shared colour table, while Custom builds a new
                     // list from the user's colours. For any other theme the list stays empty, and
                     // the effect handlers below then fail on index 0.
@@ -148,12 +148,12 @@ namespace IXVEVO.Omen.OrisaLightingModule.ViewModels
                     blinkLightOn = true;
                     BlinkingDa_Completed(this, null);
                     break;
-                case AnimationEffect.AlwaysOn:
+                case AnimationEffect.AudioPulse:
                     // AlwaysOn shows only the first custom colour, so CustomColors must hold at
                     // least one entry.
                     MenuPolygonBrush = aniData.CustomColors[0];
                     break;
-                case AnimationEffect.SystemsVitals:
+                case AnimationEffect.SystemVitals:
                     MenuPolygonBrush = Brushes.Transparent;
                     // gradientColors has to be set before the callback is registered, because the
                     // callback indexes into it.
@@ -382,10 +382,10 @@ namespace IXVEVO.Omen.OrisaLightingModule.ViewModels
             string percentageSymbol = string.Empty;
             switch (aniData.SystemVitalsMode)
             {
-                case SystemVitals.CPUUsage:
+                case SystemVitals.CpuUtilization:
                     percent = _cpu_Perf_Data.UsageInt;
                     break;
-                case SystemVitals.GPUUsage:
+                case SystemVitals.GpuUtilization:
                     percent = _gpu_Perf_Data.UsageInt;
                     break;
                 case SystemVitals.CPUTemperature:

@@ -25,6 +25,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using MenuItem = IXVEVO.Omen.Core.UI.Common.Models.MenuItem;
 
 namespace IXVEVO.Omen.OrisaLightingModule.ViewModels
 {
@@ -318,9 +319,9 @@ namespace IXVEVO.Omen.OrisaLightingModule.ViewModels
 
         #region For LightStudio
         public LightingZoneItem LogoZoneItem { get { return lightingZones[(int)LightingZone.Logo]; } }
-        public LightingZoneItem LightBarZoneItem { get { return lightingZones[(int)LightingZone.LightBar]; } }
+        public LightingZoneItem LightBarZoneItem { get { return lightingZones[(int)LightingZone.InternalBar]; } }
         public LightingZoneItem FrontFanZoneItem { get { return lightingZones[(int)LightingZone.FrontFan]; } }
-        public LightingZoneItem CpuFanZoneItem { get { return lightingZones[(int)LightingZone.CPUFan]; } }
+        public LightingZoneItem CpuFanZoneItem { get { return lightingZones[(int)LightingZone.CpuFan]; } }
         public LightingZoneItem LiquidCoolerZoneItem { get { return lightingZones[(int)LightingZone.LiquidCooler]; } }
         #endregion
 
@@ -386,11 +387,11 @@ namespace IXVEVO.Omen.OrisaLightingModule.ViewModels
                 LightingZoneItem item = new LightingZoneItem();
                 // A subclass is chosen only when the combo entry's MenuData equals the enum name.
                 // Every other entry gets a plain LightingZoneItem.
-                if (LightingZoneComboBox.MenuItemsSource[i].MenuData == LightingZone.LightBar.ToString())
+                if (LightingZoneComboBox.MenuItemsSource[i].MenuData == LightingZone.InternalBar.ToString())
                 {
                     item = new LightingZoneItemBar();
                 }
-                else if (LightingZoneComboBox.MenuItemsSource[i].MenuData == LightingZone.CPUFan.ToString())
+                else if (LightingZoneComboBox.MenuItemsSource[i].MenuData == LightingZone.CpuFan.ToString())
                 {
                     item = new LightingZoneItemCpuFan();
                 }
@@ -579,7 +580,7 @@ namespace IXVEVO.Omen.OrisaLightingModule.ViewModels
             Enum.TryParse(param as string, out KeyboardLightingConsts.CommonButtonActions buttonAction);
             switch (buttonAction)
             {
-                case KeyboardLightingConsts.CommonButtonActions.Reset:
+                case KeyboardLightingConsts.CommonButtonActions.Restore:
                     //Reset
                     //Restore the default data, store it and apply it on the device
                     switch (this.SelectedZoneData.Mode)
@@ -620,7 +621,7 @@ namespace IXVEVO.Omen.OrisaLightingModule.ViewModels
                     this._model.SetSingleLightingZoneData(SelectedZoneDataApply);
                     OmenPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
                     //Feedback
-                    OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.OsenseProfileApplied);
+                    OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.Hardware);
                     break;
 
                 default:

@@ -10,6 +10,7 @@ using IXVEVO.Omen.Core.Model.DataStructure.Structs;
 using IXVEVO.Omen.Core.UI.Common.Converter;
 using IXVEVO.Omen.Features.Services.Profiles.Common;
 using IXVEVO.Omen.Features.Services.Profiles.Common.Storage;
+using ProfileService = IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using IXVEVO.Omen.OrisaLightingModule.Const;
 using Newtonsoft.Json;
 using System;
@@ -99,9 +100,9 @@ namespace IXVEVO.Omen.OrisaLightingModule.Models
 
                         switch (effect_type)
                         {
-                            case AnimationEffect.Fade:
-                            case AnimationEffect.Blink:
-                            case AnimationEffect.Steady:
+                            case AnimationEffect.Breathing:
+                            case AnimationEffect.ColorCycle:
+                            case AnimationEffect.Blinking:
                                 {
                                     // Unlike the zone values above, these are cast without a null
                                     // check, so a missing value throws and the catch below ends
@@ -181,9 +182,9 @@ namespace IXVEVO.Omen.OrisaLightingModule.Models
 
                         switch ((AnimationEffect)effect_data.Effect)
                         {
-                            case AnimationEffect.Fade:
-                            case AnimationEffect.Blink:
-                            case AnimationEffect.Steady:
+                            case AnimationEffect.Breathing:
+                            case AnimationEffect.ColorCycle:
+                            case AnimationEffect.Blinking:
                                 {
                                     storage.SetValue(effect_path, "SchemeTheme", (int)effect_data.SchemeTheme.Value);
                                     storage.SetValue(effect_path, "Theme", (int)effect_data.Theme);

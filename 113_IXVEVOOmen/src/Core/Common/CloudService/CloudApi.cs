@@ -27,7 +27,7 @@ namespace IXVEVO.Omen.Core.Common.CloudService
     /// Public calls catch their own failures and hand back empty results, false, null or a status
     /// code rather than throwing, so callers must check those values instead of catching.
     /// </summary>
-    public class CloudApi : ICloudApi
+    public partial class CloudApi : ICloudApi
     {
         #region Fields
 

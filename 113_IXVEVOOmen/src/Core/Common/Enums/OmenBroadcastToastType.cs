@@ -7,5 +7,7 @@ namespace IXVEVO.Omen.Core.Common.Enums
     {
         FirstLaunch,
         Selected,
+        GeneralPersonalization,
+        AudioSwitch,
     }
 }

@@ -18,5 +18,9 @@ namespace IXVEVO.Omen.Core.Common.Enums
         AI_DATA_COLLECT,
         IR_TEMP_NB,
         AMBIENT_TEMP_DT,
+        // Sensor readings the daisy-chained fan view (148) registers for its fan curves.
+        SendorGenericAPI_GetGPUTemperatureOnIndex_1,
+        SendorGenericAPI_GetCpuTemperature,
+        Sensor_AccessoryDaisyChainFanAmbientNTC,
     }
 }

@@ -8,6 +8,7 @@ namespace IXVEVO.Omen.Core.Common.Enums
         LaunchGame,
         LaunchGameEllipsesPlay,
         LaunchGameDetailsPlay,
-        LaunchGameHoverPlay
+        LaunchGameHoverPlay,
+        Unknown
     }
 }

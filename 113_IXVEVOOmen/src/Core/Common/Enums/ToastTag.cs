@@ -13,5 +13,8 @@ namespace IXVEVO.Omen.Core.Common.Enums
         UserNotificationToastImages,
         Apps,
         General,
+        MacroConfig,
+        Logo,
+        AppLogoOverride,
     }
 }

@@ -45,6 +45,10 @@ namespace IXVEVO.Omen.Core.Common.JSON
 
         public bool DontAskAgain { get; set; }
 
+        public long ReShowTimeDuration { get; set; }
+
+        public string NotificationAction { get; set; }
+
         public string PromotedPage { get; set; }
 
         public string PromotedPageSecondLevel { get; set; }

@@ -440,7 +440,7 @@ namespace IXVEVO.Omen.Core.Common.PipeUtility
         /// one is passed. A value already of type T is cast. Anything else, including null, gives
         /// default(T).
         /// </summary>
-        public static T ConvertToObject<T>(object obj, JsonSerializer jsonSerializer = null)
+        public static T ConvertToObject<T>(this object obj, JsonSerializer jsonSerializer = null)
         {
             T ret;
             try

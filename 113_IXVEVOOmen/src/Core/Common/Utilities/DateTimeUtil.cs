@@ -19,6 +19,14 @@ namespace IXVEVO.Omen.Core.Common.Utilities
             return Epoch.AddSeconds(seconds).ToLocalTime();
         }
 
+        /// <summary>
+        /// Local time of a stored timestamp in Unix epoch seconds (a game's last-used time, a cache time).
+        /// </summary>
+        public static DateTime TransformTimeStamp(long seconds)
+        {
+            return EpochSecondsToDateTime(seconds);
+        }
+
         public static long GetCurrentSecondSinceEpochUtc()
         {
             return (long)(DateTime.UtcNow - Epoch).TotalSeconds;

@@ -8,7 +8,7 @@ namespace IXVEVO.Omen.Core.Common.Utilities
     /// video/audio drivers and their SDKs are not part of this build, so those checks answer false;
     /// the NVIDIA check looks at the installed video controllers.
     /// </summary>
-    public static class OmenBroadcastUtility
+    public static partial class OmenBroadcastUtility
     {
         /// <summary>
         /// Set when an installation asks for a restart before the feature can be used.

@@ -9,12 +9,13 @@ namespace IXVEVO.Omen.Core.Common.Utilities
     /// <summary>
     /// Shares one performance monitor subscription (CPU and GPU, simple data) among the background
     /// lighting features: every message from the monitor is handed to each registered callback.
+    /// Callbacks are keyed by an id: a name string, or the subscribing object itself (098 zone items).
     /// </summary>
     public class SystemVitalsInfoUtility
     {
         private static readonly object _lock = new object();
         private static SystemVitalsInfoUtility _instance;
-        private readonly Dictionary<string, PipeServer.ReceiveMsg> _callbackTable = new Dictionary<string, PipeServer.ReceiveMsg>();
+        private readonly Dictionary<object, PipeServer.ReceiveMsg> _callbackTable = new Dictionary<object, PipeServer.ReceiveMsg>();
         private readonly string _pipeServerName = "SystemVitalsInfoPerformanceMonitorBg" + Process.GetCurrentProcess().SessionId;
         private PipeServer _pipeServer;
 
@@ -31,7 +32,7 @@ namespace IXVEVO.Omen.Core.Common.Utilities
             }
         }
 
-        public void AddPerformanceMonitorCallback(string id, PipeServer.ReceiveMsg callback)
+        public void AddPerformanceMonitorCallback(object id, PipeServer.ReceiveMsg callback)
         {
             lock (_lock)
             {
@@ -45,7 +46,7 @@ namespace IXVEVO.Omen.Core.Common.Utilities
             }
         }
 
-        public void DismissPerformanceMonitorCallback(string id)
+        public void DismissPerformanceMonitorCallback(object id)
         {
             lock (_lock)
             {

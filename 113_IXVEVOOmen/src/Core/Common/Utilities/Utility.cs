@@ -27,7 +27,7 @@ namespace IXVEVO.Omen.Core.Common.Utilities
     /// Shared helpers: services, devices, cloning, processes, files, registry, toasts and UWP
     /// launching.
     /// </summary>
-    public static class Utility
+    public static partial class Utility
     {
         private const string SettingsKeyPath = @"SOFTWARE\IXVEVO\OMEN Ally\Settings";
         private const string OmenRootKeyPath = @"SOFTWARE\IXVEVO\OMEN Ally";

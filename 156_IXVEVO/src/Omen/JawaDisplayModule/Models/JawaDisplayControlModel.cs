@@ -5,7 +5,6 @@ using IXVEVO.Omen.Core.Common.Monitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay;
-using IXVEVO.Omen.Core.Model.Device.Models.Monitor;
 using IXVEVO.Omen.Core.Model.DataStructure.Enums;
 using IXVEVO.Omen.Features.Services.Profiles.Common.Storage.Monitor;
 using System;
@@ -87,7 +86,7 @@ namespace IXVEVO.Omen.JawaDisplayModule.Models
             // FPS Counter location : Center Bottom
             await SetFPSCounterLocation(FPSCounterLocation.CenterBottom);
             // Response time : Normal
-            await SetResponseTime(ResponseTime.Normal);
+            await SetResponseTime(ResponseTime.Standard);
             // Crosshair color : Red
             await SetVCPValue(0xFA, 0x1);
 
@@ -98,7 +97,7 @@ namespace IXVEVO.Omen.JawaDisplayModule.Models
 
         public Task<DisplayDataInfo> GetDisplayConfiguration()
         {
-            DisplayDataInfo readInfo = MonitorStorageHelper.GetProfileValue<DisplayDataInfo>("Display", "DisplayInfo");
+            DisplayDataInfo readInfo = MonitorStorageHelper.GetProfileValue<DisplayDataInfo>("Display", "DisplayInfo", "");
             // Nothing stored yet. The cached default instance itself is returned, not a copy.
             if (readInfo == null)
             {
@@ -193,11 +192,11 @@ namespace IXVEVO.Omen.JawaDisplayModule.Models
             int scc = Convert.ToInt32(styleCode);
             var dic = new System.Collections.Generic.Dictionary<CrosshairStyle, bool>()
             {
-                { CrosshairStyle.Style_1, Convert.ToBoolean(scc & 0x01) },
-                { CrosshairStyle.Style_2, Convert.ToBoolean(scc >> 1 & 0x01) },
-                { CrosshairStyle.Style_3, Convert.ToBoolean(scc >> 2 & 0x01) },
-                { CrosshairStyle.Style_4, Convert.ToBoolean(scc >> 3 & 0x01) },
-                { CrosshairStyle.Style_5, Convert.ToBoolean(scc >> 4 & 0x01) }
+                { CrosshairStyle.Dot, Convert.ToBoolean(scc & 0x01) },
+                { CrosshairStyle.Cross, Convert.ToBoolean(scc >> 1 & 0x01) },
+                { CrosshairStyle.Side, Convert.ToBoolean(scc >> 2 & 0x01) },
+                { CrosshairStyle.X, Convert.ToBoolean(scc >> 3 & 0x01) },
+                { CrosshairStyle.Circle, Convert.ToBoolean(scc >> 4 & 0x01) }
             };
             return dic;
         }

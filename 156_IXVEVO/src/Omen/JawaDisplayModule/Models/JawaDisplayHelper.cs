@@ -76,15 +76,15 @@ namespace IXVEVO.Omen.JawaDisplayModule.Models
                         FpsCounterStatus = OnOffSwitch.OFF,
                         CrosshairOverlayStatus = OnOffSwitch.OFF,
                         FpsCounterLocation = FPSCounterLocation.CenterBottom,
-                        ResponseTime = ResponseTime.Normal,
+                        ResponseTime = ResponseTime.Standard,
                         CrosshairColor = System.Windows.Media.Color.FromArgb(255, 255, 0, 0), // Red
                         CrosshairStyleTable = new Dictionary<CrosshairStyle, bool>
                         {
-                            { CrosshairStyle.Style_1, true },
-                            { CrosshairStyle.Style_2, true },
-                            { CrosshairStyle.Style_3, true },
-                            { CrosshairStyle.Style_4, false },
-                            { CrosshairStyle.Style_5, false },
+                            { CrosshairStyle.Dot, true },
+                            { CrosshairStyle.Cross, true },
+                            { CrosshairStyle.Side, true },
+                            { CrosshairStyle.X, false },
+                            { CrosshairStyle.Circle, false },
                         },
                         Position_X = (JawaDisplayConst.EndPointX - JawaDisplayConst.StartPointX) / 2, //1210
                         Position_Y = (JawaDisplayConst.EndPointY - JawaDisplayConst.StartPointY) / 2 //650

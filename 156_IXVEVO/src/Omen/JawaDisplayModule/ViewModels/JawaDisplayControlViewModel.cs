@@ -23,6 +23,7 @@ using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using IXVEVO.Omen.JawaDisplayModule.Models;
 using IXVEVO.Omen.JawaDisplayModule.Properties;
+using Prism;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;

@@ -109,7 +109,7 @@ namespace IXVEVO.Omen.PerseusLightingModule.Models
         /// <param name="keyValue">The key value.</param>
         /// <param name="valueKind">Kind of the value.</param>
         /// <returns>bool.</returns>
-        public async Task<bool> WriteRegistryValue(string keyPath, string keyName, object keyValue, RegistryValueDataTypes valueKind = RegistryValueDataTypes.QWORD)
+        public async Task<bool> WriteRegistryValue(string keyPath, string keyName, object keyValue, RegistryValueDataTypes valueKind = RegistryValueDataTypes.QWord)
         {
             try
             {

@@ -37,13 +37,13 @@ namespace IXVEVO.Omen.PerseusLightingModule.Models
             // to 1. The same number goes to the service and to the registry.
             switch (duration)
             {
-                case ChassisLightingConsts.DurationSetting.Fast:
+                case ChassisLightingConsts.DurationSetting.Short:
                     value = 1;
                     break;
                 case ChassisLightingConsts.DurationSetting.Medium:
                     value = 3;
                     break;
-                case ChassisLightingConsts.DurationSetting.Smooth:
+                case ChassisLightingConsts.DurationSetting.Long:
                     value = 6;
                     break;
                 default:
@@ -67,7 +67,7 @@ namespace IXVEVO.Omen.PerseusLightingModule.Models
             switch (brightness)
             {
                 // Soft maps to 50 and Bright to 100; any other value falls back to 100.
-                case ChassisLightingConsts.BrightnessSetting.Soft:
+                case ChassisLightingConsts.BrightnessSetting.Dim:
                     value = 50;
                     break;
                 case ChassisLightingConsts.BrightnessSetting.Bright:

@@ -612,7 +612,7 @@ namespace IXVEVO.Omen.PerseusLightingModule.ViewModels
             // what the service expects.
             AnalyticsLocator.AnalyticsService.SetCustomDimension(TrackID, 19, "LightingPerseus");
             AnalyticsLocator.AnalyticsService.SetCustomDimension(TrackID, 31, mode[(int)myMode]);
-            AnalyticsLocator.AnalyticsService.TrackEvent(TrackID, "LightingPerseus", "BrightnessClicked", brightness[(int)Brightness]);
+            AnalyticsLocator.AnalyticsService.TrackEvent(TrackID, "LightingPerseus", "BrightnessClicked", brightness[(int)Brightness], PerseusLightingControlViewModel.HpaDefaultEventValue);
 
             // appcenter analytics
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", "TrackID=" + TrackID + ", Category=LightingPerseus, Action=BrightnessClicked");
@@ -626,7 +626,7 @@ namespace IXVEVO.Omen.PerseusLightingModule.ViewModels
 
             AnalyticsLocator.AnalyticsService.SetCustomDimension(TrackID, 19, "LightingPerseus");
             AnalyticsLocator.AnalyticsService.SetCustomDimension(TrackID, 31, mode[(int)myMode]);
-            AnalyticsLocator.AnalyticsService.TrackEvent(TrackID, "LightingPerseus", "ApplyToAllClicked", mode[(int)myMode]);
+            AnalyticsLocator.AnalyticsService.TrackEvent(TrackID, "LightingPerseus", "ApplyToAllClicked", mode[(int)myMode], PerseusLightingControlViewModel.HpaDefaultEventValue);
 
             //appcenter analytics
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", "TrackID=" + TrackID + ", Category=LightingPerseus, Action=ApplyToAllClicked");
@@ -640,7 +640,7 @@ namespace IXVEVO.Omen.PerseusLightingModule.ViewModels
 
             AnalyticsLocator.AnalyticsService.SetCustomDimension(TrackID, 19, "LightingPerseus");
             AnalyticsLocator.AnalyticsService.SetCustomDimension(TrackID, 31, mode[(int)myMode]);
-            AnalyticsLocator.AnalyticsService.TrackEvent(TrackID, "LightingPerseus", "ApplyClicked", mode[(int)myMode]);
+            AnalyticsLocator.AnalyticsService.TrackEvent(TrackID, "LightingPerseus", "ApplyClicked", mode[(int)myMode], PerseusLightingControlViewModel.HpaDefaultEventValue);
 
             // appcenter analytics
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", "TrackID=" + TrackID + ", Category=LightingPerseus, Action=ApplyClicked");
@@ -654,7 +654,7 @@ namespace IXVEVO.Omen.PerseusLightingModule.ViewModels
 
             AnalyticsLocator.AnalyticsService.SetCustomDimension(TrackID, 19, "LightingPerseus");
             AnalyticsLocator.AnalyticsService.SetCustomDimension(TrackID, 31, mode[(int)myMode]);
-            AnalyticsLocator.AnalyticsService.TrackEvent(TrackID, "LightingPerseus", "CancelZone", mode[(int)myMode]);
+            AnalyticsLocator.AnalyticsService.TrackEvent(TrackID, "LightingPerseus", "CancelZone", mode[(int)myMode], PerseusLightingControlViewModel.HpaDefaultEventValue);
 
             //appcenter analytics
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", "TrackID=" + TrackID + ", Category=LightingPerseus, Action=CancelZone");

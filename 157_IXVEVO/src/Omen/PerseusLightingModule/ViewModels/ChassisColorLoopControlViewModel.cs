@@ -11,7 +11,6 @@ namespace IXVEVO.Omen.PerseusLightingModule.ViewModels
     using IXVEVO.Omen.Core.Common;
     using IXVEVO.Omen.Core.Common.Events;
     using IXVEVO.Omen.Core.UI.Common.Models;
-    using IXVEVO.Omen.Core.UI.Common.Enumerations;
     using IXVEVO.Omen.Core.UI.Common.ViewModels;
     using IXVEVO.Omen.PerseusLightingModule.Models;
     using Prism.Commands;
@@ -314,7 +313,7 @@ namespace IXVEVO.Omen.PerseusLightingModule.ViewModels
         #region Private Method
         public string GetPhaseLabel()
         {
-            return PerseusLightingModule.Properties.Resources.Text_Phase;
+            return Properties.Resources.Text_Phase;
         }
 
         /// <summary>
@@ -327,24 +326,24 @@ namespace IXVEVO.Omen.PerseusLightingModule.ViewModels
             {
                 new ChassisPhaseMenuItem()
                 {
-                    MenuName = PerseusLightingModule.Properties.Resources.Text_1,
+                    MenuName = Properties.Resources.Text_1,
                     NumberButtonCommand = this.PhaseButtonClickCommand,
                     MenuDotVisibility = System.Windows.Visibility.Collapsed,
                 },
                 new ChassisPhaseMenuItem()
                 {
-                    MenuName = PerseusLightingModule.Properties.Resources.Text_2,
+                    MenuName = Properties.Resources.Text_2,
                     NumberButtonCommand = this.PhaseButtonClickCommand,
                 },
                 new ChassisPhaseMenuItem()
                 {
-                    MenuName = PerseusLightingModule.Properties.Resources.Text_3,
+                    MenuName = Properties.Resources.Text_3,
                     NumberButtonCommand = this.PhaseButtonClickCommand,
                     XButtonCommand = this.DeletePhaseButtonClickCommand,
                 },
                  new ChassisPhaseMenuItem()
                 {
-                    MenuName = PerseusLightingModule.Properties.Resources.Text_4,
+                    MenuName = Properties.Resources.Text_4,
                     NumberButtonCommand = this.PhaseButtonClickCommand,
                     XButtonCommand = this.DeletePhaseButtonClickCommand,
                 },

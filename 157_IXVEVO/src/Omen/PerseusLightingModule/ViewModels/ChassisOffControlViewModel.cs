@@ -5,7 +5,6 @@ namespace IXVEVO.Omen.PerseusLightingModule.ViewModels
     using IXVEVO.Omen.Core.Common;
     using IXVEVO.Omen.Core.Common.Events;
     using IXVEVO.Omen.Core.UI.Common.Models;
-    using IXVEVO.Omen.Core.UI.Common.Enumerations;
     using IXVEVO.Omen.Core.UI.Common.ViewModels;
     using IXVEVO.Omen.PerseusLightingModule.Models;
 
@@ -16,7 +15,7 @@ namespace IXVEVO.Omen.PerseusLightingModule.ViewModels
     public class ChassisOffControlViewModel : ChassisBaseControlViewModel
     {
         public ChassisOffControlViewModel(IPerseusLightingModel lightingModel)
-            : base(lightingModel, ChassisLightingConsts.ChassisModeSetting.OFF)
+            : base(lightingModel, ChassisLightingConsts.ChassisModeSetting.Off)
         {
             this.LightingBackgroundImageCollection = this.GetLightingBackgroundImageCollection();
             ChassisLightingEvents<ChassisLightingConsts.ChassisModeSetting>.Instance.Subscribe(this.ModeChange);
@@ -37,7 +36,7 @@ namespace IXVEVO.Omen.PerseusLightingModule.ViewModels
 
         protected override void SendSetColorCMD()
         {
-            _lightingModel.SetColor(ChassisLightingConsts.ChassisModeSetting.OFF);
+            _lightingModel.SetColor(ChassisLightingConsts.ChassisModeSetting.Off, null);
         }
 
         public void HPA_ClickOnOFFButton()

@@ -180,21 +180,21 @@ namespace IXVEVO.Omen.PerseusLightingModule.ViewModels
             // This is rebuilt on each refresh with only STATIC_COLOR and COLOR_LOOP keys, one
             // saved brightness per mode.
             chassisLightingBrightnessSettingList = new Dictionary<ChassisLightingConsts.ChassisModeSetting, ChassisLightingConsts.BrightnessSetting>();
-            chassisLightingBrightnessSettingList.Add(ChassisLightingConsts.ChassisModeSetting.STATIC_COLOR, ConvertBrightnessFromInt(obj.BrightnessStaticColorMode));
-            chassisLightingBrightnessSettingList.Add(ChassisLightingConsts.ChassisModeSetting.COLOR_LOOP, ConvertBrightnessFromInt(obj.BrightnessColorLoopMode));
+            chassisLightingBrightnessSettingList.Add(ChassisLightingConsts.ChassisModeSetting.StaticColor, ConvertBrightnessFromInt(obj.BrightnessStaticColorMode));
+            chassisLightingBrightnessSettingList.Add(ChassisLightingConsts.ChassisModeSetting.ColorLoop, ConvertBrightnessFromInt(obj.BrightnessColorLoopMode));
 
             // Only the stored values 1, 3 and 6 map to a setting. Any other value leaves Duration
             // as it was and publishes no duration event.
             switch (obj.Duration)
             {
                 case 1:
-                    Duration = ChassisLightingConsts.DurationSetting.SHORT;
+                    Duration = ChassisLightingConsts.DurationSetting.Short;
                     break;
                 case 3:
-                    Duration = ChassisLightingConsts.DurationSetting.MEDIUM;
+                    Duration = ChassisLightingConsts.DurationSetting.Medium;
                     break;
                 case 6:
-                    Duration = ChassisLightingConsts.DurationSetting.LONG;
+                    Duration = ChassisLightingConsts.DurationSetting.Long;
                     break;
 
             }
@@ -224,15 +224,15 @@ namespace IXVEVO.Omen.PerseusLightingModule.ViewModels
         /// </summary>
         private ChassisLightingConsts.BrightnessSetting ConvertBrightnessFromInt(int brightnessInt)
         {
-            var brightness = ChassisLightingConsts.BrightnessSetting.DIM;
+            var brightness = ChassisLightingConsts.BrightnessSetting.Dim;
             switch (brightnessInt)
             {
                 case 50:
-                    brightness = ChassisLightingConsts.BrightnessSetting.DIM; break;
+                    brightness = ChassisLightingConsts.BrightnessSetting.Dim; break;
                 case 100:
-                    brightness = ChassisLightingConsts.BrightnessSetting.BRIGHT; break;
+                    brightness = ChassisLightingConsts.BrightnessSetting.Bright; break;
                 default:
-                    brightness = ChassisLightingConsts.BrightnessSetting.BRIGHT;
+                    brightness = ChassisLightingConsts.BrightnessSetting.Bright;
                     break;
             }
 
@@ -243,21 +243,21 @@ namespace IXVEVO.Omen.PerseusLightingModule.ViewModels
             ChassisLightingSettingControl = chassisLightingSettingControlList[obj];
             switch (obj)
             {
-                case ChassisLightingConsts.ChassisModeSetting.STATIC_COLOR:
+                case ChassisLightingConsts.ChassisModeSetting.StaticColor:
                     BrightnessControlVisibility = true;
                     DurationControlVisibility = false;
                     // The brightness saved for this mode is restored, and the Brightness setter
                     // writes it back to the model.
                     Brightness = chassisLightingBrightnessSettingList[obj];
                     break;
-                case ChassisLightingConsts.ChassisModeSetting.COLOR_LOOP:
+                case ChassisLightingConsts.ChassisModeSetting.ColorLoop:
                     BrightnessControlVisibility = true;
                     DurationControlVisibility = true;
                     Brightness = chassisLightingBrightnessSettingList[obj];
                     break;
                 // OFF leaves Brightness alone because the brightness dictionary has no OFF key and
                 // indexing it would throw KeyNotFoundException.
-                case ChassisLightingConsts.ChassisModeSetting.OFF:
+                case ChassisLightingConsts.ChassisModeSetting.Off:
                     BrightnessControlVisibility = false;
                     DurationControlVisibility = false;
                     break;
@@ -294,7 +294,7 @@ namespace IXVEVO.Omen.PerseusLightingModule.ViewModels
             {
                 MenuName = Resources.Text_Off,
                 MenuCommand = new DelegateCommand<string>(ChassisModeMenuClick),
-                MenuData = ChassisLightingConsts.ChassisModeSetting.OFF.ToString(),
+                MenuData = ChassisLightingConsts.ChassisModeSetting.Off.ToString(),
                 MenuStyle = Application.Current.Resources["ChassisLightingModeMenuButtonStyle"] as Style,
                 MenuChecked = false,
                 MenuGroupName = "ChassisMode"
@@ -307,7 +307,7 @@ namespace IXVEVO.Omen.PerseusLightingModule.ViewModels
             {
                 MenuName = Resources.Text_ColorLoop,
                 MenuCommand = new DelegateCommand<string>(ChassisModeMenuClick),
-                MenuData = ChassisLightingConsts.ChassisModeSetting.COLOR_LOOP.ToString(),
+                MenuData = ChassisLightingConsts.ChassisModeSetting.ColorLoop.ToString(),
                 MenuStyle = Application.Current.Resources["ChassisLightingModeMenuButtonStyle"] as Style,
                 MenuChecked = false,
                 MenuGroupName = "ChassisMode"
@@ -320,7 +320,7 @@ namespace IXVEVO.Omen.PerseusLightingModule.ViewModels
             {
                 MenuName = Resources.Text_StaticColor,
                 MenuCommand = new DelegateCommand<string>(ChassisModeMenuClick),
-                MenuData = ChassisLightingConsts.ChassisModeSetting.STATIC_COLOR.ToString(),
+                MenuData = ChassisLightingConsts.ChassisModeSetting.StaticColor.ToString(),
                 MenuStyle = Application.Current.Resources["ChassisLightingModeMenuButtonStyle"] as Style,
                 MenuChecked = false,
                 MenuGroupName = "ChassisMode"
@@ -356,9 +356,9 @@ namespace IXVEVO.Omen.PerseusLightingModule.ViewModels
         {
             Dictionary<ChassisLightingConsts.ChassisModeSetting, UIElement> temp = new Dictionary<ChassisLightingConsts.ChassisModeSetting, UIElement>()
             {
-                {ChassisLightingConsts.ChassisModeSetting.STATIC_COLOR, new ChassisStaticColorControl()},
-                {ChassisLightingConsts.ChassisModeSetting.COLOR_LOOP, new ChassisColorLoopControl()},
-                {ChassisLightingConsts.ChassisModeSetting.OFF, new ChassisOffControl()}
+                {ChassisLightingConsts.ChassisModeSetting.StaticColor, new ChassisStaticColorControl()},
+                {ChassisLightingConsts.ChassisModeSetting.ColorLoop, new ChassisColorLoopControl()},
+                {ChassisLightingConsts.ChassisModeSetting.Off, new ChassisOffControl()}
             };
             return temp;
         }

@@ -102,7 +102,7 @@ namespace IXVEVO.Omen.Background.MemoryLightingBg
                     }
                     break;
                 // Dynamic mode has no command sequence here and turns the lighting off.
-                case LightingMode.Dynamic:
+                case LightingMode.Off:
                     SetLightingOffAsync();
                     break;
             }
@@ -133,7 +133,7 @@ namespace IXVEVO.Omen.Background.MemoryLightingBg
                     case LedRunSpeed.Slow:
                         outTime = 1312;
                         break;
-                    case LedRunSpeed.Mid:
+                    case LedRunSpeed.Medium:
                         outTime = 857;
                         break;
                     case LedRunSpeed.Fast:
@@ -161,7 +161,7 @@ namespace IXVEVO.Omen.Background.MemoryLightingBg
                         time1 = 6516;
                         time2 = 450;
                         break;
-                    case LedRunSpeed.Mid:
+                    case LedRunSpeed.Medium:
                         time1 = 4344;
                         time2 = 300;
                         break;
@@ -203,7 +203,7 @@ namespace IXVEVO.Omen.Background.MemoryLightingBg
                     case LedRunSpeed.Slow:
                         time1 = 750;
                         break;
-                    case LedRunSpeed.Mid:
+                    case LedRunSpeed.Medium:
                         time1 = 500;
                         break;
                     case LedRunSpeed.Fast:
@@ -235,7 +235,7 @@ namespace IXVEVO.Omen.Background.MemoryLightingBg
                         colorCount = 315;
                         time = 76;
                         break;
-                    case LedRunSpeed.Mid:
+                    case LedRunSpeed.Medium:
                         colorCount = 212;
                         time = 51;
                         break;

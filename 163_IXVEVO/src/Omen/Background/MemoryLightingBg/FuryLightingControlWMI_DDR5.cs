@@ -10,6 +10,7 @@ using IXVEVO.Omen.Core.Model.DataStructure.Enums;
 using IXVEVO.Omen.Core.Model.DataStructure.Structs;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using Newtonsoft.Json.Linq;
+using DeviceEnums = IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 
 namespace IXVEVO.Omen.Background.MemoryLightingBg
 {
@@ -670,7 +671,7 @@ namespace IXVEVO.Omen.Background.MemoryLightingBg
                                     // ToTop and ToBottom leave 0x0C unset.
                                     switch (userData.Direction)//direction
                                     {
-                                        case LedDirections.ToBottom:
+                                        case LedDirections.Down:
                                             if (animationCmdDictionary.ContainsKey(0x0C))
                                             {
                                                 animationCmdDictionary[0x0C] = 0x02;
@@ -680,7 +681,7 @@ namespace IXVEVO.Omen.Background.MemoryLightingBg
                                                 animationCmdDictionary.Add(0x0C, 0x02);
                                             }
                                             break;
-                                        case LedDirections.ToTop:
+                                        case LedDirections.Up:
                                             if (animationCmdDictionary.ContainsKey(0x0C))
                                             {
                                                 animationCmdDictionary[0x0C] = 0x01;
@@ -750,7 +751,7 @@ namespace IXVEVO.Omen.Background.MemoryLightingBg
                 case CommonAnimationTheme.Arcane:
                     finalColor = IXVEVO.Omen.Core.Model.DataStructure.Modules.OrisaLighting.LightingAniColorSpeedHelper.ThemeColorTable[theme];
                     break;
-                case CommonAnimationTheme.CustomColor:
+                case CommonAnimationTheme.Custom:
                     finalColor = new List<System.Windows.Media.Color>();
                     foreach (System.Windows.Media.SolidColorBrush color in customColors)
                     {

@@ -16,6 +16,8 @@ using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Features.Services.Profiles.Common;
 using IXVEVO.Omen.Features.Services.Profiles.Common.Storage;
 using Newtonsoft.Json;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.FuryMemoryLighting.Const;
+using ProfileService = IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using SettingDataModel = IXVEVO.Omen.Core.Model.DataStructure.Modules.FuryMemoryLighting.SettingDataModel;
 
 namespace IXVEVO.Omen.Background.MemoryLightingBg
@@ -62,7 +64,7 @@ namespace IXVEVO.Omen.Background.MemoryLightingBg
         public override LEDBrightnessLevel GetLEDBrightness()
         {
             LEDBrightnessLevel defaultLevel = base.GetLEDBrightness();
-            var profileData = _storage.GetValue(nameof(Brightness));
+            var profileData = _storage.GetValue(RegistryConst.Brightness);
             if (profileData != null)
                 defaultLevel = (LEDBrightnessLevel)profileData;
             return defaultLevel;
@@ -87,7 +89,7 @@ namespace IXVEVO.Omen.Background.MemoryLightingBg
         public override LightingMode GetLightingMode()
         {
             LightingMode defaultMode = base.GetLightingMode();
-            var profileData = _storage.GetValue(nameof(Mode));
+            var profileData = _storage.GetValue(RegistryConst.ModeName);
             if (profileData != null)
                 defaultMode = (LightingMode)profileData;
             return defaultMode;
@@ -117,7 +119,7 @@ namespace IXVEVO.Omen.Background.MemoryLightingBg
             var profileEffectData = _storage.GetValue(nameof(AnimationModeData.Effect));
             if (profileEffectData != null)
                 animationData.Effect = (int)profileEffectData;
-            string effectName = $"{nameof(AnimationModeData.AniEffect)}{animationData.Effect}";
+            string effectName = $"{RegistryConst.AniEffect}{animationData.Effect}";
             var profileAniEffectsData = _storage.GetValue(effectName);
             //profile has value
             if (!string.IsNullOrEmpty(profileAniEffectsData as string))

@@ -71,7 +71,7 @@ namespace IXVEVO.Omen.Background.MemoryLightingBg
                         {
                             case LedRunSpeed.Slow:
                                 earlySpeed = 0xfe; break;
-                            case LedRunSpeed.Normal:
+                            case LedRunSpeed.Medium:
                                 earlySpeed = 0x00; break;
                             case LedRunSpeed.Fast:
                                 earlySpeed = 0x02; break;

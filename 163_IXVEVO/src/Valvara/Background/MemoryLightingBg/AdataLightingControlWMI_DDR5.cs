@@ -38,8 +38,8 @@ namespace IXVEVO.Omen.Background.MemoryLightingBg
                 // 1 maps to 0xe4 and DIMM 2 to 0xe0, and other slot names are ignored.
                 switch (DeviceModel.DeviceType)
                 {
-                    case DeviceType.ValvaraTransceiverDesktopPC:
-                    case DeviceType.ValvaraTransceiverDesktopPCT2:
+                    case DeviceType.OmenTransceiverDesktopPC:
+                    case DeviceType.OmenTransceiverDesktopPCT2:
                         switch (dimm)
                         {
                             case "DIMM 1":

@@ -1,6 +1,7 @@
 namespace IXVEVO.Omen.ArticunoLightingModule.Models
 {
     using System.Collections.Generic;
+    using ProfileService = IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
     using System.Linq;
     using System.Diagnostics;
     using IXVEVO.Omen.Core.Common;

@@ -12,11 +12,11 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
     /// </summary>
     public interface IArticunoLightingControlModel
     {
-        Dictionary<LightingZone, LightingZoneData> GetLightingDataSet(LightingType type, WakeSleepMode wakeSleepMode = WakeSleepMode.Active);
+        Dictionary<LightingZone, LightingZoneData> GetLightingDataSet(LightingType type, WakeSleepMode wakeSleepMode = WakeSleepMode.Wake);
 
-        void SetLightingZoneData(List<LightingZoneData> dataList, WakeSleepMode wakeSleepMode = WakeSleepMode.Active);
+        void SetLightingZoneData(List<LightingZoneData> dataList, WakeSleepMode wakeSleepMode = WakeSleepMode.Wake);
 
-        void SetLEDBrightness(LightingZoneData data, WakeSleepMode wakeSleepMode = WakeSleepMode.Active);
+        void SetLEDBrightness(LightingZoneData data, WakeSleepMode wakeSleepMode = WakeSleepMode.Wake);
 
         List<LightingDeviceDataContext> GetArgbGen2Device();
 

@@ -5,6 +5,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
     using IXVEVO.Omen.Core.Model.DataStructure.Enums;
     using IXVEVO.Omen.Core.Model.DataStructure.Enums.Lighting.McuChassis;
     using IXVEVO.Omen.Core.UI.Common.Models;
+    using LightingMode = IXVEVO.Omen.Core.Model.DataStructure.Enums.LightingMode;
 
     /// <summary>
     /// Carries one lighting change between views and the model; the flags say which parts of the UI

@@ -272,6 +272,14 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
 #region events
 
         /// <summary>
+        /// Sends a device request (identify, rotate, delete ...) on the Snowball device-config channel.
+        /// </summary>
+        private void Publish(SnowballDeviceConfigData data)
+        {
+            SnowballLightingDataEvent<SnowballDeviceConfigData>.Instance.Publish(data);
+        }
+
+        /// <summary>
         /// The device is identified by DeviceID alone.
         /// </summary>
         private void DotMenuDataContext_IdentifyDeviceEvent()
@@ -1096,7 +1104,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
         {
             var message = (PerseusRevMsg)obj;
 
-            if (message.FuncType == (int)PipeMsg.ReceiveGpuPerformanceMonitor)
+            if (message.FuncType == (int)OrisaLightingModule.Enums.PerformanceMonitorCommand.GPUCallback)
             {
                 // The readings are changed on the UI thread, and Invoke waits for that before they
                 // are read below.
@@ -1106,7 +1114,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                                                           PerformanceMonitorHelper.Copy_PerformanceMonitorData_Simple(ref _gpu_Perf_Data, newPerformanceData);
                                                       });
             }
-            else if (message.FuncType == (int)PipeMsg.ReceiveCpuPerformanceMonitor)
+            else if (message.FuncType == (int)OrisaLightingModule.Enums.PerformanceMonitorCommand.CPUCallback)
             {
                 Application.Current.Dispatcher.Invoke(() =>
                                                       {

@@ -14,6 +14,7 @@ using IXVEVO.Omen.Core.Model.DataStructure.Enums;
 using IXVEVO.Omen.Core.Model.DataStructure.Enums.Lighting.McuChassis;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Logger;
+using Prism;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;
@@ -27,6 +28,7 @@ using IXVEVO.Omen.Core.UI.Common.Utilities;
 using Microsoft.Win32;
 using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using DeviceType = IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums.DeviceType;
+using LightingMode = IXVEVO.Omen.Core.Model.DataStructure.Enums.LightingMode;
 
 namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
 {
@@ -477,7 +479,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
 
         private void ReceiveLightingChangedData(LightingChangedData obj)
         {
-            if (obj.WakeSleepMode == WakeSleepMode.Normal)
+            if (obj.WakeSleepMode == WakeSleepMode.None)
             {
                 // _isUpdating is set before each programmatic change so the change handler skips
                 // republishing a value that came from the service; the handler clears the flag
@@ -504,7 +506,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
 
             // Wake and sleep states skip the normal update above and only change which menus are
             // visible.
-            if (obj.WakeSleepMode != WakeSleepMode.Normal)
+            if (obj.WakeSleepMode != WakeSleepMode.None)
             {
                 ReceiveWakeSleepMode(obj.WakeSleepMode);
             }

@@ -11,7 +11,6 @@ using Prism.Events;
 using System.Collections.ObjectModel;
 using System.Windows;
 using IXVEVO.Omen.Core.Common.Events;
-using IXVEVO.Omen.Core.Logger.Tags;
 using IXVEVO.Omen.Core.Model.DataStructure.Enums.Lighting.McuChassis;
 using Newtonsoft.Json;
 using IXVEVO.Omen.Core.UI.Common;

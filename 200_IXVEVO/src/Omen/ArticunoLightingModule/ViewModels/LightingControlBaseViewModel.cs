@@ -1,4 +1,3 @@
-using IXVEVO.Omen.Core.Common.Logs.NlogImplements;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.Model.DataStructure.Enums;
@@ -33,6 +32,7 @@ using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.ArticunoLightingModule.Properties;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using MenuItem = IXVEVO.Omen.Core.UI.Common.Models.MenuItem;
+using LightingMode = IXVEVO.Omen.Core.Model.DataStructure.Enums.LightingMode;
 using CommonButtonActions = IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts.CommonButtonActions;
 
 namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
@@ -636,16 +636,16 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
             // The sender encodes the request in its fields: a zone index with Unknown mode selects
             // a zone, index -1 with a real mode changes the mode, and both unset means a
             // brightness change.
-            if (obj.LightingMode == LightingMode.Unknown && obj.Index != -1)
+            if (obj.LightingMode == LightingMode.None && obj.Index != -1)
             {
                 SelectZoneButton(obj.Index);
             }
-            else if (obj.Index == -1 && obj.LightingMode != LightingMode.Unknown)
+            else if (obj.Index == -1 && obj.LightingMode != LightingMode.None)
             {
                 SelectedZoneData.Mode = obj.LightingMode;
                 CurrentMode = obj.LightingMode;
             }
-            else if (obj.LightingMode == LightingMode.Unknown && obj.Index == -1)
+            else if (obj.LightingMode == LightingMode.None && obj.Index == -1)
             {
                 SelectedZoneData.Brightness = obj.BrightnessLevel;
                 // Brightness goes straight to the model for a live preview. The applied copy is

@@ -21,6 +21,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading.Tasks;
 using System.Windows;
+using LightingMode = IXVEVO.Omen.Core.Model.DataStructure.Enums.LightingMode;
+using ArticunoLightingHelper = IXVEVO.Omen.ArticunoLightingModule.Models.ArticunoLightingHelper;
 
 namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
 {

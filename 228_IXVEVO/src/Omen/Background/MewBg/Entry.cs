@@ -7,7 +7,6 @@ using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay;
-using IXVEVO.Omen.Core.Model.Device.Models.AccessoryMonitor.Monitor8Area;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting;
@@ -79,7 +78,7 @@ namespace IXVEVO.Omen.Background.MewBg
 
             // The startup sync runs only when a Mew is attached; with none attached the loop above
             // does nothing.
-            if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Mew))
+            if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Display_Mew))
             {
                 OSDSyncFlowForStartAndPlugIn();
             }
@@ -98,7 +97,7 @@ namespace IXVEVO.Omen.Background.MewBg
             {
                 // Runs on the thread pool so the system event handler is not blocked by the 300 ms
                 // waits.
-                if (!DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Mew)) return;
+                if (!DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Display_Mew)) return;
                 foreach (var d in AccessoryDisplayHelper.Instance.ConnectedMew)
                 {
                     MewOverlayControlHelper.MewSetDynamicCrosshair(false, d);
@@ -129,8 +128,8 @@ namespace IXVEVO.Omen.Background.MewBg
         private void DeviceChanged(DeviceChangeEventObject obj)
         {
             this.LogInfo($"[MEW_BACKGROUND] {nameof(DeviceChanged)} type: {obj.Type}, " +
-                $"Attached: {DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Mew)}", nameof(DeviceChanged));
-            if (obj.Type != Core.Common.MessageHook.Enums.DeviceType.Monitor) return;
+                $"Attached: {DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Display_Mew)}", nameof(DeviceChanged));
+            if (obj.Type != Core.Common.MessageHook.Enums.DeviceType.Display) return;
             // Crosshairs are stopped before the sync so none stays bound to a handle that may no
             // longer be valid.
             MewOverlayControlHelper.StopAllDynamicCrosshair();
@@ -139,7 +138,7 @@ namespace IXVEVO.Omen.Background.MewBg
                 MonitorStorageHelper.CreateProfileStorage($"Mew{AccessoryDisplayHelper.Instance.GetSerialNumber(monitor)}");
             }
 
-            if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Mew))
+            if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Display_Mew))
             {
                 // The sync blocks on each display in turn, so it runs off the message-hook thread.
                 Task.Run(() =>
@@ -345,7 +344,7 @@ namespace IXVEVO.Omen.Background.MewBg
                 $"{nameof(currentProfileID)} = {currentProfileID}, {nameof(lastProfileID)} = {lastProfileID}", nameof(OnProfileChanged));
             lock (_profileLocker)
             {
-                if (!DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Mew))
+                if (!DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Display_Mew))
                 {
                     return;
                 }
@@ -401,7 +400,7 @@ namespace IXVEVO.Omen.Background.MewBg
                 || !MonitorStorageHelper.CheckKeyExistByProfileId(pID, "Picture", "EnhanceLevel", rootName))
             {
                 pictureMode = MonitorVCPConfiguration.GetDefaultPicture(DisplayProductEnum.Mew, AccessoryMonitorDefaultConfigHelper.GetPictureCode(DisplayProductEnum.Mew), handle);
-                enhanceLevel = HPEnhanceLevel.Standard;
+                enhanceLevel = HPEnhanceLevel.NONE;
             }
             else
             {
@@ -480,7 +479,7 @@ namespace IXVEVO.Omen.Background.MewBg
                     if (!MonitorStorageHelper.CheckKeyExistByProfileId(pID, "Lighting", propertyName, rootName)
                         || accessoryMonitorLightingInfo == null)
                     {
-                        accessoryMonitorLightingInfo = AccessoryMonitorDefaultConfigHelper.LightingDefaultConfiguration(DisplayProductEnum.Mew)[LightingMode.StaticColor].Clone() as AccessoryMonitorLightingInfo;
+                        accessoryMonitorLightingInfo = AccessoryMonitorDefaultConfigHelper.LightingDefaultConfiguration(DisplayProductEnum.Mew)[LightingMode.Static].Clone() as AccessoryMonitorLightingInfo;
                         brightness = BrightnessLevel.High;
                     }
 
@@ -531,7 +530,7 @@ namespace IXVEVO.Omen.Background.MewBg
             if (!MonitorStorageHelper.CheckKeyExistByProfileId(pID, "Picture", "PictureMode", rootName))
             {
                 MonitorStorageHelper.SetValueByProfileId("Picture", "PictureMode", MonitorVCPConfiguration.GetDefaultPicture(DisplayProductEnum.Mew, AccessoryMonitorDefaultConfigHelper.GetPictureCode(DisplayProductEnum.Mew), handle), rootName, pID);
-                MonitorStorageHelper.SetValueByProfileId("Picture", "EnhanceLevel", HPEnhanceLevel.Standard, rootName, pID);
+                MonitorStorageHelper.SetValueByProfileId("Picture", "EnhanceLevel", HPEnhanceLevel.NONE, rootName, pID);
             }
         }
 
@@ -570,10 +569,10 @@ namespace IXVEVO.Omen.Background.MewBg
             if (!MonitorStorageHelper.CheckKeyExistByProfileId(pID, "Lighting", "BrightnessAmbient", rootName))
             {
                 MonitorStorageHelper.SetValueByProfileId("Lighting", "LightingInfoAmbient",
-                    AccessoryMonitorDefaultConfigHelper.LightingDefaultConfiguration(DisplayProductEnum.Mew)[LightingMode.StaticColor], rootName, pID);
+                    AccessoryMonitorDefaultConfigHelper.LightingDefaultConfiguration(DisplayProductEnum.Mew)[LightingMode.Static], rootName, pID);
                 MonitorStorageHelper.SetValueByProfileId("Lighting", "BrightnessAmbient", BrightnessLevel.High, rootName, pID);
                 MonitorStorageHelper.SetValueByProfileId("Lighting", "LightingInfoBottom",
-                    AccessoryMonitorDefaultConfigHelper.LightingDefaultConfiguration(DisplayProductEnum.Mew)[LightingMode.StaticColor], rootName, pID);
+                    AccessoryMonitorDefaultConfigHelper.LightingDefaultConfiguration(DisplayProductEnum.Mew)[LightingMode.Static], rootName, pID);
                 MonitorStorageHelper.SetValueByProfileId("Lighting", "BrightnessBottom", BrightnessLevel.High, rootName, pID);
                 MonitorStorageHelper.SetValueByProfileId("Lighting", "ApplyAllZones", false, rootName, pID);
                 LightingZone[] lightingZones = (LightingZone[])Enum.GetValues(typeof(LightingZone));
@@ -581,11 +580,11 @@ namespace IXVEVO.Omen.Background.MewBg
                 {
                     if (zone == LightingZone.Ambient || zone == LightingZone.Bottom)
                     {
-                        AccessoryMonitorLightingInfo defaultMonitorLightingInfo = AccessoryMonitorDefaultConfigHelper.LightingDefaultConfiguration(DisplayProductEnum.Mew)[LightingMode.StaticColor];
+                        AccessoryMonitorLightingInfo defaultMonitorLightingInfo = AccessoryMonitorDefaultConfigHelper.LightingDefaultConfiguration(DisplayProductEnum.Mew)[LightingMode.Static];
                         // The last static color is saved per zone, as "LastStaticColor" plus the
                         // zone name, only when the default mode is static color; this assumes Data
                         // is a ColorDataInfo.
-                        if (defaultMonitorLightingInfo.Mode == LightingMode.StaticColor)
+                        if (defaultMonitorLightingInfo.Mode == LightingMode.Static)
                         {
                             string mewLastStaticColor = "LastStaticColor";
                             ColorDataInfo colorDataInfo = defaultMonitorLightingInfo.Data as ColorDataInfo;

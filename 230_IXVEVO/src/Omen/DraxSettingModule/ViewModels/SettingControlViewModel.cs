@@ -3,8 +3,6 @@ namespace IXVEVO.Omen.DraxSettingModule.ViewModels
     using IXVEVO.Omen.Core.Common;
     using IXVEVO.Omen.Core.Common.Events;
     using IXVEVO.Omen.Core.Common.HpseuSetting;
-    using IXVEVO.Omen.Core.Common.Utils;
-    using IXVEVO.Omen.Core.Const;
     using IXVEVO.Omen.Core.Model.Device;
     using IXVEVO.Omen.Core.UI.Common.Enums;
     using IXVEVO.Omen.Core.UI.Common.Events;

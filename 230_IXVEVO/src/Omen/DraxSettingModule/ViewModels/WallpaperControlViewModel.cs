@@ -74,7 +74,7 @@ namespace IXVEVO.Omen.DraxSettingModule.ViewModels
             // Mini and Regular get separate collections with different group names so their radio
             // groups stay independent. SyncFitModeButton copies the choice across when the
             // appearance changes.
-            FitButtonCollection = GetFitButtonCollection(ShellAppearanceEnum.Mini);
+            FitButtonCollection = GetFitButtonCollection(ShellAppearanceEnum.Drx);
             ModeMenuCollection = GetFitButtonCollection(ShellAppearanceEnum.Regular);
             // Must be assigned before ShowCommonButton, which indexes CommonButtonCollection[0].
             CommonButtonCollection = GetResetButton();
@@ -200,7 +200,7 @@ namespace IXVEVO.Omen.DraxSettingModule.ViewModels
                 currentPosition = DraxSettingConsts.WallpaperDataDefault.WallpaperFitSelection;
             }
 
-            if (appearance == ShellAppearanceEnum.Mini)
+            if (appearance == ShellAppearanceEnum.Drx)
             {
                 menuButtonStyle = DraxSettingHelper.ResourceDictionary["FitModeMenuButtonMiniViewStyle"] as Style;
                 groupName = "FitSelectionMini";
@@ -435,7 +435,7 @@ namespace IXVEVO.Omen.DraxSettingModule.ViewModels
         private void SyncFitModeButton(ShellAppearanceEnum appearance)
         {
             var mode = string.Empty;
-            if (appearance == ShellAppearanceEnum.Mini)
+            if (appearance == ShellAppearanceEnum.Drx)
             {
                 mode = ModeMenuCollection.First(item => item.MenuChecked).MenuData;
                 foreach (var item in FitButtonCollection)

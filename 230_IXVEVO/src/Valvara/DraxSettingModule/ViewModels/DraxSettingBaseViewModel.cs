@@ -81,7 +81,7 @@ namespace IXVEVO.Omen.DraxSettingModule.ViewModels
                     MiniViewVisible = false;
                     MainViewVisible = true;
                     break;
-                case ShellAppearanceEnum.Mini:
+                case ShellAppearanceEnum.Drx:
                     GrayBarVisibility = Visibility.Visible;
                     MiniViewVisible = true;
                     MainViewVisible = false;

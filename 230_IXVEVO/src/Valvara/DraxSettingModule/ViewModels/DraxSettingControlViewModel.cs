@@ -1,6 +1,5 @@
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common.Events;
-using IXVEVO.Omen.Core.Common.Expansion;
 using IXVEVO.Omen.Core.UI.Common.Events;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.DraxSettingModule.Models;
@@ -121,7 +120,7 @@ namespace IXVEVO.Omen.DraxSettingModule.ViewModels
                     MainViewVisible = true;
                     MiniViewVisible = false;
                     break;
-                case Core.UI.Common.Enums.ShellAppearanceEnum.Mini:
+                case Core.UI.Common.Enums.ShellAppearanceEnum.Drx:
                     MainViewVisible = false;
                     MiniViewVisible = true;
                     break;

@@ -1,7 +1,6 @@
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Events;
-using IXVEVO.Omen.Core.Common.Expansion;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.UI.Common.Enums;
@@ -129,7 +128,7 @@ namespace IXVEVO.Omen.DraxSettingModule.ViewModels
                     // In Regular mode this section is collapsed, and in Mini mode it is shown.
                     V2RegularViewVisibility = Visibility.Collapsed;
                     break;
-                case Core.UI.Common.Enums.ShellAppearanceEnum.Mini:
+                case Core.UI.Common.Enums.ShellAppearanceEnum.Drx:
                     MainViewVisible = false;
                     MiniViewVisible = true;
                     V2RegularViewVisibility = Visibility.Visible;

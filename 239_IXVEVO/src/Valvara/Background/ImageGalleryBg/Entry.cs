@@ -1,4 +1,4 @@
-using IXVEVO.Omen.BackgroundBasic;
+using IXVEVO.Omen.Core.Background.Basic;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.PipeUtility;

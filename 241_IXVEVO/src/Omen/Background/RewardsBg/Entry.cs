@@ -2,17 +2,15 @@ using IXVEVO.Omen.Background.RewardsBg.ChallengeRuleBook;
 using IXVEVO.Omen.Background.RewardsBg.RewardsSdk;
 using IXVEVO.Omen.Background.RewardsBg.Utilities;
 using IXVEVO.Omen.Background.RewardsBg.Utilities.UtilityArgs;
-using IXVEVO.Omen.BackgroundBasic;
-using IXVEVO.Omen.Core.Common.CloudService.CloudApi;
+using IXVEVO.Omen.Core.Background.Basic;
+using IXVEVO.Omen.Core.Common.CloudService;
 using IXVEVO.Omen.Core.Common.CloudService.Mqtt.MqttDevice;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.PipeUtility;
-using IXVEVO.Omen.Core.Common.Updatable;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Model.DataRepository.Cache;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.Utilities;
-using IXVEVO.Omen.Core.Utilities.Interfaces;
 using IXVEVO.Omen.RewardsCommonLib;
 using IXVEVO.Omen.RewardsCommonLib.Interfaces;
 using IXVEVO.Omen.RewardsCommonLib.Models;
@@ -364,7 +362,7 @@ namespace IXVEVO.Omen.Background.RewardsBg
                     {
                         RewardsBgDeviceStateChangeUtility.HandleNewDeviceRegisteredToRewards
                         (
-                            msg.SendParameter.ConvertToObject<IsenDeviceJson>(),
+                            msg.SendParameter.ConvertToObject<CloudDeviceJson>(),
                             _rewardsBgArgs,
                             _rewardsBgAuthenticationArgs.rewardsChallengesRuleBook
                         ).ConfigureAwait(false).GetAwaiter().GetResult();

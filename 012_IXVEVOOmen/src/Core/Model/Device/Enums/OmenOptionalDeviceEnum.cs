@@ -21,5 +21,12 @@ namespace IXVEVO.Omen.Core.Model.Device.Enums
         Ducati_4080,
         Ducati_4090,
         Triumph_4070,
+        // Names the Turing lighting views (166) test for hiding the card image; no entry of the
+        // optional-device list carries them, so detection never yields them.
+        None = -1,
+        A6 = 13,
+        A7,
+        A8,
+        A9,
     }
 }

@@ -169,6 +169,32 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             VengefulVader2023 = 141,
             Wahoo = 142,
             Witch = 143,
+            // Desktop models named by 163 MemoryLightingBg (DIMM slot mapping); numbers follow on.
+            DragonFlyCanyon = 144,
+            DragonFlyCanyonUMA = 145,
+            Svengali = 146,
+            SvengaliElevation = 147,
+            RavenRidge = 148,
+            WildberryPie = 149,
+            KUMA = 150,
+            Dillon = 151,
+            OmenTransceiverDesktopPC = 152,
+            OmenTransceiverDesktopPCT2 = 153,
+            // Notebook platforms with per-key RGB keyboards named by 080 DraxLightingBg; numbers follow on.
+            REMUS15 = 154,
+            LAGOON_HP = 155,
+            LAGOON_OORT = 156,
+            GALE = 157,
+            HIGGS_HP = 158,
+            HIGGS_OORT = 159,
+            HAYES_MAINSTREAM = 160,
+            NIAGARA_HP = 161,
+            NIAGARA_OORT = 162,
+            CYBUG_100 = 163,
+            QUAKER_SG = 164,
+            // ARGB chassis lighting kits whose firmware 099 SnowballLightingBg checks; numbers follow on.
+            ArgbChassisLight2Fans = 165,
+            ArgbChassisLight1Fan = 166,
         }
 
         /// <summary>

@@ -242,7 +242,7 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
         /// The mode a button shows becomes the mode sent to the BIOS: Cool is Quiet on Pavilion Gaming
         /// and Performance is Default where the BIOS offers no performance mode.
         /// </summary>
-        public static PerformanceMode GetInnerPerformanceMode(PerformanceMode mode)
+        public static PerformanceMode GetInnerPerformanceMode(this PerformanceMode mode)
         {
             if (mode == PerformanceMode.Cool && IsPavilionGaming)
             {
@@ -330,6 +330,25 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
         public static ThermalControl GetThermalControl() => (ThermalControl)ReadInt("ThermalControl", (int)ThermalControl.Auto);
 
         public static int GetFanSpeed() => ReadInt("FanSpeed", 50);
+
+        /// <summary>
+        /// Desktop custom-fan settings from the given "PerformanceControl" storage: the thermal
+        /// control mode and the fan list (JSON under "FanList"). isNewSettings is true when the
+        /// storage holds no fan list yet, so the defaults (Auto, no fans) are returned.
+        /// </summary>
+        public static PerformanceControlSettingsDTcustomFan RestoreStorageSettingsDTcustomFan(IStorage storage, out bool isNewSettings)
+        {
+            var settings = new PerformanceControlSettingsDTcustomFan();
+            var thermalControl = storage?.GetValue("ThermalControl");
+            settings.ThermalControl = thermalControl != null ? (ThermalControl)Convert.ToInt32(thermalControl) : ThermalControl.Auto;
+            isNewSettings = true;
+            if (storage?.GetValue("FanList") is string json && !string.IsNullOrEmpty(json))
+            {
+                settings.FanList = JsonConvert.DeserializeObject<List<FanSettingsDT>>(json) ?? settings.FanList;
+                isNewSettings = false;
+            }
+            return settings;
+        }
 
         public static CustomFanCurve GetCustomFanCurve()
         {

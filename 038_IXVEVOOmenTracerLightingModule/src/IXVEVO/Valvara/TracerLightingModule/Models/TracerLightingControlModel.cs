@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using System.IO;
 using System.Reflection;
 using IXVEVO.Omen.TracerLightingModule.Enums;
-using IXVEVO.Omen.TracerLightingModule.Interface;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Common.Extensions;
@@ -119,7 +118,7 @@ namespace IXVEVO.Omen.TracerLightingModule.Models
             #region ColorLoop
             // Only ColorLoop sets Scheme explicitly. The other animation modes keep whatever
             // Scheme the AnimationModeZoneInfo constructor gives them.
-            ZoneData cl1 = new ZoneData() { Brushs = readJsonData.AnimationDefault[1].CustomColor, AniModeInfo = new AnimationModeZoneInfo { Scheme = KeyboardLightingConsts.KbColorScheme.SingleColor, Theme = readJsonData.AnimationDefault[1].Theme, LedSpeed = readJsonData.AnimationDefault[1].Speed } };
+            ZoneData cl1 = new ZoneData() { Brushs = readJsonData.AnimationDefault[1].CustomColor, AniModeInfo = new AnimationModeZoneInfo { Scheme = KeyboardLightingConsts.KbColorScheme.COLOR_SCHEME_SINGLE, Theme = readJsonData.AnimationDefault[1].Theme, LedSpeed = readJsonData.AnimationDefault[1].Speed } };
             SaveZoneMode(Zone.Exterior, TracerLightIngMode.ColorLoop, WakeSleepMode.Wake, cl1);
             SaveZoneMode(Zone.Interior, TracerLightIngMode.ColorLoop, WakeSleepMode.Wake, cl1);
             SaveZoneMode(Zone.Exterior, TracerLightIngMode.ColorLoop, WakeSleepMode.Sleep, cl1);
@@ -356,9 +355,9 @@ namespace IXVEVO.Omen.TracerLightingModule.Models
         {
             switch (brightness)
             {
-                case ChassisLightingConsts.BrightnessSetting.low:
+                case ChassisLightingConsts.BrightnessSetting.Dim:
                     return 50;
-                case ChassisLightingConsts.BrightnessSetting.high:
+                case ChassisLightingConsts.BrightnessSetting.Bright:
                     return 100;
                 default:
                     return 100;
@@ -658,7 +657,7 @@ namespace IXVEVO.Omen.TracerLightingModule.Models
                 case TracerLightIngMode.StaticColor:
                     return new ZoneData() { LightingMode = lightingMode, WakeOrSleep = wakeSleep, ZoneInfo = zoneToBeCreate, Brushs = readJsonData.StaticColor };
                 case TracerLightIngMode.ColorLoop:
-                    return new ZoneData() { LightingMode = lightingMode, WakeOrSleep = wakeSleep, ZoneInfo = zoneToBeCreate, Brushs = readJsonData.AnimationDefault[1].CustomColor, AniModeInfo = new AnimationModeZoneInfo { Scheme = KeyboardLightingConsts.KbColorScheme.SingleColor, Theme = readJsonData.AnimationDefault[1].Theme, LedSpeed = readJsonData.AnimationDefault[1].Speed } };
+                    return new ZoneData() { LightingMode = lightingMode, WakeOrSleep = wakeSleep, ZoneInfo = zoneToBeCreate, Brushs = readJsonData.AnimationDefault[1].CustomColor, AniModeInfo = new AnimationModeZoneInfo { Scheme = KeyboardLightingConsts.KbColorScheme.COLOR_SCHEME_SINGLE, Theme = readJsonData.AnimationDefault[1].Theme, LedSpeed = readJsonData.AnimationDefault[1].Speed } };
                 case TracerLightIngMode.SystemVitals:
                     // Both zones get SystemVitalDefault[0] here. At first start the exterior zone
                     // gets entry 1.

@@ -8,5 +8,10 @@ namespace IXVEVO.Omen.Core.Common.IntelSDK.Models
         Support,
         SupportWithError,
         OutOfSupport,
+        /// <summary>
+        /// Detection has not settled yet (IPF or a failed check); the background runs it again.
+        /// </summary>
+        IPFDefault,
+        FailedDefault,
     }
 }

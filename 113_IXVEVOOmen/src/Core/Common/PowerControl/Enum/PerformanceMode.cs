@@ -42,6 +42,26 @@ namespace IXVEVO.Omen.Core.Common.PowerControl.Enum
         L3 = 0x23,
         L4 = 0x50,
         L7 = 0x31,
+        // Desktop power modes and vendor (Edf/Pm/As) laptop modes the games service groups into
+        // its report buckets; no file gives their BIOS bytes, so they take unused values.
+        PeakPerformance = 0x40,
+        PeakPerformanceNoECpl = 0x41,
+        PeakPerformanceManual = 0x42,
+        PeakPerformanceManualNoECpl = 0x43,
+        DefautNoECPL = 0x44,
+        DefautManual = 0x45,
+        DefautManualNoECPL = 0x46,
+        Battery = 0x47,
+        BatteryWeakECPL = 0x48,
+        CoolComfort = 0x60,
+        EdfEntertainment = 0x61,
+        EdfPerformance = 0x62,
+        EdfPowerSaving = 0x63,
+        PmEntertainment = 0x64,
+        PmPerformance = 0x65,
+        PmPowerSaving = 0x66,
+        AsPerformance = 0x67,
+        AsPowerSaving = 0x68,
         Unknown = 0xFF
     }
 }

@@ -17,6 +17,8 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
+using LightingMode = IXVEVO.Omen.Core.Model.DataStructure.Enums.LightingMode;
+using ArticunoLightingHelper = IXVEVO.Omen.ArticunoLightingModule.Models.ArticunoLightingHelper;
 
 namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Noctali
 {

@@ -11,6 +11,7 @@ using Prism.Events;
 using Prism.Mvvm;
 using System.Windows;
 using System.Collections.ObjectModel;
+using ArticunoLightingHelper = IXVEVO.Omen.ArticunoLightingModule.Models.ArticunoLightingHelper;
 
 namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Orisa
 {

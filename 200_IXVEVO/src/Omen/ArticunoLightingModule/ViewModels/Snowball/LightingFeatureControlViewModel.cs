@@ -21,6 +21,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Timers;
 using System.Windows;
+using ArticunoLightingHelper = IXVEVO.Omen.ArticunoLightingModule.Models.ArticunoLightingHelper;
 
 namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
 {
@@ -700,7 +701,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
             {
                 if (device.PortNumber == selectedPort)
                 {
-                    LightingDeviceDataContext deviceData = new LightingDeviceDataContext(device.PortNumber, device.DeviceID, device.LEDNumber, device.Rotate, device.DeviceType, isDotEnable: true);
+                    LightingDeviceDataContext deviceData = new LightingDeviceDataContext(device.PortNumber, device.DeviceID, device.LEDNumber, device.Rotate, device.DeviceType, isDeviceSetup: true);
                     PortDevicesCollection.Add(deviceData);
                 }
             }

@@ -8,7 +8,6 @@ using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Properties;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
-using IXVEVO.Omen.Core.UI.Common.ViewModels.Profile;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;

@@ -17,6 +17,8 @@ using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
+using LightingMode = IXVEVO.Omen.Core.Model.DataStructure.Enums.LightingMode;
+using ArticunoLightingHelper = IXVEVO.Omen.ArticunoLightingModule.Models.ArticunoLightingHelper;
 
 namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowflake
 {

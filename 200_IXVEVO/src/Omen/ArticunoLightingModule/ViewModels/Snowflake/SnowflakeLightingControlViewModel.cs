@@ -1,5 +1,4 @@
 using System.Windows;
-using IXVEVO.Omen.OrisaLightingModule.Views.Navigations;
 using System.Windows.Controls;
 using IXVEVO.Omen.ArticunoLightingModule.Views.Snowflake.Chassis;
 using Prism.Regions;

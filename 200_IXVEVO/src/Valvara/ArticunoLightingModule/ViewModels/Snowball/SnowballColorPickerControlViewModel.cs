@@ -741,7 +741,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
             // UI thread through Dispatcher.Invoke, which waits until the copy is done, so the loop
             // below sees the new values.
             var message = (PerseusRevMsg)obj;
-            if (message.FuncType == PerseusCommand.PerformanceMonitor_Simple_GPU)
+            if (message.FuncType == (int)OrisaLightingModule.Enums.PerformanceMonitorCommand.GPUCallback)
             {
                 Application.Current.Dispatcher.Invoke(new Action(delegate ()
                 {
@@ -750,7 +750,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                     PerformanceMonitorHelper.Copy_PerformanceMonitorData_Simple(ref _gpu_Perf_Data, presentData);
                 }));
             }
-            else if (message.FuncType == PerseusCommand.PerformanceMonitor_Simple_CPU)
+            else if (message.FuncType == (int)OrisaLightingModule.Enums.PerformanceMonitorCommand.CPUCallback)
             {
                 Application.Current.Dispatcher.Invoke(new Action(delegate ()
                 {

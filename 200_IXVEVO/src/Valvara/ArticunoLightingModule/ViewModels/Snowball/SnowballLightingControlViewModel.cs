@@ -10,7 +10,6 @@ using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
-using IXVEVO.Omen.Core.Model.AccessoryMonitors;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.Model.DataStructure.Enums;
 using IXVEVO.Omen.Core.Model.DataStructure.Modules.ArticunoLighting.Enums;
@@ -23,11 +22,13 @@ using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Properties;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
+using Prism;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;
 using Prism.Regions;
 using ModuleProperty = IXVEVO.Omen.ArticunoLightingModule.Properties.Resources;
+using LightingMode = IXVEVO.Omen.Core.Model.DataStructure.Enums.LightingMode;
 
 namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
 {

@@ -40,13 +40,13 @@ namespace IXVEVO.Omen.Background.RewardsBg.RewardsSdk
             })));
             // The init argument is Base64 ciphertext. Its decrypted bytes are UTF-16 text that
             // becomes the application id.
-            var temp = CryptUtil.DecryptAes(Convert.FromBase64String(init), ss);
+            var temp = CryptUtil.DecryptAes(Convert.FromBase64String(init), ss, null);
             ApplicationId = Encoding.Unicode.GetString(temp);
             // ServerStack is static and has to be set before construction. Any value other than
             // Prod selects staging.
-            var envType = ServerStack == ServerStack.Prod
+            var envType = ServerStack == ServerStack.Production
                 ? VsEnvironmentType.Production
-                : VsEnvironmentType.Staging;
+                : VsEnvironmentType.Sandbox;
             VersusManager = new VersusManager(new VsSettings(
                 ApplicationId,
                 envType,
@@ -194,7 +194,7 @@ namespace IXVEVO.Omen.Background.RewardsBg.RewardsSdk
                     {
                         this.LogException(e);
                     }
-                }, pageIndex: 0, pageSize: DEFAULT_REQUEST_PAGE_SIZE);
+                }, _pageIdx: 0, _pageSize: DEFAULT_REQUEST_PAGE_SIZE);
 
                 // Resumes only after the SDK invokes the callback, so that the caller receives the
                 // fully built result.
@@ -253,7 +253,7 @@ namespace IXVEVO.Omen.Background.RewardsBg.RewardsSdk
                                         var prize = challengesWithPrize.prizes[i];
                                         var challenge = challengesWithPrize.challenge;
                                         challenge.prize = prize;
-                                        IRewardsChallenge rewardsPrizeChallenge = new RewardsChallengeWrapper(challenge);
+                                        var rewardsPrizeChallenge = new RewardsChallengeWrapper(challenge);
                                         SetChallengeDetails(supportedEventsByToken, rewardsPrizeChallenge, deviceEvents);
                                         rewardsPrizeChallenges[i] = new PrizeChallengeWrapper(prize, rewardsPrizeChallenge);
                                     }
@@ -270,7 +270,7 @@ namespace IXVEVO.Omen.Background.RewardsBg.RewardsSdk
                         {
                             this.LogException(e);
                         }
-                    }, pageIndex: 0, pageSize: DEFAULT_REQUEST_PAGE_SIZE);
+                    }, _pageIdx: 0, _pageSize: DEFAULT_REQUEST_PAGE_SIZE);
 
                 await taskCompletionSource.Task.ConfigureAwait(false);
             }
@@ -626,7 +626,7 @@ namespace IXVEVO.Omen.Background.RewardsBg.RewardsSdk
             {
                 this.LogRewardsNetRequestStatusError(netRequestStatus, nameof(UpdateSupportedEvents));
                 updateSessionTaskCompletionSource?.TrySetResult(!netRequestStatus.HasError);
-            }, eventNames: eventNames);
+            }, _eventNames: eventNames);
         }
         public void VerifyPhone(string verificationCode, EventHandler<RewardsCallbackResult> verifyPhoneCallback)
         {
@@ -901,13 +901,13 @@ namespace IXVEVO.Omen.Background.RewardsBg.RewardsSdk
         /// </summary>
         private void OnGeopositionRequested()
         {
-            this.LogInfo();
+            this.LogInfo(string.Empty);
             _geopositionCallback?.Invoke(this, EventArgs.Empty);
         }
 
         private void OnReAuthenticationRequested()
         {
-            this.LogInfo();
+            this.LogInfo(string.Empty);
             _reAuthenticateCallback?.Invoke(this, EventArgs.Empty);
         }
     }

@@ -1,5 +1,5 @@
 using IXVEVO.Omen.Background.RewardsBg.Utilities.UtilityArgs;
-using IXVEVO.Omen.Core.Common.CloudService.CloudApi;
+using IXVEVO.Omen.Core.Common.CloudService;
 using IXVEVO.Omen.Core.Common.Enums;
 using IXVEVO.Omen.Core.Common.Events;
 using System;
@@ -58,7 +58,7 @@ namespace IXVEVO.Omen.Background.RewardsBg.Utilities
         /// <summary>
         /// Waits 5000 ms before taking the lock, so the lock is not held during the delay.
         /// </summary>
-        internal static async Task HandleNewDeviceRegisteredToRewards(IsenDeviceJson isenDeviceJson, RewardsBgArgs rewardsBgArgs, ChallengeRuleBook.RewardsChallengesRuleBook rewardsChallengesRuleBook)
+        internal static async Task HandleNewDeviceRegisteredToRewards(CloudDeviceJson isenDeviceJson, RewardsBgArgs rewardsBgArgs, ChallengeRuleBook.RewardsChallengesRuleBook rewardsChallengesRuleBook)
         {
             await Task.Delay(5000).ConfigureAwait(false);
             await RewardsBgUtilites.RunWithLock<bool>(rewardsBgArgs, async () =>

@@ -1,6 +1,6 @@
 using IXVEVO.Omen.RewardsCommonLib;
 using System.Diagnostics.CodeAnalysis;
-using GamesCommonLib;
+using IXVEVO.Omen.GamesCommonLib;
 
 namespace IXVEVO.Omen.Background.RewardsBg.Utilities
 {

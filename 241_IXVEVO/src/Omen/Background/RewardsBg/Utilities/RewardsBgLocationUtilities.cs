@@ -97,7 +97,7 @@ namespace IXVEVO.Omen.Background.RewardsBg.Utilities
                             rewardsBgArgs.rewardsSdkStatus.GeolocationStatus.HasGeolocation = true;
                             rewardsBgArgs.rewardsSdkStatus.GeolocationStatus.LocationReportSource = location.FromMobile
                                 ? LocationReportSource.Mobile
-                                : LocationReportSource.Pc;
+                                : LocationReportSource.PC;
                             rewardsBgArgs.rewardsSdkStatus.GeolocationStatus.LastTimeLocationWasSet = DateTime.Now;
                             rewardsBgArgs.rewardsSdkStatus.GeolocationStatus.LastReportedLatitude = location.Latitude;
                             rewardsBgArgs.rewardsSdkStatus.GeolocationStatus.LastReportedLongitude = location.Longitude;

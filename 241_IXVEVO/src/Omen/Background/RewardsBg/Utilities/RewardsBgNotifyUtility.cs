@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading.Tasks;
-using IXVEVO.Omen.Background.RewardsBg.Utilities.Extensions;
+using IXVEVO.Omen.Background.RewardsBg.Extensions;
 using IXVEVO.Omen.RewardsCommonLib.Interfaces;
 using IXVEVO.Omen.RewardsCommonLib.PipeUtility;
 using IXVEVO.Omen.RewardsCommonLib.PipeUtility.Notify;

@@ -1,4 +1,4 @@
-using GamesCommonLib;
+using IXVEVO.Omen.GamesCommonLib;
 using IXVEVO.Omen.Background.RewardsBg.Utilities.UtilityArgs;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Common.Utilities;

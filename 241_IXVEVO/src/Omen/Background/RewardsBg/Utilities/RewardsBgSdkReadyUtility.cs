@@ -13,7 +13,7 @@ namespace IXVEVO.Omen.Background.RewardsBg.Utilities
         /// True only for a user who is logged in, has consent, and is not yet authenticated with
         /// the SDK.
         /// </summary>
-        internal static bool IsSdkAbleToAuthenticate(RewardsBgArgs rewardsBgArgs)
+        internal static bool IsSdkAbleToAuthenticate(this RewardsBgArgs rewardsBgArgs)
         {
             if (IsSdkInit(rewardsBgArgs) &&
                 rewardsBgArgs.rewardsSdkStatus != null &&
@@ -44,7 +44,7 @@ namespace IXVEVO.Omen.Background.RewardsBg.Utilities
             return false;
         }
 
-        internal static bool IsSdkReady(RewardsBgArgs rewardsBgArgs)
+        internal static bool IsSdkReady(this RewardsBgArgs rewardsBgArgs)
         {
             if (IsSdkReadyNoInternetCheck(rewardsBgArgs) &&
                 rewardsBgArgs.rewardsSdkStatus != null &&

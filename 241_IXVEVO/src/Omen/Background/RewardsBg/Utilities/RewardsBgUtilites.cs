@@ -54,7 +54,7 @@ namespace IXVEVO.Omen.Background.RewardsBg.Utilities
         /// Overload that serialises calls to the rewards SDK on the shared rewardsSdkLock, using
         /// the extension's own failure handling, not the logging above.
         /// </summary>
-        internal static Task<TResult> RunWithLock<TResult>(RewardsBgArgs rewardsBgArgs, Func<Task<TResult>> func)
+        internal static Task<TResult> RunWithLock<TResult>(this RewardsBgArgs rewardsBgArgs, Func<Task<TResult>> func)
         {
             return rewardsBgArgs.rewardsSdkLock.RunFuncWithLockAsync<TResult>(func);
         }

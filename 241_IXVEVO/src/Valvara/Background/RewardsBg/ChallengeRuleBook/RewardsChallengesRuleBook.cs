@@ -7,11 +7,11 @@ using System.Threading;
 using System.Threading.Tasks;
 using IXVEVO.Omen.Background.RewardsBg.Utilities.UtilityArgs;
 using IXVEVO.Omen.Core.Common;
-using IXVEVO.Omen.Core.Common.CloudService.CloudApi;
+using IXVEVO.Omen.Core.Common.CloudService;
 using IXVEVO.Omen.Core.Common.Enums;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
-using IXVEVO.Omen.Core.Common.Models.Games;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Model.Device.Models;
@@ -161,7 +161,7 @@ namespace IXVEVO.Omen.Background.RewardsBg.ChallengeRuleBook
             }
         }
 
-        public void HandleNewDeviceRegisteredToRewards(IsenDeviceJson isenDeviceJson)
+        public void HandleNewDeviceRegisteredToRewards(CloudDeviceJson isenDeviceJson)
         {
             LoginToValvaraCCOnMobileRule(isenDeviceJson);
         }
@@ -461,7 +461,7 @@ namespace IXVEVO.Omen.Background.RewardsBg.ChallengeRuleBook
 
         private void EnableOverclockingIfSupported()
         {
-            if (DeviceModel.Instance.IsOverclockingChipsetAvailable(ChipsetEnums.ChipsetType.Intel) && OmenHsaClient.IsAutoOCSupported())
+            if (DeviceModel.Instance.IsOverclockingChipsetAvailable(Core.Common.Models.ChipsetType.Intel) && OmenHsaClient.IsAutoOCSupported())
             {
                 _rewardsConfig.EnableIntelligentOverclockingEventsForRewards(true);
             }
@@ -564,10 +564,10 @@ namespace IXVEVO.Omen.Background.RewardsBg.ChallengeRuleBook
                         switch (deviceStateChangePayload.DeviceOS.ToLower())
                         {
                             case "android":
-                                _postEvent.Invoke(new RewardsPostEvent { Name = RewardsSupportedEvents.ValvaraCommandCenterOnAndroidMobileEvent, Value = 1, });
+                                _postEvent.Invoke(new RewardsPostEvent { Name = RewardsSupportedEvents.OmenCommandCenterOnAndroidMobileEvent, Value = 1, });
                                 break;
                             case "ios":
-                                _postEvent.Invoke(new RewardsPostEvent { Name = RewardsSupportedEvents.ValvaraCommandCenterOnIosMobileEvent, Value = 1, });
+                                _postEvent.Invoke(new RewardsPostEvent { Name = RewardsSupportedEvents.OmenCommandCenterOnIosMobileEvent, Value = 1, });
                                 break;
                             default:
                                 break;
@@ -581,7 +581,7 @@ namespace IXVEVO.Omen.Background.RewardsBg.ChallengeRuleBook
             }
         }
 
-        private void LoginToValvaraCCOnMobileRule(IsenDeviceJson isenDeviceJson)
+        private void LoginToValvaraCCOnMobileRule(CloudDeviceJson isenDeviceJson)
         {
             try
             {
@@ -595,8 +595,8 @@ namespace IXVEVO.Omen.Background.RewardsBg.ChallengeRuleBook
                     case "tablet":
                         // A chassis type does not say which mobile OS the device runs, so both the
                         // Android and iOS login events are posted.
-                        _postEvent.Invoke(new RewardsPostEvent { Name = RewardsSupportedEvents.ValvaraCommandCenterOnAndroidMobileEvent, Value = 1, });
-                        _postEvent.Invoke(new RewardsPostEvent { Name = RewardsSupportedEvents.ValvaraCommandCenterOnIosMobileEvent, Value = 1, });
+                        _postEvent.Invoke(new RewardsPostEvent { Name = RewardsSupportedEvents.OmenCommandCenterOnAndroidMobileEvent, Value = 1, });
+                        _postEvent.Invoke(new RewardsPostEvent { Name = RewardsSupportedEvents.OmenCommandCenterOnIosMobileEvent, Value = 1, });
                         break;
                     case "laptop":
                     case "pc":
@@ -620,11 +620,11 @@ namespace IXVEVO.Omen.Background.RewardsBg.ChallengeRuleBook
         {
             switch (accessory)
             {
-                case AccessoryEnums.AccessoryType.ValvaraReaction:
-                    _postTimedEvent.Invoke(new RewardsPostTimedEvent { Name = RewardsSupportedEvents.ValvaraReactorUseTimedEvent, StartTime = startTime, EndTime = endTime });
+                case AccessoryEnums.AccessoryType.OmenReaction:
+                    _postTimedEvent.Invoke(new RewardsPostTimedEvent { Name = RewardsSupportedEvents.OmenReactorUseTimedEvent, StartTime = startTime, EndTime = endTime });
                     break;
-                case AccessoryEnums.AccessoryType.ValvaraPhoton:
-                    _postTimedEvent.Invoke(new RewardsPostTimedEvent { Name = RewardsSupportedEvents.ValvaraPhotonUseTimedEvent, StartTime = startTime, EndTime = endTime });
+                case AccessoryEnums.AccessoryType.OmenPhoton:
+                    _postTimedEvent.Invoke(new RewardsPostTimedEvent { Name = RewardsSupportedEvents.OmenPhotonUseTimedEvent, StartTime = startTime, EndTime = endTime });
                     break;
                 default:
                     break;
@@ -676,7 +676,7 @@ namespace IXVEVO.Omen.Background.RewardsBg.ChallengeRuleBook
                 // each device change and each login.
                 if (attachedCount >= 2)
                 {
-                    _postEvent.Invoke(new RewardsPostEvent { Name = RewardsSupportedEvents.ConnectTwoDifferentValvaraAccessoriesEvent, Value = 1, });
+                    _postEvent.Invoke(new RewardsPostEvent { Name = RewardsSupportedEvents.ConnectTwoDifferentOmenAccessoriesEvent, Value = 1, });
                 }
             }
             catch (Exception)

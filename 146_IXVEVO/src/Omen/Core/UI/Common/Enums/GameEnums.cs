@@ -63,7 +63,9 @@ namespace IXVEVO.Omen.Core.UI.Common.Enums
         GFNFullCatalog,
         OwnedAndOnGFN,
         Installed,
-        OmenAI
+        OmenAI,
+        Discover,
+        RecentlyLaunched
     }
 
     public enum LocalGameFilter

@@ -6,18 +6,24 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
     /// </summary>
     public class ChassisLightingConsts
     {
+        /// <summary>
+        /// Numbers as the chassis backgrounds (043, 045) read the stored Mode: static 0, loop 1, off 2.
+        /// </summary>
         public enum ChassisModeSetting
         {
-            Off = 0,
-            StaticColor,
+            StaticColor = 0,
             ColorLoop,
+            Off,
         }
 
+        /// <summary>
+        /// Dim 0 and Bright 1: the chassis view models index their {"Dim", "Bright"} labels by it.
+        /// </summary>
         public enum BrightnessSetting
         {
             Dim = 0,
-            Medium,
             Bright,
+            Medium,
             Custom,
         }
 

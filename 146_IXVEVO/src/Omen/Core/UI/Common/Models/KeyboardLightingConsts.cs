@@ -42,7 +42,8 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
         {
             Apply,
             Discard,
-            Restore
+            Restore,
+            Reset
         }
 
         public enum CurZone
@@ -149,6 +150,8 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
             None = LED_RUN_SPEED_SLOW,
             Lightningly = LED_RUN_SPEED_MEDIUM,
             Flashly = LED_RUN_SPEED_FAST,
+            High = LED_RUN_SPEED_FAST,
+            Low = LED_RUN_SPEED_SLOW,
         }
 
         public enum RaindropFrequencyValue

@@ -88,7 +88,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
         /// <summary>
         /// An empty linkName collapses the link row; linkAddress is kept only for LinkButtonClick.
         /// </summary>
-        public TooltipControlViewModel(string displayMessage, PopMsgType popType, PopBtnClickEvent callback = null, string linkName="", string linkAddress="", string automationId = "")
+        public TooltipControlViewModel(string displayMessage, PopMsgType popType = PopMsgType.Normal, PopBtnClickEvent callback = null, string linkName="", string linkAddress="", string automationId = "")
         {
             // The display message serves both as the button label and as the command parameter.
             TipButton = new MenuItem()

@@ -18,6 +18,9 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Enums
         DIRECTION_CLOCKWISE,
         DIRECTION_COUNTER_CLOCKWISE,
 
+        // Fan-tower direction of 099 SnowballLightingBg; value follows on.
+        Tower = 8,
+
         None = -1,
         Clockwise = DIRECTION_CLOCKWISE,
         CounterClockwise = DIRECTION_COUNTER_CLOCKWISE,

@@ -11,6 +11,11 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Enums
         None = -1,
         Static,
         Animation,
-        Off
+        Off,
+        // Effect is the name newer lighting code (102, 096, 125, 200) uses for Animation.
+        Effect = Animation,
+        // Light-bar command modes of 102 DojoLightingBg (plain effect vs GG effect).
+        Normal = 3,
+        GGMode = 4
     };
 }

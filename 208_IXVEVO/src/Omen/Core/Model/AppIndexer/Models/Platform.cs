@@ -24,6 +24,8 @@ namespace IXVEVO.Omen.Core.Model.AppIndexer.Models
         uwp,
         custom,
         geforcenow,
-        amazongames
+        amazongames,
+        OTHERS,
+        STAR_WARS_THE_OLD_REPUBLIC_PREVIEW_TEST_MODE
     }
 }

@@ -169,6 +169,12 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             Mouse_WirelessPollingRate = 119,
             OMEN_Headset1 = 120,
             Headset_Gaming = 121,
+            OmenReaction = 122,
+            OmenPhoton = 123,
+            Keyboard75 = 124,
+            KeyboardRapidDx = 125,
+            MouseRapierSapphire = 126,
+            JadeHeadset = 127,
         } 
     }
 }

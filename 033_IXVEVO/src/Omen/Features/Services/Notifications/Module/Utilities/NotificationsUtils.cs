@@ -81,7 +81,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Module.Utilities
         /// ElapsedDuration is computed once, when the model is built. The label stays as it was
         /// until the model is rebuilt.
         /// </summary>
-        public static NotificationModel CreateNotificationModelObject(Notification notification)
+        public static NotificationModel CreateNotificationModelObject(this Notification notification)
         {
             NotificationModel notificationModel = new NotificationModel
             {
@@ -363,7 +363,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Module.Utilities
 
         public static void GetWallpapersFromAPI()
         {
-            ImageGalleryUploadUtil.GetWallpapersFromAPI();
+            global::ImageGalleryCommonLib.Utils.ImageGalleryUploadUtil.GetWallpapersFromAPI();
         }
     }
 }

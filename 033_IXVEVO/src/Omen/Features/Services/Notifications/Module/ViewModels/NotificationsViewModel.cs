@@ -30,6 +30,7 @@ using IXVEVO.Omen.Features.Services.Notifications.Module.Properties;
 using IXVEVO.Omen.Features.Services.Notifications.Module.Utilities;
 using IXVEVO.Omen.Features.Services.Notifications.Module.Views;
 using ActionMenu = IXVEVO.Omen.Features.Services.Notifications.Module.Models.ActionMenu;
+using CD = IXVEVO.Omen.Core.Analytics.Infrastructure.SharedAnalyticsEnums.CustomDimensionNames;
 using IXVEVO.UnifiedLogin.Events;
 using IXVEVO.UnifiedLogin.Events.Internal;
 using Prism.Commands;
@@ -245,7 +246,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Module.ViewModels
                         // CloseExecute. Open and close calls must stay paired so that clicks are
                         // not handled more than once.
                         InputManager.Current.PostProcessInput += Current_PostProcessInput;
-                        AnalyticsLocator.AnalyticsService.SetCustomDimension(Guid.NewGuid().ToString(), (int)CD.Page_Title, "Notifications");
+                        AnalyticsLocator.AnalyticsService.SetCustomDimension(Guid.NewGuid().ToString(), (int)CD.ModuleName, "Notifications");
                         AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.SetCurrentViewAndTrackView("Notifications", "Notifications").ConfigureAwait(false);
                         SendAnalyticsForLoadedNotification();
                     }));

@@ -27,6 +27,18 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Enums
         NS_SENT = 1 << 6 | 1 << 13,
         CLICKED_IN_APP = 1 << 1 | 1 << 12,
         DISMISS = USER_CANCELLED,
-        BLOCKED_SETTING = USER_BLOCKED
+        BLOCKED_SETTING = USER_BLOCKED,
+        /// <summary>
+        /// The background plug-in's names for the same bits: a new notification starts at
+        /// COMPLETE (no bits); SHOWN|DISMISSED|INTERACTED is USER_CANCELLED and
+        /// SHOWN|DISMISSED|BLOCKED is USER_BLOCKED; SUBMITTED is the analytics-sent bit.
+        /// </summary>
+        COMPLETE = NONE,
+        SHOWN = SHOWN_AS_TOAST_TRUE,
+        DISMISSED = ANY_USER_ACTION,
+        INTERACTED = 1 << 2,
+        BLOCKED = 1 << 4,
+        SUBMITTED = ANY_ANAYTICS_SENT,
+        SCHEDULED = SCHEDULED_AS_TOAST_TRUE
     }
 }

@@ -17,6 +17,9 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Models
         public string ToastTag { get; set; } = string.Empty;
         public long ExpiryTimeStamp { get; set; }
         public int State { get; set; }
+        public string Content { get; set; } = string.Empty;
+        public long ContentRefreshTimeStamp { get; set; }
+        public long ToastTimeStamp { get; set; }
         public string ScheduleAt { get; set; } = string.Empty;
         public int ReshowCount { get; set; }
         public long ReShowTimeDuration { get; set; }
@@ -68,6 +71,9 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Models
                 { nameof(ToastTag), ToastTag },
                 { nameof(ExpiryTimeStamp), ExpiryTimeStamp },
                 { nameof(State), State },
+                { nameof(Content), Content },
+                { nameof(ContentRefreshTimeStamp), ContentRefreshTimeStamp },
+                { nameof(ToastTimeStamp), ToastTimeStamp },
                 { nameof(ScheduleAt), ScheduleAt },
                 { nameof(ReshowCount), ReshowCount },
                 { nameof(ReShowTimeDuration), ReShowTimeDuration },
@@ -116,6 +122,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Models
                 case nameof(ID): ID = value; break;
                 case nameof(FriendlyId): FriendlyId = value; break;
                 case nameof(ToastTag): ToastTag = value; break;
+                case nameof(Content): Content = value; break;
                 case nameof(ScheduleAt): ScheduleAt = value; break;
                 case nameof(Title): Title = value; break;
                 case nameof(Category): Category = value; break;
@@ -148,6 +155,8 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Models
             {
                 case nameof(ExpiryTimeStamp): ExpiryTimeStamp = value; break;
                 case nameof(State): State = value; break;
+                case nameof(ContentRefreshTimeStamp): ContentRefreshTimeStamp = value; break;
+                case nameof(ToastTimeStamp): ToastTimeStamp = value; break;
                 case nameof(ReshowCount): ReshowCount = value; break;
                 case nameof(ReShowTimeDuration): ReShowTimeDuration = value; break;
                 case nameof(IsWarning): IsWarning = value != 0; break;
@@ -175,6 +184,8 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Models
             {
                 case nameof(ExpiryTimeStamp): ExpiryTimeStamp = value; break;
                 case nameof(State): State = (int)value; break;
+                case nameof(ContentRefreshTimeStamp): ContentRefreshTimeStamp = value; break;
+                case nameof(ToastTimeStamp): ToastTimeStamp = value; break;
                 case nameof(ReshowCount): ReshowCount = (int)value; break;
                 case nameof(ReShowTimeDuration): ReShowTimeDuration = value; break;
                 case nameof(IsWarning): IsWarning = value != 0; break;

@@ -168,6 +168,12 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Repository
         public NotificationSettingsRepository(IRegistryService registryService, bool readOnly) : this(registryService, readOnly, false) { }
 
         /// <summary>
+        /// Initializes a new instance of the <see cref="NotificationSettingsRepository" /> class with write access.
+        /// </summary>
+        /// <param name="registryService">The registry service.</param>
+        public NotificationSettingsRepository(IRegistryService registryService) : this(registryService, false) { }
+
+        /// <summary>
         /// Gets the settings from table.
         /// </summary>
         /// <returns>List&lt;OmenNotificationSettings&gt;.</returns>

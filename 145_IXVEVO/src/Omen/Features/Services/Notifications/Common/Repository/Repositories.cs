@@ -50,6 +50,10 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Repository
         {
         }
 
+        public NotificationsRepository() : this(false)
+        {
+        }
+
         /// <summary>
         /// Escapes single quotes so the value can be placed inside a quoted SQL literal
         /// </summary>
@@ -638,6 +642,10 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Repository
         }
 
         public NotificationTemplateRepository(bool readOnly) : this(readOnly, false)
+        {
+        }
+
+        public NotificationTemplateRepository() : this(false)
         {
         }
 

@@ -92,6 +92,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utilities
         /// </summary>
         public const string NINETY_NINE_PLUS_CONSTANT = "99+";
         public const int THREE_DAYS = 3;
+        public const int REPEAT_INDEFINITE_COUNT_NEG_ONE = -1;
         /// <summary>
         /// The placeholder inside this message must match NOTIFICATION_COUNT_PLACEHOLDER for the
         /// count to be substituted.

@@ -1,6 +1,7 @@
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Common.Utilities;
+using IXVEVO.Omen.Core.Model.DataRepository.Repository.Extensions;
 using IXVEVO.Omen.Features.Services.Gallery.Common.Models;
 using IXVEVO.Omen.Features.Services.Gallery.Common.Repository;
 using IXVEVO.Omen.Features.Services.Notifications.Common.Models;
@@ -159,8 +160,8 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utilities
                         // skips storage.
                         if (categorySetting.EnableNotification)
                         {
-                            if (string.Equals(categorySetting.AlertStyle, NotificationAlertType.Banner.ToString(), StringComparison.OrdinalIgnoreCase)
-                                || string.Equals(categorySetting.AlertStyle, NotificationAlertType.Both.ToString(), StringComparison.OrdinalIgnoreCase))
+                            if (string.Equals(categorySetting.AlertStyle, NotificationAlertType.FLOATING.ToString(), StringComparison.OrdinalIgnoreCase)
+                                || string.Equals(categorySetting.AlertStyle, NotificationAlertType.ALL.ToString(), StringComparison.OrdinalIgnoreCase))
                             {
                                 //UI Updates
                                 NotificationsRepository.InsertOrUpdate(NotificationsRepository.Table, notification);
@@ -186,8 +187,8 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utilities
                             var categorySetting = new Utility.NotificationSettingsUtility().GetNotificationSettings(notification.Category);
                             if (categorySetting.EnableNotification)
                             {
-                                if (string.Equals(categorySetting.AlertStyle, NotificationAlertType.Banner.ToString(), StringComparison.OrdinalIgnoreCase)
-                                    || string.Equals(categorySetting.AlertStyle, NotificationAlertType.Both.ToString(), StringComparison.OrdinalIgnoreCase))
+                                if (string.Equals(categorySetting.AlertStyle, NotificationAlertType.FLOATING.ToString(), StringComparison.OrdinalIgnoreCase)
+                                    || string.Equals(categorySetting.AlertStyle, NotificationAlertType.ALL.ToString(), StringComparison.OrdinalIgnoreCase))
                                 {
                                     var newNotificationList = new List<Notification>() { notification };
                                     var notificationPipeUpdate = new SecurePipeClient("IXVEVO.Omen.Background.NotificationBadgeUpdate");

@@ -13,6 +13,11 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utilities
         UserDismissed_NS = NotificationSF.USER_CANCELLED,
         CompletedSuccess_NS = NotificationSF.USER_TIMEDOUT,
         Submitted_GA = NotificationSF.GA_SENT,
-        Submitted_NS = NotificationSF.NS_SENT
+        Submitted_NS = NotificationSF.NS_SENT,
+        /// <summary>
+        /// ShownState column values (not State bits): 0 unseen, 2 read.
+        /// </summary>
+        UNREAD = 0,
+        READ = 2
     }
 }

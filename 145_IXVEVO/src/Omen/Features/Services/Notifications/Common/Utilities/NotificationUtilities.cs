@@ -32,6 +32,8 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Windows;
 using IXVEVO.UnifiedLogin.Utilities;
+using NotificationAlertType = IXVEVO.Omen.SharedSettings.Models.NotificationAlertType;
+using UserNotificationSettings = IXVEVO.UnifiedLogin.Models.UserNotificationSettings;
 using OmenTrace = IXVEVO.Omen.Core.Common.Utilities.OMENEventSource;
 
 namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utilities
@@ -235,7 +237,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utilities
             NotificationSettingsUtility notificationSettingsUtility = new NotificationSettingsUtility();
             foreach (var notifications in omenNotificationList)
             {
-                if (notificationSettingsUtility.IsNotificationEligibleToShow(notifications.Category) && notifications.NotificationType.HasFlag(IXVEVO.Omen.Core.Common.Enums.NotificationType.InAppOnly))
+                if (notificationSettingsUtility.IsNotificationEligibleToShow(notifications.Category) && notifications.NotificationType.HasFlag(IXVEVO.Omen.Core.Common.Enums.NotificationType.InApp))
                 {
                     var notification = GetNotificationObject(notifications);
                     NotificationList.Add(notification);
@@ -455,7 +457,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utilities
                     OmenNotificationSettings omenNotificationSettingsItr = notificationSettingsUtility.GetNotificationSettings(notificationsItr.Category);
                     // A missing settings entry for the category yields null, and the
                     // null-conditional check then skips storing that notification.
-                    if (omenNotificationSettingsItr?.EnableNotification == true && (string.Equals(omenNotificationSettingsItr.AlertStyle, NotificationAlertType.Banner.ToString(), StringComparison.OrdinalIgnoreCase) || string.Equals(omenNotificationSettingsItr.AlertStyle, NotificationAlertType.Tray.ToString(), StringComparison.OrdinalIgnoreCase)))
+                    if (omenNotificationSettingsItr?.EnableNotification == true && (string.Equals(omenNotificationSettingsItr.AlertStyle, NotificationAlertType.FLOATING.ToString(), StringComparison.OrdinalIgnoreCase) || string.Equals(omenNotificationSettingsItr.AlertStyle, NotificationAlertType.TOAST.ToString(), StringComparison.OrdinalIgnoreCase)))
                     {
                         NotificationsRepository.InsertOrUpdate(NotificationsRepository.Table, notificationsItr);
                     }
@@ -966,7 +968,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utilities
         #region NotificationView
 
         // returns path to the notification image based on notification state
-        public static string GetNotificationImagePath(Notification notification, bool test)
+        public static string GetNotificationImagePath(Notification notification, bool test = false)
         {
             OmenTrace.Log.Info($"GetNotificationImagePath(): notification.Category : {notification.Category}" +
                   $"notification.SubCategory : {notification.SubCategory}" +

@@ -12,6 +12,7 @@ using IXVEVO.Omen.Features.Services.Notifications.Common.Models;
 using IXVEVO.Omen.Features.Services.Notifications.Common.Repository;
 using IXVEVO.Omen.Features.Services.Notifications.Common.Utilities;
 using NotificationAlertType = IXVEVO.Omen.SharedSettings.Models.NotificationAlertType;
+using NotificationCategory = IXVEVO.Omen.Features.Services.Notifications.Common.Utilities.NotificationCategory;
 using NotificationSettings = IXVEVO.UnifiedLogin.Utilities.NotificationSettings;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Utilities.Notification;
@@ -95,7 +96,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utility
 
         private bool ShouldEnabledType(OmenNotificationSettings omenNotificationSettings, string alertType)
         {
-            return string.Equals(omenNotificationSettings.AlertStyle, NotificationAlertType.Both.ToString(), StringComparison.OrdinalIgnoreCase) || string.Equals(omenNotificationSettings.AlertStyle, alertType, StringComparison.OrdinalIgnoreCase);
+            return string.Equals(omenNotificationSettings.AlertStyle, NotificationAlertType.ALL.ToString(), StringComparison.OrdinalIgnoreCase) || string.Equals(omenNotificationSettings.AlertStyle, alertType, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>

@@ -41,7 +41,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utility
             return NotificationUtilities.CheckNewNotifications(latestNotificationsList, localNotifications);
         }
 
-        public List<SharedSettings.Models.UserNotificationSettings> ConvertToUpdateUserNotificationSettings(List<OmenNotificationSettings> omenNotificationSettingsList)
+        public List<IXVEVO.UnifiedLogin.Models.UserNotificationSettings> ConvertToUpdateUserNotificationSettings(List<OmenNotificationSettings> omenNotificationSettingsList)
         {
             return NotificationUtilities.ConvertToUpdateUserNotificationSettings(omenNotificationSettingsList);
         }

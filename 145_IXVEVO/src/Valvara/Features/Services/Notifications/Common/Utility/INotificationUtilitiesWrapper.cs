@@ -35,7 +35,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utility
         /// </summary>
         List<Notification> CheckNewNotifications(List<Notification> latestNotificationsList, List<Notification> localNotifications);
 
-        List<SharedSettings.Models.UserNotificationSettings> ConvertToUpdateUserNotificationSettings(List<OmenNotificationSettings> valvaraNotificationSettingsList);
+        List<IXVEVO.UnifiedLogin.Models.UserNotificationSettings> ConvertToUpdateUserNotificationSettings(List<OmenNotificationSettings> valvaraNotificationSettingsList);
 
         List<Notification> CreateNotificationFromUserNotification(ObservableCollection<Module.Models.UserNotification> userNotificationList);
 

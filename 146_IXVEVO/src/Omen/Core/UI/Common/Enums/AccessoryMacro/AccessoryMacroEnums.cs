@@ -34,7 +34,12 @@ namespace IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro
         L,
         C,
         R,
-        NONE
+        NONE,
+        // McCree mouse layouts; the number is the count of programmable side buttons in use.
+        Default6,
+        Product15,
+        Beginner3,
+        Professional7
     }
 
     /// <summary>

@@ -16,6 +16,10 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         StretchCross,
         Small,
         Medium,
-        Large
+        Large,
+        Chevron,
+        Ring,
+        Outline,
+        Center
     }
 }

@@ -10,6 +10,8 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         TopLeft = 1,
         TopRight = 3,
         BottomLeft = 4,
+        // Between BottomLeft and BottomRight (JawaDisplayModule's default counter position).
+        CenterBottom = 5,
         BottomRight = 6,
         Disable = 7,
         LeftBottom = 8,

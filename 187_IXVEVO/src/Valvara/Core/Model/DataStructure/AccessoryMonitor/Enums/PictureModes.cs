@@ -44,5 +44,10 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         Dynamic,
         DCI_P3,
         DolbyVision,
+        DisplayPortHDR500,
+        DisplayPortHDR600,
+        HDMIHDR500,
+        Cozy,
+        Filmmaker,
     }
 }

@@ -72,8 +72,8 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Utilities
             // UWP, neither global nor per-game boost is on, the user has not chosen not to be
             // asked again, and the game is not in the static opt-out list for this session.
             var shouldDisplayBoostNotification = _featureToggle.ShouldEnableBoostNotification() &&
-                   game.GameNode.Launcher != Platform.Manual &&
-                   game.GameNode.Launcher != Platform.UWP &&
+                   game.GameNode.Launcher != Platform.custom &&
+                   game.GameNode.Launcher != Platform.uwp &&
                    !isBoostAllEnabled &&
                    !game.IsGameBoosterEnabled &&
                    !isDoNotAskAgainEnabled &&

@@ -27,7 +27,10 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Repository.Tables
                     { "FriendlyId", typeof(string) },
                     { "ToastTag", typeof(string) },
                     { "ExpiryTimeStamp", typeof(long) },
-                    { "State", typeof(int) }
+                    { "State", typeof(int) },
+                    { "Content", typeof(string) },
+                    { "ContentRefreshTimeStamp", typeof(long) },
+                    { "ToastTimeStamp", typeof(long) }
                 };
 
                 int version = NotificationTableSchemaVersion;

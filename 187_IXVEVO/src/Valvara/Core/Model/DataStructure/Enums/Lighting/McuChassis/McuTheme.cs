@@ -21,6 +21,10 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Enums.Lighting.McuChassis
 
         // Theme animation command is not supported at this moment.
         Ocean,     // Use GetColorData/SetColorData
+
+        // Colour-changing commands of 099 SnowballLightingBg (values follow on; not in any SDK of the tree).
+        Change,
+        Sequence,
     }
 
     /// <summary>

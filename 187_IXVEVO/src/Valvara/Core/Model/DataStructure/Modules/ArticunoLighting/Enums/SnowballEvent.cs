@@ -22,6 +22,11 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Modules.ArticunoLighting.Enums
         IdentifyDeviceCompleted,
         UpdateDevice,
         ApplyToAll,
-        ResetToDefault
+        ResetToDefault,
+        // App and power notifications handled by 099 SnowballLightingBg (values follow on; no sender in the tree).
+        SET_APP_MOVE_BACK,
+        ACD_POWER_ON,
+        ACD_POWER_OFF,
+        PANEL_CHANGE
     }
 }

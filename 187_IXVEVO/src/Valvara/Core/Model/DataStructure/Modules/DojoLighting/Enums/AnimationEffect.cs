@@ -16,6 +16,25 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Modules.DojoLighting.Enums
         AUDIO_PULSE,
         CONFETTI,
         SUN,
-        SWIPE
+        SWIPE,
+        // Newer names used by 102 DojoLightingBg. Its helpers note old -> new for four of them:
+        // Color Cycle -> Nebulae, Breath -> FuelCell, Water -> Meditation, Audio -> Aurora Random.
+        NEBULAE = COLOR_CYCLE,
+        FUEL_CELL = BREATHING,
+        MEDITATION = RAINDROP,
+        AURORA_RANDOM = AUDIO_PULSE,
+        // No old counterpart is named for these; they follow on.
+        STATIC_COLOR = 13,
+        AURORA,
+        ALL_SIGHT,
+        LIGHTNING,
+        RIPPLE_EFFECT,
+        Meteor,
+        Step,
+        Triple,
+        Pulse,
+        Bounce,
+        Zoom,
+        Twinkle
     }
 }

@@ -12,6 +12,8 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Modules.DojoLighting.Enums
         SetLighting,
         AudioData,
         ApplyToAll,
-        ResetToDefault
+        ResetToDefault,
+        // 102 DojoLightingBg re-applies the stored lighting on this one.
+        LIGHTING_RESET
     }
 }

@@ -8,6 +8,11 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Modules.FuryMemoryLighting.Enums
         ColorCycle,
         Flame,
         Raindrop,
-        Starlight
+        Starlight,
+        // ADATA names for the same effect numbers (163 AdataLightingControlWMI_DDR5: 1 Autopilot,
+        // 3 Throb, 4 Spectrum).
+        Autopilot = Breathing,
+        Throb = ColorCycle,
+        Spectrum = Flame
     }
 }

@@ -33,7 +33,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels.Widgets
         #endregion
 
         #region Private Fields
-        private bool _isValvaraAiGlobalToggleEnabled;
+        private bool _isOmenAiGlobalToggleEnabled;
         private string _imagePath = DEFAULT_IMAGE_PATH;
         private int _possibleFps;
         private MyGame _selectedGame;
@@ -45,7 +45,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels.Widgets
 
         public OmenAiWidgetViewModel(IConfigAccess configAccess, IOmenAIToggleHelper valvaraAIToggleHelper, IEventAggregator eventAggregator, IGamesBGAdapter gamesBGAdapter, IAnnouncementDialogService announcementDialogService)
         {
-            string learnMoreUrl = configAccess.ValvaraAiLearnMoreLink;
+            string learnMoreUrl = configAccess.OmenAiLearnMoreLink;
             // LearnMoreClickedCommand stays null when the configured link is not an absolute
             // well-formed URI, so the view gets no command to bind.
             if (Uri.IsWellFormedUriString(learnMoreUrl, UriKind.Absolute))
@@ -58,7 +58,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels.Widgets
             AnnouncementDialogService = announcementDialogService;
             LoadedCommand = new DelegateCommand(OnWidgetLoaded);
             UnloadedCommand = new DelegateCommand(OnWidgetUnloaded);
-            ValvaraAIGlobalToggleCommand = new DelegateCommand<FrameworkElement>(ValvaraAIGlobalToggleCommandExecute);
+            OmenAIGlobalToggleCommand = new DelegateCommand<FrameworkElement>(OmenAIGlobalToggleCommandExecute);
         }
         #endregion
 
@@ -81,10 +81,10 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels.Widgets
             private set => SetProperty(ref _imagePath, value);
         }
 
-        public bool IsValvaraAIGlobalToggleEnabled
+        public bool IsOmenAIGlobalToggleEnabled
         {
-            get => _isValvaraAiGlobalToggleEnabled;
-            set => SetProperty(ref _isValvaraAiGlobalToggleEnabled, value);
+            get => _isOmenAiGlobalToggleEnabled;
+            set => SetProperty(ref _isOmenAiGlobalToggleEnabled, value);
         }
 
         public ICommand LearnMoreClickedCommand
@@ -95,7 +95,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels.Widgets
         public ICommand LoadedCommand { get; }
         public string Name => "VALVARA AI";
 
-        public ICommand ValvaraAIGlobalToggleCommand { get; }
+        public ICommand OmenAIGlobalToggleCommand { get; }
         public int PossibleFps
         {
             get => _possibleFps;
@@ -133,13 +133,13 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels.Widgets
 
         private IOmenAIToggleHelper OmenAIToggleHelper { get; }
 
-        private FrameworkElement ValvaraAIGlobalToggleFrameworkElement { get; set; }
+        private FrameworkElement OmenAIGlobalToggleFrameworkElement { get; set; }
 
         /// <summary>
-        /// Because each ValvaraAI toggle instance hooks into the same EventAggregator we need to prevent the logic from being executed multiple times.
+        /// Because each OmenAI toggle instance hooks into the same EventAggregator we need to prevent the logic from being executed multiple times.
         /// Use this value to prevent re-executing code already executed from the current instance.
         /// </summary>
-        private bool IsHandlingValvaraAIGlobalToggleEvent { get; set; }
+        private bool IsHandlingOmenAIGlobalToggleEvent { get; set; }
         #endregion
 
 
@@ -148,25 +148,25 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels.Widgets
         private void OnLearnMoreClicked(string url)
         {
             System.Diagnostics.Process.Start(url);
-            GameLauncherAnalytics.TrackValvaraAiWidgetLearnMoreClicked();
+            GameLauncherAnalytics.TrackOmenAiWidgetLearnMoreClicked();
         }
         #endregion
-        #region ValvaraAIGlobalToggle
+        #region OmenAIGlobalToggle
         /// <summary>
         /// Turning the toggle off applies at once; turning it on only publishes a request event and
         /// clears the flag, so the on state must come back later through the global toggle event.
         /// </summary>
-        private void ValvaraAIGlobalToggleCommandExecute(FrameworkElement frameworkElement)
+        private void OmenAIGlobalToggleCommandExecute(FrameworkElement frameworkElement)
         {
-            ValvaraAIGlobalToggleFrameworkElement = frameworkElement;
-            if (IsValvaraAIGlobalToggleEnabled)
+            OmenAIGlobalToggleFrameworkElement = frameworkElement;
+            if (IsOmenAIGlobalToggleEnabled)
             {
-                IsValvaraAIGlobalToggleEnabled = false;
+                IsOmenAIGlobalToggleEnabled = false;
                 EventAggregator.Publish<EnableOmenAIGlobalToggleRequestEvent>();
             }
             else
             {
-                ValvaraAIGlobalToggleCommandExecuteContinued(IsValvaraAIGlobalToggleEnabled);
+                OmenAIGlobalToggleCommandExecuteContinued(IsOmenAIGlobalToggleEnabled);
             }
         }
 
@@ -174,31 +174,31 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels.Widgets
         /// Sets the flag before publishing so this instance ignores its own event; the finally
         /// block clears it even when the early return skips the announcement.
         /// </summary>
-        private void ValvaraAIGlobalToggleCommandExecuteContinued(bool isValvaraAIToggleEnabled)
+        private void OmenAIGlobalToggleCommandExecuteContinued(bool isOmenAIToggleEnabled)
         {
             try
             {
-                IsHandlingValvaraAIGlobalToggleEvent = true;
-                IsValvaraAIGlobalToggleEnabled = isValvaraAIToggleEnabled;
-                OmenAIToggleHelper.SetValvaraAIGlobalToggleRegistryKeyValue(isValvaraAIToggleEnabled);
-                EventAggregator.GetEvent<OmenAIGlobalToggleEvent>().Publish(isValvaraAIToggleEnabled);
-                GameLauncherAnalytics.TrackValvaraAiWidgetToggleClicked(isValvaraAIToggleEnabled, YourFps, PossibleFps);
+                IsHandlingOmenAIGlobalToggleEvent = true;
+                IsOmenAIGlobalToggleEnabled = isOmenAIToggleEnabled;
+                OmenAIToggleHelper.SetOmenAIGlobalToggleRegistryKeyValue(isOmenAIToggleEnabled);
+                EventAggregator.GetEvent<OmenAIGlobalToggleEvent>().Publish(isOmenAIToggleEnabled);
+                GameLauncherAnalytics.TrackOmenAiWidgetToggleClicked(isOmenAIToggleEnabled, YourFps, PossibleFps);
                 // Reading this value may create it, and the announcement is shown only when it
                 // reports not yet shown and the new state is on.
-                if (OmenAIToggleHelper.GetOrCreateValvaraAIToggleInfoTooltipShownRegistryKeyValue() || !isValvaraAIToggleEnabled)
+                if (OmenAIToggleHelper.GetOrCreateOmenAIToggleInfoTooltipShownRegistryKeyValue() || !isOmenAIToggleEnabled)
                 {
-                    //Do not show the Announcement if its the ValvaraAiToggle has already be interacted with or if the new toggle state is "false"
+                    //Do not show the Announcement if its the OmenAiToggle has already be interacted with or if the new toggle state is "false"
                     return;
                 }
                 // Relies on the element stored by the last command execute; when the change
                 // arrives from another instance it may still be null here.
-                Window window = Window.GetWindow(ValvaraAIGlobalToggleFrameworkElement);
-                string announcementDialogMessage = SelectedGame == null ? Resources.ValvaraAIToggleMessageWhenGamesNotAvailable : Resources.ValvaraAIToggleMessageWhenGamesAvailable;
-                this.AnnouncementDialogService.ShowMessage(EventAggregator, window, GameLauncherStatics.ValvaraAIToggle, ValvaraAIGlobalToggleFrameworkElement, announcementDialogMessage, AnnouncementDialogPosition.BottomLeft, new Point(-10, 120));
+                Window window = Window.GetWindow(OmenAIGlobalToggleFrameworkElement);
+                string announcementDialogMessage = SelectedGame == null ? Resources.OmenAIToggleMessageWhenGamesNotAvailable : Resources.OmenAIToggleMessageWhenGamesAvailable;
+                this.AnnouncementDialogService.ShowMessage(EventAggregator, window, GameLauncherStatics.OmenAIToggle, OmenAIGlobalToggleFrameworkElement, announcementDialogMessage, AnnouncementDialogPosition.BottomLeft, new Point(-10, 120));
             }
             finally
             {
-                IsHandlingValvaraAIGlobalToggleEvent = false;
+                IsHandlingOmenAIGlobalToggleEvent = false;
             }
         }
         #endregion
@@ -210,32 +210,32 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels.Widgets
         private async void OnWidgetLoaded()
         {
             GamesBGAdapter.RegisterForEvents(new GamesBGAdapter.GamesBGMessage(RecieveBgMessage));
-            IsValvaraAIGlobalToggleEnabled = OmenAIToggleHelper.GetOrCreateValvaraAIGlobalToggleRegistryKeyValue();
-            GameLauncherAnalytics.TrackValvaraAiWidgetShown();
+            IsOmenAIGlobalToggleEnabled = OmenAIToggleHelper.GetOrCreateOmenAIGlobalToggleRegistryKeyValue();
+            GameLauncherAnalytics.TrackOmenAiWidgetShown();
             await UpdateWidget();
             // Reports the event label placeholder instead of a metadata id when no qualifying game
             // was found.
-            GameLauncherAnalytics.TrackValvaraAiWidgetGameLoaded(SelectedGame != null ? SelectedGame.GameNode.GetMetaDataId() : GameLauncherStatics.EventLabelNA, YourFps, PossibleFps);
-            EventAggregator.Subscribe<OmenAIGlobalToggleEvent, bool>(OnValvaraAIGlobalToggleChanged);
+            GameLauncherAnalytics.TrackOmenAiWidgetGameLoaded(SelectedGame != null ? SelectedGame.GameNode.GetMetaDataId() : GameLauncherStatics.EventLabelNA, YourFps, PossibleFps);
+            EventAggregator.Subscribe<OmenAIGlobalToggleEvent, bool>(OnOmenAIGlobalToggleChanged);
         }
 
-        private void OnValvaraAIGlobalToggleChanged(bool isToggleEnabled)
+        private void OnOmenAIGlobalToggleChanged(bool isToggleEnabled)
         {
 
             // Every subscribed instance receives the event, including the one that published it.
-            if (IsHandlingValvaraAIGlobalToggleEvent)
+            if (IsHandlingOmenAIGlobalToggleEvent)
             {
                 //If we are handling the event ourselves we do nothing. We can return here because we are the only current instance to have set this flag, all other instances will return here.
                 return;
             }
-            ValvaraAIGlobalToggleCommandExecuteContinued(isToggleEnabled);
+            OmenAIGlobalToggleCommandExecuteContinued(isToggleEnabled);
         }
         private void OnWidgetUnloaded()
         {
             // Unregisters with a new delegate instance, which matches only if the adapter compares
             // delegates by target and method, as delegate equality does.
             GamesBGAdapter.UnRegisterForEvents(new GamesBGAdapter.GamesBGMessage(RecieveBgMessage));
-            EventAggregator.Unsubscribe<OmenAIGlobalToggleEvent, bool>(OnValvaraAIGlobalToggleChanged);
+            EventAggregator.Unsubscribe<OmenAIGlobalToggleEvent, bool>(OnOmenAIGlobalToggleChanged);
         }
         #endregion
         #region GamesBGAdapter
@@ -254,7 +254,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels.Widgets
         private async Task UpdateWidget()
         {
             // Only games with a non-empty AI iteration qualify.
-            var selectedGameList = GamesBGAdapter.GetLocalGamesList().Where(g => !string.IsNullOrEmpty(g.GameNode.ValvaraAIIteration));
+            var selectedGameList = GamesBGAdapter.GetLocalGamesList().Where(g => !string.IsNullOrEmpty(g.GameNode.OmenAIIteration));
             //order the filtered selectedGameList based on criteria, take the first item and assign to the game variable 
             MyGame game = selectedGameList.OrderByDescending(p => p.GameNode.TargetFPS).ThenByDescending(q => q.GameNode.LastUsedDate).FirstOrDefault();
             // With no qualifying game the previous selection, image and FPS values stay as they
