@@ -34,7 +34,7 @@ namespace IXVEVO.Omen.FirmwareUpdateModule
 
             // Subscribes before the views are registered with regions, so the publish made by the
             // view model constructor can reach this handler.
-            EventAggregator.GetEvent<FirmwareUpdateControlViewModel.ViewModelChangeEvent>()
+            IXVEVO.Omen.Core.Common.Events.Mediator.EventAggregator.GetEvent<FirmwareUpdateControlViewModel.ViewModelChangeEvent>()
                 .Subscribe(ViewModelChange);
 
 

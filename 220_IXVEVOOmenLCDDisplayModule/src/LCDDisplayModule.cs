@@ -1,5 +1,6 @@
 using IXVEVO.Omen.Core.Common.LCDDisplay.Utilities;
 using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.LCDDisplayModule.Models;
 using IXVEVO.Omen.LCDDisplayModule.Views;
 using Prism.Ioc;
 using Prism.Modularity;
@@ -9,6 +10,12 @@ namespace IXVEVO.Omen.LCDDisplayModule
 {
     public class LCDDisplayModule : IModule
     {
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            // One model instance is shared by every view model that is given the interface.
+            containerRegistry.RegisterSingleton<ILCDDisplayControlModel, LCDDisplayControlModel>();
+        }
+
         public void OnInitialized(IContainerProvider containerProvider)
         {
             var regionManager = containerProvider.Resolve<IRegionManager>();

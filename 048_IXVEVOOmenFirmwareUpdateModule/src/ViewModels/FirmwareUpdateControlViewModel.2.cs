@@ -59,7 +59,7 @@ namespace IXVEVO.Omen.FirmwareUpdateModule.ViewModels
 
             // track DimensionEvent
             _analyticsService.SetCustomDimension(trackID, GaConstants.Cd19_ModuleName, GaConstants.UPDATESModuleName);
-            _analyticsService.TrackEvent(trackID, GaConstants.CategoryUpdates, strEventString, strLabel);
+            _analyticsService.TrackEvent(trackID, GaConstants.CategoryUpdates, strEventString, strLabel, 0);
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackID}, Category={GaConstants.CategoryUpdates}, Action=" + strEventString);
 
             await CheckUpdate();
@@ -136,14 +136,14 @@ namespace IXVEVO.Omen.FirmwareUpdateModule.ViewModels
                                 // checked for the 100-percent switch below during this call.
                                 return;
                             }
-                        case ProgressMode.StartToUpdate:
+                        case ProgressMode.Update:
                             {
                                 // StartToUpdate adds the value straight onto 50, so a value of 5
                                 // lands on 55, where the Update phase begins.
                                 updatedDeviceInfoList[index].UpdatingProgressValue = Convert.ToInt32(progress.Item3 + 50d);
                                 return;
                             }
-                        case ProgressMode.Update:
+                        case ProgressMode.Write:
                             {
                                 // Update maps 0..100 percent onto 55..100, e.g. 40 gives 18 + 55 =
                                 // 73.
@@ -154,9 +154,9 @@ namespace IXVEVO.Omen.FirmwareUpdateModule.ViewModels
                             return;
                     }
                 }
-                else if (updatedDeviceInfoList[index].DeviceState == UpdatingState.UPDATING && updatedDeviceInfoList[index].UpdatingProgressValue == 100)
+                else if (updatedDeviceInfoList[index].DeviceState == UpdatingState.Updating && updatedDeviceInfoList[index].UpdatingProgressValue == 100)
                 {
-                    updatedDeviceInfoList[index].DeviceState = UpdatingState.RESULT;
+                    updatedDeviceInfoList[index].DeviceState = UpdatingState.Rebooting;
                 }
             }
         }

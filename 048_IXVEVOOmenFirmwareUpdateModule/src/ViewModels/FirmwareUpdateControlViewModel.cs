@@ -22,10 +22,8 @@ namespace IXVEVO.Omen.FirmwareUpdateModule.ViewModels
         public FirmwareUpdateCommonLib.FirmwareUpdateCommonLib FirmwareUpdateCommonLib => _firmwareUpdateCommonLib;
 
         public FirmwareUpdateControlViewModel(IFirmwareUpdateControlModel firmwareUpdateControlModel, IDialogService dialogService, IEventAggregator ea)
+            : this(firmwareUpdateControlModel, ea, IXVEVO.Omen.Core.Analytics.AnalyticsLocator.AnalyticsService)
         {
-            _firmwareUpdateControlModel = firmwareUpdateControlModel;
-            _ea = ea;
-
             ea.GetEvent<ViewModelChangeEvent>().Publish(this);
             ea.GetEvent<DevicesArrivalEvent>().Subscribe(DevicesPreparedToUpdateHandler);
             ea.GetEvent<AllDevicesRemovalEvent>().Subscribe(DeviceLostHandler);

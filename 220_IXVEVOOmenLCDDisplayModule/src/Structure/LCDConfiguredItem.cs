@@ -6,7 +6,6 @@ using IXVEVO.Omen.Core.Common.LCDDisplay.Structs;
 using Prism.Commands;
 using Prism.Mvvm;
 using Microsoft.Win32;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using System;
 using System.Threading;
 using IXVEVO.Omen.LCDDisplayModule.Events;

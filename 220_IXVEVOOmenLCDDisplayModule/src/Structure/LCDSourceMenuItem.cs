@@ -6,7 +6,6 @@ using Prism.Commands;
 using Prism.Mvvm;
 using Microsoft.Win32;
 using System;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using System.Threading;
 
 namespace IXVEVO.Omen.LCDDisplayModule.Structure

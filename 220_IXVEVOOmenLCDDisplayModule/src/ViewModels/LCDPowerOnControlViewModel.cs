@@ -23,9 +23,9 @@ using IXVEVO.Omen.Core.Common.LCDDisplay.Utilities;
 using IXVEVO.Omen.Core.Common.Structs;
 using IXVEVO.Omen.LCDDisplayModule.Events;
 using IXVEVO.Omen.Core.Common.Utilities;
-using IXVEVO.Omen.LCDDisplayModule.Controls.LCDCustom;
+//TMPusing IXVEVO.Omen.LCDDisplayModule.Controls.LCDCustom;
 using IXVEVO.Omen.LCDDisplayModule.Utilities;
-using IXVEVO.Omen.LCDDisplayModule.VideoTransform;
+//TMPusing IXVEVO.Omen.LCDDisplayModule.VideoTransform;
 using IXVEVO.Omen.LCDDisplayModule.Properties;
 
 

@@ -47,7 +47,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
         /// The pipe name carries the current session id, so each signed-in session gets its own
         /// install-monitor channel.
         /// </summary>
-        private readonly PipeUtility.PipeClientV3 _pipeClientOIM = new PipeUtility.PipeClientV3("IXVEVO.Omen.OmenInstallMonitor" + Process.GetCurrentProcess().SessionId, null, false);
+        private readonly Core.Common.PipeUtility.PipeClientV3 _pipeClientOIM = new Core.Common.PipeUtility.PipeClientV3("IXVEVO.Omen.OmenInstallMonitor" + Process.GetCurrentProcess().SessionId, null, false);
         /// <summary>
         /// Initializes a new instance of the <see cref="LCDSanityCheckViewModel"/> class.
         /// </summary>

@@ -243,7 +243,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
             Enum.TryParse(param as string, out KeyboardLightingConsts.CommonButtonActions action);
             switch (action)
             {
-                case KeyboardLightingConsts.CommonButtonActions.ResetClick:
+                case KeyboardLightingConsts.CommonButtonActions.Reset:
                     // Reset means Balanced with Normal fan, the same as the buttons that start
                     // checked.
                     ApplySettings(PerformanceMode.Default, FanMode.Normal);

@@ -1019,18 +1019,18 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
             {
                 switch (value)
                 {
-                    case CleanCreekStatus.Stopped:
+                    case CleanCreekStatus.ReverseFanReady:
                         CleanCreekStartButtonVisibility = Visibility.Visible;
                         CleanCreekProgressBarVisibility = Visibility.Hidden;
                         CleanCreekCompleteButtonVisibility = Visibility.Hidden;
                         CleanCreekProgressBarValue = 0;
                         break;
-                    case CleanCreekStatus.Started:
+                    case CleanCreekStatus.ReverseFanInProgress:
                         CleanCreekStartButtonVisibility = Visibility.Hidden;
                         CleanCreekProgressBarVisibility = Visibility.Visible;
                         CleanCreekCompleteButtonVisibility = Visibility.Hidden;
                         break;
-                    case CleanCreekStatus.Finished:
+                    case CleanCreekStatus.ReverseFanDone:
                         CleanCreekStartButtonVisibility = Visibility.Hidden;
                         CleanCreekProgressBarVisibility = Visibility.Hidden;
                         CleanCreekCompleteButtonVisibility = Visibility.Visible;
@@ -1061,7 +1061,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
                 TipButton = { MenuAutomationId = "PerformancecontrolCleanCreekTipButton" }
             };
 
-            ManualCleanCreekState = CleanCreekStatus.Stopped;
+            ManualCleanCreekState = CleanCreekStatus.ReverseFanReady;
         }
 
         /// <summary>
@@ -1245,7 +1245,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
                 // neutral colour is used.
                 if (_irTempData.TemperatureInt == -1)
                 {
-                    _cpuUtilInfo.MenuForeground = SystemPerformanceHelper.TemeratureColor[TemperatureState.Little];
+                    _cpuUtilInfo.MenuForeground = SystemPerformanceHelper.TemeratureColor[TemperatureState.Normal];
                     IsSurfaceTempWarningVisible = false;
                 }
                 else
@@ -1264,7 +1264,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
                         overheatThreshold = PerformanceControlHelper.PlatformSettings.IrOverheatThreshold[sensorIndex];
                     }
                     var bOverThreshold = _irTempData.TemperatureInt >= overheatThreshold;
-                    _cpuUtilInfo.MenuForeground = bOverThreshold ? SystemPerformanceHelper.TemeratureColor[TemperatureState.Max] : SystemPerformanceHelper.TemeratureColor[TemperatureState.Warming];
+                    _cpuUtilInfo.MenuForeground = bOverThreshold ? SystemPerformanceHelper.TemeratureColor[TemperatureState.Overheating] : SystemPerformanceHelper.TemeratureColor[TemperatureState.Warning];
                     IsSurfaceTempWarningVisible = bOverThreshold;
                 }
             }
@@ -1280,7 +1280,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
 
             switch (data.Command)
             {
-                case (int)PerformanceControlMsgType.PowerControlAlgorithmState:
+                case (int)Core.Common.Enums.PerformanceControlCmd.AlgorithmState:
                     // Live algorithm values are shown only in modes that do not use user limits.
                     // In Eco and Unleashed the sliders keep their own values.
                     if ((_currentSettingsV1.Mode != PerformanceMode.Eco) &&
@@ -1324,32 +1324,32 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
                         }
                     }
                     break;
-                case (int)PerformanceControlMsgType.PowerControlCleanCreekReport:
+                case (int)Core.Common.Enums.PerformanceControlCmd.CleanCreekReport:
                     if (PerformanceControlHelper.IsCleanCreekSupport)
                     {
                         var report = JsonConvert.DeserializeObject<CleanCreekReport>(data.Data as string);
-                        if (report.ManualCleanCreekStatus == CleanCreekStatus.Started)
+                        if (report.ManualCleanCreekStatus == CleanCreekStatus.ReverseFanInProgress)
                         {
-                            ManualCleanCreekState = CleanCreekStatus.Started;
+                            ManualCleanCreekState = CleanCreekStatus.ReverseFanInProgress;
                             CleanCreekProgressBarValue = report.CleanCreekProgress;
                         }
-                        else if (report.ManualCleanCreekStatus == CleanCreekStatus.Finished)
+                        else if (report.ManualCleanCreekStatus == CleanCreekStatus.ReverseFanDone)
                         {
                             switch (report.ManualCleanCreekCriterion)
                             {
-                                case CleanCreekCriterion.Success:
+                                case CleanCreekCriterion.OK:
                                     {
                                         // Finished is acted on only after a Started report, so a
                                         // repeated or stale success report does nothing. The
                                         // completed state is shown for 5 seconds and then goes
                                         // back to Stopped.
-                                        if (ManualCleanCreekState == CleanCreekStatus.Started)
+                                        if (ManualCleanCreekState == CleanCreekStatus.ReverseFanInProgress)
                                         {
-                                            ManualCleanCreekState = CleanCreekStatus.Finished;
+                                            ManualCleanCreekState = CleanCreekStatus.ReverseFanDone;
                                             Task.Run(async () =>
                                             {
                                                 await Task.Delay(5000);
-                                                ManualCleanCreekState = CleanCreekStatus.Stopped;
+                                                ManualCleanCreekState = CleanCreekStatus.ReverseFanReady;
                                             });
                                         }
                                     }
@@ -1357,14 +1357,14 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
                                 case CleanCreekCriterion.OverheatFailure:
                                 case CleanCreekCriterion.TimeoutFailure:
                                 case CleanCreekCriterion.ProgressFailure:
-                                    ManualCleanCreekState = CleanCreekStatus.Stopped;
+                                    ManualCleanCreekState = CleanCreekStatus.ReverseFanReady;
                                     WarningDialog.DialogType = DialogType.None;
                                     WarningDialog.DialogTitle = Resources.Text_FanCleanerUnableToProceed;
                                     WarningDialog.MenuDescription = Resources.Text_ManualCleanCreekOverheatWarning;
                                     WarningDialog.MenuVisibility = true;
                                     break;
-                                case CleanCreekCriterion.DcDetected:
-                                    ManualCleanCreekState = CleanCreekStatus.Stopped;
+                                case CleanCreekCriterion.ErrorDcMode:
+                                    ManualCleanCreekState = CleanCreekStatus.ReverseFanReady;
                                     WarningDialog.DialogType = DialogType.None;
                                     WarningDialog.DialogTitle = Resources.Text_FanCleanerUnableToProceed;
                                     WarningDialog.MenuDescription = Resources.Text_ManualCleanCreekDcWarning;

@@ -787,7 +787,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
                 SetProperty(ref _maxFanMode, value);
                 if (!_updateMaxFanModeByProgram)
                 {
-                    ThermalMode = value == MaxFanMode.Enabled ? ThermalControl.Full : ThermalControl.OS_DEFAULT;
+                    ThermalMode = value == MaxFanMode.On ? ThermalControl.Full : ThermalControl.OS_DEFAULT;
                 }
             }
         }
@@ -871,13 +871,13 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
             var pcmsg = (obj as PerseusRevMsg).SendParameter as PerformanceControlMsg;
             switch (pcmsg.Command)
             {
-                case PerformanceControlMsg.CommandId.SetLimitStatusIrOverheat:
+                case (int)Core.Common.Enums.PerformanceControlCmd.IsPerformanceLimitDueToIrOverheat:
                     IsPerformanceLimitDueToIrOverheat = (bool)pcmsg.Data;
                     break;
-                case PerformanceControlMsg.CommandId.SetLimitStatusCpuOverheat:
+                case (int)Core.Common.Enums.PerformanceControlCmd.IsPerformanceLimitDueToCpuOverheat:
                     IsPerformanceLimitDueToCpuOverheat = (bool)pcmsg.Data;
                     break;
-                case PerformanceControlMsg.CommandId.SetLimitStatusBatteryDrain:
+                case (int)Core.Common.Enums.PerformanceControlCmd.IsPerformanceLimitDueToBatteryDrain:
                     IsPerformanceLimitDueToBatteryDrain = (bool)pcmsg.Data;
                     break;
                 default:
@@ -944,7 +944,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
             // Full thermal control is the only mode that enables max fan.
             // UpdateMaxFanModeByProgram keeps the MaxFanMode setter from assigning ThermalMode
             // again.
-            var maxfanMode = mode == ThermalControl.Full ? MaxFanMode.Enabled : MaxFanMode.Disabled;
+            var maxfanMode = mode == ThermalControl.Full ? MaxFanMode.On : MaxFanMode.Off;
             _currentSettingsV1.MaxFan = maxfanMode;
             _currentSettingsV1.ThermalControl = mode;
             _currentSettingsV1.Mode = ModeButton.GetInnerPerformanceMode();
@@ -974,7 +974,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
         {
             // If the parameter cannot be parsed, action keeps its default value.
             Enum.TryParse(param as string, out KeyboardLightingConsts.CommonButtonActions action);
-            if (action == KeyboardLightingConsts.CommonButtonActions.RESETBUTTON)
+            if (action == KeyboardLightingConsts.CommonButtonActions.Reset)
             {
                 // Restores the defaults for mode, thermal control, fan speed and curve. Because
                 // the four-argument overload is used, TPP and minimum battery keep their values.
@@ -1013,7 +1013,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
                 this.LogInfo("IsCustomFanCurveEnable = " + IsCustomFanCurveEnable);
                 _currentSettingsV1.CustomFanCurve = customFanCurve;
                 UpdateCustomFanCurveLineData(customFanCurve);// Update GUI when we switched to other Page and Switch back again
-                UpdateIsCustomFanCurveEnableByProgram(customFanCurve.IsEnabled);
+                UpdateIsCustomFanCurveEnableByProgram(customFanCurve.IsEanble);
                 UpdateLowerBoundDataAt90Degree();
             }
 
@@ -1073,7 +1073,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
             var customFanCurve = _currentSettingsV1.CustomFanCurve;
             // The curve is copied, changed and assigned back. The settings Mode is also refreshed
             // from the current button.
-            customFanCurve.IsEnabled = isEnable;
+            customFanCurve.IsEanble = isEnable;
             _currentSettingsV1.CustomFanCurve = customFanCurve;
             _currentSettingsV1.Mode = ModeButton.GetInnerPerformanceMode();
 
@@ -1126,7 +1126,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
         {
             var customFanCurve = PerformanceControlHelper.GetDefaultCustomFanCurve();
             // Resetting the curve keeps the current enabled state.
-            customFanCurve.IsEnabled = IsCustomFanCurveEnable;
+            customFanCurve.IsEanble = IsCustomFanCurveEnable;
 
             // The line data must be rebuilt before UpdateLowerBoundDataAt90Degree, which works on
             // the last item of CustomFanCurveLineDataCollection. The settings curve must also be

@@ -709,7 +709,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
                 // colour, so a sleeping GPU is not flagged by its state colour.
                 var isGpuAbnormalOrInactive = _gpu_Perf_Data.TemperatureInt.Equals(Convert.ToInt32(AbnormalValue)) || _gpu_Perf_Data.TemperatureInt.Equals(Convert.ToInt32(0));
                 _gpuTempInfo.MenuData = _gpu_Perf_Data.TemperatureString;
-                _gpuTempInfo.MenuForeground = isGpuAbnormalOrInactive ? SystemPerformanceHelper.TemeratureColor[TemperatureState.Normal] : SystemPerformanceHelper.TemeratureColor[gpuState];
+                _gpuTempInfo.MenuForeground = (SolidColorBrush)(isGpuAbnormalOrInactive ? SystemPerformanceHelper.TemeratureColor[TemperatureState.Normal] : SystemPerformanceHelper.TemeratureColor[gpuState]);
 
                 // This guard checks for at least one item but writes index 1, so it only holds
                 // while the collection keeps all three items from GetSysInfoCollection.
@@ -724,7 +724,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
                 // colour.
                 var isCpuAbnormal = _cpu_Perf_Data.TemperatureInt.Equals(Convert.ToInt32(AbnormalValue));
                 _cpuTempInfo.MenuData = _cpu_Perf_Data.TemperatureString;
-                _cpuTempInfo.MenuForeground = isCpuAbnormal ? SystemPerformanceHelper.TemeratureColor[TemperatureState.Normal] : SystemPerformanceHelper.TemeratureColor[cpuState];
+                _cpuTempInfo.MenuForeground = (SolidColorBrush)(isCpuAbnormal ? SystemPerformanceHelper.TemeratureColor[TemperatureState.Normal] : SystemPerformanceHelper.TemeratureColor[cpuState]);
 
                 //update CPU utilization
                 await UpdateCpuUtilInfo();
@@ -793,7 +793,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
         private void OnLocationIsDRX2ndDisplay(ShellAppearanceEnum args)
         {
             // The regular layout is only shown in the default shell appearance.
-            RegularViewVisibility = (args == ShellAppearanceEnum.Default) ? true : false;
+            RegularViewVisibility = (args == ShellAppearanceEnum.Regular) ? true : false;
         }
 
         protected virtual void OnAutoSwitchToEcoModeChange(bool isEnable)
@@ -1101,17 +1101,17 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
         /// </summary>
         private void RegisterPerformanceMonitor()
         {
-            PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, _pipeServer_PerformanceMonitorName, PerformanceMonitorRegisterType.SimpleGpuTemp, 1000);
-            PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, _pipeServer_PerformanceMonitorName, PerformanceMonitorRegisterType.SimpleCpuTemp, 1000);
+            PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, _pipeServer_PerformanceMonitorName, PerformanceMonitorRegisterType.GPU_SIMPLE, 1000);
+            PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, _pipeServer_PerformanceMonitorName, PerformanceMonitorRegisterType.CPU_SIMPLE, 1000);
             if (PowerControlHelper.IsSwFanControlSupport)
             {
-                PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, _pipeServer_PerformanceMonitorName, DeviceModel.IsDesktop ? PerformanceMonitorRegisterType.IrTemp : PerformanceMonitorRegisterType.FanSpeed, 1000);
+                PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, _pipeServer_PerformanceMonitorName, DeviceModel.IsDesktop ? PerformanceMonitorRegisterType.AMBIENT_TEMP_DT : PerformanceMonitorRegisterType.FAN_NB, 1000);
             }
             if (PerformanceControlHelper.IsUnleashedModeSupport)
             {
                 // The unleashed-mode source is registered here but not unregistered below, so it
                 // stays subscribed after the page is left.
-                PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, _pipeServer_PerformanceMonitorName, DeviceModel.IsDesktop ? PerformanceMonitorRegisterType.ModuleTemp3 : PerformanceMonitorRegisterType.IR_Unleashed, 1000);
+                PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, _pipeServer_PerformanceMonitorName, DeviceModel.IsDesktop ? PerformanceMonitorRegisterType.ModuleTemp3 : PerformanceMonitorRegisterType.IR_TEMP_NB, 1000);
             }
             SysInfoUpdater(null, null);
             _sysInfoTimer?.Start();
@@ -1123,11 +1123,11 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
         private void UnregisterPerformanceMonitor()
         {
             _sysInfoTimer?.Stop();
-            PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, _pipeServer_PerformanceMonitorName, PerformanceMonitorRegisterType.SimpleGpuTemp, 1000);
-            PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, _pipeServer_PerformanceMonitorName, PerformanceMonitorRegisterType.SimpleCpuTemp, 1000);
+            PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, _pipeServer_PerformanceMonitorName, PerformanceMonitorRegisterType.GPU_SIMPLE, 1000);
+            PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, _pipeServer_PerformanceMonitorName, PerformanceMonitorRegisterType.CPU_SIMPLE, 1000);
             if (PowerControlHelper.IsSwFanControlSupport)
             {
-                PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, _pipeServer_PerformanceMonitorName, DeviceModel.IsDesktop ? PerformanceMonitorRegisterType.IrTemp : PerformanceMonitorRegisterType.FanSpeed, 1000);
+                PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, _pipeServer_PerformanceMonitorName, DeviceModel.IsDesktop ? PerformanceMonitorRegisterType.AMBIENT_TEMP_DT : PerformanceMonitorRegisterType.FAN_NB, 1000);
             }
         }
 

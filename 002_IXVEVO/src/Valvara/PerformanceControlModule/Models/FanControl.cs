@@ -288,7 +288,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.Models
             if (oFanMode != null)
                 settings.FanMode = (FanMode)oFanMode;
             else
-                settings.FanMode = FanMode.Default;
+                settings.FanMode = FanMode.Normal;
 
             return settings;
         }
@@ -299,10 +299,10 @@ namespace IXVEVO.Omen.PerformanceControlModule.Models
 
             if (storage == null)
             {
-                storage = ProfileService.ProfileFactory.CreateProfileStorage("PerformanceControl", null);
+                storage = Features.Services.Profiles.Common.ProfileService.ProfileFactory.CreateProfileStorage("PerformanceControl", null);
             }
             // Runs on every construction and overwrites the previous export file.
-            if (PerformanceControlHelper.GetPlatformSettingsType() != PlatformSettingsType.Null 
+            if (PerformanceControlHelper.GetPlatformSettingsType() != PlatformSettingsType.None 
                 && PerformanceControlGlobalSettings.ExportJsonForTuningTool 
                 && !string.IsNullOrEmpty(PerformanceControlHelper.PlatformSettings.RawJson))
             {
@@ -350,7 +350,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.Models
                 OmenPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
             }
             // Without resetPL1 the reload command is sent with null data.
-            var cmdAdditionalData = resetPL1 ? JsonConvert.SerializeObject(new PerformanceControlReloadSettings(resetPL2: false, resetPL1: true)) : null;
+            var cmdAdditionalData = resetPL1 ? JsonConvert.SerializeObject(new PerformanceControlReloadSettings(isDTBiosControlOverriddenBySw: false, resetPL1: true)) : null;
             await SendPipeMessage(new PerseusRevMsg
             {
                 SendParameter = new PerformanceControlMsg
@@ -376,7 +376,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.Models
         {
             // This uses the same reload command as SendReloadSettings, but it always asks for PL2
             // rather than PL1 to be reset.
-            var cmdAdditionalData = JsonConvert.SerializeObject(new PerformanceControlReloadSettings(resetPL2: true, resetPL1: false));
+            var cmdAdditionalData = JsonConvert.SerializeObject(new PerformanceControlReloadSettings(isDTBiosControlOverriddenBySw: true, resetPL1: false));
             await SendPipeMessage(new PerseusRevMsg
             {
                 SendParameter = new PerformanceControlMsg

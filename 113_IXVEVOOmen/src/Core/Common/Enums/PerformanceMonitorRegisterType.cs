@@ -22,5 +22,12 @@ namespace IXVEVO.Omen.Core.Common.Enums
         SendorGenericAPI_GetGPUTemperatureOnIndex_1,
         SendorGenericAPI_GetCpuTemperature,
         Sensor_AccessoryDaisyChainFanAmbientNTC,
+        // Desktop module temperature sensor 3, shown by the performance page in unleashed mode.
+        ModuleTemp3,
+        // Names 200 ArticunoLightingModule uses for the simple GPU (0) and CPU (1) registrations.
+        PERF_MON_REGISTER_GPU = GPU_SIMPLE,
+        PERF_MON_REGISTER_CPU = CPU_SIMPLE,
+        GpuTempUsage = GPU_SIMPLE,
+        CpuTempUsage = CPU_SIMPLE,
     }
 }

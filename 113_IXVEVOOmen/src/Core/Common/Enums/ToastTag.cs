@@ -16,5 +16,6 @@ namespace IXVEVO.Omen.Core.Common.Enums
         MacroConfig,
         Logo,
         AppLogoOverride,
+        OMEN_Profiles_Notification,
     }
 }

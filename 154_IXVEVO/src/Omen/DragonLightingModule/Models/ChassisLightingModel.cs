@@ -412,7 +412,7 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
             {
                 MenuName = Resources.Text_ApplyAll,
                 MenuCommand = new DelegateCommand<string>(ColorPickerButtonClick),
-                MenuData = ColorPickerConsts.ButtonActions.All.ToString(),
+                MenuData = ColorPickerConsts.ButtonActions.ApplyAll.ToString(),
                 MenuEnabled = false,//set false firstly
                 MenuStyle = Application.Current.Resources["ColorPickerApplyAllButtonStyle"] as Style,
             };
@@ -442,7 +442,7 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
             {
                 MenuImage = colorPickerXImagePath,
                 MenuCommand = new DelegateCommand<string>(ColorPickerButtonClick),
-                MenuData = ColorPickerConsts.ButtonActions.Close.ToString(),
+                MenuData = ColorPickerConsts.ButtonActions.Cancel.ToString(),
                 MenuStyle = Application.Current.Resources["ColorPickerCancelButtonStyle"] as Style,
             };
         }
@@ -561,7 +561,7 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
             index = index - 1;
             ChassisLightingEvents<PhaseClickObject>.Instance.Publish(new PhaseClickObject
             {
-                Action = ChassisLightingConsts.PhaseButtonAction.Remove,
+                Action = ChassisLightingConsts.PhaseButtonAction.Delete,
                 Index = index,
             });
         }
@@ -574,7 +574,7 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
 
             ChassisLightingEvents<PhaseClickObject>.Instance.Publish(new PhaseClickObject
             {
-                Action = ChassisLightingConsts.PhaseButtonAction.Update,
+                Action = ChassisLightingConsts.PhaseButtonAction.Select,
                 Index = index,
             });
         }

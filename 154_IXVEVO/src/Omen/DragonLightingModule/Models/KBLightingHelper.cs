@@ -106,8 +106,8 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
             var mcuLang = await _hsaClient.GetKeyboardLanguage();
             switch (mcuLang)
             {
-                case Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Enums.Mcu.KeyboardLanguage.Global: kbStatic.Language = LightingConsts.KeyboardLang.Global; break;
-                case Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Enums.Mcu.KeyboardLanguage.Japan: kbStatic.Language = LightingConsts.KeyboardLang.JP; break;
+                case Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Enums.Mcu.KeyboardLanguage.LANGUAGE_US: kbStatic.Language = LightingConsts.KeyboardLang.Global; break;
+                case Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK.Enums.Mcu.KeyboardLanguage.LANGUAGE_JP: kbStatic.Language = LightingConsts.KeyboardLang.JP; break;
                 default: kbStatic.Language = LightingConsts.KeyboardLang.Global; break;
             }
             // Cached so SetKeyColor can blank the extra key slots of the Japanese layout.
@@ -224,15 +224,15 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
                 {
                     var settingData = KBLightingAniMcuData.GetLightingEffectSetting(effectSetting);
 
-                    if (settingData.ColorNumber == KeyboardLightingConsts.ColorNumbers.Dual)
+                    if (settingData.ColorNumber == KeyboardLightingConsts.ColorNumbers.COLOR_NUMBER_PRESET)
                     {
                         effectConfig.Themes = settingData.Theme;
-                        effectConfig.Scheme = KeyboardLightingConsts.KbColorScheme.BuildInColor;
+                        effectConfig.Scheme = KeyboardLightingConsts.KbColorScheme.Themes;
                     }
                     else
                     {
-                        effectConfig.Scheme = KeyboardLightingConsts.KbColorScheme.CustomColor;
-                        if (settingData.ColorNumber == KeyboardLightingConsts.ColorNumbers.Single)
+                        effectConfig.Scheme = KeyboardLightingConsts.KbColorScheme.Custom;
+                        if (settingData.ColorNumber == KeyboardLightingConsts.ColorNumbers.COLOR_NUMBER_SINGLE_COLOR)
                         {
                             effectConfig.ColorArray[0] = new SolidColorBrush(System.Windows.Media.Color.FromRgb(settingData.SingleColorR, settingData.SingleColorG, settingData.SingleColorB));
                         }
@@ -298,7 +298,7 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
             // Every non-music change tells the background service to leave music mode first.
             SendPipeMsgAsync(new MessageDragonKB
             {
-                KBEnum = DragonKBEnum.SetMusicMode,
+                KBEnum = DragonKBEnum.Lighting,
                 KBData = null
             });
             await _hsaClient.SetKeyOff();
@@ -308,7 +308,7 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
         {
             SendPipeMsgAsync(new MessageDragonKB
             {
-                KBEnum = DragonKBEnum.SetMusicMode,
+                KBEnum = DragonKBEnum.Lighting,
                 KBData = null
             });
             byte[] colorR = Enumerable.Repeat((byte)0, keyCount).ToArray();
@@ -429,7 +429,7 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
             KBLightingAniMcuData effectSetting = new KBLightingAniMcuData()
             {
                 Effect = effectItem.Effect,
-                Color = KeyboardLightingConsts.AssigningColors.Single
+                Color = KeyboardLightingConsts.AssigningColors.ASSIGNING_COLORS_ALL_KEY
             };
 
             byte[] inputData;
@@ -448,7 +448,7 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
 
                 SendPipeMsgAsync(new MessageDragonKB
                 {
-                    KBEnum = DragonKBEnum.SetMusicMode,
+                    KBEnum = DragonKBEnum.Lighting,
                     KBData = settingData
                 });
             }
@@ -456,17 +456,17 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
             {
                 SendPipeMsgAsync(new MessageDragonKB
                 {
-                    KBEnum = DragonKBEnum.SetMusicMode,
+                    KBEnum = DragonKBEnum.Lighting,
                     KBData = null
                 });
-                if (effectItem.Scheme == KeyboardLightingConsts.KbColorScheme.BuildInColor)
+                if (effectItem.Scheme == KeyboardLightingConsts.KbColorScheme.Themes)
                 {
                     effectSetting.Theme = effectItem.Themes;
-                    effectSetting.ColorNumber = KeyboardLightingConsts.ColorNumbers.Dual;
+                    effectSetting.ColorNumber = KeyboardLightingConsts.ColorNumbers.COLOR_NUMBER_PRESET;
                 }
                 else
                 {
-                    effectSetting.Theme = KeyboardLightingConsts.KbThemes.AlwaysOn;
+                    effectSetting.Theme = KeyboardLightingConsts.KbThemes.SHOW_MODE_MULTI_COLOR;
                     // ColorNumber is stored as count minus one, so one colour gives 0 and four
                     // colours give 3.
                     effectSetting.ColorNumber = (KeyboardLightingConsts.ColorNumbers)(effectItem.ColorArray.Count() - 1);

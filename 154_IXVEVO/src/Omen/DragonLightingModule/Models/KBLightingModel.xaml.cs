@@ -382,7 +382,7 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
 
             // Only JP changes the key table and style. Every other value, Gobal included, keeps
             // the global table and RegularKeyStyle.
-            if (keyboardLang != LightingConsts.KeyboardLang.Gobal)
+            if (keyboardLang != LightingConsts.KeyboardLang.Global)
             {
                 if (keyboardLang == LightingConsts.KeyboardLang.JP)
                 {
@@ -993,7 +993,7 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
                 new KBLightingMenuItem(){
                     MenuName = Resources.Text_Theme,
                     MenuCommand = SchemeButtonClickCommand,
-                    MenuData = KeyboardLightingConsts.KbColorScheme.Theme.ToString(),
+                    MenuData = KeyboardLightingConsts.KbColorScheme.Themes.ToString(),
                     MenuStyle = Application.Current.Resources["ChassisLightingModeMenuButtonStyle"] as Style,
                     MenuChecked = false,
                     MenuGroupName = "ColorScheme"
@@ -1113,7 +1113,7 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
                     MenuImagePressed = string.Format("/IXVEVO.Omen.Core.UI.Common;component/Assets/KBLightingDirection/{0}-{1}.png", "left", "active"),
 
                     MenuCommand = DirectionMenuClickCommand,
-                    MenuData = KeyboardLightingConsts.Directions.Left.ToString(),
+                    MenuData = KeyboardLightingConsts.Directions.DIRECTION_RIGHT_TO_LEFT.ToString(),
                     MenuStyle = Application.Current.Resources["AniDirectionButtonStyle"] as Style,
                     MenuChecked = false,
                     MenuGroupName = "AniDirection"
@@ -1124,7 +1124,7 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
                     MenuImagePressed = string.Format("/IXVEVO.Omen.Core.UI.Common;component/Assets/KBLightingDirection/{0}-{1}.png", "right", "active"),
 
                     MenuCommand = DirectionMenuClickCommand,
-                    MenuData = KeyboardLightingConsts.Directions.right.ToString(),
+                    MenuData = KeyboardLightingConsts.Directions.DIRECTION_LEFT_TO_RIGHT.ToString(),
                     MenuStyle = Application.Current.Resources["AniDirectionButtonStyle"] as Style,
                     MenuChecked = false,
                     MenuGroupName = "AniDirection"
@@ -1135,7 +1135,7 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
                     MenuImagePressed = string.Format("/IXVEVO.Omen.Core.UI.Common;component/Assets/KBLightingDirection/{0}-{1}.png", "up", "active"),
 
                     MenuCommand = DirectionMenuClickCommand,
-                    MenuData = KeyboardLightingConsts.Directions.up.ToString(),
+                    MenuData = KeyboardLightingConsts.Directions.DIRECTION_UP.ToString(),
                     MenuStyle = Application.Current.Resources["AniDirectionButtonStyle"] as Style,
                     MenuChecked = false,
                     MenuGroupName = "AniDirection"
@@ -1146,7 +1146,7 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
                     MenuImagePressed = string.Format("/IXVEVO.Omen.Core.UI.Common;component/Assets/KBLightingDirection/{0}-{1}.png", "down", "active"),
 
                     MenuCommand = DirectionMenuClickCommand,
-                    MenuData = KeyboardLightingConsts.Directions.down.ToString(),
+                    MenuData = KeyboardLightingConsts.Directions.DIRECTION_DOWN.ToString(),
                     MenuStyle = Application.Current.Resources["AniDirectionButtonStyle"] as Style,
                     MenuChecked = false,
                     MenuGroupName = "AniDirection"
@@ -1157,7 +1157,7 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
                     MenuImagePressed = string.Format("/IXVEVO.Omen.Core.UI.Common;component/Assets/KBLightingDirection/{0}-{1}.png", "inwards", "active"),
 
                     MenuCommand = DirectionMenuClickCommand,
-                    MenuData = KeyboardLightingConsts.Directions.inwards.ToString(),
+                    MenuData = KeyboardLightingConsts.Directions.DIRECTION_INWARD.ToString(),
                     MenuStyle = Application.Current.Resources["AniDirectionButtonStyle"] as Style,
                     MenuChecked = false,
                     MenuGroupName = "AniDirection"
@@ -1168,7 +1168,7 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
                     MenuImagePressed = string.Format("/IXVEVO.Omen.Core.UI.Common;component/Assets/KBLightingDirection/{0}-{1}.png", "outwards", "active"),
 
                     MenuCommand = DirectionMenuClickCommand,
-                    MenuData = KeyboardLightingConsts.Directions.outwards.ToString(),
+                    MenuData = KeyboardLightingConsts.Directions.DIRECTION_OUTWARD.ToString(),
                     MenuStyle = Application.Current.Resources["AniDirectionButtonStyle"] as Style,
                     MenuChecked = false,
                     MenuGroupName = "AniDirection"
@@ -1296,7 +1296,7 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
             KBBaseLightingEvents<AniColorClickObject>.Instance.Publish(
                 new AniColorClickObject()
                 {
-                    Action = ChassisLightingConsts.PhaseButtonAction.AddOrDelete,
+                    Action = ChassisLightingConsts.PhaseButtonAction.Select,
                     Index = index
                 }
             );

@@ -186,6 +186,18 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
             LIGHTING_EFFECT_RAINDROP = 8,
             LIGHTING_EFFECT_HP_ANIMATION = 9,
         }
+
+        /// <summary>
+        /// Effect ids as stored under the animation registry key; they follow KbLightingEffect's
+        /// numbering. OFF (0) means no effect was ever stored, Music is the bass/treble effect.
+        /// </summary>
+        public enum KeyboardAnimationMode
+        {
+            OFF = 0,
+            StarryNight = KbLightingEffect.LIGHTING_EFFECT_STATIC_SHUFFLE,
+            Drops = KbLightingEffect.LIGHTING_EFFECT_RAINDROP,
+            Music = KbLightingEffect.LIGHTING_EFFECT_HP_ANIMATION,
+        }
     }
 
 }

@@ -88,7 +88,7 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
             return registryValue;
         }
 
-        public async Task<bool> WriteRegistryValue(string keyPath, string keyName, object keyValue, RegistryValueDataTypes valueKind = RegistryValueDataTypes.RegDword)
+        public async Task<bool> WriteRegistryValue(string keyPath, string keyName, object keyValue, RegistryValueDataTypes valueKind = RegistryValueDataTypes.Dword)
         {
             try
             {
@@ -229,7 +229,7 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
                 VSAppCenterLogger.Instance.SendEvent("RpcCallEvent", $"{nameof(GetKeyboardLanguage)}: {ex.Message}");
                 // Any failure falls back to the Global layout, so the JP images are shown only
                 // when the keyboard reports JP.
-                return KeyboardLanguage.Global;
+                return KeyboardLanguage.LANGUAGE_US;
             }
         }
     }

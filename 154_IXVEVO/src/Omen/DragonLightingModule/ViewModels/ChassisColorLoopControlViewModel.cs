@@ -53,7 +53,7 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
         /// </summary>
         /// <param name="lightingModel"></param>
         public ChassisColorLoopControlViewModel(IChassisLightingModel lightingModel, IAnalyticsService analyticsService)
-            : base(lightingModel, ChassisModeSetting.ColorLoopMode, analyticsService)
+            : base(lightingModel, ChassisModeSetting.ColorLoop, analyticsService)
         {
             // Every collection and label is read from the model before the event subscriptions,
             // because the handlers index PhaseButtonCollection and ZoneButtonCollection.
@@ -211,7 +211,7 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
                     SendSetColorCMD();
                     HPA_DeleteAPhase(currentPhase);
                     break;
-                case PhaseButtonAction.SwitchPhase:
+                case PhaseButtonAction.Select:
                     currentPhase = obj.Index;
                     break;
             }

@@ -83,8 +83,8 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
             // A new dictionary is built on every restore, so brightness from an earlier restore
             // never carries over.
             chassisLightingBrightnessSettingList = new Dictionary<ChassisModeSetting, BrightnessSetting>();
-            chassisLightingBrightnessSettingList.Add(ChassisModeSetting.StaticColorMode, ConvertBrightnessFromInt(obj.BrightnessStaticColorMode));
-            chassisLightingBrightnessSettingList.Add(ChassisModeSetting.ColorLoopMode, ConvertBrightnessFromInt(obj.BrightnessColorLoopMode));
+            chassisLightingBrightnessSettingList.Add(ChassisModeSetting.StaticColor, ConvertBrightnessFromInt(obj.BrightnessStaticColorMode));
+            chassisLightingBrightnessSettingList.Add(ChassisModeSetting.ColorLoop, ConvertBrightnessFromInt(obj.BrightnessColorLoopMode));
 
             // Saved durations are stored as 1, 3 or 6. Any other value leaves Duration as it was
             // and publishes nothing.
@@ -139,19 +139,19 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
             ChassisLightingSettingControl = chassisLightingSettingControlList[obj];
             switch (obj)
             {
-                case ChassisModeSetting.StaticColorMode:
+                case ChassisModeSetting.StaticColor:
                     BrightnessControlVisibility = true;
                     DurationControlVisibility = false;
                     // Setting Brightness also publishes it and sends it to the device, so
                     // switching mode reapplies that mode's stored brightness.
                     Brightness = chassisLightingBrightnessSettingList[obj];
                     break;
-                case ChassisModeSetting.ColorLoopMode:
+                case ChassisModeSetting.ColorLoop:
                     BrightnessControlVisibility = true;
                     DurationControlVisibility = true;
                     Brightness = chassisLightingBrightnessSettingList[obj];
                     break;
-                case ChassisModeSetting.OffMode:
+                case ChassisModeSetting.Off:
                     BrightnessControlVisibility = false;
                     DurationControlVisibility = false;
                     break;

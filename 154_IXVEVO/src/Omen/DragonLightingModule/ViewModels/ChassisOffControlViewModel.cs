@@ -4,7 +4,7 @@ using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.UI.Common.CommonUiAnalytics;
 using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
 using IXVEVO.Omen.Core.UI.Common.Models;
-using IXVEVO.Omen.Core.UI.Common.Models.ChassisLightingConsts;
+using static IXVEVO.Omen.Core.UI.Common.Models.ChassisLightingConsts;
 using IXVEVO.Omen.DragonLightingModule.Models;
 
 namespace IXVEVO.Omen.DragonLightingModule.ViewModels

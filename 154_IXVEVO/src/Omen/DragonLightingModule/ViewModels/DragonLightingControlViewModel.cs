@@ -4,7 +4,7 @@ using IXVEVO.Omen.Core.UI.Common.Events;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.DragonLightingModule.Models;
-using IXVEVO.Omen.DragonLightingModule.Models.LightingConsts;
+using static IXVEVO.Omen.DragonLightingModule.Models.LightingConsts;
 using Prism.Mvvm;
 using Prism.Regions;
 using System.Collections.ObjectModel;

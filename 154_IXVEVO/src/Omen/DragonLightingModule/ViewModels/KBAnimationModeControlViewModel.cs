@@ -1,8 +1,8 @@
 using static IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
-using IXVEVO.Omen.Core.UI.Common.Models.ChassisLightingConsts;
+using static IXVEVO.Omen.Core.UI.Common.Models.ChassisLightingConsts;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.DragonLightingModule.Models;
-using IXVEVO.Omen.DragonLightingModule.Models.LightingConsts;
+using static IXVEVO.Omen.DragonLightingModule.Models.LightingConsts;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Analytics.Infrastructure;
 using System.Collections.Generic;
@@ -103,7 +103,7 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
                     UpdateSelectedEditColor(CurrentEffect.ColorArray.Count - 1);
                     ApplyButton.MenuEnabled = true;
                     break;
-                case PhaseButtonAction.Remove:
+                case PhaseButtonAction.Delete:
                     CurrentEffect.ColorArray.RemoveAt(obj.Index);
                     UpdateSelectedEditColor(CurrentEffect.ColorArray.Count - 1);
                     ApplyButton.MenuEnabled = true;
@@ -145,7 +145,7 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
             SchemeButtonsVisible = true;
             OtherSettingVisible = true;
             AddDelColorButtonsVisible = true;
-            if (CurrentEffect.Scheme == KbColorScheme.KB_COLOR_SCHEME_THEMED)
+            if (CurrentEffect.Scheme == KbColorScheme.Themes)
                 ThemeButtonsVisible = true;
 
             // The Scheme enum value is used directly as an index into the scheme buttons, so the
@@ -226,7 +226,7 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
 
             base.ColorPickerSelChanged(obj);
             UpdateColorPickerValue();
-            if (obj == ColorPicker.ColorPickerAdv)
+            if (obj == ColorPicker.Advanced)
             {
                 HPA_AdvancedColorClicked();
             }
@@ -357,7 +357,7 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
         {
             string zone_used = "N/A";
 
-            if (CurrentEffect.Scheme == KbColorScheme.KB_COLOR_SCHEME_SELECTED)
+            if (CurrentEffect.Scheme == KbColorScheme.Custom)
             {
                 // The count reported is one more than the number of colours; for example 3 colours
                 // give "4". Schemes other than SELECTED report "N/A".

@@ -1,6 +1,7 @@
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.PipeUtility;
+using PipeUtility = IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using Newtonsoft.Json;
 using System;
@@ -130,7 +131,7 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
             {
                 WriteModeReg(lightingDefaultData.Mode);
 
-                WriteBrightness(ChassisLightingConsts.ChassisModeSetting.Static, lightingDefaultData.BrightnessStaticColorMode);
+                WriteBrightness(ChassisLightingConsts.ChassisModeSetting.StaticColor, lightingDefaultData.BrightnessStaticColorMode);
                 WriteStaticColor(lightingDefaultData.StaticColorInfo);
 
                 WriteBrightness(ChassisLightingConsts.ChassisModeSetting.ColorLoop, lightingDefaultData.BrightnessColorLoopMode);
@@ -175,13 +176,13 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
             await _hsaClient.WriteRegistryValue(
                 @"HKEY_CURRENT_USER\SOFTWARE\IXVEVO\VALVARA Ally\DragonLighting\Chassis",
                 "Mode",
-                mode, Ixvevo.Bridge.Client.SDKs.WindowsRegistrySDK.Enums.RegistryValueDataTypes.REG_DWORD);
+                mode, Ixvevo.Bridge.Client.SDKs.WindowsRegistrySDK.Enums.RegistryValueDataTypes.Dword);
         }
 
         public static async void WriteBrightness(ChassisLightingConsts.ChassisModeSetting mode, int brightness)
         {
             string modeSettingPath = @"HKEY_CURRENT_USER\SOFTWARE\IXVEVO\VALVARA Ally\DragonLighting\Chassis";
-            if (mode == ChassisLightingConsts.ChassisModeSetting.Static) 
+            if (mode == ChassisLightingConsts.ChassisModeSetting.StaticColor) 
             {
                 modeSettingPath = Path.Combine(@"HKEY_CURRENT_USER\SOFTWARE\IXVEVO\VALVARA Ally\DragonLighting\Chassis", "P" + staticPhaseIndex.ToString());
             }
@@ -189,7 +190,7 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
             await _hsaClient.WriteRegistryValue(
                 modeSettingPath,
                 "Brightness",
-                brightness, Ixvevo.Bridge.Client.SDKs.WindowsRegistrySDK.Enums.RegistryValueDataTypes.REG_DWORD);
+                brightness, Ixvevo.Bridge.Client.SDKs.WindowsRegistrySDK.Enums.RegistryValueDataTypes.Dword);
         }
         
         public static void WriteStaticColor(SolidColorBrush[] colorBrush)
@@ -219,7 +220,7 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
             await _hsaClient.WriteRegistryValue(
                 @"HKEY_CURRENT_USER\SOFTWARE\IXVEVO\VALVARA Ally\DragonLighting\Chassis",
                 "Duration",
-                duration, Ixvevo.Bridge.Client.SDKs.WindowsRegistrySDK.Enums.RegistryValueDataTypes.REG_DWORD);
+                duration, Ixvevo.Bridge.Client.SDKs.WindowsRegistrySDK.Enums.RegistryValueDataTypes.Dword);
         }
 
         private static async void WriteZoneColor(int phaseIndex, SolidColorBrush[] colorBrush)
@@ -240,7 +241,7 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
                 await _hsaClient.WriteRegistryValue(
                     regPath,
                     "Z" + idx.ToString(),
-                    intValue, Ixvevo.Bridge.Client.SDKs.WindowsRegistrySDK.Enums.RegistryValueDataTypes.REG_DWORD);
+                    intValue, Ixvevo.Bridge.Client.SDKs.WindowsRegistrySDK.Enums.RegistryValueDataTypes.Dword);
             }
         }
 

@@ -323,7 +323,7 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
                 case BrightnessSetting.Dim:
                     alpharValue = brightnessDim;
                     break;
-                case BrightnessSetting.High:
+                case BrightnessSetting.Bright:
                     alpharValue = brightnessBright;
                     break;
                 default:

@@ -13,7 +13,6 @@ using IXVEVO.Omen.DragonLightingModule.Models;
 using IXVEVO.Omen.Core.Analytics.Infrastructure;
 using System.Windows.Controls;
 using IXVEVO.Omen.Core.UI.Common.CommonUiAnalytics;
-using IXVEVO.Omen.Core.Logging;
 using IXVEVO.Omen.Core.Common;
 using Prism.Mvvm;
 

@@ -5,7 +5,6 @@ using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Prism.Commands;
 using Prism.Events;
 using System.Windows.Controls;
-using IXVEVO.Omen.Core.Common.Config;
 using IXVEVO.Omen.DragonLightingModule.Properties;
 using IXVEVO.Omen.Core.Common.Events;
 using System;

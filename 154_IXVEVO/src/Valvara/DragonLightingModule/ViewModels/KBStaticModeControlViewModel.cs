@@ -156,7 +156,7 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
                 {
                     // Leaving clears every key border, including the white border of the selected
                     // zone.
-                    case KeyboardLightingConsts.iHover.leaveZone:
+                    case KeyboardLightingConsts.iHover.NONE:
                         {
                             for (int i = 0; i < KeysCollection.Count; i++)
                             {
@@ -165,7 +165,7 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
                             break;
                         }
 
-                    case KeyboardLightingConsts.iHover.H1:
+                    case KeyboardLightingConsts.iHover.Foreground:
                         {
                             for (int i = 0; i < KeysCollection.Count; i++)
                             {
@@ -178,7 +178,7 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
                             break;
                         }
 
-                    case KeyboardLightingConsts.iHover.H2:
+                    case KeyboardLightingConsts.iHover.Background:
                         {
                             for (int i = 0; i < KeysCollection.Count; i++)
                             {
@@ -191,9 +191,9 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
                             break;
                         }
 
-                    case KeyboardLightingConsts.iHover.enterZone1:
+                    case KeyboardLightingConsts.iHover.ForegroundLeave:
                         {
-                            if (curZone == KeyboardLightingConsts.CurZone.ZONE1)
+                            if (curZone == KeyboardLightingConsts.CurZone.Foreground)
                             {
                                 for (int i = 0; i < KeysCollection.Count; i++)
                                 {
@@ -217,9 +217,9 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
                             break;
                         }
 
-                    case KeyboardLightingConsts.iHover.enterZone2:
+                    case KeyboardLightingConsts.iHover.BackgroundLeave:
                         {
-                            if (KeyboardLightingConsts.CurZone.ZONE2 == curZone)
+                            if (KeyboardLightingConsts.CurZone.Background == curZone)
                             {
                                 for (int i = 0; i < KeysCollection.Count; i++)
                                 {
@@ -488,7 +488,7 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
             // -1 means no key is currently checked in Custom mode. Any other value is an index
             // into KeysCollection.
             iChecked = -1;
-            _CurHover = KeyboardLightingConsts.iHover.leaveZone;
+            _CurHover = KeyboardLightingConsts.iHover.NONE;
             // NONE means no template has been chosen yet. SetColorToHW stops before sending
             // anything while the mode is NONE.
             _CurMode = KeyboardLighting.StaticMode.NONE;
@@ -652,7 +652,7 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
             VisibilityBasic = Visibility.Visible;
             EnableRestoreBtn(false);
             ((MenuItem)SelectionButtonCollection[0].curcolor).MenuChecked = true;
-            curZone = KeyboardLightingConsts.CurZone.ZONE1;
+            curZone = KeyboardLightingConsts.CurZone.Foreground;
             switch (curMode)
             {
                 case KeyboardLighting.StaticMode.WASD:
@@ -730,12 +730,12 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
                 for (int i = 0; i < KeysCollection.Count(); i++)
                 {
                     KeysCollection[i].curKeyItem.MenuBackgroundBrush = keyBrushes[i];
-                    if (ZONE2CheckableItemName == string.Empty && Convert.ToInt16(((KBLightingMenuItem)KeysCollection[i].curKeyItem).MenuTag) == (int)KeyboardLightingConsts.CurZone.ZONE2)
+                    if (ZONE2CheckableItemName == string.Empty && Convert.ToInt16(((KBLightingMenuItem)KeysCollection[i].curKeyItem).MenuTag) == (int)KeyboardLightingConsts.CurZone.Background)
                     {
                         ZONE2CheckableItemName = KeysCollection[i].curKeyItem.MenuBackgroundBrush.ToString();
                     }
 
-                    if (ZONE1CheckableItemName == string.Empty && Convert.ToInt16(((KBLightingMenuItem)KeysCollection[i].curKeyItem).MenuTag) == (int)KeyboardLightingConsts.CurZone.ZONE1)
+                    if (ZONE1CheckableItemName == string.Empty && Convert.ToInt16(((KBLightingMenuItem)KeysCollection[i].curKeyItem).MenuTag) == (int)KeyboardLightingConsts.CurZone.Foreground)
                     {
                         ZONE1CheckableItemName = KeysCollection[i].curKeyItem.MenuBackgroundBrush.ToString();
                     }
@@ -755,7 +755,7 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
                 Zone1Item.curcolor.MenuBackgroundBrush = (SolidColorBrush)KBAdvColorConverter.conv.ConvertFromString(ZONE1CheckableItemName);
                 Zone2Item.curcolor.MenuBackgroundBrush = (SolidColorBrush)KBAdvColorConverter.conv.ConvertFromString(ZONE2CheckableItemName);
 
-                if (curZone == KeyboardLightingConsts.CurZone.ZONE1)
+                if (curZone == KeyboardLightingConsts.CurZone.Foreground)
                 {
                     selectedColor(ZONE1CheckableItemName);
                 }
@@ -860,7 +860,7 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
                         for (int i = 0; i < KeysCollection.Count(); i++)
                         {
                             KBLightingInfoValue tempInfo = KeysCollection[i];
-                            if ((KeyboardLightingConsts.CurZone)(int)((KBLightingMenuItem)tempInfo.curKeyItem).MenuTag == KeyboardLightingConsts.CurZone.ZONE1)
+                            if ((KeyboardLightingConsts.CurZone)(int)((KBLightingMenuItem)tempInfo.curKeyItem).MenuTag == KeyboardLightingConsts.CurZone.Foreground)
                             {
                                 obj.keyCollection.Add(i, tempInfo.curKeyItem.MenuBackgroundBrush);
                             }
@@ -1021,12 +1021,12 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
                     if (((KBLightingMenuItem)curBox.curKeyItem).MenuTag.ToString() == ((KBLightingMenuItem)Zone1Item.curcolor).MenuTag.ToString())
                     {
                         ((MenuItem)Zone1Item.curcolor).MenuChecked = true;
-                        curZone = KeyboardLightingConsts.CurZone.ZONE1;
+                        curZone = KeyboardLightingConsts.CurZone.Foreground;
                     }
                     else if (((KBLightingMenuItem)curBox.curKeyItem).MenuTag.ToString() == ((KBLightingMenuItem)Zone2Item.curcolor).MenuTag.ToString())
                     {
                         ((MenuItem)Zone2Item.curcolor).MenuChecked = true;
-                        curZone = KeyboardLightingConsts.CurZone.ZONE2;
+                        curZone = KeyboardLightingConsts.CurZone.Background;
                     }
 
                     ((KBLightingMenuItem)curBox.curKeyItem).MenuBorderBrush = (SolidColorBrush)KBAdvColorConverter.conv.ConvertFromString(designWhiteColor);
@@ -1148,7 +1148,7 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
                 {
                     for (int i = 0; i < KeysCollection.Count(); i++)
                     {
-                        if (Convert.ToInt16(((KBLightingMenuItem)KeysCollection[i].curKeyItem).MenuTag) == (int)KeyboardLightingConsts.CurZone.ZONE1)
+                        if (Convert.ToInt16(((KBLightingMenuItem)KeysCollection[i].curKeyItem).MenuTag) == (int)KeyboardLightingConsts.CurZone.Foreground)
                         {
                             hackCount++;
                             colorSwitch = KeysCollection[i].curKeyItem.MenuBackgroundBrush.ToString();
@@ -1208,11 +1208,11 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
                 {
                     ((KBLightingMenuItem)KeysCollection[i].curKeyItem).MenuBorderBrush = (SolidColorBrush)KBAdvColorConverter.conv.ConvertFromString(designWhiteColor);
                 }
-                else if (Convert.ToUInt16(((KBLightingMenuItem)KeysCollection[i].curKeyItem).MenuTag) == (int)KeyboardLightingConsts.CurZone.ZONE1)
+                else if (Convert.ToUInt16(((KBLightingMenuItem)KeysCollection[i].curKeyItem).MenuTag) == (int)KeyboardLightingConsts.CurZone.Foreground)
                 {
                     ((KBLightingMenuItem)KeysCollection[i].curKeyItem).MenuBorderBrush = (SolidColorBrush)KBAdvColorConverter.conv.ConvertFromString(designWhiteColor);
                 }
-                else if (Convert.ToUInt16(((KBLightingMenuItem)KeysCollection[i].curKeyItem).MenuTag) == (int)KeyboardLightingConsts.CurZone.ZONE2)
+                else if (Convert.ToUInt16(((KBLightingMenuItem)KeysCollection[i].curKeyItem).MenuTag) == (int)KeyboardLightingConsts.CurZone.Background)
                 {
                     ((KBLightingMenuItem)KeysCollection[i].curKeyItem).MenuBorderBrush = (SolidColorBrush)KBAdvColorConverter.conv.ConvertFromString("Transparent");
                 }
@@ -1449,12 +1449,12 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
                 ((KBLightingMenuItem)KeysCollection[i].curKeyItem).MenuBorderBrush = (SolidColorBrush)KBAdvColorConverter.conv.ConvertFromString(Transparent);
                 if (KeysCollection[i].curKeyItem.MenuChecked)
                 {
-                    ((KBLightingMenuItem)KeysCollection[i].curKeyItem).MenuTag = (int)KeyboardLightingConsts.CurZone.ZONE1;
+                    ((KBLightingMenuItem)KeysCollection[i].curKeyItem).MenuTag = (int)KeyboardLightingConsts.CurZone.Foreground;
                     KeysCollection[i].curKeyItem.MenuBackgroundBrush = CurMainBrush;
                 }
                 else if (!KeysCollection[i].curKeyItem.MenuChecked)
                 {
-                    ((KBLightingMenuItem)KeysCollection[i].curKeyItem).MenuTag = (int)KeyboardLightingConsts.CurZone.ZONE2;
+                    ((KBLightingMenuItem)KeysCollection[i].curKeyItem).MenuTag = (int)KeyboardLightingConsts.CurZone.Background;
                     KeysCollection[i].curKeyItem.MenuBackgroundBrush = Cur2ndBrush;
                 }
             }
@@ -1496,12 +1496,12 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
                 for (int i = 0; i < KeysCollection.Count(); i++)
                 {
                     ((KBLightingMenuItem)KeysCollection[i].curKeyItem).MenuBorderBrush = (SolidColorBrush)KBAdvColorConverter.conv.ConvertFromString(Transparent);
-                    if (Convert.ToInt16(((KBLightingMenuItem)KeysCollection[i].curKeyItem).MenuTag) == (int)KeyboardLightingConsts.CurZone.ZONE1)
+                    if (Convert.ToInt16(((KBLightingMenuItem)KeysCollection[i].curKeyItem).MenuTag) == (int)KeyboardLightingConsts.CurZone.Foreground)
                     {
                         CurMainBrush = KeysCollection[i].curKeyItem.MenuBackgroundBrush;
                         KeysCollection[i].curKeyItem.MenuChecked = true;
                     }
-                    else if (Convert.ToInt16(((KBLightingMenuItem)KeysCollection[i].curKeyItem).MenuTag) == (int)KeyboardLightingConsts.CurZone.ZONE2)
+                    else if (Convert.ToInt16(((KBLightingMenuItem)KeysCollection[i].curKeyItem).MenuTag) == (int)KeyboardLightingConsts.CurZone.Background)
                     {
                         Cur2ndBrush = KeysCollection[i].curKeyItem.MenuBackgroundBrush;
                     }
@@ -1542,7 +1542,7 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
                 KBLightingInfoValue Zone2Item = SelectionButtonCollection[1];
 
                 Zone1Item.curcolor.MenuChecked = true;
-                curZone = KeyboardLightingConsts.CurZone.ZONE1;
+                curZone = KeyboardLightingConsts.CurZone.Foreground;
             }
 
             // Index 2 is assumed to be a common button that must be enabled here; the collection
@@ -1643,8 +1643,8 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
                 // B. For example, "#FFF9350F" gives [0xFF, 0xF9, 0x35, 0x0F]. A six-digit
                 // "#RRGGBB" string would shift every channel by one position.
                 byte[] RGBItem = StringToByteArray(CurColor);
-                HueValue = KBAdvColorConverter.ConvertRGBtoHSL(Convert.ToDouble(RGBItem[1]), Convert.ToDouble(RGBItem[2]), Convert.ToDouble(RGBItem[3]), SharedLightingConsts.HSL.H);
-                BrightValue = KBAdvColorConverter.ConvertRGBtoHSL(Convert.ToDouble(RGBItem[1]), Convert.ToDouble(RGBItem[2]), Convert.ToDouble(RGBItem[3]), SharedLightingConsts.HSL.L);
+                HueValue = KBAdvColorConverter.ConvertRGBtoHSL(Convert.ToDouble(RGBItem[1]), Convert.ToDouble(RGBItem[2]), Convert.ToDouble(RGBItem[3]), SharedLightingConsts.HSL.Hue);
+                BrightValue = KBAdvColorConverter.ConvertRGBtoHSL(Convert.ToDouble(RGBItem[1]), Convert.ToDouble(RGBItem[2]), Convert.ToDouble(RGBItem[3]), SharedLightingConsts.HSL.Brightness);
                 BrightThumbColor = (SolidColorBrush)KBAdvColorConverter.conv.ConvertFromString(CurColor);
                 HueThumbColor = (SolidColorBrush)KBAdvColorConverter.conv.ConvertFromString(CurColor);
             }
@@ -1714,7 +1714,7 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
                                     ((KBLightingMenuItem)KeysCollection[j].curKeyItem).MenuTag = 0;
                                 }
 
-                                if (Convert.ToInt16(((KBLightingMenuItem)KeysCollection[j].curKeyItem).MenuTag) == (int)KeyboardLightingConsts.CurZone.ZONE1)
+                                if (Convert.ToInt16(((KBLightingMenuItem)KeysCollection[j].curKeyItem).MenuTag) == (int)KeyboardLightingConsts.CurZone.Foreground)
                                 {
                                     colorR[j] = obj.BrushZone0.Color.R;
                                     colorG[j] = obj.BrushZone0.Color.G;
@@ -1872,7 +1872,7 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
             KBLightingInfoValue Zone2Item = SelectionButtonCollection[1];
             if (curMode != KeyboardLighting.StaticMode.CUSTOM)
             {
-                if (curZone == KeyboardLightingConsts.CurZone.ZONE1)
+                if (curZone == KeyboardLightingConsts.CurZone.Foreground)
                 {
                     selectedColor(Zone1Item.curcolor.MenuBackgroundBrush.ToString());
                 }
@@ -1900,11 +1900,11 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
             KBLightingInfoValue Zone1Item = SelectionButtonCollection[0];
             if (Zone1Item.curcolor.MenuChecked)
             {
-                curZone = KeyboardLightingConsts.CurZone.ZONE1;
+                curZone = KeyboardLightingConsts.CurZone.Foreground;
             }
             else
             {
-                curZone = KeyboardLightingConsts.CurZone.ZONE2;
+                curZone = KeyboardLightingConsts.CurZone.Background;
             }
         }
 

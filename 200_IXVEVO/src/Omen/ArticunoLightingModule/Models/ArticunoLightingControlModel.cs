@@ -737,7 +737,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
             // port key is cleared first so stale fan values do not remain.
             _globalStorage.SetValue(portKey, zoneNumberKey, deviceData.PortNumber);
             _globalStorage.SetValue(portKey, ledCountKey, deviceData.LEDNumber);
-            _globalStorage.SetValue(portKey, deviceTypeKey, (int)LightingDeviceType.LegacyFan);
+            _globalStorage.SetValue(portKey, deviceTypeKey, (int)LightingDeviceType.Legacy_Fan);
             // FanCount is 1 here, as deviceIndex is 0.
             _globalStorage.SetValue(portKey, totalFanKey, deviceIndex + 1);
             SendSnowballCommand(SnowballEvent.LegacyDeviceAdded, deviceData.PortNumber);

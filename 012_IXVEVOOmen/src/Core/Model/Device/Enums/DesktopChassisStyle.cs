@@ -15,5 +15,11 @@ namespace IXVEVO.Omen.Core.Model.Device.Enums
         White_Metal,
         White_Glass,
         Grey
+        ,
+        // Names 200 ArticunoLightingModule uses (colour and material swapped).
+        GlassBlack = Black_Glass,
+        GlassWhite = White_Glass,
+        MetalBlack = Black_Metal,
+        MetalWhite = White_Metal
     }
 }

@@ -1,3 +1,5 @@
+using System;
+using IXVEVO.Omen.Core.Common.PowerControl.Struct;
 using IXVEVO.Omen.Core.Model.DataStructure.Modules.FanControl.Enums;
 
 namespace IXVEVO.Omen.Core.Common.PowerControl.Enum
@@ -7,8 +9,26 @@ namespace IXVEVO.Omen.Core.Common.PowerControl.Enum
     /// </summary>
     public class PerformanceControlSettingsDT
     {
-        public PerformanceMode Mode { get; set; }
+        private PerformanceMode _mode;
+        public PerformanceMode Mode
+        {
+            get => _mode;
+            set { _mode = value; OnValueChanged(nameof(Mode), (int)value); }
+        }
 
-        public FanMode FanMode { get; set; }
+        private FanMode _fanMode;
+        public FanMode FanMode
+        {
+            get => _fanMode;
+            set { _fanMode = value; OnValueChanged(nameof(FanMode), (int)value); }
+        }
+
+        /// <summary>
+        /// Raised on every change with the setting's storage name and its value as a number
+        /// (enums and bools as int), so the listener can save it under that name.
+        /// </summary>
+        public event EventHandler<ValueChangedEventArgs> ValueChanged;
+
+        private void OnValueChanged(string name, int value) => ValueChanged?.Invoke(this, new ValueChangedEventArgs(name, value));
     }
 }

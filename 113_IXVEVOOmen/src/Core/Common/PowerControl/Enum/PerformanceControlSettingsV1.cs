@@ -1,3 +1,4 @@
+using System;
 using IXVEVO.Omen.Core.Common.PowerControl.Struct;
 
 namespace IXVEVO.Omen.Core.Common.PowerControl.Enum
@@ -8,44 +9,132 @@ namespace IXVEVO.Omen.Core.Common.PowerControl.Enum
     /// </summary>
     public class PerformanceControlSettingsV1
     {
-        public PerformanceMode Mode { get; set; }
+        private PerformanceMode _mode;
+        public PerformanceMode Mode
+        {
+            get => _mode;
+            set { _mode = value; OnValueChanged(nameof(Mode), (int)value); }
+        }
 
-        public MaxFanMode MaxFan { get; set; }
+        private MaxFanMode _maxFan;
+        public MaxFanMode MaxFan
+        {
+            get => _maxFan;
+            set { _maxFan = value; OnValueChanged(nameof(MaxFan), (int)value); }
+        }
 
-        public ThermalControl ThermalControl { get; set; }
+        private ThermalControl _thermalControl;
+        public ThermalControl ThermalControl
+        {
+            get => _thermalControl;
+            set { _thermalControl = value; OnValueChanged(nameof(ThermalControl), (int)value); }
+        }
 
         /// <summary>
         /// Manual fan speed.
         /// </summary>
-        public int FanSpeed { get; set; }
+        private int _fanSpeed;
+        public int FanSpeed
+        {
+            get => _fanSpeed;
+            set { _fanSpeed = value; OnValueChanged(nameof(FanSpeed), value); }
+        }
 
         /// <summary>
         /// Custom fan curve; null when the platform has none.
         /// </summary>
         public CustomFanCurve CustomFanCurve { get; set; }
 
-        public bool PerformanceModeTppMode { get; set; }
+        private bool _performanceModeTppMode;
+        public bool PerformanceModeTppMode
+        {
+            get => _performanceModeTppMode;
+            set { _performanceModeTppMode = value; OnValueChanged(nameof(PerformanceModeTppMode), value ? 1 : 0); }
+        }
 
-        public int? PerformanceModeTppOffset { get; set; }
+        private int? _performanceModeTppOffset;
+        public int? PerformanceModeTppOffset
+        {
+            get => _performanceModeTppOffset;
+            set { _performanceModeTppOffset = value; if (value.HasValue) OnValueChanged(nameof(PerformanceModeTppOffset), value.Value); }
+        }
 
-        public int PerformanceModeMinimumBatteryValue { get; set; }
+        private int _performanceModeMinimumBatteryValue;
+        public int PerformanceModeMinimumBatteryValue
+        {
+            get => _performanceModeMinimumBatteryValue;
+            set { _performanceModeMinimumBatteryValue = value; OnValueChanged(nameof(PerformanceModeMinimumBatteryValue), value); }
+        }
 
-        public int PowerLimit1 { get; set; }
+        private int _powerLimit1;
+        public int PowerLimit1
+        {
+            get => _powerLimit1;
+            set { _powerLimit1 = value; OnValueChanged(nameof(PowerLimit1), value); }
+        }
 
-        public int PowerLimit2 { get; set; }
+        private int _powerLimit2;
+        public int PowerLimit2
+        {
+            get => _powerLimit2;
+            set { _powerLimit2 = value; OnValueChanged(nameof(PowerLimit2), value); }
+        }
 
-        public int PowerLimit4 { get; set; }
+        private int _powerLimit4;
+        public int PowerLimit4
+        {
+            get => _powerLimit4;
+            set { _powerLimit4 = value; OnValueChanged(nameof(PowerLimit4), value); }
+        }
 
-        public int IccMax { get; set; }
+        private int _iccMax;
+        public int IccMax
+        {
+            get => _iccMax;
+            set { _iccMax = value; OnValueChanged(nameof(IccMax), value); }
+        }
 
-        public int? LoadLine { get; set; }
+        private int? _loadLine;
+        public int? LoadLine
+        {
+            get => _loadLine;
+            set { _loadLine = value; if (value.HasValue) OnValueChanged(nameof(LoadLine), value.Value); }
+        }
 
-        public int SurfaceTemp { get; set; }
+        private int _surfaceTemp;
+        public int SurfaceTemp
+        {
+            get => _surfaceTemp;
+            set { _surfaceTemp = value; OnValueChanged(nameof(SurfaceTemp), value); }
+        }
 
-        public bool CtgpMode { get; set; }
+        private bool _ctgpMode;
+        public bool CtgpMode
+        {
+            get => _ctgpMode;
+            set { _ctgpMode = value; OnValueChanged(nameof(CtgpMode), value ? 1 : 0); }
+        }
 
-        public bool DontShowUnleashedModeDisclaimerAgain { get; set; }
+        private bool _dontShowUnleashedModeDisclaimerAgain;
+        public bool DontShowUnleashedModeDisclaimerAgain
+        {
+            get => _dontShowUnleashedModeDisclaimerAgain;
+            set { _dontShowUnleashedModeDisclaimerAgain = value; OnValueChanged(nameof(DontShowUnleashedModeDisclaimerAgain), value ? 1 : 0); }
+        }
 
-        public bool IsAutoCleanCreekDisabled { get; set; }
+        private bool _isAutoCleanCreekDisabled;
+        public bool IsAutoCleanCreekDisabled
+        {
+            get => _isAutoCleanCreekDisabled;
+            set { _isAutoCleanCreekDisabled = value; OnValueChanged(nameof(IsAutoCleanCreekDisabled), value ? 1 : 0); }
+        }
+
+        /// <summary>
+        /// Raised on every change with the setting's storage name and its value as a number
+        /// (enums and bools as int), so the listener can save it under that name.
+        /// </summary>
+        public event EventHandler<ValueChangedEventArgs> ValueChanged;
+
+        private void OnValueChanged(string name, int value) => ValueChanged?.Invoke(this, new ValueChangedEventArgs(name, value));
     }
 }

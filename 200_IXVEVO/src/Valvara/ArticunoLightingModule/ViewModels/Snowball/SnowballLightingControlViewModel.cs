@@ -705,7 +705,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
             this.LogInfo("Enter");
             ConfirmDialogVM.IsShowConfirmDialog = false;
             // Only the Download button opens the link. Dismiss and Close just hide the dialog.
-            if (btnType == ConfirmDialogButtonType.LEFT_BUTTON.ToString())
+            if (btnType == ConfirmDialogButtonType.Left.ToString())
             {
                 if (!string.IsNullOrEmpty(PlatformLightingFirmwareUpdateHelper.Instance.SoftPaqUrl))
                 {

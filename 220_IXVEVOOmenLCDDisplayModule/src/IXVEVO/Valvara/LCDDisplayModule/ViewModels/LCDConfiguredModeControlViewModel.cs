@@ -22,7 +22,7 @@ using System.Windows.Controls;
 
 namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
 {
-    using static IXVEVO.Omen.Core.Common.Utilities;
+    using IXVEVO.Omen.Core.Common.Utilities;
     using static IXVEVO.Omen.LCDDisplayModule.Utilities.LCDEffectUtility;
 
     public class LCDConfiguredModeControlViewModel : BindableBase, INavigationAware, IOmenWindowEventAware, IActiveAware

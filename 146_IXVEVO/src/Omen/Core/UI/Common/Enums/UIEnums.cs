@@ -39,7 +39,9 @@ namespace IXVEVO.Omen.Core.UI.Common.Enums
         Success,
         Warning,
         Info,
-        Reminder
+        Reminder,
+        // Blue header of the performance page's unleashed-mode panel.
+        HeaderBlueGround
     }
 
     public enum InforBarViewStyles
@@ -83,7 +85,13 @@ namespace IXVEVO.Omen.Core.UI.Common.Enums
         Left,
         Right,
         RightDown,
-        Normal
+        Normal,
+        // Tooltip styles the performance pages use: plain text, a warning, an icon with text, and
+        // an icon with spaced text.
+        General,
+        Warning,
+        Icon_text,
+        Icon_text_space
     }
 
     public enum ShellAppearanceEnum

@@ -6,6 +6,8 @@ namespace IXVEVO.Omen.Core.UI.Common.Events
     public enum AppRatingConditionType
     {
         Service,
-        Hardware
+        Hardware,
+        // The user changed a performance-control setting.
+        PowerCtrl
     }
 }

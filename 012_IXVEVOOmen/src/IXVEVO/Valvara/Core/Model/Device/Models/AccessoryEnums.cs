@@ -175,6 +175,17 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             KeyboardRapidDx = 125,
             MouseRapierSapphire = 126,
             JadeHeadset = 127,
+            // Profile-capable accessories named by the profile background (131); no entry in
+            // AccessoryList.json detects them yet.
+            Hx5500SeriesPeakAndToyote = 128,
+            Hx3000SeriesPeak = 129,
+            OmenIndus55001 = 130,
+            Hx5500SeriesVenom = 131,
+            OmenHp7ECooling = 132,
+            OmenPactoAdapterBuzzard = 133,
+            OmenFalcon3 = 134,
+            OmenGxtXBaseStationCooling = 135,
+            OmenGxtDockCooling = 136,
         } 
     }
 }

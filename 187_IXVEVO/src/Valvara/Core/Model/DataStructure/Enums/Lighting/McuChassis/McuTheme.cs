@@ -36,5 +36,10 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Enums.Lighting.McuChassis
         None,
         Wake,
         Sleep
+        ,
+        // Page states of 200 ArticunoLightingModule: one setting for awake and asleep, and
+        // wake/sleep choice switched off.
+        WakeAndSleep,
+        CustomDisable
     }
 }
