@@ -67,7 +67,7 @@ public class Entry : BaseEntry
     {
         OMENEventSource.Log.Info("LCDDisplayBg OnProfileChanged");
         LCDDisplayStorageHelper.SaveLCDProfileSetting();
-        LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.ProfileSettingChanged);
+        LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.ApplyCurrent);
     }
 
     private void OnGameLaunched(GameLaunchedEventParameters eventParameters)
@@ -123,7 +123,7 @@ public class Entry : BaseEntry
                     {
                         IsCurrentGameName = eventParameters.App.FriendlyName;
                     }
-                    LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.CurrentGameChanged, lCDSendParameter);
+                    LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.GameTile, lCDSendParameter);
                 }
             }
             catch (Exception ex)
@@ -160,7 +160,7 @@ public class Entry : BaseEntry
                     {
                         CurrentGameClosed = true
                     };
-                    LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.CurrentGameChanged, lCDSendParameter);
+                    LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.GameTile, lCDSendParameter);
                 }
             }
             catch (Exception ex)
@@ -202,7 +202,7 @@ public class Entry : BaseEntry
         // Unlock notifies the panel, while lock only records the state used by the power and idle
         // handlers.
         IsUserLock = false;
-        LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.Unlock);
+        LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.UserUnlock);
     }
 
     public override void UserLock()
@@ -227,14 +227,14 @@ public class Entry : BaseEntry
                     // Both off and reduced-power states switch the panel to the black theme.
                     case OmenCommonConsts.MONITOR_STATE.POWER_OFF:
                     case OmenCommonConsts.MONITOR_STATE.REDUCE_POWER:
-                        LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.BlackTheme);
+                        LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.Sleep);
                         break;
                     case OmenCommonConsts.MONITOR_STATE.POWER_ON:
                         // While the session is locked the boot theme is held back; it is sent on
                         // monitor power-on only when unlocked.
                         if (IsUserLock == false)
                         {
-                            LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.BootTheme);
+                            LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.Resume);
                         }
                         break;
                 }
@@ -257,12 +257,12 @@ public class Entry : BaseEntry
                 {
                     if (IsUserLock == false)
                     {
-                        LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.Active);
+                        LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.ApplyCurrent);
                     }
                 }
                 else
                 {
-                    LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.BlackTheme);
+                    LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.Sleep);
                 }
             });
         }

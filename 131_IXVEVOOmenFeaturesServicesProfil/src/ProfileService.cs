@@ -20,6 +20,9 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using IXVEVO.UnifiedLogin.Storage;
+using IXVEVO.Omen.Features.Services.Profiles.Common;
+using Constants = IXVEVO.Omen.Core.Utilities.Constants;
+using RegistryStorage = IXVEVO.Omen.Core.Common.Storage.RegistryStorage;
 
 namespace IXVEVO.Omen.Features.Services.Profiles.Background
 {

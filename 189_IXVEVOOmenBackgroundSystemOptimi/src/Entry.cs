@@ -36,6 +36,7 @@ using SystemCleanerLib;
 using Notification = IXVEVO.Omen.Features.Services.Notifications.Common.Models.Notification;
 using SystemFeatureList = GameBoosterLib.SystemOptimizer.SystemFeatureList;
 using Utility = IXVEVO.Omen.SystemOptimizer.Utility;
+using AppInstallHelper = IXVEVO.Omen.Core.Common.Utilities.AppInstallHelper;
 
 namespace IXVEVO.Omen.Background.SystemOptimizerBg
 {
@@ -120,18 +121,18 @@ namespace IXVEVO.Omen.Background.SystemOptimizerBg
             // System defaults are every SystemFeatureList name except the query, notification,
             // application and service entries removed below. The other categories start empty.
             List<string> postCleaningItems = Enum.GetNames(typeof(SystemFeatureList)).ToList();
-            postCleaningItems.Remove(SystemFeatureList.QueryGameProcess.ToString());
-            postCleaningItems.Remove(SystemFeatureList.DisableNotifications.ToString());
-            postCleaningItems.Remove(SystemFeatureList.HPApplication.ToString());
-            postCleaningItems.Remove(SystemFeatureList.HPBackgroundService.ToString());
-            postCleaningItems.Remove(SystemFeatureList.NonHPApplication.ToString());
-            postCleaningItems.Remove(SystemFeatureList.QueryWindowsServices.ToString());
-            postCleaningItems.Remove(SystemFeatureList.AdvancedSevices.ToString());
+            postCleaningItems.Remove("QueryGameProcess");
+            postCleaningItems.Remove("DisableNotifications");
+            postCleaningItems.Remove("HPApplication");
+            postCleaningItems.Remove("HPBackgroundService");
+            postCleaningItems.Remove("NonHPApplication");
+            postCleaningItems.Remove("QueryWindowsServices");
+            postCleaningItems.Remove("AdvancedSevices");
 
-            SaveDefaultGameBoosterData(GameBoosterCategory.System, postCleaningItems);
-            SaveDefaultGameBoosterData(GameBoosterCategory.ClosedBackgroundApps, new List<string>());
-            SaveDefaultGameBoosterData(GameBoosterCategory.HpServices, new List<string>());
-            SaveDefaultGameBoosterData(GameBoosterCategory.ThirdPartyApps, new List<string>());
+            SaveDefaultGameBoosterData(GameBoosterCategory.SYSTEM, postCleaningItems);
+            SaveDefaultGameBoosterData(GameBoosterCategory.PROCESSES, new List<string>());
+            SaveDefaultGameBoosterData(GameBoosterCategory.BASIC_WINDOWS_SERVICES, new List<string>());
+            SaveDefaultGameBoosterData(GameBoosterCategory.ADVANCED_SERVICES, new List<string>());
 
             try
             {
@@ -160,10 +161,10 @@ namespace IXVEVO.Omen.Background.SystemOptimizerBg
                 IsFirstAutoBoost = _gameboosterHelper.GetFirstAutoBoostValue(),
                 BoosterItems = new Dictionary<GameBoosterCategory, List<string>>()
                 {
-                    { GameBoosterCategory.System, _gameboosterHelper.GetProfileSettings(GameBoosterCategory.System) },
-                    { GameBoosterCategory.ClosedBackgroundApps, _gameboosterHelper.GetProfileSettings(GameBoosterCategory.ClosedBackgroundApps) },
-                    { GameBoosterCategory.HpServices, _gameboosterHelper.GetProfileSettings(GameBoosterCategory.HpServices) },
-                    { GameBoosterCategory.ThirdPartyApps, _gameboosterHelper.GetProfileSettings(GameBoosterCategory.ThirdPartyApps) }
+                    { GameBoosterCategory.SYSTEM, _gameboosterHelper.GetProfileSettings(GameBoosterCategory.SYSTEM) },
+                    { GameBoosterCategory.PROCESSES, _gameboosterHelper.GetProfileSettings(GameBoosterCategory.PROCESSES) },
+                    { GameBoosterCategory.BASIC_WINDOWS_SERVICES, _gameboosterHelper.GetProfileSettings(GameBoosterCategory.BASIC_WINDOWS_SERVICES) },
+                    { GameBoosterCategory.ADVANCED_SERVICES, _gameboosterHelper.GetProfileSettings(GameBoosterCategory.ADVANCED_SERVICES) }
                 }
             };
         }
@@ -586,8 +587,8 @@ namespace IXVEVO.Omen.Background.SystemOptimizerBg
                 Url = "https://cdn.contenthost.example/homepageContent/notification/App_Logo.png",
                 UrlDisplay = "Logo",
                 IsUrlCommand = false,
-                PromotedPage = PromotedPage.System.ToString(),
-                PromotedPageSecondLevel = PromotedPageSecondLevel.SystemOptimizer.ToString()
+                PromotedPage = PromotedPage.SYSTEM_OPTIMIZER.ToString(),
+                PromotedPageSecondLevel = PromotedPageSecondLevel.SYSTEM_OPTIMIZER_CLEANER.ToString()
             };
 
             // The second argument asks the helper to also raise a toast for this notification.
@@ -645,9 +646,9 @@ namespace IXVEVO.Omen.Background.SystemOptimizerBg
                 IsAutoScanFlowOn = _sysCleanerStorageHelper.GetAutoScanFlowOnOff(),
                 CleanerItems = new Dictionary<SystemCleanerCategory, List<string>>()
                 {
-                    { SystemCleanerCategory.Essential, _sysCleanerStorageHelper.GetProfileSettings(SystemCleanerCategory.Essential) },
-                    { SystemCleanerCategory.Extended, _sysCleanerStorageHelper.GetProfileSettings(SystemCleanerCategory.Extended) },
-                    { SystemCleanerCategory.ClosedAndBackground, _sysCleanerStorageHelper.GetProfileSettings(SystemCleanerCategory.ClosedAndBackground) }
+                    { SystemCleanerCategory.SYSTEM_CLEAN_UP, _sysCleanerStorageHelper.GetProfileSettings(SystemCleanerCategory.SYSTEM_CLEAN_UP) },
+                    { SystemCleanerCategory.SYSTEM_TWEAKS, _sysCleanerStorageHelper.GetProfileSettings(SystemCleanerCategory.SYSTEM_TWEAKS) },
+                    { SystemCleanerCategory.DISK_DEFRAGMENT, _sysCleanerStorageHelper.GetProfileSettings(SystemCleanerCategory.DISK_DEFRAGMENT) }
                 }
             };
             // The settings are captured before the task is queued, so the desktop gets the values
@@ -703,10 +704,10 @@ namespace IXVEVO.Omen.Background.SystemOptimizerBg
 
         private static void SendBoosterEnabledTriggerGAEvent()
         {
-            AnalyticsCategorySelection(GameBoosterCategory.System);
-            AnalyticsCategorySelection(GameBoosterCategory.ClosedBackgroundApps);
-            AnalyticsCategorySelection(GameBoosterCategory.HpServices);
-            AnalyticsCategorySelection(GameBoosterCategory.ThirdPartyApps);
+            AnalyticsCategorySelection(GameBoosterCategory.SYSTEM);
+            AnalyticsCategorySelection(GameBoosterCategory.PROCESSES);
+            AnalyticsCategorySelection(GameBoosterCategory.BASIC_WINDOWS_SERVICES);
+            AnalyticsCategorySelection(GameBoosterCategory.ADVANCED_SERVICES);
         }
 
         private static void AnalyticsCategorySelection(GameBoosterCategory category, bool IsUnitTest = false)
@@ -716,10 +717,10 @@ namespace IXVEVO.Omen.Background.SystemOptimizerBg
             // category.
             Dictionary<GameBoosterCategory, string> LabelCategoryMap = new Dictionary<GameBoosterCategory, string>()
             {
-                { GameBoosterCategory.System, "BoosterSystemSelections" },
-                { GameBoosterCategory.ClosedBackgroundApps, "BoosterProcessesSelections" },
-                { GameBoosterCategory.HpServices, "BoosterWindowsServicesSelections" },
-                { GameBoosterCategory.ThirdPartyApps, "BoosterAdvancedServicesSelections" }
+                { GameBoosterCategory.SYSTEM, "BoosterSystemSelections" },
+                { GameBoosterCategory.PROCESSES, "BoosterProcessesSelections" },
+                { GameBoosterCategory.BASIC_WINDOWS_SERVICES, "BoosterWindowsServicesSelections" },
+                { GameBoosterCategory.ADVANCED_SERVICES, "BoosterAdvancedServicesSelections" }
             };
             try
             {

@@ -12,10 +12,8 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Accord.Video.FFMPEG;
 using IXVEVO.Omen.Core.Common.LCDDisplay.Enums;
-//NAMEusing IXVEVO.Omen.Core.Common.LCDDisplay.Name;
 using IXVEVO.Omen.Core.Common.LCDDisplay.Structs;
 using IXVEVO.Omen.Core.Common.LCDDisplay.Utilities;
-//PERFusing IXVEVO.Omen.Core.Common.PerformanceMonitor.Struct;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Common.PowerControl.Enum;
 using IXVEVO.Omen.Core.Common.PowerControl.Struct;
@@ -173,7 +171,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
         /// </summary>
         public static void CreateLCDDefaultEffect()
         {
-            CreateLCDEffectByGUID(DEFAULT, LCDEffectMode.ModeImage.ToString());
+            CreateLCDEffectByGUID(DEFAULT, LCDEffectMode.Image.ToString());
             // Only the ImageList is searched. In the default build default_image1 is the entry
             // marked checked.
             LCDEffectItemSetting setting = CurrentLCDEffectModeItem.ImageList.FirstOrDefault(x => x.IsChecked);
@@ -276,9 +274,9 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
             List<string> sourcePath = new List<string>();
             var effectModeListToProcess = new List<LCDEffectMode>
             {
-                LCDEffectMode.ModeImage,
-                LCDEffectMode.ModeGIF,
-                LCDEffectMode.ModeVideo
+                LCDEffectMode.Image,
+                LCDEffectMode.GIF,
+                LCDEffectMode.Video
             };
 
             foreach (var mode in effectModeListToProcess)
@@ -290,7 +288,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                 // videos are the same in both branches.
                 if (SnowballLightingHelper.IsArcane)
                 {
-                    if (mode == LCDEffectMode.ModeImage)
+                    if (mode == LCDEffectMode.Image)
                     {
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_image1.jpg");
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_image2.jpg");
@@ -298,14 +296,14 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_image4.jpg");
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_image5.jpg");
                     }
-                    else if (mode == LCDEffectMode.ModeGIF)
+                    else if (mode == LCDEffectMode.GIF)
                     {
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_arcane_gif1.gif");
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_arcane_gif2.gif");
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_gif1.gif");
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_gif2.gif");
                     }
-                    else if (mode == LCDEffectMode.ModeVideo)
+                    else if (mode == LCDEffectMode.Video)
                     {
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_video1.mp4");
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_video2.mp4");
@@ -313,7 +311,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                 }
                 else
                 {
-                    if (mode == LCDEffectMode.ModeImage)
+                    if (mode == LCDEffectMode.Image)
                     {
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_image1.jpg");
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_image2.jpg");
@@ -321,12 +319,12 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_image4.jpg");
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_image5.jpg");
                     }
-                    else if (mode == LCDEffectMode.ModeGIF)
+                    else if (mode == LCDEffectMode.GIF)
                     {
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_gif1.gif");
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_gif2.gif");
                     }
-                    else if (mode == LCDEffectMode.ModeVideo)
+                    else if (mode == LCDEffectMode.Video)
                     {
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_video1.mp4");
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_video2.mp4");
@@ -343,7 +341,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                     // name makes a clash unlikely.
                     fileInfo.CopyTo(destFile);
 
-                    if (mode == LCDEffectMode.ModeVideo)
+                    if (mode == LCDEffectMode.Video)
                     {
                         double OriginalWidth = 0.0;
                         double OriginalHeight = 0.0;
@@ -416,7 +414,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                             IsDefaultSource = true,
                         };
 
-                        if (mode == LCDEffectMode.ModeImage)
+                        if (mode == LCDEffectMode.Image)
                         {
                             // default_image1 is both the checked image and the only slideshow
                             // entry. The same setting object is added to both lists, so a change
@@ -428,7 +426,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                             }
                             CurrentLCDEffectModeItem.ImageList.Add(rsetting);
                         }
-                        else if (mode == LCDEffectMode.ModeGIF)
+                        else if (mode == LCDEffectMode.GIF)
                         {
                             // In the IsArcane build the first arcane GIF is the checked one.
                             // Otherwise default_gif1 is.
@@ -454,9 +452,9 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
             }
 
             // The defaults are CPU information on the classic monitor theme and clock theme A.
-            CurrentLCDEffectModeItem.SystemMonitorMode.Add(LCDSystemMonitorMode.ModeCPUInformation.ToString());
-            CurrentLCDEffectModeItem.SystemMonitorTheme = LCDSystemMonitorTheme.ThemeClassic.ToString();
-            CurrentLCDEffectModeItem.ClockTheme = LCDClockTheme.ThemeA.ToString();
+            CurrentLCDEffectModeItem.SystemMonitorMode.Add(LCDSystemMonitorMode.CPU.ToString());
+            CurrentLCDEffectModeItem.SystemMonitorTheme = LCDSystemMonitorTheme.Classic.ToString();
+            CurrentLCDEffectModeItem.ClockTheme = LCDClockTheme.ClockA.ToString();
         }
 
         /// <summary>
@@ -474,8 +472,8 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
             List<string> sourcePath = new List<string>();
             var effectModeListToProcess = new List<LCDEffectMode>
             {
-                LCDEffectMode.ModeImage,
-                LCDEffectMode.ModeGIF
+                LCDEffectMode.Image,
+                LCDEffectMode.GIF
             };
 
             foreach (var mode in effectModeListToProcess)
@@ -483,7 +481,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                 sourcePath.Clear();
                 if (SnowballLightingHelper.IsArcane)
                 {
-                    if (mode == LCDEffectMode.ModeImage)
+                    if (mode == LCDEffectMode.Image)
                     {
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_image1.jpg");
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_image2.jpg");
@@ -491,7 +489,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_image4.jpg");
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_image5.jpg");
                     }
-                    else if (mode == LCDEffectMode.ModeGIF)
+                    else if (mode == LCDEffectMode.GIF)
                     {
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_arcane_gif1.gif");
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_arcane_gif2.gif");
@@ -501,7 +499,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                 }
                 else
                 {
-                    if (mode == LCDEffectMode.ModeImage)
+                    if (mode == LCDEffectMode.Image)
                     {
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_image1.jpg");
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_image2.jpg");
@@ -509,7 +507,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_image4.jpg");
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_image5.jpg");
                     }
-                    else if (mode == LCDEffectMode.ModeGIF)
+                    else if (mode == LCDEffectMode.GIF)
                     {
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_gif1.gif");
                         sourcePath.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Assets\\LCDDisplaySource\\default_gif2.gif");
@@ -553,7 +551,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                         IsDefaultSource = true,
                     };
 
-                    if (mode == LCDEffectMode.ModeImage)
+                    if (mode == LCDEffectMode.Image)
                     {
                         if (path.Contains("default_image1"))
                         {
@@ -562,7 +560,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                         }
                         CurrentLCDPowerOnEffecItem.ImageList.Add(rsetting);
                     }
-                    else if (mode == LCDEffectMode.ModeGIF)
+                    else if (mode == LCDEffectMode.GIF)
                     {
                         if (SnowballLightingHelper.IsArcane)
                         {
@@ -851,7 +849,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
             try
             {
                 OMENEventSource.Log.Info($"LCDEffectUtility GetSystemMonitorThemeSource");
-                if (systemMonitorTheme == LCDSystemMonitorTheme.ThemeClassic.ToString())
+                if (systemMonitorTheme == LCDSystemMonitorTheme.Classic.ToString())
                 {
                     // A missing resource key gives a null style through "as", not an exception.
                     // The control then renders without a template.
@@ -873,7 +871,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                         MenuDetailFontSize = 70,
                     };
 
-                    if (systemMonitorMode == LCDSystemMonitorMode.ModeCPUInformation.ToString())
+                    if (systemMonitorMode == LCDSystemMonitorMode.CPU.ToString())
                     {
                         lcdThemeItem.Usage = _cpu_Perf_Data.UsageInt;
                         lcdThemeItem.MenuPercentage = _cpu_Perf_Data.UsageString;
@@ -884,7 +882,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                         // is printed as is.
                         lcdThemeItem.MenuDetail = ((_cpu_Perf_Data.TemperatureInt.ToString() == "-1") ? "--" : _cpu_Perf_Data.TemperatureInt.ToString()) + $"°C";
                     }
-                    else if (systemMonitorMode == LCDSystemMonitorMode.ModeGPUInformation.ToString())
+                    else if (systemMonitorMode == LCDSystemMonitorMode.GPU.ToString())
                     {
                         lcdThemeItem.Usage = _gpu_Perf_Data.UsageInt;
                         lcdThemeItem.MenuPercentage = _gpu_Perf_Data.UsageString;
@@ -893,7 +891,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
 
                         lcdThemeItem.MenuDetail = ((_gpu_Perf_Data.TemperatureInt.ToString() == "-1") ? "--" : _gpu_Perf_Data.TemperatureInt.ToString()) + $"°C";
                     }
-                    else if (systemMonitorMode == LCDSystemMonitorMode.ModeRAMInformation.ToString())
+                    else if (systemMonitorMode == LCDSystemMonitorMode.Ram.ToString())
                     {
                         int ram = LCDDisplayUtility.GetRamData();
                         lcdThemeItem.Usage = ram;
@@ -901,7 +899,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                         lcdThemeItem.MenuPercentage = ram.ToString() == "-1" ? "--" : ram.ToString() + $"%";
                         lcdThemeItem.MenuDescription = Resources.Text_RAMUTILIZATION;
                     }
-                    else if (systemMonitorMode.Contains(LCDSystemMonitorMode.ModeFANInformation.ToString()))
+                    else if (systemMonitorMode.Contains(LCDSystemMonitorMode.Fan.ToString()))
                     {
                         Style fanStyle = Application.Current.Resources["ClassicThemeStyle_GPU_FAN"] as Style;
                         contentControl.Style = fanStyle;
@@ -944,30 +942,30 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
 
                             // The fan type picks the icon style, replacing the GPU-fan style set
                             // above. A fan type not listed here keeps that GPU-fan style.
-                            if (DTFanCollection[fanIndex].FanType == FanType.GPUFan)
+                            if (DTFanCollection[fanIndex].FanType == FanType.Gpu)
                             {
                                 contentControl.Style = Application.Current.Resources["ClassicThemeStyle_GPU_FAN"] as Style;
                             }
-                            else if (DTFanCollection[fanIndex].FanType == FanType.CPUFan)
+                            else if (DTFanCollection[fanIndex].FanType == FanType.Cpu)
                             {
                                 contentControl.Style = Application.Current.Resources["ClassicThemeStyle_CPU_FAN"] as Style;
                             }
-                            else if (DTFanCollection[fanIndex].FanType == FanType.DandleFan)
+                            else if (DTFanCollection[fanIndex].FanType == FanType.AUX)
                             {
                                 contentControl.Style = Application.Current.Resources["ClassicThemeStyle_Other_FAN"] as Style;
                             }
-                            else if (DTFanCollection[fanIndex].FanType == FanType.SystemFan)
+                            else if (DTFanCollection[fanIndex].FanType == FanType.OTHER)
                             {
                                 contentControl.Style = Application.Current.Resources["ClassicThemeStyle_Other_FAN"] as Style;
                             }
-                            else if (DTFanCollection[fanIndex].FanType == FanType.None)
+                            else if (DTFanCollection[fanIndex].FanType == FanType.Unsupported)
                             {
                                 contentControl.Style = Application.Current.Resources["ClassicThemeStyle_Other_FAN"] as Style;
                             }
                         }
 
                     }
-                    else if (systemMonitorMode == LCDSystemMonitorMode.ModeStorageInformation.ToString())
+                    else if (systemMonitorMode == LCDSystemMonitorMode.Storage.ToString())
                     {
                         Style storageStyle = Application.Current.Resources["ClassicThemeStyle_Storage"] as Style;
                         contentControl.Style = storageStyle;
@@ -998,7 +996,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                     // "--" defaults. An unknown theme name returns null.
                     return BitmapFrame.Create(rtb);
                 }
-                else if (systemMonitorTheme == LCDSystemMonitorTheme.ThemeBloodTank.ToString())
+                else if (systemMonitorTheme == LCDSystemMonitorTheme.BloodTank.ToString())
                 {
                     Style contentStyle = Application.Current.Resources["BloodTankThemeStyle"] as Style;
                     ContentControl contentControl = new ContentControl()
@@ -1018,7 +1016,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                         MenuDetailFontSize = 70,
                     };
 
-                    if (systemMonitorMode == LCDSystemMonitorMode.ModeCPUInformation.ToString())
+                    if (systemMonitorMode == LCDSystemMonitorMode.CPU.ToString())
                     {
                         lcdThemeItem.Usage = _cpu_Perf_Data.UsageInt;
                         lcdThemeItem.MenuPercentage = _cpu_Perf_Data.UsageString;
@@ -1027,7 +1025,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
 
                         lcdThemeItem.MenuDetail = ((_cpu_Perf_Data.TemperatureInt.ToString() == "-1") ? "--" : _cpu_Perf_Data.TemperatureInt.ToString()) + $"°C";
                     }
-                    else if (systemMonitorMode == LCDSystemMonitorMode.ModeGPUInformation.ToString())
+                    else if (systemMonitorMode == LCDSystemMonitorMode.GPU.ToString())
                     {
                         lcdThemeItem.Usage = _gpu_Perf_Data.UsageInt;
                         lcdThemeItem.MenuPercentage = _gpu_Perf_Data.UsageString;
@@ -1036,14 +1034,14 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
 
                         lcdThemeItem.MenuDetail = ((_gpu_Perf_Data.TemperatureInt.ToString() == "-1") ? "--" : _gpu_Perf_Data.TemperatureInt.ToString()) + $"°C";
                     }
-                    else if (systemMonitorMode == LCDSystemMonitorMode.ModeRAMInformation.ToString())
+                    else if (systemMonitorMode == LCDSystemMonitorMode.Ram.ToString())
                     {
                         int ram = LCDDisplayUtility.GetRamData();
                         lcdThemeItem.Usage = ram;
                         lcdThemeItem.MenuPercentage = ram.ToString() == "-1" ? "--" : ram.ToString() + $"%";
                         lcdThemeItem.MenuDescription = Resources.Text_RAMUTILIZATION;
                     }
-                    else if (systemMonitorMode.Contains(LCDSystemMonitorMode.ModeFANInformation.ToString()))
+                    else if (systemMonitorMode.Contains(LCDSystemMonitorMode.Fan.ToString()))
                     {
                         Style fanStyle = Application.Current.Resources["BloodTankThemeStyle_FAN"] as Style;
                         contentControl.Style = fanStyle;
@@ -1072,7 +1070,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                         }
 
                     }
-                    else if (systemMonitorMode == LCDSystemMonitorMode.ModeStorageInformation.ToString())
+                    else if (systemMonitorMode == LCDSystemMonitorMode.Storage.ToString())
                     {
                         Style storageStyle = Application.Current.Resources["BloodTankThemeStyle_Storage"] as Style;
                         contentControl.Style = storageStyle;
@@ -1092,7 +1090,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
 
                     return BitmapFrame.Create(rtb);
                 }
-                else if (systemMonitorTheme == LCDSystemMonitorTheme.ThemeGradientScale.ToString())
+                else if (systemMonitorTheme == LCDSystemMonitorTheme.GradientScale.ToString())
                 {
                     Style contentStyle = Application.Current.Resources["GradientScaleThemeStyle"] as Style;
                     ContentControl contentControl = new ContentControl()
@@ -1114,7 +1112,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                         MenuDetailFontSize = 70,
                     };
 
-                    if (systemMonitorMode == LCDSystemMonitorMode.ModeCPUInformation.ToString())
+                    if (systemMonitorMode == LCDSystemMonitorMode.CPU.ToString())
                     {
                         // The gradient theme draws the unused share, so 100 minus the usage is
                         // stored. For example, 30% CPU becomes 70.
@@ -1125,7 +1123,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
 
                         lcdThemeItem.MenuDetail = ((_cpu_Perf_Data.TemperatureInt.ToString() == "-1") ? "--" : _cpu_Perf_Data.TemperatureInt.ToString()) + $"°C";
                     }
-                    else if (systemMonitorMode == LCDSystemMonitorMode.ModeGPUInformation.ToString())
+                    else if (systemMonitorMode == LCDSystemMonitorMode.GPU.ToString())
                     {
                         lcdThemeItem.Usage = 100 - _gpu_Perf_Data.UsageInt;
                         lcdThemeItem.MenuPercentage = _gpu_Perf_Data.UsageString;
@@ -1134,7 +1132,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
 
                         lcdThemeItem.MenuDetail = ((_gpu_Perf_Data.TemperatureInt.ToString() == "-1") ? "--" : _gpu_Perf_Data.TemperatureInt.ToString()) + $"°C";
                     }
-                    else if (systemMonitorMode == LCDSystemMonitorMode.ModeRAMInformation.ToString())
+                    else if (systemMonitorMode == LCDSystemMonitorMode.Ram.ToString())
                     {
                         int ram = LCDDisplayUtility.GetRamData();
                         // GetRamData may return -1. The label then shows "--", but this sum still
@@ -1143,7 +1141,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                         lcdThemeItem.MenuPercentage = ram.ToString() == "-1" ? "--" : ram.ToString() + $"%";
                         lcdThemeItem.MenuDescription = Resources.Text_RAMUTILIZATION;
                     }
-                    else if (systemMonitorMode.Contains(LCDSystemMonitorMode.ModeFANInformation.ToString()))
+                    else if (systemMonitorMode.Contains(LCDSystemMonitorMode.Fan.ToString()))
                     {
                         Style fanStyle = Application.Current.Resources["GradientScaleThemeStyle_GPU_FAN"] as Style;
                         contentControl.Style = fanStyle;
@@ -1174,30 +1172,30 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                             }
 
 
-                            if (DTFanCollection[fanIndex].FanType == FanType.GPUFan)
+                            if (DTFanCollection[fanIndex].FanType == FanType.Gpu)
                             {
                                 contentControl.Style = Application.Current.Resources["GradientScaleThemeStyle_GPU_FAN"] as Style;
                             }
-                            else if (DTFanCollection[fanIndex].FanType == FanType.CPUFan)
+                            else if (DTFanCollection[fanIndex].FanType == FanType.Cpu)
                             {
                                 contentControl.Style = Application.Current.Resources["GradientScaleThemeStyle_CPU_FAN"] as Style;
                             }
-                            else if (DTFanCollection[fanIndex].FanType == FanType.DandleFan)
+                            else if (DTFanCollection[fanIndex].FanType == FanType.AUX)
                             {
                                 contentControl.Style = Application.Current.Resources["GradientScaleThemeStyle_Other_FAN"] as Style;
                             }
-                            else if (DTFanCollection[fanIndex].FanType == FanType.SystemFan)
+                            else if (DTFanCollection[fanIndex].FanType == FanType.OTHER)
                             {
                                 contentControl.Style = Application.Current.Resources["GradientScaleThemeStyle_Other_FAN"] as Style;
                             }
-                            else if (DTFanCollection[fanIndex].FanType == FanType.None)
+                            else if (DTFanCollection[fanIndex].FanType == FanType.Unsupported)
                             {
                                 contentControl.Style = Application.Current.Resources["GradientScaleThemeStyle_Other_FAN"] as Style;
                             }
                         }
 
                     }
-                    else if (systemMonitorMode == LCDSystemMonitorMode.ModeStorageInformation.ToString())
+                    else if (systemMonitorMode == LCDSystemMonitorMode.Storage.ToString())
                     {
                         Style storageStyle = Application.Current.Resources["GradientScaleThemeStyle_Storage"] as Style;
                         contentControl.Style = storageStyle;
@@ -1217,7 +1215,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
 
                     return BitmapFrame.Create(rtb);
                 }
-                else if (systemMonitorTheme == LCDSystemMonitorTheme.ThemeBlurLightGlass.ToString())
+                else if (systemMonitorTheme == LCDSystemMonitorTheme.BlurLight.ToString())
                 {
                     Style contentStyle = Application.Current.Resources["BlurLightThemeStyle"] as Style;
                     ContentControl contentControl = new ContentControl()
@@ -1237,7 +1235,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                         MenuDetailFontSize = 70,
                     };
 
-                    if (systemMonitorMode == LCDSystemMonitorMode.ModeCPUInformation.ToString())
+                    if (systemMonitorMode == LCDSystemMonitorMode.CPU.ToString())
                     {
                         lcdThemeItem.Usage = _cpu_Perf_Data.UsageInt;
                         lcdThemeItem.MenuPercentage = _cpu_Perf_Data.UsageString;
@@ -1246,7 +1244,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
 
                         lcdThemeItem.MenuDetail = ((_cpu_Perf_Data.TemperatureInt.ToString() == "-1") ? "--" : _cpu_Perf_Data.TemperatureInt.ToString()) + $"°C";
                     }
-                    else if (systemMonitorMode == LCDSystemMonitorMode.ModeGPUInformation.ToString())
+                    else if (systemMonitorMode == LCDSystemMonitorMode.GPU.ToString())
                     {
                         lcdThemeItem.Usage = _gpu_Perf_Data.UsageInt;
                         lcdThemeItem.MenuPercentage = _gpu_Perf_Data.UsageString;
@@ -1255,14 +1253,14 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
 
                         lcdThemeItem.MenuDetail = ((_gpu_Perf_Data.TemperatureInt.ToString() == "-1") ? "--" : _gpu_Perf_Data.TemperatureInt.ToString()) + $"°C";
                     }
-                    else if (systemMonitorMode == LCDSystemMonitorMode.ModeRAMInformation.ToString())
+                    else if (systemMonitorMode == LCDSystemMonitorMode.Ram.ToString())
                     {
                         int ram = LCDDisplayUtility.GetRamData();
                         lcdThemeItem.Usage = ram;
                         lcdThemeItem.MenuPercentage = ram.ToString() == "-1" ? "--" : ram.ToString() + $"%";
                         lcdThemeItem.MenuDescription = Resources.Text_RAMUTILIZATION;
                     }
-                    else if (systemMonitorMode.Contains(LCDSystemMonitorMode.ModeFANInformation.ToString()))
+                    else if (systemMonitorMode.Contains(LCDSystemMonitorMode.Fan.ToString()))
                     {
                         Style fanStyle = Application.Current.Resources["BlurLightThemeStyle_FAN"] as Style;
                         contentControl.Style = fanStyle;
@@ -1291,7 +1289,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                         }
 
                     }
-                    else if (systemMonitorMode == LCDSystemMonitorMode.ModeStorageInformation.ToString())
+                    else if (systemMonitorMode == LCDSystemMonitorMode.Storage.ToString())
                     {
                         Style storageStyle = Application.Current.Resources["BlurLightThemeStyle_Storage"] as Style;
                         contentControl.Style = storageStyle;
@@ -1333,7 +1331,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
             {
                 OMENEventSource.Log.Info($"LCDEffectUtility GetClockThemeSource");
 
-                if (clockTheme == LCDClockTheme.ThemeA.ToString())
+                if (clockTheme == LCDClockTheme.ClockA.ToString())
                 {
                     Style contentStyle = Application.Current.Resources["ClockAThemeStyle"] as Style;
                     ContentControl contentControl = new ContentControl()
@@ -1362,7 +1360,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
 
                     return BitmapFrame.Create(rtb);
                 }
-                else if (clockTheme == LCDClockTheme.ThemeB.ToString())
+                else if (clockTheme == LCDClockTheme.ClockB.ToString())
                 {
                     Style contentStyle = Application.Current.Resources["ClockBThemeStyle"] as Style;
                     ContentControl contentControl = new ContentControl()
@@ -1391,7 +1389,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
 
                     return BitmapFrame.Create(rtb);
                 }
-                else if (clockTheme == LCDClockTheme.ThemeC.ToString())
+                else if (clockTheme == LCDClockTheme.ClockC.ToString())
                 {
                     Style contentStyle = Application.Current.Resources["ClockCThemeStyle"] as Style;
                     ContentControl contentControl = new ContentControl()
@@ -1436,7 +1434,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
 
                     return BitmapFrame.Create(rtb);
                 }
-                else if (clockTheme == LCDClockTheme.ThemeD.ToString())
+                else if (clockTheme == LCDClockTheme.ClockD.ToString())
                 {
                     Style contentStyle = Application.Current.Resources["ClockDThemeStyle"] as Style;
                     ContentControl contentControl = new ContentControl()
@@ -1471,7 +1469,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
 
                     return BitmapFrame.Create(rtb);
                 }
-                else if (clockTheme == LCDClockTheme.ThemeE.ToString())
+                else if (clockTheme == LCDClockTheme.ClockE.ToString())
                 {
                     Style contentStyle = Application.Current.Resources["ClockEThemeStyle"] as Style;
                     ContentControl contentControl = new ContentControl()
@@ -1523,16 +1521,16 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
         public static ObservableCollection<IMenuItem> GetLCDEffectModeCollection(bool isPowerOn = false)
         {
             ObservableCollection <IMenuItem> LCDEffectModeCollection = new ObservableCollection<IMenuItem>();
-            LCDEffectModeCollection.Add(new MenuItem() { MenuName = Resources.Text_Image_Mode, MenuData = LCDEffectMode.ModeImage.ToString() });
+            LCDEffectModeCollection.Add(new MenuItem() { MenuName = Resources.Text_Image_Mode, MenuData = LCDEffectMode.Image.ToString() });
             if (!isPowerOn)
             {
-                LCDEffectModeCollection.Add(new MenuItem() { MenuName = Resources.Text_System_Mode, MenuData = LCDEffectMode.ModeSystem.ToString() });
+                LCDEffectModeCollection.Add(new MenuItem() { MenuName = Resources.Text_System_Mode, MenuData = LCDEffectMode.System.ToString() });
             }
-            LCDEffectModeCollection.Add(new MenuItem() { MenuName = Resources.Text_GIF_Mode, MenuData = LCDEffectMode.ModeGIF.ToString() });
+            LCDEffectModeCollection.Add(new MenuItem() { MenuName = Resources.Text_GIF_Mode, MenuData = LCDEffectMode.GIF.ToString() });
             if (!isPowerOn)
             {
-                LCDEffectModeCollection.Add(new MenuItem() { MenuName = Resources.Text_Video_Mode, MenuData = LCDEffectMode.ModeVideo.ToString() });
-                LCDEffectModeCollection.Add(new MenuItem() { MenuName = Resources.Text_Clock_Mode, MenuData = LCDEffectMode.ModeClock.ToString() });
+                LCDEffectModeCollection.Add(new MenuItem() { MenuName = Resources.Text_Video_Mode, MenuData = LCDEffectMode.Video.ToString() });
+                LCDEffectModeCollection.Add(new MenuItem() { MenuName = Resources.Text_Clock_Mode, MenuData = LCDEffectMode.Clock.ToString() });
             }
             return LCDEffectModeCollection;
         }
@@ -1551,7 +1549,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                 File.WriteAllText(Path.Combine(LCDDisplayUtility.GetShareFolder(), "fantype.json"), JsonConvert.SerializeObject(dTcustomFan.FanList, new JsonSerializerSettings() { TypeNameHandling = TypeNameHandling.Auto, Formatting = Formatting.Indented }));
                 // The fan index parsed from the monitor mode strings refers to positions in this
                 // collection.
-                DTFanCollection = dTcustomFan.FanList;
+                DTFanCollection = new ObservableCollection<FanSettingsDT>(dTcustomFan.FanList);
             }
             catch (Exception ex)
             {
@@ -1652,9 +1650,9 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                     OMENEventSource.Log.Info($"LCDEffectUtility InitialPipe start with string IXVEVO.Omen.LCDEffectUtility.PerformanceMonitor" + System.Diagnostics.Process.GetCurrentProcess().SessionId.ToString());
                 }
 
-                PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.LCDEffectUtility.PerformanceMonitor", PerformanceMonitorRegisterType.GPUPerformaceSimple);
-                PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.LCDEffectUtility.PerformanceMonitor", PerformanceMonitorRegisterType.CPUPerformanceSimple);
-                PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.LCDEffectUtility.PerformanceMonitor", PerformanceMonitorRegisterType.FanPerformance);
+                PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.LCDEffectUtility.PerformanceMonitor", PerformanceMonitorRegisterType.GPU_SIMPLE);
+                PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.LCDEffectUtility.PerformanceMonitor", PerformanceMonitorRegisterType.CPU_SIMPLE);
+                PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, "IXVEVO.Omen.LCDEffectUtility.PerformanceMonitor", PerformanceMonitorRegisterType.FAN_DT);
             });
         }
 
@@ -1664,9 +1662,9 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
         /// </summary>
         public static void ClosePerformanceMonitorPipe()
         {
-            PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, "IXVEVO.Omen.LCDEffectUtility.PerformanceMonitor", PerformanceMonitorRegisterType.GPUPerformaceSimple);
-            PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, "IXVEVO.Omen.LCDEffectUtility.PerformanceMonitor", PerformanceMonitorRegisterType.CPUPerformanceSimple);
-            PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, "IXVEVO.Omen.LCDEffectUtility.PerformanceMonitor", PerformanceMonitorRegisterType.FanPerformance);
+            PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, "IXVEVO.Omen.LCDEffectUtility.PerformanceMonitor", PerformanceMonitorRegisterType.GPU_SIMPLE);
+            PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, "IXVEVO.Omen.LCDEffectUtility.PerformanceMonitor", PerformanceMonitorRegisterType.CPU_SIMPLE);
+            PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, "IXVEVO.Omen.LCDEffectUtility.PerformanceMonitor", PerformanceMonitorRegisterType.FAN_DT);
         }
 
         /// <summary>
@@ -1678,7 +1676,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
         {
             PerseusRevMsg message = (PerseusRevMsg)obj;
 
-            if (message.FuncType == (int)PerformanceMonitorRegisterType.GPUPerformaceSimple)
+            if (message.FuncType == (int)PerformanceMonitorRegisterType.GPU_SIMPLE)
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {
@@ -1690,7 +1688,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                     PerformanceMonitorHelper.Copy_PerformanceMonitorData_Simple(ref _gpu_Perf_Data, value);
                 });
             }
-            else if (message.FuncType == (int)PerformanceMonitorRegisterType.CPUPerformanceSimple)
+            else if (message.FuncType == (int)PerformanceMonitorRegisterType.CPU_SIMPLE)
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {
@@ -1698,7 +1696,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.Utilities
                     PerformanceMonitorHelper.Copy_PerformanceMonitorData_Simple(ref _cpu_Perf_Data, value);
                 });
             }
-            else if (message.FuncType == (int)PerformanceMonitorRegisterType.FanPerformance)
+            else if (message.FuncType == (int)PerformanceMonitorRegisterType.FAN_DT)
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {

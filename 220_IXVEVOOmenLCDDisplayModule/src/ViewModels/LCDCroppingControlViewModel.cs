@@ -157,32 +157,32 @@ public class LCDCroppingControlViewModel : DialogAwareBindableBase
         // Mode picks the image, GIF or video list inside it.
         if (powerOn == false)
         {
-            if (mode == LCDEffectMode.Static.ToString())
+            if (mode == LCDEffectMode.Image.ToString())
             {
                 // FirstOrDefault gives null when no entry has this id, and that null replaces the
                 // empty default item.
                 item = LCDEffectUtility.CurrentLCDEffectModeItem.ImageList.FirstOrDefault(x => x.LCDEffectItemSettingId == id);
             }
-            else if (mode == LCDEffectMode.Moving.ToString())
+            else if (mode == LCDEffectMode.GIF.ToString())
             {
                 item = LCDEffectUtility.CurrentLCDEffectModeItem.GIFList.FirstOrDefault(x => x.LCDEffectItemSettingId == id);
             }
-            else if (mode == LCDEffectMode.Movie.ToString())
+            else if (mode == LCDEffectMode.Video.ToString())
             {
                 item = LCDEffectUtility.CurrentLCDEffectModeItem.VideoList.FirstOrDefault(x => x.LCDEffectItemSettingId == id);
             }
         }
         else
         {
-            if (mode == LCDEffectMode.Static.ToString())
+            if (mode == LCDEffectMode.Image.ToString())
             {
                 item = LCDEffectUtility.CurrentLCDPowerOnEffecItem.ImageList.FirstOrDefault(x => x.LCDEffectItemSettingId == id);
             }
-            else if (mode == LCDEffectMode.Moving.ToString())
+            else if (mode == LCDEffectMode.GIF.ToString())
             {
                 item = LCDEffectUtility.CurrentLCDPowerOnEffecItem.GIFList.FirstOrDefault(x => x.LCDEffectItemSettingId == id);
             }
-            else if (mode == LCDEffectMode.Movie.ToString())
+            else if (mode == LCDEffectMode.Video.ToString())
             {
                 item = LCDEffectUtility.CurrentLCDPowerOnEffecItem.VideoList.FirstOrDefault(x => x.LCDEffectItemSettingId == id);
             }

@@ -286,7 +286,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
             LCDEffectModeComboBox = GetLCDEffectModeComboBox();
             PreviewMenuItem = new LCDConfiguredItem();
             // The tooltip joins two resource strings into two lines for the multi-line popup.
-            TooltipSelectedImages = new TooltipControlViewModel(Resources.Text_SelectedImages_Tooltip1 + "\n" + Resources.Text_SelectedImages_Tooltip2, PopMsgType.MultiLine);
+            TooltipSelectedImages = new TooltipControlViewModel(Resources.Text_SelectedImages_Tooltip1 + "\n" + Resources.Text_SelectedImages_Tooltip2, PopMsgType.General);
             ConfirmDialogVM = InitConfirmDialogVM();
             #endregion
         }
@@ -307,7 +307,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                 // that no longer exist on disk are skipped silently.
                 switch (LCDEffectModeComboBox.MenuSelectedItem.MenuData)
                 {
-                    case nameof(LCDEffectMode.SlideShow):
+                    case nameof(LCDEffectMode.Image):
                         {
                             foreach (var configuredItem in LCDEffectUtility.CurrentLCDEffectModeItem.ImageList)
                             {
@@ -317,8 +317,8 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                                     {
                                         MenuName = configuredItem.LCDEffectItemSettingId,
                                         MenuImage = configuredItem.SourcePath,
-                                        MenuData = LCDEffectMode.SlideShow.ToString(),
-                                        MenuDescription = LCDEffectMode.SlideShow.ToString(),
+                                        MenuData = LCDEffectMode.Image.ToString(),
+                                        MenuDescription = LCDEffectMode.Image.ToString(),
                                         MenuObjDelCommand = RemoveButtonClickedCommand,
                                         MenuObjCommand = SourceClickedCommand,
                                         IsSubMenuEnabled = configuredItem.IsChecked ? Visibility.Collapsed : Visibility.Visible,
@@ -399,7 +399,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                 LCDConfiguredItem lcdConfiguredItem = new LCDConfiguredItem();
                 switch (LCDEffectModeComboBox.MenuSelectedItem.MenuData)
                 {
-                    case nameof(LCDEffectMode.SlideShow):
+                    case nameof(LCDEffectMode.Image):
                         {
                             // Slide show thumbnails come from SlideShowList, the ordered
                             // selection, and not from ImageList, the uploaded pool. Their order is
@@ -413,7 +413,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                                     lcdConfiguredItem = new LCDConfiguredItem(configuredItem, 0.375)
                                     {
                                         LCDEffectItemSettingId = configuredItem.LCDEffectItemSettingId,
-                                        LCDEffectMode = LCDEffectMode.SlideShow.ToString(),
+                                        LCDEffectMode = LCDEffectMode.Image.ToString(),
                                         MenuEditCommand = SlideShowCroppingButtonClickedCommand,
                                         MenuDelCommand = SlideShowRemoveButtonClickedCommand
                                     };
@@ -484,7 +484,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                     var menuItem = new MenuItem()
                     {
                         MenuName = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Cpu,
-                        MenuData = LCDSystemMonitorMode.Cpu.ToString(),
+                        MenuData = LCDSystemMonitorMode.CPU.ToString(),
                         MenuImage = "/IXVEVO.Omen.LCDDisplayModule;component/Assets/icon_core.png",
                         MenuObjCommand = SystemModeCheckedCommand,
                         MenuChecked = false
@@ -495,7 +495,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                     var menuItem = new MenuItem()
                     {
                         MenuName = "GPU",
-                        MenuData = LCDSystemMonitorMode.Gpu.ToString(),
+                        MenuData = LCDSystemMonitorMode.GPU.ToString(),
                         MenuImage = "/IXVEVO.Omen.LCDDisplayModule;component/Assets/icon_core.png",
                         MenuObjCommand = SystemModeCheckedCommand,
                         MenuChecked = false
@@ -506,7 +506,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                     var menuItem = new MenuItem()
                     {
                         MenuName = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Memory,
-                        MenuData = LCDSystemMonitorMode.Memory.ToString(),
+                        MenuData = LCDSystemMonitorMode.Ram.ToString(),
                         MenuImage = "/IXVEVO.Omen.LCDDisplayModule;component/Assets/icon_memory.png",
                         MenuObjCommand = SystemModeCheckedCommand,
                         MenuChecked = false
@@ -518,7 +518,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                 // not "Fan_0".
                 for (int i = 0; i < LCDEffectUtility.DTFanCollection.Count(); i++)
                 {
-                    if (LCDEffectUtility.DTFanCollection[i].FanType != Core.Common.PowerControl.Enum.FanType.Undefined)
+                    if (LCDEffectUtility.DTFanCollection[i].FanType != Core.Common.PowerControl.Enum.FanType.Unsupported)
                     {
                         var menuItem = new MenuItem()
                         {
@@ -569,7 +569,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                 IMenuItem menuItem = new MenuItem();
                 switch (LCDEffectModeComboBox.MenuSelectedItem.MenuData)
                 {
-                    case nameof(LCDEffectMode.SystemMonitor):
+                    case nameof(LCDEffectMode.System):
                         {
                             foreach (var item in LCDEffectUtility.CurrentLCDEffectModeItem.SystemMonitorMode)
                             {
@@ -678,7 +678,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                     var menuItem = new MenuItem()
                     {
                         MenuName = Properties.Resources.Text_OMENDigital,
-                        MenuData = LCDClockTheme.OMENDigital.ToString(),
+                        MenuData = LCDClockTheme.ClockA.ToString(),
                         MenuDescription = group,
                         MenuImage = "/IXVEVO.Omen.LCDDisplayModule;component/Assets/ClockA.png",
                         MenuObjCommand = ClockThemeButtonCheckedCommand,
@@ -690,7 +690,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                     var menuItem = new MenuItem()
                     {
                         MenuName = Properties.Resources.Text_ClassicDigital,
-                        MenuData = LCDClockTheme.ClassicDigital.ToString(),
+                        MenuData = LCDClockTheme.ClockB.ToString(),
                         MenuDescription = group,
                         MenuImage = "/IXVEVO.Omen.LCDDisplayModule;component/Assets/ClockB.png",
                         MenuObjCommand = ClockThemeButtonCheckedCommand,
@@ -702,7 +702,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                     var menuItem = new MenuItem()
                     {
                         MenuName = Properties.Resources.Text_ClassicAnalog,
-                        MenuData = LCDClockTheme.ClassicAnalog.ToString(),
+                        MenuData = LCDClockTheme.ClockC.ToString(),
                         MenuDescription = group,
                         MenuImage = "/IXVEVO.Omen.LCDDisplayModule;component/Assets/ClockC.png",
                         MenuObjCommand = ClockThemeButtonCheckedCommand,
@@ -714,7 +714,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                     var menuItem = new MenuItem()
                     {
                         MenuName = Properties.Resources.Text_BlurLightAnalog,
-                        MenuData = LCDClockTheme.BlurLightAnalog.ToString(),
+                        MenuData = LCDClockTheme.ClockD.ToString(),
                         MenuDescription = group,
                         MenuImage = "/IXVEVO.Omen.LCDDisplayModule;component/Assets/ClockD.png",
                         MenuObjCommand = ClockThemeButtonCheckedCommand,
@@ -726,7 +726,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                     var menuItem = new MenuItem()
                     {
                         MenuName = Properties.Resources.Text_SimpleAnalog,
-                        MenuData = LCDClockTheme.SimpleAnalog.ToString(),
+                        MenuData = LCDClockTheme.ClockE.ToString(),
                         MenuDescription = group,
                         MenuImage = "/IXVEVO.Omen.LCDDisplayModule;component/Assets/ClockE.png",
                         MenuObjCommand = ClockThemeButtonCheckedCommand,
@@ -775,7 +775,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                 OMENEventSource.Log.Info("LCDCustomControlViewModel UploadButtonClicked");
                 switch (LCDEffectModeComboBox.MenuSelectedItem.MenuData)
                 {
-                    case nameof(LCDEffectMode.SlideShow):
+                    case nameof(LCDEffectMode.Image):
                         {
                             var openFileDialog = new OpenFileDialog();
                             openFileDialog.Multiselect = false;
@@ -788,7 +788,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                                 {
                                     var fileInfo = new FileInfo(filename);
                                     var lcdEffectItemSettingId = Guid.NewGuid().ToString();
-                                    var destPath = string.Format("{0}{1}", Path.Combine(LCDDisplayUtility.GetSourceFolder(LCDEffectUtility.CurrentLCDEffectModeItem.LCDEffectItemId, LCDEffectMode.SlideShow),
+                                    var destPath = string.Format("{0}{1}", Path.Combine(LCDDisplayUtility.GetSourceFolder(LCDEffectUtility.CurrentLCDEffectModeItem.LCDEffectItemId, LCDEffectMode.Image),
                                         lcdEffectItemSettingId), fileInfo.Extension);
                                     // The file is copied under a new GUID name with its original
                                     // extension. The copy, not the user's file, becomes
@@ -818,8 +818,8 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                                     {
                                         MenuName = lcdEffectItemSettingId,
                                         MenuImage = destPath,
-                                        MenuData = LCDEffectMode.SlideShow.ToString(),
-                                        MenuDescription = LCDEffectMode.SlideShow.ToString(),
+                                        MenuData = LCDEffectMode.Image.ToString(),
+                                        MenuDescription = LCDEffectMode.Image.ToString(),
                                         MenuObjDelCommand = RemoveButtonClickedCommand,
                                         MenuObjCommand = SourceClickedCommand,
                                         IsSubMenuEnabled = Visibility.Visible,
@@ -1035,7 +1035,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
 
                 switch (LCDEffectModeComboBox.MenuSelectedItem.MenuData)
                 {
-                    case nameof(LCDEffectMode.SlideShow):
+                    case nameof(LCDEffectMode.Image):
                         {
                             LCDEffectUtility.CurrentLCDEffectModeItem.ImageList.RemoveAll(x => x.LCDEffectItemSettingId == selectedItem.MenuName);
                             break;
@@ -1074,7 +1074,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                 var lcdEffectItemSetting = new LCDEffectItemSetting();
                 switch (LCDEffectModeComboBox.MenuSelectedItem.MenuData)
                 {
-                    case nameof(LCDEffectMode.SlideShow):
+                    case nameof(LCDEffectMode.Image):
                         {
                             lcdEffectItemSetting = LCDEffectUtility.CurrentLCDEffectModeItem.ImageList.FirstOrDefault(x => x.LCDEffectItemSettingId == selectedItem.MenuName);
                             break;
@@ -1102,7 +1102,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                     selectedItem.IsSubMenuEnabled = Visibility.Collapsed;
                     switch (LCDEffectModeComboBox.MenuSelectedItem.MenuData)
                     {
-                        case nameof(LCDEffectMode.SlideShow):
+                        case nameof(LCDEffectMode.Image):
                             {
                                 // Slide show allows several checked images. Each newly checked one
                                 // is appended to the end of both the preview strip and
@@ -1110,7 +1110,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                                 var LCDConfiguredItem = new LCDConfiguredItem(lcdEffectItemSetting, 0.375)
                                 {
                                     LCDEffectItemSettingId = lcdEffectItemSetting.LCDEffectItemSettingId,
-                                    LCDEffectMode = LCDEffectMode.SlideShow.ToString(),
+                                    LCDEffectMode = LCDEffectMode.Image.ToString(),
                                     MenuEditCommand = SlideShowCroppingButtonClickedCommand,
                                     MenuDelCommand = SlideShowRemoveButtonClickedCommand,
                                 };
@@ -1219,7 +1219,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                 UpdatePreviewItem();
                 // The slide timer restarts only in slide show mode with at least one slide left.
                 // GIF and video previews need no timer.
-                if (LCDEffectModeComboBox.MenuSelectedItem.MenuData == LCDEffectMode.SlideShow.ToString() &&
+                if (LCDEffectModeComboBox.MenuSelectedItem.MenuData == LCDEffectMode.Image.ToString() &&
                     LCDEffectsSlideShowCollection.Count > 0)
                 {
                     CreateSlideShowTimer(Convert.ToInt32(DurationSec) * 1000);
@@ -1245,7 +1245,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                 {
                     switch (LCDEffectModeComboBox.MenuSelectedItem.MenuData)
                     {
-                        case nameof(LCDEffectMode.SlideShow):
+                        case nameof(LCDEffectMode.Image):
                             {
                                 // Each early return in this switch leaves the loader visible and
                                 // IsEditing set, because the reset and navigation below are
@@ -1408,7 +1408,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                         // System monitor and clock modes render nothing here. Their theme and mode
                         // choices travel to the panel only through the saved settings and the send
                         // parameter.
-                        case nameof(LCDEffectMode.SystemMonitor):
+                        case nameof(LCDEffectMode.System):
                             {
                                 break;
                             }
@@ -1530,7 +1530,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
             menuItem.MenuChecked = false;
             switch (LCDEffectModeComboBox.MenuSelectedItem.MenuData)
             {
-                case nameof(LCDEffectMode.SlideShow):
+                case nameof(LCDEffectMode.Image):
                     {
                         var lcdEffectItemSetting = LCDEffectUtility.CurrentLCDEffectModeItem.ImageList.FirstOrDefault(x => x.LCDEffectItemSettingId == selectedItem.LCDEffectItemSettingId);
                         lcdEffectItemSetting.IsChecked = false;
@@ -1566,7 +1566,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
             UpdateApplyButtonEnabled();
             DisposeTimer();
             UpdatePreviewItem();
-            if (LCDEffectModeComboBox.MenuSelectedItem.MenuData == LCDEffectMode.SlideShow.ToString() &&
+            if (LCDEffectModeComboBox.MenuSelectedItem.MenuData == LCDEffectMode.Image.ToString() &&
                 LCDEffectsSlideShowCollection.Count > 0)
             {
                 CreateSlideShowTimer(Convert.ToInt32(DurationSec) * 1000);
@@ -1603,7 +1603,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                     LCDEffectsSlideShowCollection[index] = croppingMenuItem;
                     switch (croppingMenuItem.LCDEffectMode)
                     {
-                        case nameof(LCDEffectMode.SlideShow):
+                        case nameof(LCDEffectMode.Image):
                             {
                                 // For slide show the crop is written to both ImageList and
                                 // SlideShowList. After loading from JSON they can hold separate
@@ -1652,7 +1652,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                     UpdateApplyButtonEnabled();
                     DisposeTimer();
                     UpdatePreviewItem();
-                    if (LCDEffectModeComboBox.MenuSelectedItem.MenuData == LCDEffectMode.SlideShow.ToString() &&
+                    if (LCDEffectModeComboBox.MenuSelectedItem.MenuData == LCDEffectMode.Image.ToString() &&
                         LCDEffectsSlideShowCollection.Count > 0)
                     {
                         CreateSlideShowTimer(Convert.ToInt32(DurationSec) * 1000);
@@ -1679,9 +1679,9 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
 
                 switch (obj.MenuSelectedItem.MenuData)
                 {
-                    case nameof(LCDEffectMode.SlideShow):
+                    case nameof(LCDEffectMode.Image):
                         {
-                            LCDEffectUtility.CurrentLCDEffectModeItem.LCDEffectMode = nameof(LCDEffectMode.SlideShow);
+                            LCDEffectUtility.CurrentLCDEffectModeItem.LCDEffectMode = nameof(LCDEffectMode.Image);
                             break;
                         }
                     case nameof(LCDEffectMode.GIF):
@@ -1694,9 +1694,9 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                             LCDEffectUtility.CurrentLCDEffectModeItem.LCDEffectMode = nameof(LCDEffectMode.Video);
                             break;
                         }
-                    case nameof(LCDEffectMode.SystemMonitor):
+                    case nameof(LCDEffectMode.System):
                         {
-                            LCDEffectUtility.CurrentLCDEffectModeItem.LCDEffectMode = nameof(LCDEffectMode.SystemMonitor);
+                            LCDEffectUtility.CurrentLCDEffectModeItem.LCDEffectMode = nameof(LCDEffectMode.System);
                             break;
                         }
                     case nameof(LCDEffectMode.Clock):
@@ -1711,12 +1711,12 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                 // At most one preview timer runs. Slide show needs at least one slide, system
                 // monitor needs at least one checked page, and the clock always ticks once per
                 // second.
-                if (LCDEffectModeComboBox.MenuSelectedItem.MenuData == LCDEffectMode.SlideShow.ToString() &&
+                if (LCDEffectModeComboBox.MenuSelectedItem.MenuData == LCDEffectMode.Image.ToString() &&
                    LCDEffectsSlideShowCollection.Count > 0)
                 {
                     CreateSlideShowTimer(Convert.ToInt32(DurationSec) * 1000);
                 }
-                else if (LCDEffectModeComboBox.MenuSelectedItem.MenuData == LCDEffectMode.SystemMonitor.ToString() &&
+                else if (LCDEffectModeComboBox.MenuSelectedItem.MenuData == LCDEffectMode.System.ToString() &&
                    LCDSystemModeCheckedCollection.Count > 0)
                 {
                     CreateSystemMonitorTimer(Convert.ToInt32(SystemMonitorDurationSec) * 1000);
@@ -1793,7 +1793,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                 if (LCDEffectUtility.CurrentLCDEffectModeItem.SlideShowDuration != DurationSec)
                 {
                     LCDEffectUtility.CurrentLCDEffectModeItem.SlideShowDuration = DurationSec;
-                    if (LCDEffectModeComboBox.MenuSelectedItem.MenuData == LCDEffectMode.SlideShow.ToString() &&
+                    if (LCDEffectModeComboBox.MenuSelectedItem.MenuData == LCDEffectMode.Image.ToString() &&
                        LCDEffectsSlideShowCollection.Count > 0)
                     {
                         CreateSlideShowTimer(Convert.ToInt32(DurationSec) * 1000);
@@ -1821,7 +1821,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                 if (LCDEffectUtility.CurrentLCDEffectModeItem.SystemMonitorDuration != SystemMonitorDurationSec)
                 {
                     LCDEffectUtility.CurrentLCDEffectModeItem.SystemMonitorDuration = SystemMonitorDurationSec;
-                    if (LCDEffectModeComboBox.MenuSelectedItem.MenuData == LCDEffectMode.SystemMonitor.ToString() &&
+                    if (LCDEffectModeComboBox.MenuSelectedItem.MenuData == LCDEffectMode.System.ToString() &&
                            LCDSystemModeCheckedCollection.Count > 0)
                     {
                         CreateSystemMonitorTimer(Convert.ToInt32(SystemMonitorDurationSec) * 1000);
@@ -1932,7 +1932,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                 LCDEffectItemSetting lcdEffectItemSetting = null;
                 switch (LCDEffectModeComboBox.MenuSelectedItem.MenuData)
                 {
-                    case nameof(LCDEffectMode.SlideShow):
+                    case nameof(LCDEffectMode.Image):
                         {
                             // The slide show preview starts on the first slide in playback order.
                             // GIF and video previews show the checked source.
@@ -1949,7 +1949,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                             lcdEffectItemSetting = LCDEffectUtility.CurrentLCDEffectModeItem.VideoList.FirstOrDefault(x => x.IsChecked);
                             break;
                         }
-                    case nameof(LCDEffectMode.SystemMonitor):
+                    case nameof(LCDEffectMode.System):
                         {
                             var firstItem = LCDSystemModeCheckedCollection.FirstOrDefault();
                             if (firstItem != null)
@@ -2007,7 +2007,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
             // always allowed. Any other mode leaves the flag unchanged.
             switch (LCDEffectModeComboBox.MenuSelectedItem.MenuData)
             {
-                case nameof(LCDEffectMode.SlideShow):
+                case nameof(LCDEffectMode.Image):
                 case nameof(LCDEffectMode.GIF):
                 case nameof(LCDEffectMode.Video):
                     {
@@ -2019,7 +2019,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                         ApplyButtonEnabled = true;
                         break;
                     }
-                case nameof(LCDEffectMode.SystemMonitor):
+                case nameof(LCDEffectMode.System):
                     {
                         if (LCDSystemModeCheckedCollection.Count() == 0)
                         {
@@ -2463,12 +2463,12 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                 {
                     DisposeTimer();
                     UpdatePreviewItem();
-                    if (LCDEffectModeComboBox.MenuSelectedItem.MenuData == LCDEffectMode.SlideShow.ToString() &&
+                    if (LCDEffectModeComboBox.MenuSelectedItem.MenuData == LCDEffectMode.Image.ToString() &&
                        LCDEffectsSlideShowCollection.Count > 0)
                     {
                         CreateSlideShowTimer(Convert.ToInt32(DurationSec) * 1000);
                     }
-                    else if (LCDEffectModeComboBox.MenuSelectedItem.MenuData == LCDEffectMode.SystemMonitor.ToString() &&
+                    else if (LCDEffectModeComboBox.MenuSelectedItem.MenuData == LCDEffectMode.System.ToString() &&
                        LCDSystemModeCheckedCollection.Count > 0)
                     {
                         CreateSystemMonitorTimer(Convert.ToInt32(SystemMonitorDurationSec) * 1000);
@@ -2511,12 +2511,12 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                         UpdateApplyButtonEnabled();
                         DisposeTimer();
                         UpdatePreviewItem();
-                        if (LCDEffectModeComboBox.MenuSelectedItem.MenuData == LCDEffectMode.SlideShow.ToString() &&
+                        if (LCDEffectModeComboBox.MenuSelectedItem.MenuData == LCDEffectMode.Image.ToString() &&
                            LCDEffectsSlideShowCollection.Count > 0)
                         {
                             CreateSlideShowTimer(Convert.ToInt32(DurationSec) * 1000);
                         }
-                        else if (LCDEffectModeComboBox.MenuSelectedItem.MenuData == LCDEffectMode.SystemMonitor.ToString() &&
+                        else if (LCDEffectModeComboBox.MenuSelectedItem.MenuData == LCDEffectMode.System.ToString() &&
                            LCDSystemModeCheckedCollection.Count > 0)
                         {
                             CreateSystemMonitorTimer(Convert.ToInt32(SystemMonitorDurationSec) * 1000);

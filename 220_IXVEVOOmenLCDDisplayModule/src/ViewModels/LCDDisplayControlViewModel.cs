@@ -247,7 +247,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                 {
                     LCDCurrentRotation = LCDEffectUtility.StorageHelper.LCDRotation
                 };
-                LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.SetRotation, lCDSendParameter); 
+                LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.Angle, lCDSendParameter); 
             }
             catch (Exception ex)
             {
@@ -268,7 +268,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                     // An effect being edited reopens its custom editor instead of the list of
                     // configured modes, so edits in progress are shown again; the same rule holds
                     // for PowerOn below.
-                    if (!LCDDisplayModule.Utilities.LCDEffectUtility.IsEditing)
+                    if (!Utilities.LCDEffectUtility.IsEditing)
                     {
                         _regionManager?.RequestNavigate(@"LCDDisplayRegion", @"LCDConfiguredModeControl");
                     }
@@ -279,7 +279,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                 }
                 else if (selectedMode == LCDDisplayMenuMode.PowerOn)
                 {
-                    if (!LCDDisplayModule.Utilities.LCDEffectUtility.PowerOnIsEditing)
+                    if (!Utilities.LCDEffectUtility.PowerOnIsEditing)
                     {
                         _regionManager?.RequestNavigate(@"LCDDisplayRegion", @"LCDPowerOnControl");
                     }
@@ -311,16 +311,16 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
             // OnBrightSliderDragCompleted.
             if (!BrightSliderDragStarted)
             {
-                LCDDisplayModule.Utilities.LCDEffectUtility.StorageHelper.LCDBrightness = currentBright;
+                Utilities.LCDEffectUtility.StorageHelper.LCDBrightness = currentBright;
                 // While the screen is switched off, brightness is only stored, and it goes out to
                 // the helper with a later change made while the screen is on.
                 if (IsCheckedLCDToggleButton)
                 {
                     LCDSendParameter lCDSendParameter = new LCDSendParameter
                     {
-                        LCDCurrentBrightness = LCDDisplayModule.Utilities.LCDEffectUtility.StorageHelper.LCDBrightness
+                        LCDCurrentBrightness = Utilities.LCDEffectUtility.StorageHelper.LCDBrightness
                     };
-                    LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.SetBrightness, lCDSendParameter);
+                    LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.Brightness, lCDSendParameter);
                 }
             }
         }
@@ -333,15 +333,15 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
             BrightSliderDragStarted = false;
             // Takes BrightValue, the bound slider value, because no ValueChanged during the drag
             // has stored anything.
-            LCDDisplayModule.Utilities.LCDEffectUtility.StorageHelper.LCDBrightness = BrightValue;
+            Utilities.LCDEffectUtility.StorageHelper.LCDBrightness = BrightValue;
 
             if (IsCheckedLCDToggleButton)
             {
                 LCDSendParameter lCDSendParameter = new LCDSendParameter
                 {
-                    LCDCurrentBrightness = LCDDisplayModule.Utilities.LCDEffectUtility.StorageHelper.LCDBrightness
+                    LCDCurrentBrightness = Utilities.LCDEffectUtility.StorageHelper.LCDBrightness
                 };
-                LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.SetBrightness, lCDSendParameter);
+                LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.Brightness, lCDSendParameter);
             }
         }
 
@@ -349,12 +349,12 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
         {
             // Runs on toggle changes, so IsCheckedLCDToggleButton already holds the new state when
             // it is stored and sent.
-            LCDDisplayModule.Utilities.LCDEffectUtility.StorageHelper.LCDOnOff = IsCheckedLCDToggleButton;
+            Utilities.LCDEffectUtility.StorageHelper.LCDOnOff = IsCheckedLCDToggleButton;
             LCDSendParameter lCDSendParameter = new LCDSendParameter
             {
-                LCDCurrentOnOff = LCDDisplayModule.Utilities.LCDEffectUtility.StorageHelper.LCDOnOff
+                LCDCurrentOnOff = Utilities.LCDEffectUtility.StorageHelper.LCDOnOff
             };
-            LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.SetOnOff, lCDSendParameter);
+            LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.OnOff, lCDSendParameter);
         }
         private void UpdateLoaderVisibility(Visibility visibility)
         {
@@ -442,7 +442,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
         {
             LCDEffectUtility.ClosePerformanceMonitorPipe();
             LCDEffectUtility.SourceFolderClean(false);
-            LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.StopHelper);
+            LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.CloseApp);
 
             return false;
         }
@@ -497,7 +497,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
             // branch runs and the region keeps its current view.
             if (ModeMenuCollection[0].MenuChecked)
             {
-                if (!LCDDisplayModule.Utilities.LCDEffectUtility.IsEditing)
+                if (!Utilities.LCDEffectUtility.IsEditing)
                 {
                     _regionManager?.RequestNavigate(@"LCDDisplayRegion", @"LCDConfiguredModeControl");
                 }
@@ -508,7 +508,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
             }
             else if (ModeMenuCollection[1].MenuChecked)
             {
-                if (!LCDDisplayModule.Utilities.LCDEffectUtility.PowerOnIsEditing)
+                if (!Utilities.LCDEffectUtility.PowerOnIsEditing)
                 {
                     _regionManager?.RequestNavigate(@"LCDDisplayRegion", @"LCDPowerOnControl");
                 }

@@ -23,9 +23,7 @@ using IXVEVO.Omen.Core.Common.LCDDisplay.Utilities;
 using IXVEVO.Omen.Core.Common.Structs;
 using IXVEVO.Omen.LCDDisplayModule.Events;
 using IXVEVO.Omen.Core.Common.Utilities;
-//TMPusing IXVEVO.Omen.LCDDisplayModule.Controls.LCDCustom;
 using IXVEVO.Omen.LCDDisplayModule.Utilities;
-//TMPusing IXVEVO.Omen.LCDDisplayModule.VideoTransform;
 using IXVEVO.Omen.LCDDisplayModule.Properties;
 
 
@@ -293,7 +291,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                         LCDEffectUtility.UpdateWatcherEnableRaisingEvents(ref LCDEffectUtility._watcher_LCD_config, true);
 
                         //send data to backend app
-                        LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.SetLCDPowerOnSettings, customEffectSendParameter);
+                        LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.PowerOnAnimation, customEffectSendParameter);
                     }
                 }
             }
@@ -368,7 +366,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                             };
 
                             //send data to backend app
-                            LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.SetLCDPowerOnSettings, customEffectSendParameter);
+                            LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.PowerOnAnimation, customEffectSendParameter);
                         }
                     }
 
@@ -381,7 +379,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                     {
                         CurrentSourcePath = removeCustomEffectSendParameterPath
                     };
-                    LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.RemoveLCDPowerOnSettings, customEffectSendParameter);
+                    LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.Delete, customEffectSendParameter);
                 }
             }
             catch (Exception ex)

@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Media;
 using IXVEVO.Omen.Core.Common.Analytics;
 using IXVEVO.Omen.Core.Common.Enums;
+using IXVEVO.Omen.Core.Common.PerformanceControl;
 using IXVEVO.Omen.Core.Common.PowerControl.Enum;
 using IXVEVO.Omen.Core.Common.PowerControl.Struct;
 using IXVEVO.Omen.Core.Common.Utilities;
@@ -1168,33 +1169,33 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
                 ((ImageSource)Application.Current.FindResource("EcoModeIcon_unselected")).ToString(),
                 ((ImageSource)Application.Current.FindResource("EcoModeIcon_selected")).ToString(),
                 ((ImageSource)Application.Current.FindResource("EcoModeIcon_disabled")).ToString(),
-                navigateUriAdded: "FanModeBtn",
-                menuHeightAdjustment: true,
-                menuAutomationId: "PerformancecontrolPowerEcoButton", dataContextMargin: Application.Current.Resources["PerformanceControlFanModeSubMenuEcoModeCheckbox"] as Style);
+                group: "FanModeBtn",
+                isEnabled: true,
+                automationId: "PerformancecontrolPowerEcoButton", subMenuItemStyle: Application.Current.Resources["PerformanceControlFanModeSubMenuEcoModeCheckbox"] as Style);
 
             var defaultModeButton = CreateFanModeButton(PerformanceMode.Default, true, Core.Common.Properties.Resources.Text_Balanced, dict[PerformanceModeOnUI.Balanced],
                 ((ImageSource)Application.Current.FindResource("DefaultModeIcon_unselected")).ToString(),
                 ((ImageSource)Application.Current.FindResource("DefaultModeIcon_selected")).ToString(),
                 ((ImageSource)Application.Current.FindResource("DefaultModeIcon_disabled")).ToString(),
-                navigateUriAdded: "FanModeBtn",
-                menuHeightAdjustment: true,
-            menuAutomationId: "PerformancecontrolPowerBalancedButton");
+                group: "FanModeBtn",
+                isEnabled: true,
+            automationId: "PerformancecontrolPowerBalancedButton");
 
             var performanceModeButton = CreateFanModeButton(PerformanceMode.Performance, false, Core.Common.Properties.Resources.Text_Performance, dict[PerformanceModeOnUI.Performance],
                 ((ImageSource)Application.Current.FindResource("PerformanceModeIcon_unselected")).ToString(),
                 ((ImageSource)Application.Current.FindResource("PerformanceModeIcon_selected")).ToString(),
                 ((ImageSource)Application.Current.FindResource("PerformanceModeIcon_disabled")).ToString(),
-                navigateUriAdded: "FanModeBtn",
-                menuHeightAdjustment: true,
-            menuAutomationId: "PerformancecontrolPowerPerformanceButton");
+                group: "FanModeBtn",
+                isEnabled: true,
+            automationId: "PerformancecontrolPowerPerformanceButton");
 
             var unleashedModeButton = CreateFanModeButton(PerformanceMode.Unleashed, false, Core.Common.Properties.Resources.Text_Unleashed, dict[PerformanceModeOnUI.Extreme],
                 ((ImageSource)Application.Current.FindResource("ExtremeModeIcon_unselected")).ToString(),
                 ((ImageSource)Application.Current.FindResource("ExtremeModeIcon_selected")).ToString(),
                 ((ImageSource)Application.Current.FindResource("ExtremeModeIcon_disabled")).ToString(),
-                navigateUriAdded: "FanModeBtn",
-                menuHeightAdjustment: true,
-            menuAutomationId: "PerformancecontrolPowerUnleashedButton");
+                group: "FanModeBtn",
+                isEnabled: true,
+            automationId: "PerformancecontrolPowerUnleashedButton");
 
             var fanModeCollection = new ObservableCollection<FanModeButton<PerformanceMode>>
                 {

@@ -709,7 +709,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
                 // colour, so a sleeping GPU is not flagged by its state colour.
                 var isGpuAbnormalOrInactive = _gpu_Perf_Data.TemperatureInt.Equals(Convert.ToInt32(AbnormalValue)) || _gpu_Perf_Data.TemperatureInt.Equals(Convert.ToInt32(0));
                 _gpuTempInfo.MenuData = _gpu_Perf_Data.TemperatureString;
-                _gpuTempInfo.MenuForeground = (SolidColorBrush)(isGpuAbnormalOrInactive ? SystemPerformanceHelper.TemeratureColor[TemperatureState.Normal] : SystemPerformanceHelper.TemeratureColor[gpuState]);
+                _gpuTempInfo.MenuForeground = isGpuAbnormalOrInactive ? SystemPerformanceHelper.TemeratureColor[TemperatureState.Normal] : SystemPerformanceHelper.TemeratureColor[gpuState];
 
                 // This guard checks for at least one item but writes index 1, so it only holds
                 // while the collection keeps all three items from GetSysInfoCollection.
@@ -724,7 +724,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
                 // colour.
                 var isCpuAbnormal = _cpu_Perf_Data.TemperatureInt.Equals(Convert.ToInt32(AbnormalValue));
                 _cpuTempInfo.MenuData = _cpu_Perf_Data.TemperatureString;
-                _cpuTempInfo.MenuForeground = (SolidColorBrush)(isCpuAbnormal ? SystemPerformanceHelper.TemeratureColor[TemperatureState.Normal] : SystemPerformanceHelper.TemeratureColor[cpuState]);
+                _cpuTempInfo.MenuForeground = isCpuAbnormal ? SystemPerformanceHelper.TemeratureColor[TemperatureState.Normal] : SystemPerformanceHelper.TemeratureColor[cpuState];
 
                 //update CPU utilization
                 await UpdateCpuUtilInfo();

@@ -368,11 +368,11 @@ namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
             CommonButtonCollection = GetCommonButtonCollection();
             RefreshButtonSelection("");
             EffectComboBox = GetEffectComboBox();
-            TooltipVM = new TooltipControlViewModel(string.Empty, Core.UI.Common.Enums.PopMsgType.InfoMsg, null, "", "", "");
+            TooltipVM = new TooltipControlViewModel(string.Empty, Core.UI.Common.Enums.PopMsgType.General, null, "", "", "");
             _regionManager = regionManager;
             ShowApplyDiscardButton();
             // The callback is also registered in OnNavigatedTo under the same key.
-            SystemVitalsInfoUtility.Instance.AddPerformanceMonitorCallback("SystemVitalUpdate", ReceiveMsg_PerformanceMonitor);
+            Core.Common.Utilities.SystemVitalsInfoUtility.Instance.AddPerformanceMonitorCallback("SystemVitalUpdate", ReceiveMsg_PerformanceMonitor);
         }
 
         /// <summary>
@@ -416,7 +416,7 @@ namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
                     _animationSettingData.Mode = (int)ConvertToOldMode(_currentEffect);
                     SendSetColorCMD();
                     OmenPubSubEventBase<ChassisLightingEvents<LightingMode>, LightingMode>.Instance.Publish(ConvertToOldMode(_currentEffect));
-                    OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.TyphonLightingChanged);
+                    OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.Hardware);
                     break;
                 case Enums.CommonButtonActions.Discard:
                     RestoreSetting();
@@ -642,7 +642,7 @@ namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
             ChangeComboBox((int)_currentEffect);
             ShowApplyDiscardButton();
 
-            SystemVitalsInfoUtility.Instance.AddPerformanceMonitorCallback("SystemVitalUpdate", ReceiveMsg_PerformanceMonitor);
+            Core.Common.Utilities.SystemVitalsInfoUtility.Instance.AddPerformanceMonitorCallback("SystemVitalUpdate", ReceiveMsg_PerformanceMonitor);
         }
 
         public bool IsNavigationTarget(NavigationContext navigationContext)
@@ -662,7 +662,7 @@ namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
             // Navigating to an empty view name leaves the picker region without the color picker.
             _regionManager.RequestNavigate("AnimationColorPickerRegion", string.Empty);
             // This removes the performance callback registered under the same key.
-            SystemVitalsInfoUtility.Instance.DismissPerformanceMonitorCallback("SystemVitalUpdate");
+            Core.Common.Utilities.SystemVitalsInfoUtility.Instance.DismissPerformanceMonitorCallback("SystemVitalUpdate");
         }
 
         private bool _addDelColorButtonsVisible;
@@ -722,7 +722,7 @@ namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
             new SolidColorBrush[10]
         };
 
-        private ChassisLightingConsts.DurationSetting _durationSetting = ChassisLightingConsts.DurationSetting.Slow;
+        private ChassisLightingConsts.DurationSetting _durationSetting = ChassisLightingConsts.DurationSetting.Medium;
 
         protected void RestoreColorCycleSetting()
         {
@@ -766,24 +766,24 @@ namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
         }
 
         /// <summary>
-        /// Stored durations map 1 to Static, 3 to Slow and 6 to Custom. Any other stored value
-        /// falls back to Static.
+        /// Stored durations map 1 to Short, 3 to Medium and 6 to Long. Any other stored value
+        /// falls back to Short.
         /// </summary>
         private ChassisLightingConsts.DurationSetting GetDurationSetting(int duration)
         {
-            ChassisLightingConsts.DurationSetting durationSetting = ChassisLightingConsts.DurationSetting.Static;
+            ChassisLightingConsts.DurationSetting durationSetting = ChassisLightingConsts.DurationSetting.Short;
             switch (duration)
             {
                 case 1:
-                    durationSetting = ChassisLightingConsts.DurationSetting.Static;
+                    durationSetting = ChassisLightingConsts.DurationSetting.Short;
                     break;
 
                 case 3:
-                    durationSetting = ChassisLightingConsts.DurationSetting.Slow;
+                    durationSetting = ChassisLightingConsts.DurationSetting.Medium;
                     break;
 
                 case 6:
-                    durationSetting = ChassisLightingConsts.DurationSetting.Custom;
+                    durationSetting = ChassisLightingConsts.DurationSetting.Long;
                     break;
 
                 default:
@@ -794,22 +794,22 @@ namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
 
         /// <summary>
         /// This is the inverse of GetDurationSetting. Any setting not listed gives 0, and reading 0
-        /// back returns Static.
+        /// back returns Short.
         /// </summary>
         private int GetDuration(ChassisLightingConsts.DurationSetting durationSetting)
         {
             int durationCounter = 0;
             switch (durationSetting)
             {
-                case ChassisLightingConsts.DurationSetting.Static:
+                case ChassisLightingConsts.DurationSetting.Short:
                     durationCounter = 1;
                     break;
 
-                case ChassisLightingConsts.DurationSetting.Slow:
+                case ChassisLightingConsts.DurationSetting.Medium:
                     durationCounter = 3;
                     break;
 
-                case ChassisLightingConsts.DurationSetting.Custom:
+                case ChassisLightingConsts.DurationSetting.Long:
                     durationCounter = 6;
                     break;
 

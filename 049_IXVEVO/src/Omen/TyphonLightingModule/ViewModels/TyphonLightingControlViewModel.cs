@@ -85,13 +85,13 @@ namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
             switch (obj.Duration)
             {
                 case 1:
-                    Duration = ChassisLightingConsts.DurationSetting.Quick;
+                    Duration = ChassisLightingConsts.DurationSetting.Short;
                     break;
                 case 3:
                     Duration = ChassisLightingConsts.DurationSetting.Medium;
                     break;
                 case 6:
-                    Duration = ChassisLightingConsts.DurationSetting.Slow;
+                    Duration = ChassisLightingConsts.DurationSetting.Long;
                     break;
             }
             // Launch analytics are sent only when the model reports that the default mode changed.

@@ -226,13 +226,13 @@ namespace IXVEVO.Omen.TyphonLightingModule.Models
             int durationValue;
             switch (duration)
             {
-                case ChassisLightingConsts.DurationSetting.Fast:
+                case ChassisLightingConsts.DurationSetting.Short:
                     durationValue = 1;
                     break;
-                case ChassisLightingConsts.DurationSetting.Default:
+                case ChassisLightingConsts.DurationSetting.Medium:
                     durationValue = 3;
                     break;
-                case ChassisLightingConsts.DurationSetting.Slowly:
+                case ChassisLightingConsts.DurationSetting.Long:
                     durationValue = 6;
                     break;
                 default:
@@ -322,7 +322,7 @@ namespace IXVEVO.Omen.TyphonLightingModule.Models
                 case ChassisLightingConsts.BrightnessSetting.Medium:
                     brightnessValue = 50;
                     break;
-                case ChassisLightingConsts.BrightnessSetting.High:
+                case ChassisLightingConsts.BrightnessSetting.Bright:
                     brightnessValue = 100;
                     break;
                 default:

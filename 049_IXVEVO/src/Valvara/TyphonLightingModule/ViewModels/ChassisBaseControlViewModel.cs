@@ -4,7 +4,6 @@ using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
 using IXVEVO.Omen.Core.UI.Common.CommonUiAnalytics;
 using IXVEVO.Omen.Core.UI.Common.Models;
-using IXVEVO.Omen.Core.UI.Common.Services.Interface;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.TyphonLightingModule.Enums;
 using IXVEVO.Omen.TyphonLightingModule.Models;
@@ -329,11 +328,11 @@ namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
             int alpha = 0;
             switch (Brightness)
             {
-                case ChassisLightingConsts.BrightnessSetting.DIM:
+                case ChassisLightingConsts.BrightnessSetting.Dim:
                     alpha = brightnessDim;
                     break;
 
-                case ChassisLightingConsts.BrightnessSetting.BRIGHT:
+                case ChassisLightingConsts.BrightnessSetting.Bright:
                     alpha = brightnessBright;
                     break;
             }

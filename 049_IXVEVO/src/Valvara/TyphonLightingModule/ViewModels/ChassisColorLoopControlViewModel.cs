@@ -165,7 +165,7 @@ namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
             totalPhase = obj.ColorLoopColorInfo.Count;
             phaseColorInfo = obj.ColorLoopColorInfo;
             currentPhase = 0;
-            UpdateBrightness(obj.BrightnessColorLoopMode.ConvertBrightnessFromInt());
+            UpdateBrightness(TyphonLightingHelper.ConvertBrightnessFromInt(obj.BrightnessColorLoopMode));
             base.RefreshLastSetting(obj);
 
             // Sends one analytics event for each saved phase. The colour string is built by one
@@ -230,7 +230,7 @@ namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
             var customDimension = new CustomDimensionsForSingleCall(AnalyticsService);
             customDimension.AddCustomDimensionToSingleCall(new CustomDimension(19, Category, false));
             customDimension.AddCustomDimensionToSingleCall(new CustomDimension(31, myMode.ToString(), false));
-            CommonUiAnalytics.CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent(Category, "DeletePhase", (key + 1).ToString(), 0, customDimension);
+            IXVEVO.Omen.Core.UI.Common.CommonUiAnalytics.CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent(Category, "DeletePhase", (key + 1).ToString(), 0, customDimension);
         }
 
         /// <summary>
@@ -304,7 +304,7 @@ namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
                     var customDimension = new CustomDimensionsForSingleCall(AnalyticsService);
                     customDimension.AddCustomDimensionToSingleCall(new CustomDimension(19, Category, false));
                     customDimension.AddCustomDimensionToSingleCall(new CustomDimension(31, myMode.ToString(), false));
-                    CommonUiAnalytics.CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent(Category, "DurationClicked", durationSetting.ToString(), 0, customDimension);
+                    IXVEVO.Omen.Core.UI.Common.CommonUiAnalytics.CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent(Category, "DurationClicked", durationSetting.ToString(), 0, customDimension);
                 }
             }
         }

@@ -102,7 +102,7 @@ namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
                     SendSetColorCMD();
                     ChassisLightingEvents<LightingMode>.Instance.Publish(LightingMode.StaticColor);
                     // A successful Apply counts toward the app-rating prompt.
-                    AppRatingConditionMetEvent.Instance.Publish(AppRatingConditionType.SetLightingColorZone);
+                    AppRatingConditionMetEvent.Instance.Publish(AppRatingConditionType.Hardware);
                     break;
                 case CommonButtonActions.Discard:
                     RestoreZoneButtonColor();
@@ -173,7 +173,7 @@ namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
             {
                 UpdateColorInfo(ref _colorInfo);
                 // Static colour is always sent at brightness Three.
-                _lightingModel.SetStaticColor(BrightnessSetting.Three, _colorInfo);
+                _lightingModel.SetStaticColor(BrightnessSetting.Bright, _colorInfo);
             }
         }
 

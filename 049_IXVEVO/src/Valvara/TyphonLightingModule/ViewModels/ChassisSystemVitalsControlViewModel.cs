@@ -209,8 +209,8 @@ namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
                     _pipeServer_PerformanceMonitor.StartServer();
                 }
 
-                PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, _pipeServer_PerformanceMonitorName, Core.Common.Enums.PerformanceMonitorRegisterType.GetGpuInformation, 1000);
-                PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, _pipeServer_PerformanceMonitorName, Core.Common.Enums.PerformanceMonitorRegisterType.GetCpuInformation, 1000);
+                PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, _pipeServer_PerformanceMonitorName, Core.Common.Enums.PerformanceMonitorRegisterType.GPU_SIMPLE, 1000);
+                PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, _pipeServer_PerformanceMonitorName, Core.Common.Enums.PerformanceMonitorRegisterType.CPU_SIMPLE, 1000);
             });
         }
 
@@ -642,12 +642,12 @@ namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
                         this.SendSetColorCMD();
                         label = "ApplyClicked";
                         CustomDimensionsForSingleCall customDimension = new CustomDimensionsForSingleCall(this.AnalyticsService);
-                        customDimension.AddCustomDimensionToSingleCall(new CustomDimension(19, this.Category, false));
+                        customDimension.AddCustomDimensionToSingleCall(new CustomDimension(19, Category, false));
                         customDimension.AddCustomDimensionToSingleCall(new CustomDimension(31, this.myMode.ToString(), false));
                         customDimension.AddCustomDimensionToSingleCall(new CustomDimension(47, info.Mode.ToString(), false));
                         customDimension.AddCustomDimensionToSingleCall(new CustomDimension(48, info.Preset == SystemVitalsPreset.Preset1 ? "2" : "1", false));
                         // Zones are reported as numbers starting from 1.
-                        CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent(this.Category, label, (selectZoneIndex + 1).ToString(), 0, customDimension, false);
+                        CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent(Category, label, (selectZoneIndex + 1).ToString(), 0, customDimension, false);
                         break;
                     }
 
@@ -666,10 +666,10 @@ namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
                         {
                             string trackId = Guid.NewGuid().ToString();
                             label = "CancelZone";
-                            ModuleAnalyticsBase.SetCustomDimension(trackId, 19, this.Category, false);
+                            ModuleAnalyticsBase.SetCustomDimension(trackId, 19, Category, false);
                             ModuleAnalyticsBase.SetCustomDimension(trackId, 31, this.myMode.ToString(), false);
                             ModuleAnalyticsBase.SetCustomDimension(trackId, 47, oldInfo.Mode.ToString(), false);
-                            ModuleAnalyticsBase.TrackEvent(trackId, this.Category, label, Label, 0, false);
+                            ModuleAnalyticsBase.TrackEvent(trackId, Category, label, Label, 0, false);
                             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"TrackID={trackId}, Category=LightingTyphon, Action={label}");
                         }
 
@@ -698,8 +698,8 @@ namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
             // Registration is withdrawn with the same name and type, and the same 1000 ms
             // interval, as used in the constructor.
             this.AbortUpdateLightingThread();
-            PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, _pipeServer_PerformanceMonitorName, Core.Common.Enums.PerformanceMonitorRegisterType.GetGpuInformation, 1000);
-            PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, _pipeServer_PerformanceMonitorName, Core.Common.Enums.PerformanceMonitorRegisterType.GetCpuInformation, 1000);
+            PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, _pipeServer_PerformanceMonitorName, Core.Common.Enums.PerformanceMonitorRegisterType.GPU_SIMPLE, 1000);
+            PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, _pipeServer_PerformanceMonitorName, Core.Common.Enums.PerformanceMonitorRegisterType.CPU_SIMPLE, 1000);
         }
 
         /// <summary>

@@ -17,5 +17,6 @@ namespace IXVEVO.Omen.Core.Common.Enums
         Logo,
         AppLogoOverride,
         OMEN_Profiles_Notification,
+        FirstAutoBoost,
     }
 }

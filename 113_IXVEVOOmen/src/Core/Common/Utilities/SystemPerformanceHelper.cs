@@ -39,7 +39,7 @@ namespace IXVEVO.Omen.Core.Common.Utilities
             { "Notebook", new [] {87, 93}},
         };
 
-        public static readonly Dictionary<TemperatureState, Brush> TemeratureColor = new Dictionary<TemperatureState, Brush>()
+        public static readonly Dictionary<TemperatureState, SolidColorBrush> TemeratureColor = new Dictionary<TemperatureState, SolidColorBrush>()
         {
             { TemperatureState.Unknown, new SolidColorBrush(Colors.White) },
             { TemperatureState.Normal, new SolidColorBrush(Colors.White) },

@@ -12,6 +12,7 @@ using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
 using IXVEVO.Omen.Core.UI.Common.Models;
+using CommonUiAnalytics = IXVEVO.Omen.Core.UI.Common.CommonUiAnalytics;
 using IXVEVO.Omen.DragonLightingModule.Models;
 using static IXVEVO.Omen.Core.UI.Common.Models.ChassisLightingConsts;
 
@@ -407,10 +408,10 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
                 string rgbValue = sb.ToString();
                 string phase = phaseLabels[i];
 
-                dic.AddCustomDimensionToSingleCall(new CustomDimension(25, phase, isAutomatic: true));
-                dic.AddCustomDimensionToSingleCall(new CustomDimension(26, brightness, isAutomatic: true));
-                dic.AddCustomDimensionToSingleCall(new CustomDimension(27, duration, isAutomatic: true));
-                dic.AddCustomDimensionToSingleCall(new CustomDimension(32, rgbValue, isAutomatic: true));
+                dic.AddCustomDimensionToSingleCall(new CustomDimension(25, phase, doForce: true));
+                dic.AddCustomDimensionToSingleCall(new CustomDimension(26, brightness, doForce: true));
+                dic.AddCustomDimensionToSingleCall(new CustomDimension(27, duration, doForce: true));
+                dic.AddCustomDimensionToSingleCall(new CustomDimension(32, rgbValue, doForce: true));
 
                 CommonUiAnalytics.CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent("Launch", "ReadSavedColorLoop", "LightingPerseus", 1L, dic, true);
                 VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"Category=Launch, Action=ReadSavedColorLoop");

@@ -53,9 +53,9 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
         {
 	        string inTrackID = GaConstants.LightingDragonModule;
             var dimensions = new CustomDimensionsForSingleCall(AnalyticsService);
-            dimensions.AddCustomDimensionToSingleCall(new CustomDimension(19, inTrackID, isCustomeMetrics: false));
-            dimensions.AddCustomDimensionToSingleCall(new CustomDimension(31, "Off", isCustomeMetrics: false));
-            dimensions.AddCustomDimensionToSingleCall(new CustomDimension(39, "Exterior", isCustomeMetrics: false));
+            dimensions.AddCustomDimensionToSingleCall(new CustomDimension(19, inTrackID, doForce: false));
+            dimensions.AddCustomDimensionToSingleCall(new CustomDimension(31, "Off", doForce: false));
+            dimensions.AddCustomDimensionToSingleCall(new CustomDimension(39, "Exterior", doForce: false));
             CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent(inTrackID, "OffModeClicked", "/lighting_exterior", 1L, dimensions);
 	        VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", "Category=" + inTrackID + ", Action=OffModeClicked");
         }

@@ -82,9 +82,9 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
         {
 	        string inTrackID = GaConstants.LightingDragonModule;
             var dimensions = new CustomDimensionsForSingleCall(AnalyticsService);
-            dimensions.AddCustomDimensionToSingleCall(new CustomDimension(19, inTrackID, isCustomeMetrics: false));
-            dimensions.AddCustomDimensionToSingleCall(new CustomDimension(31, "StaticColor", isCustomeMetrics: false));
-            dimensions.AddCustomDimensionToSingleCall(new CustomDimension(39, "Exterior", isCustomeMetrics: false));
+            dimensions.AddCustomDimensionToSingleCall(new CustomDimension(19, inTrackID, doForce: false));
+            dimensions.AddCustomDimensionToSingleCall(new CustomDimension(31, "StaticColor", doForce: false));
+            dimensions.AddCustomDimensionToSingleCall(new CustomDimension(39, "Exterior", doForce: false));
             CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent(inTrackID, "StaticColorModeClicked", "/lighting_exterior", 1L, dimensions);
 	        VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", "Category=" + inTrackID + ", Action=StaticColorModeClicked");
         }
@@ -111,11 +111,11 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
             stringBuilder.ToString();
 
             var dimensions = new CustomDimensionsForSingleCall(AnalyticsService);
-            dimensions.AddCustomDimensionToSingleCall(new CustomDimension(26, colorSelection_bright, isCustomeMetrics: true));
-            dimensions.AddCustomDimensionToSingleCall(new CustomDimension(32, colorSelection_bright, isCustomeMetrics: true));
+            dimensions.AddCustomDimensionToSingleCall(new CustomDimension(26, colorSelection_bright, doForce: true));
+            dimensions.AddCustomDimensionToSingleCall(new CustomDimension(32, colorSelection_bright, doForce: true));
             // Tracked under the "Launch" category with isGa4 set, unlike the click events, which
             // use the module category.
-            CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent("Launch", "ReadSavedStaticColor", inTrackID, 1L, dimensions, isGa4: true);
+            CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent("Launch", "ReadSavedStaticColor", inTrackID, 1L, dimensions, doForceTrack: true);
 	        VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", "Category=Launch, Action=ReadSavedStaticColor");
         }
     }

@@ -25,6 +25,81 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
         private KeyboardMode myKBMode;
         private Dictionary<KbLightingEffect, string> EffectDic;
 
+        /// <summary>
+        /// Fills the animation panel from the model (labels, effect list, scheme, theme, direction
+        /// and colour buttons) and subscribes to the keyboard lighting events this panel handles.
+        /// </summary>
+        public KBAnimationModeControlViewModel(IAnalyticsService analyticsService, IKBLightingModel lightingModel) : base(analyticsService)
+        {
+            _lightingModel = lightingModel;
+            myKBMode = KeyboardMode.Animation;
+            // Analytics labels of the effects, in the order of the effect combo box.
+            EffectDic = new Dictionary<KbLightingEffect, string>
+            {
+                {KbLightingEffect.LIGHTING_EFFECT_STATIC_SHUFFLE, "ColorCycle"},
+                {KbLightingEffect.LIGHTING_EFFECT_SPARKLE, "Starlight"},
+                {KbLightingEffect.LIGHTING_EFFECT_BREATHING, "Breathing"},
+                {KbLightingEffect.LIGHTING_EFFECT_GHOSTING, "Ghosting"},
+                {KbLightingEffect.LIGHTING_EFFECT_RIPPLE, "Ripple"},
+                {KbLightingEffect.LIGHTING_EFFECT_WAVE, "Wave"},
+                {KbLightingEffect.LIGHTING_EFFECT_X_SHAPE, "OMEN X"},
+                {KbLightingEffect.LIGHTING_EFFECT_RAINDROP, "Raindrop"},
+                {KbLightingEffect.LIGHTING_EFFECT_HP_ANIMATION, "Audio"},
+            };
+
+            EffectMenuLabel = _lightingModel.GetEffectMenuLabel();
+            EffectComboBox = _lightingModel.GetEffectComboBox();
+            effectDescriptionList = _lightingModel.GetEffectDescriptionList();
+            PreviewMenuLabel = _lightingModel.GetPreviewMenuLabel();
+            effectGifList = _lightingModel.GetEffectGifList();
+            PreviewImgSource = _lightingModel.GetDefaultPreviewImgSource();
+
+            ColorPickerDesMenuLabel = _lightingModel.GetAniColorPickerDesMenuLabel();
+            ColorPickerMenuLabel = _lightingModel.GetAniColorPickerMenuLabel();
+            SchemeButtonCollection = _lightingModel.GetSchemeButtonCollection();
+            ThemeButtonCollection = _lightingModel.GetThemeButtonCollection();
+
+            SpeedMenuLabel = _lightingModel.GetSpeedMenuLabel();
+            SlowMenuLabel = _lightingModel.GetSlowMenuLabel();
+            MediumMenuLabel = _lightingModel.GetMediumMenuLabel();
+            FastMenuLabel = _lightingModel.GetFastMenuLabel();
+            SizeMenuLabel = _lightingModel.GetSizeMenuLabel();
+            SmallMenuLabel = _lightingModel.GetSmallMenuLabel();
+            BigMenuLabel = _lightingModel.GetBigMenuLabel();
+            DirectionMenuLabel = _lightingModel.GetDirectionMenuLabel();
+            DirectionButtonCollection = _lightingModel.GetDirectionButtonCollection();
+
+            AddDelColorButtonCollection = _lightingModel.GetAniAddDelColorButtonCollection();
+            SelectionButtonCollection = _lightingModel.GetBassTrebleButtonCollection();
+            ColorPickerBasicBtn = _lightingModel.GetColorPickerBasicBtn("kbAniBasicAdv");
+            ColorPickerAdvancedBtn = _lightingModel.GetColorPickerAdvBtn("kbAniBasicAdv");
+            ColorPickerBasicColorLabel = _lightingModel.GetColorPickerBasicColorLabel();
+            ColorButtonCollection = _lightingModel.GetColorButtonCollection("AniKBColorBtn", false);
+            BorderHeight = _lightingModel.GetAnimationModeBorderHeight();
+            BorderWidth = _lightingModel.GetSaticModeBroderWidth();
+            VisibilityBasic = _lightingModel.GetVisibilityBasic();
+            HueThumbColor = _lightingModel.GetHueThumbColor();
+            HueSliderImage = _lightingModel.GetHueSliderImage();
+            BrightSliderImage = _lightingModel.GetBrightSliderImage();
+            BrightThumbColor = _lightingModel.GetBrightThumbColor();
+            LabelHue = Resources.Text_Hue;
+            LabelBright = Resources.Text_Brightness;
+
+            CommonButtonCollection = _lightingModel.GetKBAniModeCommonBtnCollection();
+
+            KBBaseLightingEvents<KeyboardMode>.Instance.Subscribe(ModeChange);
+            KBBaseLightingEvents<ComboBoxMenuItem>.Instance.Subscribe(EffectChange);
+            KBBaseLightingEvents<ColorPicker>.Instance.Subscribe(ColorPickerSelChanged);
+            KBBaseLightingEvents<KbColorScheme>.Instance.Subscribe(SchemeButtonClick);
+            KBBaseLightingEvents<KbThemes>.Instance.Subscribe(ThemesButtonClick);
+            KBBaseLightingEvents<Directions>.Instance.Subscribe(DirectionButtonClick);
+            KBBaseLightingEvents<AniColorClickObject>.Instance.Subscribe(ColorPickerEditColorChange);
+            KBBaseLightingEvents<SelectedZoneMenuItem>.Instance.Subscribe(BassTrebleButtonClick);
+            KBBaseLightingEvents<StaticBasicColorData>.Instance.Subscribe(BasicColorClicked);
+            KBBaseLightingEvents<KbApplyClickObject>.Instance.Subscribe(ApplyButtonClick);
+            KBBaseLightingEvents<KBAnimationModeData>.Instance.Subscribe(RefreshLastSetting);
+        }
+
         private void RefreshLastSetting(KBAnimationModeData modeData)
         {
             _lightingModel.CurrentKBModeSetting = myKBMode;

@@ -387,11 +387,11 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
 
             // Send Event to log read lighting mode on app load
             CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent("Launch",
-                eventAction: "ReadSavedLightingMode",
-                eventLabel: category,
-                eventValue: HpaDefaultEventValue, /*A numerical value associated with this event. eg dowloaded, usp... default value 1*/
-                singleCall: customDimensionsData,
-                isImpressionEvent: true);
+                action: "ReadSavedLightingMode",
+                label: category,
+                value: HpaDefaultEventValue, /*A numerical value associated with this event. eg dowloaded, usp... default value 1*/
+                customDimensions: customDimensionsData,
+                doForceTrack: true);
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"Category=Launch, Action=ReadSavedLightingMode");
         }
 
@@ -430,11 +430,11 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
 
             // Click on Brightness button
             CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent(category,
-                eventAction: "BrightnessClicked",
-                eventLabel: brightnessString,
-                eventValue: HpaDefaultEventValue, /*A numerical value associated with this event. eg dowloaded, usp... default value 1*/
-                singleCall: theCustomDimensions,
-                isImpressionEvent: false);
+                action: "BrightnessClicked",
+                label: brightnessString,
+                value: HpaDefaultEventValue, /*A numerical value associated with this event. eg dowloaded, usp... default value 1*/
+                customDimensions: theCustomDimensions,
+                doForceTrack: false);
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"Category={category}, Action=BrightnessClicked");
         }
 
@@ -470,11 +470,11 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
 
             // Click on Apply All button
             CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent(category,
-                eventAction: "ApplyToAllClicked",
-                eventLabel: theme,
-                eventValue: HpaDefaultEventValue, /*A numerical value associated with this event. eg dowloaded, usp... default value 1*/
-                singleCall: theCustomDimensions,
-                isImpressionEvent: false);
+                action: "ApplyToAllClicked",
+                label: theme,
+                value: HpaDefaultEventValue, /*A numerical value associated with this event. eg dowloaded, usp... default value 1*/
+                customDimensions: theCustomDimensions,
+                doForceTrack: false);
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"Category={category}, Action=ApplyToAllClicked");
         }
 
@@ -509,11 +509,11 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
 
             // Click on Apply button
             CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent(category,
-                eventAction: "ApplyClicked",
-                eventLabel: theme,
-                eventValue: HpaDefaultEventValue, /*A numerical value associated with this event. eg dowloaded, usp... default value 1*/
-                singleCall: theCustomDimensions,
-                isImpressionEvent: false);
+                action: "ApplyClicked",
+                label: theme,
+                value: HpaDefaultEventValue, /*A numerical value associated with this event. eg dowloaded, usp... default value 1*/
+                customDimensions: theCustomDimensions,
+                doForceTrack: false);
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"Category={category}, Action=ApplyClicked");
         }
 
@@ -548,11 +548,11 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
 
             // Cancel a zone
             CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent(category,
-                eventAction: "CancelZone",
-                eventLabel: theme,
-                eventValue: HpaDefaultEventValue, /*A numerical value associated with this event. eg dowloaded, usp... default value 1*/
-                singleCall: theCustomDimensions,
-                isImpressionEvent: false);
+                action: "CancelZone",
+                label: theme,
+                value: HpaDefaultEventValue, /*A numerical value associated with this event. eg dowloaded, usp... default value 1*/
+                customDimensions: theCustomDimensions,
+                doForceTrack: false);
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"Category={category}, Action=CancelZone");
         }
         #endregion

@@ -90,9 +90,9 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
         private CustomDimensionsForSingleCall HPA_SetBasicCustomDimensionsForOffMode()
         {
             CustomDimensionsForSingleCall customDimensions = new CustomDimensionsForSingleCall(AnalyticsService);
-            customDimensions.AddCustomDimensionToSingleCall(new CustomDimension(19, Category, cacheGaCall: false));
-            customDimensions.AddCustomDimensionToSingleCall(new CustomDimension(39, SubModuleNameValue, cacheGaCall: false));
-            customDimensions.AddCustomDimensionToSingleCall(new CustomDimension(31, LightingModeValue, cacheGaCall: false));
+            customDimensions.AddCustomDimensionToSingleCall(new CustomDimension(19, Category, doForce: false));
+            customDimensions.AddCustomDimensionToSingleCall(new CustomDimension(39, SubModuleNameValue, doForce: false));
+            customDimensions.AddCustomDimensionToSingleCall(new CustomDimension(31, LightingModeValue, doForce: false));
             return customDimensions;
         }
         internal void HPA_ClickOffButton()
@@ -104,7 +104,7 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
                 "OFF",
                 1,
                 customDimensions,
-                cacheGaCall: false);
+                doForceTrack: false);
 
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"Category={Category}, Action=OffModeClicked");
         }
@@ -124,7 +124,7 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
                 "Apply",
                 1,
                 customDimensions,
-                cacheGaCall: false);
+                doForceTrack: false);
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"Category={Category}, Action=OffModeClicked");
         }
 

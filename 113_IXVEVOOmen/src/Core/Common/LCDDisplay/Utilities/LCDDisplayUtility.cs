@@ -17,7 +17,7 @@ using System.Threading.Tasks;
 
 namespace IXVEVO.Omen.Core.Common.LCDDisplay.Utilities
 {
-    public class LCDDisplayUtility
+    public partial class LCDDisplayUtility
     {
         /// <summary>
         /// PROCESS_NAME is a const, so this static initializer does not depend on field order.
@@ -630,7 +630,7 @@ namespace IXVEVO.Omen.Core.Common.LCDDisplay.Utilities
         /// the helper in that same session.
         /// </summary>
         public static PipeClientV3 _pipeClient = new PipeClientV3("IXVEVO.Omen.Background.LCDDisplayHelper" + System.Diagnostics.Process.GetCurrentProcess().SessionId.ToString(), null, false);
-        public static void SendLCDCommandToBg(LCDDisplayCommand command, LCDSendParameter parameter)
+        public static void SendLCDCommandToBg(LCDDisplayCommand command, LCDSendParameter parameter = null)
         {
             // Fire-and-forget on the thread pool, so the call returns before anything is sent.
             // Separate calls run as separate tasks, so the order in which they reach the helper is

@@ -10,6 +10,11 @@ namespace IXVEVO.Omen.Core.Common.PowerControl.Enum
         ErrorHighGpuTemp,
         ErrorHighIrTemp,
         ErrorDcMode,
-        ErrorInsufficientIdle
+        ErrorInsufficientIdle,
+        // Reasons a manual cleaning stopped early: too hot, took too long, or the fans did not
+        // make progress.
+        OverheatFailure,
+        TimeoutFailure,
+        ProgressFailure
     }
 }

@@ -73,7 +73,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                     var lcdSetting = new LCDEffectItemSetting();
                     string menuName = string.Empty;
 
-                    if (settings.LCDEffectMode == LCDEffectMode.SystemMonitor.ToString())
+                    if (settings.LCDEffectMode == LCDEffectMode.System.ToString())
                     {
                         CurrentLCDEffectModeItem.SystemMonitorMode.FirstOrDefault();
                         menuName = Properties.Resources.Text_System_Mode;
@@ -99,7 +99,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                             SystemMonitorTheme = settings.SystemMonitorTheme,
                             SystemMonitorSource = GetSystemMonitorThemeSource(settings.SystemMonitorTheme, settings.SystemMonitorMode[0]),
                         });
-                        if (settings.LCDEffectMode == LCDEffectMode.SystemMonitor.ToString())
+                        if (settings.LCDEffectMode == LCDEffectMode.System.ToString())
                         {
                             CreateSystemMonitorTimer(Convert.ToInt32(settings.SystemMonitorDuration) * 1000, configedCollection.LastOrDefault());
                         }
@@ -137,7 +137,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                     {
                         var menuEffectItem = new LCDEffectItemSetting();
                         List<LCDConfiguredItem> subitems = new List<LCDConfiguredItem>();
-                        if (settings.LCDEffectMode == LCDEffectMode.SlideShow.ToString())
+                        if (settings.LCDEffectMode == LCDEffectMode.Image.ToString())
                         {
                             menuEffectItem = settings.SlideShowList.FirstOrDefault();
                             menuName = Properties.Resources.Text_Image_Mode;
@@ -153,7 +153,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                                 subitems.Add(btnItem);
                             }
                         }
-                        else if (settings.LCDEffectMode == LCDEffectMode.Gif.ToString())
+                        else if (settings.LCDEffectMode == LCDEffectMode.GIF.ToString())
                         {
                             menuEffectItem = settings.GIFList.FirstOrDefault(x => x.IsChecked);
                             menuName = Properties.Resources.Text_GIF_Mode;
@@ -189,7 +189,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                                 SlideShowItemList = settings.SlideShowList,
                             });
 
-                            if (settings.LCDEffectMode == LCDEffectMode.SlideShow.ToString())
+                            if (settings.LCDEffectMode == LCDEffectMode.Image.ToString())
                             {
                                 CreateSlideShowTimer(Convert.ToInt32(settings.SlideShowDuration) * 1000, configedCollection.LastOrDefault());
                             }
@@ -381,7 +381,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                     {
                         CurrentSourcePath = deleteFolderPath,
                     };
-                    LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.PresetDelete, param);
+                    LCDDisplayUtility.SendLCDCommandToBg(LCDDisplayCommand.Delete, param);
                     StartTimer();
                 }
 

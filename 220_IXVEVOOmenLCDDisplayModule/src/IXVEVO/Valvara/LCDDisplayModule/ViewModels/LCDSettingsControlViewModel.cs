@@ -88,8 +88,8 @@ public class LCDSettingsControlViewModel : BindableBase, INavigationAware, IActi
         IsActiveChanged += OnActiveChanged;
         // The three tooltip lines are joined with CRLF so they show as separate lines in one
         // tooltip.
-        TooltipDisplayGame = new TooltipControlViewModel(Resources.Text_DisplayCurrentGame_Tooltip1 + "\r\n" + Resources.Text_DisplayCurrentGame_Tooltip2 + "\r\n" + Resources.Text_DisplayCurrentGame_Tooltip3, Core.UI.Common.Enums.PopMsgType.Icon);
-        TooltipDisplayOGHEvent = new TooltipControlViewModel(Resources.Text_ShowOGHEvents_Tooltip, Core.UI.Common.Enums.PopMsgType.Icon);
+        TooltipDisplayGame = new TooltipControlViewModel(Resources.Text_DisplayCurrentGame_Tooltip1 + "\r\n" + Resources.Text_DisplayCurrentGame_Tooltip2 + "\r\n" + Resources.Text_DisplayCurrentGame_Tooltip3, Core.UI.Common.Enums.PopMsgType.Icon_text);
+        TooltipDisplayOGHEvent = new TooltipControlViewModel(Resources.Text_ShowOGHEvents_Tooltip, Core.UI.Common.Enums.PopMsgType.Icon_text);
         // Loads the stored values at construction so the switches are correct even before the
         // first navigation.
         GetSettings();

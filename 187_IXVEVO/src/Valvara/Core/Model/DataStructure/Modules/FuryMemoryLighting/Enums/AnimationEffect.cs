@@ -13,6 +13,11 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Modules.FuryMemoryLighting.Enums
         // 3 Throb, 4 Spectrum).
         Autopilot = Breathing,
         Throb = ColorCycle,
-        Spectrum = Flame
+        Spectrum = Flame,
+        // Names 200 ArticunoLightingModule (MemoryLightingItem) uses.
+        WAVE = Wave,
+        BREATHING = Breathing,
+        BLINKING = Blinking,
+        COLOR_CYCLE = ColorCycle
     }
 }
