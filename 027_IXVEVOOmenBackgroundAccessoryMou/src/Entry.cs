@@ -26,6 +26,7 @@ using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse.Enum;
 using Newtonsoft.Json;
 using AccessoryType = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryType;
+using DPILv = Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse.Enum.DPILv;
 using DeviceLightingHelper = IXVEVO.Omen.AccessoryMousePadLightingModule.Models.DeviceLightingHelper;
 using LedZone = IXVEVO.Omen.AccessoryMousePadLightingModule.Enums.LedZone;
 using LightingMode = IXVEVO.Omen.AccessoryMousePadLightingModule.Enums.LightingMode;
@@ -81,15 +82,15 @@ namespace IXVEVO.Omen.Background.AccessoryMousePadLightingBg
             this.LogInfo($"[MPLBG] {nameof(this.OnPipeMessageReceive)}: cmd={cmd}");
             switch (cmd)
             {
-                case SyncLightingCommand.StartSync:
+                case SyncLightingCommand.StartSyncLighting:
                     this.StartSync();
                     break;
-                case SyncLightingCommand.StopSync:
+                case SyncLightingCommand.StopSyncLighting:
                     this.StopSync();
                     break;
                 // ResetSync restarts sync only when sync is already active; otherwise it does
                 // nothing.
-                case SyncLightingCommand.ResetSync:
+                case SyncLightingCommand.NotifyLightingChange:
                     if (this._needSync)
                     {
                         this.StartSync();
@@ -109,7 +110,7 @@ namespace IXVEVO.Omen.Background.AccessoryMousePadLightingBg
 
             // Attachment state is read at start only when a pad is present. Later changes are
             // picked up by the device-change handler.
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.Mousepad))
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.MousePad))
             {
                 this.UpdateMouseAttached();
                 this.UpdateMousePadAttached();
@@ -182,7 +183,7 @@ namespace IXVEVO.Omen.Background.AccessoryMousePadLightingBg
         private async void DeviceChangeEventHandler(DeviceChangeEventObject obj)
         {
             if (DeviceModel.PidTable.ContainsKey(obj.Pid) &&
-                (DeviceModel.PidTable[obj.Pid] == AccessoryType.Mousepad ||
+                (DeviceModel.PidTable[obj.Pid] == AccessoryType.MousePad ||
                  DeviceModel.PidTable[obj.Pid] == AccessoryType.Mouse_McCree))
             {
                 this.LogInfo($"[MPLBG] {nameof(this.DeviceChangeEventHandler)}: MousePad or Mouse_McCree");
@@ -195,7 +196,7 @@ namespace IXVEVO.Omen.Background.AccessoryMousePadLightingBg
                 {
                     this.UpdateMouseAttached();
                 }
-                else if (DeviceModel.PidTable[obj.Pid] == AccessoryType.Mousepad)
+                else if (DeviceModel.PidTable[obj.Pid] == AccessoryType.MousePad)
                 {
                     this.UpdateMousePadAttached();
                 }
@@ -212,7 +213,7 @@ namespace IXVEVO.Omen.Background.AccessoryMousePadLightingBg
 
         private void OnProfileChanged()
         {
-            if (!DeviceModel.Instance.IsAccessoryAttached(AccessoryType.Mousepad))
+            if (!DeviceModel.Instance.IsAccessoryAttached(AccessoryType.MousePad))
             {
                 return;
             }
@@ -400,7 +401,7 @@ namespace IXVEVO.Omen.Background.AccessoryMousePadLightingBg
                 }
             }
             // Restarting zone 1 once after all zones are written starts their effects together.
-            await DeviceLightingHelper.RestartLightingEffect(LedZone.Zone1);
+            await DeviceLightingHelper.RestartLightingEffect(LedZone.Logo);
         }
 
         private void StartSync()
@@ -451,7 +452,7 @@ namespace IXVEVO.Omen.Background.AccessoryMousePadLightingBg
                             ARGB = argb
                         };
 
-                        await DeviceLightingHelper.SetLightingEffect(zone, settings, Core.UI.Common.Enums.AccessoryLighting.BrightnessLevel.Full);
+                        await DeviceLightingHelper.SetLightingEffect((LedZone)zone, settings, Core.UI.Common.Enums.AccessoryLighting.BrightnessLevel.High);
                     }
                 }
             }
@@ -547,7 +548,7 @@ namespace IXVEVO.Omen.Background.AccessoryMousePadLightingBg
                     {
                         ARGB = argb
                     };
-                    if (!await DeviceLightingHelper.SetLightingEffect((LedZone)this.MouseZone, settings, Core.UI.Common.Enums.AccessoryLighting.BrightnessLevel.Full))
+                    if (!await DeviceLightingHelper.SetLightingEffect((LedZone)this.MouseZone, settings, Core.UI.Common.Enums.AccessoryLighting.BrightnessLevel.High))
                     {
                         this.LogInfo($"[MPLBG] {nameof(this.StartSync)}: Failed to SetLightingEffect!");
                     }

@@ -27,12 +27,12 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3
             // Each keyboard's screen is added only when that accessory is attached and no view of
             // that name is already in the region, so a repeat initialization does not add a
             // duplicate.
-            if (IXVEVO.Omen.Core.Model.Device.Models.DeviceModel.Instance.IsAccessoryAttached(IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryType.Winston) && mouseTabControlRegion.GetView(nameof(WinstonMacroControl)) == null)
+            if (IXVEVO.Omen.Core.Model.Device.Models.DeviceModel.Instance.IsAccessoryAttached(IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryType.Keyboard_Winston) && mouseTabControlRegion.GetView(nameof(WinstonMacroControl)) == null)
             {
                 mouseTabControlRegion.Add(new WinstonMacroControl(), nameof(WinstonMacroControl));
             }
 
-            if (IXVEVO.Omen.Core.Model.Device.Models.DeviceModel.Instance.IsAccessoryAttached(IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryType.Woody2) && mouseTabControlRegion.GetView(nameof(Woody2MacroControl)) == null)
+            if (IXVEVO.Omen.Core.Model.Device.Models.DeviceModel.Instance.IsAccessoryAttached(IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryType.Keyboard_Woody2) && mouseTabControlRegion.GetView(nameof(Woody2MacroControl)) == null)
             {
                 mouseTabControlRegion.Add(new Woody2MacroControl(), nameof(Woody2MacroControl));
             }

@@ -19,6 +19,7 @@ using System.Timers;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.Utilities.SystemAdvPerformanceHelper;
+using Enums = IXVEVO.Omen.Core.Common.Enums;
 
 namespace IXVEVO.Omen.Features.Hardware.PerformanceMonitorBg
 {

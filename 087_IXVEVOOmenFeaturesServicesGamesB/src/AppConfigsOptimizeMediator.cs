@@ -161,7 +161,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Background
             Task<OmenAnalyticsRecommendInput> getOmenAnalyticsRecommendInputTask = GetOmenAnalyticsRecommendInputAsync();
             // Directory nodes and apps with no AI iteration value are skipped.
             App[] appsToOptimize = apps
-                .Where(x => x.NodeType != NodeType.NodeTypeDirectory && !String.IsNullOrEmpty(x.OmenAIIteration))
+                .Where(x => x.NodeType != NodeType.Folder && !String.IsNullOrEmpty(x.OmenAIIteration))
                 .ToArray();
             // This lists every app that was passed in, not only the filtered ones counted above.
             this.LogInfo($"Optimizing {appsToOptimize.Length} apps (installed, with AI supported/enabled):\n{string.Join("\n\t", apps.Select(x => $"'{x.MetadataId}' ('{x.FriendlyName}')"))}");

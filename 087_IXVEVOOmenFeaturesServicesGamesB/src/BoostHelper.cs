@@ -612,10 +612,10 @@ namespace IXVEVO.Omen.Features.Services.Games.Background
         /// </summary>
         public virtual BoosterSettingsData GetBoosterSettingsData()
         {
-            string advancedSrvDisabled = Entry.AdvancedSrvDisabled;
-            string basicSrvDisabled = Entry.BasicSrvDisabled;
-            string essentialItems = Entry.EssentialItems;
-            string closedBackgroundProcessList = Entry.ClosedBackgroundProcessList;
+            string advancedSrvDisabled = IXVEVO.Omen.Background.SystemOptimizerBg.Entry.AdvancedSrvDisabled;
+            string basicSrvDisabled = IXVEVO.Omen.Background.SystemOptimizerBg.Entry.BasicSrvDisabled;
+            string essentialItems = IXVEVO.Omen.Background.SystemOptimizerBg.Entry.EssentialItems;
+            string closedBackgroundProcessList = IXVEVO.Omen.Background.SystemOptimizerBg.Entry.ClosedBackgroundProcessList;
             // A null process list yields an empty list rather than null; matches on the other
             // lists are plain substring checks, so a name contained in a longer name also counts.
             var closedBackgroundProcesses = closedBackgroundProcessList?.Split('|').Select(x => new BgProcessesClosed(x)).ToList();

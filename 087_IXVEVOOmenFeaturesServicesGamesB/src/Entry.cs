@@ -8,6 +8,7 @@ using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.Core.Utilities.Notification;
 using IXVEVO.Omen.Core.Utilities.RegistryProvider;
 using IXVEVO.Omen.Core.Utilities.Settings;
+using IXVEVO.Omen.Core.Utilities.Extensions;
 using IXVEVO.Omen.Features.Services.Games.Background.Events;
 using IXVEVO.Omen.Features.Services.Games.Background.Providers;
 using IXVEVO.Omen.Features.Services.Games.Background.Providers.Collections;
@@ -48,7 +49,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Background
         #endregion
         #region Services, Providers and Collectors
         private readonly PipeServer _pipeServer;
-        private readonly PipeClient _pipeClient = new SecurePipeClient("IXVEVO.Omen.Background.GameAwarenessFg", secure:false);
+        private readonly PipeClient _pipeClient = new SecurePipeClient("IXVEVO.Omen.Background.GameAwarenessFg", false);
         private readonly SemaphoreSlim _pipeClientLock = new(1);
         private readonly CancellationTokenSource _disposeCts = new();
         private readonly IFileSystem _fileSystem = new FileSystem();
@@ -323,7 +324,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Background
         {
             // A new pipe client to the menu module is created for each message. The send is not
             // awaited and waits up to PIPE_TIMEOUT, which is 300000 ms (five minutes).
-            var storageClient = new SecurePipeClient(@"IXVEVO.Omen.Background.MenuModuleServer", secure:false);
+            var storageClient = new SecurePipeClient(@"IXVEVO.Omen.Background.MenuModuleServer", false);
             var newGameAddedMessage = new BasicBgRevMsg()
             {
                 FuncType = GamesPipeEventStr.NEW_GAMES_COUNT_CHANGED, // same mesg as would be received from foreground

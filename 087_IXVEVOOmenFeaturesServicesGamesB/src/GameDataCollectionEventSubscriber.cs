@@ -403,11 +403,11 @@ namespace IXVEVO.Omen.Features.Services.Games.Background
 			{ 
 				//Start Health Monitoring
 				PerformanceMonitorHelper.RegisterPerformanceMonitoring(register, GamesBgConstants.GAME_PERF_STATICS_SERVER_NAME,
-				   IXVEVO.Omen.Core.Common.Enums.PerformanceMonitorRegisterType.CPU,1000);
+				   IXVEVO.Omen.Core.Common.Enums.PerformanceMonitorRegisterType.CPU_SIMPLE,1000);
 				PerformanceMonitorHelper.RegisterPerformanceMonitoring(register, GamesBgConstants.GAME_PERF_STATICS_SERVER_NAME,
 					IXVEVO.Omen.Core.Common.Enums.PerformanceMonitorRegisterType.RAM,1000);
 				PerformanceMonitorHelper.RegisterPerformanceMonitoring(register, GamesBgConstants.GAME_PERF_STATICS_SERVER_NAME,
-					IXVEVO.Omen.Core.Common.Enums.PerformanceMonitorRegisterType.GPU,1000);
+					IXVEVO.Omen.Core.Common.Enums.PerformanceMonitorRegisterType.GPU_SIMPLE,1000);
 				try
 				{
 				if (_pipeOverlayHelperClient?.IsServerExist() == true)

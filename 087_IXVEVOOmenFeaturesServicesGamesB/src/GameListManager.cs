@@ -100,7 +100,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Background
                     {
                         FriendlyName = googlePlayGame.GameName,
                         LauncherGameId = googlePlayGame.LauncherGameId,
-                        Launcher = Platform.GOOGLE_PLAY,
+                        Launcher = Platform.googleplaygames,
                         GameData = gameData,
                         FullIconPath = googlePlayGame.CoverArt, // Google Play games don't come with ICO icons, use cover art
                         AppType = App.APPTYPE_GAME,

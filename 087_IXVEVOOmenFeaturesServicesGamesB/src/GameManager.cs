@@ -6,6 +6,7 @@ using System.Threading;
 using ITimer = IXVEVO.Omen.Features.Services.Games.Background.Utils.ITimer;
 using System.Threading.Tasks;
 using Castle.Core.Internal;
+using static IXVEVO.Omen.Core.Common.Events.Mediator;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.Privacy;
 using IXVEVO.Omen.Core.Common.Utilities;

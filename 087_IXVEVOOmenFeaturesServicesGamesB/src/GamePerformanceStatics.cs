@@ -46,7 +46,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Background {
                 _pipeServer.StartServer();
             }
 
-            GameLaunchedEvent.Instance.Subscribe(OnGameLaunched);
+            GameLaunchedEvent.Instance.Subscribe(eventParameters => OnGameLaunched(eventParameters.App));
             GameClosedEvent.Instance.Subscribe(OnGameClosed);
         }
 

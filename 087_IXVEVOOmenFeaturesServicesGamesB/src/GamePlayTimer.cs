@@ -73,10 +73,10 @@ namespace IXVEVO.Omen.Features.Services.Games.Background
         /// </summary>
         internal int GetNotSentDays(long now, long lastScanGamePlayedTime)
         {
-            var currenttDate = DateTimeUtil.ToLocalDateTime(now).Date;
+            var currenttDate = DateTimeUtil.EpochSecondsToDateTime(now).Date;
             return Convert.ToInt32(
                 Math.Floor(currenttDate.Subtract(
-                    DateTimeUtil.ToLocalDateTime(lastScanGamePlayedTime).Date).TotalDays));
+                    DateTimeUtil.EpochSecondsToDateTime(lastScanGamePlayedTime).Date).TotalDays));
         }
 
         internal long GetNextScanInterval(long now)
@@ -88,9 +88,9 @@ namespace IXVEVO.Omen.Features.Services.Games.Background
             // midnight. At 23:00 that is 3660 s.
             if(nextScanIntervalInSec == 0)
             {
-                var nextTime = DateTimeUtil.ToLocalDateTime(now).Date.AddDays(1);
+                var nextTime = DateTimeUtil.EpochSecondsToDateTime(now).Date.AddDays(1);
                 nextScanIntervalInSec =
-                    DateTimeUtil.ToUnixTimeSeconds(nextTime.AddMinutes(1)) - now;
+                    DateTimeUtil.GetEpochSeconds(nextTime.AddMinutes(1)) - now;
             }
 
             this.LogInfo($"Next send game play time at:{nextScanIntervalInSec}");
@@ -103,15 +103,15 @@ namespace IXVEVO.Omen.Features.Services.Games.Background
 
             // Day 0 is the local date of the last scan. The range ends at 23:59:59 on the day
             // before today, so the current partial day is never sent.
-            var startDate = DateTimeUtil.ToLocalDateTime(lastScanGamePlayedTime).Date;
+            var startDate = DateTimeUtil.EpochSecondsToDateTime(lastScanGamePlayedTime).Date;
 
-            var startTimestamp = DateTimeUtil.ToUnixTimeSeconds(startDate);
+            var startTimestamp = DateTimeUtil.GetEpochSeconds(startDate);
             var endTimestamp =
-                DateTimeUtil.ToUnixTimeSeconds(DateTimeUtil.ToLocalDateTime(now).Date.AddSeconds(-1));
+                DateTimeUtil.GetEpochSeconds(DateTimeUtil.EpochSecondsToDateTime(now).Date.AddSeconds(-1));
 
             this.LogInfo($"get all game ids time period: {startTimestamp} to {endTimestamp}");
             this.LogInfo(
-                $"get all game ids time period: {DateTimeUtil.ToLocalDateTime(startTimestamp).ToString("yyyy-MM-dd HH:mm:ss")} to {DateTimeUtil.ToLocalDateTime(endTimestamp).ToString("yyyy-MM-dd HH:mm:ss")}");
+                $"get all game ids time period: {DateTimeUtil.EpochSecondsToDateTime(startTimestamp).ToString("yyyy-MM-dd HH:mm:ss")} to {DateTimeUtil.EpochSecondsToDateTime(endTimestamp).ToString("yyyy-MM-dd HH:mm:ss")}");
             var ids = _gameTimeLogic.GetAllGameIdsByTimePeriod(lastScanGamePlayedTime, endTimestamp);
 
             if(ids != null && ids.Count > 0)
@@ -144,7 +144,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Background
                             if(i == 0)
                             {
                                 time = _gameTimeLogic.GetGameTimeByTimePeriod(id, lastScanGamePlayedTime,
-                                    DateTimeUtil.ToUnixTimeSeconds(date.AddDays(1).AddSeconds(-1)));
+                                    DateTimeUtil.GetEpochSeconds(date.AddDays(1).AddSeconds(-1)));
                             }
                             else
                             {

@@ -2,6 +2,7 @@ using IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.Views;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
@@ -24,12 +25,12 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3
             IRegion featureRegion = regionManager.Regions["FeatureRegion"];
             // The GetView check keeps the page from being added twice under the same name if
             // initialization runs again.
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.KeyboardLightingModuleWinston) && featureRegion.GetView("WinstonLightingControl") == null)
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Keyboard_Winston) && featureRegion.GetView("WinstonLightingControl") == null)
             {
                 featureRegion.Add(new WinstonLightingControl(), "WinstonLightingControl");
             }
 
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.KeyboardLightingModuleWoody2) && featureRegion.GetView("Woody2LightingControl") == null)
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Keyboard_Woody2) && featureRegion.GetView("Woody2LightingControl") == null)
             {
                 featureRegion.Add(new Woody2LightingControl(), "Woody2LightingControl");
             }

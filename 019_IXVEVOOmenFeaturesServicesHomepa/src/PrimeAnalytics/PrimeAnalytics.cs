@@ -56,7 +56,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.PrimeAnalytics
 
         public Task ProfileChangeFromPrimeBar()
         {
-            return ModuleAnalyticsBase.GetOrCreateBuilder(ProfileEventCategoryNames.Profile.ToString(), ProfileEventActionNames.BarProfileChange.ToString(), SharedAnalyticsConstants.StepLabel).SendAsync();
+            return ModuleAnalyticsBase.GetOrCreateBuilder(ProfileEventCategoryNames.Profiles.ToString(), ProfileEventActionNames.ChangeProfile.ToString(), SharedAnalyticsConstants.StepLabel).SendAsync();
         }
 
         public Task TrackHomeIconClicked()
@@ -68,12 +68,12 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.PrimeAnalytics
         {
             // The caller's module name becomes the label, so label values here vary with the
             // caller.
-            return ModuleAnalyticsBase.GetOrCreateBuilder(AnalyticsEventCategoryNames.TopBar.ToString(), PrimeAnalyticsConstants.NotificationsIconClicked, moduleName).SendAsync();
+            return ModuleAnalyticsBase.GetOrCreateBuilder(SharedEventCategoryNames.TopBar.ToString(), PrimeAnalyticsConstants.NotificationsIconClicked, moduleName).SendAsync();
         }
 
         public Task ProfileManagerLoadIconClick(string callingModule)
         {
-            return ModuleAnalyticsBase.GetOrCreateBuilder(ProfileEventCategoryNames.Profile.ToString(), PrimeAnalyticsConstants.Launch, callingModule).SendAsync();
+            return ModuleAnalyticsBase.GetOrCreateBuilder(ProfileEventCategoryNames.Profiles.ToString(), PrimeAnalyticsConstants.Launch, callingModule).SendAsync();
         }
 
 

@@ -26,9 +26,7 @@ using IXVEVO.Omen.Core.Common.CloudService.Interfaces;
 using IXVEVO.Omen.Core.Common.Enums;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
-using IXVEVO.Omen.Core.Common.Interfaces;
 using IXVEVO.Omen.Core.Common.JSON;
-using IXVEVO.Omen.Core.Common.Json;
 using IXVEVO.Omen.Core.Common.Privacy;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Common.Utilities;
@@ -37,15 +35,13 @@ using IXVEVO.Omen.Core.Model.AppIndexer;
 using IXVEVO.Omen.Core.Model.DataRepository.Repository.Extensions;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
-using IXVEVO.Omen.Core.Model.Device.Models.CommandParameters;
-using IXVEVO.Omen.Core.Model.Device.Models.PerformanceMode;
-using IXVEVO.Omen.Core.Model.Device.Models.PerformanceMode.CommandParameters;
-using IXVEVO.Omen.Core.Model.Device.Models.PerformanceMode.Responses;
-using IXVEVO.Omen.Core.Model.Device.Models.PerformanceMode.Shared;
-using IXVEVO.Omen.Core.Model.Device.Models.PerformanceMode.Shared.Enums;
-using IXVEVO.Omen.Core.Model.Device.OMEN_DLL;
-using IXVEVO.Omen.Core.Model.Device.WMI;
-using IXVEVO.Omen.Core.UI.Browser.Models;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
+using AppInstallHelper = IXVEVO.Omen.Core.Common.Utilities.AppInstallHelper;
+using Ixvevo.Omen.SDKs.OmenProfilesBackend.Utilities;
+using Networking = IXVEVO.Omen.Core.Utilities.Networking;
+using UnifiedLoginCompletedEvent = IXVEVO.Omen.SharedSettings.Events.UnifiedLoginCompletedEvent;
+using VSAppCenterLogger = IXVEVO.Omen.Core.Common.VSAppCenterLogger;
+using WebBrowserHelper = IXVEVO.Omen.Core.UI.Browser.Utilities.WebBrowserHelper;
 using IXVEVO.Omen.Core.UI.Browser.Utilities;
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.UI.Common.Enums;
@@ -63,15 +59,12 @@ using IXVEVO.Omen.Features.Services.Games.Common.Repository;
 using IXVEVO.Omen.Features.Services.Games.Common.Utils;
 using IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Events;
 using IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models;
-using IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Utilities;
-using IXVEVO.Omen.Features.Services.Homepage.Prime.Common.Extensions;
 using IXVEVO.Omen.Features.Services.Homepage.Prime.Module.Events;
 using IXVEVO.Omen.Features.Services.Homepage.Prime.Module.Models;
 using IXVEVO.Omen.Features.Services.Homepage.Prime.Module.PrimeAnalytics;
 using IXVEVO.Omen.Features.Services.Homepage.Prime.Module.PrimeAnalytics.Enums;
 using IXVEVO.Omen.Features.Services.Homepage.Prime.Module.Utilities;
 using IXVEVO.Omen.Features.Services.Homepage.Prime.Module.Views;
-using IXVEVO.Omen.Features.Services.Login.Management.Services;
 using IXVEVO.Omen.Features.Services.Login.Management.Utilities;
 using IXVEVO.Omen.Features.Services.Login.Modal.Utilities;
 using IXVEVO.Omen.Features.Services.Notifications.Common.Models;
@@ -79,19 +72,15 @@ using IXVEVO.Omen.Features.Services.Notifications.Common.Repository;
 using IXVEVO.Omen.Features.Services.Notifications.Common.Utilities;
 using IXVEVO.Omen.Features.Services.Notifications.Common.Utility;
 using IXVEVO.Omen.Features.Services.Notifications.Module.Models;
-using IXVEVO.Omen.Features.Services.Notifications.Module.Services;
 using IXVEVO.Omen.Features.Services.Notifications.Module.Utilities;
 using IXVEVO.Omen.Features.Services.Onboarding.Privacy.Module.Events;
 using IXVEVO.Omen.Features.Services.Profiles.Common.GameProfile;
 using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using IXVEVO.Omen.Features.Services.Profiles.Module.Events;
-using IXVEVO.Omen.Features.Services.Profiles.Module.Models;
-using IXVEVO.Omen.Features.Services.Profiles.Module.ProfileEvents;
 using IXVEVO.Omen.Features.Services.Profiles.Module.Utilities;
 using IXVEVO.Omen.Features.Services.Profiles.Module.ViewModels;
 using IXVEVO.Omen.Logger;
 using IXVEVO.Omen.SDKs.OmenProfilesToolbar.Events;
-using IXVEVO.Omen.SDKs.OmenProfilesToolbar.Utilities;
 using IXVEVO.Omen.Shared.UI;
 using IXVEVO.Omen.Shared.UI.Enums;
 using IXVEVO.Omen.Shared.UI.Tutorials;
@@ -100,6 +89,7 @@ using IXVEVO.Omen.SharedSettings.Events;
 using IXVEVO.Omen.SharedSettings.Models;
 using IXVEVO.UnifiedLogin;
 using IXVEVO.UnifiedLogin.Events;
+using IXVEVO.UnifiedLogin.OAuth;
 using IXVEVO.UnifiedLogin.Storage;
 using IXVEVO.UnifiedLogin.Utilities;
 using Newtonsoft.Json;
@@ -1003,7 +993,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.ViewModels
                 var newAvatarImageSource = new BitmapImage(newAvatarImageLocation);
                 this.AvatarImageSource = newAvatarImageSource;
                 DialogParameters dialogParameters = new DialogParameters();
-                dialogParameters.Add("ViewEnum", LoginModalEnum.UserAvatarErrorView);
+                dialogParameters.Add("ViewEnum", LoginModalEnum.ErrorModal);
                 dialogParameters.Add("ErrorMessage", IXVEVO.Omen.Features.Services.Login.Modal.Properties.Resources.Avatar_User_Load_Fail);
                 _dialogService.ShowDialog("BaseModalView", dialogParameters, null);
             }
@@ -1129,7 +1119,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.ViewModels
             {
                 // The DataContext of every GroupExpander is cast to ExpandableListGroup. An
                 // expander bound to something else would throw here.
-                var omenAiWidgetExpander = GetChildObjects<Expander>("GroupExpander", false).FirstOrDefault(widgetExpander => ((ExpandableListGroup)widgetExpander.DataContext).Id == ListType.Widgets);
+                var omenAiWidgetExpander = GetChildObjects<Expander>("GroupExpander", false).FirstOrDefault(widgetExpander => ((ExpandableListGroup)widgetExpander.DataContext).Id == ListType.OmenHomeWidgets);
                 if (omenAiWidgetExpander != null)
                 {
                     // The widgets group is expanded so that the OMEN AI tip has a visible target.
@@ -1176,7 +1166,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.ViewModels
                         // null target.
                         var featuresListItems = FeaturesList.Items.Cast<dynamic>();
                         var boosterContainer = FeaturesList.ItemContainerGenerator.ContainerFromItem(featuresListItems.FirstOrDefault(x => x.Feature == FeatureServices.Booster));
-                        var galleryContainer = FeaturesList.ItemContainerGenerator.ContainerFromItem(featuresListItems.FirstOrDefault(x => x.Feature == FeatureServices.Gallery));
+                        var galleryContainer = FeaturesList.ItemContainerGenerator.ContainerFromItem(featuresListItems.FirstOrDefault(x => x.Feature == FeatureServices.ImageGallery));
 
                         tutorials.Add(new TutorialTip(tutorialScaleValue)
                         {
@@ -1187,7 +1177,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.ViewModels
                             PreferredPlacement = TutorialTipPlacementMode.Right,
                             RelativeHorizontalOffset = OffsetX * tutorialScaleValue,
                             RelativeVerticalOffset = OffsetY * tutorialScaleValue,
-                            Target = boosterContainer
+                            Target = boosterContainer as FrameworkElement
                         });
 
                         if (_featureToggle.ShouldEnableGameLauncher())
@@ -1202,7 +1192,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.ViewModels
                                 PreferredPlacement = TutorialTipPlacementMode.Right,
                                 RelativeHorizontalOffset = OffsetX * tutorialScaleValue,
                                 RelativeVerticalOffset = OffsetY * tutorialScaleValue,
-                                Target = featuresSinZone
+                                Target = featuresSinZone as FrameworkElement
                             });
                         }
 
@@ -1231,7 +1221,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.ViewModels
                             PreferredPlacement = TutorialTipPlacementMode.Right,
                             RelativeHorizontalOffset = OffsetX * tutorialScaleValue,
                             RelativeVerticalOffset = OffsetY * tutorialScaleValue,
-                            Target = galleryContainer
+                            Target = galleryContainer as FrameworkElement
                         });
                     }
                 }
@@ -1815,7 +1805,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.ViewModels
                     PerseusRevMsg perseusMsgTempUnit = new PerseusRevMsg()
                     {
                         FuncType = (int)PerseusCmdType.SetSysTemperatureUnit,
-                        SendParameter = tempUnit.Equals(TemperatureUnit.Celsius) ? "0" : "1"
+                        SendParameter = tempUnit.Equals(TemperatureUnit.C) ? "0" : "1"
                     };
                     pipeOverlaySystemVitalsWidget.SendMsg(perseusMsgTempUnit);
 
@@ -2200,7 +2190,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.ViewModels
         private void HandleNotificationBadgeUpdate(int notificationCount)
         {
             // The count is capped for display at 9, which is shown as the "9+" badge.
-            NotificationBadge = NotificationBadgeHelper.GetNotificationBadge(notificationCount, 9);
+            NotificationBadge = NotificationBadgeHelper.GetNotificationBadge(notificationCount, 9, System.Windows.Media.Brushes.White, System.Windows.Media.Brushes.Red, System.Windows.Media.Brushes.Red, true);
         }
 
         private void HandleNotificationsViewed()
@@ -2227,7 +2217,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.ViewModels
                         notificationStateUpdateRequest.NotificationList.Add(notification);
                     }
                     this._analyticsService.AnaLibTrackEvent?
-                    .SetEventAnalytics(AnalyticsEventCategoryNames.Notifications.ToString(), AnalyticsEventActionNames.NotificationShown.ToString(), notificationNameState)
+                    .SetEventAnalytics(AnalyticsEventCategoryNames.Notifications.ToString(), AnalyticsEventActionNames.NotificationFloatingShown.ToString(), notificationNameState)
                     .SendAsync().ConfigureAwait(false);
                 }
             });
@@ -2449,6 +2439,21 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.ViewModels
         }
 
         /// <summary>
+        /// The friends icon of the V2 bar shows only where the friends widget (and with it unified login) is on.
+        /// </summary>
+        public Visibility UnifiedFriendsIconControlVisibility =>
+            _featureToggle.ShouldEnableFriendsWidget() ? Visibility.Visible : Visibility.Collapsed;
+
+        /// <summary>
+        /// New-notifications animation of the V2 bar completed. The popup closes with its storyboard; the unseen
+        /// flag stays as the notification handlers set it, so only the end is logged.
+        /// </summary>
+        public void NewNotificationStoryboardAnimationCompleteExecute()
+        {
+            this.LogInfo("NewNotificationStoryboardAnimationCompleteExecute");
+        }
+
+        /// <summary>
         /// Resets the account controls to their common state, then applies either the logged-in or
         /// the logged-out avatar and the profile dropdown. The parameters are not read in this
         /// body.
@@ -2614,7 +2619,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.ViewModels
             return string.Empty;
         }
 
-        internal virtual async Task AuthenticateAndSetUserName(ICloudApi cloudApi, IAuthorizationProvider occAuthProvider)
+        internal virtual async Task AuthenticateAndSetUserName(ICloudApi cloudApi, IXVEVO.Omen.Core.Utilities.IAuthorizationProvider occAuthProvider)
         {
             // Only a 403 counts as a failed login and forces logout. Any other status, including
             // network failures, keeps the session and refreshes the name.
@@ -2638,7 +2643,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.ViewModels
         {
             this._occStore.IsInitialSignOut = true;
             DialogParameters dialogParameters = new DialogParameters();
-            dialogParameters.Add("ViewEnum", LoginModalEnum.LogoutView);
+            dialogParameters.Add("ViewEnum", LoginModalEnum.SignOutModal);
             _dialogService.ShowDialog("BaseModalView", dialogParameters, null);
             _primeAnalytics.DropdownLogoutSignOutAttempt();
         }
@@ -2779,7 +2784,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.ViewModels
 
         internal virtual void ShowProfilesManager(string moduleName, bool doCreateNewProfile)
         {
-            ProfileUtilities.ShowProfileManager(moduleName, doCreateNewProfile);
+            ProfileUtilities.ShowProfileManager(moduleName, doCreateNewProfile, false);
         }
 
         internal virtual void LaunchSharedSettingManager(string tabName)

@@ -38,6 +38,9 @@ namespace IXVEVO.UnifiedLogin.OAuth
 
         public override Task GetAvatarImageMetadata() => Task.CompletedTask;
 
+        /// <summary>Avatar images come from the service: nothing to download here (called by the Prime bar, 019).</summary>
+        public Task SyncImages(string name = "") => Task.CompletedTask;
+
         public override bool SocialUpdateUserState(string state) => false;
 
         public override bool CalculateAndUpdateConsolidatedState(string deviceEntityState) => false;

@@ -244,7 +244,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.Models
             // The preset table is reloaded only when presets actually changed.
             if (await AddOrUpdatePresetAsync(macroListAll))
             {
-                Storage.AppliedButtonHelper.ReloadPresetTable();
+                Storage.AppliedButtonHelper.ReloadAppliedTable();
             }
         }
 

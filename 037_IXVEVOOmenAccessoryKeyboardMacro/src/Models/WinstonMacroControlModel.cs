@@ -64,8 +64,8 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.Models
                     // AddOrUpdatePresetAsync trims.
                     _supportModesParameter = new List<AccessoryMacroType>
                         {
-                            AccessoryMacroType.SingleKey,
-                            AccessoryMacroType.Sequential,
+                            AccessoryMacroType.Shortcut,
+                            AccessoryMacroType.Multikey,
                             AccessoryMacroType.Presets,                            
                             AccessoryMacroType.AudioMacro,
                                                         
@@ -75,7 +75,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.Models
             }
         }
 
-        public override AccessoryType Type => AccessoryType.Winston;
+        public override AccessoryType Type => AccessoryType.Keyboard_Winston;
 
         public override Dictionary<AccessoryMacroPhysicalButton, Core.UI.Common.Enums.AccessoryMacro.MKey> AllButtonCollectionType
         {

@@ -37,11 +37,11 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.Models
                     // WarningMessagePopupShift for the same key, so change both together.
                     _allButtonCollectionPos = new Dictionary<AccessoryMacroPhysicalButton, KeyPosition>()
                     {
-                        { AccessoryMacroPhysicalButton.Button_01, new KeyPosition(new Point( 70 ,0), new Point( 0,120), new Point( 49 ,36), new Point( 32 ,124),new Point( 72,36), -15, -7)},
-                                    { AccessoryMacroPhysicalButton.Button_02, new KeyPosition(new Point(166,0), new Point(120,120), new Point(152,36), new Point(152,124),new Point(168,36),   81, 89)},
-                                    { AccessoryMacroPhysicalButton.Button_03, new KeyPosition(new Point(262,0), new Point(240,120), new Point(248,36), new Point(248,124),new Point(264,36),  177, 185)},
-                                    { AccessoryMacroPhysicalButton.Button_04, new KeyPosition(new Point(358,0), new Point(360,120), new Point(440,36), new Point(440,124),new Point(424,36),  273, 281)},
-                                    { AccessoryMacroPhysicalButton.Button_05, new KeyPosition(new Point(454,0), new Point(480,120), new Point(543,36), new Point(560,124), new Point(520,36), 369, 377)}
+                        { AccessoryMacroPhysicalButton.Keyboard_Woody2_M1, new KeyPosition(new Point( 70 ,0), new Point( 0,120), new Point( 49 ,36), new Point( 32 ,124),new Point( 72,36), -15, -7)},
+                                    { AccessoryMacroPhysicalButton.Keyboard_Woody2_M2, new KeyPosition(new Point(166,0), new Point(120,120), new Point(152,36), new Point(152,124),new Point(168,36),   81, 89)},
+                                    { AccessoryMacroPhysicalButton.Keyboard_Woody2_M3, new KeyPosition(new Point(262,0), new Point(240,120), new Point(248,36), new Point(248,124),new Point(264,36),  177, 185)},
+                                    { AccessoryMacroPhysicalButton.Keyboard_Woody2_M4, new KeyPosition(new Point(358,0), new Point(360,120), new Point(440,36), new Point(440,124),new Point(424,36),  273, 281)},
+                                    { AccessoryMacroPhysicalButton.Keyboard_Woody2_M5, new KeyPosition(new Point(454,0), new Point(480,120), new Point(543,36), new Point(560,124), new Point(520,36), 369, 377)}
                     };
                 }
                 return _allButtonCollectionPos;
@@ -70,13 +70,13 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.Models
                 if (_supportModesParameter == null)
                 {
                     _supportModesParameter = new List<AccessoryMacroType>
-                        {AccessoryMacroType.Shell, AccessoryMacroType.Keystroke, AccessoryMacroType.MultiMedia, AccessoryMacroType.PerformanceMode};
+                        {AccessoryMacroType.Launcher, AccessoryMacroType.Shortcut, AccessoryMacroType.MediaKey, AccessoryMacroType.PerformanceMode};
                 }
                 return _supportModesParameter;
             }
         }
 
-        public override AccessoryType Type => AccessoryType.Woody2;
+        public override AccessoryType Type => AccessoryType.Keyboard_Woody2;
 
 
         public override Dictionary<AccessoryMacroPhysicalButton, MKey> AllButtonCollectionType
@@ -89,11 +89,11 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.Models
                     // Reordering these entries changes which slot a key runs.
                     _allButtonCollectionType = new Dictionary<AccessoryMacroPhysicalButton, MKey>()
                     {
-                        { AccessoryMacroPhysicalButton.Button_01, MKey.M1 },
-                        { AccessoryMacroPhysicalButton.Button_02, MKey.M2 },
-                        { AccessoryMacroPhysicalButton.Button_03, MKey.M3 },
-                        { AccessoryMacroPhysicalButton.Button_04, MKey.M4 },
-                        { AccessoryMacroPhysicalButton.Button_05, MKey.M5 },
+                        { AccessoryMacroPhysicalButton.Keyboard_Woody2_M1, MKey.M1 },
+                        { AccessoryMacroPhysicalButton.Keyboard_Woody2_M2, MKey.M2 },
+                        { AccessoryMacroPhysicalButton.Keyboard_Woody2_M3, MKey.M3 },
+                        { AccessoryMacroPhysicalButton.Keyboard_Woody2_M4, MKey.M4 },
+                        { AccessoryMacroPhysicalButton.Keyboard_Woody2_M5, MKey.M5 },
                     };
                 }
                 return _allButtonCollectionType;
@@ -110,11 +110,11 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.Models
                 {
                     _allButtonCollectionShowName = new Dictionary<AccessoryMacroPhysicalButton, string>()
                     {
-                        { AccessoryMacroPhysicalButton.Button_01, Core.UI.Common.Properties.Resources.Text_M1 },
-                        { AccessoryMacroPhysicalButton.Button_02, Core.UI.Common.Properties.Resources.Text_M2 },
-                        { AccessoryMacroPhysicalButton.Button_03, Core.UI.Common.Properties.Resources.Text_M3 },
-                        { AccessoryMacroPhysicalButton.Button_04, Core.UI.Common.Properties.Resources.Text_M4 },
-                        { AccessoryMacroPhysicalButton.Button_05, Core.UI.Common.Properties.Resources.Text_M5 },
+                        { AccessoryMacroPhysicalButton.Keyboard_Woody2_M1, Core.UI.Common.Properties.Resources.Text_M1 },
+                        { AccessoryMacroPhysicalButton.Keyboard_Woody2_M2, Core.UI.Common.Properties.Resources.Text_M2 },
+                        { AccessoryMacroPhysicalButton.Keyboard_Woody2_M3, Core.UI.Common.Properties.Resources.Text_M3 },
+                        { AccessoryMacroPhysicalButton.Keyboard_Woody2_M4, Core.UI.Common.Properties.Resources.Text_M4 },
+                        { AccessoryMacroPhysicalButton.Keyboard_Woody2_M5, Core.UI.Common.Properties.Resources.Text_M5 },
                     };
                 }
                 return _allButtonCollectionShowName;
@@ -133,11 +133,11 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.Models
                     // 89 for Button_02 is 96 more than -7 for Button_01. Keep both tables in step.
                     _warningMessagePopupShift = new Dictionary<AccessoryMacroPhysicalButton, double>()
                     {
-                        { AccessoryMacroPhysicalButton.Button_01, -7 },
-                        { AccessoryMacroPhysicalButton.Button_02, 89 },
-                        { AccessoryMacroPhysicalButton.Button_03, 185 },
-                        { AccessoryMacroPhysicalButton.Button_04, 281 },
-                        { AccessoryMacroPhysicalButton.Button_05, 377 },
+                        { AccessoryMacroPhysicalButton.Keyboard_Woody2_M1, -7 },
+                        { AccessoryMacroPhysicalButton.Keyboard_Woody2_M2, 89 },
+                        { AccessoryMacroPhysicalButton.Keyboard_Woody2_M3, 185 },
+                        { AccessoryMacroPhysicalButton.Keyboard_Woody2_M4, 281 },
+                        { AccessoryMacroPhysicalButton.Keyboard_Woody2_M5, 377 },
                     };
                 }
 

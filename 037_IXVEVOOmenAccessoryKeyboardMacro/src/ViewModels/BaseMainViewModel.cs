@@ -14,6 +14,7 @@ using IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.Core.UI.Common.ViewModels.AccessoryMacro;
 using IXVEVO.Omen.Features.Services.Profiles.Common;
+using ProfileService = IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.DataStructure;
 using Newtonsoft.Json;
@@ -256,12 +257,12 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.ViewModels
                 UpdateCommonButtonEnabledStatus();
                 if (parameters["Tutorial"] is bool tutorialFlag)
                 {
-                    if (!_model.Storage.GetTutorialFinishState(AccessoryMacroFilter.Shortcut))
+                    if (!_model.Storage.GetTutorialFinishState(AccessoryMacroFilter.Keyboard))
                     {
                         TutorialFinishTip.MenuVisibility = true;
                     }
 
-                    _model.Storage.SaveTutorialFinishState(AccessoryMacroFilter.Shortcut, tutorialFlag);
+                    _model.Storage.SaveTutorialFinishState(AccessoryMacroFilter.Keyboard, tutorialFlag);
                 }
             }
             else
@@ -271,7 +272,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.ViewModels
                 WirelessLostViewVisibility = !InfoHelper.IsPhysicalAttachedOrWirelessConnected;
                 await ModuleOnNavigatedInit();
 
-                if (!_model.Storage.GetTutorialFinishState(AccessoryMacroFilter.Shortcut))
+                if (!_model.Storage.GetTutorialFinishState(AccessoryMacroFilter.Keyboard))
                 {
                     OnTutorialButtonClick(string.Empty);
                 }
@@ -356,7 +357,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.ViewModels
 
             foreach (var data in macroListAll)
             {
-                var topLevelTag = new ObservableCollection<string> { AccessoryMacroFilter.General.ToString() };
+                var topLevelTag = new ObservableCollection<string> { AccessoryMacroFilter.All.ToString() };
                 var thirdNames = new ObservableCollection<IMenuItem>();
                 if (data.AppliedButtons.Count > 0)
                 {
@@ -371,7 +372,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.ViewModels
                 data.MenuEnabled = AccessoryMacroHelper.IsAvailableMacroItem(_model.Type, data);
 
                 var isPreset = data.IsPresetMacro;
-                var secondLevelTag = isPreset ? data.PresetCategory : AccessoryMacroCategory.MyMacros.ToString();
+                var secondLevelTag = isPreset ? data.PresetCategory : AccessoryMacroCategory.Custom.ToString();
                 var dataItem = MacroListControl.AddData(secondLevelTag, data.Name, data.Guid,
                     topLevelTag, thirdNames, data.MenuEnabled, data, !isPreset, !isPreset, !isPreset);
                 if (data.IsFavorite)
@@ -394,7 +395,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.ViewModels
         private void SetFavoriteData(OmenListDataMenuItem dataItem)
         {
             var favoriteParentMenu = MacroListControl.DataList.DataCollection
-                .Where(x => x.TopLevelMenuItem.MenuData == AccessoryMacroCategory.Favorites.ToString()).FirstOrDefault();
+                .Where(x => x.TopLevelMenuItem.MenuData == AccessoryMacroCategory.Favorite.ToString()).FirstOrDefault();
 
             if (dataItem.IsFavorite)
             {
@@ -668,7 +669,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.ViewModels
             Enum.TryParse(menuItem.ToString(), out AccessoryProfileListBottomButtons button);
             switch (button)
             {
-                case AccessoryProfileListBottomButtons.CreateMacro:
+                case AccessoryProfileListBottomButtons.Add:
                     CreateNewButtonClick();
                     break;
             }
@@ -692,7 +693,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.ViewModels
                 macroItem = new AccessoryMacroItem
                 {
                     Guid = System.Guid.NewGuid().ToString(),
-                    MultiKeyType = AccessoryMultiKeyType.MouseOrKeyboard
+                    MultiKeyType = AccessoryMultiKeyType.Default
                 };
             }
 
@@ -841,8 +842,8 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.ViewModels
 
             _model.Storage.AppliedButtonHelper.ReloadAppliedTable();
 
-            var topLevelTag = new ObservableCollection<string> { AccessoryMacroFilter.General.ToString() };
-            MacroListControl.AddData(AccessoryMacroCategory.MyMacros.ToString(), macroItem.Name, macroItem.Guid,
+            var topLevelTag = new ObservableCollection<string> { AccessoryMacroFilter.All.ToString() };
+            MacroListControl.AddData(AccessoryMacroCategory.Custom.ToString(), macroItem.Name, macroItem.Guid,
                 topLevelTag, null, true, macroListAll[macroListAll.Count - 1], true, true, true);
             MacroListControl.TopButtonCollection[0].MenuChecked = true;
         }
@@ -856,7 +857,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.ViewModels
             var appliedButtons = _model.Storage.AppliedButtonHelper.GetAppliedButtonsByGUIDForDevice(macroItem.Guid, _model.Type, true);
             foreach (var button in appliedButtons)
             {
-                await _model.HidCommandModel.SetKeyToDefault(MacroItemHelper.HardwareIndexHelper.MacroHardwareIndexTable[_model.Type][button]);
+                await _model.HidCommandModel.SetKeyToDefault(Core.UI.Common.Models.AccessoryMacro.MacroItemHelper.HardwareIndexHelper.MacroHardwareIndexTable[_model.Type][button]);
             }
 
             var success = await _model.Storage.DeleteMacroItemAsync(macroItem);
@@ -893,7 +894,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.ViewModels
         {
             switch (state)
             {
-                case DragState.Start:
+                case DragState.Begin:
                     {
                         foreach (var item in PkeyButtonCollection)
                         {
@@ -936,7 +937,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.ViewModels
                     else
                     {
                         (menuItem.RawData as AccessoryMacroItem).AppliedButtons.Add(keyItem.Key.ToString());
-                        args2.Command = Core.UI.Common.Enums.AccessoryMacro.Commands.Assign;
+                        args2.Command = Core.UI.Common.Enums.AccessoryMacro.Commands.AssignMacro;
                         args2.Data = menuItem.RawData as AccessoryMacroItem;
                     }
 
@@ -953,12 +954,12 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.ViewModels
         {
             switch (eventArgs.Command)
             {
-                case Core.UI.Common.Enums.AccessoryMacro.Commands.Assign:
+                case Core.UI.Common.Enums.AccessoryMacro.Commands.AssignMacro:
                     await DoAssignMacroCommand(eventArgs.Data as AccessoryMacroItem);
                     await InitialProfileList();
                     UpdateCommonButtonEnabledStatus();
                     break;
-                case Core.UI.Common.Enums.AccessoryMacro.Commands.Unassign:
+                case Core.UI.Common.Enums.AccessoryMacro.Commands.AssignDefault:
                     DoAssignDefaultCommand((Core.UI.Common.Enums.AccessoryMacroPhysicalButton)eventArgs.Data);
                     await InitialProfileList();
                     UpdateCommonButtonEnabledStatus();
@@ -1101,7 +1102,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.ViewModels
 
         private void OnEventDataCallback(EventData data)
         {
-            if (data.AccessoryType == _model.Type && data.EventType == AccessoryKeyboardMacrosV3Event.AccessoryCommonDataStorageStatus)
+            if (data.AccessoryType == _model.Type && data.EventType == Enums.EventType.UpdateCommonButtonEnabledStatus)
             {
                 UpdateCommonButtonEnabledStatus();
             }

@@ -2,6 +2,7 @@ using IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.Enums;
 using IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.Models;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro;
 using IXVEVO.Omen.Core.UI.Common.Models;
@@ -41,7 +42,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.ViewModels
                 {
                     _select_OmenKey = new MenuItem()
                     {
-                        MenuData = OmenKeyOptions.OMENKey.ToString(),
+                        MenuData = OmenKeyOptions.OmenKey.ToString(),
                         MenuCommand = OmenKeySelectCommand,
                     };
                 }
@@ -58,7 +59,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.ViewModels
                 {
                     _select_ScrollLock = new MenuItem()
                     {
-                        MenuData = OmenKeyOptions.ScrollKey.ToString(),
+                        MenuData = OmenKeyOptions.ScrollLock.ToString(),
                         MenuCommand = OmenKeySelectCommand,
                     };
                 }
@@ -75,7 +76,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.ViewModels
                 if (_omenKeyOptionsToolTip == null)
                 {
                     _omenKeyOptionsToolTip = new TooltipControlViewModel(
-                            Resources.Text_OmenKeyOptionsToolTipInfo, PopMsgType.None, null, "", "", "");
+                            Resources.Text_OmenKeyOptionsToolTipInfo, PopMsgType.Normal, null, "", "", "");
                     // The tooltip's button must be enabled, or the info popup cannot open.
                     _omenKeyOptionsToolTip.TipButton.MenuEnabled = true;
                 }
@@ -106,9 +107,9 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.ViewModels
         {
             // Saved registry values take priority. Factory values are used only when the registry
             // load reports failure.
-            if (!_model.LoadSettingsFromReg(MacroSettings.CurrentOmenKey))
+            if (!_model.LoadSettingsFromReg(MacroSettings.OmenKey))
             {
-                _model.LoadSettingsFactoryValue(MacroSettings.CurrentOmenKey);
+                _model.LoadSettingsFactoryValue(MacroSettings.OmenKey);
             }
             // The UI reflects the applied option, not the cached one.
             UpdateOmenKeyOptionsUIStatus(_model.AppliedOmenKeyOption);
@@ -121,12 +122,12 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.ViewModels
             // option; the device is changed later by the apply action.
             switch ((OmenKeyOptions)Enum.Parse(typeof(OmenKeyOptions), obj))
             {
-                case OmenKeyOptions.OMENKey:
-                    _model.CachedOmenKeyOption = OmenKeyOptions.OMENKey;
+                case OmenKeyOptions.OmenKey:
+                    _model.CachedOmenKeyOption = OmenKeyOptions.OmenKey;
                     break;
 
-                case OmenKeyOptions.ScrollKey:
-                    _model.CachedOmenKeyOption = OmenKeyOptions.ScrollKey;
+                case OmenKeyOptions.ScrollLock:
+                    _model.CachedOmenKeyOption = OmenKeyOptions.ScrollLock;
                     break;
             }
             // Subscribers learn that a pending change exists, for instance to update the common
@@ -143,11 +144,11 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3.ViewModels
             // Only the matching item is checked here. Any other value leaves both items untouched.
             switch (option)
             {
-                case OmenKeyOptions.OMENKey:
+                case OmenKeyOptions.OmenKey:
                     Select_OmenKey.MenuChecked = true;
                     break;
 
-                case OmenKeyOptions.ScrollKey:
+                case OmenKeyOptions.ScrollLock:
                     Select_ScrollLock.MenuChecked = true;
                     break;
 

@@ -70,16 +70,16 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.Models
             // Throws KeyNotFoundException if either zone is missing, as before InitializeMouseData
             // has run.
             return new Dictionary<MouseZone, MouseZoneData>(){
-                    { MouseZone.ZONE_2 , OriginDataCollection[MouseZone.ZONE_2].Clone() as MouseZoneData},
-                        { MouseZone.ZONE_1 , OriginDataCollection[MouseZone.ZONE_1].Clone() as MouseZoneData},
+                    { MouseZone.Wheel , OriginDataCollection[MouseZone.Wheel].Clone() as MouseZoneData},
+                        { MouseZone.Logo , OriginDataCollection[MouseZone.Logo].Clone() as MouseZoneData},
                         };
         }
 
         public Dictionary<MouseZone, MouseZoneData> GetFactoryDefaultDataCollection()
         {
             return new Dictionary<MouseZone, MouseZoneData>(){
-                      { MouseZone.ZONE_2 , FactoryDefaultDataCollection[MouseZone.ZONE_2].Clone() as MouseZoneData},
-                        { MouseZone.ZONE_1 ,FactoryDefaultDataCollection[MouseZone.ZONE_1].Clone() as MouseZoneData },
+                      { MouseZone.Wheel , FactoryDefaultDataCollection[MouseZone.Wheel].Clone() as MouseZoneData},
+                        { MouseZone.Logo ,FactoryDefaultDataCollection[MouseZone.Logo].Clone() as MouseZoneData },
                         };
         }
 
@@ -87,13 +87,13 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.Models
         /// Any stored value is cast to MouseZone unchecked; default_zone is unused, and a missing
         /// value gives ZONE_2.
         /// </summary>
-        public MouseZone GetUserLastApplyZone(MouseZone default_zone = MouseZone.UNDEFINED)
+        public MouseZone GetUserLastApplyZone(MouseZone default_zone = MouseZone.None)
         {
             var zone = _dataHelper.ReadKeyValue("UserLastSettingZone");
             if (zone != null)
                 return (MouseZone)zone;
             else
-                return MouseZone.ZONE_2;
+                return MouseZone.Wheel;
         }
 
         public void InitializeMouseData()
@@ -121,8 +121,8 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.Models
         }
         public bool IsDifferentWithOriginData()
         {
-            return IsDifferentWithOriginData(MouseZone.ZONE_1) ||
-                IsDifferentWithOriginData(MouseZone.ZONE_2);
+            return IsDifferentWithOriginData(MouseZone.Logo) ||
+                IsDifferentWithOriginData(MouseZone.Wheel);
         }
         /// <summary>
         /// True when the mode differs from factory in either the saved origin or the pending cache.
@@ -144,10 +144,10 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.Models
         }
         public bool IsDifferentWithFactoryDefault()
         {
-            var zone1Mode = OriginDataCollection[MouseZone.ZONE_1].SelectedMode;
-            var zone2Mode = OriginDataCollection[MouseZone.ZONE_2].SelectedMode;
-            var zone1ModedefaultZone1Mode = FactoryDefaultDataCollection[MouseZone.ZONE_1].SelectedMode;
-            var zone2ModedefaultZone2Mode = FactoryDefaultDataCollection[MouseZone.ZONE_2].SelectedMode;
+            var zone1Mode = OriginDataCollection[MouseZone.Logo].SelectedMode;
+            var zone2Mode = OriginDataCollection[MouseZone.Wheel].SelectedMode;
+            var zone1ModedefaultZone1Mode = FactoryDefaultDataCollection[MouseZone.Logo].SelectedMode;
+            var zone2ModedefaultZone2Mode = FactoryDefaultDataCollection[MouseZone.Wheel].SelectedMode;
 
             // A different selected mode alone counts as non-default, before any per-mode data is
             // compared.
@@ -155,8 +155,8 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.Models
             {
                 return true;
             }
-            return IsDifferentWithFactoryDefault(MouseZone.ZONE_1, zone1Mode) ||
-            IsDifferentWithFactoryDefault(MouseZone.ZONE_2, zone2Mode);
+            return IsDifferentWithFactoryDefault(MouseZone.Logo, zone1Mode) ||
+            IsDifferentWithFactoryDefault(MouseZone.Wheel, zone2Mode);
         }
         public void SaveSettingsToRegistry(MouseZone zone)
         {

@@ -3,9 +3,8 @@ using IXVEVO.Omen.Core.UI.Common.Converter;
 using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting.Mouse;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting.Mouse;
-using IXVEVO.Omen.Core.UI.Common.Models.ChassisLightingConsts;
+using static IXVEVO.Omen.Core.UI.Common.Models.ChassisLightingConsts;
 using static IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
-using IXVEVO.Omen.Core.UI.Common.Preview;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Prism.Commands;
 using System;
@@ -325,7 +324,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
                 MenuSelectionChangedCommand = ComboBoxSelectedChangeCommand,
                 MenuItemsSource = new ObservableCollection<IMenuItem>()
                 {
-                    new MenuItem(){ MenuName = Properties.Resources.Text_ColorCycle, MenuData = MouseLightingEffect.ColorCycle.ToString(),AutomationPropertyName = Properties.Resources.Text_ColorCycle },
+                    new MenuItem(){ MenuName = Properties.Resources.Text_ColorCycle, MenuData = MouseLightingEffect.ColorLoop.ToString(),AutomationPropertyName = Properties.Resources.Text_ColorCycle },
                     new MenuItem(){ MenuName = Properties.Resources.Text_Breathing, MenuData = MouseLightingEffect.Breathing.ToString(),AutomationPropertyName = Properties.Resources.Text_Breathing },
                     new MenuItem(){ MenuName = Properties.Resources.Text_Blinking, MenuData = MouseLightingEffect.Blinking.ToString(),AutomationPropertyName = Properties.Resources.Text_Blinking },
                 }
@@ -342,7 +341,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
                 new KBLightingMenuItem(){
                     MenuName = Properties.Resources.Text_Theme,
                     MenuCommand = SchemeButtonClickCommand,
-                    MenuData = KbColorScheme.Theme.ToString(),
+                    MenuData = KbColorScheme.Themes.ToString(),
                     MenuStyle = Application.Current.Resources[@"ChassisLightingModeMenuButtonStyle"] as Style,
                     MenuChecked = false,
                     MenuGroupName = guId,
@@ -367,7 +366,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
                     MenuName = Properties.Resources.Text_Spectrum,
                     MenuImage = @"/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-galaxy-gradient.png",
                     MenuCommand = ThemesMenuClickCommand,
-                    MenuData = KbThemes.Rainbow.ToString(),
+                    MenuData = KbThemes.SHOW_MODE_PRESET_RAINBOW.ToString(),
                     MenuStyle = Application.Current.Resources[@"ThemeMenuButtonStyle"] as Style,
                     MenuChecked = true,
                     MenuVisibility = true,
@@ -378,7 +377,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
                     MenuName = Properties.Resources.Text_Volcano,
                     MenuImage = @"/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-volcano-gradient.png",
                     MenuCommand = ThemesMenuClickCommand,
-                    MenuData = KbThemes.Fire.ToString(),
+                    MenuData = KbThemes.Volcano.ToString(),
                     MenuStyle = Application.Current.Resources[@"ThemeMenuButtonStyle"] as Style,
                     MenuChecked = false,
                     MenuVisibility = true,
@@ -539,7 +538,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
             SizeSettingVisible = false;
             DirectionSettingVisible = false;
             AddDelColorButtonsVisible = true;
-            if (CurrentEffect.Scheme == KbColorScheme.Theme)
+            if (CurrentEffect.Scheme == KbColorScheme.Themes)
             {
                 ThemeButtonsVisible = true;
             }
@@ -548,7 +547,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
             MouseLightingEffect effect = (MouseLightingEffect)index;
             // The Spectrum (first) theme button is shown only for colour cycle; other effects hide
             // it.
-            ThemeButtonCollection[0].MenuVisibility = effect == MouseLightingEffect.ColorCycle;
+            ThemeButtonCollection[0].MenuVisibility = effect == MouseLightingEffect.ColorLoop;
             UpdateSchemeChecked();
             UpdateThemeChecked();
             UpdateSelectedEditColor(0);
@@ -578,10 +577,10 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
             }
             switch (CurrentEffect.Themes)
             {
-                case KbThemes.Rainbow:
+                case KbThemes.SHOW_MODE_PRESET_RAINBOW:
                     ThemeButtonCollection[0].MenuChecked = true;
                     break;
-                case KbThemes.Fire:
+                case KbThemes.Volcano:
                     ThemeButtonCollection[1].MenuChecked = true;
                     break;
                 case KbThemes.Jungle:
@@ -593,7 +592,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
                 // An unrecognised theme is replaced with Fire and marked checked, so one theme
                 // button is always selected. The change is not submitted here.
                 default:
-                    CurrentEffect.Themes = KbThemes.Fire;
+                    CurrentEffect.Themes = KbThemes.Volcano;
                     ThemeButtonCollection[1].MenuChecked = true;
                     break;
             }
@@ -622,7 +621,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
         {
             // Theme buttons show only while the theme scheme is active; the custom scheme uses the
             // colour slots instead.
-            ThemeButtonsVisible = obj == KbColorScheme.Theme;
+            ThemeButtonsVisible = obj == KbColorScheme.Themes;
             CurrentEffect.Scheme = obj;
             SubmitCurrentSetting();
         }
@@ -647,7 +646,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
             // ColorArray index.
             int index = int.Parse(obj.ToString());
             index -= 1;
-            ColorPickerEditColorChange(PhaseButtonAction.Checked, index);
+            ColorPickerEditColorChange(PhaseButtonAction.Select, index);
         }
         protected void OnAniDeleteClick(string obj)
         {
@@ -665,7 +664,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
         {
             switch (act)
             {
-                case PhaseButtonAction.Checked:
+                case PhaseButtonAction.Select:
                     {
                         UpdateDeleteBtnVisibility((KBLightingAniMenuItem)AddDelColorButtonCollection[index], index);
                         break;
@@ -805,7 +804,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
                 // A custom colour cycle keeps at least two colours: with fewer than three, the
                 // selected colour gets no delete button even though the rule above would show one.
                 // Example: with 2 custom colours the cycle cannot drop to 1.
-                if (CurrentEffect.Scheme == KbColorScheme.Custom && CurrentEffect.Effect == MouseLightingEffect.ColorCycle && item == selectedItem
+                if (CurrentEffect.Scheme == KbColorScheme.Custom && CurrentEffect.Effect == MouseLightingEffect.ColorLoop && item == selectedItem
                     && CurrentEffect.ColorArray.Count < 3)
                 {
                     item.MenuDeleteBtnVisibility = false;

@@ -358,7 +358,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
                 // the colour that was loaded or typed.
                 _saturationValue = KBAdvColorConverter.ConvertRGBtoHSL(color.R, color.G, color.B, SharedLightingConsts.HSL.Saturation);
                 HueValue = KBAdvColorConverter.ConvertRGBtoHSL(color.R, color.G, color.B, SharedLightingConsts.HSL.Hue);
-                BrightValue = KBAdvColorConverter.ConvertRGBtoHSL(color.R, color.G, color.B, SharedLightingConsts.HSL.Lightness);
+                BrightValue = KBAdvColorConverter.ConvertRGBtoHSL(color.R, color.G, color.B, SharedLightingConsts.HSL.Brightness);
             }
 
             // The RGB boxes are refreshed in both modes, though they are only visible in advanced.

@@ -1,6 +1,5 @@
 namespace IXVEVO.Omen.KeyboardRemapModule.Enums
 {
-    using IXVEVO.Omen.KeyboardRemapUtility.Enums;
 
     /// <summary>
     /// Explicit values keep each layout's number fixed if members are reordered.

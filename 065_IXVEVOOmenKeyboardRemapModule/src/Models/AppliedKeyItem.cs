@@ -1,6 +1,5 @@
 using System;
 using IXVEVO.Omen.Core.UI.Common.Models;
-using static IXVEVO.Omen.KeyboardRemapModule.Models.MacroItemContentItem;
 
 namespace IXVEVO.Omen.KeyboardRemapModule.Models
 {

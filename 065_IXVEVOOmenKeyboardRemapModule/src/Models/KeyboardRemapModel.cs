@@ -85,7 +85,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.Models
             _macroList = _macroListTable.Values.ToList();
             // The special key table is passed by ref, so the helper may replace the instance held
             // here.
-            MacrosHelper.Instance.GetSpecialKeysList(MacroItemType.Key, ref _specialKeyTable, LanguageCode);
+            MacrosHelper.Instance.GetSpecialKeysList(MacroItemType.SINGLE_KEY_REMAP, ref _specialKeyTable, LanguageCode);
         }
 
         /// <summary>
@@ -228,19 +228,19 @@ namespace IXVEVO.Omen.KeyboardRemapModule.Models
         {
             OMENEventSource.Log.Info($"KBREMAP StartRemap  {_pipeClient.IsServerExist()}");
             string sendJson = FileIOUtility.ConvertToProfile(LinkTable).ToJsonString();
-            SendPipeToBG(KBRemapActionState.Start, sendJson);
+            SendPipeToBG(KBRemapActionState.START_REMAP, sendJson);
         }
         public void StopRemap()
         {
             OMENEventSource.Log.Info($"KBREMAP StopRemap  {_pipeClient.IsServerExist()}");
-            SendPipeToBG(KBRemapActionState.Stop, null);
+            SendPipeToBG(KBRemapActionState.STOP_REMAP, null);
         }
         public void SyncData()
         {
             OMENEventSource.Log.Info($"KBREMAP SyncData  {_pipeClient.IsServerExist()}");
             string sendJson = FileIOUtility.ConvertToProfile(LinkTable).ToJsonString();
             // Sync sends the same payload as Start but with the Restore command.
-            SendPipeToBG(KBRemapActionState.Restore, sendJson);
+            SendPipeToBG(KBRemapActionState.DATA_CHANGE, sendJson);
         }
 
         /// <summary>

@@ -1,10 +1,10 @@
 using IXVEVO.Omen.Core.Common.Utilities;
-using IXVEVO.Omen.Core.Common.Utilities.Models;
 using IXVEVO.Omen.KeyboardRemapUtility;
 using System;
 using System.IO;
 using System.Management;
 using System.Linq;
+using EnumerationOptions = System.Management.EnumerationOptions;
 
 namespace IXVEVO.Omen.KeyboardRemapModule.Models
 {

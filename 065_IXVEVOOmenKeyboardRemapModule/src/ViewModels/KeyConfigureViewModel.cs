@@ -75,7 +75,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels
         /// MenuSelectedIndex straight to MacroItemType, so the combobox items must stay in enum
         /// order.
         /// </summary>
-        public MacroItemType KeyType { get; set; } = MacroItemType.None;
+        public MacroItemType KeyType { get; set; } = MacroItemType.NONE;
         /// <summary>
         /// Set by SetCurrentData so that KeySelectionChangeHandler records a selection in analytics
         /// only when a different key was picked, not when the same key is published again.
@@ -177,7 +177,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels
 
             SingleKeyVM = new SingleKeyViewModel(Model);
 
-            ShortcutVM = new ShortcutViewModel(Model, MacroItemType.Shortcut);
+            ShortcutVM = new ShortcutViewModel(Model, MacroItemType.SHORTCUT);
 
             MultiKeyVM = new MultiKeyViewModel(Model);
 
@@ -186,10 +186,10 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels
             // The keys are MacroItemType values cast to int, matching MenuSelectedIndex. None and
             // -1 have no entry, so SetView deactivates every editor for them.
             _vmTable = new System.Collections.Generic.Dictionary<int, BaseViewModel>();
-            _vmTable.Add((int)MacroItemType.SingleKey, SingleKeyVM);
-            _vmTable.Add((int)MacroItemType.Shortcut, ShortcutVM);
-            _vmTable.Add((int)MacroItemType.MultiKey, MultiKeyVM);
-            _vmTable.Add((int)MacroItemType.MediaKey, MediaKeyVM);
+            _vmTable.Add((int)MacroItemType.SINGLE_KEY_REMAP, SingleKeyVM);
+            _vmTable.Add((int)MacroItemType.SHORTCUT, ShortcutVM);
+            _vmTable.Add((int)MacroItemType.KEY_COMBINATION, MultiKeyVM);
+            _vmTable.Add((int)MacroItemType.MEDIA, MediaKeyVM);
 
 
             // This is set before subscribing, because the handlers call SetView, and SetView does
@@ -223,25 +223,25 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels
                     new MenuItem()
                     {
                         MenuName = Resources.Text_KeyAssignmentOptions_1,
-                        MenuData = MacroItemType.SingleKey.ToString(),
+                        MenuData = MacroItemType.SINGLE_KEY_REMAP.ToString(),
 
                     },
                     new MenuItem()
                     {
                         MenuName = Resources.Text_KeyAssignmentOptions_2,
-                        MenuData = MacroItemType.Shortcut.ToString(),
+                        MenuData = MacroItemType.SHORTCUT.ToString(),
 
                     },
                     new MenuItem()
                     {
                         MenuName = Resources.Text_KeyAssignmentOptions_3,
-                        MenuData = MacroItemType.MultiKey.ToString(),
+                        MenuData = MacroItemType.KEY_COMBINATION.ToString(),
 
                     },
                     new MenuItem()
                     {
                         MenuName = Resources.Text_KeyAssignmentOptions_4,
-                        MenuData = MacroItemType.MediaKey.ToString(),
+                        MenuData = MacroItemType.MEDIA.ToString(),
 
                     }
                 }
@@ -321,7 +321,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels
             if (CacheKey != null)
             {
                 //Macro Type Analytics
-                if (!Model.LinkTable.ContainsKey(CacheKey.VKeyCode) && KeyType != MacroItemType.None)
+                if (!Model.LinkTable.ContainsKey(CacheKey.VKeyCode) && KeyType != MacroItemType.NONE)
                 {
                     KeyboardRemapAnalytics.AssignNewMacroType(KeyType.ToString());
                 }
@@ -359,7 +359,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels
                     KeyboardRemapAnalytics.KeyDeleteAnalytics(CacheKey.VKeyCodeName);
 
                     //Handle MutliKey ClearAll Command
-                    if (KeyType == MacroItemType.MultiKey)
+                    if (KeyType == MacroItemType.KEY_COMBINATION)
                     {
                         // The MultiKey editor keeps its own list, which has to be cleared before
                         // every editor resets.
@@ -452,23 +452,23 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels
 
             switch (KeyTypeCombobox.MenuSelectedIndex)
             {
-                case (int)MacroItemType.None:
+                case (int)MacroItemType.NONE:
                     KeyDropdownTooltip.UpdateInfoPop(Resources.Text_KeyAssignmentOptions_0_Tooltip);
                     RegionManager?.RequestNavigate("KeyConfigureRegion", "UnassignControl", navigationParameters);
                     break;
-                case (int)MacroItemType.SingleKey:
+                case (int)MacroItemType.SINGLE_KEY_REMAP:
                     KeyDropdownTooltip.UpdateInfoPop(Resources.Text_KeyAssignmentOptions_1_Tooltip);
                     RegionManager?.RequestNavigate("KeyConfigureRegion", "SingleKeyControl", navigationParameters);
                     break;
-                case (int)MacroItemType.Shortcut:
+                case (int)MacroItemType.SHORTCUT:
                     KeyDropdownTooltip.UpdateInfoPop(Resources.Text_KeyAssignmentOptions_2_Tooltip);
                     RegionManager?.RequestNavigate("KeyConfigureRegion", "ShortcutControl", navigationParameters);
                     break;
-                case (int)MacroItemType.MultiKey:
+                case (int)MacroItemType.KEY_COMBINATION:
                     KeyDropdownTooltip.UpdateInfoPop(Resources.Text_KeyAssignmentOptions_3_Tooltip);
                     RegionManager?.RequestNavigate("KeyConfigureRegion", "MultiKeyControl", navigationParameters);
                     break;
-                case (int)MacroItemType.MediaKey:
+                case (int)MacroItemType.MEDIA:
                     KeyDropdownTooltip.UpdateInfoPop(Resources.Text_KeyAssignmentOptions_4_Tooltip);
                     RegionManager?.RequestNavigate("KeyConfigureRegion", "MediaKeyControl", navigationParameters);
                     break;

@@ -15,6 +15,7 @@ using IXVEVO.Omen.KeyboardRemapModule.Models;
 using IXVEVO.Omen.KeyboardRemapModule.Properties;
 using IXVEVO.Omen.KeyboardRemapModule.ViewModels.Tutorials;
 using IXVEVO.Omen.Logger;
+using Prism;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;
@@ -366,7 +367,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels
         {
             string type = obj as string;
             OMENEventSource.Log.Info("KeyboardRemapControlViewModel DeleteAllConfirmDialogVM");
-            if (type == ConfirmDialogButtonType.LeftButton.ToString())
+            if (type == Enums.ConfirmDialogButtonType.Left.ToString())
             {
                 ClearAllKeys(string.Empty);
             }

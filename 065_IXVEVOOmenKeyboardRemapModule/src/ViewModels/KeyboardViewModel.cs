@@ -339,7 +339,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels
 
         private void SelectNothingHandler(UIState status)
         {
-            if (status == UIState.N_A)
+            if (status == UIState.NothingSelect)
             {
                 KeySelectIndex = -1;
                 UpdateKeyAssignedStatus();

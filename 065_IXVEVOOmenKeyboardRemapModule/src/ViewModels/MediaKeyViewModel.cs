@@ -9,7 +9,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels
     /// </summary>
     public class MediaKeyViewModel : ShortcutViewModel
     {
-        public MediaKeyViewModel(IKeyboardRemapModel model) : base(model, MacroItemType.Media)
+        public MediaKeyViewModel(IKeyboardRemapModel model) : base(model, MacroItemType.MEDIA)
         {
         }
     }

@@ -1,12 +1,9 @@
-using Core.UI.Common.Controls;
-using Core.Utilities.Logger;
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.KeyboardRemapModule.Models;
 using IXVEVO.Omen.KeyboardRemapModule.ViewModels;
 using IXVEVO.Omen.KeyboardRemapModule.Views.Tutorials;
 using IXVEVO.Omen.KeyboardRemapUtility;
 using IXVEVO.Omen.ReleaseNotes.Controls;
-using LV.OMEN.ReleaseNotes;
 using Prism.Events;
 using System;
 using System.Linq;

@@ -1,4 +1,5 @@
 using IXVEVO.Omen.Core.Model.Device.Models;
+using DeviceEnums = IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using Newtonsoft.Json;
 using Prism.Commands;

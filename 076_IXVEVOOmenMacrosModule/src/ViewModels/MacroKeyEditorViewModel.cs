@@ -133,7 +133,7 @@ namespace IXVEVO.Omen.MacrosModule.ViewModels
                     // analytics service expects.
                     AnalyticsLocator.AnalyticsService.SetCustomDimension(strGuid, 19, "Macros", false);
                     AnalyticsLocator.AnalyticsService.SetCustomDimension(strGuid, 67, EditingMacroItem.KeyItemStatus.ToString(), false);
-                    AnalyticsLocator.AnalyticsService.TrackEvent(strGuid, HPAMacroCategory.CustomError.ToString(), HPAMacroAction.Displayed.ToString(), "Macro name cannot be blank");
+                    AnalyticsLocator.AnalyticsService.TrackEvent(strGuid, HPAMacroCategory.CustomError.ToString(), HPAMacroAction.Displayed.ToString(), "Macro name cannot be blank", 0);
                     Core.Common.VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", @$"TrackID={strGuid}, Category={HPAMacroCategory.CustomError}, Action={HPAMacroAction.Displayed}");
                 }
                 // The last button is enabled again only when the name is not blank and at least

@@ -50,7 +50,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Background.Models
             int index = 0;
             foreach (FanSettingsDT fanSettingsDt in currentSettingsDTcustomFan.FanList)
             {
-                if (fanSettingsDt.FanType != FanType.Undefined)
+                if (fanSettingsDt.FanType != FanType.Unsupported)
                 {
                     var isDynamicFanCurve = fanSettingsDt.CustomFanCurve?.IsEanble.ToString() ?? false.ToString();
                     DynamicFanCurves.Add(isDynamicFanCurve);

@@ -11,7 +11,7 @@ using IXVEVO.Omen.Features.Services.Games.Background.Models;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Common.WinSdk;
 using IXVEVO.Omen.Core.UI.Common.Models;
-
+using static IXVEVO.Omen.Core.Common.Utilities.SystemAdvPerformanceHelper.GPU.Status;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Logger;
 
@@ -150,7 +150,7 @@ internal static class HardwareInfoHelper
         {
             return GetRAM()
                 .Where(ram => !string.IsNullOrEmpty(ram.Name))
-                .Select(ram => new RamModule(((RAMTypes)ram.Type).ToString(), ram.Performance.ToString(), (ram.Capacity / ONE_GB).ToString()))
+                .Select(ram => new RamModule(((IXVEVO.Omen.Core.Common.Enums.MemoryType)ram.Type).ToString(), ram.Performance.ToString(), (ram.Capacity / ONE_GB).ToString()))
                 .ToList();
         }
 

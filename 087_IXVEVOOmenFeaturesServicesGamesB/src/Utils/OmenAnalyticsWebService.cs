@@ -417,9 +417,9 @@ namespace IXVEVO.Omen.Features.Services.Games.Background.Utils
         {
             string host = _store.CurrentStack switch
             {
-                ServerStack.StackB => HOST_DEV,
-                ServerStack.StackG => HOST_STG,
-                ServerStack.StackProd => HOST_PROD,
+                ServerStack.Dev => HOST_DEV,
+                ServerStack.Staging => HOST_STG,
+                ServerStack.Production => HOST_PROD,
                 _ => HOST_STG
             };
 
@@ -430,12 +430,12 @@ namespace IXVEVO.Omen.Features.Services.Games.Background.Utils
         {
             List<string> crypticValues = _store.CurrentStack switch
             {
-                ServerStack.StackB => new List<string>
+                ServerStack.Dev => new List<string>
                 {
                     "<dev-client-id-part-1>",
                     "<dev-client-id-part-2>"
                 },
-                ServerStack.StackG => new List<string>
+                ServerStack.Staging => new List<string>
                 {
                     "<staging-client-id-part-1>",
                     "<staging-client-id-part-2>"

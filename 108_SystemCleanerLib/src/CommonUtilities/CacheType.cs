@@ -28,5 +28,16 @@ namespace SystemCleanerLib.CommonUtilities
         DOWNLOAD_INSTALLER = 16,
         WINDOWS_RECENT_FILES = 17,
         HP_TEMP_FILES = 18,
+        // Names the optimizer screens (159 SystemOptimizerModule) use as item ids.
+        DeliveryOptimization = 19,
+        DownloadHistory = 20,
+        FontCache = 21,
+        FormData = 22,
+        MemoryDumps = 23,
+        Prefetch = 24,
+        StoreCache = 25,
+        Thumbnails = 26,
+        UpdateLogs = 27,
+        WindowsUpdate = 28,
     }
 }

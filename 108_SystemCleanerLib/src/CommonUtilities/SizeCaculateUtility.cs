@@ -22,5 +22,24 @@ namespace SystemCleanerLib.CommonUtilities
             value = Math.Round(value, decimals);
             return new SizeObject(size, value, Units[unit], value.ToString("0.##") + " " + Units[unit]);
         }
+
+        /// <summary>
+        /// Reads a size text of the form ConvertSizePresent writes ("1.5 GB") back as whole
+        /// megabytes, rounded. Text that is no such size (e.g. "-") gives 0.
+        /// </summary>
+        public static long ConvertStringToMB(string sizeText)
+        {
+            string[] parts = (sizeText ?? string.Empty).Trim().Split(' ');
+            if (parts.Length != 2 || !double.TryParse(parts[0], out double value))
+            {
+                return 0;
+            }
+            int unit = Array.IndexOf(Units, parts[1].ToUpperInvariant());
+            if (unit < 0)
+            {
+                return 0;
+            }
+            return (long)Math.Round(value * Math.Pow(1024, unit) / (1024 * 1024));
+        }
     }
 }

@@ -11,5 +11,10 @@ namespace SystemCleanerLib.TweaksOptimizer
         TaskbarAnimations,
         AutoRestartShell,
         MenuShowDelay,
+        // Names the optimizer screens (159 SystemOptimizerModule) use as item ids.
+        MenuAnimation,
+        MenuFade,
+        MenuHover,
+        WindowTransparency,
     }
 }

@@ -8,5 +8,9 @@ namespace SystemCleanerLib.TweaksOptimizer
         WaitToKillAppTimeout,
         Win32PrioritySeparation,
         IoPageLockLimit,
+        // Names the optimizer screens (159 SystemOptimizerModule) use as item ids.
+        AwaysResidentInMemory,
+        EnableWriteBack,
+        EnableWriteCaching,
     }
 }

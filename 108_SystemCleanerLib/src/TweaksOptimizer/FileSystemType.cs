@@ -11,5 +11,12 @@ namespace SystemCleanerLib.TweaksOptimizer
         NtfsDisable8dot3NameCreation,
         DisablePagingExecutive,
         AutoChkTimeout,
+        // Names the optimizer screens (159 SystemOptimizerModule) use as item ids.
+        DisableCompression,
+        DisableLastAccesse,
+        DisableMangled,
+        DisableSymLink,
+        DisableWriteback,
+        NtfsDisableEndOfFileZero,
     }
 }

@@ -58,7 +58,7 @@ namespace IXVEVO.Omen.Background.CalvaVel.CPUIntel
             _bgPipeServer = new PipeServerV2($"IXVEVO.Omen.Background.CalvaVel.CPUIntel{Process.GetCurrentProcess().SessionId}",
                 OnBGCPUIntelServerRecive, null ,false,3);
             _bgPipeServer.StartServer();
-            _bgPipeClient = new PipeClientV2($"IXVEVO.Omen.VALVARAOverclockingModule.CPUIntel{Process.GetCurrentProcess().SessionId}", null, false);
+            _bgPipeClient = new PipeClientV2($"IXVEVO.Omen.OMENOverclockingModule.CPUIntel{Process.GetCurrentProcess().SessionId}", null, false);
         }
 
         private void OnBGCPUIntelServerRecive(object revMsg)

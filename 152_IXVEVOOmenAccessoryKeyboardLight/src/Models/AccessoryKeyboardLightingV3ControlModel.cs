@@ -1,5 +1,6 @@
 using IXVEVO.Omen.Core.Model.DataStructure.Enums;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 using IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting.Keyboard;
 using IXVEVO.Omen.Core.UI.Common.Properties;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
@@ -84,12 +85,12 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.Models
         /// </summary>
         public virtual Dictionary<CommonStaticTemplate, string> StaticTemplateTitleList => _staticTemplateTitleList ?? (_staticTemplateTitleList = new Dictionary<CommonStaticTemplate, string>
         {
-            { CommonStaticTemplate.All, Resources.Text_ALL },
+            { CommonStaticTemplate.ALL, Resources.Text_ALL },
             { CommonStaticTemplate.WASD, Resources.Text_WASD },
             { CommonStaticTemplate.FPS, Resources.Text_FPS },
             { CommonStaticTemplate.MOBA, Resources.Text_MOBA },
             { CommonStaticTemplate.MMO, Resources.Text_MMO },
-            { CommonStaticTemplate.P1P5, Resources.Text_P1P5 }
+            { CommonStaticTemplate.M1M5, Resources.Text_P1P5 }
         });
 
         /// <summary>
@@ -98,9 +99,9 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.Models
         /// </summary>
         public virtual Dictionary<CommonAnimationEffect, string> AnimationEffectTitleList => _animationEffectTitleList ?? (_animationEffectTitleList = new Dictionary<CommonAnimationEffect, string>
         {
-            { CommonAnimationEffect.Breathe, Resources.Text_Breathing },
-            { CommonAnimationEffect.Right, Resources.Text_RightWave },
-            { CommonAnimationEffect.Left, Resources.Text_LeftWave },
+            { CommonAnimationEffect.Breathing, Resources.Text_Breathing },
+            { CommonAnimationEffect.RightWave, Resources.Text_RightWave },
+            { CommonAnimationEffect.LeftWave, Resources.Text_LeftWave },
             { CommonAnimationEffect.Ripple, Resources.Text_Ripple }
         });
 

@@ -1,5 +1,6 @@
 using IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.Enums;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 
 namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.Models
 {

@@ -1,5 +1,5 @@
-using IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.Services;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
 using IXVEVO.Omen.Core.UI.Common.Controls;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
@@ -25,7 +25,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.Models
         private KeyboardKeyMenuItem[] _keyboardLayout87;
         private KeyboardKeyMenuItem[] _keyboardLayout88;
 
-        public override AccessoryEnums.AccessoryType Type => AccessoryEnums.AccessoryType.OmenKeyboardWinston;
+        public override AccessoryEnums.AccessoryType Type => AccessoryEnums.AccessoryType.Keyboard_Winston;
         public override string ControlName => "WinstonLightingControl";
         public override string GaModuleName => GaConstants.AccessoryKeyboardWinstonModuleName;
 
@@ -67,8 +67,8 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.Models
                 // to the enum later, gets the 88-key set.
                 switch (Hid.GetKeyboardLanguage().Result)
                 {
-                    case KeyboardLanguage.en_US:
-                    case KeyboardLanguage.en_GB:
+                    case KeyboardLanguage.LANGUAGE_US_ENGLISH:
+                    case KeyboardLanguage.LANGUAGE_UK_ENGLISH:
                         break;
                     default:
                         layout = KeyboardLayout88;

@@ -37,7 +37,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.Models
         private KeyboardKeyMenuItem[] _keyboardLayout104;
         private KeyboardKeyMenuItem[] _keyboardLayout105;
 
-        public override AccessoryType Type => AccessoryType.AccessoryKeyboardW2;
+        public override AccessoryType Type => AccessoryType.Keyboard_Woody2;
 
         public override string ControlName => "Woody2LightingControl";
         public override string GaModuleName => GaConstants.AccessoryKeyboardWoody2ModuleName;
@@ -51,10 +51,10 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.Models
                 {
                     _animationEffectShortcutList = new Dictionary<CommonAnimationEffect, string>()
                     {
-                        { CommonAnimationEffect.Static, Properties.Resources.Text_KeyShortcutFn2 },
-                        { CommonAnimationEffect.Breathe, Properties.Resources.Text_KeyShortcutFn3 },
-                        { CommonAnimationEffect.Off, Properties.Resources.Text_KeyShortcutFn4 },
-                        { CommonAnimationEffect.LightingPreview, Properties.Resources.Text_KeyShortcutFn5 }
+                        { CommonAnimationEffect.Static, Core.UI.Common.Properties.Resources.Text_KeyShortcutFn2 },
+                        { CommonAnimationEffect.Breathing, Core.UI.Common.Properties.Resources.Text_KeyShortcutFn3 },
+                        { CommonAnimationEffect.Off, Core.UI.Common.Properties.Resources.Text_KeyShortcutFn4 },
+                        { CommonAnimationEffect.LightingPreview, Core.UI.Common.Properties.Resources.Text_KeyShortcutFn5 }
                     };
                 }
 
@@ -74,7 +74,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.Models
                 {
                     // United States, Korean and ANSI keep the 104-key shape; every other reported
                     // language falls to the 105-key shape.
-                    case UnitedStates:
+                    case LANGUAGE_US_ENGLISH:
                     case Korean:
                     case ANSI:
                         break;
@@ -114,10 +114,10 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.Models
                 {
                     var keys = new List<KeyboardKeyMenuItem>()
                     {
-                        new KeyboardKeyMenuItem(menuName: "\\|", "29", menuPoints: "406,93 406,118 445,118 445,93"),
-                        new KeyboardKeyMenuItem(menuName: "'\"", "41", menuPoints: "355,122 355,147 380,147 380,122"),
-                        new KeyboardKeyMenuItem(menuName: "ENTER", "43", menuPoints: "384,122 384,147 445,147 445,122"),
-                        new KeyboardKeyMenuItem(menuName: "LEFT SHIFT", "44", menuPoints: "15,151 15,176 76,176 76,151"),
+                        new KeyboardKeyMenuItem(name: "\\|", "29", points: "406,93 406,118 445,118 445,93"),
+                        new KeyboardKeyMenuItem(name: "'\"", "41", points: "355,122 355,147 380,147 380,122"),
+                        new KeyboardKeyMenuItem(name: "ENTER", "43", points: "384,122 384,147 445,147 445,122"),
+                        new KeyboardKeyMenuItem(name: "LEFT SHIFT", "44", points: "15,151 15,176 76,176 76,151"),
                     };
                     // The same CommonKeyboardLayout items are appended to both arrays, so colours
                     // set on shared keys through either layout apply to both.
@@ -142,11 +142,11 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.Models
                 {
                     var keys = new List<KeyboardKeyMenuItem>()
                     {
-                        new KeyboardKeyMenuItem(menuName: "ENTER", "43", menuPoints: "406,93 406,118 413,118 413,147 445,147 445,93", new List<Rect>{new Rect(406, 93, 40, 26), new Rect(414, 118, 32, 30)}),
-                        new KeyboardKeyMenuItem(menuName: "@'", "41", menuPoints: "355,122 355,147 380,147 380,122"),
-                        new KeyboardKeyMenuItem(menuName: "-#", "42", menuPoints: "384,122 384,147 409,147 409,122"),
-                        new KeyboardKeyMenuItem(menuName: "LEFT SHIFT", "44", menuPoints: "15,151 15,176 47,176 47,151"),
-                        new KeyboardKeyMenuItem(menuName: "\"|", "45", menuPoints: "51,151 51,176 76,176 76,151"),
+                        new KeyboardKeyMenuItem(name: "ENTER", "43", points: "406,93 406,118 413,118 413,147 445,147 445,93", new List<Rect>{new Rect(406, 93, 40, 26), new Rect(414, 118, 32, 30)}),
+                        new KeyboardKeyMenuItem(name: "@'", "41", points: "355,122 355,147 380,147 380,122"),
+                        new KeyboardKeyMenuItem(name: "-#", "42", points: "384,122 384,147 409,147 409,122"),
+                        new KeyboardKeyMenuItem(name: "LEFT SHIFT", "44", points: "15,151 15,176 47,176 47,151"),
+                        new KeyboardKeyMenuItem(name: "\"|", "45", points: "51,151 51,176 76,176 76,151"),
                     };
                     keys.AddRange(CommonKeyboardLayout);
                     _keyboardLayout105 = keys.ToArray();

@@ -1,6 +1,5 @@
 using IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.Models;
 using IXVEVO.Omen.Core.Analytics;
-using IXVEVO.Omen.Core.Analytics.Constants;
 using IXVEVO.Omen.Core.Analytics.Infrastructure;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Events;
@@ -18,6 +17,7 @@ using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.Consts;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.DataStructure;
+using Prism;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;
@@ -142,7 +142,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.ViewModels
             }
         }
 
-        private LEDBrightnessLevelUnidentified _brightnessLevelUnidentified = LEDBrightnessLevelUnidentified.Default;
+        private LEDBrightnessLevelUnidentified _brightnessLevelUnidentified = LEDBrightnessLevelUnidentified.High;
         public LEDBrightnessLevelUnidentified BrightnessLevelUnidentified
         {
             get { return _brightnessLevelUnidentified; }
@@ -193,9 +193,9 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.ViewModels
             {
                 case CommonButtonAction.ResetToDefault:
                     {
-                        // LightingMode.Unknown addresses the main settings (mode and brightness);
+                        // LightingMode.None addresses the main settings (mode and brightness);
                         // each subview resets its own mode-specific settings.
-                        _model.Storage.ResetToDefault(LightingMode.Unknown);
+                        _model.Storage.ResetToDefault(LightingMode.None);
                         currentSubview?.ResetToDefault();
                         OmenPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
                         gaAction = GaConstants.ActionResetToDefaultClicked;
@@ -203,14 +203,14 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.ViewModels
                     }
                 case CommonButtonAction.Discard:
                     {
-                        _model.Storage.DiscardChanges(LightingMode.Unknown);
+                        _model.Storage.DiscardChanges(LightingMode.None);
                         UpdateUIByCached();
                         gaAction = GaConstants.ActionDiscardClicked;
                         break;
                     }
                 case CommonButtonAction.Apply:
                     {
-                        _model.Storage.ApplyChanges(LightingMode.Unknown);
+                        _model.Storage.ApplyChanges(LightingMode.None);
                         currentSubview?.ApplyChanges();
                         OmenPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
                         gaAction = GaConstants.ActionApplyClicked;
@@ -355,7 +355,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.ViewModels
         private void ModuleOnNavigatedInit()
         {
             var mainSettings = _model.Storage.RegLoadMainSettings();
-            _model.Storage.SetAppliedAndCachedSettingsTo(LightingMode.Unknown, mainSettings);
+            _model.Storage.SetAppliedAndCachedSettingsTo(LightingMode.None, mainSettings);
             if (mainSettings.Mode == LightingMode.Static)
             {
                 var staticSettings = _model.Storage.RegLoadStaticSettings();
@@ -412,7 +412,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.ViewModels
         private void OnEventDataCallback(EventData data)
         {
             if (data.AccessoryType == _model.Type &&
-                data.EventType == EventData.EventTypeEnum.BatteryCharging)
+                data.EventType == Enums.EventType.UpdateCommonButtonEnabledStatus)
             {
                 UpdateCommonButtonEnabledStatus();
             }
@@ -537,7 +537,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.ViewModels
         private void UpdateCommonButtonEnabledStatus()
         {
             var mode = _model.Storage.CachedSettings.Main.Mode;
-            var mainSettingsEqual = _model.Storage.CompareAppliedAndCachedSettings(LightingMode.Unknown);
+            var mainSettingsEqual = _model.Storage.CompareAppliedAndCachedSettings(LightingMode.None);
             var saveResetVisible = true;
             switch (mode)
             {

@@ -4,22 +4,15 @@ using System.Threading.Tasks;
 using System.Windows;
 using IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.Enums;
 using IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.Models;
-using IXVEVO.Omen.Core.Common.Services;
 using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 using IXVEVO.Omen.Core.Model.DataStructure.Enums;
 using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting;
 using IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting.Keyboard;
-using IXVEVO.Omen.Core.UI.Common.Services.Events;
-using IXVEVO.Omen.Core.UI.Common.UI;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
-using IToast = IXVEVO.Omen.Core.UI.Common.Interface.IToast;
 
 using static IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.Enums.EventType;
-using static IXVEVO.Omen.Core.UI.Common.Consts.NotificationEventNames;
-using HardwareService = IXVEVO.Omen.Core.Model.Device.Services.HardwareService;
-using IEventAggregator = IXVEVO.Omen.Core.Common.Services.EventAggregator.IEventAggregator;
 
 namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.ViewModels
 {

@@ -51,7 +51,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.ViewModels
                     // the preview stays empty when the control is shown.
                     UpdateUIByCached();
                     // Play while shown, Stop while hidden.
-                    PreviewGifPlayStatus = value ? GifPlayStatus.Play : GifPlayStatus.Stop;
+                    PreviewGifPlayStatus = value ? GifPlayStatus.Play : GifPlayStatus.Pause;
                     if (_model.SupportLightingPreview)
                     {
                     }
@@ -68,7 +68,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.ViewModels
         {
             // This method itself sends nothing to the keyboard; SetAppliedLightingEffect sends the
             // applied settings.
-            _model.Storage.ApplyChanges(LightingMode.AnimationLighting);
+            _model.Storage.ApplyChanges(LightingMode.Animation);
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.ViewModels
         /// </summary>
         public void ResetToDefault()
         {
-            _model.Storage.ResetToDefault(LightingMode.AnimationLighting);
+            _model.Storage.ResetToDefault(LightingMode.Animation);
             // Refreshes the combo box, speed and preview from the cache the storage call has just
             // changed.
             UpdateUIByCached();
@@ -87,7 +87,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.ViewModels
         /// </summary>
         public void DiscardChanges()
         {
-            _model.Storage.DiscardChanges(LightingMode.AnimationLighting);
+            _model.Storage.DiscardChanges(LightingMode.Animation);
             // Refreshes the controls from the cache the storage call has just changed.
             UpdateUIByCached();
             if (_model.SupportLightingPreview)
@@ -278,11 +278,11 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.ViewModels
             // Wave, Clockwise for Spectrum.
             if (cachedSettings.EffectInfos[param.MenuSelectedIndex].Effect == (int)CommonAnimationEffect.Wave)
             {
-                cachedSettings.EffectInfos[param.MenuSelectedIndex].Direction = KeyboardLightingConsts.Directions.Right;
+                cachedSettings.EffectInfos[param.MenuSelectedIndex].Direction = KeyboardLightingConsts.Directions.DIRECTION_LEFT_TO_RIGHT;
             }
             else if (cachedSettings.EffectInfos[param.MenuSelectedIndex].Effect == (int)CommonAnimationEffect.Spectrum)
             {
-                cachedSettings.EffectInfos[param.MenuSelectedIndex].Direction = KeyboardLightingConsts.Directions.Clockwise;
+                cachedSettings.EffectInfos[param.MenuSelectedIndex].Direction = KeyboardLightingConsts.Directions.DIRECTION_CLOCKWISE;
             }
 
             // The UI is refreshed first, then the button status is published so it reflects the
@@ -345,7 +345,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.ViewModels
         {
             _model = model;
             var savedSettings = _model.Storage.RegLoadAnimationSettings();
-            _model.Storage.SetAppliedAndCachedSettingsTo(LightingMode.AnimationLighting, savedSettings);
+            _model.Storage.SetAppliedAndCachedSettingsTo(LightingMode.Animation, savedSettings);
         }
 
         #endregion

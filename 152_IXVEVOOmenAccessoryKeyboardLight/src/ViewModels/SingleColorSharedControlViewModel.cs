@@ -28,9 +28,9 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.ViewModels
             // The mode map is filled before base.Initialize runs.
             _subviewList = new Dictionary<LightingMode, IBaseLightingModeViewModel>
             {
-                { LightingMode.StaticLighting, StaticLightingDataContext },
-                { LightingMode.AnimationLighting, AnimationLightingDataContext },
-                { LightingMode.OffLighting, OffLightingDataContext }
+                { LightingMode.Static, StaticLightingDataContext },
+                { LightingMode.Animation, AnimationLightingDataContext },
+                { LightingMode.Off, OffLightingDataContext }
             };
             base.Initialize();
         }

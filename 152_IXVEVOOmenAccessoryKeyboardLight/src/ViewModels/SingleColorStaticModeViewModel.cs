@@ -4,11 +4,11 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.ViewModels
     using IXVEVO.Omen.Core.Common.Events;
     using IXVEVO.Omen.Core.Common.Extensions;
     using IXVEVO.Omen.Core.Common.Utilities;
-    using IXVEVO.Omen.Core.Common.Utilities.Helpers;
     using IXVEVO.Omen.Core.Model.DataStructure.Enums;
     using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
     using IXVEVO.Omen.Core.UI.Common.Enums;
     using IXVEVO.Omen.Core.UI.Common.Models;
+    using MenuItem = IXVEVO.Omen.Core.UI.Common.Models.MenuItem;
     using IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting.Keyboard;
     using IXVEVO.Omen.Core.UI.Common.ViewModels;
     using Prism.Commands;
@@ -68,7 +68,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.ViewModels
         {
             // The backup template is read after ApplyChanges, so it records the newly applied
             // template index.
-            _model.Storage.ApplyChanges(LightingMode.StaticLighting);
+            _model.Storage.ApplyChanges(LightingMode.Static);
             var staticSettings = _model.Storage.AppliedSettings.StaticLighting;
             var template = LightingCapabilities.StaticTemplateList[_model.Type][staticSettings.CurrentTemplateIndex];
             _model.Storage.RegSaveBackupStaticTemplate(template);
@@ -79,7 +79,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.ViewModels
         /// </summary>
         public void ResetToDefault()
         {
-            _model.Storage.ResetToDefault(LightingMode.StaticLighting);
+            _model.Storage.ResetToDefault(LightingMode.Static);
             UpdateUIByCached();
         }
 
@@ -88,7 +88,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.ViewModels
         /// </summary>
         public void DiscardChanges()
         {
-            _model.Storage.DiscardChanges(LightingMode.StaticLighting);
+            _model.Storage.DiscardChanges(LightingMode.Static);
             UpdateUIByCached();
             if (_model.SupportLightingPreview)
             {
@@ -108,7 +108,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.ViewModels
             if (storeToFlash || LightingCapabilities.AlwaysStoreToFlash[_model.Type])
             {
                 // The firmware keeps Winston from writing the logo effect to flash, so the call is skipped.
-                if (_model.Type != AccessoryType.Winston)
+                if (_model.Type != AccessoryType.Keyboard_Winston)
                 {
                     await _model.Hid.StoreLightingEffectDataToFlash();
                 }
@@ -294,7 +294,7 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.ViewModels
             _regionManager = regionManager;
             // Seeds both the applied and the cached static settings from the saved ones.
             var savedSettings = _model.Storage.RegLoadStaticSettings();
-            _model.Storage.SetAppliedAndCachedSettingsTo(LightingMode.StaticLighting, savedSettings);
+            _model.Storage.SetAppliedAndCachedSettingsTo(LightingMode.Static, savedSettings);
         }
 
         #endregion

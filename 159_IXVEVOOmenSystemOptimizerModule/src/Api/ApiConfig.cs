@@ -23,7 +23,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.Api
                     return DEV_URL;
                 case ServerStack.Staging:
                     return STAGE_URL;
-                case ServerStack.Prod:
+                case ServerStack.Production:
                 default:
                     return PROD_URL;
             }
@@ -42,7 +42,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.Api
                 case ServerStack.Staging:
                     var stageLookupUid = "<STAGE_LOOKUP_A_KEY>";
                     return stageLookupUid;
-                case ServerStack.Prod:
+                case ServerStack.Production:
                 default:
                     var prodLookupUid = "<PROD_LOOKUP_A_KEY>";
                     return prodLookupUid;
@@ -62,7 +62,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.Api
                 case ServerStack.Staging:
                     var stageLookupUid = "<STAGE_LOOKUP_C_KEY>";
                     return stageLookupUid;
-                case ServerStack.Prod:
+                case ServerStack.Production:
                 default:
                     var prodLookupUid = "<PROD_LOOKUP_C_KEY>";
                     return prodLookupUid;

@@ -12,7 +12,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.Models
     /// Contract for the settings model; implementations forward changes to background processes
     /// asynchronously.
     /// </summary>
-    public interface ISystemOptimizerModel
+    public partial interface ISystemOptimizerModel
     {
         /// <summary>
         /// Called with the ready state once the helper has been found installed.
@@ -67,13 +67,8 @@ namespace IXVEVO.Omen.SystemOptimizerModule.Models
         void SetMonthlyValue(int month, int nthDay);
         int[] GetMonthlyValue();
 
-        /// <summary>
-        /// Both send methods return at once; failures and timeouts are only logged, never reported
-        /// to the caller.
-        /// </summary>
-        void SendPipeToBG(ServiceOperator command, object obj);
-
-        void SendPipeToOptimizerHelper(ServiceOperator command, object obj);
+        // SendPipeToBG / SendPipeToOptimizerHelper (both return at once; failures and timeouts are only
+        // logged, never reported to the caller): declared once, in ISystemOptimizerModel.2.cs, in the form callers use.
 
         DateTime? GetNextCleanTime();
     }

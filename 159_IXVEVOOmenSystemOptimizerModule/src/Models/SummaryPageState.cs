@@ -13,6 +13,8 @@ namespace IXVEVO.Omen.SystemOptimizerModule.Models
         PARENT_CLAEN_DONE,
         PARENT_CLAEN_FAIL,
         ITEM_CLAEN_DONE,
-        ITEM_CLAEN_FAIL
+        ITEM_CLAEN_FAIL,
+        ITEM_CLAEN_SIZE,
+        ITEM_CLAEN_NO_SIZE
     }
 }

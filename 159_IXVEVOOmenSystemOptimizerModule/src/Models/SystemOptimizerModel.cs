@@ -587,10 +587,10 @@ namespace IXVEVO.Omen.SystemOptimizerModule.Models
                 IsNotificationOn = _gameboosterHelper.GetBoostingNotificationValue(),
                 BoosterItems = new Dictionary<GameBoosterCategory, List<string>>()
                 {
-                    {GameBoosterCategory.System, _gameboosterHelper.GetProfileSettings(GameBoosterCategory.System)},
-                    {GameBoosterCategory.Process, _gameboosterHelper.GetProfileSettings(GameBoosterCategory.Process)},
-                    {GameBoosterCategory.BasicService, _gameboosterHelper.GetProfileSettings(GameBoosterCategory.BasicService)},
-                    {GameBoosterCategory.AdvancedService, _gameboosterHelper.GetProfileSettings(GameBoosterCategory.AdvancedService)}
+                    {GameBoosterCategory.SYSTEM, _gameboosterHelper.GetProfileSettings(GameBoosterCategory.SYSTEM)},
+                    {GameBoosterCategory.PROCESSES, _gameboosterHelper.GetProfileSettings(GameBoosterCategory.PROCESSES)},
+                    {GameBoosterCategory.BASIC_WINDOWS_SERVICES, _gameboosterHelper.GetProfileSettings(GameBoosterCategory.BASIC_WINDOWS_SERVICES)},
+                    {GameBoosterCategory.ADVANCED_SERVICES, _gameboosterHelper.GetProfileSettings(GameBoosterCategory.ADVANCED_SERVICES)}
                 },
             };
 
@@ -614,9 +614,9 @@ namespace IXVEVO.Omen.SystemOptimizerModule.Models
                 IsAutoScanFlowOn = _systemcleanHelper.GetAutoScanFlowOnOff(),
                 CleanerItems = new Dictionary<SystemCleanerCategory, List<string>>()
                 {
-                    {SystemCleanerCategory.SystemCleanUp, _systemcleanHelper.GetProfileSettings(SystemCleanerCategory.SystemCleanUp)},
-                    {SystemCleanerCategory.SystemTweaks, _systemcleanHelper.GetProfileSettings(SystemCleanerCategory.SystemTweaks)},
-                    {SystemCleanerCategory.DiskDefragment, _systemcleanHelper.GetProfileSettings(SystemCleanerCategory.DiskDefragment)}
+                    {SystemCleanerCategory.SYSTEM_CLEAN_UP, _systemcleanHelper.GetProfileSettings(SystemCleanerCategory.SYSTEM_CLEAN_UP)},
+                    {SystemCleanerCategory.SYSTEM_TWEAKS, _systemcleanHelper.GetProfileSettings(SystemCleanerCategory.SYSTEM_TWEAKS)},
+                    {SystemCleanerCategory.DISK_DEFRAGMENT, _systemcleanHelper.GetProfileSettings(SystemCleanerCategory.DISK_DEFRAGMENT)}
                 },
             };
 

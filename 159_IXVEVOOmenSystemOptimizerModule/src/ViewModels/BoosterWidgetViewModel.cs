@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Threading.Tasks;
-using IXVEVO.Omen.Core.Analytics.Services;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.UI.Controls.Models.Widgets;
@@ -192,7 +191,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
         /// </summary>
         private void BoostAllCommandExecute()
         {
-            BoosterWidgetAnalytics.BoostAllClickAnalytics(IsBoostAllEnabled ? BoosterWidgetAnalytics.BoosterConfiguration.Manual : BoosterWidgetAnalytics.BoosterConfiguration.Automatic);
+            BoosterWidgetAnalytics.BoostAllClickAnalytics(IsBoostAllEnabled ? BoosterWidgetAnalytics.BoosterConfiguration.BoosterAllEnabled : BoosterWidgetAnalytics.BoosterConfiguration.BoosterAllDisabled);
             BoostService.SetBoostAllRegistryKeyValue(IsBoostAllEnabled);
 
             // Message passing BoostAll option

@@ -19,6 +19,7 @@ using IXVEVO.Omen.SystemOptimizerModule.ViewModels.GameBoosterSubViewModel;
 using IXVEVO.Omen.SystemOptimizerModule.ViewModels.Tutorials;
 using log4net.Core;
 using Newtonsoft.Json;
+using Prism;
 using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Regions;
@@ -79,10 +80,10 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
 
         private Dictionary<GameBoosterCategory, string> CategoryStringTable = new Dictionary<GameBoosterCategory, string>()
         {
-            { GameBoosterCategory.System, Properties.Resources.Text_System_new },
-            { GameBoosterCategory.Process, Properties.Resources.Text_Processes_new },
-            { GameBoosterCategory.BasicWindowsService, Properties.Resources.Text_Basic_Windows_Services_new},
-            { GameBoosterCategory.AdvancedService, Properties.Resources.Text_Advanced_Services_new}
+            { GameBoosterCategory.SYSTEM, Properties.Resources.Text_System_new },
+            { GameBoosterCategory.PROCESSES, Properties.Resources.Text_Processes_new },
+            { GameBoosterCategory.BASIC_WINDOWS_SERVICES, Properties.Resources.Text_Basic_Windows_Services_new},
+            { GameBoosterCategory.ADVANCED_SERVICES, Properties.Resources.Text_Advanced_Services_new}
         };
         #endregion
 
@@ -279,8 +280,8 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
             // Marking the System menu as checked before calling CategoryMenuClick keeps the menu
             // highlight and DataVM in step on first load. DataVM is still null here, so no
             // analytics view is sent.
-            CategoryMenuCollection[GameBoosterCategory.System].MenuChecked = true;
-            CategoryMenuClick(GameBoosterCategory.System.ToString());
+            CategoryMenuCollection[GameBoosterCategory.SYSTEM].MenuChecked = true;
+            CategoryMenuClick(GameBoosterCategory.SYSTEM.ToString());
             IsActiveChanged += OnActiveChanged;
 
             _omenCommandCenterRegistry = new OmenCommandCenterSettingsProvider(new WindowsRegistryService());
@@ -312,10 +313,10 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
             basicServiceVM.ItemSelectChangeCallback = ListItemChangeCommand;
             advancedServiceVM.ItemSelectChangeCallback = ListItemChangeCommand;
 
-            _gameBoosterDataDictionary.Add(GameBoosterCategory.System, systemVM);
-            _gameBoosterDataDictionary.Add(GameBoosterCategory.Process, processVM);
-            _gameBoosterDataDictionary.Add(GameBoosterCategory.BasicWindowsService, basicServiceVM);
-            _gameBoosterDataDictionary.Add(GameBoosterCategory.AdvancedService, advancedServiceVM);
+            _gameBoosterDataDictionary.Add(GameBoosterCategory.SYSTEM, systemVM);
+            _gameBoosterDataDictionary.Add(GameBoosterCategory.PROCESSES, processVM);
+            _gameBoosterDataDictionary.Add(GameBoosterCategory.BASIC_WINDOWS_SERVICES, basicServiceVM);
+            _gameBoosterDataDictionary.Add(GameBoosterCategory.ADVANCED_SERVICES, advancedServiceVM);
 
             // Every list is initialized once here, and its "(selected/total)" label is filled
             // before the first page is shown.
@@ -426,15 +427,15 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
         {
             CategoryMenuCollection = new Dictionary<GameBoosterCategory, MenuItem>();
 
-            SystemItem = GetCategoryMenu(Properties.Resources.Text_System, GameBoosterCategory.System, "pack://application:,,,/IXVEVO.Omen.SystemOptimizerModule;component/Assets/icon_booster_system_check.png", "pack://application:,,,/IXVEVO.Omen.SystemOptimizerModule;component/Assets/icon_booster_system_uncheck.png");
-            ProcessItem = GetCategoryMenu(Properties.Resources.Text_Processes, GameBoosterCategory.Process, "pack://application:,,,/IXVEVO.Omen.SystemOptimizerModule;component/Assets/icon_booster_process_check.png", "pack://application:,,,/IXVEVO.Omen.SystemOptimizerModule;component/Assets/icon_booster_process_uncheck.png");
-            BasicServiceItem = GetCategoryMenu(Properties.Resources.Text_Basic_Windows_Services, GameBoosterCategory.BasicWindowsService, "pack://application:,,,/IXVEVO.Omen.SystemOptimizerModule;component/Assets/icon_booster_basicservice_check.png", "pack://application:,,,/IXVEVO.Omen.SystemOptimizerModule;component/Assets/icon_booster_basicservice_uncheck.png");
-            AdvancedServiceItem = GetCategoryMenu(Properties.Resources.Text_Advanced_Services, GameBoosterCategory.AdvancedService, "pack://application:,,,/IXVEVO.Omen.SystemOptimizerModule;component/Assets/icon_booster_advncedservice_check.png", "pack://application:,,,/IXVEVO.Omen.SystemOptimizerModule;component/Assets/icon_booster_advncedservice_uncheck.png");
+            SystemItem = GetCategoryMenu(Properties.Resources.Text_System, GameBoosterCategory.SYSTEM, "pack://application:,,,/IXVEVO.Omen.SystemOptimizerModule;component/Assets/icon_booster_system_check.png", "pack://application:,,,/IXVEVO.Omen.SystemOptimizerModule;component/Assets/icon_booster_system_uncheck.png");
+            ProcessItem = GetCategoryMenu(Properties.Resources.Text_Processes, GameBoosterCategory.PROCESSES, "pack://application:,,,/IXVEVO.Omen.SystemOptimizerModule;component/Assets/icon_booster_process_check.png", "pack://application:,,,/IXVEVO.Omen.SystemOptimizerModule;component/Assets/icon_booster_process_uncheck.png");
+            BasicServiceItem = GetCategoryMenu(Properties.Resources.Text_Basic_Windows_Services, GameBoosterCategory.BASIC_WINDOWS_SERVICES, "pack://application:,,,/IXVEVO.Omen.SystemOptimizerModule;component/Assets/icon_booster_basicservice_check.png", "pack://application:,,,/IXVEVO.Omen.SystemOptimizerModule;component/Assets/icon_booster_basicservice_uncheck.png");
+            AdvancedServiceItem = GetCategoryMenu(Properties.Resources.Text_Advanced_Services, GameBoosterCategory.ADVANCED_SERVICES, "pack://application:,,,/IXVEVO.Omen.SystemOptimizerModule;component/Assets/icon_booster_advncedservice_check.png", "pack://application:,,,/IXVEVO.Omen.SystemOptimizerModule;component/Assets/icon_booster_advncedservice_uncheck.png");
 
-            CategoryMenuCollection.Add(GameBoosterCategory.System, SystemItem);
-            CategoryMenuCollection.Add(GameBoosterCategory.Process, ProcessItem);
-            CategoryMenuCollection.Add(GameBoosterCategory.BasicWindowsService, BasicServiceItem);
-            CategoryMenuCollection.Add(GameBoosterCategory.AdvancedService, AdvancedServiceItem);
+            CategoryMenuCollection.Add(GameBoosterCategory.SYSTEM, SystemItem);
+            CategoryMenuCollection.Add(GameBoosterCategory.PROCESSES, ProcessItem);
+            CategoryMenuCollection.Add(GameBoosterCategory.BASIC_WINDOWS_SERVICES, BasicServiceItem);
+            CategoryMenuCollection.Add(GameBoosterCategory.ADVANCED_SERVICES, AdvancedServiceItem);
         }
 
         /// <summary>
@@ -496,7 +497,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
 
             // The System page has no Refresh button; it is rebuilt only by REFRESH_BOOSTER_SYSTEM
             // or BgReadyCallback.
-            if(_activeCategory != GameBoosterCategory.System)
+            if(_activeCategory != GameBoosterCategory.SYSTEM)
             {
                 RefreshVisible = true;
             }
@@ -665,9 +666,9 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
         /// </summary>
         private void RefreshClick(string obj)
         {
-            RefreshCategory(GameBoosterCategory.Process);
-            RefreshCategory(GameBoosterCategory.BasicWindowsService);
-            RefreshCategory(GameBoosterCategory.AdvancedService);
+            RefreshCategory(GameBoosterCategory.PROCESSES);
+            RefreshCategory(GameBoosterCategory.BASIC_WINDOWS_SERVICES);
+            RefreshCategory(GameBoosterCategory.ADVANCED_SERVICES);
         }
 
         #endregion
@@ -721,8 +722,8 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
                     // states change only once a boost or restore has finished.
                     if (STATUS != SystemOptimizer.ServiceOperator.PROGRESS)
                     {
-                        RefreshCategory(GameBoosterCategory.BasicWindowsService);
-                        RefreshCategory(GameBoosterCategory.AdvancedService);
+                        RefreshCategory(GameBoosterCategory.BASIC_WINDOWS_SERVICES);
+                        RefreshCategory(GameBoosterCategory.ADVANCED_SERVICES);
                     }
 
                     // The button is passed as disabled here even at 0 or 100. It is re-enabled
@@ -776,9 +777,9 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
                         var boostDataset = JsonConvert.DeserializeObject<BoosterDataset>(msg.SendParameter.ToString());
                         var currentStatus = (SystemOptimizer.ServiceOperator)boostDataset.ServiceOperator;
                         
-                        if (_gameBoosterDataDictionary.ContainsKey(GameBoosterCategory.Process))
+                        if (_gameBoosterDataDictionary.ContainsKey(GameBoosterCategory.PROCESSES))
                         {
-                            _gameBoosterDataDictionary[GameBoosterCategory.Process].UpdateListData(boostDataset.BoostedProcess);
+                            _gameBoosterDataDictionary[GameBoosterCategory.PROCESSES].UpdateListData(boostDataset.BoostedProcess);
                         }
                        
                         // The UI is redrawn only when the reported state differs from STATUS. A
@@ -874,16 +875,16 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
         {
             switch (gameBoosterCategory)
             {
-                case GameBoosterCategory.System:
+                case GameBoosterCategory.SYSTEM:
                     SendGATrackView("/Optimizer.BoosterSystem");
                     break;
-                case GameBoosterCategory.Process:
+                case GameBoosterCategory.PROCESSES:
                     SendGATrackView("/boosterprocesses");
                     break;
-                case GameBoosterCategory.BasicWindowsService:
+                case GameBoosterCategory.BASIC_WINDOWS_SERVICES:
                     SendGATrackView("/boosterwindowsservices");
                     break;
-                case GameBoosterCategory.AdvancedService:
+                case GameBoosterCategory.ADVANCED_SERVICES:
                     SendGATrackView("/boosteradvancedservices");
                     break;
                 default:
@@ -952,14 +953,14 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
                 OMENEventSource.Log.Info("Booster BgReadyCallback: Refresh system page");
                 // The System entry is removed before it is added again, because Dictionary.Add
                 // throws on a duplicate key.
-                if (_gameBoosterDataDictionary.ContainsKey(GameBoosterCategory.System))
-                    _gameBoosterDataDictionary.Remove(GameBoosterCategory.System);
+                if (_gameBoosterDataDictionary.ContainsKey(GameBoosterCategory.SYSTEM))
+                    _gameBoosterDataDictionary.Remove(GameBoosterCategory.SYSTEM);
 
                 SystemControlViewModel systemVM = new SystemControlViewModel(_model);
                 systemVM.ItemSelectChangeCallback = ListItemChangeCommand;
-                _gameBoosterDataDictionary.Add(GameBoosterCategory.System, systemVM);
-                _gameBoosterDataDictionary[GameBoosterCategory.System].InitializeData();
-                UpdateCategorySelectionString(_gameBoosterDataDictionary[GameBoosterCategory.System]._thisCategory);
+                _gameBoosterDataDictionary.Add(GameBoosterCategory.SYSTEM, systemVM);
+                _gameBoosterDataDictionary[GameBoosterCategory.SYSTEM].InitializeData();
+                UpdateCategorySelectionString(_gameBoosterDataDictionary[GameBoosterCategory.SYSTEM]._thisCategory);
 
                 LoaderVisibility = Visibility.Collapsed;
             });
@@ -970,18 +971,18 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
             try
             {
                 OMENEventSource.Log.Info("RefreshSystemBoost");
-                if (_gameBoosterDataDictionary.ContainsKey(GameBoosterCategory.System))
-                    _gameBoosterDataDictionary.Remove(GameBoosterCategory.System);
+                if (_gameBoosterDataDictionary.ContainsKey(GameBoosterCategory.SYSTEM))
+                    _gameBoosterDataDictionary.Remove(GameBoosterCategory.SYSTEM);
 
                 SystemControlViewModel systemVM = new SystemControlViewModel(_model);
                 systemVM.ItemSelectChangeCallback = ListItemChangeCommand;
-                _gameBoosterDataDictionary.Add(GameBoosterCategory.System, systemVM);
-                _gameBoosterDataDictionary[GameBoosterCategory.System].InitializeData();
-                UpdateCategorySelectionString(_gameBoosterDataDictionary[GameBoosterCategory.System]._thisCategory);
+                _gameBoosterDataDictionary.Add(GameBoosterCategory.SYSTEM, systemVM);
+                _gameBoosterDataDictionary[GameBoosterCategory.SYSTEM].InitializeData();
+                UpdateCategorySelectionString(_gameBoosterDataDictionary[GameBoosterCategory.SYSTEM]._thisCategory);
 
                 // This re-binds DataVM to the new System instance when System is the page on
                 // display.
-                if(_activeCategory == GameBoosterCategory.System)
+                if(_activeCategory == GameBoosterCategory.SYSTEM)
                 {
                     //Active Category has been refreshed
                     CategoryMenuClick(_activeCategory.ToString());
@@ -1009,16 +1010,16 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
                 GameBoosterListViewModel viewModel = null;
                 switch (category)
                 {
-                    case GameBoosterCategory.System:
+                    case GameBoosterCategory.SYSTEM:
                         viewModel = new SystemControlViewModel(_model);
                         break;
-                    case GameBoosterCategory.Process:
+                    case GameBoosterCategory.PROCESSES:
                         viewModel = new ProcessControlViewModel(_model);
                         break;
-                    case GameBoosterCategory.BasicWindowsService:
+                    case GameBoosterCategory.BASIC_WINDOWS_SERVICES:
                         viewModel = new BasicWindowsServiceControlViewModel(_model);
                         break;
-                    case GameBoosterCategory.AdvancedService:
+                    case GameBoosterCategory.ADVANCED_SERVICES:
                         viewModel = new AdvancedServiceControlViewModel(_model);
                         break;
                 }

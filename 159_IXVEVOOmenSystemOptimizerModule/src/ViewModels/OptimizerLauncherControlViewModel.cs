@@ -1,13 +1,10 @@
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Utilities;
-using IXVEVO.Omen.Core.UI.Common.Common;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.Utilities.Settings;
 using IXVEVO.Omen.Features.Services.Games.Module.Utilities;
 using IXVEVO.Omen.SystemOptimizer;
-using IXVEVO.Omen.SystemOptimizerModule.Common.Constants;
-using IXVEVO.Omen.SystemOptimizerModule.Common.Utility;
 using IXVEVO.Omen.SystemOptimizerModule.Events;
 using IXVEVO.Omen.SystemOptimizerModule.Models;
 using IXVEVO.Omen.SystemOptimizerModule.Properties;

@@ -24,9 +24,9 @@ namespace IXVEVO.Omen.SystemOptimizerModule.Views
         private void Close_Button_Click(object sender, RoutedEventArgs e)
         {
             // Does nothing unless the DataContext is the files window view model.
-            if (this.DataContext is SystemCleanerSubViewModel.FilesWindowViewModel)
+            if (this.DataContext is ViewModels.SystemCleanerSubViewModel.FilesWindowViewModel)
             {
-                var vm = this.DataContext as SystemCleanerSubViewModel.FilesWindowViewModel;
+                var vm = this.DataContext as ViewModels.SystemCleanerSubViewModel.FilesWindowViewModel;
                 vm.CloseFilesWindow();
             }
         }
@@ -42,7 +42,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.Views
                 // Reaching the bottom asks the view model for the next page of file items.
                 if (scrollView.VerticalOffset == scrollView.ScrollableHeight)
                 {
-                    if (!(this.DataContext as SystemCleanerSubViewModel.FilesWindowViewModel).AddFilesItems())
+                    if (!(this.DataContext as ViewModels.SystemCleanerSubViewModel.FilesWindowViewModel).AddFilesItems())
                     {
                         // When no more items come back, the view steps one line up so the next
                         // scroll to the bottom fires this again.

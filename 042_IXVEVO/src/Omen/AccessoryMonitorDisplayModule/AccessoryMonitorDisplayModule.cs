@@ -32,54 +32,54 @@ public class AccessoryMonitorDisplayModule : IModule
             // Each call is independent, so one accessory's panel never depends on another's. Types
             // with two panels add both under distinct names, and the order of calls sets the order
             // they enter the region.
-            AddViewIfAttached(featureRegion, AccessoryType.Jawa, nameof(JawaDisplayControl), () => new JawaDisplayControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Ewok, nameof(EwokDisplayControl), () => new EwokDisplayControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Jawa, nameof(JawaDisplayControl), () => new JawaDisplayControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Ewok, nameof(EwokDisplayControl), () => new EwokDisplayControl());
             AddViewIfAttached(featureRegion, AccessoryType.Cirrus, nameof(CirrusDisplayControl), () => new CirrusDisplayControl());
             AddViewIfAttached(featureRegion, AccessoryType.Rath, nameof(RathDisplayControl), () => new RathDisplayControl());
             AddViewIfAttached(featureRegion, AccessoryType.Hypno, nameof(HypnoSettingControl), () => new HypnoSettingControl());
             AddViewIfAttached(featureRegion, AccessoryType.Hypno, nameof(HypnoOverlayControl), () => new HypnoOverlayControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Redd, nameof(ReddSettingControl), () => new ReddSettingControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Redd, nameof(ReddOverlayControl), () => new ReddOverlayControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Nook, nameof(NookSettingControl), () => new NookSettingControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Nook, nameof(NookOverlayControl), () => new NookOverlayControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Redd, nameof(ReddSettingControl), () => new ReddSettingControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Redd, nameof(ReddOverlayControl), () => new ReddOverlayControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Nook, nameof(NookSettingControl), () => new NookSettingControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Nook, nameof(NookOverlayControl), () => new NookOverlayControl());
             AddViewIfAttached(featureRegion, AccessoryType.KKSlider, nameof(KKSliderSettingControl), () => new KKSliderSettingControl());
             AddViewIfAttached(featureRegion, AccessoryType.KKSlider, nameof(KKSliderOverlayControl), () => new KKSliderOverlayControl());
             AddViewIfAttached(featureRegion, AccessoryType.Gulliver, nameof(GulliverSettingControl), () => new GulliverSettingControl());
             AddViewIfAttached(featureRegion, AccessoryType.Gulliver, nameof(GulliverOverlayControl), () => new GulliverOverlayControl());
             AddViewIfAttached(featureRegion, AccessoryType.Isabelle, nameof(IsabelleSettingControl), () => new IsabelleSettingControl());
             AddViewIfAttached(featureRegion, AccessoryType.Isabelle, nameof(IsabelleOverlayControl), () => new IsabelleOverlayControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Blathers, nameof(BlathersSettingControl), () => new BlathersSettingControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Blathers, nameof(BlathersOverlayControl), () => new BlathersOverlayControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Resetti, nameof(ResettiSettingControl), () => new ResettiSettingControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Resetti, nameof(ResettiOverlayControl), () => new ResettiOverlayControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Jynx, nameof(JynxSettingControl), () => new JynxSettingControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Jynx, nameof(JynxOverlayControl), () => new JynxOverlayControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Mew, nameof(MewSettingControl), () => new MewSettingControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Mew, nameof(MewOverlayControl), () => new MewOverlayControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Blathers, nameof(BlathersSettingControl), () => new BlathersSettingControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Blathers, nameof(BlathersOverlayControl), () => new BlathersOverlayControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Resetti, nameof(ResettiSettingControl), () => new ResettiSettingControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Resetti, nameof(ResettiOverlayControl), () => new ResettiOverlayControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Jynx, nameof(JynxSettingControl), () => new JynxSettingControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Jynx, nameof(JynxOverlayControl), () => new JynxOverlayControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Mew, nameof(MewSettingControl), () => new MewSettingControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Mew, nameof(MewOverlayControl), () => new MewOverlayControl());
             AddViewIfAttached(featureRegion, AccessoryType.Raiden, nameof(RaidenSettingControl), () => new RaidenSettingControl());
             AddViewIfAttached(featureRegion, AccessoryType.Raiden, nameof(RaidenOverlayControl), () => new RaidenOverlayControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Spyro, nameof(SpyroSettingControl), () => new SpyroSettingControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Spyro, nameof(SpyroOverlayControl), () => new SpyroOverlayControl());
-            AddViewIfAttached(featureRegion, AccessoryType.PaRappa, nameof(PaRappaSettingControl), () => new PaRappaSettingControl());
-            AddViewIfAttached(featureRegion, AccessoryType.PaRappa, nameof(PaRappaOverlayControl), () => new PaRappaOverlayControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Ratchet, nameof(RatchetSettingControl), () => new RatchetSettingControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Ratchet, nameof(RatchetOverlayControl), () => new RatchetOverlayControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Clank, nameof(ClankSettingControl), () => new ClankSettingControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Clank, nameof(ClankOverlayControl), () => new ClankOverlayControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Drake, nameof(DrakeSettingControl), () => new DrakeSettingControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Drake, nameof(DrakeOverlayControl), () => new DrakeOverlayControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Crash, nameof(CrashSettingControl), () => new CrashSettingControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Crash, nameof(CrashOverlayControl), () => new CrashOverlayControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Spike, nameof(SpikeSettingControl), () => new SpikeSettingControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Spike, nameof(SpikeOverlayControl), () => new SpikeOverlayControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Sly, nameof(SlySettingControl), () => new SlySettingControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Sly, nameof(SlyOverlayControl), () => new SlyOverlayControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Spyro, nameof(SpyroSettingControl), () => new SpyroSettingControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Spyro, nameof(SpyroOverlayControl), () => new SpyroOverlayControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_PaRappa, nameof(PaRappaSettingControl), () => new PaRappaSettingControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_PaRappa, nameof(PaRappaOverlayControl), () => new PaRappaOverlayControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Ratchet, nameof(RatchetSettingControl), () => new RatchetSettingControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Ratchet, nameof(RatchetOverlayControl), () => new RatchetOverlayControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Clank, nameof(ClankSettingControl), () => new ClankSettingControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Clank, nameof(ClankOverlayControl), () => new ClankOverlayControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Drake, nameof(DrakeSettingControl), () => new DrakeSettingControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Drake, nameof(DrakeOverlayControl), () => new DrakeOverlayControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Crash, nameof(CrashSettingControl), () => new CrashSettingControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Crash, nameof(CrashOverlayControl), () => new CrashOverlayControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Spike, nameof(SpikeSettingControl), () => new SpikeSettingControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Spike, nameof(SpikeOverlayControl), () => new SpikeOverlayControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Sly, nameof(SlySettingControl), () => new SlySettingControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Sly, nameof(SlyOverlayControl), () => new SlyOverlayControl());
             // MegaDrive adds its overlay before its settings panel, the reverse of the other
             // pairs; keep this order if the region shows views in insertion order.
-            AddViewIfAttached(featureRegion, AccessoryType.MegaDrive, nameof(MegaDriveOverlayControl), () => new MegaDriveOverlayControl());
-            AddViewIfAttached(featureRegion, AccessoryType.MegaDrive, nameof(MegaDriveSettingControl), () => new MegaDriveSettingControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Sackboy, nameof(SackboySettingControl), () => new SackboySettingControl());
-            AddViewIfAttached(featureRegion, AccessoryType.Sackboy, nameof(SackboyOverlayControl), () => new SackboyOverlayControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_MegaDrive, nameof(MegaDriveOverlayControl), () => new MegaDriveOverlayControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_MegaDrive, nameof(MegaDriveSettingControl), () => new MegaDriveSettingControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Sackboy, nameof(SackboySettingControl), () => new SackboySettingControl());
+            AddViewIfAttached(featureRegion, AccessoryType.Display_Sackboy, nameof(SackboyOverlayControl), () => new SackboyOverlayControl());
         }
         catch (Exception ex)
         {

@@ -6,11 +6,6 @@ using Prism.Regions;
 using IXVEVO.Omen.AccessoryMouseSettingModuleV3.Views;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common;
-using IXVEVO.Omen.Core.Common.Services.Accessories.Interfaces;
-using IXVEVO.Omen.Core.Common.Services.Devices;
-using IXVEVO.Omen.Core.Model.Accessories.Drake2.DataStructure.Constants;
-using IXVEVO.Omen.Core.Model.Device.DataStructure.Constants;
-using IXVEVO.Omen.Core.Model.Device.DataStructure.DataClass;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using AccessoryType = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryType;
 
@@ -30,7 +25,7 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModuleV3
             var region = regionManager.Regions["FeatureRegion"];
 
             //For Daffy2
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.MouseDaffy2))
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.Mouse_Daffy2))
             {
                 var daffy2View = region.GetView("Daffy2SettingControl");
                 // The GetView check keeps a second initialization from adding a duplicate view
@@ -45,7 +40,7 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModuleV3
             }
 
             //For Drake2
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.MouseDrake2))
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.Mouse_Drake2))
             {
                 var drake2View = region.GetView("Drake2SettingControl");
                 if (drake2View == null)
@@ -56,7 +51,7 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModuleV3
             }
 
             //For Jolteon
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.MouseJolteon))
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.Mouse_Jolteon))
             {
                 var jolteonView = region.GetView("JolteonSettingControl");
                 if (jolteonView == null)

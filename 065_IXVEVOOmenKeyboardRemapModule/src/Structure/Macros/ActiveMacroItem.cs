@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using IXVEVO.Omen.Core.Analytics;
-using IXVEVO.Omen.KeyboardRemapModule.Analytics;
 using IXVEVO.Omen.KeyboardRemapModule.Events;
 using IXVEVO.Omen.KeyboardRemapModule.Models;
 using IXVEVO.Omen.KeyboardRemapUtility.Structure.Macros;

@@ -12,7 +12,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels.ConfigureView
         /// </summary>
         public IKeyboardRemapModel Model { get; set; }
 
-        public MacroItemType DataType { get; set; } = MacroItemType.None;
+        public MacroItemType DataType { get; set; } = MacroItemType.NONE;
 
         public bool IsCurrentView { get; set; }
 

@@ -587,7 +587,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels.ConfigureView
         private Dictionary<int, bool> KeyDownTable = new Dictionary<int, bool>();
         private List<int> IgnoreKeyList = new List<int>() { 8, 9, 13, 20, 27, 91, 160, 161, 162, 163, 164, 165 };
 
-        public MultiKeyViewModel(IKeyboardRemapModel model) : base(model, MacroItemType.Macro)
+        public MultiKeyViewModel(IKeyboardRemapModel model) : base(model, MacroItemType.KEY_COMBINATION)
         {
             TestInputVM = new TestInputViewModel();
             KeySelectEvents<KeyAssignedItem>.Instance.Subscribe(KeySelectionChangeHandler);
@@ -671,7 +671,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels.ConfigureView
             // release.
             KeysRemainingCount = (Convert.ToInt32(KeysRemainingCount) - 1).ToString();
             TempKeyInfoItem = CreateKeyInfoItem(e.VKCode.ToString(), true);
-            SetInputKeyToKeyInfoItemCollection(MacroActionType.down, DateTimeToTimeStamp());
+            SetInputKeyToKeyInfoItemCollection(MacroActionType.KeyDown, DateTimeToTimeStamp());
             
         }
 
@@ -698,7 +698,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels.ConfigureView
 
             KeysRemainingCount = (Convert.ToInt32(KeysRemainingCount) - 1).ToString();
             TempKeyInfoItem = CreateKeyInfoItem(e.VKCode.ToString(), false);
-            SetInputKeyToKeyInfoItemCollection(MacroActionType.up, DateTimeToTimeStamp());
+            SetInputKeyToKeyInfoItemCollection(MacroActionType.KeyUP, DateTimeToTimeStamp());
            
         }
 
@@ -802,7 +802,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels.ConfigureView
 
         public ObservableCollection<ActiveMacroItem> GetActiveMacroItem()
         {
-            var tmp = Model.MacroList.Where(x => x.TYPE == MacroItemType.Macro);
+            var tmp = Model.MacroList.Where(x => x.TYPE == MacroItemType.KEY_COMBINATION);
             ObservableCollection<ActiveMacroItem> activeMacroCollection = new ObservableCollection<ActiveMacroItem>();
             foreach (var item in tmp)
             {
@@ -867,7 +867,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels.ConfigureView
                     // delay.
                     TimeStamp = newTimeStamp;
                 }
-                if(macroActionType == MacroActionType.down)
+                if(macroActionType == MacroActionType.KeyDown)
                 {
                     KeyInfoItemCollection.Add(TempKeyInfoItem);
                 }
@@ -1004,7 +1004,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels.ConfigureView
                 for (int i = 0; i < SelectedMacro.MacroItem.Actions.Count; i++)
                 {
                     var action = SelectedMacro.MacroItem.Actions[i];
-                    if (action.MacroType == MacroActionType.down)
+                    if (action.MacroType == MacroActionType.KeyDown)
                     {
                         KeyInfoItem keyInfoItem = CreateKeyInfoItem(action.StrVkCode);
                         if(i + 1 < SelectedMacro.MacroItem.Actions.Count)
@@ -1012,7 +1012,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels.ConfigureView
                             var item1 = SelectedMacro.MacroItem.Actions[i + 1];
                             var item2 = macroActions[i + 1];
                             //processing double delaytime
-                            if (item1.MacroType == MacroActionType.dt)
+                            if (item1.MacroType == MacroActionType.Delay)
                             {
                                 // A delay action that follows a press is attached to that press.
                                 // The minimal delay is subtracted for display, so a stored 135
@@ -1028,7 +1028,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels.ConfigureView
                         if(i + 1< SelectedMacro.MacroItem.Actions.Count)
                         {
                             var action1 = SelectedMacro.MacroItem.Actions[i + 1];
-                            if(action1.MacroType == MacroActionType.up && action1.StrVkCode == action.StrVkCode)
+                            if(action1.MacroType == MacroActionType.KeyUP && action1.StrVkCode == action.StrVkCode)
                             {
                                 keyInfoItem.IsSubItemEnable = true;
                                 KeyInfoItem subKeyInfoItem = CreateKeyInfoItem(action1.StrVkCode, false);
@@ -1038,7 +1038,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels.ConfigureView
                                     var item3 = SelectedMacro.MacroItem.Actions[i + 1];
                                     var item4 = macroActions[i + 1];
                                     //processing double delaytime
-                                    if (item3.MacroType == MacroActionType.dt)
+                                    if (item3.MacroType == MacroActionType.Delay)
                                     {
                                         subKeyInfoItem.MacroDelayMS = (item3.DelayTimeMs - _minimalDelayMs).ToString();
                                         subKeyInfoItem.IsDelayTimeReady = true;
@@ -1069,7 +1069,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels.ConfigureView
                             keyInfoItemCollection.Add(keyInfoItem);
                         }
                     }
-                    else if (action.MacroType == MacroActionType.up)
+                    else if (action.MacroType == MacroActionType.KeyUP)
                     {
                         KeyInfoItem keyInfoItem = CreateKeyInfoItem(action.StrVkCode, false);
                         if (i + 1 < SelectedMacro.MacroItem.Actions.Count)
@@ -1077,7 +1077,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels.ConfigureView
                             var item1 = SelectedMacro.MacroItem.Actions[i + 1];
                             var item2 = macroActions[i + 1];
                             //processing double delaytime
-                            if (item1.MacroType == MacroActionType.dt)
+                            if (item1.MacroType == MacroActionType.Delay)
                             {
                                 keyInfoItem.MacroDelayMS = (item1.DelayTimeMs - _minimalDelayMs).ToString();
                                 keyInfoItem.IsDelayTimeReady = true;
@@ -1466,7 +1466,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels.ConfigureView
         private void CreateNewMacro()
         {
             OMENEventSource.Log.Info("CreateNewMacro");
-            MacroItem macroItem = new MacroItem("") { Name = Resources.Text_Macro_NewMacro, MacroId = Guid.NewGuid().ToString(), TYPE = MacroItemType.Macro};
+            MacroItem macroItem = new MacroItem("") { Name = Resources.Text_Macro_NewMacro, MacroId = Guid.NewGuid().ToString(), TYPE = MacroItemType.KEY_COMBINATION};
             var newActiveMacroItem = CreateNewActiveMacroItem(macroItem);
             ActiveMacroCollection.Add(newActiveMacroItem);
             SyncModelMacroList(SyncMacroItemType.Add, newActiveMacroItem.MacroItem);

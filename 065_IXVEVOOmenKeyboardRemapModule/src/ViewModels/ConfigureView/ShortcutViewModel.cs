@@ -106,7 +106,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels.ConfigureView
             set { SetProperty(ref _listBoxSelectionChangedCommand, value); }
         }
         #endregion
-        public ShortcutViewModel(IKeyboardRemapModel model, MacroItemType type = MacroItemType.Shortcut)
+        public ShortcutViewModel(IKeyboardRemapModel model, MacroItemType type = MacroItemType.SHORTCUT)
             : base(model, type)
         {
             TestInputVM = new TestInputViewModel();

@@ -85,7 +85,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels.ConfigureView
 
         #endregion
         public SingleKeyViewModel(IKeyboardRemapModel model)
-            : base(model, MacroItemType.Default)
+            : base(model, MacroItemType.SINGLE_KEY_REMAP)
         {
             TestInputVM = new TestInputViewModel();
             KeySelectEvents<KeyAssignedItem>.Instance.Subscribe(KeySelectionChangeHandler);
@@ -174,7 +174,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels.ConfigureView
 
             // Only Default-type links are single-key remaps; other binding types leave this view
             // empty.
-            if (linkItem.TYPE != MacroItemType.Default)
+            if (linkItem.TYPE != MacroItemType.SINGLE_KEY_REMAP)
             {
                 ResetView();
                 return;

@@ -7,6 +7,7 @@ using IXVEVO.Omen.KeyboardRemapModule.Events;
 using IXVEVO.Omen.KeyboardRemapModule.Models;
 using IXVEVO.Omen.KeyboardRemapModule.Enums;
 using Prism.Commands;
+using MenuItem = IXVEVO.Omen.Core.UI.Common.Models.MenuItem;
 
 namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels.ConfigureView
 {

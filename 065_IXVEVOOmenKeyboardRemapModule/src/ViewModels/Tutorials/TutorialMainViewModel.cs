@@ -6,7 +6,6 @@ using IXVEVO.Omen.Core.Utilities.RegistryProvider;
 using IXVEVO.Omen.Core.Utilities.Settings;
 using IXVEVO.Omen.KeyboardRemapModule.Models;
 using IXVEVO.Omen.KeyboardRemapModule.Properties;
-using IXVEVO.Omen.KeyboardRemapModule.ViewModels.KeyboardRemapping;
 using IXVEVO.Omen.KeyboardRemapModule.Views.Tutorials;
 using IXVEVO.Omen.KeyboardRemapUtility.Structure.Macros;
 using IXVEVO.Omen.SDKs.TeachingTip.Events;

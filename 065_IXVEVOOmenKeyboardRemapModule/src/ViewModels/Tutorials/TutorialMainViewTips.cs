@@ -21,10 +21,10 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels.Tutorials
             item = new PaginationView(new Views.Tutorials.MainTips_2(), ArrowType.LeftBottom);
             tempColl.Add(item);
 
-            item = new PaginationView(new Views.Tutorials.MainTips_3(), ArrowType.DownCenter);
+            item = new PaginationView(new Views.Tutorials.MainTips_3(), ArrowType.BottomCenter);
             tempColl.Add(item);
 
-            item = new PaginationView(new Views.Tutorials.MainTips_4(), ArrowType.UpRightCorner);
+            item = new PaginationView(new Views.Tutorials.MainTips_4(), ArrowType.TopRight);
             tempColl.Add(item);
 
             return tempColl;

@@ -32,7 +32,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Background.Providers.Collections
         {
             // Only Steam has a dedicated provider. Every other platform value, including
             // unrecognised ones, gets the default provider.
-            if (platform == Platform.Steam)
+            if (platform == Platform.steam)
             {
                 return _platformUserProviders[0];
             }

@@ -28,7 +28,7 @@ namespace IXVEVO.Omen.OMENOverclockingModule.CPUIntel.Models
         public XTUPlatformSupport GetIntelOCSupport()
         {
             var result = IntelOCUtility.Instance.IsMSROCSupport(DeviceModel.IsHP, out _intelOCHelper);
-            if(result == XTUPlatformSupport.EModule_Checked)
+            if(result == XTUPlatformSupport.Support)
             {
                 Ixvevo.Bridge.Client.SDKs.HPStressTestSDK.Utilities.StressConfig stressConfig = new StressConfig
                 {
@@ -140,7 +140,7 @@ namespace IXVEVO.Omen.OMENOverclockingModule.CPUIntel.Models
             {
                 coreValues = await ((_intelOCHelper as HPIntelOCHelperMSR).MSR_GetECoreControlValue(pItem.ControlID));
             }
-            else if(pItem.ControlID == CONTROL_ID.SET_BIOS_VOLTAGE)
+            else if(pItem.ControlID == CONTROL_ID.PROCESSOR_VOLTAGE_OFFSET)
             {
                 coreValues = await ((_intelOCHelper as HPIntelOCHelperMSR).MSR_GetVoltageFullSet());
                 var vot = coreValues.FirstOrDefault();
@@ -151,7 +151,7 @@ namespace IXVEVO.Omen.OMENOverclockingModule.CPUIntel.Models
                 coreValues = await (_intelOCHelper.GetOCControlValue(pItem.ControlID));
             }
 
-            if(pItem.ControlID == CONTROL_ID.SET_BIOS_VOLTAGE)
+            if(pItem.ControlID == CONTROL_ID.PROCESSOR_VOLTAGE_OFFSET)
             {
                 // The BIOS voltage read is treated as a voltage, so its value is divided by 1000
                 // for display.
@@ -255,7 +255,7 @@ namespace IXVEVO.Omen.OMENOverclockingModule.CPUIntel.Models
                 #endregion
                 #region P Voltage
                 var pCoreVoltageValue = GetSetUpDictionary(pCoreVoltageItems, true);
-                await ((_intelOCHelper as HPIntelOCHelperMSR).MSR_SetOCControlVoltageValue(pCoreVoltageValue));
+                await ((_intelOCHelper as HPIntelOCHelperMSR).MSR_SetOCControlVoltageValue(pCoreVoltageValue, false));
                 #endregion
 
                 #region E Voltage

@@ -167,10 +167,10 @@ namespace IXVEVO.Omen.OMENOverclockingModule.CPUIntel.ViewModels
 
                     switch (xtuStatus)
                     {
-                        case XTUPlatformSupport.ERROR_UNSUPPORTED_XTU_VERSION:
+                        case XTUPlatformSupport.OutOfSupport:
                         // Version and license errors get the same warning as a mismatch. The view
                         // models are left uninitialised, so no controls become active.
-                        case (XTUPlatformSupport.ERROR_UNSUPPORTED_OR_INVALID_LICENSE):
+                        case (XTUPlatformSupport.SupportWithError):
                             SetCommonDialogMessage(800, Resources.Text_MSR_OC_Check.Replace(";", "\n"));
                             break;
                         default:
@@ -235,7 +235,7 @@ namespace IXVEVO.Omen.OMENOverclockingModule.CPUIntel.ViewModels
                     MenuName = Core.UI.Common.Properties.Resources.Text_Warning_Capital,
                 },
             };
-            (commonDialogVM.HeaderItem as CommonConfirmDialogHeaderViewModel).HeaderBackgroundType = Core.UI.Common.Enums.HeaderBackgroundTypes.HeaderBackgroundWARNING;
+            (commonDialogVM.HeaderItem as CommonConfirmDialogHeaderViewModel).HeaderBackgroundType = Core.UI.Common.Enums.HeaderBackgroundTypes.Warning;
             // The default width is 400; SetCommonDialogMessage replaces it with 600 or 800 for
             // longer texts.
             commonDialogVM.TextBorderMaxWidth = 400;

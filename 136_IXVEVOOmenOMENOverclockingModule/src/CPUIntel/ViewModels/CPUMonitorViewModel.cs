@@ -115,7 +115,7 @@ namespace IXVEVO.Omen.OMENOverclockingModule.CPUIntel.ViewModels
                 return true;
             CPUTooltipVM = new TooltipControlViewModel(
                 "CPU tooltip description",
-                PopMsgType.Information,
+                PopMsgType.General,
                 null, "", "", "");
 
             TemperatureVM.MenuName = Resources.Text_LineChartTitle_Temperature;
@@ -369,7 +369,7 @@ namespace IXVEVO.Omen.OMENOverclockingModule.CPUIntel.ViewModels
                 Core.Common.Utilities.PerformanceMonitorHelper.RegisterPerformanceMonitoring(
                     true,
                     _pipeServer_Monitor_CPU,
-                    Core.Common.Enums.PerformanceMonitorRegisterType.PERF_MONITOR_REG_CPU,
+                    Core.Common.Enums.PerformanceMonitorRegisterType.CPU_DETAIL,
                     1000);
 
                 // A voltage worker that was just cancelled may still be busy. Restarting is
@@ -405,7 +405,7 @@ namespace IXVEVO.Omen.OMENOverclockingModule.CPUIntel.ViewModels
                 Core.Common.Utilities.PerformanceMonitorHelper.RegisterPerformanceMonitoring(
                     false,
                     _pipeServer_Monitor_CPU,
-                    Core.Common.Enums.PerformanceMonitorRegisterType.PERF_MONITOR_REG_CPU,
+                    Core.Common.Enums.PerformanceMonitorRegisterType.CPU_DETAIL,
                     1000);
             }
         }
@@ -414,7 +414,7 @@ namespace IXVEVO.Omen.OMENOverclockingModule.CPUIntel.ViewModels
         {
             var message = (PerseusRevMsg)obj;
 
-            if (message.FuncType == (int)CPU_Perf_Monitor_Func_Types.FUNC_PERF_MONITOR_DATA)
+            if (message.FuncType == (int)Core.Common.Enums.PerformanceMonitorRegisterType.CPU_DETAIL)
             {
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {

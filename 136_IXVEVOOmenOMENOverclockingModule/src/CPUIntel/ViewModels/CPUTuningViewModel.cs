@@ -12,6 +12,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
+using MenuItem = IXVEVO.Omen.Core.UI.Common.Models.MenuItem;
 
 namespace IXVEVO.Omen.OMENOverclockingModule.CPUIntel.ViewModels
 {
@@ -107,9 +108,9 @@ namespace IXVEVO.Omen.OMENOverclockingModule.CPUIntel.ViewModels
             _cpuIntelModel = cPUIntelModel;
 
             CPU_All_Core_Control = GetGenalSlider(CORE_RATIO_MAX, CORE_RATIO_MIN, CORE_RATIO_MIN, CORE_RATIO_TICK, Properties.Resources.Text_Processor_Core_Ratio, "A", "X");
-            CPU_All_Core_Control.ControlID = (CONTROL_ID)GENERAL_ID.GENERAL_ALL_CORE_P;
+            CPU_All_Core_Control.ControlID = CONTROL_ID.PROCESSOR_CORE_RATIO;
             Volt_All_Core_Control = GetGenalSlider(CORE_VOLTAGE_MAX, CORE_VOLTAGE_MIN, CORE_VOLTAGE_MIN, CORE_VOLTAGE_TICK, Properties.Resources.Text_Core_Voltage_Offset, "A", "V");
-            Volt_All_Core_Control.ControlID = CONTROL_ID.CONTROL_CORE_VOLTAGE_OFFSET;
+            Volt_All_Core_Control.ControlID = CONTROL_ID.PROCESSOR_VOLTAGE_OFFSET;
 
             TuningItemsClickCommand = new DelegateCommand<string>(OnTuningItemClick);
 
@@ -397,23 +398,23 @@ namespace IXVEVO.Omen.OMENOverclockingModule.CPUIntel.ViewModels
         /// </summary>
         private CONTROL_ID GetPCoreID(int i)
         {
-            CONTROL_ID rID = (CONTROL_ID)GENERAL_ID.GENERAL_ALL_CORE_P;
+            CONTROL_ID rID = CONTROL_ID.PROCESSOR_CORE_RATIO;
             switch (i)
             {
                 case 4:
-                    rID = CONTROL_ID.CONTROL_SINGLE_CORE_TUNING_LA;
+                    rID = CONTROL_ID.CORE_RATIO_05;
                     break;
                 case 5:
-                    rID = CONTROL_ID.CONTROL_SINGLE_CORE_TUNING_LB;
+                    rID = CONTROL_ID.CORE_RATIO_06;
                     break;
                 case 6:
-                    rID = CONTROL_ID.CONTROL_SINGLE_CORE_TUNING_LC;
+                    rID = CONTROL_ID.CORE_RATIO_07;
                     break;
                 case 7:
-                    rID = CONTROL_ID.CONTROL_SINGLE_CORE_TUNING_LD;
+                    rID = CONTROL_ID.CORE_RATIO_08;
                     break;
                 default:
-                    rID = (CONTROL_ID)((int)CONTROL_ID.CONTROL_SINGLE_CORE_TUNING_00 + i);
+                    rID = (CONTROL_ID)((int)CONTROL_ID.CORE_RATIO_01 + i);
                     break;
             }
             return rID;

@@ -235,7 +235,7 @@ namespace IXVEVO.Omen.OMENOverclockingModule.Commons.Views
             }
             else if (_valueBeRemove != null)
             {
-                startY = DataToY(_valueBeRemove.IntValue);
+                startY = DataToY((double)_valueBeRemove.IntValue);
             }
 
             var newLine = new Line();

@@ -129,7 +129,7 @@ namespace IXVEVO.Omen.OMENOverclockingModule.GPUNV.ViewModels
                 return true;
 
             GPUTooltipVM = new TooltipControlViewModel(
-                   "GPU tooltip description", PopMsgType.Popup);
+                   "GPU tooltip description", PopMsgType.Normal);
 
             TemperatureVM.MenuName = Properties.Resources.Text_LineChartTitle_Temperature;
             // Each chart's boundary, scale and format are set before any data can arrive, since
@@ -233,13 +233,13 @@ namespace IXVEVO.Omen.OMENOverclockingModule.GPUNV.ViewModels
                 // Gives the new pipe server time to listen before the service is asked to send to
                 // it, at 1000 ms intervals.
                 Thread.Sleep(200);
-                PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, _pipeServer_Monitor_GPU, PerformanceMonitorRegisterType.GetPlatformData_Detail, 1000);
+                PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, _pipeServer_Monitor_GPU, PerformanceMonitorRegisterType.GPU_DETAIL, 1000);
             }
             else if (state == GPUMonitorState.STOP_MONITOR_GPU)
             {
                 // Stopping only unregisters; the pipe server stays running so a later start reuses
                 // it.
-                PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, _pipeServer_Monitor_GPU, PerformanceMonitorRegisterType.GetPlatformData_Detail, 1000);
+                PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, _pipeServer_Monitor_GPU, PerformanceMonitorRegisterType.GPU_DETAIL, 1000);
             }
         }
 
@@ -249,7 +249,7 @@ namespace IXVEVO.Omen.OMENOverclockingModule.GPUNV.ViewModels
             var message = ((PerseusRevMsg)obj);
 
             // Messages of any other function type are ignored.
-            if (message.FuncType == (int)PerformanceMonitorRegisterType.GetPlatformData_Detail)
+            if (message.FuncType == (int)PerformanceMonitorRegisterType.GPU_DETAIL)
             {
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {

@@ -1,7 +1,6 @@
 using Prism.Commands;
 using Prism.Mvvm;
 using IXVEVO.Omen.Core.Common.Extensions;
-using IXVEVO.Omen.Core.Model.Device.GPU;
 
 namespace IXVEVO.Omen.OMENOverclockingModule.GPUNV.ViewModels
 {

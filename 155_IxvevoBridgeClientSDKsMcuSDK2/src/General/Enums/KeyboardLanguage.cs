@@ -25,6 +25,10 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums
         LANGUAGE_HUNGARIAN,
         LANGUAGE_CZECH_SLOVAK,
         LANGUAGE_APJ_ENGLISH,
+        // Names the V3 keyboard lighting screens (152) use for 104-key layouts; no device code
+        // is known for them, so they sit next to UNKNOW.
+        Korean = 0xFD,
+        ANSI = 0xFE,
         UNKNOW = 0xFF
     }
 }

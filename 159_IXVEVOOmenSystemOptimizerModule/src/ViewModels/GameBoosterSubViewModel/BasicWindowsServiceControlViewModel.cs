@@ -27,7 +27,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.GameBoosterSubViewModel
             HeaderSortVM.Template = SystemOptimizerResourceHelper.ResourceDictionary["ServiceItemHeader2"] as DataTemplate;
             
             _model = model;
-            _thisCategory = Core.Model.DataStructure.Enums.SystemOptimizer.GameBoosterCategory.BasicService;
+            _thisCategory = Core.Model.DataStructure.Enums.SystemOptimizer.GameBoosterCategory.BASIC_WINDOWS_SERVICES;
             SplitLine1_Margin = new Thickness(144, 0, 0, 0);
             SplitLine2_Margin = new Thickness(288, 0, 0, 0);
         }

@@ -127,9 +127,9 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.GameBoosterSubViewModel
                 var used = SizeCaculateUtility.ConvertSizePresent(Convert.ToInt64(memStatus.TotalPhysicalMemory - memStatus.AvailablePhysicalMemory), 2);
 
                 // Any culture name containing "ar" shows the numbers as Eastern Arabic numerals.
-                var totalString = CultureInfo.CurrentCulture.Name.Contains("ar") ? total.ShowString.ConvertToEasternArabicNumerals() : total.ShowString;
-                var freeString =  CultureInfo.CurrentCulture.Name.Contains("ar") ? free.ShowString.ConvertToEasternArabicNumerals() : free.ShowString;
-                var usedString = CultureInfo.CurrentCulture.Name.Contains("ar") ? used.ShowString.ConvertToEasternArabicNumerals() : used.ShowString;
+                var totalString = CultureInfo.CurrentCulture.Name.Contains("ar") ? StringUtilities.ConvertToEasternArabicNumerals(total.ShowString) : total.ShowString;
+                var freeString =  CultureInfo.CurrentCulture.Name.Contains("ar") ? StringUtilities.ConvertToEasternArabicNumerals(free.ShowString) : free.ShowString;
+                var usedString = CultureInfo.CurrentCulture.Name.Contains("ar") ? StringUtilities.ConvertToEasternArabicNumerals(used.ShowString) : used.ShowString;
 
                 StrTotalMemory = (string.Format(Resources.Text_Memory_Detail_Total, totalString));
                 StrFreeMemory = (string.Format(Resources.Text_Memory_Detail_Free, freeString));

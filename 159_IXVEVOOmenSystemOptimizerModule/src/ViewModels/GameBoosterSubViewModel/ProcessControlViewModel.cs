@@ -32,7 +32,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.GameBoosterSubViewModel
             HeaderSortVM.Template = SystemOptimizerResourceHelper.ResourceDictionary["ProcessItemHeader2"] as DataTemplate;
             _model = model;
 
-            _thisCategory = Core.Model.DataStructure.Enums.SystemOptimizer.GameBoosterCategory.Process;
+            _thisCategory = Core.Model.DataStructure.Enums.SystemOptimizer.GameBoosterCategory.PROCESSES;
             SplitLine1_Margin = new Thickness(325, 0, 0, 0);
         }
 
@@ -43,7 +43,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.GameBoosterSubViewModel
             {
                 SetDefaultListFromStorage(new System.Collections.Generic.List<string>());
 
-                var processes = ProcessAPI.GetProcess2(SessionFilter.AllActiveSessions);
+                var processes = ProcessAPI.GetProcess2(SessionFilter.All);
                 this.LogInfo($"Booster Process page : InitializeData, processes count: {processes.Count}");
                 foreach (var item in processes)
                 {

@@ -24,14 +24,14 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.GameBoosterSubViewModel
         //string constant
         readonly Dictionary<SystemFeatureList, string> StringTable_Name = new Dictionary<SystemFeatureList, string>()
         {
-             { SystemFeatureList.Processor_Optimization, Resources.Text_Booster_System__item_1_Processor_Optimization },
-             { SystemFeatureList.Memory_Boost, Resources.Text_Booster_System__item_2_Memory_Boost },
-             { SystemFeatureList.Disable_Print_Spooler, Resources.Text_Booster_System__item_3_Disable_File_Printer },
-             { SystemFeatureList.Disable_Updates, Resources.Text_Booster_System__item_5_Disable_Updates },
-             { SystemFeatureList.Clear_Clipboard, Resources.Text_Booster_System__item_6_Clear_Clipboard },
-             { SystemFeatureList.Disable_Start_Menu_Key, Resources.Text_Booster_System__item_7_Disable_Windows_key },
-             { SystemFeatureList.Perfect_Affinity, Resources.Text_Booster_System__item_8_Enable_Core_Affinity },
-             { SystemFeatureList.GameDVR, Resources.Text_Booster_System_item_10_Game_DVR }
+             { SystemFeatureList.Processor, Resources.Text_Booster_System__item_1_Processor_Optimization },
+             { SystemFeatureList.Memory, Resources.Text_Booster_System__item_2_Memory_Boost },
+             { SystemFeatureList.FilePrintSharing, Resources.Text_Booster_System__item_3_Disable_File_Printer },
+             { SystemFeatureList.AutomaticUpdate, Resources.Text_Booster_System__item_5_Disable_Updates },
+             { SystemFeatureList.Clipboard, Resources.Text_Booster_System__item_6_Clear_Clipboard },
+             { SystemFeatureList.WindowsHotkey, Resources.Text_Booster_System__item_7_Disable_Windows_key },
+             { SystemFeatureList.CoreAffinity, Resources.Text_Booster_System__item_8_Enable_Core_Affinity },
+             { SystemFeatureList.DVR, Resources.Text_Booster_System_item_10_Game_DVR }
         };
 
         /// <summary>
@@ -40,14 +40,14 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.GameBoosterSubViewModel
         /// </summary>
         readonly Dictionary<SystemFeatureList, string> StringTable_Description = new Dictionary<SystemFeatureList, string>()
         {
-             { SystemFeatureList.Processor_Optimization, Resources.Text_Booster_System__item_1_Description },
-             { SystemFeatureList.Memory_Boost, Resources.Text_Booster_System__item_2_Description },
-             { SystemFeatureList.Disable_Print_Spooler, Resources.Text_Booster_System__item_3_Description },
-             { SystemFeatureList.Disable_Updates, Resources.Text_Booster_System__item_5_Description },
-             { SystemFeatureList.Clear_Clipboard, Resources.Text_Booster_System__item_6_Description },
-             { SystemFeatureList.Disable_Start_Menu_Key, Resources.Text_Booster_System__item_7_Description_2 },
-             { SystemFeatureList.Perfect_Affinity, Resources.Text_Booster_System__item_8_Description },
-             { SystemFeatureList.GameDVR, Resources.Text_Booster_System_item_10_Description }
+             { SystemFeatureList.Processor, Resources.Text_Booster_System__item_1_Description },
+             { SystemFeatureList.Memory, Resources.Text_Booster_System__item_2_Description },
+             { SystemFeatureList.FilePrintSharing, Resources.Text_Booster_System__item_3_Description },
+             { SystemFeatureList.AutomaticUpdate, Resources.Text_Booster_System__item_5_Description },
+             { SystemFeatureList.Clipboard, Resources.Text_Booster_System__item_6_Description },
+             { SystemFeatureList.WindowsHotkey, Resources.Text_Booster_System__item_7_Description_2 },
+             { SystemFeatureList.CoreAffinity, Resources.Text_Booster_System__item_8_Description },
+             { SystemFeatureList.DVR, Resources.Text_Booster_System_item_10_Description }
         };
 
         //enum name and action table
@@ -72,8 +72,8 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.GameBoosterSubViewModel
             ListDataTemplate = SystemOptimizerResourceHelper.ResourceDictionary["SystemItemDataTemplate"] as DataTemplate;
             HeaderSortVM.Template = SystemOptimizerResourceHelper.ResourceDictionary["SystemItemHeader2"] as DataTemplate;
             _model = model;
-            // GameBoosterCategory.System has the value 0, as noted.
-            _thisCategory = GameBoosterCategory.System; //= 0
+            // GameBoosterCategory.SYSTEM has the value 0, as noted.
+            _thisCategory = GameBoosterCategory.SYSTEM; //= 0
             SplitLine1_Margin = new Thickness(144, 0, 0, 0);
         }
 
@@ -93,13 +93,13 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.GameBoosterSubViewModel
                     // name is treated as supported.
                     switch (tmpFeature)
                     {
-                        case SystemFeatureList.GPU_Priority:
+                        case SystemFeatureList.GPUPriorityMaxine:
                             await AddListItemAsync(tmpFeature, item, global::GameBoosterLib.GPUPriorityMaxine.GPUPriorityAdapter.Instance.GetMaxineSupport);
                             break;
-                        case SystemFeatureList.Processor_Optimization:
+                        case SystemFeatureList.Processor:
                             await AddListItemAsync(tmpFeature, item, ProcessorOptimizer.CheckSupport);
                             break;
-                        case SystemFeatureList.Perfect_Affinity:
+                        case SystemFeatureList.CoreAffinity:
                             await AddListItemAsync(tmpFeature, item, global::GameBoosterLib.CoreAffinity.CoreAffinityCheck.CheckSupport);
                             break;
                         default:
@@ -188,13 +188,13 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.GameBoosterSubViewModel
             // default unless it is removed here.
             List<string> GameBoosterDefaultItems = Enum.GetNames(typeof(SystemFeatureList)).ToList();
             //should be excluded
-            GameBoosterDefaultItems.Remove(SystemFeatureList.Clear_Clipboard.ToString());
-            GameBoosterDefaultItems.Remove(SystemFeatureList.Disable_Print_Spooler.ToString());
-            GameBoosterDefaultItems.Remove(SystemFeatureList.Disable_Start_Menu_Key.ToString());
-            GameBoosterDefaultItems.Remove(SystemFeatureList.Perfect_Affinity.ToString());
-            GameBoosterDefaultItems.Remove(SystemFeatureList.GPU_Priority.ToString());
-            GameBoosterDefaultItems.Remove(SystemFeatureList.Processor_Optimization.ToString());
-            GameBoosterDefaultItems.Remove(SystemFeatureList.GameDVR.ToString());
+            GameBoosterDefaultItems.Remove(SystemFeatureList.Clipboard.ToString());
+            GameBoosterDefaultItems.Remove(SystemFeatureList.FilePrintSharing.ToString());
+            GameBoosterDefaultItems.Remove(SystemFeatureList.WindowsHotkey.ToString());
+            GameBoosterDefaultItems.Remove(SystemFeatureList.CoreAffinity.ToString());
+            GameBoosterDefaultItems.Remove(SystemFeatureList.GPUPriorityMaxine.ToString());
+            GameBoosterDefaultItems.Remove(SystemFeatureList.Processor.ToString());
+            GameBoosterDefaultItems.Remove(SystemFeatureList.DVR.ToString());
             return GameBoosterDefaultItems;
         }
 

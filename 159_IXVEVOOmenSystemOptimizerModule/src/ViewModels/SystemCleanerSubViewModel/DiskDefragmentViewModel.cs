@@ -31,7 +31,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
 		{
 			ListDataTemplate = SystemOptimizerResourceHelper.ResourceDictionary["CleanItemDataTemplate"] as DataTemplate;
 			_model = model;
-			_thisCategory = SystemCleanerCategory.DiskDefragment;
+			_thisCategory = SystemCleanerCategory.DISK_DEFRAGMENT;
 			IsTreeView = true;
 			NotifyVM = new IXVEVO.Omen.Core.UI.Common.Models.MenuItem
 			{
@@ -183,17 +183,17 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
 			Dictionary<string, List<string>> value2 = new Dictionary<string, List<string>>
 			{
 				{
-					SystemCleanerCategory.DiskDefragment.ToString(),
+					SystemCleanerCategory.DISK_DEFRAGMENT.ToString(),
 					value
 				}
 			};
-			if (!datas.ContainsKey(SystemCleanerCategory.DiskDefragment))
+			if (!datas.ContainsKey(SystemCleanerCategory.DISK_DEFRAGMENT))
 			{
-				datas.Add(SystemCleanerCategory.DiskDefragment, value2);
+				datas.Add(SystemCleanerCategory.DISK_DEFRAGMENT, value2);
 			}
 			else
 			{
-				datas[SystemCleanerCategory.DiskDefragment] = value2;
+				datas[SystemCleanerCategory.DISK_DEFRAGMENT] = value2;
 			}
 		}
 

@@ -131,13 +131,13 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
             this.ComboBox_Weekly_Monthly = GetWeeklyMonthlyComboBox();
 
             this.NumberVM_RecurWeeks = new NumberSelectionControlViewModel(RecurWeeksChange);
-            this.Weekly_MondayVM = new CheckBoxControlViewModel(Properties.Resources.Text_Week_Monday, WeeklySelectChange, WeekDayEnum.MONDAY.ToString());
-            this.Weekly_TuesdayVM = new CheckBoxControlViewModel(Properties.Resources.Text_Week_Tuesady, WeeklySelectChange, WeekDayEnum.TUESDAY.ToString());
-            this.Weekly_WednesdayVM = new CheckBoxControlViewModel(Properties.Resources.Text_Week_Wednesday, WeeklySelectChange, WeekDayEnum.WEDNESDAY.ToString());
-            this.Weekly_ThursdayVM = new CheckBoxControlViewModel(Properties.Resources.Text_Week_Thursday, WeeklySelectChange, WeekDayEnum.THURSDAY.ToString());
-            this.Weekly_FridayVM = new CheckBoxControlViewModel(Properties.Resources.Text_Week_Friday, WeeklySelectChange, WeekDayEnum.FRIDAY.ToString());
-            this.Weekly_SaturdayVM = new CheckBoxControlViewModel(Properties.Resources.Text_Week_Saturday, WeeklySelectChange, WeekDayEnum.SATURDAY.ToString());
-            this.Weekly_SundayVM = new CheckBoxControlViewModel(Properties.Resources.Text_Week_Sunday, WeeklySelectChange, WeekDayEnum.SUNDAY.ToString());
+            this.Weekly_MondayVM = new CheckBoxControlViewModel(Properties.Resources.Text_Week_Monday, WeeklySelectChange, WeekDayEnum.Mon.ToString());
+            this.Weekly_TuesdayVM = new CheckBoxControlViewModel(Properties.Resources.Text_Week_Tuesady, WeeklySelectChange, WeekDayEnum.Tue.ToString());
+            this.Weekly_WednesdayVM = new CheckBoxControlViewModel(Properties.Resources.Text_Week_Wednesday, WeeklySelectChange, WeekDayEnum.Wed.ToString());
+            this.Weekly_ThursdayVM = new CheckBoxControlViewModel(Properties.Resources.Text_Week_Thursday, WeeklySelectChange, WeekDayEnum.Thu.ToString());
+            this.Weekly_FridayVM = new CheckBoxControlViewModel(Properties.Resources.Text_Week_Friday, WeeklySelectChange, WeekDayEnum.Fri.ToString());
+            this.Weekly_SaturdayVM = new CheckBoxControlViewModel(Properties.Resources.Text_Week_Saturday, WeeklySelectChange, WeekDayEnum.Sat.ToString());
+            this.Weekly_SundayVM = new CheckBoxControlViewModel(Properties.Resources.Text_Week_Sunday, WeeklySelectChange, WeekDayEnum.Sun.ToString());
 
             this.NumberVM_Month = new NumberSelectionControlViewModel(MonthChange);
             this.NumberVM_DayOfMonth = new NumberSelectionControlViewModel(DayOfMonthChange);
@@ -260,13 +260,13 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
             // The repeat interval is limited to 1..52 weeks.
             this.NumberVM_RecurWeeks.SetValue(recurValue, 1, 52, 1);
 
-            this.Weekly_MondayVM.SetCheckedValue(_model.GetWeeklyDayOnOff(WeekDayEnum.MONDAY));
-            this.Weekly_TuesdayVM.SetCheckedValue(_model.GetWeeklyDayOnOff(WeekDayEnum.TUESDAY));
-            this.Weekly_WednesdayVM.SetCheckedValue(_model.GetWeeklyDayOnOff(WeekDayEnum.WEDNESDAY));
-            this.Weekly_ThursdayVM.SetCheckedValue(_model.GetWeeklyDayOnOff(WeekDayEnum.THURSDAY));
-            this.Weekly_FridayVM.SetCheckedValue(_model.GetWeeklyDayOnOff(WeekDayEnum.FRIDAY));
-            this.Weekly_SaturdayVM.SetCheckedValue(_model.GetWeeklyDayOnOff(WeekDayEnum.SATURDAY));
-            this.Weekly_SundayVM.SetCheckedValue(_model.GetWeeklyDayOnOff(WeekDayEnum.SUNDAY));
+            this.Weekly_MondayVM.SetCheckedValue(_model.GetWeeklyDayOnOff(WeekDayEnum.Mon));
+            this.Weekly_TuesdayVM.SetCheckedValue(_model.GetWeeklyDayOnOff(WeekDayEnum.Tue));
+            this.Weekly_WednesdayVM.SetCheckedValue(_model.GetWeeklyDayOnOff(WeekDayEnum.Wed));
+            this.Weekly_ThursdayVM.SetCheckedValue(_model.GetWeeklyDayOnOff(WeekDayEnum.Thu));
+            this.Weekly_FridayVM.SetCheckedValue(_model.GetWeeklyDayOnOff(WeekDayEnum.Fri));
+            this.Weekly_SaturdayVM.SetCheckedValue(_model.GetWeeklyDayOnOff(WeekDayEnum.Sat));
+            this.Weekly_SundayVM.SetCheckedValue(_model.GetWeeklyDayOnOff(WeekDayEnum.Sun));
 
             int[] monthValue = _model.GetMonthlyValue();
             this.NumberVM_Month.SetValue(monthValue[0], 1, 12, 1);
@@ -283,13 +283,13 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
         /// </summary>
         private void SaveValues()
         {
-            _model.SetWeeklyDayOnOff(WeekDayEnum.MONDAY, this.Weekly_MondayVM.MenuChecked);
-            _model.SetWeeklyDayOnOff(WeekDayEnum.TUESDAY, this.Weekly_TuesdayVM.MenuChecked);
-            _model.SetWeeklyDayOnOff(WeekDayEnum.WEDNESDAY, this.Weekly_WednesdayVM.MenuChecked);
-            _model.SetWeeklyDayOnOff(WeekDayEnum.THURSDAY, this.Weekly_ThursdayVM.MenuChecked);
-            _model.SetWeeklyDayOnOff(WeekDayEnum.FRIDAY, this.Weekly_FridayVM.MenuChecked);
-            _model.SetWeeklyDayOnOff(WeekDayEnum.SATURDAY, this.Weekly_SaturdayVM.MenuChecked);
-            _model.SetWeeklyDayOnOff(WeekDayEnum.SUNDAY, this.Weekly_SundayVM.MenuChecked);
+            _model.SetWeeklyDayOnOff(WeekDayEnum.Mon, this.Weekly_MondayVM.MenuChecked);
+            _model.SetWeeklyDayOnOff(WeekDayEnum.Tue, this.Weekly_TuesdayVM.MenuChecked);
+            _model.SetWeeklyDayOnOff(WeekDayEnum.Wed, this.Weekly_WednesdayVM.MenuChecked);
+            _model.SetWeeklyDayOnOff(WeekDayEnum.Thu, this.Weekly_ThursdayVM.MenuChecked);
+            _model.SetWeeklyDayOnOff(WeekDayEnum.Fri, this.Weekly_FridayVM.MenuChecked);
+            _model.SetWeeklyDayOnOff(WeekDayEnum.Sat, this.Weekly_SaturdayVM.MenuChecked);
+            _model.SetWeeklyDayOnOff(WeekDayEnum.Sun, this.Weekly_SundayVM.MenuChecked);
 
             _model.SetWeeklyRecurValue(this.NumberVM_RecurWeeks.Number);
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer;
-using IXVEVO.Omen.GameBoosterLib;
 using IXVEVO.Omen.SystemOptimizerModule.Models;
 using IXVEVO.Omen.SystemOptimizerModule.Models.ListItem.TreeStructure;
 using log4net;
@@ -27,13 +26,13 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
             SystemCleanup2, List<SystemCleanup2>>
         {
             {
-                SystemCleanup2.Browser_MicrosoftEdge, new List<SystemCleanup2>
+                SystemCleanup2.Browser_Edge, new List<SystemCleanup2>
                 {
-                    SystemCleanup2.Browser_MicrosoftEdge_InternetCache,
+                    SystemCleanup2.Browser_Edge_InternetCache,
                     SystemCleanup2.Browser_MicrosoftEdge_OtherSetting,
-                    SystemCleanup2.Browser_MicrosoftEdge_Cookies, SystemCleanup2.Browser_MicrosoftEdge_Hisotry,
-                    SystemCleanup2.Browser_MicrosoftEdge_SavedPassword,
-                    SystemCleanup2.Browser_MicrosoftEdge_Session
+                    SystemCleanup2.Browser_Edge_Cookies, SystemCleanup2.Browser_Edge_History,
+                    SystemCleanup2.Browser_Edge_SavedPassword,
+                    SystemCleanup2.Browser_Edge_Session
                 }
             },
             {
@@ -43,11 +42,11 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
                 }
             },
             {
-                SystemCleanup2.Browser_GoogleChrome, new List<SystemCleanup2>
+                SystemCleanup2.Browser_Chrome, new List<SystemCleanup2>
                 {
                     SystemCleanup2.Browser_GoogleChrome_DataAndCache_etc,
-                    SystemCleanup2.Browser_GoogleChrome_DataAndCache_Cookies,
-                    SystemCleanup2.Browser_GoogleChrome_DataAndCache_CachedImages,
+                    SystemCleanup2.Browser_Chrome_Cookies,
+                    SystemCleanup2.Browser_Chrome_InternetCache,
                     SystemCleanup2.Browser_GoogleChrome_DataAndCache_OpenTabs_JSON
                 }
             },
@@ -63,21 +62,21 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
         private readonly Dictionary<SystemCleanup2, string> _convertTable_Browser_Title =
             new Dictionary<SystemCleanup2, string>
         {
-            { SystemCleanup2.Browser_MicrosoftEdge_InternetCache, Properties.Resources.Text_Cleaner_System_item_3_2_Internet_Cache },
+            { SystemCleanup2.Browser_Edge_InternetCache, Properties.Resources.Text_Cleaner_System_item_3_2_Internet_Cache },
             { SystemCleanup2.Browser_MicrosoftEdge_OtherSetting, Properties.Resources.Text_Cleaner_System_item_3_6_Compact_Database },
-            { SystemCleanup2.Browser_MicrosoftEdge_Cookies, Properties.Resources.Text_Cleaner_System_item_3_3_Cookies },
-            { SystemCleanup2.Browser_MicrosoftEdge_Hisotry, Properties.Resources.Text_Cleaner_System_item_3_1_History },
-            { SystemCleanup2.Browser_MicrosoftEdge_SavedPassword, Properties.Resources.Text_Cleaner_System_item_3_4_Session },
-            { SystemCleanup2.Browser_MicrosoftEdge_Session, Properties.Resources.Text_Cleaner_System_item_3_5_Save_Password },
+            { SystemCleanup2.Browser_Edge_Cookies, Properties.Resources.Text_Cleaner_System_item_3_3_Cookies },
+            { SystemCleanup2.Browser_Edge_History, Properties.Resources.Text_Cleaner_System_item_3_1_History },
+            { SystemCleanup2.Browser_Edge_SavedPassword, Properties.Resources.Text_Cleaner_System_item_3_4_Session },
+            { SystemCleanup2.Browser_Edge_Session, Properties.Resources.Text_Cleaner_System_item_3_5_Save_Password },
             { SystemCleanup2.Browser_EdgeLegacy_InternetCache, Properties.Resources.Text_Cleaner_System_item_3_2_Internet_Cache },
             { SystemCleanup2.Browser_EdgeLegacy_DOMStorage, Properties.Resources.Text_Cleaner_System_item_3_6_Compact_Database },
             { SystemCleanup2.Browser_EdgeLegacy_Cookies_etc, Properties.Resources.Text_Cleaner_System_item_3_3_Cookies },
             { SystemCleanup2.Browser_EdgeLegacy_Hisotry, Properties.Resources.Text_Cleaner_System_item_3_1_History },
             { SystemCleanup2.Browser_EdgeLegacy_OtherData, Properties.Resources.Text_Cleaner_System_item_3_4_Session },
             { SystemCleanup2.Browser_EdgeLegacy_Session, Properties.Resources.Text_Cleaner_System_item_3_5_Save_Password },
-            { SystemCleanup2.Browser_GoogleChrome_DataAndCache_CachedImages, Properties.Resources.Text_Cleaner_System_item_3_2_Internet_Cache },
+            { SystemCleanup2.Browser_Chrome_InternetCache, Properties.Resources.Text_Cleaner_System_item_3_2_Internet_Cache },
             { SystemCleanup2.Browser_GoogleChrome_DataAndCache_etc, Properties.Resources.Text_Cleaner_System_item_3_3_Cookies },
-            { SystemCleanup2.Browser_GoogleChrome_DataAndCache_Cookies, Properties.Resources.Text_Cleaner_System_item_3_1_History },
+            { SystemCleanup2.Browser_Chrome_Cookies, Properties.Resources.Text_Cleaner_System_item_3_1_History },
             { SystemCleanup2.Browser_GoogleChrome_DataAndCache_OpenTabs_JSON, Properties.Resources.Text_Cleaner_System_item_3_4_Session },
             { SystemCleanup2.MSStore_WindowsStoreInstaller, Properties.Resources.Text_Cleaner_System_item_3_1_History },
             { SystemCleanup2.MSStore_WindowsStoreTilesCache, Properties.Resources.Text_Cleaner_System_item_3_3_Cookies },
@@ -87,15 +86,15 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
         private readonly Dictionary<SystemCleanup2, string> _convertTable_WindowsTempFiles =
             new Dictionary<SystemCleanup2, string>
         {
-            { SystemCleanup2.WindowsTempFiles_WindowsTemporaryFiles,   Properties.Resources.Text_Cleaner_System_item_2_1_System_Temp_Files },
-            { SystemCleanup2.WindowsTempFiles_WindowsInstallerTempFiles,   Properties.Resources.Text_Cleaner_System_item_2_2_Installer_Temp_Files },
-            { SystemCleanup2.WindowsTempFiles_DefaultDownloadFolder,   Properties.Resources.Text_Cleaner_System_item_2_3_Default_Download_Folder },
-            { SystemCleanup2.WindowsTempFiles_DownloadInstallerFiles,   Properties.Resources.Text_Cleaner_System_item_2_4_Download_Installers },
-            { SystemCleanup2.WindowsTempFiles_RecentItems,   Properties.Resources.Text_Cleaner_System_item_2_5_Recent_Files },
-            { SystemCleanup2.WindowsTempFiles_WERFolder,   Properties.Resources.Text_Cleaner_System_item_2_6_Error_Reports },
-            { SystemCleanup2.WindowsTempFiles_WindowsLogFiles,   Properties.Resources.Text_Cleaner_System_item_2_7_System_Logs },
+            { SystemCleanup2.System_WindowsTempFiles_SystemTempFiles,   Properties.Resources.Text_Cleaner_System_item_2_1_System_Temp_Files },
+            { SystemCleanup2.System_WindowsTempFiles_InstallerTempFiles,   Properties.Resources.Text_Cleaner_System_item_2_2_Installer_Temp_Files },
+            { SystemCleanup2.System_WindowsTempFiles_DefaultDownloadFolder,   Properties.Resources.Text_Cleaner_System_item_2_3_Default_Download_Folder },
+            { SystemCleanup2.System_WindowsTempFiles_DownloadedInstallers,   Properties.Resources.Text_Cleaner_System_item_2_4_Download_Installers },
+            { SystemCleanup2.System_WindowsTempFiles_RecentFiles,   Properties.Resources.Text_Cleaner_System_item_2_5_Recent_Files },
+            { SystemCleanup2.System_WindowsTempFiles_ErrorReports,   Properties.Resources.Text_Cleaner_System_item_2_6_Error_Reports },
+            { SystemCleanup2.System_WindowsTempFiles_SystemLogs,   Properties.Resources.Text_Cleaner_System_item_2_7_System_Logs },
             { SystemCleanup2.WindowsTempFiles_MSDRMWebCacheFiles,   Properties.Resources.Text_Cleaner_System_item_2_8_System_Cache },
-            { SystemCleanup2.WindowsTempFiles_LogonServiceProfileLocalSettingsTemp,   Properties.Resources.Text_Cleaner_System_item_2_9_System_Local_Services },
+            { SystemCleanup2.System_WindowsTempFiles_SystemLocalServices,   Properties.Resources.Text_Cleaner_System_item_2_9_System_Local_Services },
             { SystemCleanup2.WindowsTempFiles_NetworkTempFiles,   Properties.Resources.Text_Cleaner_System_item_2_10_System_Expired_Files },
         };
 
@@ -110,19 +109,19 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
             DefaultList = new List<string>
             {
                 SystemCleanup2.Tool_CleanMemory +"|"+ SystemCleanup2.Tool_CleanMemory,
-                SystemCleanup2.Tool_HPTempFiles +"|"+ SystemCleanup2.Tool_HPTempFiles,
-                SystemCleanup2.WindowsTempFiles +"|"+ SystemCleanup2.WindowsTempFiles_WindowsTemporaryFiles,
-                SystemCleanup2.WindowsTempFiles +"|"+ SystemCleanup2.WindowsTempFiles_WindowsInstallerTempFiles,
-                SystemCleanup2.WindowsTempFiles +"|"+ SystemCleanup2.WindowsTempFiles_WERFolder,
-                SystemCleanup2.WindowsTempFiles +"|"+ SystemCleanup2.WindowsTempFiles_WindowsLogFiles,
-                SystemCleanup2.WindowsTempFiles +"|"+ SystemCleanup2.WindowsTempFiles_MSDRMWebCacheFiles,
-                SystemCleanup2.WindowsTempFiles +"|"+ SystemCleanup2.WindowsTempFiles_LogonServiceProfileLocalSettingsTemp,
-                SystemCleanup2.WindowsTempFiles +"|"+ SystemCleanup2.WindowsTempFiles_NetworkTempFiles
+                SystemCleanup2.System_HPTempFiles +"|"+ SystemCleanup2.System_HPTempFiles,
+                SystemCleanup2.System_WindowsTempFiles +"|"+ SystemCleanup2.System_WindowsTempFiles_SystemTempFiles,
+                SystemCleanup2.System_WindowsTempFiles +"|"+ SystemCleanup2.System_WindowsTempFiles_InstallerTempFiles,
+                SystemCleanup2.System_WindowsTempFiles +"|"+ SystemCleanup2.System_WindowsTempFiles_ErrorReports,
+                SystemCleanup2.System_WindowsTempFiles +"|"+ SystemCleanup2.System_WindowsTempFiles_SystemLogs,
+                SystemCleanup2.System_WindowsTempFiles +"|"+ SystemCleanup2.WindowsTempFiles_MSDRMWebCacheFiles,
+                SystemCleanup2.System_WindowsTempFiles +"|"+ SystemCleanup2.System_WindowsTempFiles_SystemLocalServices,
+                SystemCleanup2.System_WindowsTempFiles +"|"+ SystemCleanup2.WindowsTempFiles_NetworkTempFiles
             };
             _model = model;
             // This category is the key used both for loading profile data and for the output of
             // GetCleanItems.
-            _thisCategory = SystemCleanerCategory.CleanRegKeys;
+            _thisCategory = SystemCleanerCategory.SYSTEM_CLEAN_UP;
 
             IsTreeView = true;
         }
@@ -153,7 +152,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
 
             tempfile = new TreeItemLV1()
             {
-                ItemId = SystemCleanup2.WindowsTempFiles.ToString(),
+                ItemId = SystemCleanup2.System_WindowsTempFiles.ToString(),
                 ParentCategory = SystemCleanup2.MSWindows.ToString(),
                 MenuName = Properties.Resources.Text_Cleaner_System_item_2_Windows_Temp_Files,
                 TreeParendSelectChangeCommand = TreeParendClickCommand
@@ -189,9 +188,9 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
 
                 switch (item.Key)
                 {
-                    case SystemCleanup2.Browser_MicrosoftEdge:
+                    case SystemCleanup2.Browser_Edge:
                     case SystemCleanup2.Browser_EdgeLegacy:
-                    case SystemCleanup2.Browser_GoogleChrome:
+                    case SystemCleanup2.Browser_Chrome:
                     case SystemCleanup2.MSStore:
                         var browse = new TreeItemLV1()
                         {
@@ -235,14 +234,14 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
                         lv0_windows.ListData_LV1.Add(ram);
                         LeafTable.Add(ram.ItemId, ram);
                         break;
-                    case SystemCleanup2.Tool_HPTempFiles:
+                    case SystemCleanup2.System_HPTempFiles:
                         var hp = new TreeItemLV1()
                         {
-                            ItemId = SystemCleanup2.Tool_HPTempFiles.ToString(),
+                            ItemId = SystemCleanup2.System_HPTempFiles.ToString(),
                             MenuName = "IXVEVO Temp Files",
                             TreeParendSelectChangeCommand = TreeParendClickCommand,
                             MenuCommand = ItemClickCommand,
-                            ParentCategory = SystemCleanup2.Tool_HPTempFiles.ToString(),
+                            ParentCategory = SystemCleanup2.System_HPTempFiles.ToString(),
                             IsLeaf = true,
                         };
 
@@ -254,7 +253,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
                         // leaves in the same table used for selection and sizes.
                         lv0_other.AddGamePlatform_Steam(TreeParendClickCommand, iconUri, ref LeafTable);
                         break;
-                    case SystemCleanup2.GamePlatforms_BattleNet:
+                    case SystemCleanup2.GamePlatforms_Battlenet:
                         lv0_other.AddGamePlatform_Battlenet(TreeParendClickCommand, iconUri, ref LeafTable);
                         break;
                     case SystemCleanup2.GamePlatforms_Origin:
@@ -263,7 +262,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
                     case SystemCleanup2.GamePlatforms_EpicGames:
                         lv0_other.AddGamePlatform_EpicGames(TreeParendClickCommand, iconUri, ref LeafTable);
                         break;
-                    case SystemCleanup2.WindowsTempFiles:
+                    case SystemCleanup2.System_WindowsTempFiles:
                         // Leaves are created from the table keys, so each one needs a matching
                         // title in the same dictionary.
                         _convertTable_WindowsTempFiles.Keys.ToList().ForEach(x =>
@@ -272,7 +271,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
                             {
                                 ItemId = x.ToString(),
                                 MenuName = _convertTable_WindowsTempFiles[x],
-                                ParentCategory = SystemCleanup2.WindowsTempFiles.ToString(),
+                                ParentCategory = SystemCleanup2.System_WindowsTempFiles.ToString(),
                             };
                             tempfile.ListData_LV2.Add(childitem);
                             LeafTable.Add(childitem.ItemId, childitem);
@@ -454,15 +453,15 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
                     data[keyMain].Add(keySub);
             }
 
-            if (!datas.ContainsKey(SystemCleanerCategory.CleanRegKeys))
+            if (!datas.ContainsKey(SystemCleanerCategory.SYSTEM_CLEAN_UP))
             {
                 // An entry already present for this category is replaced, not merged, so only the
                 // current selection is reported.
-                datas.Add(SystemCleanerCategory.CleanRegKeys, data);
+                datas.Add(SystemCleanerCategory.SYSTEM_CLEAN_UP, data);
             }
             else
             {
-                datas[SystemCleanerCategory.CleanRegKeys] = data;
+                datas[SystemCleanerCategory.SYSTEM_CLEAN_UP] = data;
             }
         }
 

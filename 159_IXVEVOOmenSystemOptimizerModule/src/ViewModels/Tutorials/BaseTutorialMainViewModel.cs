@@ -5,7 +5,6 @@ using IXVEVO.Omen.SystemOptimizerModule.Events;
 using IXVEVO.Omen.SystemOptimizerModule.Models;
 using System;
 using System.Windows;
-using IXVEVO.Omen.SDKs.TeachingTip.Interfaces;
 using IXVEVO.Omen.Core.Utilities.Settings;
 using IXVEVO.Omen.Core.Utilities.RegistryProvider;
 using IXVEVO.Omen.Core.Common.Events;

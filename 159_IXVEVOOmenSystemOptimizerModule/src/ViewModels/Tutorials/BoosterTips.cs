@@ -19,16 +19,16 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.Tutorials
 
             PaginationView view = null;
 
-            view = new PaginationView(new BoosterTutorialTips_1(), ArrowType.ArrowLeft);
+            view = new PaginationView(new BoosterTutorialTips_1(), ArrowType.LeftCenter);
             collection.Add(view);
 
-            view = new PaginationView(new BoosterTutorialTips_2(), ArrowType.ArrowTop);
+            view = new PaginationView(new BoosterTutorialTips_2(), ArrowType.TopCenter);
             collection.Add(view);
 
-            view = new PaginationView(new BoosterTutorialTips_3(), ArrowType.ArrowRight);
+            view = new PaginationView(new BoosterTutorialTips_3(), ArrowType.RightCenter);
             collection.Add(view);
 
-            view = new PaginationView(new BoosterTutorialTips_4(), ArrowType.ArrowRight);
+            view = new PaginationView(new BoosterTutorialTips_4(), ArrowType.RightCenter);
             collection.Add(view);
 
             return collection;

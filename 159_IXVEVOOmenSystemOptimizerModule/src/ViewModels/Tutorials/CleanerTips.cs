@@ -20,16 +20,16 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.Tutorials
 
             PaginationView view = null;
 
-            view = new PaginationView(new CleanerTutorialTips_1(), ArrowType.ArrowBottom);
+            view = new PaginationView(new CleanerTutorialTips_1(), ArrowType.BottomCenter);
             collection.Add(view);
 
-            view = new PaginationView(new CleanerTutorialTips_2(), ArrowType.ArrowLeft);
+            view = new PaginationView(new CleanerTutorialTips_2(), ArrowType.LeftCenter);
             collection.Add(view);
 
-            view = new PaginationView(new CleanerTutorialTips_3(), ArrowType.ArrowBottom);
+            view = new PaginationView(new CleanerTutorialTips_3(), ArrowType.BottomCenter);
             collection.Add(view);
 
-            view = new PaginationView(new CleanerTutorialTips_4(), ArrowType.ArrowTopRight);
+            view = new PaginationView(new CleanerTutorialTips_4(), ArrowType.TopRight);
             collection.Add(view);
 
             return collection;

@@ -19,13 +19,13 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.Tutorials
 
             PaginationView view = null;
 
-            view = new PaginationView(new LauncherTutorialTips_1(), ArrowType.ArrowBottomLeft);
+            view = new PaginationView(new LauncherTutorialTips_1(), ArrowType.BottomLeft);
             collection.Add(view);
 
-            view = new PaginationView(new LauncherTutorialTips_2(), ArrowType.ArrowBottomLeft);
+            view = new PaginationView(new LauncherTutorialTips_2(), ArrowType.BottomLeft);
             collection.Add(view);
 
-            view = new PaginationView(new LauncherTutorialTips_3(), ArrowType.ArrowBottomRight);
+            view = new PaginationView(new LauncherTutorialTips_3(), ArrowType.BottomRight);
             collection.Add(view);
 
             return collection;

@@ -15,36 +15,6 @@ using System.Windows.Media;
 namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
 {
     /// <summary>
-    /// Reads and writes the gaming overlay settings. The optional handle selects a monitor; null
-    /// falls back to the connected display.
-    /// </summary>
-    public interface IAccessoryMonitorDisplayControlModel
-    {
-        Task<DisplayDataInfo> GetDisplayConfiguration();
-
-        Task SetDisplayConfiguration(DisplayDataInfo dataInfo, IntPtr? handle = null);
-
-        Task ResetMonitorConfiguration();
-
-        Task SetFPSCounterLocation(FPSCounterLocation location, IntPtr? handle = null);
-
-        Task SetFPSCounterStatus(OnOffSwitch status, IntPtr? handle = null);
-
-        Task SetResponseTime(ResponseTime responseTime, IntPtr? handle = null);
-
-        Task SetAdaptiveSyncStatus(OnOffSwitch status, IntPtr? handle = null);
-
-        Task SetCrosshairColor(Color color, IntPtr? handle = null);
-
-        Task SetCrosshairPosition(int X, int Y, IntPtr? handle = null);
-
-        Task SetCrosshairStatus(OnOffSwitch status, IntPtr? handle = null);
-
-        Task SetCrosshairStyle(Dictionary<CrosshairStyle, bool> styleTable, IntPtr? handle = null);
-
-    }
-
-    /// <summary>
     /// Base VCP implementation. Per-model subclasses override the virtual members and set
     /// _delayTime.
     /// </summary>
@@ -129,9 +99,9 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
         {
             await SetFPSCounterStatus(OnOffSwitch.OFF);
 
-            await SetFPSCounterLocation(FPSCounterLocation.RIGHT_BOTTOM);
+            await SetFPSCounterLocation(FPSCounterLocation.RightBottom);
 
-            await SetResponseTime(Core.Model.DataStructure.AccessoryMonitor.Enums.ResponseTime.OFF);
+            await SetResponseTime(Core.Model.DataStructure.AccessoryMonitor.Enums.ResponseTime.Off);
 
             await SetVCPValueAsync(0xFA, 1);
         }
@@ -231,8 +201,8 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
                 {CrosshairStyle.NORMAL, Convert.ToBoolean(styles & 1)},
                 {CrosshairStyle.AIM, Convert.ToBoolean((styles >> 1) & 1) },
                 { CrosshairStyle.CROSS_POINT, Convert.ToBoolean((styles >> 2) & 1) },
-                {CrosshairStyle.CIRCLE, Convert.ToBoolean((styles >> 3) & 1) },
-                {CrosshairStyle.CIRCLE_DOT, Convert.ToBoolean((styles >> 4) & 1) }
+                {CrosshairStyle.Circle, Convert.ToBoolean((styles >> 3) & 1) },
+                {CrosshairStyle.CircleDot, Convert.ToBoolean((styles >> 4) & 1) }
             };
         }
 
@@ -255,7 +225,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
 
                 if (d != null)
                 {
-                    nt = MonitorVCPConfiguration.GetVCPFeature((IntPtr)d, code, ref _currentValue);
+                    nt = MonitorVCPConfiguration.GetVCPFeature((IntPtr)d, code, out _currentValue, out _);
 
                     await Task.Delay(_delayTime);
                 }

@@ -43,9 +43,9 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
             // because its picture size is read before the switch.
             switch (displayProduct)
             {
-                case DisplayProductEnum.CIRRUS:
-                case DisplayProductEnum.RATH:
-                case DisplayProductEnum.HYPNO:
+                case DisplayProductEnum.Cirrus:
+                case DisplayProductEnum.Rath:
+                case DisplayProductEnum.Hypno:
                 case DisplayProductEnum.VILLAGER:
                 case DisplayProductEnum.GOCUPCAKE:
                 case DisplayProductEnum.GOJIYU:
@@ -58,9 +58,9 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
                 case DisplayProductEnum.GOROSKY:
                     resolution = MonitorResolution.FullHighDefinition;
                     break;
-                case DisplayProductEnum.JAWA:
-                case DisplayProductEnum.EWOK:
-                case DisplayProductEnum.JYNX:
+                case DisplayProductEnum.Jawa:
+                case DisplayProductEnum.Ewok:
+                case DisplayProductEnum.Jynx:
                 case DisplayProductEnum.GOYORK:
                 case DisplayProductEnum.GOMU:
                 case DisplayProductEnum.GOBURNEING:
@@ -68,7 +68,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
                 case DisplayProductEnum.GOBULBASAUR:
                     resolution = MonitorResolution.WideQuadHighDefinition;
                     break;
-                case DisplayProductEnum.MEW:
+                case DisplayProductEnum.Mew:
                 case DisplayProductEnum.GOCLEFAIRY:
                 case DisplayProductEnum.GODzilla:
                     resolution = MonitorResolution.Resolution_4K;
@@ -101,13 +101,13 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
             //Since displayProduct can passed as an input after module and display selection
             switch (displayProduct)
             {
-                case DisplayProductEnum.JAWA:
+                case DisplayProductEnum.Jawa:
                     return new JawaDisplayControlModel(displayProduct);
-                case DisplayProductEnum.EWOK:
+                case DisplayProductEnum.Ewok:
                     return new EwokDisplayControlModel(displayProduct);
-                case DisplayProductEnum.CIRRUS:
+                case DisplayProductEnum.Cirrus:
                     return new CirrusDisplayControlModel(displayProduct);
-                case DisplayProductEnum.RATH:
+                case DisplayProductEnum.Rath:
                     return new RathDisplayControlModel(displayProduct);
                 default:
                     return new JawaDisplayControlModel(displayProduct);
@@ -122,7 +122,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
         {
             switch (displayProduct)
             {
-                case DisplayProductEnum.HYPNO:
+                case DisplayProductEnum.Hypno:
                     return new HypnoOverlayControlModel(displayProduct);
                 case DisplayProductEnum.VILLAGER:
                 case DisplayProductEnum.GOCUPCAKE:
@@ -132,9 +132,9 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
                 case DisplayProductEnum.GOSORA:
                 case DisplayProductEnum.GOMARILL:
                     return new VillagerOverlayControlModel(displayProduct);
-                case DisplayProductEnum.JYNX:
+                case DisplayProductEnum.Jynx:
                     return new JynxOverlayControlModel(displayProduct);
-                case DisplayProductEnum.MEW:
+                case DisplayProductEnum.Mew:
                     return new MewOverlayControlModel(displayProduct);
                 case DisplayProductEnum.GONINETALES:
                 case DisplayProductEnum.GOKACHIN:
@@ -162,7 +162,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
         {
             switch (displayProduct)
             {
-                case DisplayProductEnum.HYPNO:
+                case DisplayProductEnum.Hypno:
                     return new HypnoSettingControlModel(displayProduct);
                 case DisplayProductEnum.VILLAGER:
                 case DisplayProductEnum.GOCUPCAKE:
@@ -172,9 +172,9 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
                 case DisplayProductEnum.GOSORA:
                 case DisplayProductEnum.GOMARILL:
                     return new VillagerSettingControlModel(displayProduct);
-                case DisplayProductEnum.JYNX:
+                case DisplayProductEnum.Jynx:
                     return new JynxSettingControlModel(displayProduct);
-                case DisplayProductEnum.MEW:
+                case DisplayProductEnum.Mew:
                     return new MewSettingControlModel(displayProduct);
                 case DisplayProductEnum.GONINETALES:
                 case DisplayProductEnum.GOKACHIN:

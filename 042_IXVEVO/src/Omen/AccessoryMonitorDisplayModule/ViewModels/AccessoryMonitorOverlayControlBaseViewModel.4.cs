@@ -13,7 +13,6 @@ using Prism.Regions;
 using System.Threading.Tasks;
 using IXVEVO.Omen.Core.UI.Common.Converter;
 using System.Linq;
-using IXVEVO.Omen.Core.MenuIndex;
 using Task = System.Threading.Tasks.Task;
 using Brushes = System.Windows.Media.Brushes;
 using Image = System.Windows.Controls.Image;

@@ -5,16 +5,13 @@ using System.Windows;
 
 using IXVEVO.Omen.AccessoryMonitorDisplayModule.Models;
 using IXVEVO.Omen.Core.Analytics;
-using IXVEVO.Omen.Core.Common.OmenLogger;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Omen.Core.Model.DataStructure.ConflictChecker;
 using IXVEVO.Omen.Core.Model.DataStructure.Enums;
 
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.UI.Common.Consts;
 using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
-using IXVEVO.Omen.Core.UI.Common.Consts.Localization;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
@@ -24,7 +21,6 @@ using Prism.Events;
 using Prism.Mvvm;
 using Prism.Regions;
 
-using static IXVEVO.Omen.Core.Common.OmenLogger.OmenLog;
 
 namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
 {

@@ -1,12 +1,8 @@
 using IXVEVO.Omen.AccessoryMonitorDisplayModule.Properties;
-using IXVEVO.Omen.AccessoryMonitorDisplayModule.Utils;
 using IXVEVO.Omen.Core.Analytics;
-using IXVEVO.Omen.Core.Analytics.Model;
-using IXVEVO.Omen.Core.Common.Utils;
 using IXVEVO.Omen.Core.Model;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.Enums;
-using IXVEVO.Omen.Core.UI.Common.ControlStyle;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Models.AccessoryDisplay;

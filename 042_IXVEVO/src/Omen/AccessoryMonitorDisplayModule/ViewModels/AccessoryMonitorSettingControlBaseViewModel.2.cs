@@ -1,22 +1,15 @@
 using IXVEVO.Omen.AccessoryMonitorDisplayModule.Models;
 using IXVEVO.Omen.AccessoryMonitorDisplayModule.Views;
 using IXVEVO.Omen.Core.Common;
-using IXVEVO.Omen.Core.Common.Communication;
-using IXVEVO.Omen.Core.Common.Constants;
-using IXVEVO.Omen.Core.Common.Communication.Models;
 using IXVEVO.Omen.Core.Common.Extensions;
-using IXVEVO.Omen.Core.Common.ServiceModule;
 using IXVEVO.Omen.Core.Model.DataStructure;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.Model.DataStructure.Enums;
-using IXVEVO.Omen.Core.Services.AccessoryMonitor.Interface;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Properties;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
-using IXVEVO.Omen.Core.UI.Common.Services;
-using IXVEVO.Omen.Features.Services.Profiles.Interface;
 using Prism.Commands;
 using Prism.Regions;
 using System;
@@ -25,8 +18,6 @@ using System.ComponentModel;
 using System.Threading.Tasks;
 using System.Windows;
 using IXVEVO.Omen.Core.Analytics;
-using IXVEVO.Omen.Core.Analytics.AnalyticsClient;
-using IXVEVO.Omen.Core.Analytics.Enums;
 
 namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
 {

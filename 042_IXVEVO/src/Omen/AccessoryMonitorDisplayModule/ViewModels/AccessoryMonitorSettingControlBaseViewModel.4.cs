@@ -5,30 +5,15 @@ using System.Linq;
 using System.Threading.Tasks;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common.Extensions;
-using IXVEVO.Omen.Core.GlobalCacheProvider;
 using IXVEVO.Omen.Core.Model.DataStructure;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Omen.Core.Model.DataStructure.Device;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.Core.Model.Device;
 using IXVEVO.Omen.Core.UI.Common.Controls;
-using IXVEVO.Omen.Features.RPC.Clients;
-using IXVEVO.Omen.Core.DataAccessLayer;
 using System.Windows;
-using IXVEVO.Omen.Core.Common.Contracts;
-using IXVEVO.Omen.Core.Common.Helpers;
-using IXVEVO.Omen.Core.UI.Common.Helpers.AccessoryMonitorHelper;
-using IXVEVO.Omen.Core.UI.Common.Resources;
-using SAC.BLL;
-using SAC.BLL.BitwiseResolver;
-using CommonLibPatSDK;
 using IXVEVO.Omen.Core.Common;
-using IXVEVO.Omen.Features.RPC.Clients.Common;
 using Microsoft;
-using IXVEVO.Omen.Core.Events;
-using IXVEVO.Omen.Services.Profiles.Common;
-using Ciloci.Flee;
 
 namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
 {

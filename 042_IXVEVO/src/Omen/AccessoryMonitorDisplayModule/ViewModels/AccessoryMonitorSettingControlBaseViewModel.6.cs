@@ -5,21 +5,14 @@ using System.Threading.Tasks;
 using System.Windows;
 using IXVEVO.Omen.Core.Common;
 using System.Windows.Interop;
-using IXVEVO.Omen.Core.Common.Native;
-using Consts = IXVEVO.Omen.AccessoryMonitorDisplayModule.Commons.Consts;
-using OSDColorConstrastType = IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums.OSDColorConstrastType;
-using RatioItemControl = IXVEVO.Omen.AccessoryMonitorDisplayModule.UserControls.RatioItemControl;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using Prism.Regions;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
-using IXVEVO.Omen.Core.UI.Common.DataStructure.AccessoryMonitor;
-using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.RequestData;
 using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
 using IXVEVO.Omen.Core.UI.Common.Enums;
-using IXVEVO.Omen.Core.Common.Log;
 
 namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
 {

@@ -1,8 +1,6 @@
-using IXVEVO.Omen.AccessoryMonitorDisplayModule.Events;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.UI.Common.Extensions;
-using IXVEVO.Omen.Core.UI.Common.Managers;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Prism.Events;
@@ -11,7 +9,6 @@ using System;
 using System.Threading.Tasks;
 using System.Windows;
 using Application = System.Windows.Application;
-using MessageBox = IXVEVO.Omen.Core.UI.Common.Controls.MessageBox;
 
 namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
 {

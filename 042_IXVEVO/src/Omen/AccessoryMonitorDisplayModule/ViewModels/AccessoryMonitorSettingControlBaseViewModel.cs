@@ -1,17 +1,12 @@
 using IXVEVO.Omen.AccessoryMonitorDisplayModule.Models;
-using IXVEVO.Omen.Core.Analytics.Events.App;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Extensions;
-using IXVEVO.Omen.Core.Common.Logger;
-using IXVEVO.Omen.Core.Model.DataStructure.Accessory;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.Model.DataStructure.Enums;
-using IXVEVO.Omen.Core.Model.Interfaces.Resource;
 using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
-using IXVEVO.Omen.Features.Services.Profiles.Common.Models.ProfileFeature;
 using Microsoft.Win32;
 using Prism.Commands;
 using Prism.Events;

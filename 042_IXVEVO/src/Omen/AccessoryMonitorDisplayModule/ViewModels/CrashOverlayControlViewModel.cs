@@ -1,6 +1,5 @@
 using System.Windows;
 using IXVEVO.Omen.AccessoryMonitorDisplayModule.Models;
-using IXVEVO.Omen.AccessoryMonitorDisplayModule.Resources;
 
 namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
 {

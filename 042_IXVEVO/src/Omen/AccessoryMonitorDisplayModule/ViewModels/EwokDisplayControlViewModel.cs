@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using IXVEVO.Omen.AccessoryMonitorDisplayModule.Models;
-using IXVEVO.Omen.AccessoryMonitorDisplayModule.Resources;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.UI.Common.Models;
 

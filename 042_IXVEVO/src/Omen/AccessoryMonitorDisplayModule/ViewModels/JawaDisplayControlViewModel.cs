@@ -3,19 +3,15 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Windows.Media.Animation;
-using IXVEVO.Omen.Core.Common.Helpers;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Model;
-using IXVEVO.Omen.Core.Analytics.Utilities;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Events;
 using IXVEVO.Omen.Core.UI.Common.Extensions;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay;
-using IXVEVO.Omen.Features.Services.Profiles.Common.Interfaces.EventArgs;
 using IXVEVO.Omen.Core.Model.Device.Models;
-using IXVEVO.Omen.Core.Model.Device.Models.AccessoryOverlay;
 using IXVEVO.Omen.Core.Common;
 
 namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels

@@ -8,7 +8,6 @@ using Prism.Commands;
 using System;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Model.DataStructure;
-using IXVEVO.Omen.Core.UI.Common.Utility;
 using System.Windows;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay;

@@ -1,8 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using IXVEVO.Omen.Core.Model.Accessories.Daffy2.DataStructure.DataClass;
-using IXVEVO.Omen.Core.Model.Daffy2.DataStructure.Constants;
-using Enums = IXVEVO.Omen.Core.Model.Accessories.Daffy2.DataStructure.Constants.Enums;
 
 namespace IXVEVO.Omen.AccessoryMouseSettingModuleV3.Views
 {

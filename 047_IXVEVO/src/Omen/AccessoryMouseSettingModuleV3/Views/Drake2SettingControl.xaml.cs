@@ -1,14 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32;
-using Drake2Models = IXVEVO.Omen.Core.Model.Accessories.Drake2.DataStructure.DataClass.Models;
-using Enums = IXVEVO.Omen.Core.Model.Accessories.Drake2.DataStructure.Constants.Enums;
-using Extensions = IXVEVO.Omen.Core.Model.Accessories.Drake2.Extensions.Extensions;
 using Newtonsoft.Json;
 using IXVEVO.Omen.Core.Analytics;
-using IXVEVO.Omen.Core.Model.Accessories.Drake2.DataStructure.Constants;
-using IXVEVO.Omen.Core.Model.Accessories.Drake2.Extensions;
-using IXVEVO.Omen.Core.Model.Device.DataStructure.DataClass;
 using IXVEVO.Omen.Core.Model.Device.Models;
 
 namespace IXVEVO.Omen.AccessoryMouseSettingModuleV3.Views

@@ -1,11 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using IXVEVO.Omen.Core.Common.Services.Accessories.Interfaces;
-using IXVEVO.Omen.Core.Common.Services.Devices;
-using IXVEVO.Omen.Core.Model.Accessories.Jolteon.DataStructure.Constants;
-using IXVEVO.Omen.Core.Model.Accessories.Jolteon.DataStructure.DataClass.Models;
-using IXVEVO.Omen.Core.Model.Jolteon.DataStructure.Constants;
-using ModelEnums = IXVEVO.Omen.Core.Model.Accessories.Jolteon.DataStructure.Constants.Enums;
 using IXVEVO.Omen.Core.Analytics;
 
 namespace IXVEVO.Omen.AccessoryMouseSettingModuleV3.Views

@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Analytics;
-using Enums = IXVEVO.Omen.Core.Model.Accessories.Drake2.DataStructure.Constants.Enums;
-using Extensions = IXVEVO.Omen.Core.Model.Accessories.Drake2.Extensions.Extensions;
 
 namespace IXVEVO.Omen.AccessoryMouseSettingModuleV3.Views
 {

@@ -1,6 +1,5 @@
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums;
 using IXVEVO.Omen.AccessoryMouseSettingModuleV3.Enums;
-using IXVEVO.Omen.AccessoryMouseSettingModuleV3.Interfaces;
 using IXVEVO.Omen.Core.UI.Common.Enums.AccessorySettings.Mouse;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using IXVEVO.Omen.AccessoryMouseSettingModuleV3.Enums;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.UI.Common.Utilities;
-using IXVEVO.Omen.Core.UI.Common.Utilities.ConverterLib;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums;
 using System;
 using System.Collections.Generic;

@@ -19,7 +19,6 @@ using System.Windows;
 using IXVEVO.Omen.Core.Model.DataStructure.Structs;
 using IXVEVO.Omen.AccessoryMouseSettingModuleV3.Enums;
 using IXVEVO.Omen.Core.UI.Common.Enums.AccessorySettings.Mouse;
-using IXVEVO.Omen.Core.UI.Common.Cultures;
 using System.Windows.Resources;
 
 
@@ -160,7 +159,7 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModuleV3.Models
                 // Lv1 through Lv8 must all exist in both tables. A missing level makes the tables
                 // unequal even when DpiSupportLevels is lower. The loop stops at the first
                 // mismatch.
-                for (byte i = (byte)DPILv.Lv1; i <= (byte)DPILv.Lv8; i++)
+                for (byte i = (byte)DPILv.Lv1; i <= (byte)DPILv.LV_09; i++)
                 {
                     if (source.DpiValueTable.ContainsKey((DPILv)i) && target.DpiValueTable.ContainsKey((DPILv)i))
                     {

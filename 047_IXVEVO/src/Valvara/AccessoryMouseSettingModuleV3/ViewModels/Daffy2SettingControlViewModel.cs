@@ -1,6 +1,5 @@
 using IXVEVO.Omen.AccessoryMouseSettingModuleV3.Converter;
 using IXVEVO.Omen.AccessoryMouseSettingModuleV3.Enums;
-using IXVEVO.Omen.AccessoryMouseSettingModuleV3.Interfaces;
 using IXVEVO.Omen.AccessoryMouseSettingModuleV3.Models;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Model.DataStructure.Structs;

@@ -1,4 +1,3 @@
-using IXVEVO.Omen.AccessoryMouseSettingModuleV3.Interfaces;
 using IXVEVO.Omen.AccessoryMouseSettingModuleV3.Models;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Model.DataStructure.Structs;

@@ -2,16 +2,13 @@ using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Enums;
 using IXVEVO.Omen.Core.Common.Events;
-using IXVEVO.Omen.Core.Common.Events.SystemInfo;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.IntelSDK.Models;
 using IXVEVO.Omen.Core.Common.MessageHook.Struct;
-using IXVEVO.Omen.Core.Common.OmenAPIs;
-using IXVEVO.Omen.Core.Common.OmenAPIs.Models;
 using IXVEVO.Omen.Core.Common.Utilities;
-using IXVEVO.Omen.Core.Common.Utilities.OCUVUtility;
 using IXVEVO.Omen.Core.Common.Utilities.SystemAdvPerformanceHelper.CommonUtilities;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using DeviceEnums = IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Events;
 using IXVEVO.Omen.Core.UI.Common.Models;
@@ -159,7 +156,7 @@ namespace IXVEVO.Omen.OverclockingModule.ViewModels
             MSFTMemoryIntegrity = new MSFTMemoryIntegrityVM();
             MSFTMemoryIntegrity.MenuVisibility = false;
             SanityCheckVM = new StartupSanityCheckControlViewModel();
-            SanityCheckVM.OmenSdkUpdateType = OmenSdkUpdateType.IntelSDK;
+            SanityCheckVM.OmenSdkUpdateType = OmenSdkUpdateType.INTELSDK;
             SanityCheckVM.ControlVisibility = Visibility.Collapsed;
 
             // Common Dialog Config
@@ -188,7 +185,7 @@ namespace IXVEVO.Omen.OverclockingModule.ViewModels
                                 this.SetXTUServiceErrorMessage();
                                 break;
                             }
-                            var headerBackground = HeaderBackgroundTypes.WARNING;
+                            var headerBackground = HeaderBackgroundTypes.Warning;
                             var headerMessage = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Sanity_Title_Error_Intel_Xtu_Version_Out_Of_Date;
                             var deviceWarningMsg = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Sanity_Sdk_OutOfDate;
                             SanityCheckVM.HeaderItem = SanityCheckVM.GenerateHeaderItem(headerBackground, headerMessage);
@@ -350,7 +347,7 @@ namespace IXVEVO.Omen.OverclockingModule.ViewModels
             // No buttons, so the dialog acts as a blocking notice. Callers reveal it only by
             // setting DialogContent.MenuVisibility.
             cdvm.ButtonCollection = null;
-            ((CommonConfirmDialogHeaderViewModel)cdvm.HeaderItem).HeaderBackgroundType = HeaderBackgroundTypes.DANGER;
+            ((CommonConfirmDialogHeaderViewModel)cdvm.HeaderItem).HeaderBackgroundType = HeaderBackgroundTypes.Error;
             cdvm.HeaderItem.MenuName = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Error;
             cdvm.HeaderItem.MenuData = "/IXVEVO.Omen.Core.UI.Common;component/Assets/error-white.png";
             return cdvm;
@@ -443,7 +440,7 @@ namespace IXVEVO.Omen.OverclockingModule.ViewModels
                             // The code reads the result as index 0 for the header text and index 1
                             // for the warning message, so it must hold at least two entries.
                             var result = IXVEVO.Omen.Core.UI.Common.Utilities.SanityCheckUtilities.GetIntelSdkFailReasonDesc();
-                            SanityCheckVM.HeaderItem = SanityCheckVM.GenerateHeaderItem(HeaderBackgroundTypes.DANGER, result[0]);
+                            SanityCheckVM.HeaderItem = SanityCheckVM.GenerateHeaderItem(HeaderBackgroundTypes.Error, result[0]);
                             SanityCheckVM.DeviceWarningMessage = result[1];
                             SanityCheckVM.NetworkDriverUpdateVisibility = Visibility.Collapsed;
                             SanityCheckVM.ServiceStopNotifierVisibility = Visibility.Collapsed;
@@ -489,7 +486,7 @@ namespace IXVEVO.Omen.OverclockingModule.ViewModels
                 var xtuServiceMessage = IXVEVO.Omen.Core.UI.Common.Utilities.SanityCheckUtilities.GetIntelSdkFailReasonDesc();
                 // Only an invalid VC runtime version gets the danger header. Every other reason
                 // except DllNotFound gets a warning header.
-                var backNum = OverClockingSDKFailReason.VcRedistInvalidVersion == OmenHsaClient.IntelSDKInitFailReason ? HeaderBackgroundTypes.DANGER : HeaderBackgroundTypes.WARNING;
+                var backNum = OverClockingSDKFailReason.VcRedistInvalidVersion == OmenHsaClient.IntelSDKInitFailReason ? HeaderBackgroundTypes.Error : HeaderBackgroundTypes.Warning;
                 SanityCheckVM.HeaderItem = SanityCheckVM.GenerateHeaderItem(backNum, xtuServiceMessage[0]);
                 SanityCheckVM.DeviceWarningMessage = xtuServiceMessage[1];
                 SanityCheckVM.NetworkDriverUpdateVisibility = Visibility.Collapsed;
@@ -532,7 +529,7 @@ namespace IXVEVO.Omen.OverclockingModule.ViewModels
             // for it.
             if ((int)DeviceModel.ThisDevice != NoThirdMenuDeviceType)
             {
-                EventAggregator.GetEvent<ThirdMenuChange>().Publish(this.TopNavMenuCollection);
+                Mediator.EventAggregator.GetEvent<ThirdMenuChange>().Publish(this.TopNavMenuCollection);
             }
             if (LearnMoreVisible)
             {
@@ -573,7 +570,7 @@ namespace IXVEVO.Omen.OverclockingModule.ViewModels
         public void OnNavigatedFrom(NavigationContext navigationContext)
         {
             // Clears the shared third menu so other modules do not show this view's tabs.
-            EventAggregator.GetEvent<ThirdMenuChange>().Publish(null);
+            Mediator.EventAggregator.GetEvent<ThirdMenuChange>().Publish(null);
             this._isOCViewActived = false;
         }
         #endregion

@@ -9,6 +9,10 @@ namespace IXVEVO.Omen.OverclockingAMDModule.Models
         None,
         Normal,
         FirstUse,
-        ShowTutorial
+        ShowTutorial,
+        /// <summary>
+        /// The CPU is not one the module can overclock (set by the control view model).
+        /// </summary>
+        CpuNotSupport
     }
 }

@@ -10,10 +10,7 @@ using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Utilities;
 using IXVEVO.Omen.Logger;
-using IXVEVO.Omen.Logger.Models;
-using IXVEVO.Omen.OverclockingAMDModule.Extensions;
 using IXVEVO.Omen.OverclockingAMDModule.Properties;
-using IXVEVO.Omen.OverclockingAMDModule.Util;
 using Newtonsoft.Json;
 using Prism.Commands;
 using System;
@@ -825,7 +822,7 @@ namespace IXVEVO.Omen.OverclockingAMDModule.Models
         /// </summary>
         private static ServiceStatus GetAmdDriverServiceStatus()
         {
-            var status = ServiceStatus.ServiceNotFound;
+            var status = ServiceStatus.NotExisting;
             try
             {
                 using (var q = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_SystemDriver"))
@@ -839,11 +836,11 @@ namespace IXVEVO.Omen.OverclockingAMDModule.Models
                         {
                             if (state == "Running")
                             {
-                                status = ServiceStatus.ServiceRunning;
+                                status = ServiceStatus.Running;
                             }
                             else
                             {
-                                status = ServiceStatus.NotRunning;
+                                status = ServiceStatus.Stoped;
                             }
                         }
                     }
@@ -864,14 +861,14 @@ namespace IXVEVO.Omen.OverclockingAMDModule.Models
         public static void CheckAmdSDKFailReason()
         {
             if (System.IO.File.Exists(OmenHsaClient.SDK_UNEXPECTED_REBOOT_FLG))
-                SanityCheckHelper.AmdSDKInitFailReason = OverClockingSDKFailReason.UnexpectedReboot;
+                SanityCheckHelper.AmdSDKInitFailReason = OverClockingSDKFailReason.UNEXPECTED_REBOOT;
             else
             {
                 ServiceStatus serviceStatus = GetAmdDriverServiceStatus();
-                if (serviceStatus == ServiceStatus.NotRunning)
-                    SanityCheckHelper.AmdSDKInitFailReason = OverClockingSDKFailReason.RyzenMasterServiceNotRunning;
-                else if (serviceStatus == ServiceStatus.ServiceNotFound)
-                    SanityCheckHelper.AmdSDKInitFailReason = OverClockingSDKFailReason.RyzenMasterServiceNotFound;
+                if (serviceStatus == ServiceStatus.Stoped)
+                    SanityCheckHelper.AmdSDKInitFailReason = OverClockingSDKFailReason.SERVICE_NOT_RUNNING;
+                else if (serviceStatus == ServiceStatus.NotExisting)
+                    SanityCheckHelper.AmdSDKInitFailReason = OverClockingSDKFailReason.SERVICE_NOT_FOUND;
             }
 
             OMENEventSource.Log.Info($"CheckAmdSDKFailReason(): AmdSDKInitFailReason = {SanityCheckHelper.AmdSDKInitFailReason}");   
@@ -907,7 +904,7 @@ namespace IXVEVO.Omen.OverclockingAMDModule.Models
             // initialization stops here and records that reason.
             if (false == UtilitySingleton.Instance.IsCapServiceRunning("HPOmenCap"))
             {
-                SanityCheckHelper.AmdSDKInitFailReason = OverClockingSDKFailReason.HPOMENCapNotRunning;
+                SanityCheckHelper.AmdSDKInitFailReason = OverClockingSDKFailReason.INIT_FAIL;
                 state = OverclockRunningState.InitializeFailed;
                 LogWriter<OverclockingAMDModel>.log_info("HPOmenCap not runing", nameof(InitializeAsync));
                 return state;
@@ -931,7 +928,7 @@ namespace IXVEVO.Omen.OverclockingAMDModule.Models
             // then replace it with a more specific one.
             if (!current.HasValue || current.Value.multiplier == 99 || current.Value.voltage == 99)
             {
-                SanityCheckHelper.AmdSDKInitFailReason = OverClockingSDKFailReason.HPOMENCapNotRunning;
+                SanityCheckHelper.AmdSDKInitFailReason = OverClockingSDKFailReason.INIT_FAIL;
                 CheckAmdSDKFailReason();
                 state = OverclockRunningState.InitializeFailed;
                 return state;
@@ -1389,7 +1386,7 @@ namespace IXVEVO.Omen.OverclockingAMDModule.Models
             this.LogInfo($"{memLogPrefix} Set Memory [{mode}]");
             // Every mode except UserProfile sends four zero bytes.
             byte[] setCommand = new byte[4];
-            if(mode == XMPMode.UserProfile)
+            if(mode == XMPMode.Turbo)
             {
                 setCommand = new byte[] { 0x01, 0x00, 0x00, 0x00 };
             }
@@ -1398,7 +1395,7 @@ namespace IXVEVO.Omen.OverclockingAMDModule.Models
             // until it finishes.
             var setMemoryModeResult = Task.Run(async () =>
             {
-                return await UtilitySingleton.Instance.ExcuteWMICommand(131080, 25, 4, setCommand);
+                return await UtilitySingleton.Instance.ExcuteWMICommand(131080, 25, 4, setCommand, 128);
 
             }).Result;
 

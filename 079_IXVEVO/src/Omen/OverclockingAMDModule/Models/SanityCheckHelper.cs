@@ -13,11 +13,11 @@ namespace IXVEVO.Omen.OverclockingAMDModule.Models
         /// </summary>
         private static readonly Dictionary<OverClockingSDKFailReason, string[]> _reason = new Dictionary<OverClockingSDKFailReason, string[]>()
         {
-             {OverClockingSDKFailReason.AMD_Isssue_NoAMDService, new string[] { Resources.Text_Sanity_Title_Error_Intel_Amd_Service_Not_Found,Resources.Text_Sanity_RyzenMaster_Service_Not_Running} },
-             {OverClockingSDKFailReason.AMD_Isssue_ServiceNotRunning, new string[] { Resources.Text_Sanity_Title_Error_Intel_Amd_Service_Not_Running,Resources.Text_Sanity_RyzenMaster_Service_Not_Running} },
-             {OverClockingSDKFailReason.AMD_Isssue_SDKLibsNotFound, new string[] { Resources.Text_Sanity_Title_Error_Intel_Xtu_Version_Out_Of_Date,Resources.Text_Sanity_Sdk_OutOfDate} },
-             {OverClockingSDKFailReason.AMD_Isssue_DriverInstallMissing, new string[] { Resources.Text_Sanity_Title_Error_Unexcepted_Reboot_During_Installation,Resources.Text_Sanity_Sdk_Installation_Interrupted} },
-             {OverClockingSDKFailReason.AMD_Isssue_ServiceInitFailed, new string[] { Resources.Text_Sanity_Title_Error_Intel_Amd_Service_Initialization_Fail,Resources.Text_Sanity_RyzenMaster_Service_Not_Running} },
+             {OverClockingSDKFailReason.SERVICE_NOT_FOUND, new string[] { Resources.Text_Sanity_Title_Error_Intel_Amd_Service_Not_Found,Resources.Text_Sanity_RyzenMaster_Service_Not_Running} },
+             {OverClockingSDKFailReason.SERVICE_NOT_RUNNING, new string[] { Resources.Text_Sanity_Title_Error_Intel_Amd_Service_Not_Running,Resources.Text_Sanity_RyzenMaster_Service_Not_Running} },
+             {OverClockingSDKFailReason.SERVICE_VER_OUT_OF_DATE, new string[] { Resources.Text_Sanity_Title_Error_Intel_Xtu_Version_Out_Of_Date,Resources.Text_Sanity_Sdk_OutOfDate} },
+             {OverClockingSDKFailReason.UNEXPECTED_REBOOT, new string[] { Resources.Text_Sanity_Title_Error_Unexcepted_Reboot_During_Installation,Resources.Text_Sanity_Sdk_Installation_Interrupted} },
+             {OverClockingSDKFailReason.INIT_FAIL, new string[] { Resources.Text_Sanity_Title_Error_Intel_Amd_Service_Initialization_Fail,Resources.Text_Sanity_RyzenMaster_Service_Not_Running} },
         };
 
         /// <summary>
@@ -25,16 +25,16 @@ namespace IXVEVO.Omen.OverclockingAMDModule.Models
         /// </summary>
         private static readonly Dictionary<OverClockingSDKFailReason, object[]> _gaEvent = new Dictionary<OverClockingSDKFailReason, object[]>()
         {
-            {OverClockingSDKFailReason.AMD_Isssue_NoAMDService, new object[]{ ScreenView.svAMDOCServerityError, Category.Startup, Label.AMDOCServerityError }},
-            {OverClockingSDKFailReason.AMD_Isssue_ServiceNotRunning, new object[]{ ScreenView.svAMDOCServerityFail, Category.Startup, Label.AMDOCServerityFail }},
-            {OverClockingSDKFailReason.AMD_Isssue_DriverInstallMissing, new object[]{ ScreenView.svAMDOCGeneralIssue2, Category.Startup, Label.AMDOCGeneralIssue2 }},
-            {OverClockingSDKFailReason.AMD_Isssue_ServiceInitFailed, new object[]{ ScreenView.svAMDOCServerityError, Category.Startup, Label.AMDOCServerityError} },
+            {OverClockingSDKFailReason.SERVICE_NOT_FOUND, new object[]{ ScreenView.RyzenSDKFail, Category.AMDSDK, Label.RyzenSDKFail }},
+            {OverClockingSDKFailReason.SERVICE_NOT_RUNNING, new object[]{ ScreenView.RyzenNotRunning, Category.AMDSDK, Label.RyzenNotRunning }},
+            {OverClockingSDKFailReason.UNEXPECTED_REBOOT, new object[]{ ScreenView.UnexceptedRebootDuringInstallation, Category.AMDSDK, Label.UnexceptedRebootDuringInstallation }},
+            {OverClockingSDKFailReason.INIT_FAIL, new object[]{ ScreenView.RyzenSDKFail, Category.AMDSDK, Label.RyzenSDKFail} },
         };
 
         /// <summary>
         /// Set by startup code before either lookup; None has no entry in either table.
         /// </summary>
-        public static OverClockingSDKFailReason AmdSDKInitFailReason { get; set; } = OverClockingSDKFailReason.None;
+        public static OverClockingSDKFailReason AmdSDKInitFailReason { get; set; } = OverClockingSDKFailReason.SUCCESS;
 
         /// <summary>
         /// Throws KeyNotFoundException while the reason is still None, since only failure reasons

@@ -1,14 +1,9 @@
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common;
-using IXVEVO.Omen.Core.Common.Helpers;
 using IXVEVO.Omen.Core.Model.Device.Models;
-using IXVEVO.Omen.Core.UI.Common.Abstracts;
 using IXVEVO.Omen.Core.UI.Common.Events;
-using IXVEVO.Omen.Core.UI.Common.Messages;
 using IXVEVO.Omen.Core.UI.Common.Models;
-using IXVEVO.Omen.Core.UI.Common.Services.iDevice;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
-using IXVEVO.Omen.OverclockingAMDModule.Helpers;
 using IXVEVO.Omen.OverclockingAMDModule.Models;
 using Newtonsoft.Json;
 using Prism.Commands;
@@ -266,7 +261,7 @@ namespace IXVEVO.Omen.OverclockingAMDModule.ViewModels
             // the collection is unset, the menu left by the previous page stays in place.
             if (TopNavMenuCollection != null)
             {
-                EventAggregator.GetEvent<ThirdMenuChange>().Publish(TopNavMenuCollection);
+                Core.Common.Events.Mediator.EventAggregator.GetEvent<ThirdMenuChange>().Publish(TopNavMenuCollection);
             }
 
             // Runs after the menu publish, so the tabs appear before the sanity check completes.
@@ -284,7 +279,7 @@ namespace IXVEVO.Omen.OverclockingAMDModule.ViewModels
         {
             // Publishing null clears the top menu so that the next page does not show the CPU and
             // Memory tabs.
-            EventAggregator.GetEvent<ThirdMenuChange>().Publish(null);
+            Core.Common.Events.Mediator.EventAggregator.GetEvent<ThirdMenuChange>().Publish(null);
         }
     }
 }

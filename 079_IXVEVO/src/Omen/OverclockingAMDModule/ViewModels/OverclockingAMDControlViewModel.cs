@@ -1,12 +1,9 @@
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Logger;
-using IXVEVO.Omen.Core.UI.Common.Contracts;
 using IXVEVO.Omen.Core.UI.Common.Models;
-using IXVEVO.Omen.OverclockingAMDModule.Contracts;
 using IXVEVO.Omen.OverclockingAMDModule.Models;
 using IXVEVO.Omen.OverclockingAMDModule.Properties;
-using IXVEVO.Omen.OverclockingAMDModule.ViewModels.MenuItems;
 using Prism.Events;
 using Prism.Mvvm;
 using Prism.Regions;

@@ -121,8 +121,8 @@ namespace IXVEVO.Omen.OverclockingAMDModule.ViewModels
             // Order matters: default at index 0, turbo at index 1. Both borders start visible.
             ObservableCollection<XMPModeButton> result = new ObservableCollection<XMPModeButton>
             {
-                GetXMPModeButtonViewModel(true, Resources.Text_XMP_Default, XMPMode.XMP_Default, "pack://application:,,,/IXVEVO.Omen.Core.UI.Common;component/Assets/Memory/XMP-Def.png", "pack://application:,,,/IXVEVO.Omen.Core.UI.Common;component/Assets/Memory/XMP-hover.png", "RAM"  ),
-                GetXMPModeButtonViewModel(true, Resources.Text_XMP_Turbo, XMPMode.XMP_Turbo, "pack://application:,,,/IXVEVO.Omen.Core.UI.Common;component/Assets/Memory/XMP-Turbo.png", "pack://application:,,,/IXVEVO.Omen.Core.UI.Common;component/Assets/Memory/XMP-hover.png", "RAM" ),
+                GetXMPModeButtonViewModel(true, Resources.Text_XMP_Default, XMPMode.Default, "pack://application:,,,/IXVEVO.Omen.Core.UI.Common;component/Assets/Memory/XMP-Def.png", "pack://application:,,,/IXVEVO.Omen.Core.UI.Common;component/Assets/Memory/XMP-hover.png", "RAM"  ),
+                GetXMPModeButtonViewModel(true, Resources.Text_XMP_Turbo, XMPMode.Turbo, "pack://application:,,,/IXVEVO.Omen.Core.UI.Common;component/Assets/Memory/XMP-Turbo.png", "pack://application:,,,/IXVEVO.Omen.Core.UI.Common;component/Assets/Memory/XMP-hover.png", "RAM" ),
             };
             // Index 0 of ModeInfoCollection is the frequency item and index 1 the unit. These
             // repeat the values GetXMPModeInfoCollection already set.
@@ -197,7 +197,7 @@ namespace IXVEVO.Omen.OverclockingAMDModule.ViewModels
             xmpFreqTextStyle.Triggers.Add(GetTriggerForStyle(UIElement.IsEnabledProperty, false,
                 new List<Setter> { new Setter(TextBlock.ForegroundProperty, Application.Current.Resources["WarmGreyColor"] as SolidColorBrush) }));
             // Every mode other than XMP_Turbo shows 2400.
-            if (xmpMode == XMPMode.XMP_Turbo)
+            if (xmpMode == XMPMode.Turbo)
             {
                 memFreq = "2800";
             }
@@ -237,7 +237,7 @@ namespace IXVEVO.Omen.OverclockingAMDModule.ViewModels
             confirmButton.MenuData = Resources.Text_Restart_now;
             result.HeaderItem.MenuData = "/IXVEVO.Omen.Core.UI.Common;component/Assets/icon-warning.png";
             result.HeaderItem.MenuName = Resources.Text_Warning_Capital;
-            (result.HeaderItem as CommonConfirmDialogHeaderViewModel).HeaderBackgroundType = HeaderBackgroundTypes.TechnicalReview;
+            (result.HeaderItem as CommonConfirmDialogHeaderViewModel).HeaderBackgroundType = HeaderBackgroundTypes.Warning;
             return result;
         }
 
@@ -249,12 +249,12 @@ namespace IXVEVO.Omen.OverclockingAMDModule.ViewModels
             // so other buttons just close.
             if (obj.Equals(Resources.Text_Restart_now))
             {
-                var modIndex = XMPMode.XMP_Default;
+                var modIndex = XMPMode.Default;
                 // The last button in XMPModeCollection is read as the turbo one. Keep turbo last,
                 // or a hidden default border would apply turbo.
                 if (XMPModeCollection.Last().ModeBorder.MenuVisibility == false)
                 {
-                    modIndex = XMPMode.XMP_Turbo;
+                    modIndex = XMPMode.Turbo;
                 }
                 LogWriter<OverclockingAMDControlViewModel>.log_info($"OCAMD SetMemoryMode [{modIndex}]", nameof(OnMemOCRebootButtonClick));
                 // This only writes the mode. Nothing in this method restarts the machine.

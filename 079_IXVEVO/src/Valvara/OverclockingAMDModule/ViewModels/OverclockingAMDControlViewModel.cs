@@ -1,8 +1,10 @@
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common;
+using IXVEVO.Omen.Core.Common.Enums;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using DeviceEnums = IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Properties;
@@ -89,7 +91,7 @@ namespace IXVEVO.Omen.OverclockingAMDModule.ViewModels
             // Kept hidden until the engine reports InitializeFailed, so the startup check panel
             // does not cover a working dashboard.
             SanityCheckVM = new StartupSanityCheckControlViewModel();
-            SanityCheckVM.OmenSdkUpdateType = OmenSdkUpdateType.NetworkDriverUpdate;
+            SanityCheckVM.OmenSdkUpdateType = OmenSdkUpdateType.AMDSDK;
             SanityCheckVM.ControlVisibility = Visibility.Hidden;
 
             // Reacts to this view model's own property changes. Any new property that must drive
@@ -167,9 +169,9 @@ namespace IXVEVO.Omen.OverclockingAMDModule.ViewModels
 
             this.OCPageError = new MenuItem() { MenuVisibility = false };
             
-            SSIDInfo thisProduct = DeviceModel.ValvaraPlatform.ProductNum.FirstOrDefault((x) => x.SSID.Equals(DeviceModel.ThisSystemID));
-            if (thisProduct.PlugAbleFeatures != null && thisProduct.PlugAbleFeatures.Contains(DeviceEnums.DeviceFeature.AMDOverclocking.ToString()) ||
-                DeviceModel.ValvaraPlatform.Feature.Contains(DeviceEnums.DeviceFeature.AMDOverclocking.ToString()))
+            SSIDInfo thisProduct = DeviceModel.OmenPlatform.ProductNum.FirstOrDefault((x) => x.SSID.Equals(DeviceModel.ThisSystemID));
+            if (thisProduct.PlugAbleFeatures != null && thisProduct.PlugAbleFeatures.Contains(DeviceEnums.DeviceFeature.Overclocking.ToString()) ||
+                DeviceModel.OmenPlatform.Feature.Contains(DeviceEnums.DeviceFeature.Overclocking.ToString()))
             {
                 this.ocPageStates = 1;
 
@@ -253,10 +255,10 @@ namespace IXVEVO.Omen.OverclockingAMDModule.ViewModels
             // selected. Any other mode value leaves both borders as they are.
             switch ((XMPMode)currentMode)
             {
-                case XMPMode.XMPModeI:
+                case XMPMode.Default:
                     this.MemoryControl.XMPModeCollection[1].ModeBorder.MenuVisibility = false;
                     break;
-                case XMPMode.XMPModeIII:
+                case XMPMode.Turbo:
                     this.MemoryControl.XMPModeCollection[0].ModeBorder.MenuVisibility = false;
                     break;
             }
@@ -570,7 +572,7 @@ namespace IXVEVO.Omen.OverclockingAMDModule.ViewModels
 
             OverclockingAMDModel.CheckAmdSDKFailReason();
 
-            if (SanityCheckHelper.AmdSDKInitFailReason != OverClockingSDKFailReason.NoError)
+            if (SanityCheckHelper.AmdSDKInitFailReason != OverClockingSDKFailReason.SUCCESS)
             {
                 // Index 0 holds the header and index 1 the device warning.
                 string[] failReasonDesc = SanityCheckHelper.GetFailReasonDesc();
@@ -578,7 +580,7 @@ namespace IXVEVO.Omen.OverclockingAMDModule.ViewModels
                 string header = failReasonDesc[0];
                 string deviceWarning = failReasonDesc[1];
 
-                SanityCheckVM.HeaderItem = SanityCheckVM.GenerateHeaderItem(HeaderBackgroundTypes.CheckAlert, header);
+                SanityCheckVM.HeaderItem = SanityCheckVM.GenerateHeaderItem(HeaderBackgroundTypes.Alert, header);
                 // The network driver update prompt is hidden because the failure comes from the
                 // tuning SDK, not from the network driver.
                 SanityCheckVM.NetworkDriverUpdateVisibility = Visibility.Hidden;

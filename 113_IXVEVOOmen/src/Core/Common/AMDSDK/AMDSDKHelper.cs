@@ -10,7 +10,7 @@ namespace IXVEVO.Omen.Core.Common.AMDSDK
     /// Synchronous access to the AMD Ryzen service (AmdRyzenHelper) for CPU type, PBO and curve
     /// optimizer. Service errors are logged and reported as None, false or a non-zero result.
     /// </summary>
-    public class AMDSDKHelper
+    public partial class AMDSDKHelper
     {
         private const uint ERROR_RESULT = uint.MaxValue;
 

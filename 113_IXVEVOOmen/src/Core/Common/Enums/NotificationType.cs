@@ -11,6 +11,8 @@ namespace IXVEVO.Omen.Core.Common.Enums
         None = 0,
         Toast = 1,
         InApp = 2,
-        ToastInApp = Toast | InApp
+        ToastInApp = Toast | InApp,
+        // A notification with two yes/no buttons; the Prime bar (019) keeps these in the notifications store.
+        TwoBooleanButtons = 4
     }
 }

@@ -24,6 +24,9 @@ namespace IXVEVO.Omen.Core.Common.Enums
         Sensor_AccessoryDaisyChainFanAmbientNTC,
         // Desktop module temperature sensor 3, shown by the performance page in unleashed mode.
         ModuleTemp3,
+        // Memory usage registration the game data collection (087) sends; no monitor pipe serves it, so
+        // RegisterPerformanceMonitoring leaves it unmatched (087 reads RAM itself).
+        RAM,
         // Names 200 ArticunoLightingModule uses for the simple GPU (0) and CPU (1) registrations.
         PERF_MON_REGISTER_GPU = GPU_SIMPLE,
         PERF_MON_REGISTER_CPU = CPU_SIMPLE,

@@ -6,7 +6,7 @@ namespace IXVEVO.Omen.Core.Common.WinSdk
     /// <summary>
     /// Win32 window functions.
     /// </summary>
-    public static class WinApi
+    public static partial class WinApi
     {
         [DllImport("user32.dll")]
         [return: MarshalAs(UnmanagedType.Bool)]

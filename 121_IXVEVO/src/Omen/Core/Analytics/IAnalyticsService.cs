@@ -186,7 +186,7 @@ namespace IXVEVO.Omen.Core.Analytics
         /// <param name="label">The label associated with the event.</param>
         /// <param name="value">The value associated with the event.</param>
         /// <param name="forceTrackingEventWhenLoading">Indicates whether to force tracking the event when loading.</param>
-        void TrackEvent(string eventId, string category, string action, string label, long value,
+        void TrackEvent(string eventId, string category, string action, string label, long value = 0,
             bool forceTrackingEventWhenLoading = false);
 
         /// <summary>

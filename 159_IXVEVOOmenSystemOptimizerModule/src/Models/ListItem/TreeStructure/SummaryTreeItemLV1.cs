@@ -1,7 +1,6 @@
 using IXVEVO.Omen.SystemOptimizerModule.Properties;
 using log4net;
 using SystemCleanerLib.CommonUtilities;
-using SystemCleanerLib.Utilities;
 
 namespace IXVEVO.Omen.SystemOptimizerModule.Models.ListItem.TreeStructure
 {

@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Collections.ObjectModel;
-using IXVEVO.Omen.Core.Common.Utilities.Config;
 using IXVEVO.Omen.SystemOptimizerModule.Properties;
 using log4net;
 using Prism.Commands;
 using SystemCleanerLib.CleanupOptimizer;
 using SystemCleanerLib.CommonUtilities;
-using SystemCleanerLib.Utilities;
 
 namespace IXVEVO.Omen.SystemOptimizerModule.Models.ListItem.TreeStructure
 {
@@ -27,7 +25,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.Models.ListItem.TreeStructure
         {
             var uiData = new TreeItemLV1
             {
-                ItemId = GamePlatforms.Steam.ToString(),
+                ItemId = GamePlatforms.SteamPlatform.ToString(),
                 MenuName = "STEAM",
                 TreeParendSelectChangeCommand = lv1_Click,
                 StrIcon = lv1_icon
@@ -35,8 +33,8 @@ namespace IXVEVO.Omen.SystemOptimizerModule.Models.ListItem.TreeStructure
 
             var leafData = new CleanItem
             {
-                ItemId = SystemCleanup2.GamePlatforms_Steam_download_Cache.ToString(),
-                MenuName = SystemOptimizerModule.Properties.Resources.Text_Cleaner_System_item_4_1_Download_Cache,
+                ItemId = SystemCleanup2.GamePlatforms_Steam_DownloadCache.ToString(),
+                MenuName = Properties.Resources.Text_Cleaner_System_item_4_1_Download_Cache,
                 ParentCategory = SystemCleanup2.GamePlatforms_Steam.ToString(),
             };
             // The leaf must sit under the LV1 group before the group joins the root so the root's
@@ -57,7 +55,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.Models.ListItem.TreeStructure
         {
             var uiData = new TreeItemLV1
             {
-                ItemId = GamePlatforms.Battlenet.ToString(),
+                ItemId = GamePlatforms.BattlenetPlatform.ToString(),
                 MenuName = "Battle.net",
                 TreeParendSelectChangeCommand = lv1_Click,
                 StrIcon = lv1_icon
@@ -65,8 +63,8 @@ namespace IXVEVO.Omen.SystemOptimizerModule.Models.ListItem.TreeStructure
 
             var leafData = new CleanItem
             {
-                ItemId = SystemCleanup2.GamePlatforms_Battlenet_download_Cache.ToString(),
-                MenuName = SystemOptimizerModule.Properties.Resources.Text_Cleaner_System_item_4_1_Download_Cache,
+                ItemId = SystemCleanup2.GamePlatforms_Battlenet_DownloadCache.ToString(),
+                MenuName = Properties.Resources.Text_Cleaner_System_item_4_1_Download_Cache,
                 ParentCategory = SystemCleanup2.GamePlatforms_Battlenet.ToString(),
             };
             uiData.ListData_LV2.Add(leafData);
@@ -83,7 +81,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.Models.ListItem.TreeStructure
         {
             var uiData = new TreeItemLV1
             {
-                ItemId = GamePlatforms.Origin.ToString(),
+                ItemId = GamePlatforms.OriginPlatform.ToString(),
                 MenuName = "Origin",
                 TreeParendSelectChangeCommand = lv1_Click,
                 StrIcon = lv1_icon
@@ -91,8 +89,8 @@ namespace IXVEVO.Omen.SystemOptimizerModule.Models.ListItem.TreeStructure
 
             var leafData = new CleanItem
             {
-                ItemId = SystemCleanup2.GamePlatforms_Origin_download_Cache.ToString(),
-                MenuName = SystemOptimizerModule.Properties.Resources.Text_Cleaner_System_item_4_1_Download_Cache,
+                ItemId = SystemCleanup2.GamePlatforms_Origin_DownloadCache.ToString(),
+                MenuName = Properties.Resources.Text_Cleaner_System_item_4_1_Download_Cache,
                 ParentCategory = SystemCleanup2.GamePlatforms_Origin.ToString(),
             };
             uiData.ListData_LV2.Add(leafData);
@@ -109,7 +107,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.Models.ListItem.TreeStructure
         {
             var uiData = new TreeItemLV1
             {
-                ItemId = GamePlatforms.EpicGames.ToString(),
+                ItemId = GamePlatforms.EpicGamesPlatform.ToString(),
                 MenuName = "EpicGames",
                 TreeParendSelectChangeCommand = lv1_Click,
                 StrIcon = lv1_icon
@@ -117,8 +115,8 @@ namespace IXVEVO.Omen.SystemOptimizerModule.Models.ListItem.TreeStructure
 
             var leafData = new CleanItem
             {
-                ItemId = SystemCleanup2.GamePlatforms_EpicGames_download_Cache.ToString(),
-                MenuName = SystemOptimizerModule.Properties.Resources.Text_Cleaner_System_item_4_1_Download_Cache,
+                ItemId = SystemCleanup2.GamePlatforms_EpicGames_DownloadCache.ToString(),
+                MenuName = Properties.Resources.Text_Cleaner_System_item_4_1_Download_Cache,
                 ParentCategory = SystemCleanup2.GamePlatforms_EpicGames.ToString(),
             };
             uiData.ListData_LV2.Add(leafData);

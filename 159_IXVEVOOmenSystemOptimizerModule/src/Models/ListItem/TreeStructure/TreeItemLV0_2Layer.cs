@@ -1,12 +1,10 @@
 using System.Windows;
 using System.Collections.ObjectModel;
-using IXVEVO.Omen.Core.Common.Utilities.Config;
 using IXVEVO.Omen.SystemOptimizerModule.Properties;
 using log4net;
 using Prism.Commands;
 using SystemCleanerLib.CleanupOptimizer;
 using SystemCleanerLib.CommonUtilities;
-using SystemCleanerLib.Utilities;
 
 namespace IXVEVO.Omen.SystemOptimizerModule.Models.ListItem.TreeStructure
 {

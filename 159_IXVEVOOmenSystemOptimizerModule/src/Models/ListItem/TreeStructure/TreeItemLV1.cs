@@ -1,10 +1,8 @@
 using System.Windows;
 using System.Collections.ObjectModel;
-using IXVEVO.Omen.Core.Common.Utilities.Config;
 using IXVEVO.Omen.SystemOptimizerModule.Properties;
 using log4net;
 using SystemCleanerLib.CommonUtilities;
-using SystemCleanerLib.Utilities;
 
 namespace IXVEVO.Omen.SystemOptimizerModule.Models.ListItem.TreeStructure
 {

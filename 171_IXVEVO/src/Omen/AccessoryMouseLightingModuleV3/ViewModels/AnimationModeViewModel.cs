@@ -1,11 +1,9 @@
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.UI.Common.Converter;
 using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting.Mouse;
-using IXVEVO.Omen.Core.UI.Common.Factories;
-using IXVEVO.Omen.Core.UI.Common.Helpers.AccessoryLighting;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Models.AccessoryLighting.Mouse;
-using IXVEVO.Omen.Core.UI.Common.Models.ChassisLightingConsts;
+using static IXVEVO.Omen.Core.UI.Common.Models.ChassisLightingConsts;
 using static IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts;
 using IXVEVO.Omen.Core.UI.Common.Properties;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
@@ -726,7 +724,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.ViewModels
             // obj is already a string, so ToString returns the same text.
             int idx = int.Parse(obj.ToString());
             idx--;
-            ColorPickerEditColorChange(PhaseButtonAction.Check, idx);
+            ColorPickerEditColorChange(PhaseButtonAction.Select, idx);
         }
 
         protected void OnAniDeleteClick(string obj)
@@ -771,7 +769,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.ViewModels
                     SubmitCurrentSetting();
                     break;
 
-                case PhaseButtonAction.Check:
+                case PhaseButtonAction.Select:
                     // The slot button at the 0-based index becomes the edit target, and its delete
                     // button visibility is recomputed.
                     UpdateDeleteBtnVisibility((KBLightingAniMenuItem)AddDelColorButtonCollection[index], index);

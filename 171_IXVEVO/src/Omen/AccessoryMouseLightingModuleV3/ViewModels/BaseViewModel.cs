@@ -14,7 +14,6 @@ using IXVEVO.Omen.Core.Model.DataStructure.Enums;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
-using IXVEVO.Omen.Core.UI.Common.Devices.Mouses;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting;
 using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting.Mouse;
@@ -31,6 +30,7 @@ using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.DataStructure;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums;
 using Prism.Commands;
 using Prism.Mvvm;
+using Prism;
 using Prism.Regions;
 
 namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.ViewModels

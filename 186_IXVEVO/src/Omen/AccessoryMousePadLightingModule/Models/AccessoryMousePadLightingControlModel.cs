@@ -6,6 +6,7 @@ using Newtonsoft.Json;
 using IXVEVO.Omen.AccessoryMousePadLightingModule.Enums;
 using IXVEVO.Omen.Core.Common.Storage;
 using IXVEVO.Omen.Features.Services.Profiles.Common;
+using ProfileService = IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using static IXVEVO.Omen.AccessoryMousePadLightingModule.Models.Consts;
 
 namespace IXVEVO.Omen.AccessoryMousePadLightingModule.Models

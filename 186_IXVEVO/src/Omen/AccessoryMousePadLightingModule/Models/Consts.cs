@@ -90,8 +90,8 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.Models
                     // Every default uses the Theme scheme, so ColorArray is not sent to the pad
                     // until the scheme becomes DoubleColor. The colours only seed the picker.
                     Effect = 0,
-                    Scheme = KeyboardLightingConsts.KbColorScheme.Theme,
-                    Themes = KeyboardLightingConsts.KbThemes.Breathing,
+                    Scheme = KeyboardLightingConsts.KbColorScheme.Themes,
+                    Themes = KeyboardLightingConsts.KbThemes.SHOW_MODE_PRESET_RAINBOW,
                     ColorArray = new List<SolidColorBrush>
                     {
                         new SolidColorBrush((Color)ColorConverter.ConvertFromString(Color1)),
@@ -102,8 +102,8 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.Models
                 new KBLightingAniEffectInfo
                 {
                     Effect = 1,
-                    Scheme = KeyboardLightingConsts.KbColorScheme.Theme,
-                    Themes = KeyboardLightingConsts.KbThemes.Static,
+                    Scheme = KeyboardLightingConsts.KbColorScheme.Themes,
+                    Themes = KeyboardLightingConsts.KbThemes.Volcano,
                     ColorArray = new List<SolidColorBrush>
                     {
                         new SolidColorBrush((Color)ColorConverter.ConvertFromString(Color1))
@@ -113,8 +113,8 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.Models
                 new KBLightingAniEffectInfo
                 {
                     Effect = 2,
-                    Scheme = KeyboardLightingConsts.KbColorScheme.Theme,
-                    Themes = KeyboardLightingConsts.KbThemes.Static,
+                    Scheme = KeyboardLightingConsts.KbColorScheme.Themes,
+                    Themes = KeyboardLightingConsts.KbThemes.Volcano,
                     ColorArray = new List<SolidColorBrush>
                     {
                         new SolidColorBrush((Color)ColorConverter.ConvertFromString(Color1))
@@ -124,15 +124,15 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.Models
                 new KBLightingAniEffectInfo
                 {
                     Effect = 3,
-                    Scheme = KeyboardLightingConsts.KbColorScheme.Theme,
-                    Themes = KeyboardLightingConsts.KbThemes.Breathing,
+                    Scheme = KeyboardLightingConsts.KbColorScheme.Themes,
+                    Themes = KeyboardLightingConsts.KbThemes.SHOW_MODE_PRESET_RAINBOW,
                     ColorArray = new List<SolidColorBrush>
                     {
                         new SolidColorBrush((Color)ColorConverter.ConvertFromString(Color1)),
                         new SolidColorBrush((Color)ColorConverter.ConvertFromString(Color2))
                     },
                     Speed = KeyboardLightingConsts.LedRunSpeed.Medium,
-                    Direction = KeyboardLightingConsts.Directions.Right
+                    Direction = KeyboardLightingConsts.Directions.DIRECTION_CLOCKWISE
                 }
             }
         };

@@ -97,13 +97,13 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.Models
                 l.Effect = ConvertEffect(settings.Effect);
                 l.LedSpeed = ConvertLedSpeed(settings.Speed);
                 l.Direction = ConvertDirection(settings.Direction);
-                if (settings.Scheme == KeyboardLightingConsts.KbColorScheme.Theme)
+                if (settings.Scheme == KeyboardLightingConsts.KbColorScheme.Themes)
                 {
                     l.ShowMode = ConvertShowMode(settings.Themes);
                     // Theme mode always reports 4 colours, independent of ColorArray.
                     l.ColorNumber = 4;
                 }
-                else if (settings.Scheme == KeyboardLightingConsts.KbColorScheme.DoubleColor)
+                else if (settings.Scheme == KeyboardLightingConsts.KbColorScheme.Custom)
                 {
                     l.ShowMode = 1;
                     // The device counts colours from zero, e.g. 2 brushes are sent as 1. Slots 1
@@ -253,7 +253,7 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.Models
         /// </summary>
         static byte ConvertDirection(KeyboardLightingConsts.Directions direction)
         {
-            if (direction == KeyboardLightingConsts.Directions.Left)
+            if (direction == KeyboardLightingConsts.Directions.DIRECTION_COUNTER_CLOCKWISE)
                 return 1;
             return 0; // Right
         }

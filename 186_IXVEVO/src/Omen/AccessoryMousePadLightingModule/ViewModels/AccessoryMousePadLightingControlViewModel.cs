@@ -28,6 +28,7 @@ using System.Threading.Tasks;
 using HwWindows = System.Windows;
 using PowerSource = Ixvevo.Bridge.Client.SDKs.McuSDK2.MousePad.Enum.PowerSource;
 using ProfileService = IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 using ReportType = Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.ReportType;
 
 namespace IXVEVO.Omen.AccessoryMousePadLightingModule.ViewModels
@@ -544,7 +545,7 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.ViewModels
         {
             // Only PIDs that DeviceModel maps to the mouse pad are handled. The 300 ms delay lets
             // the attach state settle before IsAccessoryAttached is queried.
-            if (DeviceModel.PidTable.ContainsKey(obj.Pid) && DeviceModel.PidTable[obj.Pid] == AccessoryEnums.AccessoryType.OmenMousePad)
+            if (DeviceModel.PidTable.ContainsKey(obj.Pid) && DeviceModel.PidTable[obj.Pid] == AccessoryEnums.AccessoryType.MousePad)
             {
                 await Task.Delay(300);
 
@@ -564,13 +565,13 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.ViewModels
 
                 if (vidInt == VendorId && pidInt == MousePadProductId)
                 {
-                    if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.OmenMousePad))
+                    if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.MousePad))
                     {
                         await DeviceLightingHelper.OpenDevice();
                         // Pad lighting runs only on USB-C power. On any other source the pad zone
                         // is disabled, its animations stop, and the lack-of-power tip is enabled.
                         PowerSource powerStatus = await DeviceLightingHelper.GetPowerSource();
-                        _isMaxPower = powerStatus == PowerSource.USBC;
+                        _isMaxPower = powerStatus == PowerSource.POWER_SOURCE_TYPEC_3A;
                         StartAllAnimations();
                         int padZoneIndex = Consts.ZoneList.OfType<LedZone>().ToList().IndexOf(LedZone.Pad);
                         LightingMenuItem padZoneMenuItem = ((LightingZoneControlViewModel)LightingZoneDataContext).LightingZoneCollection[padZoneIndex];
@@ -628,7 +629,7 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.ViewModels
             // The mouse counts as connected if the wireless report shows it paired and connected,
             // or if a wired check succeeds. Settings reload only on an actual change, via the
             // dispatcher, because the report arrives off the UI thread.
-            bool newStatus = wirelessInfo.PairingStatus == WirelessPairingStatus.Paired && wirelessInfo.IsConnected;
+            bool newStatus = wirelessInfo.PairingStatus == WirelessPairingStatus.PAIRED && wirelessInfo.IsConnected;
             _isMouseConnected = newStatus || MouseLightingHelperV2Ex.IsConnected();
             if (_isMouseConnected != oldStatus)
             {
@@ -854,7 +855,7 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.ViewModels
             // The background lighting service is told whether Sync is on before any cached mode
             // changes. Every mode switch sends Enable or Disable, even when the mode is unchanged.
             bool isSync = mode == LightingMode.Sync;
-            SendPipeMessage(isSync ? SyncLightingCommand.Enable : SyncLightingCommand.Disable);
+            SendPipeMessage(isSync ? SyncLightingCommand.StartSyncLighting : SyncLightingCommand.StopSyncLighting);
 
             // isAllSync is computed before the selected zone's mode is overwritten. It therefore
             // tells whether the previous state was Sync across every zone.

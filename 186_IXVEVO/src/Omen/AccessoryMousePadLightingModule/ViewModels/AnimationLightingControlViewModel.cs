@@ -1,3 +1,4 @@
+using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.UI.Common.Models;
@@ -22,6 +23,110 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.ViewModels
     public class AnimationLightingControlViewModel : KBLightingAniBaseViewModelV2, IBaseSubViewModel
     {
         private IAccessoryMousePadLightingControlModel _model;
+
+        /// <summary>
+        /// Builds the effect, scheme, theme, direction and colour-slot controls, gives every zone an
+        /// applied and a cached entry, then loads the user's settings (factory settings when the
+        /// registry has none). Scheme and theme buttons follow the positions that
+        /// UpdateCurrentSchemeSetting and UpdateCurrentThemeSetting check.
+        /// </summary>
+        public AnimationLightingControlViewModel(IAnalyticsService analyticsService, IAccessoryMousePadLightingControlModel model) : base(analyticsService)
+        {
+            _model = model;
+            _currentEffectIndex = 0;
+            effectInfos = new List<KBLightingAniEffectInfo>();
+            var effectNames = new Dictionary<AnimationEffectType, string>
+            {
+                { AnimationEffectType.ColorLoop, Properties.Resources.Text_ColorLoop },
+                { AnimationEffectType.Breathing, Properties.Resources.Text_Breathing },
+                { AnimationEffectType.Blinking, Properties.Resources.Text_Blinking },
+                { AnimationEffectType.Wave, Properties.Resources.Text_Wave },
+            };
+            var effectItems = new System.Collections.ObjectModel.ObservableCollection<IMenuItem>();
+            for (int i = 0; i < Consts.AnimationEffectList.Length; i++)
+            {
+                effectItems.Add(new MenuItem { MenuName = effectNames[Consts.AnimationEffectList[i]], MenuData = Consts.AnimationEffectList[i].ToString() });
+                effectInfos.Add(new KBLightingAniEffectInfo { Effect = i, ColorArray = new List<SolidColorBrush>() });
+            }
+            EffectComboBox = new ComboBoxMenuItem
+            {
+                MenuStyle = Application.Current.Resources["ComboBoxStyle1"] as Style,
+                MenuItemContainerStyle = Application.Current.Resources["ComboBoxItemStyle1"] as Style,
+                MenuSelectionChangedCommand = new DelegateCommand<ComboBoxMenuItem>(EffectChange),
+                MenuItemsSource = effectItems
+            };
+
+            SchemeButtonCollection = new System.Collections.ObjectModel.ObservableCollection<IMenuItem>
+            {
+                new KBLightingMenuItem { MenuName = Properties.Resources.Text_Themes, MenuCommand = SchemeButtonCommand, MenuData = KeyboardLightingConsts.KbColorScheme.Themes.ToString(), MenuStyle = Application.Current.Resources["ChassisLightingModeMenuButtonStyle"] as Style, MenuGroupName = "MousePadColorScheme" },
+                new KBLightingMenuItem { MenuName = Properties.Resources.Text_Custom, MenuCommand = SchemeButtonCommand, MenuData = KeyboardLightingConsts.KbColorScheme.Custom.ToString(), MenuStyle = Application.Current.Resources["ChassisLightingModeMenuButtonStyle"] as Style, MenuGroupName = "MousePadColorScheme" },
+            };
+            ThemeButtonCollection = new System.Collections.ObjectModel.ObservableCollection<IMenuItem>
+            {
+                new KBLightingMenuItem { MenuName = Properties.Resources.Text_Spectrum, MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-galaxy-gradient.png", MenuCommand = ThemesMenuCommand, MenuData = nameof(KeyboardLightingConsts.KbThemes.SHOW_MODE_PRESET_RAINBOW), MenuStyle = Application.Current.Resources["ThemeMenuButtonStyle"] as Style, MenuGroupName = "MousePadTheme" },
+                new KBLightingMenuItem { MenuName = Properties.Resources.Text_Volcano, MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-volcano-gradient.png", MenuCommand = ThemesMenuCommand, MenuData = nameof(KeyboardLightingConsts.KbThemes.Volcano), MenuStyle = Application.Current.Resources["ThemeMenuButtonStyle"] as Style, MenuGroupName = "MousePadTheme" },
+                new KBLightingMenuItem { MenuName = Properties.Resources.Text_Jungle, MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-jungle-gradient.png", MenuCommand = ThemesMenuCommand, MenuData = nameof(KeyboardLightingConsts.KbThemes.Jungle), MenuStyle = Application.Current.Resources["ThemeMenuButtonStyle"] as Style, MenuGroupName = "MousePadTheme" },
+                new KBLightingMenuItem { MenuName = Properties.Resources.Text_Ocean, MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-ocean-gradient.png", MenuCommand = ThemesMenuCommand, MenuData = nameof(KeyboardLightingConsts.KbThemes.Ocean), MenuStyle = Application.Current.Resources["ThemeMenuButtonStyle"] as Style, MenuGroupName = "MousePadTheme" },
+            };
+
+            SpeedMenuLabel = Properties.Resources.Text_Speed;
+            SlowMenuLabel = Properties.Resources.Text_Slow;
+            MediumMenuLabel = Properties.Resources.Text_Medium;
+            FastMenuLabel = Properties.Resources.Text_Fast;
+
+            // The pad only turns its wave one way or the other; MenuData is the enum name that
+            // UpdateCurrentDirectionSetting compares.
+            DirectionMenuLabel = Properties.Resources.Text_Direction;
+            DirectionButtonCollection = new System.Collections.ObjectModel.ObservableCollection<IMenuItem>
+            {
+                new KBLightingMenuItem { MenuImage = Consts.ClockwiseUncheckedImage, MenuImagePressed = Consts.ClockwiseCheckedImage, MenuCommand = DirectionMenuCommand, MenuData = KeyboardLightingConsts.Directions.DIRECTION_CLOCKWISE.ToString(), MenuStyle = Application.Current.Resources["AniDirectionButtonStyle"] as Style, MenuGroupName = "MousePadAniDirection" },
+                new KBLightingMenuItem { MenuImage = Consts.CounterClockwiseUncheckedImage, MenuImagePressed = Consts.CounterClockwiseCheckedImage, MenuCommand = DirectionMenuCommand, MenuData = KeyboardLightingConsts.Directions.DIRECTION_COUNTER_CLOCKWISE.ToString(), MenuStyle = Application.Current.Resources["AniDirectionButtonStyle"] as Style, MenuGroupName = "MousePadAniDirection" },
+            };
+
+            // Four slots, as the pad takes at most four colours; MenuData is the 1-based slot
+            // number the add/delete/select handlers parse.
+            AddDelColorButtonCollection = new System.Collections.ObjectModel.ObservableCollection<IMenuItem>();
+            for (int i = 1; i <= 4; i++)
+            {
+                AddDelColorButtonCollection.Add(new KBLightingAniMenuItem
+                {
+                    MenuName = i.ToString(),
+                    MenuData = i.ToString(),
+                    MenuCommand = AddDelColorButtonSelectCommand,
+                    MenuAddCommand = AddColorButtonCommand,
+                    MenuDeleteCommand = DelColorButtonCommand,
+                    MenuVisibility = i == 1,
+                    MenuEnabled = false,
+                    MenuGroupName = "MousePadAniAddDelColor",
+                    MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-delete-icon.png",
+                    MenuImage2 = "/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-add-color.png"
+                });
+            }
+
+            this.ColorPickerBasicColorLabel = Properties.Resources.Text_Color;
+            this.ColorPickerBasicBtn = Models.Utilities.GetColorPickerBasicBtn(BasicAdvancedButtonCommand);
+            this.ColorPickerAdvancedBtn = Models.Utilities.GetColorPickerAdvancedBtn(BasicAdvancedButtonCommand);
+            this.ColorButtonCollection = Models.Utilities.GetColorButtonCollection(AnimationBasicColorCommand);
+            BasicBorderHeight = Consts.AnimationBasicBorderHeight;
+            BorderWidth = Consts.AnimationAdvancedBorderWidth;
+            BorderHeight = Consts.AnimationAdvancedBorderHeight;
+            LabelHue = Properties.Resources.Text_Color;
+            LabelBright = Properties.Resources.Text_Intensity;
+            HueSliderImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-hue-gradient.png";
+            BrightSliderImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-gradient.png";
+            GridWidth = 1200;
+            GridHeight = 240;
+            SetVisibilityBasic(Visibility.Visible);
+
+            // Both dictionaries must be filled before InitUserSettings, which indexes them by the
+            // selected zone.
+            foreach (var item in Consts.ZoneList)
+            {
+                _model.GetAppliedSettings<AnimationLightingSettings>().Add(item, new AnimationLightingSettings());
+                _model.GetCachedSettings<AnimationLightingSettings>().Add(item, new AnimationLightingSettings());
+            }
+            InitUserSettings(true);
+        }
 
         private bool _isControlVisible;
         /// <summary>Whether this control is currently visible</summary>
@@ -110,7 +215,7 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.ViewModels
             // index EffectInfos with it.
             _currentEffectIndex = param.MenuSelectedIndex;
             AnimationEffectType newEffectIndex = Consts.AnimationEffectList[param.MenuSelectedIndex];
-            var themeIsVisible = newEffectIndex == AnimationEffectType.TripleColor || newEffectIndex == AnimationEffectType.Wave;
+            var themeIsVisible = newEffectIndex == AnimationEffectType.ColorLoop || newEffectIndex == AnimationEffectType.Wave;
 
             ThemeButtonCollection[0].MenuVisibility = themeIsVisible;
             UpdateCurrentSchemeSetting();
@@ -198,7 +303,7 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.ViewModels
         private void DelColorButtonClick(string param)
         {
             int intParam = int.Parse(param.ToString()) - 1;
-            SetColorPickerEditColor(ChassisLightingConsts.PhaseButtonAction.Del, intParam);
+            SetColorPickerEditColor(ChassisLightingConsts.PhaseButtonAction.Delete, intParam);
         }
 
         private DelegateCommand<string> _basicAdvancedButtonCommand;
@@ -245,7 +350,7 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.ViewModels
             {
                 UpdateAnimationBasicColor(HueThumbColor.Color.ToString());
             }
-            SetCachedColorBySlider(HueThumbColor, SharedLightingConsts.HSL.HUE);
+            SetCachedColorBySlider(HueThumbColor, SharedLightingConsts.HSL.Hue);
         }
 
         protected override void OnBrightValueChanged(RoutedPropertyChangedEventArgs<double> param)
@@ -256,7 +361,7 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.ViewModels
             {
                 UpdateAnimationBasicColor(BrightThumbColor.Color.ToString());
             }
-            SetCachedColorBySlider(BrightThumbColor, SharedLightingConsts.HSL.LIGHTNESS);
+            SetCachedColorBySlider(BrightThumbColor, SharedLightingConsts.HSL.Brightness);
         }
 
         KeyboardLightingConsts.LedRunSpeed _speed;
@@ -452,19 +557,19 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.ViewModels
             int menuTag = 1;
             switch (CurrentEffect.Themes)
             {
-                case KeyboardLightingConsts.KbThemes.Blizzard:
+                case KeyboardLightingConsts.KbThemes.SHOW_MODE_PRESET_RAINBOW:
                     menuTag = 0;
                     break;
 
-                case KeyboardLightingConsts.KbThemes.Reset:
+                case KeyboardLightingConsts.KbThemes.Volcano:
                     menuTag = 1;
                     break;
 
-                case KeyboardLightingConsts.KbThemes.Autumn:
+                case KeyboardLightingConsts.KbThemes.Jungle:
                     menuTag = 2;
                     break;
 
-                case KeyboardLightingConsts.KbThemes.Victory:
+                case KeyboardLightingConsts.KbThemes.Ocean:
                     menuTag = 3;
                     break;
             }
@@ -479,7 +584,7 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.ViewModels
         {
             // Theme buttons show only for the GamingMode scheme, and then the RGB text box is
             // hidden.
-            var InGamingMode = CurrentEffect.Scheme == KeyboardLightingConsts.KbColorScheme.GamingMode;
+            var InGamingMode = CurrentEffect.Scheme == KeyboardLightingConsts.KbColorScheme.Themes;
             ThemeButtonsVisible = InGamingMode;
             RGBColorInput.IsRGBTextBoxVisible = VisibilityBasic != Visibility.Visible && !InGamingMode;
         }
@@ -501,7 +606,7 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.ViewModels
             var animsType = Consts.AnimationEffectList[CurrentEffect.Effect];
             // TripleColor and Wave also keep the second slot, so these effects always retain at
             // least two colors.
-            if (animsType == AnimationEffectType.TripleColor || animsType == AnimationEffectType.Wave)
+            if (animsType == AnimationEffectType.ColorLoop || animsType == AnimationEffectType.Wave)
             {
                 ((KBLightingAniMenuItem)AddDelColorButtonCollection[1]).MenuDeleteBtnVisibility = false;
             }
@@ -531,9 +636,9 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.ViewModels
             HotfixConvertRGBtoHSL();
             // Saturation is written to the field directly, so no change event or slider handling
             // runs for it.
-            _saturationValue = KBAdvColorConverter.ConvertRGBtoHSL(brush.Color.R, brush.Color.G, brush.Color.B, SharedLightingConsts.HSL.SATURATION);
-            HueValue = KBAdvColorConverter.ConvertRGBtoHSL(brush.Color.R, brush.Color.G, brush.Color.B, SharedLightingConsts.HSL.HUE);
-            BrightValue = KBAdvColorConverter.ConvertRGBtoHSL(brush.Color.R, brush.Color.G, brush.Color.B, SharedLightingConsts.HSL.LIGHTNESS);
+            _saturationValue = KBAdvColorConverter.ConvertRGBtoHSL(brush.Color.R, brush.Color.G, brush.Color.B, SharedLightingConsts.HSL.Saturation);
+            HueValue = KBAdvColorConverter.ConvertRGBtoHSL(brush.Color.R, brush.Color.G, brush.Color.B, SharedLightingConsts.HSL.Hue);
+            BrightValue = KBAdvColorConverter.ConvertRGBtoHSL(brush.Color.R, brush.Color.G, brush.Color.B, SharedLightingConsts.HSL.Brightness);
             SetCustomThemeAddDeleteButtonColor(brush);
             PublishLightingData();
             PublishCommonButtonData();
@@ -575,7 +680,7 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.ViewModels
             // The first slider change after HotfixConvertRGBtoHSL only arms the flag and is not
             // cached or published, so a programmatic HueValue or BrightValue assignment does not
             // write a color back; only later slider moves do.
-            if ((hsl == SharedLightingConsts.HSL.HUE && _setHueValueBySlider) || (hsl == SharedLightingConsts.HSL.LIGHTNESS && _setBrightValueBySlider))
+            if ((hsl == SharedLightingConsts.HSL.Hue && _setHueValueBySlider) || (hsl == SharedLightingConsts.HSL.Brightness && _setBrightValueBySlider))
             {
                 RGBColorInput.UpdateRGBTextBox(brush);
                 SetCustomThemeAddDeleteButtonColor(brush);
@@ -586,11 +691,11 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.ViewModels
             }
             // Each call arms its own flag, so the following change of the same slider is treated
             // as user input.
-            if (hsl == SharedLightingConsts.HSL.HUE)
+            if (hsl == SharedLightingConsts.HSL.Hue)
             {
                 _setHueValueBySlider = true;
             }
-            else if (hsl == SharedLightingConsts.HSL.LIGHTNESS)
+            else if (hsl == SharedLightingConsts.HSL.Brightness)
             {
                 _setBrightValueBySlider = true;
             }
@@ -650,7 +755,7 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.ViewModels
                     break;
 
                 // Delete the custom color
-                case ChassisLightingConsts.PhaseButtonAction.Del:
+                case ChassisLightingConsts.PhaseButtonAction.Delete:
                     // The index comes from the one-based button parameter less one; deleting
                     // leaves the last slot selected.
                     CurrentEffect.ColorArray.RemoveAt(index);

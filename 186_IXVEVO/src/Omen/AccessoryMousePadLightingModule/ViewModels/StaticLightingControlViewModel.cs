@@ -254,7 +254,7 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.ViewModels
             { 
                 UpdateStaticBasicColor(BrightThumbColor.Color.ToString()); 
             }
-            SetCachedColorBySlider(BrightThumbColor, SharedLightingConsts.HSL.Bright);
+            SetCachedColorBySlider(BrightThumbColor, SharedLightingConsts.HSL.Brightness);
         }
         #endregion
 
@@ -381,9 +381,9 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.ViewModels
             RGBColorInput.UpdateRGBTextBox(brush);
 
             HotfixConvertRGBtoHSL();
-            _saturationValue = KBAdvColorConverter.ConvertRGBtoHSL(brush.Color.R, brush.Color.G, brush.Color.B, SharedLightingConsts.HSL.Sat);
+            _saturationValue = KBAdvColorConverter.ConvertRGBtoHSL(brush.Color.R, brush.Color.G, brush.Color.B, SharedLightingConsts.HSL.Saturation);
             HueValue = KBAdvColorConverter.ConvertRGBtoHSL(brush.Color.R, brush.Color.G, brush.Color.B, SharedLightingConsts.HSL.Hue);
-            BrightValue = KBAdvColorConverter.ConvertRGBtoHSL(brush.Color.R, brush.Color.G, brush.Color.B, SharedLightingConsts.HSL.Bright);
+            BrightValue = KBAdvColorConverter.ConvertRGBtoHSL(brush.Color.R, brush.Color.G, brush.Color.B, SharedLightingConsts.HSL.Brightness);
 
             PublishLightingData();
             PublishCommonButtonData();
@@ -405,7 +405,7 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.ViewModels
         private void SetCachedColorBySlider(SolidColorBrush brush, SharedLightingConsts.HSL hsl)
         {
             if ((hsl == SharedLightingConsts.HSL.Hue && _setHueValueBySlider) ||
-                (hsl == SharedLightingConsts.HSL.Bright && _setBrightValueBySlider))
+                (hsl == SharedLightingConsts.HSL.Brightness && _setBrightValueBySlider))
             {
                 RGBColorInput.UpdateRGBTextBox(brush);
                 _model.GetCachedSettings<StaticLightingSettings>()[_model.SelectedZone].ARGB = brush.Color.ToString();
@@ -417,7 +417,7 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.ViewModels
             {
                 _setHueValueBySlider = true;
             }
-            else if (hsl == SharedLightingConsts.HSL.Bright)
+            else if (hsl == SharedLightingConsts.HSL.Brightness)
             {
                 _setBrightValueBySlider = true;
             }

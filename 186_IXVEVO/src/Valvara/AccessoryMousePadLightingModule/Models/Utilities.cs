@@ -66,10 +66,10 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.Models
             // Effect is cast straight to the enum; a value outside the four cases leaves the
             // interval at 0.
             AnimationEffectType effect = (AnimationEffectType)settings.Effect;
-            bool isSpecColorScheme = settings.Scheme == KeyboardLightingConsts.KbColorScheme.Specifig;
+            bool isSpecColorScheme = settings.Scheme == KeyboardLightingConsts.KbColorScheme.Themes;
             // Multicolor only counts when the scheme is the specific one; any other theme falls
             // back to the color count below.
-            bool isMultiColorEffect = isSpecColorScheme && settings.Themes == KeyboardLightingConsts.KbThemes.Multicolor;
+            bool isMultiColorEffect = isSpecColorScheme && settings.Themes == KeyboardLightingConsts.KbThemes.SHOW_MODE_PRESET_RAINBOW;
             switch (effect)
             {
                 case AnimationEffectType.ColorLoop:

@@ -195,6 +195,8 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             // ARGB chassis lighting kits whose firmware 099 SnowballLightingBg checks; numbers follow on.
             ArgbChassisLight2Fans = 165,
             ArgbChassisLight1Fan = 166,
+            // Notebook platform named by 076 MacrosModule (four-zone keyboard, else handled as Dragons10); numbers follow on.
+            ShaoFasterNotebook = 167,
         }
 
         /// <summary>

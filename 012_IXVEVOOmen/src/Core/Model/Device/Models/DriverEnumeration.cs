@@ -13,6 +13,16 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
         /// <summary>
         /// Device will enumerated when OMEN driver will detect a device.
         /// </summary>
-        OMEN
+        OMEN,
+
+        /// <summary>
+        /// CAP action package driver (CAP event support, checked by the games background system info).
+        /// </summary>
+        CapActionPackage,
+
+        /// <summary>
+        /// OMEN SDK package driver.
+        /// </summary>
+        SdkPackage
     }
 }

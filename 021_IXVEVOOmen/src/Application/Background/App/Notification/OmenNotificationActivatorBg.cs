@@ -83,7 +83,7 @@ namespace IXVEVO.Omen.Application.Background.App.Notification
 
                 case "dontShowAgain":
                     LogInfo("don't show again");
-                    UpdateUserAction(remoteId, Convert.ToInt32(NotificationSF.NOT_SHOW_AGAIN), AnalyticsEventActionNames.PromotionSettingDisabled.ToString(), true);
+                    UpdateUserAction(remoteId, Convert.ToInt32(NotificationSF.BLOCKED_SETTING), AnalyticsEventActionNames.NotificationDontShowAgainClicked.ToString(), true);
                     break;
 
                 default:
@@ -201,8 +201,8 @@ namespace IXVEVO.Omen.Application.Background.App.Notification
                         .Where("ID", remoteId.Trim('"'))
                         .Select(notificationsRepository.Table)
                         .FirstOrDefault();
-                    notif.State |= Convert.ToInt32(NotificationSF.USER_CLICK);
-                    if (notif.NotificationAction == NotificationAction.Route)
+                    notif.State |= Convert.ToInt32(NotificationSF.USER_LAUNCHED);
+                    if (notif.NotificationAction == NotificationActionType.NAVIGATION)
                     {
                         notificationsRepository.InsertOrUpdate(notificationsRepository.Table, notif);
                     }

@@ -92,7 +92,7 @@ namespace IXVEVO.Omen.Application.Background.App.ViewModels
 				using (var registryKey =
 					   RegistryService.GetOrCreateRegistryKey(OmenRegistryPaths.SettingsSubKey, RegistryHive.CurrentUser))
 				{
-					_isDontAskAgainChecked = registryKey.GetBooleanValue(GameLauncherStatics.DontAskAgainBoost);
+					_isDontAskAgainChecked = registryKey.GetBooleanValue(GameLauncherStatics.DontAskAgainBoost, false);
 					return _isDontAskAgainChecked;
 				}
 			}

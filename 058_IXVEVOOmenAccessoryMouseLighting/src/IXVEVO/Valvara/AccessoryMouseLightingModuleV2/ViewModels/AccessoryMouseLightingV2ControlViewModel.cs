@@ -24,6 +24,7 @@ using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.DataStructure;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Mouse.Enum;
+using Prism;
 using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Regions;
@@ -678,7 +679,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
                     SyncAnimationOfTwoZone();
                     SetCommonButtonStatus();
                     OmenPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
-                    OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.CommonActionButtonApplyClicked);
+                    OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.Hardware);
                     gaString = GaConstants.ActionApplyClicked;
 
                     break;
@@ -714,7 +715,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
                     gaString = GaConstants.ActionResetToDefaultClicked;
                     break;
             }
-            SendPipeMessage(SyncLightingCommand.RestoreLighting);
+            SendPipeMessage(SyncLightingCommand.NotifyLightingChange);
             var trackID = Guid.NewGuid().ToString();
             AnalyticsLocator.AnalyticsService.SetCustomDimension(trackID, GaConstants.Cd19_ModuleName,
                 GaConstants.ModuleName, false);
@@ -852,9 +853,9 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
             ModuleHeader = GetModuleHeader();
 
             _infoHelper = new McCreeAutoReportHelper(AccessoryType.Mouse,
-                new Dictionary<ReportType, Consts.ReceiveMsg>
+                new Dictionary<ReportType, Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.Consts.ReceiveMsg>
                 {
-                    { ReportType.WirelessStatus, WirelessStatusChange },
+                    { ReportType.Mouse_WirelessStatus, WirelessStatusChange },
                     { ReportType.DPI ,DPILvChange}
                 }
             );
@@ -963,7 +964,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
                     Dictionary<KeyboardLightingConsts.KbThemes, List<string>> ThemeColorTable2 = PhotonColorTableHelper.ThemeColorTable;
                     return (SolidColorBrush)KBAdvColorConverter.conv.ConvertFromString(ThemeColorTable2[info.Themes][0]);
                 }
-                else if (KeyboardLightingConsts.KbColorScheme.Specify == info.Scheme)
+                else if (KeyboardLightingConsts.KbColorScheme.Custom == info.Scheme)
                 {
                     return (SolidColorBrush)KBAdvColorConverter.conv.ConvertFromString(info.ColorArray[0]);
                 }

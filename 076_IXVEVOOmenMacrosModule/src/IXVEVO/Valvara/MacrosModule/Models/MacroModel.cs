@@ -7,6 +7,7 @@ using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using DeviceEnums = IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 using IXVEVO.Omen.Core.Model.DataStructure.Modules.DragonKeyboard.Enums;
 using IXVEVO.Omen.Core.Model.DataStructure.Modules.DragonKeyboard.Structs;
 using IXVEVO.Omen.Core.UI.Common;
@@ -476,7 +477,7 @@ namespace IXVEVO.Omen.MacrosModule.Models
 
                 // Dragon sends one clear per freed key. Other platforms rebuild the full buffer
                 // once, after the loop.
-                if (platformInfo.Platform == DeviceEnums.DeviceType.Dragon)
+                if (platformInfo.Platform == DeviceEnums.DeviceType.Dragons10)
                 {
                     EnumMacroKeyDragons acDKey = GetDragonKeyEnum(acKey);
                     SetMacrosToSystemInfoService(platformInfo.Platform, acDKey, null);
@@ -484,7 +485,7 @@ namespace IXVEVO.Omen.MacrosModule.Models
             }
             switch (platformInfo.Platform)
             {
-                case DeviceEnums.DeviceType.Dragon:
+                case DeviceEnums.DeviceType.Dragons10:
                     break;
                 default:
                     SetMacrosToSystemInfoService(platformInfo.Platform, EnumMacroKeyDragons.P1, null);
@@ -539,7 +540,7 @@ namespace IXVEVO.Omen.MacrosModule.Models
             _analyticsService.TrackEvent(trackingId,
                 HPAMacroCategory.Popup.ToString(),
                 HPAMacroAction.Yes.ToString(),
-                HPAMacroLabels.DeleteMacroConfirmation.ToString(),
+                HPAMacroAction.DeleteMacroConfirmation.ToString(),
                 0, false);
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent",
                 $"TrackID={trackingId}, Category=MacrosModule, Action={nameof(OnDeleteYes)}");
@@ -558,7 +559,7 @@ namespace IXVEVO.Omen.MacrosModule.Models
             _analyticsService.TrackEvent(trackingId,
                 HPAMacroCategory.Popup.ToString(),
                 HPAMacroAction.Cancel.ToString(),
-                HPAMacroLabels.DeleteMacroConfirmation.ToString(),
+                HPAMacroAction.DeleteMacroConfirmation.ToString(),
                 0, false);
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent",
                 $"TrackID={trackingId}, Category=MacrosModule, Action={nameof(OnDeleteCancel)}");
@@ -579,8 +580,8 @@ namespace IXVEVO.Omen.MacrosModule.Models
                 19, EnumHPACustomDimScreen.MacrosControl.ToString(), false);
             _analyticsService.TrackEvent(trackingId,
                 HPAMacroCategory.Popup.ToString(),
-                HPAMacroAction.Popup.ToString(),
-                HPAMacroLabels.DeleteMacroConfirmation.ToString(),
+                HPAMacroAction.Displayed.ToString(),
+                HPAMacroAction.DeleteMacroConfirmation.ToString(),
                 0, false);
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent",
                 $"TrackID={trackingId}, Category=MacrosModule, Action={nameof(OnDeleteMacroClick)}");
@@ -693,7 +694,7 @@ namespace IXVEVO.Omen.MacrosModule.Models
             }
             item.VKey = KeyInterop.KeyFromVirtualKey((int)vKeyUint);
             item.ScanCode = bScanCode;
-            if (platformInfo.Platform == DeviceEnums.DeviceType.Dragon)
+            if (platformInfo.Platform == DeviceEnums.DeviceType.Dragons10)
             {
                 item.USBKeyboard = ExchangeScanCodeToUSBKeyboard(item);
             }
@@ -1204,7 +1205,7 @@ namespace IXVEVO.Omen.MacrosModule.Models
             }
             switch (platformInfo.Platform)
             {
-                case DeviceEnums.DeviceType.Dragon:
+                case DeviceEnums.DeviceType.Dragons10:
                     foreach (var acKey in _fnDragonMacroKeys.Values)
                     {
                         ProcRegistryValues(platformInfo.RegProfilePath, acKey, false, string.Empty, RegistryValueDataTypes.String);
@@ -1312,7 +1313,7 @@ namespace IXVEVO.Omen.MacrosModule.Models
                                 newKeyItem.KeyFixedDelayTime = (int)regGetVal;
                             }
                         }
-                        if (platformInfo.Platform == DeviceEnums.DeviceType.Dragon)
+                        if (platformInfo.Platform == DeviceEnums.DeviceType.Dragons10)
                         {
                             if (dataSource.ContainsKey("Data_MCU"))
                             {
@@ -1378,7 +1379,7 @@ namespace IXVEVO.Omen.MacrosModule.Models
         {
             int dataLength = 0;
             int offset = 0;
-            if (_pType == DeviceEnums.DeviceType.Dragon)
+            if (_pType == DeviceEnums.DeviceType.Dragons10)
             {
                 SendPipeCommand(dKey);
                 return;
@@ -1454,7 +1455,7 @@ namespace IXVEVO.Omen.MacrosModule.Models
             {
                 MessageDragonKB messageForMcu = new MessageDragonKB
                 {
-                    KBEnum = DragonKBEnum.DragonKBMacroData,
+                    KBEnum = DragonKBEnum.Macros,
                     KBData = dragonKey
                 };
 
@@ -1591,7 +1592,7 @@ namespace IXVEVO.Omen.MacrosModule.Models
 
                 switch (platformInfo.Platform)
                 {
-                    case DeviceEnums.DeviceType.Dragon:
+                    case DeviceEnums.DeviceType.Dragons10:
                         var unassignedDragonKey = GetDragonKeyEnum(macKey.KeyName);
                         SetMacrosToSystemInfoService(platformInfo.Platform, unassignedDragonKey, null);
                         break;
@@ -1685,7 +1686,7 @@ namespace IXVEVO.Omen.MacrosModule.Models
                 ProcRegistryValues(platformInfo.RegProfilePath, macKey.KeyName, false, _tmpSeletcItemSrc.MacroName.MenuName, RegistryValueDataTypes.String);      
                 switch (platformInfo.Platform)
                 {
-                    case DeviceEnums.DeviceType.Dragon:
+                    case DeviceEnums.DeviceType.Dragons10:
                         var _xDKKey = GetDragonKeyEnum(macKey.KeyName);
                         SetMacrosToSystemInfoService(platformInfo.Platform, _xDKKey, _tmpSeletcItemSrc);
                         break;
@@ -2000,7 +2001,7 @@ namespace IXVEVO.Omen.MacrosModule.Models
 
             switch (platformInfo.Platform)
             {
-                case DeviceEnums.DeviceType.Dragon:
+                case DeviceEnums.DeviceType.Dragons10:
                     convertRecordVals = _tmpSeletcItemSrc.MacroKeyRawData;
                     // On Dragon, UserInputData gets the raw-ms recorded encoding built during
                     // cloning.
@@ -2029,7 +2030,7 @@ namespace IXVEVO.Omen.MacrosModule.Models
             {
                 switch (platformInfo.Platform)
                 {
-                    case DeviceEnums.DeviceType.Dragon:
+                    case DeviceEnums.DeviceType.Dragons10:
                         foreach (var k in _tmpSeletcItemSrc.AssignedMacroKey)
                         {
                             EnumMacroKeyDragons xDSAKey = this.GetDragonKeyEnum(k);
@@ -2053,7 +2054,7 @@ namespace IXVEVO.Omen.MacrosModule.Models
             int tmpDataLen = 0;
             switch (platformInfo.Platform)
             {
-                case DeviceEnums.DeviceType.Dragon:
+                case DeviceEnums.DeviceType.Dragons10:
                     tmpDataLen = _tmpSeletcItemSrc.MacroKeyMCURawData == null ? 0 : _tmpSeletcItemSrc.MacroKeyMCURawData.Length;
                     break;
                 default:
@@ -2196,7 +2197,7 @@ namespace IXVEVO.Omen.MacrosModule.Models
 
             switch (platformInfo.Platform)
             {
-                case DeviceEnums.DeviceType.Dragon:
+                case DeviceEnums.DeviceType.Dragons10:
                     descItem.MacroKeyMCUIndex = srcItem.MacroKeyMCUIndex;
                     if (EditorPageVisible.MenuVisibility)
                     {
@@ -2758,7 +2759,7 @@ namespace IXVEVO.Omen.MacrosModule.Models
             #region 预检查字节数据长度
             // Non-Dragon recording stops taking keys once the 10 ms encoding reaches 155 bytes.
             // The check runs before the add, so one more event can still fit.
-            if (platformInfo.Platform != DeviceEnums.DeviceType.Dragon)
+            if (platformInfo.Platform != DeviceEnums.DeviceType.Dragons10)
             {
                 var tmpDataBytes = SetBytesToEC10MsBase(EditorPageEditingItem.InputKeys);
                 if (tmpDataBytes.Length >= 155)
@@ -3347,7 +3348,7 @@ namespace IXVEVO.Omen.MacrosModule.Models
                     bool IsShaoFasterUOBDeviceSupported = FourZoneHelper.IsSupported;
                     if (!IsShaoFasterUOBDeviceSupported)
                     {
-                        platformInfo.Platform = DeviceEnums.DeviceType.Dragon;
+                        platformInfo.Platform = DeviceEnums.DeviceType.Dragons10;
                     }
                     
                 }
@@ -3358,7 +3359,7 @@ namespace IXVEVO.Omen.MacrosModule.Models
             }
             switch (platformInfo.Platform)
             {
-                case DeviceEnums.DeviceType.Dragon:
+                case DeviceEnums.DeviceType.Dragons10:
                     //平台注册路径
                     platformInfo.RegMacrosPath = "SOFTWARE\\IXVEVO\\VALVARA Ally\\DragonMacro\\Macros";
                     platformInfo.RegProfilePath = "Software\\IXVEVO\\VALVARA Ally\\DragonMacro\\Profiles\\Current Profile\\Key Assignments";
@@ -3413,7 +3414,7 @@ namespace IXVEVO.Omen.MacrosModule.Models
             // background task. Dragon sends nothing here.
             switch (platformInfo.Platform)
             {
-                case DeviceEnums.DeviceType.Dragon:
+                case DeviceEnums.DeviceType.Dragons10:
                     break;
                 default:
                     Task.Run(()=>

@@ -14,6 +14,9 @@ namespace IXVEVO.Omen.Core.Utilities.Enums
         WeGame=6,
         OmenBroadcast=7,
         MarketPlace=8,
-        Deals=9
+        Deals=9,
+        // Menu features the home tutorial (019) points at.
+        Booster=10,
+        SinZone=11
     }
 }

@@ -88,9 +88,9 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
 
         private void InitializeCategoryMenus()
         {
-            SystemCleanUp = GetCategoryMenu(Resources.Text_System_Clean_Up, IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp);
-            SystemTweaks = GetCategoryMenu(Resources.Text_System_Tweaks, IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemTweaks);
-            DiskDefragment = GetCategoryMenu(Resources.Text_Disk_Defragment, IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DiskDefrag);
+            SystemCleanUp = GetCategoryMenu(Resources.Text_System_Clean_Up, IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SYSTEM_CLEAN_UP);
+            SystemTweaks = GetCategoryMenu(Resources.Text_System_Tweaks, IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SYSTEM_TWEAKS);
+            DiskDefragment = GetCategoryMenu(Resources.Text_Disk_Defragment, IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DISK_DEFRAGMENT);
 
             SystemCleanUp.MenuImagePressed = @"pack://application:,,,/IXVEVO.Omen.SystemOptimizerModule;component/Assets/icon_cleaner_cleanup_check.png";
             SystemCleanUp.MenuImage = @"pack://application:,,,/IXVEVO.Omen.SystemOptimizerModule;component/Assets/icon_cleaner_cleanup_uncheck.png";
@@ -117,9 +117,9 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
 
             // Each category may have only one page, since Add throws on a duplicate key. Every
             // enum value needs an entry because Clean indexes them all.
-            _systemCleanerDataDictionary.Add(IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DiskDefrag, diskDefragPage);
-            _systemCleanerDataDictionary.Add(IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp, systemCleanUpPage);
-            _systemCleanerDataDictionary.Add(IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemTweaks, systemTweakPage);
+            _systemCleanerDataDictionary.Add(IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DISK_DEFRAGMENT, diskDefragPage);
+            _systemCleanerDataDictionary.Add(IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SYSTEM_CLEAN_UP, systemCleanUpPage);
+            _systemCleanerDataDictionary.Add(IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SYSTEM_TWEAKS, systemTweakPage);
             foreach (var page in _systemCleanerDataDictionary.Values)
             {
                 // A page that fails to load is logged and skipped, so one faulty category does not
@@ -141,7 +141,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
 
             // Starts on the clean-up tab. The click also sends the tab analytics event.
             SystemCleanUp.MenuChecked = true;
-            CategoryMenuClick($"{IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp}");
+            CategoryMenuClick($"{IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SYSTEM_CLEAN_UP}");
         }
 
         private void CategoryMenuClick(string obj)
@@ -283,7 +283,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
 
         private void DefragmentProgressUpdate(string item, int progress, MyDrive drive)
         {
-            if (_systemCleanerDataDictionary.ContainsKey(IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DiskDefrag))
+            if (_systemCleanerDataDictionary.ContainsKey(IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DISK_DEFRAGMENT))
             {
                 BtnAction.UpdateProgress(progress);
                 ScanResultVM.UpdateScanResult();
@@ -292,9 +292,9 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
 
         private void TweaksProgressUpdate(string item, int progress, bool boosted)
         {
-            if (_systemCleanerDataDictionary.ContainsKey(IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemTweaks))
+            if (_systemCleanerDataDictionary.ContainsKey(IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SYSTEM_TWEAKS))
             {
-                _systemCleanerDataDictionary[IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemTweaks].UpdateInfo(item, string.Empty, boosted, null);
+                _systemCleanerDataDictionary[IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SYSTEM_TWEAKS].UpdateInfo(item, string.Empty, boosted, null);
                 BtnAction.UpdateProgress(progress);
                 ScanResultVM.UpdateScanResult();
             }
@@ -302,9 +302,9 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
 
         private void CleanupProgressUpdate(string item, int progress, SizeObject size)
         {
-            if (_systemCleanerDataDictionary.ContainsKey(IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp))
+            if (_systemCleanerDataDictionary.ContainsKey(IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SYSTEM_CLEAN_UP))
             {
-                _systemCleanerDataDictionary[IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp].UpdateInfo(item, size.ShowString, false, size);
+                _systemCleanerDataDictionary[IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SYSTEM_CLEAN_UP].UpdateInfo(item, size.ShowString, false, size);
                 BtnAction.UpdateProgress(progress);
                 ScanResultVM.UpdateScanResult();
             }
@@ -429,7 +429,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
                     {
                         // Disk defrag reports are skipped here, so an automatic scan never changes
                         // the defrag list.
-                        if (category.Key != IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DiskDefrag)
+                        if (category.Key != IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DISK_DEFRAGMENT)
                         {
                             category.Value.ForEach(x =>
                             {
@@ -523,13 +523,13 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
             Report reportInfo = JsonConvert.DeserializeObject<Report>(message.SendParameter.ToString());
             switch (reportInfo.Category)
             {
-                case IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp:
+                case IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SYSTEM_CLEAN_UP:
                     CleanupProgressUpdate(reportInfo.Item, reportInfo.Progress, reportInfo.Size);
                     break;
-                case IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemTweaks:
+                case IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SYSTEM_TWEAKS:
                     TweaksProgressUpdate(reportInfo.Item, reportInfo.Progress, reportInfo.State);
                     break;
-                case IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DiskDefrag:
+                case IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DISK_DEFRAGMENT:
                     DefragmentProgressUpdate(reportInfo.Item, reportInfo.Progress, reportInfo.Drive);
                     break;
             }
@@ -649,13 +649,13 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
             {
                 switch (category)
                 {
-                    case IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp:
+                    case IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SYSTEM_CLEAN_UP:
                         SendGATrackEvent("CleanerScanTabs", "SystemCleanUp");
                         break;
-                    case IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemTweaks:
+                    case IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SYSTEM_TWEAKS:
                         SendGATrackEvent("CleanerScanTabs", "SystemTweaks");
                         break;
-                    case IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DiskDefrag:
+                    case IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DISK_DEFRAGMENT:
                         SendGATrackEvent("CleanerScanTabs", "DiskDefragment");
                         break;
                 }
@@ -675,9 +675,9 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
         {
             Dictionary<IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory, string> actionMap = new Dictionary<IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory, string>()
             {
-                { IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp, "CleanerSystemCleanUpSelections"},
-                { IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemTweaks, "CleanerSystemTweakSelections"},
-                { IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DiskDefrag, "CleanerDiskDefragSelections"},
+                { IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SYSTEM_CLEAN_UP, "CleanerSystemCleanUpSelections"},
+                { IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SYSTEM_TWEAKS, "CleanerSystemTweakSelections"},
+                { IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DISK_DEFRAGMENT, "CleanerDiskDefragSelections"},
             };
 
             try
@@ -701,13 +701,13 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
                 for (int i = 0; i < AllItems.Count; i++)
                 {
                     var item = AllItems[i];
-                    if (category == IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SystemCleanUp)
+                    if (category == IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.SYSTEM_CLEAN_UP)
                     {
                         // Clean-up entries carry a prefix built from a SystemCleanup2 value. It is
                         // stripped so that only the item name is counted and sent.
                         item = item.Replace($"{((SystemCleanup2)2).ToString()}_", "");
                     }
-                    if (category == IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DiskDefrag)
+                    if (category == IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer.SystemCleanerCategory.DISK_DEFRAGMENT)
                     {
                         // Defrag items get a trailing colon, so a drive letter appears in the
                         // label as a drive root.

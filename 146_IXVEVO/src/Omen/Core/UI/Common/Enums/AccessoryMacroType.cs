@@ -14,5 +14,10 @@ namespace IXVEVO.Omen.Core.UI.Common.Enums
         Mouse = 6,
         Keyboard = 7,
         Assigned = 8,
+        // Macro kinds the V3 keyboard macro screens (037) offer beyond the ones above.
+        Presets = 9,
+        AudioMacro = 10,
+        MuteMicrophone = 11,
+        PerformanceMode = 12,
     }
 }

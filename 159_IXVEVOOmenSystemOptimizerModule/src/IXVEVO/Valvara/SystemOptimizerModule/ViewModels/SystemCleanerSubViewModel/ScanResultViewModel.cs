@@ -240,11 +240,11 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
             var tweaksCount = 0;
             var tweaksTotalCount = 0;
 
-            tweaksCount = SystemCleanerDataDictionary[SystemCleanerCategory.Tweaks].SelectCount;
+            tweaksCount = SystemCleanerDataDictionary[SystemCleanerCategory.SYSTEM_TWEAKS].SelectCount;
 
             // The tweak total counts sub-items, not list rows. The selected figure comes from
             // SelectCount, so both numbers must be on the same unit.
-            foreach (var item in SystemCleanerDataDictionary[SystemCleanerCategory.Tweaks].ListData)
+            foreach (var item in SystemCleanerDataDictionary[SystemCleanerCategory.SYSTEM_TWEAKS].ListData)
             {
                 tweaksTotalCount += item.GetSubItemCount();
             }
@@ -258,8 +258,8 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
 
 
 
-            var cleanUpTotalSize = SystemCleanerDataDictionary[SystemCleanerCategory.CleanUpTracks].GetTotalSize();
-            var cleanUpSelectedSize = SystemCleanerDataDictionary[SystemCleanerCategory.CleanUpTracks].GetSelectedSize();
+            var cleanUpTotalSize = SystemCleanerDataDictionary[SystemCleanerCategory.SYSTEM_CLEAN_UP].GetTotalSize();
+            var cleanUpSelectedSize = SystemCleanerDataDictionary[SystemCleanerCategory.SYSTEM_CLEAN_UP].GetSelectedSize();
 
             _scanResult_CleanUpSize = cleanUpSelectedSize.ShowString;
             _scanResult_CleanUpTotalSize = cleanUpTotalSize.ShowString;
@@ -268,9 +268,9 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
             SizeResult_2 = _scanResult_CleanUpSize;
             SizeResult_3 = _scanResult_CleanUpTotalSize;
 
-            _scanResult_DisksCounts = SystemCleanerDataDictionary[SystemCleanerCategory.DiskDefragment].SelectCount.ToString();
+            _scanResult_DisksCounts = SystemCleanerDataDictionary[SystemCleanerCategory.DISK_DEFRAGMENT].SelectCount.ToString();
             // The disk total is the number of rows, so each row is one disk.
-            _scanResult_DisksTotalCounts = SystemCleanerDataDictionary[SystemCleanerCategory.DiskDefragment].ListData.Count.ToString();
+            _scanResult_DisksTotalCounts = SystemCleanerDataDictionary[SystemCleanerCategory.DISK_DEFRAGMENT].ListData.Count.ToString();
 
             DiskResult_1 = Resources.Text_Scan_DiskDefragmentDescription;
             DiskResult_2 = _scanResult_DisksCounts;
@@ -300,9 +300,9 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
 
             #region Clean Tracks
             long untouchableSize = 0;
-            if (cleanReports.ContainsKey(SystemCleanerCategory.CleanUpTracks))
+            if (cleanReports.ContainsKey(SystemCleanerCategory.SYSTEM_CLEAN_UP))
             {
-                foreach (var item in cleanReports[SystemCleanerCategory.CleanUpTracks])
+                foreach (var item in cleanReports[SystemCleanerCategory.SYSTEM_CLEAN_UP])
                 {
                     untouchableSize += item.SizeDiff;
                 }
@@ -311,7 +311,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
             // The total is the list's current total size plus the summed SizeDiff. For example,
             // 300 MB still listed plus 200 MB from the reports shows 500 MB as the total and 200
             // MB as done.
-            var cleanUpTotalSizeCalculated = SizeCaculateUtility.ConvertSizePresent(SystemCleanerDataDictionary[SystemCleanerCategory.CleanUpTracks].GetTotalSize().ActualSize + untouchableSize, 2);
+            var cleanUpTotalSizeCalculated = SizeCaculateUtility.ConvertSizePresent(SystemCleanerDataDictionary[SystemCleanerCategory.SYSTEM_CLEAN_UP].GetTotalSize().ActualSize + untouchableSize, 2);
 
             var tracksSize = SizeCaculateUtility.ConvertSizePresent(untouchableSize, 2);
 
@@ -324,9 +324,9 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
             var tweaksCleaned = 0;
             var tweaksTotal = 0;
 
-            if (cleanReports.ContainsKey(SystemCleanerCategory.Tweaks))
+            if (cleanReports.ContainsKey(SystemCleanerCategory.SYSTEM_TWEAKS))
             {
-                var report = cleanReports[SystemCleanerCategory.Tweaks];
+                var report = cleanReports[SystemCleanerCategory.SYSTEM_TWEAKS];
                 foreach (var item in report)
                 {
                     // Only reports whose State is true count as done.
@@ -345,9 +345,9 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
             #region DiskDefragment
             var disksCleaned = 0;
             var disksTotal = 0;
-            if (cleanReports.ContainsKey(SystemCleanerCategory.DiskDefragment))
+            if (cleanReports.ContainsKey(SystemCleanerCategory.DISK_DEFRAGMENT))
             {
-                var report = cleanReports[SystemCleanerCategory.DiskDefragment];
+                var report = cleanReports[SystemCleanerCategory.DISK_DEFRAGMENT];
                 foreach (var item in report)
                 {
                     disksCleaned += (item.State) ? 1 : 0;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using IXVEVO.Omen.Core.Model.DataStructure.Enums.SystemOptimizer;
-using IXVEVO.Omen.Core.Model.DataStructure.Models;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.Logger;

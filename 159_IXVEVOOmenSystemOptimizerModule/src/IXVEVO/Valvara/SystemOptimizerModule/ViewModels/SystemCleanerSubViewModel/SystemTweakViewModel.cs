@@ -25,13 +25,13 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
 		private DelegateCommand<string> _dismissRebootNotifyCommand;
 		private readonly Dictionary<SystemTweaks, string> StringTable_SystemTweaks = new Dictionary<SystemTweaks, string> {
 			{
-				SystemTweaks.Disk_Cache_Optimization, Resources.Text_Cleaner_System_Tweak_item_1_Disk_Cache_Optimization
+				SystemTweaks.DiskCache, Resources.Text_Cleaner_System_Tweak_item_1_Disk_Cache_Optimization
 			}, {
-				SystemTweaks.Desktop_Menu_Optimization, Resources.Text_Cleaner_System_Tweak_item_3_Desktop_Menu_Optimization
+				SystemTweaks.DesktopMenu, Resources.Text_Cleaner_System_Tweak_item_3_Desktop_Menu_Optimization
 			}, {
-				SystemTweaks.File_System_Optimization, Resources.Text_Cleaner_System_Tweak_item_2_File_System_Optimization
+				SystemTweaks.FileSystem, Resources.Text_Cleaner_System_Tweak_item_2_File_System_Optimization
 			}, {
-				SystemTweaks.Disable_Unnecessary_Windows_Services, Resources.Text_Cleaner_System_Tweak_item_4_Disable_Unnecessary_Windows_Services
+				SystemTweaks.WindowsServices, Resources.Text_Cleaner_System_Tweak_item_4_Disable_Unnecessary_Windows_Services
 			}
 		};
 		private readonly Dictionary<DiskCacheType, string> StringTable_DiskCacheType = new Dictionary<DiskCacheType, string> {
@@ -60,7 +60,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
 		};
 		private readonly Dictionary<DesktopMenuType, string> StringTable_DesktopMenuType = new Dictionary<DesktopMenuType, string> {
 			{
-				DesktopMenuType.MaxAnimate, Resources.Text_Cleaner_System_Tweak_item_3_1_
+				DesktopMenuType.MinAnimate, Resources.Text_Cleaner_System_Tweak_item_3_1_
 			}, {
 				DesktopMenuType.MenuAnimation, Resources.Text_Cleaner_System_Tweak_item_3_2_
 			}, {
@@ -104,7 +104,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
 		public SystemTweakViewModel(ISystemOptimizerModel model)
 		{
 			_model = model;
-			_thisCategory = SystemCleanerCategory.System_Tweak;
+			_thisCategory = SystemCleanerCategory.SYSTEM_TWEAKS;
 			IsTreeView = true;
 			RestoreDefaultBtn = new MenuItem {
 				MenuName = Resources.Text_Restore_Setting_Button,
@@ -261,7 +261,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
 				};
 
 				switch (category) {
-					case SystemTweaks.Disk_Cache_Optimization:
+					case SystemTweaks.DiskCache:
 						var diskCacheType = (DiskCacheType)Enum.Parse(typeof(DiskCacheType), name);
 
 						if (StringTable_DiskCacheType.ContainsKey(diskCacheType)) {
@@ -270,7 +270,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
 						}
 						break;
 
-					case SystemTweaks.Desktop_Menu_Optimization:
+					case SystemTweaks.DesktopMenu:
 						var desktopMenuType = (DesktopMenuType)Enum.Parse(typeof(DesktopMenuType), name);
 
 						if (StringTable_DesktopMenuType.ContainsKey(desktopMenuType)) {
@@ -279,7 +279,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
 						}
 						break;
 
-					case SystemTweaks.File_System_Optimization:
+					case SystemTweaks.FileSystem:
 						var fileSystemType = (FileSystemType)Enum.Parse(typeof(FileSystemType), name);
 
 						if (StringTable_FileSystemType.ContainsKey(fileSystemType)) {
@@ -288,7 +288,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
 						}
 						break;
 
-					case SystemTweaks.Disable_Unnecessary_Windows_Services:
+					case SystemTweaks.WindowsServices:
 						// The name is parsed before the service lookup, so a name missing from
 						// WindowsServiceType throws even when no such service is installed.
 						var windowsServiceType = (WindowsServiceType)Enum.Parse(typeof(WindowsServiceType), name);
@@ -333,11 +333,11 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
 
 			// The System_Tweak entry is replaced as a whole, so leaves unchecked since the last
 			// call drop out of the result.
-			if (!datas.ContainsKey(SystemCleanerCategory.System_Tweak)) {
-				datas.Add(SystemCleanerCategory.System_Tweak, temp);
+			if (!datas.ContainsKey(SystemCleanerCategory.SYSTEM_TWEAKS)) {
+				datas.Add(SystemCleanerCategory.SYSTEM_TWEAKS, temp);
 			}
 			else {
-				datas[SystemCleanerCategory.System_Tweak] = temp;
+				datas[SystemCleanerCategory.SYSTEM_TWEAKS] = temp;
 			}
 		}
 

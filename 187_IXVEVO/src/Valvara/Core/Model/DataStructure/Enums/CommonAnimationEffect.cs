@@ -17,5 +17,11 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Enums
         Raindrops = 5,
         Ripples = 6,
         Wave = 7,
+        // Names the V3 keyboard lighting screens (152) use: Spectrum, and the Fn shortcut targets
+        // Static, Off and LightingPreview.
+        Spectrum = 8,
+        Static = 9,
+        Off = 10,
+        LightingPreview = 11,
     };
 }

@@ -11,6 +11,8 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Enums
         FPS,
         MOBA,
         MMO,
-        M1M5
+        M1M5,
+        // Template the V3 keyboard lighting screens (152) treat as the fixed one.
+        Custom1 = 6
     }
 }

@@ -17,6 +17,7 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Enums
         Low = 102,
         Max = 103,
         Medium = 104,
+        Off = 105,
     };
 
     public enum LEDBrightnessLevelUnidentified 

@@ -10,6 +10,8 @@ namespace IXVEVO.Omen.Core.Model.AppIndexer.Models
         win32,
         game,
         cloudGame,
-        root
+        root,
+        // A folder node that groups apps; game-list filters (087) skip it.
+        Folder
     }
 }

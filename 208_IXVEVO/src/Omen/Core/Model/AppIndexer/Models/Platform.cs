@@ -26,6 +26,8 @@ namespace IXVEVO.Omen.Core.Model.AppIndexer.Models
         geforcenow,
         amazongames,
         OTHERS,
-        STAR_WARS_THE_OLD_REPUBLIC_PREVIEW_TEST_MODE
+        STAR_WARS_THE_OLD_REPUBLIC_PREVIEW_TEST_MODE,
+        // Games installed through the OMEN games store; they keep their config under the install folder (087).
+        OmenGames
     }
 }

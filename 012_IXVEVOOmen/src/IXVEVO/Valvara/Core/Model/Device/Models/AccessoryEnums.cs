@@ -186,6 +186,11 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             OmenFalcon3 = 134,
             OmenGxtXBaseStationCooling = 135,
             OmenGxtDockCooling = 136,
+            // Keyboards the V3 keyboard macro screens (037) name; no entry in AccessoryList.json
+            // detects them yet.
+            Taranis = 137,
+            Spektra_G3 = 138,
+            OmenSequencer = 139,
         } 
     }
 }

@@ -20,6 +20,10 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         Chevron,
         Ring,
         Outline,
-        Center
+        Center,
+        // Bit order of the 042 display model's VCP style table (bit 0, 1, 2).
+        NORMAL,
+        AIM,
+        CROSS_POINT
     }
 }

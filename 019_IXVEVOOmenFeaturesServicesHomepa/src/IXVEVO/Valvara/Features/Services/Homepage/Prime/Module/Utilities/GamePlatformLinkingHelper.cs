@@ -28,6 +28,10 @@ using IXVEVO.Omen.Features.Services.Games.Common.Events;
 using IXVEVO.Omen.Features.Services.Games.Common.GameList;
 using IXVEVO.Omen.Features.Services.Games.Common.GameList.Models;
 using IXVEVO.Omen.Features.Services.Games.Common.Repository;
+using BasicAuthorizationProvider = IXVEVO.Omen.Core.Utilities.BasicAuthorizationProvider;
+using HttpRequestBuilder = IXVEVO.UnifiedLogin.Utilities.HttpRequestBuilder;
+using HttpRequestHelper = IXVEVO.UnifiedLogin.Utilities.HttpRequestHelper;
+using ServerStack = IXVEVO.UnifiedLogin.Utilities.ServerStack;
 
 namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.Utilities
 {
@@ -117,7 +121,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.Utilities
             catch (Exception e)
             {
                 _eventAggregator.GetEvent<FinishUnlinkPlatformProcessEvent>().Publish(false);
-                this.LogException(e, caller: nameof(PlatformUnLinkHandler));
+                this.LogException(e, methodName: nameof(PlatformUnLinkHandler));
                 return;
             }
 
@@ -282,7 +286,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.Utilities
                 }
                 catch (Exception e)
                 {
-                    this.LogException(e, caller: nameof(StartListenerLoop));
+                    this.LogException(e, methodName: nameof(StartListenerLoop));
                     // Every StartListening call adds a prefix to the listener's Prefixes.
                     // Replacing the listener after a failure means the next attempt registers only
                     // the new port, and old port prefixes do not pile up.
@@ -322,7 +326,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.Utilities
             }
             catch (Exception e)
             {
-                this.LogException(e, caller: nameof(StartListening));
+                this.LogException(e, methodName: nameof(StartListening));
                 throw e;
             }
 
@@ -495,7 +499,7 @@ public async Task<bool> SetSteamGameListAsync(string steamId)
 
     // Get missing games comparing against database
     var missingGames = _gamesLiteRepository
-                        .GetMissingGamesFromDatabase(steamGameList, Core.Model.AppIndexer.Models.Platform.Steam)
+                        .GetMissingGamesFromDatabase(steamGameList, Core.Model.AppIndexer.Models.Platform.steam)
                         .ToList();
     
     // Only games not already in the database are sent on for lookup, so a resync with no new games
@@ -573,7 +577,7 @@ private async Task SaveGamesFromAppListAsync(List<GameNamesAndPlatformID> gameLi
                     if (totalLogs > 0)
                     {
                         totalLogs--;
-                        this.LogException(e, caller: nameof(BuildMetadataIdRequestGameNameList));
+                        this.LogException(e, methodName: nameof(BuildMetadataIdRequestGameNameList));
                     }
                 }
             }
@@ -681,7 +685,7 @@ private async Task SaveGamesFromAppListAsync(List<GameNamesAndPlatformID> gameLi
             }
             catch (Exception e)
             {
-                this.LogException(e, caller: nameof(FetchAndSaveGameData));
+                this.LogException(e, methodName: nameof(FetchAndSaveGameData));
             }
         }
 
@@ -943,7 +947,7 @@ private async Task SaveGamesFromAppListAsync(List<GameNamesAndPlatformID> gameLi
             {
                 httpRequestBuilder.Endpoint = PrimeModuleStatics.SupportedPlatformsLinkDev;
             }
-            else if (s.CurrentServerStack == ServerStack.Stg)
+            else if (s.CurrentServerStack == ServerStack.Staging)
             {
                 httpRequestBuilder.Endpoint = PrimeModuleStatics.SupportedPlatformsLinkStg;
             }
@@ -999,7 +1003,7 @@ private async Task SaveGamesFromAppListAsync(List<GameNamesAndPlatformID> gameLi
             }
             catch (Exception e)
             {
-                this.LogException(e, caller: nameof(ResyncPlatformAsync));
+                this.LogException(e, methodName: nameof(ResyncPlatformAsync));
                 return false;
             }
             finally
