@@ -20,19 +20,19 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV3
 
             // Each page is added only when its mouse is attached and no view of that name is
             // already in the region, so a second initialization adds no duplicate.
-            if (Core.Model.Device.Models.DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Daffy_V2) &&
+            if (Core.Model.Device.Models.DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Mouse_Daffy2) &&
                 featureRegion.GetView("Daffy2MacroControl") == null)
             {
                 _ = featureRegion.Add(new Views.Daffy2MacroControl(), "Daffy2MacroControl");
             }
 
-            if (Core.Model.Device.Models.DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Drake_V2) &&
+            if (Core.Model.Device.Models.DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Mouse_Drake2) &&
                 featureRegion.GetView("Drake2MacroControl") == null)
             {
                 _ = featureRegion.Add(new Views.Drake2MacroControl(), "Drake2MacroControl");
             }
 
-            if (Core.Model.Device.Models.DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Jolteon_V2) &&
+            if (Core.Model.Device.Models.DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Mouse_Jolteon) &&
                 featureRegion.GetView("JolteonMacroControl") == null)
             {
                 _ = featureRegion.Add(new Views.JolteonMacroControl(), "JolteonMacroControl");

@@ -5,7 +5,6 @@ using System;
 using IXVEVO.Omen.Features.Services.Homepage.Module.Views;
 
 using System.Runtime.CompilerServices;
-using static IXVEVO.Omen.Core.UI.Common.Models.ChipControlLight;
 
 namespace IXVEVO.Omen.Features.Services.Homepage.Module.Models
 {

@@ -3,7 +3,6 @@ using IXVEVO.Omen.Core.UI.Common.Models;
 using Prism.Commands;
 using System.Windows.Media;
 using System.Windows;
-using IXVEVO.Omen.Features.Services.Homepage.Module.Interface;
 
 namespace IXVEVO.Omen.Features.Services.Homepage.Module.Models
 {

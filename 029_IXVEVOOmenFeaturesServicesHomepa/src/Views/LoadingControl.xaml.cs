@@ -1,13 +1,8 @@
-using static IXVEVO.Omen.Core.Model.WebHelper;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using static IXVEVO.Omen.Core.Common.CommonHelper;
-using static IXVEVO.Omen.Core.Model.Constants;
-using static IXVEVO.Omen.Core.Model.Constants.FileConstants;
 using static IXVEVO.Omen.Core.UI.Common.Utilities.XamlAnimatedGifHelper;
 using Prism.Modularity;
-using static IXVEVO.Omen.Core.Model.Constants.CultureConstants;
 using System.Windows.Threading;
 using IXVEVO.Omen.Core.UI.Common.Utilities;
 

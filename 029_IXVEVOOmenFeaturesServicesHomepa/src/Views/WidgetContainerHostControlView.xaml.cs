@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using System.Windows.Interop;
-using IXVEVO.Omen.Core.UI.Common.Modularity;
 using Prism.Events;
 using IXVEVO.Omen.Core.Model;
 using System.Reflection;
@@ -11,7 +10,6 @@ using System.Diagnostics.Eventing.Reader;
 using IXVEVO.Omen.Features.Services.Homepage.Module.Events;
 using IXVEVO.Omen.Features.Services.Homepage.Module.Models;
 using System.Runtime.CompilerServices;
-using static IXVEVO.Omen.Core.Model.Constants.CultureConstants;
 
 namespace IXVEVO.Omen.Features.Services.Homepage.Module.Views
 {

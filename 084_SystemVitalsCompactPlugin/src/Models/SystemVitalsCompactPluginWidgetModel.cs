@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Reflection;
 using System.Threading.Tasks;
-using static IXVEVO.Omen.Core.Common.Utilities.SystemAdvPerformanceHelper;
+using SystemAdvPerformanceHelper = IXVEVO.Omen.Core.Common.Utilities.SystemAdvPerformanceHelper;
 
 namespace SystemVitalsCompactPlugin.Models
 {

@@ -14,6 +14,7 @@ using IXVEVO.Omen.Core.Common.Enums;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Utilities;
+using IXVEVO.Omen.Core.Utilities.Enums;
 using IXVEVO.Omen.Core.Common.Events;
 using Microsoft.Win32;
 using Prism.Mvvm;
@@ -151,10 +152,10 @@ namespace SystemVitalsCompactPlugin.ViewModels
 		/// </summary>
 		public static readonly Dictionary<TemperatureState, SolidColorBrush> _temperatureColor = new Dictionary<TemperatureState, SolidColorBrush>()
 		{
-			{ TemperatureState.None, new SolidColorBrush(Color.FromArgb(255, 0xEE, 0xEE, 0xEE)) },
-			{ TemperatureState.Green, new SolidColorBrush(Color.FromArgb(255, 0x0F, 0xFA, 0x84)) },
-			{ TemperatureState.Orange, new SolidColorBrush(Color.FromArgb(255, 0xFF, 0xA3, 0x38)) },
-			{ TemperatureState.Red, new SolidColorBrush(Color.FromArgb(255, 0xF9, 0x35, 0x0F)) }
+			{ TemperatureState.Unknown, new SolidColorBrush(Color.FromArgb(255, 0xEE, 0xEE, 0xEE)) },
+			{ TemperatureState.Normal, new SolidColorBrush(Color.FromArgb(255, 0x0F, 0xFA, 0x84)) },
+			{ TemperatureState.Warning, new SolidColorBrush(Color.FromArgb(255, 0xFF, 0xA3, 0x38)) },
+			{ TemperatureState.Overheating, new SolidColorBrush(Color.FromArgb(255, 0xF9, 0x35, 0x0F)) }
 		};
 
 		FileHandler fh = new FileHandler();
@@ -214,7 +215,7 @@ namespace SystemVitalsCompactPlugin.ViewModels
 			SystemEvents.UserPreferenceChanged += SystemEvents_UserPreferenceChanged;
 
 			_sysHighLightColor = new SolidColorBrush { Color = SystemColors.HighlightColor };
-			if (_theme.CurrentTheme == Enums.ThemesEnum.Dark || _theme.CurrentTheme == Enums.ThemesEnum.Contrast)
+			if (_theme.CurrentTheme == ThemesEnum.HighContrastDarkTheme || _theme.CurrentTheme == ThemesEnum.HighContrastLightTheme)
 			{
 				InfoBorderBrush_Hover = _sysHighLightColor;
 			}
@@ -386,7 +387,7 @@ namespace SystemVitalsCompactPlugin.ViewModels
 			{
 				item.MenuBGTransparency = BackgroundTransparency;
 
-				if (_theme.CurrentTheme == Enums.ThemesEnum.Dark || _theme.CurrentTheme == Enums.ThemesEnum.Contrast)
+				if (_theme.CurrentTheme == ThemesEnum.HighContrastDarkTheme || _theme.CurrentTheme == ThemesEnum.HighContrastLightTheme)
 				{
 					// Opacity is set on the brush itself. In dark and high-contrast themes the
 					// background follows the system window colour.
@@ -463,7 +464,7 @@ namespace SystemVitalsCompactPlugin.ViewModels
 				_theme.ApplyTheme();
 
 				_sysHighLightColor = new SolidColorBrush { Color = SystemColors.HighlightColor };
-				if (_theme.CurrentTheme == Enums.ThemesEnum.Dark || _theme.CurrentTheme == Enums.ThemesEnum.Contrast)
+				if (_theme.CurrentTheme == ThemesEnum.HighContrastDarkTheme || _theme.CurrentTheme == ThemesEnum.HighContrastLightTheme)
 				{
 					InfoBorderBrush_Hover = _sysHighLightColor;
 				}
@@ -534,7 +535,7 @@ namespace SystemVitalsCompactPlugin.ViewModels
 										// Dark and high-contrast themes use the system highlight
 										// colour instead of the temperature colours, to keep
 										// contrast readable.
-										if (_theme.CurrentTheme == Enums.ThemesEnum.Dark || _theme.CurrentTheme == Enums.ThemesEnum.Contrast)
+										if (_theme.CurrentTheme == ThemesEnum.HighContrastDarkTheme || _theme.CurrentTheme == ThemesEnum.HighContrastLightTheme)
 										{
 											GPU.MenuColorEx = _sysHighLightColor;
 										}
@@ -554,7 +555,7 @@ namespace SystemVitalsCompactPlugin.ViewModels
 										CPU.MenuData2 = _cpu_Perf_Data.TemperatureString;
 										CPU.MenuAutomationId = CPU.MenuName + " " + CPU.MenuData + " " + CPU.MenuData2;
 
-										if (_theme.CurrentTheme == Enums.ThemesEnum.Dark || _theme.CurrentTheme == Enums.ThemesEnum.Contrast)
+										if (_theme.CurrentTheme == ThemesEnum.HighContrastDarkTheme || _theme.CurrentTheme == ThemesEnum.HighContrastLightTheme)
 										{
 											CPU.MenuColorEx = _sysHighLightColor;
 										}

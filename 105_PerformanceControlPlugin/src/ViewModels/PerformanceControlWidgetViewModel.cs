@@ -187,10 +187,10 @@ namespace PerformanceControlPlugin.ViewModels
 
         public static readonly Dictionary<TemperatureState, SolidColorBrush> _temperatureColor = new Dictionary<TemperatureState, SolidColorBrush>
         {
-            {TemperatureState.Default, new SolidColorBrush(Color.FromArgb(255, 238, 238, 238))},
+            {TemperatureState.Unknown, new SolidColorBrush(Color.FromArgb(255, 238, 238, 238))},
             {TemperatureState.Normal, new SolidColorBrush(Color.FromArgb(255, 15, 250, 132))},
             {TemperatureState.Warning, new SolidColorBrush(Color.FromArgb(255, 255, 163, 56))},
-            {TemperatureState.Critical, new SolidColorBrush(Color.FromArgb(255, 249, 53, 15))},
+            {TemperatureState.Overheating, new SolidColorBrush(Color.FromArgb(255, 249, 53, 15))},
         };
 
         private List<Config> _configs = new List<Config>();
@@ -335,7 +335,7 @@ namespace PerformanceControlPlugin.ViewModels
         /// HPPerfOC_SetNewLegacyFanMode to the foreground service. OnFanModeClick relies on that
         /// when it forces FanMode.Performance.
         /// </summary>
-        private FanMode _currentLegacyFanMode = FanMode.Default;
+        private FanMode _currentLegacyFanMode = FanMode.Normal;
         public FanMode CurrentLegacyFanMode
         {
             get => _currentLegacyFanMode;
@@ -502,11 +502,11 @@ namespace PerformanceControlPlugin.ViewModels
             GPU_Temperature_Text = "--";
             // High-contrast themes use the system highlight colour instead of the fixed
             // temperature palette.
-            GPU_Temperature_Color = _theme.CurrentTheme == ThemesEnum.Default ? _temperatureColor[TemperatureState.Default] : _windowHighlightColor;
+            GPU_Temperature_Color = _theme.CurrentTheme == ThemesEnum.DefaultTheme ? _temperatureColor[TemperatureState.Unknown] : _windowHighlightColor;
 
             // Set Initial Temperature Text Color            
             CPU_Temperature_Text = "--";
-            CPU_Temperature_Color = _theme.CurrentTheme == ThemesEnum.Default ? _temperatureColor[TemperatureState.Default] : _windowHighlightColor;
+            CPU_Temperature_Color = _theme.CurrentTheme == ThemesEnum.DefaultTheme ? _temperatureColor[TemperatureState.Unknown] : _windowHighlightColor;
 
             IsAutoSwitchingToEcoMode = false;     
 
@@ -605,7 +605,7 @@ namespace PerformanceControlPlugin.ViewModels
             // High-contrast themes build every brush from the system colours; the default theme
             // uses fixed greys (33, 33, 33 and 24, 24, 24). The same brush instance is shared by
             // several properties, so changing one brush changes all of them.
-            if (_theme.CurrentTheme == ThemesEnum.HighContrast1 || _theme.CurrentTheme == ThemesEnum.HighContrast2)
+            if (_theme.CurrentTheme == ThemesEnum.HighContrastDarkTheme || _theme.CurrentTheme == ThemesEnum.HighContrastLightTheme)
             {
                 {
                     SolidColorBrush temp = new SolidColorBrush { Color = SystemColors.WindowColor };
@@ -663,7 +663,7 @@ namespace PerformanceControlPlugin.ViewModels
 
         private void UpdateTextColor()
         {
-            if (_theme.CurrentTheme == ThemesEnum.HighContrast1 || _theme.CurrentTheme == ThemesEnum.HighContrast2)
+            if (_theme.CurrentTheme == ThemesEnum.HighContrastDarkTheme || _theme.CurrentTheme == ThemesEnum.HighContrastLightTheme)
             {
                 {
                     SolidColorBrush temp = new SolidColorBrush { Color = SystemColors.WindowColor };
@@ -798,7 +798,7 @@ namespace PerformanceControlPlugin.ViewModels
                 {
                     var data = JsonConvert.DeserializeObject<PerformanceMonitorData_Simple>(message.SendParameter as string);
                     GPU_Temperature_Text = data.TemperatureString;
-                    GPU_Temperature_Color = _theme.CurrentTheme == ThemesEnum.Default ? _temperatureColor[data.TemperatureState] : _windowHighlightColor;
+                    GPU_Temperature_Color = _theme.CurrentTheme == ThemesEnum.DefaultTheme ? _temperatureColor[data.TemperatureState] : _windowHighlightColor;
                 });
             }
             else if (message.FuncType == (int)PipeOpCode.Perf_OPCode_EnableDataCPU)
@@ -807,7 +807,7 @@ namespace PerformanceControlPlugin.ViewModels
                 {
                     var data = JsonConvert.DeserializeObject<PerformanceMonitorData_Simple>(message.SendParameter as string);
                     CPU_Temperature_Text = data.TemperatureString;
-                    CPU_Temperature_Color = _theme.CurrentTheme == ThemesEnum.Default ? _temperatureColor[data.TemperatureState] : _windowHighlightColor;
+                    CPU_Temperature_Color = _theme.CurrentTheme == ThemesEnum.DefaultTheme ? _temperatureColor[data.TemperatureState] : _windowHighlightColor;
                 });
             }
         }
@@ -1165,7 +1165,7 @@ namespace PerformanceControlPlugin.ViewModels
             {
                 if (CurrentPerformanceMode == PerformanceMode.Performance || CurrentPerformanceMode == PerformanceMode.Extreme)
                 {
-                    CurrentLegacyFanMode = FanMode.Performance;
+                    CurrentLegacyFanMode = FanMode.Turbo;
                 }
             }
 

@@ -51,10 +51,10 @@ namespace SystemVitals.ViewModels
         /// </summary>
         public static readonly Dictionary<TemperatureState, SolidColorBrush> _temperatureColor = new Dictionary<TemperatureState, SolidColorBrush>
         {
-            { TemperatureState.NOT_RECOGNIZED, new SolidColorBrush(Color.FromArgb(255, 238, 238, 238)) },
-            { TemperatureState.OPTIMIZED, new SolidColorBrush(Color.FromArgb(255, 15, 250, 132)) },
-            { TemperatureState.WARMING, new SolidColorBrush(Color.FromArgb(255, 255, 163, 56)) },
-            { TemperatureState.OVERHEATED, new SolidColorBrush(Color.FromArgb(255, 249, 53, 15)) }
+            { TemperatureState.Unknown, new SolidColorBrush(Color.FromArgb(255, 238, 238, 238)) },
+            { TemperatureState.Normal, new SolidColorBrush(Color.FromArgb(255, 15, 250, 132)) },
+            { TemperatureState.Warning, new SolidColorBrush(Color.FromArgb(255, 255, 163, 56)) },
+            { TemperatureState.Overheating, new SolidColorBrush(Color.FromArgb(255, 249, 53, 15)) }
         };
 
         /// <summary>
@@ -174,7 +174,7 @@ namespace SystemVitals.ViewModels
 
             if (_pipeServer == null)
             {
-                _pipeServer = new PipeServerV3("IXVEVO.Omen.Overlay.SystemVitals" + Process.GetCurrentProcess().SessionId, ReceiveMsg, isSecured: false, serializer: null);
+                _pipeServer = new PipeServerV3("IXVEVO.Omen.Overlay.SystemVitals" + Process.GetCurrentProcess().SessionId, ReceiveMsg, isNameRandomized: false, serializer: null);
                 _pipeServer.StartServer();
             }
 
@@ -190,7 +190,7 @@ namespace SystemVitals.ViewModels
 
             if (_pipeServer_PerformanceMonitor == null)
             {
-                _pipeServer_PerformanceMonitor = new PipeServerV3(_pipeServer_PerformanceMonitorName, ReceiveMsg_PerformanceMonitor, isSecured: false, serializer: null);
+                _pipeServer_PerformanceMonitor = new PipeServerV3(_pipeServer_PerformanceMonitorName, ReceiveMsg_PerformanceMonitor, isNameRandomized: false, serializer: null);
                 _pipeServer_PerformanceMonitor.StartServer();
             }
 
@@ -488,7 +488,7 @@ namespace SystemVitals.ViewModels
             {
                 item.MenuBGTransparency = BackgroundTransparency;
 
-                if (_theme.CurrentTheme == ThemesEnum.HCBlack || _theme.CurrentTheme == ThemesEnum.HCWhite)
+                if (_theme.CurrentTheme == ThemesEnum.HighContrastDarkTheme || _theme.CurrentTheme == ThemesEnum.HighContrastLightTheme)
                 {
                     SolidColorBrush tmp = new SolidColorBrush { Color = SystemColors.WindowColor };
                     tmp.Opacity = BackgroundTransparency;
@@ -507,7 +507,7 @@ namespace SystemVitals.ViewModels
 
             OmenPubSubEventBase<SystemPerformanceEvent, ObservableCollection<MenuItem>>.Instance.Publish(_systemPerformanceCollection);
 
-            if (_theme.CurrentTheme == ThemesEnum.HCBlack || _theme.CurrentTheme == ThemesEnum.HCWhite)
+            if (_theme.CurrentTheme == ThemesEnum.HighContrastDarkTheme || _theme.CurrentTheme == ThemesEnum.HighContrastLightTheme)
             {
                 SolidColorBrush tmp = new SolidColorBrush { Color = SystemColors.WindowTextColor };
                 tmp.Opacity = BackgroundTransparency;
@@ -715,7 +715,7 @@ namespace SystemVitals.ViewModels
                                                 gpuMenuItem.MenuData = _gpu_Perf_Data.UsageString;
                                                 gpuMenuItem.MenuData2 = _gpu_Perf_Data.TemperatureString;
                                                 gpuMenuItem.MenuAutomationId = gpuMenuItem.MenuName + " " + gpuMenuItem.MenuData + " " + gpuMenuItem.MenuData2;
-                                                if (_theme.CurrentTheme == ThemesEnum.HCBlack || _theme.CurrentTheme == ThemesEnum.HCWhite)
+                                                if (_theme.CurrentTheme == ThemesEnum.HighContrastDarkTheme || _theme.CurrentTheme == ThemesEnum.HighContrastLightTheme)
                                                 {
                                                     gpuMenuItem.MenuColorEx = _sysHighLightColor;
                                                 }
@@ -738,7 +738,7 @@ namespace SystemVitals.ViewModels
                                                 cpuMenuItem.MenuData = _cpu_Perf_Data.UsageString;
                                                 cpuMenuItem.MenuData2 = _cpu_Perf_Data.TemperatureString;
                                                 cpuMenuItem.MenuAutomationId = cpuMenuItem.MenuName + " " + cpuMenuItem.MenuData + " " + cpuMenuItem.MenuData2;
-                                                if (_theme.CurrentTheme == ThemesEnum.HCBlack || _theme.CurrentTheme == ThemesEnum.HCWhite)
+                                                if (_theme.CurrentTheme == ThemesEnum.HighContrastDarkTheme || _theme.CurrentTheme == ThemesEnum.HighContrastLightTheme)
                                                 {
                                                     cpuMenuItem.MenuColorEx = _sysHighLightColor;
                                                 }

@@ -31,12 +31,12 @@ public class Daffy2MacroControlModel : AccessoryMouseMacroControlModelV3
             // position and style-name tables.
             _allButtonCollectionType ??= new()
             {
-                { AccessoryMacroPhysicalButton.MouseMacroButton1, MKey.M1 },
-                { AccessoryMacroPhysicalButton.MouseMacroButton2, MKey.M2 },
-                { AccessoryMacroPhysicalButton.MouseMacroButton3, MKey.M3 },
-                { AccessoryMacroPhysicalButton.MouseMacroButton4, MKey.M4 },
-                { AccessoryMacroPhysicalButton.MouseMacroButton5, MKey.M5 },
-                { AccessoryMacroPhysicalButton.MouseMacroButton6, MKey.M6 },
+                { AccessoryMacroPhysicalButton.Mouse_Daffy2_M1, MKey.M1 },
+                { AccessoryMacroPhysicalButton.Mouse_Daffy2_M2, MKey.M2 },
+                { AccessoryMacroPhysicalButton.Mouse_Daffy2_M3, MKey.M3 },
+                { AccessoryMacroPhysicalButton.Mouse_Daffy2_M4, MKey.M4 },
+                { AccessoryMacroPhysicalButton.Mouse_Daffy2_M5, MKey.M5 },
+                { AccessoryMacroPhysicalButton.Mouse_Daffy2_M6, MKey.M6 },
             };
             return _allButtonCollectionType;
         }
@@ -51,12 +51,12 @@ public class Daffy2MacroControlModel : AccessoryMouseMacroControlModelV3
             // 0,46,329,0.
             _allButtonCollectionPos ??= new()
             {
-                { AccessoryMacroPhysicalButton.MouseMacroButton1, new Point(509, 145) },
-                { AccessoryMacroPhysicalButton.MouseMacroButton2, new Point(151, 145) },
-                { AccessoryMacroPhysicalButton.MouseMacroButton3, new Point(329, 46) },
-                { AccessoryMacroPhysicalButton.MouseMacroButton4, new Point(151, 248) },
-                { AccessoryMacroPhysicalButton.MouseMacroButton5, new Point(509, 273) },
-                { AccessoryMacroPhysicalButton.MouseMacroButton6, new Point(509, 377) },
+                { AccessoryMacroPhysicalButton.Mouse_Daffy2_M1, new Point(509, 145) },
+                { AccessoryMacroPhysicalButton.Mouse_Daffy2_M2, new Point(151, 145) },
+                { AccessoryMacroPhysicalButton.Mouse_Daffy2_M3, new Point(329, 46) },
+                { AccessoryMacroPhysicalButton.Mouse_Daffy2_M4, new Point(151, 248) },
+                { AccessoryMacroPhysicalButton.Mouse_Daffy2_M5, new Point(509, 273) },
+                { AccessoryMacroPhysicalButton.Mouse_Daffy2_M6, new Point(509, 377) },
             };
             return _allButtonCollectionPos;
         }
@@ -69,12 +69,12 @@ public class Daffy2MacroControlModel : AccessoryMouseMacroControlModelV3
             // must exist in Utilities.Resources.
             _allButtonCollectionStyleName ??= new()
             {
-                { AccessoryMacroPhysicalButton.MouseMacroButton1, "Top_InfoDisplayStyle" },
-                { AccessoryMacroPhysicalButton.MouseMacroButton2, "Top_InfoDisplayStyle" },
-                { AccessoryMacroPhysicalButton.MouseMacroButton3, "Top_InfoDisplayStyle" },
-                { AccessoryMacroPhysicalButton.MouseMacroButton4, "Bottom_InfoDisplayStyle" },
-                { AccessoryMacroPhysicalButton.MouseMacroButton5, "Bottom_InfoDisplayStyle" },
-                { AccessoryMacroPhysicalButton.MouseMacroButton6, "Bottom_InfoDisplayStyle" },
+                { AccessoryMacroPhysicalButton.Mouse_Daffy2_M1, "Top_InfoDisplayStyle" },
+                { AccessoryMacroPhysicalButton.Mouse_Daffy2_M2, "Top_InfoDisplayStyle" },
+                { AccessoryMacroPhysicalButton.Mouse_Daffy2_M3, "Top_InfoDisplayStyle" },
+                { AccessoryMacroPhysicalButton.Mouse_Daffy2_M4, "Bottom_InfoDisplayStyle" },
+                { AccessoryMacroPhysicalButton.Mouse_Daffy2_M5, "Bottom_InfoDisplayStyle" },
+                { AccessoryMacroPhysicalButton.Mouse_Daffy2_M6, "Bottom_InfoDisplayStyle" },
             };
             return _allButtonCollectionStyleName;
         }

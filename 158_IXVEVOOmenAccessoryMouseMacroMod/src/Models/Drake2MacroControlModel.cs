@@ -30,12 +30,12 @@ public class Drake2MacroControlModel : AccessoryMouseMacroControlModelV3
             // position and style-name tables.
             _allButtonCollectionType ??= new()
             {
-                { AccessoryMacroPhysicalButton.MacroButton1, MKey.M1 },
-                { AccessoryMacroPhysicalButton.MacroButton2, MKey.M2 },
-                { AccessoryMacroPhysicalButton.MacroButton3, MKey.M3 },
-                { AccessoryMacroPhysicalButton.MacroButton4, MKey.M4 },
-                { AccessoryMacroPhysicalButton.MacroButton5, MKey.M5 },
-                { AccessoryMacroPhysicalButton.MacroButton6, MKey.M6 },
+                { AccessoryMacroPhysicalButton.Mouse_Drake2_M1, MKey.M1 },
+                { AccessoryMacroPhysicalButton.Mouse_Drake2_M2, MKey.M2 },
+                { AccessoryMacroPhysicalButton.Mouse_Drake2_M3, MKey.M3 },
+                { AccessoryMacroPhysicalButton.Mouse_Drake2_M4, MKey.M4 },
+                { AccessoryMacroPhysicalButton.Mouse_Drake2_M5, MKey.M5 },
+                { AccessoryMacroPhysicalButton.Mouse_Drake2_M6, MKey.M6 },
             };
             return _allButtonCollectionType;
         }
@@ -49,12 +49,12 @@ public class Drake2MacroControlModel : AccessoryMouseMacroControlModelV3
             // For example, MacroButton2 gives a margin of 0,145,151,0.
             _allButtonCollectionPos ??= new()
             {
-                { AccessoryMacroPhysicalButton.MacroButton1, new Point(509, 145) },
-                { AccessoryMacroPhysicalButton.MacroButton2, new Point(151, 145) },
-                { AccessoryMacroPhysicalButton.MacroButton3, new Point(329, 46) },
-                { AccessoryMacroPhysicalButton.MacroButton4, new Point(151, 248) },
-                { AccessoryMacroPhysicalButton.MacroButton5, new Point(509, 273) },
-                { AccessoryMacroPhysicalButton.MacroButton6, new Point(509, 377) },
+                { AccessoryMacroPhysicalButton.Mouse_Drake2_M1, new Point(509, 145) },
+                { AccessoryMacroPhysicalButton.Mouse_Drake2_M2, new Point(151, 145) },
+                { AccessoryMacroPhysicalButton.Mouse_Drake2_M3, new Point(329, 46) },
+                { AccessoryMacroPhysicalButton.Mouse_Drake2_M4, new Point(151, 248) },
+                { AccessoryMacroPhysicalButton.Mouse_Drake2_M5, new Point(509, 273) },
+                { AccessoryMacroPhysicalButton.Mouse_Drake2_M6, new Point(509, 377) },
             };
             return _allButtonCollectionPos;
         }
@@ -67,12 +67,12 @@ public class Drake2MacroControlModel : AccessoryMouseMacroControlModelV3
             // out here throws while the styles are being built.
             _allButtonCollectionStyleName ??= new()
             {
-                { AccessoryMacroPhysicalButton.MacroButton1, "Top_InfoDisplayStyle" },
-                { AccessoryMacroPhysicalButton.MacroButton2, "Top_InfoDisplayStyle" },
-                { AccessoryMacroPhysicalButton.MacroButton3, "Top_InfoDisplayStyle" },
-                { AccessoryMacroPhysicalButton.MacroButton4, "Bottom_InfoDisplayStyle" },
-                { AccessoryMacroPhysicalButton.MacroButton5, "Bottom_InfoDisplayStyle" },
-                { AccessoryMacroPhysicalButton.MacroButton6, "Bottom_InfoDisplayStyle" },
+                { AccessoryMacroPhysicalButton.Mouse_Drake2_M1, "Top_InfoDisplayStyle" },
+                { AccessoryMacroPhysicalButton.Mouse_Drake2_M2, "Top_InfoDisplayStyle" },
+                { AccessoryMacroPhysicalButton.Mouse_Drake2_M3, "Top_InfoDisplayStyle" },
+                { AccessoryMacroPhysicalButton.Mouse_Drake2_M4, "Bottom_InfoDisplayStyle" },
+                { AccessoryMacroPhysicalButton.Mouse_Drake2_M5, "Bottom_InfoDisplayStyle" },
+                { AccessoryMacroPhysicalButton.Mouse_Drake2_M6, "Bottom_InfoDisplayStyle" },
             };
             return _allButtonCollectionStyleName;
         }

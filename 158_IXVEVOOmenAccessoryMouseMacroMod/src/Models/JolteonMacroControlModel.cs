@@ -11,16 +11,16 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV3.Models
 {
     public class JolteonMacroControlModel : AccessoryMouseMacroControlModelV3
     {
-        public override AccessoryType Type => AccessoryType.HCB;
+        public override AccessoryType Type => AccessoryType.Mouse_Jolteon;
 
         public override string ControlName => "JolteonMacroControl";
 
         /// <summary>
-        /// The hardware key for each button comes from the shared table for AccessoryType.HCB, so
+        /// The hardware key for each button comes from the shared table for AccessoryType.Mouse_Jolteon, so
         /// it must agree with Type above.
         /// </summary>
         public override Dictionary<AccessoryMacroPhysicalButton, byte> KeyConvertTable
-            => HardwareIndexHelper.MacroHardwareIndexTable[AccessoryType.HCB];
+            => HardwareIndexHelper.MacroHardwareIndexTable[AccessoryType.Mouse_Jolteon];
 
         public override List<AccessoryMacroPhysicalButton> AllButtonCollection => AccessoryMacroConsts.AllButtonCollection_Jolteon;
 
@@ -32,12 +32,12 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV3.Models
                 // instance. The keys must match the buttons in AllButtonCollection.
                 _allButtonCollectionType ??= new Dictionary<AccessoryMacroPhysicalButton, MKey>
                 {
-                    { AccessoryMacroPhysicalButton.RightButton, MKey.LB },
-                    { AccessoryMacroPhysicalButton.LeftButton, MKey.LE },
-                    { AccessoryMacroPhysicalButton.ScrollWheelButton, MKey.MB },
-                    { AccessoryMacroPhysicalButton.SideButton1, MKey.UP },
-                    { AccessoryMacroPhysicalButton.SideButton2, MKey.LT },
-                    { AccessoryMacroPhysicalButton.Dpi, MKey.RT }
+                    { AccessoryMacroPhysicalButton.Mouse_Jolteon_M1, MKey.LB },
+                    { AccessoryMacroPhysicalButton.Mouse_Jolteon_M2, MKey.LE },
+                    { AccessoryMacroPhysicalButton.Mouse_Jolteon_M3, MKey.MB },
+                    { AccessoryMacroPhysicalButton.Mouse_Jolteon_M4, MKey.UP },
+                    { AccessoryMacroPhysicalButton.Mouse_Jolteon_M5, MKey.LT },
+                    { AccessoryMacroPhysicalButton.Mouse_Jolteon_M6, MKey.RT }
                 };
                 return _allButtonCollectionType;
             }
@@ -52,13 +52,13 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV3.Models
                 // top.
                 _allButtonCollectionPos ??= new Dictionary<AccessoryMacroPhysicalButton, Point>
                 {
-                    { AccessoryMacroPhysicalButton.RightButton, new Point(509, 145) },
-                    { AccessoryMacroPhysicalButton.LeftButton, new Point(151, 145) },
-                    { AccessoryMacroPhysicalButton.ScrollWheelButton, new Point(329, 46) },
-                    { AccessoryMacroPhysicalButton.SideButton1, new Point(151, 243) },
-                    { AccessoryMacroPhysicalButton.SideButton2, new Point(509, 273) },
+                    { AccessoryMacroPhysicalButton.Mouse_Jolteon_M1, new Point(509, 145) },
+                    { AccessoryMacroPhysicalButton.Mouse_Jolteon_M2, new Point(151, 145) },
+                    { AccessoryMacroPhysicalButton.Mouse_Jolteon_M3, new Point(329, 46) },
+                    { AccessoryMacroPhysicalButton.Mouse_Jolteon_M4, new Point(151, 243) },
+                    { AccessoryMacroPhysicalButton.Mouse_Jolteon_M5, new Point(509, 273) },
                     {
-                        AccessoryMacroPhysicalButton.Dpi, new Point(509, 377)
+                        AccessoryMacroPhysicalButton.Mouse_Jolteon_M6, new Point(509, 377)
                     }
                 };
                 return _allButtonCollectionPos;
@@ -74,12 +74,12 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV3.Models
                 // style resources.
                 _allButtonCollectionStyleName ??= new Dictionary<AccessoryMacroPhysicalButton, string>
                 {
-                    { AccessoryMacroPhysicalButton.RightButton, "Top_InfoDisplayStyle"},
-                    { AccessoryMacroPhysicalButton.LeftButton, "Top_InfoDisplayStyle"},
-                    { AccessoryMacroPhysicalButton.ScrollWheelButton, "Top_InfoDisplayStyle" },
-                    { AccessoryMacroPhysicalButton.SideButton1, "Bottom_InfoDisplayStyle"},
-                    { AccessoryMacroPhysicalButton.SideButton2, "Bottom_InfoDisplayStyle"},
-                    { AccessoryMacroPhysicalButton.Dpi, "Bottom_InfoDisplayStyle" }
+                    { AccessoryMacroPhysicalButton.Mouse_Jolteon_M1, "Top_InfoDisplayStyle"},
+                    { AccessoryMacroPhysicalButton.Mouse_Jolteon_M2, "Top_InfoDisplayStyle"},
+                    { AccessoryMacroPhysicalButton.Mouse_Jolteon_M3, "Top_InfoDisplayStyle" },
+                    { AccessoryMacroPhysicalButton.Mouse_Jolteon_M4, "Bottom_InfoDisplayStyle"},
+                    { AccessoryMacroPhysicalButton.Mouse_Jolteon_M5, "Bottom_InfoDisplayStyle"},
+                    { AccessoryMacroPhysicalButton.Mouse_Jolteon_M6, "Bottom_InfoDisplayStyle" }
                 };
                 return _allButtonCollectionStyleName;
             }

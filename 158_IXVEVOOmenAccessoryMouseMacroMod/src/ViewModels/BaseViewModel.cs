@@ -11,6 +11,7 @@ using IXVEVO.Omen.Core.UI.Common;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.Features.Services.Profiles.Common;
+using ProfileService = IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -333,7 +334,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV3.ViewModels
             Enum.TryParse(action, out KeyboardLightingConsts.CommonButtonActions actionEnum);
             switch (actionEnum)
             {
-                case KeyboardLightingConsts.CommonButtonActions.ResetToDefault:
+                case KeyboardLightingConsts.CommonButtonActions.Restore:
                     await RestoreToDefaultButtonClick(action);
                     gaAction = GaConstants.ActionResetToDefaultClicked;
                     break;
@@ -555,12 +556,12 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV3.ViewModels
                 bool? Tutorial = (bool?)parameters["Tutorial"];
                 if (Tutorial != null)
                 {
-                    var isFinish = _nativeModel.Storage.GetTutorialFinishState(AccessoryMacroFilter.MouseMacroCount);
+                    var isFinish = _nativeModel.Storage.GetTutorialFinishState(AccessoryMacroFilter.Mouse);
                     if (!isFinish)
                     {
                         TutorialFinishTip.MenuVisibility = true;
                     }
-                    _nativeModel.Storage.SaveTutorialFinishState(AccessoryMacroFilter.MouseMacroCount, (bool)Tutorial);
+                    _nativeModel.Storage.SaveTutorialFinishState(AccessoryMacroFilter.Mouse, (bool)Tutorial);
                 }
             }
             else
@@ -572,7 +573,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV3.ViewModels
                 // On first entry the tutorial opens automatically until its finish state has been
                 // saved.
                 await ModuleOnNavigatedInit();
-                var isFinish = _nativeModel.Storage.GetTutorialFinishState(AccessoryMacroFilter.MouseMacroCount);
+                var isFinish = _nativeModel.Storage.GetTutorialFinishState(AccessoryMacroFilter.Mouse);
                 if (!isFinish)
                 {
                     OnTutorialButtonClick(string.Empty);
@@ -640,7 +641,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV3.ViewModels
 
             // If presets were added or updated, the backup is retaken so the preset changes do not
             // count as pending edits.
-            if (await AccessoryMacroHelper.AddOrUpdatePresetAsync(_macroListAll, _nativeModel.Storage, AccessoryType.AccessoryMouseD2))
+            if (await AccessoryMacroHelper.AddOrUpdatePresetAsync(_macroListAll, _nativeModel.Storage, AccessoryType.Mouse))
             {
                 CloneMacroListToOriginal();
             }
@@ -723,7 +724,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV3.ViewModels
             Enum.TryParse(menuItem.ToString(), out AccessoryProfileListBottomButtons btnItem);
             switch (btnItem)
             {
-                case AccessoryProfileListBottomButtons.New:
+                case AccessoryProfileListBottomButtons.Add:
                     _regionManager.RequestNavigate("EntireRegion", "MacroCreatorControl", CreateMacroParameters(AccessoryMacroPopupSubMenuButton.New, null, null, _macroListAll));
                     break;
                 default:
@@ -787,7 +788,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV3.ViewModels
         {
             switch (state)
             {
-                case DragState.Drop:
+                case DragState.End:
                     // While dragging, every button shows the drop style. On drop, each button goes
                     // back to its own style.
                     foreach (var item in MKeyItemCollection)
@@ -795,7 +796,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV3.ViewModels
                         item.ViewModelDisplayStyle = _nativeModel.AllButtonCollectionStyle[item.Key];
                     }
                     break;
-                case DragState.Dragging:
+                case DragState.Process:
                     foreach (var item in MKeyItemCollection)
                     {
                         item.ViewModelDisplayStyle = Application.Current.Resources["InfoDropableStyle"] as Style;
@@ -825,9 +826,9 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV3.ViewModels
                     // shift to find the rectangle's left side.
                     var btnDropRectangle = new Rect(leftShift - item.MenuRight, MainModels.Consts.MainGridToMacroKeyCanvasTopShift + item.MenuTop, item.MenuWidth, item.MenuHeight);
                     var btnDropable = btnDropRectangle.Contains(mousePos);
-                    var btnDropMouseEntrance = btnDropable && state != DragState.Drop;
+                    var btnDropMouseEntrance = btnDropable && state != DragState.End;
                     item.MenuBackgroundColor = btnDropMouseEntrance ? AccessoryMacroConsts.KeySettingHoverBrush : AccessoryMacroConsts.KeySettingNormalBrush;
-                    if (btnDropable && state == DragState.Drop)
+                    if (btnDropable && state == DragState.End)
                     {
                         var btnItemList = (menuItem.RawData as AccessoryMacroItem).AppliedButtons;
                         // Dropping onto a button the macro already uses changes nothing.
@@ -1041,7 +1042,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV3.ViewModels
                 macroItem = new AccessoryMacroItem
                 {
                     Guid = Guid.NewGuid().ToString(),
-                    MultiKeyType = AccessoryMultiKeyType.Press
+                    MultiKeyType = AccessoryMultiKeyType.Default
                 };
             }
 
@@ -1122,14 +1123,14 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV3.ViewModels
 
                 if (pkey.MacrokeyData != null)
                 {
-                    if (pkey.MacrokeyData.MacroType == AccessoryMacroType.MOUSE)
+                    if (pkey.MacrokeyData.MacroType == AccessoryMacroType.Mouse)
                     {
-                        if (pkey.MacrokeyData.MouseAction == AccessoryMouseDefineTable.MouseLeftClick)
+                        if (pkey.MacrokeyData.MouseAction == AccessoryMouseDefineTable.MouseLeftButton)
                         {
                             left.Add(pkey.Key);
                             continue;
                         }
-                        else if (pkey.MacrokeyData.MouseAction == AccessoryMouseDefineTable.MouseRightClick)
+                        else if (pkey.MacrokeyData.MouseAction == AccessoryMouseDefineTable.MouseRightButton)
                         {
                             right.Add(pkey.Key);
                             continue;

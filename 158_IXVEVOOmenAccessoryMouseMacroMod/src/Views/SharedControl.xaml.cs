@@ -1,10 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using IXVEVO.Omen.Core.Common.Constants;
-using IXVEVO.Omen.Core.Common.ExtensionMethods;
 using IXVEVO.Omen.Core.Model.Device.Models;
-using IXVEVO.Omen.Core.Model.Macro;
-using IXVEVO.Omen.Core.Model.Localization;
 
 namespace IXVEVO.Omen.AccessoryMouseMacroModuleV3.Views
 {

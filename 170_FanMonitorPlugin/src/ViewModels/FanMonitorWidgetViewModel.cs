@@ -45,12 +45,12 @@ namespace FanMonitorPlugin.ViewModels
         private PipeServer _pipeServPC;
 
         readonly Dictionary<TemperatureState, SolidColorBrush> _temperatureColor = new Dictionary<TemperatureState, SolidColorBrush>() {
-            { TemperatureState.Normal,new SolidColorBrush(Color.FromArgb(255, 238, 238, 238)) },
-            { TemperatureState.Ok    ,new SolidColorBrush(Color.FromArgb(255, 15, 250, 132)) },
-            { TemperatureState.Warm  ,new SolidColorBrush(Color.FromArgb(255, 255, 163, 56)) },
-            { TemperatureState.Hot   ,new SolidColorBrush(Color.FromArgb(255, 249, 53, 15)) } };
+            { TemperatureState.Unknown,new SolidColorBrush(Color.FromArgb(255, 238, 238, 238)) },
+            { TemperatureState.Normal,new SolidColorBrush(Color.FromArgb(255, 15, 250, 132)) },
+            { TemperatureState.Warning,new SolidColorBrush(Color.FromArgb(255, 255, 163, 56)) },
+            { TemperatureState.Overheating,new SolidColorBrush(Color.FromArgb(255, 249, 53, 15)) } };
         readonly List<FanType> _fanOrderLst = new List<FanType>()
-        {FanType.SystemFan_1, FanType.SystemFan_4, FanType.SystemFan_2, FanType.SystemFan_5, FanType.SystemFan_3};
+        {FanType.Cpu, FanType.Pump, FanType.Gpu, FanType.Intake, FanType.Exhaust};
 
         private Brush _widgetBorderColor = new SolidColorBrush { Color = Color.FromRgb(33, 33, 33) };
         private Brush _widgetBackgroundColor = new SolidColorBrush { Color = Color.FromRgb(33, 33, 33) };
@@ -183,7 +183,7 @@ namespace FanMonitorPlugin.ViewModels
         private void ReceiveMsg_FanMonitorPipeClient(object pipeMsg)
         {
             PerseusRevMsg temp = (PerseusRevMsg)pipeMsg;
-            if (temp.FuncType == (int)PerformanceControlCommand.PowerMode)
+            if (temp.FuncType == (int)PerformanceControlCmd.GetDTFanNames)
             {
                 string jsonString = temp.SendParameter as string;
                 if (!string.IsNullOrEmpty(jsonString))
@@ -355,12 +355,12 @@ namespace FanMonitorPlugin.ViewModels
                     // and the CPU reading to First(). The two are swapped on screen if the order
                     // in GetHWLists changes.
                     HWLists.Last().MenuData = data.TemperatureString;
-                    (HWLists.Last() as FanMenuItem).MenuDataBrush = _theme.CurrentTheme == ThemesEnum.Omen ? _temperatureColor[data.TemperatureState] : _windowHighLightColor;
+                    (HWLists.Last() as FanMenuItem).MenuDataBrush = _theme.CurrentTheme == ThemesEnum.DefaultTheme ? _temperatureColor[data.TemperatureState] : _windowHighLightColor;
                     break;
 
                 case PerformanceMonitorRegisterType.CPU_Temperature:
                     HWLists.First().MenuData = data.TemperatureString;
-                    (HWLists.First() as FanMenuItem).MenuDataBrush = _theme.CurrentTheme == ThemesEnum.Omen ? _temperatureColor[data.TemperatureState] : _windowHighLightColor;
+                    (HWLists.First() as FanMenuItem).MenuDataBrush = _theme.CurrentTheme == ThemesEnum.DefaultTheme ? _temperatureColor[data.TemperatureState] : _windowHighLightColor;
                     break;
 
             }
@@ -374,8 +374,8 @@ namespace FanMonitorPlugin.ViewModels
                 {
                      MenuName = "GPU:",
                      MenuData = "--",
-                     MenuBrush = _theme.CurrentTheme == ThemesEnum.Omen ? Brushes.White : _windowTextColor,
-                     MenuDataBrush = _theme.CurrentTheme == ThemesEnum.Omen ? Brushes.White : _windowHighLightColor,
+                     MenuBrush = _theme.CurrentTheme == ThemesEnum.DefaultTheme ? Brushes.White : _windowTextColor,
+                     MenuDataBrush = _theme.CurrentTheme == ThemesEnum.DefaultTheme ? Brushes.White : _windowHighLightColor,
                      MenuWidth = 100
 
                 },
@@ -383,8 +383,8 @@ namespace FanMonitorPlugin.ViewModels
                 {
                      MenuName = "CPU:",
                      MenuData = "--",
-                     MenuBrush = _theme.CurrentTheme == ThemesEnum.Omen ? Brushes.White : _windowTextColor,
-                     MenuDataBrush = _theme.CurrentTheme == ThemesEnum.Omen ? Brushes.White : _windowHighLightColor,
+                     MenuBrush = _theme.CurrentTheme == ThemesEnum.DefaultTheme ? Brushes.White : _windowTextColor,
+                     MenuDataBrush = _theme.CurrentTheme == ThemesEnum.DefaultTheme ? Brushes.White : _windowHighLightColor,
                      MenuWidth = 100
                 }
             };
@@ -406,8 +406,8 @@ namespace FanMonitorPlugin.ViewModels
                         MenuName = global::FanMonitorPlugin.Properties.Resources.Text_System_Fan,
                         MenuData = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Inactive,
                         MenuImage = FAN_IMAGE,
-                        MenuBrush = _theme.CurrentTheme == ThemesEnum.Omen ? Brushes.White : _windowTextColor,
-                        MenuDataBrush = _theme.CurrentTheme == ThemesEnum.Omen ? Brushes.White : _windowTextColor,
+                        MenuBrush = _theme.CurrentTheme == ThemesEnum.DefaultTheme ? Brushes.White : _windowTextColor,
+                        MenuDataBrush = _theme.CurrentTheme == ThemesEnum.DefaultTheme ? Brushes.White : _windowTextColor,
                         MenuWidth = 100,
                         MenuChecked = true,
                         MenuEnabled = false,
@@ -441,7 +441,7 @@ namespace FanMonitorPlugin.ViewModels
                     FanSettingsDT FanInfo = new FanSettingsDT()
                     {
                         FanName = global::FanMonitorPlugin.Properties.Resources.Text_System_Fan,
-                        FanType = FanType.SystemFan_1,
+                        FanType = FanType.Cpu,
                         FanIndex = 0
                     };
                     fans.Add(FanInfo);
@@ -508,7 +508,7 @@ namespace FanMonitorPlugin.ViewModels
             PipeClientV2 pipeClientV2 = new PipeClientV2("PerformanceControlFg" + Process.GetCurrentProcess().SessionId);
             var command = new IXVEVO.Omen.Core.Model.DataStructure.Structs.PerformanceControlMsg
             {
-                Command = (int)PerformanceControlCommand.PowerMode,
+                Command = (int)PerformanceControlCmd.GetDTFanNames,
                 Data = null
             };
             PerseusRevMsg msg = new PerseusRevMsg { SendParameter = command };
@@ -615,7 +615,7 @@ namespace FanMonitorPlugin.ViewModels
         {
             // Light themes use the system window colours, and all other themes use a fixed dark
             // gradient. Both use the same background opacity.
-            if (_theme.CurrentTheme == ThemesEnum.Dawn || _theme.CurrentTheme == ThemesEnum.Day)
+            if (_theme.CurrentTheme == ThemesEnum.HighContrastDarkTheme || _theme.CurrentTheme == ThemesEnum.HighContrastLightTheme)
             {
                 SolidColorBrush bGCBrush = new SolidColorBrush { Color = SystemColors.WindowColor };
                 bGCBrush.Opacity = BackgroundTransparency;

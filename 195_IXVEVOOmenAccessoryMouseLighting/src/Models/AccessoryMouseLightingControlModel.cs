@@ -220,7 +220,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.Models
                         {
                             // Preset themes outside these four are never compared, so changing
                             // between them reports no change.
-                            if (cacheEffectObj.Themes == KeyboardLightingConsts.KbThemes.Rainbow ||
+                            if (cacheEffectObj.Themes == KeyboardLightingConsts.KbThemes.SHOW_MODE_PRESET_RAINBOW ||
                                 cacheEffectObj.Themes == KeyboardLightingConsts.KbThemes.Quake ||
                                 cacheEffectObj.Themes == KeyboardLightingConsts.KbThemes.Game ||
                                 cacheEffectObj.Themes == KeyboardLightingConsts.KbThemes.White)

@@ -251,7 +251,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
             // inline.
             Dispatcher.CurrentDispatcher.BeginInvoke(new Action(() =>
             {
-                var accType = Core.Model.Device.Models.AccessoryEnums.AccessoryType.AccessoryMouse;
+                var accType = Core.Model.Device.Models.AccessoryEnums.AccessoryType.Mouse;
                 if (Core.Model.Device.Models.DeviceModel.Instance.IsAccessoryAttached(accType))
                 {
                     // Repeated attach notifications while the mouse stays attached are ignored.
@@ -397,12 +397,12 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
 
             switch (commonButtonActions)
             {
-                case CommonButtonActions.ApplyBtn:
+                case CommonButtonActions.Apply:
                     SyncAnimationOfTwoZone();
                     _accessoryMouseModel.SetEffect(CurrentSelectZone);
-                    OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.UserSetKeyboardLighting);
+                    OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.Hardware);
                     break;
-                case CommonButtonActions.DiscardBtn:
+                case CommonButtonActions.Discard:
                     // Discard restores only the selected mode of the selected zone from the origin
                     // data. Other modes and the other zone keep their edits.
                     var originAppliedData = _accessoryMouseModel.GetOriginDataCollection()[CurrentSelectZone];
@@ -529,12 +529,12 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
                 // colour, or the first custom colour.
                 var data = CacheDataCollection[zone].LightingPartDataSets[mode].Data as MouseAnimationModeData;
                 var item = data.EffectList[data.Effect];
-                if (KbColorScheme.ThemeScheme == item.Scheme) // theme
+                if (KbColorScheme.Themes == item.Scheme) // theme
                 {
                     var table = AccessoryColorTableHelper.ThemeColorTable;
                     return (SolidColorBrush)KBAdvColorConverter.conv.ConvertFromString(table[item.Themes][0]);
                 }
-                else if (KbColorScheme.CustomScheme == item.Scheme) // color
+                else if (KbColorScheme.Custom == item.Scheme) // color
                 {
                     return (SolidColorBrush)KBAdvColorConverter.conv.ConvertFromString(item.ColorArray[0]);
                 }
@@ -638,10 +638,10 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
             ObservableCollection<IMenuItem> commonButtonCollection = new ObservableCollection<IMenuItem>();
             Style discardbtn = Application.Current.Resources["StyleIntelOCButtonV2"] as Style;
             commonButtonCollection.Add(
-                GetMenuItem(Properties.Resources.Text_Discard, DiscardApplyMenuClickCommand, CommonButtonActions.DiscardBtn.ToString(), discardbtn, string.Empty)
+                GetMenuItem(Properties.Resources.Text_Discard, DiscardApplyMenuClickCommand, CommonButtonActions.Discard.ToString(), discardbtn, string.Empty)
                 );
             commonButtonCollection.Add(
-                GetMenuItem(Properties.Resources.Text_Apply, DiscardApplyMenuClickCommand, CommonButtonActions.ApplyBtn.ToString(), discardbtn, string.Empty)
+                GetMenuItem(Properties.Resources.Text_Apply, DiscardApplyMenuClickCommand, CommonButtonActions.Apply.ToString(), discardbtn, string.Empty)
                 );
 
             return commonButtonCollection;
@@ -702,7 +702,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
             applyOrDiscardcmd = null;
             switch (buttonActions)
             {
-                case CommonButtonActions.ApplyBtn:
+                case CommonButtonActions.Apply:
                     switch (HPAZoneData.SelectedMode)
                     {
                         case MouseMode.Animation:
@@ -717,7 +717,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
                             break;
                     }
                     break;
-                case CommonButtonActions.DiscardBtn:
+                case CommonButtonActions.Discard:
                     switch (HPAZoneData.SelectedMode)
                     {
                         case MouseMode.Animation:
@@ -797,7 +797,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
         /// <summary>
         /// Theme, speed and effect options are mapped to their display names for analytics labels.
         /// </summary>
-        private readonly Dictionary<LedRunSpeed?, string> HPA_SpeedOption = new Dictionary<LedRunSpeed?, string> { { LedRunSpeed.SLOW, "Slow" }, { LedRunSpeed.MEDIUM, "Medium" }, { LedRunSpeed.FAST, "Fast" } };
+        private readonly Dictionary<LedRunSpeed?, string> HPA_SpeedOption = new Dictionary<LedRunSpeed?, string> { { LedRunSpeed.Slow, "Slow" }, { LedRunSpeed.Medium, "Medium" }, { LedRunSpeed.Fast, "Fast" } };
         private readonly Dictionary<MouseLightingEffect?, string> HPA_effectOption = new Dictionary<MouseLightingEffect?, string> { { MouseLightingEffect.Blinking, "Blinking" }, { MouseLightingEffect.Breathing, "Breathing" }, { MouseLightingEffect.ColorLoop, "Color Cycle" } };
 
         #endregion

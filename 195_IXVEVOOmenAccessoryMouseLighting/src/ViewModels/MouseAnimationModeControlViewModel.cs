@@ -139,7 +139,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
                 {
                     MenuName = IXVEVO.Omen.AccessoryMouseLightingModule.Properties.Resources.Text_Theme,
                     MenuCommand = SchemeButtonClickCommand,
-                    MenuData = KeyboardLightingConsts.KbColorScheme.Theme.ToString(),
+                    MenuData = KeyboardLightingConsts.KbColorScheme.Themes.ToString(),
                     MenuStyle = Application.Current.Resources["ChassisLightingModeMenuButtonStyle"] as Style,
                     MenuChecked = false,
                     MenuGroupName = "AccessoryMouseAniColorScheme"
@@ -165,7 +165,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
                     MenuName = IXVEVO.Omen.AccessoryMouseLightingModule.Properties.Resources.Text_Galaxy,
                     MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-galaxy-gradient.png",
                     MenuCommand = ThemesMenuClickCommand,
-                    MenuData = KeyboardLightingConsts.KbThemes.Spectrum.ToString(),
+                    MenuData = KeyboardLightingConsts.KbThemes.SHOW_MODE_PRESET_RAINBOW.ToString(),
                     MenuStyle = Application.Current.Resources["ThemeMenuButtonStyle"] as Style,
                     MenuChecked = false,
                     MenuVisibility = true,
@@ -176,7 +176,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
                     MenuName = IXVEVO.Omen.AccessoryMouseLightingModule.Properties.Resources.Text_Volcano,
                     MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-volcano-gradient.png",
                     MenuCommand = ThemesMenuClickCommand,
-                    MenuData = KeyboardLightingConsts.KbThemes.Brazil.ToString(),
+                    MenuData = KeyboardLightingConsts.KbThemes.Volcano.ToString(),
                     MenuStyle = Application.Current.Resources["ThemeMenuButtonStyle"] as Style,
                     MenuChecked = false,
                     MenuVisibility = true,
@@ -187,7 +187,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
                     MenuName = IXVEVO.Omen.AccessoryMouseLightingModule.Properties.Resources.Text_Jungle,
                     MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-jungle-gradient.png",
                     MenuCommand = ThemesMenuClickCommand,
-                    MenuData = KeyboardLightingConsts.KbThemes.Forest.ToString(),
+                    MenuData = KeyboardLightingConsts.KbThemes.Jungle.ToString(),
                     MenuStyle = Application.Current.Resources["ThemeMenuButtonStyle"] as Style,
                     MenuChecked = false,
                     MenuVisibility = true,
@@ -198,7 +198,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
                     MenuName = IXVEVO.Omen.AccessoryMouseLightingModule.Properties.Resources.Text_Ocean,
                     MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-ocean-gradient.png",
                     MenuCommand = ThemesMenuClickCommand,
-                    MenuData = KeyboardLightingConsts.KbThemes.RetroWave.ToString(),
+                    MenuData = KeyboardLightingConsts.KbThemes.Ocean.ToString(),
                     MenuStyle = Application.Current.Resources["ThemeMenuButtonStyle"] as Style,
                     MenuChecked = false,
                     MenuVisibility = true,
@@ -380,7 +380,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
             DirectionSettingVisible = false;
             AddDelColorButtonsVisible = true;
 
-            if (CurrentEffect.Scheme == KeyboardLightingConsts.KbColorScheme.Theme)
+            if (CurrentEffect.Scheme == KeyboardLightingConsts.KbColorScheme.Themes)
             {
                 ThemeButtonsVisible = true;
             }
@@ -422,9 +422,9 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
             else
             {
                 ThemeButtonCollection[0].MenuVisibility = false;
-                if (CurrentEffect.Themes == KeyboardLightingConsts.KbThemes.Spectrum)
+                if (CurrentEffect.Themes == KeyboardLightingConsts.KbThemes.SHOW_MODE_PRESET_RAINBOW)
                 {
-                    CurrentEffect.Themes = KeyboardLightingConsts.KbThemes.Brazil;
+                    CurrentEffect.Themes = KeyboardLightingConsts.KbThemes.Volcano;
                 }
             }
             foreach (var item in ThemeButtonCollection)
@@ -433,22 +433,22 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
             }
             switch (CurrentEffect.Themes)
             {
-                case KeyboardLightingConsts.KbThemes.Spectrum:
+                case KeyboardLightingConsts.KbThemes.SHOW_MODE_PRESET_RAINBOW:
                     ThemeButtonCollection[0].MenuChecked = true;
                     break;
-                case KeyboardLightingConsts.KbThemes.Brazil:
+                case KeyboardLightingConsts.KbThemes.Volcano:
                     ThemeButtonCollection[1].MenuChecked = true;
                     break;
-                case KeyboardLightingConsts.KbThemes.Forest:
+                case KeyboardLightingConsts.KbThemes.Jungle:
                     ThemeButtonCollection[2].MenuChecked = true;
                     break;
-                case KeyboardLightingConsts.KbThemes.RetroWave:
+                case KeyboardLightingConsts.KbThemes.Ocean:
                     ThemeButtonCollection[3].MenuChecked = true;
                     break;
                 // An unknown theme is replaced with Forest. The checked button is index 1, which
                 // holds Brazil, so the UI and the stored theme differ in this case.
                 default:
-                    CurrentEffect.Themes = KeyboardLightingConsts.KbThemes.Forest;
+                    CurrentEffect.Themes = KeyboardLightingConsts.KbThemes.Jungle;
                     ThemeButtonCollection[1].MenuChecked = true;
                     break;
             }
@@ -488,7 +488,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
         /// </summary>
         protected void SchemeButtonClick(KeyboardLightingConsts.KbColorScheme obj)
         {
-            ThemeButtonsVisible = obj == KeyboardLightingConsts.KbColorScheme.Theme ? true : false;
+            ThemeButtonsVisible = obj == KeyboardLightingConsts.KbColorScheme.Themes ? true : false;
             CurrentEffect.Scheme = obj;
             SubmitCurrentSetting();
         }
@@ -519,19 +519,19 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
         {
             int index = int.Parse(obj.ToString());
             index--;
-            ColorPickerEditColorChange(ChassisLightingConsts.PhaseButtonAction.CheckedChange, index);
+            ColorPickerEditColorChange(ChassisLightingConsts.PhaseButtonAction.Select, index);
         }
 
         protected void OnAniDeleteClick(string obj)
         {
             int index = int.Parse(obj.ToString());
             index--;
-            ColorPickerEditColorChange(ChassisLightingConsts.PhaseButtonAction.DeleteBtnClick, index);
+            ColorPickerEditColorChange(ChassisLightingConsts.PhaseButtonAction.Delete, index);
         }
 
         protected void OnAniAddColorClick(string obj)
         {
-            ColorPickerEditColorChange(ChassisLightingConsts.PhaseButtonAction.AddBtnClick);
+            ColorPickerEditColorChange(ChassisLightingConsts.PhaseButtonAction.Add);
         }
 
         /// <summary>
@@ -543,19 +543,19 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
         {
             switch (act)
             {
-                case ChassisLightingConsts.PhaseButtonAction.AddBtnClick:
+                case ChassisLightingConsts.PhaseButtonAction.Add:
                     CurrentEffect.ColorArray.Add("#FF0000");
                     UpdateSelectedEditColor(CurrentEffect.ColorArray.Count - 1);
                     SubmitCurrentSetting();
                     break;
-                case ChassisLightingConsts.PhaseButtonAction.DeleteBtnClick:
+                case ChassisLightingConsts.PhaseButtonAction.Delete:
                     // index must lie inside ColorArray; the delete button is shown only when more
                     // than one colour exists, so the list is not emptied from the UI.
                     CurrentEffect.ColorArray.RemoveAt(index);
                     UpdateSelectedEditColor(CurrentEffect.ColorArray.Count - 1);
                     SubmitCurrentSetting();
                     break;
-                case ChassisLightingConsts.PhaseButtonAction.CheckedChange:
+                case ChassisLightingConsts.PhaseButtonAction.Select:
                     UpdateDeleteBtnVisibility((KBLightingAniMenuItem)AddDelColorButtonCollection[index], index);
                     break;
                 default:

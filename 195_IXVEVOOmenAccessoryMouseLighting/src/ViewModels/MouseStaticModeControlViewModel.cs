@@ -87,7 +87,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
             {
                 MenuName = Resources.Text_Basic,
                 MenuCommand = AdvBasicModeChange,
-                MenuData = KeyboardLightingConsts.ColorPicker.BasicView.ToString(),
+                MenuData = KeyboardLightingConsts.ColorPicker.Basic.ToString(),
                 MenuChecked = true,
                 MenuGroupName = AccessoryMouseLightingConsts.BasicAdvGropupName
             };
@@ -99,7 +99,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
             {
                 MenuName = Resources.Text_Advanced,
                 MenuCommand = AdvBasicModeChange,
-                MenuData = KeyboardLightingConsts.ColorPicker.AdvancedView.ToString(),
+                MenuData = KeyboardLightingConsts.ColorPicker.Advanced.ToString(),
                 MenuChecked = false,
                 MenuGroupName = AccessoryMouseLightingConsts.BasicAdvGropupName
             };

@@ -1,6 +1,5 @@
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common;
-using IXVEVO.Omen.Core.Data_Source;
 using IXVEVO.Omen.Core.Model;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;

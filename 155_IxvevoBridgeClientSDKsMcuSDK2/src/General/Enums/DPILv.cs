@@ -16,14 +16,6 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums
         LV_09,
         LV_10,
         LV_11,
-        LV_12,
-        Lv0 = LV_01,
-        Lv1 = LV_02,
-        Lv2 = LV_03,
-        Lv3 = LV_04,
-        Lv4 = LV_05,
-        Lv5 = LV_06,
-        Lv6 = LV_07,
-        Lv7 = LV_08,
+        LV_12
     }
 }

@@ -1,6 +1,7 @@
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;

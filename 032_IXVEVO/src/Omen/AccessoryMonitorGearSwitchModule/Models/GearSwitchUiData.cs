@@ -1,4 +1,3 @@
-using IXVEVO.Omen.Core.Common.Base;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 
 namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using System.Windows.Threading;
-using IXVEVO.Omen.Core.Common.Messages.Commands;
 using IXVEVO.Omen.Core.Model.DataStructure.Modules.WinUSBNet.Enums;
 using Prism.Mvvm;
 

@@ -6,9 +6,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models;
 using IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Properties;
-using IXVEVO.Omen.Core.Analytics.Enums;
 using IXVEVO.Omen.Core.Common.Extensions;
-using IXVEVO.Omen.Core.Controls.Enums;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 
 namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
@@ -149,12 +147,12 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
                     screenData.RenameInputName = RenameInputTypes.HDMI.ToString();
                     screenData.RenameInputIcon = "/IXVEVO.Omen.AccessoryMonitorGearSwitchModule;component/Assets/HDMI.png";
                     break;
-                case RenameInputTypes.USBC:
-                    screenData.RenameInputName = RenameInputTypes.USBC.ToString();
+                case RenameInputTypes.USB_C1_Video:
+                    screenData.RenameInputName = RenameInputTypes.USB_C1_Video.ToString();
                     screenData.RenameInputIcon = "/IXVEVO.Omen.AccessoryMonitorGearSwitchModule;component/Assets/USB_C1_Video.png";
                     break;
-                case RenameInputTypes.DP:
-                    screenData.RenameInputName = RenameInputTypes.DP.ToString();
+                case RenameInputTypes.DisplayPort:
+                    screenData.RenameInputName = RenameInputTypes.DisplayPort.ToString();
                     screenData.RenameInputIcon = "/IXVEVO.Omen.AccessoryMonitorGearSwitchModule;component/Assets/DisplayPort.png";
                     break;
             }
@@ -170,7 +168,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
                 case InputSourceTypes.HDMI2:
                     screenData.InputSourceName = "HDMI 2";
                     break;
-                case InputSourceTypes.DP:
+                case InputSourceTypes.DisplayPort:
                     screenData.InputSourceName = "DisplayPort";
                     break;
             }

@@ -8,7 +8,6 @@ using Prism.Ioc;
 using IXVEVO.Omen.Core;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common.Extensions;
-using IXVEVO.Omen.Core.UI.Common.CustomAttributes;
 using IXVEVO.Omen.Core.UI.Common.Events;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models;

@@ -23,14 +23,14 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Converter
                 {
                     switch ( (InputSourceTypes)value )
                     {
-                        case InputSourceTypes.UsbC1:
+                        case InputSourceTypes.USB_C1_Video:
                             // Only the USB-C entry adds localized text; the other names are fixed.
                             result = "USB-C1 " + Resources.Text_Video;
                             break;
-                        case InputSourceTypes.Hdmi1:
+                        case InputSourceTypes.HDMI1:
                             result = "HDMI 1";
                             break;
-                        case InputSourceTypes.Hdmi2:
+                        case InputSourceTypes.HDMI2:
                             result = "HDMI 2";
                             break;
                         case InputSourceTypes.DisplayPort:

@@ -1,3 +1,4 @@
+using IXVEVO.Omen.AccessoryMonitorDisplayModule.Helper;
 using System;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;

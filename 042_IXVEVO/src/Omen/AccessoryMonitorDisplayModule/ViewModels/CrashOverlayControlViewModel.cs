@@ -1,3 +1,4 @@
+using IXVEVO.Omen.AccessoryMonitorDisplayModule.Resources;
 using System.Windows;
 using IXVEVO.Omen.AccessoryMonitorDisplayModule.Models;
 

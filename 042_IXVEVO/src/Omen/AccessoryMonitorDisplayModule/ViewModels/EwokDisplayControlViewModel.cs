@@ -1,3 +1,4 @@
+using IXVEVO.Omen.AccessoryMonitorDisplayModule.Resources;
 using System;
 using System.Linq;
 using IXVEVO.Omen.AccessoryMonitorDisplayModule.Models;

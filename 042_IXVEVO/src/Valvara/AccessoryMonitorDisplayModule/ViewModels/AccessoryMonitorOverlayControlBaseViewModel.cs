@@ -1,3 +1,4 @@
+using IXVEVO.Omen.AccessoryMonitorDisplayModule.Resources;
 using IXVEVO.Omen.AccessoryMonitorDisplayModule.Models;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.UI.Common.Models;

@@ -32,5 +32,16 @@ namespace IXVEVO.Omen.Core.Common.Enums
         PERF_MON_REGISTER_CPU = CPU_SIMPLE,
         GpuTempUsage = GPU_SIMPLE,
         CpuTempUsage = CPU_SIMPLE,
+        // Names the overlay widget plug-ins use: System Vitals (122), its compact view (084), fan monitor (170).
+        GPU_GetStatus = GPU_SIMPLE,
+        CPU_GetStatus = CPU_SIMPLE,
+        NET_GetStatus = NET_SIMPLE,
+        GPU = GPU_SIMPLE,
+        CPU = CPU_SIMPLE,
+        NET = NET_SIMPLE,
+        GPU_Temperature = GPU_SIMPLE,
+        CPU_Temperature = CPU_SIMPLE,
+        Aux_FanSpeed = FAN_NB,
+        MultiFanSpeed = FAN_DT,
     }
 }

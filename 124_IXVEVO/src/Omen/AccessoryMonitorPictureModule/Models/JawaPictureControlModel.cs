@@ -1,4 +1,3 @@
-using IXVEVO.Omen.Core.Common.Logging;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using System;
 using System.Threading.Tasks;

@@ -1,5 +1,4 @@
 using System;
-using IXVEVO.Omen.Core.Common.Logging;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using System.Collections.Generic;
@@ -7,7 +6,6 @@ using System.Threading.Tasks;
 using IXVEVO.Omen.Features.Services.Profiles.Common.Storage.Monitor;
 using IXVEVO.Omen.Core.Common.Monitor;
 using IXVEVO.Omen.Features.Services.Profiles.Common.Storage;
-using IXVEVO.Omen.Core.Model.Common;
 using Newtonsoft.Json;
 using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.Core.Common.Extensions;

@@ -1,4 +1,3 @@
-using IXVEVO.Omen.Core.Common.Logging;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.Features.Services.Profiles.Common.Storage.Monitor;

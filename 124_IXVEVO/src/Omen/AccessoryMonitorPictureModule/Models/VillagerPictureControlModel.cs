@@ -1,8 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using IXVEVO.Omen.Core.Common.Logging;
 using IXVEVO.Omen.Core.Common.Monitor;
-using IXVEVO.Omen.Core.Model.Common;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 

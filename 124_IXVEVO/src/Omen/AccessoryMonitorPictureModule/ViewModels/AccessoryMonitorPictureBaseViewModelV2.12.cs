@@ -3,11 +3,7 @@ using IXVEVO.Omen.AccessoryMonitorPictureModule.Events;
 using IXVEVO.Omen.AccessoryMonitorPictureModule.Modules;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common;
-using IXVEVO.Omen.Core.Common.Constant;
 using IXVEVO.Omen.Core.Common.Models;
-using IXVEVO.Omen.Core.Common.Services;
-using IXVEVO.Omen.Core.Model.Constant;
-using IXVEVO.Omen.Core.Model.Constant.Analytics;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.Model.Device;
@@ -19,10 +15,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using IXVEVO.Omen.Features.Services.Profiles.Common.Enums;
-using IXVEVO.Omen.Features.Services.Profiles.Common.Interfaces;
-using IXVEVO.Omen.Features.Services.Profiles.Common.LightingEffectsInterfaces;
-using IXVEVO.Omen.Features.Services.Profiles.Common.Services;
 
 namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
 {

@@ -1,4 +1,3 @@
-using IXVEVO.Omen.Core.ExternalService.Model;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
@@ -7,17 +6,15 @@ using System.Threading.Tasks;
 using Prism.Ioc;
 using Prism.Events;
 using System.Windows;
-using IXVEVO.Omen.Core.Common.Messages;
 using System.Linq;
 using IXVEVO.Omen.Core.Common;
-using IXVEVO.Omen.Core.ExternalService.Eventhub.Messages;
 
 namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
 {
     /// <summary>
     /// Base ViewModel for Omnicin Monitor Picture Mode (UI_VERSION = "v2")
     /// </summary>
-    public class AccessoryMonitorPictureBaseViewModelV2 : AccessoryMonitorBaseViewModel
+    public partial class AccessoryMonitorPictureBaseViewModelV2 : AccessoryMonitorBaseViewModel
     {
         #region Load and Save
 

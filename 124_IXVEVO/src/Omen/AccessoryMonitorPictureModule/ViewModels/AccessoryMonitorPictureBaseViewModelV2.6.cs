@@ -5,15 +5,12 @@ using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
-using IXVEVO.OmenGaming.UI.Common;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Media.Animation;
 using System.Windows;
 using System.Windows.Controls;
 using Newtonsoft.Json;
-using static IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums.MonitorModel;
-using static IXVEVO.Omen.Core.UI.Common.ViewModels.VernierUserControlViewModel;
 
 #pragma warning disable CS0168, CS0618, CS0414, CS0219, CS8632 //未被使用的变量，不推荐的代码，赋值但从未使用过它的值，从不使用的已赋值变量，可空性注释“?”仅在启用 可空的上下文 的上下文中有意义 
 namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels

@@ -4,11 +4,8 @@ using IXVEVO.Omen.Core.Model.DataStructure;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
-using IXVEVO.Omen.Core.UI.Common.Windows;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using IXVEVO.Omen.Features.Services.Profiles.Common.Logger;
-using IXVEVO.Omen.Features.Services.Profiles.Common.Models;
 
 namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
 {

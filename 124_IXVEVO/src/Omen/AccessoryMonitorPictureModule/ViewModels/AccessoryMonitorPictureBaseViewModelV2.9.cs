@@ -1,22 +1,19 @@
+using IXVEVO.Omen.AccessoryMonitorPictureModule.Common;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Prism.Ioc;
 using System;
 using Prism.Commands;
-using IXVEVO.Omen.AccessoryMonitorPictureModule.Common;
 using Prism.Events;
 using Prism.Regions;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.Model.Device;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.UI.Common;
-using IXVEVO.Omen.Features.Services.Common.Models;
 using IXVEVO.Omen.Features.Services.Profiles.Common;
-using IXVEVO.Omen.Core.Model.Json;
 using IXVEVO.Omen.Core.Model.DataStructure;
 using System.Windows;
 using Microsoft.CSharp;
-using Panel = IXVEVO.Omen.Core.UI.Common.Controls.Panel;
 using Newtonsoft.Json;
 
 namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels

@@ -1,13 +1,10 @@
+using IXVEVO.Omen.AccessoryMonitorPictureModule.Common;
 using System;
 using IXVEVO.Omen.Features.Services.Profiles.Common;
-using IXVEVO.Omen.Core.Common.LogProvider;
-using IXVEVO.Omen.Core.Common.Resource;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.UI.Common.Models;
-using IXVEVO.Omen.Core.Analytics.AnalyticsEvent;
-using IXVEVO.Omen.AccessoryMonitorPictureModule.Common;
 using System.Linq;
 using IXVEVO.Omen.Core.UI.Common;
 using System.Threading.Tasks;

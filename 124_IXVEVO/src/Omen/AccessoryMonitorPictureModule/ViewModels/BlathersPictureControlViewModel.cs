@@ -2,11 +2,7 @@ using IXVEVO.Omen.AccessoryMonitorPictureModule.Constants;
 using IXVEVO.Omen.AccessoryMonitorPictureModule.Events;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common;
-using IXVEVO.Omen.Core.Common.Constant;
 using IXVEVO.Omen.Core.Common.Models;
-using IXVEVO.Omen.Core.Common.Services;
-using IXVEVO.Omen.Core.Model.Constant;
-using IXVEVO.Omen.Core.Model.Constant.Analytics;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.Model.Device;
@@ -14,10 +10,6 @@ using Newtonsoft.Json;
 using Prism.Events;
 using Prism.Regions;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
-using IXVEVO.Omen.Features.Services.Profiles.Common.Enums;
-using IXVEVO.Omen.Features.Services.Profiles.Common.Interfaces;
-using IXVEVO.Omen.Features.Services.Profiles.Common.LightingEffectsInterfaces;
-using IXVEVO.Omen.Features.Services.Profiles.Common.Services;
 
 namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
 {

@@ -81,9 +81,9 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
             // One preview per enhancement level; all three levels need an entry.
             _enhancePreviewImageTable = new Dictionary<HPEnhanceLevel, string>()
             {
-                {   HPEnhanceLevel.Low,  "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-low mode@3x.png" },
-                {   HPEnhanceLevel.Medium,  "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-med mode@3x.png" },
-                {   HPEnhanceLevel.High,  "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-high mode@3x.png" }
+                {   HPEnhanceLevel.LOW,  "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-low mode@3x.png" },
+                {   HPEnhanceLevel.MEDIUM,  "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-med mode@3x.png" },
+                {   HPEnhanceLevel.HIGH,  "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-high mode@3x.png" }
             };
         }
     }

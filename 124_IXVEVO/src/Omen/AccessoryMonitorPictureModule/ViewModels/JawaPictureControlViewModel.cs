@@ -2,8 +2,6 @@ using IXVEVO.Omen.Core;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Omen.Core.Model.DataStructure.OMEN_Central;
-using IXVEVO.Omen.Core.Model.Device.Common.Helper;
 using IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay;
 using IXVEVO.Omen.Features.Services.Profiles;
 using IXVEVO.Omen.Features.Services.Profiles.Common;

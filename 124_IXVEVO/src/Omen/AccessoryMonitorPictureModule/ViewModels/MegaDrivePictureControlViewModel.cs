@@ -1,6 +1,5 @@
 using IXVEVO.Omen.Core.Analytics;
 using System.Collections.Generic;
-using static IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Constants.AccessoryMonitorConstants;
 using static IXVEVO.Omen.AccessoryMonitorPictureModule.Properties.Resources;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using System.Collections.ObjectModel;

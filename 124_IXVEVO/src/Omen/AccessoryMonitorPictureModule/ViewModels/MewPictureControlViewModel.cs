@@ -23,9 +23,9 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
             // mode preview table, so both show the same picture until a level is chosen.
             _enhancePreviewImageTable = new Dictionary<HPEnhanceLevel, string>
             {
-                { HPEnhanceLevel.Low, $"{PackUri}/Assets/img_hp enhance mode-low mode@3x.png" },
-                { HPEnhanceLevel.Medium, $"{PackUri}/Assets/img_hp enhance mode-med mode@3x.png" },
-                { HPEnhanceLevel.High, $"{PackUri}/Assets/img_hp enhance mode-high mode@3x.png" }
+                { HPEnhanceLevel.LOW, $"{PackUri}/Assets/img_hp enhance mode-low mode@3x.png" },
+                { HPEnhanceLevel.MEDIUM, $"{PackUri}/Assets/img_hp enhance mode-med mode@3x.png" },
+                { HPEnhanceLevel.HIGH, $"{PackUri}/Assets/img_hp enhance mode-high mode@3x.png" }
             };
 
             //Notes: Mew not contains the mode PictureModes.Native and PictureModes.none

@@ -86,9 +86,9 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
             // Level previews; the Low image doubles as the HpEnhance mode preview above.
             _enhancePreviewImageTable = new Dictionary<HPEnhanceLevel, string>
             {
-                { HPEnhanceLevel.Low, $"{PackUri}/Assets/img_hp enhance mode-low mode@3x.png" },
-                { HPEnhanceLevel.Medium, $"{PackUri}/Assets/img_hp enhance mode-med mode@3x.png" },
-                { HPEnhanceLevel.High, $"{PackUri}/Assets/img_hp enhance mode-high mode@3x.png" }
+                { HPEnhanceLevel.LOW, $"{PackUri}/Assets/img_hp enhance mode-low mode@3x.png" },
+                { HPEnhanceLevel.MEDIUM, $"{PackUri}/Assets/img_hp enhance mode-med mode@3x.png" },
+                { HPEnhanceLevel.HIGH, $"{PackUri}/Assets/img_hp enhance mode-high mode@3x.png" }
             };
         }
     }

@@ -104,7 +104,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
         /// <summary>
         /// Switch display picture mode according to input mode
         /// </summary>
-        virtual public async Task SetPictureData(PictureModes data, HPEnhanceLevel level = HPEnhanceLevel.High)
+        virtual public async Task SetPictureData(PictureModes data, HPEnhanceLevel level = HPEnhanceLevel.HIGH)
         {
             // The enhance mode writes its level to a separate code. Every other mode writes its
             // mapped value to the main picture code.
@@ -120,10 +120,10 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
         /// <summary>
         /// Reset the display picture mode to its default
         /// </summary>
-        virtual public async Task ResetDeviceToDefault(HPEnhanceLevel level = HPEnhanceLevel.High)
+        virtual public async Task ResetDeviceToDefault(HPEnhanceLevel level = HPEnhanceLevel.HIGH)
         {
             // The level argument is ignored here, and High is always passed.
-            await SetPictureData(GetDefaultData(), HPEnhanceLevel.High);
+            await SetPictureData(GetDefaultData(), HPEnhanceLevel.HIGH);
         }
 
         /// <summary>

@@ -35,7 +35,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
             await Task.Delay(CommandDelayTime);
         }
 
-        public override async Task SetPictureData(PictureModes data, HPEnhanceLevel level = HPEnhanceLevel.High)
+        public override async Task SetPictureData(PictureModes data, HPEnhanceLevel level = HPEnhanceLevel.HIGH)
         {
             uint _vcpcode = 0xDC;
             // Unlike the base model, every mode, including the enhance mode, must have an entry in

@@ -410,7 +410,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
                     // and the low enhancement level without reading them back from the device.
                     await _model.ResetDeviceToDefault(EnhanceLevel);
                     _currentData = _appliedData = _defaultData;
-                    RefreshSetting(_currentData, HPEnhanceLevel.Low);
+                    RefreshSetting(_currentData, HPEnhanceLevel.LOW);
                     break;
                 default:
                     break;

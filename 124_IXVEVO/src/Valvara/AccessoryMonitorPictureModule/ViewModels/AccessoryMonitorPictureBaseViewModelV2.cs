@@ -6,11 +6,9 @@ using System.Windows;
 using IXVEVO.Omen.AccessoryMonitorPictureModule.Models;
 using IXVEVO.Omen.AccessoryMonitorPictureModule.Properties;
 using IXVEVO.Omen.Core.Common.Extensions;
-using IXVEVO.Omen.Core.UI.Common.Analytics;
 using IXVEVO.Omen.Core.UI.Common.Consts;
 using IXVEVO.Omen.Core.UI.Common.Consts.AccessoryGA;
 using IXVEVO.Omen.Core.UI.Common.Models;
-using IXVEVO.Omen.Core.UI.Common.Tools.Extensions;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Prism.Commands;
 using Prism.Mvvm;
@@ -18,10 +16,6 @@ using Prism.Regions;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
-using IXVEVO.Omen.Core.Model.Device.DSM.Device.Monitor;
-using IXVEVO.Omen.Core.Model.Device.DSM.Device.Monitor.Enum;
-using IXVEVO.Omen.Core.Model.Device.DSM.Device.Monitor.Model;
-using IXVEVO.Omen.Core.Model.Device.DSM.Interface.Monitor;
 
 namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
 {
@@ -136,7 +130,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
             set => SetProperty(ref _enhanceSliderVisible, value);
         }
 
-        private HPEnhanceLevel _enhanceLevel = HPEnhanceLevel.Low;
+        private HPEnhanceLevel _enhanceLevel = HPEnhanceLevel.LOW;
 
         private DelegateCommand<string> _modeMenuClickCommand;
 
@@ -230,7 +224,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
             {
                 // A None level is ignored entirely: nothing is stored, no preview changes and no
                 // change notification is raised.
-                if (value != HPEnhanceLevel.None)
+                if (value != HPEnhanceLevel.NONE)
                 {
                     // While refreshing, the level is only stored and shown, without being written
                     // back to the monitor.

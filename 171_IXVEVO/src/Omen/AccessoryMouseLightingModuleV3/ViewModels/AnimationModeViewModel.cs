@@ -356,7 +356,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.ViewModels
                     new IXVEVO.Omen.Core.UI.Common.Models.MenuItem
                     {
                         MenuName = Resources.Text_ColorCycle,
-                        MenuData = MouseLightingEffect.ColorCycle.ToString()
+                        MenuData = MouseLightingEffect.ColorLoop.ToString()
                     },
                     new IXVEVO.Omen.Core.UI.Common.Models.MenuItem
                     {
@@ -366,7 +366,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.ViewModels
                     new IXVEVO.Omen.Core.UI.Common.Models.MenuItem
                     {
                         MenuName = Resources.Text_Blinking,
-                        MenuData = MouseLightingEffect.Blink.ToString()
+                        MenuData = MouseLightingEffect.Blinking.ToString()
                     }
                 }
             };
@@ -384,7 +384,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.ViewModels
                 {
                     MenuName = Resources.Text_Theme,
                     MenuCommand = SchemeButtonClickCommand,
-                    MenuData = KbColorScheme.ThemePreset.ToString(),
+                    MenuData = KbColorScheme.Themes.ToString(),
                     MenuStyle = Application.Current.Resources["ChassisLightingModeMenuButtonStyle"] as Style,
                     MenuChecked = false,
                     MenuGroupName = schemeButtonGroupName
@@ -414,7 +414,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.ViewModels
                     MenuName = Resources.Text_Spectrum,
                     MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-galaxy-gradient.png",
                     MenuCommand = ThemesMenuClickCommand,
-                    MenuData = KbThemes.Spectrum.ToString(),
+                    MenuData = KbThemes.SHOW_MODE_PRESET_RAINBOW.ToString(),
                     MenuStyle = Application.Current.Resources["ThemeMenuButtonStyle"] as Style,
                     MenuChecked = true,
                     MenuVisibility = true,
@@ -615,7 +615,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.ViewModels
             DirectionSettingVisible = false;
             AddDelColorButtonsVisible = true;
 
-            if (CurrentEffect.Scheme == KbColorScheme.ThemePreset)
+            if (CurrentEffect.Scheme == KbColorScheme.Themes)
             {
                 ThemeButtonsVisible = true;
             }
@@ -624,7 +624,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.ViewModels
             MouseLightingEffect cur = (MouseLightingEffect)index;
             // The Spectrum theme is offered only for colour cycle. For the other effects its
             // button is hidden.
-            ThemeButtonCollection[0].MenuVisibility = cur == MouseLightingEffect.ColorCycle; //Spectrum         
+            ThemeButtonCollection[0].MenuVisibility = cur == MouseLightingEffect.ColorLoop; //Spectrum         
             // update all the button status and theme list, editable color list and speed
             UpdateSchemeChecked();
             UpdateThemeChecked();
@@ -657,7 +657,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.ViewModels
             }
             switch (CurrentEffect.Themes)
             {
-                case KbThemes.Spectrum:
+                case KbThemes.SHOW_MODE_PRESET_RAINBOW:
                     ThemeButtonCollection[0].MenuChecked = true;
                    break;
                 case KbThemes.Volcano:
@@ -696,7 +696,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.ViewModels
         protected void SchemeButtonClick(string schemeString)
         {
             KbColorScheme scheme = (KbColorScheme)KbColorScheme.Parse(typeof(KbColorScheme), schemeString);
-            ThemeButtonsVisible = (scheme == KbColorScheme.ThemePreset);
+            ThemeButtonsVisible = (scheme == KbColorScheme.Themes);
 
             CurrentEffect.Scheme = scheme;
             SubmitCurrentSetting();
@@ -917,7 +917,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.ViewModels
 
                 // A custom colour cycle keeps at least two colours. With 2 colours the delete
                 // button is hidden; with 3 or more it shows.
-                if (CurrentEffect.Scheme == KbColorScheme.Custom && CurrentEffect.Effect == MouseLightingEffect.ColorCycle)
+                if (CurrentEffect.Scheme == KbColorScheme.Custom && CurrentEffect.Effect == MouseLightingEffect.ColorLoop)
                 {
                     if (item == selectedItem && CurrentEffect.ColorArray.Count < 3)
                     {

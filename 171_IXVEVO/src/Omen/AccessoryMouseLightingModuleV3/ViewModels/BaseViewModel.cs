@@ -258,10 +258,10 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.ViewModels
 
         private Dictionary<LEDBrightnessLevel, BrightnessLevel> _convertBrightnessLevelDir = new Dictionary<LEDBrightnessLevel, BrightnessLevel>()
         {
-            { LEDBrightnessLevel.BrightnessHigh , Core.UI.Common.Enums.AccessoryLighting.BrightnessLevel.Brightness3 },
-            { LEDBrightnessLevel.BrightnessMiddle , Core.UI.Common.Enums.AccessoryLighting.BrightnessLevel.Brightness2 },
-            { LEDBrightnessLevel.BrightnessLow , Core.UI.Common.Enums.AccessoryLighting.BrightnessLevel.Brightness1 },
-            { LEDBrightnessLevel.BrightnessOff , Core.UI.Common.Enums.AccessoryLighting.BrightnessLevel.Brightness0 },
+            { LEDBrightnessLevel.High , Core.UI.Common.Enums.AccessoryLighting.BrightnessLevel.High },
+            { LEDBrightnessLevel.Medium , Core.UI.Common.Enums.AccessoryLighting.BrightnessLevel.Medium },
+            { LEDBrightnessLevel.Low , Core.UI.Common.Enums.AccessoryLighting.BrightnessLevel.Low },
+            { LEDBrightnessLevel.Off , Core.UI.Common.Enums.AccessoryLighting.BrightnessLevel.Off },
         };
 
         private AccessoryAutoReportHelper _infoHelper;
@@ -422,7 +422,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.ViewModels
             {
                 var animationmode = CurrentDataCollection[zone].LightingPartDataSets[mode].Data as MouseAnimationModeData;
                 var Animation = animationmode.EffectList[animationmode.Effect];
-                if (Animation.Scheme == KeyboardLightingConsts.KbColorScheme.Theme)
+                if (Animation.Scheme == KeyboardLightingConsts.KbColorScheme.Themes)
                 {
                     var dir = ColorTableHelper.ThemeColorTable;
                     return (System.Windows.Media.SolidColorBrush)Core.UI.Common.Converter.KBAdvColorConverter.conv.ConvertFromString(dir[Animation.Themes][0]);
@@ -450,9 +450,9 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.ViewModels
         {
             var dir = new Dictionary<AccessoryType, string>()
             {
-                { AccessoryType.MouseDress2, "Daffy2" },
-                { AccessoryType.MouseDecoy2, "Drake2" },
-                { AccessoryType.MouseEquinox, "Jolteon" },
+                { AccessoryType.Mouse_Daffy2, "Daffy2" },
+                { AccessoryType.Mouse_Drake2, "Drake2" },
+                { AccessoryType.Mouse_Jolteon, "Jolteon" },
             };
             // Mouse types that are not in the map give an empty device string.
             return dir.ContainsKey(_model.Type) ? dir[_model.Type] : string.Empty;
@@ -672,7 +672,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.ViewModels
         {
             var reportInfo = msg as ButtonPressedInfoReport;
 
-            if (reportInfo.ButtonNumber == ButtonPressedType.DPI)
+            if (reportInfo.ButtonNumber == ButtonPressedType.MOUSE_DPI_CHANGE)
             {
                 // The button status is 1-based and the DPI level is 0-based. For example, status 3
                 // gives level 2. A status of 0 would wrap around through the byte cast.

@@ -333,7 +333,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.ViewModels
                 Color c = HueThumbColor.Color;
                 _saturationValue = KBAdvColorConverter.ConvertRGBtoHSL(c.R, c.G, c.B, SharedLightingConsts.HSL.Saturation);
                 HueValue = KBAdvColorConverter.ConvertRGBtoHSL(c.R, c.G, c.B, SharedLightingConsts.HSL.Hue);
-                BrightValue = KBAdvColorConverter.ConvertRGBtoHSL(c.R, c.G, c.B, SharedLightingConsts.HSL.Luminance);
+                BrightValue = KBAdvColorConverter.ConvertRGBtoHSL(c.R, c.G, c.B, SharedLightingConsts.HSL.Brightness);
             }            
             ColorInputVM.UpdateRGBTextBox(SelectedBrush);
         }

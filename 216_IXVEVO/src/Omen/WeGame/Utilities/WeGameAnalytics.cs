@@ -17,13 +17,13 @@ namespace IXVEVO.Omen.WeGame.Utilities
         public static bool AddToLoadedModules()
         {
             // Returns false when the module was not added.
-            return Analytics.AddToLoadedModules(WeGameStatics.WeGame);
+            return AnalyticsLocator.AnalyticsService.AddToLoadedModules(WeGameStatics.WeGame);
         }
 
         /// <inheritdoc cref="Analytics.AddToTotalModules"/>
         public static bool AddToTotalModules()
         {
-            return Analytics.AddToTotalModules(WeGameStatics.WeGame);
+            return AnalyticsLocator.AnalyticsService.AddToTotalModules(WeGameStatics.WeGame);
         }
 
         /// <inheritdoc cref="ApplicationModuleAnalyticsBase.EventHits"/>
@@ -39,7 +39,7 @@ namespace IXVEVO.Omen.WeGame.Utilities
         /// </summary>
         public static void RemoveFromLoadedModules()
         {
-            Analytics.RemoveFromLoadedModules(WeGameStatics.WeGame);
+            AnalyticsLocator.AnalyticsService.RemoveFromLoadedModules(WeGameStatics.WeGame);
         }
 
         /// <summary>
@@ -47,7 +47,7 @@ namespace IXVEVO.Omen.WeGame.Utilities
         /// </summary>
         public static void RemoveFromTotalModules()
         {
-            Analytics.RemoveFromTotalModules(WeGameStatics.WeGame);
+            AnalyticsLocator.AnalyticsService.RemoveFromTotalModules(WeGameStatics.WeGame);
         }
 
         /// <inheritdoc cref="ApplicationModuleAnalyticsBase.ScreenViewHit"/>

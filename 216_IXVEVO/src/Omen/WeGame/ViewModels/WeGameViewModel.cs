@@ -12,6 +12,7 @@ using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.WeGame.Enums;
 using IXVEVO.Omen.WeGame.Utilities;
 using IXVEVO.UnifiedLogin.Events;
+using IXVEVO.UnifiedLogin.Events.Internal;
 
 using Newtonsoft.Json.Linq;
 

@@ -1,10 +1,8 @@
-using IXVEVO.Omen.AccessoryMouseLightingModule.Event;
 using IXVEVO.Omen.AccessoryMouseLightingModule.Models;
 using IXVEVO.Omen.AccessoryMouseSettingModule.Models;
 using Ixvevo.Omen.AnalyticsLibrary.APIs;
 using IXVEVO.Omen.Core.UI.Common.Converter;
 using IXVEVO.Omen.Core.UI.Common.Models;
-using IXVEVO.Omen.Core.Analytics.Model;
 using Prism.Events;
 using System;
 using System.Collections.Generic;
@@ -119,7 +117,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
                 var animationEffect = ThisEffect.EffectList[effectIndex];
                 switch (animationEffect.Scheme)
                 {
-                    case KeyboardLightingConsts.KbColorScheme.Theme:
+                    case KeyboardLightingConsts.KbColorScheme.Themes:
                         {
                             // For an unknown theme, nothing is started. The old handlers are
                             // already detached, so the preview stays at its last colour.
@@ -131,7 +129,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
                             ImageMenuItem[0].MenuPolygonBrush = (SolidColorBrush)KBAdvColorConverter.conv.ConvertFromString(ThemeColorTable[animationEffect.Themes][0].ToString());
                             break;
                         }
-                    case KeyboardLightingConsts.KbColorScheme.Color:
+                    case KeyboardLightingConsts.KbColorScheme.Custom:
                         {
                             ThisEffectColors = ThisEffect.EffectList[effectIndex].ColorArray;
                             ImageMenuItem[0].MenuPolygonBrush = (SolidColorBrush)KBAdvColorConverter.conv.ConvertFromString(ThisEffectColors[0].ToString());

@@ -14,7 +14,7 @@ namespace IXVEVO.Omen.Features.Services.Deals.Module
     /// Registers the deals view into the shared feature region and keeps the module out of the base
     /// class's loaded-module tracking and initialized-activity event.
     /// </summary>
-    public sealed class DealsModule : ValvaraModuleBase<DealsModule>
+    public sealed class DealsModule : OmenModuleBase<DealsModule>
     {
         protected override bool ShouldAddToLoadedModules => false;
         protected override bool ShouldSendModuleInitializedActivityEvent => false;

@@ -19,5 +19,11 @@ namespace IXVEVO.Omen.Core.UI.Common.Enums
         AudioMacro = 10,
         MuteMicrophone = 11,
         PerformanceMode = 12,
+        // Macro modes the V3 mouse macro screens (158) offer.
+        Normal = 13,
+        Combo = 14,
+        RunOnce = 15,
+        Toggle = 16,
+        DoubleClick = 17,
     }
 }

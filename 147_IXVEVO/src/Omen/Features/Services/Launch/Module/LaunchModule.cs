@@ -1,11 +1,7 @@
 using IXVEVO.Omen.Features.Services.Gallery.Common.Repository;
 using IXVEVO.Omen.Features.Services.Gallery.Common.Repository.Interfaces;
-using IXVEVO.Omen.Features.Services.Gallery.Common.ViewModels.Interfaces;
 using IXVEVO.Omen.Features.Services.Launch.Module.Views;
-using IXVEVO.Omen.Features.Services.Launch.Module.Services;
 using IXVEVO.Omen.Features.Services.Launch.Module.ViewModels;
-using IXVEVO.Omen.Features.Services.Launch.Module.WidgetServices;
-using IXVEVO.Omen.Features.Services.Launch.Module.WidgetServices.Interfaces;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
@@ -23,6 +19,14 @@ namespace IXVEVO.Omen.Features.Services.Launch.Module
         /// </summary>
         public LaunchModule()
         {       
+        }
+
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+        }
+
+        public void OnInitialized(IContainerProvider containerProvider)
+        {
         }
     }
 }

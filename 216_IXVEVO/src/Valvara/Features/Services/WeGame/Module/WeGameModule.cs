@@ -10,7 +10,7 @@ namespace IXVEVO.Omen.Features.Services.WeGame.Module
     /// <summary>
     /// WeGame module.
     /// </summary>
-    public sealed class WeGameModule : ValvaraModuleBase<WeGameModule>
+    public sealed class WeGameModule : OmenModuleBase<WeGameModule>
     {
         /// <summary>
         /// The base registration is turned off because InitializeModule records this module in

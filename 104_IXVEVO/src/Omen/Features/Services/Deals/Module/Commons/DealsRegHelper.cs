@@ -82,7 +82,7 @@ namespace IXVEVO.Omen.Features.Services.Deals.Module.Commons
         {
             // Every instance subscribes, so each one triggers its own refresh when connectivity
             // changes.
-            EventAggregator.GetEvent<NetworkStatusChangedEvent>().Subscribe(HandleNetworkStatusChanged);
+            Mediator.EventAggregator.GetEvent<NetworkStatusChangedEvent>().Subscribe(HandleNetworkStatusChanged);
         }
 
         private static ContentPlatformType PlatformType
@@ -163,7 +163,7 @@ namespace IXVEVO.Omen.Features.Services.Deals.Module.Commons
                     DealsContentHelper._dealsResponse = metadataResult.Item1;
                     DealsContentHelper.ResultCode = metadataResult.Item3;
                     //publish event to update metadata
-                    EventAggregator.GetEvent<UpdateNewMetaDataEvent>().Publish(metadataResult.Item2);
+                    Mediator.EventAggregator.GetEvent<UpdateNewMetaDataEvent>().Publish(metadataResult.Item2);
                     if (_bFirstBGLaunch)
                     {
                         _bFirstBGLaunch = false;
@@ -192,7 +192,7 @@ namespace IXVEVO.Omen.Features.Services.Deals.Module.Commons
             if (deviceType != null && deviceType != 0)
             {
                 // If the value has no matching enum member, GetName returns null for the header.
-                deviceTypeString = Enum.GetName(typeof(DeviceEnums.DeviceType), deviceType);
+                deviceTypeString = Enum.GetName(typeof(Core.Model.Device.Models.DeviceEnums.DeviceType), deviceType);
             }
             return new WebHeaderCollection
             {

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using IXVEVO.Omen.Core.Common.CloudService;
-using IXVEVO.Omen.Core.Common.Definitions;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.Features.Services.Deals.Module.Events;

@@ -9,7 +9,6 @@ using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Features.Services.Deals.Module.Commons;
 using IXVEVO.Omen.Features.Services.Deals.Module.Events;
 using IXVEVO.Omen.Features.Services.Deals.Module.Properties;
-using IXVEVO.Omen.Features.Services.Deals.Module.Utils;
 using IXVEVO.Omen.Core.UI.Common.Events;
 using Prism.Commands;
 using Prism.Events;

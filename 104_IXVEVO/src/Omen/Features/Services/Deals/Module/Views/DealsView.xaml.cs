@@ -4,11 +4,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using IXVEVO.Omen.Core.UI.Common;
-using Microsoft.Practices.ServiceLocation;
-using IXVEVO.Omen.Features.Services.Deals.Module.Controls;
 using IXVEVO.Omen.Core.Common.CloudService;
 using IXVEVO.Omen.Features.Services.Deals.Module.Commons;
-using IXVEVO.Omen.Core.Model.Config;
 
 namespace IXVEVO.Omen.Features.Services.Deals.Module.Views
 {

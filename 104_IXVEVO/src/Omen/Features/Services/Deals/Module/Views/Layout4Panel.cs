@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using IXVEVO.Omen.Features.Services.Deals.Module.Commons;
 
 namespace IXVEVO.Omen.Features.Services.Deals.Module.Views
 {

@@ -157,27 +157,27 @@ namespace IXVEVO.Omen.Core.UI.Common.Models.AccessoryMouseModuleV3Helper
             temp_DPI.DpiIndicatorEnable = true;
             if (min_value == DPIMinValueEnums.MIN_0)
             {
-                temp_DPI.SetDPIValue(DPILv.Lv0, 1);
+                temp_DPI.SetDPIValue(DPILv.LV_01, 1);
             }
             else if (min_value == DPIMinValueEnums.MIN_1)
             {
-                temp_DPI.SetDPIValue(DPILv.Lv0, 4);
+                temp_DPI.SetDPIValue(DPILv.LV_01, 4);
             }
 
-            temp_DPI.SetDPIValue(DPILv.Lv1, 16);
-            temp_DPI.SetDPIValue(DPILv.Lv2, 24);
-            temp_DPI.SetDPIValue(DPILv.Lv3, 32);
-            temp_DPI.SetDPIValue(DPILv.Lv4, 48);
-            temp_DPI.SetDPIValue(DPILv.Lv5, 72);
-            temp_DPI.SetDPIValue(DPILv.Lv6, 96);
+            temp_DPI.SetDPIValue(DPILv.LV_02, 16);
+            temp_DPI.SetDPIValue(DPILv.LV_03, 24);
+            temp_DPI.SetDPIValue(DPILv.LV_04, 32);
+            temp_DPI.SetDPIValue(DPILv.LV_05, 48);
+            temp_DPI.SetDPIValue(DPILv.LV_06, 72);
+            temp_DPI.SetDPIValue(DPILv.LV_07, 96);
 
             if (max_value == DPIMaxValueEnums.MAX_0)
             {
-                temp_DPI.SetDPIValue(DPILv.Lv7, 320);
+                temp_DPI.SetDPIValue(DPILv.LV_08, 320);
             }
             else if (max_value == DPIMaxValueEnums.MAX_1)
             {
-                temp_DPI.SetDPIValue(DPILv.Lv7, 144);
+                temp_DPI.SetDPIValue(DPILv.LV_08, 144);
             }
             return temp_DPI;
         }

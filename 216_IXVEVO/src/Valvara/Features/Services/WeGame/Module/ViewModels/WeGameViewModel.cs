@@ -1,4 +1,4 @@
-using IXVEVO.Omen.Features.Services.MarketPlace.Common.Enums;
+using IXVEVO.Omen.WeGame.Enums;
 using IXVEVO.Omen.Features.Services.WeGame.Module.Utilities;
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.UI.Common.Events;
@@ -11,6 +11,7 @@ using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.UnifiedLogin.Events;
+using IXVEVO.UnifiedLogin.Events.Internal;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Prism.Commands;
@@ -19,7 +20,7 @@ using Prism.Mvvm;
 using Prism.Regions;
 using IXVEVO.Omen.Core.Common;
 using Task = System.Threading.Tasks.Task;
-using IXVEVO.Omen.Features.Services.MarketPlace.Common.Utilities;
+using StringLengthDescendingComparer = IXVEVO.Omen.WeGame.Utilities.StringLengthDescendingComparer;
 
 namespace IXVEVO.Omen.Features.Services.WeGame.Module.ViewModels
 {
@@ -232,7 +233,7 @@ namespace IXVEVO.Omen.Features.Services.WeGame.Module.ViewModels
                 if (url.Contains(urlLaunchType.Key))
                     return urlLaunchType.Value;
 
-            return UrlLaunchType.Browser;
+            return UrlLaunchType.Unknown;
         }
 
         

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Windows;
-using IXVEVO.Omen.Features.Services.MarketPlace.Common.Enums;
+using IXVEVO.Omen.WeGame.Enums;
 using IXVEVO.Omen.Features.Services.WeGame.Module.ViewModels;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Utilities;

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using IXVEVO.Omen.Features.Services.Games.Common;
 using IXVEVO.Omen.Features.Services.Games.Module;
-using IXVEVO.Omen.Features.Services.Homepage.Common;
 using IXVEVO.Omen.Features.Services.Homepage.Module.ViewModels;
 
 namespace IXVEVO.Omen.Features.Services.Homepage.Module.Views

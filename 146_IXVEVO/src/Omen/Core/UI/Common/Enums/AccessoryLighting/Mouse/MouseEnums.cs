@@ -21,7 +21,8 @@ namespace IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting.Mouse
         Static = 0,
         Animation = 1,
         DPI = 2,
-        Off = 3
+        Off = 3,
+        Wave
     }
 
     /// <summary>

@@ -1,0 +1,10 @@
+namespace IXVEVO.Omen.Core.Common
+{
+    /// <summary>
+    /// Event names passed to VSAppCenterLogger.SendEvent.
+    /// </summary>
+    public static class VSAppCenterEvents
+    {
+        public const string UIActivityEvent = "UIActivityEvent";
+    }
+}

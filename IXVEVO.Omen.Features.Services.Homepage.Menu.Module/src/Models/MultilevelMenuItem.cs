@@ -1,0 +1,20 @@
+using IXVEVO.Omen.Core.UI.Common.Models;
+using Prism.Mvvm;
+
+namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models
+{
+    /// <summary>
+    /// A menu entry of the left navigation (gear or service) as the launch page receives it: the
+    /// top-level item whose MenuName names the entry.
+    /// </summary>
+    public class MultilevelMenuItem : BindableBase
+    {
+        private IMenuItem _topLevelMenuItem;
+
+        public IMenuItem TopLevelMenuItem
+        {
+            get => _topLevelMenuItem;
+            set => SetProperty(ref _topLevelMenuItem, value);
+        }
+    }
+}
