@@ -7,7 +7,6 @@ using IXVEVO.Omen.Core.Utilities.Extensions;
 using IXVEVO.Omen.Core.Utilities.Settings;
 using IXVEVO.Omen.Features.Services.Games.Common.Events;
 using IXVEVO.Omen.Features.Services.Games.Common.GameList;
-using IXVEVO.Omen.Features.Services.Games.Common.UnifiedLogin;
 using IXVEVO.Omen.Features.Services.Games.Common.Utils;
 using IXVEVO.Omen.Features.Services.Games.Module.Models;
 using IXVEVO.Omen.Features.Services.Games.Module.Utilities;

@@ -369,9 +369,9 @@ namespace OMENOverlay.ViewModels
                 VisibilityBasic = Visibility.Collapsed;
                 // Saturation is taken first, so later slider moves keep the saturation of the
                 // stored colour.
-                _saturationValue = KBAdvColorConverter.ConvertRGBtoHSL(_config.TextColor_R, _config.TextColor_G, _config.TextColor_B, SharedLightingConsts.HSL.S);
-                HueValue = KBAdvColorConverter.ConvertRGBtoHSL(_config.TextColor_R, _config.TextColor_G, _config.TextColor_B, SharedLightingConsts.HSL.H);
-                BrightValue = KBAdvColorConverter.ConvertRGBtoHSL(_config.TextColor_R, _config.TextColor_G, _config.TextColor_B, SharedLightingConsts.HSL.L);
+                _saturationValue = KBAdvColorConverter.ConvertRGBtoHSL(_config.TextColor_R, _config.TextColor_G, _config.TextColor_B, SharedLightingConsts.HSL.Saturation);
+                HueValue = KBAdvColorConverter.ConvertRGBtoHSL(_config.TextColor_R, _config.TextColor_G, _config.TextColor_B, SharedLightingConsts.HSL.Hue);
+                BrightValue = KBAdvColorConverter.ConvertRGBtoHSL(_config.TextColor_R, _config.TextColor_G, _config.TextColor_B, SharedLightingConsts.HSL.Brightness);
                 ActiveTextColor = new SolidColorBrush(
                   Color.FromRgb((byte)_config.TextColor_R,
                   (byte)_config.TextColor_G,
@@ -635,7 +635,7 @@ namespace OMENOverlay.ViewModels
             SolidColorBrush brush = (SolidColorBrush)KBAdvColorConverter.conv.ConvertFromString("#" + hex);
             // Re-reads saturation from the colour actually produced, so rounding in the hex
             // conversion carries over to the next move.
-            _saturationValue = KBAdvColorConverter.ConvertRGBtoHSL(brush.Color.R, brush.Color.G, brush.Color.B, SharedLightingConsts.HSL.S);
+            _saturationValue = KBAdvColorConverter.ConvertRGBtoHSL(brush.Color.R, brush.Color.G, brush.Color.B, SharedLightingConsts.HSL.Saturation);
 
             HueThumbColor = BrightThumbColor = brush;
 
@@ -702,9 +702,9 @@ namespace OMENOverlay.ViewModels
                         SolidColorBrush brush = new SolidColorBrush(Color.FromRgb(R, G, B));
                         // Sliders and saturation are re-derived from the typed RGB so the sliders
                         // match the box values.
-                        _saturationValue = KBAdvColorConverter.ConvertRGBtoHSL(R, G, B, SharedLightingConsts.HSL.S);
-                        HueValue = KBAdvColorConverter.ConvertRGBtoHSL(R, G, B, SharedLightingConsts.HSL.H);
-                        BrightValue = KBAdvColorConverter.ConvertRGBtoHSL(R, G, B, SharedLightingConsts.HSL.L);
+                        _saturationValue = KBAdvColorConverter.ConvertRGBtoHSL(R, G, B, SharedLightingConsts.HSL.Saturation);
+                        HueValue = KBAdvColorConverter.ConvertRGBtoHSL(R, G, B, SharedLightingConsts.HSL.Hue);
+                        BrightValue = KBAdvColorConverter.ConvertRGBtoHSL(R, G, B, SharedLightingConsts.HSL.Brightness);
 
                         HueThumbColor = BrightThumbColor = brush;
                         SetTextColorAsAdvanced(brush);

@@ -65,7 +65,7 @@ namespace OMENOverlay.Views
             base.OnMouseLeftButtonDown(e);
 
             // Begin dragging the window
-            Point point = e.GetPosition(this);
+            System.Windows.Point point = e.GetPosition(this);
             // A drag starts only when the press is in the top strip, where 0 <= Y < 48
             // device-independent units. Presses lower in the window fall through.
             if (e.LeftButton == MouseButtonState.Pressed && point.Y >= 0 && point.Y < titleBarHeight)

@@ -6,6 +6,8 @@ using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.Enums;
 using IXVEVO.Omen.TurbulencePerformanceModule.Enums;
+using FPSCounterLocation = IXVEVO.Omen.TurbulencePerformanceModule.Enums.FPSCounterLocation;
+using ResponseTime = IXVEVO.Omen.TurbulencePerformanceModule.Enums.ResponseTime;
 
 namespace IXVEVO.Omen.TurbulencePerformanceModule.Models
 {
@@ -69,7 +71,7 @@ namespace IXVEVO.Omen.TurbulencePerformanceModule.Models
                 IntPtr? hMonitor = GetConnectedDisplay();
                 if (hMonitor.HasValue)
                 {
-                    ntStatus = MonitorVCPConfiguration.GetVCPFeature(hMonitor.Value, VCPCode, ref currentValue, ref maxValue);
+                    ntStatus = MonitorVCPConfiguration.GetVCPFeature(hMonitor.Value, VCPCode, out currentValue, out maxValue);
                 }
             }
             catch (Exception ex)

@@ -40,10 +40,10 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.Models
         /// </summary>
         public static readonly global::System.Collections.Generic.Dictionary<IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro.MouseMacroLayout, global::System.Collections.Generic.List<bool>> LayoutVisibleTable = new global::System.Collections.Generic.Dictionary<IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro.MouseMacroLayout, global::System.Collections.Generic.List<bool>>
         {
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro.MouseMacroLayout.Left, new global::System.Collections.Generic.List<bool> { true, true, true, true, true, true, true, true, true, false, false} },
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro.MouseMacroLayout.Center, new global::System.Collections.Generic.List<bool> { true, true, true, true, true, true, true, true, true, true, true } },
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro.MouseMacroLayout.Right, new global::System.Collections.Generic.List<bool> { true, true, true, true, true, true, true, false, false, true, true} },
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro.MouseMacroLayout.None, new global::System.Collections.Generic.List<bool> { true, true, true, true, true, true, true, false, false, false, false} },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro.MouseMacroLayout.L, new global::System.Collections.Generic.List<bool> { true, true, true, true, true, true, true, true, true, false, false} },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro.MouseMacroLayout.C, new global::System.Collections.Generic.List<bool> { true, true, true, true, true, true, true, true, true, true, true } },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro.MouseMacroLayout.R, new global::System.Collections.Generic.List<bool> { true, true, true, true, true, true, true, false, false, true, true} },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacro.MouseMacroLayout.NONE, new global::System.Collections.Generic.List<bool> { true, true, true, true, true, true, true, false, false, false, false} },
         };
 
         /// <summary>
@@ -52,31 +52,31 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.Models
         /// </summary>
         public static readonly global::System.Collections.Generic.Dictionary<IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton, int> WarningOffset_Vertical = new global::System.Collections.Generic.Dictionary<IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton, int>
         {
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.KEYBOARD,   30 },
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.M1,         30 },
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.M2,         60 },
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.M3,         140 },
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.M4,          140 },
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.M5,         240 },
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.PGUP,       240 },
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.CTRL,       345 },
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.PGDN,       440 },
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Vert_L,     345 },
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Vert_R,     440 },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Mouse_McCree_M1,   30 },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Mouse_McCree_M2,         30 },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Mouse_McCree_M3,         60 },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Mouse_McCree_M4,         140 },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Mouse_McCree_M5,          140 },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Mouse_McCree_M6,         240 },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Mouse_McCree_M7,       240 },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Mouse_McCree_M8,       345 },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Mouse_McCree_M9,       440 },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Mouse_McCree_M10,     345 },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Mouse_McCree_M11,     440 },
         };
         public static readonly global::System.Collections.Generic.Dictionary<IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton, int> WarningOffset_Horizontal = new global::System.Collections.Generic.Dictionary<IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton, int>
         {
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.KEYBOARD,   540 },
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.M1,         830 },
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.M2,         685 },
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.M3,         470 },
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.M4,         900 },
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.M5,         470 },
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.PGUP,       900 },
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.CTRL,       500 },
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.PGDN,       500 },
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Vert_L,     870 },
-            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Vert_R,     870 },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Mouse_McCree_M1,   540 },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Mouse_McCree_M2,         830 },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Mouse_McCree_M3,         685 },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Mouse_McCree_M4,         470 },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Mouse_McCree_M5,         900 },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Mouse_McCree_M6,         470 },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Mouse_McCree_M7,       900 },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Mouse_McCree_M8,       500 },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Mouse_McCree_M9,       500 },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Mouse_McCree_M10,     870 },
+            { IXVEVO.Omen.Core.UI.Common.Enums.AccessoryMacroPhysicalButton.Mouse_McCree_M11,     870 },
         };
 
         /// <summary>

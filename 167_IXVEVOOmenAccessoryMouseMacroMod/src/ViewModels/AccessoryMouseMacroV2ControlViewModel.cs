@@ -125,9 +125,9 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
         {
             AccessoryMacroType.Keyboard,
             AccessoryMacroType.Text,
-            AccessoryMacroType.MouseActions,
-            AccessoryMacroType.MediaControls,
-            AccessoryMacroType.MouseDpiSetting
+            AccessoryMacroType.Mouse,
+            AccessoryMacroType.MediaKey,
+            AccessoryMacroType.DPI
         };
 
         /// <summary>
@@ -227,7 +227,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
             this._regionManager.RequestNavigate(
                 RegionNames.EntireRegion,
                 "MacroCreatorControl",
-                CreateMacroParameters(AccessoryMacroPopupSubMenuButton.PopUpNew, null, PkeyPopupSubMenu.AssignedKey, _macroListAll));
+                CreateMacroParameters(AccessoryMacroPopupSubMenuButton.New, null, PkeyPopupSubMenu.AssignedKey, _macroListAll));
         }
 
         private void PopupEditButtonClick(String obj)
@@ -238,7 +238,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
             this._regionManager.RequestNavigate(
                 RegionNames.EntireRegion,
                 "MacroCreatorControl",
-                CreateMacroParameters(AccessoryMacroPopupSubMenuButton.PopUpEdit, macroItem, PkeyPopupSubMenu.AssignedKey, _macroListAll));
+                CreateMacroParameters(AccessoryMacroPopupSubMenuButton.Edit, macroItem, PkeyPopupSubMenu.AssignedKey, _macroListAll));
         }
         private void PopupAssignButtonClick(String obj)
         {
@@ -247,7 +247,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
             this._regionManager.RequestNavigate(
                 RegionNames.EntireRegion,
                 "MacroAssignControl",
-                CreateMacroParameters(AccessoryMacroPopupSubMenuButton.PopUpAssign, macroItem, PkeyPopupSubMenu.AssignedKey, _macroListAll));
+                CreateMacroParameters(AccessoryMacroPopupSubMenuButton.Assign, macroItem, PkeyPopupSubMenu.AssignedKey, _macroListAll));
         }
         /// <summary>
         /// Discard reloads everything from storage and rebuilds the snapshot, which drops all
@@ -282,7 +282,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
 
 
             IXVEVO.Omen.Core.Common.Events.OmenPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
-            IXVEVO.Omen.Core.Common.Events.OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.ProfileSaved);
+            IXVEVO.Omen.Core.Common.Events.OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.Hardware);
 
             // The working list becomes the new snapshot, so later edits are compared against what
             // was just applied.
@@ -372,7 +372,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
 
             foreach (var item in _macroListAll)
             {
-                var categorys = new ObservableCollection<string> { AccessoryMacroHelper.CategoryAll };
+                var categorys = new ObservableCollection<string> { "All" };
                 var icons = new ObservableCollection<IMenuItem>();
                 if (item.AppliedButtons.Count > 0)
                 {
@@ -380,10 +380,10 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
                     icons.Add(icon);
                 }
 
-                item.MenuEnabled = AccessoryMacroHelper.IsAvailableMacroItem(AccessoryType.mccree, item);
+                item.MenuEnabled = AccessoryMacroHelper.IsAvailableMacroItem(AccessoryType.Mouse_McCree, item);
 
                 var isPreset = item.IsPresetMacro;
-                var categoryGroup = isPreset ? item.PresetCategory : AccessoryMacroHelper.CategoryCustom;
+                var categoryGroup = isPreset ? item.PresetCategory : AccessoryMacroCategory.Custom.ToString();
 
                 // Preset macros get false for the three trailing flags and sit in their preset
                 // category. Custom macros get true and go under the custom category.
@@ -399,7 +399,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
             // MenuEnabled, and it would report a difference otherwise.
             foreach (var item in _macroListAllBackup)
             {
-                item.MenuEnabled = AccessoryMacroHelper.IsAvailableMacroItem(AccessoryType.mccree, item);
+                item.MenuEnabled = AccessoryMacroHelper.IsAvailableMacroItem(AccessoryType.Mouse_McCree, item);
             }
 
             MacroListControl.EnableSelecting(false);
@@ -464,18 +464,18 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
 
         public AccessoryMouseMacroV2ControlViewModel(IRegionManager regionManager, IAnalyticsService analyticsService)
         {
-            _storageModel = new AccessoryMacroItemStorageModel("AccMacrosV2", AccessoryType.mccree);
-            _hidCommandModel = new AccessoryMacroHIDCommandModelV2(AccessoryType.mccree);
+            _storageModel = new AccessoryMacroItemStorageModel("AccMacrosV2", AccessoryType.Mouse_McCree);
+            _hidCommandModel = new AccessoryMacroHIDCommandModelV2(AccessoryType.Mouse_McCree);
 
             _welvavelStorage = new UserDataStorageModel("McCree");
 
             this._regionManager = regionManager;
             this._analyticsService = analyticsService;
             _infoHelper = new McCreeAutoReportHelper(
-                AccessoryType.mccree,
-                new Dictionary<ReportType, Consts.ReceiveMsg>
+                AccessoryType.Mouse_McCree,
+                new Dictionary<ReportType, Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.Consts.ReceiveMsg>
                 {
-                    { ReportType.WirelessStatus, WirelessStatusChange }
+                    { ReportType.Mouse_WirelessStatus, WirelessStatusChange }
                 });
 
             MacroLayoutCollection = GetMacroLayoutMenuCollection();
@@ -735,24 +735,24 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
                 macroItem = new AccessoryMacroItem()
                 {
                     Guid = Guid.NewGuid().ToString(),
-                    MultiKeyType = AccessoryMultiKeyType.Download,
+                    MultiKeyType = AccessoryMultiKeyType.Default,
                 };
             }
 
             paramters.Add("KeyMacroStorageModel", _storageModel);
-            paramters.Add(RegionNavigationParameter.LaunchFrom, "AccessoryMouseMacroV2Control");
-            paramters.Add(RegionNavigationParameter.MacroItem, macroItem);
-            paramters.Add(RegionNavigationParameter.SupportMacroModes, _supportModesParameter);
-            paramters.Add(RegionNavigationParameter.SupportMouseEventRecord, true);
-            paramters.Add(RegionNavigationParameter.EditType, editType.ToString());
-            paramters.Add("DeviceType", AccessoryType.mccree.ToString());
+            paramters.Add(AccessoryMacroConsts.KeyLaunchFrom, "AccessoryMouseMacroV2Control");
+            paramters.Add(AccessoryMacroConsts.KeyMacroItem, macroItem);
+            paramters.Add(AccessoryMacroConsts.KeySupportMacroModes, _supportModesParameter);
+            paramters.Add(AccessoryMacroConsts.KeySupportMouseEventRecord, true);
+            paramters.Add(AccessoryMacroConsts.KeyMacroItemEditType, editType.ToString());
+            paramters.Add("DeviceType", AccessoryType.Mouse_McCree.ToString());
             if (pkey != null)
             {
-                paramters.Add(RegionNavigationParameter.Macrokey, pkey);
+                paramters.Add(AccessoryMacroConsts.KeyMacroKey, pkey);
             }
             if (macroList != null)
             {
-                paramters.Add(RegionNavigationParameter.MacroList, macroList);
+                paramters.Add(AccessoryMacroConsts.KeyMacroList, macroList);
             }
             return paramters;
         }
@@ -834,7 +834,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
 
             // Only plug events for this mouse refresh the device status and the disconnected
             // warning.
-            if (DeviceModel.PidTable.ContainsKey(obj.Pid) && DeviceModel.PidTable[obj.Pid] == AccessoryType.mccree)
+            if (DeviceModel.PidTable.ContainsKey(obj.Pid) && DeviceModel.PidTable[obj.Pid] == AccessoryType.Mouse_McCree)
             {
                 await _infoHelper.UpdateDeviceStatus();
                 this.WarningViewVisibility = !_infoHelper.IsPhysicalAttachedOrWirelessConnected;
@@ -898,13 +898,13 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
         private void OnCreateNewButtonClick(string obj)
         {
             _regionManager.RequestNavigate(RegionNames.EntireRegion, "MacroCreatorControl",
-                CreateMacroParameters(AccessoryMacroPopupSubMenuButton.PopUpNew, null, null, _macroListAll));
+                CreateMacroParameters(AccessoryMacroPopupSubMenuButton.New, null, null, _macroListAll));
         }
 
         private void OnTutorialButtonClick(string obj)
         {
             NavigationParameters paramters = new NavigationParameters();
-            paramters.Add(RegionNavigationParameter.LaunchFrom, "AccessoryMouseMacroV2Control");
+            paramters.Add(AccessoryMacroConsts.KeyLaunchFrom, "AccessoryMouseMacroV2Control");
 
             _regionManager.RequestNavigate(
                 RegionNames.EntireRegion,
@@ -1056,7 +1056,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
         private void OnMacroListBottomButtonClick(MenuItem menuItem)
         {
             Enum.TryParse(menuItem.ToString(), out AccessoryProfileListBottomButtons button);
-            if (button == AccessoryProfileListBottomButtons.CreateNew)
+            if (button == AccessoryProfileListBottomButtons.Add)
             {
                 OnCreateNewButtonClick(null);
             }
@@ -1084,7 +1084,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
                 }
             }
             _regionManager.RequestNavigate(RegionNames.EntireRegion, "MacroCreatorControl",
-                CreateMacroParameters(AccessoryMacroPopupSubMenuButton.PopUpEdit, macroItem, mkey, _macroListAll));
+                CreateMacroParameters(AccessoryMacroPopupSubMenuButton.Edit, macroItem, mkey, _macroListAll));
         }
 
         private async void OnMacroListDataHoverButtonClick(OmenListDataHoverButton button, OmenListDataMenuItem dataItem)
@@ -1127,7 +1127,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
 
         private void OnMacroListDataDrag(DragState state, MouseEventArgs args, OmenListDataMenuItem menuItem)
         {
-            if (state == DragState.Start)
+            if (state == DragState.Begin)
             {
                 foreach (var mkey in this.MKeyItemCollection)
                 {
@@ -1290,8 +1290,8 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
             _macroListAllBackup.Add(macroItem.Clone() as AccessoryMacroItem);
 
             await _storageModel.SaveMacroItemAsync(macroItem, false);
-            this.MacroListControl.AddData(AccessoryMacroHelper.CategoryCustom, macroItem.Name, macroItem.Guid,
-                new ObservableCollection<string>() { AccessoryMacroHelper.CategoryAll },
+            this.MacroListControl.AddData(AccessoryMacroCategory.Custom.ToString(), macroItem.Name, macroItem.Guid,
+                new ObservableCollection<string>() { "All" },
                 null, true, _macroListAll[_macroListAll.Count - 1], true, true, true);
 
             this.MacroListControl.TopButtonCollection[0].MenuChecked = true;
@@ -1304,9 +1304,9 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
             _macroListAll.Remove(_macroListAll.FirstOrDefault(x => x.Guid == macroGuid));
 
             _storageModel.AppliedButtonHelper.ReloadAppliedTable();
-            foreach (AccessoryMacroPhysicalButton key in _storageModel.AppliedButtonHelper.GetAppliedButtonsByGUIDForDevice(macroGuid, AccessoryType.mccree, true))
+            foreach (AccessoryMacroPhysicalButton key in _storageModel.AppliedButtonHelper.GetAppliedButtonsByGUIDForDevice(macroGuid, AccessoryType.Mouse_McCree, true))
             {
-                await _hidCommandModel.SetKeyToDefault(Core.UI.Common.Models.AccessoryMacro.MacroItemHelper.HardwareIndexHelper.MacroHardwareIndexTable[AccessoryType.mccree][key]);
+                await _hidCommandModel.SetKeyToDefault(Core.UI.Common.Models.AccessoryMacro.MacroItemHelper.HardwareIndexHelper.MacroHardwareIndexTable[AccessoryType.Mouse_McCree][key]);
             }
 
             var macro = _macroListAllBackup.FirstOrDefault(x => x.Guid == macroGuid);
@@ -1338,7 +1338,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
         {
             // This assumes the list always has a Favorite category. It throws if that category is
             // missing.
-            var favButton = MacroListControl.DataList.DataCollection.FirstOrDefault(x => x.TopLevelMenuItem.MenuData == AccessoryMacroHelper.CategoryFavorite);
+            var favButton = MacroListControl.DataList.DataCollection.FirstOrDefault(x => x.TopLevelMenuItem.MenuData == AccessoryMacroCategory.Favorite.ToString());
 
             if (dataItem.IsFavorite)
             {
@@ -1384,7 +1384,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
                     var backupMacroItem = macroItem.Clone() as AccessoryMacroItem;
                     switch (popUpEditType)
                     {
-                        case AccessoryMacroPopupSubMenuButton.PopUpNew:
+                        case AccessoryMacroPopupSubMenuButton.New:
                             if (index == -1)
                             {
                                 backupMacroItem.AppliedButtons.Clear();
@@ -1392,7 +1392,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
                                 this._macroListAllBackup.Add(backupMacroItem);
                             }
                             break;
-                        case AccessoryMacroPopupSubMenuButton.PopUpEdit:
+                        case AccessoryMacroPopupSubMenuButton.Edit:
                             if (index >= 0)
                             {
                                 this._macroListAll[index] = macroItem;
@@ -1493,7 +1493,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
 
                     // A separate HID command model instance writes each macro, apart from
                     // _hidCommandModel.
-                    await new AccessoryMacroHIDCommandModelV2(AccessoryType.mccree).WriteAsync(tmp);
+                    await new AccessoryMacroHIDCommandModelV2(AccessoryType.Mouse_McCree).WriteAsync(tmp);
                 }
                 // Every macro is saved, assigned or not, so renames and edits to unassigned macros
                 // also persist.
@@ -1509,7 +1509,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
                 }
             }
 
-            var convertTable = Core.UI.Common.Models.AccessoryMacro.MacroItemHelper.HardwareIndexHelper.MacroHardwareIndexTable[AccessoryType.mccree];
+            var convertTable = Core.UI.Common.Models.AccessoryMacro.MacroItemHelper.HardwareIndexHelper.MacroHardwareIndexTable[AccessoryType.Mouse_McCree];
             // Any button that no macro still targets, including layout-hidden ones, is reset on
             // the device and dropped from the applied table. Buttons with no hardware index are
             // skipped.
@@ -1627,7 +1627,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
             {
                 // For a macro that already exists, the keys the applied table records for it are
                 // rewritten on the device right away.
-                List<AccessoryMacroPhysicalButton> appliedButtonList = _storageModel.AppliedButtonHelper.GetAppliedButtonsByGUIDForDevice(macroItem.Guid, AccessoryType.mccree, true);
+                List<AccessoryMacroPhysicalButton> appliedButtonList = _storageModel.AppliedButtonHelper.GetAppliedButtonsByGUIDForDevice(macroItem.Guid, AccessoryType.Mouse_McCree, true);
                 foreach (AccessoryMacroPhysicalButton button in appliedButtonList)
                 {
                     await _hidCommandModel.WriteAsync(macroItem, button);
@@ -1639,9 +1639,9 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
         {
             foreach (AccessoryMacroPhysicalButton button in appliedButtons)
             {
-                if (Core.UI.Common.Models.AccessoryMacro.MacroItemHelper.HardwareIndexHelper.MacroHardwareIndexTable[AccessoryType.mccree].ContainsKey(button))
+                if (Core.UI.Common.Models.AccessoryMacro.MacroItemHelper.HardwareIndexHelper.MacroHardwareIndexTable[AccessoryType.Mouse_McCree].ContainsKey(button))
                 {
-                    byte btn = Core.UI.Common.Models.AccessoryMacro.MacroItemHelper.HardwareIndexHelper.MacroHardwareIndexTable[AccessoryType.mccree][button];
+                    byte btn = Core.UI.Common.Models.AccessoryMacro.MacroItemHelper.HardwareIndexHelper.MacroHardwareIndexTable[AccessoryType.Mouse_McCree][button];
                     await _hidCommandModel.StoreMacroToFlash(btn);
                 }
             }
@@ -1718,13 +1718,13 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
                     }
                 }
 
-                if (item.MacrokeyData != null && item.MacrokeyData.MacroType == AccessoryMacroType.MouseFunction)
+                if (item.MacrokeyData != null && item.MacrokeyData.MacroType == AccessoryMacroType.Mouse)
                 {
-                    if (item.MacrokeyData.MouseAction == AccessoryMouseDefineTable.LeftClick)
+                    if (item.MacrokeyData.MouseAction == AccessoryMouseDefineTable.MouseLeftButton)
                     {
                         mkey_m10.Add(item.Key);
                     }
-                    if (item.MacrokeyData.MouseAction == AccessoryMouseDefineTable.RightClick)
+                    if (item.MacrokeyData.MouseAction == AccessoryMouseDefineTable.MouseRightButton)
                     {
                         mkey_m11.Add(item.Key);
                     }

@@ -44,5 +44,39 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModuleV2.Converter
 
         private static Dictionary<LiftCutOffLv, LiftoffDistance> _liftDistanceDictionary_sdk2ui;
 
+        /// <summary>
+        /// Low is the 2 mm cut-off and High the 3 mm one, as on the other mouse setting screens.
+        /// </summary>
+        public static Dictionary<LiftoffDistance, LiftCutOffLv> LiftDistanceDictionary_ui2sdk
+        {
+            get
+            {
+                if (_liftDistanceDictionary_ui2sdk == null)
+                {
+                    _liftDistanceDictionary_ui2sdk = new Dictionary<LiftoffDistance, LiftCutOffLv>
+                    {
+                        { LiftoffDistance.Low, LiftCutOffLv.MM_2 },
+                        { LiftoffDistance.High, LiftCutOffLv.MM_3 }
+                    };
+                }
+                return _liftDistanceDictionary_ui2sdk;
+            }
+        }
+
+        public static Dictionary<LiftCutOffLv, LiftoffDistance> LiftDistanceDictionary_sdk2ui
+        {
+            get
+            {
+                if (_liftDistanceDictionary_sdk2ui == null)
+                {
+                    _liftDistanceDictionary_sdk2ui = new Dictionary<LiftCutOffLv, LiftoffDistance>();
+                    foreach (var item in LiftDistanceDictionary_ui2sdk)
+                    {
+                        _liftDistanceDictionary_sdk2ui.Add(item.Value, item.Key);
+                    }
+                }
+                return _liftDistanceDictionary_sdk2ui;
+            }
+        }
     }
 }

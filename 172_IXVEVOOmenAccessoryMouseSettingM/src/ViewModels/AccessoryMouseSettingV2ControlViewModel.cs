@@ -36,6 +36,7 @@ using IXVEVO.Omen.Core.UI.Common.Models.McCreeHelper;
 using System.Threading.Tasks;
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.Background.Basic;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 
 namespace IXVEVO.Omen.AccessoryMouseSettingModuleV2.ViewModels
 {
@@ -79,11 +80,11 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModuleV2.ViewModels
             // GetNumberofLevelsComboBox reads ComboBoxSelectedChangeCommand, which is created
             // lazily the first time it is read.
             NumberOfLevelsComboBox = GetNumberofLevelsComboBox();
-            SensitivityToolTip = GetToolTip(Properties.Resources.Text_ResolutionOfMouseMovementInDPI, PopMsgType.PopTipWindow);
-            DpiIndicatorToolTip = GetToolTip(Properties.Resources.Text_ShowColorOnMouseWheelToReflectDPISetting, PopMsgType.PopTipWindow);
-            PollingRateToolTip = GetToolTip(Properties.Resources.Text_HowOftenTheMousePositionIsReportedBackToPC, PopMsgType.PopTipWindow);
-            LiftDistanceToolTip = GetToolTip(Properties.Resources.Text_DistanceTheMouseCanBeLifted, PopMsgType.PopTipWindow);
-            _infoHelper = new McCreeAutoReportHelper(AccessoryEnums.AccessoryType.WasdMouse, new Dictionary<ReportType, ReceiveMsg>
+            SensitivityToolTip = GetToolTip(Properties.Resources.Text_ResolutionOfMouseMovementInDPI, PopMsgType.Right);
+            DpiIndicatorToolTip = GetToolTip(Properties.Resources.Text_ShowColorOnMouseWheelToReflectDPISetting, PopMsgType.Right);
+            PollingRateToolTip = GetToolTip(Properties.Resources.Text_HowOftenTheMousePositionIsReportedBackToPC, PopMsgType.Right);
+            LiftDistanceToolTip = GetToolTip(Properties.Resources.Text_DistanceTheMouseCanBeLifted, PopMsgType.Right);
+            _infoHelper = new McCreeAutoReportHelper(AccessoryEnums.AccessoryType.Mouse_McCree, new Dictionary<ReportType, ReceiveMsg>
             {
                 {ReportType.WIRELESS_STATUS_CHANGE, WirelessStatusChange},
                 {ReportType.DPI_LV_CHANGE, DPILvChange},
@@ -328,7 +329,7 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModuleV2.ViewModels
             UpdateCommonButtonsEnableStatus();
             // The pipe message tells the background lighting process to reload DPI after the
             // change.
-            SendPipeMessage(SyncLightingCommand.DpiReLoad);
+            SendPipeMessage(SyncLightingCommand.NotifyLightingChange);
 				var guid = Guid.NewGuid().ToString();
             AnalyticsLocator.AnalyticsService.SetCustomDimension(guid, 19, "D&A_PHOTON");
             AnalyticsLocator.AnalyticsService.TrackEvent(guid, Category, eventUiControlName);
@@ -736,7 +737,7 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModuleV2.ViewModels
         /// </summary>
         private async void DeviceChangeEventHandler(DeviceChangeEventObject obj)
         {
-            if (!DeviceModel.PidTable.ContainsKey(obj.Pid) || DeviceModel.PidTable[obj.Pid] != AccessoryEnums.AccessoryType.WasdMouse)
+            if (!DeviceModel.PidTable.ContainsKey(obj.Pid) || DeviceModel.PidTable[obj.Pid] != AccessoryEnums.AccessoryType.Mouse_McCree)
             {
                 return;
             }

@@ -16,7 +16,6 @@ using IXVEVO.Omen.AutoOverclockingModule.Enums;
 using IXVEVO.Omen.AutoOverclockingModule.Properties;
 using IXVEVO.Omen.CommonData;
 using IXVEVO.Omen.Core.Common;
-using IXVEVO.Omen.Core.Common.CmdReq;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.IntelSDK;
@@ -24,7 +23,6 @@ using IXVEVO.Omen.Core.Common.IntelSDK.Models;
 using IXVEVO.Omen.Core.Common.Models;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Model.Device.Models;
-using IXVEVO.Omen.Core.Model.Device.Models.LegacyFeatures;
 using IXVEVO.Omen.Core.UI.Common.Models;
 
 using Microsoft.Win32;
@@ -225,7 +223,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
                         var uvValue = (decimal)this.DefauleFiles[CONTROL_ID.ADAPTIVE_VOLTAGE].ActiveValue / 1000;
                         // Only the Legacy view pulls the Custom profile's values back from
                         // hardware; other views keep the stored values.
-                        if (ocEngine == OCUVGUIView.Legacy)
+                        if (ocEngine == OCUVGUIView.CPUOC)
                         {
                             if (tmpcurrP.CoreMultiplier != (double)coreRatioVal)
                             {
@@ -1063,7 +1061,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
             else
             {
                 var tmp = GetOCUVGUIView();
-                if (tmp != OCUVGUIView.Bios)
+                if (tmp != OCUVGUIView.BIOSUndervolting)
                 {
                     var contP1 = this.ReadProfileFromRegistry(-1);
                     if (contP1 != null)
@@ -1211,7 +1209,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
                 this._profileQueue = new Queue<AutoOverclockingPreset>(maxProfileCapacity);
                 // bios overclocking does NOT hold the preset for future use
                 var u = this.GetOCUVGUIView();
-                if (u == OCUVGUIView.Bios)
+                if (u == OCUVGUIView.BIOSUndervolting)
                 {
                     return;
                 }
@@ -2147,7 +2145,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
             return DeviceModel.ThisCPUSupportedOC;
         }
 
-        public XTUPlatformSupport IsIntelOCSupport(OCUVGUIView ocUVGUI = OCUVGUIView.Legacy)
+        public XTUPlatformSupport IsIntelOCSupport(OCUVGUIView ocUVGUI = OCUVGUIView.CPUOC)
         {
             return IntelOCUtility.Instance.IsIntelOCSupport(ocUVGUI, DeviceModel.IsHP, ref _intelOCHelper);
         }
@@ -2156,7 +2154,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
         {
             return Task.Run(async () =>
             {
-                bool isBiosUV = this.GetOCUVGUIView() == OCUVGUIView.Bios;
+                bool isBiosUV = this.GetOCUVGUIView() == OCUVGUIView.BIOSUndervolting;
                 // voltValue is sent as given, in the service's units; SetProfileToHardware instead
                 // multiplies by 1000.
                 var setDicValue = new Dictionary<CONTROL_ID, decimal>() {
@@ -2213,35 +2211,35 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
         public OCUVGUIView GetOCUVGUIView()
         {
             //need calc once only, dynamic calc affect the app stablility
-            if (_ocuvGUI != OCUVGUIView.Unsupported)
+            if (_ocuvGUI != OCUVGUIView.NONE)
                 return _ocuvGUI;
 
             // BiosOC is chosen when BIOS overclocking is listed, and it drops to Bios under VBS or
             // IsIntelTGLI5. UndervoltingBIOS forces Bios. A Legacy result under VBS becomes
             // Unsupported. Only a cached Unsupported value is recomputed, so that result repeats
             // this lookup on every call.
-            _ocuvGUI = OCUVGUIView.Legacy;
+            _ocuvGUI = OCUVGUIView.CPUOC;
             var tmpOCInfo = DeviceModel.OmenPlatform.ProductNum.FirstOrDefault(x => x.SSID.Equals(DeviceModel.ThisSystemID));
             if ((tmpOCInfo.PlugAbleFeatures != null && tmpOCInfo.PlugAbleFeatures.Contains(DeviceFeature.OverclockingBIOS.ToString())) ||
                 DeviceModel.OmenPlatform.Feature.Contains(DeviceFeature.OverclockingBIOS.ToString()))
             {
-                _ocuvGUI = OCUVGUIView.BiosOC;
+                _ocuvGUI = OCUVGUIView.BIOSOC;
                 // fall back to BIOS when VBS is enabled or on TGL i5
                 if(UtilitySingleton.Instance.IsVBSEnable || AutoOverclockingSingletonModel.Instance.IsIntelTGLI5)
                 {
-                    _ocuvGUI = OCUVGUIView.Bios;
+                    _ocuvGUI = OCUVGUIView.BIOSUndervolting;
                 }
             }
             // DeviceFeature.UndervoltingBIOS
             if ((tmpOCInfo.PlugAbleFeatures != null && tmpOCInfo.PlugAbleFeatures.Contains(DeviceFeature.UndervoltingBIOS.ToString())) ||
                 DeviceModel.OmenPlatform.Feature.Contains(DeviceFeature.UndervoltingBIOS.ToString()))
             {
-                _ocuvGUI = OCUVGUIView.Bios;
+                _ocuvGUI = OCUVGUIView.BIOSUndervolting;
             }
 
-            if(_ocuvGUI == OCUVGUIView.Legacy && UtilitySingleton.Instance.IsVBSEnable)
+            if(_ocuvGUI == OCUVGUIView.CPUOC && UtilitySingleton.Instance.IsVBSEnable)
             {
-                _ocuvGUI = OCUVGUIView.Unsupported;
+                _ocuvGUI = OCUVGUIView.NONE;
             }
 
             return _ocuvGUI;

@@ -1,8 +1,5 @@
 using Prism.Mvvm;
 using IXVEVO.Omen.AutoOverclockingModule.Enums;
-using IntelXTUSDK.Interfaces;
-using IntelXTUSDK.Monitoring;
-using IntelXTUSDK.Tuning;
 using System;
 using System.Collections.ObjectModel;
 

@@ -3,8 +3,8 @@ using IXVEVO.Omen.AutoOverclockingModule.ViewModels;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
-using IXVEVO.Omen.AutoOverclockingModule.Directories;
 using System.Collections.Generic;
+using DeviceEnums = IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 using IXVEVO.Omen.Core.Common;
 using Newtonsoft.Json;
 using IXVEVO.Omen.CommonData;
@@ -13,9 +13,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using IXVEVO.Omen.AutoOverclockingModule.Services;
 using IXVEVO.Omen.Features.Services.Profiles.Common;
-using WindowsRegistrySDK;
 
 namespace IXVEVO.Omen.AutoOverclockingModule.Models
 {

@@ -6,6 +6,7 @@ using IXVEVO.Omen.AutoOverclockingModule.Enums;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.IntelSDK.Models;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using DeviceEnums = IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 using IXVEVO.Omen.Core.UI.Common.Models;
 
 namespace IXVEVO.Omen.AutoOverclockingModule.Models
@@ -111,7 +112,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
         /// <summary>
         /// Reports Intel tuning support for the given view, undervolting by default.
         /// </summary>
-        XTUPlatformSupport IsIntelOCSupport(OCUVGUIView isUndervolting = OCUVGUIView.GUI_VIEW_UV);
+        XTUPlatformSupport IsIntelOCSupport(OCUVGUIView isUndervolting = OCUVGUIView.Undervolting);
         /// <summary>
         /// setValue is the undervolt amount; the task result tells whether hardware accepted it.
         /// </summary>

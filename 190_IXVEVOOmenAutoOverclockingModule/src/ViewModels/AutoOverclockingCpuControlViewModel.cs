@@ -530,8 +530,8 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
 
                 // The lowered values are stored as DWORDs before the live tune, so the stored and
                 // applied ratios match.
-                await client.WriteRegistryValue(fullPath, "OcCoreRatio", coreRatio, Ixvevo.Bridge.Client.SDKs.WindowsRegistrySDK.Enums.RegistryValueDataTypes.REG_DWORD);
-                await client.WriteRegistryValue(fullPath, "OcCacheRatio", cacheRatio, Ixvevo.Bridge.Client.SDKs.WindowsRegistrySDK.Enums.RegistryValueDataTypes.REG_DWORD);
+                await client.WriteRegistryValue(fullPath, "OcCoreRatio", coreRatio, Ixvevo.Bridge.Client.SDKs.WindowsRegistrySDK.Enums.RegistryValueDataTypes.Dword);
+                await client.WriteRegistryValue(fullPath, "OcCacheRatio", cacheRatio, Ixvevo.Bridge.Client.SDKs.WindowsRegistrySDK.Enums.RegistryValueDataTypes.Dword);
 
                 _cpuModel.Tune((uint)CONTROL_ID.CPU_RATIO, (decimal)coreRatio);
                 _cpuModel.Tune((uint)CONTROL_ID.CACHE_RATIO, (decimal)cacheRatio);

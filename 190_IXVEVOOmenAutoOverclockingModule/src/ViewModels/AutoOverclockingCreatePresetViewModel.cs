@@ -1,6 +1,5 @@
 using IXVEVO.Omen.AutoOverclockingModule.Enums;
 using IXVEVO.Omen.AutoOverclockingModule.Models;
-using IXVEVO.Omen.AutoOverclockingModule.Utility;
 using IXVEVO.Omen.AutoOverclockingModule.Views;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Models;

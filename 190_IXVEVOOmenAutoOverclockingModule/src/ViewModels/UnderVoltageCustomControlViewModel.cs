@@ -203,7 +203,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                 return;
             }
             sliderVM.NeedShowDefaultStr = false;
-            if (sliderVM.Name.Equals(AutoOverclockingModule.Properties.Resources.Text_CoreVoltageOffset))
+            if (sliderVM.Name.Equals(Properties.Resources.Text_CoreVoltageOffset))
             {
                 // Snaps toward zero to the tick grid, e.g. -0.0137 with tick 0.005 gives -2.74,
                 // truncated to -2, so -0.010.
@@ -224,7 +224,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
             // Only the capsule view gets a title; otherwise CustomPageTitle stays null.
             if (_model.GetOCUVGUIView() == OCUVGUIView.Capsule)
             {
-                CustomPageTitle = AutoOverclockingModule.Properties.Resources.Text_Custom;
+                CustomPageTitle = Properties.Resources.Text_Custom;
             }
 
             // Buttons must exist before any SetCommonButtonStatus call, which indexes them.
@@ -263,7 +263,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
 
             SliderVM_1 = new SliderControlV2ViewModel();
             SliderVM_1.SetDisplayInfo(Properties.Resources.Text_CoreVoltageOffset, "v", "0.000", Properties.Resources.Text_Tip_CoreVoltageOffset);
-            SliderVM_1.DefaultStr = AutoOverclockingModule.Properties.Resources.Text_Default;
+            SliderVM_1.DefaultStr = Properties.Resources.Text_Default;
             SliderVM_1.TickFrequency = Convert.ToDouble(0.005);
             SliderVM_1.SliderValue_Maximum = 0;
             SliderVM_1.SliderValue_Minimum = result;
@@ -327,7 +327,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
             {
                 new MenuItem 
                 {   
-                    MenuName= AutoOverclockingModule.Properties.Resources.Text_Reset, 
+                    MenuName= Properties.Resources.Text_Reset, 
                     MenuStyle = Application.Current.Resources[styleRestoreDefault] as Style, 
                     MenuCommand = NavigateToConfirmPageCommand, 
                     MenuData = Core.UI.Common.Properties.Resources.Text_ResetToDefault , 
@@ -347,7 +347,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                 },
                 new MenuItem 
                 { 
-                    MenuName=AutoOverclockingModule.Properties.Resources.Text_Apply, 
+                    MenuName=Properties.Resources.Text_Apply, 
                     MenuStyle = Application.Current.Resources[styleApply] as Style, 
                     MenuCommand = NavigateToConfirmPageCommand, 
                     MenuData = string.Empty, 

@@ -137,11 +137,11 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Views
             this.voltageCanvas.Children.Clear();
             foreach (var item in this.ItemsSource.Cast<TestConfigStruct>().ToList())
             {
-                this.DrawFrequencyLine(item.FrequencyValue);
+                this.DrawFrequencyLine((double)item.FrequencyValue);
 
-                this.DrawVoltageLine(item.VoltageValue);
+                this.DrawVoltageLine((double)item.VoltageValue);
 
-                this.DrawTempratureLine(item.TempratureValue);
+                this.DrawTempratureLine((int)item.TempratureValue);
             }
         }
 
@@ -232,11 +232,11 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Views
 
         private void DrawMonitorLinePoint(TestConfigStruct data)
         {
-            DrawFrequencyLine(data.FrequencyValue);
+            DrawFrequencyLine((double)data.FrequencyValue);
 
-            DrawTempratureLine(data.TempratureValue);
+            DrawTempratureLine((int)data.TempratureValue);
 
-            DrawVoltageLine(data.VoltageValue);
+            DrawVoltageLine((double)data.VoltageValue);
         }
 
         /// <summary>

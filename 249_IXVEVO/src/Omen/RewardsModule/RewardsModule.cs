@@ -23,8 +23,29 @@ public sealed class RewardsModule : IModule
         // point.
         regionManager.RegisterViewWithRegion(CommonRegionConsts.FeatureRegion, typeof(Views.RewardsV3));
 
-        Analytics.AddToLoadedModules("Rewards");
+        AnalyticsLocator.AnalyticsService.AddToLoadedModules("Rewards");
 
         VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", "Module initialized: RewardsModule");
+    }
+
+    /// <summary>
+    /// Registers the views the module navigates to (feature region and "RewardsRegion") and the
+    /// two dialogs it opens, each under its class name, which is the name the callers use.
+    /// </summary>
+    public void RegisterTypes(IContainerRegistry containerRegistry)
+    {
+        containerRegistry.RegisterForNavigation<Views.RewardsV3, ViewModels.RewardsV3ViewModel>();
+        containerRegistry.RegisterForNavigation<Views.RewardsDashboardControlV3, ViewModels.RewardsDashboardControlV3ViewModel>();
+        containerRegistry.RegisterForNavigation<Views.RewardDetailControl, ViewModels.RewardDetailControlViewModel>();
+        containerRegistry.RegisterForNavigation<Views.RedemptionControl, ViewModels.RedemptionControlViewModel>();
+        containerRegistry.RegisterForNavigation<Views.RewardsLocationControl, ViewModels.RewardsLocationControlViewModel>();
+        containerRegistry.RegisterForNavigation<Views.RewardsTooYoungControl, ViewModels.RewardsTooYoungControlViewModel>();
+        containerRegistry.RegisterForNavigation<Views.RewardsNotThisLocationControl, ViewModels.RewardsNotThisLocationControlViewModel>();
+        containerRegistry.RegisterForNavigation<Views.RewardsDateOfBirthControl, ViewModels.RewardsDateOfBirthControlViewModel>();
+        containerRegistry.RegisterForNavigation<Views.VersusAuthControl, ViewModels.VersusAuthControlViewModel>();
+        containerRegistry.RegisterForNavigation<Views.PhoneAuth, ViewModels.PhoneAuthViewModel>();
+        containerRegistry.RegisterForNavigation<Views.LocationNeeded, ViewModels.LocationNeededViewModel>();
+        containerRegistry.RegisterDialog<Views.LearnMoreDialog, ViewModels.LearnMoreDialogViewModel>();
+        containerRegistry.RegisterDialog<Views.RewardsErrorControl, ViewModels.RewardsErrorControlViewModel>();
     }
 }

@@ -24,7 +24,7 @@ using Windows.ApplicationModel;
 
 namespace IXVEVO.Omen.Core.Utilities
 {
-    public class OCCCommonStore : IOCCCommonStore, IMicrosoftStoreCustomEvent
+    public partial class OCCCommonStore : IOCCCommonStore, IMicrosoftStoreCustomEvent
     {
         #region Fields
 

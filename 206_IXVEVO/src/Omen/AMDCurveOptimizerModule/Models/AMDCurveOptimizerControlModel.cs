@@ -3,6 +3,7 @@ using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.AMDSDK;
 using IXVEVO.Omen.Core.Common.AMDSDK.Models;
 using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.IntelSDK.Models;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using System;

@@ -8,7 +8,7 @@ using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
-using IXVEVO.Omen.SocialMediaLinksWidget.Prism;
+using Prism.Mvvm;
 using Prism.Events;
 using System;
 using System.Collections.Generic;

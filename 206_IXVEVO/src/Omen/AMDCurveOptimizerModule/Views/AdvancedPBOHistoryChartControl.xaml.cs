@@ -154,9 +154,9 @@ namespace IXVEVO.Omen.AMDCurveOptimizerModule.Views
             List<TestConfigStruct> list = ItemsSource.Cast<TestConfigStruct>().ToList();
             foreach (TestConfigStruct datadelete in list)
             {
-                DrawFrequencyLine(datadelete.FrequencyValue);
-                DrawVoltageLine(datadelete.VoltageValue);
-                DrawTempratureLine(datadelete.TempratureValue);
+                DrawFrequencyLine((double)datadelete.FrequencyValue);
+                DrawVoltageLine((double)datadelete.VoltageValue);
+                DrawTempratureLine((int)datadelete.TempratureValue);
             }
         }
 
@@ -243,9 +243,9 @@ namespace IXVEVO.Omen.AMDCurveOptimizerModule.Views
 
         private void DrawMonitorLinePoint(TestConfigStruct data)
         {
-            DrawFrequencyLine(data.FrequencyValue);
-            DrawTempratureLine(data.TempratureValue);
-            DrawVoltageLine(data.VoltageValue);
+            DrawFrequencyLine((double)data.FrequencyValue);
+            DrawTempratureLine((int)data.TempratureValue);
+            DrawVoltageLine((double)data.VoltageValue);
         }
 
 

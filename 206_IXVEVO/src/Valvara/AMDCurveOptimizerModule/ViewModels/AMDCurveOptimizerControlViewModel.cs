@@ -1,4 +1,3 @@
-using IXVEVO.Omen.AMDCurveOptimizerModule.Extensions;
 using IXVEVO.Omen.AMDCurveOptimizerModule.Models;
 using IXVEVO.Omen.AMDCurveOptimizerModule.Properties;
 using IXVEVO.Omen.Core.Analytics;
@@ -6,7 +5,6 @@ using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.AMDSDK;
 using IXVEVO.Omen.Core.Common.AMDSDK.Models;
 using IXVEVO.Omen.Core.Common.Extensions;
-using IXVEVO.Omen.Core.Common.Helpers;
 using IXVEVO.Omen.Core.Common.IntelSDK.Models;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.UI.Common.Enums;
@@ -27,10 +25,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using Microsoft.Win32;
-using IXVEVO.Omen.Core.UI.Common.Ally;
 using System.Runtime.InteropServices;
 using IXVEVO.Omen.Core.UI.Common.Utilities;
 using MenuItem = IXVEVO.Omen.Core.UI.Common.Models.MenuItem;
+using CPUCoreSlider = IXVEVO.Omen.AMDCurveOptimizerModule.Models.CPUCoreSlider;
 
 namespace IXVEVO.Omen.AMDCurveOptimizerModule.ViewModels
 {
@@ -727,7 +725,7 @@ namespace IXVEVO.Omen.AMDCurveOptimizerModule.ViewModels
             cvm.ButtonCollection.Remove(cancelBtn);
             cvm.HeaderItem.MenuData = "/IXVEVO.Omen.Core.UI.Common;component/Assets/2023-Icons/2023-Warrning.png";
             cvm.HeaderItem.MenuName = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Warning_Capital;
-            (cvm.HeaderItem as CommonConfirmDialogHeaderViewModel).HeaderBackgroundType = Core.UI.Common.Enums.HeaderBackgroundTypes.Medal;
+            (cvm.HeaderItem as CommonConfirmDialogHeaderViewModel).HeaderBackgroundType = Core.UI.Common.Enums.HeaderBackgroundTypes.Warning;
             cvm.TextBorderMaxWidth = 400;
             return cvm;
         }
@@ -975,11 +973,11 @@ namespace IXVEVO.Omen.AMDCurveOptimizerModule.ViewModels
                     ApplyConfirmVM.DialogContent.MenuVisibility = true;
                     string headerImgPath = "/IXVEVO.Omen.Core.UI.Common;component/Assets/2023-Icons/2023-Alert.png";
                     string headerText = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Alert_Uppercase;
-                    HeaderBackgroundTypes headerBgType = HeaderBackgroundTypes.Undervolting;
+                    HeaderBackgroundTypes headerBgType = HeaderBackgroundTypes.Alert;
                     switch (_commonBtnSource)
                     {
                         case CommonButtonMode.CPUBoost:
-                            headerBgType = HeaderBackgroundTypes.Medal;
+                            headerBgType = HeaderBackgroundTypes.Warning;
                             headerImgPath = "/IXVEVO.Omen.Core.UI.Common;component/Assets/2023-Icons/2023-Warrning.png";
                             headerText = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Warning_Capital;
                             ApplyConfirmVM.DialogContent.MenuName = Resources.Text_Warning_Reboot;

@@ -109,7 +109,7 @@ namespace IXVEVO.Omen.OmenBroadcastModule.Models
                 var backendPath = curModulePath.Substring(0, curModulePath.LastIndexOf("\\OmenCommandCenterApp")) + "\\OmenCommandCenterApp\\EnableOMENAudio.exe";
                 OMENEventSource.Log.Info($"EnableOMENAudio full path = {backendPath}");
 
-                var result = await LauncherHelper.CreateProcess(backendPath, true);
+                var result = await LauncherHelper.CreateProcess(backendPath, true, false);
                 var pid = result.Result.LaunchedPid;
                 OMENEventSource.Log.Info($"EnableOmenAudioAsync() Rpc Client result = 0x{result.RpcClientResult.Status:X}");
                 // Success needs both a zero RPC status and a nonzero launched process id.

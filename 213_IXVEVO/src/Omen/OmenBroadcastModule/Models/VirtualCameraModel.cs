@@ -169,12 +169,12 @@ namespace IXVEVO.Omen.OmenBroadcastModule.Models
 
         public void ShowCameraSettings()
         {
-            SendCommand(PipeCommand.ShowCameraSetting);
+            SendCommand(PipeCommand.ShowCameraSettings);
         }
 
         public void SetAllEffectsOn(bool isOn)
         {
-            SendCommand(PipeCommand.SetAllEffectsOn, isOn);
+            SendCommand(PipeCommand.SetCompModeOn, isOn);
         }
 
         public void SetBlurStrength(float strength)
@@ -189,7 +189,7 @@ namespace IXVEVO.Omen.OmenBroadcastModule.Models
 
         public void SetBackgroundEffectMode(int mode)
         {
-            SendCommand(PipeCommand.SetBackgroundEffectMode, mode);
+            SendCommand(PipeCommand.SetMode, mode);
         }
 
         public void SetDenoiseStrength(float strength)
@@ -199,13 +199,13 @@ namespace IXVEVO.Omen.OmenBroadcastModule.Models
 
         public void SetSuperResMode(int mode)
         {
-            SendCommand(PipeCommand.SetSuperResMode, mode);
+            SendCommand(PipeCommand.SetModeSuperRes, mode);
         }
 
         public void SetStreamResolution(StreamResolution resolution)
         {
             // Sent as text, for example 1280x720@30.
-            SendCommand(PipeCommand.SetStreamResolution, $"{resolution.Width}x{resolution.Height}@{resolution.FrameRate}");
+            SendCommand(PipeCommand.SetResolution, $"{resolution.Width}x{resolution.Height}@{resolution.FrameRate}");
         }
 
         public void SetIsPreview(bool isPreview)
@@ -243,11 +243,11 @@ namespace IXVEVO.Omen.OmenBroadcastModule.Models
             // Start and stop are separate commands; the flag is sent with both.
             if(isBgStart)
             {
-                SendCommand(PipeCommand.Start_BG, isBgStart);
+                SendCommand(PipeCommand.BgStart, isBgStart);
             }
             else
             {
-                SendCommand(PipeCommand.Stop_BG, isBgStart);
+                SendCommand(PipeCommand.BgStop, isBgStart);
             }
         }
 

@@ -86,7 +86,7 @@ namespace IXVEVO.Omen.OmenBroadcastModule.ViewModels
                     }
                     else
                     {
-                        StartupSanityCheckGA.TrackEvent(StartupSanityCheckGA.Category.OmenBroadcastSanityCheck, StartupSanityCheckGA.Action.ClickControlSoftware, StartupSanityCheckGA.Label.OmenBroadcast);
+                        StartupSanityCheckGA.TrackEvent(StartupSanityCheckGA.Category.CamVoiceSDK, StartupSanityCheckGA.Action.Update_Clicked, StartupSanityCheckGA.Label.CamVoiceSDKError);
                         UpdateOmenBroadcast();
                     }
                 }
@@ -94,7 +94,7 @@ namespace IXVEVO.Omen.OmenBroadcastModule.ViewModels
             }
             else if (Uri.IsWellFormedUriString(link, UriKind.Absolute))
             {
-                StartupSanityCheckGA.TrackEvent(StartupSanityCheckGA.Category.OmenBroadcastSanityCheck, StartupSanityCheckGA.Action.ClickTechnicalAssistance, StartupSanityCheckGA.Label.OmenBroadcast);
+                StartupSanityCheckGA.TrackEvent(StartupSanityCheckGA.Category.CamVoiceSDK, StartupSanityCheckGA.Action.LinkClick, StartupSanityCheckGA.Label.CamVoiceSDKError);
                 OMENEventSource.Log.Info($"{ToString()} (SanityCheckOmenBroadcastViewModel OnHyperlinkClick) process link in");
                 Process.Start(link);
                 OMENEventSource.Log.Info($"{ToString()} (SanityCheckOmenBroadcastViewModel OnHyperlinkClick) process link out");
@@ -114,13 +114,13 @@ namespace IXVEVO.Omen.OmenBroadcastModule.ViewModels
                 {
                     if (!OmenBroadcastUtility.IsVideoSDKSupport() && isSucceeded)
                     {
-                        await ProcessOmenBroadcastInstallonAsync(OmenBroadcastSDKType.VideoDriver);
+                        await ProcessOmenBroadcastInstallonAsync(OmenBroadcastSDKType.DeviceVideo);
                         isSucceeded = OmenBroadcastUtility.InstallResult;
                         isInstalled = true;
                     }
                     if (!OmenBroadcastUtility.IsAudioSDKSupport() && isSucceeded)
                     {
-                        await ProcessOmenBroadcastInstallonAsync(OmenBroadcastSDKType.AudioDriver);
+                        await ProcessOmenBroadcastInstallonAsync(OmenBroadcastSDKType.DeviceAudio);
                         isSucceeded = OmenBroadcastUtility.InstallResult;
                         isInstalled = true;
                     }
@@ -138,7 +138,7 @@ namespace IXVEVO.Omen.OmenBroadcastModule.ViewModels
                     }
                     if (!OmenBroadcastUtility.IsCommonSDKSupport() && isSucceeded)
                     {
-                        await ProcessOmenBroadcastInstallonAsync(OmenBroadcastSDKType.CommonSDK);
+                        await ProcessOmenBroadcastInstallonAsync(OmenBroadcastSDKType.Common);
                         isSucceeded = OmenBroadcastUtility.InstallResult;
                         isInstalled = true;
                     }
@@ -254,11 +254,11 @@ namespace IXVEVO.Omen.OmenBroadcastModule.ViewModels
                 Setting.DefaultLink = OmenBroadcastUtility.setting.Device.Audio.SupportVersion.DefaultLink;
                 Setting.ChinaLink = OmenBroadcastUtility.setting.Device.Audio.SupportVersion.ChinaLink;
             }
-            else if (type == OmenBroadcastSDKType.AudioDriver || type == OmenBroadcastSDKType.VideoDriver)
+            else if (type == OmenBroadcastSDKType.DeviceAudio || type == OmenBroadcastSDKType.DeviceVideo)
             {
                 GetVideoAudioSetting(type);
             }
-            else if (type == OmenBroadcastSDKType.CommonSDK)
+            else if (type == OmenBroadcastSDKType.Common)
             {
                 SoftpaqStage = Resources.Text_CommonSDK + " " + Resources.Text_Downloading;
                 Setting.Softpaq = OmenBroadcastUtility.setting.Common.SupportVersion.Softpaq;
@@ -373,7 +373,7 @@ namespace IXVEVO.Omen.OmenBroadcastModule.ViewModels
 
             try
             {
-                if (type == OmenBroadcastSDKType.None)
+                if (type == OmenBroadcastSDKType.Default)
                 {
                     SoftpaqStage = Resources.Text_Installing;
                 }
@@ -381,15 +381,15 @@ namespace IXVEVO.Omen.OmenBroadcastModule.ViewModels
                 {
                     SoftpaqStage = Resources.Text_Driver + " " + Resources.Text_Installing;
                 }
-                else if (type == OmenBroadcastSDKType.AudioDriver)
+                else if (type == OmenBroadcastSDKType.DeviceAudio)
                 {
                     SoftpaqStage = Resources.Text_AudioSDK + " " + Resources.Text_Installing;
                 }
-                else if (type == OmenBroadcastSDKType.VideoDriver)
+                else if (type == OmenBroadcastSDKType.DeviceVideo)
                 {
                     SoftpaqStage = Resources.Text_VideoSDK + " " + Resources.Text_Installing;
                 }
-                else if (type == OmenBroadcastSDKType.CommonSDK)
+                else if (type == OmenBroadcastSDKType.Common)
                 {
                     SoftpaqStage = Resources.Text_CommonSDK + " " + Resources.Text_Installing;
                 }
@@ -508,39 +508,39 @@ namespace IXVEVO.Omen.OmenBroadcastModule.ViewModels
                 // delete phase from the write phase.
                 if (File.Exists(noui))
                 {  // direct to delete current flag
-                    SendPipeMessageOIM(OmenInstallMonitorCmd.DeleteFile, noui);
+                    SendPipeMessageOIM(OmenInstallMonitorCmd.DelSoftpaqFlag, noui);
                 }
                 if (File.Exists(noreboot))
                 {  // direct to delete current flag
-                    SendPipeMessageOIM(OmenInstallMonitorCmd.DeleteFile, noreboot);
+                    SendPipeMessageOIM(OmenInstallMonitorCmd.DelSoftpaqFlag, noreboot);
                 }
                 if (File.Exists(camreboot))
                 {  // direct to delete current flag
-                    SendPipeMessageOIM(OmenInstallMonitorCmd.DeleteFile, camreboot);
+                    SendPipeMessageOIM(OmenInstallMonitorCmd.DelSoftpaqFlag, camreboot);
                 }
                 if (File.Exists(audioreboot))
                 {  // direct to delete current flag
-                    SendPipeMessageOIM(OmenInstallMonitorCmd.DeleteFile, audioreboot);
+                    SendPipeMessageOIM(OmenInstallMonitorCmd.DelSoftpaqFlag, audioreboot);
                 }
                 System.Threading.Thread.Sleep(1000); // wait until file generate then write into file
 
                 if (!File.Exists(noui))
                 {
-                    SendPipeMessageOIM(OmenInstallMonitorCmd.WriteEmptyFile, noui);
+                    SendPipeMessageOIM(OmenInstallMonitorCmd.CreateSoftpaqFlag, noui);
                 }
                 if (!File.Exists(noreboot))
                 {
-                    SendPipeMessageOIM(OmenInstallMonitorCmd.WriteEmptyFile, noreboot);
+                    SendPipeMessageOIM(OmenInstallMonitorCmd.CreateSoftpaqFlag, noreboot);
                 }
                 // The camera flag is written only for the Video package and the audio flag only
                 // for the Audio package. The SDK packages get just noui and noreboot.
                 if (type == OmenBroadcastSDKType.Video && !File.Exists(camreboot))
                 {
-                    SendPipeMessageOIM(OmenInstallMonitorCmd.WriteEmptyFile, camreboot);
+                    SendPipeMessageOIM(OmenInstallMonitorCmd.CreateSoftpaqFlag, camreboot);
                 }
                 if (type == OmenBroadcastSDKType.Audio && !File.Exists(audioreboot))
                 {
-                    SendPipeMessageOIM(OmenInstallMonitorCmd.WriteEmptyFile, audioreboot);
+                    SendPipeMessageOIM(OmenInstallMonitorCmd.CreateSoftpaqFlag, audioreboot);
                 }
                 // This gives the last pipe writes time to land before the installer is launched.
                 System.Threading.Thread.Sleep(500);
@@ -573,17 +573,17 @@ namespace IXVEVO.Omen.OmenBroadcastModule.ViewModels
         /// </summary>
         private void GetVideoAudioSetting(OmenBroadcastSDKType type)
         {
-            if (type == OmenBroadcastSDKType.AudioDriver)
+            if (type == OmenBroadcastSDKType.DeviceAudio)
             {
                 SoftpaqStage = Resources.Text_AudioSDK + " " + Resources.Text_Downloading;
-                if (GPUType == OmenBroadcastVideoType.Ada)
+                if (GPUType == OmenBroadcastVideoType.RTX4)
                 {
                     Setting.Softpaq = OmenBroadcastUtility.setting.Audio.SupportVersion.RTX40.Softpaq;
                     Setting.Hash = OmenBroadcastUtility.setting.Audio.SupportVersion.RTX40.Hash.ToLowerInvariant();
                     Setting.DefaultLink = OmenBroadcastUtility.setting.Audio.SupportVersion.RTX40.DefaultLink;
                     Setting.ChinaLink = OmenBroadcastUtility.setting.Audio.SupportVersion.RTX40.ChinaLink;
                 }
-                else if (GPUType == OmenBroadcastVideoType.Ampere)
+                else if (GPUType == OmenBroadcastVideoType.RTX3)
                 {
                     Setting.Softpaq = OmenBroadcastUtility.setting.Audio.SupportVersion.RTX30.Softpaq;
                     Setting.Hash = OmenBroadcastUtility.setting.Audio.SupportVersion.RTX30.Hash.ToLowerInvariant();
@@ -601,14 +601,14 @@ namespace IXVEVO.Omen.OmenBroadcastModule.ViewModels
             else
             {
                 SoftpaqStage = Resources.Text_VideoSDK + " " + Resources.Text_Downloading;
-                if (GPUType == OmenBroadcastVideoType.Ada)
+                if (GPUType == OmenBroadcastVideoType.RTX4)
                 {
                     Setting.Softpaq = OmenBroadcastUtility.setting.Camera.SupportVersion.RTX40.Softpaq;
                     Setting.Hash = OmenBroadcastUtility.setting.Camera.SupportVersion.RTX40.Hash.ToLowerInvariant();
                     Setting.DefaultLink = OmenBroadcastUtility.setting.Camera.SupportVersion.RTX40.DefaultLink;
                     Setting.ChinaLink = OmenBroadcastUtility.setting.Camera.SupportVersion.RTX40.ChinaLink;
                 }
-                else if (GPUType == OmenBroadcastVideoType.Ampere)
+                else if (GPUType == OmenBroadcastVideoType.RTX3)
                 {
                     Setting.Softpaq = OmenBroadcastUtility.setting.Camera.SupportVersion.RTX30.Softpaq;
                     Setting.Hash = OmenBroadcastUtility.setting.Camera.SupportVersion.RTX30.Hash.ToLowerInvariant();
@@ -629,7 +629,7 @@ namespace IXVEVO.Omen.OmenBroadcastModule.ViewModels
         protected override void OnFeedbackClick(object obj)
         {
             OmenPubSubEventBase<FeedbackClickEvent>.Instance.Publish();
-            StartupSanityCheckGA.TrackEvent(StartupSanityCheckGA.Category.OmenBroadcastSanityCheck, StartupSanityCheckGA.Action.ClickFeedback, StartupSanityCheckGA.Label.OmenBroadcast);
+            StartupSanityCheckGA.TrackEvent(StartupSanityCheckGA.Category.CamVoiceSDK, StartupSanityCheckGA.Action.Feedback_Clicked, StartupSanityCheckGA.Label.CamVoiceSDKError);
         }
         public override void OnWebDownloadClick(object obj)
         {

@@ -1,3 +1,4 @@
+using static IXVEVO.Omen.Core.Common.Events.Mediator;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Structs;
 using IXVEVO.Omen.Core.Common.Utilities;
@@ -10,7 +11,6 @@ using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.OmenBroadcastModule.Models;
 using Prism;
 using Prism.Commands;
-using Prism.Events;
 using Prism.Mvvm;
 using Prism.Regions;
 using System;
@@ -132,7 +132,7 @@ namespace IXVEVO.Omen.OmenBroadcastModule.ViewModels
 
             // Only the left button navigates, so a click with any other button type is logged and
             // then ignored.
-            if (confirmDialogButtonType == ConfirmDialogButtonType.LeftButton.ToString())
+            if (confirmDialogButtonType == ConfirmDialogButtonType.Left.ToString())
             {
                 // Both events carry the same target name; the second-level navigation is published
                 // before the top-level menu is expanded, and the same name must be used in both.
@@ -212,9 +212,9 @@ namespace IXVEVO.Omen.OmenBroadcastModule.ViewModels
 
             // The warning is shown only when this system's ID is supported, the video controller
             // is not, and UMA mode is; in every other case the driver check runs instead.
-            if (OmenBroadcastUtility.IsSSIDSupport(DeviceModel.ThisSystemID)
-                && !OmenBroadcastUtility.IsVideoControllerSupport
-                && OmenBroadcastUtility.IsUMAModeSupport)
+            if (OmenBroadcastUtility.IsPlatformSupport(DeviceModel.ThisSystemID)
+                && !OmenBroadcastUtility.IsNvidiaDriverSupport()
+                && GraphicsSwitcherHelper.SupportedUMAmode)
             {
                 ConfirmDialogVM.IsShowConfirmDialog = true;
             }

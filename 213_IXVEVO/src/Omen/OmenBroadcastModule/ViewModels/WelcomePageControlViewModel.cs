@@ -137,7 +137,7 @@ namespace IXVEVO.Omen.OmenBroadcastModule.ViewModels
 
                 // Onboarding is ended only by the non-Open path; finishing the guide through Open
                 // leaves IsOnboardingState as it was.
-                UI.OmenBroadcastUtility.IsOnboardingState = false;
+                Core.Common.Utilities.OmenBroadcastUtility.IsOnboardingState = false;
             }
         }
 

@@ -13,7 +13,7 @@ using IXVEVO.Omen.Core.Common;
 using System.Windows.Threading;
 using System.Windows.Media.Animation;
 using IXVEVO.Omen.PritaTor.Views;
-using System.Runtime.Remoting.Channels;
+using Prism;
 
 namespace IXVEVO.Omen.PritaTor.ViewModels
 {

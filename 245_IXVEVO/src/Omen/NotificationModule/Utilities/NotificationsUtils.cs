@@ -11,6 +11,7 @@ namespace IXVEVO.Omen.NotificationModule.Utilities
     using IXVEVO.Omen.ImageGalleryCommonLib.Repository;
     using IXVEVO.Omen.ImageGalleryCommonLib.Utility;
     using IXVEVO.Omen.NotificationModule.Models;
+    using NotificationStateUpdateRequest = IXVEVO.Omen.Features.Services.Notifications.Module.Models.NotificationStateUpdateRequest;
     using IXVEVO.Omen.NotificationModule.Properties;
     using Newtonsoft.Json;
     using NotificationCommonLib.Models;
@@ -192,17 +193,17 @@ namespace IXVEVO.Omen.NotificationModule.Utilities
                 case FEATURE_UPDATES:
                     // Icon categories show a separate "read" icon only when ShownState equals
                     // Viewed; every other state gets the unread icon.
-                    notificationDisplayPicture = (notification.ShownState == (int)ShownState.Viewed) ?
+                    notificationDisplayPicture = (notification.ShownState == (int)NotificationSeenState.Shown) ?
                         Application.Current.FindResource("Notification_new_feature-announcement_read").ToString() :
                         Application.Current.FindResource("Notification_new_feature-announcement").ToString();
                     break;
                 case ALERTS_AND_EVENTS:
-                    notificationDisplayPicture = (notification.ShownState == (int)ShownState.Viewed) ?
+                    notificationDisplayPicture = (notification.ShownState == (int)NotificationSeenState.Shown) ?
                         Application.Current.FindResource("Notification_marketing_campaign_read").ToString() :
                         Application.Current.FindResource("Notification_marketing_campaign").ToString();
                     break;
                 case REWARDS:
-                    notificationDisplayPicture = (notification.ShownState == (int)ShownState.Viewed) ?
+                    notificationDisplayPicture = (notification.ShownState == (int)NotificationSeenState.Shown) ?
                         Application.Current.FindResource("Notification_DisplayPic_Reward_Read").ToString() :
                         Application.Current.FindResource("Notification_DisplayPic_Reward").ToString();
                     break;
@@ -266,7 +267,7 @@ namespace IXVEVO.Omen.NotificationModule.Utilities
                 case MISSED_CALL:
                 case FRIEND_REQUEST:
                 case "GALLERY":
-                    opacity = notification.ShownState == (int)ShownState.Viewed ?
+                    opacity = notification.ShownState == (int)NotificationSeenState.Shown ?
                         NotificationConstants.OPACITY_0_7 : NotificationConstants.OPACITY_1_0;
                     break;
                 default:
@@ -478,7 +479,7 @@ namespace IXVEVO.Omen.NotificationModule.Utilities
             {
                 // This writes a shared static that the gallery code reads to find which upload to
                 // edit, so the assignment must come before navigation uses the returned page.
-                ImageGalleryConstants.ActionRequiredImageId = imageId;
+                IXVEVO.Omen.Features.Services.Gallery.Common.Utility.ImageGalleryConstants.ActionRequiredImageId = imageId;
                 // Toast and in-app callers use different page identifiers for the same
                 // destination, so isFromToast must match the caller.
                 return isFromToast ? "EditUpload" : "EDIT_UPLOAD";

@@ -28,6 +28,8 @@ using IXVEVO.Omen.NotificationModule.Events;
 using Prism.Events;
 using IXVEVO.Omen.ReleaseNotes;
 using IXVEVO.Omen.NotificationModule.Models;
+using NotificationStateUpdate = IXVEVO.Omen.Features.Services.Notifications.Module.Models.NotificationStateUpdate;
+using NotificationStateUpdateRequest = IXVEVO.Omen.Features.Services.Notifications.Module.Models.NotificationStateUpdateRequest;
 using IXVEVO.Omen.NotificationModule.Utilities;
 using System.Reflection;
 using IXVEVO.Omen.NotificationModule.Properties;
@@ -233,8 +235,8 @@ namespace IXVEVO.Omen.NotificationModule.ViewModels
                     ShowNotifications();
                     // The 19 passed here is the slot index used by the analytics library; keep it
                     // unchanged so the dimension stays in the same slot.
-                    Analytics.SetCustomDimension(System.Guid.NewGuid().ToString(), 19, "Notifications", false);
-                    Analytics.AnaLibTrackEvent?.SetCurrentViewAndTrackView("Notifications", "Notifications").ConfigureAwait(false);
+                    AnalyticsLocator.AnalyticsService.SetCustomDimension(System.Guid.NewGuid().ToString(), 19, "Notifications", false);
+                    AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.SetCurrentViewAndTrackView("Notifications", "Notifications").ConfigureAwait(false);
                     SendAnalyticsForLoadedNotification();
                 }));
             }
@@ -400,18 +402,18 @@ namespace IXVEVO.Omen.NotificationModule.ViewModels
                     {
                         notificationType = ToastOrFloatingNotification.Toast;
                     }
-                    Analytics.AnaLibTrackEvent?.SetEventAnalytics(
-                        category: AnalyticsEventCategoryNames.NOTIFICATIONS.ToString(),
-                        action: AnalyticsEventActionNames.NOTIFICATION_LOAD.ToString(),
+                    AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.SetEventAnalytics(
+                        category: AnalyticsEventCategoryNames.Notifications.ToString(),
+                        action: AnalyticsEventActionNames.NotificationLoaded.ToString(),
                         label: notification.Title,
                         value: (long)notificationType).SendAsync().ConfigureAwait(false);
                 }
             }
             else
             {
-                Analytics.AnaLibTrackEvent?.SetEventAnalytics(
-                    category: AnalyticsEventCategoryNames.NOTIFICATIONS.ToString(),
-                    action: AnalyticsEventActionNames.NO_NOTIFY.ToString(),
+                AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.SetEventAnalytics(
+                    category: AnalyticsEventCategoryNames.Notifications.ToString(),
+                    action: AnalyticsEventActionNames.NotificationEmpty.ToString(),
                     label: "NA").SendAsync().ConfigureAwait(false);
             }
         }
@@ -486,7 +488,7 @@ namespace IXVEVO.Omen.NotificationModule.ViewModels
             var unseenNotificationCount = 0;
             foreach (var localNotification in localNotifications)
             {
-                if (localNotification.ShownState == (int)ShownState.DeviceReceived && IsNotificationEligibleToShow(localNotification.Category))
+                if (localNotification.ShownState == (int)NotificationSeenState.Unseen && IsNotificationEligibleToShow(localNotification.Category))
                 {
                     unseenNotificationCount++;
                 }
@@ -565,9 +567,9 @@ namespace IXVEVO.Omen.NotificationModule.ViewModels
                 MyNotifications.Clear();
                 EmptyCheck();
             }));
-            Analytics.AnaLibTrackEvent?.SetEventAnalytics(
-                category: AnalyticsEventCategoryNames.NOTIFICATIONS.ToString(),
-                action: AnalyticsEventActionNames.CLEAR_ALL_NOTIFY.ToString(),
+            AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.SetEventAnalytics(
+                category: AnalyticsEventCategoryNames.Notifications.ToString(),
+                action: AnalyticsEventActionNames.NotificationClearAll.ToString(),
                 label: "NA").SendAsync().ConfigureAwait(false);
         }
 
@@ -585,9 +587,9 @@ namespace IXVEVO.Omen.NotificationModule.ViewModels
             if (UserNotificationFlag)
             {
                 NotificationSoundEnabled = !NotificationSoundEnabled;
-                Analytics.AnaLibTrackEvent?.SetEventAnalytics(
-                    category: AnalyticsEventCategoryNames.NOTIFICATIONS.ToString(),
-                    action: AnalyticsEventActionNames.SOUND.ToString(), label: NotificationSoundEnabled ? AnalyticsEventLabelNames.ON.ToString() : AnalyticsEventLabelNames.OFF.ToString(), value: 0).SendAsync().ConfigureAwait(false);
+                AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.SetEventAnalytics(
+                    category: AnalyticsEventCategoryNames.Notifications.ToString(),
+                    action: AnalyticsEventActionNames.ToneForAllNotifications.ToString(), label: NotificationSoundEnabled ? AnalyticsEventLabelNames.Yes.ToString() : AnalyticsEventLabelNames.No.ToString(), value: 0).SendAsync().ConfigureAwait(false);
             }
         }
 
@@ -712,9 +714,9 @@ namespace IXVEVO.Omen.NotificationModule.ViewModels
                     NotificationModel notification = MyNotifications.FirstOrDefault(x => x.ID == notificationId);
                     string analyticsLabel = notification.Category + " - " + notification.FriendlyId;
                     MyNotifications.Remove(notification);
-                    Analytics.AnaLibTrackEvent?.SetEventAnalytics(
-                        category: AnalyticsEventCategoryNames.NOTIFICATIONS.ToString(),
-                        action: AnalyticsEventActionNames.NOTIFY_DISMISS.ToString(),
+                    AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.SetEventAnalytics(
+                        category: AnalyticsEventCategoryNames.Notifications.ToString(),
+                        action: AnalyticsEventActionNames.DeleteNotification.ToString(),
                         label: analyticsLabel).SendAsync().ConfigureAwait(false);
                 }));
             }
@@ -765,9 +767,9 @@ namespace IXVEVO.Omen.NotificationModule.ViewModels
             SetIconForActionMenuCollection(toastItem.ActionMenuCollection);
             _isInAppNotificationSettingChanged = true;
             IsToggled = true;
-            Analytics.AnaLibTrackEvent?.SetEventAnalytics(
-                category: AnalyticsEventCategoryNames.NOTIFICATIONS.ToString(),
-                action: AnalyticsEventActionNames.NOTIFY_TURN_OFF.ToString(),
+            AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.SetEventAnalytics(
+                category: AnalyticsEventCategoryNames.Notifications.ToString(),
+                action: AnalyticsEventActionNames.NotificationToggleNo.ToString(),
                 label: toastItem.NotificationType).SendAsync().ConfigureAwait(false);
         }
         internal void TurnONAlerts(Tuple<string, bool> tuple)
@@ -777,9 +779,9 @@ namespace IXVEVO.Omen.NotificationModule.ViewModels
             SetIconForActionMenuCollection(toastItem.ActionMenuCollection);
             _isInAppNotificationSettingChanged = true;
             IsToggled = true;
-            Analytics.AnaLibTrackEvent?.SetEventAnalytics(
-                category: AnalyticsEventCategoryNames.NOTIFICATIONS.ToString(),
-                action: AnalyticsEventActionNames.NOTIFY_TURN_ON.ToString(),
+            AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.SetEventAnalytics(
+                category: AnalyticsEventCategoryNames.Notifications.ToString(),
+                action: AnalyticsEventActionNames.NotificationToggleYes.ToString(),
                 label: toastItem.NotificationType).SendAsync().ConfigureAwait(false);
         }
 
@@ -832,7 +834,7 @@ namespace IXVEVO.Omen.NotificationModule.ViewModels
                 obj.NotificationClickHandled = true;
                 // A notification that is already Dismissed is not marked read again and does not
                 // trigger a reload; the navigation and analytics still run.
-                if (obj.ShownState != (int)ShownState.Dismissed)
+                if (obj.ShownState != (int)NotificationSeenState.Read)
                 {
                     UpdateNotificationAsRead(obj.ID);
                     LoadSavedNotifications();
@@ -851,9 +853,9 @@ namespace IXVEVO.Omen.NotificationModule.ViewModels
                 {
                     notificationType = ToastOrFloatingNotification.Toast;
                 }
-                Analytics.AnaLibTrackEvent?.SetEventAnalytics(
-                    category: AnalyticsEventCategoryNames.NOTIFICATIONS.ToString(),
-                    action: AnalyticsEventActionNames.NOTIFY_CLICK.ToString(),
+                AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.SetEventAnalytics(
+                    category: AnalyticsEventCategoryNames.Notifications.ToString(),
+                    action: AnalyticsEventActionNames.NotificationClicked.ToString(),
                     label: analyticsLabel,
                     value: (long)notificationType).SendAsync().ConfigureAwait(false);
             }
@@ -952,7 +954,7 @@ namespace IXVEVO.Omen.NotificationModule.ViewModels
         internal virtual void UpdateNotificationAsRead(string notificationId)
         {
             LoggingExtensions.LogInfo(this, "Updating Notification as Read", nameof(UpdateNotificationAsRead));
-            NotificationsRepository.Update(notificationId, (int)ShownState.Dismissed);
+            NotificationsRepository.Update(notificationId, (int)NotificationSeenState.Read);
             if (UserNotificationFlag)
             {
                 UpdateUserNotificationState(notificationId);

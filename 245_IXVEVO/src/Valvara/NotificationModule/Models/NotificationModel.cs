@@ -295,7 +295,7 @@ namespace IXVEVO.Omen.NotificationModule.Models
                 // SendAsync is not awaited, so the command returns before the event is sent, and a
                 // failed send never reaches this method. If AnaLibTrackEvent is null, nothing is
                 // tracked.
-                Analytics.AnaLibTrackEvent?.SetEventAnalytics(AnalyticsEventCategoryNames.Notification.ToString(), AnalyticsEventActionNames.MoreInfoClick.ToString(), Title, (long)isFloatNotificationSetting).SendAsync().ConfigureAwait(false);
+                AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.SetEventAnalytics(AnalyticsEventCategoryNames.Notifications.ToString(), AnalyticsEventActionNames.NotificationExpanded.ToString(), Title, (long)isFloatNotificationSetting).SendAsync().ConfigureAwait(false);
             }
         }
 
@@ -321,7 +321,7 @@ namespace IXVEVO.Omen.NotificationModule.Models
             // With Category "Security" and FriendlyId "A1" the label is "Security - A1". A null
             // part formats as empty, giving "Security - ".
             string eventLabel = $"{Category} - {FriendlyId}";
-            Analytics.AnaLibTrackEvent?.SetEventAnalytics(AnalyticsEventCategoryNames.Notification.ToString(), AnalyticsEventActionNames.NotificationThreeDotToastClick.ToString(), eventLabel).SendAsync().ConfigureAwait(false);
+            AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.SetEventAnalytics(AnalyticsEventCategoryNames.Notifications.ToString(), AnalyticsEventActionNames.NotificationAction.ToString(), eventLabel).SendAsync().ConfigureAwait(false);
         }
 
         /// <summary>

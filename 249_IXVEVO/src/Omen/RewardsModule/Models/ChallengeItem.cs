@@ -568,7 +568,7 @@ namespace IXVEVO.Omen.RewardsModule.Models
 
             // Sweepstakes status here also requires a Prize. That keeps GetTypeOfChallenge from
             // reading a null Prize on this path.
-            return GetTypeOfChallenge(challenge) == ChallengeType.Sweepstakes;
+            return GetTypeOfChallenge(challenge) == ChallengeType.Sweepstake;
         }
 
 
@@ -715,7 +715,7 @@ namespace IXVEVO.Omen.RewardsModule.Models
         {
             if (challenge.IsSweepstakesChallenge)
             {
-                return ChallengeType.Sweepstakes;
+                return ChallengeType.Sweepstake;
             }
 
             // A won challenge whose prize has no ChallengeInstanceId is treated as sweepstakes,
@@ -723,7 +723,7 @@ namespace IXVEVO.Omen.RewardsModule.Models
             if (RewardsUtility.GetChallengeStatus(challenge) == RewardsPrizeStatus.Won &&
                     string.IsNullOrEmpty(challenge.Prize.ChallengeInstanceId))
             {
-                return ChallengeType.Sweepstakes;            
+                return ChallengeType.Sweepstake;            
             }
 
            
@@ -857,13 +857,13 @@ namespace IXVEVO.Omen.RewardsModule.Models
 
         private void ExecuteClaimPrize()
         {
-            Core.Analytics.Analytics.AnaLibTrackEvent?.RewardsClaimPrizeClicked(Challenge.DisplayName + "_" + RewardDisplayName).ConfigureAwait(false);
+            Core.Analytics.AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.RewardsClaimPrizeClicked(Challenge.DisplayName + "_" + RewardDisplayName).ConfigureAwait(false);
 
             // The comparison ignores case, because RewardDisplayName is upper-cased.
             if (Challenge.DisplayName.ToLowerInvariant() == RewardDisplayName.ToLowerInvariant())
             {
                 // Need to track events for successful trials.
-                Core.Analytics.Analytics.TrackEvent(Guid.NewGuid().ToString(), "DevDx", "Rewards_613236", Challenge.DisplayName, 0L, false);
+                Core.Analytics.AnalyticsLocator.AnalyticsService.TrackEvent(Guid.NewGuid().ToString(), "DevDx", "Rewards_613236", Challenge.DisplayName, 0L, false);
             }
 
             var parameters = new NavigationParameters { 

@@ -3,7 +3,7 @@ using System.Windows.Media;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.RewardsCommonLib.Enums;
 using IXVEVO.Omen.RewardsModule.Properties;
-using Constants = IXVEVO.Omen.RewardsModule.ViewModels.Constants;
+using Constants = IXVEVO.Omen.RewardsModule.Constants;
 
 namespace IXVEVO.Omen.RewardsModule.Utilities
 {
@@ -20,7 +20,7 @@ namespace IXVEVO.Omen.RewardsModule.Utilities
 
             switch (challengeType)
             {
-                case ChallengeType.Sweepstakes:
+                case ChallengeType.Sweepstake:
                     challengeTypeBackground = GetSolidColorBrush("Redemption_ChallengeType_Sweepstake_BG");
                     challengeTypeImage = GetImageSource("Rewards_Sweepstakesv3Icon");
                     challengeTypeLabel = Resources.Sweepstakes;
@@ -32,7 +32,7 @@ namespace IXVEVO.Omen.RewardsModule.Utilities
                     challengeTypeLabel = Resources.InGame;
                     break;
 
-                case ChallengeType.InstantReward:
+                case ChallengeType.InstantWin:
                     challengeTypeBackground = GetSolidColorBrush("Redemption_ChallengeType_InstantWin_BG");
                     challengeTypeImage = GetImageSource("Rewards_InstantWinV3Icon");
                     challengeTypeLabel = Resources.InstantWin;

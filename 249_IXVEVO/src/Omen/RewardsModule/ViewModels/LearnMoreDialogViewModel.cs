@@ -8,13 +8,12 @@ using System.Windows.Media;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common.DialogAware;
 using IXVEVO.Omen.Core.Common.Events;
-using IXVEVO.Omen.Core.UI.Common.Dialogs;
 using IXVEVO.Omen.RewardsCommonLib;
 using IXVEVO.Omen.RewardsModule.Events;
-using IXVEVO.Omen.RewardsModule.Extensions;
 using IXVEVO.Omen.RewardsModule.Models;
 using IXVEVO.Omen.RewardsModule.Properties;
 using IXVEVO.Omen.RewardsModule.Utilities;
+using Enums = IXVEVO.Omen.RewardsCommonLib.Enums;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Services.Dialogs;
@@ -253,9 +252,9 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
             UpdateTextAndResources();
             // The tracking calls are fire-and-forget and not awaited. The null-conditional skips
             // them when no tracker is set.
-            Analytics.Analytics.AnaLibTrackEvent?.TrackRewardsDetailsClick(DisplayName)
+            AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.TrackRewardsDetailsClick(DisplayName)
                 .ConfigureAwait(false);
-            Analytics.Analytics.AnaLibTrackEvent?.SetCurrentViewAndTrackView("Rewards", RewardsAnalytics.RewardsDetailsView)
+            AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.SetCurrentViewAndTrackView("Rewards", RewardsAnalytics.RewardsDetailsView)
                 .ConfigureAwait(false);
         }
 

@@ -32,7 +32,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
         {
             // The tracking call is fire-and-forget. It is skipped when no analytics tracker is
             // set.
-            Analytics.Analytics.AnaLibTrackEvent?.SetCurrentViewAndTrackView("Rewards", RewardsAnalytics.RewardsNeedLocationView).ConfigureAwait(false);
+            AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.SetCurrentViewAndTrackView("Rewards", RewardsAnalytics.RewardsNeedLocationView).ConfigureAwait(false);
         }
     }
 }

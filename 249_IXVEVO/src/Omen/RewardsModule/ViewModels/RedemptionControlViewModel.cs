@@ -214,7 +214,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
         /// <param name="navigationContext">The <see cref="NavigationContext"/>.</param>
         public void OnNavigatedTo(NavigationContext navigationContext)
         {
-            Analytics.AnaLibTrackEvent.SetCurrentViewAndTrackView("Rewards", RewardsAnalytics.RewardsClaimPrizeView).ConfigureAwait(false);
+            AnalyticsLocator.AnalyticsService.AnaLibTrackEvent.SetCurrentViewAndTrackView("Rewards", RewardsAnalytics.RewardsClaimPrizeView).ConfigureAwait(false);
             // The item is shallow-cloned, so setting properties on the clone leaves the navigation
             // parameter's item unchanged. Nested objects are still shared.
             ChallengeItem = navigationContext.Parameters.GetValue<ChallengeItem>("ChallengeItemKey")
@@ -256,7 +256,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
         private void ExecuteRedeem()
         {
             var redeemRewardId = ChallengeItem.Challenge.DisplayName + "_" + ChallengeItem.RewardDisplayName;
-            Analytics.AnaLibTrackEvent.RewardsRedeemRewardClicked(redeemRewardId).ConfigureAwait(false);
+            AnalyticsLocator.AnalyticsService.AnaLibTrackEvent.RewardsRedeemRewardClicked(redeemRewardId).ConfigureAwait(false);
             string redemptionUrl = ChallengeItem.Challenge.Prize.RedemptionUrl;
             // Only absolute http or https links are opened. Anything else, such as a file path or
             // another scheme, is silently ignored, though the click is still tracked.

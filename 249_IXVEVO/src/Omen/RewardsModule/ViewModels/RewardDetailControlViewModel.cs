@@ -183,7 +183,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                 return;
             }
 
-            Analytics.AnaLibTrackEvent.SetCurrentViewAndTrackView("Rewards", RewardsAnalytics.RewardsDetailsView).ConfigureAwait(false);
+            AnalyticsLocator.AnalyticsService.AnaLibTrackEvent.SetCurrentViewAndTrackView("Rewards", RewardsAnalytics.RewardsDetailsView).ConfigureAwait(false);
 
             // The collection and the properties bound to the view are changed on the UI thread.
             Application.Current.Dispatcher.Invoke(() =>

@@ -25,6 +25,8 @@ using IXVEVO.Omen.RewardsModule.Events;
 using IXVEVO.Omen.RewardsModule.Models;
 using IXVEVO.Omen.RewardsModule.Utilities;
 using IXVEVO.Omen.Shared.UI;
+using IXVEVO.Omen.Core.UI.Common.Extension;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 using IXVEVO.Omen.Shared.UI.Enums;
 using IXVEVO.Omen.Shared.UI.Tutorials;
 using Microsoft.Win32;
@@ -509,7 +511,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
             {
                 if (value != null && !IsOnAvailableRewards && _selectedChallengeItem != null)
                 {
-                    Core.Analytics.Analytics.AnaLibTrackEvent.TrackRewardsChallengeClick(
+                    Core.Analytics.AnalyticsLocator.AnalyticsService.AnaLibTrackEvent.TrackRewardsChallengeClick(
                         value.Challenge.Challenge.DisplayName).ConfigureAwait(false);
                 }
                 SetProperty(ref _selectedChallengeItem, value);
@@ -653,8 +655,8 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
             {
                 _launchRewardsNavigationParameters = rewardNavigationParameter;
                 
-                if (GetChallengeCount(ChallengeStatus.AvailableChallenges) != 0 || 
-                    GetChallengeCount(ChallengeStatus.CompletedRewards) != 0)
+                if (GetChallengeCount(ChallengeStatus.Available) != 0 || 
+                    GetChallengeCount(ChallengeStatus.History) != 0)
                 {
                     RunProcessLaunchParameter();
                     return;
@@ -920,7 +922,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
         {
             switch (challengeStatus)
             {
-                case ChallengeStatus.AvailableChallenges:
+                case ChallengeStatus.Available:
                 {
                     // The hero lock is always taken before the overflow lock, here and elsewhere,
                     // which keeps a single lock order between them.
@@ -940,13 +942,13 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                     }
                     break;
                 }
-                case ChallengeStatus.AcceptedChallenges:
+                case ChallengeStatus.Active:
                     // Once the user has any in-progress challenge, the value proposition banner is
                     // hidden.
                     ValuePropVisibility = Visibility.Hidden;
                     AddToInProgressChallengeGroupedItems(challengeItem);
                     break;
-                case ChallengeStatus.CompletedRewards:
+                case ChallengeStatus.History:
                 {
                     var collection = GetCompletedChallengeItemCollection(challengeItem);
                     if (ShouldAddHistoryItem(collection, challengeItem))
@@ -1117,16 +1119,16 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
 
         private void ExecuteAvailableChallenges()
         {
-            Core.Analytics.Analytics.AnaLibTrackEvent.TrackAvailableChallengesTabClick().ConfigureAwait(false);
-            Core.Analytics.Analytics.AnaLibTrackEvent.TrackAvailableRewardsChallengesDashboardScreenView().ConfigureAwait(false);
+            Core.Analytics.AnalyticsLocator.AnalyticsService.AnaLibTrackEvent.TrackAvailableChallengesTabClick().ConfigureAwait(false);
+            Core.Analytics.AnalyticsLocator.AnalyticsService.AnaLibTrackEvent.TrackAvailableRewardsChallengesDashboardScreenView().ConfigureAwait(false);
             IsOnAvailableRewards = false;
             UpdateAvailableSubMenuViewDisplay();
         }
 
         private void ExecuteAvailableRewards()
         {
-            Core.Analytics.Analytics.AnaLibTrackEvent.TrackAvailableRewardsTabClick().ConfigureAwait(false);
-            Core.Analytics.Analytics.AnaLibTrackEvent.TrackAvailableRewardsDashboardScreenView().ConfigureAwait(false);
+            Core.Analytics.AnalyticsLocator.AnalyticsService.AnaLibTrackEvent.TrackAvailableRewardsTabClick().ConfigureAwait(false);
+            Core.Analytics.AnalyticsLocator.AnalyticsService.AnaLibTrackEvent.TrackAvailableRewardsDashboardScreenView().ConfigureAwait(false);
             IsOnAvailableRewards = true;
             UpdateAvailableSubMenuViewDisplay();
         }
@@ -1198,7 +1200,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
             {
                 return;
             }
-            Core.Analytics.Analytics.AnaLibTrackEvent.TrackRewardsDetailsClick(availablePrizeChallenges.Prize.DisplayName).ConfigureAwait(false);
+            Core.Analytics.AnalyticsLocator.AnalyticsService.AnaLibTrackEvent.TrackRewardsDetailsClick(availablePrizeChallenges.Prize.DisplayName).ConfigureAwait(false);
             NavigateToRewardDetails(prizeChallengesItem);
         }
 
@@ -1211,7 +1213,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
             int challengeCount;
             switch (challengeStatus)
             {
-                case ChallengeStatus.AvailableChallenges:
+                case ChallengeStatus.Available:
                     lock (_availableHeroPrizeChallengesLock)
                     {
                         lock (_availablePrizeChallengesLock)
@@ -1220,9 +1222,9 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                         }
                     }
                     break;
-                case ChallengeStatus.AcceptedChallenges:
+                case ChallengeStatus.Active:
                     return InProgressChallengeGroupedItems.Count;
-                case ChallengeStatus.CompletedRewards:
+                case ChallengeStatus.History:
                     return CompletedChallengeItems.Count +
                            ExpiredChallengeItems.Count +
                            PendingSweepstakesChallengeItems.Count +
@@ -1242,7 +1244,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
             int index = -1;
             switch (challengeStatus)
             {
-                case ChallengeStatus.AvailableChallenges:
+                case ChallengeStatus.Available:
                     lock (_availableHeroChallengeItemsLock)
                     {
                         index = AvailableHeroChallengeItems.IndexOf(challengeItem);
@@ -1260,7 +1262,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                         }
                     }
                     break;
-                case ChallengeStatus.CompletedRewards:
+                case ChallengeStatus.History:
                     index = GetCompletedChallengeItemCollection(challengeItem).IndexOf(challengeItem);
                     break;
             }
@@ -1350,7 +1352,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
         {
             switch (challengeStatus)
             {
-                case ChallengeStatus.AvailableChallenges:
+                case ChallengeStatus.Available:
                 {
                     if (index < HERO_COUNT_DEFAULT)
                     {
@@ -1369,10 +1371,10 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                     }
                     break;
                 }
-                case ChallengeStatus.AcceptedChallenges:
+                case ChallengeStatus.Active:
                     AddToInProgressChallengeGroupedItems(challengeItem);
                     break;
-                case ChallengeStatus.CompletedRewards:
+                case ChallengeStatus.History:
                 {
                     var collection = GetCompletedChallengeItemCollection(challengeItem);
                     if (ShouldAddHistoryItem(collection, challengeItem))
@@ -1405,7 +1407,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
             }
             switch (challengeStatus)
             {
-                case ChallengeStatus.AvailableChallenges:
+                case ChallengeStatus.Available:
                 {
                     if (fromIndex < HERO_COUNT_DEFAULT || toIndex < HERO_COUNT_DEFAULT)
                     {
@@ -1432,7 +1434,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                     }
                     break;
                 }
-                case ChallengeStatus.CompletedRewards:
+                case ChallengeStatus.History:
                 {
                     var collection = GetCompletedChallengeItemCollection(challengeItem);
                     collection.Move(fromIndex, toIndex);
@@ -1461,7 +1463,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
         {
             ChallengeStatus? nextStatus = null;
             //If the challenge is In Progress, remove it from Available.
-            if (prevStatus == ChallengeStatus.AcceptedChallenges)
+            if (prevStatus == ChallengeStatus.Active)
             {
                 LearnMoreDialogClosedEvent.Publish(true);
                 // Dispatcher.CurrentDispatcher is the dispatcher of the calling thread. Callers
@@ -1527,9 +1529,9 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                         }
                     }, DispatcherPriority.Normal);
             }
-            else if(prevStatus == ChallengeStatus.CompletedRewards)
+            else if(prevStatus == ChallengeStatus.History)
             {
-                nextStatus = ChallengeStatus.AcceptedChallenges;
+                nextStatus = ChallengeStatus.Active;
                 if (!string.IsNullOrEmpty(challengeItem.Challenge.GameName))
                 {
                     // The count is captured once; the loop breaks right after a RemoveAt, so the
@@ -1860,12 +1862,12 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
             ChallengeStatus challengeStatus,
             List<IRewardsChallenge> result)
         {
-            if (challengeStatus == ChallengeStatus.AvailableChallenges)
+            if (challengeStatus == ChallengeStatus.Available)
             {
                 result = RewardsUtility.RemoveUnsupportedInAppChallenges(result);
             }
 
-            if (challengeStatus == ChallengeStatus.AcceptedChallenges)
+            if (challengeStatus == ChallengeStatus.Active)
             {
                 // In-progress items are processed in order of expiry time, so AddIntoChallenges
                 // appends them in that order.
@@ -1900,7 +1902,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                             }
 
                             if (hasValidId && 
-                                challengeStatus == ChallengeStatus.CompletedRewards && 
+                                challengeStatus == ChallengeStatus.History && 
                                 challengeItem.PrizeStatus == RewardsPrizeStatus.Claimable && 
                                 challenge.Prize.CampaignId.Equals(((ILaunchRewardNavigationParameter)_launchRewardsNavigationParameters).Id))
                             {
@@ -1912,7 +1914,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
 
                     // Completed lists are not trimmed by count, since their items are split over
                     // four collections and a flat count does not line up with result indices.
-                    if (challengeStatus != ChallengeStatus.CompletedRewards)
+                    if (challengeStatus != ChallengeStatus.History)
                     {
                         for (int i = GetChallengeCount(challengeStatus) - 1; i >= result.Count; i--)
                         {
@@ -1920,7 +1922,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                         }
                     }
 
-                    if (challengeStatus == ChallengeStatus.AcceptedChallenges)
+                    if (challengeStatus == ChallengeStatus.Active)
                     {
                         InProgressChallengeGroupedItems.Sort(
                             i => i,
@@ -1982,8 +1984,8 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                             var challengeItem =
                                 new ChallengeItem(result, _dialogService, _regionManager);
                             var challengeStatus = rewardsPrizeStatus == RewardsPrizeStatus.Unknown
-                                ? ChallengeStatus.AvailableChallenges
-                                : ChallengeStatus.CompletedRewards;
+                                ? ChallengeStatus.Available
+                                : ChallengeStatus.History;
                             int index = GetChallengeIndexOf(challengeStatus, challengeItem);
                             if(index == -1)
                             {
@@ -2035,7 +2037,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                 challenges.Add(rewardsChallenge);
             }
 
-            OnNotifyRefreshChallengesAction(ChallengeStatus.AcceptedChallenges, challenges).ConfigureAwait(false);
+            OnNotifyRefreshChallengesAction(ChallengeStatus.Active, challenges).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -2053,7 +2055,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                 }
 
                 _activeRewardGameMapping.Update(GetGameList(), rewardsCallbackResult.Result, false);
-                return OnNotifyRefreshChallengesAction(ChallengeStatus.AcceptedChallenges, rewardsCallbackResult)
+                return OnNotifyRefreshChallengesAction(ChallengeStatus.Active, rewardsCallbackResult)
                     .ContinueWith(_ =>
                     {
                         this.LogInfo(
@@ -2086,7 +2088,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                     return Task.CompletedTask;
                 }
                 _availableRewardGameMapping.Update(GetGameList(), rewardsCallbackResult.Result, true);
-                return OnNotifyRefreshChallengesAction(ChallengeStatus.AvailableChallenges, rewardsCallbackResult);
+                return OnNotifyRefreshChallengesAction(ChallengeStatus.Available, rewardsCallbackResult);
             }).ConfigureAwait(false);
         }
 
@@ -2104,11 +2106,11 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
             if (challengeIndex == -1)
             {
                 // Put it into first place in available challenges.
-                if (challengeStatus == ChallengeStatus.AvailableChallenges)
+                if (challengeStatus == ChallengeStatus.Available)
                 {
                     InsertIntoChallenges(challengeStatus, index, challengeItem);
                 }
-                else if (challengeStatus != ChallengeStatus.CompletedRewards ||
+                else if (challengeStatus != ChallengeStatus.History ||
                         !IsChallengeExpired(challengeItem, ref expirationDateTime))
                 {
                     // Index 0 means the front. Any other index appends, relying on results
@@ -2123,7 +2125,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                     }
                 }
             }
-            else if (challengeStatus == ChallengeStatus.CompletedRewards)
+            else if (challengeStatus == ChallengeStatus.History)
             {
                 // A sweepstakes whose draw date has passed leaves the pending list and moves to a
                 // won or expired list, unless it expired before the cutoff.
@@ -2156,7 +2158,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
             }
             else
             {
-                if (challengeStatus == ChallengeStatus.AcceptedChallenges)
+                if (challengeStatus == ChallengeStatus.Active)
                 {
                     ReplaceActiveChallenge(challengeItem);
                 }
@@ -2175,7 +2177,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
             object sender, 
             RewardsCallbackResult<List<IRewardsChallenge>> rewardsCallbackResult)
         {
-            Task.Run(() => OnNotifyRefreshChallengesAction(ChallengeStatus.CompletedRewards, rewardsCallbackResult)
+            Task.Run(() => OnNotifyRefreshChallengesAction(ChallengeStatus.History, rewardsCallbackResult)
                 .ContinueWith(_ =>
                 {
                     this.LogInfo(
@@ -2330,7 +2332,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
             {
                 // In Progress Rewards empty state visibility.
                 InProgressEmptyVisibility = 
-                    GetChallengeCount(ChallengeStatus.AcceptedChallenges) == 0 ? 
+                    GetChallengeCount(ChallengeStatus.Active) == 0 ? 
                         Visibility.Visible : 
                         Visibility.Collapsed;
 
@@ -2393,7 +2395,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
         {
             if (challengeLocation == ChallengeLocation.Hero)
             {
-                RemoveHeroChallengeV2(ChallengeStatus.AvailableChallenges, index);
+                RemoveHeroChallengeV2(ChallengeStatus.Available, index);
             }
             else
             {
@@ -2409,7 +2411,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
         {
             switch (challengeStatus)
             {
-                case ChallengeStatus.AvailableChallenges:
+                case ChallengeStatus.Available:
                 {
                     if (index < HERO_COUNT_DEFAULT)
                     {
@@ -2421,7 +2423,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                     }
                     break;
                 }
-                case ChallengeStatus.CompletedRewards:
+                case ChallengeStatus.History:
                     CompletedChallengeItems.RemoveAt(index);
                     break;
             }
@@ -2461,7 +2463,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
         /// </summary>
         private void RemoveHeroChallenge(ChallengeStatus challengeStatus, int index)
         {
-            if (challengeStatus == ChallengeStatus.AvailableChallenges)
+            if (challengeStatus == ChallengeStatus.Available)
             {
                 lock (_availableHeroChallengeItemsLock)
                 {
@@ -2488,7 +2490,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
         /// </summary>
         private void RemoveHeroChallengeV2(ChallengeStatus challengeStatus, int index)
         {
-            if (challengeStatus == ChallengeStatus.AvailableChallenges)
+            if (challengeStatus == ChallengeStatus.Available)
             {
                 lock (_availableHeroPrizeChallengesLock)
                 {
@@ -2538,7 +2540,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
         /// </summary>
         private void ReplaceHeroChallenge(int index, ChallengeStatus challengeStatus, ChallengeItem challengeItem)
         {
-            if (challengeStatus == ChallengeStatus.AvailableChallenges)
+            if (challengeStatus == ChallengeStatus.Available)
             {
                 lock (_availableHeroChallengeItemsLock)
                 {
@@ -2679,7 +2681,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                         else
                         {
                             this.LogInfo("Unable to find matching Reward.", nameof(RunProcessLaunchParameter));
-                            Core.Analytics.Analytics.AnaLibTrackEvent?.TrackDeeplinkRewardNotAvailableView().ConfigureAwait(false);
+                            Core.Analytics.AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.TrackDeeplinkRewardNotAvailableView().ConfigureAwait(false);
                             _launchRewardsNavigationParameters = null;
                             PrizeErrorImage = SOLD_OUT_IMAGE_PATH;
                             PrizeErrorText = Properties.Resources.ClaimablePrizeSoldOut.ToUpperInvariant();
@@ -2864,7 +2866,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
         /// </summary>
         private void UpdateAvailableSubMenuViewDisplay()
         {
-            if (GetChallengeCount(ChallengeStatus.AvailableChallenges) == 0 && !_isLoading)
+            if (GetChallengeCount(ChallengeStatus.Available) == 0 && !_isLoading)
             {
                 SetAvailableEmptyState();
                 return;

@@ -182,7 +182,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
         /// </summary>
         public void HandleVersusLearnMoreClick()
         {
-            Analytics.AnaLibTrackEvent?.TrackVersusLearnMore()
+            AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.TrackVersusLearnMore()
                 .ConfigureAwait(false);
         }
         
@@ -301,7 +301,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
             // When the global age gate already passed, the date picker is hidden and only the
             // consent part is shown.
             SelectDOBVisibility = rewardsWasAlreadyOnboarded ? Visibility.Collapsed : Visibility.Visible;
-            Analytics.AnaLibTrackEvent?
+            AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?
                 .SetCurrentViewAndTrackView("Rewards", RewardsAnalytics.RewardsOnboardingDateOfBirthView).ConfigureAwait(false);
             // Analytics gets "DOB and Consent" when the picker is visible, otherwise just
             // "Consent".
@@ -419,7 +419,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
 
         private void SendOnboardingSelectionsShownAnalytics(string sectionsShown)
         {
-            Analytics.AnaLibTrackEvent?
+            AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?
               .TrackOnboardingSectionsShown(sectionsShown).ConfigureAwait(false);
         }
         

@@ -34,7 +34,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
 
         private void ExecuteLoaded()
         {
-            Analytics.AnaLibTrackEvent?
+            AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?
               .SetCurrentViewAndTrackView("Rewards", RewardsAnalytics.RewardsTurnOnLocationPermissionView).ConfigureAwait(false);
         }
     }

@@ -24,7 +24,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
         private void ExecuteLoaded()
         {
             // Analytics is optional: nothing is sent when no tracker is set.
-            Analytics.AnaLibTrackEvent?
+            AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?
               .SetCurrentViewAndTrackView("Rewards", RewardsAnalytics.RewardsOnboardingNotThisLocationView).ConfigureAwait(false);
         }
     }

@@ -3,16 +3,13 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
 using IXVEVO.Omen.Core.Analytics;
-using IXVEVO.Omen.Core.Common.CloudService.CloudApi;
+using static IXVEVO.Omen.Core.Common.CloudService.CloudApi;
 using IXVEVO.Omen.Core.Common.ConsentManager;
 using IXVEVO.Omen.Core.Common.DialogAware;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
-using IXVEVO.Omen.Core.Common.Identity.BlackBusStores;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Utilities;
-using IXVEVO.Omen.Onboarding.Helpers;
-using IXVEVO.Omen.RewardsCommonLib.Identity.BlackBus.Data;
 using IXVEVO.Omen.RewardsCommonLib.PipeUtility;
 using IXVEVO.Omen.RewardsCommonLib.PipeUtility.Command;
 using IXVEVO.Omen.RewardsCommonLib.PipeUtility.Notify;
@@ -169,8 +166,8 @@ public sealed class VersusAuthControlViewModel : DialogAwareBindableBase, INavig
         {
             SetOnBoardingComplete(testState);
 
-            if (Analytics.AnaLibTrackEvent != null)
-                Analytics.AnaLibTrackEvent.SetCurrentViewAndTrackView("Rewards",
+            if (AnalyticsLocator.AnalyticsService.AnaLibTrackEvent != null)
+                AnalyticsLocator.AnalyticsService.AnaLibTrackEvent.SetCurrentViewAndTrackView("Rewards",
                     "/rewards_onboarding_authentication").ConfigureAwait(false);
 
             if (testState == null &&
@@ -373,7 +370,7 @@ public sealed class VersusAuthControlViewModel : DialogAwareBindableBase, INavig
                     _isNewAccountAnalyticReported = true;
                     if (_dateOrBirth.HasValue)
                     {
-                        Analytics.AnaLibTrackEvent?.TrackRewardsWinfiniteAccountCreated(isSuccessful, "Rewards").ConfigureAwait(false);
+                        AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.TrackRewardsWinfiniteAccountCreated(isSuccessful, "Rewards").ConfigureAwait(false);
                     }
                 }
             }

@@ -1,8 +1,7 @@
-using IXVEVO.Omen.Core.Analytics.Analytics;
+using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common.CloudService.Interfaces;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
-using IXVEVO.Omen.Core.Common.Interfaces;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.UI.Common.NavigationParameters;
@@ -26,7 +25,6 @@ using System.Windows.Threading;
 using CommonUIConsts = IXVEVO.Omen.Core.UI.Common.CommonUIConsts;
 using IXVEVO.Omen.RewardsCommonLib.Interfaces;
 using IXVEVO.Omen.RewardsCommonLib;
-using GAAnalyticsSDK;
 using RewardsCommonLibUtilities = IXVEVO.Omen.RewardsCommonLib.Utilities.Utilities;
 
 namespace IXVEVO.Omen.RewardsModule.ViewModels
@@ -329,7 +327,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
             if (rewardsCallbackResult.Result != null)
             {
                 var challengeName = $"{rewardsCallbackResult.Result.DisplayName}_{rewardsCallbackResult.Result.Prize?.DisplayName}";
-                Analytics.AnaLibTrackEvent.TrackRewardsJoinChallengeResponse(rewardsCallbackResult.HasError, challengeName, rewardsCallbackResult.ErrorCode).ConfigureAwait(false);
+                AnalyticsLocator.AnalyticsService.AnaLibTrackEvent.TrackRewardsJoinChallengeResponse(rewardsCallbackResult.HasError, challengeName, rewardsCallbackResult.ErrorCode).ConfigureAwait(false);
             }
         }
 
@@ -798,7 +796,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                 // Location source is reported once per load; ExecuteUnloaded resets the flag.
                 if (!_hasReportedLocation)
                 {
-                    Analytics.AnaLibTrackEvent?.TrackRewardsLocationSource(rewardsSdkStatus.GeolocationStatus.LocationReportSource == LocationReportSource.QuickLocation, "Rewards").ConfigureAwait(false);
+                    AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.TrackRewardsLocationSource(rewardsSdkStatus.GeolocationStatus.LocationReportSource == LocationReportSource.QuickLocation, "Rewards").ConfigureAwait(false);
                     _hasReportedLocation = true;
                 }
 

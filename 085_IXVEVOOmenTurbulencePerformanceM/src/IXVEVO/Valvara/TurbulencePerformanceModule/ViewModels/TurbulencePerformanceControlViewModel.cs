@@ -1,7 +1,6 @@
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Analytics.Infrastructure;
 using IXVEVO.Omen.Core.Common;
-using IXVEVO.Omen.Core.Common.ViewModels;
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Models;
@@ -190,7 +189,7 @@ namespace IXVEVO.Omen.TurbulencePerformanceModule.ViewModels
         {
             // Only KeyboardFilter notifications are handled; other device types are ignored
             // completely, including the base handling.
-            if (obj.Type == Core.Common.MessageHook.Enums.DeviceType.KeyboardFilter)
+            if (obj.Type == Core.Common.MessageHook.Enums.DeviceType.Display)
             {
                 base.DeviceChanged(obj);
                 //refresh control states
@@ -273,7 +272,7 @@ namespace IXVEVO.Omen.TurbulencePerformanceModule.ViewModels
             // sends an empty event label.
             CustomDimensionsForSingleCall analyDimension = new CustomDimensionsForSingleCall(_analyticsService);
             analyDimension.AddCustomDimensionToSingleCall(new CustomDimension(19, "D&A_VALVARA_X_25f", false));
-            IXVEVO.Omen.Core.UI.Common.CommonUiAnalytics.CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent(nameof(CommonProperyUiString.Display), telemetryMessageTraceback, "N/A", 1, analyDimension);
+            IXVEVO.Omen.Core.UI.Common.CommonUiAnalytics.CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent(GaConstants.Category, telemetryMessageTraceback, "N/A", 1, analyDimension);
         }
 
         #region Private function

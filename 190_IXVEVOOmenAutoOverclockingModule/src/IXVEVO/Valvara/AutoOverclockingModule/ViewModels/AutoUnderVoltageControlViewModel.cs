@@ -8,6 +8,7 @@ using IXVEVO.Omen.Core.Common.IntelSDK.Models;
 using IXVEVO.Omen.Core.Common.MessageHook.Struct;
 using IXVEVO.Omen.Core.Common.WMI;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using DeviceEnums = IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 using IXVEVO.Omen.Core.UI.Common.Events;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Utilities;

@@ -1,7 +1,7 @@
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.OmenBroadcastModule.Enums;
 using IXVEVO.Omen.OmenBroadcastModule.Events;
-using IXVEVO.Omen.OmenBroadcastModule.Views.TutorialViews.TeachingTipViews;
+using IXVEVO.Omen.PritaTor.Views.TutorialViews.TeachingTipViews;
 using IXVEVO.Omen.SDKs.TeachingTip.Enums;
 using IXVEVO.Omen.SDKs.TeachingTip.Models;
 using System.Collections.ObjectModel;
@@ -40,19 +40,19 @@ namespace IXVEVO.Omen.OmenBroadcastModule.ViewModels.TutorialViewModels
             // Pages 1 to 3 use left/right arrows; the last page uses LeftUp. The order of the
             // pages is the order in which they are added.
             paginationView = new PaginationView(new TeachingTipPaginationViewAudio1()
-                , ArrowType.LeftRight);
+                , ArrowType.LeftCenter);
             paginationViewCollection.Add(paginationView);
 
             paginationView = new PaginationView(new TeachingTipPaginationViewAudio2()
-                , ArrowType.LeftRight);
+                , ArrowType.LeftCenter);
             paginationViewCollection.Add(paginationView);
 
             paginationView = new PaginationView(new TeachingTipPaginationViewAudio3()
-                , ArrowType.LeftRight);
+                , ArrowType.LeftCenter);
             paginationViewCollection.Add(paginationView);
 
             paginationView = new PaginationView(new TeachingTipPaginationViewAudio4()
-                , ArrowType.LeftUp);
+                , ArrowType.LeftTop);
             paginationViewCollection.Add(paginationView);
 
             return paginationViewCollection;

@@ -2,7 +2,7 @@ using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.OmenBroadcastModule.Enums;
 using IXVEVO.Omen.OmenBroadcastModule.Events;
 using IXVEVO.Omen.OmenBroadcastModule.Structs;
-using IXVEVO.Omen.OmenBroadcastModule.Views.TutorialViews.TeachingTipViews;
+using IXVEVO.Omen.PritaTor.Views.TutorialViews.TeachingTipViews;
 using IXVEVO.Omen.SDKs.TeachingTip.Enums;
 using IXVEVO.Omen.SDKs.TeachingTip.Models;
 using System.Collections.ObjectModel;
@@ -43,15 +43,15 @@ namespace IXVEVO.Omen.OmenBroadcastModule.ViewModels.TutorialViewModels
             // The arrow direction goes LeftDown, then LeftRight, then LeftUp. The collection index
             // is the page index used below: 0, 1 or 2.
             paginationView = new PaginationView(new TeachingTipPaginationViewCamera1()
-                , ArrowType.LeftDown);
+                , ArrowType.LeftBottom);
             paginationViewCollection.Add(paginationView);
 
             paginationView = new PaginationView(new TeachingTipPaginationViewCamera2()
-                , ArrowType.LeftRight);
+                , ArrowType.LeftCenter);
             paginationViewCollection.Add(paginationView);
 
             paginationView = new PaginationView(new TeachingTipPaginationViewCamera3()
-                , ArrowType.LeftUp);
+                , ArrowType.LeftTop);
             paginationViewCollection.Add(paginationView);
 
             return paginationViewCollection;

@@ -44,7 +44,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
         /// Both strings must be colour strings ColorConverter accepts, such as "#FF0000"; others
         /// throw. The gradient runs diagonally, and past endOffset the end colour fills the rest.
         /// </summary>
-        public LinearGradientBrush GetGradientBrushByHex(string startHex, string endHex, double endOffset)
+        public LinearGradientBrush GetGradientBrushByHex(string startHex, string endHex, double endOffset = 1.0)
         {
             var startColor = (Color)ColorConverter.ConvertFromString(startHex);
             var endColor = (Color)ColorConverter.ConvertFromString(endHex);

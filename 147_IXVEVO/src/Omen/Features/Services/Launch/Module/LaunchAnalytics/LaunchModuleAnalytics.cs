@@ -11,6 +11,15 @@ using IXVEVO.Omen.Features.Services.Launch.Module.LaunchAnalytics.Enums;
 /// </summary>
 internal class LaunchModuleAnalytics : ModuleAnalyticsBase
 {
+    /// <summary>
+    /// Where a card sits on the launch page; a card's TilePosition holds one of these as an int.
+    /// </summary>
+    internal enum TilePosition
+    {
+        HeroCard,
+        DynamicCards
+    }
+
     internal static Task TrackHeroCardLoaded(string cardContentName, long loadTime)
     {
         // loadTime is passed through as given; no unit conversion happens here.

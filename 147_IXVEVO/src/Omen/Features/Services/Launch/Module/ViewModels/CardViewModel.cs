@@ -317,7 +317,7 @@ namespace IXVEVO.Omen.Features.Services.Launch.Module.ViewModels
 							{
 								{
 									CommonUIConsts.SelectChipAction,
-									GameFilteringChipType.OmenAiCompatibleGames
+									GameFilteringChipType.OMENAI
 								}
 							};
 						}

@@ -53,8 +53,8 @@ public abstract class WidgetsInstallViewModel : BindableBase
 	{
 		// ServiceListChanged is delivered on the UI thread because its handler replaces a bound
 		// collection. InstallFailed runs on the publisher's thread and opens a dialog there.
-		EventAggregator.GetEvent<ServiceListChanged>().Subscribe(HandleWidgetChanges, ThreadOption.UIThread);
-		EventAggregator.GetEvent<InstallFailed>().Subscribe(HandleInstallFailedRequest);
+		IXVEVO.Omen.Core.Common.Events.Mediator.EventAggregator.GetEvent<ServiceListChanged>().Subscribe(HandleWidgetChanges, ThreadOption.UIThread);
+		IXVEVO.Omen.Core.Common.Events.Mediator.EventAggregator.GetEvent<InstallFailed>().Subscribe(HandleInstallFailedRequest);
 	}
 
 	internal void HandleInstallFailedRequest(string storeLink)

@@ -3,7 +3,6 @@ using System.Windows.Input;
 using IXVEVO.Omen.Core.Analytics.Infrastructure;
 using IXVEVO.Omen.Core.UI.Browser.Controls;
 using IXVEVO.Omen.Core.UI.Browser.Utilities;
-using IXVEVO.Omen.Core.UI.Controls.Controls;
 using System.Windows.Controls;
 using IXVEVO.Omen.Core.Utilities;
 
