@@ -54,7 +54,7 @@ namespace IXVEVO.Omen.Features.Hardware.PerformanceMonitorBg
         private static PipeServer _pipeServer_Deregistration_Ir_Temp_NB = null;
         private static PipeServer _pipeServer_Deregistration_Ambient_Temp_DT = null;
 
-        private static Enums.TemperatureUnit _temperatureUnit = Enums.TemperatureUnit.Celsius;
+        private static Enums.TemperatureUnit _temperatureUnit = Enums.TemperatureUnit.C;
         private static bool _bPM_GPU_Simple = false;
         private static bool _bPM_CPU_Simple = false;
         private static bool _bPM_GPU_Detail = false;
@@ -145,7 +145,7 @@ namespace IXVEVO.Omen.Features.Hardware.PerformanceMonitorBg
             OmenHsaClient.GPUTemperature = -1;
             OmenHsaClient.GPUUsage = -1;
 
-            SmartAccessGraphicsHelp.SAGHelper.IsSmartAccessGraphicsSupport(DeviceModel.DeviceType.ToString());
+            SAGHelper.IsSmartAccessGraphicsSupport(DeviceModel.DeviceType.ToString());
 
             _outputTimer_CPU = new System.Timers.Timer();
             _outputTimer_CPU.Interval = 1000;
@@ -1077,7 +1077,7 @@ namespace IXVEVO.Omen.Features.Hardware.PerformanceMonitorBg
                             // still computed from the integer value.
                             if (gpuTemperatureInt > 0)
                             {
-                                if (_temperatureUnit == Enums.TemperatureUnit.Fahrenheit)
+                                if (_temperatureUnit == Enums.TemperatureUnit.F)
                                 {
                                     int fahrenheit = SystemPerformanceHelper.ConvertCtoF(gpuTemperatureInt);
                                     gpu.TemperatureString = $"{fahrenheit}{Resources.Text_Temperature_Unit_F}";
@@ -1228,7 +1228,7 @@ namespace IXVEVO.Omen.Features.Hardware.PerformanceMonitorBg
                         
                         if (temperature != -1)
                         {
-                            if (_temperatureUnit == Enums.TemperatureUnit.Fahrenheit)
+                            if (_temperatureUnit == Enums.TemperatureUnit.F)
                             {
                                 int fahrenheit = SystemPerformanceHelper.ConvertCtoF(temperature);
                                 cpu.TemperatureString = $"{fahrenheit}{Resources.Text_Temperature_Unit_F}";
@@ -1432,7 +1432,7 @@ namespace IXVEVO.Omen.Features.Hardware.PerformanceMonitorBg
                     // -1 means no sensor value; TemperatureString is then left unset.
                     if (temp.TemperatureInt != -1)
                     {
-                        if (_temperatureUnit == Enums.TemperatureUnit.Fahrenheit)
+                        if (_temperatureUnit == Enums.TemperatureUnit.F)
                         {
                             temp.TemperatureString = $"{SystemPerformanceHelper.ConvertCtoF(temp.TemperatureInt)}{Resources.Text_Temperature_Unit_F}";
                         }
@@ -1464,7 +1464,7 @@ namespace IXVEVO.Omen.Features.Hardware.PerformanceMonitorBg
                     // -1 means no sensor value; TemperatureString is then left unset.
                     if (ambientTemp.TemperatureInt != -1)
                     {
-                        if (_temperatureUnit == Enums.TemperatureUnit.Fahrenheit)
+                        if (_temperatureUnit == Enums.TemperatureUnit.F)
                         {
                             ambientTemp.TemperatureString = $"{SystemPerformanceHelper.ConvertCtoF(ambientTemp.TemperatureInt)}{Resources.Text_Temperature_Unit_F}";
                         }

@@ -13,6 +13,19 @@ namespace IXVEVO.Omen.BridaRia
     public class DeviceBridgeSDKWrapperHelper
     {
         /// <summary>
+        /// Messages the library passes to the GLHB_CALLBACK registered with GLCreateHostBridgeAp,
+        /// numbered from WM_USER (0x0400) in the order the callback handles them.
+        /// </summary>
+        public const uint WM_HOSTBRIDGE_CONNECT = 0x0400 + 1;
+        public const uint WM_HOSTBRIDGE_CONNECTED = 0x0400 + 2;
+        public const uint WM_HOSTBRIDGE_DISCONNECT = 0x0400 + 3;
+        public const uint WM_HOSTBRIDGE_BROKENCONNECT = 0x0400 + 4;
+        public const uint WM_HOSTBRIDGE_FILEXFER_ON = 0x0400 + 5;
+        public const uint WM_HOSTBRIDGE_FILEXFER_OFF = 0x0400 + 6;
+        public const uint WM_HOSTBRIDGE_UPDATESETTING = 0x0400 + 7;
+        public const uint WM_HOSTBRIDGE_FROCECONNECT = 0x0400 + 8;
+
+        /// <summary>
         /// The struct is passed by reference so the library can fill in the caller's copy. Check
         /// the bool result before trusting the fields.
         /// </summary>

@@ -16,7 +16,6 @@ using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay;
-using IXVEVO.Omen.Core.Model.USB.WinUSBNet;
 using IXVEVO.Omen.BridaRia.Enums;
 using IXVEVO.Omen.BridaRia.Structs;
 using IXVEVO.Omen.BridaRia.Utilities;
@@ -158,7 +157,7 @@ namespace IXVEVO.Omen.BridaRia
 
         private readonly List<DisplayProductEnum> _supportList = new List<DisplayProductEnum>()
         {
-            DisplayProductEnum.ENUM_VALVARA_32_ZG0_DISPLAY
+            DisplayProductEnum.MegaDrive
         };
 
         private List<ConnectedDipslayData> _connectedDisplayInfoList = new List<ConnectedDipslayData>();
@@ -419,7 +418,7 @@ namespace IXVEVO.Omen.BridaRia
             foreach (var product in _supportList)
             {
                 var connectedDisplays = new List<IntPtr>();
-                if (product == DisplayProductEnum.ENUM_VALVARA_32_ZG0_DISPLAY)
+                if (product == DisplayProductEnum.MegaDrive)
                 {
                     connectedDisplays = AccessoryDisplayHelper.Instance.ConnectedMegaDrive;
                 }
@@ -959,7 +958,7 @@ namespace IXVEVO.Omen.BridaRia
             {
                 switch (action)
                 {
-                    case GearSwitchHotkeyActions.SWITCH_GLOBAL_PORT:
+                    case GearSwitchHotkeyActions.GlobalSwitch:
                         {
                             // The toggle reads the side from the settings snapshot passed in and
                             // writes the new side to the live settings.
@@ -986,12 +985,12 @@ namespace IXVEVO.Omen.BridaRia
 
                             break;
                         }
-                    case GearSwitchHotkeyActions.SWITCH_INSIDE_PORT_ONE:
-                    case GearSwitchHotkeyActions.SWITCH_INSIDE_PORT_TWO:
-                    case GearSwitchHotkeyActions.SWITCH_INSIDE_PORT_THREE:
-                    case GearSwitchHotkeyActions.SWITCH_INSIDE_PORT_FOUR:
-                    case GearSwitchHotkeyActions.SWITCH_INSIDE_PORT_FIVE:
-                    case GearSwitchHotkeyActions.SWITCH_INSIDE_PORT_SIX:
+                    case GearSwitchHotkeyActions.SwitchPort1:
+                    case GearSwitchHotkeyActions.SwitchPort2:
+                    case GearSwitchHotkeyActions.SwitchPort3:
+                    case GearSwitchHotkeyActions.SwitchPort4:
+                    case GearSwitchHotkeyActions.SwitchPort5:
+                    case GearSwitchHotkeyActions.SwitchPort6:
                         // Relies on SWITCH_INSIDE_PORT_ONE having value 1 and the six values being
                         // consecutive. One through six map to indices 0 through 5.
                         var targetIndex = (int)action - 1;
@@ -1006,7 +1005,7 @@ namespace IXVEVO.Omen.BridaRia
                         OGSSettingsData.InsidePorts[targetIndex].IsHostSide = switchKBToHost;
                         break;
 
-                    case GearSwitchHotkeyActions.SWITCH_KVM:
+                    case GearSwitchHotkeyActions.SwitchMousePort:
                         // With cursor crossing on, the mouse follows the cursor, so the KVM hotkey
                         // does nothing.
                         if (!OGSSettingsData.MouseMovementEnabled)
@@ -1020,7 +1019,7 @@ namespace IXVEVO.Omen.BridaRia
                             FileHandler.WriteConfigFile(connectStatus.ConnectionInfoData.Display,
                                 connectStatus.ConnectionInfoData.SerialNumber, OGSSettingsData?.Clone());
                             SendPipeToUI(connectStatus,
-                                GearSwitchPipeActions.UI_CONTROL_KVM_RECIEVED, OGSSettingsData?.Clone());
+                                GearSwitchPipeActions.DataUpdated, OGSSettingsData?.Clone());
                             SendTransmitData(TransmitEventTypes.FORCE_CONNECT, OGSSettingsData?.Clone());
                         }
 
@@ -1031,7 +1030,7 @@ namespace IXVEVO.Omen.BridaRia
                 FileHandler.WriteConfigFile(connectStatus.ConnectionInfoData.Display,
                     connectStatus.ConnectionInfoData.SerialNumber, OGSSettingsData?.Clone());
 
-                SendPipeToUI(connectStatus, GearSwitchPipeActions.UI_CONTROL_KVM_RECIEVED,
+                SendPipeToUI(connectStatus, GearSwitchPipeActions.DataUpdated,
                     OGSSettingsData?.Clone());
                 SendTransmitData(TransmitEventTypes.FORCE_CONNECT, OGSSettingsData?.Clone());
             }
@@ -1061,7 +1060,7 @@ namespace IXVEVO.Omen.BridaRia
                     break;
             }
 
-            SendPipeToUI(connectStatus, GearSwitchPipeActions.UI_CONTROL_KVM_RECIEVED,
+            SendPipeToUI(connectStatus, GearSwitchPipeActions.DataUpdated,
                     OGSSettingsData?.Clone());
 
             if (SettingsUpdateTypes.SETTING_UPDATE_ENABLE_APP != type)
@@ -1101,34 +1100,34 @@ namespace IXVEVO.Omen.BridaRia
             OMENEventSource.Log.Info($"{"MsgParameterConvert"} -> actions = {actions}");
             switch (actions)
             {
-                case GearSwitchPipeActions.GS_SWITCH_GLOBAL_CONTROL_SET:
-                case GearSwitchPipeActions.GS_KVM_ENABLE_SET:
-                case GearSwitchPipeActions.GS_HOTKEY_ENABLE:
-                case GearSwitchPipeActions.GS_SWITCH_GLOBAL_CONTROL_RECIEVED:
-                case GearSwitchPipeActions.GS_KVM_ENABLE_RECIEVED:
-                case GearSwitchPipeActions.GS_HOTKEY_ENABLE_RECIEVED:
+                case GearSwitchPipeActions.GearSwitchChanged:
+                case GearSwitchPipeActions.FileTransferChanged:
+                case GearSwitchPipeActions.HotkeyStatusChanged:
+                case GearSwitchPipeActions.GlobalSwitchChanged:
+                case GearSwitchPipeActions.MouseMovementChanged:
+                case GearSwitchPipeActions.MousePortSwitchChanged:
                     {
                         var status = JsonConvert.DeserializeObject<bool>(data.JsonInformation);
                         OMENEventSource.Log.Info($"{"MsgParameterConvert"} -> status = {status}");
                         return status;
                     }
-                case GearSwitchPipeActions.GS_SWITCH_INSIDE_PORT_ONE:
-                case GearSwitchPipeActions.GS_SWITCH_INSIDE_PORT_TWO:
-                case GearSwitchPipeActions.GS_SWITCH_INSIDE_PORT_THREE:
-                case GearSwitchPipeActions.GS_SWITCH_INSIDE_PORT_FOUR:
-                case GearSwitchPipeActions.GS_SWITCH_INSIDE_PORT_FIVE:
-                case GearSwitchPipeActions.GS_SWITCH_INSIDE_PORT_SIX:
+                case GearSwitchPipeActions.Port1Changed:
+                case GearSwitchPipeActions.Port2Changed:
+                case GearSwitchPipeActions.Port3Changed:
+                case GearSwitchPipeActions.Port4Changed:
+                case GearSwitchPipeActions.Port5Changed:
+                case GearSwitchPipeActions.Port6Changed:
                     {
                         var status = JsonConvert.DeserializeObject<bool>(data.JsonInformation);
                         OMENEventSource.Log.Info($"{"MsgParameterConvert"} -> status = {status}");
                         return status;
                     }
-                case GearSwitchPipeActions.GS_PORT_SWITCH_LOCKING_ONE_DISABLE:
-                case GearSwitchPipeActions.GS_PORT_SWITCH_LOCKING_TWO_DISABLE:
-                case GearSwitchPipeActions.GS_PORT_SWITCH_LOCKING_THREE_DISABLE:
-                case GearSwitchPipeActions.GS_PORT_SWITCH_LOCKING_FOUR_DISABLE:
-                case GearSwitchPipeActions.GS_PORT_SWITCH_LOCKING_FIVE_DISABLE:
-                case GearSwitchPipeActions.GS_PORT_SWITCH_LOCKING_SIX_DISABLE:
+                case GearSwitchPipeActions.LockPort1Changed:
+                case GearSwitchPipeActions.LockPort2Changed:
+                case GearSwitchPipeActions.LockPort3Changed:
+                case GearSwitchPipeActions.LockPort4Changed:
+                case GearSwitchPipeActions.LockPort5Changed:
+                case GearSwitchPipeActions.LockPort6Changed:
                     {
                         var status = JsonConvert.DeserializeObject<bool>(data.JsonInformation);
                         OMENEventSource.Log.Info($"{"MsgParameterConvert"} -> status = {status}");
@@ -1153,8 +1152,8 @@ namespace IXVEVO.Omen.BridaRia
                 // Status queries and global updates are answered locally, and so is everything
                 // when there is no link or this PC is the host. All other commands on the slave go
                 // to the host.
-                if (connectStatus == null || action == GearSwitchPipeActions.GS_UI_QUERY_DATA
-                    || action == GearSwitchPipeActions.GS_GLOBALSWITCH_UPDATE
+                if (connectStatus == null || action == GearSwitchPipeActions.ConnectionStatusCheck
+                    || action == GearSwitchPipeActions.DataRequest
                     || connectStatus.ConnectionInfoData.IsHost)
                 {
                     DoReceivedPipeMsg(OGSSettingsData?.Clone(), connectStatus, obj, true);
@@ -1183,7 +1182,7 @@ namespace IXVEVO.Omen.BridaRia
 
             // A status query names the display the UI is asking about. It is reported as connected
             // only when that display is the one currently linked.
-            if (action == GearSwitchPipeActions.GS_UI_QUERY_DATA)
+            if (action == GearSwitchPipeActions.ConnectionStatusCheck)
             {
                 var displayInfo = new ConnectedDipslayData()
                 {
@@ -1240,17 +1239,17 @@ namespace IXVEVO.Omen.BridaRia
 
                     switch (action)
                     {
-                        case GearSwitchPipeActions.GS_GLOBALSWITCH_UPDATE:
+                        case GearSwitchPipeActions.DataRequest:
                             break;
-                        case GearSwitchPipeActions.GS_SWITCH_GLOBAL_CONTROL_SET:
+                        case GearSwitchPipeActions.GearSwitchChanged:
                             OGSSettingsData.GearSwitchEnabled = (bool)msgInformation;
                             break;
-                        case GearSwitchPipeActions.GS_KVM_ENABLE_SET:
+                        case GearSwitchPipeActions.FileTransferChanged:
                             OGSSettingsData.FileTransferEnabled = (bool)msgInformation;
                             await MonitorVCPConfiguration.SetFileTransferStatus(OGSSettingsData.FileTransferEnabled,
                                 connectStatus.DisplayHandle);
                             break;
-                        case GearSwitchPipeActions.GS_KVM_ENABLE_RECIEVED:
+                        case GearSwitchPipeActions.MouseMovementChanged:
                             OGSSettingsData.MouseMovementEnabled = (bool)msgInformation;
                             // The mouse port goes to the side where the enable command was
                             // entered: the host when called from PipeMsgRecevier, the slave when
@@ -1259,10 +1258,10 @@ namespace IXVEVO.Omen.BridaRia
                             DoMouseMovementOnOff(OGSSettingsData.MouseMovementEnabled,
                                 OGSSettingsData.MousePortIsHostSide);
                             break;
-                        case GearSwitchPipeActions.GS_HOTKEY_ENABLE:
+                        case GearSwitchPipeActions.HotkeyStatusChanged:
                             OGSSettingsData.HotkeyEnable = (bool)msgInformation;
                             break;
-                        case GearSwitchPipeActions.GS_SWITCH_GLOBAL_CONTROL_RECIEVED:
+                        case GearSwitchPipeActions.GlobalSwitchChanged:
                             OGSSettingsData.GlobalSwitchIsHostSide = (bool)msgInformation;
 
                             //2024.01.16僅有7+一個開關需受Switch All影響
@@ -1284,12 +1283,12 @@ namespace IXVEVO.Omen.BridaRia
                             }
 
                             break;
-                        case GearSwitchPipeActions.GS_SWITCH_INSIDE_PORT_ONE:
-                        case GearSwitchPipeActions.GS_SWITCH_INSIDE_PORT_TWO:
-                        case GearSwitchPipeActions.GS_SWITCH_INSIDE_PORT_THREE:
-                        case GearSwitchPipeActions.GS_SWITCH_INSIDE_PORT_FOUR:
-                        case GearSwitchPipeActions.GS_SWITCH_INSIDE_PORT_FIVE:
-                        case GearSwitchPipeActions.GS_SWITCH_INSIDE_PORT_SIX:
+                        case GearSwitchPipeActions.Port1Changed:
+                        case GearSwitchPipeActions.Port2Changed:
+                        case GearSwitchPipeActions.Port3Changed:
+                        case GearSwitchPipeActions.Port4Changed:
+                        case GearSwitchPipeActions.Port5Changed:
+                        case GearSwitchPipeActions.Port6Changed:
                             // Relies on GS_SWITCH_INSIDE_PORT_ONE having value 49 and the six
                             // values being consecutive, which maps them to indices 0 through 5.
                             var targetIndex = (int)action - 49;
@@ -1300,18 +1299,18 @@ namespace IXVEVO.Omen.BridaRia
                                 connectStatus.DisplayHandle, 80);
                             OGSSettingsData.InsidePorts[targetIndex].IsHostSide = (bool)msgInformation;
                             break;
-                        case GearSwitchPipeActions.GS_PORT_SWITCH_LOCKING_ONE_DISABLE:
-                        case GearSwitchPipeActions.GS_PORT_SWITCH_LOCKING_TWO_DISABLE:
-                        case GearSwitchPipeActions.GS_PORT_SWITCH_LOCKING_THREE_DISABLE:
-                        case GearSwitchPipeActions.GS_PORT_SWITCH_LOCKING_FOUR_DISABLE:
-                        case GearSwitchPipeActions.GS_PORT_SWITCH_LOCKING_FIVE_DISABLE:
-                        case GearSwitchPipeActions.GS_PORT_SWITCH_LOCKING_SIX_DISABLE:
+                        case GearSwitchPipeActions.LockPort1Changed:
+                        case GearSwitchPipeActions.LockPort2Changed:
+                        case GearSwitchPipeActions.LockPort3Changed:
+                        case GearSwitchPipeActions.LockPort4Changed:
+                        case GearSwitchPipeActions.LockPort5Changed:
+                        case GearSwitchPipeActions.LockPort6Changed:
                             // Relies on the locking actions starting at 97 and being consecutive.
                             // Locking changes only the stored flag and does not touch any port.
                             var targetIndex2 = (int)action - 97;
                             OGSSettingsData.InsidePorts[targetIndex2].Locked = (bool)msgInformation;
                             break;
-                        case GearSwitchPipeActions.GS_HOTKEY_ENABLE_RECIEVED:
+                        case GearSwitchPipeActions.MousePortSwitchChanged:
                             OGSSettingsData.MousePortIsHostSide = (bool)msgInformation;
 
                             DoMouseMovementOnOff(OGSSettingsData.MouseMovementEnabled,
@@ -1323,7 +1322,7 @@ namespace IXVEVO.Omen.BridaRia
                     FileHandler.WriteConfigFile(connectStatus.ConnectionInfoData.Display,
                         connectStatus.ConnectionInfoData.SerialNumber, OGSSettingsData?.Clone());
 
-                    SendPipeToUI(connectStatus, GearSwitchPipeActions.UI_CONTROL_KVM_RECIEVED,
+                    SendPipeToUI(connectStatus, GearSwitchPipeActions.DataUpdated,
                         OGSSettingsData?.Clone());
                     SendTransmitData(TransmitEventTypes.FORCE_CONNECT, OGSSettingsData?.Clone());
                 }
@@ -1338,9 +1337,9 @@ namespace IXVEVO.Omen.BridaRia
         private async Task SendPipeToUI(ConnectedDipslayData connectStatus, GearSwitchPipeActions pipeAction,
             object data, int waiting = 50)
         {
-            if (!OmenSessionHelper.IsUserValvaraUiRunning)
+            if (!OmenSessionHelper.IsUserOmenUiRunning)
             {
-                OMENEventSource.Log.Info("SendPipeToUI - OmenSessionHelper.IsUserValvaraUiRunning is false.");
+                OMENEventSource.Log.Info("SendPipeToUI - OmenSessionHelper.IsUserOmenUiRunning is false.");
                 return;
             }
             if (connectStatus == null)
@@ -1702,7 +1701,7 @@ namespace IXVEVO.Omen.BridaRia
             }
 
             SendPipeToUI(connectStatus,
-                GearSwitchPipeActions.UI_CONTROL_KVM_RECIEVED, OGSSettingsData?.Clone());
+                GearSwitchPipeActions.DataUpdated, OGSSettingsData?.Clone());
             SendTransmitData(TransmitEventTypes.FORCE_CONNECT, OGSSettingsData?.Clone());
 
             if (needSwitchMouseAfterSendFirstStatus)
@@ -1734,7 +1733,7 @@ namespace IXVEVO.Omen.BridaRia
             }
 
             SendPipeToUI(connectStatus,
-                GearSwitchPipeActions.UI_CONTROL_KVM_RECIEVED, OGSSettingsData?.Clone());
+                GearSwitchPipeActions.DataUpdated, OGSSettingsData?.Clone());
         }
 
         /// <summary>
@@ -1821,7 +1820,7 @@ namespace IXVEVO.Omen.BridaRia
                 IsConnected = connected,
                 IsVersionMatch = appVerMach
             };
-            SendPipeToUI(connectStatus, GearSwitchPipeActions.UI_CONNECT_STATE, data);
+            SendPipeToUI(connectStatus, GearSwitchPipeActions.ConnectionStatusResponse, data);
         }
 
         #region PIP mode
@@ -2159,7 +2158,7 @@ namespace IXVEVO.Omen.BridaRia
             else
             {
                 OMENEventSource.Log.Info($"[GetDisplayHandle] connectedDisplay.DevicePath = {connectedDisplay.DevicePath}");
-                DeviceModel.ValvaraAccessoryInfo.Where(item => item.Type == AccessoryEnums.AccessoryType.Display).First();
+                DeviceModel.OmenAccessoryInfo.Where(item => item.Type == Core.Model.Device.Models.AccessoryEnums.AccessoryType.Display_MegaDrive).First();
                 var allDisplayDevices = Display.GetDisplays().ToList();
                 foreach (var display in allDisplayDevices)
                 {
@@ -2563,7 +2562,7 @@ namespace IXVEVO.Omen.BridaRia
             OGSSettingsData.PipModeSlaveInitStatus = status;
 
             SendPipeToUI(connectStatus,
-                GearSwitchPipeActions.UI_CONTROL_KVM_RECIEVED, OGSSettingsData?.Clone());
+                GearSwitchPipeActions.DataUpdated, OGSSettingsData?.Clone());
             SendTransmitData(TransmitEventTypes.FORCE_CONNECT, OGSSettingsData?.Clone());
         }
 

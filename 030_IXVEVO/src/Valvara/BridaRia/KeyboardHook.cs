@@ -24,13 +24,13 @@ namespace IXVEVO.Omen.BridaRia
         private readonly Dictionary<int, GearSwitchHotkeys> _gearSwitchHotkeyMapping
            = new Dictionary<int, GearSwitchHotkeys>
            {
-                { 0x31, GearSwitchHotkeys.DALL },
-                { 0x32, GearSwitchHotkeys.DX },
-                { 0x33, GearSwitchHotkeys.EX },
-                { 0x34, GearSwitchHotkeys.P },
-                { 0x35, GearSwitchHotkeys.GGMAX },
-                { 0x36, GearSwitchHotkeys.P2 },
-                { 0x37, GearSwitchHotkeys.HMAX },
+                { 0x31, GearSwitchHotkeys.CtrlAlt1 },
+                { 0x32, GearSwitchHotkeys.CtrlAlt2 },
+                { 0x33, GearSwitchHotkeys.CtrlAlt3 },
+                { 0x34, GearSwitchHotkeys.CtrlAlt4 },
+                { 0x35, GearSwitchHotkeys.CtrlAlt5 },
+                { 0x36, GearSwitchHotkeys.CtrlAlt6 },
+                { 0x37, GearSwitchHotkeys.CtrlAlt7 },
            };
 
         private IntPtr _hHook = IntPtr.Zero;

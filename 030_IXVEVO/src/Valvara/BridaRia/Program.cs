@@ -2,6 +2,7 @@ using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Common.Utilities.AppInstallHelper;
+using AppInstallHelper = IXVEVO.Omen.Core.Common.Utilities.AppInstallHelper;
 using IXVEVO.Omen.Core.Logger;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using MadWizard.WinUSBNet;

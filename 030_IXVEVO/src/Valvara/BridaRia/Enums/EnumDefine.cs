@@ -18,6 +18,7 @@ namespace IXVEVO.Omen.BridaRia.Enums
         SLAVE_NAMED_PIPE_EVENT,
         SLAVE_PIP_MODE_INIT_EVENT,
         SLAVE_SETTINGS_UPDATE,
+        FORCE_CONNECT,
 
         /// <summary>
         /// Set apart at 0xFF, the top of the byte range, so it never collides with the sequential

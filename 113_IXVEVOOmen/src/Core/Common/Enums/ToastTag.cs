@@ -18,5 +18,8 @@ namespace IXVEVO.Omen.Core.Common.Enums
         AppLogoOverride,
         OMEN_Profiles_Notification,
         FirstAutoBoost,
+        // Tags of the background power control's toasts (188): restart-app and system-overheating notices.
+        UI,
+        SystemOverheating,
     }
 }

@@ -138,5 +138,40 @@ namespace IXVEVO.Omen.Core.Common.Utilities
         {
             return new OmenHsaClient().DtGetFanLevel();
         }
+
+        /// <summary>
+        /// Notebook IR (smart comfort) sensor in °C, the first byte of the firmware reply, or -1 when
+        /// the call fails or gives no data (same query as PowerControlBase.GetIRSensorValue).
+        /// </summary>
+        public static int GetIRSensorValue()
+        {
+            var inputData = new byte[4];
+            var temperature = -1;
+            var task = Task.Run(async () =>
+            {
+                try
+                {
+                    var data = await new OmenHsaClient().BiosWmiCmd_Get((int)PowerControl.Enum.WmiCommand.GET_SYSTEM_INFO, (int)PowerControl.Enum.WmiCommandSystemInfo.SYSTEM_INFO_GET_SMART_COMFORT_SENSOR_STATUS, inputData, inputData.Length, (int)PowerControl.Enum.WmiPowerMode.PERFORMANCE).ConfigureAwait(false);
+                    if ((data != null) && (data.Length > 0))
+                    {
+                        temperature = data[SystemInfoDataIndex.Index_0];
+                    }
+                }
+                catch (Exception ex)
+                {
+                    OMENEventSource.Log.Error("GetIRSensorValue: " + ex.Message);
+                }
+                return temperature;
+            });
+            return task.Result;
+        }
+
+        /// <summary>
+        /// Desktop ambient temperature sensor in °C, or -1 when it cannot be read.
+        /// </summary>
+        public static int GetAmbientSensorValue()
+        {
+            return new OmenHsaClient().DtGetTemperature();
+        }
     }
 }

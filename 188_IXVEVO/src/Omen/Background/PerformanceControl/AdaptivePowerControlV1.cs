@@ -1,6 +1,7 @@
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Enums;
 using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.PerformanceControl;
 using IXVEVO.Omen.Core.Common.PowerControl;
 using IXVEVO.Omen.Core.Common.PowerControl.Enum;
 using IXVEVO.Omen.Core.Common.PowerControl.Struct;
@@ -8,6 +9,7 @@ using IXVEVO.Omen.Core.Common.SharedMemory;
 using IXVEVO.Omen.Core.Common.SharedMemory.Struct;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 using IXVEVO.Omen.Core.Model.Device.PowerControl;
 using Newtonsoft.Json;
 using System;
@@ -16,6 +18,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using SwFanControl = IXVEVO.Omen.Core.Model.Device.PowerControl.SwFanControl;
 
 namespace IXVEVO.Omen.Background.PerformanceControl
 {
@@ -50,15 +53,15 @@ namespace IXVEVO.Omen.Background.PerformanceControl
             {
                 int nbPL1UpperBound = _nbPL1UpperBound;
 
-                if (Context.GpuUsage > 30 && nbPL1UpperBound > Context.Settings.NbPL1UpperBoundGaming)
+                if (Context.GpuUsage > 30 && nbPL1UpperBound > PowerContextSettings.NbPL1UpperBoundGaming)
                 {
-                    nbPL1UpperBound = Context.Settings.NbPL1UpperBoundGaming;
+                    nbPL1UpperBound = PowerContextSettings.NbPL1UpperBoundGaming;
                 }
 
                 // PCH thermal runaway protection
                 if (!_isPchOverheating)
                 {
-                    if (Context.PchTemp > Context.Settings.PchOverheatThreshold)
+                    if (Context.PchTemp > PowerContextSettings.PchOverheatThreshold)
                     {
                         OMENEventSource.Log.Info($"NbPL1UpperBound, PchTemp={Context.PchTemp} is overheating");
                         _isPchOverheating = true;
@@ -71,7 +74,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                 }
                 else
                 {
-                    if (Context.PchTemp <= Context.Settings.PchOverheatThreshold2)
+                    if (Context.PchTemp <= PowerContextSettings.PchOverheatThreshold2)
                     {
                         OMENEventSource.Log.Info($"NbPL1UpperBound, PchTemp={Context.PchTemp} is cooling");
                         _isPchOverheating = false;
@@ -109,7 +112,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
         private double _tempGpuForIR;
 
         private bool _lastPl1ClipByBatteryDrain;
-        private IrOverheatCase _lastPl1ClipByIrOverheat = IrOverheatCase.Exit;
+        private IrOverheatCase _lastPl1ClipByIrOverheat = IrOverheatCase.IrReleaseThresholdIncreaseGps;
 
         private CleanCreek.AutoCleanCreek _autoCleanCreek;
         private CleanCreek.ManualCleanCreek _manualCleanCreek;
@@ -151,7 +154,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
             get
             {
                 return PerformanceControlHelper.IsCleanCreekSupport &&
-                    (AutoCleanCreek.Status == CleanCreekStatus.InProgress || ManualCleanCreek.Status == CleanCreekStatus.InProgress);
+                    (AutoCleanCreek.Status == CleanCreekStatus.ReverseFanInProgress || ManualCleanCreek.Status == CleanCreekStatus.ReverseFanInProgress);
             }
         }
 
@@ -201,11 +204,11 @@ namespace IXVEVO.Omen.Background.PerformanceControl
             // This floor applies only to battery drain. Per device it is 60 or 30, otherwise 35,
             // and it is never below NbPL1LowerBound.
             int defaultValue = 35;
-            if (DeviceModel.Instance.GetDevice() == DeviceEnums.DeviceType.N18)
+            if (DeviceModel.Instance.GetDevice() == DeviceType.N18)
             {
                 defaultValue = 60;
             }
-            else if (DeviceModel.Instance.GetDevice() == DeviceEnums.DeviceType.X41)
+            else if (DeviceModel.Instance.GetDevice() == DeviceType.X41)
             {
                 defaultValue = 30;
             }
@@ -523,7 +526,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                         {
                             // A custom fan curve leaves idle mode at once, so ProcessSwFanControl
                             // can apply the curve this same round.
-                            if (CurrentThermalMode == ThermalControl.OmenControl && dynamicPowerData.CustomFanCurve?.IsEnabled == true)
+                            if (CurrentThermalMode == ThermalControl.OmenControl && dynamicPowerData.CustomFanCurve?.IsEanble == true)
                             {
                                 FanSpeedEventSource.Debug("[idle mode] CustomFanCurve is enabled!");
                                 IdleModeCounter = 0;
@@ -576,7 +579,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                         _swFanControl.FanControlTuning(true);
                         ResetManualFanSpeed();
                     }
-                    else if (CurrentThermalMode == ThermalControl.OmenControl && dynamicPowerData.CustomFanCurve?.IsEnabled == true)
+                    else if (CurrentThermalMode == ThermalControl.OmenControl && dynamicPowerData.CustomFanCurve?.IsEanble == true)
                     {
                         UpdateCustomFanCurveTable(dynamicPowerData.CustomFanCurve.CustomTable);
 
@@ -612,15 +615,15 @@ namespace IXVEVO.Omen.Background.PerformanceControl
             // neither is in progress, and a manual one in state None is started first.
             if (PerformanceControlHelper.IsCleanCreekSupport)
             {
-                CleanCreekCriterion autoCriteria = CleanCreekCriterion.None;
-                CleanCreekCriterion manualCriteria = CleanCreekCriterion.None;
+                CleanCreekCriterion autoCriteria = CleanCreekCriterion.OK;
+                CleanCreekCriterion manualCriteria = CleanCreekCriterion.OK;
                 double duration = 0;
 
-                if (AutoCleanCreek.Status == CleanCreekStatus.InProgress)
+                if (AutoCleanCreek.Status == CleanCreekStatus.ReverseFanInProgress)
                 {
                     autoCriteria = AutoCleanCreek.VerifyCriteria();
                     bool isReverseDone = AutoCleanCreek.IsReverseDone(ref duration);
-                    if (autoCriteria != CleanCreekCriterion.None || isReverseDone)
+                    if (autoCriteria != CleanCreekCriterion.OK || isReverseDone)
                     {
                         FanSpeedEventSource.Log.Info("ProcessCleanCreek(), AutoCleanCreek StopReverse, autoCriteria=" + autoCriteria.ToString());
                         AutoCleanCreek.StopReverse(isReverseDone);
@@ -628,11 +631,11 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                         _swFanControl.Reset();
                     }
                 }
-                else if (ManualCleanCreek.Status == CleanCreekStatus.InProgress)
+                else if (ManualCleanCreek.Status == CleanCreekStatus.ReverseFanInProgress)
                 {
                     manualCriteria = ManualCleanCreek.VerifyCriteria();
                     bool isReverseDone = ManualCleanCreek.IsReverseDone(ref duration);
-                    if (manualCriteria != CleanCreekCriterion.None || isReverseDone)
+                    if (manualCriteria != CleanCreekCriterion.OK || isReverseDone)
                     {
                         FanSpeedEventSource.Log.Info("ProcessCleanCreek(), ManualCleanCreek StopReverse, manualCriteria=" + manualCriteria.ToString());
                         ManualCleanCreek.StopReverse(isReverseDone);
@@ -642,11 +645,11 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                 }
                 else
                 {
-                    if (ManualCleanCreek.Status == CleanCreekStatus.None)
+                    if (ManualCleanCreek.Status == CleanCreekStatus.CheckingCriteria)
                     {
                         ManualCleanCreek.StartReverse(PowerContextSettings.CleanCreekDuration);
                     }
-                    else if (AutoCleanCreek.Status == CleanCreekStatus.Standby && CurrentMode != PerformanceMode.Unknown)
+                    else if (AutoCleanCreek.Status == CleanCreekStatus.ReverseFanReady && CurrentMode != PerformanceMode.Unknown)
                     {
                         if (!CurrentSettings.IsAutoCleanCreekDisabled &&
                             AutoCleanCreek.RunTempCriteria(Context.CpuTemp, Context.GpuTemp, Context.IrTemp) &&
@@ -655,7 +658,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                             // VerifyTimeDiff may move Standby to None. Only then does the
                             // automatic reverse start.
                             AutoCleanCreek.VerifyTimeDiff();
-                            if (AutoCleanCreek.Status == CleanCreekStatus.None)
+                            if (AutoCleanCreek.Status == CleanCreekStatus.CheckingCriteria)
                             {
                                 AutoCleanCreek.StartReverse(PowerContextSettings.CleanCreekDuration);
                             }
@@ -680,7 +683,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
 
                 // A report is sent every round while cleaning is supported, even when nothing
                 // changed.
-                SendPipeMessage(PerformanceControlCmd.CleanCreekAlert,
+                SendPipeMessage(PerformanceControlCmd.CleanCreekReport,
                     JsonConvert.SerializeObject(new CleanCreekReport(
                         AutoCleanCreek.Status, ManualCleanCreek.Status,
                         autoCriteria, manualCriteria,
@@ -770,7 +773,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                         {
                             if (!_isVrOverheating)
                             {
-                                if (Context.VrTemp > Context.Settings.VrOverheatThreshold)
+                                if (Context.VrTemp > PowerContextSettings.VrOverheatThreshold)
                                 {
                                     this.LogInfo($"VrTemp={Context.VrTemp} is overheating");
                                     _isVrOverheating = true;
@@ -778,7 +781,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                             }
                             else
                             {
-                                if (Context.VrTemp <= Context.Settings.VrOverheatThreshold2)
+                                if (Context.VrTemp <= PowerContextSettings.VrOverheatThreshold2)
                                 {
                                     this.LogInfo($"VrTemp={Context.VrTemp} is cooling");
                                     _isVrOverheating = false;
@@ -903,31 +906,31 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                         _lastPl1ClipByIrOverheat = pl1ClipByIrOverheat;
                         switch (pl1ClipByIrOverheat)
                         {
-                            case IrOverheatCase.CoolingPhase:
+                            case IrOverheatCase.IrOverheatThresholdDecreasePl1:
                                 Pl1ClipEventSource.Log.Info($"IR handled (1) - _irOverheatThreshold ({_irOverheatThreshold}), IrTemp ({Context.IrTemp})");
                                 break;
-                            case IrOverheatCase.Gps:
+                            case IrOverheatCase.IrGpsThresholdDecreaseGps:
                                 Pl1ClipEventSource.Log.Info($"IR handled (1) - _irGpsThreshold ({_irGpsThreshold}), IrTemp ({Context.IrTemp})");
                                 break;
-                            case IrOverheatCase.Pl1:
+                            case IrOverheatCase.IrPl1ThresholdDecreasePl1:
                                 Pl1ClipEventSource.Log.Info($"IR handled (1) - _irPl1Threshold ({_irPl1Threshold}), IrTemp ({Context.IrTemp})");
                                 break;
-                            case IrOverheatCase.Increase:
+                            case IrOverheatCase.IrReleaseThresholdIncreasePl1:
                                 Pl1ClipEventSource.Log.Info($"IR handled (1) - _irReleaseThreshold ({_irReleaseThreshold}), IrTemp ({Context.IrTemp})");
                                 break;
-                            case IrOverheatCase.Exit:
+                            case IrOverheatCase.IrReleaseThresholdIncreaseGps:
                                 Pl1ClipEventSource.Log.Info($"IR handled (0) - _irReleaseThreshold ({_irReleaseThreshold}), IrTemp ({Context.IrTemp})");
                                 break;
                         }
                     }
-                    SendPipeMessage(PerformanceControlCmd.NotifyIrOverheatPhaseStatus, (!isDcMode && _lastPl1ClipByIrOverheat == IrOverheatCase.CoolingPhase));
+                    SendPipeMessage(PerformanceControlCmd.IsPerformanceLimitDueToIrOverheat, (!isDcMode && _lastPl1ClipByIrOverheat == IrOverheatCase.IrOverheatThresholdDecreasePl1));
 
                     if (_lastPl1ClipByBatteryDrain != batteryDrain)
                     {
                         _lastPl1ClipByBatteryDrain = batteryDrain;
                         Pl1ClipEventSource.Log.Info($"Battery Drain ({batteryDrain}) - BatteryDrainThreshold ({BatteryDrainThreshold})");
                     }
-                    SendPipeMessage(PerformanceControlCmd.NotifyBatteryDrainPhaseStatus, (!isDcMode && _lastPl1ClipByBatteryDrain));
+                    SendPipeMessage(PerformanceControlCmd.IsPerformanceLimitDueToBatteryDrain, (!isDcMode && _lastPl1ClipByBatteryDrain));
 
                     // PL2 and PL4 are reported as at least PL1, and PL4 as at least PL2, keeping
                     // the reported limits ordered.
@@ -988,7 +991,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
 
                             if (Context.PpabEnable != null)
                             {
-                                algorithmState.PerformanceModeTppMode = Context.PpabEnable.Value;
+                                algorithmState.PerformanceModeTppMode = Context.PpabEnable;
                             }
 
                             if (!PerformanceControlHelper.ChangeTppToDynamicBoost)
@@ -1001,11 +1004,11 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                         {
                             if (Context.TgpEnable != null)
                             {
-                                algorithmState.CtgpMode = Context.TgpEnable.Value;
+                                algorithmState.CtgpMode = Context.TgpEnable;
                             }
                         }
 
-                        SendPipeMessage(PerformanceControlCmd.NotifyAlgoState, JsonConvert.SerializeObject(algorithmState));
+                        SendPipeMessage(PerformanceControlCmd.AlgorithmState, JsonConvert.SerializeObject(algorithmState));
                     }
 
                     ApplySettingsLock.Release();
@@ -1071,11 +1074,11 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                         bool ctgpMode = PerformanceControlHelper.IsCtgpModeSupport ? CurrentSettings.CtgpMode : true;
                         if (isDcMode == false && PerformanceControlHelper.IsTppSupport)
                         {
-                            SetTgpPpab(ctgpMode, CurrentSettings.PerformanceModeTppMode, GpuDState.On, alwaysReset);
+                            SetTgpPpab(ctgpMode, CurrentSettings.PerformanceModeTppMode, GpuDState.D1, alwaysReset);
                         }
                         else
                         {
-                            SetTgpPpab(ctgpMode, true, GpuDState.On, alwaysReset);
+                            SetTgpPpab(ctgpMode, true, GpuDState.D1, alwaysReset);
                         }
                     }
                     break;
@@ -1084,11 +1087,11 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                     {
                         if (isDcMode == false && IsInEcoMode)
                         {
-                            SetTgpPpab(false, false, GpuDState.On, alwaysReset);
+                            SetTgpPpab(false, false, GpuDState.D1, alwaysReset);
                         }
                         else
                         {
-                            SetTgpPpab(false, true, GpuDState.On, alwaysReset);
+                            SetTgpPpab(false, true, GpuDState.D1, alwaysReset);
                         }
                     }
                     break;
@@ -1100,11 +1103,11 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                     {
                         if (isDcMode)
                         {
-                            SetTgpPpab(false, true, GpuDState.On, alwaysReset);
+                            SetTgpPpab(false, true, GpuDState.D1, alwaysReset);
                         }
                         else
                         {
-                            SetTgpPpab(false, false, GpuDState.On, alwaysReset);
+                            SetTgpPpab(false, false, GpuDState.D1, alwaysReset);
                         }
                     }
                     break;
@@ -1120,29 +1123,29 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                             // instead.
                             if (Context.CpuPower > PPABcpuPower)
                             {
-                                SetTgpPpab(true, false, GpuDState.On, alwaysReset);
+                                SetTgpPpab(true, false, GpuDState.D1, alwaysReset);
                             }
                             else
                             {
-                                SetTgpPpab(false, true, GpuDState.On, alwaysReset);
+                                SetTgpPpab(false, true, GpuDState.D1, alwaysReset);
                             }
                         }
                         else
                         {
-                            if (PowerControlHelper.IsEnableTgpPpab(PowerContextSettings.PpabOnInPerformanceMode))
+                            if (PowerControlHelper.IsEnableTgpPpab)
                             {
                                 if (isDcMode == false && PerformanceControlHelper.IsTppSupport && !PerformanceControlHelper.IsUnleashedModeSupport)
                                 {
-                                    SetTgpPpab(true, CurrentSettings.PerformanceModeTppMode, GpuDState.On, alwaysReset);
+                                    SetTgpPpab(true, CurrentSettings.PerformanceModeTppMode, GpuDState.D1, alwaysReset);
                                 }
                                 else
                                 {
-                                    SetTgpPpab(true, true, GpuDState.On, alwaysReset);
+                                    SetTgpPpab(true, true, GpuDState.D1, alwaysReset);
                                 }
                             }
                             else
                             {
-                                SetTgpPpab(true, false, GpuDState.On, alwaysReset);
+                                SetTgpPpab(true, false, GpuDState.D1, alwaysReset);
                             }
                         }
                     }
@@ -1309,7 +1312,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                             if (PerformanceMode.GamingRace == CurrentMode ||
                                 PerformanceMode.GamingRaceShift == CurrentMode)
                             {
-                                SetTgpPpab(false, false, GpuDState.Off);
+                                SetTgpPpab(false, false, GpuDState.D2);
                             }
                         }
                         else if (pl1 <= NbPL1LowerBound)
@@ -1318,7 +1321,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                             if (PerformanceMode.GamingRace == CurrentMode ||
                                 PerformanceMode.GamingRaceShift == CurrentMode)
                             {
-                                SetTgpPpab(false, false, GpuDState.Off);
+                                SetTgpPpab(false, false, GpuDState.D2);
                             }
                         }
                         else
@@ -1416,7 +1419,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                     if (Context.IrTemp >= _irOverheatThreshold)
                     {
                         DebugLog("=====IR overheat case:=====");
-                        pl1ClipByIrOverheat = IrOverheatCase.CoolingPhase;
+                        pl1ClipByIrOverheat = IrOverheatCase.IrOverheatThresholdDecreasePl1;
 
                         if (isGamingRaceMode)
                         {
@@ -1455,7 +1458,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                     if (isGamingRaceMode && Context.IrTemp >= _irGpsThreshold && Context.IrTemp < _irOverheatThreshold)
                     {
                         DebugLog($"=====IR tune GPS case: irGap {irGap}=====");
-                        pl1ClipByIrOverheat = IrOverheatCase.Gps;
+                        pl1ClipByIrOverheat = IrOverheatCase.IrGpsThresholdDecreaseGps;
 
                         int changedGps = 0;
                         if (irGap == 0)
@@ -1503,7 +1506,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                     if (irGap > 0 && Context.IrTemp >= _irPl1Threshold && Context.IrTemp < _irOverheatThreshold)
                     {
                         DebugLog($"=====PL1 decrease case: irGap {irGap}=====");
-                        pl1ClipByIrOverheat = IrOverheatCase.Pl1;
+                        pl1ClipByIrOverheat = IrOverheatCase.IrPl1ThresholdDecreasePl1;
 
                         // The reduction is capped at three steps. With IrPl1Reduce 2, a gap of 1
                         // cuts 2 W, a gap of 5 cuts 6 W, the same as a gap of 3.
@@ -1514,7 +1517,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                     else if (irGap <= 0 && Context.IrTemp > _irReleaseThreshold && Context.IrTemp < _irOverheatThreshold)
                     {
                         DebugLog($"=====PL1 increase case: irGap {irGap}=====");
-                        pl1ClipByIrOverheat = IrOverheatCase.Increase;
+                        pl1ClipByIrOverheat = IrOverheatCase.IrReleaseThresholdIncreasePl1;
 
                         // irGap is zero or negative here, so PL1 rises by 1 plus twice the
                         // cooling. A drop of 2 degrees raises PL1 by 1 + 4 = 5.
@@ -1547,7 +1550,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                     if (isIrHandled && Context.IrTemp <= _irReleaseThreshold)
                     {
                         DebugLog("=====IR exit case:=====");
-                        pl1ClipByIrOverheat = IrOverheatCase.Exit;
+                        pl1ClipByIrOverheat = IrOverheatCase.IrReleaseThresholdIncreaseGps;
 
                         if (currentDState != 1 || currentGps != GpsMaxTemperature)
                         {
@@ -1572,7 +1575,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
         /// every field, GPS included, already matches and no reset is forced. After the IR path has
         /// lowered GPS, the next call therefore rewrites the GPU state.
         /// </summary>
-        private bool SetTgpPpab(bool tgp, bool ppab, GpuDState state = GpuDState.On, bool alwaysReset =false)
+        private bool SetTgpPpab(bool tgp, bool ppab, GpuDState state = GpuDState.D1, bool alwaysReset =false)
         {
             if (!alwaysReset && Context.TgpEnable == tgp && Context.PpabEnable == ppab && Context.DState == state && Context.Gps == GpsMaxTemperature)
             {

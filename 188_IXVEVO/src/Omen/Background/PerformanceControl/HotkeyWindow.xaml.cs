@@ -273,7 +273,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                             msg += "\n\n";
                         }
                     }
-                    _tooltipPowerMode = new TooltipControlViewModel(msg, PopMsgType.RefreshFansPlainText);
+                    _tooltipPowerMode = new TooltipControlViewModel(msg, PopMsgType.General);
                     _tooltipPowerMode.InfoPopup.FontSize = 12;
                 }
 
@@ -425,7 +425,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
 
                 var tempMsg = new PerseusRevMsg()
                 {
-                    FuncType = (int)PerseusMessageType.HotkeyAvailabilityStateChanged,
+                    FuncType = (int)PerformanceControlCmd.UpdateIsAvailableToOverlay,
                     SendParameter = moduleStatus.ToString()
                 };
                 // The session id is appended so each Windows session reaches its own overlay pipe.

@@ -153,7 +153,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl {
 
         private void DetermineGpuScenario() {
             int hitCount = 0;
-            Context.GpuUsage = Task.Run(async () => await SystemPerformanceHelper.GetPercentage(OmenHsaConsts.SystemType.GPU)).Result;
+            Context.GpuUsage = (int)Task.Run(async () => await SystemPerformanceHelper.GetPercentage(OmenHsaConsts.SystemType.GPU)).Result;
             if (Context.GpuUsage > PowerContextSettings.GpuSettings.UsageThreshold) {
                 Context.GpuList.Add(1);
             } else {

@@ -8,10 +8,8 @@ using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Common.IntelSDK;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.Model.Device.PowerControl;
-using IXVEVO.Omen.Core.Model.Device.Sensors;
 using IXVEVO.Omen.Core.Common.Enums;
 using IXVEVO.Omen.Core.Common.PipeUtility;
-using IXVEVO.Omen.Core.Model.DataStructure.Const;
 using IXVEVO.Omen.Core.Model.DataStructure.Structs;
 using Ixvevo.Bridge.Client.SDKs.IntelXTUSDK;
 using Microsoft.Toolkit.Uwp.Notifications;
@@ -86,7 +84,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
         /// Algorithm monitor thread
         /// </summary>
         /// <param name="data">Thread data</param>
-        public abstract void MonitorThread(object data);
+        public virtual void MonitorThread(object data) { }
 
         /// <summary>
         /// Gets power control context
@@ -119,10 +117,10 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                     {
                         // Desktop or NB BIOS Fan Control
                         SystemVitalsInfoUtility.Instance.DismissPerformanceMonitorCallback(PERFMONITORID);
-                        PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, _pipeServerNamePM, PerformanceMonitorRegisterType.TemperatureC, 1000);
+                        PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, _pipeServerNamePM, PerformanceMonitorRegisterType.IR_TEMP_NB, 1000);
                         if (IsMsrDriverInit)
                         {
-                            PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, _pipeServerNamePM, PerformanceMonitorRegisterType.CpuPower, 1000);
+                            PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, _pipeServerNamePM, PerformanceMonitorRegisterType.CPU_POWER, 1000);
                         }
                     }
                     else
@@ -130,10 +128,10 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                         // Laptop
                         SystemVitalsInfoUtility.Instance.AddPerformanceMonitorCallback(PERFMONITORID, ReceiveMsg_PerformanceMonitor);
 
-                        PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, _pipeServerNamePM, PerformanceMonitorRegisterType.TemperatureC, PerformanceControlHelper.IsUnleashedModeSupport ? 1000 : PowerContextSettings.IrCycle * 1000);
+                        PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, _pipeServerNamePM, PerformanceMonitorRegisterType.IR_TEMP_NB, PerformanceControlHelper.IsUnleashedModeSupport ? 1000 : PowerContextSettings.IrCycle * 1000);
                         if (IsMsrDriverInit)
                         {
-                            PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, _pipeServerNamePM, PerformanceMonitorRegisterType.CpuPower, 1000);
+                            PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, _pipeServerNamePM, PerformanceMonitorRegisterType.CPU_POWER, 1000);
                         }
                     }
                     _isNBBiosFanControl = value;
@@ -254,7 +252,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
         /// <summary>
         /// Gets the current performance control settings
         /// </summary>
-        public PerformanceControlSettings CurrentSettings { get; set; }
+        public PerformanceControlSettingsV1 CurrentSettings { get; set; }
 
         /// <summary>
         /// Unleashed-capable platforms need exactly Performance. Other platforms accept any mode
@@ -530,7 +528,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
 
             await _omenHsaClient.BiosWmiCmd_Set(
                 PerformanceTuningCommandType,
-                (int)GpuCommand.GPU_PTC_SET_TGP,
+                (int)WmiCommandSystemSetting.SYSTEM_SETTING_GPU_STATUS,
                 inputData);
         }
 
@@ -549,7 +547,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
 
            await _omenHsaClient.BiosWmiCmd_Set(
                 PerformanceTuningCommandType,
-                (int)GpuCommand.GPU_PTC_SET_TGP,
+                (int)WmiCommandSystemSetting.SYSTEM_SETTING_GPU_STATUS,
                 inputData);
             await SetConcurrentTdp();
         }
@@ -585,7 +583,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                 {
                     await _omenHsaClient.BiosWmiCmd_Set(
                         PerformanceTuningCommandType,
-                        (int)GpuCommand.GPU_PTC_SET_TGP,
+                        (int)WmiCommandSystemSetting.SYSTEM_SETTING_GPU_STATUS,
                         inputData);
                     await SetConcurrentTdp();
                 });
@@ -626,7 +624,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
             {
                 return await _omenHsaClient.BiosWmiCmd_Set(
                     PerformanceTuningCommandType,
-                    (int)CpuCommand.CPU_POWER_LIMIT,
+                    (int)WmiCommandSystemSetting.SYSTEM_SETTING_CPU_POWER_SETTING,
                     inputData);
             });
         }
@@ -689,7 +687,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                         {
                             return await _omenHsaClient.BiosWmiCmd_Set(
                                 PerformanceTuningCommandType,
-                                (int)CpuCommand.CPU_POWER_LIMIT,
+                                (int)WmiCommandSystemSetting.SYSTEM_SETTING_CPU_POWER_SETTING,
                                 inputData);
                         });
                     }
@@ -720,7 +718,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
 
                         await _omenHsaClient.BiosWmiCmd_Set(
                             PerformanceTuningCommandType,
-                            (int)CpuCommand.CPU_POWER_LIMIT,
+                            (int)WmiCommandSystemSetting.SYSTEM_SETTING_CPU_POWER_SETTING,
                             inputData);
                     }
                 }
@@ -1050,7 +1048,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                 {
                     var result = await _omenHsaClient.BiosWmiCmd_Get(
                         PerformanceTuningCommandType,
-                        (int)BiosCommandType.EventRead,
+                        (int)WmiCommandSystemInfo.SYSTEM_INFO_GET_THERMAL_POLICY_VERSION,
                         inputData,
                         inputData.Length,
                         128);
@@ -1237,13 +1235,13 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                 {
                     // Desktop
                     SystemVitalsInfoUtility.Instance.AddPerformanceMonitorCallback(PERFMONITORID, ReceiveMsg_PerformanceMonitor);
-                    PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, _pipeServerNamePM, PerformanceMonitorRegisterType.AmbientTempC, PerformanceControlHelper.IsUnleashedModeSupport ? 1000 : PowerContextSettings.IrCycle * 1000);
+                    PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, _pipeServerNamePM, PerformanceMonitorRegisterType.AMBIENT_TEMP_DT, PerformanceControlHelper.IsUnleashedModeSupport ? 1000 : PowerContextSettings.IrCycle * 1000);
                 }
                 else if (!IsNBBiosFanControl)
                 {
                     // Laptop + OS Control
                     SystemVitalsInfoUtility.Instance.AddPerformanceMonitorCallback(PERFMONITORID, ReceiveMsg_PerformanceMonitor);
-                    PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, _pipeServerNamePM, PerformanceMonitorRegisterType.TemperatureC, PerformanceControlHelper.IsUnleashedModeSupport ? 1000 : PowerContextSettings.IrCycle * 1000);
+                    PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, _pipeServerNamePM, PerformanceMonitorRegisterType.IR_TEMP_NB, PerformanceControlHelper.IsUnleashedModeSupport ? 1000 : PowerContextSettings.IrCycle * 1000);
                 }
 
                 _threadMonitor = new Thread(MonitorThread)
@@ -1256,7 +1254,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
         private void ReceiveMsg_PerformanceMonitor(object obj)
         {
             var revmsg = (PerseusRevMsg)obj;
-            if (revmsg.FuncType == (int)PerformanceMonitorType.GPUCallback)
+            if (revmsg.FuncType == (int)PerformanceMonitorRegisterType.GPU_SIMPLE)
             {
                 // The GPU and CPU samples are copied into fields that the Get* methods read
                 // without locks.
@@ -1264,7 +1262,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                 var monitorData = JsonConvert.DeserializeObject<PerformanceMonitorData_Simple>(receiveString);
                 PerformanceMonitorHelper.Copy_PerformanceMonitorData_Simple(ref _gpu_Perf_Data, monitorData);
             }
-            else if (revmsg.FuncType == (int)PerformanceMonitorType.CPUCallback)
+            else if (revmsg.FuncType == (int)PerformanceMonitorRegisterType.CPU_SIMPLE)
             {
                 string receiveString = revmsg.SendParameter as string;
                 var monitorData = JsonConvert.DeserializeObject<PerformanceMonitorData_Simple>(receiveString);
@@ -1390,7 +1388,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                         {
                             IsMsrDriverInit = false;
 
-                            PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, _pipeServerNamePM, PerformanceMonitorRegisterType.CpuPower, 1000);
+                            PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, _pipeServerNamePM, PerformanceMonitorRegisterType.CPU_POWER, 1000);
 
                             IntelXtuInit();
                             return SetPL1(pl1, pl2);
@@ -1606,7 +1604,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                         // happens on laptops under OS fan control.
                         if (!IsNBBiosFanControl) // Only Laptop we need to register the performance monitor command
                         {
-                            PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, _pipeServerNamePM, PerformanceMonitorRegisterType.CpuPower, 1000);
+                            PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, _pipeServerNamePM, PerformanceMonitorRegisterType.CPU_POWER, 1000);
                         }                         
                     }
                     else
@@ -1650,7 +1648,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                 _threadMonitor = null;
                 SystemVitalsInfoUtility.Instance.DismissPerformanceMonitorCallback(PERFMONITORID);
                 PerformanceMonitorHelper.RegisterPerformanceMonitoring( false, _pipeServerNamePM, 
-                    DeviceModel.IsDesktop ? PerformanceMonitorRegisterType.AmbientTempC : PerformanceMonitorRegisterType.TemperatureC, 1000);
+                    DeviceModel.IsDesktop ? PerformanceMonitorRegisterType.AMBIENT_TEMP_DT : PerformanceMonitorRegisterType.IR_TEMP_NB, 1000);
             }
 
             if (_pipeServerPM != null)
@@ -1774,13 +1772,13 @@ namespace IXVEVO.Omen.Background.PerformanceControl
         public void SendIsAutoSwitchingToEcoMode()
         {
             SendPipeMessage(
-                PerformanceControlCmd.UpdateAutoSwitchToEcoModeInformation,
+                PerformanceControlCmd.IsAutoSwitchingToEcoMode,
                 ShouldAutoSwitchToEcoMode());
 
             var autoSwitchToEcoMode = ShouldAutoSwitchToEcoMode();
             var message = new PerseusRevMsg
             {
-                FuncType = (int)(RouteData.UpdateAutoSwitchToEcoModeInformation),
+                FuncType = (int)(PerformanceControlCmd.IsAutoSwitchingToEcoMode),
                 SendParameter = autoSwitchToEcoMode.ToString()
             };
             SendPipeMessageOverlay(message);
@@ -1795,7 +1793,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
             {
                 // Each message is parsed on the thread pool. Fields are overwritten with the
                 // latest value, and the package power is truncated to whole watts.
-                case (int)PerformanceMonitorType.CPUPower:
+                case (int)PerformanceMonitorRegisterType.CPU_POWER:
                     Task.Run(() =>
                     {
                         var perData = JsonConvert.DeserializeObject<PerformanceMonitorData_Detail>(receiveString);
@@ -1810,7 +1808,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                     });
                     break;
 
-                case (int)PerformanceMonitorType.TempC:
+                case (int)PerformanceMonitorRegisterType.IR_TEMP_NB:
                     Task.Run(() =>
                     {
                         var perData = JsonConvert.DeserializeObject<PerformanceMonitorData_Temp>(receiveString);
@@ -1818,7 +1816,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                     });
                     break;
 
-                case (int)PerformanceMonitorType.AmbientTempC:
+                case (int)PerformanceMonitorRegisterType.AMBIENT_TEMP_DT:
                     Task.Run(() =>
                     {
                         var perData = JsonConvert.DeserializeObject<PerformanceMonitorData_Temp>(receiveString);
@@ -1874,7 +1872,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                 }
                 else
                 {
-                    SendPipeMessageOIM(OmenInstallMonitorCmd.LaunchOmen, null);
+                    SendPipeMessageOIM(OmenInstallMonitorCmd.RestartOmenGamingHub, null);
                 }
             });
         }

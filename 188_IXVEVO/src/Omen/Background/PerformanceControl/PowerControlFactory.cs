@@ -16,16 +16,16 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                 OMENEventSource.Log.Info($"PowerControlFactory::Get - psType={psType}");
                 switch (psType)
                 {
-                    case PlatformSettingsType.LEGACY_TGLU:
+                    case PlatformSettingsType.Desktop:
                         _instance = new DynamicFanCurve();
                         break;
-                    case PlatformSettingsType.LEGACY:
+                    case PlatformSettingsType.NotebookV0:
                         _instance = new AdaptivePowerControl();
                         break;
-                    case PlatformSettingsType.LEGACY_V1:
+                    case PlatformSettingsType.NotebookV1:
                         _instance = new AdaptivePowerControlV1();
                         break;
-                    case PlatformSettingsType.UNKNOWN:
+                    case PlatformSettingsType.None:
                         _instance = new DummyPowerControl();
                         break;
                 }

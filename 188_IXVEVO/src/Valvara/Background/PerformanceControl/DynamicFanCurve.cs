@@ -6,7 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using IXVEVO.Omen.Core.Common.Enums;
 using IXVEVO.Omen.Core.Common.Extensions;
-using IXVEVO.Omen.Core.Common.PerformanceControl.Struct;
+using IXVEVO.Omen.Core.Common.PerformanceControl;
 using IXVEVO.Omen.Core.Common.PowerControl.Enum;
 using IXVEVO.Omen.Core.Common.PowerControl.Struct;
 using IXVEVO.Omen.Core.Common.Properties;
@@ -100,7 +100,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                     // Set fan speed with the List<int>
                     if (_oldFanLevelList == null || !_oldFanLevelList.SequenceEqual(fanLevelList) || _resetThisRound)
                     {
-                        _valvaraHsaClient.DtSetFanLevel(fanLevelList);
+                        _omenHsaClient.DtSetFanLevel(fanLevelList);
                         _oldFanLevelList = fanLevelList;
                     }
                 }
@@ -134,7 +134,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                     // Set fan speed with the List<int>
                     if (_oldFanLevelList == null || !_oldFanLevelList.SequenceEqual(fanLevelList) || _resetThisRound)
                     {
-                        _valvaraHsaClient.DtSetFanLevel(fanLevelList);
+                        _omenHsaClient.DtSetFanLevel(fanLevelList);
                         _oldFanLevelList = fanLevelList;
                     }
                 }
@@ -161,7 +161,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                 // Overheating is checked only when some fan uses a fixed slider level. If every
                 // fan follows a curve, the state is false and no notification is sent.
                 var isOverheatingState = data.FanList.Any(x => x.CustomFanCurve != null && !x.CustomFanCurve.IsEanble) ? IsOverheating() : false;
-                SendPipeMessage(PerformanceControlCmd.OverheatingState, isOverheatingState);
+                SendPipeMessage(PerformanceControlCmd.IsOverheating, isOverheatingState);
 
                 // The notification is limited to one per OverheatToastInterval and stops for good
                 // once the user picks "don't show again".
@@ -176,7 +176,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                 }
 
 
-                Dictionary<FanDataDT, int> fanSpeeds = new Dictionary<FanDataDT, int>();
+                Dictionary<FanDataDT, int> fanSpeedsByFan = new Dictionary<FanDataDT, int>();
                 foreach (FanDataDT fan in data.FanList)
                 {
                     var customCurve = fan.CustomFanCurve;
@@ -202,7 +202,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                                     // Dictionary.Add throws on a duplicate key. Two equal
                                     // FanDataDT entries would abort the whole round, which is
                                     // caught by the loop's handler.
-                                    fanSpeeds.Add(fan, fanSpeed);
+                                    fanSpeedsByFan.Add(fan, fanSpeed);
                                 }
                             }
                         }
@@ -214,11 +214,11 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                             {
                                 fanSpeed = OverheatMinFanSpeed;
                             }
-                            fanSpeeds.Add(fan, fanSpeed);
+                            fanSpeedsByFan.Add(fan, fanSpeed);
                         }
                     }
                 }
-                SetFanSpeeds(fanSpeeds);
+                SetFanSpeeds(fanSpeedsByFan);
                 return;
             }
 

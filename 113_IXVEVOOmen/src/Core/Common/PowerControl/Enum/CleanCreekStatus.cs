@@ -7,6 +7,8 @@ namespace IXVEVO.Omen.Core.Common.PowerControl.Enum
     {
         ReverseFanReady,
         ReverseFanInProgress,
-        ReverseFanDone
+        ReverseFanDone,
+        // Criteria are being checked before a cleaning starts (the background's CleanCreek classes).
+        CheckingCriteria
     }
 }

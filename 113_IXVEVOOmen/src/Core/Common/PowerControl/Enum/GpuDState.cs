@@ -10,6 +10,9 @@ namespace IXVEVO.Omen.Core.Common.PowerControl.Enum
         D2,
         D3,
         D4,
-        D5
+        D5,
+        // Fixed GPU level byte sent after the D-state in the set-TGP/PPAB command (0x57, as
+        // PowerControlBase.SetTgpPpabAsync sends).
+        Dynamic_Boost_level = 0x57
     }
 }

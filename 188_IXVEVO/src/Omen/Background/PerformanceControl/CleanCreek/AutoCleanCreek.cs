@@ -37,21 +37,21 @@ namespace IXVEVO.Omen.Background.PerformanceControl.CleanCreek
         public override void StopReverse(bool isDone)
         {
             Criteria.ForEach(x => x.StopMonitor()); 
-            Status = CleanCreekStatus.IDLE;
+            Status = CleanCreekStatus.ReverseFanReady;
             PerformanceControlGlobalSettings.LastCleanCreekTime = DateTime.Now;
         }
 
         public bool RunTempCriteria(double cpuTemp, double gpuTemp, int irTemp)
         {
-            return _cpuTempCriterion.Run((int)Math.Round(cpuTemp)) == CleanCreekCriterion.NONE
-                &&_gpuTempCriterion.Run((int)Math.Round(gpuTemp)) == CleanCreekCriterion.NONE
-                && _irTempCriterion.Run(irTemp) == CleanCreekCriterion.NONE;
+            return _cpuTempCriterion.Run((int)Math.Round(cpuTemp)) == CleanCreekCriterion.OK
+                &&_gpuTempCriterion.Run((int)Math.Round(gpuTemp)) == CleanCreekCriterion.OK
+                && _irTempCriterion.Run(irTemp) == CleanCreekCriterion.OK;
         }
 
         public bool RunOtherCriteria()
         {
-            return _powerAdapterCriterion.Run() == CleanCreekCriterion.NONE
-                && _idleTimeCriterion.Run() == CleanCreekCriterion.NONE;
+            return _powerAdapterCriterion.Run() == CleanCreekCriterion.OK
+                && _idleTimeCriterion.Run() == CleanCreekCriterion.OK;
         }
 
         public void VerifyTimeDiff()

@@ -40,7 +40,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl.CleanCreek
             var perseusRevMsg = (PerseusRevMsg)obj;
             var jsonStr = perseusRevMsg.SendParameter as string;
             // Performance Monitor event callback
-            if (perseusRevMsg.FuncType == (int)Core.Common.Enums.PerformanceMonitorRegisterType.PerformanceCoreTemp)
+            if (perseusRevMsg.FuncType == (int)Core.Common.Enums.PerformanceMonitorRegisterType.CPU_SIMPLE)
             {
                 var perfMonitor = JsonConvert.DeserializeObject<PerformanceMonitorData_Simple>(jsonStr);
                 PerformanceMonitorHelper.Copy_PerformanceMonitorData_Simple(ref _cpu_Perf_Data, perfMonitor);
@@ -57,9 +57,9 @@ namespace IXVEVO.Omen.Background.PerformanceControl.CleanCreek
 
             if (value > _threashold)
             {
-                return CleanCreekCriterion.HOT_CPU_TEMP;
+                return CleanCreekCriterion.ErrorHighCpuTemp;
             }
-            return CleanCreekCriterion.NONE;
+            return CleanCreekCriterion.OK;
         }
     }
 }

@@ -40,7 +40,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl.CleanCreek
             var perseusRevMsg = (PerseusRevMsg)obj;
             var jsonStr = perseusRevMsg.SendParameter as string;
             // Performance Monitor event callback
-            if (perseusRevMsg.FuncType == (int)Core.Common.Enums.PerformanceMonitorRegisterType.PerformanceGpuTemp)
+            if (perseusRevMsg.FuncType == (int)Core.Common.Enums.PerformanceMonitorRegisterType.GPU_SIMPLE)
             {
                 var perfMonitor = JsonConvert.DeserializeObject<PerformanceMonitorData_Simple>(jsonStr);
                 PerformanceMonitorHelper.Copy_PerformanceMonitorData_Simple(ref _gpu_Perf_Data, perfMonitor);
@@ -57,9 +57,9 @@ namespace IXVEVO.Omen.Background.PerformanceControl.CleanCreek
 
             if (value > _threashold)
             {
-                return CleanCreekCriterion.HOT_GPU_TEMP;
+                return CleanCreekCriterion.ErrorHighGpuTemp;
             }
-            return CleanCreekCriterion.NONE;
+            return CleanCreekCriterion.OK;
         }
     }
 }

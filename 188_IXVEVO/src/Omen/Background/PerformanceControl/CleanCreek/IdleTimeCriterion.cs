@@ -69,9 +69,9 @@ namespace IXVEVO.Omen.Background.PerformanceControl.CleanCreek
         {
             if (_userInputIdleTime * 1000 < _threashold)
             {
-                return CleanCreekCriterion.USER_INACTIVE;
+                return CleanCreekCriterion.ErrorInsufficientIdle;
             }
-            return CleanCreekCriterion.NONE;
+            return CleanCreekCriterion.OK;
         }
 
         private void UserInputTimer_Elapsed(object sender, ElapsedEventArgs e)

@@ -33,7 +33,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl.CleanCreek
                 _pipeServerPM = new PipeServerV3(_pipeServerNamePM, PerformanceMonitorCallback);
                 _pipeServerPM.StartServer();
                 PerformanceMonitorHelper.RegisterPerformanceMonitoring(true, _pipeServerNamePM,
-                    PerformanceMonitorRegisterType.IRT, 1000);
+                    PerformanceMonitorRegisterType.IR_TEMP_NB, 1000);
             }
         }
 
@@ -42,7 +42,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl.CleanCreek
             if (_pipeServerPM != null)
             {
                 PerformanceMonitorHelper.RegisterPerformanceMonitoring(false, _pipeServerNamePM,
-                    PerformanceMonitorRegisterType.IRT, 1000);
+                    PerformanceMonitorRegisterType.IR_TEMP_NB, 1000);
                 _pipeServerPM.Dispose();
                 _pipeServerPM = null;
             }
@@ -53,7 +53,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl.CleanCreek
         {
             var perseusRevMsg = (PerseusRevMsg)obj;
             var jsonStr = perseusRevMsg.SendParameter as string;
-            if (perseusRevMsg.FuncType == (int)PerformanceMonitorRegisterType.IRT)
+            if (perseusRevMsg.FuncType == (int)PerformanceMonitorRegisterType.IR_TEMP_NB)
             {
                 Task.Run(() =>
                 {
@@ -72,9 +72,9 @@ namespace IXVEVO.Omen.Background.PerformanceControl.CleanCreek
 
             if (value > _threashold)
             {
-                return CleanCreekCriterion.HOT_BATTERY_TEMP;
+                return CleanCreekCriterion.ErrorHighIrTemp;
             }
-            return CleanCreekCriterion.NONE;
+            return CleanCreekCriterion.OK;
         }
     }
 }

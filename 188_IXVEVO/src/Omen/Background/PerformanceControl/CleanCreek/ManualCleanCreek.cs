@@ -20,7 +20,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl.CleanCreek
                 _status = value;
             }
         }
-        private CleanCreekStatus _status = CleanCreekStatus.IDLE;
+        private CleanCreekStatus _status = CleanCreekStatus.ReverseFanReady;
         private int _duration;
         private DateTime _startReverseTime;
 
@@ -47,31 +47,31 @@ namespace IXVEVO.Omen.Background.PerformanceControl.CleanCreek
             foreach (ICriterion crit in Criteria)
             {
                 var result = crit.Run();
-                if (result != CleanCreekCriterion.NONE)
+                if (result != CleanCreekCriterion.OK)
                 {
                     return result;
                 }
             }
-            return CleanCreekCriterion.NONE;
+            return CleanCreekCriterion.OK;
         }
 
         public void PrepareForReverse()
         {
             Criteria.ForEach(x => x.StartMonitor());
-            Status = CleanCreekStatus.CHECKING_CRITERIA;
+            Status = CleanCreekStatus.CheckingCriteria;
         }
 
         public void StartReverse(int duration)
         {
             this._duration = duration;
             _startReverseTime = DateTime.Now;
-            Status = CleanCreekStatus.IN_PROGESSING;
+            Status = CleanCreekStatus.ReverseFanInProgress;
         }
 
         public virtual void StopReverse(bool isDone)
         {
             Criteria.ForEach(x => x.StopMonitor());
-            Status = CleanCreekStatus.IDLE;
+            Status = CleanCreekStatus.ReverseFanReady;
             if (isDone)
             {
                 PerformanceControlGlobalSettings.LastCleanCreekTime = DateTime.Now;

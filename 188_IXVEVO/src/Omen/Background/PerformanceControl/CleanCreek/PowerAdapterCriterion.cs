@@ -26,9 +26,9 @@ namespace IXVEVO.Omen.Background.PerformanceControl.CleanCreek
         {
             if (SystemInformation.PowerStatus.PowerLineStatus == PowerLineStatus.Offline)
             {
-                return CleanCreekCriterion.STAND_ALONE;
+                return CleanCreekCriterion.ErrorDcMode;
             }
-            return CleanCreekCriterion.NONE;
+            return CleanCreekCriterion.OK;
         }
     }
 }

@@ -22,7 +22,6 @@ using IXVEVO.Omen.Features.Services.Gallery.Module.Properties;
 using IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels;
 using IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload;
 using IXVEVO.Omen.Features.Services.Notifications.Common.Repository;
-using ImageMagick;
 using Windows.Storage;
 using GalleryRepo = IXVEVO.Omen.Features.Services.Gallery.Common.Repository;
 

@@ -2,7 +2,6 @@ using IXVEVO.Omen.Core.UI.Common.Events;
 using IXVEVO.Omen.Features.Services.Gallery.Common.Models;
 using IXVEVO.Omen.Features.Services.Gallery.Common.Repository;
 using IXVEVO.Omen.Features.Services.Gallery.Module.Events;
-using IXVEVO.Omen.Features.Services.Gallery.ViewModels;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;

@@ -3,7 +3,6 @@ using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.UI.Common.Events;
-using IXVEVO.Omen.Features.Services.Gallery.Common.Messages;
 using IXVEVO.Omen.Features.Services.Gallery.Common.Models;
 using IXVEVO.Omen.Features.Services.Gallery.Common.Repository;
 using IXVEVO.Omen.Features.Services.Gallery.Common.Utils;

@@ -21,7 +21,6 @@ using System.Linq;
 using System.Threading;
 using System.Windows;
 using Windows.UI.ViewManagement;
-using static IXVEVO.Omen.Features.Services.Gallery.Module.Utility.AnalyticsUtils;
 
 namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
 {

@@ -21,6 +21,12 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         PIP_PBP_LeftTop,
         PIP_PBP_RightTop,
         PIP_PBP_LeftBottom,
-        PIP_PBP_RightBottom
+        PIP_PBP_RightBottom,
+        // Bridge view modes named by BridaRia (030).
+        PIP,
+        PBP_NORMAL,
+        PBP_DUAL_CENTER,
+        PBP_FULL,
+        PBP_DUAL_WIDE
     }
 }

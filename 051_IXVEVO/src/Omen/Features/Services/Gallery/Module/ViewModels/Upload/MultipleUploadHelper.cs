@@ -1,4 +1,3 @@
-using IXVEVO.Omen.Core.UI.Controls.Dialog;
 using IXVEVO.Omen.Features.Services.Gallery.Common;
 using IXVEVO.Omen.Features.Services.Gallery.Common.Models;
 using IXVEVO.Omen.Features.Services.Gallery.Common.Repository;

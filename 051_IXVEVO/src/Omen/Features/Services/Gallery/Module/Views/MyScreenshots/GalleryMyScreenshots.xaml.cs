@@ -1,7 +1,5 @@
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Features.Services.Gallery.Common.Services;
-using IXVEVO.Omen.Features.Services.Gallery.Module.UserControls;
-using IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.MyScreenShots;
 using IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload;
 using Prism.Commands;
 using Prism.Regions;

@@ -1,5 +1,4 @@
 using Ixvevo.Omen.AnalyticsLibrary.APIs;
-using IXVEVO.Omen.Features.Services.Gallery.Common.Events.TelemetryEvents;
 using IXVEVO.Omen.Features.Services.Gallery.Common.Services;
 using IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels;
 using IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Search;
@@ -10,9 +9,7 @@ using System.Windows.Controls;
 using System;
 using System.Timers;
 using IXVEVO.Omen.Features.Services.Gallery.Module.Models;
-using static IXVEVO.Omen.Features.Services.Gallery.Common.Services.GalleryUtila;
 using static IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.AuthorInfoViewModel;
-using IXVEVO.Omen.Features.Services.Gallery.Module.Helpers.SearchFilter;
 using WpfToolkit.Controls;
 
 namespace IXVEVO.Omen.Features.Services.Gallery.Module.Views.Search

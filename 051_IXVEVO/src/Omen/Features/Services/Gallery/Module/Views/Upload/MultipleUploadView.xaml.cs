@@ -1,5 +1,4 @@
 using IXVEVO.Omen.Core.Analytics;
-using IXVEVO.Omen.Core.UI.Browser.Views;
 using IXVEVO.Omen.Features.Services.Gallery.Common.Utility;
 using IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload;
 using System;

@@ -13,25 +13,16 @@ using System.Windows;
 using Ixvevo.Omen.AnalyticsLibrary.APIs.Builder;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common.Analytics;
-using IXVEVO.Omen.Core.Common.Analytics.UserRegistration;
-using IXVEVO.Omen.Core.Common.Config;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
-using IXVEVO.Omen.Core.Common.Mediator;
 using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Common.Utilities;
-using IXVEVO.Omen.Core.Common.Utility;
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.UI.Common.Events;
 using IXVEVO.Omen.Core.Utilities;
-using IXVEVO.Omen.Core.Utilities.Constants;
-using IXVEVO.Omen.Core.Utilities.Networking.Exceptions;
-using IXVEVO.Omen.Features.Services.Gallery.Common.Analytics.CollectionsAnalytics;
+using static IXVEVO.Omen.Core.Utilities.Constants;
 using IXVEVO.Omen.Features.Services.Gallery.Common.Config;
-using IXVEVO.Omen.Features.Services.Gallery.Common.Constant;
-using IXVEVO.Omen.Features.Services.Gallery.Common.Events;
 using IXVEVO.Omen.Features.Services.Gallery.Common.Models;
-using IXVEVO.Omen.Features.Services.Gallery.Common.Providers;
 using IXVEVO.Omen.Features.Services.Gallery.Common.Repository;
 using IXVEVO.Omen.Features.Services.Gallery.Common.Services;
 using IXVEVO.Omen.Features.Services.Gallery.Common.Utility;
@@ -54,7 +45,6 @@ using IXVEVO.UnifiedLogin.Events;
 using IXVEVO.UnifiedLogin.Utilities;
 using IXVEVO.UnifiedLogin.ViewModels;
 using IXVEVO.UnifiedLogin.Views;
-using ImageMagick;
 using Microsoft.Toolkit.Uwp.Notifications;
 using Newtonsoft.Json;
 using Prism.Commands;
@@ -113,7 +103,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.HomeV2
 
 		private readonly IAnalyticsService _analyticsService;
 
-		private ValvaraUserUploadInfo _valvaraUserUploadInfo;
+		private OmenUserUploadInfo _valvaraUserUploadInfo;
 
 		internal AccountInfo _accountInfo;
 
@@ -717,13 +707,13 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.HomeV2
 		/// Every read queries the consumed quota again. The instance created when null is
 		/// immediately replaced by that result.
 		/// </summary>
-		internal virtual ValvaraUserUploadInfo valvaraUserUploadInfo
+		internal virtual OmenUserUploadInfo valvaraUserUploadInfo
 		{
 			get
 			{
 				if (_valvaraUserUploadInfo == null)
 				{
-					_valvaraUserUploadInfo = new ValvaraUserUploadInfo();
+					_valvaraUserUploadInfo = new OmenUserUploadInfo();
 				}
 				_valvaraUserUploadInfo = loginUtil.GetUserConsumedQuotaDetails();
 				return _valvaraUserUploadInfo;

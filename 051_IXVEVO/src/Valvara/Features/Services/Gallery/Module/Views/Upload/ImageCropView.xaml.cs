@@ -5,7 +5,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Documents;
 
-using IXVEVO.Omen.Core.Utility;
 using IXVEVO.Omen.Core.Logger;
 using IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload;
 using IXVEVO.Omen.Features.Services.Gallery.Module.Utility;

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using IXVEVO.Omen.Core.Logger;
-using IXVEVO.Omen.Core.Utility;
-using DesignResource=IXVEVO.Omen.Features.Services.Gallery.Common.DesignResource;
 using IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload;
 using Prism.Regions;
 

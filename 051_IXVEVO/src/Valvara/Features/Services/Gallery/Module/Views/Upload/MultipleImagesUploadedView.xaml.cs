@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using IXVEVO.Omen.Features.Services.Gallery.Common;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Logger;
-using IXVEVO.Omen.Core.Utility;
 using Prism.Regions;
 using IXVEVO.Omen.Features.Services.Gallery.Common.Utility;
 

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using IXVEVO.Omen.Features.Services.Gallery.Common;
 using IXVEVO.Omen.Core.Logger;
-using IXVEVO.Omen.Core.Utility;
 using Prism.Regions;
 
 namespace IXVEVO.Omen.Features.Services.Gallery.Module.Views.Upload

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using IXVEVO.Omen.Core.Logger;
-using IXVEVO.Omen.Core.Utility;
 using Prism.Regions;
 
 namespace IXVEVO.Omen.Features.Services.Gallery.Module.Views.Upload
