@@ -425,7 +425,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
 
                 var tempMsg = new PerseusRevMsg()
                 {
-                    FuncType = (int)PerformanceControlCmd.UpdateIsAvailableToOverlay,
+                    FuncType = (int)IXVEVO.Omen.Core.Common.Enums.PerformanceControlCmd.UpdateIsAvailableToOverlay,
                     SendParameter = moduleStatus.ToString()
                 };
                 // The session id is appended so each Windows session reaches its own overlay pipe.

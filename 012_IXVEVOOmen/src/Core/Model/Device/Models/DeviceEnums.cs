@@ -197,6 +197,9 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             ArgbChassisLight1Fan = 166,
             // Notebook platform named by 076 MacrosModule (four-zone keyboard, else handled as Dragons10); numbers follow on.
             ShaoFasterNotebook = 167,
+            // Notebook platforms whose battery-drain PL1 floor differs (188 AdaptivePowerControlV1).
+            N18,
+            X41,
         }
 
         /// <summary>

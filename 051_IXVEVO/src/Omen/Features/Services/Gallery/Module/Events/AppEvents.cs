@@ -163,4 +163,6 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.Events
     public class GalleryBackToMyPageEvent:PubSubEvent { }
 
     public class GalleryVisitAllWallpapers:PubSubEvent { }
+
+    public class ShowGallerySearchBarEvent : PubSubEvent<bool> { }
 }

@@ -542,10 +542,10 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
                                 // Game and title ordering is delegated to Regroup with the raw
                                 // column and order values, unlike date and likes, which use LINQ
                                 // here.
-                                _listWallpaperViewModelNotNull.AddRange(WallpapersListTemp.Regroup<WallpaperViewModel>(sortColumnWallpaperCollection, sortOrderWallpaperCollection));
+                                _listWallpaperViewModelNotNull.AddRange(ImageGalleryUtility.Regroup(WallpapersListTemp, sortColumnWallpaperCollection, sortOrderWallpaperCollection));
                                 break;
                             case 3:
-                                _listWallpaperViewModelNotNull.AddRange(WallpapersListTemp.Regroup<WallpaperViewModel>(sortColumnWallpaperCollection, sortOrderWallpaperCollection));
+                                _listWallpaperViewModelNotNull.AddRange(ImageGalleryUtility.Regroup(WallpapersListTemp, sortColumnWallpaperCollection, sortOrderWallpaperCollection));
                                 break;
                         }
                         break;
@@ -561,10 +561,10 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
                                 _listWallpaperViewModelNotNull.AddRange(this.WallpapersListTemp.OrderBy(o => o.LikeCount).ThenByDescending(o => o.CreatedAt));
                                 break;
                             case 2:
-                                _listWallpaperViewModelNotNull.AddRange(this.WallpapersListTemp.Regroup<WallpaperViewModel>(sortColumnWallpaperCollection, sortOrderWallpaperCollection));
+                                _listWallpaperViewModelNotNull.AddRange(ImageGalleryUtility.Regroup(this.WallpapersListTemp, sortColumnWallpaperCollection, sortOrderWallpaperCollection));
                                 break;
                             case 3:
-                                _listWallpaperViewModelNotNull.AddRange(this.WallpapersListTemp.Regroup<WallpaperViewModel>(sortColumnWallpaperCollection, sortOrderWallpaperCollection));
+                                _listWallpaperViewModelNotNull.AddRange(ImageGalleryUtility.Regroup(this.WallpapersListTemp, sortColumnWallpaperCollection, sortOrderWallpaperCollection));
                                 break;
                         }
                         break;
@@ -621,7 +621,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
             }
             // WallpapersListTemp is replaced by a regrouped list, so any code still holding the
             // old list reference will not see the new order.
-            this.WallpapersListTemp = this.WallpapersListTemp.Regroup<WallpaperViewModel>(WallpaperSortColumn, WallpaperSortOrder);
+            this.WallpapersListTemp = ImageGalleryUtility.Regroup(this.WallpapersListTemp, WallpaperSortColumn, WallpaperSortOrder);
         }
 
         /// <summary>
@@ -774,7 +774,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
             }
             // The result goes through Regroup and then through ApplySortWallpaperCollection, so
             // the returned list is in the currently selected order.
-            this.WallpapersListTemp = this.WallpapersListTemp.Regroup<WallpaperViewModel>(WallpaperSortColumn, WallpaperSortOrder);
+            this.WallpapersListTemp = ImageGalleryUtility.Regroup(this.WallpapersListTemp, WallpaperSortColumn, WallpaperSortOrder);
 
             return ApplySortWallpaperCollection(WallpaperSortColumn, WallpaperSortOrder);
         }

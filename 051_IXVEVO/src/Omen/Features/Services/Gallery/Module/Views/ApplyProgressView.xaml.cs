@@ -20,13 +20,13 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.Views
         {
             // Set on every Loaded, so the loader animates again after the view is unloaded and
             // added back.
-            loader.SetAnimatedGifUrl("pack://application:,,,/IXVEVO.Omen.Core.UI.Common;component/Assets/OCC-loader.gif");
+            XamlAnimatedGifHelper.SetAnimatedGifUrl(loader, "pack://application:,,,/IXVEVO.Omen.Core.UI.Common;component/Assets/OCC-loader.gif");
         }
 
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
             // Clears the gif when the view leaves the tree.
-            loader.ResetAnimateGifUrl();
+            XamlAnimatedGifHelper.ResetAnimateGifUrl(loader);
         }
     }
 }

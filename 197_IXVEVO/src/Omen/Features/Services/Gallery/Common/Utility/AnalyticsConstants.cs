@@ -39,7 +39,46 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Utility
         LikeLoggedIn = 254,
         LikeNonLoggedIn = 255,
         UnlikeLoggedIn = 256,
-        UnlikeNonLoggedIn = 257
+        UnlikeNonLoggedIn = 257,
+
+        // Names the gallery module (051) reports by name only (ToString / nameof); they have no fixed analytics id.
+        AUTHOR_IMAGELIKE,
+        AUTHOR_IMAGEUNLIKE,
+        AUTHOR_LEFT_ARROW_CLICK,
+        AUTHOR_MYPAGE_IMAGELIKE_ACCOUNTSTATUS,
+        AUTHOR_RIGHT_ARROW_CLICK,
+        Banner,
+        BrowseBtnPressed,
+        BrowseMultipleImagesClicked,
+        Click,
+        DeleteClick,
+        GalleryImageDownloadSuccessView,
+        GalleryMainWallpaperView,
+        GalleryModuleLaunchPreview,
+        HPOGUploadsGameTitleToolTipEnter,
+        HPOGUploadsWallpaperTitleToolTipEnter,
+        HP_Wallpaper_Liked,
+        HeartClick,
+        HeartUnclick,
+        LearnMoreAboutGalleryAndNotAWinnerMessageClicked,
+        OMENGalleryNavigateBackwardClick,
+        OMENGalleryNavigateForwardClick,
+        OpenWallpaperFromOCC,
+        PreviewClicked,
+        PreviewLeftClicked,
+        PreviewRightClicked,
+        SelectImageFirstFailure,
+        ShowUploadLimitPopup,
+        UWP_Wallpaper_Liked,
+        UploadFailedToSave,
+        UploadGuidelineClick,
+        UploadPopup,
+        ViewDetailsClick,
+        WALLPAPER_DOWNLOAD_FINISHED,
+        WALLPAPER_SET_AS_BACKGROUND,
+        WallpaperGalleryGameNameMouseHover,
+        WallpaperGalleryTitleMouseHover,
+        WallpaperSetAsBackground
     };
 
     public enum AnalyticsEventCategoryNames
@@ -47,7 +86,19 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Utility
         /// <summary>
         /// The only category. All gallery events report id 25.
         /// </summary>
-        Gallery = 25
+        Gallery = 25,
+
+        // Names the gallery module (051) reports by name only (ToString / nameof); they have no fixed analytics id.
+        GalleryModuleEvents,
+        GalleryUploadImage,
+        GalleryUserActions,
+        HPOGUploads,
+        IMAGE_GALLERY,
+        PictureUpload,
+        SERVICES,
+        UWP_Wallpaper_Gallery,
+        Wallpaper,
+        WallpaperGallery
     }
 
     public enum AnalyticsEventLabelNames
@@ -66,6 +117,23 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Utility
         MaxLimitReached = 56,
         RemoveImagesLinkClicked = 57,
         UploadFailed = 58,
+
+        // Names the gallery module (051) reports by name only (ToString / nameof); they have no fixed analytics id.
+        ApplicationGameToolTip,
+        Gallery,
+        GalleryBrowseButton,
+        Gallery_Upload_ActionRequiredTab,
+        Gallery_Upload_DeniedTab,
+        Gallery_Upload_PendingTab,
+        Gallery_Upload_PublishedTab,
+        Gallery_Upload_ShowAllTab,
+        HoverEvent,
+        Multiple,
+        OMENMainWallpaperView,
+        UploadGuideline,
+        UploadWallpaperGuidelinesLink,
+        Versioned,
+        WallpaperGalleryGameInfo
     };
 
     /// <summary>

@@ -1,3 +1,4 @@
+using ImageGalleryCommonLib.Utils;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;

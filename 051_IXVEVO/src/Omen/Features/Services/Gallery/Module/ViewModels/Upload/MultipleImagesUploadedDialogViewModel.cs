@@ -1,3 +1,4 @@
+using IXVEVO.Omen.Features.Services.Gallery.Module.Utility;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Services.Dialogs;

@@ -171,7 +171,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload
                     ID = responseItem.ImageId,
                     Name = responseItem.Name,
                     Size = responseItem.Size ,
-                    State = WallPaperState.Pending.ToString(),
+                    State = WallPaperState.PENDING.ToString(),
                     Tags = new System.Collections.ObjectModel.ObservableCollection<string>(responseItem.Tags),
                     Title = responseItem.Title,
                     UpdatedAt = DateTimeOffset.Now.ToUnixTimeSeconds(),

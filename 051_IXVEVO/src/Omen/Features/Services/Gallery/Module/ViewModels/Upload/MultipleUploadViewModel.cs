@@ -1,3 +1,4 @@
+using ImageGalleryCommonLib.Utils;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

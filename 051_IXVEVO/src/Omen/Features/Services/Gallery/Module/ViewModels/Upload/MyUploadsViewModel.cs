@@ -1,3 +1,6 @@
+using IXVEVO.Omen.Features.Services.Gallery.Module.Views.Upload;
+using IXVEVO.UnifiedLogin.Events.Internal;
+using ImageGalleryCommonLib.Utils;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
@@ -1171,7 +1174,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload
                     // The local removal and quota update happen before the server call. If the
                     // server refuses, the CANCEL path puts the upload row and the quota back.
                     var result = WallpapersRepo.Delete(new List<string>() { itemId });
-                    UpdateWallpaperObject(OmenUserActions.DELETE, itemId, itemSize);
+                    UpdateWallpaperObject(OmenUserActions.Delete_Complete, itemId, itemSize);
                     if (ImageGalleryService.DeleteImage(itemId))
                     {
                         this.LogInfo($"{itemId} is deleted from WallpaperUploadsLiteRepository. Result:{result}");
@@ -1182,17 +1185,17 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload
                                 _analyticsService.TrackEvent(Guid.NewGuid().ToString(), AnalyticsEventCategoryNames.Gallery.ToString(), AnalyticsEventActionNames.DeleteClick.ToString(), WallPaperState.UnderReview.ToString(), 0);
                                 break;
                             case PublishingState.ACTIVE:
-                                _analyticsService.TrackEvent(Guid.NewGuid().ToString(), AnalyticsEventCategoryNames.Gallery.ToString(), AnalyticsEventActionNames.DeleteClick.ToString(), WallPaperState.Approved.ToString(), 0);
+                                _analyticsService.TrackEvent(Guid.NewGuid().ToString(), AnalyticsEventCategoryNames.Gallery.ToString(), AnalyticsEventActionNames.DeleteClick.ToString(), WallPaperState.APPROVED.ToString(), 0);
                                 break;
                             case PublishingState.REJECTED:
-                                _analyticsService.TrackEvent(Guid.NewGuid().ToString(), AnalyticsEventCategoryNames.Gallery.ToString(), AnalyticsEventActionNames.DeleteClick.ToString(), WallPaperState.Rejected.ToString(), 0);
+                                _analyticsService.TrackEvent(Guid.NewGuid().ToString(), AnalyticsEventCategoryNames.Gallery.ToString(), AnalyticsEventActionNames.DeleteClick.ToString(), WallPaperState.REJECTED.ToString(), 0);
                                 break;
                         }
                         this.LogInfo("Image deleted successfully. Id : " + itemId);
                     }
                     else
                     {
-                        UpdateWallpaperObject(OmenUserActions.CANCEL, itemId, itemSize, wallpaperUpload);
+                        UpdateWallpaperObject(OmenUserActions.Upload_Complete, itemId, itemSize, wallpaperUpload);
                         this.LogInfo("Image delete failed. Id : " + itemId);
                     }
                 });
@@ -1205,7 +1208,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload
 
         internal virtual void UpdateWallpaperObject(OmenUserActions omenUserActions, string itemId, long itemSize, WallpaperUploads wallpaperUpload = null)
         {
-            if (omenUserActions == OmenUserActions.DELETE)
+            if (omenUserActions == OmenUserActions.Delete_Complete)
             {
                 // Adjusts the cached used quota by the item size, so the check below can enable
                 // Browse again.

@@ -659,7 +659,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload
         {
             this.LogInfo("Upload image completed successfully " + FileLength.ToString(), nameof(UploadComplete));
 
-            _loginUtil.UpdateUserUploadDetails(FileLength, OmenUserActions.WallpaperUploaded);
+            _loginUtil.UpdateUserUploadDetails(FileLength, OmenUserActions.Upload_Complete);
 
             CreateThumbnailImage(UploadImageData);
         }

@@ -1,3 +1,5 @@
+using IXVEVO.UnifiedLogin.Events.Internal;
+using ImageGalleryCommonLib.Utils;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
