@@ -63,7 +63,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.Models
             {
                 if (_wallpapersCollectionRepository == null)
                 {
-                    _wallpapersCollectionRepository = new WallpapersCollectionRepository();
+                    _wallpapersCollectionRepository = new WallpapersCollectionRepository(true);
                 }
                 return _wallpapersCollectionRepository;
             }

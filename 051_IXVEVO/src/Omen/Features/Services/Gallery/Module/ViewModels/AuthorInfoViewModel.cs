@@ -49,7 +49,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
             {
                 if (_myUploadImageRepository == null)
                 {
-                    _myUploadImageRepository = new MyUploadImageRepository();
+                    _myUploadImageRepository = new MyUploadImageRepository(true);
                 }
 
                 return _myUploadImageRepository;

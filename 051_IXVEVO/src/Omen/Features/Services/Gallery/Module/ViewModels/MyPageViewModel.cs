@@ -59,7 +59,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
                 // another instance.
                 if (_imageLastUpdatedUtil == null)
                 {
-                    _imageLastUpdatedUtil = new ImageLastUpdatedUtil();
+                    _imageLastUpdatedUtil = new ImageLastUpdatedUtil(true);
                 }
                 return _imageLastUpdatedUtil;
             }
@@ -272,7 +272,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
             if (WallpapersCollectionRepository == null)
             {
                 this.LogInfo("WallpapersCollectionRepository is null.");
-                WallpapersCollectionRepository = new WallpapersCollectionRepository();
+                WallpapersCollectionRepository = new WallpapersCollectionRepository(true);
                 MyPageControlViewModel = new AuthorInfoViewModel();
                 ImageGalleryLastUpdatedUtil.UpdateGalleryCacheFromUI(MyPageControlViewModel.IsUserLogin);
             }

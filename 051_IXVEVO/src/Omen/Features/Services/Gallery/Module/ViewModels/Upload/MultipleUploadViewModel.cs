@@ -763,7 +763,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload
                     _dialogService.ShowDialog("MultipleUploadFailureShellDialog", new DialogParameters
                     {
                         { "DATA_CONTEXT", validImages.InvalidFileViewModels }
-                    });
+                    }, null);
                 }
 
                 if (validImages.ValidImagesPath.Length > 0)
