@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using Prism.Mvvm;
 
@@ -5,7 +6,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models
 {
     /// <summary>
     /// A menu entry of the left navigation (gear or service) as the launch page receives it: the
-    /// top-level item whose MenuName names the entry.
+    /// top-level item whose MenuName names the entry, and the second-level entries (the pages) under it.
     /// </summary>
     public class MultilevelMenuItem : BindableBase
     {
@@ -16,5 +17,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models
             get => _topLevelMenuItem;
             set => SetProperty(ref _topLevelMenuItem, value);
         }
+
+        public ObservableCollection<IMenuItem> SecondLevelMenuCollection { get; } = new ObservableCollection<IMenuItem>();
     }
 }

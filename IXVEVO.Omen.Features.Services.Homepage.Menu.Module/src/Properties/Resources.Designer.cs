@@ -48,6 +48,15 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Properties {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Curve Optimizer.
+        /// </summary>
+        public static string Text_CurveOptimizer {
+            get {
+                return ResourceManager.GetString("Text_CurveOptimizer", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Home.
         /// </summary>
         public static string Text_Home {

@@ -232,7 +232,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
                     {
                         _referenceTempComboBox.MenuItemsSource.Add(new IXVEVO.Omen.Core.UI.Common.Models.MenuItem() { MenuName = "GPU", MenuData = ReferenceTemp.GPU.ToString(), MenuAutomationId = "ThermalFancurveDropdownlistGpu" });
                     }
-                    _referenceTempComboBox.MenuItemsSource.Add(new IXVEVO.Omen.Core.UI.Common.Models.MenuItem(){MenuName = Resources.Text_Ambient,MenuData = ReferenceTemp.AMIENT.ToString(), MenuAutomationId= "ThermalFancurveDropdownlistAmbient"});
+                    _referenceTempComboBox.MenuItemsSource.Add(new IXVEVO.Omen.Core.UI.Common.Models.MenuItem(){MenuName = Resources.Text_Ambient,MenuData = ReferenceTemp.Ambient.ToString(), MenuAutomationId= "ThermalFancurveDropdownlistAmbient"});
                     _referenceTempComboBox.MenuSelectedIndex = 0;
                 }
                 return _referenceTempComboBox;
@@ -567,16 +567,16 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
             {
                 switch (slider.Type)
                 {
-                    case FanType.CPUFan:
+                    case FanType.Cpu:
                         _currentSettings.CpuFanName = slider.Name;
                         break;
-                    case FanType.GPUFan:
+                    case FanType.Gpu:
                         _currentSettings.GpuFanName = slider.Name;
                         break;
-                    case FanType.IntakeFan:
+                    case FanType.Intake:
                         _currentSettings.IntakeFanName = slider.Name;
                         break;
-                    case FanType.ExhaustFan:
+                    case FanType.Exhaust:
                         _currentSettings.ExhaustFanName = slider.Name;
                         break;
                     default: // Do nothing.
@@ -606,16 +606,16 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
             {
                 switch (slider.Type)
                 {
-                    case FanType.CPUFan:
+                    case FanType.Cpu:
                         _currentSettings.CpuFanReferenceTemp = referenceTemp;
                         break;
-                    case FanType.GPUFan:
+                    case FanType.Gpu:
                         _currentSettings.GpuFanReferenceTemp = referenceTemp;
                         break;
-                    case FanType.IntakeFan:
+                    case FanType.Intake:
                         _currentSettings.IntakeFanReferenceTemp = referenceTemp;
                         break;
-                    case FanType.ExhaustFan:
+                    case FanType.Exhaust:
                         _currentSettings.ExhaustFanReferenceTemp = referenceTemp;
                         break;
                     default: // Do nothing.
@@ -884,7 +884,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
                 for (int j = 0; j < LightingBoardSliderCollection.Count; ++j)
                 {
                     // Lighting board headers carry no name and are always visible.
-                    pinHeaders.Add(new PinHeader() { Margin = thickness[j].Item1, Type = FanType.Lighting, Name = thickness[j].Item2, IsVisible = true }); ;
+                    pinHeaders.Add(new PinHeader() { Margin = thickness[j].Item1, Type = FanType.LightingBoard, Name = thickness[j].Item2, IsVisible = true }); ;
                 }
                 return pinHeaders;
             }
@@ -894,7 +894,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
                 this.LogInfo($"pin[{i}]: {FanTypeList[i]}");
                 // Undefined fan types keep their position slot but are hidden, so pin index still
                 // equals fan index.
-                pinHeaders.Add(new PinHeader() { Margin = thickness[i].Item1, Type = FanTypeList[i], Name = thickness[i].Item2, IsVisible = FanTypeList[i] != FanType.Undefined });
+                pinHeaders.Add(new PinHeader() { Margin = thickness[i].Item1, Type = FanTypeList[i], Name = thickness[i].Item2, IsVisible = FanTypeList[i] != FanType.Unsupported });
             }
             return pinHeaders;
         }
@@ -1099,7 +1099,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
                             // GPU fans keep the previous slider's temperature range, or the 50–100
                             // default, since their own table is not read here; the values also
                             // carry over between loop iterations.
-                            if(slider.Type != FanType.GPUFan && settings.FanList[slider.Index].CustomFanCurve != null && settings.FanList[slider.Index].CustomFanCurve.DtCustomTable != null && settings.FanList[slider.Index].CustomFanCurve.DtCustomTable.TemperatureTable != null && settings.FanList[slider.Index].CustomFanCurve.DtCustomTable.TemperatureTable.Count > 0)
+                            if(slider.Type != FanType.Gpu && settings.FanList[slider.Index].CustomFanCurve != null && settings.FanList[slider.Index].CustomFanCurve.DtCustomTable != null && settings.FanList[slider.Index].CustomFanCurve.DtCustomTable.TemperatureTable != null && settings.FanList[slider.Index].CustomFanCurve.DtCustomTable.TemperatureTable.Count > 0)
                             {
                                 temperatureLowest = settings.FanList[slider.Index].CustomFanCurve.DtCustomTable.TemperatureTable.First();
                                 temperatureHighest = settings.FanList[slider.Index].CustomFanCurve.DtCustomTable.TemperatureTable.Last();

@@ -344,8 +344,14 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             isNewSettings = true;
             if (storage?.GetValue("FanList") is string json && !string.IsNullOrEmpty(json))
             {
-                settings.FanList = JsonConvert.DeserializeObject<List<FanSettingsDT>>(json) ?? settings.FanList;
+                settings.FanList = JsonConvert.DeserializeObject<System.Collections.ObjectModel.ObservableCollection<FanSettingsDT>>(json) ?? settings.FanList;
                 isNewSettings = false;
+            }
+            // Settings stored as a per-fan list are the V4 form; the lighting board fans are kept under their own name.
+            settings.HasMigratedToV4 = !isNewSettings;
+            if (storage?.GetValue("LightingBoardFanList") is string lightingJson && !string.IsNullOrEmpty(lightingJson))
+            {
+                settings.LightingBoardFanList = JsonConvert.DeserializeObject<System.Collections.ObjectModel.ObservableCollection<FanSettingsDT>>(lightingJson);
             }
             return settings;
         }

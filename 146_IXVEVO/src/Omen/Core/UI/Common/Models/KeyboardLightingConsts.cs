@@ -43,7 +43,8 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
             Apply,
             Discard,
             Restore,
-            Reset
+            Reset,
+            Ok
         }
 
         public enum CurZone
