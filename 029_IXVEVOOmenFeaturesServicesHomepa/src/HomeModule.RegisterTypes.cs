@@ -1,3 +1,4 @@
+using IXVEVO.Omen.Features.Services.Homepage.Module.Models;
 using Prism.Ioc;
 
 namespace IXVEVO.Omen.Features.Services.Homepage.Module
@@ -5,10 +6,11 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Module
     public partial class HomeModule
     {
         /// <summary>
-        /// The module registers no types: OnInitialized creates its view directly.
+        /// One home model is shared by the vitals widgets (CPU, GPU and memory panels).
         /// </summary>
         public void RegisterTypes(IContainerRegistry containerRegistry)
         {
+            containerRegistry.RegisterSingleton<IHomeControlModel, HomeControlModel>();
         }
     }
 }

@@ -36,6 +36,8 @@ using IXVEVO.Omen.Core.UI.Common.Utilities;
 using IXVEVO.Omen.Core.UI.Controls.Factories.Widgets;
 using IXVEVO.Omen.Core.UI.Controls.Models.Widgets;
 using IXVEVO.Omen.Core.Utilities;
+using Constants = IXVEVO.Omen.Core.Utilities.Constants;
+using WebBrowserHelper = IXVEVO.Omen.Core.UI.Browser.Utilities.WebBrowserHelper;
 using IXVEVO.Omen.Core.Utilities.Extensions;
 using IXVEVO.Omen.Core.Utilities.RegistryProvider;
 using IXVEVO.Omen.Core.Utilities.Settings;
@@ -899,7 +901,7 @@ namespace IXVEVO.Omen.Application.Foreground.App
             {
                 IsProd = true,
                 IsOCC = true,
-                Descriptor = ConstantsUnifiedLogin.AppDescriptor.OCC,
+                Descriptor = ConstantsUnifiedLogin.AppDescriptor.OMEN,
                 AnalyticsTrackEvent = AnalyticsService.AnaLibTrackEvent,
                 VSAppCenterConfigValue = appCenterConfigValue,
                 IsPrivacyConsentGiven = privacyConfiguration.IsAnalyticsEnabled
@@ -1794,7 +1796,7 @@ namespace IXVEVO.Omen.Application.Foreground.App
                 // The menu item is added before the module is initialized.
                 Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    SetDeviceFeatureMenuItemToMenuModule(DeviceEnums.DeviceFeature.Overclock);
+                    SetDeviceFeatureMenuItemToMenuModule(DeviceEnums.DeviceFeature.Overclocking);
                     InitializeModuleByType(typeof(AMDCurveOptimizerModule.AMDCurveOptimizerModule));
                 }));
             }

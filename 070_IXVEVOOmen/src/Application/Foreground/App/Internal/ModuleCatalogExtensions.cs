@@ -294,11 +294,11 @@ namespace IXVEVO.Omen.Application.Foreground.App.Internal
             // Welcome is shown only until privacy setup is complete and only when the toggle
             // allows it.
             moduleCatalog.AddModule<WelcomeModule>(!privacyConfiguration.IsComplete && featureToggle.ShouldEnableWelcomeModule());
-            moduleCatalog.AddModule<PrivacyModule>();
+            moduleCatalog.AddModule<Features.Services.Onboarding.Privacy.Module.PrivacyModule>();
             moduleCatalog.AddModule<SuperInstallerModule>();
             moduleCatalog.AddModule<StoreUpdateModule>();
             moduleCatalog.AddModule<ValidationModule>();
-            moduleCatalog.AddModule<NotificationModule>();
+            moduleCatalog.AddModule<Features.Services.Notifications.Module.NotificationModule>();
             // Profiles is the analytics name; the module itself is registered as PrimeModule.
             moduleCatalog.AddModule<PrimeModule>("Profiles");
 
@@ -335,7 +335,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.Internal
 
             moduleCatalog.AddOnDemandModule<GameLauncherModule>(featureToggle.ShouldEnableGameLauncher());
 
-            moduleCatalog.AddOnDemandModule<ImageGalleryModule>();
+            moduleCatalog.AddOnDemandModule<Features.Services.Gallery.Module.ImageGalleryModule>();
             moduleCatalog.AddModule<LaunchModule>();
         }
 

@@ -92,7 +92,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
                     Email = "crash@feedback.example",
                     Name = "OMEN App Crash",
                     Subject = "[Crash]",
-                    Type = FeedbackType.FeedBack,
+                    Type = FeedbackType.feedback,
                     Version = Assembly.GetExecutingAssembly().GetName().Version.ToString()
                 },
                     (feedbackStatus) =>
