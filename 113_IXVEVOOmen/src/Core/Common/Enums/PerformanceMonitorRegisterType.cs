@@ -27,11 +27,6 @@ namespace IXVEVO.Omen.Core.Common.Enums
         // Memory usage registration the game data collection (087) sends; no monitor pipe serves it, so
         // RegisterPerformanceMonitoring leaves it unmatched (087 reads RAM itself).
         RAM,
-        // Names 200 ArticunoLightingModule uses for the simple GPU (0) and CPU (1) registrations.
-        PERF_MON_REGISTER_GPU = GPU_SIMPLE,
-        PERF_MON_REGISTER_CPU = CPU_SIMPLE,
-        GpuTempUsage = GPU_SIMPLE,
-        CpuTempUsage = CPU_SIMPLE,
         // Names the overlay widget plug-ins use: System Vitals (122), its compact view (084), fan monitor (170).
         GPU_GetStatus = GPU_SIMPLE,
         CPU_GetStatus = CPU_SIMPLE,

@@ -14,11 +14,6 @@ namespace IXVEVO.Omen.Core.Common.Events
             return pubSubEvent.Subscribe(action, threadOption, keepSubscriberReferenceAlive, filter);
         }
 
-        public static SubscriptionToken Subscribe<TPayload>(PubSubEvent<TPayload> pubSubEvent, Action<TPayload> action, Predicate<TPayload> filter)
-        {
-            return Subscribe(pubSubEvent, action, ThreadOption.PublisherThread, false, filter);
-        }
-
         public static void Unsubscribe<TPayload>(PubSubEvent<TPayload> pubSubEvent, Action<TPayload> action)
         {
             pubSubEvent.Unsubscribe(action);

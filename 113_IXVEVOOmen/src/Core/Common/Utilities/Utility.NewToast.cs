@@ -1,7 +1,6 @@
 using IXVEVO.Omen.Core.Common.Enums;
 using Microsoft.Toolkit.Uwp.Notifications;
 using System;
-using System.IO;
 using Windows.Foundation;
 using Windows.UI.Notifications;
 
@@ -31,41 +30,8 @@ namespace IXVEVO.Omen.Core.Common.Utilities
                         builder.AddText(line);
                     }
                 }
-                if (!string.IsNullOrEmpty(imagePath) && File.Exists(imagePath))
-                {
-                    builder.AddAppLogoOverride(new Uri(imagePath));
-                }
-                foreach (var button in toastButtons ?? new ToastButton[0])
-                {
-                    builder.AddButton(button);
-                }
-                if (millisecondsTimeOffset != 0)
-                {
-                    builder.AddCustomTimeStamp(DateTime.Now.AddMilliseconds(millisecondsTimeOffset));
-                }
-                builder.SetToastScenario(toastScenario);
-                var content = builder.GetToastContent();
-                if (!string.IsNullOrEmpty(launchString))
-                {
-                    content.Launch = launchString;
-                }
-                var toast = new ToastNotification(content.GetXml())
-                {
-                    Tag = toastTag ?? tag.ToString(),
-                    Group = toastGroup ?? tag.ToString()
-                };
-                if (!string.IsNullOrEmpty(remoteId))
-                {
-                    toast.RemoteId = remoteId;
-                }
-                if (!allowTimeOut)
-                {
-                    toast.ExpirationTime = null;
-                }
-                if (toastActivatedCallback != null) toast.Activated += toastActivatedCallback;
-                if (toastDismissedCallback != null) toast.Dismissed += toastDismissedCallback;
-                if (toastFailedCallback != null) toast.Failed += toastFailedCallback;
-                ToastNotificationManagerCompat.CreateToastNotifier().Show(toast);
+                ShowToast(builder, imagePath, tag, allowTimeOut, toastButtons, toastScenario, remoteId, toastTag, toastGroup, launchString, millisecondsTimeOffset,
+                    toastActivatedCallback, toastDismissedCallback, toastFailedCallback);
             }
             catch (Exception ex)
             {

@@ -225,50 +225,64 @@ namespace IXVEVO.Omen.Core.Common.Utilities
                 {
                     builder.AddText(content2);
                 }
-                if (!string.IsNullOrEmpty(imagePath) && File.Exists(imagePath))
-                {
-                    builder.AddAppLogoOverride(new Uri(imagePath));
-                }
                 if (!string.IsNullOrEmpty(heroImagePath))
                 {
                     builder.AddHeroImage(new Uri(heroImagePath));
                 }
-                foreach (var button in toastButtons ?? new ToastButton[0])
-                {
-                    builder.AddButton(button);
-                }
-                if (millisecondsTimeOffset != 0)
-                {
-                    builder.AddCustomTimeStamp(DateTime.Now.AddMilliseconds(millisecondsTimeOffset));
-                }
-                builder.SetToastScenario(toastScenario);
-                var content = builder.GetToastContent();
-                if (!string.IsNullOrEmpty(launchString))
-                {
-                    content.Launch = launchString;
-                }
-                var toast = new ToastNotification(content.GetXml())
-                {
-                    Tag = toastTag ?? tag.ToString(),
-                    Group = toastGroup ?? tag.ToString()
-                };
-                if (!string.IsNullOrEmpty(remoteId))
-                {
-                    toast.RemoteId = remoteId;
-                }
-                if (!allowTimeOut)
-                {
-                    toast.ExpirationTime = null;
-                }
-                if (toastActivatedCallback != null) toast.Activated += toastActivatedCallback;
-                if (toastDismissedCallback != null) toast.Dismissed += toastDismissedCallback;
-                if (toastFailedCallback != null) toast.Failed += toastFailedCallback;
-                ToastNotificationManagerCompat.CreateToastNotifier().Show(toast);
+                ShowToast(builder, imagePath, tag, allowTimeOut, toastButtons, toastScenario, remoteId, toastTag, toastGroup, launchString, millisecondsTimeOffset,
+                    toastActivatedCallback, toastDismissedCallback, toastFailedCallback);
             }
             catch (Exception ex)
             {
                 OMENEventSource.Log.Error($"SendToast({tag}): {ex.Message}");
             }
+        }
+
+        /// <summary>
+        /// Adds the logo, buttons, time stamp and scenario to the built text, sets tag, group, remote id,
+        /// launch string and callbacks, and shows the toast.
+        /// </summary>
+        private static void ShowToast(ToastContentBuilder builder, string imagePath, ToastTag tag, bool allowTimeOut, ToastButton[] toastButtons, ToastScenario toastScenario,
+            string remoteId, string toastTag, string toastGroup, string launchString, int millisecondsTimeOffset,
+            TypedEventHandler<ToastNotification, object> toastActivatedCallback,
+            TypedEventHandler<ToastNotification, ToastDismissedEventArgs> toastDismissedCallback,
+            TypedEventHandler<ToastNotification, ToastFailedEventArgs> toastFailedCallback)
+        {
+            if (!string.IsNullOrEmpty(imagePath) && File.Exists(imagePath))
+            {
+                builder.AddAppLogoOverride(new Uri(imagePath));
+            }
+            foreach (var button in toastButtons ?? new ToastButton[0])
+            {
+                builder.AddButton(button);
+            }
+            if (millisecondsTimeOffset != 0)
+            {
+                builder.AddCustomTimeStamp(DateTime.Now.AddMilliseconds(millisecondsTimeOffset));
+            }
+            builder.SetToastScenario(toastScenario);
+            var content = builder.GetToastContent();
+            if (!string.IsNullOrEmpty(launchString))
+            {
+                content.Launch = launchString;
+            }
+            var toast = new ToastNotification(content.GetXml())
+            {
+                Tag = toastTag ?? tag.ToString(),
+                Group = toastGroup ?? tag.ToString()
+            };
+            if (!string.IsNullOrEmpty(remoteId))
+            {
+                toast.RemoteId = remoteId;
+            }
+            if (!allowTimeOut)
+            {
+                toast.ExpirationTime = null;
+            }
+            if (toastActivatedCallback != null) toast.Activated += toastActivatedCallback;
+            if (toastDismissedCallback != null) toast.Dismissed += toastDismissedCallback;
+            if (toastFailedCallback != null) toast.Failed += toastFailedCallback;
+            ToastNotificationManagerCompat.CreateToastNotifier().Show(toast);
         }
 
         /// <summary>

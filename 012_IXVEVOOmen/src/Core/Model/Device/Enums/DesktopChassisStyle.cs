@@ -16,10 +16,5 @@ namespace IXVEVO.Omen.Core.Model.Device.Enums
         White_Glass,
         Grey
         ,
-        // Names 200 ArticunoLightingModule uses (colour and material swapped).
-        GlassBlack = Black_Glass,
-        GlassWhite = White_Glass,
-        MetalBlack = Black_Metal,
-        MetalWhite = White_Metal
     }
 }

@@ -30,11 +30,5 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Enums
         Outwards = DIRECTION_OUTWARD,
         Right = DIRECTION_LEFT_TO_RIGHT,
         Up = DIRECTION_UP,
-        // Names 200 ArticunoLightingModule uses.
-        Counterclockwise = DIRECTION_COUNTER_CLOCKWISE,
-        LeftToRight = DIRECTION_LEFT_TO_RIGHT,
-        RightToLeft = DIRECTION_RIGHT_TO_LEFT,
-        LEFT = Left,
-        RIGHT = Right,
     };
 }

@@ -14,9 +14,5 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Enums
         Slow = LED_RUN_SPEED_SLOW,
         Medium = LED_RUN_SPEED_MEDIUM,
         Fast = LED_RUN_SPEED_FAST,
-        // Names 200 ArticunoLightingModule uses.
-        SLOW = LED_RUN_SPEED_SLOW,
-        NORMAL = LED_RUN_SPEED_MEDIUM,
-        FAST = LED_RUN_SPEED_FAST,
     };
 }

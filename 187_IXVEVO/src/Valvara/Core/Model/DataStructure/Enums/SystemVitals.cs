@@ -18,19 +18,6 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Enums
         CPUTemperature = CpuTemperature,
         GPUPersentage = GpuUtilization,
         GPUTemperature = GpuTemperature,
-        // Names 200 ArticunoLightingModule uses (one spelling per file).
-        Cpu = CpuUtilization,
-        Gpu = GpuUtilization,
-        CpuTMP = CpuTemperature,
-        GpuTMP = GpuTemperature,
-        CPU_Utilization = CpuUtilization,
-        GPU_Utilization = GpuUtilization,
-        CPU_Temperature = CpuTemperature,
-        GPU_Temperature = GpuTemperature,
-        UsageCPU = CpuUtilization,
-        UsageGPU = GpuUtilization,
-        TemperatureCPU = CpuTemperature,
-        TemperatureGPU = GpuTemperature,
     };
 
     public enum SystemVitalsPreset

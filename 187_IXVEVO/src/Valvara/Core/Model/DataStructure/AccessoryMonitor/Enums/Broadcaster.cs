@@ -9,21 +9,5 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         Child,
         All_Broadcaster = 2,
         None,
-        // Senders of the lighting pages of 200 ArticunoLightingModule (values follow on).
-        Unknown,
-        Default,
-        Device,
-        Driver,
-        MainWindow,
-        Memory,
-        Orisa,
-        OrisaChassis,
-        Presentation,
-        Snowball2,
-        Article2,
-        LightingFeature,
-        LightingTabChanged,
-        ArticunoLightingControl,
-        ArticunoLightingService,
     }
 }

@@ -37,9 +37,5 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Enums.Lighting.McuChassis
         Wake,
         Sleep
         ,
-        // Page states of 200 ArticunoLightingModule: one setting for awake and asleep, and
-        // wake/sleep choice switched off.
-        WakeAndSleep,
-        CustomDisable
     }
 }

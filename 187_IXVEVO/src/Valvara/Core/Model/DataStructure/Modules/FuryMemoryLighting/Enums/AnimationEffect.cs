@@ -14,10 +14,5 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Modules.FuryMemoryLighting.Enums
         Autopilot = Breathing,
         Throb = ColorCycle,
         Spectrum = Flame,
-        // Names 200 ArticunoLightingModule (MemoryLightingItem) uses.
-        WAVE = Wave,
-        BREATHING = Breathing,
-        BLINKING = Blinking,
-        COLOR_CYCLE = ColorCycle
     }
 }
