@@ -265,7 +265,7 @@ namespace IXVEVO.Omen.Background.MegaDriveBg
 
         private void ResetLighting(IntPtr handle)
         {
-            var setting = MonitorVCPConfiguration.GetLightingMode(LightingZone.Primary,
+            var setting = MonitorVCPConfiguration.GetLightingMode(LightingZone.Single,
                 DisplayProductEnum.MegaDrive, handle);
             if (setting == null)
             {
@@ -280,9 +280,9 @@ namespace IXVEVO.Omen.Background.MegaDriveBg
             {
                 vcpVal = (uint)DisplayDDCVCP.LightingValue.SOLID_ALL_WHILE;
             }
-            else if (setting.Item1 == LightingMode.Dynamic)
+            else if (setting.Item1 == LightingMode.Animation)
             {
-                if (setting.Item2 == AnimationEffect.Waves)
+                if (setting.Item2 == AnimationEffect.Wave)
                 {
                     vcpVal = (uint)DisplayDDCVCP.LightingValue.WAVES_ALL_WHITE;
                 }

@@ -27,9 +27,7 @@ using System.Threading.Tasks;
 using System.Timers;
 using System.Windows.Interop;
 using Media = System.Windows.Media;
-using static IXVEVO.Omen.Core.Model.DataStructure.Enums.CommonLightingSharedConfigsValueNames;
-using static IXVEVO.Omen.Core.Model.DataStructure.Enums.CommonLightingSharedConfigsValueNames.SystemVitalsKeys;
-using static IXVEVO.Omen.Core.Model.DataStructure.Modules.ArticunoLighting.Enums.SnowballLightingDataKeys;
+using IXVEVO.Omen.Core.Model.DataStructure.Modules.ArticunoLighting.Const;
 
 namespace IXVEVO.Omen.Background.DaisyChainLightingBg;
 
@@ -131,7 +129,7 @@ public class DaisyChainLightingControl
             SqDaisyChainControl.RegisterFanChange(FanChange);
 
             // detect a connected accessory.
-            if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Close_Net_SqDualFanCooler))
+            if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Fan_DaisyChain))
             {
                 SqDaisyChainControl.IsAttached = true;
             }
@@ -149,7 +147,7 @@ public class DaisyChainLightingControl
 
     private void DeviceChangeEventHandler(DeviceChangeEventObject obj)
     {
-        if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Close_Net_SqDualFanCooler))
+        if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Fan_DaisyChain))
         {
             this.LogInfo("DeviceChangeEventHandler: Attached = true");
             SqDaisyChainControl.IsAttached = true;
@@ -187,12 +185,12 @@ public class DaisyChainLightingControl
 
             List<SqFan> fans = SqDaisyChainControl.FanList.FindAll(x => x.PortNumber == i);
 
-            byte fanCount = Convert.ToByte(_globalStorage.GetValue(portName, ArticunoLightingDataStructureHelper.FanCount));
+            byte fanCount = Convert.ToByte(_globalStorage.GetValue(portName, RegistryConst.FanCount));
 
             for (byte j = 0; j < fanCount; j++)
             {
-                string zoneNumberKey = $"{ArticunoLightingDataStructureHelper.ZoneNumber}{i}";
-                string rotateKey = $"{ArticunoLightingDataStructureHelper.Rotate}{i}";
+                string zoneNumberKey = $"{RegistryConst.ZoneNumber}{i}";
+                string rotateKey = $"{RegistryConst.Rotate}{i}";
 
                 int deviceIdValue = Convert.ToInt32(_globalStorage.GetValue(portName, zoneNumberKey));
                 int rotate = Convert.ToInt32(_globalStorage.GetValue(portName, rotateKey));
@@ -216,12 +214,12 @@ public class DaisyChainLightingControl
     {
         this.LogInfo("DetectConnectedDevice Entry");
 
-        var first = _globalStorage.IsExist(ArticunoLightingDataStructureHelper.FanCount); // Indicate it's first startup. There're records in DB.
+        var first = _globalStorage.IsExist(RegistryConst.FanCount); // Indicate it's first startup. There're records in DB.
         var fanCount = 0;
 
         if (first)
         {
-            fanCount = Convert.ToByte(_globalStorage.GetValue(ArticunoLightingDataStructureHelper.FanCount));
+            fanCount = Convert.ToByte(_globalStorage.GetValue(RegistryConst.FanCount));
         }
 
         /// Do not need rewrite the Rotate property
@@ -256,30 +254,30 @@ public class DaisyChainLightingControl
 
         for (byte i = 0; i <= 1; i++)
         {
-            string portName = $"{ArticunoLightingDataStructureHelper.Port}{i}";
+            string portName = $"Port{i}";
 
             if (portNames.Contains(portName))
             {
                 // Deleting the whole port subkey first means values from fans that are no longer
                 // connected do not remain next to the new ones.
-                _globalStorage.DeleteSubKey($"{ArticunoLightingDataStructureHelper.Port}{i}");
+                _globalStorage.DeleteSubKey($"Port{i}");
             }
 
-            _globalStorage.SetValue(portName, ArticunoLightingDataStructureHelper.FanCount, fanListPerPort[i].Count);
+            _globalStorage.SetValue(portName, RegistryConst.FanCount, fanListPerPort[i].Count);
             this.LogInfo($"DetectConnectedDevice {portName}, Fan count = {fanListPerPort[i].Count}");
 
             foreach (var fan in fanListPerPort[i])
             {
                 // These per-fan keys are suffixed with FanNumber. Every fan gets the Rainbow10 LED
                 // count, the Snowball device type and a rotation of 0.
-                string zoneNumberKey = $"{ArticunoLightingDataStructureHelper.ZoneNumber}{fan.FanNumber}";
-                string ledCountKey = $"{ArticunoLightingDataStructureHelper.LedCount}{fan.FanNumber}";
-                string deviceTypeKey = $"{ArticunoLightingDataStructureHelper.DeviceType}{fan.FanNumber}";
-                string rotateKey = $"{ArticunoLightingDataStructureHelper.Rotate}{fan.FanNumber}";
+                string zoneNumberKey = $"{RegistryConst.ZoneNumber}{fan.FanNumber}";
+                string ledCountKey = $"{RegistryConst.LedCount}{fan.FanNumber}";
+                string deviceTypeKey = $"{RegistryConst.DeviceType}{fan.FanNumber}";
+                string rotateKey = $"{RegistryConst.Rotate}{fan.FanNumber}";
 
                 _globalStorage.SetValue(portName, zoneNumberKey, fan.ZoneNumber);
-                _globalStorage.SetValue(portName, ledCountKey, (int)ArgbGen2ZoneLedCount.Rainbow10);
-                _globalStorage.SetValue(portName, deviceTypeKey, (int)ArgbGen2ZoneDeviceType.ArgbGen2Snowball);
+                _globalStorage.SetValue(portName, ledCountKey, SqDaisyChainControl.MAX_LED_NUMBER);
+                _globalStorage.SetValue(portName, deviceTypeKey, 1 /* LightingDeviceType.Fan of 200 ArticunoLightingModule */);
                 _globalStorage.SetValue(portName, rotateKey, 0);
                 this.LogInfo($"DetectConnectedDevice port = {fan.PortNumber}, fan = {fan.FanNumber}, zone = {fan.ZoneNumber}");
             }
@@ -290,7 +288,7 @@ public class DaisyChainLightingControl
         // previously stored total in place.
         if (SqDaisyChainControl.FanList.Count != 0)
         {
-            _globalStorage.SetValue(ArticunoLightingDataStructureHelper.FanCount, SqDaisyChainControl.FanList.Count);
+            _globalStorage.SetValue(RegistryConst.FanCount, SqDaisyChainControl.FanList.Count);
             this.LogInfo($"DetectConnectedDevice total fans count = {SqDaisyChainControl.FanList.Count}");
         }
     }
@@ -324,7 +322,7 @@ public class DaisyChainLightingControl
         var currentSnowBallConfig = GetSnowballCustomLighting();
         // A missing IsEasyMode value counts as easy mode, and every fan then uses the single
         // "EasyMode" configuration.
-        if (_storage.GetValue(IsEasyMode) == null || Convert.ToBoolean(_storage.GetValue(IsEasyMode)))
+        if (_storage.GetValue(RegistryConst.IsEasyMode) == null || Convert.ToBoolean(_storage.GetValue(RegistryConst.IsEasyMode)))
         {
             lightingData = allZoneClearColor;
         }
@@ -345,14 +343,14 @@ public class DaisyChainLightingControl
             if (setAllZoneOff)
             {
                 // Off is sent as mode 32 with brightness, speed and direction all 0.
-                SqDaisyChainControl.SetLighting(data.Key, 32, 0, 0, 0);
+                SqDaisyChainControl.SetLighting(data.Key, 32, 0, 0, 0, null);
             }
             else
             {
                 List<Color> colors = new List<Color>();
                 switch (data.Value.Theme)
                 {
-                    case CommonAnimationTheme.Rainbow:
+                    case CommonAnimationTheme.RAINBOW:
                         colors.Add(Color.FromArgb(255, 0, 0));
                         colors.Add(Color.FromArgb(255, 255, 0));
                         colors.Add(Color.FromArgb(0, 255, 0));
@@ -360,10 +358,10 @@ public class DaisyChainLightingControl
                         colors.Add(Color.FromArgb(0, 0, 255));
                         colors.Add(Color.FromArgb(255, 0, 255));
                         break;
-                    case CommonAnimationTheme.Retro:
-                    case CommonAnimationTheme.Watermelon:
+                    case CommonAnimationTheme.Volcano:
+                    case CommonAnimationTheme.Jungle:
                     case CommonAnimationTheme.Galaxy:
-                    case CommonAnimationTheme.NightFall:
+                    case CommonAnimationTheme.Ocean:
                         foreach (var vColor in LightingAniColorSpeedHelper.ThemeColorTable[data.Value.Theme])
                         {
                             var systemColor = Color.FromArgb(vColor.R, vColor.G, vColor.B);
@@ -401,12 +399,12 @@ public class DaisyChainLightingControl
                 int direction = 0;
                 switch (data.Value.Direction)
                 {
-                    case LedDirections.Forward:
+                    case LedDirections.CounterClockwise:
                         // Forward maps to the counter-clockwise wave and Backward maps to
                         // clockwise. Any other direction sends 0.
                         direction = (int)ArgbGen2WaveDirection.CounterClockwise;
                         break;
-                    case LedDirections.Backward:
+                    case LedDirections.Clockwise:
                         direction = (int)ArgbGen2WaveDirection.Clockwise;
                         break;
                 }
@@ -414,46 +412,46 @@ public class DaisyChainLightingControl
                 var rotate = SqDaisyChainControl.FanList.FirstOrDefault(x => x.Name == data.Key)?.Rotate;
                 switch (data.Value.LightingMode)
                 {
-                    case ArgbGen2ChassisLightingMode.Oem:
+                    case ArgbGen2ChassisLightingMode.VALVARA:
                         // data.Key is parsed as an Int16, so fan names must be numeric.
                         // rotate.Value requires a fan with that name in FanList. Only Oem,
                         // ZoneRainbow and Snake apply the LED offset before setting the mode.
                         SqDaisyChainControl.SetLedOffset(Convert.ToInt16(data.Key), rotate.Value);
                         SqDaisyChainControl.SetLighting(data.Key, 30, bri, speed, direction, colors);
                         break;
-                    case ArgbGen2ChassisLightingMode.ZoneRainbow:
+                    case ArgbGen2ChassisLightingMode.WAVE:
                         SqDaisyChainControl.SetLedOffset(Convert.ToInt16(data.Key), rotate.Value);
                         SqDaisyChainControl.SetLighting(data.Key, 7, bri, speed, direction, colors);
                         break;
-                    case ArgbGen2ChassisLightingMode.Breathing:
+                    case ArgbGen2ChassisLightingMode.BREATHING:
                         SqDaisyChainControl.SetLighting(data.Key, 2, bri, speed, direction, colors);
                         break;
-                    case ArgbGen2ChassisLightingMode.Color:
+                    case ArgbGen2ChassisLightingMode.COLOR_CYCLE:
                         SqDaisyChainControl.SetLighting(data.Key, 4, bri, speed, direction, colors);
                         break;
                     case ArgbGen2ChassisLightingMode.IdleMode:
                         SqDaisyChainControl.SetLighting(data.Key, 31, bri, speed, direction, colors);
                         break;
-                    case ArgbGen2ChassisLightingMode.Snake:
+                    case ArgbGen2ChassisLightingMode.SPIRAL:
                         SqDaisyChainControl.SetLedOffset(Convert.ToInt16(data.Key), rotate.Value);
                         SqDaisyChainControl.SetLighting(data.Key, 6, bri, speed, direction, colors);
                         break;
-                    case ArgbGen2ChassisLightingMode.SingleColor:
+                    case ArgbGen2ChassisLightingMode.STATIC:
                         colors.Clear();
                         colors.Add(Color.FromArgb(data.Value.Color.R, data.Value.Color.G, data.Value.Color.B));
                         // bSucceed is assigned only in the SingleColor case, so a failure is
                         // logged only for results returned from that call.
                         bSucceed = SqDaisyChainControl.SetLighting(data.Key, 3, bri, speed, direction, colors);
                         break;
-                    case ArgbGen2ChassisLightingMode.UserControl:
+                    case ArgbGen2ChassisLightingMode.OFF:
                         SqDaisyChainControl.SetLighting(data.Key, 32, bri, speed, direction, colors);
                         break;
                     // AudioPulse and SystemVitals zones are only collected here. Their worker
                     // threads start after the loop, each driving all collected zones at once.
-                    case ArgbGen2ChassisLightingMode.AudioPulse:
+                    case ArgbGen2ChassisLightingMode.MUSIC:
                         lightingDatas.Add(Tuple.Create(data.Key, data.Value));
                         break;
-                    case ArgbGen2ChassisLightingMode.SystemVitals:
+                    case ArgbGen2ChassisLightingMode.SYSTEM_VITALS:
                         systemVitalsLightingDatas.Add(Tuple.Create(data.Key, data.Value));
                         break;
                     default:
@@ -502,7 +500,7 @@ public class DaisyChainLightingControl
         // If no stored JSON exists, a default SnowballLightingData is returned. Null JSON members
         // are ignored, so those members keep their defaults.
         SnowballLightingData data = new SnowballLightingData(false);
-        var json = _storage.GetValue(keyName, LightingData);
+        var json = _storage.GetValue(keyName, RegistryConst.LightingData);
         if (json != null)
         {
             data = DeserializeData<SnowballLightingData>(json.ToString());
@@ -521,7 +519,7 @@ public class DaisyChainLightingControl
     public Dictionary<string, SnowballLightingData> GetSnowballCustomLighting()
     {
         Dictionary<string, SnowballLightingData> lightingData = new Dictionary<string, SnowballLightingData>();
-        string customLightingKeyName = CommonLightingSharedConfigsValueNames.LightingKeys.CustomLighting;
+        string customLightingKeyName = @"CustomLighting";
         // With no CustomLighting subkeys at all, each fan gets default data instead of reading
         // storage.
         if (_storage.GetSubKeyNames(customLightingKeyName).Length == 0)
@@ -616,7 +614,7 @@ public class DaisyChainLightingControl
                                 // 0.
                                 value = (byte)lowValue;
                                 break;
-                            case AudioPulse.Mid:
+                            case AudioPulse.Treble:
                                 value = (byte)highValue;
                                 break;
                         }
@@ -659,16 +657,16 @@ public class DaisyChainLightingControl
 
                         switch (lightingVitalsData.Item2.SystemVitals)
                         {
-                            case Core.Model.DataStructure.Enums.SystemVitals.CpuUsagePercent:
+                            case Core.Model.DataStructure.Enums.SystemVitals.CpuUtilization:
                                 value = _cpu_Perf_Data.UsageInt;
                                 break;
-                            case Core.Model.DataStructure.Enums.SystemVitals.GpuUsagePercent:
+                            case Core.Model.DataStructure.Enums.SystemVitals.GpuUtilization:
                                 value = _gpu_Perf_Data.UsageInt;
                                 break;
-                            case Core.Model.DataStructure.Enums.SystemVitals.CpuTemp:
+                            case Core.Model.DataStructure.Enums.SystemVitals.CpuTemperature:
                                 value = _cpu_Perf_Data.TemperatureInt;
                                 break;
-                            case Core.Model.DataStructure.Enums.SystemVitals.GpuTemp:
+                            case Core.Model.DataStructure.Enums.SystemVitals.GpuTemperature:
                                 value = _gpu_Perf_Data.TemperatureInt;
                                 break;
                             default:
@@ -767,7 +765,7 @@ public class DaisyChainLightingControl
         }
         await Task.Delay(TimeSpan.FromMilliseconds(300));
         ResetLighting(false);
-        _devicePreviewAction.Invoke(SnowballEvent.EvIdentifyDevice, deviceId);
+        _devicePreviewAction.Invoke(SnowballEvent.IdentifyDeviceCompleted, deviceId);
     }
 
     private System.Timers.Timer _previewTimer;
@@ -818,7 +816,7 @@ public class DaisyChainLightingControl
         List<Color> colors = new List<Color>();
         // Exactly one LED, the one at index rotate, is red among the Rainbow10 LEDs. A rotate
         // value outside that range shows every LED black.
-        for (int i = 0; i < (int)ArgbGen2ZoneLedCount.Rainbow10; i++)
+        for (int i = 0; i < SqDaisyChainControl.MAX_LED_NUMBER; i++)
         {
             if (i == rotate)
             {
@@ -830,7 +828,7 @@ public class DaisyChainLightingControl
             }
         }
         SqDaisyChainControl.SetPerLedColor(deviceId, colors);
-        _devicePreviewAction.Invoke(SnowballEvent.EvRotate, deviceId);
+        _devicePreviewAction.Invoke(SnowballEvent.SetRotateCompleted, deviceId);
     }
 
     /// <summary>

@@ -77,27 +77,27 @@ namespace IXVEVO.Omen.Background.DaisyChainLightingBg
                 this.LogInfo($"Command: {cmd}");
                 switch (cmd)
                 {
-                    case SnowballEvent.EventPowerOn:
+                    case SnowballEvent.ACD_POWER_ON:
                     case SnowballEvent.EventS3ResumeDC:
                     case SnowballEvent.EventResumeAC:
                         ResetLighting();
                         break;
                     // After sleep the chain is re-scanned before the settings app is told, so the
                     // app reads the fresh device list.
-                    case SnowballEvent.EventS3Resume:
+                    case SnowballEvent.ScanDevice:
                         this.LogInfo("Re-scan device");
                         lightingControl.DetectConnectedDevice();
                         await pipeclient.SendMsgAsync(e);
                         break;
                     // Re-scan and reset happen before the message is echoed back, so the app sees
                     // the applied state.
-                    case SnowballEvent.EventDeviceConfigure:
+                    case SnowballEvent.ScanPortDevice:
                         var deviceId = Convert.ToInt32(e.SendParameter);
                         lightingControl.DetectConnectedDevice();
                         lightingControl.ResetLighting();
                         await pipeclient.SendMsgAsync(e);
                         break;
-                    case SnowballEvent.EventIdentifyDevice:
+                    case SnowballEvent.UpdateDevice:
                         var deviceInfo = Convert.ToInt32(e.SendParameter);
                         lightingControl.DetectConnectedDevice();
                         lightingControl.ResetLighting();
@@ -107,11 +107,11 @@ namespace IXVEVO.Omen.Background.DaisyChainLightingBg
                         lightingControl.DetectConnectedDevice();
                         lightingControl.ResetLighting();
                         break;
-                    case SnowballEvent.EventStartIdentifyDevice:
+                    case SnowballEvent.IdentifyDevice:
                         var data = Convert.ToInt32(e.SendParameter);
                         await lightingControl.IdentifyDevice(data);
                         break;
-                    case SnowballEvent.EventRotateDevice:
+                    case SnowballEvent.SetRotate:
                         // SendParameter carries JSON with DeviceID and Rotate.
                         var rotateData = JsonConvert.DeserializeObject<SnowballDeviceConfigData>(e.SendParameter.ToString());
                         await lightingControl.SetRotate(rotateData.DeviceID, rotateData.Rotate);
@@ -195,7 +195,7 @@ namespace IXVEVO.Omen.Background.DaisyChainLightingBg
             if (pipeclient.IsServerExist())
             {
                 var msg = new PerseusRevMsg();
-                msg.FuncType = (int)SnowballEvent.EventAduioVisualization;
+                msg.FuncType = (int)SnowballEvent.AudioData;
                 msg.SendParameter = JsonConvert.SerializeObject(audioDatas);
                 // Not awaited so the audio callback is never held up by the pipe.
                 pipeclient.SendMsgAsync(msg);
@@ -220,7 +220,7 @@ namespace IXVEVO.Omen.Background.DaisyChainLightingBg
             Task.Run(async () =>
             {
                 var msg = new PerseusRevMsg();
-                msg.FuncType = (int)SnowballEvent.EventS3Resume;
+                msg.FuncType = (int)SnowballEvent.ScanDevice;
                 await pipeclient.SendMsgAsync(msg);
                 ResetLighting();
             }).Wait();

@@ -51,11 +51,11 @@ namespace IXVEVO.Omen.AutoOverclockingModule
 
                 // GetOCUVViewInModule only returns Mode1, Mode2 or Mode4. Mode1 and Mode2 share
                 // one main view, and Mode4 gets the BIOS variant.
-                if(ocuvView == OCUVGUIView.StandardEnergyMode1 || ocuvView == OCUVGUIView.StandardEnergyMode2)
+                if(ocuvView == OCUVGUIView.CPUOC || ocuvView == OCUVGUIView.BIOSOC)
                 {
                     regionManager.RegisterViewWithRegion("OCMainContentRegion", typeof(AutoUnderVoltageMainControl));
 
-                }else if(ocuvView == OCUVGUIView.StandardEnergyMode4)
+                }else if(ocuvView == OCUVGUIView.BIOSUndervolting)
                 {
                     regionManager.RegisterViewWithRegion("OCMainContentRegion", typeof(AutoUnderVoltageMainBIOSControl));
                 }
@@ -64,7 +64,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule
                 {
                     // Only Mode2 gets the non-BIOS test mask. Mode1 and Mode4 both fall through to
                     // the BIOS mask.
-                    if (ocuvView == OCUVGUIView.StandardEnergyMode2)
+                    if (ocuvView == OCUVGUIView.BIOSOC)
                     {
                         centerRegion.Add(new UnderVoltageTestMask(), nameof(UnderVoltageTestMask));
                     }
@@ -121,29 +121,29 @@ namespace IXVEVO.Omen.AutoOverclockingModule
         /// </summary>
         private OCUVGUIView GetOCUVViewInModule()
         {
-            var ocuvView = OCUVGUIView.StandardEnergyMode1;
+            var ocuvView = OCUVGUIView.CPUOC;
 
             var ssidInfo = DeviceModel.OmenPlatform.ProductNum.FirstOrDefault(x => x.SSID.Equals(DeviceModel.ThisSystemID));
 
             // && binds tighter than ||, so a platform-wide feature matches even when
             // PlugAbleFeatures is null.
             if(ssidInfo.PlugAbleFeatures != null && 
-                ssidInfo.PlugAbleFeatures.Contains(DeviceFeature.StandardEnergyMode2.ToString()) || 
-                DeviceModel.OmenPlatform.Feature.Contains(DeviceFeature.StandardEnergyMode2.ToString()))
+                ssidInfo.PlugAbleFeatures.Contains(DeviceFeature.OverclockingBIOS.ToString()) || 
+                DeviceModel.OmenPlatform.Feature.Contains(DeviceFeature.OverclockingBIOS.ToString()))
             {
-                ocuvView = OCUVGUIView.StandardEnergyMode2;
+                ocuvView = OCUVGUIView.BIOSOC;
                 //Turn on Standard mode & disable overclocking mode when VBS enable
                 if (UtilitySingleton.Instance.IsVBSEnable || AutoOverclockingSingletonModel.Instance.IsIntelTGLI5)
                 {
-                    ocuvView = OCUVGUIView.StandardEnergyMode4;
+                    ocuvView = OCUVGUIView.BIOSUndervolting;
                 }
             }
 
             if(ssidInfo.PlugAbleFeatures!=null && 
-                ssidInfo.PlugAbleFeatures.Contains(DeviceFeature.StandardEnergyMode4.ToString())||
-                DeviceModel.OmenPlatform.Feature.Contains(DeviceFeature.StandardEnergyMode4.ToString()))
+                ssidInfo.PlugAbleFeatures.Contains(DeviceFeature.BIOSUndervolting.ToString())||
+                DeviceModel.OmenPlatform.Feature.Contains(DeviceFeature.BIOSUndervolting.ToString()))
             {
-                ocuvView = OCUVGUIView.StandardEnergyMode4;
+                ocuvView = OCUVGUIView.BIOSUndervolting;
             }
 
             return ocuvView;

@@ -27,6 +27,8 @@ namespace IXVEVO.Omen.Onboarding.AgeGate
         /// and read back as text.
         /// </summary>
         private const string DEFAULT_TIME_OUT = "48";
+        // value not given by any file; check on hardware
+        private const string CURRENT_REWARDS_USER = "CURRENTREWARDSUSER";
 
         private static readonly AssemblyName s_onboardingAssembly = Assembly.GetExecutingAssembly().GetName();
 
@@ -437,6 +439,43 @@ namespace IXVEVO.Omen.Onboarding.AgeGate
             catch (Exception exception)
             {
                 return exception.Message;
+            }
+        }
+
+        /// <summary>
+        /// Returns the user id that rewards last marked as its current user, or null when none is
+        /// stored.
+        /// </summary>
+        public async Task<string> GetCurrentRewardsUser()
+        {
+            var jsonFile = (JObject)await ReadAndUnHashAgeGateJson();
+            try
+            {
+                return (string)jsonFile[CURRENT_REWARDS_USER];
+            }
+            catch (Exception exception)
+            {
+                LogError($"{nameof(GetCurrentRewardsUser)}: {exception.Message}");
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Stores the user id as the current rewards user and writes the whole file.
+        /// </summary>
+        public async Task<string> WriteCurrentRewardsUser(string userId)
+        {
+            var jsonFile = (JObject)await ReadAndUnHashAgeGateJson();
+            try
+            {
+                jsonFile[CURRENT_REWARDS_USER] = userId;
+                var result = JsonConvert.SerializeObject(jsonFile, Formatting.None);
+                await WriteToAgeGateFile(_filePath, result);
+                return "Success";
+            }
+            catch (Exception exception)
+            {
+                return exception.ToString();
             }
         }
 

@@ -161,6 +161,33 @@ namespace IXVEVO.Omen.Onboarding.AgeGate
         }
 
         /// <summary>
+        /// Gets the user's age status against the given minimum age instead of MINAGE from the
+        /// file, as rewards does with its own minimum age.
+        /// </summary>
+        public Task<AgeStatus> GetAgeStatusAsync(string userId, int minAge)
+        {
+            return DetermineStatusAsync(userId, minAge);
+        }
+
+        /// <summary>
+        /// True when the user is the one stored as the current rewards user.
+        /// </summary>
+        public async Task<bool> IsCurrentRewardsUserAsync(string userId)
+        {
+            var currentRewardsUser = await _ageGateDataHandler.GetCurrentRewardsUser();
+            return !string.IsNullOrEmpty(userId) && userId == currentRewardsUser;
+        }
+
+        /// <summary>
+        /// Stores the user as the current rewards user.
+        /// </summary>
+        public async Task<string> SetCurrentRewardsUserAsync(string userId)
+        {
+            var fileResult = await _ageGateDataHandler.WriteCurrentRewardsUser(userId);
+            return HandleFileResult(fileResult);
+        }
+
+        /// <summary>
         /// A minAge of -1 means use MINAGE from the file; if that is "null" or not a number,
         /// int.Parse throws and the status is Unknown.
         /// </summary>

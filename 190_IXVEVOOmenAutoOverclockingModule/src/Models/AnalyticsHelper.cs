@@ -2,6 +2,7 @@ using IXVEVO.Omen.AutoOverclockingModule.Enums;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using DeviceEnums = IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
 using System;
 using System.Collections.Generic;
 

@@ -139,9 +139,9 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
             // constructor returns before InitialDefaultDatas replaces them.
             this._defauleFiles = new Dictionary<CONTROL_ID, IntelOCControl>()
             {
-                {CONTROL_ID.IACORE_RATIOS, new IntelOCControl()},
-                {CONTROL_ID.RING_RATIOS, new IntelOCControl()},
-                {CONTROL_ID.ADAPTIVE_VOLTAGE, new IntelOCControl()}
+                {CONTROL_ID.PROCESSOR_CORE_RATIO, new IntelOCControl()},
+                {CONTROL_ID.PROCESSOR_CACHE_RATIO, new IntelOCControl()},
+                {CONTROL_ID.PROCESSOR_VOLTAGE_OFFSET, new IntelOCControl()}
             };
 
             // GetActiveCores reads these keys by position, so position i is used as the control
@@ -149,24 +149,24 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
             // list of 18 positions (0 to 17).
             this.ActiveCoreDictionary = new Dictionary<CONTROL_ID, string>
             {
-                { CONTROL_ID.ACTIVE_CORE_RATIOS_1 , "1 Active Cores"},
-                { CONTROL_ID.ACTIVE_CORE_RATIOS_2 , "2 Active Cores"},
-                { CONTROL_ID.ACTIVE_CORE_RATIOS_3 , "3 Active Cores"},
-                { CONTROL_ID.ACTIVE_CORE_RATIOS_4 , "4 Active Cores"},
-                { CONTROL_ID.ACTIVE_CORE_RATIOS_5 , "5 Active Cores"},
-                { CONTROL_ID.ACTIVE_CORE_RATIOS_6 , "6 Active Cores"},
-                { CONTROL_ID.ACTIVE_CORE_RATIOS_7 , "7 Active Cores"},
-                { CONTROL_ID.ACTIVE_CORE_RATIOS_8 , "8 Active Cores"},
-                { CONTROL_ID.ACTIVE_CORE_RATIOS_9 , "9 Active Cores"},
-                { CONTROL_ID.ACTIVE_CORE_RATIOS_10 , "10 Active Cores"},
-                { CONTROL_ID.ACTIVE_CORE_RATIOS_11 , "11 Active Cores"},
-                { CONTROL_ID.ACTIVE_CORE_RATIOS_12 , "12 Active Cores"},
-                { CONTROL_ID.ACTIVE_CORE_RATIOS_13 , "13 Active Cores"},
-                { CONTROL_ID.ACTIVE_CORE_RATIOS_14 , "14 Active Cores"},
-                { CONTROL_ID.ACTIVE_CORE_RATIOS_15 , "15 Active Cores"},
-                { CONTROL_ID.ACTIVE_CORE_RATIOS_16 , "16 Active Cores"},
-                { CONTROL_ID.ACTIVE_CORE_RATIOS_17 , "17 Active Cores"},
-                { CONTROL_ID.ACTIVE_CORE_RATIOS_18 , "18 Active Cores"}
+                { CONTROL_ID.CORE_RATIO_01 , "1 Active Cores"},
+                { CONTROL_ID.CORE_RATIO_02 , "2 Active Cores"},
+                { CONTROL_ID.CORE_RATIO_03 , "3 Active Cores"},
+                { CONTROL_ID.CORE_RATIO_04 , "4 Active Cores"},
+                { CONTROL_ID.CORE_RATIO_05 , "5 Active Cores"},
+                { CONTROL_ID.CORE_RATIO_06 , "6 Active Cores"},
+                { CONTROL_ID.CORE_RATIO_07 , "7 Active Cores"},
+                { CONTROL_ID.CORE_RATIO_08 , "8 Active Cores"},
+                { CONTROL_ID.CORE_RATIO_09 , "9 Active Cores"},
+                { CONTROL_ID.CORE_RATIO_10 , "10 Active Cores"},
+                { CONTROL_ID.CORE_RATIO_11 , "11 Active Cores"},
+                { CONTROL_ID.CORE_RATIO_12 , "12 Active Cores"},
+                { CONTROL_ID.CORE_RATIO_13 , "13 Active Cores"},
+                { CONTROL_ID.CORE_RATIO_14 , "14 Active Cores"},
+                { CONTROL_ID.CORE_RATIO_15 , "15 Active Cores"},
+                { CONTROL_ID.CORE_RATIO_16 , "16 Active Cores"},
+                { CONTROL_ID.CORE_RATIO_17 , "17 Active Cores"},
+                { CONTROL_ID.CORE_RATIO_18 , "18 Active Cores"}
             };
 
             // Platforms where a BIOS undervolt first reads the adaptive voltage and waits before
@@ -216,11 +216,11 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
                 switch (tmpcurrP.PresetType)
                 {
                     case AutoOverclockingPresetType.Custom:
-                        var coreRatioVal = this.DefauleFiles[CONTROL_ID.IACORE_RATIOS].ActiveValue;
-                        var cacheRatioVal = this.DefauleFiles[CONTROL_ID.RING_RATIOS].ActiveValue;
+                        var coreRatioVal = this.DefauleFiles[CONTROL_ID.PROCESSOR_CORE_RATIO].ActiveValue;
+                        var cacheRatioVal = this.DefauleFiles[CONTROL_ID.PROCESSOR_CACHE_RATIO].ActiveValue;
                         // ActiveValue of the adaptive voltage is in thousandths, e.g. -50 gives
                         // CoreVoltage -0.05, the reverse of the ×1000 in SetProfileToHardware.
-                        var uvValue = (decimal)this.DefauleFiles[CONTROL_ID.ADAPTIVE_VOLTAGE].ActiveValue / 1000;
+                        var uvValue = (decimal)this.DefauleFiles[CONTROL_ID.PROCESSOR_VOLTAGE_OFFSET].ActiveValue / 1000;
                         // Only the Legacy view pulls the Custom profile's values back from
                         // hardware; other views keep the stored values.
                         if (ocEngine == OCUVGUIView.CPUOC)
@@ -845,8 +845,8 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
             // XTU's saved defaults, when present, override the service's default ring and core
             // ratios.
             var xtuSetting = OcUtility.GetXTUDefaultSetting();
-            IntelOCControl tmpCrlRing = this.GetControlValueFromOmenCapService(CONTROL_ID.RING_RATIOS);
-            IntelOCControl tmpCrlRatio = this.GetControlValueFromOmenCapService(CONTROL_ID.IACORE_RATIOS);
+            IntelOCControl tmpCrlRing = this.GetControlValueFromOmenCapService(CONTROL_ID.PROCESSOR_CACHE_RATIO);
+            IntelOCControl tmpCrlRatio = this.GetControlValueFromOmenCapService(CONTROL_ID.PROCESSOR_CORE_RATIO);
             if (xtuSetting != null)
             {
                 tmpCrlRing.DefaultValue = (decimal)xtuSetting.CacheRatio;
@@ -855,7 +855,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
 
             this.LogInfo("InitialDefaultDatas(), cacheControl.DefaultValue = " + tmpCrlRing.DefaultValue.ToString()
                 + ", coreControl.DefaultValue = " + tmpCrlRatio.DefaultValue.ToString(), nameof(InitialDefaultDatas));
-            var tmpCrl = this.GetControlValueFromOmenCapService(CONTROL_ID.ACTIVE_CORE_RATIOS_1);
+            var tmpCrl = this.GetControlValueFromOmenCapService(CONTROL_ID.CORE_RATIO_01);
             this.LogInfo("InitialDefaultDatas(), coreControl.MinPossibleValue = " + tmpCrlRatio.MinPossibleValue.ToString()
                 + ", coreControl.MaxPossibleValue = " + tmpCrlRatio.MaxPossibleValue.ToString(), nameof(InitialDefaultDatas));
             this.LogInfo("InitialDefaultDatas(), activeCoreControl.MinPossibleValue = " + tmpCrl.MinPossibleValue.ToString()
@@ -864,9 +864,9 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
             // follows that control's limits.
             tmpCrlRatio.MinPossibleValue = tmpCrl.MinPossibleValue;
             tmpCrlRatio.MaxPossibleValue = tmpCrl.MaxPossibleValue;
-            this._defauleFiles[CONTROL_ID.RING_RATIOS] = tmpCrlRing;
-            this._defauleFiles[CONTROL_ID.IACORE_RATIOS] = tmpCrlRatio;
-            this._defauleFiles[CONTROL_ID.ADAPTIVE_VOLTAGE] = this.GetControlValueFromOmenCapService(CONTROL_ID.ADAPTIVE_VOLTAGE);
+            this._defauleFiles[CONTROL_ID.PROCESSOR_CACHE_RATIO] = tmpCrlRing;
+            this._defauleFiles[CONTROL_ID.PROCESSOR_CORE_RATIO] = tmpCrlRatio;
+            this._defauleFiles[CONTROL_ID.PROCESSOR_VOLTAGE_OFFSET] = this.GetControlValueFromOmenCapService(CONTROL_ID.PROCESSOR_VOLTAGE_OFFSET);
 
         }
 
@@ -882,9 +882,9 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
             // left at zero.
             try
             {
-                tmpProfile.CoreVoltage = (double)DefauleFiles[CONTROL_ID.ADAPTIVE_VOLTAGE].DefaultValue;
-                tmpProfile.CoreMultiplier = (double)DefauleFiles[CONTROL_ID.IACORE_RATIOS].DefaultValue;
-                tmpProfile.CacheRatio = (double)DefauleFiles[CONTROL_ID.RING_RATIOS].DefaultValue;
+                tmpProfile.CoreVoltage = (double)DefauleFiles[CONTROL_ID.PROCESSOR_VOLTAGE_OFFSET].DefaultValue;
+                tmpProfile.CoreMultiplier = (double)DefauleFiles[CONTROL_ID.PROCESSOR_CORE_RATIO].DefaultValue;
+                tmpProfile.CacheRatio = (double)DefauleFiles[CONTROL_ID.PROCESSOR_CACHE_RATIO].DefaultValue;
             }
             catch
             {
@@ -909,10 +909,9 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
             // The profile holds the voltage in volts and sends it in thousandths, with the same
             // value on both voltage controls. For example, CoreVoltage -0.075 is sent as -75.
             Dictionary<CONTROL_ID, decimal> setDicValue = new Dictionary<CONTROL_ID, decimal>() {
-                { CONTROL_ID.RING_RATIOS , (decimal)profile.CacheRatio},
-                { CONTROL_ID.IACORE_RATIOS , (decimal)profile.CoreMultiplier},
-                { CONTROL_ID.ADAPTIVE_VOLTAGE , (decimal)profile.CoreVoltage * 1000},
-                { CONTROL_ID.NONADAPTIVE_VOLTAGE, (decimal)profile.CoreVoltage * 1000}};
+                { CONTROL_ID.PROCESSOR_CACHE_RATIO , (decimal)profile.CacheRatio},
+                { CONTROL_ID.PROCESSOR_CORE_RATIO , (decimal)profile.CoreMultiplier},
+                { CONTROL_ID.PROCESSOR_VOLTAGE_OFFSET , (decimal)profile.CoreVoltage * 1000}};
             foreach (var item in this.ocActiveCoreDefData)
             {
                 foreach (var subItem in item.OCActiveCoreCollection)
@@ -939,10 +938,10 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
 
         public bool GetMemoryServiceFromXTU(out IntelOCControl xmpControl)
         {
-            xmpControl = GetControlValueFromOmenCapService(CONTROL_ID.MEMORY_RATIOS);
+            xmpControl = GetControlValueFromOmenCapService(CONTROL_ID.MEM_MULTIPLIER);
             // True only when the control came back with the memory ratio id. The failure ids 9999
             // and HResult values do not pass this check.
-            return xmpControl.Id == (uint)CONTROL_ID.MEMORY_RATIOS;
+            return xmpControl.Id == (uint)CONTROL_ID.MEM_MULTIPLIER;
         }
 
         public bool GetMemoryServiceFromWMI()
@@ -967,7 +966,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
         {
             bool isSuccess = false;
             byte[] setWMIData = new byte[] { 0, 0, 0, 0 };
-            if (mode == XMPMode.XMP)
+            if (mode == XMPMode.Turbo)
             {
                 // XMP mode sends a leading 1; every other mode sends all zeros.
                 setWMIData = new byte[] { 1, 0, 0, 0 };
@@ -1172,7 +1171,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
                         // launch only. An exception before this point leaves the file in place,
                         // and it is read again on the next launch.
                         File.Delete(saveFile);
-                        if (DeviceModel.Instance.IsOverclockingChipsetAvailable(ChipsetType.Unified))
+                        if (DeviceModel.Instance.IsOverclockingChipsetAvailable(ChipsetType.Intel))
                         {
                             // On Unified chipsets a zero score discards the result even though the
                             // file is already gone. A nonzero score is appended to the stored
@@ -1203,7 +1202,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
         {
             lock (this._profileQueneOpLock)
             {
-                bool unified = DeviceModel.Instance.IsOverclockingChipsetAvailable(ChipsetType.Unified);
+                bool unified = DeviceModel.Instance.IsOverclockingChipsetAvailable(ChipsetType.Intel);
                 // The queue is always replaced, so existing entries are dropped. In the BIOS view
                 // it stays empty.
                 this._profileQueue = new Queue<AutoOverclockingPreset>(maxProfileCapacity);
@@ -2147,7 +2146,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
 
         public XTUPlatformSupport IsIntelOCSupport(OCUVGUIView ocUVGUI = OCUVGUIView.CPUOC)
         {
-            return IntelOCUtility.Instance.IsIntelOCSupport(ocUVGUI, DeviceModel.IsHP, ref _intelOCHelper);
+            return IntelOCUtility.Instance.IsIntelOCSupport(ocUVGUI, DeviceModel.IsHP, out _intelOCHelper);
         }
 
         public Task<bool> SetUndervoltingToHW(decimal voltValue)
@@ -2158,14 +2157,14 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
                 // voltValue is sent as given, in the service's units; SetProfileToHardware instead
                 // multiplies by 1000.
                 var setDicValue = new Dictionary<CONTROL_ID, decimal>() {
-                    { CONTROL_ID.ADAPTIVE_VOLTAGE , voltValue}
+                    { CONTROL_ID.PROCESSOR_VOLTAGE_OFFSET , voltValue}
                 };
 
                 // Outside the BIOS view both voltage controls get the value. In the BIOS view only
                 // the adaptive one does, followed by a reboot on success.
                 if (!isBiosUV)
                 {
-                    setDicValue.Add(CONTROL_ID.NONADAPTIVE_VOLTAGE, voltValue);
+                    setDicValue[CONTROL_ID.PROCESSOR_VOLTAGE_OFFSET] = voltValue;
                 }
                 else
                 {
@@ -2174,7 +2173,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
                     {
                         // On the listed platforms the current value is read and 100 ms passes
                         // before the write; the value read is only logged.
-                        var tmpCrl = this.GetControlValueFromOmenCapService(CONTROL_ID.ADAPTIVE_VOLTAGE);
+                        var tmpCrl = this.GetControlValueFromOmenCapService(CONTROL_ID.PROCESSOR_VOLTAGE_OFFSET);
                         this.LogInfo($"Get UV Value [{tmpCrl.ActiveValue}]", nameof(this.SetUndervoltingToHW));
                         await Task.Delay(100);
                     }
@@ -2231,8 +2230,8 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
                 }
             }
             // DeviceFeature.UndervoltingBIOS
-            if ((tmpOCInfo.PlugAbleFeatures != null && tmpOCInfo.PlugAbleFeatures.Contains(DeviceFeature.UndervoltingBIOS.ToString())) ||
-                DeviceModel.OmenPlatform.Feature.Contains(DeviceFeature.UndervoltingBIOS.ToString()))
+            if ((tmpOCInfo.PlugAbleFeatures != null && tmpOCInfo.PlugAbleFeatures.Contains(DeviceFeature.BIOSUndervolting.ToString())) ||
+                DeviceModel.OmenPlatform.Feature.Contains(DeviceFeature.BIOSUndervolting.ToString()))
             {
                 _ocuvGUI = OCUVGUIView.BIOSUndervolting;
             }

@@ -7,6 +7,9 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
     {
         BenchmarkProgressChange,
         BenchmarkComplete,
-        BenchmarkCancel
+        BenchmarkCancel,
+        // The undervolting stress test ended (TestCompleted) or could not run (TestCrashed).
+        TestCompleted,
+        TestCrashed
     }
 }

@@ -131,7 +131,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                 MenuName = Resources.Text_Cancel_Button,
                 MenuStyle = Application.Current.Resources["IntelOCRunBenchmarkButton"] as Style,
                 MenuCommand = CancelCommand,
-                MenuData = KeyboardLightingConsts.CommonButtonActions.CANCEL.ToString(),
+                MenuData = Core.UI.Common.Enums.CommonButtonAction.Cancel.ToString(),
                 MenuVisibility = true,
                 MenuEnabled = true
             };

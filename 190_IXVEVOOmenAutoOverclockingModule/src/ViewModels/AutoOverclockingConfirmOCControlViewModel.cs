@@ -119,7 +119,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
             RestartConfirmVM.ButtonCollection[0].MenuAutomationId = "UndervoltingRestartConfirmationCancelButton";
             RestartConfirmVM.ButtonCollection[1].MenuAutomationId = "UndervoltingRestartConfirmationOKButton";
             // The prompt starts visible only when the model already requests a restart.
-            RestartConfirmVM.DialogContent.MenuVisibility = _model.GetOCUVGUIView() == OCUVGUIView.RequestRestart;
+            RestartConfirmVM.DialogContent.MenuVisibility = _model.GetOCUVGUIView() == OCUVGUIView.BIOSOC;
             RestartConfirmVM.CallbackCommand = new DelegateCommand<string>(OnCommonRestartClick);
         }
         /// <summary>
@@ -167,7 +167,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
             }
             // The prompt is only ever switched on here, never off. It is hidden again in
             // OnCommonRestartClick.
-            if (_model.GetOCUVGUIView() == OCUVGUIView.RequestRestart)
+            if (_model.GetOCUVGUIView() == OCUVGUIView.BIOSOC)
             {
                 RestartConfirmVM.DialogContent.MenuVisibility = true;
             }

@@ -86,7 +86,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
             _regionManager = regionManager;
             _model = model;
             SanityCheckVM = new StartupSanityCheckControlViewModel();
-            SanityCheckVM.OmenSdkUpdateType = OmenSdkUpdateType.OverClocking;
+            SanityCheckVM.OmenSdkUpdateType = OmenSdkUpdateType.INTELSDK;
             // The sanity-check panel starts hidden. Detection shows it only on failure.
             SanityCheckVM.ControlVisibility = Visibility.Collapsed;
 
@@ -134,7 +134,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                 // IntelInit, so the CPU and Preset tabs are still built.
                 if (!DeviceLibSingletonModel.Instance.CheckXTUVersionSupport())
                 {
-                    OmenHsaClient.IntelSDKInitFailReason = Core.Common.Enums.OverClockingSDKFailReason.Intel_NotSupported;
+                    OmenHsaClient.IntelSDKInitFailReason = Core.Common.Enums.OverClockingSDKFailReason.XTUOOD;
                     SanityCheckUtilities.SetOcSdkFailGaEvent(SanityCheckVM);
                     SanityCheckVM.ControlVisibility = Visibility.Visible;
                     SanityCheckVM.NetworkMsgVisibility = Visibility.Collapsed;
@@ -149,13 +149,13 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                     // Only the partial result (GPU unsupported, CPU continues) shows the
                     // sanity-check panel. A full NotSupported shows the out-of-support dialog text
                     // instead.
-                    if (xTUPlatform != Core.Common.IntelSDK.Models.XTUPlatformSupport.Supported)
+                    if (xTUPlatform != Core.Common.IntelSDK.Models.XTUPlatformSupport.Support)
                     {
                         //API不支持 如果是RS1 之類的伏筆就封掉核顯超 ;
 
-                        if (xTUPlatform == Core.Common.IntelSDK.Models.XTUPlatformSupport.GPUNotSupportedContinueCPU)
+                        if (xTUPlatform == Core.Common.IntelSDK.Models.XTUPlatformSupport.SupportWithError)
                         {
-                            if (OmenHsaClient.IntelSDKInitFailReason == Core.Common.Enums.OverClockingSDKFailReason.ServiceFunctionLost)
+                            if (OmenHsaClient.IntelSDKInitFailReason == Core.Common.Enums.OverClockingSDKFailReason.SERVICE_FUNCTION_LOST)
                             {
 
                                 SanityCheckVM.DeviceWarningMessage = "XTU Service Function Lost.";
@@ -168,7 +168,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                                 // The first element of the returned pair is the header text and
                                 // the second is the message body. The gold header is used only for
                                 // the Intel_24PSU reason.
-                                HeaderBackgroundTypes warmtype = OmenHsaClient.IntelSDKInitFailReason == Core.Common.Enums.OverClockingSDKFailReason.Intel_24PSU ? HeaderBackgroundTypes.Gold : HeaderBackgroundTypes.Warning;
+                                HeaderBackgroundTypes warmtype = OmenHsaClient.IntelSDKInitFailReason == Core.Common.Enums.OverClockingSDKFailReason.Intel_24PSU ? HeaderBackgroundTypes.Reminder : HeaderBackgroundTypes.Warning;
                                 SanityCheckVM.HeaderItem = SanityCheckVM.GenerateHeaderItem(warmtype, strarry[0]);
                                 SanityCheckVM.DeviceWarningMessage = strarry[1];
                                 SanityCheckUtilities.SetOcSdkFailGaEvent(SanityCheckVM);
@@ -176,7 +176,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                             SanityCheckVM.NetworkDriverUpdateVisibility = Visibility.Collapsed;
                             SanityCheckVM.ControlVisibility = Visibility.Visible;
                         }
-                        else if (xTUPlatform == Core.Common.IntelSDK.Models.XTUPlatformSupport.NotSupported)
+                        else if (xTUPlatform == Core.Common.IntelSDK.Models.XTUPlatformSupport.OutOfSupport)
                         {
                             // Shows the out-of-support text preset in GetCommonDialogVM. The
                             // dialog has no buttons.
@@ -374,7 +374,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                 }
                 else
                 {
-                    EventAggregator.GetEvent<ThirdMenuChange>().Publish(TopNavMenuCollection);
+                    Mediator.EventAggregator.GetEvent<ThirdMenuChange>().Publish(TopNavMenuCollection);
                 }
 
                 OmenPubSubEventBase<OverclockingIntelEvent<SwitchViewEnum>, SwitchViewEnum>.Instance.Publish(SwitchViewEnum.ModuleNavigateTo);
@@ -410,7 +410,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
         public void OnNavigatedFrom(NavigationContext navigationContext)
         {
             isAutoOCActived = false;
-            EventAggregator.GetEvent<ThirdMenuChange>().Publish(null);
+            Mediator.EventAggregator.GetEvent<ThirdMenuChange>().Publish(null);
         }
 
 

@@ -253,7 +253,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                 return;
             }
 
-            if (obj == SwitchViewEnum.Optimize)
+            if (obj == SwitchViewEnum.ModuleNavigateTo)
             {
                 SyncProfileStatus(_cpuModel.GetCurrentProfile());
                 ChangeSettingRegionView();
@@ -533,8 +533,8 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                 await client.WriteRegistryValue(fullPath, "OcCoreRatio", coreRatio, Ixvevo.Bridge.Client.SDKs.WindowsRegistrySDK.Enums.RegistryValueDataTypes.Dword);
                 await client.WriteRegistryValue(fullPath, "OcCacheRatio", cacheRatio, Ixvevo.Bridge.Client.SDKs.WindowsRegistrySDK.Enums.RegistryValueDataTypes.Dword);
 
-                _cpuModel.Tune((uint)CONTROL_ID.CPU_RATIO, (decimal)coreRatio);
-                _cpuModel.Tune((uint)CONTROL_ID.CACHE_RATIO, (decimal)cacheRatio);
+                _cpuModel.Tune((uint)CONTROL_ID.PROCESSOR_CORE_RATIO, (decimal)coreRatio);
+                _cpuModel.Tune((uint)CONTROL_ID.PROCESSOR_CACHE_RATIO, (decimal)cacheRatio);
             }
         }
 
@@ -650,13 +650,13 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
             SliderVM_2.SliderValueChanged = SliderValueChanged;
             SliderVM_3.SliderValueChanged = SliderValueChanged;
 
-            BindingDataTable.Add(CONTROL_ID.CPU_RATIO, SliderVM_1);
-            BindingDataTable.Add(CONTROL_ID.CACHE_RATIO, SliderVM_2);
-            BindingDataTable.Add(CONTROL_ID.OVERCLOCKING_VOLTAGE, SliderVM_3);
+            BindingDataTable.Add(CONTROL_ID.PROCESSOR_CORE_RATIO, SliderVM_1);
+            BindingDataTable.Add(CONTROL_ID.PROCESSOR_CACHE_RATIO, SliderVM_2);
+            BindingDataTable.Add(CONTROL_ID.PROCESSOR_VOLTAGE_OFFSET, SliderVM_3);
 
-            AddDataCollection(CONTROL_ID.CPU_RATIO, 1);
-            AddDataCollection(CONTROL_ID.CACHE_RATIO, 1);
-            AddDataCollection(CONTROL_ID.OVERCLOCKING_VOLTAGE, 0.005);
+            AddDataCollection(CONTROL_ID.PROCESSOR_CORE_RATIO, 1);
+            AddDataCollection(CONTROL_ID.PROCESSOR_CACHE_RATIO, 1);
+            AddDataCollection(CONTROL_ID.PROCESSOR_VOLTAGE_OFFSET, 0.005);
 
             UpdateSliders();
             ShowApplyDiscardButton();
@@ -674,7 +674,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
             min = (double)_uiControls.MinPossibleValue;
             defaults = (double)_uiControls.DefaultValue;
 
-            if (index == CONTROL_ID.OVERCLOCKING_VOLTAGE)
+            if (index == CONTROL_ID.PROCESSOR_VOLTAGE_OFFSET)
             {
                 // The voltage offset range is fixed at ±0.995 V regardless of the control's
                 // reported limits. The step is 0.005, so 399 positions span it.
@@ -695,7 +695,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                 BindingDataTable[i].UpdateView(slider);
             }
             // The Default label appears only when the voltage offset is exactly zero.
-            BindingDataTable[CONTROL_ID.OVERCLOCKING_VOLTAGE].NeedShowDefaultStr = BindingDataTable[CONTROL_ID.OVERCLOCKING_VOLTAGE].CurrentValue == 0 ? true : false;
+            BindingDataTable[CONTROL_ID.PROCESSOR_VOLTAGE_OFFSET].NeedShowDefaultStr = BindingDataTable[CONTROL_ID.PROCESSOR_VOLTAGE_OFFSET].CurrentValue == 0 ? true : false;
         }
 
         private void OnSliderChanged(RoutedPropertyChangedEventArgs<double> obj)
@@ -722,9 +722,9 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
 
         private void UpdateCustomViewDatas()
         {
-            SliderDataTable[CONTROL_ID.CPU_RATIO].CurrentValue = CurrentProfile.CoreMultiplier;
-            SliderDataTable[CONTROL_ID.CACHE_RATIO].CurrentValue = CurrentProfile.CacheRatio;
-            SliderDataTable[CONTROL_ID.OVERCLOCKING_VOLTAGE].CurrentValue = CurrentProfile.CoreVoltage;
+            SliderDataTable[CONTROL_ID.PROCESSOR_CORE_RATIO].CurrentValue = CurrentProfile.CoreMultiplier;
+            SliderDataTable[CONTROL_ID.PROCESSOR_CACHE_RATIO].CurrentValue = CurrentProfile.CacheRatio;
+            SliderDataTable[CONTROL_ID.PROCESSOR_VOLTAGE_OFFSET].CurrentValue = CurrentProfile.CoreVoltage;
             UpdateSliders();
         }
 
@@ -737,9 +737,9 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                 UniqueId = Guid.NewGuid(),
                 IsCurrent = true,
                 PresetType = AutoOverclockingPresetType.Custom,
-                CoreMultiplier = BindingDataTable[CONTROL_ID.CPU_RATIO].CurrentValue,
-                CacheRatio = BindingDataTable[CONTROL_ID.CACHE_RATIO].CurrentValue,
-                CoreVoltage = BindingDataTable[CONTROL_ID.OVERCLOCKING_VOLTAGE].CurrentValue,
+                CoreMultiplier = BindingDataTable[CONTROL_ID.PROCESSOR_CORE_RATIO].CurrentValue,
+                CacheRatio = BindingDataTable[CONTROL_ID.PROCESSOR_CACHE_RATIO].CurrentValue,
+                CoreVoltage = BindingDataTable[CONTROL_ID.PROCESSOR_VOLTAGE_OFFSET].CurrentValue,
                 Name = name
             };
         }

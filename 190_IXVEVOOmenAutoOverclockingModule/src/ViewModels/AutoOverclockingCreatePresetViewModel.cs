@@ -99,7 +99,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
             SuccessString = Properties.Resources.Text_OC_Success;
             // Without this chipset the run counts as undervolting, so the text, the system-vital
             // control name and the automation IDs switch. Otherwise the button IDs stay null.
-            if (!DeviceModel.Instance.IsOverclockingChipsetAvailable(ChipsetType.Voltagemode15_Block_OC_Restore_Off))
+            if (!DeviceModel.Instance.IsOverclockingChipsetAvailable(ChipsetType.Intel))
             {
                 SuccessString = Properties.Resources.Text_Undervolting_success;
                 CreatPreset_SystemVitalControlName = "Undervolting";
@@ -211,7 +211,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
 
             // The profile's ratio and voltage offset are published under the control name chosen
             // in the constructor before the view returns to the CPU control.
-            SystemInfoHelper.SetAdvSystemVitalInfo(CreatPreset_SystemVitalControlName, 2, ocProfile.CpuRatio, ocProfile.CoreVoltageOffset, true);
+            SystemInfoHelper.SetAdvSystemVitalInfo(CreatPreset_SystemVitalControlName, 2, (double)ocProfile.CpuRatio, (double)ocProfile.CoreVoltageOffset, true);
             _regionManager.RequestNavigate("OCMainContentRegion", "AutoOverclockingCpuControl");
         }
 

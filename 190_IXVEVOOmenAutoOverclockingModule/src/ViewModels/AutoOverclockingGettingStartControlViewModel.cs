@@ -97,7 +97,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                     MenuName =Properties.Resources.Text_Lets_Get_Started,
                     MenuStyle = System.Windows.Application.Current.Resources["AutoOcTutorialButtonStyle"] as Style,
                     MenuCommand = GetStartCommand,
-                    MenuData = IXVEVO.Omen.Core.UI.Common.Models.KeyboardLightingConsts.CommonButtonActions.default_value.ToString(),
+                    MenuData = IXVEVO.Omen.Core.UI.Common.Enums.CommonButtonAction.Default.ToString(),
                     MenuVisibility = true,
                     MenuEnabled = true,
                 }

@@ -117,7 +117,7 @@ public class AutoOverclockingMemoryControlViewModel : INavigationAware
         MenuImagePressed = string.Empty,
         MenuData = string.Empty,
         MenuStyle = ((Application)Application.Current).Resources[(object)"StyleBtnXMPLearnMore"] as Style,
-        MenuCommand = (ICommand)new DelegateCommand<string>(new Action<string>(this.OnXMPLearnMoreClick))
+        MenuCommand = new DelegateCommand<string>(new Action<string>(this.OnXMPLearnMoreClick))
     };
 
     /// <summary>
@@ -161,7 +161,7 @@ public class AutoOverclockingMemoryControlViewModel : INavigationAware
                 MenuName = Properties.Resources.Text_XMP_Default,
                 MenuStyle = style
             },
-            ModeInfoCollection = this.GetXMPModeInfoCollection(XMPMode.Performance),
+            ModeInfoCollection = this.GetXMPModeInfoCollection(XMPMode.Default),
             ModeImg = new MenuItem()
             {
                 MenuImage = "/IXVEVO.Omen.AutoOverclockingModule;component/Assets/XMP-Def.png"
@@ -176,7 +176,7 @@ public class AutoOverclockingMemoryControlViewModel : INavigationAware
             {
                 MenuImage = "/IXVEVO.Omen.AutoOverclockingModule;component/Assets/XMP-hover.png"
             },
-            ModeClick = (ICommand)new DelegateCommand<object>(new Action<object>(this.OnXMPModeClick))
+            ModeClick = new DelegateCommand<object>(new Action<object>(this.OnXMPModeClick))
         };
         XMPModeButton turboMode = new XMPModeButton()
         {
@@ -201,7 +201,7 @@ public class AutoOverclockingMemoryControlViewModel : INavigationAware
             {
                 MenuImage = "/IXVEVO.Omen.AutoOverclockingModule;component/Assets/XMP-hover.png"
             },
-            ModeClick = (ICommand)new DelegateCommand<object>(new Action<object>(this.OnXMPModeClick))
+            ModeClick = new DelegateCommand<object>(new Action<object>(this.OnXMPModeClick))
         };
 
         ObservableCollection<XMPModeButton> collection = new ObservableCollection<XMPModeButton>() { defMode, turboMode };
@@ -221,11 +221,11 @@ public class AutoOverclockingMemoryControlViewModel : INavigationAware
         // borders visible.
         switch (curSnRam)
         {
-            case (int)XMPMode.Performance:
+            case (int)XMPMode.Turbo:
                 turboMode.ModeBorder.MenuVisibility = false;
                 break;
 
-            case (int)XMPMode.Turbo:
+            case (int)XMPMode.Default:
                 defMode.ModeBorder.MenuVisibility = false;
                 break;
         }
@@ -250,7 +250,7 @@ public class AutoOverclockingMemoryControlViewModel : INavigationAware
         {
             MenuName = IXVEVO.Omen.AutoOverclockingModule.Properties.Resources.Text_Close,
             MenuStyle = ((Application) Application.Current).Resources[(object) "StyleIntelOCButton"] as Style,
-            MenuCommand = (ICommand) new DelegateCommand<string>(
+            MenuCommand = new DelegateCommand<string>(
                 new Action<string>(this.OnLearnMoreBtnClick)),
             MenuEnabled = true,
             MenuVisibility = true
@@ -303,7 +303,7 @@ public class AutoOverclockingMemoryControlViewModel : INavigationAware
         element.MenuData = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Restart_now;
         dialog.HeaderItem.MenuData = "/IXVEVO.Omen.Core.UI.Common;component/Assets/icon-warning.png";
         dialog.HeaderItem.MenuName = IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Warning_Capital;
-        (dialog.HeaderItem as CommonConfirmDialogHeaderViewModel).HeaderBackgroundType = HeaderBackgroundTypes.YELLOWISH;
+        (dialog.HeaderItem as CommonConfirmDialogHeaderViewModel).HeaderBackgroundType = HeaderBackgroundTypes.Warning;
         return dialog;
     }
 
@@ -311,12 +311,12 @@ public class AutoOverclockingMemoryControlViewModel : INavigationAware
         MemOCRebootDialog.DialogContent.MenuVisibility = !MemOCRebootDialog.DialogContent.MenuVisibility;
         // Any other button string, such as cancel, only closes the dialog.
         if (obj.Equals(IXVEVO.Omen.Core.UI.Common.Properties.Resources.Text_Restart_now)) {
-            XMPMode mode = XMPMode.Performance;
+            XMPMode mode = XMPMode.Turbo;
             // The turbo button is the last item; its border is hidden only when it is the active
             // profile, so a hidden border here means turbo is current. The request sends the mode
             // read from the buttons, which the reboot dialog was opened from.
             if (!((IEnumerable<XMPModeButton>)XMPModeCollection).Last<XMPModeButton>().ModeBorder.MenuVisibility)
-                mode = XMPMode.Turbo;
+                mode = XMPMode.Default;
             // The mode change is only requested here; the text tells the user a restart is needed.
             _autoOCModel.SetMemoryToWmi(mode);
         }

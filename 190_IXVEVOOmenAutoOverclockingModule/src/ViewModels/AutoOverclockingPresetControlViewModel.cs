@@ -230,7 +230,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
 
             TooltipVM = new TooltipControlViewModel(
                  Resources.Text_Preset_Tip,
-                 Core.UI.Common.Enums.PopMsgType.TITLED_TIP, null);
+                 Core.UI.Common.Enums.PopMsgType.General, null);
             TooltipVM.TipButton.MenuEnabled = true;
 
             // Without the Intel tuning chipset the screen becomes the undervolting variant: title,

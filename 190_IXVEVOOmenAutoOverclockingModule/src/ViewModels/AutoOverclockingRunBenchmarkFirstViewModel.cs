@@ -59,7 +59,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
 
             TooltipVM = new TooltipControlViewModel(
                  Resources.Text_A_Baseline_Score_Helps,
-                 Core.UI.Common.Enums.PopMsgType.TITLED_TIP, null);
+                 Core.UI.Common.Enums.PopMsgType.General, null);
             TooltipVM.TipButton.MenuEnabled = true;
         }
 

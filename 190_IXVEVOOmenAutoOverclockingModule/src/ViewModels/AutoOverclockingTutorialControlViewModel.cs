@@ -266,7 +266,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                     MenuName = Resources.Text_View_Later,
                     MenuStyle = Application.Current.Resources["StyleRestoreDefault"] as Style,
                     MenuCommand = this.FinishCommand,
-                    MenuData = KeyboardLightingConsts.CommonButtonActions.SaveAndExit.ToString(),
+                    MenuData = Core.UI.Common.Enums.CommonButtonAction.SaveSetting.ToString(),
                     MenuVisibility = true,
                     MenuEnabled = true
                 },new MenuItem
@@ -274,7 +274,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                     MenuName = Resources.Text_Next,
                     MenuStyle = Application.Current.Resources["AutoOcTutorialButtonStyle"] as Style,
                     MenuCommand = this.NextCommand,
-                    MenuData = KeyboardLightingConsts.CommonButtonActions.Next.ToString(),
+                    MenuData = Core.UI.Common.Enums.CommonButtonAction.Continue.ToString(),
                     MenuVisibility = true,
                     MenuEnabled = true
                 },new MenuItem
@@ -282,7 +282,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                     MenuName = Resources.Text_Finish,
                     MenuStyle = Application.Current.Resources["AutoOcTutorialButtonStyle"] as Style,
                     MenuCommand = this.FinishCommand,
-                    MenuData = KeyboardLightingConsts.CommonButtonActions.Finish.ToString(),
+                    MenuData = Core.UI.Common.Enums.CommonButtonAction.Complete.ToString(),
                     MenuVisibility = false,
                     MenuEnabled = true
                 },

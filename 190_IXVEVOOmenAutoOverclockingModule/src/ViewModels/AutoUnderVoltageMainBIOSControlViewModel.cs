@@ -79,7 +79,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
             // The header's X button hides the information panel.
             WhatisUVHeader = new CommonConfirmDialogHeaderViewModel
             {
-                HeaderBackgroundType = HeaderBackgroundTypes.GREY,
+                HeaderBackgroundType = HeaderBackgroundTypes.Info,
                 MenuName = Resources.Text_INFO,
                 MenuData = "/IXVEVO.Omen.Core.UI.Common;component/Assets/2023-Icons/2023-Alert.png",
                 MenuAutomationId = "UndervoltingWhatIsUndervoltingXButton",

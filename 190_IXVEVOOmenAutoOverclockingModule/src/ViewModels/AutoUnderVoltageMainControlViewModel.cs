@@ -297,7 +297,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
         {
             var currUVMode = _model.GetOCUVGUIView();
             // In the settings view, initialization is skipped unless the XTU version is supported.
-            if (OCUVGUIView.SETTINGS == currUVMode)
+            if (OCUVGUIView.CPUOC == currUVMode)
             {
                 if (!DeviceLibSingletonModel.Instance.CheckXTUVersionSupport())
                     return;
@@ -358,7 +358,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                 },
             };
 
-            TooltipVM = new TooltipControlViewModel(Properties.Resources.Text_Undervolting_Test_Tip, Core.UI.Common.Enums.PopMsgType.Common);
+            TooltipVM = new TooltipControlViewModel(Properties.Resources.Text_Undervolting_Test_Tip, Core.UI.Common.Enums.PopMsgType.General);
             TooltipVM.TipButton.MenuAutomationId = "UndervoltingTestresultTipButton";
             TooltipVM.InfoPopup.MenuAutomationId = "UndervoltingTestresultTipDialog";
             TestResultText = new MenuItem()
@@ -408,7 +408,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
             if (_model.IntelligentResult)
             {
                 currentStep.PresetType = AutoOverclockingPresetType.Intelligent;
-                currentStep.CoreMultiplier = (double)_model.GetControlValueFromOmenCapService(CONTROL_ID.CONTROLID_AUTO_OVERCLOCK_INTELLIGENTOC_MULTIPLIER).ActiveValue;
+                currentStep.CoreMultiplier = (double)_model.GetControlValueFromOmenCapService(CONTROL_ID.PROCESSOR_CORE_RATIO).ActiveValue;
                 SetVoltageToHW((decimal)currentStep.CoreVoltage * 1000);
                 RemoveTaskScheduler();
             }
@@ -417,14 +417,14 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                 this.LogInfo($"{currentMachineModel} InitializeUnderVoltingData() [{currentStep.PresetType}]", "InitializeUnderVoltingData");
                 // At BIOS level the voltage is not pushed to the hardware here; the custom slider
                 // is left editable instead.
-                if (_model.GetOCUVGUIView() != OCUVGUIView.BIOS_LEVEL)
+                if (_model.GetOCUVGUIView() != OCUVGUIView.BIOSUndervolting)
                     SetVoltageToHW((decimal)currentStep.CoreVoltage * 1000);
                 else
                     isCustomEditable = true;
             }
             else
             {
-                var cv = _model.GetControlValueFromOmenCapService(CONTROL_ID.CONTROLID_VOLTAGE_OFFSET);
+                var cv = _model.GetControlValueFromOmenCapService(CONTROL_ID.PROCESSOR_VOLTAGE_OFFSET);
                 this.LogInfo($"{currentMachineModel} InitializeUnderVoltingData() Def [{defProfile.CoreVoltage}] Active [{cv.ActiveValue}] Curr [{currentStep.CoreVoltage}]", "InitializeUnderVoltingData");
                 // Reached only when the active offset is zero and the default is below zero. The
                 // offset is then taken from the "CoreVoltageOffset" value of the P-1 profile key.
@@ -557,7 +557,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                     IsRuningTest = false;
                     ButtonRunTest.MenuName = Properties.Resources.Text_Undervolting_Run_test;
                     viewMask = "UnderVoltageTestMask";
-                    if (_model.GetOCUVGUIView() == OCUVGUIView.BIOS_LEVEL)
+                    if (_model.GetOCUVGUIView() == OCUVGUIView.BIOSUndervolting)
                         viewMask = "UnderVoltageTestMaskBIOS";
                     // Region changes are queued to the UI thread because this event may arrive
                     // from another thread.
@@ -577,7 +577,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
         private void OnButtonRunTestClick(string obj)
         {
             string viewMask = "UnderVoltageTestMask";
-            if (_model.GetOCUVGUIView() == OCUVGUIView.BIOS_LEVEL)
+            if (_model.GetOCUVGUIView() == OCUVGUIView.BIOSUndervolting)
                 viewMask = "UnderVoltageTestMaskBIOS";
             if (IsRuningTest)
             {

@@ -168,7 +168,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
             {
                 // Capsule view resets immediately without the confirm page, writing a zero offset
                 // to profile, registry and hardware.
-                if (_model.GetOCUVGUIView() == OCUVGUIView.Capsule)
+                if (_model.GetOCUVGUIView() == OCUVGUIView.BIOSUndervolting)
                 {
                     double defaultValue = 0;
                     var selectedProfile = new AutoOverclockingPreset() { IsCurrent = true, Name = "None Preset", Date = _model.GenerateTimestamp(), PresetType = AutoOverclockingPresetType.Custom, CoreVoltage = defaultValue };
@@ -222,7 +222,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
             _regionManager = regionManager;
 
             // Only the capsule view gets a title; otherwise CustomPageTitle stays null.
-            if (_model.GetOCUVGUIView() == OCUVGUIView.Capsule)
+            if (_model.GetOCUVGUIView() == OCUVGUIView.BIOSUndervolting)
             {
                 CustomPageTitle = Properties.Resources.Text_Custom;
             }
@@ -244,10 +244,10 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
             // Capsule view uses a fixed -0.995 V range; slider view narrows it by hardware limits.
             double result = -0.995;
             double middle = -0.5;
-            if (_model.GetOCUVGUIView() == OCUVGUIView.Slider)
+            if (_model.GetOCUVGUIView() == OCUVGUIView.CPUOC)
             {
                 // Hardware minimum is in millivolts, converted to volts.
-                double minPossible = (double)_model.DefauleFiles[CONTROL_ID.CORE_VOLTAGE_OFFSET].MinPossibleValue / 1000;
+                double minPossible = (double)_model.DefauleFiles[CONTROL_ID.PROCESSOR_VOLTAGE_OFFSET].MinPossibleValue / 1000;
                 // Accepted only within -0.995 to -0.2 V; anything else falls back to -0.2 V, e.g.
                 // -300 mV gives -0.3 and a middle label of -0.15.
                 if (minPossible <= -0.2 && minPossible >= -0.995)
@@ -301,7 +301,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
         /// </summary>
         public void SetCommonButtonStatus(bool isReset, bool isOp)
         {
-            if (_model.GetOCUVGUIView() == OCUVGUIView.Capsule)
+            if (_model.GetOCUVGUIView() == OCUVGUIView.BIOSUndervolting)
             {
                 CommonButtonCollection[0].MenuEnabled = isReset;
                 CommonButtonCollection[1].MenuEnabled = CommonButtonCollection[2].MenuEnabled = isOp;
@@ -317,7 +317,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
             string styleRestoreDefault = "StyleRestoreDefault";
             string styleApply = "StyleIntelOCButton";
 
-            if (_model.GetOCUVGUIView() == OCUVGUIView.Slider)
+            if (_model.GetOCUVGUIView() == OCUVGUIView.CPUOC)
             {
                 styleRestoreDefault = "StyleBIOSButton";
                 styleApply = "StyleBIOSUVApplyButton";
@@ -358,7 +358,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                 
             };
 
-            if (_model.GetOCUVGUIView() == OCUVGUIView.Slider)
+            if (_model.GetOCUVGUIView() == OCUVGUIView.CPUOC)
             {
                 // Slider view has no reset button, shifting Cancel and Apply to indexes 0 and 1.
                 menus.RemoveAt(0);
@@ -373,8 +373,8 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                 UniqueId = Guid.NewGuid(),
                 IsCurrent = true,
                 PresetType = AutoOverclockingPresetType.Custom,
-                CoreMultiplier = (double)_model.GetControlValueFromOmenCapService(CONTROL_ID.CORE_MULTIPLIER).ActiveValue,
-                CacheRatio = (double)_model.GetControlValueFromOmenCapService(CONTROL_ID.CACHE_RATIO).ActiveValue,
+                CoreMultiplier = (double)_model.GetControlValueFromOmenCapService(CONTROL_ID.PROCESSOR_CORE_RATIO).ActiveValue,
+                CacheRatio = (double)_model.GetControlValueFromOmenCapService(CONTROL_ID.PROCESSOR_CACHE_RATIO).ActiveValue,
                 CoreVoltage = SliderVM_1.CurrentValue,
                 Name = name,
             };

@@ -502,18 +502,18 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.Models
         private static void AnimationCommandWrapper(AnimationLightingInfo aniInfo, ref LightingSetting setting)
         {
             // LedColorGradient is kept only for an effect not listed below.
-            var animationCmd = McuSDK2.Common.CmdConstant.MouseCmd.LedColorGradient;
+            var animationCmd = McuSDK2.Mouse.Enum.IndexLightingEffect.LIGHTING_EFFECT_04_COLOR_LOOP; // LedColorGradient: value not given by any file; check on hardware
 
             switch (aniInfo.Effect)
             {
                 case MouseLightingEffect.ColorLoop:
-                    animationCmd = McuSDK2.Common.CmdConstant.MouseCmd.LedMultiColorLoop;
+                    animationCmd = McuSDK2.Mouse.Enum.IndexLightingEffect.LIGHTING_EFFECT_04_COLOR_LOOP;
                     break;
                 case MouseLightingEffect.Breathing:
-                    animationCmd = McuSDK2.Common.CmdConstant.MouseCmd.LedBreath;
+                    animationCmd = McuSDK2.Mouse.Enum.IndexLightingEffect.LIGHTING_EFFECT_02_BREATHING;
                     break;
                 case MouseLightingEffect.Blinking:
-                    animationCmd = McuSDK2.Common.CmdConstant.MouseCmd.LedBlink;
+                    animationCmd = McuSDK2.Mouse.Enum.IndexLightingEffect.LIGHTING_EFFECT_03_BLINKING;
                     break;
             }
             setting.Effect = (byte)animationCmd;

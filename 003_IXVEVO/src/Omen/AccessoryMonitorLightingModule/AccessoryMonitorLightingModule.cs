@@ -31,46 +31,46 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule
                 
                 // The GetView check keeps a second call from adding a duplicate view under the
                 // same name. Each accessory is checked on its own, so several pages can be added.
-                if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Kimura) && region.GetView(nameof(KimuraLightingControl)) == null)
+                if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Display_Kimura) && region.GetView(nameof(KimuraLightingControl)) == null)
                 {
                     // The view is registered under its class name, which is the same key the
                     // GetView check above looks up.
                     region.Add(new KimuraLightingControl(), nameof(KimuraLightingControl));
                 }
 
-                if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Turbulence) && region.GetView(nameof(TurbulenceLightingControl)) == null)
+                if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Display_Turbulence) && region.GetView(nameof(TurbulenceLightingControl)) == null)
                 {
                     region.Add(new TurbulenceLightingControl(), nameof(TurbulenceLightingControl));
                 }
 
-                if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Jawa) && region.GetView(nameof(JawaLightingControl)) == null)
+                if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Display_Jawa) && region.GetView(nameof(JawaLightingControl)) == null)
                 {
                     region.Add(new JawaLightingControl(), nameof(JawaLightingControl));
                 }
 
-                if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Ewok) && region.GetView(nameof(EwokLightingControl)) == null)
+                if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Display_Ewok) && region.GetView(nameof(EwokLightingControl)) == null)
                 {
                     region.Add(new EwokLightingControl(), nameof(EwokLightingControl));
                 }
                 // These views live in sub-namespaces, so the name is qualified; nameof still
                 // yields only the short class name.
-                if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Mew) && region.GetView(nameof(Views.Mew.MewLightingControl)) == null)
+                if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Display_Mew) && region.GetView(nameof(Views.Mew.MewLightingControl)) == null)
                 {
                     region.Add(new Views.Mew.MewLightingControl(), nameof(Views.Mew.MewLightingControl));
                 }
-                if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Crash) && region.GetView(nameof(Views.Crash.CrashLightingControl)) == null)
+                if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Display_Crash) && region.GetView(nameof(Views.Crash.CrashLightingControl)) == null)
                 {
                     region.Add(new Views.Crash.CrashLightingControl(), nameof(Views.Crash.CrashLightingControl));
                 }
-                if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Spike) && region.GetView(nameof(Views.Spike.SpikeLightingControl)) == null)
+                if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Display_Spike) && region.GetView(nameof(Views.Spike.SpikeLightingControl)) == null)
                 {
                     region.Add(new Views.Spike.SpikeLightingControl(), nameof(Views.Spike.SpikeLightingControl));
                 }
-                if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Sly) && region.GetView(nameof(Views.Sly.SlyLightingControl)) == null)
+                if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Display_Sly) && region.GetView(nameof(Views.Sly.SlyLightingControl)) == null)
                 {
                     region.Add(new Views.Sly.SlyLightingControl(), nameof(Views.Sly.SlyLightingControl));
                 }
-                if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.MegaDrive) && region.GetView(nameof(Views.MegaDrive.MegaDriveLightingControl)) == null)
+                if (DeviceModel.Instance.IsAccessoryAttached(Core.Model.Device.Models.AccessoryEnums.AccessoryType.Display_MegaDrive) && region.GetView(nameof(Views.MegaDrive.MegaDriveLightingControl)) == null)
                 {
                     region.Add(new Views.MegaDrive.MegaDriveLightingControl(), nameof(Views.MegaDrive.MegaDriveLightingControl));
                 }
@@ -79,7 +79,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule
             {
                 // Only the message is kept; the stack trace is not recorded.
                 this.LogError($"Monitor lighting module initial failed: {ex.Message}");
-                VSAppCenterLogger.Instance.SendEvent(nameof(UIActivityEvent), $"{GetType().Name} + failed to initialized. Exception: {ex.Message}");
+                VSAppCenterLogger.Instance.SendEvent(nameof(VSAppCenterEvents.UIActivityEvent), $"{GetType().Name} + failed to initialized. Exception: {ex.Message}");
             }
 
             // Reached even after a failure above, so the loaded-modules list can include a module
@@ -87,7 +87,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule
             AnalyticsLocator.AnalyticsService.AddToLoadedModules(GetType().Name);
             String ModuleName = GetType().Name;
 
-            VSAppCenterLogger.Instance.SendEvent(nameof(UIActivityEvent), $"Module initialized: {ModuleName}");
+            VSAppCenterLogger.Instance.SendEvent(nameof(VSAppCenterEvents.UIActivityEvent), $"Module initialized: {ModuleName}");
         }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule
         public void RegisterTypes(IContainerRegistry containerRegistry)
         {
             RegisterTypeWithNavigationIfNotRegistered<StaticLightingControl>(containerRegistry);
-            RegisterTypeWithNavigationIfNotRegistered<AnimationLightingControl>(containerRegistry);
+            RegisterTypeWithNavigationIfNotRegistered<Views.AnimationLightingControl>(containerRegistry);
             RegisterTypeWithNavigationIfNotRegistered<Views.Kimura.KimuraAnimationLightingControl>(containerRegistry);
             RegisterTypeWithNavigationIfNotRegistered<Views.Ewok.EwokAnimationLightingControl>(containerRegistry);
             RegisterTypeWithNavigationIfNotRegistered<Views.Ewok.EwokStaticLightingControl>(containerRegistry);
@@ -115,7 +115,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule
             RegisterTypeWithNavigationIfNotRegistered<Views.MegaDrive.MegaDriveStaticLightingControl>(containerRegistry);
             // The colour picker is registered here as well so the lighting pages can navigate to
             // it.
-            RegisterTypeWithNavigationIfNotRegistered<BasicAdvColorPickerControlV2>(containerRegistry);
+            RegisterTypeWithNavigationIfNotRegistered<BasicAdvColorPickerControl>(containerRegistry);
 
         }
     }

@@ -30,7 +30,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule
 
             // The view-name check keeps a second initialization from adding a duplicate panel; the
             // same name is used when adding.
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.VALVARA_X_gear_runner) &&
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.Display_MegaDrive) &&
                 featureRegion.GetView("MegaDriveGearSwitchControl") == null)
             {
                 featureRegion.Add(new Views.MegaDriveGearSwitchControl(), "MegaDriveGearSwitchControl");

@@ -7,6 +7,7 @@ using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Features.Services.Profiles.Common;
 using Prism.Ioc;
 using Prism.Modularity;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 
 namespace IXVEVO.Omen.AccessoryMonitorPictureModule;
 
@@ -31,7 +32,7 @@ public class AccessoryMonitorPictureModule : IModule
 
 			// Each block checks attachment, then looks the page up by name before adding, so
 			// running this again never adds a duplicate page.
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Kimura ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_Kimura ) )
 			{
 				// The name passed to GetView must match the name given to Add in the line below,
 				// or the duplicate check never finds the page.
@@ -42,14 +43,14 @@ public class AccessoryMonitorPictureModule : IModule
 					region.Add( new KimuraPictureControl(), "KimuraPictureControl" );
 				}
 			}
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Turbulence ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_Turbulence ) )
 			{
 				if ( region.GetView( "TurbulencePictureControl") == null )
 				{
 					region.Add( new TurbulencePictureControl(), "TurbulencePictureControl" );
 				}
 			}
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Jawa ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_Jawa ) )
 			{
 				if ( region.GetView( "JawaPictureControl") == null )
 				{
@@ -58,168 +59,168 @@ public class AccessoryMonitorPictureModule : IModule
 			}
 			// Each block below follows the same rule as the first: the view name is the class
 			// name, used for both lookup and Add.
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Ewok ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_Ewok ) )
 			{
 				if ( region.GetView( "EwokPictureControl") == null )
 				{
 					region.Add( new EwokPictureControl(), "EwokPictureControl" );
 				}
 			}
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Cirrus ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_Cirrus ) )
 			{
 				if ( region.GetView( "CirrusPictureControl") == null )
 				{
 					region.Add( new CirrusPictureControl(), "CirrusPictureControl" );
 				}
 			}
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Rath ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_Rath ) )
 			{
 				if ( region.GetView( "RathPictureControl") == null )
 				{
 					region.Add( new RathPictureControl(), "RathPictureControl" );
 				}
 			}
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Hypno ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_Hypno ) )
 			{
 				if ( region.GetView( "HypnoPictureControl") == null )
 				{
 					region.Add( new HypnoPictureControl(), "HypnoPictureControl" );
 				}
 			}
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Redd ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_Redd ) )
 			{
 				if ( region.GetView( "ReddPictureControl") == null )
 				{
 					region.Add( new ReddPictureControl(), "ReddPictureControl" );
 				}
 			}
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Nook ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_Nook ) )
 			{
 				if ( region.GetView( "NookPictureControl") == null )
 				{
 					region.Add( new NookPictureControl(), "NookPictureControl" );
 				}
 			}
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.KKSlider ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_KKSlider ) )
 			{
 				if ( region.GetView( "KKSliderPictureControl") == null )
 				{
 					region.Add( new KKSliderPictureControl(), "KKSliderPictureControl" );
 				}
 			}
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Gulliver ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_Gulliver ) )
 			{
 				if ( region.GetView( "GulliverPictureControl") == null )
 				{
 					region.Add( new GulliverPictureControl(), "GulliverPictureControl" );
 				}
 			}
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Isabelle ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_Isabelle ) )
 			{
 				if ( region.GetView( "IsabellePictureControl") == null )
 				{
 					region.Add( new IsabellePictureControl(), "IsabellePictureControl" );
 				}
 			}
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Blathers ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_Blathers ) )
 			{
 				if ( region.GetView( "BlathersPictureControl") == null )
 				{
 					region.Add( new BlathersPictureControl(), "BlathersPictureControl" );
 				}
 			}
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Resetti ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_Resetti ) )
 			{
 				if ( region.GetView( "ResettiPictureControl") == null )
 				{
 					region.Add( new ResettiPictureControl(), "ResettiPictureControl" );
 				}
 			}
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Jynx ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_Jynx ) )
 			{
 				if ( region.GetView( "JynxPictureControl") == null )
 				{
 					region.Add( new JynxPictureControl(), "JynxPictureControl" );
 				}
 			}
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Mew ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_Mew ) )
 			{
 				if ( region.GetView( "MewPictureControl") == null )
 				{
 					region.Add( new MewPictureControl(), "MewPictureControl" );
 				}
 			}
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Raiden ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_Raiden ) )
 			{
 				if ( region.GetView( "RaidenPictureControl") == null )
 				{
 					region.Add( new RaidenPictureControl(), "RaidenPictureControl" );
 				}
 			}
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Spyro ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_Spyro ) )
 			{
 				if ( region.GetView( "SpyroPictureControl") == null )
 				{
 					region.Add( new SpyroPictureControl(), "SpyroPictureControl" );
 				}
 			}
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.PaRappa ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_PaRappa ) )
 			{
 				if ( region.GetView( "PaRappaPictureControl") == null )
 				{
 					region.Add( new PaRappaPictureControl(), "PaRappaPictureControl" );
 				}
 			}
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Ratchet ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_Ratchet ) )
 			{
 				if ( region.GetView( "RatchetPictureControl") == null )
 				{
 					region.Add( new RatchetPictureControl(), "RatchetPictureControl" );
 				}
 			}
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Clank ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_Clank ) )
 			{
 				if ( region.GetView( "ClankPictureControl") == null )
 				{
 					region.Add( new ClankPictureControl(), "ClankPictureControl" );
 				}
 			}
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Drake ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_Drake ) )
 			{
 				if ( region.GetView( "DrakePictureControl") == null )
 				{
 					region.Add( new DrakePictureControl(), "DrakePictureControl" );
 				}
 			}
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Crash ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_Crash ) )
 			{
 				if ( region.GetView( "CrashPictureControl") == null )
 				{
 					region.Add( new CrashPictureControl(), "CrashPictureControl" );
 				}
 			}
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Spike ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_Spike ) )
 			{
 				if ( region.GetView( "SpikePictureControl") == null )
 				{
 					region.Add( new SpikePictureControl(), "SpikePictureControl" );
 				}
 			}
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Sly ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_Sly ) )
 			{
 				if ( region.GetView( "SlyPictureControl") == null )
 				{
 					region.Add( new SlyPictureControl(), "SlyPictureControl" );
 				}
 			}
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.MegaDrive ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_MegaDrive ) )
 			{
 				if ( region.GetView( "MegaDrivePictureControl") == null )
 				{
 					region.Add( new MegaDrivePictureControl(), "MegaDrivePictureControl" );
 				}
 			}
-			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Sackboy ) )
+			if  ( DeviceModel.Instance.IsAccessoryAttached( AccessoryEnums.AccessoryType.Display_Sackboy ) )
 			{
 				if ( region.GetView( "SackboyPictureControl") == null )
 				{

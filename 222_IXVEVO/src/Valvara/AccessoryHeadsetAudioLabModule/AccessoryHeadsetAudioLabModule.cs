@@ -7,6 +7,7 @@ using IXVEVO.Omen.Core.Model.Device.Models;
 using Prism.Ioc;
 using Prism.Modularity;
 using System.Linq;
+using AccessoryEnums = IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums;
 
 namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule
 {
@@ -29,7 +30,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule
             #region The view is registered with the region only if there is any peripheral device connected
             // Each accessory type is checked on its own, so several pages can be added when
             // several devices are attached at once.
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Pharah)) // if connected
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Headset_Pharah)) // if connected
             {
                 // Check if any of the views is of type "AccessoryHeadsetAudioLabControl"
                 var isViewExists = regionManager.Regions["FeatureRegion"].Views.Any(v => v.GetType() == typeof(Views.AccessoryHeadsetAudioLabControl));
@@ -43,7 +44,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule
             }
             // Zazu gets its own control type, so its duplicate check does not collide with the
             // Pharah page.
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Zazu))
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Headset_Zazu))
             {
                 // Check if any of the views is of type "AccessoryHeadsetZazuAudioLabControl"
                 var isViewExists = regionManager.Regions["FeatureRegion"].Views.Any(v => v.GetType() == typeof(Views.AccessoryHeadsetZazuAudioLabControl));
@@ -53,7 +54,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule
                     regionManager.RegisterViewWithRegion("FeatureRegion", typeof(Views.AccessoryHeadsetZazuAudioLabControl));
                 }
             }
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Sombra))
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Headset_Sombra))
             {
                 // Check if any of the views is of type "AccessoryHeadsetSombraAudioLabControl"
                 var isViewExists = regionManager.Regions["FeatureRegion"].Views.Any(v => v.GetType() == typeof(Views.AccessoryHeadsetSombraAudioLabControl));
@@ -64,7 +65,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule
                 }
             }
             // Foghorn follows the same attach, check and register order as the other devices.
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Foghorn))
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Headset_Foghorn))
             {
                 // Check if any of the views is of type "AccessoryHeadsetFoghornAudioLabControl"
                 var isViewExists = regionManager.Regions["FeatureRegion"].Views.Any(v => v.GetType() == typeof(Views.AccessoryHeadsetFoghornAudioLabControl));
@@ -87,7 +88,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule
                 }
             }
             // Viper is a speaker, but it uses the same region and duplicate check as the headsets.
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Viper))
+            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Speaker_Viper))
             {
                 // Check if any of the views is of type "AccessorySpeakerViperAudioLabControl"
                 var isViewExists = regionManager.Regions["FeatureRegion"].Views.Any(v => v.GetType() == typeof(Views.AccessorySpeakerViperAudioLabControl));
@@ -103,7 +104,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule
             ModuleAnalyticsBase.AddToLoadedModules(moduleName);
             // Sent whether or not any device page was added, so the event only shows that the
             // module loaded.
-            VSAppCenterLogger.Instance.SendEvent(AppCenterTypes.UIActivityEvent, $"Module initialized: {moduleName}");
+            VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", $"Module initialized: {moduleName}");
             #endregion
 
         }

@@ -111,6 +111,37 @@ namespace ImageGalleryCommonLib.Utils
         }
 
         /// <summary>
+        /// The same update for the gallery common library's (Gallery.Common) upload records and
+        /// repositories.
+        /// </summary>
+        public static void UpdateUserWallpaperInLocalDB(List<IXVEVO.Omen.Features.Services.Gallery.Common.Models.WallpaperUploads> userImages,
+                                                        IXVEVO.Omen.Features.Services.Gallery.Common.Repository.WallpaperUploadsLiteRepository wallpaperUploadaLiteRepository,
+                                                        IXVEVO.Omen.Features.Services.Gallery.Common.Repository.WallpapersRepository wallpapersRepository)
+        {
+            var wallpapers = new List<IXVEVO.Omen.Features.Services.Gallery.Common.Models.WallpaperUploads>();
+            foreach (var wallpaper in userImages)
+            {
+                if (wallpaper.State == "DELETED" || wallpaper.State == "UPLOAD_FAILED")
+                {
+                    wallpaperUploadaLiteRepository.DeleteWallpaperById(wallpaper.ID);
+                }
+                else
+                {
+                    var exitingWallpaperUplad = wallpaperUploadaLiteRepository.GetUploadStatus(wallpaper.ID);
+                    if (exitingWallpaperUplad == -1 || exitingWallpaperUplad == (int)IXVEVO.Omen.Features.Services.Gallery.Common.Utility.WallPaperUploadStatus.COMPLETED || exitingWallpaperUplad == (int)IXVEVO.Omen.Features.Services.Gallery.Common.Utility.WallPaperUploadStatus.FAILED)
+                    {
+                        wallpapers.Add(wallpaper);
+                        wallpapersRepository.UpdateLikeCount(wallpaper.ID, wallpaper.LikeCount);
+                    }
+                }
+            }
+            if (wallpapers.Any())
+            {
+                wallpaperUploadaLiteRepository.AddWallpaperUploads(wallpapers);
+            }
+        }
+
+        /// <summary>
         /// Populates image metadata into the local database.
         /// </summary>
         /// <param name="wallpapersApi">List of wallpaper uploads obtained from the API.</param>

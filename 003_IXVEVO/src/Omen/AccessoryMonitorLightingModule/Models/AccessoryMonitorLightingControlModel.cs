@@ -100,7 +100,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
             switch (lightCode & FullModeMask)
             {
                 case GroupModeCode:
-                    mode = LightingMode.CustomLighting;
+                    mode = LightingMode.Static;
                     break;
                 case AnimationModeCode:
                     mode = LightingMode.Animation;
@@ -190,7 +190,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
         /// <param name="defaultLightingInfo">The default light info.</param>
         public async virtual Task ResetDeviceToDefault(AccessoryMonitorLightingInfo defaultLightingInfo, LightingZone zone = LightingZone.Bottom)
         {
-            if (defaultLightingInfo.Mode == LightingMode.CustomLighting)
+            if (defaultLightingInfo.Mode == LightingMode.Static)
             {
                 this.ResetCustomLighting();
                 // Gives the monitor time to take the reset colour before the mode command follows.
@@ -200,7 +200,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
             await this.SetDisplayLightingInfo(defaultLightingInfo);
 
             // Brightness is always restored to Max, whatever the default info says.
-            this.SetLEDBrightness(BrightnessLevel.Max);
+            this.SetLEDBrightness(BrightnessLevel.Percent100);
         }
 
         /// <summary>
@@ -262,7 +262,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
                     data.Effect = AnimationEffect.Ripple;
                     break;
                 case CycleCode:
-                    data.Effect = AnimationEffect.Cycle;
+                    data.Effect = AnimationEffect.ColorCycle;
                     break;
                 default:
                     data.Effect = AnimationEffect.Breathing;
@@ -316,7 +316,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
                         case AnimationEffect.Wave:
                             result.Add(RippleCode);
                             break;
-                        case AnimationEffect.Cycle:
+                        case AnimationEffect.ColorCycle:
                             result.Add(CycleCode);
                             break;
                         case AnimationEffect.WaveColor:
@@ -327,7 +327,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
                     }
 
                     break;
-                case LightingMode.CustomLighting:
+                case LightingMode.Static:
                     // All Color Only
                     var color = lightingInfo.Data as ColorDataInfo;
                     if (color!.IsCustomColor)
@@ -413,7 +413,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
         /// <returns>Current brightness level,</returns>
         public virtual BrightnessLevel GetLEDBrightness(LightingZone zone = LightingZone.Bottom)
         {
-            var ret = BrightnessLevel.Max;
+            var ret = BrightnessLevel.Percent100;
             uint currentBrightnessValue = 0;
             uint? value = GetVCPValue(LedBrightnessCode) as uint?;
             if (value != null)

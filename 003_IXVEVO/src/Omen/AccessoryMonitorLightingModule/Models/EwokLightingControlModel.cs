@@ -36,7 +36,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
             var commandCodeList = GetCommandCode(lightingInfo, zone);
             // The top zone is addressed through VCP code 226 and every other zone through 242. The
             // same split is used in ResetDeviceToDefault.
-            var vcpCode = (uint)(LightingZone.TopZone == zone ? 226 : 242);
+            var vcpCode = (uint)(LightingZone.Ambient == zone ? 226 : 242);
 
             foreach (var vcpValue in commandCodeList)
             {
@@ -51,7 +51,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
                 }
             }
 
-            var profileCode = zone == LightingZone.TopZone ? "LightingInfoAmbient" : "LightingInfoBottom";
+            var profileCode = zone == LightingZone.Ambient ? "LightingInfoAmbient" : "LightingInfoBottom";
             // The profile is saved even when no VCP value was sent, for example when the list was
             // empty or held only 0x309.
             SaveProfileData("Lighting", profileCode, lightingInfo);
@@ -76,7 +76,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
             // monitor is not queried.
             if (ProfileSupport)
             {
-                var profileCode = zone == LightingZone.TopZone ? "LightingInfoAmbient" : "LightingInfoBottom";
+                var profileCode = zone == LightingZone.Ambient ? "LightingInfoAmbient" : "LightingInfoBottom";
                 lightingInfo = MonitorStorageHelper.GetProfileValue<AccessoryMonitorLightingInfo>("Lighting", profileCode, GetProfileRootName(_displayProduct));
                 if (lightingInfo == null)
                 {
@@ -180,9 +180,9 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
             // example, level index 2 gives 10*3/4 = 7.
             var brightness = (uint)Math.Round((double)((uint)(10 * ((int)brightnessLevel + 1)) / 4u), MidpointRounding.AwayFromZero);
             // Brightness uses its own VCP codes: 235 for the top zone and 254 for the others.
-            var vcpCode = (uint)(LightingZone.TopZone == zone ? 235 : 254);
+            var vcpCode = (uint)(LightingZone.Ambient == zone ? 235 : 254);
             SetVCPValue(vcpCode, brightness);
-            var profileCode = zone == LightingZone.TopZone ? "BrightnessAmbient" : "BrightnessBottom";
+            var profileCode = zone == LightingZone.Ambient ? "BrightnessAmbient" : "BrightnessBottom";
             SaveProfileData("Lighting", profileCode, brightnessLevel);
         }
 
@@ -195,11 +195,11 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
         {
             // Max is returned whenever the monitor read fails or the raw value falls outside every
             // band.
-            var result = BrightnessLevel.Max;
+            var result = BrightnessLevel.Percent100;
             if (ProfileSupport)
             {
-                var profileCode = zone == LightingZone.TopZone ? "BrightnessAmbient" : "BrightnessBottom";
-                result = MonitorStorageHelper.GetProfileValue<BrightnessLevel>("Lighting", profileCode, GetProfileRootName(_displayProduct), BrightnessLevel.Max);
+                var profileCode = zone == LightingZone.Ambient ? "BrightnessAmbient" : "BrightnessBottom";
+                result = MonitorStorageHelper.GetProfileValue<BrightnessLevel>("Lighting", profileCode, GetProfileRootName(_displayProduct), BrightnessLevel.Percent100);
             }
             else
             {
@@ -214,19 +214,19 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
                     {
                         if (brightnessValue >= 1 && brightnessValue <= 2)
                         {
-                            brightnessLevel = BrightnessLevel.Level1;
+                            brightnessLevel = BrightnessLevel.Percent25;
                         }
                         else if (brightnessValue >= 3 && brightnessValue <= 5)
                         {
-                            brightnessLevel = BrightnessLevel.Level2;
+                            brightnessLevel = BrightnessLevel.Percent50;
                         }
                         else if (brightnessValue >= 6 && brightnessValue <= 7)
                         {
-                            brightnessLevel = BrightnessLevel.Level3;
+                            brightnessLevel = BrightnessLevel.Percent75;
                         }
                         else if (brightnessValue >= 8)
                         {
-                            brightnessLevel = BrightnessLevel.Level4;
+                            brightnessLevel = BrightnessLevel.Percent100;
                         }
                     }
                     else
@@ -234,19 +234,19 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
                         // For example, a raw value of 7 falls in the 6–8 band and maps to Level3.
                         if (brightnessValue >= 0 && brightnessValue <= 3)
                         {
-                            brightnessLevel = BrightnessLevel.Level1;
+                            brightnessLevel = BrightnessLevel.Percent25;
                         }
                         else if (brightnessValue >= 4 && brightnessValue <= 5)
                         {
-                            brightnessLevel = BrightnessLevel.Level2;
+                            brightnessLevel = BrightnessLevel.Percent50;
                         }
                         else if (brightnessValue >= 6 && brightnessValue <= 8)
                         {
-                            brightnessLevel = BrightnessLevel.Level3;
+                            brightnessLevel = BrightnessLevel.Percent75;
                         }
                         else if (brightnessValue >= 9)
                         {
-                            brightnessLevel = BrightnessLevel.Level4;
+                            brightnessLevel = BrightnessLevel.Percent100;
                         }
                     }
                     if (brightnessLevel.HasValue)
@@ -273,7 +273,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
                 var defaultColorInfo = defaultLightingInfo.Data as ColorDataInfo;
                 // Value 255 asks the monitor for its own default static colour, so the default
                 // colour is recorded in the registry rather than sent.
-                SetVCPValue((uint)(LightingZone.TopZone == zone ? 226 : 242), 255);
+                SetVCPValue((uint)(LightingZone.Ambient == zone ? 226 : 242), 255);
                 SaveRegistryData("LastStaticColor" + zone.ToString(), defaultColorInfo.GetColor().ToString());
                 // The waits after writes give the monitor time before the next VCP command.
                 // Shortening them may cause later writes to be lost.
@@ -285,12 +285,12 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
                 await Task.Delay(40);
                 // Brightness is written to the monitor only for non-static defaults. The static
                 // branch updates the profile alone.
-                SetLEDBrightness(BrightnessLevel.Max, zone);
+                SetLEDBrightness(BrightnessLevel.Percent100, zone);
             }
-            var profileCode = zone == LightingZone.TopZone ? "LightingInfoAmbient" : "LightingInfoBottom";
-            var savedBrightnessCode = zone == LightingZone.TopZone ? "BrightnessAmbient" : "BrightnessBottom";
+            var profileCode = zone == LightingZone.Ambient ? "LightingInfoAmbient" : "LightingInfoBottom";
+            var savedBrightnessCode = zone == LightingZone.Ambient ? "BrightnessAmbient" : "BrightnessBottom";
             SaveProfileData("Lighting", profileCode, defaultLightingInfo);
-            SaveProfileData("Lighting", savedBrightnessCode, BrightnessLevel.Max);
+            SaveProfileData("Lighting", savedBrightnessCode, BrightnessLevel.Percent100);
         }
 
         /// <summary>
@@ -400,7 +400,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
                     if (LightingZoneSupportList(_displayProduct).Count > 1 && (_displayProduct != DisplayProductEnum.EmberDisplay && _displayProduct != DisplayProductEnum.SpectreDisplay))
                     {
                         var hDisplay = GetConnectedDisplay();
-                        var settingValue = MonitorVCPConfiguration.GetApplyAllZonesStatus(LightingZone.TopZone, hDisplay);
+                        var settingValue = MonitorVCPConfiguration.GetApplyAllZonesStatus(LightingZone.Ambient, hDisplay);
                         if (settingValue != null)
                         {
                             result = (bool)settingValue;
@@ -419,7 +419,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
         {
             // The apply-all switch uses VCP 227, not 242, for zones other than the top zone. 0xC02
             // enables it and 0xC01 disables it.
-            var vcpCode = (uint)(LightingZone.TopZone == zone ? 226 : 227);
+            var vcpCode = (uint)(LightingZone.Ambient == zone ? 226 : 227);
             var vcpValue = (uint)(status ? 0xC02 : 0xC01);
             SetVCPValue(vcpCode, vcpValue);
             await Task.Delay(60);
@@ -431,9 +431,9 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
             // SpectreDisplay and product enum values 16 to 25 have only the top zone.
             if (display == DisplayProductEnum.SpectreDisplay || ((int)display >= 16 && (int)display <= 25))
             {
-                return new List<LightingZone>() { LightingZone.TopZone };
+                return new List<LightingZone>() { LightingZone.Ambient };
             }
-            return new List<LightingZone>() { LightingZone.TopZone, LightingZone.BottomZone };
+            return new List<LightingZone>() { LightingZone.Ambient, LightingZone.Bottom };
         }
         #endregion
     }

@@ -72,7 +72,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
         /// <returns></returns>
         public override BrightnessLevel GetLEDBrightness(LightingZone zone = default(LightingZone))
         {
-            return MonitorStorageHelper.GetProfileValue<BrightnessLevel>("Lighting", "Brightness", GetProfileRootName(_displayProduct), BrightnessLevel.Max);
+            return MonitorStorageHelper.GetProfileValue<BrightnessLevel>("Lighting", "Brightness", GetProfileRootName(_displayProduct), BrightnessLevel.Percent100);
         }
 
         #endregion
@@ -97,10 +97,10 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
                 // brightness is set to Max.
                 await SetDisplayLightingInfo(defaultLightingInfo, default(LightingZone));
                 await Task.Delay(40);
-                SetLEDBrightness(BrightnessLevel.Max, default(LightingZone));
+                SetLEDBrightness(BrightnessLevel.Percent100, default(LightingZone));
             }
             SaveProfileData("Lighting", "LightingInfo", defaultLightingInfo);
-            SaveProfileData("Lighting", "Brightness", BrightnessLevel.Max);
+            SaveProfileData("Lighting", "Brightness", BrightnessLevel.Percent100);
         }
     }
 

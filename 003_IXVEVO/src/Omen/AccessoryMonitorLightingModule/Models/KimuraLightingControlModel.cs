@@ -50,7 +50,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
         {
             // Static color resets by writing 1 to VCP 237 instead of replaying the lighting
             // commands.
-            if (defaultLightingInfo.Mode == LightingMode.StaticColor)
+            if (defaultLightingInfo.Mode == LightingMode.Static)
             {
                 SetVCPValue(237u, 1u);
                 await Task.Delay(40);

@@ -33,9 +33,9 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
                 // Each command is followed by a 40 ms wait before the next is sent.
                 await Task.Delay(40);
             }
-            var key = zone == LightingZone.Ambient ? LightingInfoAmbient : LightingInfoBottom;
-            SaveProfileData(DataType.Lighting, key, lightingInfo);
-            if (lightingInfo.Mode == LightingMode.StaticColor)
+            var key = zone == LightingZone.Ambient ? "LightingInfoAmbient" : "LightingInfoBottom";
+            SaveProfileData("Lighting", key, lightingInfo);
+            if (lightingInfo.Mode == LightingMode.Static)
             {
                 var colorDataInfo = lightingInfo.Data as ColorDataInfo;
                 // The cast assumes static-color data is a ColorDataInfo; any other type gives null
@@ -67,8 +67,8 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
             // Percents like 2.5 round away from zero to 3, giving 0x803.
             var value = 0x800u + (uint)System.Math.Round(brightLevelPercent, System.MidpointRounding.AwayFromZero);
             SetVCPValue(vcpCode, value);
-            var key = zone == LightingZone.Ambient ? BrightnessAmbient : BrightnessBottom;
-            SaveProfileData(DataType.Lighting, key, brightnessLevel);
+            var key = zone == LightingZone.Ambient ? "BrightnessAmbient" : "BrightnessBottom";
+            SaveProfileData("Lighting", key, brightnessLevel);
         }
     }
 }

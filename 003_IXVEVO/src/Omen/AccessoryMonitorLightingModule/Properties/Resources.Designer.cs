@@ -347,5 +347,86 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Properties
                 return ResourceManager.GetString("Text_TaskLight", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ApplyAccessoryMonitorChangesDescription1.
+        /// </summary>
+        public static string ApplyAccessoryMonitorChangesDescription1 {
+            get {
+                return ResourceManager.GetString("ApplyAccessoryMonitorChangesDescription1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ApplyAccessoryMonitorChangesDescription2.
+        /// </summary>
+        public static string ApplyAccessoryMonitorChangesDescription2 {
+            get {
+                return ResourceManager.GetString("ApplyAccessoryMonitorChangesDescription2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to CancelAccessoryMonitorChangesDescription1.
+        /// </summary>
+        public static string CancelAccessoryMonitorChangesDescription1 {
+            get {
+                return ResourceManager.GetString("CancelAccessoryMonitorChangesDescription1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to CancelAccessoryMonitorChangesDescription2.
+        /// </summary>
+        public static string CancelAccessoryMonitorChangesDescription2 {
+            get {
+                return ResourceManager.GetString("CancelAccessoryMonitorChangesDescription2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Hubs_DeviceListSubtitle_Loading.
+        /// </summary>
+        public static string Hubs_DeviceListSubtitle_Loading {
+            get {
+                return ResourceManager.GetString("Hubs_DeviceListSubtitle_Loading", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to KimuraLightingMode.
+        /// </summary>
+        public static string KimuraLightingMode {
+            get {
+                return ResourceManager.GetString("KimuraLightingMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Message_DeviceDisconnected.
+        /// </summary>
+        public static string Message_DeviceDisconnected {
+            get {
+                return ResourceManager.GetString("Message_DeviceDisconnected", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ResetAccessoryMonitorSettingsDescription1.
+        /// </summary>
+        public static string ResetAccessoryMonitorSettingsDescription1 {
+            get {
+                return ResourceManager.GetString("ResetAccessoryMonitorSettingsDescription1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ResetAccessoryMonitorSettingsDescription2.
+        /// </summary>
+        public static string ResetAccessoryMonitorSettingsDescription2 {
+            get {
+                return ResourceManager.GetString("ResetAccessoryMonitorSettingsDescription2", resourceCulture);
+            }
+        }
     }
 }

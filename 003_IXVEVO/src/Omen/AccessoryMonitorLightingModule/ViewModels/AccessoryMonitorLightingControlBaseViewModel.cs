@@ -3,6 +3,12 @@
 using IXVEVO.Omen.AccessoryMonitorLightingModule.Models;
 using IXVEVO.Omen.AccessoryMonitorLightingModule.Properties;
 using IXVEVO.Omen.AccessoryMonitorLightingModule.Views;
+using IXVEVO.Omen.AccessoryMonitorLightingModule.Views.Crash;
+using IXVEVO.Omen.AccessoryMonitorLightingModule.Views.Ewok;
+using IXVEVO.Omen.AccessoryMonitorLightingModule.Views.MegaDrive;
+using IXVEVO.Omen.AccessoryMonitorLightingModule.Views.Mew;
+using IXVEVO.Omen.AccessoryMonitorLightingModule.Views.Sly;
+using IXVEVO.Omen.AccessoryMonitorLightingModule.Views.Spike;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Analytics.Infrastructure;
 using IXVEVO.Omen.Core.Common.Events;
@@ -312,7 +318,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
         protected override async void DeviceChanged(DeviceChangeEventObject obj)
         {
             // Only Generic device changes concern this screen.
-            if (obj.Type != DeviceType.Generic)
+            if (obj.Type != DeviceType.Display)
             {
                 return;
             }
@@ -357,7 +363,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
                         AppliedApplyAllZones = CurrentApplyAllZones;
                         await this._model.SetApplyAllZones(LightingZone.ApplyAllZones, AppliedApplyAllZones);
                     }
-                    ((PubSubEvent<AppRatingConditionType>)OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance).Publish(AppRatingConditionType.UserAction);
+                    ((PubSubEvent<AppRatingConditionType>)OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance).Publish(AppRatingConditionType.Hardware);
                     break;
                 case CommonButtonAction.Discard:
                     // Discard restores the applied values of the current mode, then refreshes with
@@ -401,7 +407,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
             var customDimensionsForSingleCall = new CustomDimensionsForSingleCall(_analyticsService);
             // Custom dimension 19 carries the module name for this single tracking call only.
             customDimensionsForSingleCall.AddCustomDimensionToSingleCall(new CustomDimension(19, _moduleName, false));
-            CommonUiAnalytics.CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent(GaConstants.Category, actionStr, GaConstants.LabelNA, 1, customDimensionsForSingleCall);
+            Core.UI.Common.CommonUiAnalytics.CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent(GaConstants.Category, actionStr, GaConstants.LabelNA, 1, customDimensionsForSingleCall);
             await Task.CompletedTask;
         }
 

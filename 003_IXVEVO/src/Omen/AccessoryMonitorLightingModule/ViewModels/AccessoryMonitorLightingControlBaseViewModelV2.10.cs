@@ -34,7 +34,7 @@ public partial class AccessoryMonitorLightingControlBaseViewModelV2 : AccessoryM
             {
                 // Clears apply-all-zones before the reset, so the defaults go to the current zone
                 // only.
-                await _model.SetApplyAllZones(LightingZone.All, false);
+                await _model.SetApplyAllZones(LightingZone.ApplyAllZones, false);
             }
             await _model.ResetDeviceToDefault(_model.GetDefaultLightingInfo()[AppliedMode], _currentZone);
             RefreshSetting(_model.GetDefaultLightingInfo()[AppliedMode], false, true);

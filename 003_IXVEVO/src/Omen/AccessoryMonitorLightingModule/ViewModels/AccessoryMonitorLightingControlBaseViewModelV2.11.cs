@@ -3,13 +3,11 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using IXVEVO.Omen.AccessoryMonitorLightingModule.Properties;
-using IXVEVO.Omen.AccessoryMonitorLightingModule.View.Common;
 using IXVEVO.Omen.Core.Analytics;
-using IXVEVO.Omen.Core.Common.Settings;
 using IXVEVO.Omen.Core.Model.DataStructure;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
+using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.Model.Device;
-using IXVEVO.Omen.Core.Model.MenuSetup.Setting;
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Prism.Commands;
@@ -68,7 +66,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
                 await res;
             }
 
-            if (_currentZone != LightingZone.Default)
+            if (_currentZone != LightingZone.None)
                 ShowCommonButton();
         }
         #endregion

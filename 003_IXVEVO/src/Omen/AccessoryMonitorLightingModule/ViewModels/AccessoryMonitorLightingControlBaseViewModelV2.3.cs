@@ -17,6 +17,7 @@ using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Features.Services.Profiles.Common;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Logger;
+using LanguagePack = IXVEVO.Omen.AccessoryMonitorLightingModule.Properties.Resources;
 
 
 namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
@@ -72,7 +73,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
                     // current flag says.
                     RefreshSetting(AppliedLightingInfo[AppliedMode], ApplyAllZonesLighting || AppliedMode == LightingMode.GameResponse, false);
                     AccessoryMonitorMessageBox.Show(
-                        action: (x) => CommonButtonClick(CommonActionButtonViewModel.RESET),
+                        action: (x) => CommonButtonClick("Reset"),
                         title: LanguagePack.ResetAccessoryMonitorSettingsDescription1,
                         content: LanguagePack.ResetAccessoryMonitorSettingsDescription2,
                         buttonStyle: AccessoryMonitorMessageBoxStyle.YesNo,
@@ -92,14 +93,14 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
                     break;
                 case "Cancel":
                     AccessoryMonitorMessageBox.Show(
-                        action: (x) => CommonButtonClick(CommonActionButtonViewModel.EXIT),
+                        action: (x) => CommonButtonClick("Exit"),
                         title: LanguagePack.CancelAccessoryMonitorChangesDescription1,
                         content: LanguagePack.CancelAccessoryMonitorChangesDescription2,
                         buttonStyle: AccessoryMonitorMessageBoxStyle.YesNo,
                         defaultResult: AccessoryMonitorMessageBoxResult.No);
                     break;
                 case "Exit":
-                    OmenSystemCommand.OmenSystemCommand_Close();
+                    SystemCommands.CloseWindow(Application.Current.MainWindow);
                     break;
             }
         }
@@ -110,11 +111,11 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
             // mode, or when all zones share one setting.
             CommonButtonDataContext.ResetButton.MenuEnabled = (!AppliedLightingInfo[AppliedMode].Equals(_model.GetDefaultLightingInfo()[AppliedMode]) || ApplyAllZonesLighting);
             // Reset is shown only for the breathing and static modes.
-            CommonButtonDataContext.ResetButton.MenuVisibility = (AppliedMode == LightingMode.Breathing || AppliedMode == LightingMode.Static);
+            CommonButtonDataContext.ResetButton.MenuVisibility = (AppliedMode == LightingMode.Breath || AppliedMode == LightingMode.Static);
             BrightnessChangeEnable = (AppliedMode != LightingMode.GameResponse);
         }
 
-        protected virtual async Task RefreshSetting(AccessoryMonitorLightingInfo info, bool applyAllZonesStatus, bool needNavigate)
+        protected virtual async Task RefreshSetting(AccessoryMonitorLightingInfo info, bool applyAllZonesStatus, bool needNavigate = false)
         {
             // The shared lighting state is changed on the UI thread because the bound view reads
             // it.
@@ -122,9 +123,9 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
             {
                 // When navigating away from breathing, its animation is replaced with an off
                 // effect so the preview stops.
-                if (needNavigate == true && info.Mode == LightingMode.Breathing)
+                if (needNavigate == true && info.Mode == LightingMode.Breath)
                 {
-                    info.Data = AccessoryMonitorAnimationPanel.CreateAnimation(AnimationEffect.Off);
+                    info.Data = new AnimationInfo { Effect = AnimationEffect.Off };
                 }
                 AppliedLightingInfo[AppliedMode] = info;
                 ApplyAllZonesLighting = applyAllZonesStatus;

@@ -54,30 +54,30 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
                 // Any unlisted product gets the Mew controls, which are the only set that offers
                 // TASK_LIGHT; the other products map STATIC, ANIMATION and OFF only.
                 default:
-                    _lightingControlList[LightingMode.STATIC] = "MewStaticLightingControl";
-                    _lightingControlList[LightingMode.ANIMATION] = "MewAnimationLightingControl";
-                    _lightingControlList[LightingMode.TASK_LIGHT] = "TaskLightLightingControl";
-                    _lightingControlList[LightingMode.OFF] = "OffLightingControl";
+                    _lightingControlList[LightingMode.Static] = "MewStaticLightingControl";
+                    _lightingControlList[LightingMode.Animation] = "MewAnimationLightingControl";
+                    _lightingControlList[LightingMode.TaskLight] = "TaskLightLightingControl";
+                    _lightingControlList[LightingMode.Off] = "OffLightingControl";
                     break;
                 case DisplayProductEnum.Crash:
-                    _lightingControlList[LightingMode.STATIC] = "CrashStaticLightingControl";
-                    _lightingControlList[LightingMode.ANIMATION] = "CrashAnimationLightingControl";
-                    _lightingControlList[LightingMode.OFF] = "OffLightingControl";
+                    _lightingControlList[LightingMode.Static] = "CrashStaticLightingControl";
+                    _lightingControlList[LightingMode.Animation] = "CrashAnimationLightingControl";
+                    _lightingControlList[LightingMode.Off] = "OffLightingControl";
                     break;
                 case DisplayProductEnum.Spike:
-                    _lightingControlList[LightingMode.STATIC] = "SpikeStaticLightingControl";
-                    _lightingControlList[LightingMode.ANIMATION] = "SpikeAnimationLightingControl";
-                    _lightingControlList[LightingMode.OFF] = "OffLightingControl";
+                    _lightingControlList[LightingMode.Static] = "SpikeStaticLightingControl";
+                    _lightingControlList[LightingMode.Animation] = "SpikeAnimationLightingControl";
+                    _lightingControlList[LightingMode.Off] = "OffLightingControl";
                     break;
                 case DisplayProductEnum.Sly:
-                    _lightingControlList[LightingMode.STATIC] = "SlyStaticLightingControl";
-                    _lightingControlList[LightingMode.ANIMATION] = "SlyAnimationLightingControl";
-                    _lightingControlList[LightingMode.OFF] = "OffLightingControl";
+                    _lightingControlList[LightingMode.Static] = "SlyStaticLightingControl";
+                    _lightingControlList[LightingMode.Animation] = "SlyAnimationLightingControl";
+                    _lightingControlList[LightingMode.Off] = "OffLightingControl";
                     break;
                 case DisplayProductEnum.MegaDrive:
-                    _lightingControlList[LightingMode.STATIC] = "MegaDriveStaticLightingControl";
-                    _lightingControlList[LightingMode.ANIMATION] = "MegaDriveAnimationLightingControl";
-                    _lightingControlList[LightingMode.OFF] = "OffLightingControl";
+                    _lightingControlList[LightingMode.Static] = "MegaDriveStaticLightingControl";
+                    _lightingControlList[LightingMode.Animation] = "MegaDriveAnimationLightingControl";
+                    _lightingControlList[LightingMode.Off] = "OffLightingControl";
                     break;
             }
         }
@@ -102,7 +102,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
         {
             // Every zone other than AMBIENT gets the bottom style; the product argument does not
             // change the result here.
-            if (LightingZone.AMBIENT == zone)
+            if (LightingZone.Ambient == zone)
                 return AccessoryMonitorLightingHelper.ResourceDictionary["MewAmbientButtonStyle"] as System.Windows.Style;
 
             return AccessoryMonitorLightingHelper.ResourceDictionary["MewBottomButtonStyle"] as System.Windows.Style;
@@ -115,12 +115,12 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
             // Effects other than STABLE and FADE set the colour with no opacity animation.
             switch (effect)
             {
-                case AnimationEffect.STABLE:
+                case AnimationEffect.Static:
                     // Compose hands off from any running opacity animation instead of replacing it
                     // outright.
                     LightingRectColor.BeginAnimation(System.Windows.Media.Brush.OpacityProperty, _previewHelper.AnimationRandomColor, System.Windows.Media.Animation.HandoffBehavior.Compose);
                     break;
-                case AnimationEffect.FADE:
+                case AnimationEffect.Fade:
                     LightingRectColor.BeginAnimation(System.Windows.Media.Brush.OpacityProperty, _previewHelper.AnimationFade, System.Windows.Media.Animation.HandoffBehavior.Compose);
                     break;
             }
@@ -143,7 +143,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
 
             // Index 0 is item "1", used for the KEYBOARD default zone; any other default zone
             // selects item "2".
-            if (DefaultZone == LightingZone.KEYBOARD)
+            if (DefaultZone == LightingZone.Zone1)
                 c.MenuSelectedIndex = 0;
             else
                 c.MenuSelectedIndex = 1;

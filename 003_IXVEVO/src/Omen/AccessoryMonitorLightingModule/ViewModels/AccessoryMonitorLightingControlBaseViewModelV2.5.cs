@@ -72,7 +72,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
             ZoneButtonCollection[obj.MenuSelectedIndex].MenuChecked = true;
 
 
-            UpdateBrightnessBinding(GetLEDBrightness(_model, _currentZone));
+            UpdateBrightnessBinding(_model.GetLEDBrightness(_currentZone));
 
             ShowCommonButton();
         }
@@ -164,12 +164,12 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
                 Application.Current.Dispatcher.BeginInvoke(new Action(async () =>
                 {
                     var scenarioName = "HandleProfileChangedFinish-" + _currentZone;
-                    AddToAnalyticsUploader(scenarioName);
+                    SendCustomGAEvent(scenarioName);
                     // The 200 ms wait comes before reading settings back, then brightness is
                     // rebound and the loading state cleared last.
                     await Task.Delay(200);
                     await RefreshSetting(AppliedLightingInfo[AppliedMode], ApplyAllZonesLighting);
-                    UpdateBrightnessBinding(GetLEDBrightness(_model, _currentZone));
+                    UpdateBrightnessBinding(_model.GetLEDBrightness(_currentZone));
                     LoadingStyleChange(false);
                 }));
             }

@@ -2,6 +2,7 @@ using IXVEVO.Omen.AccessoryMonitorLightingModule.Models;
 using IXVEVO.Omen.AccessoryMonitorLightingModule.Properties;
 using IXVEVO.Omen.AccessoryMonitorLightingModule.Views;
 using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.MessageHook.Enums;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.UI.Common.Enums.AccessoryLighting;
@@ -311,7 +312,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
                         item.MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/Common/icon-lighting-animation-inactive.png";
                         item.MenuImagePressed = "/IXVEVO.Omen.Core.UI.Common;component/Assets/Common/icon-lighting-animation-active.png";
                         break;
-                    case LightingMode.Tasklight:
+                    case LightingMode.TaskLight:
                         item.MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/Common/icon-lighting-tasklight-inactive.png";
                         item.MenuImagePressed = "/IXVEVO.Omen.Core.UI.Common;component/Assets/Common/icon-lighting-tasklight-active.png";
                         break;
@@ -394,7 +395,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
                                 : $"{_model.DeviceName} {Resources.Message_DeviceDisconnected}";
                         throw new DeviceNotConnectedException(errorMessage);
                     }
-                }, DeviceType.AccessoryMonitor);
+                }, DeviceType.Display);
         }
 
     }

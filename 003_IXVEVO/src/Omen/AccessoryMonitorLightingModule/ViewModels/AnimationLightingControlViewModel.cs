@@ -39,7 +39,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
 
         #region property(get/set)
         protected AnimationEffect _effect;
-        private AnimationSpeed _speed = AnimationSpeed.Moderate;
+        private AnimationSpeed _speed = AnimationSpeed.Medium;
 
         private bool _speedVisible = false;
 
@@ -131,7 +131,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
                 MenuSelectionChangedCommand = ComboBoxSelectedChangeCommand,
                 MenuItemsSource = new ObservableCollection<IMenuItem>()
                 {
-                    new MenuItem(){MenuName = Resources.Text_RandomColor,MenuData = nameof(AnimationEffect.Shuffle)},
+                    new MenuItem(){MenuName = Resources.Text_RandomColor,MenuData = nameof(AnimationEffect.RandomColor)},
                     new MenuItem(){MenuName = Resources.Text_Fade,MenuData = nameof(AnimationEffect.Fade)},
                 },
             };
@@ -153,16 +153,16 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
                 MenuSelectionChangedCommand = SpeedSelectedChangeCommand,
                 MenuItemsSource = new ObservableCollection<IMenuItem>()
                 {
-                    new MenuItem(){MenuName = string.Format(Resources.Text_NumSecond,"5"),MenuData = nameof(AnimationSpeed.Second5)},
-                    new MenuItem(){MenuName = string.Format(Resources.Text_NumSecond,"10"),MenuData = nameof(AnimationSpeed.Second10)},
-                    new MenuItem(){MenuName = string.Format(Resources.Text_NumSecond,"30"),MenuData = nameof(AnimationSpeed.Second30)},
-                    new MenuItem(){MenuName = string.Format(Resources.Text_NumSecond,"45"),MenuData = nameof(AnimationSpeed.Second45)},
-                    new MenuItem(){MenuName = string.Format(Resources.Text_NumMinute,"1"),MenuData = nameof(AnimationSpeed.Minute1)},
-                    new MenuItem(){MenuName = string.Format(Resources.Text_NumMinute,"5"),MenuData = nameof(AnimationSpeed.Minute5)},
-                    new MenuItem(){MenuName = string.Format(Resources.Text_NumMinute,"10"),MenuData = nameof(AnimationSpeed.Minute10)},
-                    new MenuItem(){MenuName = string.Format(Resources.Text_NumMinute,"20"),MenuData = nameof(AnimationSpeed.Minute20)},
-                    new MenuItem(){MenuName = string.Format(Resources.Text_NumMinute,"30"),MenuData = nameof(AnimationSpeed.Minute30)},
-                    new MenuItem(){MenuName = string.Format(Resources.Text_NumMinute,"60"),MenuData = nameof(AnimationSpeed.Minute60)},
+                    new MenuItem(){MenuName = string.Format(Resources.Text_NumSecond,"5"),MenuData = nameof(AnimationSpeed.Seconds_5)},
+                    new MenuItem(){MenuName = string.Format(Resources.Text_NumSecond,"10"),MenuData = nameof(AnimationSpeed.Seconds_10)},
+                    new MenuItem(){MenuName = string.Format(Resources.Text_NumSecond,"30"),MenuData = nameof(AnimationSpeed.Seconds_30)},
+                    new MenuItem(){MenuName = string.Format(Resources.Text_NumSecond,"45"),MenuData = nameof(AnimationSpeed.Seconds_45)},
+                    new MenuItem(){MenuName = string.Format(Resources.Text_NumMinute,"1"),MenuData = nameof(AnimationSpeed.Minutes_1)},
+                    new MenuItem(){MenuName = string.Format(Resources.Text_NumMinute,"5"),MenuData = nameof(AnimationSpeed.Minutes_5)},
+                    new MenuItem(){MenuName = string.Format(Resources.Text_NumMinute,"10"),MenuData = nameof(AnimationSpeed.Minutes_10)},
+                    new MenuItem(){MenuName = string.Format(Resources.Text_NumMinute,"20"),MenuData = nameof(AnimationSpeed.Minutes_20)},
+                    new MenuItem(){MenuName = string.Format(Resources.Text_NumMinute,"30"),MenuData = nameof(AnimationSpeed.Minutes_30)},
+                    new MenuItem(){MenuName = string.Format(Resources.Text_NumMinute,"60"),MenuData = nameof(AnimationSpeed.Hours_1)},
                 },
             };
             // The speed combo uses a 5-character floor, so at least 55 px, or wider if a localized
@@ -202,7 +202,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
         {
             _effect = (AnimationEffect)System.Enum.Parse(typeof(AnimationEffect), obj.MenuSelectedItem.MenuData);
             // The speed choice applies only to Shuffle, so it is hidden for every other effect.
-            if (_effect == AnimationEffect.Shuffle)
+            if (_effect == AnimationEffect.RandomColor)
             {
                 SpeedVisible = true;
             }
@@ -219,7 +219,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
             switch (_effect)
             {
                 // Effects not listed here leave the previous description text as it was.
-                case AnimationEffect.Shuffle:
+                case AnimationEffect.RandomColor:
                     DescriptionText = Resources.Text_ShuffleDescription;
                     break;
                 case AnimationEffect.Fade:

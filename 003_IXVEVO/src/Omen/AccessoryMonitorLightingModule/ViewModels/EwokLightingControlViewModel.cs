@@ -136,7 +136,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
         {
             foreach (var x in LightingInfoDataSet.Values)
             {
-                if (x.CurrentMode == LightingMode.Breathing)
+                if (x.CurrentMode == LightingMode.Breath)
                 {
                     // Breathing previews are stopped on leaving the page, so no zone keeps
                     // animating while the page is not shown.
@@ -153,7 +153,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
             // otherwise the method returns early.
             foreach (var x in LightingInfoDataSet.Values)
             {
-                if (x.CurrentMode == LightingMode.Breathing)
+                if (x.CurrentMode == LightingMode.Breath)
                 {
                     isNoneBreathing = false;
                     break;
@@ -168,19 +168,19 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
                 case WindowState.Normal:
                     foreach (var x in LightingInfoDataSet.Values)
                     {
-                        if (x.CurrentMode == LightingMode.Breathing)
+                        if (x.CurrentMode == LightingMode.Breath)
                         {
                             // On restore, the breathing preview is rebuilt from the zone's pending
                             // breathing info, which restarts the animation that was stopped on
                             // minimize.
-                            x.UpdateLightingPreview(x.CurrentLightingInfo[LightingMode.Breathing]);
+                            x.UpdateLightingPreview(x.CurrentLightingInfo[LightingMode.Breath]);
                         }
                     }
                     break;
                 case WindowState.Minimized:
                     foreach (var x in LightingInfoDataSet.Values)
                     {
-                        if (x.CurrentMode == LightingMode.Breathing)
+                        if (x.CurrentMode == LightingMode.Breath)
                         {
                             x.StopAnimation();
                         }
@@ -191,7 +191,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
 
         protected ObservableCollection<IMenuItem> GetZoneButtonCollection()
         {
-            var Group = nameof(RegionNames.MonitorZoneButton);
+            var Group = "MonitorZoneButton";
 
             ObservableCollection<IMenuItem> result = new ObservableCollection<IMenuItem>()
             {
@@ -338,7 +338,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
         {
             // For breathing, the preview colour comes from the zone's LastStaticColor registry
             // value, with opaque white used when that value is absent.
-            if (info.Data is AnimationInfo animationInfo && animationInfo.Effect == AnimationEffect.Breathe)
+            if (info.Data is AnimationInfo animationInfo && animationInfo.Effect == AnimationEffect.Breathing)
             {
                 //fallback
                 string color = "#FFFFFFFF";
@@ -380,7 +380,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
             // Reset is shown only for Static and Breathing.
             CommonButtonDataContext.ResetButton.MenuVisibility =
                 CurrentMode == LightingMode.Static ||
-                CurrentMode == LightingMode.Breathing;
+                CurrentMode == LightingMode.Breath;
 
             BrightnessChangeEnable = CurrentMode != LightingMode.Off;
         }

@@ -164,7 +164,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
             commonColorPickerData.EnableMouseLeftUpCommand = _enableMouseLeftUpCommand;
             param.Add("initColorPickerData", commonColorPickerData);
 
-            _regionManager.RequestNavigate("MonitorStaticColorPickerRegion", "BasicAdvColorPickerControlV2", param);
+            _regionManager.RequestNavigate("MonitorStaticColorPickerRegion", "BasicAdvColorPickerControl", param);
         }
 
         /// <summary>

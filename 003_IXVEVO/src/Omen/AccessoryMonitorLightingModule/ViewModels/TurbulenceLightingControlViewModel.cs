@@ -234,7 +234,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
         {
             // Changes that are not displays, or when this product's accessory is not attached, are
             // logged and dropped before the base sees them.
-            if (obj.Type != Core.Common.MessageHook.Enums.DeviceType.DISPLAY ||
+            if (obj.Type != Core.Common.MessageHook.Enums.DeviceType.Display ||
                 !DeviceModel.Instance.IsAccessoryAttached(DisplayProductConvertAccessoryType(_displayProduct)))
             {
                 this.LogInfo($"Not a display device or not found attached");

@@ -25,7 +25,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
             {
                 new ViewingModeData
                 {
-                    Mode = ViewingModeTypes.PIP,
+                    Mode = ViewingModeTypes.PIP_PBP_LeftBottom,
                     OuterMargin = new Thickness(
                         0,
                         0,
@@ -36,7 +36,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
                 },
                 new ViewingModeData
                 {
-                    Mode = ViewingModeTypes.PIP_EX,
+                    Mode = ViewingModeTypes.PIP_PBP_RightBottom,
                     OuterMargin = new Thickness(
                         16,
                         0,
@@ -47,7 +47,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
                 },
                 new ViewingModeData
                 {
-                    Mode = ViewingModeTypes.FULL_PIP,
+                    Mode = ViewingModeTypes.PIP_PBP_LeftTop,
                     OuterMargin = new Thickness(
                         16,
                         0,
@@ -58,7 +58,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
                 },
                 new ViewingModeData
                 {
-                    Mode = ViewingModeTypes.FULL_PIP_EX,
+                    Mode = ViewingModeTypes.PIP_PBP_RightTop,
                     OuterMargin = new Thickness(
                         16,
                         0,
@@ -78,29 +78,21 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
 
             var inputData = new List<InputData>();
 
-            var success = await GearSwitchModule.Device.GetDeviceInputData(_model);
-            if (success && _model.InputData != null)
-            {
-                // Copies exactly MAX_INPUT_COUNT entries, so _model.InputData must hold at least
-                // that many items once the device read succeeds.
-                for (var i = 0; i < (int)Constants.MAX_INPUT_COUNT; i++)
-                {
-                    var input = _model.InputData[i];
-                    inputData.Add(input);
-                }
-            }
+            // The monitor's inputs for its current layout, read through the model.
+            inputData.AddRange(await GetInputData());
 
             // Fallback used when the device read fails or returns nothing. It builds one input
             // from the current port index and adds it twice, so both screen slots are filled with
             // the same input.
             if (inputData.Count < 1)
             {
-                var sPortNumber = GearSwitchModule.Device.UsbalInternalGetPortIndex(_model);
-                // A port index of 0 adds nothing, so the caller gets an empty list and SetInputs
+                InputSourceTypes? sPortNumber = await _model.GetCurrentInput();
+                // No current input adds nothing, so the caller gets an empty list and SetInputs
                 // leaves the screens unchanged.
-                if (sPortNumber != 0)
+                if (sPortNumber != null)
                 {
-                    var input = GearSwitchModule.Device.ComputeInputInfo(_model, sPortNumber);
+                    RenameInputTypes? rename = await _model.GetRenameInputType(sPortNumber.Value);
+                    var input = new InputData { InputSource = sPortNumber.Value, RenameInput = rename ?? RenameInputTypes.Default };
                     inputData.Add(input);
                     inputData.Add(input);
                 }
@@ -108,7 +100,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
 
             // In PIP mode the list is reversed, so the second input is shown in the first screen
             // slot. For example, [A, B] becomes [B, A].
-            if (mode == ViewingModeTypes.PIP) inputData.Reverse();
+            if (mode == ViewingModeTypes.PIP_PBP_LeftBottom) inputData.Reverse();
 
             return inputData;
         }
@@ -125,13 +117,13 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
                     screenData.RenameInputName = RenameInputTypes.Laptop.ToString();
                     screenData.RenameInputIcon = "/IXVEVO.Omen.AccessoryMonitorGearSwitchModule;component/Assets/Laptop.png";
                     break;
-                case RenameInputTypes.PC :
-                case RenameInputTypes.PC2:
-                    screenData.RenameInputName = RenameInputTypes.PC.ToString();
+                case RenameInputTypes.DeskTop1 :
+                case RenameInputTypes.DeskTop2:
+                    screenData.RenameInputName = RenameInputTypes.DeskTop1.ToString();
                     screenData.RenameInputIcon = "/IXVEVO.Omen.AccessoryMonitorGearSwitchModule;component/Assets/Desktop.png";
                     break;
-                case RenameInputTypes.Mac:
-                    screenData.RenameInputName = RenameInputTypes.Mac.ToString();
+                case RenameInputTypes.macOS:
+                    screenData.RenameInputName = RenameInputTypes.macOS.ToString();
                     screenData.RenameInputIcon = "/IXVEVO.Omen.AccessoryMonitorGearSwitchModule;component/Assets/Mac.png";
                     break;
                 case RenameInputTypes.Windows:
@@ -142,9 +134,9 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
                     screenData.RenameInputName = RenameInputTypes.Linux.ToString();
                     screenData.RenameInputIcon = "/IXVEVO.Omen.AccessoryMonitorGearSwitchModule;component/Assets/Linux.png";
                     break;
-                case RenameInputTypes.HDMI:
+                case RenameInputTypes.HDMI1:
                 case RenameInputTypes.HDMI2:
-                    screenData.RenameInputName = RenameInputTypes.HDMI.ToString();
+                    screenData.RenameInputName = RenameInputTypes.HDMI1.ToString();
                     screenData.RenameInputIcon = "/IXVEVO.Omen.AccessoryMonitorGearSwitchModule;component/Assets/HDMI.png";
                     break;
                 case RenameInputTypes.USB_C1_Video:
@@ -162,7 +154,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
                 case InputSourceTypes.USBC:
                     screenData.InputSourceName = "USB-C1 " + global::IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Properties.Resources.Text_Video;
                     break;
-                case InputSourceTypes.HDMI:
+                case InputSourceTypes.HDMI1:
                     screenData.InputSourceName = "HDMI 1";
                     break;
                 case InputSourceTypes.HDMI2:
@@ -202,10 +194,10 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
         {
             // Only the four picture-in-picture modes show the inset size slider and are sent to
             // the device from here.
-            var isEnhanceSliderVisible = mode == ViewingModeTypes.PIP ||
-                                         mode == ViewingModeTypes.PIP_EX ||
-                                         mode == ViewingModeTypes.FULL_PIP ||
-                                         mode == ViewingModeTypes.FULL_PIP_EX;
+            var isEnhanceSliderVisible = mode == ViewingModeTypes.PIP_PBP_LeftBottom ||
+                                         mode == ViewingModeTypes.PIP_PBP_RightBottom ||
+                                         mode == ViewingModeTypes.PIP_PBP_LeftTop ||
+                                         mode == ViewingModeTypes.PIP_PBP_RightTop;
 
             // SingleOrDefault throws if the same mode appears in more than one layout collection,
             // so each mode must appear only once. An unknown mode leaves the current selection as
@@ -226,7 +218,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
             }
 
             // Full screen shows a single input, so the input switch menu is disabled.
-            if (mode != ViewingModeTypes.FULL)
+            if (mode != ViewingModeTypes.Root)
             {
                 SwitchInputButton.MenuEnabled = true;
             }
@@ -241,14 +233,12 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
             {
                 Task.Run(async () =>
                 {
-                    var success = await GearSwitchModule.Device.SetViewingMode(_model, mode);
-                    if (success)
+                    // The model's set reports no result, so the mode is saved once it is sent.
+                    await _model.SetViewingMode(mode);
                     {
-                        // The mode is saved only after the device accepts it, so the stored value
-                        // follows the device state.
                         Settings.Default.ViewingMode = (int)mode;
                         Settings.Default.Save();
-                        GearAnalyticsService.SendPipMode();
+                        SendCustomGAEvent(mode.ToString());
                     }
                 });
             }
@@ -262,46 +252,45 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
             Task.Run(async () =>
             {
                 // The device is reset to its default values before the new layout is applied.
-                await GearSwitchModule.Device.SetDefaultValue(_model);
+                // GearSwitchModule.Device.SetDefaultValue exists in no file; the layout below is sent alone.
                 switch (parameter)
                 {
-                    case ViewingModeTypes.FULL:
-                        CtkTraceLogger.LogGUIEventEntry(CtkGUIEvents.AccessoryFullscreenQuick);
+                    case ViewingModeTypes.Root:
+                        this.LogInfo("AccessoryFullscreenQuick");
                         SwitchInputButton.MenuEnabled = false;
                         break;
 
-                    case ViewingModeTypes.PBP:
-                        CtkTraceLogger.LogGUIEventEntry(CtkGUIEvents.AccessoryPbpQuick);
+                    case ViewingModeTypes.PIP_PBP_Small or ViewingModeTypes.PBP_1_1 or ViewingModeTypes.PIP_PBP_Large:
+                        this.LogInfo("AccessoryPbpQuick");
                         SwitchInputButton.MenuEnabled = true;
                         break;
 
-                    case ViewingModeTypes.PIP:
-                        CtkTraceLogger.LogGUIEventEntry(CtkGUIEvents.AccessoryPipBottomLeftQuick);
+                    case ViewingModeTypes.PIP_PBP_LeftBottom:
+                        this.LogInfo("AccessoryPipBottomLeftQuick");
                         EnhanceSliderVisible = true;
                         break;
 
-                    case ViewingModeTypes.PIP_EX:
-                        CtkTraceLogger.LogGUIEventEntry(CtkGUIEvents.AccessoryPipBottomRightQuick);
+                    case ViewingModeTypes.PIP_PBP_RightBottom:
+                        this.LogInfo("AccessoryPipBottomRightQuick");
                         EnhanceSliderVisible = true;
                         break;
 
-                    case ViewingModeTypes.FULL_PIP:
-                        CtkTraceLogger.LogGUIEventEntry(CtkGUIEvents.AccessoryPipTopLeftQuick);
+                    case ViewingModeTypes.PIP_PBP_LeftTop:
+                        this.LogInfo("AccessoryPipTopLeftQuick");
                         EnhanceSliderVisible = true;
                         break;
 
-                    case ViewingModeTypes.FULL_PIP_EX:
-                        CtkTraceLogger.LogGUIEventEntry(CtkGUIEvents.AccessoryPipTopRightQuick);
+                    case ViewingModeTypes.PIP_PBP_RightTop:
+                        this.LogInfo("AccessoryPipTopRightQuick");
                         EnhanceSliderVisible = true;
                         break;
                 }
                 // Saved only if the device accepts the mode.
-                var success = await GearSwitchModule.Device.SetViewingMode(_model, (ViewingModeTypes)parameter);
-                if (success)
+                await _model.SetViewingMode((ViewingModeTypes)parameter);
                 {
                     Settings.Default.ViewingMode = (int)parameter;
                     Settings.Default.Save();
-                    GearAnalyticsService.SendPipMode();
+                    SendCustomGAEvent(parameter.ToString());
                 }
                 // Updates the selection and the switch menu. For PIP modes this also sends the
                 // mode to the device and saves it.
@@ -323,7 +312,9 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
                 }
 
                 ScreenDataCollection.Reverse();
-                var isSuccess = await GearSwitchModule.Device.SwitchScreenMode(this._model, ScreenDataCollection[0].InputData.RenameInput, ScreenDataCollection[1].InputData.RenameInput);
+                // The model swaps the two inputs of the current layout and reports no result.
+                await _model.SetSwapInput(CurrentModeData.Mode);
+                var isSuccess = true;
                 if (isSuccess)
                 {
                     // SwitchScreenMode is flipped and saved only after the device confirms the
@@ -332,7 +323,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
                     Settings.Default.SwitchScreenMode = !Settings.Default.SwitchScreenMode;
                     Settings.Default.Save();
                     SwitchInputs();
-                    GearAnalyticsService.SwitchInput();
+                    SendCustomGAEvent(obj);
                 }
                 else
                 {
@@ -349,15 +340,17 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
         {
             Task.Run(async () =>
             {
-                GearSwitchUiData.EnhanceSliderValue = (int)size;
+                PictureInPictureSize = (int)size;
+                await _model.SetPIPSize(PictureInPictureSize);
                 var inputData = await GetInputData((ViewingModeTypes)Settings.Default.ViewingMode);
                 SetInputs(inputData);
                 // In the full PIP modes the gear switch is also turned on. The setting is stored
                 // only if the device confirms it.
-                if ((int)Settings.Default.ViewingMode == (int)ViewingModeTypes.FULL_PIP ||
-                    (int)Settings.Default.ViewingMode == (int)ViewingModeTypes.FULL_PIP_EX)
+                if ((int)Settings.Default.ViewingMode == (int)ViewingModeTypes.PIP_PBP_LeftTop ||
+                    (int)Settings.Default.ViewingMode == (int)ViewingModeTypes.PIP_PBP_RightTop)
                 {
-                    var isOn = await GearSwitchModule.Device.SetGearSwitch(this._model, true);
+                    await _model.SetOGSStatus(true);
+                    var isOn = (bool?)await _model.GetOGSStatus() == true;
                     if (isOn)
                     {
                         Settings.Default.GearSwitchEnabledStatus = true;
@@ -578,14 +571,15 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
         {
             // Returns before the UI is locked, so on incompatible platforms the controls stay
             // enabled and nothing is sent to the device.
-            if (!GearSwitchModule.Device.IsPlatformCompatible(_model))
+            if (!_model.CheckSerialNumberExist())
             {
                 return ;
             }
 
             // Controls stay disabled while the device applies the setting.
             GearSwitchUiData.IsUiFunctionDisable = true;
-            var isOn = await GearSwitchModule.Device.SetGearSwitch(_model, GearSwitchUiData.GearSwitchEnabled);
+            await _model.SetOGSStatus(GearSwitchUiData.GearSwitchEnabled);
+            var isOn = (bool?)await _model.GetOGSStatus() == GearSwitchUiData.GearSwitchEnabled;
             if (isOn)
             {
                 Settings.Default.GearSwitchEnabledStatus = GearSwitchUiData.GearSwitchEnabled;

@@ -39,21 +39,22 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
         {
             Task.Run(async () =>
             {
-                var viewMode = (ViewingModeTypes)await _model.QuerySideBySideMode();
+                var viewMode = (ViewingModeTypes)await _model.GetViewingMode();
                 var viewingModes = ViewingModeList.Where(x => x.Mode == viewMode);
                 var viewingModeTypes = viewingModes as ViewingModeData[] ?? viewingModes.ToArray();
 
                 // An unknown mode leaves the current selection as it is.
                 if (viewingModeTypes.Any())
                 {
-                    ViewModeSelected = viewingModeTypes.FirstOrDefault();
+                    SetViewingMode(viewingModeTypes.First().Mode);
                 }
-                await SetViewingModeImage();
+                // The screen tiles show the inputs of the reported layout.
+                SetInputs(await GetInputData(viewMode));
 
-                if (viewMode == ViewingModeTypes.PipMode)
+                if (PictureInPictureCollection.Any(x => x.Mode == viewMode))
                 {
                     int? pipSize = await _model.GetPIPSize();
-                    MonitorConsole.WriteLine($"{GetType().Name}, _model.GetPIPSize(), pipSize = {pipSize}");
+                    this.LogInfo($"{GetType().Name}, _model.GetPIPSize(), pipSize = {pipSize}");
                     // Only sizes 0 to 7 are accepted; anything else, or null, keeps the old slider
                     // value.
                     if (pipSize.HasValue && pipSize.Value >= 0 && pipSize.Value <= 7)
@@ -63,7 +64,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
                     }
                     else
                     {
-                        MonitorConsole.WriteLine($"{GetType().Name}, _model.GetPIPSize() return NULL!");
+                        this.LogInfo($"{GetType().Name}, _model.GetPIPSize() return NULL!");
                     }
                 }
             });
@@ -302,7 +303,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
                         DataUpdatedHandler(info);
                         break;
 
-                    case GearSwitchPipeActions.ConnectionStatus:
+                    case GearSwitchPipeActions.ConnectionStatusResponse:
                         json = JsonConvert.DeserializeObject<GearSwitchData_Simple>(eventData.JsonString);
                         var status = JsonConvert.DeserializeObject<GearSwitchConnectStatus>(json.JsonInformation);
 

@@ -11,6 +11,7 @@ using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.UI.Common.Events;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models;
+using Enums = IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 
 namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
 {
@@ -26,15 +27,17 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
         {
             List<InputData> inputs = new List<InputData>();
 
-            _model.LogInfo(this.GetType().Name + ", GetInputData()");
+            this.LogInfo(this.GetType().Name + ", GetInputData()");
+            // The layout the monitor shows now decides how many inputs are read.
+            Enums.ViewingModeTypes? mode = await _model.GetViewingMode();
             // Any mode other than CustomMode is treated as a split mode with a primary and a
             // secondary input.
-            if (mode == Enums.ViewingModeTypes.CustomMode)
+            if (mode == Enums.ViewingModeTypes.Root)
             {
                 Enums.InputSourceTypes? inputPrimaryLeft = (Enums.InputSourceTypes?)(await _model.GetCurrentInput());
                 if (inputPrimaryLeft == null)
                 {
-                    _model.LogError(this.GetType().Name + ", _model.GetCurrentInput() return NULL!");
+                    this.LogError(this.GetType().Name + ", _model.GetCurrentInput() return NULL!");
                 }
                 else
                 {
@@ -43,12 +46,12 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
                     Enums.RenameInputTypes? rinputPrimaryLeft = (Enums.RenameInputTypes?)(await _model.GetRenameInputType(inputPrimaryLeft.Value));
                     if (rinputPrimaryLeft == null)
                     {
-                        _model.LogError(this.GetType().Name + ", _model.GetRenameInputType() return NULL!");
+                        this.LogError(this.GetType().Name + ", _model.GetRenameInputType() return NULL!");
                     }
                     else
                     {
-                        _model.LogInfo(String.Format("{0}, _model.GetCurrentInput(), input = {1}", this.GetType().Name, inputPrimaryLeft.Value));
-                        _model.LogInfo(String.Format("{0}, _model.GetRenameInputType(), rinput = {1}", this.GetType().Name, rinputPrimaryLeft.Value));
+                        this.LogInfo(String.Format("{0}, _model.GetCurrentInput(), input = {1}", this.GetType().Name, inputPrimaryLeft.Value));
+                        this.LogInfo(String.Format("{0}, _model.GetRenameInputType(), rinput = {1}", this.GetType().Name, rinputPrimaryLeft.Value));
                         
                         InputData data = new InputData
                         {
@@ -67,19 +70,19 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
                 Enums.InputSourceTypes? inputPrimaryLeft = (Enums.InputSourceTypes?)(await _model.GetViewingModeInput(true));
                 if (inputPrimaryLeft == null)
                 {
-                    _model.LogError(this.GetType().Name + ", _model.GetViewingModeInput(inputPrimaryLeft) return NULL!");
+                    this.LogError(this.GetType().Name + ", _model.GetViewingModeInput(inputPrimaryLeft) return NULL!");
                 }
                 else
                 {
                     Enums.RenameInputTypes? rinputPrimaryLeft = (Enums.RenameInputTypes?)(await _model.GetRenameInputType(inputPrimaryLeft.Value));
                     if (rinputPrimaryLeft == null)
                     {
-                        _model.LogError(this.GetType().Name + ", _model.GetRenameInputType(rinputPrimaryLeft) return NULL!");
+                        this.LogError(this.GetType().Name + ", _model.GetRenameInputType(rinputPrimaryLeft) return NULL!");
                     }
                     else
                     {
-                        _model.LogInfo(String.Format("{0}, _model.GetViewingModeInput(), inputPrimaryLeft = {1}", this.GetType().Name, inputPrimaryLeft.Value));
-                        _model.LogInfo(String.Format("{0}, _model.GetRenameInputType(), rinputPrimaryLeft = {1}", this.GetType().Name, rinputPrimaryLeft.Value));
+                        this.LogInfo(String.Format("{0}, _model.GetViewingModeInput(), inputPrimaryLeft = {1}", this.GetType().Name, inputPrimaryLeft.Value));
+                        this.LogInfo(String.Format("{0}, _model.GetRenameInputType(), rinputPrimaryLeft = {1}", this.GetType().Name, rinputPrimaryLeft.Value));
 
                         // The secondary input is read only once the primary input and its label
                         // have both succeeded. If the primary input fails, the secondary input is
@@ -87,19 +90,19 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
                         Enums.InputSourceTypes? inputSecondaryRight = (Enums.InputSourceTypes?)(await _model.GetViewingModeInput(false));
                         if (inputSecondaryRight == null)
                         {
-                            _model.LogError(this.GetType().Name + ", _model.GetViewingModeInput(inputSecondaryRight) return NULL!");
+                            this.LogError(this.GetType().Name + ", _model.GetViewingModeInput(inputSecondaryRight) return NULL!");
                         }
                         else
                         {
                             Enums.RenameInputTypes? rinputSecondaryRight = (Enums.RenameInputTypes?)(await _model.GetRenameInputType(inputSecondaryRight.Value));
                             if (rinputSecondaryRight == null)
                             {
-                                _model.LogError(this.GetType().Name + ", _model.GetRenameInputType(rinputSecondaryRight) return NULL!");
+                                this.LogError(this.GetType().Name + ", _model.GetRenameInputType(rinputSecondaryRight) return NULL!");
                             }
                             else
                             {
-                                _model.LogInfo(String.Format("{0}, _model.GetViewingModeInput(), inputSecondaryRight = {1}", this.GetType().Name, inputSecondaryRight.Value));
-                                _model.LogInfo(String.Format("{0}, _model.GetRenameInputType(), rinputSecondaryRight = {1}", this.GetType().Name, rinputSecondaryRight.Value));
+                                this.LogInfo(String.Format("{0}, _model.GetViewingModeInput(), inputSecondaryRight = {1}", this.GetType().Name, inputSecondaryRight.Value));
+                                this.LogInfo(String.Format("{0}, _model.GetRenameInputType(), rinputSecondaryRight = {1}", this.GetType().Name, rinputSecondaryRight.Value));
 
                                 // Both entries are built only when all four reads succeed, so a
                                 // split mode never yields a lone primary entry. Example: a null

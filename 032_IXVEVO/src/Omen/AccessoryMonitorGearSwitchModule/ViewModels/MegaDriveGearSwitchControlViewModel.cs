@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
@@ -141,6 +142,19 @@ public partial class MegaDriveGearSwitchControlViewModel : BaseMainViewModel
         get => _tutorialVisibility;
         set => SetProperty(ref _tutorialVisibility, value);
     }
+    /// <summary>
+    /// The gear switch state the monitor last accepted.
+    /// </summary>
+    public bool GearSwitchOnOffStatus
+    {
+        get => _gearSwitchOnOffStatus;
+        set => SetProperty(ref _gearSwitchOnOffStatus, value);
+    }
+    private bool _gearSwitchOnOffStatus;
+    /// <summary>
+    /// Every layout of the three collections, in display order.
+    /// </summary>
+    private IEnumerable<ViewingModeData> ViewingModeList => FullScreenCollection.Concat(PictureByPictureCollection).Concat(PictureInPictureCollection);
 
     #region ViewModel - Warning InforBar Properties
     
@@ -209,8 +223,8 @@ public partial class MegaDriveGearSwitchControlViewModel : BaseMainViewModel
         GearSwitchOffInforBar = new InforBarControlViewModel
         {
             InforBarControlVisibility = Visibility.Visible,
-            InforbarView = InforBarViewStyles.Default,
-            HeaderBackgroundType = HeaderBackgroundTypes.WarningType02,
+            InforbarView = InforBarViewStyles.SingleLayer,
+            HeaderBackgroundType = HeaderBackgroundTypes.Warning,
             WarningText = Text_GearSwitchOff,
             IsCTAButtonVisible = false,
             IsHeaderImageVisible = false,
@@ -409,7 +423,7 @@ public partial class MegaDriveGearSwitchControlViewModel : BaseMainViewModel
         {
             new ViewingModeData
             {
-                Mode = ViewingModeTypes.FullScreen,
+                Mode = ViewingModeTypes.Root,
                 OuterMargin = new Thickness(0, 0, 0, 0),
                 MouseClickCommand = ViewingModeClickCommand
             }
@@ -424,7 +438,7 @@ public partial class MegaDriveGearSwitchControlViewModel : BaseMainViewModel
             {
                 // The first thumbnail in the row has no OuterMargin. The following ones are offset
                 // by 16 so they are spaced apart.
-                Mode = ViewingModeTypes.PbP5050,
+                Mode = ViewingModeTypes.PBP_1_1,
                 OuterMargin = new Thickness(0, 0, 0, 0),
                 InnerMargin = new Thickness(44, 0, 0, 0),
                 SecondColumnWidth = new GridLength(1, GridUnitType.Star),
@@ -432,7 +446,7 @@ public partial class MegaDriveGearSwitchControlViewModel : BaseMainViewModel
             },
             new ViewingModeData
             {
-                Mode = ViewingModeTypes.PbP2575,
+                Mode = ViewingModeTypes.PIP_PBP_Small,
                 OuterMargin = new Thickness(16, 0, 0, 0),
                 InnerMargin = new Thickness(30, 0, 0, 0),
                 SecondColumnWidth = new GridLength(2, GridUnitType.Star),
@@ -440,7 +454,7 @@ public partial class MegaDriveGearSwitchControlViewModel : BaseMainViewModel
             },
             new ViewingModeData
             {
-                Mode = ViewingModeTypes.PbP7525,
+                Mode = ViewingModeTypes.PIP_PBP_Large,
                 OuterMargin = new Thickness(16, 0, 0, 0),
                 InnerMargin = new Thickness(58, 0, 0, 0),
                 SecondColumnWidth = new GridLength(0.5, GridUnitType.Star),

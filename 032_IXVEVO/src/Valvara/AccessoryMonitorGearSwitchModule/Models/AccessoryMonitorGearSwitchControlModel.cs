@@ -162,7 +162,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
         {
             this.LogInfo($"QueryGearSwitchDataInfo()");
 
-            SendPipeData(GearSwitchPipeActions.QUERY_INFO);
+            SendPipeData(GearSwitchPipeActions.DataRequest);
         }
         /// <summary>
         /// To Query Gear Switch USB Connection Status
@@ -171,7 +171,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
         {
             this.LogInfo($"QueryConnectionStatus()");
 
-            SendPipeData(GearSwitchPipeActions.GEAR_SWITCH_STATUS);
+            SendPipeData(GearSwitchPipeActions.ConnectionStatusCheck);
         }
         /// <summary>
         /// To Set File Transfer
@@ -184,7 +184,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
             // Sends a JSON boolean, "true" or "false". The same form is used by every toggle
             // below.
             var json = JsonConvert.SerializeObject(isEnabled);
-            SendPipeData(GearSwitchPipeActions.FILE_TRANSFER, json);
+            SendPipeData(GearSwitchPipeActions.FileTransferChanged, json);
         }
         /// <summary>
         /// To Set Mouse Movement
@@ -195,7 +195,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
             this.LogInfo($"SetMouseMovement(), isEnabled = {isEnabled}");
 
             var json = JsonConvert.SerializeObject(isEnabled);
-            SendPipeData(GearSwitchPipeActions.MOUSE_MOVEMENT, json);
+            SendPipeData(GearSwitchPipeActions.MouseMovementChanged, json);
         }
         /// <summary>
         /// To Set Hot Key
@@ -206,7 +206,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
             this.LogInfo($"SetHotKey(), isEnabled = {isEnabled}");
 
             var json = JsonConvert.SerializeObject(isEnabled);
-            SendPipeData(GearSwitchPipeActions.HOT_KEY, json);
+            SendPipeData(GearSwitchPipeActions.HotkeyStatusChanged, json);
         }
         /// <summary>
         /// To Set GlobalSwitch
@@ -217,7 +217,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
             this.LogInfo($"SetGlobalSwitch(), isEnabled = {isEnabled}");
 
             var json = JsonConvert.SerializeObject(isEnabled);
-            SendPipeData(GearSwitchPipeActions.GLOBAL_SWITCH, json);
+            SendPipeData(GearSwitchPipeActions.GlobalSwitchChanged, json);
         }
         /// <summary>
         /// To Set Specified Port On or Off
@@ -231,7 +231,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
             // Ports are 1-based and must map to consecutive enum values starting at PORT1. For
             // example, port 3 gives PORT1 + 2. The range is not checked, so port 0 or a number
             // above the last port gives an action outside that group.
-            var action = GearSwitchPipeActions.PORT1 + (port - 1);
+            var action = GearSwitchPipeActions.Port1Changed + (port - 1);
             var json = JsonConvert.SerializeObject(isEnabled);
             SendPipeData(action, json);
         }
@@ -243,7 +243,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
         {
             this.LogInfo($"SetMousePortSwitch(),isEnabled = {isEnabled}");
 
-            var action = GearSwitchPipeActions.MOUSE_PORT_SWITCH;
+            var action = GearSwitchPipeActions.MousePortSwitchChanged;
             var json = JsonConvert.SerializeObject(isEnabled);
             SendPipeData(action, json);
         }
@@ -257,7 +257,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
             this.LogInfo($"SetLockPort(), port = {port}, isEnabled = {isEnabled}");
 
             // Uses the same 1-based mapping as SetPortSwitch, but offset from LOCK_PORT1.
-            var action = GearSwitchPipeActions.LOCK_PORT1 + (port - 1);
+            var action = GearSwitchPipeActions.LockPort1Changed + (port - 1);
             var json = JsonConvert.SerializeObject(isEnabled);
             SendPipeData(action, json);
         }

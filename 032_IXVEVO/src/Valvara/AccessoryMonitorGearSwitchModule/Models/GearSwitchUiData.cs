@@ -117,5 +117,15 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
             set =>
                 SetProperty(ref _isGearSwitchPipSupported, value);
         }
+
+        /// <summary>
+        /// True while the monitor applies a gear switch change; the controls are disabled meanwhile.
+        /// </summary>
+        private bool _isUiFunctionDisable;
+        public bool IsUiFunctionDisable
+        {
+            get => _isUiFunctionDisable;
+            set => SetProperty(ref _isUiFunctionDisable, value);
+        }
     }
 }

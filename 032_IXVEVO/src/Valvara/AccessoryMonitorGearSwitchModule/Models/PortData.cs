@@ -117,5 +117,15 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
         public DelegateCommand<object> PortSwitchCheckedCommand { get; set; }
 
         public DelegateCommand<object> LockMouseClickCommand { get; set; }
+
+        /// <summary>
+        /// Cleared when the gear switch is turned off.
+        /// </summary>
+        private bool _isOnline;
+        public bool IsOnline
+        {
+            get => _isOnline;
+            set => SetProperty(ref _isOnline, value);
+        }
     }
 }

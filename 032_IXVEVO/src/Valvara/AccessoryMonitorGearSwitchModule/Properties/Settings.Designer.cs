@@ -12,5 +12,41 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public int ViewingMode {
+            get {
+                return ((int)(this["ViewingMode"]));
+            }
+            set {
+                this["ViewingMode"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool SwitchScreenMode {
+            get {
+                return ((bool)(this["SwitchScreenMode"]));
+            }
+            set {
+                this["SwitchScreenMode"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool GearSwitchEnabledStatus {
+            get {
+                return ((bool)(this["GearSwitchEnabledStatus"]));
+            }
+            set {
+                this["GearSwitchEnabledStatus"] = value;
+            }
+        }
     }
 }

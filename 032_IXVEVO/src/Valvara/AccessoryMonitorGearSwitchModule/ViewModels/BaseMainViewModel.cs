@@ -43,12 +43,12 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
         }
         public override async void OnNavigatedTo(NavigationContext navigationContext)
         {
-            LogInfo($"----------[GEAR SWITCH] OnNavigatedTo----------");
+            this.LogInfo($"----------[GEAR SWITCH] OnNavigatedTo----------");
             // Without a serial number the device cannot be addressed, so no page data is loaded
             // and no page view is tracked.
             if (!_model.CheckSerialNumberExist())
             {
-                LogInfo($"{_displayProduct} {_deviceIndex} SerialNumber is empty.");
+                this.LogInfo($"{_displayProduct} {_deviceIndex} SerialNumber is empty.");
                 return;
             }
 
@@ -60,13 +60,13 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
 
         public async override Task DoRetryNavigatedTo()
         {
-            LogInfo($"----------[GEAR SWITCH] DoRetryNavigatedTo----------");
+            this.LogInfo($"----------[GEAR SWITCH] DoRetryNavigatedTo----------");
 
             // When the on-screen menu is open, the page stops before loading starts, so the
             // spinner is never shown and settings are not refreshed.
             if (CheckIsOSDOpen()) //IsNavigatedTo OSD warning will reset deice selection
             {
-                LogInfo($"{GetType().Name}, OSD is opened.");
+                this.LogInfo($"{GetType().Name}, OSD is opened.");
                 return;
             }
             CheckIsPerformanceModeEnabled();
@@ -93,7 +93,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
 
         public override void OnNavigatedFrom(NavigationContext navigationContext)
         {
-            LogInfo($"----------[GEAR SWITCH] OnNavigatedFrom----------");
+            this.LogInfo($"----------[GEAR SWITCH] OnNavigatedFrom----------");
             base.OnNavigatedFrom(navigationContext);
         }
         #endregion
@@ -105,13 +105,13 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
 
         protected override async void DeviceChanged(DeviceChangeEventObject obj)
         {
-            LogInfo($"----------[GEAR SWITCH] DeviceChanged----------");
+            this.LogInfo($"----------[GEAR SWITCH] DeviceChanged----------");
 
             // Ignores changes from other device types, or when this page's display is not
             // attached.
             if (obj.Type != DeviceType.Display || !DeviceModel.Instance.IsAccessoryAttached(DisplayProductConvertAccessoryType(_displayProduct)))
             {
-                LogInfo("Not a display device or not found attached");
+                this.LogInfo("Not a display device or not found attached");
                 return;
             }
 
@@ -128,7 +128,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
 
         protected override void OnProfileChanged()
         {
-            LogInfo($"----------[GEAR SWITCH] OnProfileChanged----------");
+            this.LogInfo($"----------[GEAR SWITCH] OnProfileChanged----------");
             if (IsActive && _model.ProfileSupport)
             {
                 // Profile events may arrive off the UI thread, so the loading state is set through
@@ -142,7 +142,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
 
         protected override void OnProfileChangedFinish()
         {
-            LogInfo($"----------[GEAR SWITCH] OnProfileChangedFinish----------");
+            this.LogInfo($"----------[GEAR SWITCH] OnProfileChangedFinish----------");
             if (IsActive && _model.ProfileSupport)
             {
                 // Runs on the UI thread because it rebuilds bound combo box items and refreshes
@@ -178,7 +178,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
 
         protected override async void DeviceSelectionChanged(Core.UI.Common.Models.ComboBoxMenuItem obj)
         {
-            LogInfo($"----------[GEAR SWITCH] DeviceSelectionChanged----------");
+            this.LogInfo($"----------[GEAR SWITCH] DeviceSelectionChanged----------");
 
             // Skips selection events raised while the combo box is being rebuilt after a profile
             // change.
@@ -194,9 +194,9 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
 
         public override async Task DoRetryDeviceSelectionChanged(Core.UI.Common.Models.ComboBoxMenuItem obj)
         {
-            LogInfo($"----------[GEAR SWITCH] DoRetryDeviceSelectionChanged----------");
+            this.LogInfo($"----------[GEAR SWITCH] DoRetryDeviceSelectionChanged----------");
             // Checked again here because this method can also be called directly to retry.
-            if (!DeviceSelectionVisible || CheckIsOSDOpen(null, OSDOpenWarningType.DeviceChanged))
+            if (!DeviceSelectionVisible || CheckIsOSDOpen(null, OSDOpenWarningType.DeviceSelection))
             {
                 return;
             }

@@ -232,7 +232,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
                         {
                             // A Disable type means the timer is off; the stored type is left
                             // unchanged so the last real type is kept.
-                            if (tempTimerType.Value == TimerType.Disable)
+                            if (tempTimerType.Value == TimerType.OFF)
                             {
                                 overlayInfo.TimerStatus = OnOffSwitch.Off;
                             }
@@ -518,7 +518,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
                 case TimerAction.Start:
                     code = 0x309;
                     break;
-                case TimerAction.Stop:
+                case TimerAction.Pause:
                     code = 0x30A;
                     break;
                 case TimerAction.SetMinutes_Preset:

@@ -25,7 +25,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
             // FPS counter is turned off before its location is reset.
             await SetFPSCounterStatus(OnOffSwitch.Off);
             await SetFPSCounterLocation(FPSCounterLocation.North);
-            await SetResponseTime(ResponseTime.StandardResponse);
+            await SetResponseTime(ResponseTime.Standard);
             // Writes 0x01 to VCP code 0xFA as part of the reset; the value is sent as is.
             await SetVCPValueAsync(0x00FA, 0x01);
             // The stored profile is overwritten with Ewok defaults so the next load matches the

@@ -31,7 +31,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
         {
             // adaptive sync is reverted first, and then brightness and contrast.
             await SetVCPValueAsync(0xF4, 0x03);
-            await SetResponseTime(ResponseTime.StandardResponse);
+            await SetResponseTime(ResponseTime.Standard);
 
             await SetVCPValueAsync(0xF4, 0x0A05);
             // Defaults are fetched again for each field; all calls read the same Rath default

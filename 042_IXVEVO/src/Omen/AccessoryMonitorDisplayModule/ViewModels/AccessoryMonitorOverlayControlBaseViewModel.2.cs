@@ -169,7 +169,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
                 // one button view model wired to CommonButtonClick.
                 if (_commonButtonDataContext == null)
                 {
-                    _commonButtonDataContext = new CommonActionButtonViewModel(CommonButtonClick, true);
+                    _commonButtonDataContext = new CommonActionButtonViewModel(GoDefaultButtonClickAsync, true);
                 }
                 return _commonButtonDataContext;
             }
@@ -180,7 +180,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
         /// Commands are created on first access and cached, so bindings always get the same
         /// instance.
         /// </summary>
-        public DelegateCommand<string> CrosshairStyleClickCommand => _crosshairStyleClickCommand ?? (_crosshairStyleClickCommand = new DelegateCommand<string>(StyleButtonClick));
+        public DelegateCommand<string> CrosshairStyleClickCommand => _crosshairStyleClickCommand ?? (_crosshairStyleClickCommand = new DelegateCommand<string>(crosshairStyle_CheckChanged));
         public DelegateCommand<string> CrosshairColorClickCommand => _crosshairColorClickCommand ?? (_crosshairColorClickCommand = new DelegateCommand<string>(ColorButtonClick));
         public DelegateCommand CrosshairResetCommand => _crosshairResetCommand ?? (_crosshairResetCommand = new DelegateCommand(CrosshairResetClicked));
 

@@ -31,18 +31,18 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             FPSCounterColorButtonCollection = GetColorButtonCollection("FPSColor", FPSColorChanged);
             if (_model.GameTimerSupport)
             {
-                GameTimerTooltipVM = new TooltipControlViewModel(Resources.Text_GameTimerDescription, PopMsgType.customize);
+                GameTimerTooltipVM = new TooltipControlViewModel(Resources.Text_GameTimerDescription, PopMsgType.General);
                 TimerColorButtonCollection = GetColorButtonCollection("GameTimerColor", TimerColorChanged);
                 TimerComboBox = GetTimerComboBox();
                 MessageComboBox = GetMessageComboBox();
             }
             MonitorOverlayPreviewVM = new MonitorOverlayPreviewControlViewModel(FPSAreaClick, _isCrosshairCanMove, _crosshairDimension, CrosshairPositionChanged);
             CrosshairStyleButtonCollection = GetCrosshairStyleButtonCollection();
-            FPSCounterTooltipVM = new TooltipControlViewModel(Resources.Text_FPSCounterTooltip, PopMsgType.customize);
-            CrosshairOverlayTooltipVM = new TooltipControlViewModel(Resources.Text_CrosshairOverlayTooltip, PopMsgType.customize);
+            FPSCounterTooltipVM = new TooltipControlViewModel(Resources.Text_FPSCounterTooltip, PopMsgType.General);
+            CrosshairOverlayTooltipVM = new TooltipControlViewModel(Resources.Text_CrosshairOverlayTooltip, PopMsgType.General);
             if (_model.DynamicCrosshairSupport)
             {
-                DynamicColorTooltipVM = new TooltipControlViewModel(Resources.Text_DynamicColorDescription, PopMsgType.customize);
+                DynamicColorTooltipVM = new TooltipControlViewModel(Resources.Text_DynamicColorDescription, PopMsgType.General);
             }
         }
 
@@ -70,7 +70,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             this.LogInfo($"----------[OVERLAY] DoRetryNavigatedTo----------");
             // Returns before the loading style is switched on, so an open OSD leaves the view
             // untouched rather than stuck in loading.
-            if (CheckIsOSDOpen(null, OSDOpenWarningType.Overlay))
+            if (CheckIsOSDOpen(null, OSDOpenWarningType.SNormal))
             {
                 return;
             }
@@ -105,12 +105,12 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
                     {
                         // MenuData holds the enum name as text, such as "COUNTDOWN".
                         MenuName = Resources.Text_Countdown,
-                        MenuData = TimerType.COUNTDOWN.ToString()
+                        MenuData = TimerType.Countdown.ToString()
                     },
                     new MenuItem()
                     {
                         MenuName =Resources.Text_Speedrun,
-                        MenuData = TimerType.SPEEDRUN.ToString()
+                        MenuData = TimerType.Speedrun.ToString()
                     },
                 }
             };

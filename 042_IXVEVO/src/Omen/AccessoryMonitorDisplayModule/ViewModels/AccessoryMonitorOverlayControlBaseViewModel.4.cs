@@ -103,7 +103,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             // The timer colour is tied to the current timer type, so TimerType must be set before
             // this runs.
             _model.SetTimerColor(_appliedDataInfo.TimerColor, _appliedDataInfo.TimerType, true);
-            SaveDataToProfile();
+            SaveDataToProfile(false);
             ShowCommonButton();
         }
         public void SetTimerAction(object obj)
@@ -121,7 +121,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
                 || timeAction == TimerAction.Add60Min)
             {
                 UpdateTimerMinute(timeAction);
-                SaveDataToProfile();
+                SaveDataToProfile(false);
                 ShowCommonButton();
             }
             _model.SetTimerBehavior(timeAction, _appliedDataInfo.TimerType, true, _appliedDataInfo.TimerMinute);
@@ -145,7 +145,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             if (type != _appliedDataInfo.TimerType)
             {
                 _appliedDataInfo.TimerType = type;
-                SaveDataToProfile();
+                SaveDataToProfile(false);
             }
 
             UpdateOverlayConfiguration();
@@ -168,7 +168,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             if (value != _appliedDataInfo.TimerMessageIndex)
             {
                 _appliedDataInfo.TimerMessageIndex = value;
-                SaveDataToProfile();
+                SaveDataToProfile(false);
             }
             ShowCommonButton();
         }

@@ -49,7 +49,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
                 }
 
                 //Show waiting notification
-                LoadingStyleChange(isVisible: true);
+                LoadingStyleChange(isLoading: true);
 
                 ////Reset Monitor Configuration
                 _appliedDataInfo = _defaultConfiguration.Clone() as OverlayDataInfo;
@@ -69,7 +69,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
                 }
 
                 ShowCommonButton();
-                LoadingStyleChange(isVisible: false);
+                LoadingStyleChange(isLoading: false);
                 RefreshTimerSwitcherVisibility();
             }
             SendCustomGAEvent(objButton);

@@ -20,7 +20,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
         /// </summary>
         private async void crosshairStyle_CheckChanged(string obj)
         {
-            if (CheckIsOSDOpen(null, OSDOpenWarningType.Crosshair))
+            if (CheckIsOSDOpen(null, OSDOpenWarningType.SNormal))
             {
                 // Re-applying the stored settings reverts the toggle the user just made, so the UI
                 // matches the unchanged profile.

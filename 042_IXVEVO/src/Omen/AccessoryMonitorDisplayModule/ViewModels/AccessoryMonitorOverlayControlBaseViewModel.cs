@@ -1,4 +1,3 @@
-using IXVEVO.Omen.AccessoryMonitorDisplayModule.Utils;
 using IXVEVO.Omen.AccessoryMonitorDisplayModule.Properties;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Model;

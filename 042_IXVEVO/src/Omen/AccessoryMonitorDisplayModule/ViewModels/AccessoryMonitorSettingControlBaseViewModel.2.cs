@@ -41,12 +41,12 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
                 MenuItemsSource = new ObservableCollection<IMenuItem>()
                         {
                             new MenuItem() { MenuName = Resources.Text_Default, MenuData = RenameInputTypes.Default.ToString()},
-                            new MenuItem() { MenuName = Resources.Text_Desktop1, MenuData = RenameInputTypes.Desktop1.ToString()},
-                            new MenuItem() { MenuName = Resources.Text_Desktop2, MenuData = RenameInputTypes.Desktop2.ToString()},
+                            new MenuItem() { MenuName = Resources.Text_Desktop1, MenuData = RenameInputTypes.DeskTop1.ToString()},
+                            new MenuItem() { MenuName = Resources.Text_Desktop2, MenuData = RenameInputTypes.DeskTop2.ToString()},
                             new MenuItem() { MenuName = Resources.Text_Laptop, MenuData = RenameInputTypes.Laptop.ToString()},
                             new MenuItem() { MenuName = Resources.Text_Windows, MenuData = RenameInputTypes.Windows.ToString()},
                             new MenuItem() { MenuName = Resources.Text_Linux, MenuData = RenameInputTypes.Linux.ToString()},
-                            new MenuItem() { MenuName = Resources.Text_MacOS, MenuData = RenameInputTypes.MacOS.ToString()},
+                            new MenuItem() { MenuName = Resources.Text_MacOS, MenuData = RenameInputTypes.macOS.ToString()},
                         }
             };
             return comboBoxMenuItem;
@@ -66,12 +66,12 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
                 MenuItemsSource = new ObservableCollection<IMenuItem>()
                         {
                             new MenuItem() { MenuName = Resources.Text_Default, MenuData = RenameInputTypes.Default.ToString()},
-                            new MenuItem() { MenuName = Resources.Text_Desktop1, MenuData = RenameInputTypes.Desktop1.ToString()},
-                            new MenuItem() { MenuName = Resources.Text_Desktop2, MenuData = RenameInputTypes.Desktop2.ToString()},
+                            new MenuItem() { MenuName = Resources.Text_Desktop1, MenuData = RenameInputTypes.DeskTop1.ToString()},
+                            new MenuItem() { MenuName = Resources.Text_Desktop2, MenuData = RenameInputTypes.DeskTop2.ToString()},
                             new MenuItem() { MenuName = Resources.Text_Laptop, MenuData = RenameInputTypes.Laptop.ToString()},
                             new MenuItem() { MenuName = Resources.Text_Windows, MenuData = RenameInputTypes.Windows.ToString()},
                             new MenuItem() { MenuName = Resources.Text_Linux, MenuData = RenameInputTypes.Linux.ToString()},
-                            new MenuItem() { MenuName = Resources.Text_MacOS, MenuData = RenameInputTypes.MacOS.ToString()},
+                            new MenuItem() { MenuName = Resources.Text_MacOS, MenuData = RenameInputTypes.macOS.ToString()},
                         }
             };
             return comboBoxMenuItem;
@@ -91,12 +91,12 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
                 MenuItemsSource = new ObservableCollection<IMenuItem>()
                         {
                             new MenuItem() { MenuName = Resources.Text_Default, MenuData = RenameInputTypes.Default.ToString()},
-                            new MenuItem() { MenuName = Resources.Text_Desktop1, MenuData = RenameInputTypes.Desktop1.ToString()},
-                            new MenuItem() { MenuName = Resources.Text_Desktop2, MenuData = RenameInputTypes.Desktop2.ToString()},
+                            new MenuItem() { MenuName = Resources.Text_Desktop1, MenuData = RenameInputTypes.DeskTop1.ToString()},
+                            new MenuItem() { MenuName = Resources.Text_Desktop2, MenuData = RenameInputTypes.DeskTop2.ToString()},
                             new MenuItem() { MenuName = Resources.Text_Laptop, MenuData = RenameInputTypes.Laptop.ToString()},
                             new MenuItem() { MenuName = Resources.Text_Windows, MenuData = RenameInputTypes.Windows.ToString()},
                             new MenuItem() { MenuName = Resources.Text_Linux, MenuData = RenameInputTypes.Linux.ToString()},
-                            new MenuItem() { MenuName = Resources.Text_MacOS, MenuData = RenameInputTypes.MacOS.ToString()},
+                            new MenuItem() { MenuName = Resources.Text_MacOS, MenuData = RenameInputTypes.macOS.ToString()},
                         }
             };
 
@@ -117,12 +117,12 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
                 MenuItemsSource = new ObservableCollection<IMenuItem>()
                         {
                             new MenuItem() { MenuName = Resources.Text_Default, MenuData = RenameInputTypes.Default.ToString()},
-                            new MenuItem() { MenuName = Resources.Text_Desktop1, MenuData = RenameInputTypes.Desktop1.ToString()},
-                            new MenuItem() { MenuName = Resources.Text_Desktop2, MenuData = RenameInputTypes.Desktop2.ToString()},
+                            new MenuItem() { MenuName = Resources.Text_Desktop1, MenuData = RenameInputTypes.DeskTop1.ToString()},
+                            new MenuItem() { MenuName = Resources.Text_Desktop2, MenuData = RenameInputTypes.DeskTop2.ToString()},
                             new MenuItem() { MenuName = Resources.Text_Laptop, MenuData = RenameInputTypes.Laptop.ToString()},
                             new MenuItem() { MenuName = Resources.Text_Windows, MenuData = RenameInputTypes.Windows.ToString()},
                             new MenuItem() { MenuName = Resources.Text_Linux, MenuData = RenameInputTypes.Linux.ToString()},
-                            new MenuItem() { MenuName = Resources.Text_MacOS, MenuData = RenameInputTypes.MacOS.ToString()},
+                            new MenuItem() { MenuName = Resources.Text_MacOS, MenuData = RenameInputTypes.macOS.ToString()},
                         }
             };
 

@@ -165,8 +165,8 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
 
             // This is captured before the applied data is overwritten, because it is the only copy
             // left for the rollback below.
-            var previousAdaptiveSyncValue = _appliedDataInfo.AdaptiveSyncSwitch;
-            _appliedDataInfo.AdaptiveSyncSwitch = AdaptiveSyncSwitch;
+            var previousAdaptiveSyncValue = _appliedDataInfo.AdaptiveSyncStatus;
+            _appliedDataInfo.AdaptiveSyncStatus = AdaptiveSyncSwitch;
             SaveDataToProfile(true);
 
             // Without an AdaptiveSyncSetting instance, the new value stays saved to the profile
@@ -182,11 +182,11 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             // Success, the applied data and the bound switch both go back to the value captured
             // beforehand. The profile is then re-saved, listeners are notified again and the view
             // is refreshed, so the UI, the profile and the monitor agree again.
-            var ret = await Task.Run(() => _model.SetAdaptiveSync(_appliedDataInfo.AdaptiveSyncSwitch));
+            var ret = await Task.Run(() => _model.SetAdaptiveSync(_appliedDataInfo.AdaptiveSyncStatus));
             if (ret.ErrorCode != (int)ErrorCode.Success)
             {
                 this.LogError($"SetAdaptiveSync Fail,{ret.ErrorCode}");
-                _appliedDataInfo.AdaptiveSyncSwitch = previousAdaptiveSyncValue;
+                _appliedDataInfo.AdaptiveSyncStatus = previousAdaptiveSyncValue;
                 AdaptiveSyncSwitch = previousAdaptiveSyncValue;
 
                 SaveDataToProfile(true);
@@ -249,17 +249,17 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
                 if (result.RetData.FeaturesSupport.ShadowBoostingSupport != FeatureLimitation.Shadow)
                 {
                     this.LogInfo($"set FeatureLimitation.Shadow");
-                    _model.SetDisplayShadowBoosting(_appliedDataInfo.ShadowBoostingValue);
+                    _model.SetDisplayShadowBoosting(_appliedDataInfo.ShadowBoostingStatus);
                 }
                 if (result.RetData.FeaturesSupport.EdgeEnhancementSupport != FeatureLimitation.Edge)
                 {
                     this.LogInfo($"set FeatureLimitation.Edge");
-                    _model.SetDisplayEdgeEnhancement(_appliedDataInfo.EdgeEnhancementValue);
+                    _model.SetDisplayEdgeEnhancement(_appliedDataInfo.EdgeEnhancementStatus);
                 }
                 if (result.RetData.FeaturesSupport.AdaptiveSyncSupport != FeatureLimitation.AdaptiveSync)
                 {
                     this.LogInfo($"set FeatureLimitation.AdaptiveSync");
-                    _model.SetAdaptiveSync(_appliedDataInfo.AdaptiveSyncValue);
+                    _model.SetAdaptiveSync(_appliedDataInfo.AdaptiveSyncStatus);
                 }
 
             }
@@ -284,15 +284,15 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             }
             switch (current_rename_input_type)
             {
-                case RenameInputTypes.DP:
+                case RenameInputTypes.DisplayPort:
                     ret = await _model.GetDisplayInfo();
                     err_msg = Messages.AccessMonitorOSD_RenameDPFail;
                     break;
-                case RenameInputTypes.USB_C:
+                case RenameInputTypes.USB_C1_Video:
                     ret = await _model.GetUsbcInfo();
                     err_msg = Messages.AccessMonitorOSD_RenameUSB_CFail;
                     break;
-                case RenameInputTypes.HDMI:
+                case RenameInputTypes.HDMI1:
                     // On an HP_DS2200, HDMI renaming is reported as unsupported and a failure
                     // message is prepared. Other models only get a warning. In both cases the HDMI
                     // info is still read.
@@ -320,18 +320,18 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             UpdateRenameInputComboBox(DisplayInput, current_rename_input_type);
             UpdateRenameInputComboBox(RenameInput, current_rename_input_type);
             if (ret?.ErrorCode == (int)ErrorCode.Success && ret.RetData is DisplayInfo displayInfo &&
-                current_rename_input_type == RenameInputTypes.DP)
+                current_rename_input_type == RenameInputTypes.DisplayPort)
             {
                 // The header shows the name stored on the monitor for the chosen input.
                 RenameInput.MenuSelectedItem.MenuHeaderText = displayInfo.DisplayPortCustomName;
             }
             else if (ret?.ErrorCode == (int)ErrorCode.Success && ret.RetData is UsbTypeCInfo usbTypeCInfo &&
-                current_rename_input_type == RenameInputTypes.USB_C)
+                current_rename_input_type == RenameInputTypes.USB_C1_Video)
             {
                 RenameInput.MenuSelectedItem.MenuHeaderText = usbTypeCInfo.USB_C_CustomName;
             }
             else if (ret?.ErrorCode == (int)ErrorCode.Success && ret.RetData is HdmiInfo hdmiInfo &&
-                current_rename_input_type == RenameInputTypes.HDMI)
+                current_rename_input_type == RenameInputTypes.HDMI1)
             {
                 RenameInput.MenuSelectedItem.MenuHeaderText = hdmiInfo.HDMI_CustomName;
             }

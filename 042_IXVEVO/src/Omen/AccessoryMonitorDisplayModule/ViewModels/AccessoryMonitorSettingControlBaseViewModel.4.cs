@@ -39,7 +39,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             _appliedDataInfo = await this._model.GetDisplayConfiguration();
 
             //check if need dim featureControl
-            await FeatureLimitationCheck(disableSelectedFeature: false);
+            await FeatureLimitationCheck(false);
 
             // Controls are refreshed only after the limitation check, so the feature dimming is
             // already applied to the values being shown.

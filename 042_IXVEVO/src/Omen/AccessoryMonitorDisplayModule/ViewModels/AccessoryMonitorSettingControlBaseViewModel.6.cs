@@ -1,5 +1,3 @@
-using Consts = IXVEVO.Omen.AccessoryMonitorDisplayModule.Commons.Consts;
-using RatioItemControl = IXVEVO.Omen.AccessoryMonitorDisplayModule.UserControls.RatioItemControl;
 using IXVEVO.Omen.AccessoryMonitorDisplayModule.Models;
 using Prism.Commands;
 using System;

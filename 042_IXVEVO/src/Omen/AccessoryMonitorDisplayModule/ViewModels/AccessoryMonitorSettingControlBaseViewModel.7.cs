@@ -1,4 +1,3 @@
-using IXVEVO.Omen.AccessoryMonitorDisplayModule.Helper;
 using System;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
@@ -32,7 +31,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
                 // run, so both of those work on the new data.
                 dynamic result = await _model.GetDisplayConfiguration();
                 this._appliedDataInfo = result;
-                await FeatureLimitationCheck();
+                await FeatureLimitationCheck(false);
                 RefreshSetting(this._appliedDataInfo);
                 ShowCommonButton();
                 await SetFeatureStatus();

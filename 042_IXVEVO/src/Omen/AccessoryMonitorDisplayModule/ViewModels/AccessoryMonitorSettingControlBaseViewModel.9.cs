@@ -1,4 +1,3 @@
-using IXVEVO.Omen.AccessoryMonitorDisplayModule.Events;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.UI.Common.Extensions;

@@ -85,7 +85,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             {
                 if (_commonButtonDataContext == null)
                 {
-                    _commonButtonDataContext = new CommonActionButtonViewModel(CommonButtonClick, true);
+                    _commonButtonDataContext = new CommonActionButtonViewModel(OnCommonButtonClick, true);
                 }
                 return _commonButtonDataContext;
             }
@@ -265,7 +265,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
         }
 
         private DelegateCommand<ComboBoxMenuItem> _renameInputsSelectedChangeCommand;
-        public DelegateCommand<ComboBoxMenuItem> RenameInputsSelectedChangeCommand => _renameInputsSelectedChangeCommand ?? (_renameInputsSelectedChangeCommand = new DelegateCommand<ComboBoxMenuItem>(async x => { await RenameInputsChanged(x); }));
+        public DelegateCommand<ComboBoxMenuItem> RenameInputsSelectedChangeCommand => _renameInputsSelectedChangeCommand ?? (_renameInputsSelectedChangeCommand = new DelegateCommand<ComboBoxMenuItem>(async x => { await HandleItemClick(x); }));
 
         #endregion
 
@@ -310,11 +310,11 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
         public AccessoryMonitorSettingControlBaseViewModel()
         {
             _model = AccessoryMonitorDisplayHelper.GetSettingControlModel(_displayProduct);
-            ResponseTimeTooltipVM = new TooltipControlViewModel(Properties.Resources.Text_ResponseTimeTooltip, Core.UI.Common.Enums.PopMsgType.Information);
-            AdaptiveSyncTooltipVM = new TooltipControlViewModel(Properties.Resources.Text_AdaptiveSyncDescription, Core.UI.Common.Enums.PopMsgType.Information);
-            ShadowBoostingTooltipVM = new TooltipControlViewModel(Properties.Resources.Text_ShadowBoostingTooltip, Core.UI.Common.Enums.PopMsgType.Information);
-            EdgeEnhancementTooltipVM = new TooltipControlViewModel(Properties.Resources.Text_EdgeEnhancementTooltip, Core.UI.Common.Enums.PopMsgType.Information);
-            MPRTTooltipVM = new TooltipControlViewModel(Properties.Resources.Text_MPRTTooltip, Core.UI.Common.Enums.PopMsgType.Information);
+            ResponseTimeTooltipVM = new TooltipControlViewModel(Properties.Resources.Text_ResponseTimeTooltip, Core.UI.Common.Enums.PopMsgType.General);
+            AdaptiveSyncTooltipVM = new TooltipControlViewModel(Properties.Resources.Text_AdaptiveSyncDescription, Core.UI.Common.Enums.PopMsgType.General);
+            ShadowBoostingTooltipVM = new TooltipControlViewModel(Properties.Resources.Text_ShadowBoostingTooltip, Core.UI.Common.Enums.PopMsgType.General);
+            EdgeEnhancementTooltipVM = new TooltipControlViewModel(Properties.Resources.Text_EdgeEnhancementTooltip, Core.UI.Common.Enums.PopMsgType.General);
+            MPRTTooltipVM = new TooltipControlViewModel(Properties.Resources.Text_MPRTTooltip, Core.UI.Common.Enums.PopMsgType.General);
 
             if (_model.RenameInputsSupport)
             {
@@ -401,12 +401,12 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             // The feature counts as supported only if EnumOn is among its allowed states. A list
             // holding only EnumOff hides the toggle. The list is dereferenced without a null
             // check.
-            EdgePrecisionEnable = edgeList.Contains(OnOffSwitch.EnumOn);
+            EdgePrecisionEnable = edgeList.Contains(OnOffSwitch.On);
             if (EdgePrecisionEnable)
             {
                 EdgeEnhancementSwitch = _model.GetEdgeEnhancement();
                 // The checkbox state is derived from the value just read, not stored separately.
-                IsCheckedEdgePrecision = EdgeEnhancementSwitch == OnOffSwitch.EnumOn;
+                IsCheckedEdgePrecision = EdgeEnhancementSwitch == OnOffSwitch.On;
             }
 
             #endregion
@@ -416,11 +416,11 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             List<OnOffSwitch> shadowList = _model.GetShadowBoostingStatus();
             // Same rule as edge enhancement: shadow boost is offered only when EnumOn is an
             // allowed state.
-            ShadowVisionEnable = shadowList.Contains(OnOffSwitch.EnumOn);
+            ShadowVisionEnable = shadowList.Contains(OnOffSwitch.On);
             if (ShadowVisionEnable)
             {
                 ShadowBoostingSwitch = _model.GetShadowBoosting();
-                IsCheckedShadowVision = ShadowBoostingSwitch == OnOffSwitch.EnumOn;
+                IsCheckedShadowVision = ShadowBoostingSwitch == OnOffSwitch.On;
             }
 
             #endregion

@@ -1,5 +1,3 @@
-using IXVEVO.Omen.AccessoryMonitorDisplayModule.Helper;
-using IXVEVO.Omen.AccessoryMonitorDisplayModule.Resources;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.Model.DataStructure.Enums;
 using IXVEVO.Omen.Core.UI.Common.Models;

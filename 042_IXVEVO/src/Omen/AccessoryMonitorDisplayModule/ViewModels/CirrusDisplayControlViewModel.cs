@@ -1,5 +1,3 @@
-using IXVEVO.Omen.AccessoryMonitorDisplayModule.Helper;
-using IXVEVO.Omen.AccessoryMonitorDisplayModule.Resources;
 using IXVEVO.Omen.AccessoryMonitorDisplayModule.Models;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.UI.Common.Models;
@@ -31,32 +29,32 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
                     // MenuData.
                     MenuCommand = CrosshairStyleClickCommand,
                     MenuData = CrosshairStyle.Smoke.ToString(),
-                    MenuStyle = AccessoryMonitorDisplayHelper.ResourceDictionary[StylesKeys.StyleSelectionCheckBoxStyle] as Style,
-                    MenuImage = ImageLinks.Crosshair1,
+                    MenuStyle = AccessoryMonitorDisplayHelper.ResourceDictionary["StyleSelectionCheckBoxStyle"] as Style,
+                    MenuImage = AccessoryMonitorDisplayConst.Crosshair_1,
                     MenuChecked = true,
                 },
                 new MenuItem
                 {
                     MenuCommand = CrosshairStyleClickCommand,
                     MenuData = CrosshairStyle.Flame.ToString(),
-                    MenuStyle = AccessoryMonitorDisplayHelper.ResourceDictionary[StylesKeys.StyleSelectionCheckBoxStyle] as Style,
-                    MenuImage = ImageLinks.Crosshair2,
+                    MenuStyle = AccessoryMonitorDisplayHelper.ResourceDictionary["StyleSelectionCheckBoxStyle"] as Style,
+                    MenuImage = AccessoryMonitorDisplayConst.Crosshair_2,
                     MenuChecked = true,
                 },
                 new MenuItem
                 {
                     MenuCommand = CrosshairStyleClickCommand,
                     MenuData = CrosshairStyle.Jukebox.ToString(),
-                    MenuStyle = AccessoryMonitorDisplayHelper.ResourceDictionary[StylesKeys.StyleSelectionCheckBoxStyle] as Style,
-                    MenuImage = ImageLinks.Crosshair3,
+                    MenuStyle = AccessoryMonitorDisplayHelper.ResourceDictionary["StyleSelectionCheckBoxStyle"] as Style,
+                    MenuImage = AccessoryMonitorDisplayConst.Crosshair_3,
                     MenuChecked = true,
                 },
                 new MenuItem
                 {
                     MenuCommand = CrosshairStyleClickCommand,
                     MenuData = CrosshairStyle.OmenBurger.ToString(),
-                    MenuStyle = AccessoryMonitorDisplayHelper.ResourceDictionary[StylesKeys.StyleSelectionCheckBoxStyle] as Style,
-                    MenuImage = ImageLinks.Crosshair5,
+                    MenuStyle = AccessoryMonitorDisplayHelper.ResourceDictionary["StyleSelectionCheckBoxStyle"] as Style,
+                    MenuImage = AccessoryMonitorDisplayConst.Crosshair_5,
                     MenuChecked = true,
                 },
             };

@@ -1,4 +1,3 @@
-using IXVEVO.Omen.AccessoryMonitorDisplayModule.Resources;
 using System.Windows;
 using IXVEVO.Omen.AccessoryMonitorDisplayModule.Models;
 

@@ -1,4 +1,3 @@
-using IXVEVO.Omen.AccessoryMonitorDisplayModule.Resources;
 using System;
 using System.Linq;
 using IXVEVO.Omen.AccessoryMonitorDisplayModule.Models;

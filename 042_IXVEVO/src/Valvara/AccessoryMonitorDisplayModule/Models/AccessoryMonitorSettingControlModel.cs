@@ -100,7 +100,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
             }
             await SetAdaptiveSyncStatus(dataInfo.AdaptiveSyncStatus, handle);
 
-            await SetMPRT(MPRTLevel.MPRTDisabled, handle);
+            await SetMPRT(MPRTLevel.Off, handle);
             await Task.Delay(_delayTime);
             await SetDisplayBrightness(dataInfo.DisplayBrightness, handle);
             await SetDisplayContrast(dataInfo.DisplayContrast, handle);
@@ -199,19 +199,19 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
                     if (USBCRenameInputValue.HasValue) {
                         // A raw reading of 0xFE for USB-C means the input is not renamed. Each
                         // input has its own marker value: 0xFD, 0xFC and 0xFB follow.
-                        displayInfo.USBCVideoType = (int)USBCRenameInputValue == 0xFE ? RenameInputTypes.NoRename : USBCRenameInputValue.Value;
+                        displayInfo.USBCVideoType = (int)USBCRenameInputValue == 0xFE ? RenameInputTypes.Default : USBCRenameInputValue.Value;
                     }
                     var DisplayPortRenameInputValue = HPCommon.Monitor.MonitorVCPConfiguration.GetRenameInputType(InputSourceTypes.DisplayPort, handle);
                     if (DisplayPortRenameInputValue.HasValue) {
-                        displayInfo.DisplayPortType = (int)DisplayPortRenameInputValue == 0xFD ? RenameInputTypes.NoRename : DisplayPortRenameInputValue.Value;
+                        displayInfo.DisplayPortType = (int)DisplayPortRenameInputValue == 0xFD ? RenameInputTypes.Default : DisplayPortRenameInputValue.Value;
                     }
                     var HDMI1RenameInputValue = HPCommon.Monitor.MonitorVCPConfiguration.GetRenameInputType(InputSourceTypes.HDMI1, handle);
                     if (HDMI1RenameInputValue.HasValue) {
-                        displayInfo.HDMI1Type = (int)HDMI1RenameInputValue == 0xFC ? RenameInputTypes.NoRename : HDMI1RenameInputValue.Value;
+                        displayInfo.HDMI1Type = (int)HDMI1RenameInputValue == 0xFC ? RenameInputTypes.Default : HDMI1RenameInputValue.Value;
                     }
                     var HDMI2RenameInputValue = HPCommon.Monitor.MonitorVCPConfiguration.GetRenameInputType(InputSourceTypes.HDMI2, handle);
                     if (HDMI2RenameInputValue.HasValue) {
-                        displayInfo.HDMI2Type = (int)HDMI2RenameInputValue == 0xFB ? RenameInputTypes.NoRename : HDMI2RenameInputValue.Value;
+                        displayInfo.HDMI2Type = (int)HDMI2RenameInputValue == 0xFB ? RenameInputTypes.Default : HDMI2RenameInputValue.Value;
                     }
                 }
             }
@@ -277,7 +277,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
         public virtual async Task SetMPRT(MPRTLevel level, nint? handle = null)
         {
             // Disabled is sent as 0. Any other level is sent as its enum value plus two.
-            uint value = (level == MPRTLevel.MPRTDisabled) ? 0 : (uint)level + 2;
+            uint value = (level == MPRTLevel.Off) ? 0 : (uint)level + 2;
             await SetVCPValueAsync(0xE9, value, handle);
         }
 

@@ -103,7 +103,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
             // A raw value of 3 on code 0xF4 and 0xA05 (the crosshair range 0xA00 plus 5) are the
             // reset writes for this product.
             await SetVCPValueAsync(0xF4, 3, default);
-            await SetResponseTime(ResponseTime.OverDrive_Off, default);
+            await SetResponseTime(ResponseTime.Off, default);
             await SetVCPValueAsync(0xF4, 0xA05, default);
             SaveProfileData("Display", "DisplayInfo", AccessoryMonitorDefaultConfigHelper.DisplayDefaultConfiguration(DisplayProductEnum.Cirrus), false);
         }

@@ -256,10 +256,10 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
 
             CrosshairStyleButtonCollection = GetCrosshairStyleButtonCollection();
 
-            FPSCounterTooltipVM = new TooltipControlViewModel(Properties.Resources.Text_FPSCounterTooltip, PopMsgType.Icon, null);
-            CrosshairOverlayTooltipVM = new TooltipControlViewModel(Properties.Resources.Text_CrosshairOverlayTooltip, PopMsgType.Icon, null);
-            ResponseTimeTooltipVM = new TooltipControlViewModel(Properties.Resources.Text_ResponseTimeTooltip, PopMsgType.Icon, null);
-            AdaptiveSyncTooltipVM = new TooltipControlViewModel(Properties.Resources.Text_AdaptiveSyncDescription, PopMsgType.Icon, null);
+            FPSCounterTooltipVM = new TooltipControlViewModel(Properties.Resources.Text_FPSCounterTooltip, PopMsgType.Icon_text, null);
+            CrosshairOverlayTooltipVM = new TooltipControlViewModel(Properties.Resources.Text_CrosshairOverlayTooltip, PopMsgType.Icon_text, null);
+            ResponseTimeTooltipVM = new TooltipControlViewModel(Properties.Resources.Text_ResponseTimeTooltip, PopMsgType.Icon_text, null);
+            AdaptiveSyncTooltipVM = new TooltipControlViewModel(Properties.Resources.Text_AdaptiveSyncDescription, PopMsgType.Icon_text, null);
         }
 
         public override bool IsNavigationTarget(NavigationContext navigationContext)
@@ -371,7 +371,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
                 new MenuItem()
                     {
                         MenuCommand = CrosshairStyleClickCommand,
-                        MenuData = CrosshairStyle.Crosshair_Circle.ToString(),
+                        MenuData = CrosshairStyle.Circle.ToString(),
                         MenuStyle = AccessoryMonitorDisplayHelper.ResourceDictionary["StyleSelectionCheckBoxStyle"] as Style,
                         MenuImage = @"pack://application:,,,/IXVEVO.Omen.AccessoryMonitorDisplayModule;component/Assets/icon_crosshair-1.png",
                         MenuChecked = true
@@ -379,7 +379,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
                     new MenuItem()
                     {
                         MenuCommand = CrosshairStyleClickCommand,
-                        MenuData = CrosshairStyle.Crosshair_Cross.ToString(),
+                        MenuData = CrosshairStyle.Cross.ToString(),
                         MenuStyle = AccessoryMonitorDisplayHelper.ResourceDictionary["StyleSelectionCheckBoxStyle"] as Style,
                         MenuImage = @"pack://application:,,,/IXVEVO.Omen.AccessoryMonitorDisplayModule;component/Assets/icon_crosshair-2.png",
                         MenuChecked = true
@@ -387,7 +387,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
                     new MenuItem()
                     {
                         MenuCommand = CrosshairStyleClickCommand,
-                        MenuData = CrosshairStyle.Crosshair_Dot.ToString(),
+                        MenuData = CrosshairStyle.Dot.ToString(),
                         MenuStyle = AccessoryMonitorDisplayHelper.ResourceDictionary["StyleSelectionCheckBoxStyle"] as Style,
                         MenuImage = @"pack://application:,,,/IXVEVO.Omen.AccessoryMonitorDisplayModule;component/Assets/icon_crosshair-3.png",
                         MenuChecked = true

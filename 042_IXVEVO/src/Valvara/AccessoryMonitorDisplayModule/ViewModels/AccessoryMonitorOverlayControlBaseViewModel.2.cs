@@ -185,7 +185,7 @@ public partial class AccessoryMonitorOverlayControlBaseViewModel : AccessoryMoni
     {
         switch (timerAction)
         {
-            case TimerAction.Add:
+            case TimerAction.AddPeriod:
                 {
                     // Minutes step by one from 1 to 5, then by five, and Add stops at exactly 120.
                     // Going up: 4 -> 5 -> 10. At 0 neither branch runs, so the value stays 0.
@@ -202,7 +202,7 @@ public partial class AccessoryMonitorOverlayControlBaseViewModel : AccessoryMoni
                     }
                     break;
                 }
-            case TimerAction.Minus:
+            case TimerAction.SubtractPeriod:
                 {
                     // Minus stops at 1 and steps by one at or below 5. Going down: 10 -> 5 -> 4.
                     if (_appliedDataInfo.TimerMinute == 1)
@@ -259,7 +259,7 @@ public partial class AccessoryMonitorOverlayControlBaseViewModel : AccessoryMoni
     {
         this.LogInfo($"----------[OVERLAY] DoRetryDeviceSelectionChanged----------");
         // Nothing reloads while the on-screen display is open.
-        if (!DeviceSelectionVisible || CheckIsOSDOpen(null, OSDOpenWarningType.DeviceSelectionChanged))
+        if (!DeviceSelectionVisible || CheckIsOSDOpen(null, OSDOpenWarningType.DeviceSelection))
             return;
 
         LoadingStyleChange(true);

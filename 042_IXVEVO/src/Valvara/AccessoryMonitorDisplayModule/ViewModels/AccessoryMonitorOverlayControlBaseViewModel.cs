@@ -1,4 +1,3 @@
-using IXVEVO.Omen.AccessoryMonitorDisplayModule.Resources;
 using IXVEVO.Omen.AccessoryMonitorDisplayModule.Models;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.UI.Common.Models;
@@ -53,12 +52,12 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
                 });
             }
 
-            if (_model.DefaultSettingData.CrosshairStyleTable.ContainsKey(CrosshairStyle.DotCircle))
+            if (_model.DefaultSettingData.CrosshairStyleTable.ContainsKey(CrosshairStyle.CircleDot))
             {
                 statusCollection.Add(new Core.UI.Common.Models.MenuItem()
                 {
                     MenuCommand = CrosshairStyleClickCommand,
-                    MenuData = CrosshairStyle.DotCircle.ToString(),
+                    MenuData = CrosshairStyle.CircleDot.ToString(),
                     MenuStyle = resourceStyle,
                     MenuImage = @"pack://application:,,,/IXVEVO.Omen.AccessoryMonitorDisplayModule;component/Assets/icon_crosshair-3.png",
                     MenuChecked = true,

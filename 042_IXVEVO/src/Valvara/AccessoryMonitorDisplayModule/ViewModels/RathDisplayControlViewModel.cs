@@ -1,6 +1,3 @@
-using IXVEVO.Omen.AccessoryMonitorDisplayModule.Interface;
-using IXVEVO.Omen.AccessoryMonitorDisplayModule.Device;
-using IXVEVO.Omen.AccessoryMonitorDisplayModule.Device.HidInterface;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.Enums;
 using Prism.Commands;

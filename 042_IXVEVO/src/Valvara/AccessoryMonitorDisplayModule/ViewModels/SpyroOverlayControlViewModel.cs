@@ -1,5 +1,3 @@
-using IXVEVO.Omen.AccessoryMonitorDisplayModule.Device;
-using IXVEVO.Omen.AccessoryMonitorDisplayModule.Device.HidInterface;
 using IXVEVO.Omen.Core.UI.Common;
 
 namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels

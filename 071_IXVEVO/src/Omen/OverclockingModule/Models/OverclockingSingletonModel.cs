@@ -182,6 +182,11 @@ namespace IXVEVO.Omen.OverclockingModule.Models
         bool IsIntelSDKInitialized();
 
         /// <summary>
+        /// Reads whether the welcome page and the CPU tutorial were already seen.
+        /// </summary>
+        void GetWelcomeTutorialStatus();
+
+        /// <summary>
         /// 获取界面元素模板
         /// </summary>
         IMenuItem GetFixedMenuItem(bool isBindable = false, string menuName = "", Style menuStyle = null, bool menuEnable = true, bool menuVisibility = true,

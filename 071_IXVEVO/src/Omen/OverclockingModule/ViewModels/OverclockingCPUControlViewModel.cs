@@ -60,7 +60,7 @@ namespace IXVEVO.Omen.OverclockingModule.ViewModels
 
             // Core slider groups exist only in these two view modes. In other modes both
             // collections stay null, and code that reads them must allow for that.
-            if (_intelModel.GetOCUVGUIView() == OCUVGUIView.Standard || _intelModel.GetOCUVGUIView() == OCUVGUIView.TransparentMode)
+            if (_intelModel.GetOCUVGUIView() == OCUVGUIView.CPUOC || _intelModel.GetOCUVGUIView() == OCUVGUIView.CPUMSROC)
             {
                 OCActiveCoreGroupCollection = _intelModel.GetOCActiveCores(IntelOCUtility.Instance.ActiveCoreDictionary);
                 OCEfficientCoreGroupCollection = _intelModel.GetOCActiveCores(IntelOCUtility.Instance.EfficientCoreDictionary);

@@ -171,7 +171,7 @@ namespace IXVEVO.Omen.OverclockingModule.ViewModels
             {
                 switch (platformSupportType)
                 {
-                    case XTUPlatformSupport.XTUInitFail:
+                    case XTUPlatformSupport.SupportWithError:
                         // This guard keeps a panel that is already visible from being overwritten
                         // with the out-of-date message.
                         if (SanityCheckVM.ControlVisibility != Visibility.Visible)
@@ -180,7 +180,7 @@ namespace IXVEVO.Omen.OverclockingModule.ViewModels
                             SanityCheckVM.ControlVisibility = Visibility.Visible;
                             // A stopped XTU service gets its own message, or the memory-integrity
                             // prompt when VBS is on, instead of the out-of-date text.
-                            if (OmenHsaClient.IntelSDKInitFailReason == OverClockingSDKFailReason.XtuServiceStopped)
+                            if (OmenHsaClient.IntelSDKInitFailReason == OverClockingSDKFailReason.SERVICE_NOT_RUNNING)
                             {
                                 this.SetXTUServiceErrorMessage();
                                 break;
@@ -193,7 +193,7 @@ namespace IXVEVO.Omen.OverclockingModule.ViewModels
                             SanityCheckVM.NetworkDriverUpdateVisibility = Visibility.Collapsed;
                         }
                         break;
-                    case XTUPlatformSupport.OCNotSupport:
+                    case XTUPlatformSupport.OutOfSupport:
                         CommonDialogVM.DialogContent.MenuVisibility = true;
                         break;
                 }
@@ -203,7 +203,7 @@ namespace IXVEVO.Omen.OverclockingModule.ViewModels
                 // AMD devices get only the memory (XMP) view. The method returns early, so no
                 // warning, restore, welcome or power-block content is built and the CPU pane
                 // starts hidden.
-                if (DeviceModel.Instance.GetDevice() == DeviceEnums.DeviceType.AMDDevice)
+                if (!PerformanceControlHelper.IsIntelPlatform)
                 {
                     _intelModel.GetXMPServiceFromWMI();
                     BackgroundImage = _intelModel.BackgroundImage;
@@ -238,12 +238,12 @@ namespace IXVEVO.Omen.OverclockingModule.ViewModels
                 MemOCRebootDialog = _intelModel.GetMemOCRebootDialog();
 
                 // Open OC Advisory
-                OCWarningDesc = _intelModel.GetFixedMenuItem(false, Properties.Resources.Text_OC_Warning_Desc, _intelModel.GetBaseDescStyle(new Thickness(0, 0, 0, 40), System.Windows.Application.Current.Resources["HighContrast_Text_Grey90C"] as SolidColorBrush, 18, TextAlignment.Center, 400, VerticalAlignment.Center, HorizontalAlignment.Center), mouseoverCheck: true, paddingCheck: true);
+                OCWarningDesc = _intelModel.GetFixedMenuItem(false, Properties.Resources.Text_OC_Warning_Desc, _intelModel.GetBaseDescStyle(new Thickness(0, 0, 0, 40), System.Windows.Application.Current.Resources["HighContrast_Text_Grey90C"] as SolidColorBrush, 18, TextAlignment.Center, 400, VerticalAlignment.Center, HorizontalAlignment.Center));
                 OCWarningCheck = _intelModel.GetOCWarningCheckBox();
                 OCWarningBtnCollection = _intelModel.GetOCWarningButtons();
 
                 // OC Restore
-                OCRestoreDesc = _intelModel.GetFixedMenuItem(false, Properties.Resources.Text_Restore_Desc, _intelModel.GetBaseDescStyle(new Thickness(0, 0, 0, 40), System.Windows.Application.Current.Resources["HighContrast_Text_Grey90C"] as SolidColorBrush, 18, TextAlignment.Center, Double.NaN, VerticalAlignment.Center, HorizontalAlignment.Center), mouseoverCheck: true, paddingCheck: true);
+                OCRestoreDesc = _intelModel.GetFixedMenuItem(false, Properties.Resources.Text_Restore_Desc, _intelModel.GetBaseDescStyle(new Thickness(0, 0, 0, 40), System.Windows.Application.Current.Resources["HighContrast_Text_Grey90C"] as SolidColorBrush, 18, TextAlignment.Center, Double.NaN, VerticalAlignment.Center, HorizontalAlignment.Center));
                 OCRestoreBtnCollection = _intelModel.GetOCRestoreButtons();
 
                 // OC Block Due Power Changed
@@ -257,15 +257,15 @@ namespace IXVEVO.Omen.OverclockingModule.ViewModels
                 var ocuvGuiView = _intelModel.GetOCUVGUIView();
                 switch (ocuvGuiView)
                 {
-                    case OCUVGUIView.OmenHMOC:
+                    case OCUVGUIView.CPUOC:
                         switch (platformSupportType)
                         {
-                            case XTUPlatformSupport.XTUInitFail:
+                            case XTUPlatformSupport.SupportWithError:
                                 if (SanityCheckVM.ControlVisibility != Visibility.Visible)
                                 {
                                     SanityCheckVM.NetworkDriverUpdateVisibility = Visibility.Collapsed;
                                     SanityCheckVM.ControlVisibility = Visibility.Visible;
-                                    if (OmenHsaClient.IntelSDKInitFailReason == OverClockingSDKFailReason.XtuServiceStopped)
+                                    if (OmenHsaClient.IntelSDKInitFailReason == OverClockingSDKFailReason.SERVICE_NOT_RUNNING)
                                     {
                                         this.SetXTUServiceErrorMessage();
                                         break;
@@ -273,13 +273,13 @@ namespace IXVEVO.Omen.OverclockingModule.ViewModels
                                     this.RunSanityCheck();
                                 }
                                 break;
-                            case XTUPlatformSupport.OCNotSupport:
+                            case XTUPlatformSupport.OutOfSupport:
                                 CommonDialogVM.DialogContent.MenuVisibility = true;
                                 break;
                         }
                         break;
-                    case OCUVGUIView.OmenHMOCLegacy:
-                        if (platformSupportType == XTUPlatformSupport.XTUInitFail)
+                    case OCUVGUIView.CPUMSROC:
+                        if (platformSupportType == XTUPlatformSupport.SupportWithError)
                         {
                             // Semicolons in the resource text mark line breaks in the dialog.
                             var headerMessage = IXVEVO.Omen.Core.Common.Properties.Resources.Text_MSR_OC_Check.Replace(";", "\n");
@@ -301,14 +301,14 @@ namespace IXVEVO.Omen.OverclockingModule.ViewModels
                             this._isOmenDrvierReady = true;
                         }
                         break;
-                    case OCUVGUIView.OmenHMOCBios:
-                        if (platformSupportType == XTUPlatformSupport.XTUInitSucc)
+                    case OCUVGUIView.BIOSOC:
+                        if (platformSupportType == XTUPlatformSupport.Support)
                         {
                             this.BIOSOCViewModel = new OverclockingBIOSControlViewModel(this._intelModel);
                         }
                         else
                         {
-                            if (XTUPlatformSupport.XTUInitFail == platformSupportType)
+                            if (XTUPlatformSupport.SupportWithError == platformSupportType)
                             {
                                 // Only XTUInitFail shows the memory-integrity prompt. Other
                                 // failures in BIOS mode leave BIOSOCViewModel null.
@@ -423,7 +423,7 @@ namespace IXVEVO.Omen.OverclockingModule.ViewModels
                     var driverInfo = ((DriverDetecInfo)obj.ocEvtData);
                     // The legacy MSR view gets its driver status from the dialog built in the
                     // constructor, so it skips the XTU sanity panel here.
-                    if (this._intelModel.GetOCUVGUIView() != OCUVGUIView.OmenHMOCLegacy)
+                    if (this._intelModel.GetOCUVGUIView() != OCUVGUIView.CPUMSROC)
                     {
                         if (driverInfo.IsDriverDetectThreadRuning)
                         {
@@ -436,7 +436,7 @@ namespace IXVEVO.Omen.OverclockingModule.ViewModels
                             // The fail reason is overwritten before GetIntelSdkFailReasonDesc is
                             // called, because that method reads it to pick the header and message
                             // text. Reversing the order would show the previous reason.
-                            OmenHsaClient.IntelSDKInitFailReason = OverClockingSDKFailReason.IntelSDKNotInstalled;
+                            OmenHsaClient.IntelSDKInitFailReason = OverClockingSDKFailReason.XTUNotExisted;
                             // The code reads the result as index 0 for the header text and index 1
                             // for the warning message, so it must hold at least two entries.
                             var result = IXVEVO.Omen.Core.UI.Common.Utilities.SanityCheckUtilities.GetIntelSdkFailReasonDesc();
@@ -541,7 +541,7 @@ namespace IXVEVO.Omen.OverclockingModule.ViewModels
             {
                 MemOCRebootDialog.DialogContent.MenuVisibility = false;
             }
-            if (_intelModel.GetOCUVGUIView() == OCUVGUIView.OmenHMOCBios)
+            if (_intelModel.GetOCUVGUIView() == OCUVGUIView.BIOSOC)
             {
                 // A BIOS view is tracked only when its view model was created, which needs
                 // XTUInitSucc, and only when the CPU pane is showing.

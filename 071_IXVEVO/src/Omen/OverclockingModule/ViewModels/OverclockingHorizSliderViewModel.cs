@@ -139,14 +139,14 @@ namespace IXVEVO.Omen.OverclockingModule.ViewModels
                 // Generic and pre-undervolt views accept only enum values up to 5, and the
                 // post-undervolt view only 6 and above. A rejected value returns without storing
                 // anything, so the previous mode stays.
-                if (OCguiview == OCUVGUIView.PreUVBCLK || OCguiview == OCUVGUIView.GENERIC)
+                if (OCguiview == OCUVGUIView.CPUOC || OCguiview == OCUVGUIView.CPUMSROC)
                 {
                     if ((int)value > 5)
                     {
                         return;
                     }
                 }
-                if (OCguiview == OCUVGUIView.POSTUVBCLK)
+                if (OCguiview == OCUVGUIView.BIOSOC)
                 {
                     if ((int)value < 6)
                     {

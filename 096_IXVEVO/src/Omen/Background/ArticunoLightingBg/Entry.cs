@@ -62,18 +62,18 @@ namespace IXVEVO.Omen.Background.ArticunoLightingBg
                 var path1 = Path.Combine(WakeSleepMode.Wake.ToString(), zoneData.Zone.ToString());
                 // Each SetValue result is only logged. A failed write does not stop the later
                 // steps or the other zones.
-                if (lightingControl.Storage.SetValue(path1, "Mode", (int)LightingMode.Override))
+                if (lightingControl.Storage.SetValue(path1, "Mode", (int)LightingMode.Effect))
                 {
-                    this.LogInfo($"ChangeEasterEggLightingSetting set {path1} to {LightingMode.Override}.", "ChangeEasterEggLightingSetting");
+                    this.LogInfo($"ChangeEasterEggLightingSetting set {path1} to {LightingMode.Effect}.", "ChangeEasterEggLightingSetting");
                 }
                 else
                 {
                     this.LogError($"ChangeEasterEggLightingSetting set mode name error.", "ChangeEasterEggLightingSetting");
                 }
 
-                if (lightingControl.Storage.SetValue(path1, "Effect", (int)AnimationEffect.Solid))
+                if (lightingControl.Storage.SetValue(path1, "Effect", (int)AnimationEffect.Breathing))
                 {
-                    this.LogInfo($"ChangeEasterEggLightingSetting set effect to {AnimationEffect.Solid}.", "ChangeEasterEggLightingSetting");
+                    this.LogInfo($"ChangeEasterEggLightingSetting set effect to {AnimationEffect.Breathing}.", "ChangeEasterEggLightingSetting");
                 }
                 else
                 {
@@ -82,10 +82,10 @@ namespace IXVEVO.Omen.Background.ArticunoLightingBg
 
                 // Theme, speed and colours go under a Solid subkey of the zone path, matching the
                 // Solid effect set above.
-                var path2 = Path.Combine(path1, AnimationEffect.Solid.ToString());
-                if (lightingControl.Storage.SetValue(path2, "Theme", (int)CommonAnimationTheme.CoolSpace))
+                var path2 = Path.Combine(path1, AnimationEffect.Breathing.ToString());
+                if (lightingControl.Storage.SetValue(path2, "Theme", (int)CommonAnimationTheme.Custom))
                 {
-                    this.LogInfo($"ChangeEasterEggLightingSetting set theme to {CommonAnimationTheme.CoolSpace}.", "ChangeEasterEggLightingSetting");
+                    this.LogInfo($"ChangeEasterEggLightingSetting set theme to {CommonAnimationTheme.Custom}.", "ChangeEasterEggLightingSetting");
                 }
                 else
                 {
@@ -122,7 +122,7 @@ namespace IXVEVO.Omen.Background.ArticunoLightingBg
 
             // Logo and BaseTop use the set whose second colour is G 110. Every other zone uses the
             // set whose second colour is G 70. Both sets start with the same first colour.
-            if (zone == LightingZone.Logo || zone == LightingZone.BaseTop)
+            if (zone == LightingZone.Logo || zone == LightingZone.InternalBar)
             {
                 foreach (var item in EasterEggColors_1)
                 {

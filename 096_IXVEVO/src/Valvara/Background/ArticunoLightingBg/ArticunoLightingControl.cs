@@ -355,7 +355,7 @@ public partial class ArticunoLightingControl : SettingDataModel
             foreach(var item in lightingZoneData.Where(i => i.Zone != LightingZone.Logo).ToList())
             {
                 item.Color = item.DefaultColor = Brushes.Gray;
-                item.Mode = LightingMode.Solid;
+                item.Mode = LightingMode.Static;
             }
             // First throws if the base data has no Logo zone or the logo has no AudioPulse
             // default; nothing here catches that.
@@ -363,8 +363,8 @@ public partial class ArticunoLightingControl : SettingDataModel
             logo.Mode = LightingMode.Effect;
             logo.Effect = (int)AnimationEffect.AudioPulse;
             var logoAudio = logo.DefaultEffectList.First(i => i.Effect == (int)AnimationEffect.AudioPulse);
-            logoAudio.Theme = CommonAnimationTheme.Audio;
-            logoAudio.SchemeTheme = CommonAnimationTheme.Audio;
+            logoAudio.Theme = CommonAnimationTheme.Custom;
+            logoAudio.SchemeTheme = CommonAnimationTheme.Custom;
             logoAudio.CustomColors = new List<SolidColorBrush>(){Brushes.White};
         }
         try
@@ -388,20 +388,20 @@ public partial class ArticunoLightingControl : SettingDataModel
                     switch (item.Zone)
                     {
                         case LightingZone.Logo:
-                        case LightingZone.FrontFan:
+                        case LightingZone.InternalBar:
                             item.IsInstall = true;
                             break;
-                        case LightingZone.MultiZone:
+                        case LightingZone.FrontFan:
                             item.IsInstall = ArticunoLightingHelper.IsARGBDevice ? ArticunoLightingHelper.IsRGB : OrisaLightingHelper.IsSupportFrontFan;
                             break;
                         case LightingZone.CpuFan:
                             item.IsInstall = (OrisaLightingHelper.IsSupportCPUFan || OrisaLightingHelper.IsSupportLiquidCooler) && !ArticunoLightingHelper.IsLcdCpuCap;
                             break;
-                        case LightingZone.TwoFans:
-                        case LightingZone.ThreeFans:
+                        case LightingZone.ARGB_1:
+                        case LightingZone.ARGB_2:
                             item.IsInstall = ArticunoLightingHelper.IsTwoFansARGB || ArticunoLightingHelper.IsThreeFansARGB;
                             break;
-                        case LightingZone.RearFan:
+                        case LightingZone.ARGB_3:
                             item.IsInstall = ArticunoLightingHelper.IsThreeFansARGB;
                             break;
                     }
@@ -437,11 +437,11 @@ public partial class ArticunoLightingControl : SettingDataModel
                     string path2 = System.IO.Path.Combine(path, subKey);
                     switch (animationEffect)
                     {
-                        case AnimationEffect.AudioPulse:
+                        case AnimationEffect.ColorCycle:
                         case AnimationEffect.Wave:
-                        case AnimationEffect.Ripple:
-                        case AnimationEffect.FlashingLed:
-                        case AnimationEffect.BreathingLed:
+                        case AnimationEffect.Spiral:
+                        case AnimationEffect.Blinking:
+                        case AnimationEffect.Breathing:
                             {
                                 object? objectValue9 = Storage.GetValue(path2, "SchemeTheme");
                                 if (objectValue9 != null)
@@ -465,7 +465,7 @@ public partial class ArticunoLightingControl : SettingDataModel
                                 }
                                 break;
                             }
-                        case AnimationEffect.AudioBars:
+                        case AnimationEffect.AudioPulse:
                             {
                                 object? objectValue8 = Storage.GetValue(path2, "AudioPulseMode");
                                 if (objectValue8 != null)

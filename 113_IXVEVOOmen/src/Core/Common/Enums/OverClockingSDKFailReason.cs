@@ -20,5 +20,11 @@ namespace IXVEVO.Omen.Core.Common.Enums
         XTUNotRunning = 12,
         XTUOOD = 13,
         XTUSDKFail = 14,
+        // Named by 071 OverclockingModule (the SDK library or the VC runtime it needs is missing); numbers follow on.
+        DllNotFound = 15,
+        VcRedistInvalidVersion = 16,
+        // Named by 190 AutoOverclockingModule (tuning disabled by the maker; a 24-pin power supply limit); numbers follow on.
+        HP_DISABLED = 17,
+        Intel_24PSU = 18,
     }
 }

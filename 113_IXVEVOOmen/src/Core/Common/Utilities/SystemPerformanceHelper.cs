@@ -173,5 +173,27 @@ namespace IXVEVO.Omen.Core.Common.Utilities
         {
             return new OmenHsaClient().DtGetTemperature();
         }
+
+        /// <summary>
+        /// Notebook PCH temperature sensor in °C, or -1 when it cannot be read (the 188 power
+        /// control reads it on platforms with a PCH overheat threshold).
+        /// </summary>
+        public static int GetPCHSensorValue()
+        {
+            // The firmware query for this sensor is given by no file; check on hardware. -1 keeps
+            // the overheat checks (PchTemp > threshold) from firing.
+            return -1;
+        }
+
+        /// <summary>
+        /// Notebook VR (voltage regulator) temperature sensor in °C, or -1 when it cannot be read
+        /// (the 188 power control reads it on platforms with a VR overheat threshold).
+        /// </summary>
+        public static int GetVRSensorValue()
+        {
+            // The firmware query for this sensor is given by no file; check on hardware. -1 keeps
+            // the overheat checks (VrTemp > threshold) from firing.
+            return -1;
+        }
     }
 }

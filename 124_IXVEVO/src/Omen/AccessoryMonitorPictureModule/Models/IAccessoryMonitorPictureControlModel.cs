@@ -15,7 +15,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
 
         Task<PictureModes> GetCurrentData();
 
-        Task SetPictureData(PictureModes data, HPEnhanceLevel level = HPEnhanceLevel.Normal);
+        Task SetPictureData(PictureModes data, HPEnhanceLevel level = HPEnhanceLevel.MEDIUM);
 
         Task SetHPEnhanceLevel(HPEnhanceLevel level);
 
@@ -24,7 +24,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
         /// <summary>
         /// Each model decides for itself how a reset is sent and what is stored afterwards.
         /// </summary>
-        Task ResetDeviceToDefault(HPEnhanceLevel level = HPEnhanceLevel.Normal);
+        Task ResetDeviceToDefault(HPEnhanceLevel level = HPEnhanceLevel.MEDIUM);
         #endregion
     }
 }

@@ -28,13 +28,13 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
         /// </summary>
         /// <param name="data"></param>
         /// <returns></returns>
-        public override async Task SetPictureData(PictureModes data, HPEnhanceLevel level = HPEnhanceLevel.Normal)
+        public override async Task SetPictureData(PictureModes data, HPEnhanceLevel level = HPEnhanceLevel.MEDIUM)
         {
             await base.SetPictureData(data, level);
             // The mode is saved only after the base call has sent it, so the profile follows what
             // was sent.
             SaveProfileData("Picture", "PictureMode", data);
-            if (data == PictureModes.HPEnhance)
+            if (data == PictureModes.HP_ENHANCE)
             {
                 // The enhancement level is stored only for HPEnhance; other modes leave the stored
                 // level unchanged.
@@ -49,9 +49,9 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
         public override async Task<PictureModes> GetCurrentData()
         {
             var data = MonitorStorageHelper.GetProfileValue<PictureModes>("Picture", "PictureMode", GetProfileRootName(_displayProduct), null);
-            // PictureModes.Null means nothing is stored yet, so the display's default mode is
+            // PictureModes.NONE means nothing is stored yet, so the display's default mode is
             // reported instead.
-            if (data == PictureModes.Null)
+            if (data == PictureModes.NONE)
             {
                 return await Task.FromResult(GetDefaultData());
             }
@@ -70,7 +70,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
             // An unset stored level reads back as the enum default and is reported as Normal.
             if (data == default(HPEnhanceLevel))
             {
-                return await Task.FromResult(HPEnhanceLevel.Normal);
+                return await Task.FromResult(HPEnhanceLevel.MEDIUM);
             }
 
             return await Task.FromResult(data);
@@ -78,9 +78,9 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
 
         public override PictureModes GetDefaultData()
         {
-            // The default is worked out once per instance and cached; PictureModes.Null marks it
+            // The default is worked out once per instance and cached; PictureModes.NONE marks it
             // as not yet computed.
-            if (_defaultData != PictureModes.Null)
+            if (_defaultData != PictureModes.NONE)
             {
                 return _defaultData;
             }
@@ -90,11 +90,11 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
             var value = MonitorVCPConfiguration.GetVCPValue(GetConnectedDisplay(), 0xDE) as uint?;
             if (value.HasValue && value.Value == 0)
             {
-                _defaultData = PictureModes.Dimming;
+                _defaultData = PictureModes.VIVID;
             }
             else
             {
-                _defaultData = PictureModes.Normal;
+                _defaultData = PictureModes.GAMING;
             }
 
             return _defaultData;
@@ -103,7 +103,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
         /// <summary>
         /// Device reset to default action
         /// </summary>
-        public override async Task ResetDeviceToDefault(HPEnhanceLevel level = HPEnhanceLevel.Normal)
+        public override async Task ResetDeviceToDefault(HPEnhanceLevel level = HPEnhanceLevel.MEDIUM)
         {
             if (IsResetByManually)
             {
@@ -111,9 +111,9 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
                 await SetPictureData(defaultValue, level);
                 // When the default mode is not HPEnhance, SetPictureData does not store a level,
                 // so Normal is written here to clear the old one.
-                if (defaultValue != PictureModes.HPEnhance)
+                if (defaultValue != PictureModes.HP_ENHANCE)
                 {
-                    SaveProfileData("Picture", "EnhanceLevel", HPEnhanceLevel.Normal);
+                    SaveProfileData("Picture", "EnhanceLevel", HPEnhanceLevel.MEDIUM);
                 }
             }
             else
@@ -123,7 +123,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
                 SetVCPValue(0x08, 0x01, null);
                 await TaskDelay(350);
                 SaveProfileData("Picture", "PictureMode", GetDefaultData());
-                SaveProfileData("Picture", "EnhanceLevel", HPEnhanceLevel.Normal);
+                SaveProfileData("Picture", "EnhanceLevel", HPEnhanceLevel.MEDIUM);
             }
 
         }

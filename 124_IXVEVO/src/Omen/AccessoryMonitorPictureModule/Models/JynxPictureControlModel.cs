@@ -40,7 +40,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
         /// </summary>
         public override PictureModes GetDefaultData()
         {
-            _defaultData = _defaultData == PictureModes.Null ? AccessoryMonitorDefaultConfigHelper.PictureDefaultConfiguration(DisplayProductEnum.Jynx_WQHD32_MQ32QW) : _defaultData;
+            _defaultData = _defaultData == PictureModes.NONE ? AccessoryMonitorDefaultConfigHelper.PictureDefaultConfiguration(DisplayProductEnum.Jynx) : _defaultData;
             return (PictureModes)_defaultData;
         }
 

@@ -101,7 +101,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
                 pictureSettings = ClonePictureSettingsData(GetDefaultSettingsData());
                 // For the User, User1 and User2 modes the default values are kept; for other modes
                 // live brightness and RGB gains overwrite them.
-                if (pictureSettings.ContainsKey(pictureMode) && pictureMode != PictureModes.User && pictureMode != PictureModes.User1 && pictureMode != PictureModes.User2)
+                if (pictureSettings.ContainsKey(pictureMode) && pictureMode != PictureModes.GamingCustom1 && pictureMode != PictureModes.GamingCustom2 && pictureMode != PictureModes.GamingCustom3)
                 {
                     var targetDisplayHandle = await GetTargetDisplayHandle();
                     var brightnessValue = MonitorVCPConfiguration.GetBrightness(targetDisplayHandle);
@@ -158,7 +158,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
         /// <summary>
         /// Device reset to default action
         /// </summary>
-        public virtual async Task ResetDeviceToDefault(Dictionary<PictureModes, PictureDataInfo> currnetData, PictureModes pictureMode, HPEnhanceLevel level = HPEnhanceLevel.Normal)
+        public virtual async Task ResetDeviceToDefault(Dictionary<PictureModes, PictureDataInfo> currnetData, PictureModes pictureMode, HPEnhanceLevel level = HPEnhanceLevel.MEDIUM)
         {
             // The indexer throws KeyNotFoundException when pictureMode is missing from
             // currnetData; the null check does not cover that.
@@ -166,7 +166,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
             {
                 // The enhancement level is sent before the brightness and gains, and only for
                 // HPEnhance.
-                if (pictureMode == PictureModes.HPEnhance)
+                if (pictureMode == PictureModes.HP_ENHANCE)
                 {
                     /*IXVEVO Enhance*/
                     await SetHPEnhanceLevel(level);
@@ -273,7 +273,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
                 return (HPEnhanceLevel)hpEnhanceData;
             }
 
-            return HPEnhanceLevel.Normal;
+            return HPEnhanceLevel.MEDIUM;
         }
 
 

@@ -46,7 +46,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
                 var handle = GetConnectedDisplay();
                 if (handle != null)
                 {
-                    result = MonitorVCPConfiguration.GetVCPFeature((IntPtr)handle, code, ref currentValue, ref maxValue);
+                    result = MonitorVCPConfiguration.GetVCPFeature((IntPtr)handle, code, out currentValue, out maxValue);
                     // Fixed 80 ms wait after the read, whatever CommandDelayTime is.
                     await Task.Delay(80);
                 }
@@ -67,13 +67,13 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
             return (HPEnhanceLevel)currentValue;
         }
 
-        public override async Task ResetDeviceToDefault(HPEnhanceLevel level = HPEnhanceLevel.Normal)
+        public override async Task ResetDeviceToDefault(HPEnhanceLevel level = HPEnhanceLevel.MEDIUM)
         {
             // The level is set back to Normal first, and only when the given level differs from
             // it.
-            if (level != HPEnhanceLevel.Normal)
+            if (level != HPEnhanceLevel.MEDIUM)
             {
-                await SetHPEnhanceLevel(HPEnhanceLevel.Normal);
+                await SetHPEnhanceLevel(HPEnhanceLevel.MEDIUM);
             }
             // The default mode is sent with the default level argument, Normal.
             await SetPictureData(GetDefaultData());

@@ -36,15 +36,15 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
         /// <summary>
         /// Device reset to default action
         /// </summary>
-        public override async Task ResetDeviceToDefault(HPEnhanceLevel level = HPEnhanceLevel.Normal)
+        public override async Task ResetDeviceToDefault(HPEnhanceLevel level = HPEnhanceLevel.MEDIUM)
         {
             // GetDefaultData is called twice; each call may query again, since this class does not
             // cache the result.
             await SetPictureData(GetDefaultData(), level);
-            if (GetDefaultData() != PictureModes.HPEnhance)
+            if (GetDefaultData() != PictureModes.HP_ENHANCE)
             {
                 // The stored level is cleared only when the default mode is not HPEnhance.
-                SaveProfileData("Picture", "EnhanceLevel", HPEnhanceLevel.Normal);
+                SaveProfileData("Picture", "EnhanceLevel", HPEnhanceLevel.MEDIUM);
             }
         }
     }

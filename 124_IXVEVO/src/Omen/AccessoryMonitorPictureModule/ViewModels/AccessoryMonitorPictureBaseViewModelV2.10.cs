@@ -19,9 +19,9 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
             var supportModes = _model.GetCustomPictureSupport();
 
             // Each mode is awaited in turn, so names load one at a time in this order.
-            await UserDefinedModeUIUpdate(PictureModes.User_Define1, supportModes.Contains(PictureModes.User_Define1));
-            await UserDefinedModeUIUpdate(PictureModes.User_Define2, supportModes.Contains(PictureModes.User_Define2));
-            await UserDefinedModeUIUpdate(PictureModes.User_Define3, supportModes.Contains(PictureModes.User_Define3));
+            await UserDefinedModeUIUpdate(PictureModes.GamingCustom1, supportModes.Contains(PictureModes.GamingCustom1));
+            await UserDefinedModeUIUpdate(PictureModes.GamingCustom2, supportModes.Contains(PictureModes.GamingCustom2));
+            await UserDefinedModeUIUpdate(PictureModes.GamingCustom3, supportModes.Contains(PictureModes.GamingCustom3));
         }
 
         private async Task UserDefinedModeUIUpdate(PictureModes mode, bool exist)

@@ -10,7 +10,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
         /// <summary>
         /// async void means exceptions from the awaited reads are not returned to the caller.
         /// </summary>
-        public override async void DeviceUpdate()
+        public async void DeviceUpdate()
         {
             // A duplicate monitor forces selection back to index 0 and clears apply-to-all before
             // any data is read, so the later reads target that display.

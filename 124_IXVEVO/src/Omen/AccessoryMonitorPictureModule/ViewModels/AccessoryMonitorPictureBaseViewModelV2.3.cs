@@ -14,10 +14,10 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
         /// Retry path for the picture page; stops with nothing loaded when the monitor's on-screen
         /// menu is open, otherwise reloads every picture value from the monitor.
         /// </summary>
-        public async Task DoRetryNavigatedTo()
+        public override async Task DoRetryNavigatedTo()
         {
             this.LogInfo($"----------[PICTURE] DoRetryNavigatedTo----------");
-            if (CheckIsOSDOpen(null, OSDOpenWarningType.PictureModule))
+            if (CheckIsOSDOpen(null, OSDOpenWarningType.Navigate))
                 return;
             CheckIsPerformanceModeEnabled(null);
             LoadingStyleChange(true);

@@ -13,7 +13,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
         /// Handles shared-button commands; obj must be the name of a CommonButtonAction value, or
         /// Enum.Parse throws. Being async void, any exception here is not observed by the caller.
         /// </summary>
-        private async void CommonButtonClick(object obj)
+        protected async System.Threading.Tasks.Task CommonButtonClick(object obj)
         {
             this.LogInfo($"[PICTURE] CommonButtonClick: {obj.ToString()}", nameof(CommonButtonClick));
             var action = (CommonButtonAction)Enum.Parse(typeof(CommonButtonAction), obj.ToString());
@@ -36,7 +36,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
 
                     if (!_model.SupportDataByEachMode)
                     {
-                        await _model.ResetDeviceToDefault(HPEnhanceLevel.Basic);
+                        await _model.ResetDeviceToDefault(HPEnhanceLevel.LOW);
                         _appliedData = _defaultData;
                     }
                     else
@@ -44,10 +44,10 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
                         // Per-mode devices reset only the current mode, using a clone so later
                         // edits do not change the stored defaults.
                         _appliedSettingsData[_appliedData] = _defaultSettingsData[_appliedData].Clone();
-                        await _model.ResetDeviceToDefault(_appliedSettingsData, _appliedData, HPEnhanceLevel.Basic);
+                        await _model.ResetDeviceToDefault(_appliedSettingsData, _appliedData, HPEnhanceLevel.LOW);
                     }
 
-                    RefreshSetting(_appliedData, HPEnhanceLevel.Basic, _appliedSettingsData);
+                    RefreshSetting(_appliedData, HPEnhanceLevel.LOW, _appliedSettingsData);
 
                     parameter = GaConstants.ActionResetToDefaultClicked;
                     LoadingStyleChange(false);

@@ -24,7 +24,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
                 this.LogInfo($"Not a display device or not found attached", nameof(DeviceChanged));
                 return;
             }
-            ReloadDLC(obj);
+            base.DeviceChanged(obj);
             // Content is reloaded even while the page is inactive; only the picture data fetch is
             // skipped.
             if (!IsActive)

@@ -1,4 +1,3 @@
-using IXVEVO.Omen.AccessoryMonitorPictureModule.Common;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using Prism.Ioc;
@@ -24,7 +23,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
 		/// Handles release of a brightness or gain control; obj is the control name, and any other
 		/// name skips the device write but still refreshes buttons and sends analytics.
 		/// </summary>
-		protected override async void OnClickStatusEvent(object obj)
+		protected async void OnClickStatusEvent(object obj)
         {
             // While the monitor's on-screen menu is open, nothing is written; the displayed values
             // are reset to the applied settings instead.
@@ -72,7 +71,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
             // Runs only after the awaited device write, so button state reflects the stored value.
             SetCommonButtonStatus();
             //Send Analytic
-            Analytics.SendEvent(Analytics_Opportunity, EventType.Track, Analytics_Opportunity_Producer);
+            SendCustomGAEvent(obj.ToString());
         }
 	}
 }

@@ -36,11 +36,11 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
                 // differs from the default for the applied mode enables reset; both dictionaries
                 // must contain the applied mode or the indexer throws.
                 commonMenuEnable |= (string)JsonConvert.SerializeObject(_model.GetDefaultSettingsData()[_appliedData]) != JsonConvert.SerializeObject(_appliedSettingsData[_appliedData]);
-                if (_appliedData == PictureModes.Enhance)
+                if (_appliedData == PictureModes.HP_ENHANCE)
                 {
                     // Enhance also counts as changed when its level is anything other than On,
                     // even if its stored settings match the defaults.
-                    commonMenuEnable = commonMenuEnable || (EnhanceLevel != HPEnhanceLevel.On);
+                    commonMenuEnable = commonMenuEnable || (EnhanceLevel != HPEnhanceLevel.LOW);
                 }
             }
             else
@@ -60,7 +60,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
             // throws KeyNotFoundException.
             ModeDescriptionTitleText = _modeDescriptionTitleTable[mode];
             ModeDescriptionText = _modeDescriptionTable[mode];
-            if (mode == PictureModes.Enhance)
+            if (mode == PictureModes.HP_ENHANCE)
             {
                 // Enhance takes its preview from the current enhance level, so EnhanceLevel must
                 // be set before this runs to show the matching image.
@@ -71,8 +71,8 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
                 PreviewImage = _modePreviewImageTable[mode];
             }
 
-            EnhanceSliderVisible = mode == PictureModes.Enhance;
-            ShowCustomDetail = mode == PictureModes.Custom3;
+            EnhanceSliderVisible = mode == PictureModes.HP_ENHANCE;
+            ShowCustomDetail = mode == PictureModes.GamingCustom3;
             ShowNormalDetail = !ShowCustomDetail;
 
             // User-defined modes hide the custom settings and the reset button; preset modes show
@@ -91,7 +91,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
         {
             // Unknow has no menu entry and no display content, so it is ignored rather than
             // clearing the current selection.
-            if (selectMode == PictureModes.Unknow)
+            if (selectMode == PictureModes.NONE)
             {
                 return;
             }
@@ -120,13 +120,13 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
         {
             return new ObservableCollection<IMenuItem>
             {
-                GetModeMenu(Resources.Text_Standard,PictureModes.Standard),
-                GetModeMenu(Resources.Text_Gaming,PictureModes.Gaming),
-                GetModeMenu(Resources.Text_Cinema,PictureModes.Cinema),
-                GetModeMenu(Resources.Text_Vivid,PictureModes.Vivid),
-                GetModeMenu(Resources.Text_Warm,PictureModes.Warm),
-                GetModeMenu(Resources.Text_Cool,PictureModes.Cool),
-                GetModeMenu(Resources.Text_LowBlueLight,PictureModes.LowBlueLight),
+                GetModeMenu(Resources.Text_Standard,PictureModes.STANDARD),
+                GetModeMenu(Resources.Text_Gaming,PictureModes.GAMING),
+                GetModeMenu(Resources.Text_Cinema,PictureModes.CINEMA),
+                GetModeMenu(Resources.Text_Vivid,PictureModes.VIVID),
+                GetModeMenu(Resources.Text_Warm,PictureModes.WARM),
+                GetModeMenu(Resources.Text_Cool,PictureModes.COOL),
+                GetModeMenu(Resources.Text_LowBlueLight,PictureModes.LOW_BLUE_LIGHT),
             };
         }
         protected MenuItem GetModeMenu(string name, PictureModes mode)
@@ -156,36 +156,36 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
         {
             _modeDescriptionTitleTable = new Dictionary<PictureModes, string>
             {
-                {PictureModes.Standard, Resources.Text_StandardMode },
-                { PictureModes.Gaming,Resources.Text_GamingMode },
-                { PictureModes.Cinema,Resources.Text_CinemaMode },
-                { PictureModes.Vivid,Resources.Text_VividMode },
-                { PictureModes.Warm,Resources.Text_WarmMode },
-                { PictureModes.Cool,Resources.Text_CoolMode },
-                { PictureModes.LowBlueLight, Resources.Text_LowBlueLightMode}
+                {PictureModes.STANDARD, Resources.Text_StandardMode },
+                { PictureModes.GAMING,Resources.Text_GamingMode },
+                { PictureModes.CINEMA,Resources.Text_CinemaMode },
+                { PictureModes.VIVID,Resources.Text_VividMode },
+                { PictureModes.WARM,Resources.Text_WarmMode },
+                { PictureModes.COOL,Resources.Text_CoolMode },
+                { PictureModes.LOW_BLUE_LIGHT, Resources.Text_LowBlueLightMode}
             };
 
             _modeDescriptionTable = new Dictionary<PictureModes, string>
             {
-                {PictureModes.Standard,Resources.Text_StandardDescription },
-                { PictureModes.Gaming,Resources.Text_GamingDescription },
-                {  PictureModes.Cinema,Resources.Text_CinemaDescription},
-                { PictureModes.Vivid,Resources.Text_VividModeDescription },
-                {PictureModes.Warm,Resources.Text_WarmDescription },
-                { PictureModes.Cool,Resources.Text_CoolDescription },
-                { PictureModes.LowBlueLight, Resources.Text_LowBlueLightDescription}
+                {PictureModes.STANDARD,Resources.Text_StandardDescription },
+                { PictureModes.GAMING,Resources.Text_GamingDescription },
+                {  PictureModes.CINEMA,Resources.Text_CinemaDescription},
+                { PictureModes.VIVID,Resources.Text_VividModeDescription },
+                {PictureModes.WARM,Resources.Text_WarmDescription },
+                { PictureModes.COOL,Resources.Text_CoolDescription },
+                { PictureModes.LOW_BLUE_LIGHT, Resources.Text_LowBlueLightDescription}
             };
             // Pack URIs into this assembly's Assets folder; the file names contain spaces and must
             // match the resources exactly.
             _modePreviewImageTable = new Dictionary<PictureModes, string>()
             {
-                {PictureModes.Standard, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_standard mode@3x.png" },
-                {PictureModes.Gaming, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_gaming mode@3x.png" },
-                {PictureModes.Cinema, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_movie mode@3x.png" },
-                {PictureModes.Vivid, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_vivid mode@3x.png" },
-                { PictureModes.Warm, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_warm mode@3x.png" },
-                { PictureModes.Cool, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_cool mode@3x.png" },
-                { PictureModes.LowBlueLight, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_low blue light mode@3x.png" }
+                {PictureModes.STANDARD, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_standard mode@3x.png" },
+                {PictureModes.GAMING, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_gaming mode@3x.png" },
+                {PictureModes.CINEMA, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_movie mode@3x.png" },
+                {PictureModes.VIVID, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_vivid mode@3x.png" },
+                { PictureModes.WARM, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_warm mode@3x.png" },
+                { PictureModes.COOL, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_cool mode@3x.png" },
+                { PictureModes.LOW_BLUE_LIGHT, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_low blue light mode@3x.png" }
             };
 
         }
@@ -247,6 +247,15 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
         protected virtual async Task UserDefinedModeExistCheck()
         {
             await Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Refreshes the page frame after a reload: every binding of this page reads its value
+        /// again.
+        /// </summary>
+        protected virtual void RefreshFrame(object obj)
+        {
+            RaisePropertyChanged(string.Empty);
         }
         #endregion
     }

@@ -1,4 +1,3 @@
-using IXVEVO.Omen.AccessoryMonitorPictureModule.Common;
 using System;
 using IXVEVO.Omen.Features.Services.Profiles.Common;
 using IXVEVO.Omen.Core.UI.Common.ViewModels;

@@ -1,5 +1,3 @@
-using IXVEVO.Omen.AccessoryMonitorPictureModule.Constants;
-using IXVEVO.Omen.AccessoryMonitorPictureModule.Events;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Models;

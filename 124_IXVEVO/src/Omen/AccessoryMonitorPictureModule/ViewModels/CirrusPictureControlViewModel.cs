@@ -36,7 +36,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
                 GetModeMenu(Resources.Text_Cool, PictureModes.COOL),
                 GetModeMenu(Resources.Text_Native, PictureModes.NATIVE),
                 GetModeMenu(Resources.Text_LowBlueLight, PictureModes.LOW_BLUE_LIGHT),
-                GetModeMenu(Resources.Text_HpEnhance, PictureModes.ENHANCE)
+                GetModeMenu(Resources.Text_HpEnhance, PictureModes.HP_ENHANCE)
             };
         }
 
@@ -56,7 +56,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
                 { PictureModes.COOL, Resources.Text_CoolMode },
                 { PictureModes.NATIVE, Resources.Text_NativeMode },
                 { PictureModes.LOW_BLUE_LIGHT,Resources.Text_LowBlueLightMode },
-                { PictureModes.ENHANCE, Resources.Text_HpEnhanceMode }
+                { PictureModes.HP_ENHANCE, Resources.Text_HpEnhanceMode }
             };
 
             // NEUTRAL and CINEMA reuse the standard and movie description texts rather than texts
@@ -70,7 +70,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
                 { PictureModes.COOL, Resources.Text_CoolDescription },
                 { PictureModes.NATIVE, Resources.Text_NativeDescription },
                 { PictureModes.LOW_BLUE_LIGHT, Resources.Text_LowBlueLightDescription },
-                { PictureModes.ENHANCE, Resources.Text_HpEnhanceDescription }
+                { PictureModes.HP_ENHANCE, Resources.Text_HpEnhanceDescription }
             };
 
             // NATIVE shares the standard preview, and ENHANCE starts on the low-level image; the
@@ -84,7 +84,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
                 { PictureModes.COOL,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_cool mode@3x.png" },
                 { PictureModes.NATIVE,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_standard mode@3x.png" },
                 { PictureModes.LOW_BLUE_LIGHT,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_low blue light mode@3x.png" },
-                { PictureModes.ENHANCE,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-low mode@3x.png" }
+                { PictureModes.HP_ENHANCE,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-low mode@3x.png" }
             };
             // One preview per enhancement level; all three levels need an entry.
             _enhancePreviewImageTable = new Dictionary<HPEnhanceLevel, string>()

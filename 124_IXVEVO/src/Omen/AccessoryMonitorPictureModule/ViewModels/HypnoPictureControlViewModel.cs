@@ -28,7 +28,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
                 GetModeMenu(Resources.Text_Cool, PictureModes.COOL),
                 GetModeMenu(Resources.Text_Native, PictureModes.NATIVE),
                 GetModeMenu(Resources.Text_Night, PictureModes.NIGHT),
-                GetModeMenu(Resources.Text_HpEnhance, PictureModes.ENHANCE)
+                GetModeMenu(Resources.Text_HpEnhance, PictureModes.HP_ENHANCE)
             };
         }
 
@@ -49,7 +49,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
                 { PictureModes.COOL, Resources.Text_CoolMode },
                 { PictureModes.NATIVE, Resources.Text_NativeMode },
                 { PictureModes.NIGHT,Resources.Text_NightMode },
-                { PictureModes.ENHANCE, Resources.Text_HpEnhanceMode }
+                { PictureModes.HP_ENHANCE, Resources.Text_HpEnhanceMode }
             };
 
             // NIGHT reuses the low blue light description text.
@@ -62,7 +62,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
                 { PictureModes.COOL, Resources.Text_CoolDescription },
                 { PictureModes.NATIVE, Resources.Text_NativeDescription },
                 { PictureModes.NIGHT, Resources.Text_LowBlueLightDescription },
-                { PictureModes.ENHANCE, Resources.Text_HpEnhanceDescription }
+                { PictureModes.HP_ENHANCE, Resources.Text_HpEnhanceDescription }
             };
             // RETRO_GAMING shares the gaming preview, NATIVE the standard one and NIGHT the low
             // blue light one; ENHANCE starts on the low-level image.
@@ -75,7 +75,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
                 { PictureModes.COOL, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_cool mode@3x.png" },
                 { PictureModes.NATIVE, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_standard mode@3x.png" },
                 { PictureModes.NIGHT, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_low blue light mode@3x.png" },
-                { PictureModes.ENHANCE, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-low mode@3x.png" }
+                { PictureModes.HP_ENHANCE, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-low mode@3x.png" }
             };
 
             // One preview per enhancement level; all three levels need an entry.

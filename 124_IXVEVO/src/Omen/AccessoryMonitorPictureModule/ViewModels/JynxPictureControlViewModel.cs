@@ -24,46 +24,46 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
             // starts on the low-level picture.
             _modePreviewImageTable = new Dictionary<PictureModes, string>()
             {
-                { PictureModes.Gaming ,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_gaming mode@3x.png" },
-                { PictureModes.Standard ,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_standard mode@3x.png" },
-                { PictureModes.Warm ,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_warm mode@3x.png" },
-                { PictureModes.Cool ,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_cool mode@3x.png" },
-                { PictureModes.Native ,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_standard mode@3x.png" },
-                { PictureModes.LowBlueLight,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_low blue light mode@3x.png"},
-                { PictureModes.HPEnhance,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-low mode@3x.png" }
+                { PictureModes.GAMING ,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_gaming mode@3x.png" },
+                { PictureModes.STANDARD ,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_standard mode@3x.png" },
+                { PictureModes.WARM ,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_warm mode@3x.png" },
+                { PictureModes.COOL ,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_cool mode@3x.png" },
+                { PictureModes.NATIVE ,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_standard mode@3x.png" },
+                { PictureModes.LOW_BLUE_LIGHT,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_low blue light mode@3x.png"},
+                { PictureModes.HP_ENHANCE,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-low mode@3x.png" }
             };
 
             _modeDescriptionTable = new Dictionary<PictureModes, string>()
             {
-                { PictureModes.Gaming ,Text_GamingDescription },
-                { PictureModes.Standard ,Text_StandardDescription },
-                { PictureModes.Warm ,Text_WarmDescription },
-                { PictureModes.Cool ,Text_CoolDescription },
-                { PictureModes.Native ,Text_NativeDescription },
-                { PictureModes.LowBlueLight,Text_LowBlueLightDescription},
-                { PictureModes.HPEnhance,Text_HpEnhanceDescription }
+                { PictureModes.GAMING ,Text_GamingDescription },
+                { PictureModes.STANDARD ,Text_StandardDescription },
+                { PictureModes.WARM ,Text_WarmDescription },
+                { PictureModes.COOL ,Text_CoolDescription },
+                { PictureModes.NATIVE ,Text_NativeDescription },
+                { PictureModes.LOW_BLUE_LIGHT,Text_LowBlueLightDescription},
+                { PictureModes.HP_ENHANCE,Text_HpEnhanceDescription }
             };
 
             // One preview per HPEnhanceLevel; the low entry is the same file as the HPEnhance mode
             // preview above.
             _enhancePreviewImageTable = new Dictionary<HPEnhanceLevel, string>()
             {
-                { HPEnhanceLevel.Min,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-low mode@3x.png" },
-                { HPEnhanceLevel.Middle,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-med mode@3x.png" },
-                { HPEnhanceLevel.Max,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-high mode@3x.png" }
+                { HPEnhanceLevel.LOW,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-low mode@3x.png" },
+                { HPEnhanceLevel.MEDIUM,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-med mode@3x.png" },
+                { HPEnhanceLevel.HIGH,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-high mode@3x.png" }
             };
 
             // LowBlueLight is titled as night mode here and in the menu, while its description
             // uses the low blue light text.
             _modeDescriptionTitleTable = new Dictionary<PictureModes, string>()
             {
-                { PictureModes.Gaming ,Text_GamingMode },
-                { PictureModes.Standard ,Text_StandardMode },
-                { PictureModes.Warm ,Text_WarmMode },
-                { PictureModes.Cool ,Text_CoolMode },
-                { PictureModes.Native ,Text_NativeMode },
-                { PictureModes.LowBlueLight,Text_NightMode},
-                { PictureModes.HPEnhance,Text_HpEnhanceMode }
+                { PictureModes.GAMING ,Text_GamingMode },
+                { PictureModes.STANDARD ,Text_StandardMode },
+                { PictureModes.WARM ,Text_WarmMode },
+                { PictureModes.COOL ,Text_CoolMode },
+                { PictureModes.NATIVE ,Text_NativeMode },
+                { PictureModes.LOW_BLUE_LIGHT,Text_NightMode},
+                { PictureModes.HP_ENHANCE,Text_HpEnhanceMode }
             };
         }
 
@@ -75,13 +75,13 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
         {
             return new ObservableCollection<IMenuItem>()
             {
-                GetModeMenu(Text_Gaming,PictureModes.Gaming),
-                GetModeMenu(Text_Standard,PictureModes.Standard),
-                GetModeMenu(Text_Warm,PictureModes.Warm),
-                GetModeMenu(Text_Cool,PictureModes.Cool),
-                GetModeMenu(Text_Native,PictureModes.Native),
-                GetModeMenu(Text_Night,PictureModes.LowBlueLight),
-                GetModeMenu(Text_HpEnhance,PictureModes.HPEnhance),
+                GetModeMenu(Text_Gaming,PictureModes.GAMING),
+                GetModeMenu(Text_Standard,PictureModes.STANDARD),
+                GetModeMenu(Text_Warm,PictureModes.WARM),
+                GetModeMenu(Text_Cool,PictureModes.COOL),
+                GetModeMenu(Text_Native,PictureModes.NATIVE),
+                GetModeMenu(Text_Night,PictureModes.LOW_BLUE_LIGHT),
+                GetModeMenu(Text_HpEnhance,PictureModes.HP_ENHANCE),
             };
         }
     }

@@ -28,46 +28,46 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
                 { HPEnhanceLevel.HIGH, $"{PackUri}/Assets/img_hp enhance mode-high mode@3x.png" }
             };
 
-            //Notes: Mew not contains the mode PictureModes.Native and PictureModes.none
+            //Notes: Mew not contains the mode PictureModes.NATIVE and PictureModes.none
             _modePreviewImageTable = new Dictionary<PictureModes, string>
             {
-                { PictureModes.Gaming, $"{PackUri}/Assets/img_gaming mode@3x.png" },
-                { PictureModes.RetroGaming, $"{PackUri}/Assets/img_gaming mode@3x.png" },
-                { PictureModes.Standard, $"{PackUri}/Assets/img_standard mode@3x.png" },
-                { PictureModes.Warm, $"{PackUri}/Assets/img_warm mode@3x.png" },
-                { PictureModes.Cool, $"{PackUri}/Assets/img_cool mode@3x.png" },
+                { PictureModes.GAMING, $"{PackUri}/Assets/img_gaming mode@3x.png" },
+                { PictureModes.RETRO_GAMING, $"{PackUri}/Assets/img_gaming mode@3x.png" },
+                { PictureModes.STANDARD, $"{PackUri}/Assets/img_standard mode@3x.png" },
+                { PictureModes.WARM, $"{PackUri}/Assets/img_warm mode@3x.png" },
+                { PictureModes.COOL, $"{PackUri}/Assets/img_cool mode@3x.png" },
                 { PictureModes.ECO, $"{PackUri}/Assets/img_eco mode.png" },
                 { PictureModes.Custom, $"{PackUri}/Assets/img_standard mode@3x.png" },
-                { PictureModes.Night, $"{PackUri}/Assets/img_low blue light mode@3x.png" },
-                { PictureModes.HpEnhance,$"{PackUri}/Assets/img_hp enhance mode-low mode@3x.png"}
+                { PictureModes.NIGHT, $"{PackUri}/Assets/img_low blue light mode@3x.png" },
+                { PictureModes.HP_ENHANCE,$"{PackUri}/Assets/img_hp enhance mode-low mode@3x.png"}
             };
 
-            //Notes: Mew not contains the mode PictureModes.Native and PictureModes.none
+            //Notes: Mew not contains the mode PictureModes.NATIVE and PictureModes.none
             _modeDescriptionTable = new Dictionary<PictureModes, string>
             {
-                { PictureModes.Gaming, Resources.Text_GamingDescription },
-                { PictureModes.RetroGaming, Resources.Text_RetroGamingDescription },
-                { PictureModes.Standard, Resources.Text_StandardDescription },
-                { PictureModes.Warm, Resources.Text_WarmDescription },
-                { PictureModes.Cool, Resources.Text_CoolDescription },
+                { PictureModes.GAMING, Resources.Text_GamingDescription },
+                { PictureModes.RETRO_GAMING, Resources.Text_RetroGamingDescription },
+                { PictureModes.STANDARD, Resources.Text_StandardDescription },
+                { PictureModes.WARM, Resources.Text_WarmDescription },
+                { PictureModes.COOL, Resources.Text_CoolDescription },
                 { PictureModes.ECO, Resources.Text_ECODescription },
                 { PictureModes.Custom, Resources.Text_NativeDescription },
-                { PictureModes.Night, Resources.Text_LowBlueLightDescription },
-                {PictureModes.HpEnhance,Resources.Text_HpEnhanceDescription}
+                { PictureModes.NIGHT, Resources.Text_LowBlueLightDescription },
+                {PictureModes.HP_ENHANCE,Resources.Text_HpEnhanceDescription}
             };
 
-            //Notes: Mew not contains the mode PictureModes.Native and PictureModes.none
+            //Notes: Mew not contains the mode PictureModes.NATIVE and PictureModes.none
             _modeDescriptionTitleTable = new Dictionary<PictureModes, string>
             {
-                { PictureModes.Gaming, Resources.Text_GamingMode },
-                { PictureModes.RetroGaming, Resources.Text_RetroGamingMode },
-                { PictureModes.Standard, Resources.Text_StandardMode },
-                { PictureModes.Warm, Resources.Text_WarmMode },
-                { PictureModes.Cool, Resources.Text_CoolMode },
+                { PictureModes.GAMING, Resources.Text_GamingMode },
+                { PictureModes.RETRO_GAMING, Resources.Text_RetroGamingMode },
+                { PictureModes.STANDARD, Resources.Text_StandardMode },
+                { PictureModes.WARM, Resources.Text_WarmMode },
+                { PictureModes.COOL, Resources.Text_CoolMode },
                 { PictureModes.ECO, Resources.Text_ECOMode },
                 { PictureModes.Custom, Resources.Text_NativeMode },
-                { PictureModes.Night, Resources.Text_NightMode },
-                {PictureModes.HpEnhance, Resources.Text_HpEnhanceMode}
+                { PictureModes.NIGHT, Resources.Text_NightMode },
+                {PictureModes.HP_ENHANCE, Resources.Text_HpEnhanceMode}
             };
         }
 
@@ -77,18 +77,18 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
         /// </summary>
         protected override ObservableCollection<IMenuItem> GetModeMenuCollection()
         {
-            //Notes: Mew not contains the mode PictureModes.Native and PictureModes.none
+            //Notes: Mew not contains the mode PictureModes.NATIVE and PictureModes.none
             return new ObservableCollection<IMenuItem>
             {
-                GetModeMenu(Resources.Text_Gaming,PictureModes.Gaming),
-                GetModeMenu(Resources.Text_RetroGaming,PictureModes.RetroGaming),
-                GetModeMenu(Resources.Text_Standard,PictureModes.Standard),
-                GetModeMenu(Resources.Text_Warm,PictureModes.Warm),
-                GetModeMenu(Resources.Text_Cool,PictureModes.Cool),
+                GetModeMenu(Resources.Text_Gaming,PictureModes.GAMING),
+                GetModeMenu(Resources.Text_RetroGaming,PictureModes.RETRO_GAMING),
+                GetModeMenu(Resources.Text_Standard,PictureModes.STANDARD),
+                GetModeMenu(Resources.Text_Warm,PictureModes.WARM),
+                GetModeMenu(Resources.Text_Cool,PictureModes.COOL),
                 GetModeMenu(Resources.Text_ECO, PictureModes.ECO),
                 GetModeMenu(Resources.Text_Native,PictureModes.Custom),
-                GetModeMenu(Resources.Text_Night,PictureModes.Night),
-                GetModeMenu(Resources.Text_HpEnhance,PictureModes.HpEnhance)
+                GetModeMenu(Resources.Text_Night,PictureModes.NIGHT),
+                GetModeMenu(Resources.Text_HpEnhance,PictureModes.HP_ENHANCE)
             };
         }
     }

@@ -24,14 +24,14 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
             //Notes: Partial mode in Raiden, Spike, Sly, Ratchet darll not contains the mode PictureModes.White
             return new ObservableCollection<IMenuItem>
             {
-                GetModeMenu(Resources.Text_Gaming,PictureModes.Gaming),
-                GetModeMenu(Resources.Text_Standard,PictureModes.Standard),
-                GetModeMenu(Resources.Text_Warm,PictureModes.Warm),
-                GetModeMenu(Resources.Text_Cool,PictureModes.Cool),
-                GetModeMenu(Resources.Text_Cinema,PictureModes.Cinema),
-                GetModeMenu(Resources.Text_Night,PictureModes.Night),
+                GetModeMenu(Resources.Text_Gaming,PictureModes.GAMING),
+                GetModeMenu(Resources.Text_Standard,PictureModes.STANDARD),
+                GetModeMenu(Resources.Text_Warm,PictureModes.WARM),
+                GetModeMenu(Resources.Text_Cool,PictureModes.COOL),
+                GetModeMenu(Resources.Text_Cinema,PictureModes.CINEMA),
+                GetModeMenu(Resources.Text_Night,PictureModes.NIGHT),
                 GetModeMenu(Resources.Text_Native,PictureModes.Custom),
-                GetModeMenu(Resources.Text_HpEnhance,PictureModes.HpEnhance)
+                GetModeMenu(Resources.Text_HpEnhance,PictureModes.HP_ENHANCE)
             };
         }
 
@@ -45,42 +45,42 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
             //Notes: Partial mode in Raiden, Spike, Sly, Ratchet darll not contains the mode PictureModes.White
             _modeDescriptionTitleTable = new Dictionary<PictureModes, string>
             {
-                { PictureModes.Gaming, Resources.Text_GamingMode },
-                { PictureModes.Standard, Resources.Text_StandardMode },
-                { PictureModes.Warm, Resources.Text_WarmMode },
-                { PictureModes.Cool, Resources.Text_CoolMode },
-                { PictureModes.Cinema, Resources.Text_CinemaMode },
-                { PictureModes.Night, Resources.Text_NightMode },
+                { PictureModes.GAMING, Resources.Text_GamingMode },
+                { PictureModes.STANDARD, Resources.Text_StandardMode },
+                { PictureModes.WARM, Resources.Text_WarmMode },
+                { PictureModes.COOL, Resources.Text_CoolMode },
+                { PictureModes.CINEMA, Resources.Text_CinemaMode },
+                { PictureModes.NIGHT, Resources.Text_NightMode },
                 { PictureModes.Custom, Resources.Text_NativeMode },
-                { PictureModes.HpEnhance,Resources. Text_HpEnhanceMode },
+                { PictureModes.HP_ENHANCE,Resources. Text_HpEnhanceMode },
             };
 
             //Notes: Partial mode in Raiden, Spike, Sly, Ratchet darll not contains the mode PictureModes.none
             //Notes: Partial mode in Raiden, Spike, Sly, Ratchet darll not contains the mode PictureModes.White
             _modeDescriptionTable = new Dictionary<PictureModes, string>
             {
-                { PictureModes.Gaming, Resources.Text_GamingDescription },
-                { PictureModes.Standard, Resources.Text_StandardDescription },
-                { PictureModes.Warm, Resources.Text_WarmDescription },
-                { PictureModes.Cool, Resources.Text_CoolDescription },
-                { PictureModes.Cinema, Resources.Text_MovieDescription },
-                { PictureModes.Night, Resources.Text_LowBlueLightDescription },
+                { PictureModes.GAMING, Resources.Text_GamingDescription },
+                { PictureModes.STANDARD, Resources.Text_StandardDescription },
+                { PictureModes.WARM, Resources.Text_WarmDescription },
+                { PictureModes.COOL, Resources.Text_CoolDescription },
+                { PictureModes.CINEMA, Resources.Text_MovieDescription },
+                { PictureModes.NIGHT, Resources.Text_LowBlueLightDescription },
                 { PictureModes.Custom, Resources.Text_NativeDescription },
-                { PictureModes.HpEnhance, Resources.Text_HpEnhanceDescription }
+                { PictureModes.HP_ENHANCE, Resources.Text_HpEnhanceDescription }
             };
 
             //Notes: Partial mode in Raiden, Spike, Sly, Ratchet darll not contains the mode PictureModes.none
             //Notes: Partial mode in Raiden, Spike, Sly, Ratchet darll not contains the mode PictureModes.White
             _modePreviewImageTable = new Dictionary<PictureModes, string>
             {
-                { PictureModes.Gaming, $"{PackUri}/Assets/img_gaming mode@3x.png" },
-                { PictureModes.Standard, $"{PackUri}/Assets/img_standard mode@3x.png" },
-                { PictureModes.Warm, $"{PackUri}/Assets/img_warm mode@3x.png" },
-                { PictureModes.Cool, $"{PackUri}/Assets/img_cool mode@3x.png" },
-                { PictureModes.Cinema, $"{PackUri}/Assets/img_movie mode@3x.png" },
-                { PictureModes.Night, $"{PackUri}/Assets/img_low blue light mode@3x.png" },
+                { PictureModes.GAMING, $"{PackUri}/Assets/img_gaming mode@3x.png" },
+                { PictureModes.STANDARD, $"{PackUri}/Assets/img_standard mode@3x.png" },
+                { PictureModes.WARM, $"{PackUri}/Assets/img_warm mode@3x.png" },
+                { PictureModes.COOL, $"{PackUri}/Assets/img_cool mode@3x.png" },
+                { PictureModes.CINEMA, $"{PackUri}/Assets/img_movie mode@3x.png" },
+                { PictureModes.NIGHT, $"{PackUri}/Assets/img_low blue light mode@3x.png" },
                 { PictureModes.Custom, $"{PackUri}/Assets/img_standard mode@3x.png" },
-                { PictureModes.HpEnhance, $"{PackUri}/Assets/img_hp enhance mode-low mode@3x.png"}
+                { PictureModes.HP_ENHANCE, $"{PackUri}/Assets/img_hp enhance mode-low mode@3x.png"}
             };
 
             // Level previews; the Low image doubles as the HpEnhance mode preview above.

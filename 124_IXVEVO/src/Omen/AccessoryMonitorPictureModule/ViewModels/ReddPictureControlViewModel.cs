@@ -21,17 +21,17 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
         /// </summary>
         protected override ObservableCollection<IMenuItem> GetModeMenuCollection()
         {
-            //Notes: Redd not contains the mode PictureModes.Native
+            //Notes: Redd not contains the mode PictureModes.NATIVE
             return new ObservableCollection<IMenuItem>
             {
-                GetModeMenu(Resources.Text_Gaming,PictureModes.Gaming),
-                GetModeMenu(Resources.Text_Neutral,PictureModes.Neutral),
-                GetModeMenu(Resources.Text_Cinema,PictureModes.Cinema),
-                GetModeMenu(Resources.Text_Warm,PictureModes.Warm),
-                GetModeMenu(Resources.Text_Cool,PictureModes.Cool),
+                GetModeMenu(Resources.Text_Gaming,PictureModes.GAMING),
+                GetModeMenu(Resources.Text_Neutral,PictureModes.NEUTRAL),
+                GetModeMenu(Resources.Text_Cinema,PictureModes.CINEMA),
+                GetModeMenu(Resources.Text_Warm,PictureModes.WARM),
+                GetModeMenu(Resources.Text_Cool,PictureModes.COOL),
                 GetModeMenu(Resources.Text_Native,PictureModes.Custom),
-                GetModeMenu(Resources.Text_Night,PictureModes.Night),
-                GetModeMenu(Resources.Text_HpEnhance,PictureModes.HpEnhance)
+                GetModeMenu(Resources.Text_Night,PictureModes.NIGHT),
+                GetModeMenu(Resources.Text_HpEnhance,PictureModes.HP_ENHANCE)
             };
         }
 
@@ -41,43 +41,43 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
         /// </summary>
         protected override void GetModeDisplayContent()
         {
-            //Notes: Redd not contains the mode PictureModes.Native
+            //Notes: Redd not contains the mode PictureModes.NATIVE
             _modeDescriptionTitleTable = new Dictionary<PictureModes, string>
             {
-                { PictureModes.Gaming, Resources.Text_GamingMode },
-                { PictureModes.Neutral, Resources.Text_NeutralMode },
-                { PictureModes.Cinema, Resources.Text_CinemaMode },
-                { PictureModes.Warm, Resources.Text_WarmMode },
-                { PictureModes.Cool, Resources.Text_CoolMode },
+                { PictureModes.GAMING, Resources.Text_GamingMode },
+                { PictureModes.NEUTRAL, Resources.Text_NeutralMode },
+                { PictureModes.CINEMA, Resources.Text_CinemaMode },
+                { PictureModes.WARM, Resources.Text_WarmMode },
+                { PictureModes.COOL, Resources.Text_CoolMode },
                 { PictureModes.Custom, Resources.Text_NativeMode },
-                { PictureModes.Night, Resources.Text_NightMode },
-                { PictureModes.HpEnhance,Resources.Text_HpEnhanceMode}
+                { PictureModes.NIGHT, Resources.Text_NightMode },
+                { PictureModes.HP_ENHANCE,Resources.Text_HpEnhanceMode}
             };
 
-            //Notes: Redd not contains the mode PictureModes.Native
+            //Notes: Redd not contains the mode PictureModes.NATIVE
             _modeDescriptionTable = new Dictionary<PictureModes, string>
             {
-                { PictureModes.Gaming, Resources.Text_GamingDescription },
-                { PictureModes.Neutral, Resources.Text_StandardDescription },
-                { PictureModes.Cinema, Resources.Text_MovieDescription },
-                { PictureModes.Warm, Resources.Text_WarmDescription },
-                { PictureModes.Cool, Resources.Text_CoolDescription },
+                { PictureModes.GAMING, Resources.Text_GamingDescription },
+                { PictureModes.NEUTRAL, Resources.Text_StandardDescription },
+                { PictureModes.CINEMA, Resources.Text_MovieDescription },
+                { PictureModes.WARM, Resources.Text_WarmDescription },
+                { PictureModes.COOL, Resources.Text_CoolDescription },
                 { PictureModes.Custom, Resources.Text_NativeDescription },
-                { PictureModes.Night, Resources.Text_LowBlueLightDescription },
-                {PictureModes.HpEnhance,Resources.Text_HpEnhanceDescription}
+                { PictureModes.NIGHT, Resources.Text_LowBlueLightDescription },
+                {PictureModes.HP_ENHANCE,Resources.Text_HpEnhanceDescription}
             };
 
-            //Notes: Redd not contains the mode PictureModes.Native
+            //Notes: Redd not contains the mode PictureModes.NATIVE
             _modePreviewImageTable = new Dictionary<PictureModes, string>
             {
-                { PictureModes.Gaming, $"{PackUri}/Assets/img_gaming mode@3x.png" },
-                { PictureModes.Neutral, $"{PackUri}/Assets/img_standard mode@3x.png" },
-                { PictureModes.Cinema, $"{PackUri}/Assets/img_movie mode@3x.png" },
-                { PictureModes.Warm, $"{PackUri}/Assets/img_warm mode@3x.png" },
-                { PictureModes.Cool, $"{PackUri}/Assets/img_cool mode@3x.png" },
+                { PictureModes.GAMING, $"{PackUri}/Assets/img_gaming mode@3x.png" },
+                { PictureModes.NEUTRAL, $"{PackUri}/Assets/img_standard mode@3x.png" },
+                { PictureModes.CINEMA, $"{PackUri}/Assets/img_movie mode@3x.png" },
+                { PictureModes.WARM, $"{PackUri}/Assets/img_warm mode@3x.png" },
+                { PictureModes.COOL, $"{PackUri}/Assets/img_cool mode@3x.png" },
                 { PictureModes.Custom, $"{PackUri}/Assets/img_standard mode@3x.png" },
-                { PictureModes.Night, $"{PackUri}/Assets/img_low blue light mode@3x.png" },
-                {PictureModes.HpEnhance, $"{PackUri}/Assets/img_hp enhance mode-low mode@3x.png"}
+                { PictureModes.NIGHT, $"{PackUri}/Assets/img_low blue light mode@3x.png" },
+                {PictureModes.HP_ENHANCE, $"{PackUri}/Assets/img_hp enhance mode-low mode@3x.png"}
             };
 
             // Same three level images as Raiden and Mew; keep these in step if asset names change.

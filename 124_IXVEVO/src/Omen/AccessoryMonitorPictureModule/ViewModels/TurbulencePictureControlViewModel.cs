@@ -29,14 +29,14 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
 
             return new ObservableCollection<IMenuItem>()
             {
-                GetModeMenu(Resources.Text_Standard,PictureModes.Standard),
-                GetModeMenu(Resources.Text_Gaming, PictureModes.Gaming),
-                GetModeMenu(Resources.Text_Movie, PictureModes.Movie),
-                GetModeMenu(Resources.Text_Warm, PictureModes.Warm),
-                GetModeMenu(Resources.Text_Cool, PictureModes.Cool),
-                GetModeMenu(Resources.Text_Native, PictureModes.Native),
-                GetModeMenu(Resources.Text_LowBlueLight, PictureModes.LowBlueLight),
-                GetModeMenu(Resources.Text_HpEnhance, PictureModes.HPEnhance)
+                GetModeMenu(Resources.Text_Standard,PictureModes.STANDARD),
+                GetModeMenu(Resources.Text_Gaming, PictureModes.GAMING),
+                GetModeMenu(Resources.Text_Movie, PictureModes.MOVIE),
+                GetModeMenu(Resources.Text_Warm, PictureModes.WARM),
+                GetModeMenu(Resources.Text_Cool, PictureModes.COOL),
+                GetModeMenu(Resources.Text_Native, PictureModes.NATIVE),
+                GetModeMenu(Resources.Text_LowBlueLight, PictureModes.LOW_BLUE_LIGHT),
+                GetModeMenu(Resources.Text_HpEnhance, PictureModes.HP_ENHANCE)
 
             };
         }
@@ -46,29 +46,29 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
             // Every mode in the menu needs an entry in each of these tables.
             _modeDescriptionTitleTable = new Dictionary<PictureModes, string>
             {
-                {PictureModes.Standard,Resources.Text_StandardMode },
-                {PictureModes.Gaming, Resources.Text_GamingMode },
-                {PictureModes.Movie, Resources.Text_MovieMode },
-                {PictureModes.Warm, Resources.Text_WarmMode},
-                {PictureModes.Cool, Resources.Text_CoolMode },
-                {PictureModes.Native, Resources.Text_NativeMode },
-                {PictureModes.LowBlueLight, Resources.Text_LowBlueLightMode },
-                {PictureModes.HPEnhance, Resources.Text_HpEnhanceMode},
+                {PictureModes.STANDARD,Resources.Text_StandardMode },
+                {PictureModes.GAMING, Resources.Text_GamingMode },
+                {PictureModes.MOVIE, Resources.Text_MovieMode },
+                {PictureModes.WARM, Resources.Text_WarmMode},
+                {PictureModes.COOL, Resources.Text_CoolMode },
+                {PictureModes.NATIVE, Resources.Text_NativeMode },
+                {PictureModes.LOW_BLUE_LIGHT, Resources.Text_LowBlueLightMode },
+                {PictureModes.HP_ENHANCE, Resources.Text_HpEnhanceMode},
                 
 
             };
 
             _modeDescriptionTable = new Dictionary<PictureModes, string>
             {
-                {PictureModes.Standard,Resources.Text_StandardDescription },
-                {PictureModes.Gaming, Resources.Text_GamingDescription },
-                {PictureModes.Movie, Resources.Text_MovieDescription },
+                {PictureModes.STANDARD,Resources.Text_StandardDescription },
+                {PictureModes.GAMING, Resources.Text_GamingDescription },
+                {PictureModes.MOVIE, Resources.Text_MovieDescription },
                
-                {PictureModes.Warm, Resources.Text_WarmDescription },
-                {PictureModes.Cool, Resources.Text_CoolDescription },
-                {PictureModes.Native, Resources.Text_NativeDescription },
-                {PictureModes.LowBlueLight, Resources.Text_LowBlueLightDescription },
-                {PictureModes.HPEnhance, Resources.Text_HpEnhanceDescription},
+                {PictureModes.WARM, Resources.Text_WarmDescription },
+                {PictureModes.COOL, Resources.Text_CoolDescription },
+                {PictureModes.NATIVE, Resources.Text_NativeDescription },
+                {PictureModes.LOW_BLUE_LIGHT, Resources.Text_LowBlueLightDescription },
+                {PictureModes.HP_ENHANCE, Resources.Text_HpEnhanceDescription},
                 
             };
 
@@ -76,14 +76,14 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
             // image.
             _modePreviewImageTable = new Dictionary<PictureModes, string>
             {
-                { PictureModes.Standard,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_standard mode@3x.png" },
-                { PictureModes.Gaming,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_gaming mode@3x.png" },
-                { PictureModes.Movie,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_movie mode@3x.png" },
-                { PictureModes.Warm, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_warm mode@3x.png" },
-                { PictureModes.Cool,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_cool mode@3x.png" },
-                { PictureModes.Native, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_standard mode@3x.png"},
-                { PictureModes.LowBlueLight, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_low blue light mode@3x.png"},
-                { PictureModes.HPEnhance, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-low mode@3x.png"},
+                { PictureModes.STANDARD,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_standard mode@3x.png" },
+                { PictureModes.GAMING,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_gaming mode@3x.png" },
+                { PictureModes.MOVIE,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_movie mode@3x.png" },
+                { PictureModes.WARM, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_warm mode@3x.png" },
+                { PictureModes.COOL,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_cool mode@3x.png" },
+                { PictureModes.NATIVE, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_standard mode@3x.png"},
+                { PictureModes.LOW_BLUE_LIGHT, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_low blue light mode@3x.png"},
+                { PictureModes.HP_ENHANCE, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_hp enhance mode-low mode@3x.png"},
                
             };
 
@@ -100,7 +100,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
             base.SetCommonButtonStatus();
             // Only the applied HPEnhance mode is overridden here. In every other case the base
             // button state stands.
-            if(_currentData==PictureModes.HPEnhance)
+            if(_currentData==PictureModes.HP_ENHANCE)
             {
                 if(_appliedData==_currentData)
                 {
@@ -118,13 +118,13 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
         {
             base.ShowModeDetail(mode);
 
-            if(mode == PictureModes.HPEnhance)
+            if(mode == PictureModes.HP_ENHANCE)
             {
                 // The base call runs first, so this level image replaces the static HPEnhance
                 // preview. EnhanceLevel must be Low, Medium or High, or the lookup throws.
                 PreviewImage = _enhancePreviewImageTable[EnhanceLevel];
             }
-            EnhanceSliderVisible = mode == PictureModes.HPEnhance;
+            EnhanceSliderVisible = mode == PictureModes.HP_ENHANCE;
         }
 
         public override  async void OnNavigatedTo(NavigationContext navigationContext)

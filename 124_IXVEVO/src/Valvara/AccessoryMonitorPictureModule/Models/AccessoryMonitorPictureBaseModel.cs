@@ -66,7 +66,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
                 var handle = GetConnectedDisplay();
                 if (handle != null)
                 {
-                    result = GetVCPFeature(handle.Value, _vcpcode, ref _currentValue, ref _maxValue);
+                    result = GetVCPFeature(handle.Value, _vcpcode, out _currentValue, out _maxValue);
                     // The delay comes after the read so that a command sent straight afterwards
                     // does not arrive too soon.
                     await Task.Delay(CommandDelayTime);
@@ -98,7 +98,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
         /// </summary>
         virtual public PictureModes GetDefaultData()
         {
-            return PictureModes.VividPixel;
+            return PictureModes.VIVID;
         }
 
         /// <summary>
@@ -108,10 +108,10 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
         {
             // The enhance mode writes its level to a separate code. Every other mode writes its
             // mapped value to the main picture code.
-            uint _vcpcode = data == PictureModes.HpEnhance ? (uint)0xDD : (uint)0xDC;
+            uint _vcpcode = data == PictureModes.HP_ENHANCE ? (uint)0xDD : (uint)0xDC;
             // Any mode other than the enhance mode must be a key in the map, or the indexer throws
             // KeyNotFoundException.
-            uint _value = data == PictureModes.HpEnhance ? (uint)level : (uint)_pictureModeData[data];
+            uint _value = data == PictureModes.HP_ENHANCE ? (uint)level : (uint)_pictureModeData[data];
 
             SetVCPValue(_vcpcode, _value);
             await Task.Delay(CommandDelayTime);

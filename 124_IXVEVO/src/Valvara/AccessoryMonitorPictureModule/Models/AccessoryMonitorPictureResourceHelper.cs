@@ -39,92 +39,92 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
             object model;
             switch (displayProduct)
             {
-                case DisplayProductEnum.kimura:
+                case DisplayProductEnum.Kimura:
                     model = new KimuraPictureControlModel(displayProduct);
                     break;
 
-                case DisplayProductEnum.turbulence:
+                case DisplayProductEnum.Turbulence:
                     model = new TurbulencePictureControlModel(displayProduct);
                     break;
 
-                case DisplayProductEnum.jawa:
+                case DisplayProductEnum.Jawa:
                     // The string argument is the root name passed to the model. The models for the
                     // villager and all-stars product lines share one class each and differ only by
                     // this name.
                     model = new JawaPictureControlModel("Jawa", displayProduct);
                     break;
 
-                case DisplayProductEnum.ewok:
+                case DisplayProductEnum.Ewok:
                     model = new EwokPictureControlModel("Ewok", displayProduct);
                     break;
 
-                case DisplayProductEnum.cirrus:
+                case DisplayProductEnum.Cirrus:
                     model = new CirrusPictureControlModel("Cirrus", displayProduct);
                     break;
 
-                case DisplayProductEnum.rath:
+                case DisplayProductEnum.Rath:
                     model = new RathPictureControlModel("Rath", displayProduct);
                     break;
-                case DisplayProductEnum.hypnomonitoroc:
+                case DisplayProductEnum.Hypno:
                     // The hypno product is given the same root name as rath, so both resolve to
                     // the same name.
                     model = new HypnoPictureControlModel("Rath", displayProduct);
                     break;
-                case DisplayProductEnum.villager_redd:
+                case DisplayProductEnum.Redd:
                     model = new VillagerPictureControlModel("Redd", displayProduct);
                     break;
-                case DisplayProductEnum.villager_nook:
+                case DisplayProductEnum.Nook:
                     model = new VillagerPictureControlModel("Nook", displayProduct);
                     break;
-                case DisplayProductEnum.villager_kksliderr:
+                case DisplayProductEnum.KKSlider:
                     model = new VillagerPictureControlModel("KKSlider", displayProduct);
                     break;
-                case DisplayProductEnum.villager_gulliver:
+                case DisplayProductEnum.Gulliver:
                     model = new VillagerPictureControlModel("Gulliver", displayProduct);
                     break;
-                case DisplayProductEnum.villager_isabelle:
+                case DisplayProductEnum.Isabelle:
                     model = new VillagerPictureControlModel("Isabelle", displayProduct);
                     break;
-                case DisplayProductEnum.villager_blathers:
+                case DisplayProductEnum.Blathers:
                     model = new VillagerPictureControlModel("Blathers", displayProduct);
                     break;
-                case DisplayProductEnum.villager_resetti:
+                case DisplayProductEnum.Resetti:
                     model = new VillagerPictureControlModel("Resetti", displayProduct);
                     break;
-                case DisplayProductEnum.jynx:
+                case DisplayProductEnum.Jynx:
                     model = new JynxPictureControlModel("Jynx", displayProduct);
                     break;
-                case DisplayProductEnum.mew:
+                case DisplayProductEnum.Mew:
                     model = new MewPictureControlModel("Mew", displayProduct);
                     break;
 				
                 // All-stars products reuse the mew model's behaviour through
                 // AllStarsPictureControlModel.
-                case DisplayProductEnum.allstars_Raiden:
+                case DisplayProductEnum.Raiden:
                     model = new AllStarsPictureControlModel("Raiden", displayProduct);
                     break;
-                case DisplayProductEnum.allstars_Spyro:
+                case DisplayProductEnum.Spyro:
                     model = new AllStarsPictureControlModel("Spyro", displayProduct);
                     break;
-                case DisplayProductEnum.allstars_PaRappa:
+                case DisplayProductEnum.PaRappa:
                     model = new AllStarsPictureControlModel("PaRappa", displayProduct);
                     break;
-                case DisplayProductEnum.allstars_Ratchet:
+                case DisplayProductEnum.Ratchet:
                     model = new AllStarsPictureControlModel("Ratchet", displayProduct);
                     break;
-                case DisplayProductEnum.allstars_Clank:
+                case DisplayProductEnum.Clank:
                     model = new AllStarsPictureControlModel("Clank", displayProduct);
                     break;
-                case DisplayProductEnum.allstars_Drake:
+                case DisplayProductEnum.Drake:
                     model = new AllStarsPictureControlModel("Drake", displayProduct);
                     break;
-                case DisplayProductEnum.allstars_Crash:
+                case DisplayProductEnum.Crash:
                     model = new AllStarsPictureControlModel("Crash", displayProduct);
                     break;
-                case DisplayProductEnum.allstars_Spike:
+                case DisplayProductEnum.Spike:
                     model = new AllStarsPictureControlModel("Spike", displayProduct);
                     break;
-                case DisplayProductEnum.allstars_Sly:
+                case DisplayProductEnum.Sly:
                     model = new AllStarsPictureControlModel("Sly", displayProduct);
                     break;
                 // MegaDrive uses its own model. It sits between the all-stars cases, so keep it in
@@ -132,7 +132,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
                 case DisplayProductEnum.MegaDrive:
                     model = new MegaDrivePictureControlModel("MegaDrive", displayProduct);
                     break;
-                case DisplayProductEnum.allstars_Sackboy:
+                case DisplayProductEnum.Sackboy:
                     model = new AllStarsPictureControlModel("Sackboy", displayProduct);
                     break;
                 default:

@@ -19,7 +19,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
         {
             // The default comes from the product's default configuration and is cached after the
             // first call, while it is still Unspecified.
-            _defaultData = _defaultData == PictureModes.Unspecified ? AccessoryMonitorDefaultConfigHelper.PictureDefaultConfiguration(_displayProduct) : _defaultData;
+            _defaultData = _defaultData == PictureModes.NONE ? AccessoryMonitorDefaultConfigHelper.PictureDefaultConfiguration(_displayProduct) : _defaultData;
             return _defaultData;
         }
 
@@ -50,7 +50,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
                 SaveProfileData("Picture", "PictureMode", data, false);
                 // delay to ensure switch display successfully
                 await TaskDelay(CommandDelayTime);
-                if (data == PictureModes.HpEnhance)
+                if (data == PictureModes.HP_ENHANCE)
                 {
                     // The level is applied only after the mode switch and its delay. It also saves
                     // the enhance level itself, so the next line saves it again.

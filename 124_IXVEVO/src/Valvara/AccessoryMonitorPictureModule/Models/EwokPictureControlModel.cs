@@ -19,7 +19,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
         {
             // A successful read is cached. A failed read returns 0 and caches nothing, so the
             // monitor is queried again on the next call.
-            if (_defaultData != PictureModes.Unspecified)
+            if (_defaultData != PictureModes.NONE)
             {
                 return _defaultData;
             }
@@ -35,7 +35,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
                 if (handle != null)
                 {
                     // Unlike the read in the base model, no delay follows this one.
-                    result = GetVCPFeature(handle.Value, _vcpcode, ref _currentValue, ref _maxValue);
+                    result = GetVCPFeature(handle.Value, _vcpcode, out _currentValue, out _maxValue);
                 }
             }
             catch (System.Exception e)

@@ -28,7 +28,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
         /// </summary>
         public override PictureModes GetDefaultData()
         {
-            _defaultData = _defaultData == PictureModes.Unspecified ? AccessoryMonitorDefaultConfigHelper.PictureDefaultConfiguration(_displayProduct) : _defaultData;
+            _defaultData = _defaultData == PictureModes.NONE ? AccessoryMonitorDefaultConfigHelper.PictureDefaultConfiguration(_displayProduct) : _defaultData;
             return _defaultData;
         }
     }

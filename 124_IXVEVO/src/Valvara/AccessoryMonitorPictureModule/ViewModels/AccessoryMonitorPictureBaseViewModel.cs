@@ -39,8 +39,8 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
 
         private bool _hdrBlockPageVisible;
 
-        private HPEnhanceLevel _enhanceLevel = HPEnhanceLevel.Mid;
-        protected HPEnhanceLevel _lastEnhanceLevel = HPEnhanceLevel.Mid;
+        private HPEnhanceLevel _enhanceLevel = HPEnhanceLevel.MEDIUM;
+        protected HPEnhanceLevel _lastEnhanceLevel = HPEnhanceLevel.MEDIUM;
 
         protected PictureModes _defaultData;
         protected PictureModes _appliedData;
@@ -200,7 +200,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
             {
                 // Undefined is dropped entirely: the field, preview image and buttons keep their
                 // previous state.
-                if (value != HPEnhanceLevel.Undefined)
+                if (value != HPEnhanceLevel.NONE)
                 {
                     // Writes straight to the device only when no Apply/Discard step exists and the
                     // change comes from the user rather than RefreshSetting. Otherwise the new
@@ -315,7 +315,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
         /// </summary>
         protected override async void DeviceChanged(DeviceChangeEventObject obj)
         {
-            if (obj.Type == Core.Common.MessageHook.Enums.DeviceType.HidDvices
+            if (obj.Type == Core.Common.MessageHook.Enums.DeviceType.Accessory
                 && DeviceModel.Instance.IsAccessoryAttached(DisplayProductConvertAccessoryType(_displayProduct)))
             {
                 base.DeviceChanged(obj);
@@ -445,7 +445,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
                 var customDimensionsForSingleCall = new CustomDimensionsForSingleCall(_analyticsService);
                 // Custom dimension 19 carries the module name for this single tracked event.
                 customDimensionsForSingleCall.AddCustomDimensionToSingleCall(new CustomDimension(19, _moduleName));
-                CommonUiAnalytics.CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent(GaConstants.Category, label, GaConstants.LabelNA, 1, customDimensionsForSingleCall);
+                Core.UI.Common.CommonUiAnalytics.CommonAccessoryAnalytics.SetCustomDimensionsAndTrackEvent(GaConstants.Category, label, GaConstants.LabelNA, 1, customDimensionsForSingleCall);
             }
             catch (Exception ex)
             {
@@ -488,7 +488,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
         {
             // Undefined has no menu item and no table entries, so it leaves the selection,
             // _currentData and buttons unchanged.
-            if (selectMode == PictureModes.Undefined)
+            if (selectMode == PictureModes.NONE)
             {
                 return;
             }
@@ -547,13 +547,13 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
         {
             return new ObservableCollection<IMenuItem>
             {
-                GetModeMenu(Properties.Resources.Text_Standard , PictureModes.Standard),
-                GetModeMenu(Properties.Resources.Text_Gaming, PictureModes.Gaming),
-                GetModeMenu(Properties.Resources.Text_Cinema, PictureModes.Cinema),
-                GetModeMenu(Properties.Resources.Text_Vivid, PictureModes.Vivid),
-                GetModeMenu(Properties.Resources.Text_Warm, PictureModes.Warm),
-                GetModeMenu(Properties.Resources.Text_Cool, PictureModes.Cool),
-                GetModeMenu(Properties.Resources.Text_LowBlueLight, PictureModes.LowBlueLight)
+                GetModeMenu(Properties.Resources.Text_Standard , PictureModes.STANDARD),
+                GetModeMenu(Properties.Resources.Text_Gaming, PictureModes.GAMING),
+                GetModeMenu(Properties.Resources.Text_Cinema, PictureModes.CINEMA),
+                GetModeMenu(Properties.Resources.Text_Vivid, PictureModes.VIVID),
+                GetModeMenu(Properties.Resources.Text_Warm, PictureModes.WARM),
+                GetModeMenu(Properties.Resources.Text_Cool, PictureModes.COOL),
+                GetModeMenu(Properties.Resources.Text_LowBlueLight, PictureModes.LOW_BLUE_LIGHT)
             };
         }
 
@@ -577,35 +577,35 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
         {
             _modeDescriptionTitleTable = new Dictionary<PictureModes, string>()
             {
-                {PictureModes.Standard, Properties.Resources.Text_StandardMode},
-                {PictureModes.Gaming, Properties.Resources.Text_GamingMode },
-                {PictureModes.Cinema,Properties.Resources.Text_CinemaMode },
-                {PictureModes.Vivid,Properties.Resources.Text_VividMode },
-                { PictureModes.Warm, Properties.Resources.Text_WarmMode },
-                {PictureModes.Cool,Properties.Resources.Text_CoolMode },
-                {PictureModes.LowBlueLight,Properties.Resources.Text_LowBlueLightMode }
+                {PictureModes.STANDARD, Properties.Resources.Text_StandardMode},
+                {PictureModes.GAMING, Properties.Resources.Text_GamingMode },
+                {PictureModes.CINEMA,Properties.Resources.Text_CinemaMode },
+                {PictureModes.VIVID,Properties.Resources.Text_VividMode },
+                { PictureModes.WARM, Properties.Resources.Text_WarmMode },
+                {PictureModes.COOL,Properties.Resources.Text_CoolMode },
+                {PictureModes.LOW_BLUE_LIGHT,Properties.Resources.Text_LowBlueLightMode }
             };
 
             _modeDescriptionTable = new Dictionary<PictureModes, string>()
             {
-                {PictureModes.Standard, Properties.Resources.Text_StandardDescription},
-                {PictureModes.Gaming, Properties.Resources.Text_GamingDescription },
-                {PictureModes.Cinema,Properties.Resources.Text_CinemaDescription },
-                {PictureModes.Vivid,Properties.Resources.Text_VividModeDescription },
-                { PictureModes.Warm, Properties.Resources.Text_WarmDescription },
-                {PictureModes.Cool,Properties.Resources.Text_CoolDescription },
-                {PictureModes.LowBlueLight,Properties.Resources.Text_LowBlueLightDescription }
+                {PictureModes.STANDARD, Properties.Resources.Text_StandardDescription},
+                {PictureModes.GAMING, Properties.Resources.Text_GamingDescription },
+                {PictureModes.CINEMA,Properties.Resources.Text_CinemaDescription },
+                {PictureModes.VIVID,Properties.Resources.Text_VividModeDescription },
+                { PictureModes.WARM, Properties.Resources.Text_WarmDescription },
+                {PictureModes.COOL,Properties.Resources.Text_CoolDescription },
+                {PictureModes.LOW_BLUE_LIGHT,Properties.Resources.Text_LowBlueLightDescription }
             };
 
             _modePreviewImageTable = new Dictionary<PictureModes, string>()
             {
-                {PictureModes.Standard, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_standard mode@3x.png"},
-                {PictureModes.Gaming, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_gaming mode@3x.png" },
-                {PictureModes.Cinema,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_movie mode@3x.png" },
-                {PictureModes.Vivid,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_vivid mode@3x.png" },
-                {PictureModes.Warm,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_warm mode@3x.png" },
-                {PictureModes.Cool,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_cool mode@3x.png" },
-                {PictureModes.LowBlueLight,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_low blue light mode@3x.png" }
+                {PictureModes.STANDARD, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_standard mode@3x.png"},
+                {PictureModes.GAMING, "/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_gaming mode@3x.png" },
+                {PictureModes.CINEMA,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_movie mode@3x.png" },
+                {PictureModes.VIVID,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_vivid mode@3x.png" },
+                {PictureModes.WARM,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_warm mode@3x.png" },
+                {PictureModes.COOL,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_cool mode@3x.png" },
+                {PictureModes.LOW_BLUE_LIGHT,"/IXVEVO.Omen.AccessoryMonitorPictureModule;component/Assets/img_low blue light mode@3x.png" }
             };
         }
         #endregion

@@ -43,6 +43,11 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
 
         public string BackgroundImage => @"/IXVEVO.Omen.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png";
 
+        /// <summary>
+        /// Pack URI root of this assembly; the derived pages add "/Assets/..." to it.
+        /// </summary>
+        protected const string PackUri = "/IXVEVO.Omen.AccessoryMonitorPictureModule;component";
+
         private ObservableCollection<IMenuItem> _modeMenuCollection;
         public virtual ObservableCollection<IMenuItem> ModeMenuCollection
         {
@@ -115,12 +120,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
             
             // The view event is sent only after the picture status check has finished.
             await DoRetryNavigatedTo();
-            SendTrackViewEvent(GaConstants.AccessoryMonitorPictureModuleNameView);
-        }
-
-        public override async Task DoRetryNavigatedTo()
-        {
-            await this.CheckPictureStatus();
+            SendTrackViewEvent(Core.UI.Common.Consts.AccessoryGA.GaConstants.AccessoryMonitorPictureModuleNameView);
         }
 
         private bool _enhanceSliderVisible;
@@ -137,41 +137,6 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
         public DelegateCommand<string> ModeMenuClickCommand
         {
             get { return _modeMenuClickCommand ?? (_modeMenuClickCommand = new DelegateCommand<string>(async x => { await this.ModeMenuClick(x); })); }
-        }
-
-        protected async Task CommonButtonClick(object obj)
-        {
-            // Only bool arguments do anything. True resets the picture settings and false opens
-            // the system display settings.
-            if (obj is bool valueBool)
-            {
-                this.LogInfo($"SetCommonControl CommonButton valueBool: {valueBool}.");
-                if (valueBool)
-                {
-                    // The button context is replaced before the on-screen menu check, so it is
-                    // replaced even when the reset is cancelled.
-                    SetProperty(ref _commonButtonDataContext, new CommonActionButtonViewModel(CommonButtonClick, true), nameof(CommonButtonDataContext));
-
-                    if (this.CheckIsOSDOpen(null, OSDOpenWarningType.Exit))
-                        return;
-
-                    // Local control state is cleared before the monitor is switched to Reset. The
-                    // detail, slider and custom panels are then set to the normal layout.
-                    this.ResetPictureControlStatus();
-                    await this.SwitchPictureControlMode(PictureModes.Reset);
-                    this.ShowNormalDetail = true;
-                    this.EnhanceSliderVisible = false;
-                    this.CustomSettingsVisible = false;
-                }
-                else
-                {
-                    // The new context is disabled before the display settings open, which blocks
-                    // repeated clicks from this button.
-                    SetProperty(ref _commonButtonDataContext, new CommonActionButtonViewModel(CommonButtonClick, true, true), nameof(CommonButtonDataContext));
-                    this.CommonButtonDataContext.CommonActionButtonIsEnabled = false;
-                    this.LaunchDisplaySettings();
-                }
-            }
         }
 
         private DelegateCommand<string> _commonButtonCommand;
@@ -232,7 +197,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
                     {
                         // With the on-screen menu open, the setter returns before storing, so the
                         // bound value keeps the previous level.
-                        if (this.CheckIsOSDOpen(null, OSDOpenWarningType.Exit))
+                        if (this.CheckIsOSDOpen(null, OSDOpenWarningType.Back))
                             return;
                         // The monitor is written only when the level actually changes. The caller
                         // is blocked until the write task ends.
@@ -242,11 +207,9 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
                                 this.LogInfo($"{_displayProduct} {_deviceIndex} {value}.");
                                 // The user action log and the usage event are sent only when the
                                 // monitor accepts the new level.
-                                if (DSMInterface.SetHPEnhanceLevel(_model, value))
-                                {
-                                    this.UserActionLogInfo(_moduleName, "value".GetTranslation(), $"{value}");
-                                    this.SendUIGaAction(_moduleName, value.ToString().GetGaTranslation(), _deviceIndex);
-                                }
+                                await _model.SetHPEnhanceLevel(value);
+                                this.LogInfo($"{_moduleName} value: {value}");
+                                SendCustomGAEvent(value.ToString());
                             }).Wait();
                     }
                     // The level is stored even if the monitor write failed, so the UI can differ
@@ -257,7 +220,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
                         // The preview follows the level only while Enhance is the applied mode.
                         // Every level other than None needs an entry in the table, or the lookup
                         // throws.
-                        if (_appliedData == PictureModes.Enhance)
+                        if (_appliedData == PictureModes.HP_ENHANCE)
                             PreviewImage = this._enhancePreviewImageTable[_enhanceLevel];
                     }
                     SetCommonButtonStatus();
@@ -355,20 +318,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
 
         public override async Task DoRetryDeviceSelectionChanged(ComboBoxMenuItem obj)
         {
-            await CheckPictureStatus();
-        }
-
-        protected override async void DeviceChanged(DeviceChangeEventObject obj)
-        {
-            // OSD Open Or Close
-            await this.CheckOsdOpenAndSwitchToNormalMode();
-            // If the on-screen menu is still open after switching to normal mode, the connected
-            // devices are not refreshed.
-            if (DSMInterface.IsOSDOpen(this._model))
-            {
-                return;
-            }
-            await this.GetConnectingDevices();
+            await DoRetryDeviceSelectionChanged();
         }
     }
 }

@@ -121,8 +121,8 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                     data.Mode = Core.Model.DataStructure.Enums.LightingMode.Animation;
                     data.Effect = 0;
                     var info = data.DefaultEffectList.First(i => i.Effect == 0);
-                    info.Theme = Core.Model.DataStructure.Enums.CommonAnimationTheme.CustomSolidColor;
-                    info.SchemeTheme = Core.Model.DataStructure.Enums.CommonAnimationTheme.CustomSolidColor;
+                    info.Theme = Core.Model.DataStructure.Enums.CommonAnimationTheme.Custom;
+                    info.SchemeTheme = Core.Model.DataStructure.Enums.CommonAnimationTheme.Custom;
                     info.CustomColors = new List<SolidColorBrush> { Brushes.White };
                 }
                 else
@@ -147,25 +147,25 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                     switch (data.Zone)
                     {
                         case LightingZone.Logo:
-                        case LightingZone.Base:
+                        case LightingZone.InternalBar:
                             data.IsInstall = true;
                             break;
-                        case LightingZone.Front:
+                        case LightingZone.FrontFan:
                             data.IsInstall = Core.Model.Device.Models.ArticunoLightingHelper.IsARGBDevice
                                 ? Core.Model.Device.Models.ArticunoLightingHelper.IsRGB
                                 : Core.Model.Device.Models.OrisaLightingHelper.IsSupportFrontFan;
                             break;
-                        case LightingZone.CPU:
+                        case LightingZone.CpuFan:
                             data.IsInstall = (Core.Model.Device.Models.OrisaLightingHelper.IsSupportCPUFan ||
                                               Core.Model.Device.Models.OrisaLightingHelper.IsSupportLiquidCooler) &&
                                              !Core.Model.Device.Models.ArticunoLightingHelper.IsLcdCpuCap;
                             break;
-                        case LightingZone.Rear:
-                        case LightingZone.Bottom:
+                        case LightingZone.ARGB_1:
+                        case LightingZone.ARGB_2:
                             data.IsInstall = Core.Model.Device.Models.ArticunoLightingHelper.IsTwoFansARGB ||
                                              Core.Model.Device.Models.ArticunoLightingHelper.IsThreeFansARGB;
                             break;
-                        case LightingZone.Top:
+                        case LightingZone.ARGB_3:
                             data.IsInstall = Core.Model.Device.Models.ArticunoLightingHelper.IsThreeFansARGB;
                             break;
                     }
@@ -183,7 +183,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                 if (brightness != null) data.Brightness = (Core.Model.DataStructure.Enums.LEDBrightnessLevel)brightness;
 
                 var color = artiStorage.GetValue(zoneKey,
-                    nameof(LightingZoneData.StaticColor));
+                    Core.Model.DataStructure.Modules.ArticunoLighting.Const.RegistryConst.StaticColor);
                 if (color != null)
                     data.Color = (SolidColorBrush)Core.UI.Common.Converter.KBAdvColorConverter.conv
                         .ConvertFromString(color as string);
@@ -204,7 +204,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                     var animationZoneKey = Path.Combine(zoneKey, animationKey);
                     switch (animationEffect)
                     {
-                        case AnimationEffect.RunningLightRing:
+                        case AnimationEffect.AudioPulse:
                             var audioPulseMode =
                                 artiStorage.GetValue(animationZoneKey, nameof(animationData.AudioPulseMode));
                             if (audioPulseMode != null)
@@ -223,10 +223,10 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                                     (Core.Model.DataStructure.Enums.SystemVitalsPreset)systemVitalsPreset;
                             break;
                         case AnimationEffect.Breathing:
-                        case AnimationEffect.ColorPulse:
-                        case AnimationEffect.ColorRise:
-                        case AnimationEffect.Flaming:
-                        case AnimationEffect.Rainbow:
+                        case AnimationEffect.Blinking:
+                        case AnimationEffect.Wave:
+                        case AnimationEffect.Spiral:
+                        case AnimationEffect.ColorCycle:
                             var preShemeTheme =
                                 artiStorage.GetValue(animationZoneKey, nameof(animationData.SchemeTheme));
                             if (preShemeTheme != null)
@@ -302,10 +302,10 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                         break;
                     case Core.Model.Device.Models.DeviceEnums.DeviceType.PericoSH:
                     case Core.Model.Device.Models.DeviceEnums.DeviceType.PericoSV:
-                        if (type == Core.Model.DataStructure.Enums.LightingType.Logo)
+                        if (type == Core.Model.DataStructure.Enums.LightingType.Chassis)
                         {
                             includeZone.Add(LightingZone.Logo);
-                            includeZone.Add(LightingZone.CPU);
+                            includeZone.Add(LightingZone.CpuFan);
                         }
 
                         break;
@@ -313,7 +313,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                     case Core.Model.Device.Models.DeviceEnums.DeviceType.NoctaliRMT:
                     case Core.Model.Device.Models.DeviceEnums.DeviceType.TygerShark:
                     case Core.Model.Device.Models.DeviceEnums.DeviceType.TygerSharkRMT:
-                        if (type == Core.Model.DataStructure.Enums.LightingType.Logo)
+                        if (type == Core.Model.DataStructure.Enums.LightingType.Chassis)
                         {
                             includeZone.Add(LightingZone.Logo);
                         }
@@ -324,9 +324,9 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                     case Core.Model.Device.Models.DeviceEnums.DeviceType.RSaolaSH:
                     case Core.Model.Device.Models.DeviceEnums.DeviceType.RSaolaSV:
                         includeZone.Add(LightingZone.Logo);
-                        includeZone.Add(LightingZone.Base);
-                        includeZone.Add(LightingZone.Front);
-                        includeZone.Add(LightingZone.CPU);
+                        includeZone.Add(LightingZone.InternalBar);
+                        includeZone.Add(LightingZone.FrontFan);
+                        includeZone.Add(LightingZone.CpuFan);
                         break;
                     default:
                         break;
@@ -346,18 +346,18 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
         {
             switch (lighting)
             {
-                case Core.Model.DataStructure.Enums.LightingType.Logo:
-                    includeZone.Add(LightingZone.Logo);
-                    includeZone.Add(LightingZone.Base);
-                    break;
                 case Core.Model.DataStructure.Enums.LightingType.Chassis:
-                    includeZone.Add(LightingZone.CPU);
-                    includeZone.Add(LightingZone.Front);
+                    includeZone.Add(LightingZone.Logo);
+                    includeZone.Add(LightingZone.InternalBar);
                     break;
-                case Core.Model.DataStructure.Enums.LightingType.Module:
-                    includeZone.Add(LightingZone.Rear);
-                    includeZone.Add(LightingZone.Bottom);
-                    includeZone.Add(LightingZone.Top);
+                case Core.Model.DataStructure.Enums.LightingType.CustomRGB:
+                    includeZone.Add(LightingZone.CpuFan);
+                    includeZone.Add(LightingZone.FrontFan);
+                    break;
+                case Core.Model.DataStructure.Enums.LightingType.CustomARGB:
+                    includeZone.Add(LightingZone.ARGB_1);
+                    includeZone.Add(LightingZone.ARGB_2);
+                    includeZone.Add(LightingZone.ARGB_3);
                     break;
             }
         }
@@ -374,7 +374,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                 switch (lightingZoneData.Mode)
                 {
                     case Core.Model.DataStructure.Enums.LightingMode.Static:
-                        artiStorage.SetValue(zoneKey, nameof(LightingZoneData.StaticColor),
+                        artiStorage.SetValue(zoneKey, Core.Model.DataStructure.Modules.ArticunoLighting.Const.RegistryConst.StaticColor,
                             lightingZoneData.Color.ToString()!);
                         this.LogInfo(
                             $"SetLightingZoneData Zone = {lightingZoneData.Zone}, Mode = {Core.Model.DataStructure.Enums.LightingMode.Static}, Color: R = {lightingZoneData.Color.Color.R}, G = {lightingZoneData.Color.Color.G}, B = {lightingZoneData.Color.Color.B}");
@@ -390,10 +390,10 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                         switch ((AnimationEffect)effect.Effect)
                         {
                             case AnimationEffect.Breathing:
-                            case AnimationEffect.ColorPulse:
-                            case AnimationEffect.ColorRise:
-                            case AnimationEffect.Flaming:
-                            case AnimationEffect.Rainbow:
+                            case AnimationEffect.Blinking:
+                            case AnimationEffect.Wave:
+                            case AnimationEffect.Spiral:
+                            case AnimationEffect.ColorCycle:
                                 if (effect.SchemeTheme.HasValue)
                                     artiStorage.SetValue(animationZoneKey, nameof(effect.SchemeTheme),
                                         (int)effect.SchemeTheme.Value);
@@ -402,7 +402,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                                 artiStorage.SetValue(animationZoneKey, nameof(effect.Direction),
                                     (int)effect.Direction);
                                 break;
-                            case AnimationEffect.RunningLightRing:
+                            case AnimationEffect.AudioPulse:
                                 artiStorage.SetValue(animationZoneKey, nameof(effect.AudioPulseMode),
                                     (int)effect.AudioPulseMode);
                                 break;
@@ -544,7 +544,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                 this.LogError(string.Format("Port: {0}, DeviceID: {1}, DeviceType: {2}. Error: {3}", data.PortNumber, data.DeviceID, data.DeviceType, ex.Message));
             }
             // The command goes out even when the registry write above failed and was only logged.
-            SendSnowballCommand(SnowballEvent.DeviceTypeUpdated, JsonConvert.SerializeObject(new SnowballDeviceConfigData() { DeviceID = data.DeviceID, PortNumber = data.PortNumber, DeviceType = data.DeviceType }));
+            SendSnowballCommand(SnowballEvent.SetDeviceType, JsonConvert.SerializeObject(new SnowballDeviceConfigData() { DeviceID = data.DeviceID, PortNumber = data.PortNumber, DeviceType = data.DeviceType }));
         }
 
         public void SetSnowballLighting(SnowballLightingData lightingData)
@@ -561,7 +561,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                 }
 
 
-                SendSnowballCommand(SnowballEvent.LightingSet, null);
+                SendSnowballCommand(SnowballEvent.SetEasyModeLighting, null);
             });
         }
 
@@ -580,7 +580,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                 }
                 if (sendCommand)
                 {
-                    SendSnowballCommand(SnowballEvent.LightingCustomSet, null);
+                    SendSnowballCommand(SnowballEvent.SetCustomLighting, null);
                 }
             });
         }
@@ -605,8 +605,8 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
             var subKeyData = new SnowballLightingData(isArcane);
             if (isArcane)
             {
-                subKeyData.LightingMode = ArgbGen2ChassisLightingMode.RainbowMode;
-                subKeyData.Speed = Core.Model.DataStructure.Enums.LedRunSpeed.SlowerSpeed;
+                subKeyData.LightingMode = ArgbGen2ChassisLightingMode.COLOR_CYCLE;
+                subKeyData.Speed = Core.Model.DataStructure.Enums.LedRunSpeed.Slow;
             }
             var subkey = artiStorage.GetValue(keyName, "LightingData");
 
@@ -672,8 +672,8 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                 var subKeyData = new SnowballLightingData(isArcane);
                 if (isArcane)
                 {
-                    subKeyData.LightingMode = ArgbGen2ChassisLightingMode.RainbowMode;
-                    subKeyData.Speed = Core.Model.DataStructure.Enums.LedRunSpeed.SlowerSpeed;
+                    subKeyData.LightingMode = ArgbGen2ChassisLightingMode.COLOR_CYCLE;
+                    subKeyData.Speed = Core.Model.DataStructure.Enums.LedRunSpeed.Slow;
                 }
                 data.Add(item.DeviceID, subKeyData);
             }
@@ -704,17 +704,17 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
             // Port 0 means scan every port.
             if (port == 0)
             {
-                SendSnowballCommand(SnowballEvent.Scan, null);
+                SendSnowballCommand(SnowballEvent.ScanDevice, null);
             }
             else
             {
-                SendSnowballCommand(SnowballEvent.ScanOnPort, port);
+                SendSnowballCommand(SnowballEvent.ScanPortDevice, port);
             }
         }
 
         public void DeleteLightingDevice(int port)
         {
-            SendSnowballCommand(SnowballEvent.LightingDeleted, port);
+            SendSnowballCommand(SnowballEvent.DeleteLegacyDevice, port);
         }
 
         public void ResetCustomLightingData()
@@ -740,7 +740,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
             _globalStorage.SetValue(portKey, deviceTypeKey, (int)LightingDeviceType.Legacy_Fan);
             // FanCount is 1 here, as deviceIndex is 0.
             _globalStorage.SetValue(portKey, totalFanKey, deviceIndex + 1);
-            SendSnowballCommand(SnowballEvent.LegacyDeviceAdded, deviceData.PortNumber);
+            SendSnowballCommand(SnowballEvent.AddLegacyDevice, deviceData.PortNumber);
         }
 
         public void SendSnowballCommand(SnowballEvent command, object parameter)
@@ -767,7 +767,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
 
         public void IdentifyDevice(int deviceId)
         {
-            SendSnowballCommand(SnowballEvent.DeviceIdentified, deviceId);
+            SendSnowballCommand(SnowballEvent.IdentifyDevice, deviceId);
         }
 
         public void SetRotate(SnowballDeviceConfigData data)
@@ -796,7 +796,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
             }
             // The serialized payload carries only DeviceID and Rotate; PortNumber keeps its
             // default.
-            SendSnowballCommand(SnowballEvent.RotateUpdated, JsonConvert.SerializeObject(new SnowballDeviceConfigData() { DeviceID = data.DeviceID, Rotate = data.Rotate }));
+            SendSnowballCommand(SnowballEvent.SetRotate, JsonConvert.SerializeObject(new SnowballDeviceConfigData() { DeviceID = data.DeviceID, Rotate = data.Rotate }));
         }
 
         protected void ReceiveMsg(object Msg)
@@ -808,9 +808,9 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
             this.LogInfo(string.Format("Command: {0}", command));
             switch (command)
             {
-                case SnowballEvent.Scan:
-                case SnowballEvent.ScanOnPort:
-                case SnowballEvent.LightingDeleted:
+                case SnowballEvent.ScanDevice:
+                case SnowballEvent.ScanPortDevice:
+                case SnowballEvent.DeleteLegacyDevice:
                     // Scans and deletions only raise a waiting state; the device list follows in
                     // later events.
                     SnowballLightingDataEvent<SnowballDeviceConfigData>.Instance.Publish(new SnowballDeviceConfigData { SnowballEvent = SnowballEvent.ShowWaiting });

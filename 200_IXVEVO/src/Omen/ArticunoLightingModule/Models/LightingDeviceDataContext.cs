@@ -321,7 +321,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
 
             this.Publish(new SnowballDeviceConfigData
                          {
-                             SnowballEvent = SnowballEvent.RotateStart, Rotate = Rotate, DeviceID = DeviceID, PortNumber = PortNumber
+                             SnowballEvent = SnowballEvent.SetRotate, Rotate = Rotate, DeviceID = DeviceID, PortNumber = PortNumber
                          });
         }
 
@@ -336,7 +336,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
             GetLEDCollection(DeviceType);
             this.Publish(new SnowballDeviceConfigData
                          {
-                             SnowballEvent = SnowballEvent.DevicePickerComplete, DeviceType = (int)DeviceType, DeviceID = DeviceID, PortNumber = PortNumber
+                             SnowballEvent = SnowballEvent.SetDeviceType, DeviceType = (int)DeviceType, DeviceID = DeviceID, PortNumber = PortNumber
                          });
         }
 
@@ -362,10 +362,10 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                                             {
                                                 switch (data.Key)
                                                 {
-                                                    case PerformanceMonitorRegisterType.GpuTempUsage:
+                                                    case PerformanceMonitorRegisterType.GPU_SIMPLE:
                                                         _gpu_Perf_Data = data.Value;
                                                         break;
-                                                    case PerformanceMonitorRegisterType.CpuTempUsage:
+                                                    case PerformanceMonitorRegisterType.CPU_SIMPLE:
                                                         _cpu_Perf_Data = data.Value;
                                                         break;
                                                 }
@@ -389,7 +389,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
         {
             this.Publish(new SnowballDeviceConfigData
                          {
-                             SnowballEvent = SnowballEvent.DeviceDeleteCompleted, DeviceID = DeviceID, PortNumber = PortNumber
+                             SnowballEvent = SnowballEvent.DeleteLegacyDevice, DeviceID = DeviceID, PortNumber = PortNumber
                          });
         }
 #endregion
@@ -618,7 +618,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
 
                 switch (_aniData.LightingMode)
                 {
-                    case ArgbGen2ChassisLightingMode.Blinking:
+                    case ArgbGen2ChassisLightingMode.BLINKING:
                         UpdatePreviewSyncCounter();
                         // The timer fires every half blink period, and each tick starts a fade of
                         // the same length on the next LED. The colour therefore runs round the
@@ -627,13 +627,13 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                         _previewTimer.Tick += OMENDa_Completed;
                         _previewTimer.Start();
                         break;
-                    case ArgbGen2ChassisLightingMode.Breathing:
+                    case ArgbGen2ChassisLightingMode.BREATHING:
                         UpdatePreviewSyncCounter();
                         _previewTimer.Interval = TimeSpan.FromSeconds(LightingAniColorSpeedHelper.GetBreatingSpeed(_aniData.Speed));
                         _previewTimer.Tick += BreathingDa_Completed;
                         _previewTimer.Start();
                         break;
-                    case ArgbGen2ChassisLightingMode.Cycle:
+                    case ArgbGen2ChassisLightingMode.COLOR_CYCLE:
                         UpdatePreviewSyncCounter();
                         _previewTimer.Interval = TimeSpan.FromSeconds(LightingAniColorSpeedHelper.GetColorCycleSpeed(_aniData.Speed));
                         _previewTimer.Tick += ColorCycleDa_Completed;
@@ -641,7 +641,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                         break;
                     // AudioPulse is previewed as a plain on/off blink. It always starts in the on
                     // phase.
-                    case ArgbGen2ChassisLightingMode.AudioPulse:
+                    case ArgbGen2ChassisLightingMode.MUSIC:
                         _blinkLightOn = true;
                         UpdatePreviewSyncCounter();
                         _previewTimer.Interval = TimeSpan.FromSeconds(LightingAniColorSpeedHelper.GetBlinkingSpeed(_aniData.Speed));
@@ -653,22 +653,22 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                         // removes this subscription.
                         OmenPubSubEventBase<SnowballLightingDataEvent<List<Tuple<int, int>>>, List<Tuple<int, int>>>.Instance.Subscribe(ReceivedAudioVolume);
                         break;
-                    case ArgbGen2ChassisLightingMode.SpiralOuter:
+                    case ArgbGen2ChassisLightingMode.SPIRAL:
                         UpdatePreviewSyncCounter();
                         _previewTimer.Interval = TimeSpan.FromSeconds(LightingAniColorSpeedHelper.GetBlinkingSpeed(_aniData.Speed));
                         _previewTimer.Tick += SpiralDa_Completed;
                         _previewTimer.Start();
                         break;
-                    case ArgbGen2ChassisLightingMode.Wave:
+                    case ArgbGen2ChassisLightingMode.WAVE:
                         UpdatePreviewSyncCounter();
                         _previewTimer.Interval = TimeSpan.FromSeconds(LightingAniColorSpeedHelper.GetBlinkingSpeed(_aniData.Speed));
                         _previewTimer.Tick += WaveDa_Completed;
                         _previewTimer.Start();
                         break;
-                    case ArgbGen2ChassisLightingMode.SystemVitals:
+                    case ArgbGen2ChassisLightingMode.SYSTEM_VITALS:
                         // Greenest uses the first gradient and every other preset uses the second.
                         // One reading is taken per second.
-                        _gradientColors = _aniData?.SystemVitalsPreset == SystemVitalsPreset.Greenest ? _systemVitalsGradient1ColorList : _systemVitalsGradient2ColorList;
+                        _gradientColors = _aniData?.SystemVitalsPreset == SystemVitalsPreset.Gradient1 ? _systemVitalsGradient1ColorList : _systemVitalsGradient2ColorList;
                         _previewTimer.Interval = TimeSpan.FromSeconds(1);
                         _previewTimer.Tick += SystemVitals_Completed;
                         _previewTimer.Start();
@@ -1065,19 +1065,19 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
 
             switch (_aniData?.SystemVitals)
             {
-                case SystemVitals.Cpu:
+                case SystemVitals.CpuUtilization:
                     percent = _cpu_Perf_Data.UsageInt;
                     break;
 
-                case SystemVitals.Gpu:
+                case SystemVitals.GpuUtilization:
                     percent = _gpu_Perf_Data.UsageInt;
                     break;
 
-                case SystemVitals.CpuTMP:
+                case SystemVitals.CpuTemperature:
                     percent = _cpu_Perf_Data.TemperatureInt;
                     break;
 
-                case SystemVitals.GpuTMP:
+                case SystemVitals.GpuTemperature:
                     percent = _gpu_Perf_Data.TemperatureInt;
                     break;
             }
@@ -1127,19 +1127,19 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
 
             switch (_aniData?.SystemVitals)
             {
-                case SystemVitals.Cpu:
+                case SystemVitals.CpuUtilization:
                     percent = _cpu_Perf_Data.UsageInt;
                     break;
 
-                case SystemVitals.Gpu:
+                case SystemVitals.GpuUtilization:
                     percent = _gpu_Perf_Data.UsageInt;
                     break;
 
-                case SystemVitals.CpuTMP:
+                case SystemVitals.CpuTemperature:
                     percent = _cpu_Perf_Data.TemperatureInt;
                     break;
 
-                case SystemVitals.GpuTMP:
+                case SystemVitals.GpuTemperature:
                     percent = _gpu_Perf_Data.TemperatureInt;
                     break;
             }
@@ -1148,19 +1148,19 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
             // because it is assigned second.
             switch (_customAniData?.SystemVitals)
             {
-                case SystemVitals.Cpu:
+                case SystemVitals.CpuUtilization:
                     percent = _cpu_Perf_Data.UsageInt;
                     break;
 
-                case SystemVitals.Gpu:
+                case SystemVitals.GpuUtilization:
                     percent = _gpu_Perf_Data.UsageInt;
                     break;
 
-                case SystemVitals.CpuTMP:
+                case SystemVitals.CpuTemperature:
                     percent = _cpu_Perf_Data.TemperatureInt;
                     break;
 
-                case SystemVitals.GpuTMP:
+                case SystemVitals.GpuTemperature:
                     percent = _gpu_Perf_Data.TemperatureInt;
                     break;
             }
@@ -1208,14 +1208,14 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
             {
                 switch (_customAniData?.LightingMode)
                 {
-                    case ArgbGen2ChassisLightingMode.Cycle:
-                    case ArgbGen2ChassisLightingMode.Breathing:
-                    case ArgbGen2ChassisLightingMode.AudioPulse:
-                    case ArgbGen2ChassisLightingMode.SystemVitals:
+                    case ArgbGen2ChassisLightingMode.COLOR_CYCLE:
+                    case ArgbGen2ChassisLightingMode.BREATHING:
+                    case ArgbGen2ChassisLightingMode.MUSIC:
+                    case ArgbGen2ChassisLightingMode.SYSTEM_VITALS:
                         return $"{_customAniData.LightingMode}-{_customAniData.Speed}";
-                    case ArgbGen2ChassisLightingMode.Blinking:
-                    case ArgbGen2ChassisLightingMode.SpiralOuter:
-                    case ArgbGen2ChassisLightingMode.Wave:
+                    case ArgbGen2ChassisLightingMode.BLINKING:
+                    case ArgbGen2ChassisLightingMode.SPIRAL:
+                    case ArgbGen2ChassisLightingMode.WAVE:
                         return $"{_customAniData.LightingMode}-{_customAniData.Speed}-{LEDCollection.Count()}";
 
                     default:
@@ -1364,7 +1364,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
 
                 switch (_customAniData.LightingMode)
                 {
-                    case ArgbGen2ChassisLightingMode.Blinking:
+                    case ArgbGen2ChassisLightingMode.BLINKING:
                         if (_customPreviewTimer.ContainsKey(EffectCategory))
                         {
                             _customPreviewTimer[EffectCategory].Interval = TimeSpan.FromSeconds(LightingAniColorSpeedHelper.GetBlinkingSpeed(_customAniData.Speed) / 2.0f);
@@ -1372,7 +1372,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                             _customPreviewTimer[EffectCategory].Start();
                         }
                         break;
-                    case ArgbGen2ChassisLightingMode.Cycle:
+                    case ArgbGen2ChassisLightingMode.COLOR_CYCLE:
                         if (_customPreviewTimer.ContainsKey(EffectCategory))
                         {
                             _customPreviewTimer[EffectCategory].Interval = TimeSpan.FromSeconds(LightingAniColorSpeedHelper.GetColorCycleSpeed(_customAniData.Speed));
@@ -1380,7 +1380,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                             _customPreviewTimer[EffectCategory].Start();
                         }
                         break;
-                    case ArgbGen2ChassisLightingMode.Breathing:
+                    case ArgbGen2ChassisLightingMode.BREATHING:
                         if (_customPreviewTimer.ContainsKey(EffectCategory))
                         {
                             _customPreviewTimer[EffectCategory].Interval = TimeSpan.FromSeconds(LightingAniColorSpeedHelper.GetBreatingSpeed(_customAniData.Speed));
@@ -1388,7 +1388,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                             _customPreviewTimer[EffectCategory].Start();
                         }
                         break;
-                    case ArgbGen2ChassisLightingMode.AudioPulse:
+                    case ArgbGen2ChassisLightingMode.MUSIC:
                         if (_customPreviewTimer.ContainsKey(EffectCategory))
                         {
                             _customPreviewTimer[EffectCategory].Interval = TimeSpan.FromSeconds(LightingAniColorSpeedHelper.GetBlinkingSpeed(_customAniData.Speed));
@@ -1396,7 +1396,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                             _customPreviewTimer[EffectCategory].Start();
                         }
                         break;
-                    case ArgbGen2ChassisLightingMode.SpiralOuter:
+                    case ArgbGen2ChassisLightingMode.SPIRAL:
                         if (_customPreviewTimer.ContainsKey(EffectCategory))
                         {
                             _customPreviewTimer[EffectCategory].Interval = TimeSpan.FromSeconds(LightingAniColorSpeedHelper.GetBreatingSpeed(_customAniData.Speed));
@@ -1407,18 +1407,18 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                     case ArgbGen2ChassisLightingMode.AudioRipple:
                         OmenPubSubEventBase<SnowballLightingDataEvent<List<Tuple<int, int>>>, List<Tuple<int, int>>>.Instance.Subscribe(CustomReceivedAudioVolume);
                         break;
-                    case ArgbGen2ChassisLightingMode.SystemVitals:
+                    case ArgbGen2ChassisLightingMode.SYSTEM_VITALS:
                         if (_customPreviewTimer.ContainsKey(EffectCategory))
                         {
                             // _gradientColors is shared with the standard vitals path, so the last
                             // preset chosen by either path is the one drawn.
-                            _gradientColors = _customAniData?.SystemVitalsPreset == SystemVitalsPreset.Greenest? _systemVitalsGradient1ColorList : _systemVitalsGradient2ColorList;
+                            _gradientColors = _customAniData?.SystemVitalsPreset == SystemVitalsPreset.Gradient1? _systemVitalsGradient1ColorList : _systemVitalsGradient2ColorList;
                             _customPreviewTimer[EffectCategory].Interval = TimeSpan.FromSeconds(1);
                             _customPreviewTimer[EffectCategory].Tick += Custom_SystemVitals_Completed;
                             _customPreviewTimer[EffectCategory].Start();
                         }
                         break;
-                    case ArgbGen2ChassisLightingMode.Wave:
+                    case ArgbGen2ChassisLightingMode.WAVE:
                         if (_customPreviewTimer.ContainsKey(EffectCategory))
                         {
                             _customPreviewTimer[EffectCategory].Interval = TimeSpan.FromSeconds(LightingAniColorSpeedHelper.GetBreatingSpeed(_customAniData.Speed));
@@ -1508,7 +1508,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                     _ledIndex[LEDCollection.Count]++;
                     _ledIndex[LEDCollection.Count] = _ledIndex[LEDCollection.Count] % LEDCollection.Count;
                 }
-                else if (_customAniData.Direction == LedDirections.Counterclockwise)
+                else if (_customAniData.Direction == LedDirections.CounterClockwise)
                 {
                     _ledIndex[LEDCollection.Count]--;
                     // Counterclockwise wrap. Example with 12 LEDs: 0 goes to 11.
@@ -1538,7 +1538,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
         {
             get
             {
-                if (DeviceType == LightingDeviceType.LCS_Cap && _customAniData?.Direction == LedDirections.Counterclockwise)
+                if (DeviceType == LightingDeviceType.LCS_Cap && _customAniData?.Direction == LedDirections.CounterClockwise)
                 {
                     return LEDCollection.Count - 1;
                 }
@@ -1663,7 +1663,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                     _ledIndex[LEDCollection.Count]++;
                     _ledIndex[LEDCollection.Count] = _ledIndex[LEDCollection.Count] % LEDCollection.Count;
                 }
-                else if (_customAniData.Direction == LedDirections.Counterclockwise)
+                else if (_customAniData.Direction == LedDirections.CounterClockwise)
                 {
                     fadeIndex = _ledIndex[LEDCollection.Count] < (LEDCollection.Count - 1) ? _ledIndex[LEDCollection.Count] + 1 : 0;
                     LEDCollection[fadeIndex].LEDColor = new SolidColorBrush(fadeStartColor);
@@ -1722,7 +1722,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                     _ledIndex[LEDCollection.Count]++;
                     _ledIndex[LEDCollection.Count] = _ledIndex[LEDCollection.Count] % LEDCollection.Count;
                 }
-                else if (_customAniData.Direction == LedDirections.Counterclockwise)
+                else if (_customAniData.Direction == LedDirections.CounterClockwise)
                 {
                     _ledIndex[LEDCollection.Count]--;
                     _ledIndex[LEDCollection.Count] = _ledIndex[LEDCollection.Count] < 0 ? LEDCollection.Count - 1 : _ledIndex[LEDCollection.Count];
@@ -1762,19 +1762,19 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
 
             switch (_customAniData?.SystemVitals)
             {
-                case SystemVitals.Cpu:
+                case SystemVitals.CpuUtilization:
                     percent = _cpu_Perf_Data.UsageInt;
                     break;
 
-                case SystemVitals.Gpu:
+                case SystemVitals.GpuUtilization:
                     percent = _gpu_Perf_Data.UsageInt;
                     break;
 
-                case SystemVitals.CpuTMP:
+                case SystemVitals.CpuTemperature:
                     percent = _cpu_Perf_Data.TemperatureInt;
                     break;
 
-                case SystemVitals.GpuTMP:
+                case SystemVitals.GpuTemperature:
                     percent = _gpu_Perf_Data.TemperatureInt;
                     break;
             }

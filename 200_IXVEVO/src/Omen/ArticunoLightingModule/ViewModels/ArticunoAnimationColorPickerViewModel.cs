@@ -56,7 +56,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
                 // resource dictionary.
                 if (this._themeButtonCollection == null)
                 {
-                    this.CreateThemeItems(new List<CommonAnimationTheme>() { CommonAnimationTheme.Solid, CommonAnimationTheme.Breathing, CommonAnimationTheme.ColorCycle, CommonAnimationTheme.SystemVitals }, ArticunoLightingHelper.ResourceDictionary["WrapThemeButtonStyle"] as Style);
+                    this.CreateThemeItems(new List<CommonAnimationTheme>() { CommonAnimationTheme.Static, CommonAnimationTheme.Breathing, CommonAnimationTheme.ColorCycle, CommonAnimationTheme.SystemVitals }, ArticunoLightingHelper.ResourceDictionary["WrapThemeButtonStyle"] as Style);
                 }
                 return _themeButtonCollection;
             }
@@ -71,10 +71,10 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
             // Each label gets a format slot for its value, e.g. a CPU utilization label followed
             // by ": 42%".
             var addformat = ": {0}";
-            _systemVitalsString.Add(SystemVitals.CPU_Utilization    , Resources.Text_CPU_Utilization    + addformat);
-            _systemVitalsString.Add(SystemVitals.CPU_Temperature    , Resources.Text_CPU_Temperature    + addformat);
-            _systemVitalsString.Add(SystemVitals.GPU_Utilization    , Resources.Text_GPU_Utilization    + addformat);
-            _systemVitalsString.Add(SystemVitals.GPU_Temperature    , Resources.Text_GPU_Temperature    + addformat);
+            _systemVitalsString.Add(SystemVitals.CpuUtilization    , Resources.Text_CPU_Utilization    + addformat);
+            _systemVitalsString.Add(SystemVitals.CpuTemperature    , Resources.Text_CPU_Temperature    + addformat);
+            _systemVitalsString.Add(SystemVitals.GpuUtilization    , Resources.Text_GPU_Utilization    + addformat);
+            _systemVitalsString.Add(SystemVitals.GpuTemperature    , Resources.Text_GPU_Temperature    + addformat);
             // Built after the label dictionary is filled, since each item's MenuData names a key
             // in it.
             SystemVitalsDisplayCollection = GetSystemVitalsDisplayCollection();
@@ -89,19 +89,19 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
                 {
                     // MenuData holds the enum name as a string; updates parse it back to choose
                     // the reading and label.
-                    MenuData = SystemVitals.CPU_Utilization.ToString()
+                    MenuData = SystemVitals.CpuUtilization.ToString()
                 },
                 new MenuItem()
                 {
-                    MenuData = SystemVitals.CPU_Temperature.ToString()
+                    MenuData = SystemVitals.CpuTemperature.ToString()
                 },
                 new MenuItem()
                 {
-                    MenuData = SystemVitals.GPU_Utilization.ToString()
+                    MenuData = SystemVitals.GpuUtilization.ToString()
                 },
                 new MenuItem()
                 {
-                    MenuData = SystemVitals.GPU_Temperature.ToString()
+                    MenuData = SystemVitals.GpuTemperature.ToString()
                 }
             };
             return systemVitalsDisplayCollection;
@@ -131,7 +131,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
                 string tempstr = systemDatas[data] != -1 ? string.Empty : "N/A";
                 if (tempstr == string.Empty)
                 {
-                    if (data == SystemVitals.CPU_Temperature || data == SystemVitals.GPU_Temperature)
+                    if (data == SystemVitals.CpuTemperature || data == SystemVitals.GpuTemperature)
                     {
                         // Temperatures get a Celsius sign, utilization values a percent sign.
                         tempstr = tempdata + "℃";
@@ -179,16 +179,16 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
                 int target = 0;
                 switch (data)
                 {
-                    case SystemVitals.CPU_Utilization:
+                    case SystemVitals.CpuUtilization:
                         target = _cpu_Perf_Data.UsageInt;
                         break;
-                    case SystemVitals.GPU_Utilization:
+                    case SystemVitals.GpuUtilization:
                         target = _gpu_Perf_Data.UsageInt;
                         break;
-                    case SystemVitals.CPU_Temperature:
+                    case SystemVitals.CpuTemperature:
                         target = _cpu_Perf_Data.TemperatureInt;
                         break;
-                    case SystemVitals.GPU_Temperature:
+                    case SystemVitals.GpuTemperature:
                         target = _gpu_Perf_Data.TemperatureInt;
                         break;
                 }
@@ -199,7 +199,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
                 string tempstr = target != -1 ? string.Empty : "N/A";
                 if (tempstr == string.Empty)
                 {
-                    if (data == SystemVitals.CPU_Temperature || data == SystemVitals.GPU_Temperature)
+                    if (data == SystemVitals.CpuTemperature || data == SystemVitals.GpuTemperature)
                     {
                         tempstr = sss + "℃";
                     }

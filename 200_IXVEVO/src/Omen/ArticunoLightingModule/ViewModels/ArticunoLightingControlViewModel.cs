@@ -66,7 +66,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
 
         private Thickness _zoneSelectionMargin = new Thickness(176.0, 0.0, 0.0, 0.0);
 
-        private LEDBrightnessLevel _brightnessLevel = LEDBrightnessLevel.Bright;
+        private LEDBrightnessLevel _brightnessLevel = LEDBrightnessLevel.Brightness_100;
 
         protected LightingTypeButtonViewModel _lightingTypeDataContext;
 
@@ -254,7 +254,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
 
             // EmbeddedSetting has no configure button or warning page; hidden after
             // UpdateVisibility so that call does not show them again.
-            if (_lightingType == LightingType.EmbeddedSetting)
+            if (_lightingType == LightingType.Memory)
             {
                 LightStudioDataContext.ConfigureButtonVisible = false;
                 LightStudioDataContext.WarningPageVisible = false;
@@ -319,7 +319,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
 
             foreach (LightingType type in Enum.GetValues(typeof(LightingType)))
             {
-                if (type == LightingType.Unknown)
+                if (type == LightingType.None)
                 {
                     continue;
                 }
@@ -335,7 +335,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
         private void AddArticunoLightingTypeList()
         {
             _lightingTypeList[LightingType.Chassis] = "ChassisLightingControl";
-            _lightingTypeList[LightingType.Custom] = "CustomRGBLightingControl";
+            _lightingTypeList[LightingType.CustomRGB] = "CustomRGBLightingControl";
             _lightingTypeList[LightingType.CustomARGB] = "CustomARGBLightingControl";
         }
 
@@ -429,7 +429,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
             _lightingType = (LightingType)Enum.Parse(typeof(LightingType), obj);
             LightStudioDataContext.UpdateVisibility();
 
-            if (_lightingType == LightingType.EmbeddedSetting)
+            if (_lightingType == LightingType.Memory)
             {
                 LightStudioDataContext.ConfigureButtonVisible = false;
                 LightStudioDataContext.WarningPageVisible = false;

@@ -131,7 +131,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
                 UpdateUIConfiguration = true,
                 ComboBoxItemSource = menuItems,
                 LightingType = _lightingType,
-                ComboBoxVisible = !(_wakeSleepMode == WakeSleepMode.WakeAndSleep), //Awake only
+                ComboBoxVisible = !(_wakeSleepMode == WakeSleepMode.None), //Awake only
                 BrightnessVisible = true,
                 Broadcaster = Broadcaster.LightingTabChanged
             });

@@ -67,7 +67,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
             AniColorPickerVM.BasicBorderHeight = 10;
             // Only left-to-right and right-to-left are offered as directions for the header
             // effects.
-            AniColorPickerVM.CreateDirectionItems(new List<LedDirections>() { LedDirections.LeftToRight, LedDirections.RightToLeft });
+            AniColorPickerVM.CreateDirectionItems(new List<LedDirections>() { LedDirections.Right, LedDirections.Left });
             // Effects are listed in insertion order, so Wave and Spiral are the sixth and seventh
             // entries; the direction check in the animation handler depends on this order.
             AniColorPickerVM.CreateEffectComboBoxItems(new Dictionary<string, string>()

@@ -48,7 +48,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
             // The collection is built before the events are stored, and building it reads the
             // click commands, which creates them lazily.
             LightingConnectionCollection = GetLightingConnectionCollection();
-            LightingConnectionTooltipVM = new TooltipControlViewModel(Resources.Text_LightingBoardToolTip, PopMsgType.Tip, null, Resources.Text_LearnMore,_linkAddress , "LightingZonesConnectionsTip");
+            LightingConnectionTooltipVM = new TooltipControlViewModel(Resources.Text_LightingBoardToolTip, PopMsgType.General, null, Resources.Text_LearnMore,_linkAddress , "LightingZonesConnectionsTip");
             // The caller's handlers are combined onto fields that start null; a null argument
             // leaves a field null, and a later click then throws.
             _zoneChangedEvent += zoneChangedEvent;

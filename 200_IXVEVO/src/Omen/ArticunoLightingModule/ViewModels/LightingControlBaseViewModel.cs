@@ -294,9 +294,9 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
             TopNavMenuCollection = GetTopNavMenuCollection();
             ModeMenuCollection = GetModeMenuCollection();
             InitializeColorPicker();
-            _lightingZoneItems.Add(LightingZone.All, new LightingZoneItem());
-            _lightingZoneItems.Add(LightingZone.Bar, new LightingZoneItemBar());
-            _lightingZoneItems.Add(LightingZone.CPUFan, new LightingZoneItemCpuFan());
+            _lightingZoneItems.Add(LightingZone.Logo, new LightingZoneItem());
+            _lightingZoneItems.Add(LightingZone.InternalBar, new LightingZoneItemBar());
+            _lightingZoneItems.Add(LightingZone.CpuFan, new LightingZoneItemCpuFan());
             _lightingZoneItems.Add(LightingZone.FrontFan, new LightingZoneItem());
 
             LightingConnectionDataContext = new LightingConnectionViewModel(_lightingType, SyncLightingZone,
@@ -361,7 +361,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
             var type = this.GetType().Name;
             foreach (var lightingType in Enum.GetValues(typeof(LightingType)))
             {
-                if ((LightingType)lightingType != LightingType.Unknown && type.Contains(lightingType.ToString()))
+                if ((LightingType)lightingType != LightingType.None && type.Contains(lightingType.ToString()))
                     return (LightingType)lightingType;
             }
             return LightingType.Chassis;
@@ -457,11 +457,11 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
             // Tracer update board state.
             switch (_lightingType)
             {
-                case LightingType.Orisa:
-                    LightingBoardDataContext.SetRGBCPUFanState(_lightingDataSet[LightingZone.CPUFan].IsInstall);
+                case LightingType.CustomRGB:
+                    LightingBoardDataContext.SetRGBCPUFanState(_lightingDataSet[LightingZone.CpuFan].IsInstall);
                     LightingBoardDataContext.SetRGBFrontFanState(_lightingDataSet[LightingZone.FrontFan].IsInstall);
                     break;
-                case LightingType.Tracer:
+                case LightingType.CustomARGB:
                     var isInstall = new List<bool>();
                     // Install flags are collected in zone button order, so the board's ARGB list
                     // lines up by position with the zone buttons.
@@ -535,7 +535,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
                 {
                     MenuName = "1",
                     MenuCommand = ZoneButtonClickCommand,
-                    MenuData = LightingZone.CPUFan.ToString(),
+                    MenuData = LightingZone.CpuFan.ToString(),
                     MenuStyle = Models.ArticunoLightingHelper.ResourceDictionary["CPUFanButtonStyle"] as Style,
                     MenuGroupName = groupName,
                     MenuChecked = true,
@@ -751,7 +751,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
             var curDataSet = _wakeSleepMode == WakeSleepMode.Wake ? _lightingDataSet : _lightingDataSet_Sleep;
             switch (action)
             {
-                case CommonButtonActions.Default:
+                case CommonButtonActions.Restore:
                     //恢复默认值
                     ResetToDefaultData(curDataSet);
                     //应用数据
@@ -775,7 +775,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
                     SyncZoneData(curDataSet, appliedDataSet);
                     _model.SetLightingZoneData(curDataSet.Values.ToList(), _wakeSleepMode);
                     OmenPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
-                    OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.LightingApplyButtonClicked);
+                    OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.Hardware);
                     break;
             }
 
@@ -792,15 +792,15 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
                 var isSleepMode = _wakeSleepMode == WakeSleepMode.Sleep;
                 // In Sleep mode only the All zone is reset and every other zone keeps its current
                 // values, because the other zone buttons are hidden while asleep.
-                var isWakeZone = isSleepMode && data.Key != LightingZone.All;
+                var isWakeZone = isSleepMode && data.Key != LightingZone.Logo;
                 if (isWakeZone)
                 {
                     continue;
                 }
 
-                var isSpecialMode = data.Key == LightingZone.Keyboard ||
-                    data.Key == LightingZone.Logo ||
-                    data.Key == LightingZone.LeftFan;
+                var isSpecialMode = data.Key == LightingZone.ARGB_1 ||
+                    data.Key == LightingZone.ARGB_2 ||
+                    data.Key == LightingZone.ARGB_3;
 
                 // Keyboard, Logo and LeftFan always default to Animation, and in Sleep mode so
                 // does every zone that gets reset; all other zones default to Static with their
@@ -819,21 +819,21 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
                 data.Value.EffectList.Add(data.Value.Effect, data.Value.DefaultEffectList[data.Value.Effect].Clone());
                 switch (data.Value.Zone)
                 {
-                    case LightingZone.All:
-                    case LightingZone.Bar:
+                    case LightingZone.Logo:
+                    case LightingZone.InternalBar:
                         data.Value.IsInstall = true;
                         break;
                     case LightingZone.FrontFan:
                         data.Value.IsInstall = global::IXVEVO.Omen.Core.Model.Device.Models.ArticunoLightingHelper.IsARGBDevice ? global::IXVEVO.Omen.Core.Model.Device.Models.ArticunoLightingHelper.IsRGB : OrisaLightingHelper.IsSupportFrontFan;
                         break;
-                    case LightingZone.CPUFan:
+                    case LightingZone.CpuFan:
                         data.Value.IsInstall = (OrisaLightingHelper.IsSupportCPUFan || OrisaLightingHelper.IsSupportLiquidCooler) && !global::IXVEVO.Omen.Core.Model.Device.Models.ArticunoLightingHelper.IsLcdCpuCap;
                         break;
-                    case LightingZone.Keyboard:
-                    case LightingZone.Logo:
+                    case LightingZone.ARGB_1:
+                    case LightingZone.ARGB_2:
                         data.Value.IsInstall = global::IXVEVO.Omen.Core.Model.Device.Models.ArticunoLightingHelper.IsTwoFansARGB || global::IXVEVO.Omen.Core.Model.Device.Models.ArticunoLightingHelper.IsThreeFansARGB;
                         break;
-                    case LightingZone.LeftFan:
+                    case LightingZone.ARGB_3:
                         data.Value.IsInstall = global::IXVEVO.Omen.Core.Model.Device.Models.ArticunoLightingHelper.IsThreeFansARGB;
                         break;
                 }
@@ -1008,7 +1008,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
             SelectZoneButton(0);
             SetPreviewTask(true);
             EnableApplyDiscardButton();
-            foreach (var item in ZoneButtonCollection.Where(i => i.MenuData != LightingZone.All.ToString()).ToList())
+            foreach (var item in ZoneButtonCollection.Where(i => i.MenuData != LightingZone.Logo.ToString()).ToList())
             {
                 // In Sleep mode only the All zone button stays visible, which matches
                 // ResetToDefaultData resetting only All while asleep.

@@ -270,7 +270,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
             Enum.TryParse(param as string, out KeyboardLightingConsts.CommonButtonActions btnAction);
             switch (btnAction)
             {
-                case KeyboardLightingConsts.CommonButtonActions.Relight:
+                case KeyboardLightingConsts.CommonButtonActions.Reset:
                     SelectedZoneData.Mode = LightingMode.Animation;
                     SelectedZoneData.Color = SelectedZoneData.DefaultColor;
                     // Reset picks effect 3 on Arcane and effect 0 otherwise, and rebuilds
@@ -299,7 +299,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
                         SyncZoneData(SelectedZoneData, AppliedZoneData);
                         SetMemoryLighting(SelectedZoneData);
                         OmenPubSubEventBase<ProfileSettingsSavedEvent>.Instance.Publish();
-                        OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.ArticunoLighting);
+                        OmenPubSubEventBase<AppRatingConditionMetEvent, AppRatingConditionType>.Instance.Publish(AppRatingConditionType.Hardware);
                     }
                     break;
                 default:
@@ -387,14 +387,14 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
         {
             // Index -1 marks a broadcast aimed at all zones; mode NA means the message carries a
             // brightness change instead.
-            if (obj.Index == -1 && obj.LightingMode != LightingMode.NA)
+            if (obj.Index == -1 && obj.LightingMode != LightingMode.None)
             {
                 SelectedZoneData.Mode = obj.LightingMode;
                 CurrentMode = obj.LightingMode;
                 // Brightness can't be adjusted while lighting is Off.
                 BrightnessChangeEnable = obj.LightingMode != LightingMode.Off;
             }
-            else if (obj.LightingMode == LightingMode.NA && obj.Index == -1)
+            else if (obj.LightingMode == LightingMode.None && obj.Index == -1)
             {
                 SelectedZoneData.Brightness = obj.BrightnessLevel;
                 // Brightness goes to the hardware at once and bypasses Apply and Discard.
@@ -506,7 +506,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
         /// <summary>
         /// Brightness starts at Quarter until a value arrives from elsewhere.
         /// </summary>
-        private LEDBrightnessLevel _brightnessLevel = LEDBrightnessLevel.Quarter;
+        private LEDBrightnessLevel _brightnessLevel = LEDBrightnessLevel.Brightness_25;
         private bool _isUpdating;
         #endregion
     }

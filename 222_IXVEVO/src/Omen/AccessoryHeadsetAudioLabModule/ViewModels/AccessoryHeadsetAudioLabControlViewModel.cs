@@ -380,7 +380,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
                     type = Core.Model.Device.Models.AccessoryEnums.AccessoryType.OmenHeadset;
                     break;
                 case OMENHeadsets.OMEN_SOMBRA:
-                    type = Core.Model.Device.Models.AccessoryEnums.AccessoryType.OmenSombra;
+                    type = Core.Model.Device.Models.AccessoryEnums.AccessoryType.Headset_Sombra;
                     break;
                 case OMENHeadsets.HYPER_X_CLOUDIII_WIRELESS:
                     type = Core.Model.Device.Models.AccessoryEnums.AccessoryType.HyperXCloudIIIWireless;
@@ -398,7 +398,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
         virtual protected void DeviceChangeEventHandler(DeviceChangeEventObject obj)
         {
             bool isAttached = DeviceModel.Instance.IsAccessoryAttached(GetHeadsetType());
-            var item = (MessageHook.Struct.DEV_BROADCAST_DEVICEINTERFACE)obj.Payload.Object;
+            var item = (Core.Common.MessageHook.Struct.DEV_BROADCAST_DEVICEINTERFACE)obj.Payload.Object;
             this.LogInfo($"HeadsetAudioLab DeviceChangeEventHandler {_audioLabModel.GetAudioDeviceInfo().HeadsetType} isAttached={isAttached}", nameof(DeviceChangeEventHandler));
             if (isAttached)
             {
@@ -520,13 +520,13 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
             // Cinema mode controls both the animation visibility and the surround switch. The
             // switch value is "1" when the feature is enabled and "0" otherwise.
             string featureValue = "0";
-            AudioFeatureCollection[0].FeatureImage.MenuVisibility = _audioLabModel.GetAudioFeatureEnabled(SpeakerFeatures.CinemaMode);
+            AudioFeatureCollection[0].FeatureImage.MenuVisibility = _audioLabModel.GetAudioFeatureEnabled(SpeakerFeatures.Surround);
             if (AudioFeatureCollection[0].FeatureImage.MenuVisibility)
                 featureValue = "1";
             (AudioFeatureCollection[0].FeatureButtons.MiddleSlider as AudioSliderItem).SliderValue = featureValue;
 
             featureValue = "0";
-            if (_audioLabModel.GetAudioFeatureEnabled(SpeakerFeatures.SpeakerEQ))
+            if (_audioLabModel.GetAudioFeatureEnabled(SpeakerFeatures.Equalizer))
             {
                 featureValue = "1";
             }

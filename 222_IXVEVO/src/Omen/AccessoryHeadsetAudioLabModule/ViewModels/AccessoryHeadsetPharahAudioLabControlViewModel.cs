@@ -70,7 +70,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
             if (string.Compare("03F0", obj.Vid, StringComparison.OrdinalIgnoreCase) == 0 &&
                 DeviceModel.PidTable.ContainsKey(obj.Pid) && DeviceModel.PidTable[obj.Pid] == GetHeadsetType())
             {
-                MessageHook.Struct.DEV_BROADCAST_DEVICEINTERFACE device_interface = (MessageHook.Struct.DEV_BROADCAST_DEVICEINTERFACE)obj.Payload.Object;
+                Core.Common.MessageHook.Struct.DEV_BROADCAST_DEVICEINTERFACE device_interface = (Core.Common.MessageHook.Struct.DEV_BROADCAST_DEVICEINTERFACE)obj.Payload.Object;
                 // Only notifications of this interface class go on to the name check below.
                 if (device_interface.dbcc_classguid.ToString().Equals("6994AD04-93EF-11D0-A3CC-00A0C9223196", StringComparison.CurrentCultureIgnoreCase))
                 {

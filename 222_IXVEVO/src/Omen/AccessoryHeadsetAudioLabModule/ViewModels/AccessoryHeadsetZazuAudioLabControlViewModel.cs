@@ -87,7 +87,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
         {
             // Feature image visibility follows the driver's ENC state, and the switch is set to
             // "1" or "0" to match.
-            AudioFeatureCollection[1].FeatureImage.MenuVisibility = _audioLabModel.GetMicFeatureEnable(MicrophoneFeatures.HardwareDspEchoCancellationAndNoiseSuppression);
+            AudioFeatureCollection[1].FeatureImage.MenuVisibility = _audioLabModel.GetMicFeatureEnable(MicrophoneFeatures.EnvironmentalNoiseCancellation);
             if (AudioFeatureCollection[1].FeatureImage.MenuVisibility == true)
             {
                 (AudioFeatureCollection[1].FeatureButtons.MiddleSlider as AudioSliderItem).SliderValue = "1";

@@ -45,7 +45,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
         {
             string SliderValue = "0";
             // The switch shows "1" when the speaker's FAAO feature is enabled, otherwise "0".
-            if (_audioLabModel.GetAudioFeatureEnabled(SpeakerFeatures.FAAO))
+            if (_audioLabModel.GetAudioFeatureEnabled(SpeakerFeatures.Equalizer))
             {
                 SliderValue = "1";
             }

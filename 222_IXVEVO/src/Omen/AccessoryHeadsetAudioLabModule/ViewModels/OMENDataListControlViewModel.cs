@@ -12,6 +12,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using MenuItem = IXVEVO.Omen.Core.UI.Common.Models.MenuItem;
 
 namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
 {

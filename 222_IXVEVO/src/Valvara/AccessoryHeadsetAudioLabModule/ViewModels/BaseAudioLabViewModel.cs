@@ -80,7 +80,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
             BackgroundImage = @"/IXVEVO.Omen.Core.UI.Common;component/Assets/valvara-control-bgd-dark.png";
             ModuleHeader = new MenuItem
             {
-                MenuName = Resources.Text_VALVARA_Audio_Lab,
+                MenuName = Resources.Text_OMEN_Audio_Lab,
                 MenuStyle = Application.Current.Resources[@"StyleOCIntelTitle"] as Style,
             };
 
@@ -194,11 +194,11 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
                         // Setting it to -1 under _isCancelListboxSelect makes the second
                         // assignment a real change; assigning the same index twice would not raise
                         // a change notification.
-                        int index = AudioPresetList.VALVARASelectedIndex;                  
+                        int index = AudioPresetList.OMENSelectedIndex;                  
                         _isCancelListboxSelect = true;
-                        AudioPresetList.VALVARASelectedIndex = -1;
+                        AudioPresetList.OMENSelectedIndex = -1;
                         _isCancelListboxSelect = false;
-                        AudioPresetList.VALVARASelectedIndex = index;
+                        AudioPresetList.OMENSelectedIndex = index;
                         break;
                     case NavigateState.EditingData:
                         SetEditAudioData(true);
@@ -219,7 +219,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
                 _isCancelListboxSelect = true;             
                 // Returns the list to the preset chosen before the prompt. IndexOf gives -1 if
                 // that preset is no longer in the list, which clears the selection.
-                AudioPresetList.VALVARASelectedIndex = AudioPresetList.VALVARADataCollection.IndexOf(_previousSelectedData);
+                AudioPresetList.OMENSelectedIndex = AudioPresetList.OMENDataCollection.IndexOf(_previousSelectedData);
             }
 
             // The leave prompt is hidden and the state reset for every button, including states
@@ -258,21 +258,21 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
                 // and case-sensitive, so "Rock" and "rock" can coexist. On failure the dialog
                 // stays open with the warning shown.
                 if (string.IsNullOrEmpty(newName) ||
-                    AudioPresetList.VALVARADataCollection.Any(x => (x.DataObject as AudioEQModel)!.EQName.Equals(newName)))
+                    AudioPresetList.OMENDataCollection.Any(x => (x.DataObject as AudioEQModel)!.EQName.Equals(newName)))
                 {
                     maskPage.MaskWarningText.MenuVisibility = true;
                     return;
                 }
 
                 maskPage.MaskText.MenuVisibility = false;
-                var baseEQModel = AudioPresetList.GetVALVARADataModelByName(ActiveEQText.MenuName)!;
+                var baseEQModel = AudioPresetList.GetOMENDataModelByName(ActiveEQText.MenuName)!;
                 List<int> eqValueList = new List<int>();
                 // Slider values are held as strings. int.Parse throws on anything that is not an
                 // integer, such as "3.5".
                 eqValueList.AddRange(AudioBandsCollection.Select(x=>(x.AudioSlider as AudioSliderItem)!.SliderValue).ToList().Select(int.Parse).ToList());
                 // The new preset copies the active one, keyed by the MenuData of its second hover
                 // item, and takes the current band values and the typed name.
-                IOMENDataControlModel AddModel = AudioPresetList.DuplicateVALVARAData(baseEQModel.DataHoverCollection[1].MenuData, eqValueList, newName);
+                IOMENDataControlModel AddModel = AudioPresetList.DuplicateOMENData(baseEQModel.DataHoverCollection[1].MenuData, eqValueList, newName);
                 // true here and for Save marks the saved preset as the one in use. Duplicating
                 // passes false.
                 _audioLabModel.SaveSelectedPresetToRegistry(true, AddModel.DataObject as AudioEQModel);
@@ -296,7 +296,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
         /// </summary>
         protected virtual void OnCommonButtonClick(string obj)
         {
-            IOMENDataControlModel baseEQModel = AudioPresetList.GetVALVARADataModelByName(ActiveEQText.MenuName)!;
+            IOMENDataControlModel baseEQModel = AudioPresetList.GetOMENDataModelByName(ActiveEQText.MenuName)!;
             if (baseEQModel == null)
             {
                 return;
@@ -309,7 +309,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
                 List<int> eqValueList = new List<int>();
                 eqValueList.AddRange(AudioBandsCollection.Select(x => (x.AudioSlider as AudioSliderItem)!.SliderValue).ToList().Select(int.Parse).ToList());
                 //check is editing or new
-                var editData = AudioPresetList.VALVARADataCollection.FirstOrDefault(x => x.DataName.MenuEnabled == false);
+                var editData = AudioPresetList.OMENDataCollection.FirstOrDefault(x => x.DataName.MenuEnabled == false);
                 if (editData != null)
                 {
                     // When a rename is pending, that preset is saved under its edited name and
@@ -342,7 +342,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
             }
             else if (obj.Equals(Resources.Text_Discard_changes))
             {
-                var editData = AudioPresetList.VALVARADataCollection.FirstOrDefault(x => x.DataName.MenuEnabled == false);
+                var editData = AudioPresetList.OMENDataCollection.FirstOrDefault(x => x.DataName.MenuEnabled == false);
                 if (editData != null)
                 {
                     // Reverts an unsaved rename to the stored name before the sliders are reset to
@@ -366,14 +366,14 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
             }
         }
 
-        protected string _selectedVALVARADataKey = string.Empty;
+        protected string _selectedOMENDataKey = string.Empty;
         /// <summary>
-        /// Duplicates the preset chosen by _selectedVALVARADataKey with its own values and an
+        /// Duplicates the preset chosen by _selectedOMENDataKey with its own values and an
         /// empty name. It is saved without becoming the one in use.
         /// </summary>
         protected void SetDuplicateAudioData()
         {
-            var newEQModel = AudioPresetList.DuplicateVALVARAData(_selectedVALVARADataKey,null, "");
+            var newEQModel = AudioPresetList.DuplicateOMENData(_selectedOMENDataKey,null, "");
             _audioLabModel.SaveSelectedPresetToRegistry(false, newEQModel.DataObject as AudioEQModel);
             SetAllCommonbuttonStatus(false);
         }
@@ -384,7 +384,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
         protected void SetEditAudioData(bool disableEdit)
         {
             _isEQDataChanged = !disableEdit;
-            AudioPresetList.EditVALVARAData(_selectedVALVARADataKey, disableEdit);
+            AudioPresetList.EditOMENData(_selectedOMENDataKey, disableEdit);
         }
 
         /// <summary>
@@ -613,7 +613,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
         /// </summary>
         private void OnUserControlMouseDownEvent(MouseButtonEventArgs obj)
         {
-            var editData = AudioPresetList.VALVARADataCollection.FirstOrDefault(x => x.DataName.MenuEnabled == false);
+            var editData = AudioPresetList.OMENDataCollection.FirstOrDefault(x => x.DataName.MenuEnabled == false);
             if (editData != null)
             {
                 SetDataItemName(editData, Key.Return);
@@ -637,7 +637,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
                     // The uniqueness check also matches the preset being renamed, so keeping the
                     // same name counts as a duplicate and just restores the stored name.
                     if (string.IsNullOrEmpty(editData.DataName.MenuName) ||
-                        AudioPresetList.VALVARADataCollection.Any(x =>
+                        AudioPresetList.OMENDataCollection.Any(x =>
                             (x.DataObject as AudioEQModel)!.EQName.Equals(editData.DataName.MenuName)))
                     {
                         editData.DataName.MenuName = eqModel.EQName;

@@ -1,5 +1,3 @@
-using IXVEVO.Omen.AccessoryHeadsetAudioLabModule.Messages;
-using IXVEVO.Omen.AccessoryHeadsetAudioLabModule.Utility;
 using IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Model.Device.Enums;

@@ -33,7 +33,7 @@ namespace IXVEVO.Omen.RewardsModule.Models
 
             // A sweepstake ticket prize is always treated as a Daily challenge, whatever type the
             // caller passed; for every other prize the passed type is kept.
-            ChallengeType = Prize.IsSweepstakeTicket ? ChallengeType.Daily : challengeType;
+            ChallengeType = Prize.IsSweepstakeTicket ? ChallengeType.Sweepstake : challengeType;
         }
 
         /// <summary>Reward prize</summary>

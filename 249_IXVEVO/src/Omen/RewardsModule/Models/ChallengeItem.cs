@@ -177,7 +177,7 @@ namespace IXVEVO.Omen.RewardsModule.Models
             // is skipped in that case.
             if (Challenge != null)
             {
-                var result = e.HasError ? RewardsAnalytics.EventActionNames.ClaimPrize2Failed : RewardsAnalytics.EventActionNames.ClaimPrize2Success;
+                var result = e.HasError ? RewardsAnalytics.EventActionNames.RewardChallengeResendEmailError : RewardsAnalytics.EventActionNames.RewardChallengeResendEmail;
                 RewardsAnalytics.TrackRewardsChallengeStateChange(Challenge.DisplayName, result).ConfigureAwait(false);
             }
         }
@@ -696,7 +696,7 @@ namespace IXVEVO.Omen.RewardsModule.Models
             }
 
             // Start is enabled only while the status is Inactive.
-            return GetRewardsPrizeStatusFromChallenge(challenge) == RewardsPrizeStatus.Inactive;
+            return GetRewardsPrizeStatusFromChallenge(challenge) == RewardsPrizeStatus.New;
         }
 
         private bool _enableStartChallenge;
@@ -729,11 +729,11 @@ namespace IXVEVO.Omen.RewardsModule.Models
            
             if (RewardsUtility.IsInGameChallenge(challenge))
             {
-                return ChallengeType.Oregon;
+                return ChallengeType.InGame;
             }
             else
             {
-                return ChallengeType.CdnUri;
+                return ChallengeType.InstantWin;
             }
         }
         public string ChallengeDescriptionDetail

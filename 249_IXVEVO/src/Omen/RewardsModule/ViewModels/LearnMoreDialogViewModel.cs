@@ -416,14 +416,14 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
         private string GetDateTimeFormat() => CultureInfo.CurrentCulture.DateTimeFormat.FullDateTimePattern;
 
         /// <summary>
-        /// The "in progress" state in this dialog is the New prize status. "New" to the user
-        /// corresponds to Unlocked, which IsChallengeNew checks.
+        /// The "in progress" state in this dialog is the InProgress prize status. "New" to the user
+        /// corresponds to New, which IsChallengeNew checks.
         /// </summary>
-        private bool IsChallengeInProgress() => IsChallengeState(Enums.RewardsPrizeStatus.New);
+        private bool IsChallengeInProgress() => IsChallengeState(Enums.RewardsPrizeStatus.InProgress);
 
         private bool IsChallengeLost() => IsChallengeState(Enums.RewardsPrizeStatus.Lost);
 
-        private bool IsChallengeNew() => IsChallengeState(Enums.RewardsPrizeStatus.Unlocked);
+        private bool IsChallengeNew() => IsChallengeState(Enums.RewardsPrizeStatus.New);
 
         private bool IsChallengePending() => IsChallengeState(Enums.RewardsPrizeStatus.Pending);
 

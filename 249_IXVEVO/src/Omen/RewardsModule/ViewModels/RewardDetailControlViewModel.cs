@@ -282,7 +282,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                 ChallengeItem findChallengeItem = FindChallengeItemOrDefault(rewardsChallenge);
                 bool isClaimable = findChallengeItem?.IsClaimablePrize ?? false;
                 RewardsPrizeStatus status = RewardsUtility.GetChallengeStatus(rewardsChallenge);
-                if (isClaimable && status == RewardsPrizeStatus.Claimed)
+                if (isClaimable && status == RewardsPrizeStatus.Won)
                 {
                     // Events from the notify pipe may arrive off the UI thread, so the claim
                     // command runs on the dispatcher.

@@ -227,7 +227,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
             _availableRewardsVisibility = Visibility.Collapsed;
             _availableToolbarVisibility = Visibility.Collapsed;
             _currentRewardsTab = string.Empty;
-            _currentSize = WindowSize.Size1;
+            _currentSize = WindowSize.small;
             _emptyVisibility = Visibility.Hidden;
             _expiredEmptyVisibility = Visibility.Hidden;
             _gameList = new List<App>();
@@ -591,7 +591,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
         /// </summary>
         public static bool IsChallengeExpired(ChallengeItem challengeItem, ref DateTime expirationDateTime)
         {
-            return challengeItem.PrizeStatus == RewardsPrizeStatus.Expired &&
+            return challengeItem.PrizeStatus == RewardsPrizeStatus.Lost &&
                    challengeItem.ExpirationTime < expirationDateTime;
         }
 
@@ -682,7 +682,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
 
             // Recorded after AutoLaunchTutorialAsAppropriate has read the flag, so the tutorial
             // opens automatically only on the first visit.
-            _featureToggle.SetHasRewardsBeenSeenBefore();
+            _rewardsStore.HasSeenRewards = true;
         }
 
         /// <summary>
@@ -690,7 +690,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
         /// </summary>
         public void AutoLaunchTutorialAsAppropriate()
         {
-            var hasSeenBeforeTheRewards = _featureToggle.GetHasRewardsBeenSeenBefore();
+            var hasSeenBeforeTheRewards = _rewardsStore.HasSeenRewards;
             if (!hasSeenBeforeTheRewards)
             {
                 StartTutorial();
@@ -727,7 +727,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
         {
             var tutorials = new ObservableCollection<TutorialTip>();
 
-            if (_featureToggle.ShouldEnableRewards())
+            if (new Core.Utilities.Features.RewardsFeatureToggle().IsEnabledTask.GetAwaiter().GetResult())
             {
                 var tutorialScaleValue = TutorialScaleEvent.TutorialScaleValue;
                 tutorials.Add(new TutorialTip(tutorialScaleValue)
@@ -1119,16 +1119,14 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
 
         private void ExecuteAvailableChallenges()
         {
-            Core.Analytics.AnalyticsLocator.AnalyticsService.AnaLibTrackEvent.TrackAvailableChallengesTabClick().ConfigureAwait(false);
-            Core.Analytics.AnalyticsLocator.AnalyticsService.AnaLibTrackEvent.TrackAvailableRewardsChallengesDashboardScreenView().ConfigureAwait(false);
+            RewardsAnalytics.TrackRewardsDashboardViewChange(RewardsAnalytics.RewardsDashboardChallenges, RewardsAnalytics.EventActionNames.ClickChallengesTab).ConfigureAwait(false);
             IsOnAvailableRewards = false;
             UpdateAvailableSubMenuViewDisplay();
         }
 
         private void ExecuteAvailableRewards()
         {
-            Core.Analytics.AnalyticsLocator.AnalyticsService.AnaLibTrackEvent.TrackAvailableRewardsTabClick().ConfigureAwait(false);
-            Core.Analytics.AnalyticsLocator.AnalyticsService.AnaLibTrackEvent.TrackAvailableRewardsDashboardScreenView().ConfigureAwait(false);
+            RewardsAnalytics.TrackRewardsDashboardViewChange(RewardsAnalytics.RewardsDashboardNewView, RewardsAnalytics.EventActionNames.ClickNewTab).ConfigureAwait(false);
             IsOnAvailableRewards = true;
             UpdateAvailableSubMenuViewDisplay();
         }
@@ -1277,11 +1275,11 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
         private ObservableCollection<ChallengeItem> GetCompletedChallengeItemCollection(ChallengeItem challengeItem)
         {
             var rewardsPrizeStatus = RewardsUtility.GetChallengeStatus(challengeItem.Challenge);
-            if (rewardsPrizeStatus == RewardsPrizeStatus.Sweepstakes)
+            if (rewardsPrizeStatus == RewardsPrizeStatus.Pending)
             {
                 return PendingSweepstakesChallengeItems;
             }
-            if (rewardsPrizeStatus == RewardsPrizeStatus.Claimable)
+            if (rewardsPrizeStatus == RewardsPrizeStatus.Won)
             {
                 if (!HasChallengeBeenViewed(challengeItem.Challenge.ChallengeInstanceId))
                 {
@@ -1497,7 +1495,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                                 }
                             }
 
-                            RemoveChallengeFromReward(AvailablePrizeChallenges, challengeItem, ChallengeLocation.Available);
+                            RemoveChallengeFromReward(AvailablePrizeChallenges, challengeItem, ChallengeLocation.Regular);
                             RemoveChallengeFromReward(AvailableHeroPrizeChallenges, challengeItem, ChallengeLocation.Hero);
 
                             if (existingItems.Count == 0)
@@ -1653,7 +1651,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
 
             // On Pavilion devices, every available challenge that listens for the joined event is
             // also joined. This runs after each join response, success or failure.
-            if (_featureToggle.IsPavilion)
+            if (Core.Model.Device.Models.DeviceModel.IsPavilionGaming)
             {
                 foreach (var chItem in AvailableChallengeItems)
                 {
@@ -1903,7 +1901,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
 
                             if (hasValidId && 
                                 challengeStatus == ChallengeStatus.History && 
-                                challengeItem.PrizeStatus == RewardsPrizeStatus.Claimable && 
+                                challengeItem.PrizeStatus == RewardsPrizeStatus.Won && 
                                 challenge.Prize.CampaignId.Equals(((ILaunchRewardNavigationParameter)_launchRewardsNavigationParameters).Id))
                             {
                                 _launchRewardsNavigationParameters = null;
@@ -1975,7 +1973,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                     foreach (var result in rewardsCallbackResult.Result)
                     {
                         RewardsPrizeStatus rewardsPrizeStatus = RewardsUtility.GetChallengeStatus(result);
-                        if (rewardsPrizeStatus == RewardsPrizeStatus.Claimed)
+                        if (rewardsPrizeStatus == RewardsPrizeStatus.InProgress)
                         {
                             OnRefreshActiveChallenge(result);
                         }
@@ -1983,7 +1981,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                         {
                             var challengeItem =
                                 new ChallengeItem(result, _dialogService, _regionManager);
-                            var challengeStatus = rewardsPrizeStatus == RewardsPrizeStatus.Unknown
+                            var challengeStatus = rewardsPrizeStatus == RewardsPrizeStatus.New
                                 ? ChallengeStatus.Available
                                 : ChallengeStatus.History;
                             int index = GetChallengeIndexOf(challengeStatus, challengeItem);
@@ -2681,7 +2679,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                         else
                         {
                             this.LogInfo("Unable to find matching Reward.", nameof(RunProcessLaunchParameter));
-                            Core.Analytics.AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.TrackDeeplinkRewardNotAvailableView().ConfigureAwait(false);
+                            RewardsAnalytics.DeepLinkPrizeNotAvailable().ConfigureAwait(false);
                             _launchRewardsNavigationParameters = null;
                             PrizeErrorImage = SOLD_OUT_IMAGE_PATH;
                             PrizeErrorText = Properties.Resources.ClaimablePrizeSoldOut.ToUpperInvariant();
@@ -2779,7 +2777,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
         {
             if (challengeItem.IsSweepstakes)
             {
-                if (RewardsUtility.GetChallengeStatus(challengeItem.Challenge) == RewardsPrizeStatus.Sweepstakes)
+                if (RewardsUtility.GetChallengeStatus(challengeItem.Challenge) == RewardsPrizeStatus.Pending)
                 {
                     // Upon reenter after sweepstake item expire, we will see some item showing up
                     // in the pending sweepstake list even if the item is already been drawed, so check again here.

@@ -223,7 +223,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
             }
                 // The date is stored before navigation, whatever the age result, so the too-young
                 // path also keeps the entered date.
-                await _ageGateFileManager.SetUserDateOfBirthAsync(userId, dateOfBirth, revertConsentAcceptance: revertConsent);
+                await _ageGateFileManager.SetUserDateOfBirthAsync(userId, dateOfBirth, shouldRaiseDateOfBirthChangedEvent: revertConsent);
 
             SendContinueClickAnalytics();
 
@@ -319,7 +319,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
             {
                 string userId = GetCurrentUserId();
                 var age = await _ageGateFileManager.GetUserDateOfBirthAsync(userId);
-                var consentStatus = await _ageGateFileManager.GetRewardsAgeStatusAsync(userId);
+                var consentStatus = await _ageGateFileManager.GetAgeStatusAsync(userId, await RewardsConfig.GetMinAge());
                 if (age != DateTime.MaxValue)
                 {
                     Application.Current.Dispatcher.Invoke(() =>
@@ -332,12 +332,12 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                         CanContinue = true;
                         
                     });
-                    if (consentStatus == AgeStatus.INVALID)
+                    if (consentStatus == AgeStatus.NotOfAge)
                     {
                         return false;
                     }
                 }
-                if (consentStatus == AgeStatus.VALID)
+                if (consentStatus == AgeStatus.AgeOfConsent)
                 {
                     this.LogInfo("Skipping select age control in rewards");
                     return true;

@@ -98,7 +98,7 @@ public sealed class VersusAuthControlViewModel : DialogAwareBindableBase, INavig
 
     private readonly object _newAccountAnalyticLock = new();
 
-    private readonly OCCCommonStore _occCommonStore = new();
+    private readonly RewardsStore _occCommonStore = new();
     private ErrorNotification _currentErrorNotification;
     private DateTime? _dateOrBirth;
     private bool _isNewAccountAnalyticReported;

@@ -16,7 +16,7 @@ namespace IXVEVO.Omen.RewardsModule.Converters
             {
                 switch (prizeStatus)
                 {
-                    case RewardsPrizeStatus.Available:
+                    case RewardsPrizeStatus.New:
                         return "New";
                     case RewardsPrizeStatus.InProgress:
                         return "In Progress";

@@ -10,6 +10,8 @@ namespace IXVEVO.Omen.RewardsModule.Utilities
     public class RewardsStore : OCCCommonStore
     {
         internal const string VIEWED_REWARDS_KEY = "ViewedRewards";
+        internal const string HAS_SEEN_REWARDS_KEY = "HasSeenRewards";
+        internal const string REWARDS_ONBOARDING_COMPLETED_KEY = "RewardsOnboardingCompleted";
 
         /// <summary>
         /// Limit that we can save the last N number of viewed rewards
@@ -30,7 +32,7 @@ namespace IXVEVO.Omen.RewardsModule.Utilities
         {
             get
             {
-                var str = ReadStringValueFromReg(VIEWED_REWARDS_KEY);
+                var str = OmenCommandCenterSettingsProvider.GetStringValue(VIEWED_REWARDS_KEY);
                 // A null result from the deserializer becomes an empty set below, so callers
                 // always get a set and never null.
                 var rtn = JsonConvert.DeserializeObject<HashSet<string>>(str);
@@ -43,12 +45,30 @@ namespace IXVEVO.Omen.RewardsModule.Utilities
         }
 
         /// <summary>
+        /// Set once the rewards dashboard has been shown, so its tutorial opens by itself only on the first visit
+        /// </summary>
+        public bool HasSeenRewards
+        {
+            get => ReadValueFromReg(HAS_SEEN_REWARDS_KEY, false);
+            set => WriteValueToReg(HAS_SEEN_REWARDS_KEY, value);
+        }
+
+        /// <summary>
+        /// Set once the Versus account step of the rewards onboarding has finished
+        /// </summary>
+        public bool RewardsOnboardingCompleted
+        {
+            get => ReadValueFromReg(REWARDS_ONBOARDING_COMPLETED_KEY, false);
+            set => WriteValueToReg(REWARDS_ONBOARDING_COMPLETED_KEY, value);
+        }
+
+        /// <summary>
         /// Add viewed reward
         /// </summary>
         /// <param name="id"></param>
         public void AddViewedReward(string id)
         {
-            var str = ReadStringValueFromReg(VIEWED_REWARDS_KEY);
+            var str = OmenCommandCenterSettingsProvider.GetStringValue(VIEWED_REWARDS_KEY);
             // This reads the stored list as a List rather than a HashSet so that insertion order
             // is kept and trimming can drop the oldest ids first.
             var rtn = JsonConvert.DeserializeObject<List<string>>(str);
@@ -71,7 +91,7 @@ namespace IXVEVO.Omen.RewardsModule.Utilities
             // The id is appended even if it is already stored. The list can hold duplicates, but
             // ViewedRewards collapses them when it reads the data as a set.
             rtn.Add(id);
-            WriteStringValueToReg(VIEWED_REWARDS_KEY, JsonConvert.SerializeObject(rtn));
+            OmenCommandCenterSettingsProvider.SetStringValue(VIEWED_REWARDS_KEY, JsonConvert.SerializeObject(rtn));
         }
 
         /// <summary>
@@ -81,7 +101,7 @@ namespace IXVEVO.Omen.RewardsModule.Utilities
         {
             // This stores an empty JSON array, which both the set reader and the list reader load
             // as empty.
-            WriteStringValueToReg(VIEWED_REWARDS_KEY, JsonConvert.SerializeObject(new HashSet<string>()));
+            OmenCommandCenterSettingsProvider.SetStringValue(VIEWED_REWARDS_KEY, JsonConvert.SerializeObject(new HashSet<string>()));
         }
     }
 }

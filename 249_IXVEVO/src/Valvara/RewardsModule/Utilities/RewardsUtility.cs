@@ -68,7 +68,7 @@ namespace IXVEVO.Omen.RewardsModule.Utilities
             // exception here.
             if (challenge == null)
             {
-                return RewardsPrizeStatus.UnJoined;
+                return RewardsPrizeStatus.New;
             }
             var prizeState = challenge.State;
 
@@ -85,39 +85,39 @@ namespace IXVEVO.Omen.RewardsModule.Utilities
                     {
                         if (_rewardsPrizeStatus_Pending.Equals(challenge.Prize.Drawing.State, StringComparison.InvariantCultureIgnoreCase))
                         {
-                            return RewardsPrizeStatus.PendingSweepstakesDrawingResults;
+                            return RewardsPrizeStatus.Pending;
                         }
                         else
                         {
-                            return challenge.Prize.Drawing.Winner ? RewardsPrizeStatus.CompletedWon : RewardsPrizeStatus.CompletedLost;
+                            return challenge.Prize.Drawing.Winner ? RewardsPrizeStatus.Won : RewardsPrizeStatus.Lost;
                         }
                     }
 
                     // A win without a drawing, or on a challenge that is not a sweepstakes, counts
                     // as won outright.
-                    return RewardsPrizeStatus.CompletedWon;
+                    return RewardsPrizeStatus.Won;
                 }
                 else if (_rewardsPrizeStatus_Lost.Equals(prizeState, StringComparison.InvariantCultureIgnoreCase))
                 {
-                    return RewardsPrizeStatus.CompletedLost;
+                    return RewardsPrizeStatus.Lost;
                 }
                 else if (_rewardsPrizeStatus_Running.Equals(prizeState, StringComparison.InvariantCultureIgnoreCase))
                 {
-                    return RewardsPrizeStatus.JoinedNoProgress;
+                    return RewardsPrizeStatus.InProgress;
                 }
             }
 
             // we don't have a detailed prize state, just use our general status if we know
             if (challenge.IsExpired)
             {
-                return RewardsPrizeStatus.CompletedLost;
+                return RewardsPrizeStatus.Lost;
             }
             else if (string.IsNullOrEmpty(challenge.Progress))
             {
-                return RewardsPrizeStatus.UnJoined;
+                return RewardsPrizeStatus.New;
             }
 
-            return RewardsPrizeStatus.JoinedNoProgress;
+            return RewardsPrizeStatus.InProgress;
         }
 
         /// <summary>
@@ -296,7 +296,7 @@ namespace IXVEVO.Omen.RewardsModule.Utilities
             {
                 // Only CompletedWon moves to the front. Pending sweepstakes results and other
                 // statuses stay in the second group.
-                if (GetChallengeStatus(chg) == RewardsPrizeStatus.CompletedWon)
+                if (GetChallengeStatus(chg) == RewardsPrizeStatus.Won)
                 {
                     wonChallenges.Add(chg);
                 }

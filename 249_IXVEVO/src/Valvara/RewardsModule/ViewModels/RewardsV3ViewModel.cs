@@ -302,14 +302,14 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                 return false;
             }
 
-            bool result = _featureToggle.ShouldEnableRewards();
+            bool result = await new Core.Utilities.Features.RewardsFeatureToggle().IsEnabledTask.ConfigureAwait(true);
             if (!result)
             {
                 "RewardsV3ViewModel".LogInfo("Rewards: Showing Not in this location because Rewards was not enabled");
                 return false;
             }
 
-            result = await _featureToggle.IsRewardsInValidCountry().ConfigureAwait(true);
+            result = await new Core.Utilities.Features.RewardsFeatureToggle().IsCountryCodeSupportedTask.ConfigureAwait(true);
             if (!result)
             {
                 "RewardsV3ViewModel".LogInfo("Rewards: Showing Not in this location because Rewards was not in valid country");
@@ -481,7 +481,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
             string navigateToKey;
 
             string userId = GetCurrentUserId();
-            AgeStatus userAgeStatus = await _ageGateFileManager.GetRewardsAgeStatusAsync(userId);
+            AgeStatus userAgeStatus = await _ageGateFileManager.GetAgeStatusAsync(userId, await RewardsConfig.GetMinAge());
             // The result is discarded; only the awaited call itself happens here.
             DateTime? _ = await _ageGateFileManager.GetUserDateOfBirthAsync(userId);
 
@@ -495,7 +495,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
             {
                 navigateToKey = "PrimeLoginControlNavigationKey";
             }
-            else if (userAgeStatus == AgeStatus.MinorAndYoung)
+            else if (userAgeStatus == AgeStatus.NotOfAge)
             {
                 navigateToKey = "RewardsTooYoungControl";
             }
@@ -796,7 +796,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                 // Location source is reported once per load; ExecuteUnloaded resets the flag.
                 if (!_hasReportedLocation)
                 {
-                    AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.TrackRewardsLocationSource(rewardsSdkStatus.GeolocationStatus.LocationReportSource == LocationReportSource.QuickLocation, "Rewards").ConfigureAwait(false);
+                    AnalyticsLocator.AnalyticsService.AnaLibTrackEvent?.TrackRewardsLocationSource(rewardsSdkStatus.GeolocationStatus.LocationReportSource == LocationReportSource.Mobile, "Rewards").ConfigureAwait(false);
                     _hasReportedLocation = true;
                 }
 

@@ -2,6 +2,7 @@ using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using IXVEVO.Omen.Core.UI.Common.Properties;
+using IXVEVO.Omen.AccessoryMonitorLightingModule.Models;
 using IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels.Mew;
 using System.Collections.Generic;
 using HP1 = IXVEVO.Omen.AccessoryMonitorLightingModule.Properties;

@@ -18,7 +18,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels.Mew
                 {
                     _defaultAnimationData = new Dictionary<AnimationEffect, AnimationSpeed>()
                     {
-                        { AnimationEffect.Colors, AnimationSpeed.Medium },
+                        { AnimationEffect.Colorful, AnimationSpeed.Medium },
                         { AnimationEffect.Random, AnimationSpeed.Fast },
                     };
                 }

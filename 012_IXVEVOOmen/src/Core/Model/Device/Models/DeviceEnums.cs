@@ -200,6 +200,45 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             // Notebook platforms whose battery-drain PL1 floor differs (188 AdaptivePowerControlV1).
             N18,
             X41,
+            // Lighting devices and platforms named by 200 ArticunoLightingModule; no detection in the tree sets them; numbers follow on.
+            EtherSnowball,
+            EtherEsnowflake,
+            OrisaKeyboard,
+            OrisaChassis,
+            EtherOrisaKeyboard,
+            EtherOrisaChassis,
+            GenericRGB,
+            GenericARGB,
+            EtherLapras,
+            EtherNoctali,
+            NoctaliRMT,
+            SnowballRMT,
+            TygerShark,
+            TygerSharkRMT,
+            Oriole,
+            OrioleRMT,
+            PericoSH,
+            PericoSV,
+            Reaper,
+            ReaperRMT,
+            RSaolaSH,
+            RSaolaSV,
+            MacawCMIO5,
+            MacawNahsra,
+            MacawOribe,
+            AkiraCMIO1,
+            // Platforms named by 190 AutoOverclockingModule (BIOS download table, PL1 and benchmark-time tables); numbers follow on.
+            Desktop,
+            AIO,
+            Workstation,
+            _4BE1,
+            _4BD7,
+            _4BDC,
+            _8C2E,
+            _8BCB,
+            _8C77,
+            _8BAD,
+            _878A,
         }
 
         /// <summary>
@@ -417,6 +456,8 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             TUFX = 193,
             OverclockingControl = 194,
             IntelPerformanceTuningProtection = 195,
+            // BIOS-based Intel overclocking, named by 071 OverclockingModule and 190 AutoOverclockingModule (features are matched by name); number follows on.
+            OverclockingBIOS = 196,
         }
 
         /// <summary>

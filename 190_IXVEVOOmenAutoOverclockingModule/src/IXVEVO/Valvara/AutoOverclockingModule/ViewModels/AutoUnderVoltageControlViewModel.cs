@@ -114,7 +114,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                 case TopNavMenu.UnderVoltage:
                     // The undervolt tab opens a different view depending on whether the model
                     // selects the firmware-based or the XTU-based undervolting path.
-                    string biosSelect = _model.GetOCUVGUIView() == OCUVGUIView.ClockOCUvBIOS ? "AutoUnderVoltageMainBIOSControl" : "AutoUnderVoltageMainControl";
+                    string biosSelect = _model.GetOCUVGUIView() == OCUVGUIView.BIOSUndervolting ? "AutoUnderVoltageMainBIOSControl" : "AutoUnderVoltageMainControl";
                     _regionManager.RequestNavigate("OCMainContentRegion", biosSelect);
                     break;
             }
@@ -148,7 +148,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
             _regionManager = regionManager;
             _model = cpuModel;
             SanityCheckVM = new StartupSanityCheckControlViewModel();
-            SanityCheckVM.OmenSdkUpdateType = OmenSdkUpdateType.OC;
+            SanityCheckVM.OmenSdkUpdateType = OmenSdkUpdateType.INTELSDK;
             TopNavMenuCollection = GetTopNavMenuCollection();
 
             // This table is keyed by device type and then by platform cycle. Each entry maps
@@ -294,7 +294,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
             OCUVGUIView uvGUIView = _model.GetOCUVGUIView();
             // An out-of-date XTU version shows the error panel and stops before the platform
             // support check.
-            if (uvGUIView == OCUVGUIView.ClockOCUvXTU && !DeviceLibSingletonModel.Instance.CheckXTUVersionSupport())
+            if (uvGUIView == OCUVGUIView.CPUOC && !DeviceLibSingletonModel.Instance.CheckXTUVersionSupport())
             {
                 SanityCheckVM.ControlVisibility = Visibility.Visible;
                 
@@ -315,15 +315,15 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
             switch (_model.IsIntelOCSupport(uvGUIView))
             {
                 /** OK */
-                case XTUPlatformSupport.Supported:
+                case XTUPlatformSupport.Support:
                     switch (uvGUIView)
                     {
-                        case OCUVGUIView.ClockOCUvXTU:
+                        case OCUVGUIView.CPUOC:
                             // The failure panel is only filled in if an earlier step has not
                             // already shown it. This keeps the first message visible.
                             if (SanityCheckVM.ControlVisibility != Visibility.Visible)
                             {
-                                if (OmenHsaClient.IntelSDKInitFailReason == OverClockingSDKFailReason.XTU_SERVICE_LOST)
+                                if (OmenHsaClient.IntelSDKInitFailReason == OverClockingSDKFailReason.SERVICE_FUNCTION_LOST)
                                 {
                                     SanityCheckVM.DeviceWarningMessage = "XTU Service Funtion Lost.";
                                     SanityCheckVM.UpdateButtonVisibility = System.Windows.Visibility.Collapsed;
@@ -334,7 +334,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                                     // warning text at index 1.
                                     String[] resourcekey = SanityCheckUtilities.GetIntelSdkFailReasonDesc();
                                     HeaderBackgroundTypes colorType = (OmenHsaClient.IntelSDKInitFailReason == OverClockingSDKFailReason.HP_DISABLED)
-                                        ? HeaderBackgroundTypes.Orange
+                                        ? HeaderBackgroundTypes.Warning
                                         : HeaderBackgroundTypes.Error;
                                     SanityCheckVM.HeaderItem = SanityCheckVM.GenerateHeaderItem(colorType, resourcekey[0]);
                                     SanityCheckVM.DeviceWarningMessage = resourcekey[1];
@@ -344,14 +344,14 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                             }
                             break;
 
-                        case OCUVGUIView.ClockOCUvBIOS:
+                        case OCUVGUIView.BIOSUndervolting:
                             if (AutoOverclockingSingletonModel.Instance.IsIntelTGLI5)
                             {
                                 SanityCheckVM.DeviceWarningMessage = Core.UI.Common.Properties.Resources.Text_DeviceMissing;
                                 SanityCheckVM.UpdateButtonVisibility = System.Windows.Visibility.Collapsed;
                                 SanityCheckVM.NetworkDriverUpdateVisibility = Visibility.Collapsed;
                                 SanityCheckVM.ControlVisibility = Visibility.Visible;
-                                SanityCheckVM.TrackGaData(StartupSanityCheckGA.ScreenView.AUVDeviceMissing, StartupSanityCheckGA.Category.Checking, StartupSanityCheckGA.Label.LaunchAUVDeviceMissing);
+                                SanityCheckVM.TrackGaData(StartupSanityCheckGA.ScreenView.View_HP_related_device_missing_warning, StartupSanityCheckGA.Category.UnderVolting, StartupSanityCheckGA.Label.Hp_related_device_missing);
                             }
                             else
                             {
@@ -361,7 +361,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                     }
                     break;
 
-                case XTUPlatformSupport.NotSupported:
+                case XTUPlatformSupport.OutOfSupport:
                     CommonDialogVM.DialogContent.MenuVisibility = true;
                     break;
 
@@ -376,7 +376,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                     // from the detection thread.
                     await Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
-                        if (obj.EventSender == DriverDetectEventSender.DriverModel)
+                        if (obj.EventSender == 0 /* sent by the driver detection */)
                         {
                             OnNavigatedTo(null);
                         }
@@ -418,7 +418,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
         {
             // In the firmware-based view there is no tab bar, so the collection is null.
             // OnNavigatedTo then publishes null for the third-row menu.
-            if (_model.GetOCUVGUIView() == OCUVGUIView.ClockOCUvBIOS)
+            if (_model.GetOCUVGUIView() == OCUVGUIView.BIOSUndervolting)
             {
                 return null;
             }
@@ -499,7 +499,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                 // branch. That branch sets isUndervoltingInited, so later navigations skip this
                 // call.
                 if (!isUndervoltingInited)
-                    OnDriverDetectEvent(new DriverDetecInfo(){EventSender = DriverDetectEventSender.Undervolting , IsDriverDetectThreadRuning =false});
+                    OnDriverDetectEvent(new DriverDetecInfo(){EventSender = 1 /* sent by this view */, IsDriverDetectThreadRuning =false});
 
                 this.LogInfo($"{"DEBUGCING: Undervolting"} OnNavigatedTo() Driver Thread [{BaseDriverDetection.IsDriverCheckThreadRuning}] UV Inited [{isUndervoltingInited}]");
             }
@@ -576,7 +576,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                 return true;
 
             bool isBIOSMinVer = false;
-            string thisBIOSVer = ValvaraSMBiosHelper.BIOSVersion;
+            string thisBIOSVer = OmenSMBiosHelper.BIOSVersion;
             var found = _platformDict[DeviceModel.DeviceType]
                             .FirstOrDefault(x => x.DetaileInfo.SSIDList.Contains(DeviceModel.ThisSystemID));
 

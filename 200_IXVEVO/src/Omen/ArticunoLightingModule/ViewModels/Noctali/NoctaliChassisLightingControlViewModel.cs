@@ -140,7 +140,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Noctali
             var zone = LightingZone.Logo;
             var effect = 2;
             var defaultEffect = lightingDataSet[zone].DefaultEffectList[effect].Clone();
-            lightingDataSet[zone].Mode = LightingMode.ColorPicker;
+            lightingDataSet[zone].Mode = LightingMode.Animation;
             lightingDataSet[zone].Effect = effect;
             // Add throws if the base reset already left effect 2 in EffectList, so it relies on
             // the base clearing that list.

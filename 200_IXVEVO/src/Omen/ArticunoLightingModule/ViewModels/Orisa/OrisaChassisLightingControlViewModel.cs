@@ -94,7 +94,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Orisa
         /// </summary>
         public LightingZoneItem LogoZoneItem => _lightingZoneItems[LightingZone.Logo];
 
-        public LightingZoneItem LightBarZoneItem => _lightingZoneItems[LightingZone.LightBar];
+        public LightingZoneItem LightBarZoneItem => _lightingZoneItems[LightingZone.InternalBar];
 
         public LightingZoneItem FrontFanZoneItem => _lightingZoneItems[LightingZone.FrontFan];
 
@@ -130,8 +130,8 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Orisa
             {
                 MenuName = "2",
                 MenuCommand = ZoneButtonClickCommand,
-                MenuData = LightingZone.LightBar.ToString(),
-                MenuStyle = GetZoneButtonStyle(LightingZone.LightBar),
+                MenuData = LightingZone.InternalBar.ToString(),
+                MenuStyle = GetZoneButtonStyle(LightingZone.InternalBar),
                 MenuEnabled = true,
                 MenuGroupName = groupName,
                 MenuChecked = true,
@@ -200,7 +200,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Orisa
                 case LightingZone.Logo:
                     key = supportCpu ? "OrisaLogo_Side" : "OrisaLogo_Perspective";
                     break;
-                case LightingZone.LightBar:
+                case LightingZone.InternalBar:
                     key = supportCpu ? "OrisaLightBar_Side" : "OrisaLightBar_Perspective";
                     break;
                 case LightingZone.FrontFan:

@@ -12,6 +12,7 @@ using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using Newtonsoft.Json;
 using Prism.Commands;
+using Prism.Events;
 using Prism.Mvvm;
 using Prism.Regions;
 using System;
@@ -362,7 +363,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
 
             // The picker is hidden only when easy mode uses the picker effect. Every other mode,
             // and any mode outside easy mode, keeps it visible.
-            ColorPickerVisible = !((data.LightingMode == ArgbGen2ChassisLightingMode.OmenColourPicker) && (IsEasyMode));
+            ColorPickerVisible = !((data.LightingMode == ArgbGen2ChassisLightingMode.VALVARA) && (IsEasyMode));
 
             UpdateDeviceConfigUIStatus();
             NavigateToColorPicker(data);
@@ -374,7 +375,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
         /// </summary>
         private void EnablePerfMonitor(SnowballLightingData data)
         {
-            if (data?.LightingMode == ArgbGen2ChassisLightingMode.PerformanceMonitor)
+            if (data?.LightingMode == ArgbGen2ChassisLightingMode.SYSTEM_VITALS)
             {
                 SystemVitalsInfoUtility.Instance.AddPerformanceMonitorCallback(nameof(LightingFeatureControlViewModel), ReceiveMsg_PerformanceMonitor);
             }
@@ -418,11 +419,11 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                 {
                     switch (data.Value.LightingMode)
                     {
-                        case ArgbGen2ChassisLightingMode.Color:
+                        case ArgbGen2ChassisLightingMode.STATIC:
                             LightingDevicesCollection.SingleOrDefault(i => i.DeviceID == data.Key)
                                                      ?.SetPreviewStaticColor(data.Value.Color);
                             break;
-                        case ArgbGen2ChassisLightingMode.OmenColourPicker:
+                        case ArgbGen2ChassisLightingMode.VALVARA:
                             LightingDevicesCollection.SingleOrDefault(i => i.DeviceID == data.Key)
                                                      ?.SetPreviewLightingOff();
                             break;
@@ -437,14 +438,14 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                     switch (data.Value.LightingMode)
                     {
                         //Start animation
-                        case ArgbGen2ChassisLightingMode.ColourCycle:                  //Color Cycle                            
+                        case ArgbGen2ChassisLightingMode.COLOR_CYCLE:                  //Color Cycle                            
                         case ArgbGen2ChassisLightingMode.MonoLight:                    //Mono Light                             
                         case ArgbGen2ChassisLightingMode.Multi:                        //Multi - Color                          
                         case ArgbGen2ChassisLightingMode.RandomLight:                  //Random Light(Disco)                    
                         case ArgbGen2ChassisLightingMode.Meteor:                       //Meteor(PR_57534) 
                         case ArgbGen2ChassisLightingMode.DuoLight:                     //Duo Light                             
                         case ArgbGen2ChassisLightingMode.StreamingLight:               //Streaming Light                          
-                        case ArgbGen2ChassisLightingMode.PerformanceMonitor:           //Performance-Based Color
+                        case ArgbGen2ChassisLightingMode.SYSTEM_VITALS:           //Performance-Based Color
                             LightingDevicesCollection.SingleOrDefault(i => i.DeviceID == data.Key)
                                                      ?.StartCustomAnimation(data.Value);
                             break;
@@ -464,7 +465,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
         /// </summary>
         private void EnableCustomPerfMonitor()
         {
-            if (_currentCustomLightingData?.ToList().FindAll(x => x.Value.LightingMode == ArgbGen2ChassisLightingMode.PerformanceMonitor)?.Count > 0)
+            if (_currentCustomLightingData?.ToList().FindAll(x => x.Value.LightingMode == ArgbGen2ChassisLightingMode.SYSTEM_VITALS)?.Count > 0)
             {
                 SystemVitalsInfoUtility.Instance.AddPerformanceMonitorCallback(nameof(LightingFeatureControlViewModel), ReceiveMsg_PerformanceMonitor);
             }
@@ -616,14 +617,14 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
         {
             switch (data.LightingMode)
             {
-                case ArgbGen2ChassisLightingMode.ColourCycle:        //Color Cycle
+                case ArgbGen2ChassisLightingMode.COLOR_CYCLE:        //Color Cycle
                 case ArgbGen2ChassisLightingMode.MonoLight:          //Mono Light
                 case ArgbGen2ChassisLightingMode.Multi:              //Multi - Color
                 case ArgbGen2ChassisLightingMode.RandomLight:        //Random Light(Disco)
                 case ArgbGen2ChassisLightingMode.Meteor:             //Meteor(PR_57534)
                 case ArgbGen2ChassisLightingMode.DuoLight:           //Duo Light
                 case ArgbGen2ChassisLightingMode.StreamingLight:     //Streaming Light
-                case ArgbGen2ChassisLightingMode.PerformanceMonitor: //Performance-Based Color
+                case ArgbGen2ChassisLightingMode.SYSTEM_VITALS: //Performance-Based Color
                     LightingDeviceDataContext.ResetPreviewSyncCounter();
                     Task.Run(() =>
                     {
@@ -640,7 +641,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                     break;
                 // Stops every device's animations before setting each static colour, so no running
                 // effect overwrites the colour.
-                case ArgbGen2ChassisLightingMode.Color:              //Color
+                case ArgbGen2ChassisLightingMode.STATIC:              //Color
                     Task.Run(() =>
                     {
                         LightingDevicesCollection?.ToList().ForEach(x =>
@@ -654,7 +655,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                         });
                     });
                     break;
-                case ArgbGen2ChassisLightingMode.OmenColourPicker:
+                case ArgbGen2ChassisLightingMode.VALVARA:
                     Task.Run(() =>
                     {
                         LightingDevicesCollection?.ToList().ForEach(x =>
@@ -786,7 +787,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
         private void RescanGen2Device()
         {
             ScanDeviceEnable = false;
-            SnowballLightingDataEvent<SnowballDeviceConfigData>.Instance.Publish(new SnowballDeviceConfigData { SnowballEvent = SnowballEvent.RescanGen2Devices, PortNumber = _selectedPort });
+            SnowballLightingDataEvent<SnowballDeviceConfigData>.Instance.Publish(new SnowballDeviceConfigData { SnowballEvent = SnowballEvent.ScanDevice, PortNumber = _selectedPort });
         }
 
         /// <summary>
@@ -795,7 +796,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
         /// </summary>
         private void LegacyDeviceSettingDone()
         {
-            SnowballLightingDataEvent<SnowballDeviceConfigData>.Instance.Publish(new SnowballDeviceConfigData { SnowballEvent = SnowballEvent.AutoConfigChassisLegacyDevice, PortNumber = _selectedPort, DeviceID = _selectedPort, LEDNumber = Convert.ToInt32(LegacyDeviceLedNumber) });
+            SnowballLightingDataEvent<SnowballDeviceConfigData>.Instance.Publish(new SnowballDeviceConfigData { SnowballEvent = SnowballEvent.AddLegacyDevice, PortNumber = _selectedPort, DeviceID = _selectedPort, LEDNumber = Convert.ToInt32(LegacyDeviceLedNumber) });
             LegacyDeviceSettingVisible = false;
             InstallLegacyDeviceButtonVisible = false;
         }
@@ -811,7 +812,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
         /// </summary>
         private void ResetToDefault(string obj)
         {
-            SnowballLightingDataEvent<SnowballDeviceConfigData>.Instance.Publish(new SnowballDeviceConfigData { SnowballEvent = SnowballEvent.Reset });
+            SnowballLightingDataEvent<SnowballDeviceConfigData>.Instance.Publish(new SnowballDeviceConfigData { SnowballEvent = SnowballEvent.ResetToDefault });
             SnowballLightingData data = new SnowballLightingData(IsArcane);
 
             if(IsArcane)
@@ -867,12 +868,12 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
             // Only lighting data broadcast by the presentation side is taken here. Other
             // broadcasters publishing the same event type are filtered out.
             EventSubscribeHelper.Subscribe(SnowballLightingDataEvent<SnowballLightingData>.Instance, ReceivedLightingData,
-                                           parameter => parameter.Broadcaster == Broadcaster.Presentation);
+                                           ThreadOption.PublisherThread, false, parameter => parameter.Broadcaster == Broadcaster.Presentation);
             EventSubscribeHelper.Subscribe(SnowballLightingDataEvent<Dictionary<int, SnowballLightingData>>.Instance, ReceivedLightingPreviewData);
             // This event type also carries scan, reset and apply-to-all requests. Only the rotate
             // request reaches ReceivedRotateEvent.
             EventSubscribeHelper.Subscribe(SnowballLightingDataEvent<SnowballDeviceConfigData>.Instance, ReceivedRotateEvent,
-                                           parameter => parameter.SnowballEvent == SnowballEvent.RotateFirstLedOfFanColor);
+                                           ThreadOption.PublisherThread, false, parameter => parameter.SnowballEvent == SnowballEvent.SetRotate);
             EventSubscribeHelper.Subscribe(SnowballLightingDataEvent<int>.Instance, ReceivedClickedDevice);
             EventSubscribeHelper.Subscribe(SnowballLightingDataEvent<bool>.Instance, ReceivedIfIsEasyMode);
 
@@ -917,7 +918,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
             var message = (PerseusRevMsg)obj;
             var perfData = new Dictionary<PerformanceMonitorRegisterType, PerformanceMonitorData_Simple>();
 
-            if (message.FuncType == (uint)PerformanceMonitorRegisterType.PERF_MON_REGISTER_GPU)
+            if (message.FuncType == (uint)PerformanceMonitorRegisterType.GPU_SIMPLE)
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {
@@ -925,17 +926,17 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                     // PerformanceMonitorData_Simple.
                     var receivePerfData = JsonConvert.DeserializeObject<PerformanceMonitorData_Simple>(message.SendParameter as string);
                     PerformanceMonitorHelper.Copy_PerformanceMonitorData_Simple(ref _gpu_Perf_Data, receivePerfData);
-                    perfData.Add(PerformanceMonitorRegisterType.PERF_MON_REGISTER_GPU, _gpu_Perf_Data);
+                    perfData.Add(PerformanceMonitorRegisterType.GPU_SIMPLE, _gpu_Perf_Data);
                 });
             }
-            else if (message.FuncType == (uint)PerformanceMonitorRegisterType.PERF_MON_REGISTER_CPU)
+            else if (message.FuncType == (uint)PerformanceMonitorRegisterType.CPU_SIMPLE)
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {
                     var receivePerfData = JsonConvert.DeserializeObject<PerformanceMonitorData_Simple>(message.SendParameter as string);
                     PerformanceMonitorHelper.Copy_PerformanceMonitorData_Simple(ref _cpu_Perf_Data, receivePerfData);
                 });
-                perfData.Add(PerformanceMonitorRegisterType.PERF_MON_REGISTER_CPU, _cpu_Perf_Data);
+                perfData.Add(PerformanceMonitorRegisterType.CPU_SIMPLE, _cpu_Perf_Data);
             }
 
             SnowballLightingDataEvent<Dictionary<PerformanceMonitorRegisterType, PerformanceMonitorData_Simple>>.Instance.Publish(perfData);

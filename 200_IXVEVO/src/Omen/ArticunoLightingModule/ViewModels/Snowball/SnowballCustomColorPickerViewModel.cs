@@ -39,35 +39,35 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
         /// </summary>
         private Dictionary<ArgbGen2ChassisLightingMode, int> _effectMappingTable = new Dictionary<ArgbGen2ChassisLightingMode, int> {
             {
-                ArgbGen2ChassisLightingMode.Signature,
+                ArgbGen2ChassisLightingMode.VALVARA,
                 7
             },
             {
-                ArgbGen2ChassisLightingMode.ColorCycle,
+                ArgbGen2ChassisLightingMode.COLOR_CYCLE,
                 1
             },
             {
-                ArgbGen2ChassisLightingMode.Breathing,
+                ArgbGen2ChassisLightingMode.BREATHING,
                 0
             },
             {
-                ArgbGen2ChassisLightingMode.Blinking,
+                ArgbGen2ChassisLightingMode.BLINKING,
                 2
             },
             {
-                ArgbGen2ChassisLightingMode.AudioPulse,
+                ArgbGen2ChassisLightingMode.MUSIC,
                 3
             },
             {
-                ArgbGen2ChassisLightingMode.Spiral,
+                ArgbGen2ChassisLightingMode.SPIRAL,
                 6
             },
             {
-                ArgbGen2ChassisLightingMode.Wave,
+                ArgbGen2ChassisLightingMode.WAVE,
                 5
             },
             {
-                ArgbGen2ChassisLightingMode.SystemVitals,
+                ArgbGen2ChassisLightingMode.SYSTEM_VITALS,
                 4
             }
         };
@@ -208,7 +208,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
             AniColorPickerVM.BasicBorderHeight = 10D;
             AniColorPickerVM.CreateDirectionItems(new List<LedDirections>
             {
-                LedDirections.Counterclockwise,
+                LedDirections.CounterClockwise,
                 LedDirections.Clockwise
             });
             AniColorPickerVM.CreateEffectComboBoxItems(new Dictionary<string, string>
@@ -313,8 +313,8 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
             _defaultAnimationDatas.Add(new LightingAnimationData
             {
                 Effect = 4,
-                SystemVitalsMode = SystemVitals.Temperature,
-                SystemVitalsPresetMode = SystemVitalsPreset.Normal,
+                SystemVitalsMode = SystemVitals.CpuTemperature,
+                SystemVitalsPresetMode = SystemVitalsPreset.Gradient1,
                 Direction = LedDirections.None,
                 Speed = LedRunSpeed.Medium,
                 Brightness = 100,
@@ -328,7 +328,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                 Effect = 5,
                 Theme = CommonAnimationTheme.Galaxy,
                 SchemeTheme = CommonAnimationTheme.Galaxy,
-                Direction = LedDirections.Counterclockwise,
+                Direction = LedDirections.CounterClockwise,
                 Speed = LedRunSpeed.Medium,
                 Brightness = 100,
                 CustomColors = new List<SolidColorBrush>
@@ -341,7 +341,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                 Effect = 6,
                 Theme = CommonAnimationTheme.Galaxy,
                 SchemeTheme = CommonAnimationTheme.Galaxy,
-                Direction = LedDirections.Counterclockwise,
+                Direction = LedDirections.CounterClockwise,
                 Speed = LedRunSpeed.Medium,
                 Brightness = 100,
                 CustomColors = new List<SolidColorBrush>
@@ -354,7 +354,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                 Effect = 7,
                 Theme = CommonAnimationTheme.Galaxy,
                 SchemeTheme = CommonAnimationTheme.Galaxy,
-                Direction = LedDirections.Counterclockwise,
+                Direction = LedDirections.CounterClockwise,
                 Speed = LedRunSpeed.Medium,
                 Brightness = 100,
                 CustomColors = new List<SolidColorBrush>
@@ -420,8 +420,8 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
             _arcaneAnimationDatas.Add(new LightingAnimationData
             {
                 Effect = 4,
-                SystemVitalsMode = SystemVitals.Temperature,
-                SystemVitalsPresetMode = SystemVitalsPreset.Normal,
+                SystemVitalsMode = SystemVitals.CpuTemperature,
+                SystemVitalsPresetMode = SystemVitalsPreset.Gradient1,
                 Direction = LedDirections.None,
                 Speed = LedRunSpeed.Medium,
                 Brightness = 100,
@@ -435,7 +435,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                 Effect = 5,
                 Theme = CommonAnimationTheme.CyberRed,
                 SchemeTheme = CommonAnimationTheme.CyberRed,
-                Direction = LedDirections.Counterclockwise,
+                Direction = LedDirections.CounterClockwise,
                 Speed = LedRunSpeed.Medium,
                 Brightness = 100,
                 CustomColors = new List<SolidColorBrush>
@@ -448,7 +448,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                 Effect = 6,
                 Theme = CommonAnimationTheme.CyberRed,
                 SchemeTheme = CommonAnimationTheme.CyberRed,
-                Direction = LedDirections.Counterclockwise,
+                Direction = LedDirections.CounterClockwise,
                 Speed = LedRunSpeed.Medium,
                 Brightness = 100,
                 CustomColors = new List<SolidColorBrush>
@@ -461,7 +461,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                 Effect = 7,
                 Theme = CommonAnimationTheme.CyberRed,
                 SchemeTheme = CommonAnimationTheme.CyberRed,
-                Direction = LedDirections.Counterclockwise,
+                Direction = LedDirections.CounterClockwise,
                 Speed = LedRunSpeed.Medium,
                 Brightness = 100,
                 CustomColors = new List<SolidColorBrush>
@@ -490,7 +490,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
             Color color = System.Windows.Media.Color.FromRgb(obj.Color.R, obj.Color.G, obj.Color.B);
             _lightingData = new SnowballLightingData(false)
             {
-                LightingMode = ArgbGen2ChassisLightingMode.SteadyColor,
+                LightingMode = ArgbGen2ChassisLightingMode.STATIC,
                 Color = color,
                 Broadcaster = Core.Model.DataStructure.AccessoryMonitor.Enums.Broadcaster.Orisa,
                 IsColorPickerData = true
@@ -554,7 +554,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
 
             switch (data.LightingMode)
             {
-                case ArgbGen2ChassisLightingMode.SteadyColor:
+                case ArgbGen2ChassisLightingMode.STATIC:
                     // The menu check is set directly because ModeMenuClick returns early while
                     // _receivingData is true. That early return means it only updates CurrentMode
                     // here.
@@ -562,7 +562,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                     ModeMenuClick(LightingMode.Static.ToString());
                     ColorPickerVM.UpdateColorPickerValue(new SolidColorBrush(data.Color));
                     break;
-                case ArgbGen2ChassisLightingMode.LightingOff:
+                case ArgbGen2ChassisLightingMode.OFF:
                     ModeMenuCollection.First(i => i.MenuData == LightingMode.Off.ToString()).MenuChecked = true;
                     ModeMenuClick(LightingMode.Off.ToString());
                     break;
@@ -588,12 +588,12 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
             // that the combo box shows at that index.
             switch ((AnimationEffect)_effectMappingTable[data.LightingMode])
             {
-                case AnimationEffect.Steady:
+                case AnimationEffect.VALVARA:
                 case AnimationEffect.Breathing:
-                case AnimationEffect.ColorShift:
-                case AnimationEffect.SwirlSpin:
-                case AnimationEffect.Ripple:
-                case AnimationEffect.SubtleColorShift:
+                case AnimationEffect.ColorCycle:
+                case AnimationEffect.Spiral:
+                case AnimationEffect.Wave:
+                case AnimationEffect.Blinking:
                     ani.Theme = data.Theme;
                     // A custom theme keeps its own scheme theme. Any other theme is used as its
                     // own scheme theme.
@@ -609,11 +609,11 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                         ani.CustomColors.Add(new SolidColorBrush(color));
                     }
                     break;
-                case AnimationEffect.AudioModulation:
+                case AnimationEffect.AudioPulse:
                     ani.AudioPulseMode = data.AudioPulse;
                     ani.CustomColors = new List<SolidColorBrush> { new SolidColorBrush(data.Color) };
                     break;
-                case AnimationEffect.SystemState:
+                case AnimationEffect.SystemVitals:
                     ani.SystemVitalsMode = data.SystemVitals;
                     ani.SystemVitalsPresetMode = data.SystemVitalsPreset;
                     break;
@@ -637,12 +637,12 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
 
             switch (effect)
             {
-                case AnimationEffect.Steady:
+                case AnimationEffect.VALVARA:
                 case AnimationEffect.Breathing:
-                case AnimationEffect.ColorShift:
-                case AnimationEffect.SwirlSpin:
-                case AnimationEffect.Ripple:
-                case AnimationEffect.SubtleColorShift:
+                case AnimationEffect.ColorCycle:
+                case AnimationEffect.Spiral:
+                case AnimationEffect.Wave:
+                case AnimationEffect.Blinking:
                     // This reverse lookup depends on table values being unique. Single throws if
                     // two modes share an index or if none has it.
                     lightingData.LightingMode = _effectMappingTable.Single(i => i.Value == animationData.Effect).Key;
@@ -657,14 +657,14 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                         lightingData.CustomColors.Add(color.Color);
                     }
                     break;
-                case AnimationEffect.AudioModulation:
+                case AnimationEffect.AudioPulse:
                     lightingData.LightingMode = _effectMappingTable.Single(i => i.Value == animationData.Effect).Key;
                     lightingData.AudioPulse = animationData.AudioPulseMode;
                     // Audio pulse uses a single colour, so CustomColors needs at least one entry
                     // here.
                     lightingData.Color = animationData.CustomColors[0].Color;
                     break;
-                case AnimationEffect.SystemState:
+                case AnimationEffect.SystemVitals:
                     lightingData.LightingMode = _effectMappingTable.Single(i => i.Value == animationData.Effect).Key;
                     lightingData.SystemVitals = animationData.SystemVitalsMode;
                     lightingData.SystemVitalsPreset = animationData.SystemVitalsPresetMode;
@@ -690,7 +690,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                 case LightingMode.Static:
                     _lightingData = new SnowballLightingData(false)
                     {
-                        LightingMode = ArgbGen2ChassisLightingMode.SteadyColor,
+                        LightingMode = ArgbGen2ChassisLightingMode.STATIC,
                         Color = ColorPickerVM.SelectedColor.Color,
                         Broadcaster = Core.Model.DataStructure.AccessoryMonitor.Enums.Broadcaster.Orisa,
                         IsColorPickerData = true
@@ -706,7 +706,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                 case LightingMode.Off:
                     _lightingData = new SnowballLightingData(false)
                     {
-                        LightingMode = ArgbGen2ChassisLightingMode.LightingOff,
+                        LightingMode = ArgbGen2ChassisLightingMode.OFF,
                         Broadcaster = Core.Model.DataStructure.AccessoryMonitor.Enums.Broadcaster.Orisa,
                         IsColorPickerData = true
                     };
@@ -748,7 +748,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
         {
             // Only messages with LightingMode Default and no broadcaster reach this panel.
             // Messages this view publishes carry Broadcaster Orisa, so they do not loop back.
-            OmenPubSubEventBase<SnowballLightingDataEvent<SnowballLightingData>, SnowballLightingData>.Instance.Subscribe(ReceivedLightingData, ThreadOption.PublisherThread, false, (SnowballLightingData parameter) => parameter.LightingMode == ArgbGen2ChassisLightingMode.Default && parameter.Broadcaster == Core.Model.DataStructure.AccessoryMonitor.Enums.Broadcaster.None);
+            OmenPubSubEventBase<SnowballLightingDataEvent<SnowballLightingData>, SnowballLightingData>.Instance.Subscribe(ReceivedLightingData, ThreadOption.PublisherThread, false, (SnowballLightingData parameter) => parameter.LightingMode == ArgbGen2ChassisLightingMode.VALVARA && parameter.Broadcaster == Core.Model.DataStructure.AccessoryMonitor.Enums.Broadcaster.None);
 
             // A missing or non-bool IsArcane parameter throws InvalidOperationException. It is
             // read before setup because InitAnimationData and InitializeColorPicker both use it.

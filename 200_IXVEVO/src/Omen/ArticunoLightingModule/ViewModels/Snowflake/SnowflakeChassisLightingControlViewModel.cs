@@ -33,7 +33,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowflake
 
         public bool IsBlackCase => SnowflakeLightingHelper.IsBlack;
 
-        public LightingZoneItem LogoZoneItem => _lightingZoneItems[LightingZone.Chassis];
+        public LightingZoneItem LogoZoneItem => _lightingZoneItems[LightingZone.Logo];
 
         /// <summary>
         /// Maps the combo box index to an effect id. Index 0 is breathing (effect 0) and 1 is
@@ -69,7 +69,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowflake
                 {
                     MenuName = $"1",
                     MenuCommand = ZoneButtonClickCommand,
-                    MenuData = LightingZone.Chassis.ToString(),
+                    MenuData = LightingZone.Logo.ToString(),
                     MenuStyle = ArticunoLightingHelper.ResourceDictionary["NoctaliSingleButtonStyle"] as Style,
                     MenuEnabled = true,
                     MenuGroupName = menuGroupName,
@@ -141,7 +141,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowflake
         protected override void ResetToDefaultData(Dictionary<LightingZone, LightingZoneData> lightingDataSet)
         {
             base.ResetToDefaultData(lightingDataSet);
-            var zone = LightingZone.Chassis;
+            var zone = LightingZone.Logo;
             var effect = 2;
             var defaultAni = lightingDataSet[zone].DefaultEffectList[effect].Clone();
             lightingDataSet[zone].Mode = LightingMode.Effect;

@@ -45,7 +45,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.DaisyChain
             // The first device found is selected. In custom mode its lighting data is looked up by
             // this ID.
             _selectedId = dataContexts[0].DeviceID;
-            ArgbGen2ChassisLightingMode lightingMode = IsEasyMode ? CurrentMode : ArgbGen2ChassisLightingMode.Custom;
+            ArgbGen2ChassisLightingMode lightingMode = IsEasyMode ? CurrentMode : ArgbGen2ChassisLightingMode.CUSTOM;
             _regionManager.RequestNavigate("DaisyChainPresetRegion", "SnowballChassisLightingControl", new NavigationParameters { { "LightingMode", lightingMode } });
             // The feature page receives Clone() results rather than the stored entries.
             SnowballLightingData data = IsEasyMode ? _lightingDataDictionary[_currentMode].Clone() as SnowballLightingData : _customlightingDataDictionary[_selectedId].Clone() as SnowballLightingData;

@@ -70,8 +70,8 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Lapras
         /// The zone keys here must match the MenuData of the zone buttons: Zone0 for the logo,
         /// Zone3 for the CPU.
         /// </summary>
-        public LightingZoneItem LogoZoneItem => _lightingZoneItems[LightingZone.Zone0];
-        public LightingZoneItem CpuZoneItem => _lightingZoneItems[LightingZone.Zone3];
+        public LightingZoneItem LogoZoneItem => _lightingZoneItems[LightingZone.Logo];
+        public LightingZoneItem CpuZoneItem => _lightingZoneItems[LightingZone.CpuFan];
         private UIElement _chassisControl = new PerspectiveView(); //give initial value to avoid NPE
         /// <summary>
         /// This depends on CPU fan support alone. With only a liquid cooler, the CPU zone is
@@ -88,10 +88,10 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Lapras
                 // black metal perspective image.
                 switch (_chassisStyle)
                 {
-                    case DesktopChassisStyle.MetalBlack:
+                    case DesktopChassisStyle.Black_Metal:
                         _chassisImage = "/IXVEVO.Omen.ArticunoLightingModule;component/Assets/Lapras/Img_Perspective_Black_Metal.png";
                         break;
-                    case DesktopChassisStyle.GlassBlack:
+                    case DesktopChassisStyle.Black_Glass:
                         // Only glass styles have a side image. Metal styles always use the
                         // perspective picture, even with a CPU zone.
                         if (_isCpuZoneSupported)
@@ -103,10 +103,10 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Lapras
                             _chassisImage = "/IXVEVO.Omen.ArticunoLightingModule;component/Assets/Lapras/Img_Perspective_Black_Glass.png";
                         }
                         break;
-                    case DesktopChassisStyle.MetalWhite:
+                    case DesktopChassisStyle.White_Metal:
                         _chassisImage = "/IXVEVO.Omen.ArticunoLightingModule;component/Assets/Lapras/Img_Perspective_White_Metal.png";
                         break;
-                    case DesktopChassisStyle.GlassWhite:
+                    case DesktopChassisStyle.White_Glass:
                         if (_isCpuZoneSupported)
                         {
                             _chassisImage = "/IXVEVO.Omen.ArticunoLightingModule;component/Assets/Lapras/Img_Side_White_Glass.png";
@@ -137,7 +137,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Lapras
                     // Starts checked, so the logo zone is the selected zone when the page opens.
                     MenuName = "1",
                     MenuCommand = ZoneButtonClickCommand,
-                    MenuData = LightingZone.Zone0.ToString(),
+                    MenuData = LightingZone.Logo.ToString(),
                     MenuStyle = PHAAS.ResourceDictionary[button] as Style,
                     MenuEnabled = true,
                     MenuGroupName = groupName,
@@ -152,7 +152,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Lapras
                 {
                     MenuName = "2",
                     MenuCommand = ZoneButtonClickCommand,
-                    MenuData = LightingZone.Zone3.ToString(),
+                    MenuData = LightingZone.CpuFan.ToString(),
                     MenuStyle = PHAAS.ResourceDictionary["LaprasCPUButtonStyle"] as Style,
                     MenuEnabled = true,
                     MenuGroupName = groupName,
@@ -179,7 +179,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Lapras
                 UpdateUIConfiguration = true,
                 ComboBoxItemSource = comboBoxSource,
                 LightingType = _lightingType,
-                ComboBoxVisible = ((_wakeSleepMode != WakeSleepMode.CustomDisable) && _isCpuZoneSupported),
+                ComboBoxVisible = ((_wakeSleepMode != WakeSleepMode.None) && _isCpuZoneSupported),
                 BrightnessVisible = true,
                 Broadcaster = Broadcaster.MainWindow
             });

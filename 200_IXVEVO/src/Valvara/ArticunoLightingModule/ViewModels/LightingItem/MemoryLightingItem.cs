@@ -141,7 +141,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.LightingItem
 
             switch ((AnimationEffect)aniData.Effect)
             {
-                case AnimationEffect.WAVE:
+                case AnimationEffect.Wave:
                     // Cleared before the galaxy branch. Otherwise StopAnimation, and the Begin at
                     // the end, would act on a storyboard left over from the last effect.
                     _currentSB = null;
@@ -180,7 +180,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.LightingItem
                                 // both halves stay in application resources.
                                 AddToResource(_waveToRightSB, "FuryCustomWaveAnimationRaibow");
                                 break;
-                            case LedDirections.RIGHT: //wave to right
+                            case LedDirections.Right: //wave to right
                                 _waveToRightSB = new Storyboard();
                                 selectedSB = _waveToRightSB;
                                 _waveToRightSB.Completed += WaveSB_Completed; //loop same animation
@@ -201,7 +201,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.LightingItem
                     }
 
                     break;
-                case AnimationEffect.BREATHING:
+                case AnimationEffect.Breathing:
                     AniBrush = _effectBrush;
                     SetEffectColors();
                     _effectBrush.Color = effectColors[0].Color;
@@ -211,13 +211,13 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.LightingItem
                     int durationSec = 3;
                     switch ((LedRunSpeed)aniData.Speed)
                     {
-                        case LedRunSpeed.SLOW:
+                        case LedRunSpeed.Slow:
                             durationSec = 8;
                             break;
-                        case LedRunSpeed.NORMAL:
+                        case LedRunSpeed.Medium:
                             durationSec = 4;
                             break;
-                        case LedRunSpeed.FAST:
+                        case LedRunSpeed.Fast:
                             durationSec = 2;
                             break;
                     }
@@ -237,7 +237,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.LightingItem
                     _currentSB.Completed += AniSB_Completed;
                     AddToResource(_currentSB, "FuryBreathing");
                     break;
-                case AnimationEffect.BLINKING:
+                case AnimationEffect.Blinking:
                     AniBrush = _effectBrush;
                     SetEffectColors();
                     _effectBrush.Color = effectColors[0].Color;
@@ -251,15 +251,15 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.LightingItem
 
                     switch ((LedRunSpeed)aniData.Speed)
                     {
-                        case LedRunSpeed.SLOW:
+                        case LedRunSpeed.Slow:
                             anitotinyf.BeginTime = TimeSpan.FromSeconds(1);
                             anitotinyWaitTime.BeginTime = TimeSpan.FromSeconds(1.5);
                             break;
-                        case LedRunSpeed.NORMAL:
+                        case LedRunSpeed.Medium:
                             anitotinyf.BeginTime = TimeSpan.FromSeconds(0.6);
                             anitotinyWaitTime.BeginTime = TimeSpan.FromSeconds(1.1);
                             break;
-                        case LedRunSpeed.FAST:
+                        case LedRunSpeed.Fast:
                             anitotinyf.BeginTime = TimeSpan.FromSeconds(0.4);
                             anitotinyWaitTime.BeginTime = TimeSpan.FromSeconds(0.6);
                             break;
@@ -280,7 +280,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.LightingItem
                     _currentSB.Completed += AniSB_Completed;
                     AddToResource(_currentSB, "FuryBlinking");
                     break;
-                case AnimationEffect.COLOR_CYCLE:
+                case AnimationEffect.ColorCycle:
                     AniBrush = _effectBrush;
 
                     if (aniData.Theme == CommonAnimationTheme.GALAXY)
@@ -297,13 +297,13 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.LightingItem
 
                         switch ((LedRunSpeed)aniData.Speed)
                         {
-                            case LedRunSpeed.SLOW:
+                            case LedRunSpeed.Slow:
                                 _currentSB.SpeedRatio = 1;
                                 break;
-                            case LedRunSpeed.NORMAL:
+                            case LedRunSpeed.Medium:
                                 _currentSB.SpeedRatio = 2;
                                 break;
-                            case LedRunSpeed.FAST:
+                            case LedRunSpeed.Fast:
                                 _currentSB.SpeedRatio = 3;
                                 break;
                         }
@@ -342,13 +342,13 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.LightingItem
             var SpeedRatio = 1;
             switch ((LedRunSpeed)_currentAniData.Speed)
             {
-                case LedRunSpeed.SLOW:
+                case LedRunSpeed.Slow:
                     SpeedRatio = 5;
                     break;
-                case LedRunSpeed.NORMAL:
+                case LedRunSpeed.Medium:
                     SpeedRatio = 10;
                     break;
-                case LedRunSpeed.FAST:
+                case LedRunSpeed.Fast:
                     SpeedRatio = 20;
                     break;
                     
@@ -373,7 +373,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.LightingItem
             DoubleAnimation ani = new DoubleAnimation();
             // Reversed colour order and reversed motion are only used for DDR5 with LEFT. Every
             // other direction goes the default way.
-            if ((LedDirections)_currentAniData.Direction == LedDirections.LEFT && IsDDR5)
+            if ((LedDirections)_currentAniData.Direction == LedDirections.Left && IsDDR5)
             {
                 _waveGalaxyBrush.GradientStops[0].Color = (Color)ColorConverter.ConvertFromString(WaveGalaxyColors[rightIdx]);
                 _waveGalaxyBrush.GradientStops[1].Color = (Color)ColorConverter.ConvertFromString(WaveGalaxyColors[_currentWaveIdx]);
@@ -392,13 +392,13 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.LightingItem
             // Duration is left at Automatic for unknown speeds.
             switch ((LedRunSpeed)_currentAniData.Speed)
             {
-                case LedRunSpeed.SLOW:
+                case LedRunSpeed.Slow:
                     ani.Duration = TimeSpan.FromSeconds(1);
                     break;
-                case LedRunSpeed.NORMAL:
+                case LedRunSpeed.Medium:
                     ani.Duration = TimeSpan.FromMilliseconds(600);
                     break;
-                case LedRunSpeed.FAST:
+                case LedRunSpeed.Fast:
                     ani.Duration = TimeSpan.FromMilliseconds(300);
                     break;
             }
@@ -443,7 +443,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.LightingItem
             _currentSB.Stop();//Stop to rerun
             effectColorIndex++;
             effectColorIndex %= effectColors.Count;
-            if ((LedDirections)_currentAniData.Direction == LedDirections.RIGHT)
+            if ((LedDirections)_currentAniData.Direction == LedDirections.Right)
             {
                 for (int i = 0; i < _waveToRightAniList.Count; i++)
                 {

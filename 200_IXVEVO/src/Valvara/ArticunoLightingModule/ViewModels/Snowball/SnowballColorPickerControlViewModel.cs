@@ -57,7 +57,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
         private readonly List<CommonAnimationTheme> _defaultThemeList = new List<CommonAnimationTheme>()
         {
             CommonAnimationTheme.Galaxy,
-            CommonAnimationTheme.Volcanic,
+            CommonAnimationTheme.Volcano,
             CommonAnimationTheme.Jungle,
             CommonAnimationTheme.Ocean,
         }; 
@@ -65,7 +65,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
         {
             CommonAnimationTheme.Arcane,
             CommonAnimationTheme.Galaxy,
-            CommonAnimationTheme.Volcanic,
+            CommonAnimationTheme.Volcano,
             CommonAnimationTheme.Jungle,
             CommonAnimationTheme.Ocean,
         };
@@ -185,7 +185,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                         {
                             MenuName = ModelConst.Text_CPU_Utilization,
                             MenuCommand = SystemVitalsSchemeCommand,
-                            MenuData = SystemVitals.UsageCPU.ToString(),
+                            MenuData = SystemVitals.CpuUtilization.ToString(),
                             MenuStyle = Application.Current.Resources["ChassisLightingModeMenuButtonStyle"] as Style,
                             MenuChecked = false,
                             MenuGroupName = "SnowballSystemVitalsScheme",
@@ -194,7 +194,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                         {
                             MenuName = ModelConst.Text_CPU_Temperature,
                             MenuCommand = SystemVitalsSchemeCommand,
-                            MenuData = SystemVitals.TemperatureCPU.ToString(),
+                            MenuData = SystemVitals.CpuTemperature.ToString(),
                             MenuStyle = Application.Current.Resources["ChassisLightingModeMenuButtonStyle"] as Style,
                             MenuChecked = false,
                             MenuGroupName = "SnowballSystemVitalsScheme",
@@ -203,7 +203,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                         {
                             MenuName = ModelConst.Text_GPU_Utilization,
                             MenuCommand = SystemVitalsSchemeCommand,
-                            MenuData = SystemVitals.UsageGPU.ToString(),
+                            MenuData = SystemVitals.GpuUtilization.ToString(),
                             MenuStyle = Application.Current.Resources["ChassisLightingModeMenuButtonStyle"] as Style,
                             MenuChecked = false,
                             MenuGroupName = "SnowballSystemVitalsScheme",
@@ -212,7 +212,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                         {
                             MenuName = ModelConst.Text_GPU_Temperature,
                             MenuCommand = SystemVitalsSchemeCommand,
-                            MenuData = SystemVitals.TemperatureGPU.ToString(),
+                            MenuData = SystemVitals.GpuTemperature.ToString(),
                             MenuStyle = Application.Current.Resources["ChassisLightingModeMenuButtonStyle"] as Style,
                             MenuChecked = false,
                             MenuGroupName = "SnowballSystemVitalsScheme",
@@ -238,7 +238,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                             MenuName = ModelConst.Text_Gradient1,
                             MenuCommand = SystemVitalsThemeCommand,
                             MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/SysGradient1.png",
-                            MenuData = SystemVitalsPreset.Yellow2Red.ToString(),
+                            MenuData = SystemVitalsPreset.Gradient1.ToString(),
                             MenuStyle = Application.Current.Resources["ThemeMenuButtonStyle"] as Style,
                             MenuChecked = false,                            
                             MenuVisibility = true,
@@ -249,7 +249,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                             MenuName = ModelConst.Text_Gradient2,
                             MenuCommand = SystemVitalsThemeCommand,
                             MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/SysGradient2.png",
-                            MenuData = SystemVitalsPreset.Green2Red.ToString(),
+                            MenuData = SystemVitalsPreset.Gradient2.ToString(),
                             MenuStyle = Application.Current.Resources["ThemeMenuButtonStyle"] as Style,
                             MenuChecked = false,
                             MenuVisibility = true,
@@ -277,19 +277,19 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                     {
                         new MenuItem()
                         {
-                            MenuData = SystemVitals.UsageCPU.ToString(),
+                            MenuData = SystemVitals.CpuUtilization.ToString(),
                         },
                         new MenuItem()
                         {
-                            MenuData = SystemVitals.TemperatureCPU.ToString(),
+                            MenuData = SystemVitals.CpuTemperature.ToString(),
                         },
                         new MenuItem()
                         {
-                            MenuData = SystemVitals.UsageGPU.ToString(),
+                            MenuData = SystemVitals.GpuUtilization.ToString(),
                         },
                         new MenuItem()
                         {
-                            MenuData = SystemVitals.TemperatureGPU.ToString(),
+                            MenuData = SystemVitals.GpuTemperature.ToString(),
                         },
                     };
                 }
@@ -428,10 +428,10 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
         /// </summary>
         Dictionary<SystemVitals,string> _systemVitalsString = new Dictionary<SystemVitals,string>()
         { 
-            {SystemVitals.UsageCPU, $"{Resources.Text_CPU_Utilization}: {{0}}" },
-            {SystemVitals.TemperatureCPU, $"{Resources.Text_CPU_Temperature}: {{0}}" },
-            {SystemVitals.UsageGPU, $"{Resources.Text_GPU_Utilization}: {{0}}" },
-            {SystemVitals.TemperatureGPU, $"{Resources.Text_GPU_Temperature}: {{0}}" },
+            {SystemVitals.CpuUtilization, $"{Resources.Text_CPU_Utilization}: {{0}}" },
+            {SystemVitals.CpuTemperature, $"{Resources.Text_CPU_Temperature}: {{0}}" },
+            {SystemVitals.GpuUtilization, $"{Resources.Text_GPU_Utilization}: {{0}}" },
+            {SystemVitals.GpuTemperature, $"{Resources.Text_GPU_Temperature}: {{0}}" },
         };
         #endregion
 
@@ -460,7 +460,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
             {
                 // Animated theme modes. The theme, brightness and speed all apply.
                 case ArgbGen2ChassisLightingMode.Aurora:
-                case ArgbGen2ChassisLightingMode.Wave:
+                case ArgbGen2ChassisLightingMode.WAVE:
                 case ArgbGen2ChassisLightingMode.Gust:
                 case ArgbGen2ChassisLightingMode.Firecracker:
                 case ArgbGen2ChassisLightingMode.AirWheel:
@@ -481,7 +481,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                     break;
                 // Audio mode. Brightness and Speed are left as they are, and their controls are
                 // hidden.
-                case ArgbGen2ChassisLightingMode.Equalize:
+                case ArgbGen2ChassisLightingMode.MUSIC:
                     SetAudioModeSelection(data);
                     SetColorSelection(data);
                     ThemeButtonsVisible = false;
@@ -496,7 +496,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                     break;
                 // Assigning true to SystemVitalsVisible below registers the performance monitor
                 // callback.
-                case ArgbGen2ChassisLightingMode.Vitals:
+                case ArgbGen2ChassisLightingMode.SYSTEM_VITALS:
                     SetSystemVitalsSelection(data);
                     ThemeButtonsVisible = false;
                     ThemeTextVisible = true;
@@ -509,7 +509,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                     SpeedVisible = false;
                     break;
                 // Solid colour takes brightness but not speed.
-                case ArgbGen2ChassisLightingMode.Solid:
+                case ArgbGen2ChassisLightingMode.STATIC:
                     SetColorSelection(data);
                     Brightness = data.Brightness;
                     ThemeButtonsVisible = false;
@@ -620,7 +620,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                         tempMenuItem.MenuName = Resources.Text_Galaxy;
                         tempMenuItem.MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-galaxy-gradient.png";
                         break;
-                    case CommonAnimationTheme.Volcanic:
+                    case CommonAnimationTheme.Volcano:
                         tempMenuItem.MenuName = Resources.Text_Volcano;
                         tempMenuItem.MenuImage = "/IXVEVO.Omen.Core.UI.Common;component/Assets/kb-lighting-volcano-gradient.png";
                         break;
@@ -767,16 +767,16 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                 int value = 0;
                 switch (sys)
                 {
-                    case SystemVitals.UsageCPU:
+                    case SystemVitals.CpuUtilization:
                         value = _cpu_Perf_Data.UsageInt;
                         break;
-                    case SystemVitals.UsageGPU:
+                    case SystemVitals.GpuUtilization:
                         value = _gpu_Perf_Data.UsageInt;
                         break;
-                    case SystemVitals.TemperatureCPU:
+                    case SystemVitals.CpuTemperature:
                         value = _cpu_Perf_Data.TemperatureInt;
                         break;
-                    case SystemVitals.TemperatureGPU:
+                    case SystemVitals.GpuTemperature:
                         value = _gpu_Perf_Data.TemperatureInt;
                         break;
                 }
@@ -787,7 +787,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                 string prefix = value == -1 ? "N/A" : string.Empty;
                 if (prefix == string.Empty)
                 {
-                    if (sys == SystemVitals.TemperatureCPU || sys == SystemVitals.TemperatureGPU)
+                    if (sys == SystemVitals.CpuTemperature || sys == SystemVitals.GpuTemperature)
                         prefix = num + "℃";
                     else
                         prefix = num + "%";

@@ -235,17 +235,17 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
         {
             _lightingDataDictionary = new Dictionary<ArgbGen2ChassisLightingMode, SnowballLightingData>()
             {
-                { ArgbGen2ChassisLightingMode.Breathing,new SnowballLightingData(IsArcane) },
-                { ArgbGen2ChassisLightingMode.Static,new SnowballLightingData(IsArcane)  },
-                { ArgbGen2ChassisLightingMode.Swirl,new SnowballLightingData(IsArcane)  },
+                { ArgbGen2ChassisLightingMode.BREATHING,new SnowballLightingData(IsArcane) },
+                { ArgbGen2ChassisLightingMode.STATIC,new SnowballLightingData(IsArcane)  },
+                { ArgbGen2ChassisLightingMode.SPIRAL,new SnowballLightingData(IsArcane)  },
                 { ArgbGen2ChassisLightingMode.Radar,new SnowballLightingData(IsArcane)  },
-                { ArgbGen2ChassisLightingMode.AudioPulse,new SnowballLightingData(false)  },
+                { ArgbGen2ChassisLightingMode.MUSIC,new SnowballLightingData(false)  },
                 { ArgbGen2ChassisLightingMode.Sparks,new SnowballLightingData(IsArcane)  },
                 { ArgbGen2ChassisLightingMode.Radiate,new SnowballLightingData(IsArcane)  },
-                { ArgbGen2ChassisLightingMode.SystemVitals,new SnowballLightingData(false)  },
+                { ArgbGen2ChassisLightingMode.SYSTEM_VITALS,new SnowballLightingData(false)  },
                 { ArgbGen2ChassisLightingMode.SystemVitalsImpact,new SnowballLightingData(false)  },
-                { ArgbGen2ChassisLightingMode.Off,new SnowballLightingData(false)  },
-                { ArgbGen2ChassisLightingMode.Advance,new SnowballLightingData(false)  }
+                { ArgbGen2ChassisLightingMode.OFF,new SnowballLightingData(false)  },
+                { ArgbGen2ChassisLightingMode.CUSTOM,new SnowballLightingData(false)  }
             };
         }
 
@@ -328,7 +328,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
             // The easy flag is written to the model before CurrentMode is set, because the
             // CurrentMode setter publishes IsEasyMode. Reversing the order would publish the old
             // state.
-            _model.SetEasyMode(mode != ArgbGen2ChassisLightingMode.Advance);
+            _model.SetEasyMode(mode != ArgbGen2ChassisLightingMode.CUSTOM);
             CurrentMode = mode;
             if (IsEasyMode)
             {
@@ -373,9 +373,9 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                 // KeyNotFoundException.
                 switch (data.LightingMode)
                 {
-                    case ArgbGen2ChassisLightingMode.Breathing:
-                    case ArgbGen2ChassisLightingMode.Swirl:
-                    case ArgbGen2ChassisLightingMode.Static:
+                    case ArgbGen2ChassisLightingMode.BREATHING:
+                    case ArgbGen2ChassisLightingMode.SPIRAL:
+                    case ArgbGen2ChassisLightingMode.STATIC:
                     case ArgbGen2ChassisLightingMode.Radar:
                     case ArgbGen2ChassisLightingMode.Sparks:
                     case ArgbGen2ChassisLightingMode.Radiate:
@@ -387,20 +387,20 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                         _lightingDataDictionary[_currentMode].ResetLightingPreview = false;
                         break;
 
-                    case ArgbGen2ChassisLightingMode.AudioPulse:
+                    case ArgbGen2ChassisLightingMode.MUSIC:
                         //update color
                         _lightingDataDictionary[_currentMode].AudioPulse = data.AudioPulse;
                         _lightingDataDictionary[_currentMode].Color = data.Color;
                         _lightingDataDictionary[_currentMode].ResetLightingPreview = false;
                         break;
 
-                    case ArgbGen2ChassisLightingMode.SystemVitals:
+                    case ArgbGen2ChassisLightingMode.SYSTEM_VITALS:
                         _lightingDataDictionary[_currentMode].SystemVitals = data.SystemVitals;
                         _lightingDataDictionary[_currentMode].SystemVitalsPreset = data.SystemVitalsPreset;
                         _lightingDataDictionary[_currentMode].ResetLightingPreview = false;
                         break;
 
-                    case ArgbGen2ChassisLightingMode.Off:
+                    case ArgbGen2ChassisLightingMode.OFF:
                         _lightingDataDictionary[_currentMode].Color = data.Color;
                         _lightingDataDictionary[_currentMode].Brightness = data.Brightness;
                         _lightingDataDictionary[_currentMode].ResetLightingPreview = false;
@@ -409,7 +409,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                     case ArgbGen2ChassisLightingMode.SystemVitalsImpact:
                         break;
 
-                    case ArgbGen2ChassisLightingMode.Advance:
+                    case ArgbGen2ChassisLightingMode.CUSTOM:
                         break;
 
                     default:
@@ -470,15 +470,15 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
         {
             switch (data.SnowballEvent)
             {
-                case SnowballEvent.Identify:
+                case SnowballEvent.IdentifyDevice:
                     _model.IdentifyDevice(data.DeviceID);
                     break;
 
-                case SnowballEvent.Rotate:
+                case SnowballEvent.SetRotate:
                     _model.SetRotate(data);
                     break;
 
-                case SnowballEvent.ChangeToCustomMode:
+                case SnowballEvent.SetDeviceType:
                     _model.SetDeviceType(data);
                     // Reloading is queued on the UI dispatcher because this handler may run on the
                     // publisher's thread. OnNavigatedTo subscribes again, so it is not called from
@@ -562,7 +562,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
         {
             this._lightingType = (LightingType)Enum.Parse(typeof(LightingType), obj);
             // The mode buttons appear only for the per-key (memory) lighting type.
-            ModeButtonVisible = _lightingType == LightingType.PerKey;
+            ModeButtonVisible = _lightingType == LightingType.Memory;
             RequestNavigateToChildRegion(_lightingType);
         }
 
@@ -594,7 +594,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                     _selectedId = gen2DeviceList[0].DeviceID; //ReChange Select Id
                     _regionManager.RequestNavigate("ArticunoLightingModule", "EmptyPageControl");
 
-                    var mode = IsEasyMode ? CurrentMode : ArgbGen2ChassisLightingMode.Advance;
+                    var mode = IsEasyMode ? CurrentMode : ArgbGen2ChassisLightingMode.CUSTOM;
                     _regionManager.RequestNavigate("SnowballPresetRegion", "SnowballChassisLightingControl",
                         new NavigationParameters
                         {
@@ -616,7 +616,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                        });
                 }
             }
-            else if (lightingType == LightingType.PerKey)
+            else if (lightingType == LightingType.Memory)
             {
                 MemoryControlVisibility = Visibility.Visible;
                 SnowballLightingVisibility = Visibility.Collapsed;
@@ -668,7 +668,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                 // Every device starts in Off with a non-arcane data object.
                 _customlightingDataDictionary.Add(dataContext.DeviceID, new SnowballLightingData(false)
                 {
-                    LightingMode = ArgbGen2ChassisLightingMode.Off,
+                    LightingMode = ArgbGen2ChassisLightingMode.OFF,
                 });
             }
         }
@@ -764,7 +764,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
             else
             {
                 // Custom lighting uses the Advance key, which InitLightingData always creates.
-                CurrentMode = ArgbGen2ChassisLightingMode.Advance;
+                CurrentMode = ArgbGen2ChassisLightingMode.CUSTOM;
             }
 
             EventSubscribeHelper.Subscribe(ArgbGen2ChassisLightingModeEvent.Instance, PresetChanged);
@@ -800,7 +800,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
 
         public virtual void OnNavigatedFrom(NavigationContext navigationContext)
         {
-            if (_lightingType == LightingType.PerKey)
+            if (_lightingType == LightingType.Memory)
             {
                 // For per-key, an empty target name is requested for the memory region. For
                 // chassis, both chassis regions are set to the empty page.

@@ -138,6 +138,11 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
             Volcano = SHOW_MODE_PRESET_VOLCANO,
             Jungle = SHOW_MODE_PRESET_JUNGLE,
             Ocean = SHOW_MODE_PRESET_OCEAN,
+            Quake = 8, // value not given by any file; check on hardware
+            Game = 9, // value not given by any file; check on hardware
+            White = 10, // value not given by any file; check on hardware
+            Neon = 11, // value not given by any file; check on hardware
+            None = 12, // value not given by any file; check on hardware
         }
 
         public enum LedRunSpeed

@@ -150,6 +150,15 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor
 			}
 		}
 		/// <summary>
+		/// Raises the preview-change event with the current effect and brush, so the owner
+		/// re-applies the preview (used by 003 after a device change).
+		/// </summary>
+		public void EmitHandler()
+		{
+			this.previewColorChangeEventHandler?.Invoke(_animationEffect, _previewColor);
+		}
+
+		/// <summary>
 		/// _animationEffect is set before the stop so the callbacks report the new effect; the
 		/// index resets so each colour cycle starts from red.
 		/// </summary>

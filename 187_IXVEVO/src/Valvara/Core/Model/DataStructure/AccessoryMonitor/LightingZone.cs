@@ -12,6 +12,16 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor
         Zone2,
         Monitor,
         MonitorRight,
-        MonitorBottom
+        MonitorBottom,
+        // Zones named by the monitor lighting module (003).
+        TopArea,
+        BottomRear,
+        Center,
+        Corner,
+        Front,
+        Back,
+        Icon,
+        Single,
+        ApplyAllZones
     }
 }

@@ -11,5 +11,8 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Enums
         None = -1,
         Bass,
         Treble
+        ,
+        // Audio-pulse mode 200 ArticunoLightingModule names; value follows on.
+        Random // value not given by any file; check on hardware
     };
 }

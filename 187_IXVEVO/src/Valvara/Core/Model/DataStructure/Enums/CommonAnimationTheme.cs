@@ -35,5 +35,31 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Enums
         AirOfFury = 8,
         BlueRose = 9,
         Static = 10,
+        // Themes 200 ArticunoLightingModule names that no other file holds; values follow on.
+        CyberRed, // value not given by any file; check on hardware
+        RedWhite, // value not given by any file; check on hardware
+        Widget, // value not given by any file; check on hardware
+        Lattice, // value not given by any file; check on hardware
+        Stripe, // value not given by any file; check on hardware
+        Bokeh, // value not given by any file; check on hardware
+        Frame, // value not given by any file; check on hardware
+        DEFAULT, // value not given by any file; check on hardware
+        STRONG, // value not given by any file; check on hardware
+        PALE, // value not given by any file; check on hardware
+        VIVID, // value not given by any file; check on hardware
+        COSMIC, // value not given by any file; check on hardware
+        FIRE, // value not given by any file; check on hardware
+        PASTEL, // value not given by any file; check on hardware
+        RAINBOW, // value not given by any file; check on hardware
+        ICE, // value not given by any file; check on hardware
+        ArgbOriginal, // value not given by any file; check on hardware
+        Aurora, // value not given by any file; check on hardware
+        CandyPop, // value not given by any file; check on hardware
+        Afterglow, // value not given by any file; check on hardware
+        GalacticDark, // value not given by any file; check on hardware
+        MeltedMetal, // value not given by any file; check on hardware
+        Breathing, // value not given by any file; check on hardware
+        ColorCycle, // value not given by any file; check on hardware
+        SystemVitals, // value not given by any file; check on hardware
     };
 }

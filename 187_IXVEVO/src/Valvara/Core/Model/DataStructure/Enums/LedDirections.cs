@@ -30,5 +30,8 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Enums
         Outwards = DIRECTION_OUTWARD,
         Right = DIRECTION_LEFT_TO_RIGHT,
         Up = DIRECTION_UP,
+        // Directions 200 ArticunoLightingModule names that no other file holds; values follow on from Tower.
+        Diagonal = 9, // value not given by any file; check on hardware
+        LEFT_TO_RIGHT_RIGHT_TO_LEFT = 10, // value not given by any file; check on hardware
     };
 }

@@ -191,6 +191,13 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             Taranis = 137,
             Spektra_G3 = 138,
             OmenSequencer = 139,
+            // Headsets the audio lab screens (222) name; no entry in AccessoryList.json detects
+            // them yet.
+            PharahV2 = 140,
+            OmenHeadset = 141,
+            HyperXCloudIIIWireless = 142,
+            HyperXCloud2 = 143,
+            OmenBlackhawk5 = 144,
         } 
     }
 }

@@ -136,7 +136,13 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.Events
 
     public class ShowWarningDialogEvent : PubSubEvent { }
 
-    public class SeeAllWallpapersEvent : PubSubEvent<string> { }
+    public class SeeAllWallpapersEvent : PubSubEvent<string>
+    {
+        /// <summary>
+        /// The gallery sections; the payload and the repository queries use the member names.
+        /// </summary>
+        public enum WallpaperSection { COMMUNITY_ARTWORK, FEATURE_COLLECTION, GLOBAL }
+    }
 
     public class BackToWallpaperSectionEvent : PubSubEvent<string> { }
 

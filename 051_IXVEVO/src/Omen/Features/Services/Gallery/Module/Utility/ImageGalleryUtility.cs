@@ -576,7 +576,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.Utility
             {
                 try
                 {
-                    var optimizer = new ImageOptimizer();
+                    var optimizer = new ImageMagick.ImageOptimizer();
                     // Lossless compression rewrites the file in place, so the original bytes at
                     // this path are lost.
                     optimizer.LosslessCompress(imageFile);

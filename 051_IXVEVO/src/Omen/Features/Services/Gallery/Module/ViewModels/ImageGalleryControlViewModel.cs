@@ -152,7 +152,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
         {
             get
             {
-                return _wallpapersCollectionRepository_v1 ?? (_wallpapersCollectionRepository_v1 = new WallpapersCollectionRepository(syncCollections: true, syncPubCollectionOnly: false));
+                return _wallpapersCollectionRepository_v1 ?? (_wallpapersCollectionRepository_v1 = new WallpapersCollectionRepository(true));
             }
         }
 

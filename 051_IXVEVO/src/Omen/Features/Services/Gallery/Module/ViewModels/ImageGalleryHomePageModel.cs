@@ -704,14 +704,14 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
                 {
                     switch (xWallpaper.Section)
                     {
-                        case nameof(IXVEVO.Omen.Features.Services.Gallery.Common.Models.WallpaperSection.COMMUNITY_ARTWORK):
-                            clickWallpaperSection = nameof(IXVEVO.Omen.Features.Services.Gallery.Common.Models.WallpaperSection.COMMUNITY_ARTWORK);
+                        case nameof(SeeAllWallpapersEvent.WallpaperSection.COMMUNITY_ARTWORK):
+                            clickWallpaperSection = nameof(SeeAllWallpapersEvent.WallpaperSection.COMMUNITY_ARTWORK);
                             break;
-                        case nameof(IXVEVO.Omen.Features.Services.Gallery.Common.Models.WallpaperSection.GLOBAL):
-                            clickWallpaperSection = nameof(IXVEVO.Omen.Features.Services.Gallery.Common.Models.WallpaperSection.GLOBAL);
+                        case nameof(SeeAllWallpapersEvent.WallpaperSection.GLOBAL):
+                            clickWallpaperSection = nameof(SeeAllWallpapersEvent.WallpaperSection.GLOBAL);
                             break;
-                        case nameof(IXVEVO.Omen.Features.Services.Gallery.Common.Models.WallpaperSection.FEATURE_COLLECTION):
-                            clickWallpaperSection = nameof(IXVEVO.Omen.Features.Services.Gallery.Common.Models.WallpaperSection.FEATURE_COLLECTION);
+                        case nameof(SeeAllWallpapersEvent.WallpaperSection.FEATURE_COLLECTION):
+                            clickWallpaperSection = nameof(SeeAllWallpapersEvent.WallpaperSection.FEATURE_COLLECTION);
                             break;
                         default:
                             break;

@@ -697,9 +697,10 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
         private async void UpdatePreviewUrl()
         {
             string previewUrl = _wallpaperModel.PreviewUrl;
-            // synthesizeIfNeeded is false, so null here means nothing is cached yet for this URL.
-            var cachedFile = NetworkImageCache.CachedFileName(previewUrl, synthesizeIfNeeded: false);
-            if (cachedFile != null)
+            // No file at the cached name means nothing is cached yet for this URL.
+            var imageCache = CommonServiceLocator.ServiceLocator.Current.GetInstance<IImageCacheService>();
+            var cachedFile = imageCache.GetCachedFileName(previewUrl);
+            if (System.IO.File.Exists(cachedFile))
             {
                 PreviewUrl = cachedFile;
                 return;
@@ -707,7 +708,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
 
             PreviewUrl = _wallpaperModel.ThumbnailUrl;
 
-            if ((await NetworkImageCache.HitAsync(previewUrl))?.Length > 0)
+            if ((await imageCache.DownloadImageAsync(previewUrl))?.Length > 0)
             {
                 PreviewUrl = previewUrl;
             }

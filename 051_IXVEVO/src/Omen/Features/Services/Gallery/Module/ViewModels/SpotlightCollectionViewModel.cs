@@ -320,7 +320,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
                 WallpaperCollectionsTemp.AddRange(ImageGalleryUtility.WallpaperCollectionModelConvertor(
                     result,
                     accessibility.HighContrast,
-                    FromGallerySearch ? RelatedkeywordType.Feature : RelatedkeywordType.Welcome));
+                    FromGallerySearch ? RelatedkeywordType.CollectionName : RelatedkeywordType.None));
             }
             // The game-name view is regrouped after conversion, so the cached list already matches
             // what ApplySortFeaturedCollection would produce.

@@ -78,7 +78,7 @@ namespace IXVEVO.Omen.Features.Services.Launch.Module.ViewModels
         private readonly IPrivacyConfiguration _privacyConfiguration;
         private Visibility _carouselVisibility = Visibility.Collapsed;
         private Visibility _confirmVisibility = Visibility.Collapsed;
-        private WindowSize _currentSize = WindowSize.Maximized;
+        private WindowSize _currentSize = WindowSize.xxlarge;
         private Visibility _errorVisibility = Visibility.Collapsed;
         private Visibility _cloudErrorVisibility = Visibility.Collapsed;
         private Visibility _boostDialogVisibility = Visibility.Collapsed;
@@ -460,7 +460,7 @@ namespace IXVEVO.Omen.Features.Services.Launch.Module.ViewModels
 
             // The offline check must come before the redirection alert. Otherwise an offline user
             // would first confirm the alert and only then be told the cloud game cannot start.
-            if (game.GameNode.Launcher == Core.Model.AppIndexer.Models.Platform.GFN && !IsInternetAvailable())
+            if (game.GameNode.Launcher == Core.Model.AppIndexer.Models.Platform.geforcenow && !IsInternetAvailable())
             {
                 ShowCloudGameOfflineNotification();
                 return;
@@ -468,10 +468,10 @@ namespace IXVEVO.Omen.Features.Services.Launch.Module.ViewModels
 
             // GameBeingLaunched stays set while this dialog is open.
             // HandleGfnRedirectionAlertClosed reads it to continue the launch after OK.
-            if (game.GameNode.Launcher == Core.Model.AppIndexer.Models.Platform.GFN && !_store.ShowGfnRedirectionAlert)
+            if (game.GameNode.Launcher == Core.Model.AppIndexer.Models.Platform.geforcenow && !_store.ShowGfnRedirectionAlert)
             {
                 DialogBackgroundVisibility = Visibility.Visible;
-                _dialogService.ShowDialog("GfnRedirectionAlert", new DialogParameters());
+                _dialogService.ShowDialog("GfnRedirectionAlert", new DialogParameters(), null);
                 return;
             }
 
@@ -554,7 +554,7 @@ namespace IXVEVO.Omen.Features.Services.Launch.Module.ViewModels
                 GetGetGearPanel();
             }
 
-            AddOrUpdateCategorizedList(ListType.MyGear, GearListView, Resources.MyGear);
+            AddOrUpdateCategorizedList(ListType.OmenHomeGear, GearListView, Resources.MyGear);
             // TrySetResult is used because this handler runs on every gear change, and only the
             // first call can complete the task.
             GearListPopulated.TrySetResult(true);
@@ -757,7 +757,7 @@ namespace IXVEVO.Omen.Features.Services.Launch.Module.ViewModels
                 Id = id
             };
 
-            if (id == ListType.MyServices)
+            if (id == ListType.OmenHomeServices)
             {
                 new_list.HeaderVisibility = Visibility.Collapsed;
             }
@@ -924,10 +924,10 @@ namespace IXVEVO.Omen.Features.Services.Launch.Module.ViewModels
                     myServices
                             .Where(service => service.PromotionalCollection?.Count > 0)
                             .ToList());
-                AddOrUpdateCategorizedList(ListType.MyPromotions, PromotionListView, Resources.MyPromotions);
+                AddOrUpdateCategorizedList(ListType.HomePromotions, PromotionListView, Resources.MyPromotions);
             }
 
-            AddEmptyCategorizedList(ListType.Widgets, _widgetRegistry.RegistrationCount, Resources.Text_Widgets);
+            AddEmptyCategorizedList(ListType.OmenHomeWidgets, _widgetRegistry.RegistrationCount, Resources.Text_Widgets);
         }
 
         internal void HandleNullHomepageContentResponse(bool isLoaded)

@@ -18,5 +18,13 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         Pulse,
         Colorful = 11,
         Off,
+        // Effects named by the monitor lighting module (003).
+        Ripple,
+        Wave,
+        WaveColor,
+        Cascade,
+        SimpleReflection,
+        // Effect named by the MegaDrive background (081).
+        Reactive,
     }
 }

@@ -162,5 +162,16 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         X25_II = 151,
         X27_I = 152,
         X27_II = 153,
+        // Products named by the monitor lighting module (003).
+        Crash5 = 154,
+        Crash6 = 155,
+        MegaDrive27 = 156,
+        SpectreDisplay = 157,
+        EmberDisplay = 158,
+        ID2729 = 159,
+        ID3079 = 160,
+        Neptune = 161,
+        Daytona = 162,
+        Omni = 163,
     }
 }

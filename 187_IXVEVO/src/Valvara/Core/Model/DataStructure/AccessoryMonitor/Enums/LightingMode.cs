@@ -16,6 +16,12 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         Color,
         Lighting,
         LightOut,
-        Rainbow
+        Rainbow,
+        // Modes named by the monitor lighting module (003).
+        CustomizedStatic,
+        StaticLighting,
+        Deep,
+        GameResponse,
+        SystemPreview
     }
 }

@@ -49,5 +49,7 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         HDMIHDR500,
         Cozy,
         Filmmaker,
+        // Set by the 042 settings model when the monitor reports 0x2A for its picture mode.
+        Console,
     }
 }

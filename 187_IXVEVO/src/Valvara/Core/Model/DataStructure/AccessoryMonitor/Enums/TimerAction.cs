@@ -9,6 +9,13 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
         Pause,
         Reset,
         AddPeriod,
-        SubtractPeriod
+        SubtractPeriod,
+        // Minute actions of the 042 overlay timer; the model writes the minutes through its own
+        // timer sub-code, not these values.
+        SetMinutes_Preset,
+        SetMinutes_Custom,
+        Add1Min,
+        Add10Min,
+        Add60Min
     }
 }

@@ -1344,7 +1344,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Search
         /// </summary>
         public void AuthorDetailsCommandExecute(AuthorInfoViewModel viewModel)
         {
-            var somelist = AuthorWallpapers.Where(a => a.Author == viewModel.Author).Select(a => ImageGalleryUtility.ConvertToWallpaperViewModel(a, IsUserLoggedIn, a.Section, RelatedkeywordType.None, string.Empty, isAuthor: true)).ToList();
+            var somelist = AuthorWallpapers.Where(a => a.Author == viewModel.Author).Select(a => ImageGalleryUtility.ConvertToWallpaperViewModel(a, IsUserLoggedIn, a.Section, RelatedkeywordType.None, string.Empty)).ToList();
             if (viewModel.LikeCount > 0 && viewModel.WallpapersListTemp != null)
             {
                 foreach (var item in viewModel.WallpapersListTemp)

@@ -271,7 +271,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload
             if (wallpaperUploadLite != null)
             {
                 NavigationParameters navigationParameters = new NavigationParameters();
-                navigationParameters.Add("EDIT_OBJECT", ImageGalleryUtility.CreateGalleryUploadData(wallpaperUploadLite, WallpapersRepo, new Uri(wallpaperUploadLite.GlobalHost)));
+                navigationParameters.Add("EDIT_OBJECT", ImageGalleryUtility.CreateGalleryUploadData(wallpaperUploadLite, WallpapersRepo, new Uri(wallpaperUploadLite.GlobalHost), ImageGalleryStoreUploads.IsUserLoggedIn()));
                 // The id is cleared before navigation, so a later load falls back to My Uploads.
                 ImageGalleryUtility.ResetActionRequiredImageId();
                 TrackLastNavigatedView("EditUpload", navigationParameters);

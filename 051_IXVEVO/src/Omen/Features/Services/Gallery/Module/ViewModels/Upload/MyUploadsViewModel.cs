@@ -420,7 +420,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload
             {
                 Task<List<WallpaperUploads>> apiImages = Task.Run(() =>
                 {
-                    return ImageGalleryUploadUtil.GetAllUserImages();
+                    return ImageGalleryService.GetAllImagesByUser();
                 });
 
                 OnUIThread(() =>
@@ -1182,7 +1182,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload
                         {
                             case PublishingState.PENDING:
                             case PublishingState.MANUAL_APPROVAL_NEEDED:
-                                _analyticsService.TrackEvent(Guid.NewGuid().ToString(), AnalyticsEventCategoryNames.Gallery.ToString(), AnalyticsEventActionNames.DeleteClick.ToString(), WallPaperState.UnderReview.ToString(), 0);
+                                _analyticsService.TrackEvent(Guid.NewGuid().ToString(), AnalyticsEventCategoryNames.Gallery.ToString(), AnalyticsEventActionNames.DeleteClick.ToString(), "UnderReview", 0);
                                 break;
                             case PublishingState.ACTIVE:
                                 _analyticsService.TrackEvent(Guid.NewGuid().ToString(), AnalyticsEventCategoryNames.Gallery.ToString(), AnalyticsEventActionNames.DeleteClick.ToString(), WallPaperState.APPROVED.ToString(), 0);

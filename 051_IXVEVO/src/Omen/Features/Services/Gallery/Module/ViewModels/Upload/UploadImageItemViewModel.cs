@@ -225,7 +225,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload
         /// <summary>
         /// Shown only while the item is both complete and still in the ReadyToUpload state.
         /// </summary>
-        public Visibility ReadyToUploadVisibility => IsReady && CurrentStatus == ImageUploadStatus.ReadyToUpload ? Visibility.Visible : Visibility.Collapsed;
+        public Visibility ReadyToUploadVisibility => IsReady && CurrentStatus == ImageUploadStatus.New ? Visibility.Visible : Visibility.Collapsed;
 
         public BitmapImage CurrentImage
         {

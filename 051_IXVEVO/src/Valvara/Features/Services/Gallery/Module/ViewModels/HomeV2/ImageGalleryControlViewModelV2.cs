@@ -407,7 +407,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.HomeV2
 			ImageGalleryLastUpdatedUtil.UpdateGalleryCacheFromUI(IsUserLoggedIn);
 			// Sends an empty message on load. The receiver on this pipe takes it as a signal,
 			// since no payload is carried.
-			_pipeClientGalleryNewWallpaperCount = new SecurePipeClient("IXVEVO.Omen.Foreground.ValvaraPublishedNewWallpaperCount", isWaitToSend: false, null);
+			_pipeClientGalleryNewWallpaperCount = new SecurePipeClient("IXVEVO.Omen.Foreground.ValvaraPublishedNewWallpaperCount", false, null);
 			_pipeClientGalleryNewWallpaperCount.SendMsgAsync(new object());
 			ContentControlZIndex = 1;
 			LoadViewInControl();
@@ -1545,7 +1545,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.HomeV2
 			{
 				if (!localWallpapers.Any((WallpaperViewModel x) => x.ID == latestWallpapersItr.ID))
 				{
-					localWallpapers.Add(ImageGalleryUtility.ConvertToWallpaperViewModel(latestWallpapersItr, IsUserLoggedIn, collectionName, RelatedkeywordType.None, "", isSorted: true));
+					localWallpapers.Add(ImageGalleryUtility.ConvertToWallpaperViewModel(latestWallpapersItr, IsUserLoggedIn, collectionName, RelatedkeywordType.None, ""));
 				}
 			}
 			// ToList snapshots the collection so it can be modified inside the loop without
@@ -1556,7 +1556,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.HomeV2
 				localWallpapers.Remove(localWallpapersItr);
 				if (wallpaper != null)
 				{
-					localWallpapers.Add(ImageGalleryUtility.ConvertToWallpaperViewModel(wallpaper, IsUserLoggedIn, collectionName, RelatedkeywordType.None, "", isSorted: true));
+					localWallpapers.Add(ImageGalleryUtility.ConvertToWallpaperViewModel(wallpaper, IsUserLoggedIn, collectionName, RelatedkeywordType.None, ""));
 				}
 			}
 		}

@@ -627,7 +627,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.HomeV2
             ClearFeaturedCollections(true);
             // Sort direction follows the store's featured-collection setting. The background
             // loader always sorts descending.
-            WallpapperColMetadata = WallpapersCollectionRepository.GetXWallpaperCollections("UpdatedAt", ImgGalleryStore.FeaturedCollectionSortOrder == SortOrderType.DESC ? Wallpaper.SORT_DESC : Wallpaper.SORT_ASC, _rowItemsCount);
+            WallpapperColMetadata = WallpapersCollectionRepository.GetXWallpaperCollections("UpdatedAt", ImgGalleryStore.FeaturedCollectionSortOrder == (int)Common.ImageGallerySortUtils.FeaturedCollectionsSortOrder.DESC ? Wallpaper.SORT_DESC : Wallpaper.SORT_ASC, _rowItemsCount);
 
             if (WallpapperColMetadata != null && WallpapperColMetadata.Count > 0)
             {
