@@ -123,6 +123,14 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
             SendTrackViewEvent(Core.UI.Common.Consts.AccessoryGA.GaConstants.AccessoryMonitorPictureModuleNameView);
         }
 
+#if OTHER_VERSION_124
+        // Another version's copy (CheckPictureStatus exists in no part); built from V2.3.
+        public override async Task DoRetryNavigatedTo()
+        {
+            await this.CheckPictureStatus();
+        }
+#endif
+
         private bool _enhanceSliderVisible;
         public bool EnhanceSliderVisible
         {
@@ -138,6 +146,44 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
         {
             get { return _modeMenuClickCommand ?? (_modeMenuClickCommand = new DelegateCommand<string>(async x => { await this.ModeMenuClick(x); })); }
         }
+
+#if OTHER_VERSION_124
+        // Another version's copy (DSM/OSD helpers of that version); built from V2.4.
+        protected async Task CommonButtonClick(object obj)
+        {
+            // Only bool arguments do anything. True resets the picture settings and false opens
+            // the system display settings.
+            if (obj is bool valueBool)
+            {
+                this.LogInfo($"SetCommonControl CommonButton valueBool: {valueBool}.");
+                if (valueBool)
+                {
+                    // The button context is replaced before the on-screen menu check, so it is
+                    // replaced even when the reset is cancelled.
+                    SetProperty(ref _commonButtonDataContext, new CommonActionButtonViewModel(CommonButtonClick, true), nameof(CommonButtonDataContext));
+
+                    if (this.CheckIsOSDOpen(null, OSDOpenWarningType.Exit))
+                        return;
+
+                    // Local control state is cleared before the monitor is switched to Reset. The
+                    // detail, slider and custom panels are then set to the normal layout.
+                    this.ResetPictureControlStatus();
+                    await this.SwitchPictureControlMode(PictureModes.Reset);
+                    this.ShowNormalDetail = true;
+                    this.EnhanceSliderVisible = false;
+                    this.CustomSettingsVisible = false;
+                }
+                else
+                {
+                    // The new context is disabled before the display settings open, which blocks
+                    // repeated clicks from this button.
+                    SetProperty(ref _commonButtonDataContext, new CommonActionButtonViewModel(CommonButtonClick, true, true), nameof(CommonButtonDataContext));
+                    this.CommonButtonDataContext.CommonActionButtonIsEnabled = false;
+                    this.LaunchDisplaySettings();
+                }
+            }
+        }
+#endif
 
         private DelegateCommand<string> _commonButtonCommand;
 
@@ -320,5 +366,21 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
         {
             await DoRetryDeviceSelectionChanged();
         }
+
+#if OTHER_VERSION_124
+        // Another version's copy (DSMInterface exists in no part); built from V2.8.
+        protected override async void DeviceChanged(DeviceChangeEventObject obj)
+        {
+            // OSD Open Or Close
+            await this.CheckOsdOpenAndSwitchToNormalMode();
+            // If the on-screen menu is still open after switching to normal mode, the connected
+            // devices are not refreshed.
+            if (DSMInterface.IsOSDOpen(this._model))
+            {
+                return;
+            }
+            await this.GetConnectingDevices();
+        }
+#endif
     }
 }

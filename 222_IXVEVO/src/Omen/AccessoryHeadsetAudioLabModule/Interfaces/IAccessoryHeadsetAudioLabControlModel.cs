@@ -5,6 +5,7 @@ using Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.Structures;
 using IXVEVO.Omen.AccessoryHeadsetAudioLabModule.AudioControlLib;
 using IXVEVO.Omen.AccessoryHeadsetAudioLabModule.Enums;
 using IXVEVO.Omen.Core.Model.DataStructure.Modules.AudioDevice.Structs;
+using IXVEVO.Omen.AccessoryMonitorAudioModule.Enums;
 
 namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.Interfaces
 {

@@ -15,6 +15,7 @@ using IXVEVO.Omen.Core.Common.Storage;
 using IXVEVO.Omen.Core.Model.DataStructure.Modules.AudioDevice.Structs;
 using IXVEVO.Omen.Core.UI.Common.Models.AudioDevice;
 using Newtonsoft.Json;
+using IXVEVO.Omen.AccessoryMonitorAudioModule.Enums;
 
 namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.Models
 {

@@ -36,6 +36,7 @@ using IXVEVO.Omen.Core.Model.DataStructure.Modules.AudioDevice.Structs;
 using System.Windows.Controls.Primitives;
 using IXVEVO.Omen.Core.Model.Device;
 using IXVEVO.Omen.Core.Model.Device.Models;
+using IXVEVO.Omen.AccessoryMonitorAudioModule.Enums;
 
 namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
 {

@@ -9,6 +9,7 @@ using Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.Enums;
 using Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.Structures;
 using System.Collections.ObjectModel;
 using System.Windows;
+using IXVEVO.Omen.AccessoryMonitorAudioModule.Enums;
 
 namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
 {

@@ -26,6 +26,7 @@ using Prism.Mvvm;
 using Prism.Regions;
 using MenuItem = IXVEVO.Omen.Core.UI.Common.Models.MenuItem;
 using CommonResources = IXVEVO.Omen.Core.UI.Common.Properties.Resources;
+using IXVEVO.Omen.AccessoryMonitorAudioModule.Enums;
 
 namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
 {
