@@ -97,7 +97,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
                     }
                     _ = Task.Run(() =>
                     {
-                        _model.SetRuntimeStatus(value);
+                        _model.SetTimerStatus(value);
                     });
                 }
                 SetProperty(ref _gameTimerSwitch, value);

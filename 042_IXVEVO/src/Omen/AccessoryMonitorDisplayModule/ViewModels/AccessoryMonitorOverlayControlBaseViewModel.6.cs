@@ -54,7 +54,9 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
                 ////Reset Monitor Configuration
                 _appliedDataInfo = _defaultConfiguration.Clone() as OverlayDataInfo;
 
-                dynamic isCheckConfictionSuccess = await _model.ResetMonitorConfiguration();
+                // The overlay models' ResetMonitorConfiguration returns a plain Task; finishing without an exception counts as success.
+                await _model.ResetMonitorConfiguration();
+                dynamic isCheckConfictionSuccess = true;
 
                 // The timer is changed only after the monitor reset reports success; on failure
                 // the loading indicator is still cleared below.
@@ -70,11 +72,14 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
 
                 ShowCommonButton();
                 LoadingStyleChange(isLoading: false);
+#if OTHER_VERSION_042 // RefreshTimerSwitcherVisibility exists in no file
                 RefreshTimerSwitcherVisibility();
+#endif
             }
             SendCustomGAEvent(objButton);
         }
 
+#if OTHER_VERSION_042 // newer version, called by nothing: needs _model.Model, RefreshTimerSwitcherInfo, RefreshTimerSwitcherVisibility, which no file holds; the GameTimerSwitch setter is the built path
         private void OnTimerSwitchStateChanged(OnOffSwitch value)
         {
             if (_model.Model == null)
@@ -100,5 +105,6 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             RefreshTimerSwitcherInfo(_appliedDataInfo);
             RefreshTimerSwitcherVisibility();
         }
+#endif
     }
 }

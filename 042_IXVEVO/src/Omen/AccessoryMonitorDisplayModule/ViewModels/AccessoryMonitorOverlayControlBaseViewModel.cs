@@ -167,7 +167,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
                         _ = Task.Run(async () =>
                         {
                             await Task.Delay(100);
-                            await SendReportToVic(false);
+                            await _model.SetFPSCounterStatus(value);
                         });
                     }
                 }

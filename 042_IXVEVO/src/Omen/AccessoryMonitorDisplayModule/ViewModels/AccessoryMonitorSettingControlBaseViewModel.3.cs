@@ -28,7 +28,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             {
                 // The refresh is queued on the UI dispatcher so it can touch bound properties.
                 // BeginInvoke does not wait for it to finish.
-                Application.Current.Dispatcher.BeginInvoke(new Action(async () => { await RefreshModel(); }));
+                Application.Current.Dispatcher.BeginInvoke(new Action(async () => { await DoRetryNavigatedTo(); }));
             }
         }
 
@@ -146,9 +146,10 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             AdaptiveSyncSwitch = IsCheckedAdaptiveSync ? OnOffSwitch.On : OnOffSwitch.Off;
             // This is fire-and-forget on the thread pool, so the checkbox handler returns at once.
             // Any exception inside is not observed here.
-            Task.Run(async () => { await AdaptiveSyncValueChanged(null); });
+            Task.Run(async () => { await CommonSettingChanged(null); });
         }
 
+#if OTHER_VERSION_042 // newer version: needs AdaptiveSyncSetting, ErrorCode and a SetAdaptiveSync result, which no file holds; built sibling: CommonSettingChanged (Valvara/.../AccessoryMonitorSettingControlBaseViewModel.cs)
         private async Task AdaptiveSyncValueChanged(RoutedPropertyChangedEventArgs<double>? obj)
         {
             this.LogInfo($"----------[SETTING] AdaptiveSyncValueChanged----------");
@@ -194,6 +195,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
                 RefreshSetting(_appliedDataInfo);
             }
         }
+#endif
 
         protected async override void DeviceSelectionChanged(ComboBoxMenuItem obj)
         {
@@ -208,10 +210,14 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             await DoRetryDeviceSelectionChanged(obj);
         }
 
+#if OTHER_VERSION_042 // newer version: RefreshModel exists in no file; built sibling: DoRetryDeviceSelectionChanged() in .7.cs
         public async override Task DoRetryDeviceSelectionChanged(ComboBoxMenuItem obj)
         {
             RefreshModel();
         }
+#else
+        public override Task DoRetryDeviceSelectionChanged(ComboBoxMenuItem obj) => DoRetryDeviceSelectionChanged();
+#endif
 
         protected override void ReceivedHDRStatusEvent(Dictionary<IntPtr, OnOffSwitch> dictionary)
         {
@@ -219,6 +225,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             SetFeatureStatus();
         }
 
+#if OTHER_VERSION_042 // newer version: needs Result<DisplayInfo>, ErrorCode, FeatureLimitation, which no file holds; built sibling: FeatureLimitationCheck(bool onlyForFreq = false) in .5.cs
         protected virtual async Task FeatureLimitationCheck(bool isProfile)
         {
             this.LogInfo($"----------[SETTING] FeatureLimitationCheck {isProfile}----------");
@@ -264,7 +271,9 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
 
             }
         }
+#endif
 
+#if OTHER_VERSION_042 // newer version: needs Result<DisplayInfo>, ErrorCode, Messages, Constants.AccessoryType, which no file holds; built sibling: HandleItemClick in .9.cs (RenameInputsSelectedChangeCommand)
         private async Task RenameInputsChanged(ComboBoxMenuItem obj)
         {
             // The IsDefined check rejects integer values cast to the enum that have no named
@@ -336,6 +345,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
                 RenameInput.MenuSelectedItem.MenuHeaderText = hdmiInfo.HDMI_CustomName;
             }
         }
+#endif
 
         private void SaveDataToProfile(bool refreshCommonButton, bool showProfilePublish = false)
         {

@@ -45,7 +45,9 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             // already applied to the values being shown.
             RefreshSetting(_appliedDataInfo);
             ShowCommonButton();
+#if OTHER_VERSION_042 // ShowFactory exists in no file
             this.ShowFactory(null);
+#endif
 
             // The loading state stays on until feature status is set; an exception before this
             // point leaves it on.

@@ -21,7 +21,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
         /// Runs on every device-change event. As an async void handler, exceptions from the awaited
         /// calls are not returned to the event source.
         /// </summary>
-        private async void DeviceChanged(DeviceChangeEventObject obj)
+        protected override async void DeviceChanged(DeviceChangeEventObject obj)
         {
             this.LogInfo($"----------[SETTING] DeviceChanged----------");
             if (obj.Type != DeviceType.Display ||
@@ -30,7 +30,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
                 this.LogInfo($"Not a display device or not found attached");
                 return;
             }
-            HandleDeviceSetDataChanged(obj);
+            base.DeviceChanged(obj);
 
             // Settings are reloaded and limits rechecked only while the page is active, but
             // feature status is always updated.
@@ -58,7 +58,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             if (HDREnable != null)
             {
                 // Intensity needs HDR off, plus MPRT unavailable or set to None.
-                IntensityEnable = (!MPRTEnable || MPRTValue == MonitorEnums.MPRTLevel.None) && HDREnable.Value == false;
+                IntensityEnable = (!MPRTEnable || MPRTValue == MonitorEnums.MPRTLevel.Off) && HDREnable.Value == false;
 
                 HDRBlockEnable = !HDREnable.Value;
             }

@@ -165,7 +165,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
         }
 
         private DelegateCommand<RoutedPropertyChangedEventArgs<double>> _adaptiveSyncCommand;
-        public DelegateCommand<RoutedPropertyChangedEventArgs<double>> AdaptiveSyncCommand => _adaptiveSyncCommand ?? (_adaptiveSyncCommand = new DelegateCommand<RoutedPropertyChangedEventArgs<double>>(async x => { await AdaptiveSyncValueChanged(x); }));
+        public DelegateCommand<RoutedPropertyChangedEventArgs<double>> AdaptiveSyncCommand => _adaptiveSyncCommand ?? (_adaptiveSyncCommand = new DelegateCommand<RoutedPropertyChangedEventArgs<double>>(async x => { await CommonSettingChanged(x); }));
 
         /// <summary>
         /// Blur-reduction level. On a user change the profile is saved first, then the level is
@@ -188,7 +188,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
                     // async call from resuming on a blocked UI context.
                     Task.Run(async () =>
                     {
-                        bool result = await _model.SetKeepTwitchTechnology(value);
+                        await _model.SetMPRT(value);
                     }).Wait();
                 }
 
@@ -351,6 +351,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             SendTrackViewEvent(GaConstants.AccessoryMonitorSettingsModuleNameView);
         }
 
+#if OTHER_VERSION_042 // newer version: needs SettingViewModelInit, InitComboBox, Core.Model.DataStructure.Accessory.*, which no file holds; built sibling: DoRetryNavigatedTo(NavigationContext) in .4.cs
         /// <summary>
         /// Rereads every setting from the display into the page. It relies on SettingViewModelInit
         /// setting _isRefreshing, so the setters below do not write back to the display or profile.
@@ -447,5 +448,8 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             _isRefreshing = false;
             this.LogInfo($"##### -- DoRetryNavigatedTo Done -- #####");
         }
+#else
+        public override Task DoRetryNavigatedTo() => DoRetryNavigatedTo(null);
+#endif
     }
 }

@@ -122,6 +122,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             base.ReceiveMessage(msg);
         }
 
+#if OTHER_VERSION_042 // newer version, called by nothing: needs _mode, OverlaySetting, DisplayProduct_SetOverlayConfiguration, CommonButtonVisible, ActionButtonType, which no file holds; built siblings: GoDefaultButtonClickAsync (.6.cs) and crosshairStyle_CheckChanged (.7.cs)
         private async Task CommonButtonClick(object obj)
         {
             // Only a false flag counts as cancel. In the game modes, cancel reloads the applied
@@ -150,5 +151,6 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
                 CommonButtonVisible = ActionButtonType.APPLY_CANCEL;
             }
         }
+#endif
     }
 }

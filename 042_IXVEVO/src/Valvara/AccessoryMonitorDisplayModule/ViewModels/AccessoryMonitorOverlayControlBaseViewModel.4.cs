@@ -66,7 +66,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             // save that follow run after it.
             Task.Run(async () =>
             {
-                AccessoryDisplayHelper.Instance.ResetCrosshair(this._model);
+                await CreateCrosshairPositionAction(position_X, position_Y)();
             }).Wait();
             if (this._model.DynamicCrosshairSupport && this.DynamicCrosshairEnabled)
             {

@@ -8,6 +8,8 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums
     {
         None = 0,
         TopLeft = 1,
+        // Between TopLeft and TopRight (Ewok's reset position); value not given by any file; check on hardware
+        North = 2,
         TopRight = 3,
         BottomLeft = 4,
         // Between BottomLeft and BottomRight (JawaDisplayModule's default counter position).
