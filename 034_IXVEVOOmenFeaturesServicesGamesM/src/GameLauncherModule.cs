@@ -1,20 +1,11 @@
-using IXVEVO.Omen.Core.Analytics.Interface;
 using IXVEVO.Omen.Core.Common.Extensions;
-using IXVEVO.Omen.Core.Model.ApplicationManager;
 using IXVEVO.Omen.Core.Model.Device.Models;
-using IXVEVO.Omen.Core.Model.Help;
-using IXVEVO.Omen.Core.Model.ResourcesManager;
-using IXVEVO.Omen.Core.Model.ResourcesManager.Interface;
-using IXVEVO.Omen.Features.Services.Games.Module.Common;
-using IXVEVO.UnifiedLogin.UI.Controls;
 using Prism.Container.Extensions;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
 using IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums;
-using IModuleInitializable = IXVEVO.Omen.Core.Analytics.Interface.IModuleInitializable;
 using MyGamesViewV2 = IXVEVO.Omen.Features.Services.Games.Module.Views.GameLauncherControl;
-using GameBoostSettingsViewV2 = IXVEVO.Omen.Features.Services.Games.Module.Views.GameLaunchSettingsControl;
 using IXVEVO.Omen.Core.Common;
 
 namespace IXVEVO.Omen.Features.Services.Games.Module
@@ -37,7 +28,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module
                 this.LogInfo("Device Model is an Omen", nameof(OnInitialized)); 
                 regionManager.RegisterViewWithRegion(FeatureRegion, typeof(MyGamesViewV2));
 
-                if (DeviceModel.Instance.GetDevice() == DeviceType.Palata)
+                if (DeviceModel.Instance.GetDevice() == DeviceType.DRX)
                 {
                     this.LogInfo("Adding MiniFeatureRegion", nameof(OnInitialized));
                     // The same view type is registered for both regions. Each region therefore

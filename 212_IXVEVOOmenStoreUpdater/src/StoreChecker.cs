@@ -16,7 +16,10 @@ namespace IXVEVO.Omen.StoreUpdater
         NoUpdateNeeded,
         Error,
         Timeout,
-        Exception
+        Exception,
+        // Update in progress: the foreground shell leaves these alone, as it does Error.
+        Downloading,
+        Installing
     }
 
 

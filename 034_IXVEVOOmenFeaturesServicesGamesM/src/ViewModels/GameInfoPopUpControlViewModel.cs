@@ -15,7 +15,6 @@ using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.Core.Utilities.Extensions;
 using IXVEVO.Omen.Core.Utilities.RegistryProvider;
 using IXVEVO.Omen.Core.Utilities.Settings;
-using IXVEVO.Omen.Core.Utilities.Events;
 using IXVEVO.Omen.Features.Services.Games.Common.Api;
 using IXVEVO.Omen.Features.Services.Games.Common.Events;
 using IXVEVO.Omen.Features.Services.Games.Common.GameList;
@@ -29,8 +28,6 @@ using IXVEVO.Omen.Features.Services.Games.Module.Models;
 using IXVEVO.Omen.Features.Services.Games.Module.Properties;
 using IXVEVO.Omen.Features.Services.Games.Module.Utilities;
 using IXVEVO.Omen.Features.Services.Homepage.Prime.Module.Utilities;
-using IXVEVO.Omen.Shared.UI.Models.Utilities;
-using IXVEVO.Omen.Shared.UI.Utilities;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Services.Dialogs;
@@ -860,7 +857,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
         private void UndoOmenAISettingsCommandExecute(FrameworkElement frameworkElement)
         {
             // Sends 0 when no AI config date exists.
-            GameLauncherAnalytics.TrackAiUndoButtonClicked(SelectedGameTile.GameNode.GetMetaDataId(), LastAIConfigUpdateDate.HasValue ? LastAIConfigUpdateDate.Value.GetEpochMilliseconds() : 0);
+            GameLauncherAnalytics.TrackAiUndoButtonClicked(SelectedGameTile.GameNode.GetMetaDataId(), LastAIConfigUpdateDate.HasValue ? new DateTimeOffset(LastAIConfigUpdateDate.Value).ToUnixTimeMilliseconds() : 0);
             // Keeps the element so the reply arriving later through the background pipe can anchor
             // its announcement.
             _undoAnnouncementAnchorParent = frameworkElement;
@@ -923,7 +920,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
                                                     GameLauncherStatics.OmenAIUndo,
                                                     uiElementToAnchorAnnouncement!,
                                                     announcementMessage,
-                                                    AnnouncementDialogPosition.RightCenter,
+                                                    AnnouncementDialogPosition.RightMiddle,
                                                     new Point(0, 145));
         }
     }

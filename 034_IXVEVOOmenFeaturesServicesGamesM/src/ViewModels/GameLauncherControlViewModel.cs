@@ -26,7 +26,6 @@ using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Logger;
 using IXVEVO.Omen.Core.Model.AppIndexer;
 using IXVEVO.Omen.Core.Model.AppIndexer.GooglePlayGamesLibrary;
-using IXVEVO.Omen.Core.Model.AppIndexer.Interfaces;
 using IXVEVO.Omen.Core.Model.AppIndexer.Models;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.UI.Common;
@@ -70,6 +69,10 @@ using Prism.Events;
 using Prism.Regions;
 using Prism.Services.Dialogs;
 using ButtonResult = Prism.Services.Dialogs.ButtonResult;
+using SortKey = IXVEVO.Omen.Features.Services.Games.Module.Models.SortKey;
+using Platform = IXVEVO.Omen.Core.Model.AppIndexer.Models.Platform;
+using Networking = IXVEVO.Omen.Core.Utilities.Networking;
+using ServerStack = IXVEVO.Omen.Core.Utilities.ServerStack;
 using IDialogService = Prism.Services.Dialogs.IDialogService;
 
 namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
@@ -523,7 +526,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
             GameLauncherAnalytics.PlatformLinkButtonClicked();
             var sharedSettingsDialogParametersProvider = new SharedSettingsDialogParametersProvider(FeatureToggle);
 
-            DialogService.ShowDialog("SettingsDialog", sharedSettingsDialogParametersProvider.GetSharedSettingsDialogParameters(SharedSettingsConstants.PlatformLinkingLabel));
+            DialogService.ShowDialog("SettingsDialog", sharedSettingsDialogParametersProvider.GetSharedSettingsDialogParameters(SharedSettingsConstants.PlatformLinkingLabel), null);
         }
 
         private void LoadMoreItemsExecute(ScrollChangedEventArgs e)
@@ -1093,7 +1096,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
         {
             DialogBackgroundVisibility = Visibility.Visible;
             OmenAINotificationVisibility = Visibility.Visible;
-            CommonUiAnalytics.DialogAnalytics.DialogScreenViewHit(GamesCommonLibStatics.MyGamesModule, GameLauncherStatics.OmenAINotificationAlert);
+            Core.UI.Common.CommonUiAnalytics.DialogAnalytics.DialogScreenViewHit(GamesCommonLibStatics.MyGamesModule, GameLauncherStatics.OmenAINotificationAlert);
         }
         
         private void OmenAIGlobalToggleExecute(FrameworkElement frameworkElement)
@@ -1125,7 +1128,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
                         GameLauncherStatics.OmenAIToggle,
                         frameworkElement,
                         Resources.OmenAIToggleMessageWhenGamesAvailable,
-                        AnnouncementDialogPosition.Left,
+                        AnnouncementDialogPosition.LeftMiddle,
                         new Point(0 , 10));
                 }
             }
@@ -1383,14 +1386,14 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
         private void OnGooglePlayGamesLaunchEvent()
         {
             DialogBackgroundVisibility = Visibility.Visible;
-            DialogService.ShowDialog("GPGRedirectionAlert", new DialogParameters());
+            DialogService.ShowDialog("GPGRedirectionAlert", new DialogParameters(), null);
         }
 
         private void OnNotificationSettingsChanged(ObservableCollection<NotificationSettings> settings)
         {
             foreach (var setting in settings)
             {
-                if (setting.Category != NotificationCategory.Marketing.ToString()) continue;
+                if (setting.Category != NotificationCategory.ALERTS_AND_EVENTS.ToString()) continue;
                 // Only the Marketing category matters. If it already matches the current state,
                 // the loop stops without refreshing.
                 if (setting.EnableNotification == IsRecentlyAddedNotificationsEnabled) break;
@@ -2373,7 +2376,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
         private void OnLocationIsDRX2ndDisplay(ShellAppearanceEnum shellAppearance)
         {
             this.LogTrace("");
-            _isRegularScreen = shellAppearance == ShellAppearanceEnum.General;
+            _isRegularScreen = shellAppearance == ShellAppearanceEnum.Regular;
         }
 
         private void OnNetworkStatusChanged()
@@ -2479,7 +2482,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
             if (TopGooglePlayGames.Count > 0)
             {
                 var googlePlayClient = TopGooglePlayGames.FirstOrDefault(x =>
-                    x.GameData.GameTitle == Constants.GooglePlayGamesClient);
+                    x.GameData.GameTitle == Core.Utilities.Constants.GooglePlayGamesClient);
 
                 if (googlePlayClient != null)
                 {
@@ -2674,7 +2677,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
 
             // The tutorial is published only when the setting could be read, is false, and the
             // tutorial feature is on.
-            if (OmenCommandCenterSettingsProvider.TryGetValueFromSettings(Constants.MYGAMES_TUTORIAL_SHOWED, out bool iSMyGamesTutorialShowed, false) &&
+            if (OmenCommandCenterSettingsProvider.TryGetValueFromSettings(Core.Utilities.Constants.MYGAMES_TUTORIAL_SHOWED, out bool iSMyGamesTutorialShowed, false) &&
                 !iSMyGamesTutorialShowed && FeatureToggle.ShouldEnableMyGamesTutorialsFeature())
             {
                 EventAggregator.GetEvent<TutorialShowEvent>().Publish(CommonTutorialEnum.MyGames);
@@ -3272,7 +3275,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
                 this.LogTrace("");
                 BoostNotificationDialogVisibility = Visibility.Collapsed;
                 DialogBackgroundVisibility = Visibility.Visible;
-                DialogService.ShowDialog("GfnRedirectionAlert", new DialogParameters());
+                DialogService.ShowDialog("GfnRedirectionAlert", new DialogParameters(), null);
             }
         }
 
@@ -3310,7 +3313,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
                 { GameLauncherStatics.GFNValuePropWebViewUserActionParameter, valuePropUserAction }
             };
 
-            DialogService.ShowDialog("GFNValueProp", parameters);
+            DialogService.ShowDialog("GFNValueProp", parameters, null);
         }
 
         private void SyncGameCollection(MyGame myGame, ObservableCollection<MyGame> gameCollection)
@@ -3497,8 +3500,8 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
 
                 // The registry holds a day count, not a date. The date is rebuilt by going back
                 // that many days from today. For example, 100 gives a date 100 days ago.
-                var bornOnDate = DateTime.Today - new TimeSpan(daysSinceBornOnDate, 0, 0, 0);
-                return IsBornOnDateEligible(bornOnDate, bannerDates);
+                var bornOnDateFromRegistry = DateTime.Today - new TimeSpan(daysSinceBornOnDate, 0, 0, 0);
+                return IsBornOnDateEligible(bornOnDateFromRegistry, bannerDates);
             }
 
             // Fallback source. The returned string must be exactly yyyyMMdd under the invariant

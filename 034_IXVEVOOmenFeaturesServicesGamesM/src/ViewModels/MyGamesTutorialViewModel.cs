@@ -77,7 +77,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
         {
             // The tutorial is marked as shown when it starts, so closing it early still counts as
             // shown.
-            OmenCommandCenterSettingsProvider.TrySetValueToSettings(Constants.MYGAMES_TUTORIAL_SHOWED, true);
+            OmenCommandCenterSettingsProvider.TrySetValueToSettings(Core.Utilities.Constants.MYGAMES_TUTORIAL_SHOWED, true);
             // Scales the 6 px offset to the UI scale, so a scale of 1.5 gives 9 px.
             TutorialOffset = TutorialScaleEvent.TutorialScaleValue * _tutorialOffsetPixels;
 
@@ -203,7 +203,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
         internal void ExitTutorial()
         {
             IsTutorialOpen = false;
-            OmenCommandCenterSettingsProvider.TrySetValueToSettings(Constants.MYGAMES_TUTORIAL_SHOWED, true);
+            OmenCommandCenterSettingsProvider.TrySetValueToSettings(Core.Utilities.Constants.MYGAMES_TUTORIAL_SHOWED, true);
             _eventAggregator.GetEvent<TutorialCompletedEvent>().Publish();
         }
     }

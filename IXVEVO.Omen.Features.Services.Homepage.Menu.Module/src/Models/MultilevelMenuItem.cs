@@ -19,5 +19,10 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models
         }
 
         public ObservableCollection<IMenuItem> SecondLevelMenuCollection { get; } = new ObservableCollection<IMenuItem>();
+
+        /// <summary>
+        /// The promotions of a service entry; null or empty when the service has none.
+        /// </summary>
+        public ObservableCollection<IMenuItem> PromotionalCollection { get; set; }
     }
 }

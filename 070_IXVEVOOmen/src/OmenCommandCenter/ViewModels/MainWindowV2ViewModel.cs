@@ -59,6 +59,9 @@ using OnboardingButtonType = IXVEVO.Omen.Onboarding.Privacy.Enums.OnboardingButt
 using NotificationCommonLib.Repository;
 using NotificationCommonLib.Utility;
 using IXVEVO.UnifiedLogin.Storage;
+using Networking = IXVEVO.Omen.Core.Utilities.Networking;
+using ShowGallerySearchBarEvent = IXVEVO.Omen.Features.Services.Gallery.Module.Events.ShowGallerySearchBarEvent;
+using UnifiedAppServiceAccountUpdateEvent = IXVEVO.UnifiedLogin.Events.Internal.UnifiedAppServiceAccountUpdateEvent;
 
 namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
 {
@@ -173,8 +176,8 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
         private Visibility _rewardsBannerVisibility = Visibility.Collapsed;
         private bool _openMenuVisibility = true;
         private double _windowScale = 1d;
-        private WindowSize _currentSize = WindowSize.Med;
-        private WindowSize _layoutSize = WindowSize.Med;
+        private WindowSize _currentSize = WindowSize.medium;
+        private WindowSize _layoutSize = WindowSize.medium;
         private double _featureRegionSpan = 2d;
 
         #region Constructors
@@ -264,7 +267,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
             {
                 OmenPubSubEventBase<OCCLoginSelectedEvent, string>.Instance.Subscribe(HandleLoginRequest, ThreadOption.UIThread);
             }, nameof(OCCLoginSelectedEvent));
-            Analytics.CurrentView = "/HomePage";
+            AnalyticsLocator.AnalyticsService.CurrentView = "/HomePage";
             ShellAppearanceChangedEvent.Instance.Subscribe(OnLocationIsDRX2ndDisplay);
             OmenPubSubEventBase<InsertAccessoryFeatureEvent, IXVEVO.Omen.Core.Model.Device.Models.AccessoryEnums.AccessoryType>.Instance.Subscribe(OnInsertAccessoryFeature);
             ShowPrivacyEvent.Instance.Subscribe(ShowPrivacyExecute);
@@ -482,7 +485,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
         internal virtual void SetAnalyticsOptIn(bool optIn)
         {
             this.LogInfo($"{nameof(MainWindowV2ViewModel)} {nameof(SetAnalyticsOptIn)}: Setting OptIn to: {optIn}");
-            Analytics.AnalyticsOptIn(optIn);
+            AnalyticsLocator.AnalyticsService.AnalyticsOptIn(optIn);
         }
 
         /// <summary>
@@ -546,7 +549,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
             {
                 if (_notificationSettingsRepository == null)
                 {
-                    _notificationSettingsRepository = new NotificationSettingsRepository();
+                    _notificationSettingsRepository = new NotificationSettingsRepository(false);
                 }
                 return _notificationSettingsRepository;
             }
@@ -814,12 +817,12 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
             // independent of the layout bands in SendLayoutSize. Menu flags are reset only when
             // the Large/Small class flips, so a resize within one class keeps a menu the user
             // opened or closed.
-            WindowSize currentSize = ActualWidth >= MENU_VISIBILITY_BREAKPOINT ? WindowSize.Large : WindowSize.Small;
+            WindowSize currentSize = ActualWidth >= MENU_VISIBILITY_BREAKPOINT ? WindowSize.large : WindowSize.small;
             if (CurrentSize != currentSize)
             {
                 CurrentSize = currentSize;
-                LeftMenuVisibility = currentSize == WindowSize.Large;
-                OpenMenuVisibility = currentSize != WindowSize.Large && currentSize == WindowSize.Small;
+                LeftMenuVisibility = currentSize == WindowSize.large;
+                OpenMenuVisibility = currentSize != WindowSize.large && currentSize == WindowSize.small;
                 CloseMenuVisibility = false;
                 MenuButtonVisibility = LeftMenuVisibility ? Visibility.Collapsed : Visibility.Visible;
 
@@ -847,25 +850,25 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
         private void SendLayoutSize()
         {
             WindowSize lastLayo = LayoutSize;
-            if (InBoundary(0, MED_BOUNDARY) && LayoutSize != WindowSize.Small)
+            if (InBoundary(0, MED_BOUNDARY) && LayoutSize != WindowSize.small)
             {
-                LayoutSize = WindowSize.Small;
+                LayoutSize = WindowSize.small;
             }
-            else if (InBoundary(MED_BOUNDARY, LARGE_BOUNDARY) && LayoutSize != WindowSize.Med)
+            else if (InBoundary(MED_BOUNDARY, LARGE_BOUNDARY) && LayoutSize != WindowSize.medium)
             {
-                LayoutSize = WindowSize.Med;
+                LayoutSize = WindowSize.medium;
             }
-            else if (InBoundary(LARGE_BOUNDARY, XLARGE_BOUNDARY) && LayoutSize != WindowSize.Large)
+            else if (InBoundary(LARGE_BOUNDARY, XLARGE_BOUNDARY) && LayoutSize != WindowSize.large)
             {
-                LayoutSize = WindowSize.Large;
+                LayoutSize = WindowSize.large;
             }
-            else if (InBoundary(XLARGE_BOUNDARY, XXLARGE_BOUNDARY) && LayoutSize != WindowSize.XLarge)
+            else if (InBoundary(XLARGE_BOUNDARY, XXLARGE_BOUNDARY) && LayoutSize != WindowSize.xlarge)
             {
-                LayoutSize = WindowSize.XLarge;
+                LayoutSize = WindowSize.xlarge;
             }
-            else if (ActualWidth >= XXLARGE_BOUNDARY * WindowScale && LayoutSize != WindowSize.XXLarge)
+            else if (ActualWidth >= XXLARGE_BOUNDARY * WindowScale && LayoutSize != WindowSize.xxlarge)
             {
-                LayoutSize = WindowSize.XXLarge;
+                LayoutSize = WindowSize.xxlarge;
             }
 
             // Publishes only on a band change. The width sent is ActualWidth × WindowScale, so
@@ -939,16 +942,16 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
         {
             switch (state)
             {
-                case FriendsState.Closed:
+                case FriendsState.Visible:
                     ShowFriendsWidget = Visibility.Collapsed;
                     break;
-                case FriendsState.Opened:
+                case FriendsState.Full:
                     ShowFriendsWidget = Visibility.Visible;
                     break;
-                case FriendsState.Unpinning:
+                case FriendsState.Hover:
                     FeatureRegionSpan = 1;
                     break;
-                case FriendsState.Pinning:
+                case FriendsState.Pin:
                     FeatureRegionSpan = 2;
                     break;
             }
@@ -997,7 +1000,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
                 //Give Feature Region more space by scaling.
                 scale = _minFeatureScale;
             }
-            ((Visual)Application.Current.MainWindow.FindName("VerticalShiftFeatureGrid")).SetValue(FrameworkElement.LayoutTransformProperty, new ScaleTransform(scale, scale));
+            ((Visual)System.Windows.Application.Current.MainWindow.FindName("VerticalShiftFeatureGrid")).SetValue(FrameworkElement.LayoutTransformProperty, new ScaleTransform(scale, scale));
         }
 
         /// <summary>
@@ -1095,7 +1098,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
         {
             if (FeatureToggle.Instance.ShouldEnableUserNotification())
             {
-                Analytics.SetCustomDimension(Guid.NewGuid().ToString(), 19, screenName);
+                AnalyticsLocator.AnalyticsService.SetCustomDimension(Guid.NewGuid().ToString(), 19, screenName);
             }
         }
 
@@ -1343,7 +1346,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
 
             this.LogInfo($"WindowControlChanged to {CurrentControl}");
 
-            if (CurrentSize != WindowSize.Large)
+            if (CurrentSize != WindowSize.large)
             {
                 CloseMenuVisibility = LeftMenuVisibility = false;
                 OpenMenuVisibility = !CloseMenuVisibility;
@@ -1354,7 +1357,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
                 CurrentMenuTitle = info.LocalizedTitle;
             }
 
-            Application.Current.Dispatcher.Invoke(() =>
+            System.Windows.Application.Current.Dispatcher.Invoke(() =>
             {
                 // For rewards pages, the sub-menu stays Hidden until rewards have been seen, and
                 // the banner shows until it is acknowledged. Hidden keeps the layout space, unlike
@@ -1429,7 +1432,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
             };
             this.LogInfo($"DeviceName: {_store.DeviceName} DeviceId: {_store.DeviceId}");
 
-            if (payload.Reason.Equals(ConstantsUnifiedLogin.LoginReason.RestoreLogin))
+            if (payload.Reason.Equals(ConstantsUnifiedLogin.LoginReason.STARTUP_AUTO_LOGIN))
             {
                 CoreUtilitiesLogger.LogInfo($"UnifiedLoginCompletedHandler MainWindowViewModel: Publishing reportOnlineStateEvent");
                 _eventAggregator.GetEvent<reportOnlineStateEvent>().Publish();
@@ -1476,7 +1479,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
                 {
                     _store.LaunchFriends = false;
                     this.LogInfo("Launch Friends requested");
-                    Application.Current.Dispatcher.Invoke(() =>
+                    System.Windows.Application.Current.Dispatcher.Invoke(() =>
                     {
                         ShowFriendsEvent.Instance.Publish();
                     });
@@ -1523,7 +1526,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
 
         private void ShowSharedSettings(string tabName)
         {
-            IXVEVO.Omen.SharedSettings.SharedSettings.ShowSharedSettings(tabName);
+            _dialogService.ShowDialog("SettingsDialog", new SharedSettingsDialogParametersProvider(_featureToggle).GetSharedSettingsDialogParameters(tabName), null);
         }
 
         /// <summary>
@@ -1557,7 +1560,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
         {
             _store.LaunchAccount = false;
             this.LogInfo("Launch Account Management requested");
-            Application.Current.Dispatcher.Invoke(() =>
+            System.Windows.Application.Current.Dispatcher.Invoke(() =>
             {
                 _eventAggregator.GetEvent<UnifiedLaunchAccountManagementEvent>().Publish();
             });
@@ -1601,7 +1604,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
                 DialogParameters parameters = new DialogParameters
                 {
                     { "ErrorMessage", Resources.Network_Unavailable },
-                    { "ViewEnum", CommonModalViewEnum.ModalMsgSingleButtonView }
+                    { "ViewEnum", CommonModalViewEnum.UnavailableNetworkModal }
                 };
                 _dialogService.ShowDialog("BaseModal", parameters, null);
             }
@@ -1624,12 +1627,12 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
             this.LogTrace($"ShellAppearance: {args}");
             switch (args)
             {
-                case ShellAppearanceEnum.RegularShell:
+                case ShellAppearanceEnum.Regular:
                     MiniShellVisibility = false;
                     RegularShellVisibility = true;
                     if (DeviceModel.IsDrax) CommonUIHelpers.Instance.DeactiveViewForRegionsAndNavigateTheViewInTargetRegion("MiniMenuRegion", "MenuRegion", "MenuControlV2");
                     break;
-                case ShellAppearanceEnum.MiniShell:
+                case ShellAppearanceEnum.Drx:
                     RegularShellVisibility = false;
                     MiniShellVisibility = true;
                     BackToPrimaryAnimationVisibility = false;
@@ -1655,12 +1658,12 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
 
         internal virtual void SendHamburgerIconClickAnalytics()
         {
-            Analytics.AnaLibTrackEvent?.TrackHamburgerIconClicked().ConfigureAwait(false);
+            MainWindowAnalytics.MainWindowAnalyticsCalls.TrackHamburgerIconClicked().ConfigureAwait(false);
         }
 
         private void HandleNotificationBadgeUpdate(int notificationCount)
         {
-            NotificationBadge = NotificationBadgeHelper.GetNotificationBadge(notificationCount, 9, Brushes.Red);
+            NotificationBadge = NotificationBadgeHelper.GetNotificationBadge(notificationCount, 9, Brushes.White, Brushes.Red, Brushes.Red);
         }
 
         private void SendFriendWidgetSize()
@@ -1696,7 +1699,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
         /// </summary>
         private void NavigateTo(string regionName, Type type, params object[] args)
         {
-            Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+            System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
                 this.LogInfo($"NavigateTo in Dispatcher view: {type.Name}");
                 if (_regionManager.Regions.ContainsRegionWithName(regionName))
@@ -1758,7 +1761,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
                     case StoreCheckState.Downloading:
                     case StoreCheckState.Installing:
                         break;
-                    case StoreCheckState.UpdatesAvailable:
+                    case StoreCheckState.UpdateNeeded:
                         // Publishing false is the counterpart of the true that
                         // OnUpdateNetworkLostEvent publishes.
                         OmenPubSubEventBase<TogglePrimeBarEvent, List<bool>>.Instance.Publish(new List<bool> { false });

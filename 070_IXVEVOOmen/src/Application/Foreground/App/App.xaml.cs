@@ -111,6 +111,9 @@ using ServiceStatus = IXVEVO.Omen.Core.Common.Enums.ServiceStatus;
 using ServerStack = IXVEVO.Omen.Core.Utilities.ServerStack;
 using AppSettingsHelper = IXVEVO.UnifiedLogin.Utilities.AppSettingsHelper;
 using AppProperties = IXVEVO.Omen.Application.Foreground.App.Properties;
+using VSAppCenterLogger = IXVEVO.Omen.Core.Common.VSAppCenterLogger;
+using HttpRequestHelper = IXVEVO.Omen.Core.Utilities.HttpRequestHelper;
+using LocalizationUtility = IXVEVO.Omen.Core.UI.Common.Utilities.LocalizationUtility;
 using IXVEVO.Omen.Features.Services.Games.Module;
 using IXVEVO.Omen.Features.Services.Notifications.Module.ViewModels;
 using IXVEVO.Omen.TuringLightingModule;
@@ -551,7 +554,7 @@ namespace IXVEVO.Omen.Application.Foreground.App
             DesktopNotificationManagerCompat.RegisterActivator<OmenActivator>();
 
             int defaultReleaseVersion = 0;
-            OmenCommandCenterSettingsProvider.TryGetValueFromRoot("TestReleaseVersion", ref defaultReleaseVersion);
+            OmenCommandCenterSettingsProvider.TryGetValueFromRoot("TestReleaseVersion", out defaultReleaseVersion);
             FeatureToggle.TestReleaseVersion = (ReleaseVersion) defaultReleaseVersion;
 
             // Initialize pipeline
@@ -1409,8 +1412,8 @@ namespace IXVEVO.Omen.Application.Foreground.App
                                                                    false,
                                                                    false,
                                                                    installPath,
-                                                                   executingLoc: installPath,
-                                                                   browserExePath: browserExePath);
+                                                                   resourcesDirPath: installPath,
+                                                                   browserSubProcessPath: browserExePath);
                 // For example, files ["a.dll", "b.dll"] give "Missing Dll a.dll, b.dll".
                 var missingDependencies = "Missing Dll " + string.Join(", ", fileNames.ToArray());
                 this.LogError(missingDependencies);

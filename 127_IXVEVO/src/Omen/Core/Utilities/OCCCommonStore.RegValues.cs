@@ -17,5 +17,23 @@ namespace IXVEVO.Omen.Core.Utilities
         {
             OmenCommandCenterSettingsProvider.SetBooleanValue(keyName, value);
         }
+
+        /// <summary>
+        /// Set once the user has dismissed the rewards banner of the main window.
+        /// </summary>
+        public bool RewardsBannerAcknowledged
+        {
+            get => OmenCommandCenterSettingsProvider.GetBooleanValue("RewardsBannerAcknowledged", false);
+            set => OmenCommandCenterSettingsProvider.SetBooleanValue("RewardsBannerAcknowledged", value);
+        }
+
+        /// <summary>
+        /// Set once the user has seen the rewards pages.
+        /// </summary>
+        public bool RewardsSeen
+        {
+            get => OmenCommandCenterSettingsProvider.GetBooleanValue("RewardsSeen", false);
+            set => OmenCommandCenterSettingsProvider.SetBooleanValue("RewardsSeen", value);
+        }
     }
 }

@@ -8,6 +8,7 @@ using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.Core.Utilities.Notification;
 using IXVEVO.Omen.Core.Utilities.Settings;
 using IXVEVO.Omen.Features.Services.Games.Common.Pipe;
+using IXVEVO.Omen.Features.Services.Profiles.Common;
 using IXVEVO.Omen.Features.Services.Profiles.Common.GameProfile;
 using IXVEVO.Omen.OmenBroadcastModule.Models;
 using IXVEVO.Omen.SystemOptimizerModule.Models;

@@ -121,7 +121,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.Notification
       if (notification != null && notification.SubCategory == "GALLERY_ACTION_REQUIRED")
       {
         OMENEventSource.Log.Info("Notification subcategory: " + notification.SubCategory);
-        var imageId = notification.GetImageIdFromAdditionalPropOfNotification();
+        var imageId = NotificationsUtils.GetImageIdFromAdditionalPropOfNotification(notification);
         // Replaces the second-level page taken from the toast arguments.
         _promotedPageSecondLevel = NotificationsUtils.SetActionRequiredImageId(imageId, true);
       }
@@ -142,7 +142,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.Notification
     internal virtual void UpdateAppLaunchNotificationRepository(string remoteId)
     {
       //Process config flag requires oring to perform true
-      int processConfig = Convert.ToInt32(NotificationSF.AppLaunchProcessDone);
+      int processConfig = Convert.ToInt32(NotificationSF.USER_LAUNCHED);
 
       // Supply set statement for toggle/set bit mask
       string sql = $"{"State"} = ({"State"} | {processConfig})";

@@ -49,7 +49,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
 
             // Set Icon and Header for Dialog
             var commonDialogHeaderViewModel = commonDialogViewModel.HeaderItem as CommonConfirmDialogHeaderViewModel;
-            commonDialogHeaderViewModel.HeaderBackgroundType = HeaderBackgroundTypes.Orange;
+            commonDialogHeaderViewModel.HeaderBackgroundType = HeaderBackgroundTypes.Warning;
 
             commonDialogViewModel.HeaderItem.MenuName = Core.UI.Common.Properties.Resources.Error;
             commonDialogViewModel.HeaderItem.MenuData = "/IXVEVO.Omen.Core.UI.Common;component/Assets/error-white.png";

@@ -121,7 +121,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
         {
             _analyticsService.TrackView(Guid.NewGuid().ToString(), Analytic.View.LaunchUnexpectedError);
 
-            using (var settingKey = _registryService.GetRegistryKey(OmenRegistryPaths.SettingsSubKey))
+            using (var settingKey = _registryService.GetRegistryKey(OmenRegistryPaths.SettingsSubKey, Microsoft.Win32.RegistryHive.CurrentUser))
             {
                 // Defaults to true when the registry value is missing.
                 IsSendLogsEnabled = settingKey.GetBooleanValue(IS_SEND_LOGS_ENABLED_REGISTRY_KEY, true);
@@ -141,7 +141,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
         /// </summary>
         private void ExecuteUnloaded()
         {
-            using (var settingKey = _registryService.GetRegistryKey(OmenRegistryPaths.SettingsSubKey, writable: true))
+            using (var settingKey = _registryService.GetRegistryKey(OmenRegistryPaths.SettingsSubKey, Microsoft.Win32.RegistryHive.CurrentUser, writeable: true))
             {
                 settingKey.SetBooleanValue(IS_SEND_LOGS_ENABLED_REGISTRY_KEY, IsSendLogsEnabled);
             }

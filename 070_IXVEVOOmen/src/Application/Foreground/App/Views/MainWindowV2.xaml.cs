@@ -24,6 +24,7 @@ using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.DPI;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
+using IXVEVO.Omen.Core.Common.GA;
 using IXVEVO.Omen.Core.Common.HpseuSetting;
 using IXVEVO.Omen.Core.Common.Privacy;
 using IXVEVO.Omen.Core.Common.Structs;
@@ -214,7 +215,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.Views
             // Animate NewDeviceComing arrow in Drax
             if (DeviceModel.IsDrax)
             {
-                NewDeviceComing.SetAnimatedGifUrl(
+                XamlAnimatedGifHelper.SetAnimatedGifUrl(NewDeviceComing,
                     "pack://application:,,,/IXVEVO.Omen.Core.UI.Common;component/Assets/MiniMenu/icon-back-to-main-screen.gif");
             }
         }
@@ -572,9 +573,9 @@ namespace IXVEVO.Omen.Application.Foreground.App.Views
                             // is now. A change is published only when the two differ.
                             var current =
                                 DraxScreen?.DeviceName.Equals(_lastDisplay) == true
-                                    ? ShellAppearanceEnum.MiniShell
-                                    : ShellAppearanceEnum.FullShell;
-                            var expected = IsOnDrax ? ShellAppearanceEnum.MiniShell : ShellAppearanceEnum.FullShell;
+                                    ? ShellAppearanceEnum.Drx
+                                    : ShellAppearanceEnum.Regular;
+                            var expected = IsOnDrax ? ShellAppearanceEnum.Drx : ShellAppearanceEnum.Regular;
 
                             if (IsOnDrax)
                             {
@@ -635,7 +636,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.Views
                                 // resource rather than the template's value. FindResource throws
                                 // if the key is missing, and that exception is caught and logged
                                 // by the outer handler.
-                                bkgdColorAnimation.To = buttonHoverColor.GetColor();
+                                bkgdColorAnimation.To = (buttonHoverColor as SolidColorBrush)?.Color;
 
                                 VisualStateManager.GoToElementState(border, MOUSEOVER_STATE_NAME, true);
 
@@ -668,12 +669,12 @@ namespace IXVEVO.Omen.Application.Foreground.App.Views
                         break;
                     case WindowsMessage.WM_SIZE:
                         var sizeType = (WindowSizeType)(int)wParam;
-                        if (sizeType == WindowSizeType.Maximized || sizeType == WindowSizeType.Restored)
+                        if (sizeType == WindowSizeType.SIZE_MAXIMIZED || sizeType == WindowSizeType.SIZE_RESTORED)
                         {
                             // Maximized windows extend past the monitor edge by the frame size, so
                             // a 7 px border keeps content from being clipped. The thickness is
                             // only assigned when it differs, to avoid a relayout on every WM_SIZE.
-                            var borderThickness = sizeType == WindowSizeType.Maximized ? 7 : 0;
+                            var borderThickness = sizeType == WindowSizeType.SIZE_MAXIMIZED ? 7 : 0;
                             if (this.BorderThickness.Left != borderThickness)
                             {
                                 this.BorderThickness = new System.Windows.Thickness(borderThickness);
@@ -803,7 +804,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.Views
                             break;
                     }
 
-                    scale = screen.GetScreenScale();
+                    scale = DpiUtilities.GetScreenScale(screen);
                     // Get window size in relative units.
                     winWidth = (winRect.right - winRect.left) / scale;
                     winHeight = (winRect.bottom - winRect.top) / scale;
@@ -866,7 +867,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.Views
                 else
                 {
                     // adjust scale based on change of DPIs (ShellAppearance)
-                    var scale = Screen.PrimaryScreen.GetScreenScale() / wss.RestoreScale;
+                    var scale = DpiUtilities.GetScreenScale(Screen.PrimaryScreen) / wss.RestoreScale;
 
                     bounds = wss.RestoreRect;
                     bounds = new Rect(bounds.Left, bounds.Top, bounds.Width * scale, bounds.Height * scale);
@@ -878,7 +879,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.Views
                 WinApi.MoveWindow(this.WindowHandle, (int)bounds.Left, (int)bounds.Top, (int)bounds.Width,
                     (int)bounds.Height, false);
 
-                var restoreScale = wss.RestoreScreen.GetScreenScale();
+                var restoreScale = DpiUtilities.GetScreenScale(wss.RestoreScreen);
 
                 UpdateLayout(GetBestScale(new DpiScale(restoreScale, restoreScale)));
 
@@ -957,7 +958,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.Views
                             MoveToDrax();
                         }
 
-                        expected = ShellAppearanceEnum.MiniShell;
+                        expected = ShellAppearanceEnum.Drx;
                     }
                     else
                     {
@@ -966,7 +967,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.Views
                         {
                             SetDefaultSizeAndPosition();
                         }
-                        expected = ShellAppearanceEnum.FullShell;
+                        expected = ShellAppearanceEnum.Regular;
                     }
 
                     // The minimum size is the design size times the minimum scale, for example
@@ -1035,7 +1036,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.Views
         {
             var screen = Screen.FromHandle(this.WindowHandle);
 
-            var originScale = screen.GetScreenScale();
+            var originScale = DpiUtilities.GetScreenScale(screen);
             // The content scale combines the monitor DPI scale with the current layout scale, so
             // the window comes out at the design size in physical pixels.
             var contetnScale = originScale * this.WindowScale;
@@ -1109,7 +1110,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.Views
         private double GetMiniShellScale()
         {
             var screen = Screen.FromHandle(this.WindowHandle);
-            return screen.GetScreenScale();
+            return DpiUtilities.GetScreenScale(screen);
         }
 
         private void OnShowFeatureRegionEvent()

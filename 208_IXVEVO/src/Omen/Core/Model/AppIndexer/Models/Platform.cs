@@ -28,6 +28,10 @@ namespace IXVEVO.Omen.Core.Model.AppIndexer.Models
         OTHERS,
         STAR_WARS_THE_OLD_REPUBLIC_PREVIEW_TEST_MODE,
         // Games installed through the OMEN games store; they keep their config under the install folder (087).
-        OmenGames
+        OmenGames,
+        // Xbox app, Game Pass and Xbox Cloud Gaming titles, named by 034's game details popup; numbers follow on.
+        Xbox,
+        XboxPass,
+        XboxCloudGaming
     }
 }

@@ -71,7 +71,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.GameList
         /// </summary>
         private string GetProcessName(App app)
         {
-            if (app.NodeType == NodeType.DirectMatch)
+            if (app.NodeType == NodeType.win32)
             {
                 return app.FullIconPath;
             }
@@ -118,7 +118,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.GameList
 
         private bool IsWin32OrCloudApp(App app)
         {
-            return app.NodeType.Equals(NodeType.DirectMatch) || app.NodeType.Equals(NodeType.CloudGame);
+            return app.NodeType.Equals(NodeType.win32) || app.NodeType.Equals(NodeType.cloudGame);
         }
         
         private string LaunchUWPGame(App app)
@@ -161,7 +161,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.GameList
 
                     ProcessStartInfo startInfo = null;
 
-                    if (app.Launcher == Platform.Epic)
+                    if (app.Launcher == Platform.epic)
                     {
                         // Epic launch strings are split at the first space into the executable and
                         // its arguments. A string without a space makes Substring throw, and the
@@ -173,7 +173,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.GameList
                             argument1,
                             argument2);
                     }
-                    else if (app.Launcher == Platform.AmazonGames)
+                    else if (app.Launcher == Platform.amazongames)
                     {
                         startInfo = new ProcessStartInfo(app.LaunchString);
                     }

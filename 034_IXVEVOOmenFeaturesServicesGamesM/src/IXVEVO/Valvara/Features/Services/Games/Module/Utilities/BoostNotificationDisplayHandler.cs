@@ -46,7 +46,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Utilities
         {
             // The application check applies only to nodes of type Application; every node then
             // gets the process check.
-            if (app.NodeType.Equals(NodeType.Application) && _gameLauncher.IsAppRunning(app))
+            if (app.NodeType.Equals(NodeType.game) && _gameLauncher.IsAppRunning(app))
             {
                 return false;
             }

@@ -1,15 +1,15 @@
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.UI.Common;
-using IXVEVO.Omen.GameLauncher.Events;
-using IXVEVO.Omen.GameLauncher.ViewModels;
-using OmenGAAnalyticsSDK.Model.Utilities;
+using IXVEVO.Omen.Core.UI.Common.Extension;
+using IXVEVO.Omen.Features.Services.Games.Module.Events;
+using IXVEVO.Omen.Features.Services.Games.Module.ViewModels;
 using Prism.Events;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 
-namespace IXVEVO.Omen.GameLauncher.Views
+namespace IXVEVO.Omen.Features.Services.Games.Module.Views
 {
     /// <summary>
     /// Interaction logic for MyGamesV3.xaml

@@ -1,7 +1,8 @@
 using IXVEVO.Omen.Core.Common.Events;
-using IXVEVO.Omen.GameLauncher.Events;
-using IXVEVO.Omen.GameLauncher.Models;
-using IXVEVO.Omen.GameLauncher.Properties;
+using IXVEVO.Omen.Features.Services.Games.Module.Events;
+using IXVEVO.Omen.Features.Services.Games.Module.Models;
+using IXVEVO.Omen.Features.Services.Games.Module.Properties;
+using IXVEVO.Omen.Features.Services.Games.Module.Utilities;
 using IXVEVO.Omen.Core.Model.AppIndexer;
 using Prism.Commands;
 using Prism.Events;
@@ -16,7 +17,7 @@ using System.Windows.Data;
 using Microsoft.Win32;
 using IXVEVO.Omen.Core.Common.Utilities;
 
-namespace IXVEVO.Omen.GameLauncher.ViewModels
+namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
 {
     /// <summary>
     /// Backs the add-apps dialog: picks installed apps to add, or browses for a single exe. Results
@@ -151,7 +152,7 @@ namespace IXVEVO.Omen.GameLauncher.ViewModels
         private bool NameFilter(object item)
         {            
             // Empty search text matches every game, since any string contains the empty string.
-            return (item as MyGame).LowerCaseName.Contains(SearchText);
+            return (item as MyGame).GameNode.FriendlyName.ToLower().Contains(SearchText);
         }
 
         private void CancelExecute()

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace IXVEVO.Omen.GameLauncher.Views
+namespace IXVEVO.Omen.Features.Services.Games.Module.Views
 {
     /// <summary>
     /// Interaction logic for NoGamesMessage.xaml
