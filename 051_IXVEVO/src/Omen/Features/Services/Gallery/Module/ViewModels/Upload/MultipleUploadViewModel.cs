@@ -970,7 +970,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload
             });
         }
 
-        private List<TagButton> InitAllTags()
+        internal static List<TagButton> InitAllTags()
         {
             var dictTags = new ImageTagsUtils().GetImgTagsMetadataFromDB();
             var allTags = new List<TagButton>();

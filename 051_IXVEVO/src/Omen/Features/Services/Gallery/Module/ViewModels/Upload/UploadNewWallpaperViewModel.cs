@@ -51,7 +51,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload
 
         public UploadNewWallpaperViewModel()
         {
-            TagButtonCollection = new ObservableCollection<TagButton>(InitAllTags());
+            TagButtonCollection = new ObservableCollection<TagButton>(MultipleUploadViewModel.InitAllTags());
             // SelectedTags follows the selected buttons, as the English names sent to the service.
             SelectedTagButtonCollection.CollectionChanged += (s, e) => SelectedTags = SelectedTagButtonCollection.Select(x => x.EnglishTagName).ToList();
         }
@@ -366,24 +366,6 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload
             SelectedTags = null;
             IsSelectTagList = false;
             SelectTagsGridVisibility = Visibility.Collapsed;
-        }
-
-        private List<TagButton> InitAllTags()
-        {
-            var dictTags = new ImageTagsUtils().GetImgTagsMetadataFromDB();
-            var allTags = new List<TagButton>();
-            foreach (var keyValuePair in dictTags)
-            {
-                allTags.Add(new TagButton()
-                {
-                    TagButtonContent = keyValuePair.Value,
-                    IsSelected = false,
-                    TagName = keyValuePair.Value,
-                    EnglishTagName = keyValuePair.Key
-                });
-            }
-
-            return allTags;
         }
 
         #endregion Local Methods
