@@ -7,6 +7,7 @@ namespace IXVEVO.Tests.OverlayBg
 {
     // Whether the overlay plug-in treats the widgets as locked follows the WidgetState.json the
     // overlay writes: any widget with Locked=true locks them.
+    [Collection("LocalAppDataFolder")]
     public class OverlayBgWidgetLockTests : IDisposable
     {
         private readonly string _dataHome = Path.Combine(Path.GetTempPath(), "bg2-" + Guid.NewGuid().ToString("N"));
