@@ -57,7 +57,8 @@ namespace Ixvevo.Omen.SDKs
 
         public UserProfiles GetAllProfiles(string userID, string defaultProfileName = null)
         {
-            UserProfiles = Deserialize<UserProfiles>(_fileHandler.ReadProfilesFile(Constants.PROFILES_ACT_ALL, userID));
+            // A user without a profiles file yet has no profiles (callers read the result directly).
+            UserProfiles = Deserialize<UserProfiles>(_fileHandler.ReadProfilesFile(Constants.PROFILES_ACT_ALL, userID)) ?? new UserProfiles(userID, new List<Profile>());
             return UserProfiles;
         }
 

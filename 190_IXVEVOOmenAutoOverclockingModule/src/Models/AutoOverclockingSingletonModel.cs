@@ -95,7 +95,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
         {
             // Accepts an optional sign, digits and an optional fraction. Exponents, whitespace and
             // a leading separator give NaN. A null argument throws from Regex.IsMatch.
-            string pattern = @"^[\+\-]?[\d]+(.[\d]+$)?$";
+            string pattern = @"^[\+\-]?[\d]+(\.[\d]+$)?$";
             if (!System.Text.RegularExpressions.Regex.IsMatch(doubleStr, pattern))
             {
                 return double.NaN;

@@ -8,6 +8,7 @@ using Xunit;
 
 namespace IXVEVO.Tests.KeyboardRemapUtility
 {
+    [Collection("CurrentDirectory")]
     public class KeyboardRemapProfileTests
     {
         [Fact]

@@ -159,7 +159,7 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModuleV3.Models
                 // Lv1 through Lv8 must all exist in both tables. A missing level makes the tables
                 // unequal even when DpiSupportLevels is lower. The loop stops at the first
                 // mismatch.
-                for (byte i = (byte)DPILv.LV_02; i <= (byte)DPILv.LV_09; i++)
+                for (byte i = (byte)DPILv.LV_01; i <= (byte)DPILv.LV_08; i++)
                 {
                     if (source.DpiValueTable.ContainsKey((DPILv)i) && target.DpiValueTable.ContainsKey((DPILv)i))
                     {

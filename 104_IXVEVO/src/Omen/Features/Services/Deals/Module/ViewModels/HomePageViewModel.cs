@@ -137,7 +137,7 @@ namespace IXVEVO.Omen.Features.Services.Deals.Module.ViewModels
 
         /// <summary>
         /// Collects every promotion flagged as a homepage banner. When fewer than two are found, it
-        /// pads from the first categories, and a padded slot can be null. It reads the first
+        /// pads with the first deals of the first category, and a padded slot can be null. It reads the first
         /// category by index, so the list must not be empty.
         /// </summary>
         public void GetBanner()
@@ -161,7 +161,7 @@ namespace IXVEVO.Omen.Features.Services.Deals.Module.ViewModels
             if (bannerImageUrls.Count < 1)
             {
                 bannerImageUrls.Add(observableCollection[0].Imageurls.Count > 0 ? observableCollection[0].Imageurls[0] : null);
-                bannerImageUrls.Add(observableCollection[0].Imageurls.Count > 1 ? observableCollection[1].Imageurls[0] : null);
+                bannerImageUrls.Add(observableCollection[0].Imageurls.Count > 1 ? observableCollection[0].Imageurls[1] : null);
             }
             else if (bannerImageUrls.Count < 2)
             {

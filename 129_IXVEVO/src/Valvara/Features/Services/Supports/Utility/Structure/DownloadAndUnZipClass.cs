@@ -94,7 +94,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility.Structure
                         string destinationPath = Path.GetFullPath(Path.Combine(extractPath, entry.FullName));
 
                         // Validate the path
-                        if (!destinationPath.StartsWith(Path.GetFullPath(extractPath), StringComparison.Ordinal))
+                        if (!destinationPath.StartsWith(Path.TrimEndingDirectorySeparator(Path.GetFullPath(extractPath)) + Path.DirectorySeparatorChar, StringComparison.Ordinal))
                         {
                             extractresult = ZipExtractResult.UNSAFE_FILE_PATH;
                         }

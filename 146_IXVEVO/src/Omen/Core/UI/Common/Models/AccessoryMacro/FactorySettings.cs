@@ -7,13 +7,13 @@ namespace IXVEVO.Omen.Core.UI.Common.Models.AccessoryMacro
     public static class FactorySettings
     {
         /// <summary>
-        /// Lists only MouseV8 and MouseV9. Indexing with any other type throws
+        /// Lists only the OMEN-key keyboards Winston and Woody2 (MouseV8, MouseV9; 037 and 224 ask by these names). Indexing with any other type throws
         /// KeyNotFoundException.
         /// </summary>
         public static readonly Dictionary<AccessoryType, OmenKeyOptions> OmenKeyOption = new Dictionary<AccessoryType, OmenKeyOptions>
         {
-            {AccessoryType.MouseV8, OmenKeyOptions.OmenKey },
-            {AccessoryType.MouseV9, OmenKeyOptions.OmenKey },
+            {AccessoryType.Keyboard_Winston, OmenKeyOptions.OmenKey }, // MouseV8
+            {AccessoryType.Keyboard_Woody2, OmenKeyOptions.OmenKey }, // MouseV9
         };
     }
 }

@@ -47,11 +47,13 @@ namespace IXVEVO.Omen.Core.UI.Common.Models.AccessoryMouseModuleV3Helper
         private string _keyGlobalSettingName => $"GlobalMouse\\Setting";
 
         // default value
+        // MouseV4, MouseV5 and MouseV6 are the V3 mice Daffy2, Drake2 and Jolteon (their callers' names): V5's
+        // 144 (x50 = 7200 DPI) top level is Drake2's 7.2K slider; V4 and V6 follow the enum order.
         private Dictionary<AccessoryType, Dictionary<LiftoffDistance, LiftCutOffLv>> _defaultLiftOff = new Dictionary<AccessoryType, Dictionary<LiftoffDistance, LiftCutOffLv>>()
         {
-            { AccessoryType.MouseV4, new Dictionary<LiftoffDistance, LiftCutOffLv>(){ { LiftoffDistance.Low, Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.LiftCutOffLv.Lv1 } , { LiftoffDistance.High, Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.LiftCutOffLv.Lv2 } } },
-            { AccessoryType.MouseV5, new Dictionary<LiftoffDistance, LiftCutOffLv>() { { LiftoffDistance.Low, Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.LiftCutOffLv.Lv0 } , { LiftoffDistance.High, Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.LiftCutOffLv.Lv2 } } },
-            { AccessoryType.MouseV6, new Dictionary<LiftoffDistance, LiftCutOffLv>() { { LiftoffDistance.Low, Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.LiftCutOffLv.Lv4 } , { LiftoffDistance.High, Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.LiftCutOffLv.Lv1 } } },
+            { AccessoryType.Daffy2, new Dictionary<LiftoffDistance, LiftCutOffLv>(){ { LiftoffDistance.Low, Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.LiftCutOffLv.Lv1 } , { LiftoffDistance.High, Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.LiftCutOffLv.Lv2 } } },
+            { AccessoryType.Drake2, new Dictionary<LiftoffDistance, LiftCutOffLv>() { { LiftoffDistance.Low, Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.LiftCutOffLv.Lv0 } , { LiftoffDistance.High, Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.LiftCutOffLv.Lv2 } } },
+            { AccessoryType.Jolteon, new Dictionary<LiftoffDistance, LiftCutOffLv>() { { LiftoffDistance.Low, Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.LiftCutOffLv.Lv4 } , { LiftoffDistance.High, Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums.LiftCutOffLv.Lv1 } } },
         };
         private class DPIDefaultValues
         {
@@ -59,14 +61,14 @@ namespace IXVEVO.Omen.Core.UI.Common.Models.AccessoryMouseModuleV3Helper
             public List<int> DPIList { get; set; }
         }
         /// <summary>
-        /// Only MouseV4, MouseV5 and MouseV6 have entries here and in _defaultLiftOff. For any
+        /// Only Daffy2, Drake2 and Jolteon (MouseV4, MouseV5, MouseV6) have entries here and in _defaultLiftOff. For any
         /// other type, DefaultDeviceInfo, DefaultDpiInfo and DefaultLiftOff throw
         /// KeyNotFoundException.
         /// </summary>
         private Dictionary<AccessoryType, DPIDefaultValues> _defaultDPIValue = new Dictionary<AccessoryType, DPIDefaultValues>()
         {
             {
-                AccessoryType.MouseV4,
+                AccessoryType.Daffy2, // MouseV4
                 new DPIDefaultValues()
                 {   // mouseV4 has 4 level
                     SupportLevel = 4,
@@ -74,7 +76,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Models.AccessoryMouseModuleV3Helper
                 }
             },
             {
-                AccessoryType.MouseV5,
+                AccessoryType.Drake2, // MouseV5
                 new DPIDefaultValues()
                 {   // mouseV5 has 4 level
                     SupportLevel = 4,
@@ -82,7 +84,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Models.AccessoryMouseModuleV3Helper
                 }
             },
             {
-                AccessoryType.MouseV6,
+                AccessoryType.Jolteon, // MouseV6
                 new DPIDefaultValues()
                 {   // mouseV6 has 4 level
                     SupportLevel = 4,

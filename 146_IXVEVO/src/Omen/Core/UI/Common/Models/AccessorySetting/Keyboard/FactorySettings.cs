@@ -10,13 +10,15 @@ namespace IXVEVO.Omen.Core.UI.Common.Models.AccessorySetting.Keyboard
     /// </summary>
     public static class FactorySettings
     {
+        // Keyboard_30002_ is the Winston keyboard: it is the only keyboard with game mode and key
+        // encryption (224 SettingController), and every reader (010, 224) asks for Keyboard_Winston.
         /// <summary>
         /// Gets the GameMode settings neede by the keyboard page viewmodel.
         /// </summary>
         public static readonly Dictionary<AccessoryType, OnOffSwitch>
             GameMode = new Dictionary<AccessoryType, OnOffSwitch>
             {
-                {AccessoryType.Keyboard_30002_, OnOffSwitch.Off}
+                {AccessoryType.Keyboard_Winston, OnOffSwitch.Off}
             };
 
         /// <summary>
@@ -25,7 +27,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Models.AccessorySetting.Keyboard
         public static readonly Dictionary<AccessoryType, OnOffSwitch>
             KeyEncryption = new Dictionary<AccessoryType, OnOffSwitch>
             {
-                {AccessoryType.Keyboard_30002_, OnOffSwitch.On}
+                {AccessoryType.Keyboard_Winston, OnOffSwitch.On}
             };
     }
 }
