@@ -20,7 +20,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module
         /// <inheritdoc />
         public void OnInitialized(IContainerProvider containerProvider)
         {
-            // Omen devices get the library view in the main region. Palata devices also get it in
+            // Omen devices get the library view in the main region. Drax (DRX) devices also get it in
             // a second, smaller region.
             if (DeviceModel.IsOmen)
             {
