@@ -9,7 +9,8 @@ namespace IXVEVO.Tests.AccessoryMousePadLighting
     [Collection("LocalAppDataFolder")]
     public class MousePadLightingModelTests
     {
-        [Fact]
+        // The model's profile storage reads the Windows Runtime's ApplicationData.
+        [IXVEVO.Tests.Cryptography.WindowsOnlyFact]
         public void DiscardDropsPendingEditsBackToTheAppliedSettings()
         {
             string folder = Path.Combine(Path.GetTempPath(), "kbmouse-pad-" + Guid.NewGuid().ToString("N"));
