@@ -1,12 +1,10 @@
-using System.Security.Principal;
-
 namespace IXVEVO.Omen.Core.Common.ProcessHelper
 {
     /// <summary>
-    /// The Windows identity of the current process, compared with another process by IProcessHelper.
+    /// The Windows identity of the current process, handed to IProcessHelper.HasConflictWithProcess
+    /// to compare with another process.
     /// </summary>
     public class WindowsIdentityProcess
     {
-        public bool IsElevated => new WindowsPrincipal(WindowsIdentity.GetCurrent()).IsInRole(WindowsBuiltInRole.Administrator);
     }
 }
