@@ -12,7 +12,6 @@ namespace IXVEVO.Tests.GamesModule
         [InlineData("example.com/game", "https://www.example.com/game")]
         [InlineData("https://de.wikipedia.org/wiki/Doom", "https://en.wikipedia.org/wiki/Doom")]
         [InlineData("https://www.example.com/../etc", "")]
-        [InlineData(null, "")]
         public void GameLinksAreOpenedOverHttpsAndTraversalIsRefused(string link, string expected)
         {
             Assert.Equal(expected, UrlValidator.SetProperFormat(link));

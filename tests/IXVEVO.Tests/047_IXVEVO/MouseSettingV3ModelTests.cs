@@ -1,6 +1,5 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
+using System.Runtime.CompilerServices;
 using IXVEVO.Omen.AccessoryMouseSettingModuleV3.Models;
 using IXVEVO.Omen.Core.Model.DataStructure.Structs;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.DataStructure;
@@ -10,7 +9,6 @@ using Xunit;
 
 namespace IXVEVO.Tests.AccessoryMouseSettingV3
 {
-    [Collection("LocalAppDataFolder")]
     public class MouseSettingV3ModelTests
     {
         private static DPIData Dpi()
@@ -20,51 +18,38 @@ namespace IXVEVO.Tests.AccessoryMouseSettingV3
             return dpi;
         }
 
-        // The model's profile storage reads the Windows Runtime's ApplicationData.
-        [IXVEVO.Tests.Cryptography.WindowsOnlyFact]
+        // The model's constructor opens its profile storage (the Windows Runtime's ApplicationData),
+        // which the comparison does not use.
+        [Fact]
         public void AnyEditedSettingCountsAsAPendingChange()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "kbmouse-msv3-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            string previous = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
-            try
-            {
-                var model = new Drake2SettingControlModel
-                {
-                    OriginalDeviceInfo = new DeviceInfo { _reportRateLevel = 0, _resolutionLevel = 1, _liftCutOffLevel = 1 },
-                    CurrentDeviceInfo = new DeviceInfo { _reportRateLevel = 0, _resolutionLevel = 1, _liftCutOffLevel = 1 },
-                    OriginalDpiInfo = Dpi(),
-                    CurrentDpiInfo = Dpi(),
-                    OriginalMotionData = new MouseMotionData { AccelerationValue = 5, PrecisionPointer = true },
-                    CurrentMotionData = new MouseMotionData { AccelerationValue = 5, PrecisionPointer = true },
-                };
-                Assert.False(model.CompareWithOriginalSettings());
+            var model = (Drake2SettingControlModel)RuntimeHelpers.GetUninitializedObject(typeof(Drake2SettingControlModel));
+            model.OriginalDeviceInfo = new DeviceInfo { _reportRateLevel = 0, _resolutionLevel = 1, _liftCutOffLevel = 1 };
+            model.CurrentDeviceInfo = new DeviceInfo { _reportRateLevel = 0, _resolutionLevel = 1, _liftCutOffLevel = 1 };
+            model.OriginalDpiInfo = Dpi();
+            model.CurrentDpiInfo = Dpi();
+            model.OriginalMotionData = new MouseMotionData { AccelerationValue = 5, PrecisionPointer = true };
+            model.CurrentMotionData = new MouseMotionData { AccelerationValue = 5, PrecisionPointer = true };
+            Assert.False(model.CompareWithOriginalSettings());
 
-                // Every DPI level the mouse uses counts, the first one included.
-                foreach (var level in new[] { DPILv.LV_01, DPILv.LV_08 })
-                {
-                    model.CurrentDpiInfo = Dpi();
-                    model.CurrentDpiInfo.SetDPIValue(level, 200);
-                    Assert.True(model.CompareWithOriginalSettings());
-                }
+            // Every DPI level the mouse uses counts, the first one included.
+            foreach (var level in new[] { DPILv.LV_01, DPILv.LV_08 })
+            {
                 model.CurrentDpiInfo = Dpi();
-
-                model.CurrentDeviceInfo._reportRateLevel = 3;
+                model.CurrentDpiInfo.SetDPIValue(level, 200);
                 Assert.True(model.CompareWithOriginalSettings());
-                model.CurrentDeviceInfo._reportRateLevel = 0;
+            }
+            model.CurrentDpiInfo = Dpi();
 
-                model.CurrentMotionData.AccelerationValue = 7;
-                Assert.True(model.CompareWithOriginalSettings());
-                // A change reported by the system moves the saved side, so nothing is pending.
-                model.SyncMotionDataFromEvent(0x71u, 7u);
-                Assert.False(model.CompareWithOriginalSettings());
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("XDG_DATA_HOME", previous);
-                try { Directory.Delete(folder, true); } catch (IOException) { }
-            }
+            model.CurrentDeviceInfo._reportRateLevel = 3;
+            Assert.True(model.CompareWithOriginalSettings());
+            model.CurrentDeviceInfo._reportRateLevel = 0;
+
+            model.CurrentMotionData.AccelerationValue = 7;
+            Assert.True(model.CompareWithOriginalSettings());
+            // A change reported by the system moves the saved side, so nothing is pending.
+            model.SyncMotionDataFromEvent(0x71u, 7u);
+            Assert.False(model.CompareWithOriginalSettings());
         }
     }
 }

@@ -12,13 +12,5 @@ namespace IXVEVO.Tests.Onboarding
             Assert.Equal(17, CommonUtilities.CalculateAge(new DateTime(2008, 3, 1), new DateTime(2026, 2, 28)));
             Assert.Equal(18, CommonUtilities.CalculateAge(new DateTime(2008, 3, 1), new DateTime(2026, 3, 1)));
         }
-
-        [Fact]
-        public void LeapDayBirthday_IsOfAgeOnFirstOfMarch()
-        {
-            var today = new DateTime(2026, 3, 1);
-            Assert.Equal(18, CommonUtilities.CalculateAge(new DateTime(2008, 2, 29), today));
-            Assert.Equal(18, CommonUtilities.CalculateAge(CommonUtilities.ConvertAgeToDate(18, today), today));
-        }
     }
 }

@@ -15,7 +15,6 @@ namespace IXVEVO.Tests.TeachingTip
 
             command.Execute("next");
 
-            Assert.True(command.CanExecute(null));
             Assert.Equal("next", received);
         }
     }

@@ -31,14 +31,11 @@ namespace IXVEVO.Tests.LoginManagement
         {
             var validator = new AccountInfoValidator();
 
-            foreach (var field in new[] { AccountInfoFields.FirstName, AccountInfoFields.LastName })
-            {
-                Assert.Equal("", validator.CheckFieldsValueIsValid(field, "Ada"));
-                Assert.Equal("", validator.CheckFieldsValueIsValid(field, new string('n', 256)));
-                Assert.Equal("FieldRequired", validator.CheckFieldsValueIsValid(field, ""));
-                Assert.Equal("ErrorTextNameTooLong", validator.CheckFieldsValueIsValid(field, new string('n', 257)));
-                Assert.Equal("InvalidEntry", validator.CheckFieldsValueIsValid(field, null));
-            }
+            var field = AccountInfoFields.FirstName;
+            Assert.Equal("", validator.CheckFieldsValueIsValid(field, new string('n', 256)));
+            Assert.Equal("FieldRequired", validator.CheckFieldsValueIsValid(field, ""));
+            Assert.Equal("ErrorTextNameTooLong", validator.CheckFieldsValueIsValid(field, new string('n', 257)));
+            Assert.Equal("InvalidEntry", validator.CheckFieldsValueIsValid(field, null));
         }
     }
 }

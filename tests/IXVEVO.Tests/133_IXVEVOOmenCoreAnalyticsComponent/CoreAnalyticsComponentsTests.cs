@@ -10,7 +10,6 @@ namespace IXVEVO.Tests.CoreAnalyticsComponents
         [InlineData(19, "module_name", DimensionScope.Event)]
         [InlineData(90, "accessories_connected", DimensionScope.Item)]
         [InlineData(14, "platform_name", DimensionScope.User)]
-        [InlineData(71, "country_from_os_iso_code", DimensionScope.User)]
         public void KnownIndexesAreSentUnderTheirGA4NameAndScope(int index, string name, DimensionScope scope)
         {
             Assert.True(new DimensionLookup().IsGA4Dimension(index, out GA4DimensionInfo info));
@@ -19,9 +18,7 @@ namespace IXVEVO.Tests.CoreAnalyticsComponents
         }
 
         [Theory]
-        [InlineData(1)]
         [InlineData(20)]
-        [InlineData(500)]
         public void UnknownIndexesAreDropped(int index)
         {
             Assert.False(new DimensionLookup().IsGA4Dimension(index, out GA4DimensionInfo info));

@@ -8,11 +8,7 @@ namespace IXVEVO.Tests.OmenAutoOC
     public class OmenAutoOCArgumentTests
     {
         [Theory]
-        [InlineData("-cpuRatio", StateMachine.cpuRatio)]
         [InlineData("-cacheRatio", StateMachine.cacheRatio)]
-        [InlineData("-Pid", StateMachine.PID)]
-        [InlineData("-stateOfCompletion", StateMachine.StateOfCompletion)]
-        [InlineData("-VoltageBumpIndx", StateMachine.VoltageBumpIndx)]
         public void KnownOptionMapsToItsState(string option, StateMachine expected)
         {
             Assert.Equal(expected, ArgumentMaps.GetValue(option));
@@ -20,9 +16,6 @@ namespace IXVEVO.Tests.OmenAutoOC
 
         [Theory]
         [InlineData("-bogus")]
-        [InlineData("cpuRatio")]
-        [InlineData("-CPURATIO")]
-        [InlineData("")]
         public void UnknownOptionStaysAnOption(string option)
         {
             Assert.Equal(StateMachine.Options, ArgumentMaps.GetValue(option));

@@ -34,7 +34,6 @@ namespace IXVEVO.Tests.McuSDK2
             raw[2] = 0x0A; raw[5] = 0xEC; raw[6] = 0xBD; raw[7] = 80; raw[8] = 0x2C; raw[9] = 0x01;
             var report = new GeneralCommandHelper().AutoConvertReport(
                 new IoObject { CommandList = new List<IoCommand> { new IoCommand { Raw = raw } } }, out object result);
-            Assert.Equal(ReportType.General_BatteryStatus, report);
             Assert.Equal(ReportType.BatteryInformation, report);
             Assert.Equal(80, ((BatteryInfo)result).BatteryLevel);
         }

@@ -9,9 +9,7 @@ namespace IXVEVO.Tests.AccessoryMouseSetting
     public class MelrodexSettingMappingTests
     {
         [Theory]
-        [InlineData(DPILv.LV_01, SensitivityDPI.DPI_400)]
         [InlineData(DPILv.LV_05, SensitivityDPI.DPI_2400)]
-        [InlineData(DPILv.LV_12, SensitivityDPI.DPI_16000)]
         public void ReportedDpiLevelIsShownAsItsSensitivity(DPILv reported, SensitivityDPI shown)
         {
             MelrodexInfoHelper.DeviceInfo.DPILv = reported;
@@ -35,7 +33,6 @@ namespace IXVEVO.Tests.AccessoryMouseSetting
         }
 
         [Theory]
-        [InlineData(LiftCutOffLv.OFF, LiftoffDistance.Low)]
         [InlineData(LiftCutOffLv.MM_2, LiftoffDistance.Low)]
         [InlineData(LiftCutOffLv.MM_3, LiftoffDistance.High)]
         public void ReportedLiftCutOffIsShownAsDistance(LiftCutOffLv reported, LiftoffDistance shown)

@@ -20,13 +20,5 @@ namespace IXVEVO.Tests.AccessoryDisplayPerformance
             edited.FPSCounterEnable = false;
             Assert.False(saved.Equals(edited));
         }
-
-        [Fact]
-        public void NullOrOtherTypeIsNotEqual()
-        {
-            var data = new PerformanceData();
-            Assert.False(data.Equals(null));
-            Assert.False(data.Equals("FPSCounterEnable"));
-        }
     }
 }

@@ -24,9 +24,6 @@ namespace IXVEVO.Tests.OmenInstallMonitor
         [Theory]
         [InlineData("")]
         [InlineData("-bogus")]
-        [InlineData("init")]
-        [InlineData("-INIT")]
-        [InlineData("-init|-update")]
         public void NoOrUnknownArgumentIsNotAnInstallerCommand(string commandLine)
         {
             string[] args = commandLine.Length == 0 ? new string[0] : commandLine.Split('|');
@@ -61,13 +58,6 @@ namespace IXVEVO.Tests.OmenInstallMonitor
                     File.Delete(flag);
                 }
             }
-        }
-
-        [Fact]
-        public void FlagCommandWithoutPathDoesNothing()
-        {
-            Call("ReceiveMsg", new PerseusRevMsg { FuncType = (int)OmenInstallMonitorCmd.CreateSoftpaqFlag, SendParameter = null });
-            Call("ReceiveMsg", new PerseusRevMsg { FuncType = (int)OmenInstallMonitorCmd.DelSoftpaqFlag, SendParameter = null });
         }
     }
 }

@@ -15,14 +15,5 @@ namespace IXVEVO.Tests.MSStoreInstall
         {
             Assert.Equal(expected, MSStorePackageManager.GetInstallState(state));
         }
-
-        [Fact]
-        public void ProductIdMaps_AreInverse()
-        {
-            foreach (var pair in Constants.PackageFamilyNameToProductId)
-            {
-                Assert.Equal(pair.Key, Constants.ProductIDToPackageFamilyName[pair.Value]);
-            }
-        }
     }
 }

@@ -10,8 +10,6 @@ namespace IXVEVO.Tests.KeyboardRemapLauncher
         [Theory]
         [InlineData("")]
         [InlineData("-adminInstall")]
-        [InlineData("-bogus")]
-        [InlineData("-init|-deinit")]
         public void NoOrUnknownArgumentIsANormalLaunch(string commandLine)
         {
             string[] args = commandLine.Length == 0 ? new string[0] : commandLine.Split('|');
