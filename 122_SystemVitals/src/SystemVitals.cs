@@ -33,7 +33,7 @@ namespace SystemVitals
         public string WindowTitleName { get { if (_widget == null) _widget = new SystemVitalsWidget(); return Properties.Resources.Text_SystemVitals_NormalView; } }
         public string SettingTitleName { get { if (_widget == null) _widget = new SystemVitalsWidget(); return Properties.Resources.Text_Title_SystemVitals; } }
         
-        public string UWPPFN => "YOUR_UWP_PACKAGE_FAMILY_NAME";
+        public string UWPPFN => "AD2F1837.OMENCommandCenter_v10z8vjag6ke6";
         public int Order => 1;
 
         public Image Icon
