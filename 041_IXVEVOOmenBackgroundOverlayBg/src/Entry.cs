@@ -146,11 +146,12 @@ namespace IXVEVO.Omen.Background.OverlayBg
         {
             this.LogInfo("OverlayBg Initial()");
 
-            using (var key = this.RegistryService.GetRegistryKeyFromPath(OmenRegistryPaths.FullSettingsKey))
+            this.RegistryService.TryGetRegistryKey(OmenRegistryPaths.SettingsSubKey, Microsoft.Win32.RegistryHive.CurrentUser, out var settingsKey);
+            using (var key = settingsKey)
             {
-                // A missing value counts as not switched off, so by default the overlay is
+                // A missing key or value counts as not switched off, so by default the overlay is
                 // installed and started.
-                if (!key.GetBooleanValue(DISABLE_OVERLAY, false))
+                if (key == null || !key.GetBooleanValue(DISABLE_OVERLAY, false))
                 {
                     this.LaunchThread();
 
