@@ -252,10 +252,13 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
                             {
                                 this.LogInfo($"{_displayProduct} {_deviceIndex} {value}.");
                                 // The user action log and the usage event are sent only when the
-                                // monitor accepts the new level.
+                                // monitor accepts the new level, that is when it reads back.
                                 await _model.SetHPEnhanceLevel(value);
-                                this.LogInfo($"{_moduleName} value: {value}");
-                                SendCustomGAEvent(value.ToString());
+                                if (await _model.GetHPEnhanceLevel() == value)
+                                {
+                                    this.LogInfo($"{_moduleName} value: {value}");
+                                    SendCustomGAEvent(value.ToString());
+                                }
                             }).Wait();
                     }
                     // The level is stored even if the monitor write failed, so the UI can differ
