@@ -970,7 +970,15 @@ namespace IXVEVO.Omen.TuringLightingModule.ViewModels
         /// Blinking and Wave are offered only on cards whose type maps to Visible; unknown types
         /// are treated as Visible.
         /// </summary>
-        public Visibility TuringVisibility => DeviceModel.IsWhiteRTXCard ? Visibility.Collapsed : Visibility.Visible;
+        public Visibility TuringVisibility => DeviceModel.OmenOptionalDevice.Value switch
+        {
+            OmenOptionalDeviceEnum.NotWhiteRTXCard => Visibility.Visible,
+            OmenOptionalDeviceEnum.WhiteRTXCard => Visibility.Collapsed,
+            OmenOptionalDeviceEnum.NotWhiteWithWhiteLedRTXCard => Visibility.Collapsed,
+            OmenOptionalDeviceEnum.WhiteRTXCardWhiteLed => Visibility.Collapsed,
+            OmenOptionalDeviceEnum.IncorrectWhiteRTXCard => Visibility.Collapsed,
+            _ => Visibility.Visible,
+        };
 
         public string RtxImage => DeviceModel.IsWhiteRTXCard ? "/IXVEVO.Omen.TuringLightingModule;component/Assets/img_geforcertx_white.png" : "/IXVEVO.Omen.TuringLightingModule;component/Assets/img_geforce rtx4080_4090.png";
         #endregion

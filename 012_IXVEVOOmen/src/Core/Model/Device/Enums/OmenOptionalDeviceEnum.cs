@@ -28,5 +28,10 @@ namespace IXVEVO.Omen.Core.Model.Device.Enums
         A7,
         A8,
         A9,
+        NotWhiteRTXCard,
+        WhiteRTXCard,
+        NotWhiteWithWhiteLedRTXCard,
+        WhiteRTXCardWhiteLed,
+        IncorrectWhiteRTXCard,
     }
 }
