@@ -233,9 +233,11 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
             {
                 Task.Run(async () =>
                 {
-                    // The model's set reports no result, so the mode is saved once it is sent.
-                    await _model.SetViewingMode(mode);
+                    var success = await GearSwitchModule.Device.SetViewingMode(_model, mode);
+                    if (success)
                     {
+                        // The mode is saved only after the device accepts it, so the stored value
+                        // follows the device state.
                         Settings.Default.ViewingMode = (int)mode;
                         Settings.Default.Save();
                         SendCustomGAEvent(mode.ToString());
@@ -252,7 +254,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
             Task.Run(async () =>
             {
                 // The device is reset to its default values before the new layout is applied.
-                // GearSwitchModule.Device.SetDefaultValue exists in no file; the layout below is sent alone.
+                await GearSwitchModule.Device.SetDefaultValue(_model);
                 switch (parameter)
                 {
                     case ViewingModeTypes.Root:
@@ -286,7 +288,8 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
                         break;
                 }
                 // Saved only if the device accepts the mode.
-                await _model.SetViewingMode((ViewingModeTypes)parameter);
+                var success = await GearSwitchModule.Device.SetViewingMode(_model, (ViewingModeTypes)parameter);
+                if (success)
                 {
                     Settings.Default.ViewingMode = (int)parameter;
                     Settings.Default.Save();
