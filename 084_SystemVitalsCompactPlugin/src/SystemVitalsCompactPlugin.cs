@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using OMENOverlay.OverlayPluginCommon;
 using SystemVitalsCompactPlugin.ViewModels;
+using SystemVitalsCompactPlugin.Views;
 
 namespace SystemVitalsCompactPlugin
 {
@@ -47,7 +48,7 @@ namespace SystemVitalsCompactPlugin
             get
             {
                 _closed = false;
-                return _widget ?? (_widget = new UserControl() { DataContext = ViewModel });
+                return _widget ?? (_widget = new SystemVitalsCompactPluginWidget() { DataContext = ViewModel });
             }
         }
 

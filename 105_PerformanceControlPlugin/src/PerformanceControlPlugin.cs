@@ -312,6 +312,12 @@ namespace PerformanceControlPlugin
             _defaultX = defaultX;
             _defaultY = defaultY;
 
+            // The overlay calls Initial at start before it reads any other member of the plug-in.
+            if (_widget == null)
+            {
+                _widget = new PerformanceControlWidget();
+            }
+
             _widget.WidgetStatusChanged();
         }
 

@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using FanMonitorPlugin.ViewModels;
+using FanMonitorPlugin.Views;
 using OMENOverlay.OverlayPluginCommon;
 
 namespace FanMonitorPlugin
@@ -48,7 +49,7 @@ namespace FanMonitorPlugin
             get
             {
                 _closed = false;
-                return _widget ?? (_widget = new UserControl() { DataContext = ViewModel });
+                return _widget ?? (_widget = new FanMonitorWidget() { DataContext = ViewModel });
             }
         }
 
