@@ -170,6 +170,8 @@ namespace SystemVitals
             _y = y;
             _defaultX = defaultX;
             _defaultY = defaultY;
+            // The overlay calls Initial at start before it reads any other member of the plug-in.
+            if (_widget == null) _widget = new SystemVitalsWidget();
             _widget.WidgetStatusChanged();
         }
 
