@@ -231,7 +231,7 @@ namespace IXVEVO.Omen.Background.VirtualAudioBg
 
         private static void StartOmenAudioProcessing()
         {
-            var process = Process.GetProcessesByName("VadRedirectHelper");
+            var process = Process.GetProcessesByName(PROCESS_NAME);
             if (process?.Length == 0)
             {
                 bool isCommDevice = IXVEVO.Omen.VirtualAudio.AudioUtility.AudioDevices.GetRenderDevice("OMEN Cam & Voice") != null && IXVEVO.Omen.VirtualAudio.AudioUtility.AudioDevices.GetCaptureDevice("OMEN Cam & Voice") != null;

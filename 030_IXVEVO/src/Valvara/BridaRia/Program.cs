@@ -241,7 +241,7 @@ namespace IXVEVO.Omen.BridaRia
                 uwpDir = _iAppInstallUtilities.GetUwpInstalledFolder(bValidate: false);
                 // Reads the version of the helper shipped inside the app package. A missing file
                 // or unparsable version ends up in the catch block and leaves needUpdate false.
-                string otherVersion = FileVersionInfo.GetVersionInfo(Path.Combine(uwpDir, "ValvaraCommandCenterApp") + "\\BridaRia.exe").ProductVersion;
+                string otherVersion = FileVersionInfo.GetVersionInfo(Path.Combine(uwpDir, "OmenCommandCenterApp") + "\\BridaRia.exe").ProductVersion;
                 System.Version currentVer = new System.Version(Process.GetCurrentProcess().MainModule.FileVersionInfo.ProductVersion);
                 System.Version otherVer = new System.Version(otherVersion);
 
