@@ -26,9 +26,9 @@ namespace IXVEVO.Omen.Features.Services.Login.Management
         public const string GamerHandleNotUniqueErrorCode = "10003"; // gamer handle is not unique, try again with different words i.e. Cool-Zebra to Cool-Rhino
 
         /// <summary>
-        /// Pack URIs resolve only while the CommonModal assembly holds these assets as resources.
+        /// Pack URIs resolve only while the UnifiedLogin assembly holds these assets as resources.
         /// </summary>
-        public const string AvatarDefaultImageMediumUri = "pack://application:,,,/IXVEVO.Omen.CommonModal;component/Assets/img-avatar-default-medium.png";
-        public const string AvatarDefaultImageSmallUri = "pack://application:,,,/IXVEVO.Omen.CommonModal;component/Assets/img-avatar-default-small.png";
+        public const string AvatarDefaultImageMediumUri = "pack://application:,,,/IXVEVO.UnifiedLogin;component/Images/img-avatar-default-medium.png";
+        public const string AvatarDefaultImageSmallUri = "pack://application:,,,/IXVEVO.UnifiedLogin;component/Images/img-avatar-default-small.png";
     }
 }
