@@ -53,6 +53,7 @@ namespace IXVEVO.UnifiedLogin
             containerRegistry.RegisterForNavigation<FriendsListTabControl, FriendsListTabControlViewModel>();
             containerRegistry.RegisterForNavigation<FriendsListFailedLoad>();
             containerRegistry.RegisterForNavigation<NotificationSettingsView>();
+            containerRegistry.RegisterForNavigation<PrivacySettingsTabContentView>();
         }
 
         public void OnInitialized(IContainerProvider containerProvider)

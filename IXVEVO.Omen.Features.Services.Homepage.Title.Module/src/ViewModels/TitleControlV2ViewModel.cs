@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Windows;
 using IXVEVO.Omen.Core.Common.Events;
+using IXVEVO.Omen.Core.Common.Structs;
 using IXVEVO.Omen.Core.UI.Common.Models;
 using Prism.Commands;
 using Prism.Mvvm;
@@ -68,7 +69,8 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Title.Module.ViewModels
             }
             else if (name == Resources.Close)
             {
-                window.Close();
+                // Closed by the main window, unless the shown page keeps it open.
+                OmenWindowCloseEvent.Instance.Publish(new OmenWindowCloseArgs { Sender = this });
             }
         }
     }

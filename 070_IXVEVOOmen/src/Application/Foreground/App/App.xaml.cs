@@ -148,6 +148,8 @@ namespace IXVEVO.Omen.Application.Foreground.App
         private readonly IContainerExtension _containerExtension;
         private static int BACKGROUND_CRASH_CHECK_INTERVAL => 20000; //20 seconds
         private System.Timers.Timer _backgroundCrashTimer;
+        private SecurePipeServer _protocolActivationServer;
+        private bool _isShellReadyForPages;
 
         #region Key String for Destop App GA
 
@@ -386,12 +388,12 @@ namespace IXVEVO.Omen.Application.Foreground.App
             // Omen Trace
             OMENLogConfig.Instance.StopTracing();
 
-            // The restart launches the same executable as a new process. The two visit events are
+            // The restart launches the program's own executable (not its .dll) as a new process. The two visit events are
             // published only on a real close.
             if (shouldRestart)
             {
                 var newAppProcess = new Process();
-                newAppProcess.StartInfo.FileName = ResourceAssembly.Location;
+                newAppProcess.StartInfo.FileName = Environment.ProcessPath;
                 newAppProcess.Start();
             }
             else
@@ -709,6 +711,12 @@ namespace IXVEVO.Omen.Application.Foreground.App
             // This is subscribed before the shell is created so the first content-rendered event
             // is not missed.
             MainWindowContentRenderedEventHandler.EventHandler += OnMainWindowContentRendered;
+
+            // Page arguments open once the shell and the menu are up; later starts hand theirs over
+            // the activation pipe.
+            OmenPubSubEventBase<ShowFeatureRegionEvent>.Instance.Subscribe(OnShellReadyForPages, ThreadOption.UIThread);
+            _protocolActivationServer = new SecurePipeServer(CommonStr.PROTOCOL_ACTIVATION_ARGUMENTS, OnProtocolActivation);
+            _protocolActivationServer.StartServer();
 
             // This runs Prism's setup: container, module catalog, shell and modules.
             // ConfigureModuleCatalog resolves IFeatureToggle, and RegisterTypes registers
@@ -1379,6 +1387,67 @@ namespace IXVEVO.Omen.Application.Foreground.App
             this.Properties["omencommandcenter:omenbroadcastcontrol"] = showBroadcastControl;
         }
 
+        private void OnShellReadyForPages()
+        {
+            _isShellReadyForPages = true;
+            OpenLaunchPages();
+        }
+
+        /// <summary>
+        /// A later start sends its arguments here before it exits; their pages open as this start's
+        /// own do.
+        /// </summary>
+        private void OnProtocolActivation(object message)
+        {
+            if (message is ProtocolPostEvent { Args: not null } protocolPostEvent)
+            {
+                this.LogInfo($"Protocol activation: {string.Join(", ", protocolPostEvent.Args)}");
+                Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    LaunchPageArguments.SetRequests(Properties, protocolPostEvent.Args);
+                    if (_isShellReadyForPages)
+                    {
+                        OpenLaunchPages();
+                    }
+                }));
+            }
+        }
+
+        private void OpenLaunchPages()
+        {
+            foreach (var request in LaunchPageArguments.TakeRequests(Properties))
+            {
+                this.LogInfo($"Opening the page of {request}");
+                try
+                {
+                    switch (request)
+                    {
+                        case LaunchPageArguments.Privacy:
+                            ShowPrivacyEvent.Instance.Publish();
+                            break;
+                        case LaunchPageArguments.ImageGallery:
+                        case LaunchPageArguments.ImagePreview:
+                            _ = Features.Services.Gallery.Module.GalleryCommon.NavigateToWallaper(string.Empty);
+                            break;
+                        case LaunchPageArguments.ProfileManager:
+                        case LaunchPageArguments.NewProfile:
+                            Features.Services.Profiles.Module.Utilities.ProfileUtilities.ShowProfileManager(string.Empty, request == LaunchPageArguments.NewProfile, true);
+                            break;
+                        case LaunchPageArguments.Notifications:
+                            EventAggregator.GetEvent<Features.Services.Homepage.Prime.Module.Events.ShowNotificationPanelEvent>().Publish();
+                            break;
+                        default:
+                            FeatureInitiatedNavigationEvent.Instance.Publish(LaunchPageArguments.Pages[request]);
+                            break;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    this.LogException(ex);
+                }
+            }
+        }
+
         private void NavigateToWeb()
         {
             try
@@ -1386,7 +1455,7 @@ namespace IXVEVO.Omen.Application.Foreground.App
                 // The second hash is derived from the first, so both depend on the serial number.
                 var partner_code_hash = CryptUtil.GetHash256(DeviceHelper.QuerySerialNumberInfo(), "HASH_SALT_PLACEHOLDER");
                 var token_hash = CryptUtil.GetHash256(partner_code_hash, "TOKEN_KEY_PLACEHOLDER");
-                Process.Start("https://www.promo.example/GoogleOnePromoOffer" + "?m=" + partner_code_hash + "&n=" + token_hash + "&jumpID=mb_ww_mu_ot_ot_cm000000_x_x_10369");
+                Process.Start(new ProcessStartInfo("https://www.promo.example/GoogleOnePromoOffer" + "?m=" + partner_code_hash + "&n=" + token_hash + "&jumpID=mb_ww_mu_ot_ot_cm000000_x_x_10369") { UseShellExecute = true });
             }
             catch (Exception ex)
             {

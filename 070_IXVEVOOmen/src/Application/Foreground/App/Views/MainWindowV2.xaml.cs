@@ -18,6 +18,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Shell;
 using Microsoft.Win32;
 using Prism.Events;
+using Prism.Regions;
 using IXVEVO.Omen.Application.Foreground.App.Internal;
 using IXVEVO.Omen.Application.Foreground.App.ViewModels;
 using IXVEVO.Omen.Core.Common;
@@ -36,6 +37,7 @@ using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Events;
 using IXVEVO.Omen.Core.UI.Common.Utilities;
+using IXVEVO.Omen.Core.UI.Common.ViewModels;
 using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Views;
 using IXVEVO.Omen.Features.Services.Homepage.Title.Module.ViewModels;
@@ -141,6 +143,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.Views
             PreviewMouseDown += MainWindowV2_PreviewMouseDown;
 
             OmenPubSubEventBase<ShowFeatureRegionEvent>.Instance.Subscribe(OnShowFeatureRegionEvent, ThreadOption.UIThread);
+            OmenPubSubEventBase<OmenWindowCloseEvent, OmenWindowCloseArgs>.Instance.Subscribe(OnOmenWindowCloseEvent, ThreadOption.UIThread);
             SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
 
             if (DeviceModel.IsDrax)
@@ -1118,6 +1121,23 @@ namespace IXVEVO.Omen.Application.Foreground.App.Views
             FeatureRegion.Visibility = Visibility.Visible;
             MenuBarThenContent.Visibility = Visibility.Visible;
             BannerGrid.Visibility = Visibility.Visible;
+        }
+
+        /// <summary>
+        /// Alt+F4, the system close and the title bar's close button end here: the window closes
+        /// unless the view model of a shown page keeps it open (it then asks about its changes).
+        /// </summary>
+        private void OnOmenWindowCloseEvent(OmenWindowCloseArgs args)
+        {
+            var regions = RegionManager.GetRegionManager(this)?.Regions;
+            if (regions != null && regions.SelectMany(region => region.ActiveViews)
+                    .Select(view => (view as FrameworkElement)?.DataContext).OfType<IOmenWindowEventAware>().Distinct()
+                    .Any(page => page.IsBlockWindowClose(args)))
+            {
+                return;
+            }
+
+            Close();
         }
 
         private void OnToggleMiniShellMaskEvent(bool showMiniShellMask)

@@ -2,6 +2,10 @@ using IXVEVO.Omen.Features.Services.Gallery.Common.Repository;
 using IXVEVO.Omen.Features.Services.Gallery.Common.Repository.Interfaces;
 using IXVEVO.Omen.Features.Services.Launch.Module.Views;
 using IXVEVO.Omen.Features.Services.Launch.Module.ViewModels;
+using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.Features.Services.Games.Common.GameList;
+using IXVEVO.Omen.Features.Services.Games.Common.GameList.Interfaces;
+using IXVEVO.Omen.Features.Services.Games.Module.Utilities;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
@@ -9,8 +13,7 @@ using Prism.Regions;
 namespace IXVEVO.Omen.Features.Services.Launch.Module
 {
     /// <summary>
-    /// Prism module for the home screen. It registers nothing itself, so the views and services it
-    /// uses must be set up elsewhere.
+    /// Prism module for the home screen: LaunchView is the first page of the feature region.
     /// </summary>
     public class LaunchModule : IModule
     {
@@ -21,12 +24,21 @@ namespace IXVEVO.Omen.Features.Services.Launch.Module
         {       
         }
 
+        /// <summary>
+        /// The games adapter and the wallpaper repository are taken by the home page and its widgets
+        /// before the on-demand games and gallery modules load; those modules map the same types.
+        /// </summary>
         public void RegisterTypes(IContainerRegistry containerRegistry)
         {
+            containerRegistry.RegisterForNavigation<LaunchView, LaunchViewModel>();
+            containerRegistry.Register<IGameLauncher, GameLauncher>();
+            containerRegistry.RegisterSingleton<IGamesBGAdapter, GamesBGAdapter>();
+            containerRegistry.Register<IWallpaperRepository, WallpapersRepository>();
         }
 
         public void OnInitialized(IContainerProvider containerProvider)
         {
+            containerProvider.Resolve<IRegionManager>().RequestNavigate(CommonRegionConsts.FeatureRegion, nameof(LaunchView));
         }
     }
 }
