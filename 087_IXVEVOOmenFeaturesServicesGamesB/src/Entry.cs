@@ -132,7 +132,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Background
             var appIndexer = new AppsIndexer(iGameIndexerCollection);
             _gameListManager = new GameListManager(_localGameCollector,  _gameListService, _featureToggle, appIndexer);
 
-            _pipeServer = new SecurePipeServer("IXVEVO.Omen.Background.GameAwarenessBg", OnReceiveMsg);
+            _pipeServer = new SecurePipeServer("IXVEVO.Omen.Background.GameAwarenessBg", OnReceiveMsg, true);
         }
 
         public override bool Initial()

@@ -26,7 +26,7 @@ internal class ForegroundValueCache : IDisposable
     /// </summary>
     private static readonly Lazy<PipeServer> _pipeServer = new(() =>
     {
-        var pipe = new SecurePipeServer("IXVEVO.Omen.Background.FeatureToggleFg", ReceiveMsg);
+        var pipe = new SecurePipeServer("IXVEVO.Omen.Background.FeatureToggleFg", ReceiveMsg, true);
         pipe.StartServer();
         return pipe;
     });
@@ -35,7 +35,7 @@ internal class ForegroundValueCache : IDisposable
     // This is for scenario when Dispose() is called but _pipeServer has not been initialized. We don't want to initialize _pipeServer just to dispose it in this scenario.
     private static bool _isPipeServerDisposed = false;
 
-    private static readonly Lazy<PipeClient> _pipeClient = new(() => new SecurePipeClient("IXVEVO.Omen.Background.FeatureToggleBg"));
+    private static readonly Lazy<PipeClient> _pipeClient = new(() => new SecurePipeClient("IXVEVO.Omen.Background.FeatureToggleBg", true));
     private static readonly int _pipeConnectTimeout = 200;
     /// <summary>
     /// Serializes relays across all instances, so the one-time PipeNameReset goes out before any
