@@ -71,7 +71,7 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModuleV2.ViewModels
         public AccessoryMouseSettingV2ControlViewModel(IAccessoryMouseSettingModelV2 accessoryMouseSettingControlModel)
         {
             _accessoryMouseSettingControlModel = accessoryMouseSettingControlModel;
-            BackgroundImage = @"/HP.Omen.Core.UI.Common;component/Assets/omen-control-bgd-dark.png";
+            BackgroundImage = @"/IXVEVO.Omen.Core.UI.Common;component/Assets/omen-control-bgd-dark.png";
             ModuleHeader = ModuleHeaderItem;
             // This must run before GetDpiLevelSettingCollection, because every slider item takes
             // its border brushes from _dpiSliderColorList by index.
@@ -555,7 +555,7 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModuleV2.ViewModels
         /// </summary>
         private void InitDpiSliderColorList()
         {
-            var JsonName = "HP.Omen.AccessoryMouseSettingModuleV2.JSON.DpiIndicatorColor.json";
+            var JsonName = "IXVEVO.Omen.AccessoryMouseSettingModuleV2.JSON.DpiIndicatorColor.json";
             Assembly currentAssem = Assembly.GetExecutingAssembly();
             using (Stream stream = currentAssem.GetManifestResourceStream(JsonName))
             {
@@ -773,7 +773,7 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModuleV2.ViewModels
         /// The pipe name includes the session ID of the current process, so each logged-in session
         /// talks to its own background lighting process.
         /// </summary>
-        private PipeClientV2 _pipeClient = new PipeClientV2("HP.Omen.Background.AccessoryMousePadLighting" + Process.GetCurrentProcess().SessionId, null, false);
+        private PipeClientV2 _pipeClient = new PipeClientV2("IXVEVO.Omen.Background.AccessoryMousePadLighting" + Process.GetCurrentProcess().SessionId, null, false);
         #endregion IRegionAware
     }
 }

@@ -572,7 +572,7 @@ namespace NotificationCommonLib.Utilities
         /// </summary>
         /// <param name="productNumber">client device product number.</param>
         /// <param name="deviceType">client device type.</param>
-        /// <seealso cref="HP.Omen.Core.Common.CloudService.CloudApi"/>
+        /// <seealso cref="IXVEVO.Omen.Core.Common.CloudService.CloudApi"/>
         /// <seealso cref="NotificationRequestJson"/>
         /// <returns>Toast Notifications</returns>
         public static Task<(ObservableCollection<OmenNotification>, int)> DownloadToastNotificationAsync(string productNumber, string deviceType, bool isBackgroundCall=false)
@@ -587,7 +587,7 @@ namespace NotificationCommonLib.Utilities
         /// <returns></returns>
         public static void NotifiyUserNotificationToBackground()
         {
-            var pipeClient = new PipeClient("HP.Omen.Background.SystemTray", false);
+            var pipeClient = new PipeClient("IXVEVO.Omen.Background.SystemTray", false);
             // The send is not awaited, so this method returns before the message is delivered. The
             // 300000 value is passed as the second argument to SendMsgAsync.
             pipeClient.SendMsgAsync(new object(), 300000);
@@ -725,7 +725,7 @@ namespace NotificationCommonLib.Utilities
                 OMENEventSource.Log.Info("GetAvatarPath(): Base Avatar Path commonStore.AvatarBasePath: " + _commonStore.AvatarBasePath);
                 string avatarPath = Path.Combine(_commonStore.AvatarBasePath, userAvatarPath);
                 FileUtils fileUtils = new FileUtils();
-                if (fileUtils.ResourceExists("images/avatar/" + userAvatarPath, "HP.UnifiedLogin"))
+                if (fileUtils.ResourceExists("images/avatar/" + userAvatarPath, "IXVEVO.UnifiedLogin"))
                 {
                     //Avatar Path exits in the disk so update the notification
                     notificationDisplayPicturePath = avatarPath;
@@ -737,7 +737,7 @@ namespace NotificationCommonLib.Utilities
                     notificationDisplayPicturePath = Path.Combine(_commonStore.ImageBasePath, "img-avatar-default-medium.png");
                     // The default avatar path is set before this check and is replaced by the logo
                     // path only when that resource is also missing.
-                    if (fileUtils.ResourceExists("images/img-avatar-default-medium.png", "HP.UnifiedLogin") == false)
+                    if (fileUtils.ResourceExists("images/img-avatar-default-medium.png", "IXVEVO.UnifiedLogin") == false)
                     {
                         notificationDisplayPicturePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\images\\OCC_Logo.png";
                     }

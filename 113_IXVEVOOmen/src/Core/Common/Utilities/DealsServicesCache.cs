@@ -19,7 +19,7 @@ namespace IXVEVO.Omen.Core.Common.Utilities
         private readonly IFileSystem _fileSystem;
         private static readonly string _dealsCacheDirectory = Path.Combine(
             Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
-            "HPValvaraServices",
+            "HPOmenServices",
             "DealsServicesCache");
 
         public static string FilePath { get; } = Path.Combine(

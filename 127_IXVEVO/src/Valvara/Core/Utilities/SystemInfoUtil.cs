@@ -116,7 +116,7 @@ namespace IXVEVO.Omen.Core.Utilities
                 else
                 {
                     // running off package
-                    basePath =  System.IO.Path.Combine(location, "ValvaraCommandCenterApp");
+                    basePath =  System.IO.Path.Combine(location, "OmenCommandCenterApp");
                 }
             }
             catch (Exception)

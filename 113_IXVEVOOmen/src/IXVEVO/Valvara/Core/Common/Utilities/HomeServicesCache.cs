@@ -17,7 +17,7 @@ namespace IXVEVO.Omen.Core.Common.Utilities
         private readonly IFileSystem _fileSystem;
         private static readonly string _homeServicesCacheDirectory = Path.Combine(
             Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
-            "HPValvaraServices",
+            "HPOmenServices",
             "HomeServicesCache");
 
         #endregion Private Fields

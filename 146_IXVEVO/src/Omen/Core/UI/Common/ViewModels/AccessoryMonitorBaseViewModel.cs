@@ -462,7 +462,7 @@ public abstract class AccessoryMonitorBaseViewModel : BindableBase, INavigationA
     /// <summary>
     /// Define the pipename of this view model.
     /// Use in ViewModelLocator and Display pipe connection.
-    /// ex. HP.Omen.Background.Ewok.
+    /// ex. IXVEVO.Omen.Background.Ewok.
     /// </summary>
     public string GetPipeString(string target)
     {
@@ -472,253 +472,253 @@ public abstract class AccessoryMonitorBaseViewModel : BindableBase, INavigationA
         switch (target)
         {
             case "JawaDisplayControlViewModel":
-                pipeName = $"HP.Omen.Background.JawaDisplay";
+                pipeName = $"IXVEVO.Omen.Background.JawaDisplay";
                 break;
             case "JawaLightingControlViewModel":
-                pipeName = $"HP.Omen.Background.JawaLighting";
+                pipeName = $"IXVEVO.Omen.Background.JawaLighting";
                 break;
             case "JawaPictureControlViewModel":
-                pipeName = $"HP.Omen.Background.JawaPicture";
+                pipeName = $"IXVEVO.Omen.Background.JawaPicture";
                 break;
             case "EwokDisplayControlViewModel":
-                pipeName = $"HP.Omen.Background.EwokDisplay";
+                pipeName = $"IXVEVO.Omen.Background.EwokDisplay";
                 break;
             case "EwokLightingControlViewModel":
-                pipeName = $"HP.Omen.Background.EwokLighting";
+                pipeName = $"IXVEVO.Omen.Background.EwokLighting";
                 break;
             case "EwokPictureControlViewModel":
-                pipeName = $"HP.Omen.Background.EwokPicture";
+                pipeName = $"IXVEVO.Omen.Background.EwokPicture";
                 break;
             case "CirrusPictureControlViewModel":
-                pipeName = $"HP.Omen.Background.CirrusPicture";
+                pipeName = $"IXVEVO.Omen.Background.CirrusPicture";
                 break;
             case "CirrusDisplayControlViewModel":
-                pipeName = $"HP.Omen.Background.CirrusDisplay";
+                pipeName = $"IXVEVO.Omen.Background.CirrusDisplay";
                 break;
             case "RathPictureControlViewModel":
-                pipeName = $"HP.Omen.Background.RathPicture";
+                pipeName = $"IXVEVO.Omen.Background.RathPicture";
                 break;
             case "RathDisplayControlViewModel":
-                pipeName = $"HP.Omen.Background.RathDisplay";
+                pipeName = $"IXVEVO.Omen.Background.RathDisplay";
                 break;
             case "HypnoPictureControlViewModel":
-                pipeName = $"HP.Omen.Background.HypnoPicture";
+                pipeName = $"IXVEVO.Omen.Background.HypnoPicture";
                 break;
             case "HypnoSettingControlViewModel":
-                pipeName = $"HP.Omen.Background.HypnoSettings";
+                pipeName = $"IXVEVO.Omen.Background.HypnoSettings";
                 break;
             case "HypnoOverlayControlViewModel":
-                pipeName = $"HP.Omen.Background.HypnoOverlay";
+                pipeName = $"IXVEVO.Omen.Background.HypnoOverlay";
                 break;
             case "NookOverlayControlViewModel":
-                pipeName = $"HP.Omen.Background.NookOverlay";
+                pipeName = $"IXVEVO.Omen.Background.NookOverlay";
                 break;
             case "NookPictureControlViewModel":
-                pipeName = $"HP.Omen.Background.NookPicture";
+                pipeName = $"IXVEVO.Omen.Background.NookPicture";
                 break;
             case "NookSettingControlViewModel":
-                pipeName = $"HP.Omen.Background.NookSettings";
+                pipeName = $"IXVEVO.Omen.Background.NookSettings";
                 break;
             case "ReddOverlayControlViewModel":
-                pipeName = $"HP.Omen.Background.ReddOverlay";
+                pipeName = $"IXVEVO.Omen.Background.ReddOverlay";
                 break;
             case "ReddPictureControlViewModel":
-                pipeName = $"HP.Omen.Background.ReddPicture";
+                pipeName = $"IXVEVO.Omen.Background.ReddPicture";
                 break;
             case "ReddSettingControlViewModel":
-                pipeName = $"HP.Omen.Background.ReddSettings";
+                pipeName = $"IXVEVO.Omen.Background.ReddSettings";
                 break;
             case "KKSliderOverlayControlViewModel":
-                pipeName = $"HP.Omen.Background.KKSliderOverlay";
+                pipeName = $"IXVEVO.Omen.Background.KKSliderOverlay";
                 break;
             case "KKSliderPictureControlViewModel":
-                pipeName = $"HP.Omen.Background.KKSliderPicture";
+                pipeName = $"IXVEVO.Omen.Background.KKSliderPicture";
                 break;
             case "KKSliderSettingControlViewModel":
-                pipeName = $"HP.Omen.Background.KKSliderSettings";
+                pipeName = $"IXVEVO.Omen.Background.KKSliderSettings";
                 break;
             case "GulliverOverlayControlViewModel":
-                pipeName = $"HP.Omen.Background.GulliverOverlay";
+                pipeName = $"IXVEVO.Omen.Background.GulliverOverlay";
                 break;
             case "GulliverPictureControlViewModel":
-                pipeName = $"HP.Omen.Background.GulliverPicture";
+                pipeName = $"IXVEVO.Omen.Background.GulliverPicture";
                 break;
             case "GulliverSettingControlViewModel":
-                pipeName = $"HP.Omen.Background.GulliverSettings";
+                pipeName = $"IXVEVO.Omen.Background.GulliverSettings";
                 break;
             case "IsabelleOverlayControlViewModel":
-                pipeName = $"HP.Omen.Background.IsabelleOverlay";
+                pipeName = $"IXVEVO.Omen.Background.IsabelleOverlay";
                 break;
             case "IsabellePictureControlViewModel":
-                pipeName = $"HP.Omen.Background.IsabellePicture";
+                pipeName = $"IXVEVO.Omen.Background.IsabellePicture";
                 break;
             case "IsabelleSettingControlViewModel":
-                pipeName = $"HP.Omen.Background.IsabelleSettings";
+                pipeName = $"IXVEVO.Omen.Background.IsabelleSettings";
                 break;
             case "BlathersOverlayControlViewModel":
-                pipeName = $"HP.Omen.Background.BlathersOverlay";
+                pipeName = $"IXVEVO.Omen.Background.BlathersOverlay";
                 break;
             case "BlathersPictureControlViewModel":
-                pipeName = $"HP.Omen.Background.BlathersPicture";
+                pipeName = $"IXVEVO.Omen.Background.BlathersPicture";
                 break;
             case "BlathersSettingControlViewModel":
-                pipeName = $"HP.Omen.Background.BlathersSettings";
+                pipeName = $"IXVEVO.Omen.Background.BlathersSettings";
                 break;
             case "ResettiOverlayControlViewModel":
-                pipeName = $"HP.Omen.Background.ResettiOverlay";
+                pipeName = $"IXVEVO.Omen.Background.ResettiOverlay";
                 break;
             case "ResettiPictureControlViewModel":
-                pipeName = $"HP.Omen.Background.ResettiPicture";
+                pipeName = $"IXVEVO.Omen.Background.ResettiPicture";
                 break;
             case "ResettiSettingControlViewModel":
-                pipeName = $"HP.Omen.Background.ResettiSettings";
+                pipeName = $"IXVEVO.Omen.Background.ResettiSettings";
                 break;
             case "JynxOverlayControlViewModel":
-                pipeName = $"HP.Omen.Background.JynxOverlay";
+                pipeName = $"IXVEVO.Omen.Background.JynxOverlay";
                 break;
             case "JynxPictureControlViewModel":
-                pipeName = $"HP.Omen.Background.JynxPicture";
+                pipeName = $"IXVEVO.Omen.Background.JynxPicture";
                 break;
             case "JynxSettingControlViewModel":
-                pipeName = $"HP.Omen.Background.JynxSettings";
+                pipeName = $"IXVEVO.Omen.Background.JynxSettings";
                 break;
             case "MewOverlayControlViewModel":
-                pipeName = $"HP.Omen.Background.MewOverlay";
+                pipeName = $"IXVEVO.Omen.Background.MewOverlay";
                 break;
             case "MewLightingControlViewModel":
-                pipeName = $"HP.Omen.Background.MewLighting";
+                pipeName = $"IXVEVO.Omen.Background.MewLighting";
                 break;
             case "MewPictureControlViewModel":
-                pipeName = $"HP.Omen.Background.MewPicture";
+                pipeName = $"IXVEVO.Omen.Background.MewPicture";
                 break;
             case "MewSettingControlViewModel":
-                pipeName = $"HP.Omen.Background.MewSettings";
+                pipeName = $"IXVEVO.Omen.Background.MewSettings";
                 break;
             case "RaidenOverlayControlViewModel":
-                pipeName = $"HP.Omen.Background.RaidenOverlay";
+                pipeName = $"IXVEVO.Omen.Background.RaidenOverlay";
                 break;
             case "RaidenPictureControlViewModel":
-                pipeName = $"HP.Omen.Background.RaidenPicture";
+                pipeName = $"IXVEVO.Omen.Background.RaidenPicture";
                 break;
             case "RaidenSettingControlViewModel":
-                pipeName = $"HP.Omen.Background.RaidenSettings";
+                pipeName = $"IXVEVO.Omen.Background.RaidenSettings";
                 break;   
             case "SpyroOverlayControlViewModel":
-                pipeName = $"HP.Omen.Background.SpyroOverlay";
+                pipeName = $"IXVEVO.Omen.Background.SpyroOverlay";
                 break;
             case "SpyroPictureControlViewModel":
-                pipeName = $"HP.Omen.Background.SpyroPicture";
+                pipeName = $"IXVEVO.Omen.Background.SpyroPicture";
                 break;
             case "SpyroSettingControlViewModel":
-                pipeName = $"HP.Omen.Background.SpyroSettings";
+                pipeName = $"IXVEVO.Omen.Background.SpyroSettings";
                 break;
             case "PaRappaOverlayControlViewModel":
-                pipeName = $"HP.Omen.Background.PaRappaOverlay";
+                pipeName = $"IXVEVO.Omen.Background.PaRappaOverlay";
                 break;
             case "PaRappaPictureControlViewModel":
-                pipeName = $"HP.Omen.Background.PaRappaPicture";
+                pipeName = $"IXVEVO.Omen.Background.PaRappaPicture";
                 break;
             case "PaRappaSettingControlViewModel":
-                pipeName = $"HP.Omen.Background.PaRappaSettings";
+                pipeName = $"IXVEVO.Omen.Background.PaRappaSettings";
                 break;
             case "RatchetOverlayControlViewModel":
-                pipeName = $"HP.Omen.Background.RatchetOverlay";
+                pipeName = $"IXVEVO.Omen.Background.RatchetOverlay";
                 break;
             case "RatchetPictureControlViewModel":
-                pipeName = $"HP.Omen.Background.RatchetPicture";
+                pipeName = $"IXVEVO.Omen.Background.RatchetPicture";
                 break;
             case "RatchetSettingControlViewModel":
-                pipeName = $"HP.Omen.Background.RatchetSettings";
+                pipeName = $"IXVEVO.Omen.Background.RatchetSettings";
                 break;
             case "ClankOverlayControlViewModel":
-                pipeName = $"HP.Omen.Background.ClankOverlay";
+                pipeName = $"IXVEVO.Omen.Background.ClankOverlay";
                 break;
             case "ClankPictureControlViewModel":
-                pipeName = $"HP.Omen.Background.ClankPicture";
+                pipeName = $"IXVEVO.Omen.Background.ClankPicture";
                 break;
             case "ClankSettingControlViewModel":
-                pipeName = $"HP.Omen.Background.ClankSettings";
+                pipeName = $"IXVEVO.Omen.Background.ClankSettings";
                 break;
             case "DrakeOverlayControlViewModel":
-                pipeName = $"HP.Omen.Background.DrakeOverlay";
+                pipeName = $"IXVEVO.Omen.Background.DrakeOverlay";
                 break;
             case "DrakePictureControlViewModel":
-                pipeName = $"HP.Omen.Background.DrakePicture";
+                pipeName = $"IXVEVO.Omen.Background.DrakePicture";
                 break;
             case "DrakeSettingControlViewModel":
-                pipeName = $"HP.Omen.Background.DrakeSettings";
+                pipeName = $"IXVEVO.Omen.Background.DrakeSettings";
                 break;
             case "DrakeAudioControlViewModel":
-                pipeName = $"HP.Omen.Background.DrakeAudio";
+                pipeName = $"IXVEVO.Omen.Background.DrakeAudio";
                 break;
             case "CrashOverlayControlViewModel":
-                pipeName = $"HP.Omen.Background.CrashOverlay";
+                pipeName = $"IXVEVO.Omen.Background.CrashOverlay";
                 break;
             case "CrashLightingControlViewModel":
-                pipeName = $"HP.Omen.Background.CrashLighting";
+                pipeName = $"IXVEVO.Omen.Background.CrashLighting";
                 break;
             case "CrashPictureControlViewModel":
-                pipeName = $"HP.Omen.Background.CrashPicture";
+                pipeName = $"IXVEVO.Omen.Background.CrashPicture";
                 break;
             case "CrashSettingControlViewModel":
-                pipeName = $"HP.Omen.Background.CrashSettings";
+                pipeName = $"IXVEVO.Omen.Background.CrashSettings";
                 break;
             case "CrashAudioControlViewModel":
-                pipeName = $"HP.Omen.Background.CrashAudio";
+                pipeName = $"IXVEVO.Omen.Background.CrashAudio";
                 break;
             case "SpikeOverlayControlViewModel":
-                pipeName = $"HP.Omen.Background.SpikeOverlay";
+                pipeName = $"IXVEVO.Omen.Background.SpikeOverlay";
                 break;
             case "SpikeLightingControlViewModel":
-                pipeName = $"HP.Omen.Background.SpikeLighting";
+                pipeName = $"IXVEVO.Omen.Background.SpikeLighting";
                 break;
             case "SpikePictureControlViewModel":
-                pipeName = $"HP.Omen.Background.SpikePicture";
+                pipeName = $"IXVEVO.Omen.Background.SpikePicture";
                 break;
             case "SpikeSettingControlViewModel":
-                pipeName = $"HP.Omen.Background.SpikeSettings";
+                pipeName = $"IXVEVO.Omen.Background.SpikeSettings";
                 break;
             case "SpikeAudioControlViewModel":
-                pipeName = $"HP.Omen.Background.SpikeAudio";
+                pipeName = $"IXVEVO.Omen.Background.SpikeAudio";
                 break;
             case "SlyOverlayControlViewModel":
-                pipeName = $"HP.Omen.Background.SlyOverlay";
+                pipeName = $"IXVEVO.Omen.Background.SlyOverlay";
                 break;
             case "SlyLightingControlViewModel":
-                pipeName = $"HP.Omen.Background.SlyLighting";
+                pipeName = $"IXVEVO.Omen.Background.SlyLighting";
                 break;
             case "SlyPictureControlViewModel":
-                pipeName = $"HP.Omen.Background.SlyPicture";
+                pipeName = $"IXVEVO.Omen.Background.SlyPicture";
                 break;
             case "SlySettingControlViewModel":
-                pipeName = $"HP.Omen.Background.SlySettings";
+                pipeName = $"IXVEVO.Omen.Background.SlySettings";
                 break;
             case "SlyAudioControlViewModel":
-                pipeName = $"HP.Omen.Background.SlyAudio";
+                pipeName = $"IXVEVO.Omen.Background.SlyAudio";
                 break;
             case "MegaDriveOverlayControlViewModel":
-                pipeName = $"HP.Omen.Background.MegaDriveOverlay";
+                pipeName = $"IXVEVO.Omen.Background.MegaDriveOverlay";
                 break;
             case "MegaDriveLightingControlViewModel":
-                pipeName = $"HP.Omen.Background.MegaDriveLighting";
+                pipeName = $"IXVEVO.Omen.Background.MegaDriveLighting";
                 break;
             case "MegaDrivePictureControlViewModel":
-                pipeName = $"HP.Omen.Background.MegaDrivePicture";
+                pipeName = $"IXVEVO.Omen.Background.MegaDrivePicture";
                 break;
             case "MegaDriveSettingControlViewModel":
-                pipeName = $"HP.Omen.Background.MegaDriveSettings";
+                pipeName = $"IXVEVO.Omen.Background.MegaDriveSettings";
                 break;
             case "MegaDriveAudioControlViewModel":
-                pipeName = $"HP.Omen.Background.MegaDriveAudio";
+                pipeName = $"IXVEVO.Omen.Background.MegaDriveAudio";
                 break;
             case "SackboyOverlayControlViewModel":
-                pipeName = $"HP.Omen.Background.SackboyOverlay";
+                pipeName = $"IXVEVO.Omen.Background.SackboyOverlay";
                 break;
             case "SackboyPictureControlViewModel":
-                pipeName = $"HP.Omen.Background.SackboyPicture";
+                pipeName = $"IXVEVO.Omen.Background.SackboyPicture";
                 break;
             case "SackboySettingControlViewModel":
-                pipeName = $"HP.Omen.Background.SackboySettings";
+                pipeName = $"IXVEVO.Omen.Background.SackboySettings";
                 break;
         }
 
@@ -1144,7 +1144,7 @@ public abstract class AccessoryMonitorBaseViewModel : BindableBase, INavigationA
         GLConfirmDialogControlVM.TitleText = Properties.Resources.Text_UpdateAvailable;
         GLConfirmDialogControlVM.ConfirmDialogWidth = 420;
         GLConfirmDialogControlVM.ButtonPadding = new Thickness(0, 0, 0, 0);
-        GLConfirmDialogControlVM.IconImgPath = "/HP.Omen.Core.UI.Common;component/Assets/icon_info_blue.png";
+        GLConfirmDialogControlVM.IconImgPath = "/IXVEVO.Omen.Core.UI.Common;component/Assets/icon_info_blue.png";
         GLConfirmDialogControlVM.LeftButtonText = Properties.Resources.Text_Download_Capital;
         GLConfirmDialogControlVM.RightButtonText = Properties.Resources.Text_Dismiss_Capital;
         // All three buttons share one command. FWUpdateConfirmDialogButtonClick tells them apart

@@ -78,7 +78,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
             get { return _dialogs; }
             set { SetProperty(ref _dialogs, value); }
         }
-        private readonly string[] _valvaraAIAnnouncementTitles = { "ValvaraAIToggle", "ValvaraAIUndo" };
+        private readonly string[] _valvaraAIAnnouncementTitles = { "OmenAIToggle", "OmenAIUndo" };
         private List<AnnouncementDialogItem> _dialogs = new List<AnnouncementDialogItem>();
 
         private double _width = 400;
@@ -258,7 +258,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
 
         private void PrimaryCommandHandler()
         {
-            // ValvaraAIToggle and ValvaraAIUndo only display message, no further actions are needed. All other announcements direct to a feature.
+            // OmenAIToggle and OmenAIUndo only display message, no further actions are needed. All other announcements direct to a feature.
             if (_valvaraAIAnnouncementTitles.Contains(CurrentDialog.Key))
             {
                 HideDialog();

@@ -6,8 +6,8 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
         public static string SYSTEM_PRODUCT_CLASS { get; } = "SELECT * FROM Win32_ComputerSystemProduct";
         public static string UUID_PROPERTY { get; } = "UUID";
         public const string AccessoryListJSONFilePath = "IXVEVO.Omen.Core.Model.Device.JSON.AccessoryList.json";
-        public const string ValvaraOptionalDeviceJSONFilePath = "IXVEVO.Omen.Core.Model.Device.JSON.ValvaraOptionalList.json";
-        public const string OldValvaraProductsJSONFilePath = "IXVEVO.Omen.Core.Model.Device.JSON.OldValvaraProducts.json";
+        public const string ValvaraOptionalDeviceJSONFilePath = "IXVEVO.Omen.Core.Model.Device.JSON.OmenOptionalList.json";
+        public const string OldValvaraProductsJSONFilePath = "IXVEVO.Omen.Core.Model.Device.JSON.OldOmenProducts.json";
 
         public const string IntelCpuTypeK = "K";
         public const string IntelCpuTypeX = "X";

@@ -407,7 +407,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.HomeV2
 			ImageGalleryLastUpdatedUtil.UpdateGalleryCacheFromUI(IsUserLoggedIn);
 			// Sends an empty message on load. The receiver on this pipe takes it as a signal,
 			// since no payload is carried.
-			_pipeClientGalleryNewWallpaperCount = new SecurePipeClient("IXVEVO.Omen.Foreground.ValvaraPublishedNewWallpaperCount", false, null);
+			_pipeClientGalleryNewWallpaperCount = new SecurePipeClient("IXVEVO.Omen.Foreground.OmenPublishedNewWallpaperCount", false, null);
 			_pipeClientGalleryNewWallpaperCount.SendMsgAsync(new object());
 			ContentControlZIndex = 1;
 			LoadViewInControl();
