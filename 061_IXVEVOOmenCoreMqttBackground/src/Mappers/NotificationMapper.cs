@@ -1,5 +1,5 @@
-using NotificationCommonLib.Models;
-using NotificationCommonLib.Utilities;
+using IXVEVO.Omen.Features.Services.Notifications.Common.Models;
+using IXVEVO.Omen.Features.Services.Notifications.Common.Utilities;
 using IXVEVO.Omen.Mqtt;
 using Newtonsoft.Json;
 using System;

@@ -2,8 +2,8 @@ using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Mqtt.Background.DirectCallingEvents;
 using Newtonsoft.Json;
 using Prism.Events;
-using NotificationCommonLib.Models;
-using NotificationCommonLib.Utilities;
+using IXVEVO.Omen.Features.Services.Notifications.Common.Models;
+using IXVEVO.Omen.Features.Services.Notifications.Common.Utilities;
 using IXVEVO.Omen.Mqtt;
 using IXVEVO.Omen.Core.Common.Extensions;
 

@@ -1,8 +1,8 @@
 using IXVEVO.Omen.IMqtt;
 using IXVEVO.Omen.Mqtt;
-using NotificationCommonLib.Models;
+using IXVEVO.Omen.Features.Services.Notifications.Common.Models;
 using System;
-using NotificationCommonLib.Utilities;
+using IXVEVO.Omen.Features.Services.Notifications.Common.Utilities;
 using IXVEVO.Omen.Core.Common.Extensions;
 using Prism.Events;
 using IXVEVO.Omen.Core.Common.Utilities;

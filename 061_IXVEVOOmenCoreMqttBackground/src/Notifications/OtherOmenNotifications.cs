@@ -1,5 +1,5 @@
 using IXVEVO.Omen.Core.Utilities;
-using NotificationCommonLib.Utilities;
+using IXVEVO.Omen.Features.Services.Notifications.Common.Utilities;
 using IXVEVO.Omen.IMqtt;
 using IXVEVO.Omen.Mqtt;
 using Newtonsoft.Json;
@@ -113,7 +113,7 @@ namespace IXVEVO.Omen.Core.Mqtt.Background.Notifications
         /// Same mapping as NotificationMapper.FromOmenBaseNotification; a change to one should be
         /// made to the other.
         /// </summary>
-        internal static NotificationCommonLib.Models.Notification FromOmenBaseNotification(OmenBaseNotification omenBaseNotification)
+        internal static Features.Services.Notifications.Common.Models.Notification FromOmenBaseNotification(OmenBaseNotification omenBaseNotification)
         {
             if (omenBaseNotification == null)
             {

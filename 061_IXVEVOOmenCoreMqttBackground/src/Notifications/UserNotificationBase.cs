@@ -2,18 +2,18 @@ using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Mqtt;
 using Prism.Events;
 using System;
-using NotificationCommonLib.Utilities;
+using IXVEVO.Omen.Features.Services.Notifications.Common.Utilities;
 using IXVEVO.Omen.IMqtt;
 using IXVEVO.Omen.Core.Utilities;
 using BaseNotification = IXVEVO.Omen.Mqtt.BaseNotification;
 #region Internal Namespaces
-using Event = IXVEVO.Omen.Core.Common.Events.OmenPubSubEventBase<NotificationCommonLib.Utilities.SendToForegroundEvent, object>;
+using Event = IXVEVO.Omen.Core.Common.Events.OmenPubSubEventBase<IXVEVO.Omen.Features.Services.Notifications.Common.Utilities.SendToForegroundEvent, object>;
 
 #endregion
 #region External Nuget Namespace
 using OMENEventSource = IXVEVO.Omen.Core.Common.Utilities.OMENEventSource;
 #endregion
-using NotificationCommonLib.Models;
+using IXVEVO.Omen.Features.Services.Notifications.Common.Models;
 using Newtonsoft.Json;
 
 namespace IXVEVO.Omen.Core.Mqtt.Background.Notifications
@@ -65,7 +65,7 @@ namespace IXVEVO.Omen.Core.Mqtt.Background.Notifications
             helper.AdjustRequesterId(notification);
             // Set after AdjustRequesterId and before the toast is fired, so the toast helper
             // always sees main category 1.
-            notification.MainCategory = 1;
+            notification.MainCategory = Features.Services.Notifications.Common.Enums.NotificationMainCategory.UIDriven;
             helper.ParseNotificationAndFireToast(notification);
         }
 

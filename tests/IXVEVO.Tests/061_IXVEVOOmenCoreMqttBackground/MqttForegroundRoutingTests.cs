@@ -5,7 +5,7 @@ using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Mqtt.Background.Notifications;
 using IXVEVO.Omen.Core.Utilities;
 using IXVEVO.Omen.Mqtt;
-using NotificationCommonLib.Utilities;
+using IXVEVO.Omen.Features.Services.Notifications.Common.Utilities;
 using Xunit;
 
 namespace IXVEVO.Tests.MqttBackground
