@@ -5,7 +5,9 @@ using IXVEVO.Omen.Features.Services.Launch.Module.ViewModels;
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Features.Services.Games.Common.GameList;
 using IXVEVO.Omen.Features.Services.Games.Common.GameList.Interfaces;
+using IXVEVO.Omen.Features.Services.Games.Module.Models;
 using IXVEVO.Omen.Features.Services.Games.Module.Utilities;
+using IXVEVO.Omen.Features.Services.Homepage.Module.Models;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
@@ -25,14 +27,17 @@ namespace IXVEVO.Omen.Features.Services.Launch.Module
         }
 
         /// <summary>
-        /// The games adapter and the wallpaper repository are taken by the home page and its widgets
-        /// before the on-demand games and gallery modules load; those modules map the same types.
+        /// The games adapter, the games list, the vitals model and the wallpaper repository are taken by
+        /// the home page and its widgets before the on-demand games and gallery modules (and the home
+        /// module, which only devices with scenes load) are there; those modules map the same types.
         /// </summary>
         public void RegisterTypes(IContainerRegistry containerRegistry)
         {
             containerRegistry.RegisterForNavigation<LaunchView, LaunchViewModel>();
             containerRegistry.Register<IGameLauncher, GameLauncher>();
             containerRegistry.RegisterSingleton<IGamesBGAdapter, GamesBGAdapter>();
+            containerRegistry.Register<IGameCategorizedListHelper, GameCategorizedList>();
+            containerRegistry.RegisterSingleton<IHomeControlModel, HomeControlModel>();
             containerRegistry.Register<IWallpaperRepository, WallpapersRepository>();
         }
 
