@@ -1,3 +1,4 @@
+using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.UI.Common;
 using IXVEVO.Omen.Features.Services.Homepage.Menu.Module.ViewModels;
 using IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Views;
@@ -27,6 +28,13 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module
         {
             var regionManager = containerProvider.Resolve<IRegionManager>();
             regionManager.RegisterViewWithRegion(CommonRegionConsts.MenuRegion, typeof(MenuControl));
+
+            // The menu is the last module of the catalog: once it is built, the home page gets the
+            // gear and service lists and the shell shows the menu and the feature region.
+            var menu = containerProvider.Resolve<MenuControlViewModel>();
+            menu.PublishMenuLists();
+            menu.StartMenuPipeServer();
+            OmenPubSubEventBase<ShowFeatureRegionEvent>.Instance.Publish();
         }
     }
 }

@@ -3,6 +3,9 @@ namespace IXVEVO.Omen.RewardsModule;
 using IXVEVO.Omen.Core.Analytics;
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.GamesCommonLib.Api;
+using IXVEVO.Omen.GamesCommonLib.GameList;
+using IXVEVO.Omen.GamesCommonLib.Repository;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
@@ -34,6 +37,8 @@ public sealed class RewardsModule : IModule
     /// </summary>
     public void RegisterTypes(IContainerRegistry containerRegistry)
     {
+        // The games list the dashboard reads its games from (RewardsDashboardControlV3ViewModel).
+        containerRegistry.RegisterInstance<IGameListService>(new GameListService(new GamesLiteRepository(), new GamesApi()));
         containerRegistry.RegisterForNavigation<Views.RewardsV3, ViewModels.RewardsV3ViewModel>();
         containerRegistry.RegisterForNavigation<Views.RewardsDashboardControlV3, ViewModels.RewardsDashboardControlV3ViewModel>();
         containerRegistry.RegisterForNavigation<Views.RewardDetailControl, ViewModels.RewardDetailControlViewModel>();

@@ -473,6 +473,11 @@ namespace IXVEVO.Omen.Core.Utilities
         public bool ShouldEnableDealsFeature() => IsFeatureEnabled(Constants.DEALS_FRATURE);
 
         /// <summary>
+        /// Determines whether the rewards module should be loaded (RewardsFeatureToggle).
+        /// </summary>
+        public bool ShouldEnableRewards() => new Features.RewardsFeatureToggle().IsEnabledTask.GetAwaiter().GetResult();
+
+        /// <summary>
         /// Determines whether Game Store is enabled.
         /// </summary>
         public bool ShouldEnableGameStoreFeature() => IsFeatureEnabled(Constants.GAMESTORE_FRATURE);

@@ -65,6 +65,7 @@ namespace IXVEVO.Omen.Core.Utilities
         bool ShouldEnableMarketPlaceFeature();
         bool ShouldEnableWELVAVELWechatLoginForWeb();
         bool ShouldEnableDealsFeature();
+        bool ShouldEnableRewards();
         bool ShouldEnableDealsDiscount();
         bool ShouldEnableDealsNewLayout();
         bool ShouldEnableDealsNewLayout4();

@@ -333,7 +333,14 @@ namespace IXVEVO.Omen.Application.Foreground.App.Internal
                 moduleCatalog.AddModule<WeGameModule>(WeGameStatics.WeGame);
             }
 
+            if (featureToggle.ShouldEnableRewards())
+            {
+                moduleCatalog.AddOnDemandModule<RewardsModule.RewardsModule>(analyticsName: "Rewards");
+            }
+
             moduleCatalog.AddOnDemandModule<GameLauncherModule>(featureToggle.ShouldEnableGameLauncher());
+            // The menu tells it the page (SetInitializeView) before it loads it.
+            moduleCatalog.AddOnDemandModule<SystemOptimizerModule.SystemOptimizerModule>();
 
             moduleCatalog.AddOnDemandModule<Features.Services.Gallery.Module.ImageGalleryModule>();
             moduleCatalog.AddModule<LaunchModule>();

@@ -1,0 +1,235 @@
+using System.Collections.Generic;
+using System.Linq;
+using DeviceFeature = IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums.DeviceFeature;
+
+namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models
+{
+    /// <summary>
+    /// The pages of the menu and the catalog module that registers each of them: a page is the view
+    /// name shown in FeatureRegion, a module the name the app's module catalog gives it.
+    /// </summary>
+    public static class MenuPages
+    {
+        /// <summary>
+        /// Device feature to its page, one candidate per module the catalog may add for it (the
+        /// overclocking module depends on the chipset); the first whose module is in the catalog wins.
+        /// </summary>
+        private static readonly (DeviceFeature Feature, string Page, string Module)[] _featurePages =
+        {
+            (DeviceFeature.Scenes, "HomeControl", "HomeControl"),
+            (DeviceFeature.PerformanceControl, "PerformanceControl", "PerformanceControlModule"),
+            (DeviceFeature.FanControl, "FanControl", "FanControl"),
+            (DeviceFeature.PowerModeControl, "PowerOptionControl", "PowerOptionControl"),
+            (DeviceFeature.Overclocking, "AutoOverclockingControl", "Intelligent_OC"),
+            (DeviceFeature.Overclocking, "OverclockingControl", "OverclockingControl"),
+            (DeviceFeature.Overclocking, "OverclockingAMDControl", "OverclockingAMDControl"),
+            (DeviceFeature.OverclockingControl, "AutoOverclockingControl", "Intelligent_OC"),
+            (DeviceFeature.OverclockingControl, "OverclockingControl", "OverclockingControl"),
+            (DeviceFeature.OverclockingControl, "OverclockingAMDControl", "OverclockingAMDControl"),
+            (DeviceFeature.OMENOverclocking, "CPUIntelMainControl", "OMENOverclockingMainControl"),
+            (DeviceFeature.ThermalUndervolting, "AutoUnderVoltageControl", "Undervolting"),
+            (DeviceFeature.SoftwareUndervolt, "AutoUnderVoltageControl", "Undervolting"),
+            (DeviceFeature.AMDCurveOptimizer, "AMDCurveOptimizerControl", "AMDCurveOptimizerControl"),
+            (DeviceFeature.NetworkBooster, "NetworkBoosterControl", "NetworkBoosterControl"),
+            (DeviceFeature.GpuSwitcher, "GraphicsSwitcherControl", "GraphicsSwitcherControl"),
+            (DeviceFeature.MultiZone5, "DragonLightingControl", "DragonLightingControl"),
+            (DeviceFeature.Zone3, "PerseusLightingControl", "PerseusLightingControl"),
+            (DeviceFeature.MultiZone22, "TyphonLightingControlV2", "TyphonLightingControlV2"),
+            (DeviceFeature.MultiZone4, "FourZoneControl", "FourZoneControl"),
+            (DeviceFeature.LEDZone, "TracerLightingControl", "TracerLightingControl"),
+            (DeviceFeature.Lumiere2Lighting, "Lumiere2LightingControl", "Lumiere2LightingControl"),
+            (DeviceFeature.ArticunoOne, "ArticunoLightingControl", "ArticunoLightingControl"),
+            (DeviceFeature.ArticunoTwo, "ArticunoLightingControl", "ArticunoLightingControl"),
+            (DeviceFeature.ArticunoThree, "ArticunoLightingControl", "ArticunoLightingControl"),
+            (DeviceFeature.Macros, "MacrosControl", "MacrosControl"),
+            (DeviceFeature.RemapKeys, "KeyboardRemapControl", "KeyboardRemapControl"),
+            (DeviceFeature.DrugDetection, "DraxSettingControl", "DraxSettingControl"),
+            (DeviceFeature.WindowMirror, "DraxWindowMirrorControl", "DraxWindowMirrorControl"),
+            (DeviceFeature.DrugLighting, "DraxLightingControl", "DraxLightingControl"),
+            (DeviceFeature.DojoLighting, "DraxLightingControl", "DojoLightingUI"),
+        };
+
+        /// <summary>
+        /// Device pages the catalog adds from a hardware probe rather than a feature, and the
+        /// performance page of its toggle.
+        /// </summary>
+        private static readonly (string Page, string Module)[] _probedPages =
+        {
+            ("PerformancePageControl", "PerformanceModule"),
+            ("TuringLightingControl", "TuringLightingControl"),
+            ("LCDDisplayControl", "LCDDisplayControl"),
+        };
+
+        /// <summary>
+        /// The service entries: page, catalog module, and the pages shown under the entry.
+        /// </summary>
+        private static readonly (string Page, string Module, string[] SubPages)[] _servicePages =
+        {
+            ("GameLauncherControl", "GameLauncherModule", new string[0]),
+            ("OptimizerLauncherControl", "SystemOptimizerModule", new[] { "GameBoosterControl", "SystemCleanerControl" }),
+            ("ImageGalleryControl", "ImageGalleryModule", new string[0]),
+            ("DealsView", "DealsModule", new string[0]),
+            ("RewardsV3", "RewardsModule", new string[0]),
+            ("GameStoreControl", "GameStoreModule", new string[0]),
+            ("WeGameView", "WeGame", new string[0]),
+        };
+
+        /// <summary>
+        /// Pages reached from links, toasts and tiles only, with the module that registers them.
+        /// </summary>
+        private static readonly Dictionary<string, string> _otherPages = new Dictionary<string, string>
+        {
+            { "GameBoosterControl", "SystemOptimizerModule" },
+            { "SystemCleanerControl", "SystemOptimizerModule" },
+            { "ImageGalleryControlV2", "ImageGalleryModule" },
+            { "ImageUploadControl", "ImageGalleryModule" },
+            { "FirmwareUpdateControl", "FirmwareUpdateModule" },
+            { "LoginManagementControl", "LoginManagementModule" },
+            { "DaisyChainFanControl", "DaisyChainFanModule" },
+            { "LightSyncControl", "LightSyncModule" },
+            { "LightStudioControl", "LightStudioModule" },
+            { "JawaDisplayControl", "JawaDisplayModule" },
+            { "AccessoryMouseSettingControl", "AccessoryMouseSettingModule" },
+            { "AccessoryMouseLightingControl", "AccessoryMouseLightingModule" },
+            { "AccessoryMouseMacroControl", "AccessoryMouseMacroModule" },
+            { "AccessoryKeyboardLightingControl", "AccessoryKeyboardLightingModule" },
+            { "AccessoryKeyboardMacrosControl", "AccessoryKeyboardMacrosModule" },
+            { "AccessoryMousePadLightingControl", "AccessoryMousePadLightingModule" },
+            { "AccessoryHeadsetLightingControl", "AccessoryHeadsetLightingModule" },
+            { "AccessoryHeadsetCoolingControl", "AccessoryHeadsetCoolingModule" },
+            { "AccessoryHeadsetAudioLabControl", "AccessoryHeadsetAudioLabModule" },
+        };
+
+        /// <summary>
+        /// Other view names that stand for a page: the module picks one of them for the device or
+        /// the toggles (e.g. PerformanceControlV2 for PerformanceControl).
+        /// </summary>
+        private static readonly Dictionary<string, string[]> _pageViews = new Dictionary<string, string[]>
+        {
+            { "PerformanceControl", new[] { "PerformanceControlV2", "PerformanceControlV2CustomFanCurve", "PerformanceControlV2Unleashed", "PerformanceControlDesktop", "PerformanceControlDesktopCustomFanCurveNew" } },
+            { "AutoOverclockingControl", new[] { "AutoOverclockingGettingStartControl" } },
+            { "CPUIntelMainControl", new[] { "CPUAMDMainControl" } },
+            { "GraphicsSwitcherControl", new[] { "SmartAccessGraphicsControl" } },
+            { "ArticunoLightingControl", new[] { "SnowballLightingControl", "SnowflakeLightingControl" } },
+            { "ImageGalleryControl", new[] { "ImageGalleryControlV2" } },
+        };
+
+        /// <summary>
+        /// Accessory feature name endings and the on-demand module that shows those pages.
+        /// </summary>
+        private static readonly (string Ending, string Module)[] _accessoryModules =
+        {
+            ("Lighting", "AccessoryMonitorLightingModule"),
+            ("Picture", "AccessoryMonitorPictureModule"),
+        };
+
+        /// <summary>
+        /// The device gear's pages for the device's features, in feature order, once each: for each
+        /// feature the first candidate whose module the catalog holds, then the probed pages.
+        /// </summary>
+        public static IList<string> DevicePages(IEnumerable<DeviceFeature> features, ICollection<string> catalogModules)
+        {
+            var pages = new List<string>();
+            foreach (var feature in features)
+            {
+                var match = _featurePages.FirstOrDefault(p => p.Feature == feature && catalogModules.Contains(p.Module));
+                if (match.Page != null && !pages.Contains(match.Page))
+                {
+                    pages.Add(match.Page);
+                }
+            }
+            pages.AddRange(_probedPages.Where(p => catalogModules.Contains(p.Module)).Select(p => p.Page));
+            return pages;
+        }
+
+        /// <summary>
+        /// The service entries (page and the pages under it) whose module the catalog holds.
+        /// </summary>
+        public static IList<(string Page, string[] SubPages)> ServicePages(ICollection<string> catalogModules)
+        {
+            return _servicePages.Where(s => catalogModules.Contains(s.Module)).Select(s => (s.Page, s.SubPages)).ToList();
+        }
+
+        /// <summary>
+        /// An accessory's pages: each feature's page (feature name + "Control") whose module the
+        /// catalog holds.
+        /// </summary>
+        public static IList<string> AccessoryPages(IEnumerable<string> features, ICollection<string> catalogModules)
+        {
+            return features.Select(f => f + "Control").Where(p => catalogModules.Contains(ModuleOf(p) ?? string.Empty)).Distinct().ToList();
+        }
+
+        /// <summary>
+        /// The catalog name of the module that registers <paramref name="page"/>, or null when no
+        /// module is known for it.
+        /// </summary>
+        public static string ModuleOf(string page)
+        {
+            if (string.IsNullOrEmpty(page))
+            {
+                return null;
+            }
+            var feature = _featurePages.FirstOrDefault(p => p.Page == page);
+            if (feature.Page != null)
+            {
+                return feature.Module;
+            }
+            var probed = _probedPages.FirstOrDefault(p => p.Page == page);
+            if (probed.Page != null)
+            {
+                return probed.Module;
+            }
+            var service = _servicePages.FirstOrDefault(s => s.Page == page);
+            if (service.Page != null)
+            {
+                return service.Module;
+            }
+            if (_otherPages.TryGetValue(page, out var module))
+            {
+                return module;
+            }
+            return _accessoryModules.FirstOrDefault(a => page.EndsWith(a.Ending + "Control")).Module;
+        }
+
+        /// <summary>
+        /// The module of a page the device gear may show under another candidate: for a page of a
+        /// feature, the catalog module among that feature's candidates (a tile asking for
+        /// OverclockingControl reaches the AMD page's module on an AMD machine).
+        /// </summary>
+        public static string ModuleOf(string page, ICollection<string> catalogModules)
+        {
+            var features = _featurePages.Where(p => p.Page == page).Select(p => p.Feature).ToList();
+            var match = _featurePages.FirstOrDefault(p => features.Contains(p.Feature) && catalogModules.Contains(p.Module));
+            return match.Module ?? ModuleOf(page);
+        }
+
+        /// <summary>
+        /// The page the menu shows for <paramref name="page"/>: itself when the menu holds it, else
+        /// the menu's page of the same feature, else itself.
+        /// </summary>
+        public static string MenuPageOf(string page, ICollection<string> menuPages)
+        {
+            if (menuPages.Contains(page))
+            {
+                return page;
+            }
+            var features = _featurePages.Where(p => p.Page == page).Select(p => p.Feature).ToList();
+            return _featurePages.Where(p => features.Contains(p.Feature)).Select(p => p.Page).FirstOrDefault(menuPages.Contains) ?? page;
+        }
+
+        /// <summary>
+        /// The page followed by the other view names that stand for it.
+        /// </summary>
+        public static IEnumerable<string> ViewNames(string page)
+        {
+            yield return page;
+            if (_pageViews.TryGetValue(page, out var views))
+            {
+                foreach (var view in views)
+                {
+                    yield return view;
+                }
+            }
+        }
+    }
+}
