@@ -7,6 +7,8 @@ using IXVEVO.Omen.Features.Services.Games.Common.GameList;
 using IXVEVO.Omen.Features.Services.Games.Common.GameList.Interfaces;
 using IXVEVO.Omen.Features.Services.Games.Module.Models;
 using IXVEVO.Omen.Features.Services.Games.Module.Utilities;
+using IXVEVO.Omen.Features.Services.Games.Module.ViewModels;
+using GfnRedirectionAlert = IXVEVO.Omen.Features.Services.Games.Module.Views.GfnRedirectionAlert;
 using IXVEVO.Omen.Features.Services.Homepage.Module.Models;
 using Prism.Ioc;
 using Prism.Modularity;
@@ -34,6 +36,8 @@ namespace IXVEVO.Omen.Features.Services.Launch.Module
         public void RegisterTypes(IContainerRegistry containerRegistry)
         {
             containerRegistry.RegisterForNavigation<LaunchView, LaunchViewModel>();
+            // Shown by the home page before a cloud-streamed game starts.
+            containerRegistry.RegisterDialog<GfnRedirectionAlert, GFNRedirectionAlertViewModel>();
             containerRegistry.Register<IGameLauncher, GameLauncher>();
             containerRegistry.RegisterSingleton<IGamesBGAdapter, GamesBGAdapter>();
             containerRegistry.Register<IGameCategorizedListHelper, GameCategorizedList>();
