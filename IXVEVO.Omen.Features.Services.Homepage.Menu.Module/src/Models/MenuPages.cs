@@ -98,6 +98,21 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models
             { "AccessoryHeadsetLightingControl", "AccessoryHeadsetLightingModule" },
             { "AccessoryHeadsetCoolingControl", "AccessoryHeadsetCoolingModule" },
             { "AccessoryHeadsetAudioLabControl", "AccessoryHeadsetAudioLabModule" },
+            { "Daffy2LightingControl", "AccessoryMouseLightingModuleV3" },
+            { "Drake2LightingControl", "AccessoryMouseLightingModuleV3" },
+            { "JolteonLightingControl", "AccessoryMouseLightingModuleV3" },
+            { "AccessoryHeadsetZazuSettingsControl", "AccessoryHeadsetSettingsModule" },
+            { "AccessoryHeadsetPharahSettingsControl", "AccessoryHeadsetSettingsModule" },
+        };
+
+        /// <summary>
+        /// Modules that add a page for each attached accessory and skip the pages they already added,
+        /// so they are initialized again for an accessory that arrives later.
+        /// </summary>
+        private static readonly HashSet<string> _perAccessoryModules = new HashSet<string>
+        {
+            "AccessoryMonitorLightingModule", "AccessoryMonitorPictureModule", "AccessoryPowerModule",
+            "AccessoryMouseLightingModuleV3", "AccessoryHeadsetSettingsModule",
         };
 
         /// <summary>
@@ -121,6 +136,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models
         {
             ("Lighting", "AccessoryMonitorLightingModule"),
             ("Picture", "AccessoryMonitorPictureModule"),
+            ("Power", "AccessoryPowerModule"),
         };
 
         /// <summary>
@@ -215,6 +231,14 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models
             }
             var features = _featurePages.Where(p => p.Page == page).Select(p => p.Feature).ToList();
             return _featurePages.Where(p => features.Contains(p.Feature)).Select(p => p.Page).FirstOrDefault(menuPages.Contains) ?? page;
+        }
+
+        /// <summary>
+        /// True for a module that adds the page of each attached accessory when initialized again.
+        /// </summary>
+        public static bool AddsPagesPerAccessory(string module)
+        {
+            return _perAccessoryModules.Contains(module);
         }
 
         /// <summary>

@@ -281,8 +281,8 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.ViewModels
 
         /// <summary>
         /// Loads the catalog module of the page on demand. A module that picks its page
-        /// (IInitializationAware) is told the page first, and initialized again for a page it has
-        /// not shown yet.
+        /// (IInitializationAware) is told the page first; it and a module that adds a page per
+        /// attached accessory are initialized again for a page they have not shown yet.
         /// </summary>
         private void LoadModuleOf(string page, string regionName)
         {
@@ -296,14 +296,15 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.ViewModels
             var loaded = moduleInfo.State == ModuleState.Initialized;
             var type = Type.GetType(moduleInfo.ModuleType);
             var moduleType = type != null && type.IsGenericType ? type.GenericTypeArguments[0] : type;
-            if (moduleType != null && typeof(IInitializationAware).IsAssignableFrom(moduleType))
+            var isAware = moduleType != null && typeof(IInitializationAware).IsAssignableFrom(moduleType);
+            if (isAware || MenuPages.AddsPagesPerAccessory(moduleName))
             {
                 if (loaded && FindView(page, regionName) != null)
                 {
                     return;
                 }
                 var module = (IModule)_container.Resolve(moduleType);
-                ((IInitializationAware)module).SetInitializeView(page);
+                (module as IInitializationAware)?.SetInitializeView(page);
                 if (loaded)
                 {
                     module.OnInitialized(_container);
