@@ -17,6 +17,8 @@ namespace IXVEVO.UnifiedLogin.Views
             public HPLoginTransition()
             {
                 InitializeComponent();
+                // The view model's constructor is internal, so the container can't wire it; the view builds it.
+                _vm = new HPLoginTransitionViewModel(CommonServiceLocator.ServiceLocator.Current.GetInstance<Prism.Events.IEventAggregator>());
                 DataContext = _vm;
             }
 

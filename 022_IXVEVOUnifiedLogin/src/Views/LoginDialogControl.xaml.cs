@@ -105,6 +105,8 @@ namespace IXVEVO.UnifiedLogin.Views
         public LoginModal()
         {
             InitializeComponent();
+            // The view model's constructor is internal, so the container can't wire it; the view builds it.
+            _vm = new ViewModels.LoginModalViewModel(CommonServiceLocator.ServiceLocator.Current.GetInstance<Prism.Events.IEventAggregator>(), CommonServiceLocator.ServiceLocator.Current.GetInstance<Prism.Services.Dialogs.IDialogService>());
             this.DataContext = _vm;
             // The three event handlers and the window scale apply only when the WebView2
             // messaging-app sign-in is enabled in the store.
