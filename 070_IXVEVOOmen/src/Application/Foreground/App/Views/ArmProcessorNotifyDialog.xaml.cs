@@ -8,6 +8,7 @@ internal partial class ArmProcessorNotifyDialog : Window, IErrorDialogView
     internal ArmProcessorNotifyDialog()
     {
         InitializeComponent();
+        DataContext = new ViewModels.ArmProcessorNotifyDialogViewModel();
     }
 
     /// <summary>

@@ -15,6 +15,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.Views
         internal RetailModeNotifyDialog()
         {
             InitializeComponent();
+            DataContext = new RetailModeNotifyDialogViewModel();
         }
 
         void IErrorDialogView.Close()
