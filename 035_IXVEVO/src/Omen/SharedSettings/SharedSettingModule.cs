@@ -19,6 +19,8 @@ namespace IXVEVO.Omen.SharedSettings
             // PlatformLinkingViewModel.
             containerRegistry.RegisterDialog<SettingsDialog, SettingsDialogViewModel>();
             containerRegistry.RegisterDialog<Views.MessageBox, ViewModels.MessageBoxViewModel>();
+            // The settings pages' view models (MyGamesSettings, NotificationSettings) take the registry.
+            containerRegistry.Register<Registry.IOmenRegistry, Registry.OmenRegistry>();
         }
 
         public void OnInitialized(IContainerProvider containerProvider)
