@@ -52,7 +52,7 @@ namespace IXVEVO.UnifiedLogin
             containerRegistry.RegisterForNavigation<FriendsListSearchResults, FriendsListSearchResultsViewModel>();
             containerRegistry.RegisterForNavigation<FriendsListTabControl, FriendsListTabControlViewModel>();
             containerRegistry.RegisterForNavigation<FriendsListFailedLoad>();
-            containerRegistry.RegisterForNavigation<NotificationSettingsView>();
+            containerRegistry.RegisterForNavigation<NotificationSettingsView, NotificationSettingsTabContentViewModel>();
             containerRegistry.RegisterForNavigation<PrivacySettingsTabContentView>();
         }
 

@@ -204,7 +204,8 @@ namespace Microsoft.Xaml.Behaviors
         protected override Freezable CreateInstanceCore() => new TriggerActionCollection();
     }
 
-    /// <summary>Executes Command with CommandParameter when its trigger fires and the command can execute.</summary>
+    /// <summary>Executes Command with CommandParameter (or, with PassEventArgsToCommand and no CommandParameter, the
+    /// event's arguments) when its trigger fires and the command can execute.</summary>
     public sealed class InvokeCommandAction : TriggerAction
     {
         public static readonly DependencyProperty CommandProperty =
@@ -225,12 +226,15 @@ namespace Microsoft.Xaml.Behaviors
             set => SetValue(CommandParameterProperty, value);
         }
 
+        public bool PassEventArgsToCommand { get; set; }
+
         protected override void Invoke(object parameter)
         {
             var command = Command;
-            if (AssociatedObject != null && command != null && command.CanExecute(CommandParameter))
+            var value = CommandParameter ?? (PassEventArgsToCommand ? parameter : null);
+            if (AssociatedObject != null && command != null && command.CanExecute(value))
             {
-                command.Execute(CommandParameter);
+                command.Execute(value);
             }
         }
     }
