@@ -41,6 +41,14 @@ namespace IXVEVO.Omen.Features.Services.Onboarding.Privacy.Module
         ///     Initializes the Privacy Module.
         /// </summary>
         /// <param name="containerProvider">The IContainerProvider instance to be used by Privacy.</param>
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            // The onboarding page's and the dialog's view models take these; ShowPrivacyDialog opens "PrivacyDialog".
+            containerRegistry.Register<Internal.IPrivacyEventWatcher, Internal.PrivacyEventWatcher>();
+            containerRegistry.Register<Internal.IPrivacyAnalyticsHandler, Internal.PrivacyAnalyticsHandler>();
+            containerRegistry.RegisterDialog<PrivacyDialog, ViewModels.PrivacyDialogViewModel>();
+        }
+
         protected override void InitializeModule(IContainerProvider containerProvider)
         {
             // Registers the full-screen onboarding view only while consent is incomplete; once
