@@ -22,6 +22,8 @@ namespace IXVEVO.UnifiedLogin.Views
         public GamerHandleField()
         {
             InitializeComponent();
+            // The view model's constructor is internal, so the container can't wire it; the view builds it.
+            DataContext = new ViewModels.GamerHandleFieldViewModel(ServiceLocator.Current.GetInstance<Prism.Events.IEventAggregator>(), ServiceLocator.Current.GetInstance<Prism.Services.Dialogs.IDialogService>());
         }
 
     }
