@@ -23,6 +23,9 @@ namespace IXVEVO.Omen.Features.Services.Games.Module
             containerRegistry.Register<IGameFilteredList, GameFilteredList>();
             containerRegistry.Register<IUninstalledGameHandler, UninstalledGameHandler>();
             containerRegistry.Register<IBoostNotificationDisplayHandler, BoostNotificationDisplayHandler>();
+            // Shown by the library before a Google Play Games title opens and by the GeForce NOW recall.
+            containerRegistry.RegisterDialog<Views.GPGRedirectionAlert, ViewModels.GPGRedirectionAlertViewModel>();
+            containerRegistry.RegisterDialog<Views.GFNValueProp, ViewModels.GFNValuePropViewModel>();
         }
     }
 }
