@@ -51,6 +51,7 @@ namespace IXVEVO.UnifiedLogin
             containerRegistry.RegisterForNavigation<FriendsListOffline, FriendsListOfflineViewModel>();
             containerRegistry.RegisterForNavigation<FriendsListSearchResults, FriendsListSearchResultsViewModel>();
             containerRegistry.RegisterForNavigation<FriendsListTabControl, FriendsListTabControlViewModel>();
+            containerRegistry.RegisterForNavigation<FriendsRequestTabControl, FriendsRequestTabControlViewModel>();
             containerRegistry.RegisterForNavigation<FriendsListFailedLoad>();
             containerRegistry.RegisterForNavigation<NotificationSettingsView, NotificationSettingsTabContentViewModel>();
             containerRegistry.RegisterForNavigation<PrivacySettingsTabContentView>();
