@@ -19,6 +19,9 @@ namespace IXVEVO.Omen.FourZoneModule
         /// <param name="containerProvider">Containter provider</param>
         public void OnInitialized(IContainerProvider containerProvider)
         {
+            // The four zone model is the dictionary of the button styles it looks up in the
+            // application resources, so the shared instance is merged there.
+            System.Windows.Application.Current.Resources.MergedDictionaries.Add((System.Windows.ResourceDictionary)containerProvider.Resolve<IFourZoneModel>());
             // Prism creates the control and shows it when the FeatureRegion is first realized. The
             // region name must match the name the shell declares exactly, or the view never
             // appears.

@@ -33,6 +33,14 @@ namespace IXVEVO.Omen.FourZoneModule.Models
     [SuppressMessage("ReSharper", "RedundantNameQualifier", Justification = "REVIEWED")]
     public partial class FourZoneModel : ResourceDictionary, IFourZoneModel
     {
+        /// <summary>
+        /// Loads the button styles of FourZoneStyles.xaml, whose EventSetters call this instance.
+        /// </summary>
+        public FourZoneModel()
+        {
+            InitializeComponent();
+        }
+
         private const string FOURZONE_MARLINS_KB_IMG = "/IXVEVO.Omen.FourZoneModule;component/Assets/keyboard-blank-marlins.png";
         private const string FOURZONE_PIRATES_KB_IMG = "/IXVEVO.Omen.FourZoneModule;component/Assets/keyboard-pirates-blank.png";
         private const string FOURZONE_GAMORA_KB_IMG = "/IXVEVO.Omen.FourZoneModule;component/Assets/keyboard-blank-gamora.png";

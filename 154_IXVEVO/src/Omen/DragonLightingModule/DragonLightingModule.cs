@@ -16,6 +16,9 @@ namespace IXVEVO.Omen.DragonLightingModule
         public void OnInitialized(IContainerProvider containerProvider)
         {
             var regionManager = containerProvider.Resolve<IRegionManager>();
+            // The keyboard model is the dictionary of the key styles it looks up in the application
+            // resources, so the shared instance is merged there.
+            System.Windows.Application.Current.Resources.MergedDictionaries.Add((System.Windows.ResourceDictionary)containerProvider.Resolve<IKBLightingModel>());
             // Prism builds this view when a region named "FeatureRegion" appears, so the name must
             // match the region name the host window uses.
             regionManager.RegisterViewWithRegion("FeatureRegion", typeof(DragonLightingControl));

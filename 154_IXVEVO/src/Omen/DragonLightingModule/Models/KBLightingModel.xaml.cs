@@ -22,6 +22,14 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
     /// </summary>
     public partial class KBLightingModel : ResourceDictionary, IKBLightingModel
     {
+        /// <summary>
+        /// Loads the key styles of KeyboardStyle.xaml, whose EventSetters call this instance.
+        /// </summary>
+        public KBLightingModel()
+        {
+            InitializeComponent();
+        }
+
         BrushConverter conv = new BrushConverter();
         private BrushConverter brushConv = new BrushConverter();
         private int iLeaveTag = 2;
