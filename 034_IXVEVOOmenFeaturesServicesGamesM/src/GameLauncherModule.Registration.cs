@@ -23,6 +23,8 @@ namespace IXVEVO.Omen.Features.Services.Games.Module
             containerRegistry.Register<IGameFilteredList, GameFilteredList>();
             containerRegistry.Register<IUninstalledGameHandler, UninstalledGameHandler>();
             containerRegistry.Register<IBoostNotificationDisplayHandler, BoostNotificationDisplayHandler>();
+            // The game details popup reads and writes game-time consent through it.
+            containerRegistry.Register<Games.Common.GameTime.IGameAwarenessStore, Games.Common.GameTime.GameAwarenessStore>();
             // Shown by the library before a Google Play Games title opens and by the GeForce NOW recall.
             containerRegistry.RegisterDialog<Views.GPGRedirectionAlert, ViewModels.GPGRedirectionAlertViewModel>();
             containerRegistry.RegisterDialog<Views.GFNValueProp, ViewModels.GFNValuePropViewModel>();
