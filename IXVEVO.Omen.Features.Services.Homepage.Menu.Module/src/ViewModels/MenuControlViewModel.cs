@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
+using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Events;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Common.PipeUtility;
@@ -81,6 +82,32 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.ViewModels
             FeatureInitiatedNavigationEvent.Instance.Subscribe(OnFeatureInitiatedNavigation, ThreadOption.UIThread, true);
             Mediator.EventAggregator.GetEvent<InitializeModuleAndNavigateEvent>().Subscribe(OnInitializeModuleAndNavigate, ThreadOption.UIThread, true);
             InsertAccessoryFeatureEvent.Instance.Subscribe(OnInsertAccessoryFeature, ThreadOption.UIThread, true);
+
+            // Accessories attached now, and each one plugged in later, get their gear.
+            PublishAttachedAccessories();
+            OmenHwndSourceHook.Instance.RegisterDeviceChangeEvent(OnDeviceChanged);
+        }
+
+        /// <summary>
+        /// Announces every attached accessory; the menu skips one whose gear it already holds.
+        /// </summary>
+        private static void PublishAttachedAccessories()
+        {
+            foreach (AccessoryType accessory in Enum.GetValues(typeof(AccessoryType)))
+            {
+                if (DeviceModel.Instance.IsAccessoryAttached(accessory))
+                {
+                    InsertAccessoryFeatureEvent.Instance.Publish(accessory);
+                }
+            }
+        }
+
+        private void OnDeviceChanged(DeviceChangeEventObject obj)
+        {
+            if (obj.IsConnected)
+            {
+                PublishAttachedAccessories();
+            }
         }
 
         /// <summary>
