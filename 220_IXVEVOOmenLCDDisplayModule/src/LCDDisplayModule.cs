@@ -14,6 +14,8 @@ namespace IXVEVO.Omen.LCDDisplayModule
         {
             // One model instance is shared by every view model that is given the interface.
             containerRegistry.RegisterSingleton<ILCDDisplayControlModel, LCDDisplayControlModel>();
+            // The custom page opens the cropping screen as a dialog by this name.
+            containerRegistry.RegisterDialog<LCDCroppingControl, ViewModels.LCDCroppingControlViewModel>();
         }
 
         public void OnInitialized(IContainerProvider containerProvider)
