@@ -19,7 +19,7 @@ namespace IXVEVO.Omen.Core.Common.PipeUtility
         /// </summary>
         public const string OmenCommandCenterUrlName = "omencommandcenter://";
         public const string LAUNCH_BACKGROUND_ONLY = "omenbackgroundapplaunch";
-        public const string OmenCommandCenterApp = "Hp.OmenCommandCenterApp";
+        public const string OmenCommandCenterApp = "IXVEVO.Omen.OmenCommandCenter";
         /// <summary>
         /// "." is the local machine as a pipe server name, so pipes built on it stay on this
         /// computer.

@@ -14,7 +14,7 @@ namespace IXVEVO.Omen.Application.Background.App.Utilities
 		/// </summary>
 		public bool LaunchForegroundProcess(AutoLaunchEnum launchMode = AutoLaunchEnum.Startup)
 		{
-			if (!Process.GetProcessesByName("Hp.OmenCommandCenterApp").Any())
+			if (!Process.GetProcessesByName("IXVEVO.Omen.OmenCommandCenter").Any())
 			{
 				this.LogInfo("LaunchForegroundProcess with " + launchMode.ToString());
 				try
