@@ -15,7 +15,7 @@ namespace IXVEVO.Tests.CoreCommon
         /// The server's BackgroundWorker reports its endless loop to the current synchronization
         /// context; xunit's would wait for it to end, so it is started without one.
         /// </summary>
-        internal static void StartOutsideTestContext(Action startServer)
+        private static void StartOutsideTestContext(Action startServer)
         {
             var testContext = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(null);

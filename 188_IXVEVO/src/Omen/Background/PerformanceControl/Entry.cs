@@ -29,15 +29,6 @@ namespace IXVEVO.Omen.Background.PerformanceControl
         private HotkeyWindow _hotkeyWindow;
         private readonly PipeClientV3 _pipeClientFanMonitor = new PipeClientV3("IXVEVO.Omen.Overlay.Plugin.FanMonitorPlugin.BG");
 
-        public Entry()
-        {
-        }
-
-        internal Entry(PowerControlBase powerControl)
-        {
-            _powerControl = powerControl;
-        }
-
         public override bool Initial()
         {
             base.Initial();
@@ -47,7 +38,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
             return StartPowerControl();
         }
 
-        internal void StartPipeServers()
+        private void StartPipeServers()
         {
             int sessionId = Process.GetCurrentProcess().SessionId;
             _pipeServerFg = new PipeServerV2(CommonStr.PerformanceControlFgStr + sessionId, ReceivePipeMsg);
@@ -87,7 +78,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
         /// Each client sends a PerseusRevMsg holding a PerformanceControlMsg; replies go out on the
         /// pipe the asking client listens on.
         /// </summary>
-        internal void ReceivePipeMsg(object obj)
+        private void ReceivePipeMsg(object obj)
         {
             var msg = (obj as PerseusRevMsg)?.SendParameter as PerformanceControlMsg;
             if (msg == null || _powerControl == null)
