@@ -113,7 +113,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                     var model = new FanControlModel();
                     model.SaveSettings("ThermalControl", (int)thermal);
                     model.SaveMaxFan(thermal == ThermalControl.Max ? MaxFanMode.On : MaxFanMode.Off);
-                    SettingsChanged(PerformanceControlCmd.UpdateThermalControlToOverlay, ((int)_powerControl.CurrentThermalMode).ToString());
+                    SettingsChanged(PerformanceControlCmd.UpdateThermalControlToOverlay, ((int)thermal).ToString());
                     break;
                 case PerformanceControlCmd.SetLegacyFanModeFromOverlay:
                     var fanMode = Convert.ToInt32(msg.Data);
@@ -137,7 +137,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
         {
             if (PerformanceControlHelper.ModeUpdateToPerfControlBG(mode))
             {
-                SettingsChanged(PerformanceControlCmd.UpdateModeToOverlay, ((int)_powerControl.CurrentMode).ToString());
+                SettingsChanged(PerformanceControlCmd.UpdateModeToOverlay, ((int)mode).ToString());
             }
         }
 
