@@ -19,7 +19,7 @@ namespace IXVEVO.Omen.Application.Background.App.Utilities
 				this.LogInfo("LaunchForegroundProcess with " + launchMode.ToString());
 				try
 				{
-					var process = Process.Start($"omencommandcenter://?lm={launchMode}");
+					var process = Process.Start(new ProcessStartInfo($"omencommandcenter://?lm={launchMode}") { UseShellExecute = true });
 					// Process.Start can return null for a URI handled by an existing or shell
 					// process, which is treated here as failure.
 					if (process != null && !process.HasExited)
@@ -30,7 +30,7 @@ namespace IXVEVO.Omen.Application.Background.App.Utilities
 
 					this.LogError("Failed to launch foreground process");
 				}
-				catch (InvalidOperationException ex)
+				catch (System.ComponentModel.Win32Exception ex)
 				{
 					this.LogError("Failed to launch foreground process: Exception " + ex.Message);
 				}
