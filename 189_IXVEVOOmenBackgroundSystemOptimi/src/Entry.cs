@@ -416,11 +416,11 @@ namespace IXVEVO.Omen.Background.SystemOptimizerBg
                     case ServiceOperator.DESKTOP_NOTIFICATION_SCAN:
                         // These URIs open the companion app through its registered protocol, so
                         // the shell handles the launch.
-                        Process.Start("omencommandcenter:systemcleanerscan");
+                        Process.Start(new ProcessStartInfo("omencommandcenter:systemcleanerscan") { UseShellExecute = true });
                         SendGATrackEvent("NotificationScan", "OpenOptimizer");
                         break;
                     case ServiceOperator.DESKTOP_NOTIFICATION_CLEAN:
-                        Process.Start("omencommandcenter:systemcleanerclean");
+                        Process.Start(new ProcessStartInfo("omencommandcenter:systemcleanerclean") { UseShellExecute = true });
                         SendGATrackEvent("NotificationClean", "OpenOptimizer");
                         break;
 
@@ -504,7 +504,7 @@ namespace IXVEVO.Omen.Background.SystemOptimizerBg
                         });
                         break;
                     case ServiceOperator.OPEN_BOOSTER_IN_OCC:
-                        Process.Start("omencommandcenter:gamebooster");
+                        Process.Start(new ProcessStartInfo("omencommandcenter:gamebooster") { UseShellExecute = true });
                         break;
                     case ServiceOperator.NOTIFY_GAME_RUNNING_STATUS:
 
@@ -532,7 +532,7 @@ namespace IXVEVO.Omen.Background.SystemOptimizerBg
                         else if (data == CLEANNOW)
                         {
                             _sysCleanerStorageHelper.SetShowSchedulerTips(true);
-                            Process.Start("omencommandcenter:systemcleanerscan");
+                            Process.Start(new ProcessStartInfo("omencommandcenter:systemcleanerscan") { UseShellExecute = true });
                             SendGATrackEvent(CleanNowClicked, NA, 0);
                         }
                         else if (data.Contains(SHOWTOAST))
@@ -927,7 +927,7 @@ namespace IXVEVO.Omen.Background.SystemOptimizerBg
             {
                 if (action.Contains(ToastArgClickHereToLearnMore))
                 {
-                    Process.Start("omencommandcenter:gamebooster");
+                    Process.Start(new ProcessStartInfo("omencommandcenter:gamebooster") { UseShellExecute = true });
                 }
             });
         }

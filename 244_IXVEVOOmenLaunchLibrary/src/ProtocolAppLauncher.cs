@@ -49,7 +49,7 @@ namespace IXVEVO.Omen.LaunchLibrary
     /// </summary>
     internal virtual void LaunchAppInNewProcess(string protocolName, string args)
     {
-      Diag.Process.Start(protocolName + args);
+      Diag.Process.Start(new Diag.ProcessStartInfo(protocolName + args) { UseShellExecute = true });
     }
   }
 

@@ -2660,7 +2660,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.ViewModels
             {
                 // Without account management, My Account opens the account page for the current
                 // stack in the default browser.
-                Process.Start(this._occStore.MyAccountUrl(this._occStore.CurrentStack));
+                Process.Start(new ProcessStartInfo(this._occStore.MyAccountUrl(this._occStore.CurrentStack)) { UseShellExecute = true });
             }
         }
 

@@ -27,7 +27,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Module.Views
             }
 
             // The returned Process is discarded; a shell failure throws out of this handler.
-            _ = Process.Start(e.Uri.ToString());
+            _ = Process.Start(new ProcessStartInfo(e.Uri.ToString()) { UseShellExecute = true });
         }
     }
 }

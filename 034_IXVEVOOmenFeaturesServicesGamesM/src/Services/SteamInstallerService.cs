@@ -94,7 +94,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Services
 
         public void StartOrResumeGameDownload()
         {
-            Process.Start(STEAM_INSTALL_URL + PlatformId);
+            Process.Start(new ProcessStartInfo(STEAM_INSTALL_URL + PlatformId) { UseShellExecute = true });
             StartTimerAndStopwatch();
         }
 

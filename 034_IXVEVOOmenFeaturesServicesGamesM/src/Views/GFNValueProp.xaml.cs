@@ -148,7 +148,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Views
                     // Only absolute http/https results are launched.
                     if (IsWebUrl(url))
                     {
-                        _ = Process.Start(url);
+                        _ = Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
                     }
                 };
 

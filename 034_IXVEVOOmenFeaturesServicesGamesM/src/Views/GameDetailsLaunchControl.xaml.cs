@@ -22,7 +22,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Views
             {
                 // Process.Start with a URL opens it in the system's default handler, not inside
                 // the app.
-                Process.Start(requestNavigateEventArgs.Uri.AbsoluteUri);
+                Process.Start(new ProcessStartInfo(requestNavigateEventArgs.Uri.AbsoluteUri) { UseShellExecute = true });
                 // Handled is set only after a successful launch.
                 requestNavigateEventArgs.Handled = true;
             }

@@ -23,7 +23,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Views
         {
             try
             {
-                System.Diagnostics.Process.Start(requestNavigateEventArgs.Uri.AbsoluteUri);
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(requestNavigateEventArgs.Uri.AbsoluteUri) { UseShellExecute = true });
                 requestNavigateEventArgs.Handled = true;
             }
             catch (Exception exc)

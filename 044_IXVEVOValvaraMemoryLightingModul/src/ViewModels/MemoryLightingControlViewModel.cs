@@ -234,7 +234,7 @@ namespace IXVEVO.Omen.MemoryLightingModule.ViewModels
         public void WarningLinkClick()
         {
             // Opens the driver update page with the system's default handler.
-            Process.Start("https://support.vendor.example/drivers");
+            Process.Start(new ProcessStartInfo("https://support.vendor.example/drivers") { UseShellExecute = true });
         }
 
         #region IActiveAware

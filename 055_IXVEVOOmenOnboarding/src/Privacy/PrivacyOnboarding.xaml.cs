@@ -432,7 +432,7 @@ namespace IXVEVO.Omen.Onboarding.Privacy
 
             string uri = requestNavigateEventArgs.Uri.ToString();
 
-            System.Diagnostics.Process.Start(uri);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(uri) { UseShellExecute = true });
 
             // A link counts as clicked from the notice only in the Information view. Any other
             // view is reported as ManageOptions.

@@ -36,8 +36,8 @@ namespace IXVEVO.Omen.Features.Services.AppRating.Module.ViewModels
         {
             try
             {
-                Process.Start($"mailto:{CommonUIConsts.OmenCCFeedbackEmail}" +
-                           $"?subject={CommonUIConsts.OmenCCFeedbackEmailSubject}%20({Application.ResourceAssembly.GetName().Version})");
+                Process.Start(new ProcessStartInfo($"mailto:{CommonUIConsts.OmenCCFeedbackEmail}" +
+                           $"?subject={CommonUIConsts.OmenCCFeedbackEmailSubject}%20({Application.ResourceAssembly.GetName().Version})") { UseShellExecute = true });
             }
             catch (Exception ex)
             {

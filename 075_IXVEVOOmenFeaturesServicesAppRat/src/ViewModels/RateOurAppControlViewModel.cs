@@ -71,7 +71,7 @@ namespace IXVEVO.Omen.Features.Services.AppRating.Module.ViewModels
             try
             {
                 // The store URI is opened through the shell's protocol handler.
-                Process.Start("ms-windows-store://review/?ProductId=YOUR_STORE_PRODUCT_ID");
+                Process.Start(new ProcessStartInfo("ms-windows-store://review/?ProductId=YOUR_STORE_PRODUCT_ID") { UseShellExecute = true });
             }
             catch (Exception ex)
             {

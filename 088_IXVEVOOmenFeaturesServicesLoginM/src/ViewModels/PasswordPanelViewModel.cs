@@ -68,8 +68,8 @@ namespace IXVEVO.Omen.Features.Services.Login.Management.ViewModels
         {
             LoginManagementAnalytics.ChangePaswordButtonClickedAnalytics().ConfigureAwait(false);
             // Opens the address in the default browser through the shell; this needs the default
-            // UseShellExecute of .NET Framework.
-            System.Diagnostics.Process.Start(_redirectUri);
+            // UseShellExecute of .NET Framework, set here.
+            System.Diagnostics.Process.Start(new ProcessStartInfo(_redirectUri) { UseShellExecute = true });
         }
     }
 }

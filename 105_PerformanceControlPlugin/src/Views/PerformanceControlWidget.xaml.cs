@@ -84,7 +84,7 @@ namespace PerformanceControlPlugin.Views
                 // Opens the performance page through the companion app's URI scheme; any failure,
                 // such as the scheme not being registered, is swallowed so a click never brings
                 // down the overlay.
-                Process.Start("omencommandcenter:performancecontrol");
+                Process.Start(new ProcessStartInfo("omencommandcenter:performancecontrol") { UseShellExecute = true });
             }
             catch { }
         }

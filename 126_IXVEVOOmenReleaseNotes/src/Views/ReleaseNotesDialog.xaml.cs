@@ -137,7 +137,7 @@ namespace IXVEVO.Omen.ReleaseNotes.Views
 		private void OnViewOnWebLinkClick(object sender, RoutedEventArgs e)
 		{
 			var subDomain = (_environment == ReleaseNotesEnvironment.Production) ? "gaminghub" : "stg-gaminghub";
-			Process.Start($"https://{subDomain}.example/documents/whatsNew");
+			Process.Start(new ProcessStartInfo($"https://{subDomain}.example/documents/whatsNew") { UseShellExecute = true });
 
 			ReleaseNotesEvents.RaiseReleaseNotesGaEvent(new ReleaseNotesAnalyticsEventArgs(
 				"ViewOnWeb", "NA"));
@@ -221,7 +221,7 @@ namespace IXVEVO.Omen.ReleaseNotes.Views
 			if (Uri.TryCreate(uri, UriKind.Absolute, out var target) &&
 				(target.Scheme == Uri.UriSchemeHttp || target.Scheme == Uri.UriSchemeHttps))
 			{
-				Process.Start(target.AbsoluteUri);
+				Process.Start(new ProcessStartInfo(target.AbsoluteUri) { UseShellExecute = true });
 			}
 		}
 

@@ -434,7 +434,7 @@ namespace IXVEVO.Omen.Features.Services.Launch.Validation.Module.ViewModels
                         StartupSanityCheckGA.Category.Install_driver_OGH,
                         StartupSanityCheckGA.Action.LinkClick,
                         GaEventLabel);
-                    Process.Start(url);
+                    Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
                 }
             }
             else if (url.Contains(@"C:\Windows\System32\services.msc"))
@@ -445,7 +445,7 @@ namespace IXVEVO.Omen.Features.Services.Launch.Validation.Module.ViewModels
                         GaEventLabel);
                 Process process = new Process
                 {
-                    StartInfo = { FileName = @"C:\Windows\System32\services.msc" }
+                    StartInfo = { FileName = @"C:\Windows\System32\services.msc", UseShellExecute = true }
                 };
                 process.Start();
             }
@@ -549,7 +549,7 @@ namespace IXVEVO.Omen.Features.Services.Launch.Validation.Module.ViewModels
                 return;
             }
 
-            Process.Start(url);
+            Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
         }
 
         #region Driver Download & Install

@@ -38,7 +38,7 @@ namespace IXVEVO.Omen.Features.Services.Install.Updater.Module.ViewModels
       this.CloseView<UpdateFromStore>("StoreUpdateRegion");
       // Process.Start opens these URIs through the shell, so whichever app is registered for the
       // scheme handles them.
-      Process.Start(OMEN_APP_STORE_LOCATION);
+      Process.Start(new ProcessStartInfo(OMEN_APP_STORE_LOCATION) { UseShellExecute = true });
       // The flag is written while this process still runs, before shutdown; the write result is
       // discarded, so shutdown goes ahead even if the write failed.
       RequestBGShutdown();
@@ -50,20 +50,20 @@ namespace IXVEVO.Omen.Features.Services.Install.Updater.Module.ViewModels
     private void MSFTStoreSettingsCommandExecute()
     {
       UpdaterAnalytics.AppStoreSettingsClicked();
-      Process.Start(MSFT_STORE_SETTINGS);
+      Process.Start(new ProcessStartInfo(MSFT_STORE_SETTINGS) { UseShellExecute = true });
     }
 
     private void AddRemoveCommandExecute()
     {
       UpdaterAnalytics.AddRemoveProgramsClicked();
-      Process.Start(ADD_OR_REMOVE_APPLICATIONS);
+      Process.Start(new ProcessStartInfo(ADD_OR_REMOVE_APPLICATIONS) { UseShellExecute = true });
     }
 
     private void CloseFGAndBGCommandExecute()
     {
       UpdaterAnalytics.AppStoreClicked();
       this.CloseView<UpdateFromStore>("StoreUpdateRegion");
-      Process.Start(OMEN_APP_STORE_LOCATION);
+      Process.Start(new ProcessStartInfo(OMEN_APP_STORE_LOCATION) { UseShellExecute = true });
       RequestBGShutdown();
       Application.Current.Dispatcher.Invoke(Application.Current.Shutdown);
     }

@@ -315,7 +315,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Module.ViewModels
 
             try
             {
-                System.Diagnostics.Process.Start(url);
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(url) { UseShellExecute = true });
                 Core.Common.Utilities.OMENEventSource.Log.Info("SupportInfo VideoControlViewModel OpenWebLink Success url = " + url + ".");
             }
             catch(Exception ex)

@@ -209,7 +209,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Module.ViewModels
             try
             {
                 // Process.Start with a URL opens it in the default browser.
-                Process.Start(url);
+                Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
                 OMENEventSource.Log.Info($"SupportInfo OpenWebLink Success url = {url}.");
             }
             catch (Exception ex)

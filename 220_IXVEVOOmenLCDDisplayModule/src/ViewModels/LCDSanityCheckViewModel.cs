@@ -98,7 +98,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
             else if (Uri.IsWellFormedUriString(uriToLaunch, UriKind.Absolute))
             {
                 evenSource.Info($"{this}" + " (LCDSanityCheckViewModel OnHyperlinkClick) process link in");
-                Process.Start(uriToLaunch);
+                Process.Start(new ProcessStartInfo(uriToLaunch) { UseShellExecute = true });
                 evenSource.Info($"{this}" + " (LCDSanityCheckViewModel OnHyperlinkClick) process link out");
             }
         }

@@ -430,7 +430,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.ViewModels
                     break;
                 case "OpenServices":
                     Process serviceProcess = new Process();
-                    serviceProcess.StartInfo.FileName = @"C:\Windows\System32\services.msc";
+                    serviceProcess.StartInfo = new ProcessStartInfo(@"C:\Windows\System32\services.msc") { UseShellExecute = true };
                     serviceProcess.Start();
                     break;
                 default:

@@ -286,7 +286,7 @@ namespace IXVEVO.Omen.SharedSettings.ViewModels
 		private void ProfilePrivacyCommandClick()
 		{
 			string profilePrivacyCountrycode = Resources.Profile_Privacy_CountryCode_Steam;
-			System.Diagnostics.Process.Start(string.Format(PROFILE_PRIVACY_URL_FORMAT, profilePrivacyCountrycode));
+			System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(string.Format(PROFILE_PRIVACY_URL_FORMAT, profilePrivacyCountrycode)) { UseShellExecute = true });
 		}
 
 		/// <summary>

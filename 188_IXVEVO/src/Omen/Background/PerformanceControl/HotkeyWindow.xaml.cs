@@ -371,7 +371,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
         {
             PlayHideWindowStoryboard();
             // Opens the main app through its protocol URI.
-            _ = Process.Start("omencommandcenter:performancecontrol");
+            _ = Process.Start(new ProcessStartInfo("omencommandcenter:performancecontrol") { UseShellExecute = true });
         }
 
         /// <summary>

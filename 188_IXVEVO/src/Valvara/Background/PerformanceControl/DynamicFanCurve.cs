@@ -550,7 +550,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                 }
                 else
                 {
-                    System.Diagnostics.Process.Start("omencommandcenter:performancecontrol");
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("omencommandcenter:performancecontrol") { UseShellExecute = true });
                 }
             });
         }

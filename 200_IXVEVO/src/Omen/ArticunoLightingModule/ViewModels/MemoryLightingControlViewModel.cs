@@ -490,7 +490,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
         public void WarningLinkClick()
         {
             // Opens the driver support page in the system's default browser.
-            Process.Start("https://support.vendor.example/drivers");
+            Process.Start(new ProcessStartInfo("https://support.vendor.example/drivers") { UseShellExecute = true });
         }
         #endregion
 

@@ -96,7 +96,7 @@ namespace IXVEVO.Omen.OmenBroadcastModule.ViewModels
             {
                 StartupSanityCheckGA.TrackEvent(StartupSanityCheckGA.Category.CamVoiceSDK, StartupSanityCheckGA.Action.LinkClick, StartupSanityCheckGA.Label.CamVoiceSDKError);
                 OMENEventSource.Log.Info($"{ToString()} (SanityCheckOmenBroadcastViewModel OnHyperlinkClick) process link in");
-                Process.Start(link);
+                Process.Start(new ProcessStartInfo(link) { UseShellExecute = true });
                 OMENEventSource.Log.Info($"{ToString()} (SanityCheckOmenBroadcastViewModel OnHyperlinkClick) process link out");
             }
         }
@@ -680,7 +680,7 @@ namespace IXVEVO.Omen.OmenBroadcastModule.ViewModels
                 {  // direct to delete current flag
                     File.Delete(noreboot);
                 }
-                Process.Start(link);
+                Process.Start(new ProcessStartInfo(link) { UseShellExecute = true });
             }
         }
 

@@ -117,7 +117,7 @@ namespace IXVEVO.Omen.WeGame.ViewModels
                 if (Uri.TryCreate(x, UriKind.Absolute, out Uri uri)
                     && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
                 {
-                    Process.Start(uri.AbsoluteUri);
+                    Process.Start(new ProcessStartInfo(uri.AbsoluteUri) { UseShellExecute = true });
                 }
                 else
                 {

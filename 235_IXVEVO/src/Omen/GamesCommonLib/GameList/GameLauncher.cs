@@ -107,7 +107,7 @@ namespace IXVEVO.Omen.GamesCommonLib.GameList
                     // A launch string has the form "path|arguments"; anything after a second bar
                     // is dropped.
                     string[] launchArguments = app.LaunchString.Split('|');
-                    var processStartInfo = launchArguments.Length>1 ? new ProcessStartInfo(launchArguments[0], launchArguments[1]) : new ProcessStartInfo(launchArguments[0]);
+                    var processStartInfo = launchArguments.Length>1 ? new ProcessStartInfo(launchArguments[0], launchArguments[1]) { UseShellExecute = true } : new ProcessStartInfo(launchArguments[0]) { UseShellExecute = true };
                     processStartInfo.WorkingDirectory = app.WorkingDir;
                     process.StartInfo = processStartInfo;
                     process.Start();

@@ -927,7 +927,7 @@ namespace IXVEVO.Omen.NotificationModule.ViewModels
                 else if (ValidateExternalUrl(externalUrl))
                 {
                     LoggingExtensions.LogInfo(this, "Navigating to ExternalUrl " + externalUrl, nameof(InAppNotificationNavigate));
-                    Process.Start(externalUrl);
+                    Process.Start(new ProcessStartInfo(externalUrl) { UseShellExecute = true });
                 }
                 else
                 {

@@ -268,7 +268,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
 
             // Passing a URL to Process.Start opens it with the shell's default handler, usually
             // the browser.
-            Process.Start(redemptionUri.AbsoluteUri);
+            Process.Start(new ProcessStartInfo(redemptionUri.AbsoluteUri) { UseShellExecute = true });
         }
 
         private void OnUserPreferenceChanged(object sender,

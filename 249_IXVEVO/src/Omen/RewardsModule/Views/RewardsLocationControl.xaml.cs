@@ -23,7 +23,7 @@ namespace IXVEVO.Omen.RewardsModule.Views
         {
             try
             {
-                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(requestNavigateEventArgs.Uri.AbsoluteUri));
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(requestNavigateEventArgs.Uri.AbsoluteUri) { UseShellExecute = true });
             }
             catch (Exception ex)
             {

@@ -58,7 +58,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
       // Only absolute, well-formed URIs reach Process.Start, which hands them to the shell's
       // default handler. Relative or null values are ignored silently.
       if (!Uri.IsWellFormedUriString(url, UriKind.Absolute)) return;
-      Process.Start(url);
+      Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
     }
 
     private void CloseDialog(IErrorDialogView errorDialogView)

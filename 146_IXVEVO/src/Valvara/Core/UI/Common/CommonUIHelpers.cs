@@ -212,7 +212,7 @@ namespace IXVEVO.Omen.Core.UI.Common
          // FeatureNavigationData extracts a non-empty ModuleName from it.
          if (Uri.IsWellFormedUriString(data, UriKind.Absolute))
          {
-            Process.Start(data);
+            Process.Start(new ProcessStartInfo(data) { UseShellExecute = true });
             return;
          }
 
@@ -262,7 +262,7 @@ namespace IXVEVO.Omen.Core.UI.Common
          }
          if (Uri.IsWellFormedUriString(data, UriKind.Absolute))
          {
-            Process.Start(data);
+            Process.Start(new ProcessStartInfo(data) { UseShellExecute = true });
             return;
          }
 
@@ -314,7 +314,7 @@ namespace IXVEVO.Omen.Core.UI.Common
          }
          if (Uri.IsWellFormedUriString(data, UriKind.Absolute))
          {
-            Process.Start(data);
+            Process.Start(new ProcessStartInfo(data) { UseShellExecute = true });
             return;
          }
 
@@ -350,7 +350,7 @@ namespace IXVEVO.Omen.Core.UI.Common
          }
          if (Uri.IsWellFormedUriString(data, UriKind.Absolute))
          {
-            Process.Start(data);
+            Process.Start(new ProcessStartInfo(data) { UseShellExecute = true });
             return;
          }
 
@@ -498,7 +498,7 @@ namespace IXVEVO.Omen.Core.UI.Common
       /// <returns>Indication if process already exited</returns>
       static private bool ProcessLauncher(string command)
       {
-         var process = Process.Start(command);
+         var process = Process.Start(new ProcessStartInfo(command) { UseShellExecute = true });
          // Returns true only if a new process was started and is still running at this moment.
          // Process.Start returns null when the shell hands a URI or file to an existing process,
          // and that case gives false.

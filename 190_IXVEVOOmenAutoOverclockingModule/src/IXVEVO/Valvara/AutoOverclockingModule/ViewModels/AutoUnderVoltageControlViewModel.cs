@@ -98,7 +98,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
         {
             // The string is passed to the shell, which opens it with its default handler, such as
             // a browser for http links.
-            Process.Start(new ProcessStartInfo(obj));
+            Process.Start(new ProcessStartInfo(obj) { UseShellExecute = true });
         }
 
         private void OnTopNavMenuClick(string obj)

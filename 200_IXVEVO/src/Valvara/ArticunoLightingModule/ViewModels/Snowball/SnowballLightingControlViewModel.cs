@@ -710,7 +710,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                 if (!string.IsNullOrEmpty(PlatformLightingFirmwareUpdateHelper.Instance.SoftPaqUrl))
                 {
                     // Process.Start opens the URL with the system's default handler.
-                    Process.Start(PlatformLightingFirmwareUpdateHelper.Instance.SoftPaqUrl);
+                    Process.Start(new ProcessStartInfo(PlatformLightingFirmwareUpdateHelper.Instance.SoftPaqUrl) { UseShellExecute = true });
                 }
                 else
                 {

@@ -444,7 +444,7 @@ namespace IXVEVO.Omen.Core.Common.PowerControl
                 }
                 else
                 {
-                    Process.Start("omencommandcenter:performancecontrol");
+                    Process.Start(new ProcessStartInfo("omencommandcenter:performancecontrol") { UseShellExecute = true });
                 }
             });
         }

@@ -1020,7 +1020,7 @@ public abstract class AccessoryMonitorBaseViewModel : BindableBase, INavigationA
     protected void LaunchDisplaySettings()
     {
         // Opens the Windows display settings page through its ms-settings URI.
-        Process.Start("ms-settings:display");
+        Process.Start(new ProcessStartInfo("ms-settings:display") { UseShellExecute = true });
     }
 
     /// <summary>
@@ -1092,7 +1092,7 @@ public abstract class AccessoryMonitorBaseViewModel : BindableBase, INavigationA
     {
         try
         {
-            Process.Start("ms-windows-store://pdp/?ProductId=9NQDW009T0T5");
+            Process.Start(new ProcessStartInfo("ms-windows-store://pdp/?ProductId=9NQDW009T0T5") { UseShellExecute = true });
         }
         catch (System.Exception e)
         {
@@ -1183,7 +1183,7 @@ public abstract class AccessoryMonitorBaseViewModel : BindableBase, INavigationA
             // Process.Start would fail on an empty target, so the empty case is logged instead.
             if (!string.IsNullOrEmpty(_model.DisplayFirmwareUpdate.SoftPaqUrl))
             {
-                Process.Start(_model.DisplayFirmwareUpdate.SoftPaqUrl);
+                Process.Start(new ProcessStartInfo(_model.DisplayFirmwareUpdate.SoftPaqUrl) { UseShellExecute = true });
             }
             else
             {

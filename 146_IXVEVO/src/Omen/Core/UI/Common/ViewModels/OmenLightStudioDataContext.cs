@@ -148,7 +148,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
 
         private void OnOpenWindowsLighting()
         {
-            Process.Start("ms-settings:personalization-lighting");
+            Process.Start(new ProcessStartInfo("ms-settings:personalization-lighting") { UseShellExecute = true });
         }
 
         /// <summary>

@@ -409,7 +409,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
                 else
                 {
                     this.LogInfo($"{this} (OnHyperlinkClick) process link in");
-                    Process.Start(uriString);
+                    Process.Start(new ProcessStartInfo(uriString) { UseShellExecute = true });
                     this.LogInfo($"{this} (OnHyperlinkClick) process link out");
                     StartupSanityCheckGA.TrackEvent(GaEventCategory, StartupSanityCheckGA.Action.Here_Clicked,
                         GaEventLabel);
@@ -421,7 +421,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
                     GaEventLabel);
                 this.LogInfo($"{this} (OnHyperlinkClick) process SERVICES_MSC in");
 
-                Process.Start(new ProcessStartInfo { FileName = "C:\\Windows\\System32\\services.msc" });
+                Process.Start(new ProcessStartInfo { FileName = "C:\\Windows\\System32\\services.msc", UseShellExecute = true });
 
                 this.LogInfo($"{this} (OnHyperlinkClick) process SERVICES_MSC out");
             }
@@ -1119,7 +1119,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
             {
                 return;
             }
-            Process.Start(uriString);
+            Process.Start(new ProcessStartInfo(uriString) { UseShellExecute = true });
         }
 
         /// <summary>

@@ -374,7 +374,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
         {
             if (!uri.StartsWith(YOUTUBE_EMBED_BASE) && IsHttpString(uri))
             {
-                Process.Start(uri);
+                Process.Start(new ProcessStartInfo(uri) { UseShellExecute = true });
 
                 return true;
             }

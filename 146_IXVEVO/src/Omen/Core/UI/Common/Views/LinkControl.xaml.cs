@@ -101,7 +101,7 @@ public partial class LinkControl : UserControl
         {
             try
             {
-                Process.Start("url:" + text);
+                Process.Start(new ProcessStartInfo("url:" + text) { UseShellExecute = true });
             }
             catch (Exception ex)
             {
@@ -167,11 +167,11 @@ public partial class LinkControl : UserControl
                     // Replace strips every occurrence, not just the prefix;
                     // "nourl:optionalfeatures" becomes "optionalfeatures".
                     request = request.Replace(NO_URL, "");
-                    Process.Start(request);
+                    Process.Start(new ProcessStartInfo(request) { UseShellExecute = true });
                 }
                 else
                 {
-                    Process.Start("url:" + request);
+                    Process.Start(new ProcessStartInfo("url:" + request) { UseShellExecute = true });
                 }
             }
             catch (Exception ex)

@@ -385,7 +385,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
             {
                 if (IsHttpString(uri))
                 {
-                    System.Diagnostics.Process.Start(uri);
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(uri) { UseShellExecute = true });
                     return true; // default windows browser process captures the url, and displays it in its own window.
                 }
             }

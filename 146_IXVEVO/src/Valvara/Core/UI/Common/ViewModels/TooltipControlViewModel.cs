@@ -202,7 +202,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
         {
             // Starts whatever linkAddress holds through the shell; an empty address makes
             // Process.Start throw.
-            Process.Start(_linkAddress);
+            Process.Start(new ProcessStartInfo(_linkAddress) { UseShellExecute = true });
         }
 
         #endregion

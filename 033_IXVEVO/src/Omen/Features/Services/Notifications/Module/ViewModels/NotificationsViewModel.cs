@@ -814,7 +814,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Module.ViewModels
                 else if (ValidateExternalUrl(externalUrl))
                 {
                     this.LogInfo($"Navigating to ExternalUrl {externalUrl}");
-                    Process.Start(externalUrl);
+                    Process.Start(new ProcessStartInfo(externalUrl) { UseShellExecute = true });
                 }
                 else if (ValidateExternalUrlIsMSStore(externalUrl))
                 {

@@ -171,17 +171,17 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.GameList
                         string argument2 = app.LaunchString.Substring(firstSpaceIndex + 1, app.LaunchString.Length - (firstSpaceIndex + 1));
                         startInfo = new ProcessStartInfo(
                             argument1,
-                            argument2);
+                            argument2) { UseShellExecute = true };
                     }
                     else if (app.Launcher == Platform.amazongames)
                     {
-                        startInfo = new ProcessStartInfo(app.LaunchString);
+                        startInfo = new ProcessStartInfo(app.LaunchString) { UseShellExecute = true };
                     }
                     else
                     {
                         // Other launchers use "exe|args". Only the first two pieces are used.
                         string[] launch = app.LaunchString.Split('|');
-                        startInfo = launch.Length > 1 ? new ProcessStartInfo(launch[0], launch[1]) : new ProcessStartInfo(launch[0]);
+                        startInfo = launch.Length > 1 ? new ProcessStartInfo(launch[0], launch[1]) { UseShellExecute = true } : new ProcessStartInfo(launch[0]) { UseShellExecute = true };
                         startInfo.WorkingDirectory = app.WorkingDir;
                         this.LogInfo("App launch string: " + app.LaunchString);
                     }

@@ -416,7 +416,7 @@ namespace IXVEVO.Omen.Features.Services.Deals.Module.Commons
                         string url = base_url?.Trim();
                         if (IsWebUrl(url))
                         {
-                            Process.Start(url);
+                            Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
                         }
                         break;
                     }

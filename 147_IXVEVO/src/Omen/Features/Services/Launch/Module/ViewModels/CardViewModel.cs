@@ -254,7 +254,7 @@ namespace IXVEVO.Omen.Features.Services.Launch.Module.ViewModels
 				this.LogError("UrlExecute: URL is not an http or https link");
 				return;
 			}
-			Process.Start(url);
+			Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
 		}
 
 		/// <summary>
@@ -326,7 +326,7 @@ namespace IXVEVO.Omen.Features.Services.Launch.Module.ViewModels
 							string uri = _configAccess.OmenAiLearnMoreLink;
 							if (!string.IsNullOrEmpty(uri) && IsWebUrl(uri))
 							{
-								Process.Start(uri);
+								Process.Start(new ProcessStartInfo(uri) { UseShellExecute = true });
 							}
 							else
 							{

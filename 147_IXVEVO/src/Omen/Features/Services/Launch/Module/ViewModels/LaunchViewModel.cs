@@ -955,7 +955,7 @@ namespace IXVEVO.Omen.Features.Services.Launch.Module.ViewModels
 
         private void OmenExecute()
         {
-            _ = Process.Start(OMEN_URL);
+            _ = Process.Start(new ProcessStartInfo(OMEN_URL) { UseShellExecute = true });
         }
 
         // Registers the widgets used by the Launch Module.

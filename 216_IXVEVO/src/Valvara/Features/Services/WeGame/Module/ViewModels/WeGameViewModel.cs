@@ -121,7 +121,7 @@ namespace IXVEVO.Omen.Features.Services.WeGame.Module.ViewModels
                     if (Uri.TryCreate(x, UriKind.Absolute, out var uri) &&
                         (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
                     {
-                        System.Diagnostics.Process.Start(uri.AbsoluteUri);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(uri.AbsoluteUri) { UseShellExecute = true });
                     }
                 },
                 x => GetBrowserType(x) == UrlLaunchType.DefaultBrowser);

@@ -406,12 +406,12 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload
         internal virtual void LoadUploadGuidelineTextCommandExecute()
         {
             AnalyticsLocator.AnalyticsService.TrackEvent(Guid.NewGuid().ToString(), AnalyticsEventCategoryNames.GalleryUserActions.ToString(), AnalyticsEventActionNames.UploadPopup.ToString(), AnalyticsEventLabelNames.UploadWallpaperGuidelinesLink.ToString(), 0L, false);
-            Process.Start(ImageGalleryConfig.GetGalleryRulesURL());
+            Process.Start(new ProcessStartInfo(ImageGalleryConfig.GetGalleryRulesURL()) { UseShellExecute = true });
         }
 
         internal virtual void EntryInfoTextCommandExecute()
         {
-            Process.Start(ImageGalleryConfig.GetGalleryRulesURL());
+            Process.Start(new ProcessStartInfo(ImageGalleryConfig.GetGalleryRulesURL()) { UseShellExecute = true });
         }
 
         internal void OnWallpaperTitleChanged()

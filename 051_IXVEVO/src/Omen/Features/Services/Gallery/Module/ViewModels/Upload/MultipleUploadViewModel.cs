@@ -501,7 +501,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload
             {
                 return new DelegateCommand(() =>
                 {
-                    Process.Start(ImageGalleryConfig.GetGalleryRulesURL());
+                    Process.Start(new ProcessStartInfo(ImageGalleryConfig.GetGalleryRulesURL()) { UseShellExecute = true });
                 });
             }
         }
@@ -513,7 +513,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload
                 return new DelegateCommand(() =>
                 {
                     _analyticsService.TrackEvent(Guid.NewGuid().ToString(), AnalyticsEventCategoryNames.Gallery.ToString(), AnalyticsEventActionNames.LearnMoreAboutGalleryAndNotAWinnerMessageClicked.ToString(), AnalyticsEventLabelNames.Multiple.ToString());
-                    Process.Start(ImageGalleryConfig.GetGalleryRulesURL());
+                    Process.Start(new ProcessStartInfo(ImageGalleryConfig.GetGalleryRulesURL()) { UseShellExecute = true });
                 });
             }
         }

@@ -1119,7 +1119,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload
         internal virtual void LoadUploadGuidelineTextCommandExecute()
         {
             _analyticsService.TrackEvent(Guid.NewGuid().ToString(), AnalyticsEventCategoryNames.Gallery.ToString(), AnalyticsEventActionNames.UploadGuidelineClick.ToString(), AnalyticsEventLabelNames.UploadGuideline.ToString(), 0);
-            System.Diagnostics.Process.Start(ImageGalleryConfig.GetGalleryRulesURL());
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(ImageGalleryConfig.GetGalleryRulesURL()) { UseShellExecute = true });
         }
 
         #endregion

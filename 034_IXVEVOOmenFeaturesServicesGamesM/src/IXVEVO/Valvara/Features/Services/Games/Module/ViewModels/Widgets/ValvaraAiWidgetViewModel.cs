@@ -147,7 +147,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels.Widgets
         #region LearnMore
         private void OnLearnMoreClicked(string url)
         {
-            System.Diagnostics.Process.Start(url);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(url) { UseShellExecute = true });
             GameLauncherAnalytics.TrackOmenAiWidgetLearnMoreClicked();
         }
         #endregion
