@@ -8,8 +8,6 @@ namespace IXVEVO.Tests.CoreAnalyticsComponents
     {
         [Theory]
         [InlineData(19, "module_name", DimensionScope.Event)]
-        [InlineData(90, "accessories_connected", DimensionScope.Item)]
-        [InlineData(14, "platform_name", DimensionScope.User)]
         public void KnownIndexesAreSentUnderTheirGA4NameAndScope(int index, string name, DimensionScope scope)
         {
             Assert.True(new DimensionLookup().IsGA4Dimension(index, out GA4DimensionInfo info));

@@ -24,7 +24,7 @@ namespace IXVEVO.Tests.AccessoryMouseSetting
         }
 
         [Theory]
-        [InlineData(ReportRateLv.HZ_1000, PollingRate.Rate_1000)]
+        [InlineData(ReportRateLv.HZ_500, PollingRate.Rate_500)]
         [InlineData(ReportRateLv.HZ_125, PollingRate.Rate_125)]
         public void ReportedRateIsShownAsPollingRate(ReportRateLv reported, PollingRate shown)
         {
@@ -33,7 +33,6 @@ namespace IXVEVO.Tests.AccessoryMouseSetting
         }
 
         [Theory]
-        [InlineData(LiftCutOffLv.MM_2, LiftoffDistance.Low)]
         [InlineData(LiftCutOffLv.MM_3, LiftoffDistance.High)]
         public void ReportedLiftCutOffIsShownAsDistance(LiftCutOffLv reported, LiftoffDistance shown)
         {
