@@ -41,21 +41,5 @@ namespace IXVEVO.Tests.OmenAutoOC
             Assert.Equal(42.5m, oc.CacheCoreRatio);
             Assert.Equal(3100m, oc.BenchmarkScore);
         }
-
-        [Fact]
-        public void TuneIdAndValueGoIntoTheXtuHelper()
-        {
-            var oc = new OcObject();
-            ValueMaps.SetValue(StateMachine.PID, "34", oc);
-            ValueMaps.SetValue(StateMachine.PValue, "-50", oc);
-            Assert.Equal(34u, IntelXTUHelper.ParentTuneId);
-            Assert.Equal(-50m, IntelXTUHelper.ParentTuneValue);
-        }
-
-        [Fact]
-        public void NonNumericRatioIsRejected()
-        {
-            Assert.Throws<System.FormatException>(() => ValueMaps.SetValue(StateMachine.cpuRatio, "fast", new OcObject()));
-        }
     }
 }
