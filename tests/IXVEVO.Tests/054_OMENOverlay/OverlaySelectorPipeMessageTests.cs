@@ -3,7 +3,7 @@ using System.Collections.Concurrent;
 using System.IO.Pipes;
 using System.Threading.Tasks;
 using IXVEVO.Omen.Core.Common.PipeUtility;
-using IXVEVO.Tests.Cryptography;
+using IXVEVO.UnifiedLogin.Utilities;
 using Xunit;
 
 namespace IXVEVO.Tests.Overlay
@@ -13,24 +13,36 @@ namespace IXVEVO.Tests.Overlay
     /// number as text, and 054's ReceiveMsg compares SendParameter.ToString() with the configured
     /// hotkey. PipeClientV3 and PipeServerV3 check the other end's signature (Windows only) and then
     /// hand the stream to SerializerJsonV2, so the two serializer calls run here over a .NET pipe.
-    /// Its key comes from the Windows Runtime system id, hence Windows only.
+    /// Its key is the machine id that CryptUtil reads; in debug mode that is a fixed id, not the
+    /// Windows Runtime's.
     /// </summary>
+    [Collection("LocalAppDataFolder")] // shared with the other test that switches debug mode
     public class OverlaySelectorPipeMessageTests
     {
-        [WindowsOnlyFact]
+        [Fact]
         public async Task HotkeyMessageFromHelperArrivesAsTheSelectorReadsIt()
         {
             string name = "ixvevo-test-" + Guid.NewGuid().ToString("N");
             var queue = new ConcurrentQueue<object>();
-            using (var server = new NamedPipeServerStream(name, PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous))
-            using (var client = new NamedPipeClientStream(".", name, PipeDirection.InOut))
+            var commonStore = new CommonStore();
+            bool wasDebug = commonStore.IsDebug;
+            commonStore.IsDebug = true;
+            try
             {
-                Task accept = server.WaitForConnectionAsync();
-                client.Connect(10000);
-                await accept;
+                using (var server = new NamedPipeServerStream(name, PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous))
+                using (var client = new NamedPipeClientStream(".", name, PipeDirection.InOut))
+                {
+                    Task accept = server.WaitForConnectionAsync();
+                    client.Connect(10000);
+                    await accept;
 
-                new SerializerJsonV2().Serialize(client, new PerseusRevMsg { FuncType = 1, SendParameter = "2" });
-                await Task.Run(() => new SerializerJsonV2().Deserialize(queue, server)).WaitAsync(TimeSpan.FromSeconds(10));
+                    new SerializerJsonV2().Serialize(client, new PerseusRevMsg { FuncType = 1, SendParameter = "2" });
+                    await Task.Run(() => new SerializerJsonV2().Deserialize(queue, server)).WaitAsync(TimeSpan.FromSeconds(10));
+                }
+            }
+            finally
+            {
+                commonStore.IsDebug = wasDebug;
             }
 
             Assert.True(queue.TryDequeue(out object received));
