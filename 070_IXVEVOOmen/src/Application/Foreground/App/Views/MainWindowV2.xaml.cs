@@ -34,6 +34,7 @@ using IXVEVO.Omen.Core.Common.VirtualDesktop;
 using IXVEVO.Omen.Core.Common.WinSdk;
 using IXVEVO.Omen.Core.Model.Device.Models;
 using IXVEVO.Omen.Core.UI.Common;
+using IXVEVO.Omen.Core.UI.Common.AttachedProperties;
 using IXVEVO.Omen.Core.UI.Common.Enums;
 using IXVEVO.Omen.Core.UI.Common.Events;
 using IXVEVO.Omen.Core.UI.Common.Utilities;
@@ -143,6 +144,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.Views
             PreviewMouseDown += MainWindowV2_PreviewMouseDown;
 
             OmenPubSubEventBase<ShowFeatureRegionEvent>.Instance.Subscribe(OnShowFeatureRegionEvent, ThreadOption.UIThread);
+            OmenPubSubEventBase<EntireRegionModuleDoneEvent>.Instance.Subscribe(ShowFirstEntireRegionPageNotDone, ThreadOption.UIThread);
             OmenPubSubEventBase<OmenWindowCloseEvent, OmenWindowCloseArgs>.Instance.Subscribe(OnOmenWindowCloseEvent, ThreadOption.UIThread);
             SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
 
@@ -1121,6 +1123,32 @@ namespace IXVEVO.Omen.Application.Foreground.App.Views
             FeatureRegion.Visibility = Visibility.Visible;
             MenuBarThenContent.Visibility = Visibility.Visible;
             BannerGrid.Visibility = Visibility.Visible;
+            ShowFirstEntireRegionPageNotDone();
+        }
+
+        /// <summary>
+        /// EntireRegion gets the first-run pages (embargo, welcome, privacy, installer, validation) by
+        /// view discovery. Once the modules are in and whenever a page says it is done, the first page
+        /// whose IsEntireRegionDone.IsDone is false is shown by navigation, so its OnNavigatedTo runs;
+        /// when none is left, the done page leaves the region and all are done.
+        /// </summary>
+        private void ShowFirstEntireRegionPageNotDone()
+        {
+            var regionManager = RegionManager.GetRegionManager(this);
+            var region = regionManager.Regions[CommonRegionConsts.EntireRegion];
+            var page = region.Views.OfType<UIElement>().FirstOrDefault(view => IsEntireRegionDone.GetIsDone(view) == false);
+            if (page == null)
+            {
+                foreach (var donePage in region.ActiveViews.OfType<UIElement>().Where(view => IsEntireRegionDone.GetIsDone(view) == true).ToList())
+                {
+                    region.Deactivate(donePage);
+                }
+                OmenPubSubEventBase<AllEntireRegionModuleDoneEvent>.Instance.Publish();
+            }
+            else if (!region.ActiveViews.Contains(page))
+            {
+                regionManager.RequestNavigate(CommonRegionConsts.EntireRegion, page.GetType().Name);
+            }
         }
 
         /// <summary>
