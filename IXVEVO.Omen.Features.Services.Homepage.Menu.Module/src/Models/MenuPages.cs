@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using IXVEVO.Omen.Core.UI.Common;
 using DeviceFeature = IXVEVO.Omen.Core.Model.Device.Models.DeviceEnums.DeviceFeature;
 
 namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models
@@ -43,7 +44,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models
             (DeviceFeature.ArticunoThree, "ArticunoLightingControl", "ArticunoLightingControl"),
             (DeviceFeature.Macros, "MacrosControl", "MacrosControl"),
             (DeviceFeature.RemapKeys, "KeyboardRemapControl", "KeyboardRemapControl"),
-            (DeviceFeature.DrugDetection, "DraxSettingControl", "DraxSettingControl"),
+            (DeviceFeature.DrugDetection, CommonUIConsts.DraxSettingV2UI, "DraxSettingControl"),
             (DeviceFeature.WindowMirror, "DraxWindowMirrorControl", "DraxWindowMirrorControl"),
             (DeviceFeature.DrugLighting, "DraxLightingControl", "DraxLightingControl"),
             (DeviceFeature.DojoLighting, "DraxLightingControl", "DojoLightingUI"),
@@ -103,6 +104,52 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models
             { "JolteonLightingControl", "AccessoryMouseLightingModuleV3" },
             { "AccessoryHeadsetZazuSettingsControl", "AccessoryHeadsetSettingsModule" },
             { "AccessoryHeadsetPharahSettingsControl", "AccessoryHeadsetSettingsModule" },
+            { "AccessoryHeadsetZazuLightingControl", "AccessoryHeadsetLightingModule" },
+            { "AccessoryHeadsetPharahLightingControl", "AccessoryHeadsetLightingModule" },
+            { "AccessorySpeakerViperLightingControl", "AccessoryHeadsetLightingModule" },
+            { "AccessoryHeadsetZazuCoolingControl", "AccessoryHeadsetCoolingModule" },
+            { "AccessoryHeadsetZazuAudioLabControl", "AccessoryHeadsetAudioLabModule" },
+            { "AccessoryHeadsetSombraAudioLabControl", "AccessoryHeadsetAudioLabModule" },
+            { "AccessoryHeadsetFoghornAudioLabControl", "AccessoryHeadsetAudioLabModule" },
+            { "AccessorySpeakerViperAudioLabControl", "AccessoryHeadsetAudioLabModule" },
+            { "AccessoryMouseLightingV2Control", "AccessoryMouseLightingModuleV2" },
+            { CommonUIConsts.DaisyChainLightingControl, "DaisyChainLightingModule" },
+            // Keyboard pages of modules no catalog adds (not the monitor lighting module their ending names).
+            { "Woody2LightingControl", "AccessoryKeyboardLightingModuleV3" },
+            { "WinstonLightingControl", "AccessoryKeyboardLightingModuleV3" },
+        };
+
+        /// <summary>
+        /// Accessory features whose page is not the feature name + "Control": the view name the
+        /// accessory's module adds.
+        /// </summary>
+        private static readonly Dictionary<string, string> _accessoryFeaturePages = new Dictionary<string, string>
+        {
+            { "DisplayLighting", CommonUIConsts.AccessoryDisplayLightingControl },
+            { "DisplayPicture", CommonUIConsts.AccessoryDisplayPictureControl },
+            { "HeadsetLighting", "AccessoryHeadsetLightingControl" },
+            { "Cooling", "AccessoryHeadsetCoolingControl" },
+            { "HeadsetZazuLighting", "AccessoryHeadsetZazuLightingControl" },
+            { "HeadsetZazuCooling", "AccessoryHeadsetZazuCoolingControl" },
+            { "HeadsetZazuSettings", "AccessoryHeadsetZazuSettingsControl" },
+            { "HeadsetZazuAudioLab", "AccessoryHeadsetZazuAudioLabControl" },
+            { "HeadsetSombraAudioLab", "AccessoryHeadsetSombraAudioLabControl" },
+            { "HeadsetFoghornAudioLab", "AccessoryHeadsetFoghornAudioLabControl" },
+            { "SpeakerViperAudioLab", "AccessorySpeakerViperAudioLabControl" },
+            { "SpeakerViperLighting", "AccessorySpeakerViperLightingControl" },
+            { "HeadsetPharahPower", "PharahPowerControl" },
+            { "HeadsetPharahAudioLab", "AccessoryHeadsetAudioLabControl" },
+            { "HeadsetPharahLighting", "AccessoryHeadsetPharahLightingControl" },
+            { "HeadsetPharahSettings", "AccessoryHeadsetPharahSettingsControl" },
+            { "KeyboardLighting", "AccessoryKeyboardLightingControl" },
+            { "KeyboardMacros", "AccessoryKeyboardMacrosControl" },
+            { "MouseLighting", "AccessoryMouseLightingControl" },
+            { "MouseMacros", "AccessoryMouseMacroControl" },
+            { "MouseSetting", "AccessoryMouseSettingControl" },
+            { "MousePadLighting", "AccessoryMousePadLightingControl" },
+            { "McCreeLighting", "AccessoryMouseLightingV2Control" },
+            { "ArticunoChassisLighting", "ArticunoLightingControl" },
+            { "DaisyChainFanControl", CommonUIConsts.DaisyChainFanControl },
         };
 
         /// <summary>
@@ -113,6 +160,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models
         {
             "AccessoryMonitorLightingModule", "AccessoryMonitorPictureModule", "AccessoryPowerModule",
             "AccessoryMouseLightingModuleV3", "AccessoryHeadsetSettingsModule",
+            "AccessoryHeadsetLightingModule", "AccessoryHeadsetCoolingModule", "AccessoryHeadsetAudioLabModule",
         };
 
         /// <summary>
@@ -167,12 +215,12 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models
         }
 
         /// <summary>
-        /// An accessory's pages: each feature's page (feature name + "Control") whose module the
-        /// catalog holds.
+        /// An accessory's pages: each feature's page (the view its module adds, else feature name +
+        /// "Control") whose module the catalog holds.
         /// </summary>
         public static IList<string> AccessoryPages(IEnumerable<string> features, ICollection<string> catalogModules)
         {
-            return features.Select(f => f + "Control").Where(p => catalogModules.Contains(ModuleOf(p) ?? string.Empty)).Distinct().ToList();
+            return features.Select(f => _accessoryFeaturePages.TryGetValue(f, out var page) ? page : f + "Control").Where(p => catalogModules.Contains(ModuleOf(p) ?? string.Empty)).Distinct().ToList();
         }
 
         /// <summary>
@@ -231,6 +279,21 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models
             }
             var features = _featurePages.Where(p => p.Page == page).Select(p => p.Feature).ToList();
             return _featurePages.Where(p => features.Contains(p.Feature)).Select(p => p.Page).FirstOrDefault(menuPages.Contains) ?? page;
+        }
+
+        /// <summary>
+        /// The page a FeatureInitiatedNavigationEvent shows, and the NavigateToKey it hands on: the
+        /// second-level data when it names a page (a tile's page, the gallery's upload page, the
+        /// cleaner), else the feature's page, which reads the second-level data (RewardsV3's tab).
+        /// </summary>
+        public static (string Page, string NavigateToKey) RouteOf(string feature, string submenuData)
+        {
+            if (string.IsNullOrEmpty(submenuData))
+            {
+                return (feature, null);
+            }
+            var isPage = ModuleOf(submenuData) != null || _pageViews.Values.Any(views => views.Contains(submenuData));
+            return isPage ? (submenuData, null) : (feature, submenuData);
         }
 
         /// <summary>

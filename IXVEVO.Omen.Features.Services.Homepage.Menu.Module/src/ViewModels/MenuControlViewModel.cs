@@ -208,8 +208,9 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.ViewModels
         }
 
         /// <summary>
-        /// A tile names its gear or service entry in Feature and the page in SubmenuData; any other
-        /// request names the page in Feature and passes SubmenuData on to it.
+        /// Feature names the entry (a gear, a service or the page itself) and SubmenuData the page
+        /// under it: a page SubmenuData names is shown; else Feature's page gets SubmenuData as
+        /// NavigateToKey (RouteOf).
         /// </summary>
         private void OnFeatureInitiatedNavigation(FeatureInitiatedNavigationEventArgs args)
         {
@@ -218,20 +219,13 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.ViewModels
                 return;
             }
 
-            var isTile = !string.IsNullOrEmpty(args.SubmenuData) &&
-                GearButtonCollection.Concat(ServiceButtonCollection).Any(g => g.TopLevelMenuItem.MenuData == args.Feature);
-            if (isTile)
-            {
-                NavigateTo(args.SubmenuData, CommonRegionConsts.FeatureRegion, null);
-                return;
-            }
-
+            var (page, navigateToKey) = MenuPages.RouteOf(args.Feature, args.SubmenuData);
             var parameters = new NavigationParameters();
-            if (!string.IsNullOrEmpty(args.SubmenuData))
+            if (navigateToKey != null)
             {
-                parameters.Add(NAVIGATE_TO_KEY, args.SubmenuData);
+                parameters.Add(NAVIGATE_TO_KEY, navigateToKey);
             }
-            NavigateTo(args.Feature, CommonRegionConsts.FeatureRegion, parameters);
+            NavigateTo(page, CommonRegionConsts.FeatureRegion, parameters);
         }
 
         private void OnInitializeModuleAndNavigate(InitializeModuleAndNavigateEventData data)

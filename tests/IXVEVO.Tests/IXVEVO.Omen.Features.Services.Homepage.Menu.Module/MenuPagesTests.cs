@@ -25,5 +25,23 @@ namespace IXVEVO.Tests.Menu
             Assert.Null(MenuPages.ModuleOf("LaunchView"));
             Assert.Equal(new[] { "OptimizerLauncherControl" }, System.Linq.Enumerable.Select(MenuPages.ServicePages(catalog), s => s.Page));
         }
+
+        [Fact]
+        public void RequestsReachThePagesTheirPublishersName_AndPagesBearTheNamesTheirModulesAdd()
+        {
+            // The gallery's upload (UploadFailureViewModel, the upload toast): the gallery module's upload page.
+            Assert.Equal(("ImageUploadControl", (string)null), MenuPages.RouteOf("ImageGalleryControlV2", "ImageUploadControl"));
+            Assert.Equal("ImageGalleryModule", MenuPages.ModuleOf("ImageUploadControl"));
+            // RewardsUtility and the rewards toasts: RewardsV3, which reads the tab from NavigateToKey.
+            Assert.Equal(("RewardsV3", "InProgressRewards"), MenuPages.RouteOf("RewardsV3", "InProgressRewards"));
+            // The cleaner toast: the cleaner page, not the booster.
+            Assert.Equal(("SystemCleanerControl", (string)null), MenuPages.RouteOf("GameBoosterControl", "SystemCleanerControl"));
+
+            // The Kimura display's pages and the Drax settings page are the views their modules add.
+            var catalog = new[] { "AccessoryMonitorLightingModule", "AccessoryMonitorPictureModule", "DraxSettingControl" };
+            Assert.Equal(new[] { "KimuraLightingControl", "KimuraPictureControl" }, MenuPages.AccessoryPages(new[] { "DisplayLighting", "DisplayPerformance", "DisplayPicture" }, catalog));
+            Assert.Equal(new[] { "DraxSettingV2UI" }, MenuPages.DevicePages(new[] { DeviceFeature.DrugDetection }, catalog));
+            Assert.Equal("DraxSettingControl", MenuPages.ModuleOf("DraxSettingV2UI", catalog));
+        }
     }
 }
