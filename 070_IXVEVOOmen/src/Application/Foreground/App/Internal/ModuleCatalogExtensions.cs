@@ -8,6 +8,7 @@ using IXVEVO.Omen.AccessoryMonitorLightingModule;
 using IXVEVO.Omen.AccessoryMonitorPictureModule;
 using IXVEVO.Omen.AccessoryMousePadLightingModule;
 using IXVEVO.Omen.AccessoryMouseLightingModule;
+using IXVEVO.Omen.AccessoryMouseLightingModuleV2;
 using IXVEVO.Omen.AccessoryMouseLightingModuleV3;
 using IXVEVO.Omen.AccessoryMouseMacroModule;
 using IXVEVO.Omen.AccessoryMouseSettingModule;
@@ -278,6 +279,8 @@ namespace IXVEVO.Omen.Application.Foreground.App.Internal
             moduleCatalog.AddOnDemandModule<AccessoryMonitorPictureModule.AccessoryMonitorPictureModule>();
             moduleCatalog.AddOnDemandModule<JawaDisplayModule.JawaDisplayModule>();
             moduleCatalog.AddOnDemandModule<AccessoryMousePadLightingModule.AccessoryMousePadLightingModule>();
+            // McCree's lighting page, which the mouse pad's sync page also navigates to.
+            moduleCatalog.AddOnDemandModule<AccessoryMouseLightingModuleV2.AccessoryMouseLightingModuleV2>();
             moduleCatalog.AddOnDemandModule<AccessoryHeadsetAudioLabModule.AccessoryHeadsetAudioLabModule>();
             moduleCatalog.AddOnDemandModule<AccessoryHeadsetSettingsModule.AccessoryHeadsetSettingsModule>();
             // Firmware update is counted in analytics under the shared updates name rather than a
