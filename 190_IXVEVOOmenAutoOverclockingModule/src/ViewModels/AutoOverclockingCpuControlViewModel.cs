@@ -262,6 +262,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                 // AutoOC is crashed last time
                 if ((bool)Application.Current.Properties["omencommandcenter:AutoOCCrashed"])
                 {
+                    Application.Current.Properties["omencommandcenter:AutoOCCrashed"] = false;
                     // The dialog is answered with Allow or Cancel, which OnDialogButtonClick maps
                     // to DoOcAdjustment or a plain cancel.
                     _cpuModel.HPA_SwitchModeHit();

@@ -28,6 +28,7 @@ using IXVEVO.Omen.Features.Services.Login.Management.Events;
 using IXVEVO.Omen.Features.Services.Login.Management.Utilities;
 using IXVEVO.Omen.Application.Foreground.App.Properties;
 using IXVEVO.Omen.Features.Services.Notifications.Module.Events;
+using IXVEVO.Omen.Features.Services.Onboarding.Privacy.Module;
 using IXVEVO.Omen.Onboarding;
 using IXVEVO.Omen.Onboarding.Privacy;
 using IXVEVO.Omen.Onboarding.Privacy.Data.Models;
@@ -1515,7 +1516,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
 
         private void ShowPrivacyExecute()
         {
-            _dialogService.ShowDialog("PrivacyControlDialog", null, null);
+            _dialogService.ShowPrivacyDialog();
         }
 
 

@@ -27,7 +27,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.Internal
         internal static readonly IReadOnlyDictionary<string, FeatureInitiatedNavigationEventArgs> Pages = new Dictionary<string, FeatureInitiatedNavigationEventArgs>
         {
             ["omencommandcenter:AutoOC"] = new FeatureInitiatedNavigationEventArgs("AutoOverclockingControl"),
-            ["omencommandcenter:AutoUV"] = new FeatureInitiatedNavigationEventArgs("AutoOverclockingControl"),
+            ["omencommandcenter:AutoUV"] = new FeatureInitiatedNavigationEventArgs("AutoUnderVoltageControl"),
             ["omencommandcenter:AutoOCCrashed"] = new FeatureInitiatedNavigationEventArgs("AutoOverclockingControl"),
             ["omencommandcenter:mygame"] = new FeatureInitiatedNavigationEventArgs("GameLauncherControl"),
             // The home page lists the devices (its gear list).
