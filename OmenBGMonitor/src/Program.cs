@@ -1,9 +1,9 @@
 // Stands in for OmenBGMonitor.exe, which the foreground app starts ("fromapp False") to bring up the
-// background host; no part holds its source. It keeps OmenCommandCenterBackground.exe (from its own
-// folder) running: it starts the host, or watches the one already running, and starts it again each
-// time it exits. Before the first start it waits EarlyBGWaitTime seconds unless the app started it,
-// before each restart DefaultBGWaitTime seconds: the values the app writes to its settings key just
-// before starting the monitor (none there: no wait).
+// background host; no part holds its source. It waits, starts OmenCommandCenterBackground.exe (from its
+// own folder) unless that process runs, and exits: while it waits, the app counts the background as
+// coming (IsBackgroundRunning) and a headless AI command answers -2. It waits EarlyBGWaitTime seconds
+// unless the app started it: the value the app writes to its settings key just before starting the
+// monitor (none there: no wait).
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -22,16 +22,10 @@ namespace OmenBGMonitor
 
         private static void Main(string[] args)
         {
-            int wait = args.FirstOrDefault() == "fromapp" ? 0 : WaitSeconds("EarlyBGWaitTime");
-            while (true)
+            Thread.Sleep(TimeSpan.FromSeconds(args.FirstOrDefault() == "fromapp" ? 0 : WaitSeconds("EarlyBGWaitTime")));
+            if (Process.GetProcessesByName(BACKGROUND_APP_EXE_NAME).Length == 0)
             {
-                Thread.Sleep(TimeSpan.FromSeconds(wait));
-                using (Process host = Process.GetProcessesByName(BACKGROUND_APP_EXE_NAME).FirstOrDefault()
-                    ?? Process.Start(Path.Combine(AppContext.BaseDirectory, BACKGROUND_APP_EXE_NAME + ".exe")))
-                {
-                    host.WaitForExit();
-                }
-                wait = WaitSeconds("DefaultBGWaitTime");
+                Process.Start(Path.Combine(AppContext.BaseDirectory, BACKGROUND_APP_EXE_NAME + ".exe"))?.Dispose();
             }
         }
 
