@@ -135,7 +135,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
         /// </summary>
         private void SetMode(PerformanceMode mode)
         {
-            if (PerformanceControlHelper.ModeUpdateToPerfControlBG(mode))
+            if (PerformanceControlHelper.SaveMode(mode))
             {
                 SettingsChanged(PerformanceControlCmd.UpdateModeToOverlay, ((int)mode).ToString());
             }

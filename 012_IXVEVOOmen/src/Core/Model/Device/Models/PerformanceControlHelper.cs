@@ -1,16 +1,19 @@
 using IXVEVO.Omen.Core.Common;
 using IXVEVO.Omen.Core.Common.Enums;
+using IXVEVO.Omen.Core.Common.PipeUtility;
 using IXVEVO.Omen.Core.Common.PowerControl;
 using IXVEVO.Omen.Core.Common.PowerControl.Enum;
 using IXVEVO.Omen.Core.Common.PowerControl.Struct;
 using IXVEVO.Omen.Core.Common.Properties;
 using IXVEVO.Omen.Core.Common.Storage;
 using IXVEVO.Omen.Core.Model.DataStructure.Modules.GraphicsSwitcher.Enums;
+using IXVEVO.Omen.Core.Model.DataStructure.Structs;
 using IXVEVO.Omen.Core.Model.Device.Enums;
 using IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -390,16 +393,28 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
         public static bool GetAutoCleanCreekDisabled(bool isDefault) => !isDefault && ReadBool("IsAutoCleanCreekDisabled", false);
 
         /// <summary>
-        /// Saves the mode the background applies; false when it could not be saved.
+        /// Hands the mode to the background's performance control (PerformanceControlFg&lt;session&gt;),
+        /// which saves and applies it as it does the overlay widget's; false when the mode is not
+        /// supported or the background did not take the message.
         /// </summary>
         public static bool ModeUpdateToPerfControlBG(PerformanceMode mode)
         {
-            if (!SupportModeList.Any(x => GetInnerPerformanceMode(ToPerformanceMode(x)) == GetInnerPerformanceMode(mode)))
+            return IsModeSupported(mode) && new PipeClientV2(CommonStr.PerformanceControlFgStr + Process.GetCurrentProcess().SessionId).SendMsg(new PerseusRevMsg
             {
-                return false;
-            }
-            return Storage.SetValue("Mode", (int)GetInnerPerformanceMode(mode));
+                SendParameter = new PerformanceControlMsg { Command = (int)PerformanceControlCmd.SetModeFromOverlay, Data = mode }
+            });
         }
+
+        /// <summary>
+        /// Saves the mode the background applies; false when it is not supported or could not be saved.
+        /// </summary>
+        public static bool SaveMode(PerformanceMode mode)
+        {
+            return IsModeSupported(mode) && Storage.SetValue("Mode", (int)GetInnerPerformanceMode(mode));
+        }
+
+        private static bool IsModeSupported(PerformanceMode mode) =>
+            SupportModeList.Any(x => GetInnerPerformanceMode(ToPerformanceMode(x)) == GetInnerPerformanceMode(mode));
 
         public static int GetCurrentPerformanceModeForAI() => (int)GetPowerModeNB();
 
