@@ -41,5 +41,31 @@ namespace IXVEVO.Tests.CoreCommon
             Assert.Equal(0, trebleMonitor.LowValue);
             Assert.Equal(0, trebleMonitor.HighValue);
         }
+
+        /// <summary>
+        /// Two lighting plug-ins that give no file path, as 115 and 031 call it: each is known by
+        /// its own source file (the #line directives stand for the two files).
+        /// </summary>
+        [Fact]
+        public void EachUserKeepsMonitoringOnUntilItSwitchesItOff()
+        {
+            var monitor = new AudioMonitor();
+            DaisyChainLighting(monitor, true);
+            TracerLighting(monitor, true);
+
+            // A second off (080's stop repeats it) takes away no other user's on.
+            DaisyChainLighting(monitor, false);
+            DaisyChainLighting(monitor, false);
+            Assert.True(monitor.IsMonitoring);
+
+            TracerLighting(monitor, false);
+            Assert.False(monitor.IsMonitoring);
+        }
+
+#line 1 "DaisyChainLightingControl.cs"
+        private static void DaisyChainLighting(AudioMonitor monitor, bool on) => monitor.SetAudioMonitor(on);
+#line 1 "TracerLightingControl.cs"
+        private static void TracerLighting(AudioMonitor monitor, bool on) => monitor.SetAudioMonitor(on);
+#line default
     }
 }

@@ -3,6 +3,7 @@
 // 0-100, that the lighting plug-ins poll.
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using IXVEVO.Omen.Core.Common.Utilities;
 using NAudio.Dsp;
@@ -70,10 +71,10 @@ namespace IXVEVO.Omen.Core.Common
         }
 
         /// <summary>
-        /// Each caller (its file path, or "" for the callers that give none) switches monitoring on
-        /// or off; capture runs while at least one caller has it on.
+        /// Each caller (its source file path, which the compiler fills in when the caller gives none)
+        /// switches monitoring on or off; capture runs while at least one caller has it on.
         /// </summary>
-        public void SetAudioMonitor(bool audioMonitorflag, string filePath = "")
+        public void SetAudioMonitor(bool audioMonitorflag, [CallerFilePath] string filePath = "")
         {
             WasapiLoopbackCapture stopped = null;
             lock (_lock)
