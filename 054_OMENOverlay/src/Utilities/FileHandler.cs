@@ -10,7 +10,8 @@ namespace OMENOverlay.Utilities
     /// Reads and writes the overlay's settings (Config.json) and the widgets' states
     /// (WidgetState.json) in LocalApplicationData\Publishers\v10z8vjag6ke6\Overlay, the folder and
     /// file the background OverlayBg (041) reads to decide whether a locked widget needs the overlay.
-    /// A missing, empty or unreadable file gives an empty list.
+    /// A missing, empty or unreadable file gives an empty list; for the settings, a copy of the
+    /// built-in defaults (DefaultValues), which the overlay's first start draws with.
     /// </summary>
     public class FileHandler
     {
@@ -34,7 +35,8 @@ namespace OMENOverlay.Utilities
 
         public async Task<List<Config>> ReadConfigFile()
         {
-            return await ReadList<Config>(_ConfigPath).ConfigureAwait(false);
+            List<Config> list = await ReadList<Config>(_ConfigPath).ConfigureAwait(false);
+            return list.Count > 0 ? list : JsonConvert.DeserializeObject<List<Config>>(JsonConvert.SerializeObject(DefaultValues._defaultConfig));
         }
 
         public async Task<List<WidgetState>> ReadWidgetStateFile()
