@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Properties;
 using IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor.Enums;
@@ -39,6 +40,35 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
                     Settings.Default.SwitchScreenMode = false;
                     Settings.Default.Save();
                 }
+            }
+
+            /// <summary>
+            /// Swaps the two inputs of the monitor's current layout, which the page lists as first
+            /// and second; true when the monitor then shows them the other way round, read in the
+            /// page's order (GetInputData(mode) lists PIP_PBP_LeftBottom's right input first).
+            /// </summary>
+            public static async Task<bool> SwitchScreenMode(AccessoryMonitorGearSwitchControlModel model, RenameInputTypes first, RenameInputTypes second)
+            {
+                var mode = await model.GetViewingMode();
+                if (!mode.HasValue)
+                {
+                    return false;
+                }
+
+                await model.SetSwapInput(mode.Value);
+                var left = await model.GetViewingModeInput(true);
+                var right = await model.GetViewingModeInput(false);
+                if (!left.HasValue || !right.HasValue)
+                {
+                    return false;
+                }
+
+                var shown = new[] { await model.GetRenameInputType(left.Value), await model.GetRenameInputType(right.Value) };
+                if (mode == ViewingModeTypes.PIP_PBP_LeftBottom)
+                {
+                    Array.Reverse(shown);
+                }
+                return shown[0] == second && shown[1] == first;
             }
         }
     }

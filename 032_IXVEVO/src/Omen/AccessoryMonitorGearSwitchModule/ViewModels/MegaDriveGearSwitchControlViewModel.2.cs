@@ -315,9 +315,7 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
                 }
 
                 ScreenDataCollection.Reverse();
-                // The model swaps the two inputs of the current layout and reports no result.
-                await _model.SetSwapInput(CurrentModeData.Mode);
-                var isSuccess = true;
+                var isSuccess = await GearSwitchModule.Device.SwitchScreenMode(this._model, ScreenDataCollection[0].InputData.RenameInput, ScreenDataCollection[1].InputData.RenameInput);
                 if (isSuccess)
                 {
                     // SwitchScreenMode is flipped and saved only after the device confirms the
