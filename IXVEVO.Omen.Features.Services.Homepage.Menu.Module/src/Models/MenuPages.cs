@@ -114,9 +114,19 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models
             { "AccessorySpeakerViperAudioLabControl", "AccessoryHeadsetAudioLabModule" },
             { "AccessoryMouseLightingV2Control", "AccessoryMouseLightingModuleV2" },
             { CommonUIConsts.DaisyChainLightingControl, "DaisyChainLightingModule" },
-            // Keyboard pages of modules no catalog adds (not the monitor lighting module their ending names).
+            // Keyboard lighting pages (not the monitor lighting module their ending names).
             { "Woody2LightingControl", "AccessoryKeyboardLightingModuleV3" },
             { "WinstonLightingControl", "AccessoryKeyboardLightingModuleV3" },
+            { "Woody2MacroControl", "AccessoryKeyboardMacrosModuleV3" },
+            { "WinstonMacroControl", "AccessoryKeyboardMacrosModuleV3" },
+            { "WinstonSettingControl", "AccessoryKeyboardSettingModule" },
+            { CommonUIConsts.AccessoryMouseMacroV2Control, "AccessoryMouseMacroModuleV2" },
+            { "Daffy2MacroControl", "AccessoryMouseMacroModuleV3" },
+            { "Drake2MacroControl", "AccessoryMouseMacroModuleV3" },
+            { "JolteonMacroControl", "AccessoryMouseMacroModuleV3" },
+            { "Daffy2SettingControl", "AccessoryMouseSettingModuleV3" },
+            { "Drake2SettingControl", "AccessoryMouseSettingModuleV3" },
+            { "JolteonSettingControl", "AccessoryMouseSettingModuleV3" },
         };
 
         /// <summary>
@@ -148,6 +158,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models
             { "MouseSetting", "AccessoryMouseSettingControl" },
             { "MousePadLighting", "AccessoryMousePadLightingControl" },
             { "McCreeLighting", "AccessoryMouseLightingV2Control" },
+            { "McCreeMacro", CommonUIConsts.AccessoryMouseMacroV2Control },
             { "ArticunoChassisLighting", "ArticunoLightingControl" },
             { "DaisyChainFanControl", CommonUIConsts.DaisyChainFanControl },
         };
@@ -161,6 +172,8 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models
             "AccessoryMonitorLightingModule", "AccessoryMonitorPictureModule", "AccessoryPowerModule",
             "AccessoryMouseLightingModuleV3", "AccessoryHeadsetSettingsModule",
             "AccessoryHeadsetLightingModule", "AccessoryHeadsetCoolingModule", "AccessoryHeadsetAudioLabModule",
+            "AccessoryKeyboardLightingModuleV3", "AccessoryKeyboardMacrosModuleV3", "AccessoryKeyboardSettingModule",
+            "AccessoryMouseMacroModuleV3", "AccessoryMouseSettingModuleV3",
         };
 
         /// <summary>

@@ -40,6 +40,8 @@ namespace IXVEVO.Tests.Menu
             // The Kimura display's pages and the Drax settings page are the views their modules add.
             var catalog = new[] { "AccessoryMonitorLightingModule", "AccessoryMonitorPictureModule", "DraxSettingControl" };
             Assert.Equal(new[] { "KimuraLightingControl", "KimuraPictureControl" }, MenuPages.AccessoryPages(new[] { "DisplayLighting", "DisplayPerformance", "DisplayPicture" }, catalog));
+            // McCree's macro page is the one 167 adds; its settings page has no module.
+            Assert.Equal(new[] { "AccessoryMouseMacroV2Control" }, MenuPages.AccessoryPages(new[] { "McCreeMacro", "McCreeSetting" }, new[] { "AccessoryMouseMacroModuleV2" }));
             Assert.Equal(new[] { "DraxSettingV2UI" }, MenuPages.DevicePages(new[] { DeviceFeature.DrugDetection }, catalog));
             Assert.Equal("DraxSettingControl", MenuPages.ModuleOf("DraxSettingV2UI", catalog));
         }

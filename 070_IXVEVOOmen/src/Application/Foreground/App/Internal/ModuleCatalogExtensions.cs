@@ -3,7 +3,10 @@ using IXVEVO.Omen.AccessoryHeadsetCoolingModule;
 using IXVEVO.Omen.AccessoryHeadsetLightingModule;
 using IXVEVO.Omen.AccessoryHeadsetSettingsModule;
 using IXVEVO.Omen.AccessoryKeyboardLightingModule;
+using IXVEVO.Omen.AccessoryKeyboardLightingModuleV3;
 using IXVEVO.Omen.AccessoryKeyboardMacrosModule;
+using IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3;
+using IXVEVO.Omen.AccessoryKeyboardSettingModule;
 using IXVEVO.Omen.AccessoryMonitorLightingModule;
 using IXVEVO.Omen.AccessoryMonitorPictureModule;
 using IXVEVO.Omen.AccessoryMousePadLightingModule;
@@ -11,7 +14,10 @@ using IXVEVO.Omen.AccessoryMouseLightingModule;
 using IXVEVO.Omen.AccessoryMouseLightingModuleV2;
 using IXVEVO.Omen.AccessoryMouseLightingModuleV3;
 using IXVEVO.Omen.AccessoryMouseMacroModule;
+using IXVEVO.Omen.AccessoryMouseMacroModuleV2;
+using IXVEVO.Omen.AccessoryMouseMacroModuleV3;
 using IXVEVO.Omen.AccessoryMouseSettingModule;
+using IXVEVO.Omen.AccessoryMouseSettingModuleV3;
 using IXVEVO.Omen.AccessoryPowerModule;
 using IXVEVO.Omen.AMDCurveOptimizerModule;
 using IXVEVO.Omen.ArticunoLightingModule;
@@ -281,6 +287,13 @@ namespace IXVEVO.Omen.Application.Foreground.App.Internal
             moduleCatalog.AddOnDemandModule<AccessoryMousePadLightingModule.AccessoryMousePadLightingModule>();
             // McCree's lighting page, which the mouse pad's sync page also navigates to.
             moduleCatalog.AddOnDemandModule<AccessoryMouseLightingModuleV2.AccessoryMouseLightingModuleV2>();
+            // The pages of Woody2, Winston, McCree, Daffy2, Drake2 and Jolteon that their own modules add.
+            moduleCatalog.AddOnDemandModule<AccessoryKeyboardLightingModuleV3.AccessoryKeyboardLightingModuleV3>();
+            moduleCatalog.AddOnDemandModule<AccessoryKeyboardMacrosModuleV3.AccessoryKeyboardMacrosModuleV3>();
+            moduleCatalog.AddOnDemandModule<AccessoryKeyboardSettingModule.AccessoryKeyboardSettingModule>();
+            moduleCatalog.AddOnDemandModule<AccessoryMouseMacroModuleV2.AccessoryMouseMacroModuleV2>();
+            moduleCatalog.AddOnDemandModule<AccessoryMouseMacroModuleV3.AccessoryMouseMacroModuleV3>();
+            moduleCatalog.AddOnDemandModule<AccessoryMouseSettingModuleV3.AccessoryMouseSettingModuleV3>();
             moduleCatalog.AddOnDemandModule<AccessoryHeadsetAudioLabModule.AccessoryHeadsetAudioLabModule>();
             moduleCatalog.AddOnDemandModule<AccessoryHeadsetSettingsModule.AccessoryHeadsetSettingsModule>();
             // Firmware update is counted in analytics under the shared updates name rather than a
