@@ -127,6 +127,10 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models
             { "Daffy2SettingControl", "AccessoryMouseSettingModuleV3" },
             { "Drake2SettingControl", "AccessoryMouseSettingModuleV3" },
             { "JolteonSettingControl", "AccessoryMouseSettingModuleV3" },
+            { "AccessoryMouseSettingV2Control", "AccessoryMouseSettingModuleV2" },
+            { "AccessoryDisplayPerformanceControl", "AccessoryDisplayPerformanceModule" },
+            { "TurbulencePerformanceControl", "TurbulencePerformanceModule" },
+            { "MegaDriveGearSwitchControl", "AccessoryMonitorGearSwitchModule" },
         };
 
         /// <summary>
@@ -137,6 +141,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models
         {
             { "DisplayLighting", CommonUIConsts.AccessoryDisplayLightingControl },
             { "DisplayPicture", CommonUIConsts.AccessoryDisplayPictureControl },
+            { "DisplayPerformance", "AccessoryDisplayPerformanceControl" },
             { "HeadsetLighting", "AccessoryHeadsetLightingControl" },
             { "Cooling", "AccessoryHeadsetCoolingControl" },
             { "HeadsetZazuLighting", "AccessoryHeadsetZazuLightingControl" },
@@ -159,6 +164,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models
             { "MousePadLighting", "AccessoryMousePadLightingControl" },
             { "McCreeLighting", "AccessoryMouseLightingV2Control" },
             { "McCreeMacro", CommonUIConsts.AccessoryMouseMacroV2Control },
+            { "McCreeSetting", "AccessoryMouseSettingV2Control" },
             { "ArticunoChassisLighting", "ArticunoLightingControl" },
             { "DaisyChainFanControl", CommonUIConsts.DaisyChainFanControl },
         };
@@ -174,6 +180,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models
             "AccessoryHeadsetLightingModule", "AccessoryHeadsetCoolingModule", "AccessoryHeadsetAudioLabModule",
             "AccessoryKeyboardLightingModuleV3", "AccessoryKeyboardMacrosModuleV3", "AccessoryKeyboardSettingModule",
             "AccessoryMouseMacroModuleV3", "AccessoryMouseSettingModuleV3",
+            "AccessoryMonitorDisplayModule", "AccessoryMonitorAudioModule", "AccessoryMonitorGearSwitchModule",
         };
 
         /// <summary>
@@ -198,6 +205,10 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models
             ("Lighting", "AccessoryMonitorLightingModule"),
             ("Picture", "AccessoryMonitorPictureModule"),
             ("Power", "AccessoryPowerModule"),
+            ("Display", "AccessoryMonitorDisplayModule"),
+            ("Setting", "AccessoryMonitorDisplayModule"),
+            ("Overlay", "AccessoryMonitorDisplayModule"),
+            ("Audio", "AccessoryMonitorAudioModule"),
         };
 
         /// <summary>
@@ -229,11 +240,12 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models
 
         /// <summary>
         /// An accessory's pages: each feature's page (the view its module adds, else feature name +
-        /// "Control") whose module the catalog holds.
+        /// "Control", a display's "Settings" feature giving its "SettingControl") whose module the
+        /// catalog holds.
         /// </summary>
         public static IList<string> AccessoryPages(IEnumerable<string> features, ICollection<string> catalogModules)
         {
-            return features.Select(f => _accessoryFeaturePages.TryGetValue(f, out var page) ? page : f + "Control").Where(p => catalogModules.Contains(ModuleOf(p) ?? string.Empty)).Distinct().ToList();
+            return features.Select(f => _accessoryFeaturePages.TryGetValue(f, out var page) ? page : f.EndsWith("Settings") ? f.Substring(0, f.Length - 1) + "Control" : f + "Control").Where(p => catalogModules.Contains(ModuleOf(p) ?? string.Empty)).Distinct().ToList();
         }
 
         /// <summary>

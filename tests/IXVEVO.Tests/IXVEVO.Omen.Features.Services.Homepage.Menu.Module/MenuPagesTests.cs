@@ -40,10 +40,14 @@ namespace IXVEVO.Tests.Menu
             // The Kimura display's pages and the Drax settings page are the views their modules add.
             var catalog = new[] { "AccessoryMonitorLightingModule", "AccessoryMonitorPictureModule", "DraxSettingControl" };
             Assert.Equal(new[] { "KimuraLightingControl", "KimuraPictureControl" }, MenuPages.AccessoryPages(new[] { "DisplayLighting", "DisplayPerformance", "DisplayPicture" }, catalog));
-            // McCree's macro page is the one 167 adds; its settings page has no module.
+            // McCree's macro page is the one 167 adds; its settings page is 172's, which this catalog lacks.
             Assert.Equal(new[] { "AccessoryMouseMacroV2Control" }, MenuPages.AccessoryPages(new[] { "McCreeMacro", "McCreeSetting" }, new[] { "AccessoryMouseMacroModuleV2" }));
             Assert.Equal(new[] { "DraxSettingV2UI" }, MenuPages.DevicePages(new[] { DeviceFeature.DrugDetection }, catalog));
             Assert.Equal("DraxSettingControl", MenuPages.ModuleOf("DraxSettingV2UI", catalog));
+            // A display's settings, overlay, audio and input-switch pages are the ones 042, 018 and 032 add.
+            Assert.Equal(new[] { "MegaDrivePictureControl", "MegaDriveLightingControl", "MegaDriveSettingControl", "MegaDriveOverlayControl", "MegaDriveAudioControl", "MegaDriveGearSwitchControl" },
+                MenuPages.AccessoryPages(new[] { "MegaDrivePicture", "MegaDriveLighting", "MegaDriveSettings", "MegaDriveOverlay", "MegaDriveAudio", "MegaDriveGearSwitch" },
+                    new[] { "AccessoryMonitorPictureModule", "AccessoryMonitorLightingModule", "AccessoryMonitorDisplayModule", "AccessoryMonitorAudioModule", "AccessoryMonitorGearSwitchModule" }));
         }
     }
 }

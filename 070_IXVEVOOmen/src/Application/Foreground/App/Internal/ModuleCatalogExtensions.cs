@@ -1,3 +1,4 @@
+using IXVEVO.Omen.AccessoryDisplayPerformanceModule;
 using IXVEVO.Omen.AccessoryHeadsetAudioLabModule;
 using IXVEVO.Omen.AccessoryHeadsetCoolingModule;
 using IXVEVO.Omen.AccessoryHeadsetLightingModule;
@@ -7,6 +8,9 @@ using IXVEVO.Omen.AccessoryKeyboardLightingModuleV3;
 using IXVEVO.Omen.AccessoryKeyboardMacrosModule;
 using IXVEVO.Omen.AccessoryKeyboardMacrosModuleV3;
 using IXVEVO.Omen.AccessoryKeyboardSettingModule;
+using IXVEVO.Omen.AccessoryMonitorAudioModule;
+using IXVEVO.Omen.AccessoryMonitorDisplayModule;
+using IXVEVO.Omen.AccessoryMonitorGearSwitchModule;
 using IXVEVO.Omen.AccessoryMonitorLightingModule;
 using IXVEVO.Omen.AccessoryMonitorPictureModule;
 using IXVEVO.Omen.AccessoryMousePadLightingModule;
@@ -17,6 +21,7 @@ using IXVEVO.Omen.AccessoryMouseMacroModule;
 using IXVEVO.Omen.AccessoryMouseMacroModuleV2;
 using IXVEVO.Omen.AccessoryMouseMacroModuleV3;
 using IXVEVO.Omen.AccessoryMouseSettingModule;
+using IXVEVO.Omen.AccessoryMouseSettingModuleV2;
 using IXVEVO.Omen.AccessoryMouseSettingModuleV3;
 using IXVEVO.Omen.AccessoryPowerModule;
 using IXVEVO.Omen.AMDCurveOptimizerModule;
@@ -73,6 +78,7 @@ using IXVEVO.Omen.PowerOptionModule;
 using IXVEVO.Omen.SharedSettings;
 using IXVEVO.Omen.SystemOptimizerModule;
 using IXVEVO.Omen.TracerLightingModule;
+using IXVEVO.Omen.TurbulencePerformanceModule;
 using IXVEVO.Omen.TuringLightingModule;
 using IXVEVO.Omen.TyphonLightingModule;
 using IXVEVO.UnifiedLogin;
@@ -294,6 +300,13 @@ namespace IXVEVO.Omen.Application.Foreground.App.Internal
             moduleCatalog.AddOnDemandModule<AccessoryMouseMacroModuleV2.AccessoryMouseMacroModuleV2>();
             moduleCatalog.AddOnDemandModule<AccessoryMouseMacroModuleV3.AccessoryMouseMacroModuleV3>();
             moduleCatalog.AddOnDemandModule<AccessoryMouseSettingModuleV3.AccessoryMouseSettingModuleV3>();
+            moduleCatalog.AddOnDemandModule<AccessoryMouseSettingModuleV2.AccessoryMouseSettingModuleV2>();
+            // The displays' performance, settings, overlay, input-switch and audio pages.
+            moduleCatalog.AddOnDemandModule<AccessoryDisplayPerformanceModule.AccessoryDisplayPerformanceModule>();
+            moduleCatalog.AddOnDemandModule<TurbulencePerformanceModule.TurbulencePerformanceModule>();
+            moduleCatalog.AddOnDemandModule<AccessoryMonitorDisplayModule.AccessoryMonitorDisplayModule>();
+            moduleCatalog.AddOnDemandModule<AccessoryMonitorGearSwitchModule.AccessoryMonitorGearSwitchModule>();
+            moduleCatalog.AddOnDemandModule<AccessoryMonitorAudioModule.AccessoryMonitorAudioModule>();
             moduleCatalog.AddOnDemandModule<AccessoryHeadsetAudioLabModule.AccessoryHeadsetAudioLabModule>();
             moduleCatalog.AddOnDemandModule<AccessoryHeadsetSettingsModule.AccessoryHeadsetSettingsModule>();
             // Firmware update is counted in analytics under the shared updates name rather than a
