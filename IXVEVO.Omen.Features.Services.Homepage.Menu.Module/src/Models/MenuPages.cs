@@ -131,6 +131,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models
             { "AccessoryDisplayPerformanceControl", "AccessoryDisplayPerformanceModule" },
             { "TurbulencePerformanceControl", "TurbulencePerformanceModule" },
             { "MegaDriveGearSwitchControl", "AccessoryMonitorGearSwitchModule" },
+            { CommonUIConsts.VirtualCameraControl, "PritaTor" },
         };
 
         /// <summary>

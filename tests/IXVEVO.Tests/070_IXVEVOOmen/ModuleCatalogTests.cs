@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using IXVEVO.Omen.Application.Foreground.App.Internal;
 using IXVEVO.Omen.Core.Utilities;
+using IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models;
 using Prism.Modularity;
 using Xunit;
 
@@ -49,6 +50,16 @@ namespace IXVEVO.Tests.Foreground
             Assert.DoesNotContain("LoginManagementModule", none.Keys);
             Assert.DoesNotContain("GameLauncherModule", none.Keys);
             Assert.Contains("UnifiedLogin", none.Keys);
+        }
+
+        [Fact]
+        public void BroadcastArgumentReachesTheOnDemandModuleThatAddsItsPage()
+        {
+            var page = LaunchPageArguments.Pages["omencommandcenter:omenbroadcastcontrol"].Feature;
+            var module = MenuPages.ModuleOf(page);
+
+            Assert.Equal("PritaTor", module);
+            Assert.Equal(InitializationMode.OnDemand, FeatureRegionModules()[module]);
         }
     }
 }

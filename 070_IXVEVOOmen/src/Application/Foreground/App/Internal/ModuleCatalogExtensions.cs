@@ -372,6 +372,9 @@ namespace IXVEVO.Omen.Application.Foreground.App.Internal
             moduleCatalog.AddOnDemandModule<SystemOptimizerModule.SystemOptimizerModule>();
 
             moduleCatalog.AddOnDemandModule<Features.Services.Gallery.Module.ImageGalleryModule>();
+            // The broadcast pages (camera, audio, driver check), opened by the broadcast argument and
+            // the broadcast check.
+            moduleCatalog.AddOnDemandModule<PritaTor.PritaTor>();
             moduleCatalog.AddModule<LaunchModule>();
         }
 
