@@ -36,9 +36,16 @@ namespace OmenFeedback.ViewModels
 
         public override void OnDialogOpened(IDialogParameters parameters)
         {
-            // The cast gives null when the dialog was opened with plain dialog parameters, and
-            // that null reaches the form.
+            // The form reads navigation parameters; plain dialog parameters are copied into them.
             navParams = parameters as NavigationParameters;
+            if (navParams == null)
+            {
+                navParams = new NavigationParameters();
+                foreach (var key in parameters.Keys)
+                {
+                    navParams.Add(key, parameters.GetValue<object>(key));
+                }
+            }
 
             // Connectivity is checked only once, on opening, and a later loss reaches this view
             // model through the SendNoNetwork event.

@@ -715,6 +715,9 @@ namespace IXVEVO.Omen.Application.Foreground.App
             // Page arguments open once the shell and the menu are up; later starts hand theirs over
             // the activation pipe.
             OmenPubSubEventBase<ShowFeatureRegionEvent>.Instance.Subscribe(OnShellReadyForPages, ThreadOption.UIThread);
+            // The feedback buttons of the start checks, validation and performance pages open the
+            // feedback dialog.
+            FeedbackClickEvent.Instance.Subscribe(OnFeedbackClick, ThreadOption.UIThread);
             _protocolActivationServer = new SecurePipeServer(CommonStr.PROTOCOL_ACTIVATION_ARGUMENTS, OnProtocolActivation);
             _protocolActivationServer.StartServer();
 
@@ -1385,6 +1388,15 @@ namespace IXVEVO.Omen.Application.Foreground.App
             this.Properties["omencommandcenter:performancecontrol"] = showPerformanceControl;
             this.Properties["omencommandcenter://notifications/"] = showNotifications;
             this.Properties["omencommandcenter:omenbroadcastcontrol"] = showBroadcastControl;
+        }
+
+        /// <summary>
+        /// Loads the on-demand feedback module, which registers the dialog, and shows it.
+        /// </summary>
+        private void OnFeedbackClick()
+        {
+            Container.Resolve<IModuleManager>().LoadModule(nameof(OmenFeedbackModule));
+            Container.Resolve<Prism.Services.Dialogs.IDialogService>().ShowDialog(CommonUIConsts.FeedbackControl, new Prism.Services.Dialogs.DialogParameters { { "version", _versionString } }, null);
         }
 
         private void OnShellReadyForPages()
