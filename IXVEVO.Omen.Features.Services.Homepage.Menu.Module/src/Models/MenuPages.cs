@@ -246,7 +246,16 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Menu.Module.Models
         /// </summary>
         public static IList<string> AccessoryPages(IEnumerable<string> features, ICollection<string> catalogModules)
         {
-            return features.Select(f => _accessoryFeaturePages.TryGetValue(f, out var page) ? page : f.EndsWith("Settings") ? f.Substring(0, f.Length - 1) + "Control" : f + "Control").Where(p => catalogModules.Contains(ModuleOf(p) ?? string.Empty)).Distinct().ToList();
+            return features.Select(AccessoryPageOf).Where(p => catalogModules.Contains(ModuleOf(p) ?? string.Empty)).Distinct().ToList();
+        }
+
+        private static string AccessoryPageOf(string feature)
+        {
+            if (_accessoryFeaturePages.TryGetValue(feature, out var page))
+            {
+                return page;
+            }
+            return feature.EndsWith("Settings") ? feature.Substring(0, feature.Length - 1) + "Control" : feature + "Control";
         }
 
         /// <summary>
