@@ -15,7 +15,6 @@ namespace IXVEVO.Omen.Core.Model.AppIndexer
     public class UWPIndexer : IGamesIndexer<AppInfo>
     {
         private const int POWERSHELL_TIMEOUT_MS = 60000;
-        internal const string UWP_LAUNCH_FORMAT = @"shell:AppsFolder\{0}";
 
         public string InstallPath => string.Empty;
 
@@ -41,7 +40,7 @@ namespace IXVEVO.Omen.Core.Model.AppIndexer
                     InstallationPath = package.InstallLocation,
                     IconPath = package.IconFullPath,
                     IconLastModified = package.InstallDate.Ticks,
-                    LaunchString = string.Format(UWP_LAUNCH_FORMAT, app.ExecutableId),
+                    LaunchString = app.ExecutableId,
                     AppType = NodeType.uwp,
                     Source = Platform.uwp
                 });

@@ -62,7 +62,7 @@ public class LocalGameCollector : ILocalGameCollector
                ProcessNameToTrack = Path.GetFileNameWithoutExtension(appPath),
                LaunchString = appPath,
                FullIconPath = appPath,
-               NodeType = NodeType.game,
+               NodeType = NodeType.win32,
                IsUserAdded = true,
                Launcher = Platform.custom,
                AppType = App.APPTYPE_GAME

@@ -161,19 +161,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.GameList
 
                     ProcessStartInfo startInfo = null;
 
-                    if (app.Launcher == Platform.epic)
-                    {
-                        // Epic launch strings are split at the first space into the executable and
-                        // its arguments. A string without a space makes Substring throw, and the
-                        // catch below reports it.
-                        int firstSpaceIndex = app.LaunchString.IndexOf(" ");
-                        string argument1 = app.LaunchString.Substring(0, firstSpaceIndex);
-                        string argument2 = app.LaunchString.Substring(firstSpaceIndex + 1, app.LaunchString.Length - (firstSpaceIndex + 1));
-                        startInfo = new ProcessStartInfo(
-                            argument1,
-                            argument2) { UseShellExecute = true };
-                    }
-                    else if (app.Launcher == Platform.amazongames)
+                    if (app.Launcher == Platform.epic || app.Launcher == Platform.amazongames)
                     {
                         startInfo = new ProcessStartInfo(app.LaunchString) { UseShellExecute = true };
                     }
