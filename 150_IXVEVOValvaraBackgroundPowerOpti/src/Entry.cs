@@ -267,7 +267,7 @@ namespace IXVEVO.Omen.Background.PowerOptionBg
                 }
                 else
                 {
-                    Storage.SetValue("LightingControl", LightingControl.ON);
+                    Storage.SetValue("LightingControl", (int)LightingControl.ON);
                     result = true;
                 }
             }

@@ -14,6 +14,6 @@ namespace IXVEVO.Omen.Background.NetworkBooster
         /// <summary>
         /// Read from HKLM without write access; the Mode value under it selects the BoosterMode.
         /// </summary>
-        public const string NBRegPath = @"SOFTWARE\IXVEVO\OMEN Ally\Network";
+        public const string NBRegPath = @"SOFTWARE\IXVEVO\VALVARA Ally\Network";
     }
 }

@@ -43,7 +43,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Module.Models
         /// Full path including the HKEY_LOCAL_MACHINE hive, unlike the overclocking path below,
         /// which is relative to its hive.
         /// </summary>
-        public const string NetworkBoosterRegPath = "HKEY_LOCAL_MACHINE\\SOFTWARE\\IXVEVO\\OMEN Ally\\Network";
+        public const string NetworkBoosterRegPath = "HKEY_LOCAL_MACHINE\\SOFTWARE\\IXVEVO\\VALVARA Ally\\Network";
         public const string NetworkBoosterRegModeKey = "Mode";
         #endregion
 

@@ -119,7 +119,7 @@ namespace IXVEVO.Omen.Background.OverclockingAMDBg.Models
             }
             bool isPBO = AMDSDKHelper.Instance.GetPBOStatus();
             // CreateSubKey opens the key, creating it if absent, so keyCO is never null here.
-            using (RegistryKey keyCO = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\IXVEVO\OMEN Ally\AMDCurveOptimizer", true))
+            using (RegistryKey keyCO = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\IXVEVO\VALVARA Ally\AMDCurveOptimizer", true))
             {
                 object valueCO = keyCO.GetValue("PBOEnable");
                 if ((null != valueCO) && Convert.ToBoolean(valueCO))
@@ -220,7 +220,7 @@ namespace IXVEVO.Omen.Background.OverclockingAMDBg.Models
                 System.Threading.Thread.Sleep(100);
                 lock (_setAMDSDKLock)
                 {
-                    using (RegistryKey keyCO = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\IXVEVO\OMEN Ally\AMDCurveOptimizer", true))
+                    using (RegistryKey keyCO = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\IXVEVO\VALVARA Ally\AMDCurveOptimizer", true))
                     {
                         //CO alive
                         object valueCO = keyCO.GetValue("CoAlive");

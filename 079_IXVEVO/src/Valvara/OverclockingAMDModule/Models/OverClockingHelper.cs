@@ -20,7 +20,7 @@ namespace IXVEVO.Omen.OverclockingAMDModule.Models
     public class OverClockingHelper
     {
         const string JsonFile = "AMDRyzenData.json";
-        const string AMDOCREGPATH = @"SOFTWARE\IXVEVO\VALVARA Ally\Over Clock AMD";
+        const string AMDOCREGPATH = @"SOFTWARE\IXVEVO\OMEN Ally\Over Clock AMD";
         const string regAMDDef = "AMDDef";
         const int errorTryCount = 3;
         public static readonly CultureInfo ENUSCultureInfo = new CultureInfo("en-US");

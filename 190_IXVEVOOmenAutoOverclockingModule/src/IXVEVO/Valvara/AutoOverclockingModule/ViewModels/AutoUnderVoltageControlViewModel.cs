@@ -543,7 +543,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
 
             VSAppCenterLogger.Instance.SendEvent("UIActivityEvent", "ViewData=" + subpath );
 
-            using (RegistryKey clockOCKey = Registry.CurrentUser.CreateSubKey("SOFTWARE\\IXVEVO\\VALVARA Ally\\Auto Over Clock"))
+            using (RegistryKey clockOCKey = Registry.CurrentUser.CreateSubKey("SOFTWARE\\IXVEVO\\OMEN Ally\\Auto Over Clock"))
             using (RegistryKey profilesKey = clockOCKey.CreateSubKey("Profiles"))
             {
                 // Only two values are ever stored: 0 on success, and 1 for both the
