@@ -42,7 +42,7 @@ public class ChassisLightingControl
     /// <summary>
     ///     Regsitry
     /// </summary>
-    private const string KeyChassisRootPath = @"HKEY_CURRENT_USER\Software\IXVEVO\OMEN Ally\DragonLighting\Chassis";
+    private const string KeyChassisRootPath = @"HKEY_CURRENT_USER\Software\IXVEVO\VALVARA Ally\DragonLighting\Chassis";
     private const string KeyModeName = "Mode";
     private const string KeyBrightnessName = "Brightness";
     private const string KeyDurationName = "Duration";

@@ -77,7 +77,7 @@ namespace IXVEVO.Omen.TyphonLightingModule.Models
         private const int totalPhase = 4;
         private static PipeClientV2 pipeclient;
         private const int PipeConnectTimeout = 3000;
-        private const string keyPath = @"SOFTWARE\IXVEVO\VALVARA Ally";
+        private const string keyPath = @"SOFTWARE\IXVEVO\OMEN Ally";
         private const string keyRootKeyName = "TyphonLed";
         private const string keyCurrMode = "CurrMode";
         private const string keyBrightnessStatic = "BStatic";

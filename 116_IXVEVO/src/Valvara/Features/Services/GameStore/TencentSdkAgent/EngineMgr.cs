@@ -357,7 +357,7 @@ namespace IXVEVO.Omen.Features.Services.GameStore.TencentSdkAgent
             }
             try
             {
-                using (var subKey = RegistryService.GetOrCreateRegistryKey("SOFTWARE\\IXVEVO\\VALVARA Ally\\GameStore\\", Microsoft.Win32.RegistryHive.CurrentUser,
+                using (var subKey = RegistryService.GetOrCreateRegistryKey("SOFTWARE\\IXVEVO\\OMEN Ally\\GameStore\\", Microsoft.Win32.RegistryHive.CurrentUser,
                            false, Microsoft.Win32.RegistryView.Default))
                 {
                     // A missing value counts as true, so the Valvara channel is the default; only

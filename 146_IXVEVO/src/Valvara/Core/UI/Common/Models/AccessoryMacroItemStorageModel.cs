@@ -102,7 +102,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
 
             // The module name becomes a subkey under the product's registry root; each macro lives
             // in its own subkey named by its GUID.
-            AccMacroFullPath = Path.Combine("SOFTWARE\\IXVEVO\\VALVARA Ally", macroRootPath);
+            AccMacroFullPath = Path.Combine("SOFTWARE\\IXVEVO\\OMEN Ally", macroRootPath);
 
             // These device types keep ModuleRootPath empty, so their tutorial and feature settings
             // fall back to the module name.
