@@ -159,7 +159,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.Models
                 zoneSubKey.SetValue(keyName, (int)dataSets.SelectedMode);
             }
 
-            // Every mode is visited, but WriteBaseObjReg stores only Animation and Off values.
+            // Every mode is visited, but WriteBaseObjReg stores only Animation and Static values.
             foreach (var item in dataSets.LightingPartDataSets.Values)
             {
                 WriteBaseObjReg(item);
@@ -206,7 +206,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.Models
             }
             else
             {
-                if (MouseMode.Off == obj.Mode)
+                if (MouseMode.Static == obj.Mode)
                 {
                     using (var modeSubKey = RootKey.CreateSubKey(RootSubKeyName, true))
                     {
@@ -325,10 +325,10 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.Models
             }
 
             //For DPI mode OR Static mode OR Off mode
-            if (MouseMode.Off == mode)
+            if (MouseMode.Static == mode)
             {
-                // Only Off data is read back; Static keeps its JSON default here because
-                // WriteBaseObjReg never stores it.
+                // Only Static data is read back, the colour WriteBaseObjReg stored; Off keeps its
+                // empty JSON default.
                 var static_color_hex_value = ReadRegistryValue<string>(zoneAndModeRootSubKey, $"Data");
                 if (static_color_hex_value != null)
                 {

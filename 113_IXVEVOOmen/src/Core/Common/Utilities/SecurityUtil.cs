@@ -10,7 +10,8 @@ namespace IXVEVO.Omen.Core.Common.Utilities
     {
         /// <summary>
         /// Returns the full, normalized form of the path, with characters not allowed in a file
-        /// name removed from its last part.
+        /// name removed from its last part. A name without a folder (such as a file hash) comes
+        /// back as that name, not joined to the current folder.
         /// </summary>
         public static string GetSafeFileName(string path)
         {
@@ -22,8 +23,7 @@ namespace IXVEVO.Omen.Core.Common.Utilities
             string fileName = Path.GetFileName(path);
             var invalid = Path.GetInvalidFileNameChars();
             fileName = new string(fileName.Where(c => !invalid.Contains(c)).ToArray());
-            string combined = string.IsNullOrEmpty(directory) ? fileName : Path.Combine(directory, fileName);
-            return Path.GetFullPath(combined);
+            return string.IsNullOrEmpty(directory) ? fileName : Path.GetFullPath(Path.Combine(directory, fileName));
         }
     }
 }

@@ -64,17 +64,18 @@ namespace IXVEVO.Omen.Background.MemoryLightingBg
                         }
                         break;
                     case LightingMode.Animation:
-                        // Only Slow, Normal and Fast are mapped. The sync thread's tables also
+                        // Only Slow, Medium and Fast are mapped: Slow to 0x02 and Fast to 0xfe, which
+                        // the sync thread's tables run as ultra slow and fast. Those tables also
                         // list 0xff and 0x01, which this switch never produces.
                         byte earlySpeed = 0x00;
                         switch (userData.Speed)
                         {
                             case LedRunSpeed.Slow:
-                                earlySpeed = 0xfe; break;
+                                earlySpeed = 0x02; break;
                             case LedRunSpeed.Medium:
                                 earlySpeed = 0x00; break;
                             case LedRunSpeed.Fast:
-                                earlySpeed = 0x02; break;
+                                earlySpeed = 0xfe; break;
                         }
 
                         byte direction = 0x00;
