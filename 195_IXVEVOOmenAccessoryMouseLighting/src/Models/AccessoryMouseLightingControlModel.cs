@@ -159,7 +159,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.Models
         }
 
         /// <summary>
-        /// Checks one given mode whether or not it is selected; Static and DPI always report no
+        /// Checks one given mode whether or not it is selected; Off and DPI always report no
         /// change here.
         /// </summary>
         public bool IsDifferentWithOriginData(Zone zone, MouseMode mode)
@@ -178,7 +178,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.Models
             }
             else
             {
-                if (mode == MouseMode.Off)
+                if (mode == MouseMode.Static)
                 {
                     if (cacheObj.Data.ToString() != originObj.Data.ToString()) { return true; }
                 }
