@@ -64,6 +64,7 @@ namespace IXVEVO.Omen.PerformanceControlModule.Views
         private void FormatAutoToolTipContent()
         {
                 // ValueTag 60 with tooltip 40 gives "60°C 40%"; the unit is always Celsius here.
+                if (AutoToolTip == null) return;
                 AutoToolTip.Content = string.Format("{0}°C {1}%",ValueTag, AutoToolTip.Content);
         }
 
