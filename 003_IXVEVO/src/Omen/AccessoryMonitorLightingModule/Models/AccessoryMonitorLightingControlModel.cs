@@ -60,7 +60,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
         {
             // For custom colour, GetCommandCode writes the RGB values as a side effect before
             // returning the code list.
-            List<uint> commandCodes = GetCommandCode(lightingInfo);
+            List<uint> commandCodes = GetCommandCode(lightingInfo, zone);
             uint vcpCode = LightingSentenceCode;
             foreach (uint commandCode in commandCodes)
             {
@@ -197,7 +197,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
                 await Task.Delay(40);
             }
 
-            await this.SetDisplayLightingInfo(defaultLightingInfo);
+            await this.SetDisplayLightingInfo(defaultLightingInfo, zone);
 
             // Brightness is always restored to Max, whatever the default info says.
             this.SetLEDBrightness(BrightnessLevel.Percent100);
