@@ -178,9 +178,9 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
         {
             if (!IsActive)
                 return;
-            // The cast yields null for messages that are not PerseusRevMsg, and a null
-            // SendParameter makes ToString throw.
-            if(((msg as PerseusRevMsg).SendParameter).ToString() == "LightingRefresh")
+            // The cast yields null for messages that are not PerseusRevMsg, which then go to the
+            // base handler; a null SendParameter makes ToString throw.
+            if((msg as PerseusRevMsg)?.SendParameter.ToString() == "LightingRefresh")
             {
                 // With profile support, reloads come through OnProfileChangedFinish, so a refresh
                 // message only reloads the page when profiles are not supported.
