@@ -16,19 +16,23 @@ public partial class AccessoryMonitorLightingControlBaseViewModelV2 : AccessoryM
         if (DeviceSelectionVisible && !CheckIsOSDOpen())
         {
             LoadingStyleChange(true);
-
-            if (_model.NeedCheckFWUpdateAvailable)
+            try
             {
-                // The confirm dialog is shown only when an update is available.
-                FWUpdateConfirmDialogVM.IsShowConfirmDialog = _model.CheckFWUpdateAvailable();
+                if (_model.NeedCheckFWUpdateAvailable)
+                {
+                    // The confirm dialog is shown only when an update is available.
+                    FWUpdateConfirmDialogVM.IsShowConfirmDialog = _model.CheckFWUpdateAvailable();
+                }
+
+                this.UpdateBrightnessBinding(_model.GetLEDBrightness(_currentZone));
+                // If RefreshSetting throws, the loading style is still cleared, because
+                // LoadingStyleChange(false) runs in the finally block.
+                await this.RefreshSetting(this.GetLastLightingInfo(), _model.GetApplyAllZonesReg(), true);
             }
-
-            this.UpdateBrightnessBinding(_model.GetLEDBrightness(_currentZone));
-            // If RefreshSetting throws, the loading style stays on, because
-            // LoadingStyleChange(false) is skipped.
-            await this.RefreshSetting(this.GetLastLightingInfo(), _model.GetApplyAllZonesReg(), true);
-
-            LoadingStyleChange(false);
+            finally
+            {
+                LoadingStyleChange(false);
+            }
         }
     }
 }
