@@ -40,7 +40,15 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
             {
                 // Show loading effect.
                 LoadingStyleChange(true);
-                await _model.SetDisplayLightingInfo(info, _currentZone);
+                try
+                {
+                    await _model.SetDisplayLightingInfo(info, _currentZone);
+                }
+                catch
+                {
+                    LoadingStyleChange(false);
+                    throw;
+                }
 
                 if (!_model.ProfileSupport)
                 {
@@ -64,8 +72,8 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
             // Hide Loadding effect.
             if (isApply)
             {
-                // This pairs with the LoadingStyleChange(true) above. No try/finally surrounds it,
-                // so a throwing SetDisplayLightingInfo leaves the loading state shown.
+                // This pairs with the LoadingStyleChange(true) above. A throwing SetDisplayLightingInfo
+                // clears the loading state before the exception is passed on.
                 LoadingStyleChange(false);
             }
 
