@@ -333,6 +333,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Background
 
                 try
                 {
+                    SetCustomEventFlagFromConfig(config);
                     LogInfo($"{nameof(ConfigLoaded_eventHandler)}: Microsoft custom event config value - {NotificationStore.NotificationMSCustomEventsEnabled}");
                 }
                 catch (Exception ex)
