@@ -340,7 +340,14 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Background
 
         #endregion
         #region Private Methods
-        public async Task<bool> SendToastNotification(bool queryCustom = false)
+        public Task<bool> SendToastNotification(bool queryCustom = false)
+        {
+            // The mutex must be released by the thread that took it, so the whole send runs on one
+            // pool thread, which waits there for the server query.
+            return Task.Run(() => SendToastNotificationOnOneThread(queryCustom));
+        }
+
+        private bool SendToastNotificationOnOneThread(bool queryCustom)
         {
             try
             {
@@ -361,7 +368,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Background
                         if (isNotificationEligible || queryCustom)
                         {
                             //Query notification server
-                            await QueryNotificationServer(queryCustom);
+                            QueryNotificationServer(queryCustom).GetAwaiter().GetResult();
 
                             ShowNotificationBasedOnFocusAssistState("q");
                         }
@@ -774,7 +781,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Background
                 ActiveFromTimestamp = DateTimeOffset.Now.ToUnixTimeSeconds(),
                 Category = "GALLERY",
                 SubCategory = "GALLERY_NEW_IMAGE_COUNT",
-                ExpiryTimeStamp = DateTimeOffset.Now.AddDays(3).ToUnixTimeMilliseconds(),
+                ExpiryTimeStamp = DateTimeOffset.Now.AddDays(3).ToUnixTimeSeconds(),
                 Id = notification.ID,
                 NotificationType = IXVEVO.Omen.Core.Common.Enums.NotificationType.ToastInApp,
                 Message = null,
@@ -1074,6 +1081,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Background
                 notificationObj.State |= (int)NotificationSF.SCHEDULED;
                 // The toast time holds the scheduled UTC time, not the current time.
                 notificationObj.ToastTimeStamp = toastTime.Ticks;
+                _notificationRepositoryHelper.InsertOrUpdate(notificationObj);
 
                 StartScheduleTimer(scheduleDuration);
 
@@ -1623,6 +1631,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Background
 
         private void FocusAssistTimerElapsed(object sender, ElapsedEventArgs e)
         {
+            (sender as Timer)?.Stop();
             HandleFocusAssistTimerAndNotificationShow();
         }
 
