@@ -95,6 +95,11 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Background.NotificationPri
             // Filtering happens before the high-priority pass, so even highest-priority toasts
             // must meet ShowAfterDays.
             notificationsList = CheckShowAfterDays(notificationsList);
+            if (notificationsList.Count == 0)
+            {
+                Core.Common.Analytics.CloudServiceAnalytics.ClearDebugLabel();
+                return;
+            }
 
             // High-priority sends skip both the welcome block and the gap check, and they do not
             // update the last-shown time.
