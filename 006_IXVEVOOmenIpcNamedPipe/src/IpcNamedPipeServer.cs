@@ -124,8 +124,9 @@ namespace IXVEVO.Omen.IpcNamedPipe {
             try {
                 using (var reader = new StreamReader(pipeServer)) {
                     StringBuilder obj = new StringBuilder("");
-                    while (reader.Peek() != -1) {
-                        obj.Append((char)reader.Read());
+                    int ch;
+                    while ((ch = reader.Read()) != -1) {
+                        obj.Append((char)ch);
                     }
 
                     object clientMessage = (object)obj;
