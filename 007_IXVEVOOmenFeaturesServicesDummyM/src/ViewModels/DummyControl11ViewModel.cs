@@ -21,6 +21,7 @@ namespace IXVEVO.Omen.Features.Services.Dummy.Module.ViewModels
             UnloadedCommand = new DelegateCommand(UnloadedExecute);
             // The menu is built once, so the same item instances are published on every load.
             TopNavMenuCollection = GetTopNavMenuCollection();
+            CurrentTopNavControl = _prioritization;
         }
 
         /// <summary>
@@ -139,8 +140,8 @@ namespace IXVEVO.Omen.Features.Services.Dummy.Module.ViewModels
 
         public IMenuItem GetPrioritizationMenuItem()
         {
-            // Starts checked, but CurrentTopNavControl stays null until the first click, so no
-            // panel is shown at first even though this tab appears selected.
+            // Starts checked, and the constructor shows its panel first so the selected tab and
+            // the shown panel agree.
             var menuItem = new MenuItem
             {
                 MenuName = "Prioritization",
