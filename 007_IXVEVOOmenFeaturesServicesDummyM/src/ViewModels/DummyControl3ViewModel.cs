@@ -40,6 +40,7 @@ namespace IXVEVO.Omen.Features.Services.Dummy.Module.ViewModels
             UnloadedCommand = new DelegateCommand(UnloadedExecute);
             // Built in the constructor so the collection exists before LoadedExecute publishes it.
             TopNavMenuCollection = GetTopNavMenuCollection();
+            CurrentTopNavControl = _prioritization;
         }
 
         private void UnloadedExecute()
@@ -101,8 +102,8 @@ namespace IXVEVO.Omen.Features.Services.Dummy.Module.ViewModels
         }
 
         /// <summary>
-        /// In this class only TopNavMenuClick sets this, so it starts null although Prioritization
-        /// is marked checked.
+        /// Starts as the Prioritization panel to match the initially checked tab; TopNavMenuClick
+        /// swaps it.
         /// </summary>
         public UIElement CurrentTopNavControl
         {
