@@ -40,7 +40,7 @@ namespace IXVEVO.Omen.Shared.UI.Tutorials
         {
             base.OnGotKeyboardFocus(e);
 
-            if (Content is FrameworkElement contentAsFramework)
+            if (e.NewFocus == this && Content is FrameworkElement contentAsFramework)
             {
                 Keyboard.Focus(contentAsFramework);
             }
