@@ -1713,11 +1713,11 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
                                                 return _isTuringExist.Value;
                                             }
 
-                                            // Convert.ToInt32 parses the suffix as decimal, so a
-                                            // non-numeric suffix throws FormatException. That
-                                            // exception is not caught by the ManagementException
-                                            // handler below.
-                                            if (Convert.ToInt32(nvidiaI2CLightingVersion.Substring(2)) < 3)
+                                            // The suffix is parsed as hexadecimal, and a suffix
+                                            // that does not parse is treated the same as a
+                                            // version below 3.
+                                            int lightingSuffixVersion;
+                                            if (!int.TryParse(nvidiaI2CLightingVersion.Substring(2), System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out lightingSuffixVersion) || lightingSuffixVersion < 3)
                                             {
                                                 _isTuringExist = false;
                                                 return _isTuringExist.Value;
