@@ -45,8 +45,8 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
         {
             get
             {
-                // The result is cached even when it is SupportMode_None, so a not-ready firmware
-                // at first query stays unsupported until restart.
+                // Only a result other than SupportMode_None is cached, so a not-ready firmware
+                // at first query is asked again on a later read.
                 if (!_SupportedModes.HasValue)
                 {
                     byte modes = SupportMode_None;
@@ -102,6 +102,10 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
                         }
                     }
 
+                    if (modes == SupportMode_None)
+                    {
+                        return modes;
+                    }
                     _SupportedModes = modes;
                 }
 
