@@ -32,9 +32,15 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
 
         public override int GetHashCode()
         {
-            // Hash comes from object identity, so equal instances can hash differently and miss
-            // each other in dictionaries or sets.
-            return base.GetHashCode();
+            // Hash comes from the same fields that Equals compares, so equal instances hash alike.
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + (VID == null ? 0 : VID.GetHashCode());
+                hash = hash * 31 + (PID == null ? 0 : PID.GetHashCode());
+                hash = hash * 31 + (InterfaceString == null ? 0 : InterfaceString.GetHashCode());
+                return hash;
+            }
         }
     }
 }
