@@ -238,6 +238,10 @@ namespace IXVEVO.Omen.Core.Model.Device.PowerControl
             catch (Exception e)
             {
                 OMENEventSource.Log.Error($"LoadResourceSettings(): {e.Message}, load default setting");
+                if (!popupErrorMessage)
+                {
+                    return null;
+                }
 
                 // Default
                 string platform = string.Empty;
