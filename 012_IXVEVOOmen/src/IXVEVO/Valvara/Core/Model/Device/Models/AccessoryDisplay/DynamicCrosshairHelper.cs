@@ -134,6 +134,7 @@ namespace IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay
                     // loop slows to every 2000 ms; otherwise it spins without delay.
                     while (!token.IsCancellationRequested && _isRunning)
                     {
+                        _bitmap?.Dispose();
                         _bitmap = CaptureScreen();
 
                         if (_bitmap == null)
@@ -477,6 +478,7 @@ namespace IXVEVO.Omen.Core.Model.Device.Models.AccessoryDisplay
             int bytes = bitmapData.Stride * height; /* (width * height) * 4 = Blue + Green + Red + Alpha */
             byte[] rgbValues = new byte[bytes];
             Marshal.Copy(bitmapData.Scan0, rgbValues, 0, rgbValues.Length);
+            bitmap.UnlockBits(bitmapData);
 
             // Int sums are bounded by 255 * width * height per channel; a capture of roughly 8.4
             // million pixels or more would overflow int.
