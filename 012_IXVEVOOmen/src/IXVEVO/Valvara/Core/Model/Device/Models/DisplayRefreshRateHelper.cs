@@ -251,9 +251,10 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
             modeArray = null;
             useWin11Flags = false;
             uint numPaths = 0, numModes = 0;
-            // Buffer sizes are taken with the Win11 flags and reused for the Win10 fallback query
-            // below.
-            if (GetDisplayConfigBufferSizes(QueryWin11Flags, out numPaths, out numModes) != 0)
+            // Buffer sizes are taken with the Win11 flags, or the Win10 flags if those are
+            // rejected, and reused for the Win10 fallback query below.
+            if (GetDisplayConfigBufferSizes(QueryWin11Flags, out numPaths, out numModes) != 0
+                && GetDisplayConfigBufferSizes(QueryWin10Flags, out numPaths, out numModes) != 0)
             {
                 OMENEventSource.Log.Error("GetInternalDisplayInfo: GetDisplayConfigBufferSizes failed");
                 return false;
@@ -436,16 +437,20 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
         static bool SetRefreshRate(string displayName, int refreshRate)
         {
             bool result = false;
-            // Enumeration stops at the first index that fails or is not attached to the desktop,
-            // so displays after such a gap are not reached.
+            // Enumeration stops at the first index that fails; devices not attached to the
+            // desktop are skipped.
             for (uint i = 0; i < 2000; i++)
             {
                 var d = DisplayDevice.Create();
 
                 // getting information about the device (resolution, frequency, position)
-                if (!EnumDisplayDevices(null, i, ref d, 0) || (d.StateFlags & DisplayDeviceStateFlags.AttachedToDesktop) == 0)
+                if (!EnumDisplayDevices(null, i, ref d, 0))
                 {
                     break;
+                }
+                if ((d.StateFlags & DisplayDeviceStateFlags.AttachedToDesktop) == 0)
+                {
+                    continue;
                 }
                 DEVMODE vDevMode = new DEVMODE();
                 vDevMode.dmSize = (short)Marshal.SizeOf(typeof(DEVMODE));
