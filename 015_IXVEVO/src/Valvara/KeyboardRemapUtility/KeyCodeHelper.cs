@@ -60,9 +60,6 @@ namespace IXVEVO.Omen.KeyboardRemapUtility
                 // convert key code to string
                 if (keyCode != 0)
                     symbol = ((char)keyCode).ToString();
-
-                // release the read of the layout
-                UnloadKeyboardLayout(layout);
             }
             catch(Exception ex)
             {
@@ -90,9 +87,6 @@ namespace IXVEVO.Omen.KeyboardRemapUtility
 
                 // Mapping virtual Scan Code to literal virtual key code
                 vkCode = Convert.ToInt32(MapVirtualKeyExW((uint)vScanCode, KeyCodeHelper.MAPVK_VSC_TO_VK, layout));
-
-                // release the read of the layout
-                UnloadKeyboardLayout(layout);
             }
             catch (Exception ex)
             {
