@@ -621,10 +621,11 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModule.ViewModels
             // reset the accessory keyboard settings
             _lightingModel.ResetKeyboardData();
 
-            // Routing the stored mode through the click handler means that if PreviousEditMode
-            // already equals it, no mode event is published and the panel and description are not
-            // refreshed by this call.
-            this.KBModeMenuClick(_lightingModel.GetKeyboardMode().ToString());
+            // The stored mode is published directly, so the panel and description are refreshed
+            // even when PreviousEditMode already equals it.
+            Constants.KeyboardMode storedMode = (Constants.KeyboardMode)Enum.Parse(typeof(Constants.KeyboardMode), _lightingModel.GetKeyboardMode().ToString());
+            AccessoryKeyboardLightingEvents<Constants.KeyboardMode>.Instance.Publish(storedMode);
+            KBLightingHelper.PreviousEditMode = storedMode;
 
             // navigate to keyboard lighting view
             AccessoryKeyboardLightingEvents<ModuleStatus>.Instance.Publish(ModuleStatus.Activate);
