@@ -45,8 +45,8 @@ namespace IXVEVO.Omen.Xaml.Controls.Attached
         }
 
         /// <summary>
-        /// Only string Content on a Button or ContentPresenter is touched, and it is always
-        /// upper-cased whatever the new casing value is; other content types are left alone.
+        /// Only string Content on a Button or ContentPresenter is touched, and it is upper- or
+        /// lower-cased to match the new casing value; other content types are left alone.
         /// </summary>
         private static void OnCharacterCasingChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
@@ -54,26 +54,36 @@ namespace IXVEVO.Omen.Xaml.Controls.Attached
             {
                 // Replaces the string, so switching back to Normal later cannot restore the
                 // original casing.
-                button.Content = buttonContent.ToUpperInvariant();
+                button.Content = ApplyCasing(buttonContent, CharacterCasingBox.FromObject(dependencyPropertyChangedEventArgs.NewValue));
             }
             else if (dependencyObject is ContentPresenter contentPresenter && contentPresenter.Content is string presenterContent)
             {
-                contentPresenter.Content = presenterContent.ToUpperInvariant();
+                contentPresenter.Content = ApplyCasing(presenterContent, CharacterCasingBox.FromObject(dependencyPropertyChangedEventArgs.NewValue));
             }
+        }
+
+        private static string ApplyCasing(string text, CharacterCasing casing)
+        {
+            return casing switch
+                   {
+                       CharacterCasing.Upper => text.ToUpperInvariant(),
+                       CharacterCasing.Lower => text.ToLowerInvariant(),
+                       _                     => text
+                   };
         }
 
         private static void OnFontOptionChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
             var option = FontOptionBox.FromObject(dependencyPropertyChangedEventArgs.NewValue);
-            // Bold, heavy and medium options map to Oblique, while only the italic variants
-            // without bold map to Italic.
+            // Bold, heavy and medium options stay upright, bold italic maps to Oblique, while
+            // only the italic variants without bold map to Italic.
             var style = option switch
                         {
-                            FontOption.PrimaryBold       => FontStyles.Oblique,
+                            FontOption.PrimaryBold       => FontStyles.Normal,
                             FontOption.PrimaryBoldItalic => FontStyles.Oblique,
-                            FontOption.PrimaryHeavy      => FontStyles.Oblique,
+                            FontOption.PrimaryHeavy      => FontStyles.Normal,
                             FontOption.PrimaryItalic     => FontStyles.Italic,
-                            FontOption.PrimaryMedium     => FontStyles.Oblique,
+                            FontOption.PrimaryMedium     => FontStyles.Normal,
                             FontOption.PrimaryMediumItalic => FontStyles.Italic,
                             FontOption.PrimaryLightItalic => FontStyles.Italic,
                             _                            => FontStyles.Normal
