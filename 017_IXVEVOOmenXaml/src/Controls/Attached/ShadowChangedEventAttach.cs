@@ -25,6 +25,18 @@ namespace IXVEVO.Omen.Xaml.Controls.Attached
             }
         }
 
+        public static void AddShadowChangedHandler(DependencyObject d,
+            RoutedEventHandler handler)
+        {
+            AddLocationChangedHandler(d, handler);
+        }
+
+        public static void RemoveShadowChangedHandler(DependencyObject d,
+            RoutedEventHandler handler)
+        {
+            RemoveLocationChangedHandler(d, handler);
+        }
+
         // 移除附加事件处理程序
         public static void RemoveLocationChangedHandler(DependencyObject d,
             RoutedEventHandler handler)
