@@ -67,10 +67,11 @@ public class OmenTickBar : TickBar
                     var dpiScale = VisualTreeHelper.GetDpi(this);
                     var drawingSize = new Size(this.ActualWidth, this.ActualHeight);
 
-                    // Counts intervals when the range divides evenly. For example, range 10 with
+                    // Counts the whole intervals in the range; a tick past the maximum, beyond a
+                    // small rounding tolerance, is dropped. For example, range 10 with
                     // frequency 2 gives 10 / 2 + 1 - 1 = 5, so indexes 0..5 are drawn.
                     var tickNumber = (int)((Maximum - Minimum) / TickFrequency) + 1;
-                    if ((Maximum - Minimum) % TickFrequency == 0)
+                    if (tickNumber * TickFrequency > Maximum - Minimum + TickFrequency * 1e-9)
                     {
                         tickNumber -= 1;
                     }
@@ -151,7 +152,7 @@ public class OmenTickBar : TickBar
                     var drawingSize = new Size(this.ActualWidth, this.ActualHeight);
 
                     var tickNumber = (int)((Maximum - Minimum) / TickFrequency) + 1;
-                    if ((Maximum - Minimum) % TickFrequency == 0)
+                    if (tickNumber * TickFrequency > Maximum - Minimum + TickFrequency * 1e-9)
                     {
                         tickNumber -= 1;
                     }
