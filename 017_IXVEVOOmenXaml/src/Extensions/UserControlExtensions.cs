@@ -33,9 +33,9 @@ namespace IXVEVO.Omen.Xaml.Extensions
                 throw new ArgumentNullException(nameof(baseUri));
             }
 
-            // A relative string throws UriFormatException here rather than reaching the resource
+            // Both relative and absolute strings are accepted here and passed on to the resource
             // lookup.
-            var uri = new Uri(baseUri, UriKind.Absolute);
+            var uri = new Uri(baseUri, UriKind.RelativeOrAbsolute);
 
             // Use reflection to invoke internal method GetResourceOrContentPart
             var getResourceMethod = typeof(Application)?.GetMethod("GetResourceOrContentPart", BindingFlags.NonPublic | BindingFlags.Static);
