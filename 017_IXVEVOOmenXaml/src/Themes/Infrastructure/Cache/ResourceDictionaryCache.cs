@@ -40,9 +40,14 @@ internal sealed class ResourceDictionaryCache : IResourceDictionaryCache
     /// </summary>
     public Boolean TryGetOrAdd(Uri source, ResourceDictionary addableInstance, out ResourceDictionary resourceDictionary)
     {
-        // This first lookup runs outside the lock, so an existing entry is returned without
-        // locking.
-        if (!_cache.TryGetValue(source, out resourceDictionary!))
+        // This first lookup holds the lock only for the read, so an existing entry is returned
+        // after a short lock.
+        Boolean found;
+        lock (_cacheLock)
+        {
+            found = _cache.TryGetValue(source, out resourceDictionary!);
+        }
+        if (!found)
         {
             lock (_cacheLock)
             {
