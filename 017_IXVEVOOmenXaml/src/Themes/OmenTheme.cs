@@ -183,7 +183,7 @@ namespace IXVEVO.Omen.Xaml.Themes
             HoveredBackground = OmenBrushes.GreyDark,
             HoveredForeground = Brushes.White,
             ActivatedBackground = OmenBrushes.GreyWhitest,
-            ActivatedForeground = OmenBrushes.GreyWhite,
+            ActivatedForeground = OmenBrushes.GreyBlackest,
             DisabledBackground = OmenBrushes.GreyDarker,
             DisabledForeground = OmenBrushes.GreyLightest,
             ArrowForeground = OmenBrushes.GreyWhite,
