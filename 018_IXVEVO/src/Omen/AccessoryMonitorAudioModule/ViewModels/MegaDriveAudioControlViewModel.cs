@@ -834,7 +834,7 @@ namespace IXVEVO.Omen.AccessoryMonitorAudioModule.ViewModels
                         break;
 
                     case NavigateState.EditingData:
-                        SetEditAudioData(true);
+                        SetEditAudioData(false);
                         break;
 
                     case NavigateState.DuplicateData:
