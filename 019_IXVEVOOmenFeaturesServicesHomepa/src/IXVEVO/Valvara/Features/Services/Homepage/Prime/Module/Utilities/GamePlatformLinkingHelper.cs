@@ -53,7 +53,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.Utilities
         private int _listeningToThisPort;
         private int _port = 9080;
         private int _maxRetry;
-        private readonly CancellationTokenSource _cancellationTokenSource = new CancellationTokenSource();
+        private CancellationTokenSource _cancellationTokenSource = new CancellationTokenSource();
         private Dictionary<string, string> _linkedSupportedPlatforms = new Dictionary<string, string>();
         private string _platformToLink;
         private readonly List<App> _steamGameList = new List<App>();
@@ -316,6 +316,10 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.Utilities
 
         public void StartListening(int port)
         {
+            if (_cancellationTokenSource.IsCancellationRequested)
+            {
+                _cancellationTokenSource = new CancellationTokenSource();
+            }
             _cancellationToken = _cancellationTokenSource.Token;
             this.LogTrace("", nameof(StartListening));
 
@@ -337,11 +341,12 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.Utilities
             // inside NonblockingListener until a request arrives. Exceptions are swallowed so that
             // one bad request does not end the loop; after StopListening, the next pass sees the
             // cancellation and returns.
+            CancellationToken loopToken = _cancellationToken;
             var task = new Task(() =>
             {
                 while (true)
                 {
-                    if (_cancellationToken.IsCancellationRequested)
+                    if (loopToken.IsCancellationRequested)
                     {
                         return;
                     }
@@ -421,8 +426,8 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.Utilities
             }
 
             // The listener is closed before the slow backend and database work below, so the
-            // redirect page is answered only once. StopListening cancels _cancellationTokenSource,
-            // which is readonly and created once for this instance.
+            // redirect page is answered only once. StopListening cancels _cancellationTokenSource;
+            // StartListening replaces it with a new one on the next link attempt.
             StopListening();
             await SharedSettingsAnalytics.LinkGamePlatformEvent(_pubcachePlatformName, successful);
 
@@ -451,10 +456,9 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.Utilities
                     await SetSteamGameListAsync(platformID);
 
                     string supportedPlatformsJSON = JsonConvert.SerializeObject(GetPlatformSyncInfo(Steam, steamPersonaNameFromBackend));
-                    // Dictionary.Add throws ArgumentException if "steam" is already a key. That is
-                    // possible when RetrieveSupportedLinkedPlatforms has filled the same
-                    // dictionary earlier.
-                    GetSupportedLinkedPlatforms().Add(Steam, supportedPlatformsJSON);
+                    // The indexer replaces any "steam" entry already stored, for example by an
+                    // earlier RetrieveSupportedLinkedPlatforms call on the same dictionary.
+                    GetSupportedLinkedPlatforms()[Steam] = supportedPlatformsJSON;
 
                     _eventAggregator.GetEvent<FetchPlatformPayloadEvent>().Publish(GetSupportedLinkedPlatforms());
                     _eventAggregator.GetEvent<FinishLinkPlatformProcessEvent>().Publish(true);
@@ -538,6 +542,7 @@ private async Task SaveGamesFromAppListAsync(List<GameNamesAndPlatformID> gameLi
         return;
     }
 
+    _steamGameList.Clear();
     _steamGameList.AddRange(returnedMetaDataIdList);
     // Returns the ID of every entry in _steamGameList, including those that do have a metadata ID.
     // Only entries without one are written by this call.
@@ -609,8 +614,7 @@ private async Task SaveGamesFromAppListAsync(List<GameNamesAndPlatformID> gameLi
 
             // Walks _steamGameList in steps of CHUNK_SIZE. With 45 entries, i is 0, 20 and 40,
             // giving metadata requests of at most 20, 20 and 5 IDs. _steamGameList is an instance
-            // field that only grows through AddRange, so it holds every App added during this
-            // instance's lifetime.
+            // field that holds the Apps returned by the latest app-list response.
             for (int i = 0; i < _steamGameList.Count; i += CHUNK_SIZE)
             {
                 List<string> metaDataIDRequestList = GetMetaDataIdRequestList(i, steamGameIDTempLookUp);
@@ -910,15 +914,14 @@ private async Task SaveGamesFromAppListAsync(List<GameNamesAndPlatformID> gameLi
 
                             //check which platformID != "null" to determine account is logged in/out
                             string supportedPlatformsJSON = JsonConvert.SerializeObject(GetPlatformSyncInfo(supportedPlatform, steamPersonaName));
-                            // Add throws if the platform is already a key. The dictionary is not
-                            // cleared in this method, so a second call on the same instance with
-                            // the same list would throw.
-                            GetSupportedLinkedPlatforms().Add(supportedPlatform, supportedPlatformsJSON);
+                            // The indexer replaces an entry stored by an earlier call on the same
+                            // instance. The dictionary is not cleared in this method.
+                            GetSupportedLinkedPlatforms()[supportedPlatform] = supportedPlatformsJSON;
                         }
                         else
                         {
                             // non-linked platform
-                            GetSupportedLinkedPlatforms().Add(supportedPlatform, string.Empty);
+                            GetSupportedLinkedPlatforms()[supportedPlatform] = string.Empty;
                         }
                     }
                 }
