@@ -858,6 +858,7 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.ViewModels
                 // The interval is sixty times sixty seconds, one hour.
                 var timer = new System.Timers.Timer(Core.Utilities.Constants.SEC_IN_MS * 60 * 60); //1hour
                 timer.Elapsed += this.RefreshTimer_Tick;
+                timer.Start();
             }
 
             SignIntoPrimeText = Resources.Prime_LoginToPrime;
@@ -2074,6 +2075,17 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.ViewModels
 
             this.HomeVisibility = Visibility.Visible;
 
+            this._defaultAggregator.GetEvent<ShowNotificationPanelEvent>().Unsubscribe(this.ShowNotificationPanelHandler);
+            this._defaultAggregator.GetEvent<ShowNotificationPanelEvent>().Subscribe(this.ShowNotificationPanelHandler);
+            this._defaultAggregator.GetEvent<UnifiedNavigateToHomePage>().Unsubscribe(this.ShowHomePage);
+            this._defaultAggregator.GetEvent<UnifiedNavigateToHomePage>().Subscribe(this.ShowHomePage);
+            TutorialTrackingEvents.TutorialScreenEvent -= this.TutorialTipEvent_ScreenViewChangeEvent;
+            TutorialTrackingEvents.TutorialScreenEvent += this.TutorialTipEvent_ScreenViewChangeEvent;
+            TutorialTrackingEvents.TutorialTrackEvent -= this.TutorialTipEvent_TutorialGAEvent;
+            TutorialTrackingEvents.TutorialTrackEvent += this.TutorialTipEvent_TutorialGAEvent;
+            SharedSettingsEvents.DisplayReleaseNotesLinkClickEvent -= this.SharedSettings_ShowReleaseNotesEvent;
+            SharedSettingsEvents.DisplayReleaseNotesLinkClickEvent += this.SharedSettings_ShowReleaseNotesEvent;
+
             // These application properties must already be set to bool before Loaded runs. A
             // missing key throws. Each one is reset after use so that it fires only once.
             if ((bool)Application.Current.Properties["omencommandcenter:profilemanager"])
@@ -2138,9 +2150,12 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Prime.Module.ViewModels
         {
             this.LogInfo("Started HandleNewFloatingNotifications() ");
             NotificationSettingsUtility notificationSettingsUtility = new();
+            // The list is null when the message is of another type, and such a message is ignored.
+            if (notificationsList == null)
+            {
+                return;
+            }
             bool floatingNotificationsEnabled = notificationSettingsUtility.CheckFloatingNotificationsEnabled(notificationsList);
-            // The list may be null when the message is of another type. Count is read without a
-            // null check.
             this.LogInfo($"{System.Reflection.MethodBase.GetCurrentMethod().Name}: floatingNotificationsEnabled: {floatingNotificationsEnabled} unseen new NotificationCount: {notificationsList.Count}");
             NotificationVisibility(floatingNotificationsEnabled);
         }
