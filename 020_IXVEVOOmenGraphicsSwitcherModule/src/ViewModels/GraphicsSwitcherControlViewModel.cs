@@ -656,7 +656,7 @@ namespace IXVEVO.Omen.GraphicsSwitcherModule.ViewModels
 					}
 					if (hybridMenuItem != null)
 					{
-						hybridMenuItem.MenuImage = Application.Current.FindResource("GraphicsSwitcher_Image_Hybrid_Selected").ToString();
+						hybridMenuItem.MenuImage = Application.Current.FindResource("GraphicsSwitcher_Image_Hybrid_UnSelected").ToString();
 						hybridMenuItem.MenuImagePressed = Application.Current.FindResource("GraphicsSwitcher_Image_Hybrid_Selected").ToString();
 					}
 					if (discreteMenuItem != null)
@@ -712,9 +712,9 @@ namespace IXVEVO.Omen.GraphicsSwitcherModule.ViewModels
 		/// <param name="mode">Graphics switcher mode.</param>
 		public void UpdateThemen(GraphicsSwitcherMode mode)
 		{
-			// The lookups here are not checked for null, so each button must be in the collection.
-			// Optimus is present only on NVDDS platforms, and Hybrid and Discrete only when both
-			// are supported.
+			// The Optimus and UMA lookups are not checked for null, so those buttons must be in the
+			// collection. Optimus is present only on NVDDS platforms. Hybrid and Discrete are
+			// checked, since each may be left out when unsupported.
 			if (this._nvDDSPlatform)
 			{
 				var optimusMenuItem = this.GraphicsModeCollection.FirstOrDefault(i => i.MenuData == GraphicsSwitcherMode.Optimus.ToString()) as MenuItem;
@@ -729,16 +729,28 @@ namespace IXVEVO.Omen.GraphicsSwitcherModule.ViewModels
 				switch (mode)
 				{
 					case GraphicsSwitcherMode.Hybrid:
-						hybridMenuItem.MenuImage = Application.Current.FindResource("GraphicsSwitcher_Image_Hybrid_Selected").ToString();
-						hybridMenuItem.MenuImagePressed = Application.Current.FindResource("GraphicsSwitcher_Image_Hybrid_Selected").ToString();
-						discreteMenuItem.MenuImage = Application.Current.FindResource("GraphicsSwitcher_Image_Discrete_UnSelected").ToString();
-						discreteMenuItem.MenuImagePressed = Application.Current.FindResource("GraphicsSwitcher_Image_Discrete_Selected").ToString();
+						if (hybridMenuItem != null)
+						{
+							hybridMenuItem.MenuImage = Application.Current.FindResource("GraphicsSwitcher_Image_Hybrid_Selected").ToString();
+							hybridMenuItem.MenuImagePressed = Application.Current.FindResource("GraphicsSwitcher_Image_Hybrid_Selected").ToString();
+						}
+						if (discreteMenuItem != null)
+						{
+							discreteMenuItem.MenuImage = Application.Current.FindResource("GraphicsSwitcher_Image_Discrete_UnSelected").ToString();
+							discreteMenuItem.MenuImagePressed = Application.Current.FindResource("GraphicsSwitcher_Image_Discrete_Selected").ToString();
+						}
 						break;
 					case GraphicsSwitcherMode.Discrete:
-						discreteMenuItem.MenuImage = Application.Current.FindResource("GraphicsSwitcher_Image_Discrete_Selected").ToString();
-						discreteMenuItem.MenuImagePressed = Application.Current.FindResource("GraphicsSwitcher_Image_Discrete_Selected").ToString();
-						hybridMenuItem.MenuImage = Application.Current.FindResource("GraphicsSwitcher_Image_Hybrid_UnSelected").ToString();
-						hybridMenuItem.MenuImagePressed = Application.Current.FindResource("GraphicsSwitcher_Image_Hybrid_Selected").ToString();
+						if (discreteMenuItem != null)
+						{
+							discreteMenuItem.MenuImage = Application.Current.FindResource("GraphicsSwitcher_Image_Discrete_Selected").ToString();
+							discreteMenuItem.MenuImagePressed = Application.Current.FindResource("GraphicsSwitcher_Image_Discrete_Selected").ToString();
+						}
+						if (hybridMenuItem != null)
+						{
+							hybridMenuItem.MenuImage = Application.Current.FindResource("GraphicsSwitcher_Image_Hybrid_UnSelected").ToString();
+							hybridMenuItem.MenuImagePressed = Application.Current.FindResource("GraphicsSwitcher_Image_Hybrid_Selected").ToString();
+						}
 						break;
 				}
 			}
@@ -872,16 +884,18 @@ namespace IXVEVO.Omen.GraphicsSwitcherModule.ViewModels
 			this.ConfirmDialogVM.IsShowConfirmDialog = false;
 			if (commandParameter == ConfirmDialogButtonType.Left.ToString())
 			{
-				// The mode is written on a background task while the shutdown command is started
-				// right away, so nothing here waits for the write to finish before the reboot
-				// begins.
+				// The mode is written on a background task, and the shutdown command is started
+				// only after the write has finished.
+				var modeToSet = this.SelectedMode;
 				Task.Run(() =>
 				{
-					this._model.SetGraphicsMode(this.SelectedMode);
+					this._model.SetGraphicsMode(modeToSet);
+				}).ContinueWith(t =>
+				{
+					// "/r /t 0" asks Windows to restart with a zero-second delay. The OK button
+					// triggers it with no further prompt.
+					Process.Start("shutdown", "/r /t 0");
 				});
-				// "/r /t 0" asks Windows to restart with a zero-second delay. The OK button
-				// triggers it with no further prompt.
-				Process.Start("shutdown", "/r /t 0");
 			}
 			else if (commandParameter == ConfirmDialogButtonType.Right.ToString())
 			{
