@@ -283,20 +283,27 @@ namespace IXVEVO.Omen.Application.Background.App
 
             Task.Run(async () =>
             {
-                JObject response = null;
+                try
+                {
+                    JObject response = null;
 
-                response = await _configSource.GetConfigAsync().ConfigureAwait(false);
+                    response = await _configSource.GetConfigAsync().ConfigureAwait(false);
 
-                // A null config is sent as an empty string, so the foreground gets a reply on
-                // every request.
-                var configString = response == null ? String.Empty : response.ToString();
-                this.LogInfo("Sending GetConfigEvent");
-                await SendToForeground(new MqttBgRevMsg { FuncType = "GetConfigEvent", SendParameter = configString }).ConfigureAwait(false);
-
-                // This reset is reached only when the fetch and send finish; SendToForeground
-                // catches its own errors, but an exception from GetConfigAsync would leave the
-                // flag true and block later config requests.
-                _alreadySendingConfig = false;
+                    // A null config is sent as an empty string, so the foreground gets a reply on
+                    // every request.
+                    var configString = response == null ? String.Empty : response.ToString();
+                    this.LogInfo("Sending GetConfigEvent");
+                    await SendToForeground(new MqttBgRevMsg { FuncType = "GetConfigEvent", SendParameter = configString }).ConfigureAwait(false);
+                }
+                catch (Exception e)
+                {
+                    this.LogError($"Error while sending GetConfigEvent: {e.Message}");
+                }
+                finally
+                {
+                    // The flag is cleared whether the fetch and send succeed or throw.
+                    _alreadySendingConfig = false;
+                }
             }).ConfigureAwait(false);
         }
 
@@ -314,15 +321,24 @@ namespace IXVEVO.Omen.Application.Background.App
 
             Task.Run(async () =>
             {
-                var countryCode = await _policyAccess.GetCountryCodeAsync().ConfigureAwait(false);
-                var stateCode = await _policyAccess.GetStateCodeAsync().ConfigureAwait(false);
+                try
+                {
+                    var countryCode = await _policyAccess.GetCountryCodeAsync().ConfigureAwait(false);
+                    var stateCode = await _policyAccess.GetStateCodeAsync().ConfigureAwait(false);
 
-                this.LogInfo("Sending GetCountryCodeEvent");
-                // The parameter is "<country>-<state>", e.g. country "US" and state "WA" give
-                // "US-WA"; an empty state code still leaves the trailing dash.
-                await SendToForeground(new MqttBgRevMsg { FuncType = "GetCountryCodeEvent", SendParameter = countryCode + "-" + stateCode }).ConfigureAwait(false);
-
-                _alreadySendingCountryCode = false;
+                    this.LogInfo("Sending GetCountryCodeEvent");
+                    // The parameter is "<country>-<state>", e.g. country "US" and state "WA" give
+                    // "US-WA"; an empty state code still leaves the trailing dash.
+                    await SendToForeground(new MqttBgRevMsg { FuncType = "GetCountryCodeEvent", SendParameter = countryCode + "-" + stateCode }).ConfigureAwait(false);
+                }
+                catch (Exception e)
+                {
+                    this.LogError($"Error while sending GetCountryCodeEvent: {e.Message}");
+                }
+                finally
+                {
+                    _alreadySendingCountryCode = false;
+                }
             }).ConfigureAwait(false);
         }
 
@@ -340,13 +356,22 @@ namespace IXVEVO.Omen.Application.Background.App
 
             Task.Run(async () =>
             {
-                var isEmbargoed = await _policyAccess.GetIsEmbargoAsync().ConfigureAwait(false);
+                try
+                {
+                    var isEmbargoed = await _policyAccess.GetIsEmbargoAsync().ConfigureAwait(false);
 
-                this.LogInfo("Sending GetEmbargoCheckEvent");
-                // The bool is sent as its text form, "True" or "False".
-                await SendToForeground(new MqttBgRevMsg { FuncType = "GetEmbargoCheckEvent", SendParameter = string.Format("{0}", isEmbargoed) }).ConfigureAwait(false);
-
-                _alreadySendingEmbargo = false;
+                    this.LogInfo("Sending GetEmbargoCheckEvent");
+                    // The bool is sent as its text form, "True" or "False".
+                    await SendToForeground(new MqttBgRevMsg { FuncType = "GetEmbargoCheckEvent", SendParameter = string.Format("{0}", isEmbargoed) }).ConfigureAwait(false);
+                }
+                catch (Exception e)
+                {
+                    this.LogError($"Error while sending GetEmbargoCheckEvent: {e.Message}");
+                }
+                finally
+                {
+                    _alreadySendingEmbargo = false;
+                }
             }).ConfigureAwait(false);
         }
 
