@@ -23,7 +23,7 @@ namespace IXVEVO.Omen.OmenCommandCenterBackground.ActivityTracker.CloudService
             {
                 case ServerStack.Development:
                     return DEV_URL;
-                case ServerStack.Stage:
+                case ServerStack.Staging:
                     return STAGE_URL;
                 case ServerStack.Production:
                 default:
@@ -40,7 +40,7 @@ namespace IXVEVO.Omen.OmenCommandCenterBackground.ActivityTracker.CloudService
             {
                 case ServerStack.Development:
                     return "361-1-9731768fae2fecfe91a5f474d070d58df11789a23d152919bdd2991a9ecc1faa92d45d6d";
-                case ServerStack.Stage:
+                case ServerStack.Staging:
                     return "1d1-1-92240f8b95214c30f709a1f5e0d0e12054b61f14a6cc90403273199d6110c8c8836da1b0";
                 case ServerStack.Production:
                 default:
@@ -57,7 +57,7 @@ namespace IXVEVO.Omen.OmenCommandCenterBackground.ActivityTracker.CloudService
             {
                 case ServerStack.Development:
                     return "b01-3-d6488bf02b4f3f2060bed418c33eb72c1eb0ef394601c83b89c268e96d77453847e207b8";
-                case ServerStack.Stage:
+                case ServerStack.Staging:
                     return "1a1-3-408f020b635e5ab755a86f5217959bc3f7a7afa2aa954dea28e48c54e13acc0cdddb92bc";
                 case ServerStack.Production:
                 default:
