@@ -138,6 +138,7 @@ namespace IXVEVO.Omen.OmenCommandCenterBackground
 
             Utility.ProtectProcess();
             Show();
+            _isAppPreinstalled = new SystemInfoUtil().IsAppPreinstalled();
             HandleAutoLaunch();
         }
 
@@ -172,6 +173,12 @@ namespace IXVEVO.Omen.OmenCommandCenterBackground
 
         private void Timer_Tick(object sender, EventArgs e)
         {
+            if (sender is DispatcherTimer timer)
+            {
+                timer.Stop();
+                timer.Tick -= Timer_Tick;
+            }
+
             _eventAggregator.GetEvent<TopMostEvent>().Publish();
         }
 
@@ -296,14 +303,20 @@ namespace IXVEVO.Omen.OmenCommandCenterBackground
 
             _ = Task.Run(async () =>
             {
-                JObject configJObject = await _configSource.GetConfigAsync().ConfigureAwait(false);
-                // A null config goes to the foreground as an empty string, not as "null".
-                string config = configJObject == null ? string.Empty : configJObject.ToString();
-                this.LogInfo("Sending GetConfigEvent");
-                await SendToForeground(new MqttBgRevMsg { FuncType = "GetConfigEvent", SendParameter = config }, 200).ConfigureAwait(false);
-                // The flag is cleared only after the send finishes. SendToForeground catches its
-                // own errors, so a failed send still ends up here.
-                _alreadySendingConfig = false;
+                try
+                {
+                    JObject configJObject = await _configSource.GetConfigAsync().ConfigureAwait(false);
+                    // A null config goes to the foreground as an empty string, not as "null".
+                    string config = configJObject == null ? string.Empty : configJObject.ToString();
+                    this.LogInfo("Sending GetConfigEvent");
+                    await SendToForeground(new MqttBgRevMsg { FuncType = "GetConfigEvent", SendParameter = config }, 200).ConfigureAwait(false);
+                }
+                finally
+                {
+                    // The flag is cleared only after the send finishes. SendToForeground catches its
+                    // own errors, so a failed send still ends up here.
+                    _alreadySendingConfig = false;
+                }
             }).ConfigureAwait(false);
         }
 
@@ -321,10 +334,16 @@ namespace IXVEVO.Omen.OmenCommandCenterBackground
 
             _ = Task.Run(async () =>
             {
-                string countryCode = await _policyAccess.GetCountryCodeAsync().ConfigureAwait(false);
-                this.LogInfo("Sending GetCountryCodeEvent");
-                await SendToForeground(new MqttBgRevMsg { FuncType = "GetCountryCodeEvent", SendParameter = countryCode}, 200).ConfigureAwait(false);
-                _alreadySendingCountryCode = false;
+                try
+                {
+                    string countryCode = await _policyAccess.GetCountryCodeAsync().ConfigureAwait(false);
+                    this.LogInfo("Sending GetCountryCodeEvent");
+                    await SendToForeground(new MqttBgRevMsg { FuncType = "GetCountryCodeEvent", SendParameter = countryCode}, 200).ConfigureAwait(false);
+                }
+                finally
+                {
+                    _alreadySendingCountryCode = false;
+                }
             }).ConfigureAwait(false);
         }
 
@@ -341,12 +360,18 @@ namespace IXVEVO.Omen.OmenCommandCenterBackground
 
             _ = Task.Run(async () =>
             {
-                bool isEmbargo = await _policyAccess.GetIsEmbargoAsync().ConfigureAwait(false);
-                this.LogInfo("Sending GetEmbargoCheckEvent");
-                // The bool is formatted with the current culture's bool text ("True"/"False"), so
-                // the foreground has to parse those words.
-                await SendToForeground(new MqttBgRevMsg { FuncType = "GetEmbargoCheckEvent", SendParameter = $"{isEmbargo}"} , 200).ConfigureAwait(false);
-                _alreadySendingEmbargo = false;
+                try
+                {
+                    bool isEmbargo = await _policyAccess.GetIsEmbargoAsync().ConfigureAwait(false);
+                    this.LogInfo("Sending GetEmbargoCheckEvent");
+                    // The bool is formatted with the current culture's bool text ("True"/"False"), so
+                    // the foreground has to parse those words.
+                    await SendToForeground(new MqttBgRevMsg { FuncType = "GetEmbargoCheckEvent", SendParameter = $"{isEmbargo}"} , 200).ConfigureAwait(false);
+                }
+                finally
+                {
+                    _alreadySendingEmbargo = false;
+                }
             }).ConfigureAwait(false);
         }
 
