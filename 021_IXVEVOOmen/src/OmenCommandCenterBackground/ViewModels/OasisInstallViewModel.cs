@@ -280,6 +280,7 @@ namespace IXVEVO.Omen.OmenCommandCenterBackground.ViewModels
             // but the screen stays as it is.
             if (TryCancelInstallation())
             {
+                UnsubscribeInstallChanged();
                 ResetProgressBar();
                 HideScreen();
             }
