@@ -30,8 +30,8 @@ namespace IXVEVO.UnifiedLogin.OAuth
         public string OC_ConfigID { get; set; }
         public BaseOAuthClient()
         {
-            Nonce = "1234";
-            State = "new";
+            Nonce = Guid.NewGuid().ToString("N");
+            State = Guid.NewGuid().ToString("N");
         }
         protected void ValidateProperty(string propertyToValidate, string propertyName)
         {
@@ -77,6 +77,8 @@ namespace IXVEVO.UnifiedLogin.OAuth
             if (navigatingUri.GetLeftPart(UriPartial.Path) == RedirectUri)
             {
                 string[] queryParams = navigatingUri.Query.Split('&');
+                string code = null;
+                string returnedState = null;
                 this.IssueDateUtc = DateTime.Now;
                 foreach (string queryParam in queryParams)
                 {
@@ -88,11 +90,18 @@ namespace IXVEVO.UnifiedLogin.OAuth
                         switch (paramName)
                         {
                             case "code":
-                                this.Code = paramValue;
-                                result = true;
+                                code = paramValue;
+                                break;
+                            case "state":
+                                returnedState = paramValue;
                                 break;
                         }
                     }
+                }
+                if (code != null && (string.IsNullOrEmpty(State) || returnedState == State))
+                {
+                    this.Code = code;
+                    result = true;
                 }
             }
             return result;
