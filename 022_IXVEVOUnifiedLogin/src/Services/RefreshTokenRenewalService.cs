@@ -25,10 +25,9 @@ namespace IXVEVO.UnifiedLogin.Services
         private AppSettingsHelper _appSettingsHelper = new AppSettingsHelper();
 
         /// <summary>
-        /// This is a separate object from Instance. CheckRefresh computes the remaining time on it,
-        /// so its threshold field, not the caller's, sets the margin.
+        /// This refers to Instance, so no second object subscribes to network changes.
         /// </summary>
-        private static RefreshTokenRenewalService _RefreshTokenRenewalServiceObject = new RefreshTokenRenewalService();
+        private static RefreshTokenRenewalService _RefreshTokenRenewalServiceObject = Instance;
 
         public RefreshTokenRenewalService()
         {
@@ -127,7 +126,7 @@ namespace IXVEVO.UnifiedLogin.Services
                 String issuer;
                 Double timeRemaining;
 
-                _RefreshTokenRenewalServiceObject.CalculateTimeRemaining(token, out issuer, out timeRemaining);
+                CalculateTimeRemaining(token, out issuer, out timeRemaining);
 
                 if (_httpRequestHelper.IssuerIsCorrect(issuer))
                 {
