@@ -397,8 +397,8 @@ namespace IXVEVO.UnifiedLogin.Storage
 
 
         /// <summary>
-        /// Read-compare-write for one field. The read and the write take the lock separately, so
-        /// another app or thread can write in between.
+        /// Read-compare-write for one field. The file is read again and written under one lock, so
+        /// no other thread of this process can write in between.
         /// </summary>
         public virtual bool WriteData(string data, string fieldID, out bool sharedDataUpdated)
         {
@@ -410,8 +410,8 @@ namespace IXVEVO.UnifiedLogin.Storage
 
             try
             {
-                // Any read failure falls back to starting from a new T, which then overwrites
-                // whatever the file held.
+                // The file is read again under the lock below; a read failure there stops the write,
+                // and only a missing file starts from a new T.
                 jdata = Read(true);
             }
             catch (Exception)
@@ -421,8 +421,9 @@ namespace IXVEVO.UnifiedLogin.Storage
             try
             {
                 _locker.Wait();
+                jdata = Read(false);
 
-                Log.Info($"{_classNameForLog}: field: {fieldID}, data to write: {data}");
+                Log.Info($"{_classNameForLog}: field: {fieldID}, data to write");
                 if (jdata == null)
                 {
                     jdata = new T();
