@@ -82,6 +82,7 @@ namespace IXVEVO.UnifiedLogin.Storage
                     if (!_allowOnChangedCurrentApp && IsSetFromCurrentApp(data))
                     {
                         Log.Info(_classNameForLog + ":OnChanged: set from current app");
+                        _loggedIn = GetLoginStatus(data);
                         return;
                     }
 
