@@ -40,7 +40,7 @@ namespace IXVEVO.UnifiedLogin.Utilities
 
         protected static IEventAnalyticsBuilder GetOrCreateBuilder(string category, string action, string label, long value = UNKNOWN)
         {
-            // Returns null when no tracker is set; only SetEventAnalytics guards with ?., while
+            // Returns null when no tracker is set; only SetEventAnalytics checks for null, while
             // the other senders dereference the result directly and would throw.
             return store.AnalyticsTrackEvent?.SetEventAnalytics(category, action, label, value);
         }
@@ -79,9 +79,12 @@ namespace IXVEVO.UnifiedLogin.Utilities
 
         public static async Task SetEventAnalytics(string category, string action, string label = "NA")
         {
-            // The null-conditional makes the await see a null task when the builder is null;
-            // awaiting null throws NullReferenceException.
-            await GetOrCreateBuilder(category, action, label)?.SendAsync();
+            // A null builder (no tracker set) is skipped rather than awaited.
+            IEventAnalyticsBuilder builder = GetOrCreateBuilder(category, action, label);
+            if (builder != null)
+            {
+                await builder.SendAsync();
+            }
         }
 
         internal virtual async Task SetAccountInfoUpdateWrapper(string error = "")
