@@ -109,7 +109,7 @@ namespace IXVEVO.UnifiedLogin.Utilities.DeviceRegistration
         /// </summary>
         public override int GetHashCode()
         {
-            return deviceId.GetHashCode() + IsHost.GetHashCode() + deviceName.GetHashCode();
+            return deviceId.GetHashCode() + deviceName.GetHashCode();
         }
     }
 }
