@@ -28,6 +28,7 @@ namespace IXVEVO.UnifiedLogin.Utilities.DeviceRegistration
 
         private CommonStore store = new CommonStore();
         private SemaphoreSlim _lock;
+        private bool _registrationRejected;
         private IAuthorizationProvider _authProvider;
         private IEventAggregator _eventAggregator;
         internal AppSettingsHelper AppSettingsHelperWrapper { get { return _appSettingsHelper; } set { this._appSettingsHelper = value; } }
@@ -58,6 +59,7 @@ namespace IXVEVO.UnifiedLogin.Utilities.DeviceRegistration
                     // next call post a new registration.
                     if (string.IsNullOrEmpty(AppSettingsHelperWrapper.GetDeviceID()))
                     {
+                        _registrationRejected = false;
                         var registerResults = await RegisterDeviceHelper(isHost).ConfigureAwait(false);
                         // Null means a non-OK, non-BadRequest status or an exception inside
                         // RegisterDeviceInformation.
@@ -65,7 +67,7 @@ namespace IXVEVO.UnifiedLogin.Utilities.DeviceRegistration
                         {
                             result.DeviceRegistrationStatus = DeviceRegistrationStatus.Fail;
                         }
-                        else if (registerResults.Count == 1)
+                        else if (registerResults.Count == 1 && !_registrationRejected)
                         {
                             // Stores id, name and thing name before the type, so the online-state
                             // event sees a complete registration.
@@ -211,6 +213,10 @@ namespace IXVEVO.UnifiedLogin.Utilities.DeviceRegistration
                         // The BadRequest body is parsed as a device list; a body that is not a
                         // list throws and ends in the null return below.
                         ret = JsonToCloudDeviceJson<List<CloudDeviceJson>>(result);
+                        if (!update)
+                        {
+                            _registrationRejected = true;
+                        }
                         LogInfo("Device Has too many devices");
                         // Analytics calls are not awaited; they must not delay or fail
                         // registration.
