@@ -241,6 +241,7 @@ namespace IXVEVO.UnifiedLogin.Utilities
             catch (Exception ex)
             {
                 VSAppCenterLogger.Instance?.SendEvent("UnifiedLoginEvent", $"{ex.StackTrace} : Exception in FriendsWidgetHelper: {ex}");
+                throw;
             }
             Log.Info("Exit PullAndRecreateLocalFriendsLists()");
         }
