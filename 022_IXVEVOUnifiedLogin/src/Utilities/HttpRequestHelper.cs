@@ -700,6 +700,7 @@ namespace IXVEVO.UnifiedLogin.Utilities
         public static bool IdentifyWelvavelUserId(string jwt,out string userId, out string horizonUserId)
         {           
             string pidUserId = string.Empty;
+            string welvavelUserId = string.Empty;
             JwtSecurityTokenHandler jwt_handler = new JwtSecurityTokenHandler();
             HttpRequestBuilder builder = new HttpRequestBuilder();
             try
@@ -711,14 +712,13 @@ namespace IXVEVO.UnifiedLogin.Utilities
                     {
                         if (claim.Type == "idp_user_id")
                         {
-                            // The static _welvavelUserID is kept when the token has no matching claim,
-                            // so userId can hold a value from an earlier token. The method always
-                            // returns true.
-                            _welvavelUserID = claim.Value;
+                            // userId holds only a value from this token. The method returns false
+                            // when the token has no matching claim.
+                            welvavelUserId = claim.Value;
                         }
                         else if (claim.Type == "welvavel_user_id")
                         {
-                            _welvavelUserID = claim.Value;
+                            welvavelUserId = claim.Value;
                         }
                         if (claim.Type == "user_id")
                         {
@@ -734,9 +734,9 @@ namespace IXVEVO.UnifiedLogin.Utilities
 
             }
 
-            userId = _welvavelUserID;
+            userId = welvavelUserId;
             horizonUserId = pidUserId;
-            return true;
+            return !string.IsNullOrEmpty(welvavelUserId);
         }
 
         public virtual bool IssuerIsCorrect(string issuer)
@@ -1912,7 +1912,9 @@ namespace IXVEVO.UnifiedLogin.Utilities
             SettingsManager settingsManager = new SettingsManager(_store.CurrentServerStack);
 
             Log.Info("Enter Unified:HandleHttpResponse:");
-            using (var response = httpRequest.GetResponse() as HttpWebResponse)
+            var response = httpRequest.GetResponse() as HttpWebResponse;
+            // A raw HttpWebResponse is handed to the caller undisposed; the caller owns it.
+            using (typeof(T) == typeof(HttpWebResponse) ? null : response)
             {
                 Log.Info($"Unified:HandleHttpResponse: request-id headers: {response.Headers}, " +
                         $"   {httpRequest.RequestUri}");
