@@ -39,9 +39,9 @@ namespace IXVEVO.UnifiedLogin.Utilities
         public virtual bool IsLanguageSupported(String systemLnguage)
         {
             Log.Info("IsLanguageSupported : Checking if current system language is supported by profanity : " + systemLnguage);
-            // Case-sensitive substring match: "en-US" is accepted because it contains "en", and
+            // Case-insensitive substring match: "en-US" is accepted because it contains "en", and
             // any tag containing a listed code counts. A null language throws here.
-            return _languages.Any(_languages => systemLnguage.Contains(_languages));
+            return _languages.Any(_languages => systemLnguage.IndexOf(_languages, StringComparison.OrdinalIgnoreCase) >= 0);
         }
     }
 }
