@@ -246,6 +246,8 @@ namespace IXVEVO.UnifiedLogin.Utilities
             else
             {
                 store.IsSignoutInProgress = false;
+                if (loginOption == "signOut")
+                    loginOption = "signIn";
                 // && binds tighter than ||. The HPBP fragment is used for any WeChat login, and
                 // for every login when migration is off. Only non-WeChat logins with migration on
                 // use the OneCloud fragment.
@@ -323,6 +325,7 @@ namespace IXVEVO.UnifiedLogin.Utilities
                     // UseShellExecute hands the URL to the default browser registered with the
                     // shell.
                     Process.Start(new ProcessStartInfo(httpRequest) { UseShellExecute = true });
+                    break;
                 }
                 catch (Exception ex)
                 {
@@ -597,7 +600,7 @@ namespace IXVEVO.UnifiedLogin.Utilities
 
         private string setListenerRedirectURI(int port)
         {
-            return $"http://{IPAddress.Loopback}:{port}/";
+            return $"http://localhost:{port}/";
         }
 
         public async Task CompleteLogin(HttpListenerContext context)
