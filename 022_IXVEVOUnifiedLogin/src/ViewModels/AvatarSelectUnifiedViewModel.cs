@@ -367,9 +367,14 @@ namespace IXVEVO.UnifiedLogin.ViewModels
                 {
                     if (AvatarName != null)
                     {
-                        // If no image matches the name, IndexOf returns -1 and the indexer on the
-                        // next line throws.
+                        // If no image matches the name, IndexOf returns -1; nothing is preselected
+                        // and saving stays disabled.
                         int NewImageIndex = this.AvatarImagesCollection.IndexOf(this.AvatarImagesCollection.Where(x => x.FileName == AvatarName).FirstOrDefault());
+                        if (NewImageIndex < 0)
+                        {
+                            _eventAggregator.GetEvent<ChooseAvatarChangeSaveEnabledEventUnified>().Publish(false);
+                            return;
+                        }
                         // This index is computed but never used afterwards.
                         int OldImageIndex = this.FiltersCollection.IndexOf(this.FiltersCollection.Where(x => x.Category == AvatarImagesCollection[NewImageIndex].Category).FirstOrDefault());
 
