@@ -236,8 +236,26 @@ namespace IXVEVO.UnifiedLogin.ViewModels
 
                 // The save runs on a pool thread, so every UI change inside SaveAvatarCommand goes
                 // through the Dispatcher. The spinner stays visible until that method reaches its
-                // last step.
-                Task.Run(async () => await SaveAvatarCommand());
+                // last step or throws.
+                Task.Run(async () =>
+                {
+                    try
+                    {
+                        await SaveAvatarCommand();
+                    }
+                    catch (Exception ex)
+                    {
+                        Log.Error("SaveAvatarCommand failed. exception: " + ex.Message);
+                        Application.Current.Dispatcher.Invoke(() =>
+                        {
+                            ShowSaveSpinner(false);
+                            var dialogRes = new DialogParameters();
+                            dialogRes.Add("ViewEnum", CommonModalViewEnum.ErrorModal);
+                            dialogRes.Add("ErrorMessage", Properties.Resources.Avatar_User_Update_Fail);
+                            this._dialogService.ShowDialog("BaseModal", dialogRes, null);
+                        });
+                    }
+                });
             }
             else
             {
@@ -262,6 +280,7 @@ namespace IXVEVO.UnifiedLogin.ViewModels
                     BitmapImage UpdateAvatarDefaultImageSourceSmall = new BitmapImage(new Uri(Application.Current.FindResource("Unified_AvatarDefaultImageSmallUri").ToString()));
                     SelectedImageSource = UpdateAvatarDefaultImageSource;
                     SelectedImageSourceSmall = UpdateAvatarDefaultImageSourceSmall;
+                    SelectedAvatarName = newImageFile;
                 }
                 else
                 {
@@ -278,8 +297,7 @@ namespace IXVEVO.UnifiedLogin.ViewModels
                         SelectedImageSource = UpdateAvatarImageSource;
                         SelectedImageSourceSmall = UpdateAvatarImageSourceSmall;
 
-                        // SelectedAvatarName changes only when a non-default image loads. Choosing
-                        // the default image leaves the earlier name in place.
+                        // SelectedAvatarName changes only when the image loads.
                         SelectedAvatarName = newImageFile;
                     }
                     catch (Exception ex)
@@ -297,9 +315,11 @@ namespace IXVEVO.UnifiedLogin.ViewModels
         {
             UserInfoResponse Response = new UserInfoResponse(false, "");
             // Keeps everything before the last underscore, e.g. "cat_hero_160x160.png" gives
-            // "cat_hero". This value is only used as the analytics label. A name without '_' makes
-            // LastIndexOf return -1 and Substring throw, which faults the background task.
-            string avatarCategoryAndFilename = SelectedAvatarName.Substring(0, SelectedAvatarName.LastIndexOf('_'));
+            // "cat_hero". This value is only used as the analytics label. A name without '_' is
+            // used whole.
+            string labelSource = SelectedAvatarName ?? string.Empty;
+            int underscoreIndex = labelSource.LastIndexOf('_');
+            string avatarCategoryAndFilename = underscoreIndex >= 0 ? labelSource.Substring(0, underscoreIndex) : labelSource;
             AccountInfo storage = AccountInfoHelperWrapper.GetAccountInfoFromLocalStorage();
 
             // Only the name fields, the gamer handle and the avatar id and name are filled. Every
