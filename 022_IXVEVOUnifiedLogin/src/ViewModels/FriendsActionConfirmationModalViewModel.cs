@@ -212,9 +212,9 @@ namespace IXVEVO.UnifiedLogin.ViewModels
         {
             // A missing or null parameter leaves the earlier TargetUser in place. If there never
             // was one, the flag checks below throw.
-            if (navigationContext.Parameters.TryGetValue("TargetUser", out FriendsWidgetHelper.FriendsListObject TargetUser) && TargetUser != null)
+            if (navigationContext.Parameters.TryGetValue("TargetUser", out FriendsWidgetHelper.FriendsListObject targetUser) && targetUser != null)
             {
-                this.TargetUser = TargetUser;
+                this.TargetUser = targetUser;
             }
 
             if (TargetUser.IsSentRequest)
