@@ -205,7 +205,7 @@ namespace IXVEVO.UnifiedLogin.ViewModels
             });
 
             /* Opens the widget picture in the top bar if logged in*/
-            if (payload.Success && persistedStore.IsFriendWidgetPinned && !store.IsInChina && !store.IsChinaUser)
+            if (payload.Success && persistedStore.IsFriendWidgetPinned && !store.IsInChina && !store.IsChinaUser && !IsFriendsWidgetOpen)
             {
                 this.OpenCloseWidget();
             }
