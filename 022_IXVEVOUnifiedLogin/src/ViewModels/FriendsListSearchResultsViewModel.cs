@@ -166,7 +166,7 @@ namespace IXVEVO.UnifiedLogin.ViewModels {
 
       if (response.Success) {
         // A failed response leaves the previous results and dropdowns in place.
-        SearchResultsEveryone = response.Results;
+        SearchResultsEveryone = new ObservableCollection<FriendsWidgetHelper.FriendsListObject>(SearchResultsEveryone.Concat(response.Results));
 
         // Friends | Omen Community
         // Add all results into the EveryoneOnOmen section of the search results
