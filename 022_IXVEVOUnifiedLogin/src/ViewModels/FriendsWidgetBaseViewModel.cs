@@ -176,8 +176,8 @@ namespace IXVEVO.UnifiedLogin.ViewModels
             _eventAggregator.GetEvent<OpenFriendsWidgetTab>().Subscribe(this.HandleOpenFriendsWidgetTab);
             _eventAggregator.GetEvent<FriendsWidgetViewBoxHeightChanged>().Unsubscribe(this.HandleFriendsViewboxHeightChange);
             _eventAggregator.GetEvent<FriendsWidgetViewBoxHeightChanged>().Subscribe(this.HandleFriendsViewboxHeightChange);
-            _eventAggregator.GetEvent<UnifiedLoginAppFilesCreated>().Unsubscribe(this.ShowandOpenSocialShareIcon);
-            _eventAggregator.GetEvent<UnifiedLoginAppFilesCreated>().Subscribe(this.ShowandOpenSocialShareIcon);
+            _eventAggregator.GetEvent<UnifiedLoginAppFilesCreated>().Unsubscribe(this.RefreshSocialShareVisibility);
+            _eventAggregator.GetEvent<UnifiedLoginAppFilesCreated>().Subscribe(this.RefreshSocialShareVisibility);
             _eventAggregator.GetEvent<DeleteCachedAccountDataEvent>().Unsubscribe(this.HandleDeleteCachedAccountDataEvent);
             _eventAggregator.GetEvent<DeleteCachedAccountDataEvent>().Subscribe(this.HandleDeleteCachedAccountDataEvent);
 
@@ -188,6 +188,14 @@ namespace IXVEVO.UnifiedLogin.ViewModels
             _persistedStore = new PersistedStore();
 
             this.FriendsWidgetPrivacySettingsCommand = new DelegateCommand(this.FriendsWidgetPrivacySettingsCommandExecute);
+        }
+
+        /// <summary>
+        /// Refreshes the social share button visibility from the feature toggle.
+        /// </summary>
+        private void RefreshSocialShareVisibility()
+        {
+            SocialShareVisibility = _store.IsSocialShareFeatureToggleEnabled ? Visibility.Visible : Visibility.Collapsed;
         }
 
         /// <summary>
