@@ -1285,9 +1285,18 @@ namespace IXVEVO.UnifiedLogin.ViewModels
 
                 Task.Run(async () =>
                 {
-                    await _friendsWidgetHelper.RejectFriendRequestAsyncBool(ListObject);
+                    try
+                    {
+                        await _friendsWidgetHelper.RejectFriendRequestAsyncBool(ListObject);
 
-                    ShowProcessSpinner(false);
+                        ShowProcessSpinner(false);
+                    }
+                    catch (Exception e)
+                    {
+                        ShowProcessSpinner(false);
+
+                        Log.Error(e.ToString());
+                    }
                 });
             }
             else if (ListType == FriendsWidgetDropDownEnums.EveryoneOnOmen)
@@ -1321,7 +1330,18 @@ namespace IXVEVO.UnifiedLogin.ViewModels
         {
             Task.Run(async () =>
             {
-                var sendStatus = await _friendsWidgetHelper.SendFriendRequestAsyncString(ListObject);
+                string sendStatus;
+                try
+                {
+                    sendStatus = await _friendsWidgetHelper.SendFriendRequestAsyncString(ListObject);
+                }
+                catch (Exception e)
+                {
+                    ShowAddRejectProcessSpinner(false);
+
+                    Log.Error(e.ToString());
+                    return;
+                }
 
                 // An empty status string means success, and the button switches to the sent state.
                 if (sendStatus == string.Empty)
