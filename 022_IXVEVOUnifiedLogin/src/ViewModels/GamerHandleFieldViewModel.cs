@@ -155,18 +155,18 @@ namespace IXVEVO.UnifiedLogin.ViewModels
         }
         /// <summary>
         /// This is async void and runs on a pool thread. An exception from the service call is
-        /// outside the try and is not caught here.
+        /// caught and logged below.
         /// </summary>
         private async void SendGamerHandleValidation(DateTime timeCalled)
         {
             dynamic response = null;
-            if (_clientConfig != null)
-            {
-                // When _clientConfig is null, response stays null and nothing is published.
-                response = await _clientConfig.GamerHandleValidation(true, true, false, InputText_GamerHandle);
-            }
             try
             {
+                if (_clientConfig != null)
+                {
+                    // When _clientConfig is null, response stays null and nothing is published.
+                    response = await _clientConfig.GamerHandleValidation(true, true, false, InputText_GamerHandle);
+                }
                 if (response != null && (response is GamerHandleErrorResponse && response.AutoSuggestion != null))
                 {
                     var responseSpringError = response;
@@ -232,7 +232,18 @@ namespace IXVEVO.UnifiedLogin.ViewModels
                     // An empty handle is never sent for saving.
                     if (!string.IsNullOrEmpty(InputText_GamerHandle))
                     {
-                        await HandleUpdateAccount();
+                        try
+                        {
+                            await HandleUpdateAccount();
+                        }
+                        catch (Exception e)
+                        {
+                            Log.Error("SyncHandleUpdateAccount: Failed to update gamer handle. " + e.Message);
+                            _eventAggregator.GetEvent<InitiateOnboardingGamerHandleSave>().Unsubscribe(SyncHandleUpdateAccount);
+                            _eventAggregator.GetEvent<InitiateOnboardingGamerHandleSave>().Subscribe(SyncHandleUpdateAccount);
+                            _eventAggregator.GetEvent<GamerHandleFieldSaved>().Publish(false);
+                            SetErrorMessageInUI(false, "");
+                        }
                     }
                 });
             }
