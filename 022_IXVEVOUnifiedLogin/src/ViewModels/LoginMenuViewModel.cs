@@ -1522,9 +1522,11 @@ namespace IXVEVO.UnifiedLogin.ViewModels
                 UserLogoutMenuVisibility = Visibility.Collapsed;
                 UserLoggedInMenuVisibility = _store.IsFriendsToggleEnabled ? Visibility.Collapsed : Visibility.Visible;
 
-                // No Unsubscribe comes before this. Repeated logged-in toggles rely on the
-                // aggregator not adding the same handler twice.
+                // Each handler is removed before it is added, so repeated logged-in toggles do
+                // not add the same handler twice.
+                _eventAggregator.GetEvent<UnifiedLoginSignOutEvent>().Unsubscribe(LogoutEventHandler);
                 _eventAggregator.GetEvent<UnifiedLoginSignOutEvent>().Subscribe(LogoutEventHandler, Prism.Events.ThreadOption.UIThread);
+                _eventAggregator.GetEvent<UnifiedLoginDeleteAccountSignOutEvent>().Unsubscribe(DeleteLogoutEventHandler);
                 _eventAggregator.GetEvent<UnifiedLoginDeleteAccountSignOutEvent>().Subscribe(DeleteLogoutEventHandler, Prism.Events.ThreadOption.UIThread);
             }
         }
