@@ -463,12 +463,13 @@ namespace IXVEVO.UnifiedLogin.ViewModels
                     }
                 }
                 Log.Info($"LoadNotificationSettingsFromRegistry, categoryCount: {NotificationSettingsList.Count}");
-                // With fewer than four valid saved entries the defaults are filled in, and those
-                // carry their own display text. Otherwise only the display text of the saved
-                // entries is filled.
-                if (NotificationSettingsList.Count < 4)
+                // With fewer valid saved entries than default categories the defaults are filled
+                // in, then the display text of all entries is filled. Otherwise only the display
+                // text of the saved entries is filled.
+                if (NotificationSettingsList.Count < (_store.IsFriendsToggleEnabled ? 5 : 4))
                 {
                     SetDefaultOptions();
+                    SetCategoryToDisplay();
                 }
                 else
                 {
