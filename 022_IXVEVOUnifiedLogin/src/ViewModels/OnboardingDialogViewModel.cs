@@ -58,7 +58,7 @@ namespace IXVEVO.UnifiedLogin.ViewModels
 
             OnboardingDesc = Properties.Resources.SpectateGamerHandleDescText;
             DateOfBirthLabel = Properties.Resources.ObardingDateOfBirthText;
-            GamerHandlerLabel = "Resources.Account_Title_GamerHandle";
+            GamerHandlerLabel = Properties.Resources.Account_Title_GamerHandle;
             RequiredText = Properties.Resources.Text_Required;
             OnboardingTitle = Properties.Resources.FriendsOnboardingTitle.ToUpper();
             AvatarLabel = Properties.Resources.AvatarChooseTitle + " " + Properties.Resources.Text_Optional;
@@ -290,8 +290,8 @@ namespace IXVEVO.UnifiedLogin.ViewModels
         /// <summary>
         /// Publishes the close event and then reports whether a date of birth was saved. True is
         /// sent only when a date of birth was part of the save, and false when only the gamer
-        /// handle was saved. With both fields visible, a saved gamer handle alone still reaches the
-        /// second branch and closes the dialog before the date of birth save reports back.
+        /// handle was saved. With both fields visible, the dialog waits until both saves have
+        /// reported back.
         /// </summary>
         private void HandleSavedData()
         {
@@ -302,7 +302,7 @@ namespace IXVEVO.UnifiedLogin.ViewModels
                     _eventAggregator.GetEvent<CloseOnboardingModalUnified>().Publish();
                     _eventAggregator.GetEvent<UnifiedOnboardingModalClosedWithSave>().Publish(true);
                 }
-                else if (GHSaved)
+                else if (GHSaved && DateOfBirthDropDownVisablity != Visibility.Visible)
                 { // GH has been saved
                     _eventAggregator.GetEvent<CloseOnboardingModalUnified>().Publish();
                     _eventAggregator.GetEvent<UnifiedOnboardingModalClosedWithSave>().Publish(false);
