@@ -112,6 +112,10 @@ namespace IXVEVO.UnifiedLogin.ViewModels
                     PrivacySettingTabsCollection.Add(new PrivacySettingTabs(Properties.Resources.PrivacySettings_Text, Visibility.Visible, PrivacySettingTabEnums.PrivacySettings));
                 }
             }
+            else
+            {
+                _selectedTab = PrivacySettingTabEnums.NotificationSettings;
+            }
             if (store.IsNotificationSettingsEnabled)
             {
                 // A blocked list containing "ALL" hides the notification tab completely. It starts
