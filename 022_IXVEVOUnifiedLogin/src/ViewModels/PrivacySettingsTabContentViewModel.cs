@@ -392,6 +392,15 @@ namespace IXVEVO.UnifiedLogin.ViewModels
 
         public void OnNavigatedTo(NavigationContext navigationContext)
         {
+            // The view unloads when the tab is left and this instance is reused, so the handlers
+            // and the open flag cleared on unload are restored here.
+            _eventAggregator.GetEvent<UpdateFriendsList>().Unsubscribe(UpdateBlockedListCommand);
+            _eventAggregator.GetEvent<UpdateFriendsList>().Subscribe(UpdateBlockedListCommand, ThreadOption.UIThread);
+            _eventAggregator.GetEvent<UpdatePrivacySettings>().Unsubscribe(UpdatePrivacySettingsCommand);
+            _eventAggregator.GetEvent<UpdatePrivacySettings>().Subscribe(UpdatePrivacySettingsCommand, ThreadOption.UIThread);
+            _eventAggregator.GetEvent<UpdateGameInformationPrivacySettings>().Unsubscribe(UpdateGameInformationPrivacySettingsCommand);
+            _eventAggregator.GetEvent<UpdateGameInformationPrivacySettings>().Subscribe(UpdateGameInformationPrivacySettingsCommand, ThreadOption.UIThread);
+            FriendsWidgetHelper.PrivacyScreenOpen = true;
             // The task is not awaited, so the tracking runs without blocking navigation.
             AnalyticsBridgeWrapper.SetCurrentViewAndTrackViewWrapper("/socialprivacy").ConfigureAwait(false); 
             bool privacyRefreshRequired = false;
