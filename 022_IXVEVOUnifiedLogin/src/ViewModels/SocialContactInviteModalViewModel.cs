@@ -222,7 +222,7 @@ namespace IXVEVO.UnifiedLogin.ViewModels
                 // errorData is read as a bracketed, comma-separated id list. For example "[a, b]"
                 // gives a and b. Only ids that were in this request count as failures, and a null
                 // anywhere in the chain gives null, which is treated as full success.
-                List<string> failedUserIds = error?.errorData?.Trim().TrimStart('[').TrimEnd(']').Split(new string[] { ",", ", " }, StringSplitOptions.RemoveEmptyEntries)?.Where(userIds.Contains)?.ToList();
+                List<string> failedUserIds = error?.errorData?.Trim().TrimStart('[').TrimEnd(']').Split(new string[] { ",", ", " }, StringSplitOptions.RemoveEmptyEntries)?.Select(id => id.Trim())?.Where(userIds.Contains)?.ToList();
                 if (failedUserIds?.Count > 0)
                 {
                     HeaderText = Properties.Resources.SomethingWentWrong_CAPS;
