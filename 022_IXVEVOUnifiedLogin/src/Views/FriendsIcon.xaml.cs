@@ -13,8 +13,9 @@ namespace IXVEVO.UnifiedLogin.Views
         public  FriendsIcon()
         {
             InitializeComponent();
-            // _vm is still null here, so this clears DataContext until a parent sets one.
-            this.DataContext = _vm;
+            // _vm is still null here, so DataContext is left to inherit from the parent.
+            if (_vm != null)
+                this.DataContext = _vm;
 
         }
         private void UserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
