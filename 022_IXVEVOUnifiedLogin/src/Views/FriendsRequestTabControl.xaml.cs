@@ -26,7 +26,8 @@ namespace IXVEVO.UnifiedLogin.Views
         {
             InitializeComponent();
 
-            DataContext = _vm;
+            if (_vm != null)
+                DataContext = _vm;
         }
 
         private void UserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
