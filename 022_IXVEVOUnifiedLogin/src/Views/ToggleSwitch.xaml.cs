@@ -168,16 +168,16 @@ namespace IXVEVO.UnifiedLogin.Views
 
         public string IsToggleTextHidden
         {
-            get => (string)GetValue(IsToggleTextHiddenProperty);
-            set => SetValue(IsToggleTextHiddenProperty, value);
+            get => ((bool)GetValue(IsToggleTextHiddenProperty)).ToString();
+            set => SetValue(IsToggleTextHiddenProperty, bool.Parse(value));
         }
 
         private static void IsToggleTextHiddenValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (d is ToggleSwitch toggleControl && e.NewValue is bool)
+            if (d is ToggleSwitch toggleControl && e.NewValue is bool hidden)
             {
-                toggleControl.OnText.Visibility = Visibility.Collapsed;
-                toggleControl.OffText.Visibility = Visibility.Collapsed;
+                toggleControl.OnText.Visibility = hidden ? Visibility.Collapsed : Visibility.Visible;
+                toggleControl.OffText.Visibility = hidden ? Visibility.Collapsed : Visibility.Visible;
             }
         }
 
