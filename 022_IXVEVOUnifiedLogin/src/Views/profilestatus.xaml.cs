@@ -23,9 +23,9 @@ namespace IXVEVO.UnifiedLogin.Views
             // The inner content is created in code and handed the current DataContext.
             ProfileStatusContent content = new ProfileStatusContent();
             StatusContent.Content = content;
-            // This copies DataContext once, when the constructor runs; a DataContext set later is
-            // not passed on by this line.
-            content.DataContext = DataContext;
+            // This binds DataContext to this control's, so a DataContext set later is passed on
+            // as well.
+            content.SetBinding(FrameworkElement.DataContextProperty, new System.Windows.Data.Binding(nameof(DataContext)) { Source = this });
         }
     }
 }
