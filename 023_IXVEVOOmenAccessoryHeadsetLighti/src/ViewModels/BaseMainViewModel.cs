@@ -294,8 +294,8 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
         /// </summary>
         public BaseMainViewModel(IAnalyticsService analyticsService)
         {
-            InitializeViewModel();
             _analyticsService = analyticsService;
+            InitializeViewModel();
             // The device change handler stays registered with the shared hook for as long as the
             // hook keeps it, independent of navigation.
             OmenHwndSourceHook.Instance.RegisterDeviceChangeEvent(DeviceChangeEventHandler);
@@ -342,9 +342,9 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
                 else
                 {
                     this.LogInfo($"AccessoryHeadSet [{_accModel.HeadseInfo.HeadsetType}] UnAttached");
-                    // Only a positive handle is released, and the GUI is then rebuilt from the
+                    // Only a non-negative handle is released, and the GUI is then rebuilt from the
                     // backup settings.
-                    if (_accModel.HeadseInfo.HIDIndex > 0)
+                    if (_accModel.HeadseInfo.HIDIndex >= 0)
                     {
                         await AccessoryHeadSetHelper.UnInitialize(_accModel.HeadseInfo.HIDIndex);
                         this.InitilizeDefaultGUI(false);
