@@ -49,9 +49,10 @@ namespace OmenFeedback.Converter
             var name = Path.GetFileName(value as string);
 
             //Then Clip if needed.
-            if (ShouldClipLength && MaxNameLength < name.Length)
+            if (ShouldClipLength && name != null && MaxNameLength < name.Length)
             {
                 var dotPos = name.LastIndexOf(FeedbackConstants.Dot);
+                if (dotPos < 0) dotPos = name.Length;
                 var ext = name.Length - dotPos;
                 // Keeps MaxNameLength - ext - 2 leading characters, where ext includes the dot.
                 // With 17, "holiday_video_final.mp4" (ext 4) becomes "holiday_vid" + ".." + ".mp4"
