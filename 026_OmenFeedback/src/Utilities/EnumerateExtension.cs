@@ -52,10 +52,11 @@ namespace OmenFeedback.Utilities
             if (actualEnumType == _enumType)
                 return enumValues;
 
-            // Slot 0 is left at the enum's zero value, not null. For A=0, B=1 the result is [A, A,
+            // Slot 0 is left null, as the empty choice. For A=0, B=1 the result is [null, A,
             // B].
-            Array tempArray = Array.CreateInstance(actualEnumType, enumValues.Length + 1);
-            enumValues.CopyTo(tempArray, 1);
+            Array tempArray = Array.CreateInstance(_enumType, enumValues.Length + 1);
+            for (int i = 0; i < enumValues.Length; i++)
+                tempArray.SetValue(enumValues.GetValue(i), i + 1);
             return tempArray;
         }
     }
