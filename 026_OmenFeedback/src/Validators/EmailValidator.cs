@@ -13,10 +13,10 @@ namespace OmenFeedback.Validators
     public class EmailValidator : ValidationRule
     {
         /// <summary>
-        /// Requires exactly one dot after the @, so a domain such as "mail.example.com" does not
-        /// match.
+        /// Requires at least one dot after the @, so a domain such as "mail.example.com" also
+        /// matches.
         /// </summary>
-        private readonly string EmailRegEx = @"^[A-Za-z0-9.$&'+=_-]{1,249}@[A-Za-z0-9-]{1,249}\.[A-Za-z0-9]{2,249}$";
+        private readonly string EmailRegEx = @"^[A-Za-z0-9.$&'+=_-]{1,249}@[A-Za-z0-9-]{1,249}(?:\.[A-Za-z0-9-]{1,249})*\.[A-Za-z0-9]{2,249}$";
         private readonly string TwoPeriodsRegEx = @".*\.\..*";
         private readonly string DomainStartsWithHyphenRegex = @"^.*@-.+\..*$";
         private readonly string DomainEndsWithHyphenRegex = @"^.*@.+-\..*$";
@@ -27,9 +27,9 @@ namespace OmenFeedback.Validators
             BindingExpression bindingExpression = value as BindingExpression;
             if (bindingExpression != null)
             {
-                // Reads the bound property from the source directly; a null value makes ToString
-                // throw.
-                inputEmail = bindingExpression.ResolvedSource.GetType().GetProperty(bindingExpression.ResolvedSourcePropertyName).GetValue(bindingExpression.ResolvedSource, null).ToString();
+                // Reads the bound property from the source directly; a null value is treated as
+                // an empty address.
+                inputEmail = bindingExpression.ResolvedSource.GetType().GetProperty(bindingExpression.ResolvedSourcePropertyName).GetValue(bindingExpression.ResolvedSource, null)?.ToString() ?? string.Empty;
             }
             else
             {
