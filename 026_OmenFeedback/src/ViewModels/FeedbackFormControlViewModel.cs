@@ -608,7 +608,7 @@ namespace OmenFeedback.ViewModels
         public string ClipFileName(FileInfo fileName)
         {
             string name = fileName.Name;
-            if (name.Length <= UPLOAD_FILENAME_LENTH_LIMIT)
+            if (name.Length <= UPLOAD_FILENAME_LENTH_LIMIT && !_clippedFileNameMapping.ContainsKey(name))
             {
                 _clippedFileNameMapping.Add(name, fileName);
                 return name;
@@ -618,7 +618,7 @@ namespace OmenFeedback.ViewModels
             // The suffix includes the dot, e.g. ".png" gives 4, so 13 leading characters are kept
             // before the double dot.
             int SuffixLength = name.Length - lastIndexOfDot; //eg .png
-            string subName = name.Substring(0, UPLOAD_FILENAME_LENTH_LIMIT - SuffixLength)
+            string subName = name.Substring(0, Math.Min(UPLOAD_FILENAME_LENTH_LIMIT - SuffixLength, lastIndexOfDot))
                              + FeedbackConstants.DoubleDot + name.Substring(lastIndexOfDot); // eg a(mz...)..png
             int exceptionLimit = 0;
             // On a clash the character before the double dot is replaced by a digit, or the digit
