@@ -154,7 +154,7 @@ namespace OmenFeedback.Views
         private void NameInputTextBox_Error(object sender, ValidationErrorEventArgs e)
         {  
             string errorMessage = e.Error.ErrorContent.ToString();
-            if (sender is UIElement element)
+            if (e.Action == ValidationErrorEventAction.Added && sender is UIElement element)
             {
                 // The error text is put in ItemStatus and announced, and focus moves to the field
                 // so the error is read in context.
