@@ -263,6 +263,8 @@ namespace IXVEVO.Omen.AccessoryHeadsetCoolingModule.ViewModels
                         _accessoryHeadsetCoolingControlModel.SaveCoolingLevelToRegistry(CoolingLevel);
                         _accessoryHeadsetCoolingControlModel.SaveCoolingStatusToRegistry(CoolingEnable);
                     }
+                    ChangeEnableStatus();
+                    CalculateBackgroundOpacity(CoolingLevel);
                     eventContent = HPACoolingHelper.HPACoolingActions.ResetClicked;
 
                     break;
@@ -437,6 +439,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetCoolingModule.ViewModels
             // Off from the dial also disables the feature. Any other mode enables it, so moving
             // the dial can switch cooling on.
             CoolingEnable = (mode == CoolingMode.Off) ? false : true;
+            ChangeEnableStatus();
 
             switch (mode)
             {
