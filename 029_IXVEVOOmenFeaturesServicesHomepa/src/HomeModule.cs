@@ -21,11 +21,11 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Module
             var homeControl = new HomeControl();
             regionManager.AddToRegion("FeatureRegion", homeControl);
 
-            // On Drax devices the same HomeControl instance is added to the compact region too, so
-            // both regions share one view object.
+            // On Drax devices a separate HomeControl instance is added to the compact region too, so
+            // each region hosts its own view object.
             if (DeviceModel.IsDrax)
             {
-                regionManager.AddToRegion("MiniFeatureRegion", homeControl);
+                regionManager.AddToRegion("MiniFeatureRegion", new HomeControl());
             }
 
             // The type name is used both for the loaded-modules list and the logged event text.
