@@ -35,9 +35,11 @@ namespace IXVEVO.Omen.Features.Services.Homepage.Module.Views
             // throws if that key is absent.
             XamlAnimatedGifHelper.SetAnimatedGifUrl(LoaderGIF, Application.Current.FindResource((object) "OCCLoaderGif").ToString());
 
+            _timer?.Stop();
             _timer = new DispatcherTimer();
             _timer.Interval = TimeSpan.FromMilliseconds(1000);
             _timer.Tick += Timer_Tick;
+            _timer.Start();
         }
         public void Timer_Tick(object sender, EventArgs e)
         {
