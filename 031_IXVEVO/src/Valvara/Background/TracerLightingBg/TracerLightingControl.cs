@@ -91,6 +91,7 @@ namespace IXVEVO.Omen.Background.TracerLightingBg
         /// </summary>
         public void ResetLighting()
         {
+            lock (resetLightingLock)
             using (var rootKey = Registry.CurrentUser.CreateSubKey(keyPath, true))
             using (var key = rootKey.CreateSubKey(keyRootKeyName, true))
             {
@@ -360,6 +361,7 @@ namespace IXVEVO.Omen.Background.TracerLightingBg
         }
 
         private LightStudioHelper _lightStudioHelper;
+        private readonly object resetLightingLock = new object();
 
 
         public void StopSystemVitalsThread()
@@ -439,8 +441,11 @@ namespace IXVEVO.Omen.Background.TracerLightingBg
             }
             else
             {
-                StopSystemVitalsThread();
-                StopAudioPulseThread();
+                lock (resetLightingLock)
+                {
+                    StopSystemVitalsThread();
+                    StopAudioPulseThread();
+                }
             }
 
         }
