@@ -599,10 +599,10 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
             else
             {
                 // If the device rejects the request and the saved status is off, the checkbox is
-                // set back on.
+                // set back off.
                 if (!Settings.Default.GearSwitchEnabledStatus)
                 {
-                    GearSwitchUiData.GearSwitchEnabled = true;
+                    GearSwitchUiData.GearSwitchEnabled = false;
                 }
             }
             // Blocks this thread for 3000 ms before the controls are enabled again, which gives
