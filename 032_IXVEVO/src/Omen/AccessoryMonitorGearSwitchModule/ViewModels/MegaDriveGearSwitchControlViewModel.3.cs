@@ -314,15 +314,22 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.ViewModels
             catch (Exception e)
             {
                 this.LogInfo($"{GetType().Name}, ReceivedGearSwitchEvent() Exception: {e.Message}");
-                json = JsonConvert.DeserializeObject<GearSwitchData_Simple>(eventData.JsonString);
-                var isConnected = JsonConvert.DeserializeObject<bool>(json.JsonInformation);
-                var connectStatus = new GearSwitchConnectStatus
+                try
                 {
-                    IsConnected = isConnected,
-                    IsVersionMatch = true
-                };
+                    json = JsonConvert.DeserializeObject<GearSwitchData_Simple>(eventData.JsonString);
+                    var isConnected = JsonConvert.DeserializeObject<bool>(json.JsonInformation);
+                    var connectStatus = new GearSwitchConnectStatus
+                    {
+                        IsConnected = isConnected,
+                        IsVersionMatch = true
+                    };
 
-                ConnectionStatusResponseHandler(connectStatus);
+                    ConnectionStatusResponseHandler(connectStatus);
+                }
+                catch (Exception ex)
+                {
+                    this.LogInfo($"{GetType().Name}, ReceivedGearSwitchEvent() Exception: {ex.Message}");
+                }
             }
         }
 
