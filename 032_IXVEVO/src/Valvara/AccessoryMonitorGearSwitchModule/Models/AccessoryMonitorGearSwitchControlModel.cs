@@ -266,34 +266,39 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
         /// </summary>
         public virtual async Task<bool?> GetOGSStatus(nint? handle = null)
         {
-            // The lock is released with a plain call rather than in a finally block, so an
-            // exception in between leaves it held.
+            // The lock is released in a finally block, so an exception in between does not
+            // leave it held.
             await _vcpLock.WaitAsync();
 
             var retry = RETRY_COUNT;
             bool? result;
-            do
+            try
             {
-                this.LogInfo($"GetOGSStatus(), retry = {retry}");
-
-                // The handle is resolved again on every try, so a display that reconnects during
-                // the retries is picked up.
-                result = MonitorVCPConfiguration.GetOGSStatus(await GetTargetDisplayHandle(handle));
-                if (!result.HasValue)
+                do
                 {
-                    // The wait runs only after a null result. A successful read returns with no
-                    // delay.
-                    await Task.Delay(RETRY_DELAY_TIME);
-                }
+                    this.LogInfo($"GetOGSStatus(), retry = {retry}");
 
-                if (result.HasValue)
-                {
-                    break;
-                }
+                    // The handle is resolved again on every try, so a display that reconnects during
+                    // the retries is picked up.
+                    result = MonitorVCPConfiguration.GetOGSStatus(await GetTargetDisplayHandle(handle));
+                    if (!result.HasValue)
+                    {
+                        // The wait runs only after a null result. A successful read returns with no
+                        // delay.
+                        await Task.Delay(RETRY_DELAY_TIME);
+                    }
 
-            } while (--retry > 0);
+                    if (result.HasValue)
+                    {
+                        break;
+                    }
 
-            _vcpLock.Release();
+                } while (--retry > 0);
+            }
+            finally
+            {
+                _vcpLock.Release();
+            }
 
             return result;
         }
@@ -304,14 +309,19 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
         {
             await _vcpLock.WaitAsync();
 
-            this.LogInfo($"SetOGSStatus(), status = {status}");
+            try
+            {
+                this.LogInfo($"SetOGSStatus(), status = {status}");
 
-            var targetHandle = await GetTargetDisplayHandle(handle);
-            // The lock is held for the whole set, including any delayTime wait inside it, so a
-            // long delay blocks every other VCP call.
-            await MonitorVCPConfiguration.SetOGSStatus(status, targetHandle, delayTime);
-
-            _vcpLock.Release();
+                var targetHandle = await GetTargetDisplayHandle(handle);
+                // The lock is held for the whole set, including any delayTime wait inside it, so a
+                // long delay blocks every other VCP call.
+                await MonitorVCPConfiguration.SetOGSStatus(status, targetHandle, delayTime);
+            }
+            finally
+            {
+                _vcpLock.Release();
+            }
         }
         /// <summary>
         /// To Get Viewing Mode Type
@@ -322,24 +332,29 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
 
             var retry = RETRY_COUNT;
             ViewingModeTypes? result;
-            do
+            try
             {
-                this.LogInfo($"GetViewingMode(), retry = {retry}");
-
-                result = MonitorVCPConfiguration.GetViewingMode(await GetTargetDisplayHandle(handle));
-                if (!result.HasValue)
+                do
                 {
-                    await Task.Delay(RETRY_DELAY_TIME);
-                }
+                    this.LogInfo($"GetViewingMode(), retry = {retry}");
 
-                if (result.HasValue)
-                {
-                    break;
-                }
+                    result = MonitorVCPConfiguration.GetViewingMode(await GetTargetDisplayHandle(handle));
+                    if (!result.HasValue)
+                    {
+                        await Task.Delay(RETRY_DELAY_TIME);
+                    }
 
-            } while (--retry > 0);
+                    if (result.HasValue)
+                    {
+                        break;
+                    }
 
-            _vcpLock.Release();
+                } while (--retry > 0);
+            }
+            finally
+            {
+                _vcpLock.Release();
+            }
 
             return result;
         }
@@ -352,24 +367,29 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
 
             var retry = RETRY_COUNT;
             InputSourceTypes? result;
-            do
+            try
             {
-                this.LogInfo($"GetCurrentInput(), retry = {retry}");
-
-                result = MonitorVCPConfiguration.GetCurrentInput(await GetTargetDisplayHandle(handle));
-                if (!result.HasValue)
+                do
                 {
-                    await Task.Delay(RETRY_DELAY_TIME);
-                }
+                    this.LogInfo($"GetCurrentInput(), retry = {retry}");
 
-                if (result.HasValue)
-                {
-                    break;
-                }
+                    result = MonitorVCPConfiguration.GetCurrentInput(await GetTargetDisplayHandle(handle));
+                    if (!result.HasValue)
+                    {
+                        await Task.Delay(RETRY_DELAY_TIME);
+                    }
 
-            } while (--retry > 0);
+                    if (result.HasValue)
+                    {
+                        break;
+                    }
 
-            _vcpLock.Release();
+                } while (--retry > 0);
+            }
+            finally
+            {
+                _vcpLock.Release();
+            }
 
             return result;
         }
@@ -384,26 +404,31 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
             var retry = RETRY_COUNT;
             InputSourceTypes? result;
             nint? targetHandle;
-            do
+            try
             {
-                this.LogInfo($"GetViewingModeInput(), retry = {retry}");
-
-                targetHandle = await GetTargetDisplayHandle(handle);
-                // isPrimaryLeft chooses which side of the split view to read the input from.
-                result = MonitorVCPConfiguration.GetViewingModeInput(isPrimaryLeft, targetHandle);
-                if (!result.HasValue)
+                do
                 {
-                    await Task.Delay(RETRY_DELAY_TIME);
-                }
+                    this.LogInfo($"GetViewingModeInput(), retry = {retry}");
 
-                if (result.HasValue)
-                {
-                    break;
-                }
+                    targetHandle = await GetTargetDisplayHandle(handle);
+                    // isPrimaryLeft chooses which side of the split view to read the input from.
+                    result = MonitorVCPConfiguration.GetViewingModeInput(isPrimaryLeft, targetHandle);
+                    if (!result.HasValue)
+                    {
+                        await Task.Delay(RETRY_DELAY_TIME);
+                    }
 
-            } while (--retry > 0);
+                    if (result.HasValue)
+                    {
+                        break;
+                    }
 
-            _vcpLock.Release();
+                } while (--retry > 0);
+            }
+            finally
+            {
+                _vcpLock.Release();
+            }
 
             return result;
         }
@@ -418,25 +443,30 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
             var retry = RETRY_COUNT;
             RenameInputTypes? result;
             nint? targetHandle;
-            do
+            try
             {
-                this.LogInfo($"GetRenameInputType(), retry = {retry}");
-
-                targetHandle = await GetTargetDisplayHandle(handle);
-                result = MonitorVCPConfiguration.GetRenameInputType(targetType, targetHandle);
-                if (!result.HasValue)
+                do
                 {
-                    await Task.Delay(RETRY_DELAY_TIME);
-                }
+                    this.LogInfo($"GetRenameInputType(), retry = {retry}");
 
-                if (result.HasValue)
-                {
-                    break;
-                }
+                    targetHandle = await GetTargetDisplayHandle(handle);
+                    result = MonitorVCPConfiguration.GetRenameInputType(targetType, targetHandle);
+                    if (!result.HasValue)
+                    {
+                        await Task.Delay(RETRY_DELAY_TIME);
+                    }
 
-            } while (--retry > 0);
+                    if (result.HasValue)
+                    {
+                        break;
+                    }
 
-            _vcpLock.Release();
+                } while (--retry > 0);
+            }
+            finally
+            {
+                _vcpLock.Release();
+            }
 
             return result;
         }
@@ -450,24 +480,29 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
 
             var retry = RETRY_COUNT;
             int? result;
-            do
+            try
             {
-                this.LogInfo($"GetPIPSize(), retry = {retry}");
-
-                result = MonitorVCPConfiguration.GetPIPSize(await GetTargetDisplayHandle(handle));
-                if (!result.HasValue)
+                do
                 {
-                    await Task.Delay(RETRY_DELAY_TIME);
-                }
+                    this.LogInfo($"GetPIPSize(), retry = {retry}");
 
-                if (result.HasValue)
-                {
-                    break;
-                }
+                    result = MonitorVCPConfiguration.GetPIPSize(await GetTargetDisplayHandle(handle));
+                    if (!result.HasValue)
+                    {
+                        await Task.Delay(RETRY_DELAY_TIME);
+                    }
 
-            } while (--retry > 0);
+                    if (result.HasValue)
+                    {
+                        break;
+                    }
 
-            _vcpLock.Release();
+                } while (--retry > 0);
+            }
+            finally
+            {
+                _vcpLock.Release();
+            }
 
             return result;
         }
@@ -479,11 +514,16 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
         {
             await _vcpLock.WaitAsync();
 
-            var targetHandle = await GetTargetDisplayHandle(handle);
-            // There is no retry and no result check. A failed set is silent here.
-            await MonitorVCPConfiguration.SetViewingMode(type, targetHandle, delayTime);
-
-            _vcpLock.Release();
+            try
+            {
+                var targetHandle = await GetTargetDisplayHandle(handle);
+                // There is no retry and no result check. A failed set is silent here.
+                await MonitorVCPConfiguration.SetViewingMode(type, targetHandle, delayTime);
+            }
+            finally
+            {
+                _vcpLock.Release();
+            }
         }
 
         /// <summary>
@@ -493,10 +533,15 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
         {
             await _vcpLock.WaitAsync();
 
-            var targetHandle = await GetTargetDisplayHandle(handle);
-            await MonitorVCPConfiguration.SetSwapInput(type, targetHandle, delayTime);
-
-            _vcpLock.Release();
+            try
+            {
+                var targetHandle = await GetTargetDisplayHandle(handle);
+                await MonitorVCPConfiguration.SetSwapInput(type, targetHandle, delayTime);
+            }
+            finally
+            {
+                _vcpLock.Release();
+            }
         }
 
         /// <summary>
@@ -506,10 +551,15 @@ namespace IXVEVO.Omen.AccessoryMonitorGearSwitchModule.Models
         {
             await _vcpLock.WaitAsync();
 
-            var targetHandle = await GetTargetDisplayHandle(handle);
-            await MonitorVCPConfiguration.SetPIPSize(size, targetHandle, delayTime);
-
-            _vcpLock.Release();
+            try
+            {
+                var targetHandle = await GetTargetDisplayHandle(handle);
+                await MonitorVCPConfiguration.SetPIPSize(size, targetHandle, delayTime);
+            }
+            finally
+            {
+                _vcpLock.Release();
+            }
         }
 
         #endregion
