@@ -316,18 +316,18 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Module.Utilities
                 if (string.IsNullOrWhiteSpace(notification.AdditionalProps))
                 {
                     OMENEventSource.Log.Info("notification content : " + notification.Content + ".");
-                    Dictionary<string, object> data = JsonConvert.DeserializeObject<Dictionary<string, object>>(notification.Content);
+                    Dictionary<string, object> data = string.IsNullOrWhiteSpace(notification.Content) ? null : JsonConvert.DeserializeObject<Dictionary<string, object>>(notification.Content);
                     // A nested JSON object converts back to its JSON text here and is then parsed
                     // a second time below.
-                    String additionalProps = data.ContainsKey("AdditionalProps") ? Convert.ToString(data["AdditionalProps"]) : null;
+                    String additionalProps = data != null && data.ContainsKey("AdditionalProps") ? Convert.ToString(data["AdditionalProps"]) : null;
                     OMENEventSource.Log.Info("notification additional prop in content : " + additionalProps + ".");
-                    additionalPropDictionary = JsonConvert.DeserializeObject<Dictionary<string, object>>(additionalProps);
+                    additionalPropDictionary = additionalProps == null ? null : JsonConvert.DeserializeObject<Dictionary<string, object>>(additionalProps);
                 }
                 else
                 {
                     additionalPropDictionary = JsonConvert.DeserializeObject<Dictionary<string, object>>(notification.AdditionalProps);
                 }
-                if (!additionalPropDictionary.ContainsKey("id"))
+                if (additionalPropDictionary == null || !additionalPropDictionary.ContainsKey("id"))
                 {
                     return null;
                 }
