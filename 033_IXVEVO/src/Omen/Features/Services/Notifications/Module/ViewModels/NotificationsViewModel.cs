@@ -483,8 +483,13 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Module.ViewModels
             // isCategoryAvailable set to false.
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
+                MyNotifications.Clear();
                 foreach (Notification localNotification in localNotifications)
                 {
+                    if (!IsNotificationEligibleToShow(localNotification.Category))
+                    {
+                        continue;
+                    }
                     NotificationModel notification = localNotification.CreateNotificationModelObject();
 
                     this.LogInfo($"{nameof(InformNotificationDetailsToUser)}: Updated Notification Category: {notification.Category} Title {notification.Title} Message: {notification.Message} AvatarImage: {notification.NotificationDisplayPicture}");
@@ -583,6 +588,11 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Module.ViewModels
                 new ActionMenu(){MenuType = ActionMenuType.Delete, MenuName = Resources.Delete, IsVisible = true},
             };
             SetIconForActionMenuCollection(actionMenuCollection);
+            OmenNotificationSettings storedSettings = isCategoryAvailable ? NotificationsSettingsRepository.GetNotificationSettings(notificationCategory) : null;
+            if (storedSettings != null)
+            {
+                actionMenuCollection[0].IsEnabled = storedSettings.EnableNotification == true;
+            }
 
             return actionMenuCollection;
         }
@@ -707,8 +717,12 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Module.ViewModels
                 {
                     omenNotificationSettings.Category = notification.Category;
                     omenNotificationSettings.EnableNotification = notification.ActionMenuCollection[0].IsEnabled;
-                    // The alert style comes from the stored settings of the toggled category.
-                    omenNotificationSettings.AlertStyle = localOmenNotificationSettings.AlertStyle;
+                    // The alert style comes from the stored settings of the notification's own category.
+                    OmenNotificationSettings storedSettings = NotificationsSettingsRepository.GetNotificationSettings(notification.Category);
+                    if (storedSettings != null)
+                    {
+                        omenNotificationSettings.AlertStyle = storedSettings.AlertStyle;
+                    }
                     if (OmenNotificationSettingsList.FirstOrDefault(x => x.Category == notification.Category) == null)
                     {
                         OmenNotificationSettingsList.Add(omenNotificationSettings);
