@@ -414,7 +414,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Models {
         public string Library {
             // The display name comes from GameNode.Launcher on every read; assigned values are
             // overwritten.
-            get => _library = ConvertLibraryName(GameNode.Launcher.ToString());
+            get => _library = ConvertLibraryName(GameNode.Launcher.ToString().ToLowerInvariant());
             set => SetProperty(ref _library, value);
         }
 
@@ -792,7 +792,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Models {
         }
 
         /// <summary>
-        /// This is a case-sensitive lookup on the launcher enum's text against the lower-case keys.
+        /// This is a case-sensitive lookup on the lower-cased launcher enum text against the lower-case keys.
         /// A name without an entry becomes an empty string, which hides the library icon.
         /// </summary>
         private string ConvertLibraryName(string library) {
