@@ -209,6 +209,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Utilities
             if (isGameLaunchSuccessful)
             {
                 _appsDataRepository.UpdateLastUsedTime(game.GameNode.ID, DateTimeUtil.GetCurrentSecondSinceEpochUtc());
+                GameBoostHandler(game.GameNode, isBoostAllEnabled);
             }
 
             // GAME_LAUNCHED is sent to the foreground whether or not the launch succeeded.
