@@ -450,9 +450,12 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
                     }
 
                     // Reached only when screenshots or videos exist; if only videos exist,
-                    // Screenshots may be null here and Select would throw.
-                    var gameScreenshotUrl = SelectedGameTile.GameData.Screenshots.Select(y => GamesApiConfig.GameAssetUrl(y));
-                    screenshots.AddRange(gameScreenshotUrl);
+                    // Screenshots may be null here, so it is checked before use.
+                    if (SelectedGameTile.GameData.Screenshots != null)
+                    {
+                        var gameScreenshotUrl = SelectedGameTile.GameData.Screenshots.Select(y => GamesApiConfig.GameAssetUrl(y));
+                        screenshots.AddRange(gameScreenshotUrl);
+                    }
                 }
                 else // Offline
                 {
