@@ -1410,7 +1410,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
             DispatcherService.Invoke(() =>
             {
                 if (GameDetailsPopUpVisibility == Visibility.Visible &&
-                    MyGameList.First(x => x.GameNode.FriendlyName == SelectedGameTitle).GameNode.IsUninstalled)
+                    MyGameList.FirstOrDefault(x => x.GameNode.FriendlyName == SelectedGameTitle)?.GameNode.IsUninstalled == true)
                 {
                     CloseGameDetailsPopUpExecute();
                 }
