@@ -76,9 +76,10 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
             }
             else if (MyGamesWidget.ShouldRefreshGameList(message))
             {
-                // The fetched list replaces the widget's contents but is not stored in
-                // _localGameList, so a later sort message re-sorts the older cached list.
-                MyGamesWidget.SetAndSortGameList(_gamesBGAdapter.GetLocalGamesList());
+                // The fetched list replaces the widget's contents and is stored in
+                // _localGameList, so a later sort message re-sorts the refreshed list.
+                _localGameList = _gamesBGAdapter.GetLocalGamesList();
+                MyGamesWidget.SetAndSortGameList(_localGameList);
             }
         }
 
