@@ -72,9 +72,10 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels.Widgets
             }
             else if (MyGamesWidget.ShouldRefreshGameList(message))
             {
-                // The fetched list is not stored in _favoriteList, so a later sort message
-                // re-sorts the older cached list.
-                MyGamesWidget.SetAndSortGameList(_gamesBGAdapter.GetFavoriteList(false));
+                // The fetched list is stored in _favoriteList, so a later sort message
+                // re-sorts the current list.
+                _favoriteList = _gamesBGAdapter.GetFavoriteList(false);
+                MyGamesWidget.SetAndSortGameList(_favoriteList);
             }
         }
 
