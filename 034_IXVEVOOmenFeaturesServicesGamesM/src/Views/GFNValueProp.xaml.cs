@@ -131,7 +131,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Views
                 {
                     e.Handled = true;
                     // Other links are decoded and used as a format string with the promo OTP
-                    // filled into {0}; a stray brace makes string.Format throw.
+                    // filled into {0}; a link whose braces are no valid format is opened as decoded.
                     string url = HttpUtility.UrlDecode(e.Uri);
 
                     if (e.Uri == GFN_ACCOUNT_SETUP_URL)
@@ -141,7 +141,13 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Views
                     }
                     else
                     {
-                        url = string.Format(url, _commonStore.GeForceNowPromoOTP);
+                        try
+                        {
+                            url = string.Format(url, _commonStore.GeForceNowPromoOTP);
+                        }
+                        catch (FormatException)
+                        {
+                        }
                         GameLauncherAnalytics.TrackValuePropLinkClickedEvent(GameLauncherStatics.GFNPromoLinkClicked);
                     }
 
