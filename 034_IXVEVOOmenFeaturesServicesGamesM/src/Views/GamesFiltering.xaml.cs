@@ -62,11 +62,13 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Views
         }
 
         /// <summary>
-        /// Right-click restores the offsets recorded on first Init. It relies on _parent already
-        /// being set by an earlier left press.
+        /// Right-click restores the offsets recorded on first Init. It calls Init first, so _parent
+        /// is set even without an earlier left press.
         /// </summary>
         private void GripPanel_MouseRightButtonDown(object sender, Input.MouseButtonEventArgs e)
         {
+            Init();
+
             _endingHorizontalOffset = _parent.HorizontalOffset = _startingHorizontalOffset;
             _endingVerticalOffset = _parent.VerticalOffset = _startingVerticalOffset;
             e.Handled = true;
