@@ -70,7 +70,7 @@ namespace IXVEVO.Omen.SharedSettings.Services
                 }
                 HttpResponseMessage httpResponse = client.GetAsync(new Uri(requestBuilder.Endpoint)).AsTask(cts.Token).GetAwaiter().GetResult();
                 if (httpResponse.StatusCode == HttpStatusCode.Ok)
-                    response = JsonConvert.DeserializeObject<T>(httpResponse.Content.ReadAsStringAsync().GetResults());
+                    response = JsonConvert.DeserializeObject<T>(httpResponse.Content.ReadAsStringAsync().AsTask().GetAwaiter().GetResult());
             }
             catch
             {
