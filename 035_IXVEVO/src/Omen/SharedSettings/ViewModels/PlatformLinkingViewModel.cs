@@ -402,7 +402,7 @@ namespace IXVEVO.Omen.SharedSettings.ViewModels
 			var item = Platforms.FirstOrDefault(x => x.Title.Equals(CurrentItem.Title, StringComparison.OrdinalIgnoreCase));
 			if (item != null)
 			{
-				item.Status = success ? LinkStatus.Unlinked : LinkStatus.UnlinkError;
+				item.Status = success ? LinkStatus.Unlink : LinkStatus.UnlinkError;
 				PlatformIconButtonVisibility(item);
 			}
 			RaisePropertyChanged("Platforms");
