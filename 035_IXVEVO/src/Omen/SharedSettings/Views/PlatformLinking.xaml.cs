@@ -60,9 +60,9 @@ namespace IXVEVO.Omen.SharedSettings.Views
             _vm.FetchingVisibility = Visibility.Collapsed;
             _vm.PlatformlistVisibility = Visibility.Collapsed;
             Log.Info($"PlatformLinking Code Behind PlatformLinking_Unloaded deleting cookies");
-            // Clearing cookies drops any platform session from this visit; this throws if
+            // Clearing cookies drops any platform session from this visit; it is skipped if
             // CoreWebView2 has not finished initializing.
-            this.webView.CoreWebView2.CookieManager.DeleteAllCookies();
+            this.webView.CoreWebView2?.CookieManager.DeleteAllCookies();
             if (!string.IsNullOrEmpty(_vm.FirstUrl))
             {
                 // Navigating back to the first page means a re-opened tab does not resume mid
