@@ -60,8 +60,8 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
         private double LightSpeed { get; set; }
         private bool isLighting;
         /// <summary>
-        /// These are static, so every zone shares one GPU snapshot and one CPU snapshot. Each stays
-        /// null until a message of its type arrives.
+        /// These are static, so every zone shares one GPU snapshot and one CPU snapshot. Each holds
+        /// zero readings until a message of its type arrives.
         /// </summary>
         private static PerformanceMonitorData_Simple _gpu_Perf_Data = new PerformanceMonitorData_Simple();
         private static PerformanceMonitorData_Simple _cpu_Perf_Data = new PerformanceMonitorData_Simple();
@@ -316,11 +316,13 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
             SystemVitalInfo.MenuData = info;
             SystemVitalInfo.MenuName = SystemVitalsTextTable[SystemVitalsData.Mode] + ":";
 
+            var colors = ThisEffectColors;
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
-                // percent is captured now, but ThisEffectColors is read when the dispatcher runs
-                // the action.
-                ImageMenuItem[0].MenuPolygonBrush = ThisEffectColors[percent];
+                // percent and the colour list are captured now. The action does nothing if the
+                // zone's colour list has changed by the time the dispatcher runs it.
+                if (colors != ThisEffectColors) { return; }
+                ImageMenuItem[0].MenuPolygonBrush = colors[percent];
             }));
         }
 
@@ -412,9 +414,9 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
             // Medium takes 5 × 2.5 = 12.5 s.
             AnimationShuffle = new ColorAnimation(now, next, TimeSpan.FromSeconds(LightSpeed));
             AnimationShuffle.Completed += ShuffleComplete;
-            // Each animation sets both From and To, so the newest composed layer determines the
-            // colour shown.
-            ImageMenuItem[0].MenuPolygonBrush.BeginAnimation(SolidColorBrush.ColorProperty, AnimationShuffle, HandoffBehavior.Compose);
+            // Each animation sets both From and To, so replacing the previous one keeps the
+            // colour shown continuous.
+            ImageMenuItem[0].MenuPolygonBrush.BeginAnimation(SolidColorBrush.ColorProperty, AnimationShuffle, HandoffBehavior.SnapshotAndReplace);
 
         }
 
