@@ -193,7 +193,7 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
             // takes it.
             base.OnBrightValueChanged(obj);
             selectedZoneItem.MenuBackgroundBrush = BrightThumbColor;
-            CurrentData.Brushs[0] = HueThumbColor;
+            CurrentData.Brushs[0] = BrightThumbColor;
 
             ChassisLightingEvents<ZoneData>.Instance.Publish(CurrentData);
             ShowApplyBtn();
