@@ -365,9 +365,8 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
         public virtual async Task SetFPSCounterLocation(FPSCounterLocation location, IntPtr? handle = null)
         {
             // Location enum values are taken as 1-based; temp is the zero-based index, and the
-            // code adds temp/2 and temp%2 onto 0x200. Example: location 1 gives 0x200, 2 gives
-            // 0x201, 3 gives 0x202, 4 gives 0x203 (1+1), 5 gives 0x202 (2+0), so distinct
-            // locations can share a code.
+            // code adds temp/2 and temp%2 onto 0x200. Example: TopLeft (1) gives 0x200, TopRight (3)
+            // 0x201, BottomLeft (4) 0x202, BottomRight (6) 0x203, the codes GetFPSCounterLocation reads.
             var temp = ((int)location - 1);
             uint i = (uint)temp / 2;
             uint j = (uint)temp % 2;
@@ -498,9 +497,9 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
 
         public virtual async Task SetTimerMinute(int minute, IntPtr? handle = null)
         {
-            // No handle is passed here, so the minute write goes to the default display even when
-            // a handle was given.
-            await SetVCPValueAsync(0xF4, GetTimerSubCode(minute));
+            // The minute write goes to the given display, or the default display when no handle
+            // is given.
+            await SetVCPValueAsync(0xF4, GetTimerSubCode(minute), handle);
 
         }
 
@@ -523,7 +522,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
                     break;
                 case TimerAction.SetMinutes_Preset:
                 case TimerAction.SetMinutes_Custom:
-                    await SetTimerMinute(minutes);
+                    await SetTimerMinute(minutes, handle);
                     break;
             }
 
@@ -553,7 +552,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
             {
                 if (_displayProduct == DisplayProductEnum.Perseus2)
                 {
-                    await SetTimerStatus(OnOffSwitch.On);
+                    await SetTimerStatus(OnOffSwitch.On, handle);
                 }
                 else
                 {
