@@ -203,8 +203,9 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             {
                 base.DeviceChanged(obj);
                 await SetFeatureStatus();
-                // A handler is added on every device change and is never removed here, so repeated
-                // device changes attach the same handler more than once.
+                // The handler is removed before it is added, so repeated device changes leave a
+                // single subscription.
+                _model.PropertyChanged -= new PropertyChangedEventHandler(_model_PropertyChanged);
                 _model.PropertyChanged += new PropertyChangedEventHandler(_model_PropertyChanged);
                 // If the settings already loaded, the loading overlay is hidden and the loaded
                 // data is shown. Otherwise the keyboard data is shown first, and saved parameters
@@ -226,7 +227,14 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
                         // device supports profiles; the saved-parameter fetch runs either way.
                         if(_model.IsActive && _model.ProfileSupport)
                         LoadingEnabled = true;
-                        await _model.GetSavedParametersTask();
+                        try
+                        {
+                            await _model.GetSavedParametersTask();
+                        }
+                        catch (Exception ex)
+                        {
+                            this.LogError(ex.ToString());
+                        }
                     }));
                 }
             }
