@@ -314,9 +314,9 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
         public virtual async Task<bool> GetMPRTDisabled(nint? handle = null)
         {
             // Writing 0x8000 (0x0080 << 8) first seems to prime a read-back. The read that follows
-            // always targets the default display, whatever handle was passed in.
+            // targets the same display as the write.
             await SetVCPValueAsync(0xE9, 0x0080 << 8, handle);
-            var value = await GetVCPValueAsync(0xE9, null);
+            var value = await GetVCPValueAsync(0xE9, handle);
             if ((value is uint uintValue) && uintValue == 2) {
                 return true;
             }
@@ -327,7 +327,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
         {
             // This uses the same write-then-read sequence as GetMPRTDisabled, on code 0xEC.
             await SetVCPValueAsync(0xEC, 0x0080 << 8, handle);
-            return await GetVCPValueAsync(0xEC, null) as uint?;
+            return await GetVCPValueAsync(0xEC, handle) as uint?;
         }
 
         public async Task<PictureModes> GetColorPreset(bool isProfile)
