@@ -209,27 +209,28 @@ public class ChassisLightingControl
     public static void SetColorLoop(List<byte[]> InColorDataList, int duration)
     {
         StopColorLoop();
-        colorLoopThread = new Thread(async o =>
+        manualResetEvent = new ManualResetEvent(false);
+        ManualResetEvent stopEvent = manualResetEvent;
+        colorLoopThread = new Thread(o =>
         {
             int iPhase = 0;
             bool loop = true;
-            // The event is reset inside the thread, so a Set issued before the thread runs is
-            // cleared.
-            manualResetEvent.Reset();
+            // Each cycle waits on its own event, created before the thread starts, so a Set
+            // issued before the thread runs is kept.
             while (loop)
             {
                 try
                 {
                     byte[] data = InColorDataList[iPhase];
                     // A nonzero firmware result ends the cycle.
-                    if (await _hsaClient.BiosWmiCmd_SetColor(data) != 0)
+                    if (_hsaClient.BiosWmiCmd_SetColor(data).GetAwaiter().GetResult() != 0)
                     {
                         break;
                     }
 
                     // Waits one duration between phases; a Set ends the wait early and stops the
                     // loop.
-                    loop = !manualResetEvent.WaitOne(TimeSpan.FromSeconds(duration));
+                    loop = !stopEvent.WaitOne(TimeSpan.FromSeconds(duration));
                     iPhase++;
                     if (iPhase >= InColorDataList.Count)
                     {
@@ -254,8 +255,6 @@ public class ChassisLightingControl
         // Safe to call repeatedly; it does nothing when no thread exists.
         if (colorLoopThread == null) return;
         manualResetEvent.Set();
-        // Abort is needed because an awaiting thread may not be inside WaitOne when Set is called.
-        colorLoopThread.Abort();
         colorLoopThread = null;
     }
 
