@@ -186,12 +186,14 @@ namespace IXVEVO.Omen.Background.PerseusLighting
 
             StopColorLoop();
 
+            var stopEvent = new ManualResetEvent(false);
+            manualResetEvent = stopEvent;
+
             colorLoopThread = new System.Threading.Thread(async (o) =>
             {
                 int index = 0;
                 bool isLoop = true;
-                // The event is reset inside the new thread, after StopColorLoop has set it.
-                manualResetEvent.Reset();
+                // Each loop waits on its own event, created unset before the thread starts.
                 while (isLoop)
                 {
                     try
@@ -209,7 +211,7 @@ namespace IXVEVO.Omen.Background.PerseusLighting
 
                         // WaitOne returns true when StopColorLoop sets the event, which ends the
                         // loop early. A duration of 0 cycles with no pause.
-                        isLoop = !manualResetEvent.WaitOne(TimeSpan.FromSeconds(duration));
+                        isLoop = !stopEvent.WaitOne(TimeSpan.FromSeconds(duration));
                         index++;
                         if (index >= colorDataList.Count)
                         {
@@ -232,9 +234,6 @@ namespace IXVEVO.Omen.Background.PerseusLighting
             if (colorLoopThread == null)
                 return;
             manualResetEvent.Set();
-            // After the event is set, the thread is also aborted, and the field is cleared so the
-            // next call sees no loop running.
-            colorLoopThread.Abort();
             colorLoopThread = null;
         }
     }
