@@ -51,9 +51,9 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.LiteDB
         {
             try
             {
-                // The connection string here carries the result of byte[].ToString(), not the
-                // bytes themselves.
-                using (var db = new LiteDatabase(_liteDbBuilder.WithPassword(new byte[1].ToString()).BuildConnection()))
+                // The connection string here carries no password, so an unprotected file opens
+                // and is rebuilt with newPwd.
+                using (var db = new LiteDatabase(_liteDbBuilder.WithPassword(null).BuildConnection()))
                 {
                     var options = new global::LiteDB.Engine.RebuildOptions();
                     options.Password = newPwd;
