@@ -555,13 +555,14 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.Repository
                             var x = "tableName:" + tableName + ", InsertValue failed " + exc.Message;
                             transaction.Rollback();
                             this.LogError(x);
+                            return false;
                         }
                     }
                 }
 
             }
 
-            // Always true, even when the insert failed.
+            // Reached only when the insert succeeded.
             return true;
 
         }
