@@ -18,12 +18,13 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.Repository
     {
         private const string IN_MEMORY_DB = ":memory:";
         /// <summary>
-        /// Static, so once set it stays set for the process: after the shared connection is
-        /// disposed once, later Dispose(true) calls do nothing.
+        /// Static; set when the shared connection is disposed and cleared when Init opens a new
+        /// shared connection.
         /// </summary>
         private static bool _disposed = false;
         private static object _connectionLock = new object();
         private SQLiteConnectionStringBuilder _connectionStringBuilder;
+        private bool _holdsConnection;
         private const int MAX_OPEN_ATTEMPTS = 3;
 
         private static SQLiteConnection Connection
@@ -97,14 +98,17 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.Repository
                 {
                     if (null == Connection)
                     {
-                        Connection = new SQLiteConnection(_connectionStringBuilder.ConnectionString);
-                        Connection.Open();
+                        var connection = new SQLiteConnection(_connectionStringBuilder.ConnectionString);
+                        connection.Open();
+                        Connection = connection;
+                        _disposed = false;
                     }
                 }
 
                 // Incremented outside the lock, so two instances initialising at once can lose a
                 // count.
                 ConnectionCount += 1;
+                _holdsConnection = true;
                 return true;
             }
             catch (Exception ex)
@@ -539,8 +543,7 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.Repository
         /// <returns>true/false for insert</returns>
         public bool InsertValue(string tableName, Dictionary<string, object> properties)
         {
-            // Returns true even after an error and rollback, so the result cannot show that the
-            // insert failed.
+            // Returns false after an error and rollback.
             lock (_connectionLock)
             {
                 using (var command = new SQLiteCommand())
@@ -568,7 +571,7 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.Repository
                     }
                 }
 
-                return true;
+                return false;
             }
         }
 
@@ -831,9 +834,10 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.Repository
 
                     command.CommandText = query.ToString();
 
-                    // DROP TABLE reports zero changed rows, so this usually returns false even
-                    // when the table is dropped.
-                    return command.ExecuteNonQuery() > 0;
+                    // DROP TABLE reports zero changed rows, so success is reported once the
+                    // statement runs without error.
+                    command.ExecuteNonQuery();
+                    return true;
                 }
             }
         }
@@ -845,9 +849,10 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.Repository
         {
             lock (_connectionLock)
             {
-                // Decrements even when Init never succeeded, so the count can reach zero, or drop
-                // below it, while other instances still hold the connection.
-                if (0 == --ConnectionCount)
+                // Decrements only when this instance holds a share taken by a successful Init.
+                var holds = _holdsConnection;
+                _holdsConnection = false;
+                if (holds && 0 == --ConnectionCount)
                 {
                     try
                     {
@@ -880,7 +885,8 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.Repository
 
         /// <summary>
         /// Each attempt first releases this instance's share and then opens again writable. If
-        /// other instances still hold a count, the old connection is kept and reused.
+        /// other instances still hold a count, the old connection is kept and reused unless it is
+        /// closed or broken.
         /// </summary>
         private bool RetryDBConnection()
         {
@@ -889,6 +895,11 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.Repository
             for (int attemp = 0; attemp < MAX_OPEN_ATTEMPTS; attemp++)
             {
                 Dispose();
+                if (Connection != null && !IsValidConnection())
+                {
+                    Connection.Dispose();
+                    Connection = null;
+                }
                 if (Init(false))
                 {
                     this.LogInfo("Connection Initalized successfully");
