@@ -99,17 +99,30 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.Repository.Extensions
 
 
         /// <summary>
-        /// Shares the WhereClauses list with the source instead of copying it. Quotes inside the
+        /// Shares the WhereClauses list with the source instead of copying it, except that an OR chain
+        /// is grouped into one clause. Quotes inside the
         /// value are doubled, so O'Brien becomes 'O''Brien'. A null value gives name=''.
         /// </summary>
         public static RepositorySet<TRepo> Set<TRepo, TArg>(this RepositoryWhere<TRepo> source, string propertyName, TArg propertyValue) where TRepo : IEntry, new()
         {
-            return new RepositorySet<TRepo>()
-            {
-                Repository = source.Repository,
-                WhereClauses = source.WhereClauses,
-                SetClauses = { string.Format("{0}='{1}'", propertyName, propertyValue?.ToString().Replace("'", "''")) }
-            };
+            var repoSet = NewSet(source);
+            repoSet.SetClauses.Add(string.Format("{0}='{1}'", propertyName, propertyValue?.ToString().Replace("'", "''")));
+            return repoSet;
+        }
+
+        private static RepositorySet<TRepo> NewSet<TRepo>(RepositoryWhere<TRepo> source) where TRepo : IEntry, new()
+        {
+            var repoSet = new RepositorySet<TRepo>();
+            repoSet.Repository = source.Repository;
+            if (source is RepositoryOrWhere<TRepo>)
+                repoSet.WhereClauses.Add("(" + string.Join(" OR ", source.WhereClauses.ToArray()) + ")");
+            else
+                repoSet.WhereClauses = source.WhereClauses;
+            var priorSet = source as RepositorySet<TRepo>;
+            if (priorSet != null)
+                foreach (var clause in priorSet.SetClauses)
+                    repoSet.SetClauses.Add(clause);
+            return repoSet;
         }
 
         /// <summary>
@@ -117,12 +130,9 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.Repository.Extensions
         /// </summary>
         public static RepositorySet<TRepo> Set<TRepo>(this RepositoryWhere<TRepo> source, string query) where TRepo : IEntry, new()
         {
-            return new RepositorySet<TRepo>()
-            {
-                Repository = source.Repository,
-                WhereClauses = source.WhereClauses,
-                SetClauses = { query }
-            };
+            var repoSet = NewSet(source);
+            repoSet.SetClauses.Add(query);
+            return repoSet;
         }
 
         /// <summary>
@@ -152,7 +162,7 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.Repository.Extensions
         }
 
         /// <summary>
-        /// The new object holds the same list instance as the source. Adding here also changes the
+        /// Unless the source is an OR chain, the new object holds the same list instance as the source. Adding here also changes the
         /// clauses seen by the original RepositoryWhere.
         /// </summary>
         public static RepositoryAndWhere<TRepo> AndWhere<TRepo, TArg>(this RepositoryWhere<TRepo> source, string propertyName, TArg propertyValue) where TRepo : IEntry, new()
@@ -160,7 +170,10 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.Repository.Extensions
 
             var repoAndWhereClause = new RepositoryAndWhere<TRepo>();
             repoAndWhereClause.Repository = source.Repository;
-            repoAndWhereClause.WhereClauses = source.WhereClauses;
+            if (source is RepositoryOrWhere<TRepo>)
+                repoAndWhereClause.WhereClauses.Add("(" + string.Join(" OR ", source.WhereClauses.ToArray()) + ")");
+            else
+                repoAndWhereClause.WhereClauses = source.WhereClauses;
             repoAndWhereClause.WhereClauses.Add(string.Format("{0} = '{1}'", propertyName, propertyValue?.ToString().Replace("'", "''")));
 
             return repoAndWhereClause;
@@ -171,7 +184,10 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.Repository.Extensions
 
             var repoAndWhereClause = new RepositoryAndWhere<TRepo>();
             repoAndWhereClause.Repository = source.Repository;
-            repoAndWhereClause.WhereClauses = source.WhereClauses;
+            if (source is RepositoryOrWhere<TRepo>)
+                repoAndWhereClause.WhereClauses.Add("(" + string.Join(" OR ", source.WhereClauses.ToArray()) + ")");
+            else
+                repoAndWhereClause.WhereClauses = source.WhereClauses;
             repoAndWhereClause.WhereClauses.Add(query);
 
             return repoAndWhereClause;
@@ -203,7 +219,10 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.Repository.Extensions
         {
             var repoOrWhereCluse = new RepositoryOrWhere<TRepo>();
             repoOrWhereCluse.Repository = source.Repository;
-            repoOrWhereCluse.WhereClauses = source.WhereClauses;
+            if (source is RepositoryAndWhere<TRepo>)
+                repoOrWhereCluse.WhereClauses.Add("(" + string.Join(" AND ", source.WhereClauses.ToArray()) + ")");
+            else
+                repoOrWhereCluse.WhereClauses = source.WhereClauses;
             repoOrWhereCluse.WhereClauses.Add(string.Format("{0} = '{1}'", propertyName, propertyValue?.ToString().Replace("'", "''")));
             return repoOrWhereCluse;
         }
