@@ -556,6 +556,7 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModuleV3.ViewModels
                 if (InfoHelper.IsPhysicalAttachedOrWirelessConnected)
                 {
                     _model.LoadMouseSettingFromReg();
+                    if (_model.OriginalDeviceInfo == null) return;
                     BindingModelValues();
                     UpdateCommonButtonsEnableStatus();
                 }
