@@ -41,11 +41,11 @@ namespace IXVEVO.Omen.FirmwareUpdateModule.ViewModels
         }
 
         /// <summary>
-        /// Unlike the arrival handler, this does not check whether the library exists.
+        /// Like the arrival handler, this does nothing until the library exists.
         /// </summary>
         private void DeviceStateChangeHandler(DeviceStateChangeEventData eventData) 
         {
-            _firmwareUpdateCommonLib.DeviceStateChangedHandler(eventData);
+            _firmwareUpdateCommonLib?.DeviceStateChangedHandler(eventData);
         }
 
         /// <summary>
@@ -81,12 +81,12 @@ namespace IXVEVO.Omen.FirmwareUpdateModule.ViewModels
 
             if (dpsState == DPS.DeviceAdded)
             {
-                _firmwareUpdateCommonLib.PowerOn();
+                _firmwareUpdateCommonLib?.PowerOn();
                 CommonHelper.TraceLogInfo("PowerOn Finish.");
             }
             else if (dpsState == DPS.DeviceRemoved)
             {
-                _firmwareUpdateCommonLib.PowerOff();
+                _firmwareUpdateCommonLib?.PowerOff();
                 CommonHelper.TraceLogInfo("PowerOff Finish.");
             }
 
