@@ -631,7 +631,7 @@ namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
                     AddDelColorButtonsVisible = data.AddDelColorButtonsVisible;
                     SchemeButtonsVisible = data.SchemeButtonsVisible;
                     SystemVitalsThemeButtonsVisible = data.SystemVitalsThemeButtonsVisible;
-                    SystemVitalsSchemeButtonsVisible = data.SystemVitalsThemeButtonsVisible;
+                    SystemVitalsSchemeButtonsVisible = data.SystemVitalsSchemeButtonsVisible;
                     InnerBasicAdvBtnVisible = data.InnerBasicAdvBtnVisible;
                     OutterBasicAdvBtnVisible = data.OutterBasicAdvBtnVisible;
                     break;
