@@ -626,11 +626,10 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.Models
                         // status reset, and the last one keeps it until SetWallpaper clears it.
                         for (int imageIndex = 0; imageIndex < listWallpapers.Count - 1; imageIndex++)
                         {
-                            // This reassignment is overwritten on each pass. After the loop it
-                            // holds the next-to-last item, and that is the one passed to
-                            // ApplyWallpaperExecute.
-                            wallpaperViewModel = ImageGalleryUtility.ConvertToWallpaperViewModel(listWallpapers[imageIndex], IsUserLoggedIn, WallpapersCollectionRepository.GetCollectionNameByID(listWallpapers[imageIndex].ImageCollectionId));
-                            idList.Add(wallpaperViewModel.ID);
+                            // Each earlier item is converted into its own local, so the last
+                            // item stays the one passed to ApplyWallpaperExecute.
+                            WallpaperViewModel earlierWallpaperViewModel = ImageGalleryUtility.ConvertToWallpaperViewModel(listWallpapers[imageIndex], IsUserLoggedIn, WallpapersCollectionRepository.GetCollectionNameByID(listWallpapers[imageIndex].ImageCollectionId));
+                            idList.Add(earlierWallpaperViewModel.ID);
                         }
 
                         if (idList.Count > 0)
@@ -821,10 +820,10 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.Models
                         {
                             this.LogInfo("##BG## inside main check condition,  file name: " + finalPath);
                             ImageGalleryUtility.JpegEncoder(fullpath, finalPath);
-                            File.ReadAllBytes(finalPath);
+                            byte[] transcodedWallpaper = File.ReadAllBytes(finalPath);
                             StorageFile imageFile_v2 = await StorageFile.GetFileFromPathAsync(finalPath);
                             this.LogInfo("##BG##  imageFile_v22 path:  " + imageFile_v2.Path);
-                            await FileIO.WriteBytesAsync(imageFile_v2, byteWallpaper);
+                            await FileIO.WriteBytesAsync(imageFile_v2, transcodedWallpaper);
                             isSet = await UserProfilePersonalizationSettings.Current.TrySetWallpaperImageAsync(imageFile_v2);
                             if (ImageGalleryUtility.VerifyTranscodedWallpaper(_isTranscodedWallpaperValid))
                             {
