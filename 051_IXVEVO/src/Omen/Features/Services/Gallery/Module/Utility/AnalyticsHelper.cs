@@ -7,13 +7,14 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.Utility
     internal class AnalyticsHelper
     {
         /// <summary>
-        /// Sends HeartClick when IsHighlightLike is false. When it is true, sends HeartUnclick and
-        /// then one liked event. Sends are not awaited, so this returns before any of them
+        /// Called after the like state was updated, so IsHighlightLike is the new state. Sends
+        /// HeartClick and then one liked event when it is true (a like was added). When it is
+        /// false, sends HeartUnclick. Sends are not awaited, so this returns before any of them
         /// finishes. A null AnaLibTrackEvent skips the event silently.
         /// </summary>
         internal static void SendLikeOperationAnalytics(bool isUserLoggedIn, IAnalyticsService analyticsService, WallpaperViewModel wallpaperObj)
         {
-            if (!wallpaperObj.IsHighlightLike)
+            if (wallpaperObj.IsHighlightLike)
             {
                 analyticsService.AnaLibTrackEvent?.SetEventAnalytics(AnalyticsEventCategoryNames.UWP_Wallpaper_Gallery.ToString(), AnalyticsEventActionNames.HeartClick.ToString(), wallpaperObj.LabelForGAAnalytics()).SendAsync().ConfigureAwait(false);
             }
