@@ -18,7 +18,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
         /// <summary>
         /// Shown while a download is in progress and hidden once the completion event fires.
         /// </summary>
-        internal virtual Visibility CancelButtonVisibility { get => _cancelButtonVisibility; set => SetProperty(ref _cancelButtonVisibility, value); }
+        public virtual Visibility CancelButtonVisibility { get => _cancelButtonVisibility; set => SetProperty(ref _cancelButtonVisibility, value); }
 
         public ApplyProgressViewModel()
         {
