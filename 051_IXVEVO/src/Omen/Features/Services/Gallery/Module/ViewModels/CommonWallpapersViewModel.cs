@@ -43,6 +43,8 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
 
         private readonly BackgroundWorker _bgWork = new System.ComponentModel.BackgroundWorker();
 
+        private bool _loadPending;
+
         private ObservableCollection<WallpaperViewModel> _wallpapersList;
 
         internal WallpapersRepository _wallpapersRepository;
@@ -439,7 +441,14 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
             }
 
             // RunWorkerAsync throws InvalidOperationException if the worker is still busy, for
-            // example when the view loads again before the previous load has finished.
+            // example when the view loads again before the previous load has finished, so such a
+            // load is queued and started when the current one completes.
+            if (this._bgWork.IsBusy)
+            {
+                _loadPending = true;
+                return;
+            }
+
             this._bgWork.RunWorkerAsync();
         }
 
@@ -461,8 +470,8 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
         /// </summary>
         internal virtual void UnloadedExecute()
         {
-            // This throws if the view unloads before any load has created WallpapersListTemp.
-            WallpapersListTemp.Clear();
+            // Nothing is cleared if the view unloads before any load has created WallpapersListTemp.
+            WallpapersListTemp?.Clear();
 
             // Publishes the section name keyed by the view name so that subscribers can save the
             // sort UI state for this section.
@@ -692,6 +701,19 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
         /// </summary>
         private void BgWork_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (_loadPending)
+            {
+                _loadPending = false;
+                this._bgWork.RunWorkerAsync();
+                return;
+            }
+
+            if (e.Error != null)
+            {
+                this.LogInfo($"Wallpaper load failed: {e.Error.Message}");
+                this.BrowseLoaderVisibility = Visibility.Collapsed;
+                return;
+            }
             // This runs on the UI thread, so the bound collection is only changed here. A null
             // result, as when a featured section has no collection model, falls through to the
             // WallpapersListTemp branch.
@@ -715,6 +737,12 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
 
         private void UpdateWallpaperList()
         {
+            if (this._bgWork.IsBusy)
+            {
+                _loadPending = true;
+                return;
+            }
+
             List<WallpaperViewModel> temp = ApplySortWallpaperCollection(WallpaperSortColumn, WallpaperSortOrder);
             if (temp != null)
             {
