@@ -282,8 +282,8 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
             _eventAggregator_v1.GetEvent<GalleryBackToAuthorInfoEvent>().Unsubscribe(GalleryBackToAuthorInfoEventExecute_v1);
             _statusChangedEvent_v1.Unsubscribe(_subTokenForNetWorkStatusChange_v1);
             _logoutUtilities_v1.UserLoggedOutEvent -= LogoutUtilities_UserLoggedOutEvent_v1;
-            // Assumes the home page model was created when regions were first added.
-            ImageGalleryHomePage.Unload();
+            // The home page model exists only if this instance added the regions.
+            ImageGalleryHomePage?.Unload();
             this.LogInfo("OmenGallery Unloaded");
         }
 
@@ -1710,8 +1710,8 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
             return nav;
         }
         /// <summary>
-        /// Clears tracking and disposes the apply client. This assumes loading has run and an apply
-        /// download was started, because both fields are only assigned there.
+        /// Clears tracking and disposes the apply client. Either may be missing if loading has not
+        /// run or no apply download was started, because both fields are only assigned there.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
@@ -1719,9 +1719,9 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
             {
                 if (disposing)
                 {
-                    _wClient_v1.Clear();
-                    _downloadPathWithId_v1.Clear();
-                    _wClientForApplyWallpaper_v1.Dispose();
+                    _wClient_v1?.Clear();
+                    _downloadPathWithId_v1?.Clear();
+                    _wClientForApplyWallpaper_v1?.Dispose();
                 }
                 _disposedValue = true;
             }
@@ -1986,15 +1986,15 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
 
 
         /// <summary>
-        /// Records the author info and shows the creator view. The recorded view name is not a
-        /// region view name, so replaying it later targets no registered view.
+        /// Records the author info and shows the creator view. The recorded view name is the
+        /// creator view, so replaying it later returns to the author page.
         /// </summary>
         public virtual void ToAuthorInfoCommandExecute_v1(AuthorInfoViewModel viewModel)
         {
             NavigationParameters nav = new NavigationParameters();
             _authorInfoViewModel_v1 = viewModel;
             nav.Add("DATA_CONTEXT", viewModel);
-            TrackLastNavigatedView("AuthorInfoViewModel", nav);
+            TrackLastNavigatedView("CreatorDetailView", nav);
             if (Networking.IsInternetAvailable)
             {
                 _regionManager.RequestNavigate(ImageGalleryModule.FEATURE_SUB_REGION_MAIN_PANEL_V1, "CreatorDetailView", _lastNavigationParameters);
