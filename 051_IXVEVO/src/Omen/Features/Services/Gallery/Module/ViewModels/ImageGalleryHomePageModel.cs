@@ -566,10 +566,9 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
             this.GlobalWallpaperssListTemp_v1.Clear();
             this.WallpaperMetadata_v1.Clear();
 
-            // Polls every 100 ms and leaves the loop only once the repository returns at least one
-            // wallpaper. RunWorkerCompleted, and with it the loader hiding and the widget request,
-            // does not happen until then.
-            while (WallpaperMetadata_v1 == null || WallpaperMetadata_v1.Count == 0)
+            // Fetches the section once. RunWorkerCompleted, and with it the loader hiding and the
+            // widget request, follows even when no wallpaper is returned.
+            if (WallpaperMetadata_v1 == null || WallpaperMetadata_v1.Count == 0)
             {
                 if (this.SeeMoreFeatureFlag_v1)
                 {
@@ -637,9 +636,9 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
             this.FeaturedCollectionListTemp_v1.Clear();
             WallpapperColMetadata_v1.Clear();
 
-            // Same polling rule as the global section: the worker finishes only after at least one
-            // collection is returned.
-            while (WallpapperColMetadata_v1 == null || WallpapperColMetadata_v1.Count == 0)
+            // Same rule as the global section: the collections are fetched once and the worker
+            // finishes even when none is returned.
+            if (WallpapperColMetadata_v1 == null || WallpapperColMetadata_v1.Count == 0)
             {
                 WallpapperColMetadata_v1 = WallpapersCollectionRepository_v1.GetXWallpaperCollections("UpdatedAt", Wallpaper.SORT_DESC, this.RowItemsCount_v1);
                 System.Threading.Thread.Sleep(100);
