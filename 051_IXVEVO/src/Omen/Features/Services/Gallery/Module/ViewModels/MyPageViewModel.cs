@@ -604,7 +604,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
                     task.ContinueWith((a) =>
                     {
                         Application.Current.Dispatcher.BeginInvoke(faultedAction);
-                        MyPageControlViewModel.LoginUtil.WallpapersRepository.HasUserLikedAndUpdateCount(wallpaperObj.ID, wallpaperObj.IsUserLiked, wallpaperObj.LikeCount);
+                        MyPageControlViewModel.LoginUtil.WallpapersRepository.HasUserLikedAndUpdateCount(wallpaperObj.ID, orginalUserLike, originalLikeCount);
 
                         this.LogInfo($"LikeLog {nameof(LikeCommandExecute)}: OnlyOnFaulted, updated total like count is {wallpaperObj.LikeCount}.");
 
