@@ -786,8 +786,8 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Search
         /// </summary>
         internal virtual void UpdateGalleryOnNoShowNotificationHandler(object msg)
         {
-            // This runs on the dispatcher of the calling thread.
-            Dispatcher.CurrentDispatcher.Invoke(() =>
+            // This runs on the UI thread's dispatcher.
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 Wallpaper wallpaper = JsonConvert.DeserializeObject<Wallpaper>((string)msg);
 
@@ -840,9 +840,12 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Search
 
         internal virtual void LoadedExecute()
         {
-            // A new pipe server is created and started each time the view is loaded.
-            _pipeForGalleryPublished = new SecurePipeServerV2("IXVEVO.Omen.NoShow.Gallery", UpdateGalleryOnNoShowNotificationHandler, false, 3);
-            _pipeForGalleryPublished.StartServer();
+            // The pipe server is created and started the first time the view is loaded.
+            if (_pipeForGalleryPublished == null)
+            {
+                _pipeForGalleryPublished = new SecurePipeServerV2("IXVEVO.Omen.NoShow.Gallery", UpdateGalleryOnNoShowNotificationHandler, false, 3);
+                _pipeForGalleryPublished.StartServer();
+            }
 
             this._maxFeaturedCollectionHeight = 188;
             // Items per section = rows × items per row. The default is 5 items per row. With
@@ -914,12 +917,16 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Search
             {
                 if (keyword == _searchCache.First().Key)
                 {
-                    // On a cache hit, the author search still runs again instead of using the
+                    // On a cache hit, the author search, when enabled, runs again instead of using the
                     // cached author list (Item5). That call also refreshes AuthorWallpapers, which
                     // AuthorDetailsCommandExecute reads.
                     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
-                        List<AuthorInfoViewModel> authorSearchResults = AuthorInfoSearch_DoWork(keyword);
+                        List<AuthorInfoViewModel> authorSearchResults = new List<AuthorInfoViewModel>();
+                        if (this.SearchByAuthorFlag)
+                        {
+                            authorSearchResults = AuthorInfoSearch_DoWork(keyword);
+                        }
                         ShowSearchResult(_searchCache[keyword].Item1, _searchCache[keyword].Item2, _searchCache[keyword].Item3, _searchCache[keyword].Item4, authorSearchResults);
                         isSearchLoading = false;
                     }));
