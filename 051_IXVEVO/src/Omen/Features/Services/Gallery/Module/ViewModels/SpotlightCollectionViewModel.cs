@@ -213,7 +213,10 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
 
             // BackgroundWorker throws InvalidOperationException if this runs while a previous load
             // is still busy.
-            _bgWork.RunWorkerAsync();
+            if (!_bgWork.IsBusy)
+            {
+                _bgWork.RunWorkerAsync();
+            }
         }
 
         internal virtual void UnloadedExecute()
@@ -259,10 +262,15 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels
                 var wallpaperCollectionsList = WallpaperCollectionsTemp;
                 // Replacing the bound collection raises PropertyChanged so the view drops the old
                 // items before the sorted ones are loaded.
-                WallpaperCollections = new ObservableCollection<WallpaperCollectionModel>();
+                var sortedCollections = new ObservableCollection<WallpaperCollectionModel>();
+                WallpaperCollections = sortedCollections;
                 // Yields once so the rest of the sort runs as a continuation after the empty
                 // collection has been published.
                 await Task.Delay(1);
+                if (!ReferenceEquals(WallpaperCollections, sortedCollections))
+                {
+                    return;
+                }
 
                 // Order and column values other than 0 or 1 fall through and leave the new
                 // collection empty.
