@@ -237,6 +237,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload
             }
             else if (!string.IsNullOrEmpty(ImageGalleryConstants.ActionRequiredImageId))
             {
+                TrackLastNavigatedView("MyUploadsPage", null);
                 NavigateToEditUpload();
             }
             else
