@@ -60,10 +60,10 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload
                 long filesTotalSize = 0;
                 long maxGalleryUploadLimit = ImageGalleryConfig.GetGalleryUploadLimit();
 
-                // Sorting by length reads every file's size up front, so a path that does not
-                // exist throws here before the File.Exists check runs.
+                // Sorting by length reads every file's size up front; a path that does not
+                // exist sorts as zero and is skipped by the File.Exists check below.
                 var fileInfos = filePaths.Select(l => new FileInfo(l)).
-                    OrderBy(x => x.Length).ToArray();
+                    OrderBy(x => x.Exists ? x.Length : 0).ToArray();
 
                 if (existsFiles != null)
                 {
