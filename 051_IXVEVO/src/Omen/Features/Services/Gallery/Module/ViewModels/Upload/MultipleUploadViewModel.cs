@@ -730,6 +730,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload
                 }
             };
 
+            viewModel.IsContest = IsCheckedContest;
             UploadImageItems.Insert(0, viewModel);
             // Keyed by the path given, so adding a path already present would throw; callers
             // filter duplicates first.
@@ -933,12 +934,11 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload
                             {
                                 // The retry sends only the items the server did not reject; failed
                                 // items keep the error status set above and are not sent again.
-                                await SubmitImagesCore(successItems.ToArray());
-                                // The counter rises only after the nested call returns, so the
-                                // deepest retry sees the smallest count; with three or more
-                                // completed retries the whole list is marked failed instead of
-                                // sending again.
+                                // The counter rises before the nested call, so after three
+                                // retries the whole list is marked failed instead of sending
+                                // again.
                                 _submitCount++;
+                                await SubmitImagesCore(successItems.ToArray());
                             }
                         }
                     }
