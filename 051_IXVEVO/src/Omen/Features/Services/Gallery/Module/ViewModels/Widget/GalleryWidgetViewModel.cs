@@ -440,10 +440,17 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Widget
             }
             else
             {
-                // This removes the author from the wallpaper's own Tags list, and throws if no
-                // other tag remains.
-                wallpaper.Tags.Remove(wallpaper.Author);
-                return wallpaper.Tags[0];
+                // This takes the first tag other than the author without changing the wallpaper's
+                // Tags list, and gives an empty name if no other tag remains.
+                foreach (string tag in wallpaper.Tags)
+                {
+                    if (tag != wallpaper.Author)
+                    {
+                        return tag;
+                    }
+                }
+
+                return string.Empty;
             }
         }
 
