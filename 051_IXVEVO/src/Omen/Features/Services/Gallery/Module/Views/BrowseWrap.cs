@@ -43,13 +43,13 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.Views
 		#endregion
 
 		/// <summary>
-		/// The browser control is a static field shared by every BrowseWrap. Any Url change
-		/// disposes the current one, even one shown by another instance.
+		/// The browser control is a static field shared by every BrowseWrap. A Url change
+		/// disposes only the control shown by the instance whose Url changed.
 		/// </summary>
 		private static void OnUrlChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			HPChromiumControl?.Dispose();
 			BrowseWrap browseWrap = (BrowseWrap)d;
+			(browseWrap.HeroChromiumControl.Content as HPChromiumControl)?.Dispose();
 			string val = e.NewValue as string;
 
 			// A null or non-YouTube value stops here, after the existing control has already been
