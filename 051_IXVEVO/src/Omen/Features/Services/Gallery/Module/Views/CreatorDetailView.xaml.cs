@@ -91,7 +91,11 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.Views
                 this.DataContext = args;
             }
 
-            (this.DataContext as AuthorInfoViewModel).ResetScrollViewToHomeEvent += this.OnResetScrollViewToHome;
+            AuthorInfoViewModel model = this.DataContext as AuthorInfoViewModel;
+            if (model != null)
+            {
+                model.ResetScrollViewToHomeEvent += this.OnResetScrollViewToHome;
+            }
         }
     }
 }
