@@ -61,7 +61,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.Views.HomeV1
                     this.itemsControlGallery.Style = style;
                     // Right margin is half the free space per slot, for example (1000 / 4 - 160) /
                     // 2 = 45. The bottom margin is 43.
-                    this.GlobalWallpaperSeeMoreFoldered.Margin = new Thickness(10, 0, (wallpaper_Grid.ActualWidth / maxItems - 160) / 2, 50-7);
+                    this.GlobalWallpaperSeeMoreFoldered.Margin = new Thickness(10, 0, (wallpaper_Grid.ActualWidth / Math.Max(maxItems, 1) - 160) / 2, 50-7);
                     // Hidden keeps the control's layout space, unlike Collapsed in the other
                     // branch.
                     this.collectionItemControlWithNoSeeMore.Visibility = Visibility.Hidden;
