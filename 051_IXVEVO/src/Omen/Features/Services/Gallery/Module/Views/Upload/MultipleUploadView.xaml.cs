@@ -63,9 +63,11 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.Views.Upload
             // below handlers focus on texboxes when adjecent parent is clicked to improve user experience
             Application.Current.MainWindow.AddHandler(MouseUpEvent, new MouseButtonEventHandler(OnRootMouseDown), true);
             // These handlers are on the main window, so they fire for clicks anywhere in the
-            // window, even when this view is not shown. Passing true also delivers events that
-            // inner controls already marked handled.
+            // window. They are removed when the view unloads and added again when it loads.
+            // Passing true also delivers events that inner controls already marked handled.
             Application.Current.MainWindow.AddHandler(MouseLeftButtonUpEvent, new MouseButtonEventHandler(TextBox_MouseLeftButtonUp), true);
+            Loaded += MultipleUploadView_Loaded;
+            Unloaded += MultipleUploadView_Unloaded;
             // Passing true lets clicks already handled by child controls still update the tag list
             // visibility and text box focus.
             this.AddHandler(MouseUpEvent, new MouseButtonEventHandler(MyUploadNewPage_MouseDown), true);
@@ -169,6 +171,26 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.Views.Upload
         private void OnRootMouseDown(Object sender, MouseButtonEventArgs e)
         {
             PopupGameName.IsOpen = false;
+        }
+
+        private void MultipleUploadView_Loaded(object sender, RoutedEventArgs e)
+        {
+            var mainWindow = Application.Current.MainWindow;
+            mainWindow.RemoveHandler(MouseUpEvent, new MouseButtonEventHandler(OnRootMouseDown));
+            mainWindow.RemoveHandler(MouseLeftButtonUpEvent, new MouseButtonEventHandler(TextBox_MouseLeftButtonUp));
+            mainWindow.AddHandler(MouseUpEvent, new MouseButtonEventHandler(OnRootMouseDown), true);
+            mainWindow.AddHandler(MouseLeftButtonUpEvent, new MouseButtonEventHandler(TextBox_MouseLeftButtonUp), true);
+        }
+
+        private void MultipleUploadView_Unloaded(object sender, RoutedEventArgs e)
+        {
+            var mainWindow = Application.Current?.MainWindow;
+            if (mainWindow == null)
+            {
+                return;
+            }
+            mainWindow.RemoveHandler(MouseUpEvent, new MouseButtonEventHandler(OnRootMouseDown));
+            mainWindow.RemoveHandler(MouseLeftButtonUpEvent, new MouseButtonEventHandler(TextBox_MouseLeftButtonUp));
         }
 
         private void TextBox_MouseLeftButtonUp(Object sender, MouseButtonEventArgs e)
