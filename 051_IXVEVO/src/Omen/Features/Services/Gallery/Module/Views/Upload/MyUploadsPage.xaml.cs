@@ -56,7 +56,10 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.Views.Upload
             var view = this.DataContext as MyUploadsViewModel;
             if (e.Data.GetDataPresent(DataFormats.FileDrop))
             {
-                view.BrowseLoaderVisibility = Visibility.Visible;
+                if (view != null)
+                {
+                    view.BrowseLoaderVisibility = Visibility.Visible;
+                }
                 string[] files = (string[])e.Data.GetData(DataFormats.FileDrop);
                 MyUploadsViewModel vm = this.DataContext as MyUploadsViewModel;
                 if (vm != null)
