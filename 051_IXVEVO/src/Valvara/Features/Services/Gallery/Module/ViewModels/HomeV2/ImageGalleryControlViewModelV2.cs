@@ -249,7 +249,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.HomeV2
 
 			DownLoadModel.RequestNavigateAction = null;
 			DownLoadModel.SetPropertyChangedAction = null;
-			ImageGalleryGridView.Unload();
+			ImageGalleryGridView?.Unload();
 			this.LogInfo("ValvaraGallery Unloaded");
 		}
 
@@ -1321,7 +1321,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.HomeV2
 						dialogParameters.Add("IsUploadLimitExceed", true);
 						dialogParameters.Add("IsFailureDialogVisible", true);
 						IDialogParameters parameters = dialogParameters;
-						_dialogService.ShowDialog("UploadFailureShellDialog", parameters, null);
+						Application.Current.Dispatcher.Invoke(() => _dialogService.ShowDialog("UploadFailureShellDialog", parameters, null));
 					}
 					else
 					{
