@@ -355,6 +355,11 @@ public partial class UploadNewWallpaperView : UserControl, INavigationAware, INo
             autoList.Focusable = true;
             CloseAutoSuggestionBox();
 
+            if (((ListBox)sender).SelectedItems.Count == 0)
+            {
+                return;
+            }
+
             // Same ordering as in AutoList_SelectionChanged: the text first, then the title, flag
             // and tags.
             _isSelected = true;
