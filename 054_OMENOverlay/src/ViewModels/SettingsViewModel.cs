@@ -592,6 +592,7 @@ namespace OMENOverlay.ViewModels
                     Color.FromRgb((byte)255, (byte)255, (byte)255)
                     );
                 HueThumbColor = BrightThumbColor = newBrush;
+                UpdateRGBTextBox(newBrush);
                 SetTextColorAsAdvanced(newBrush);                
             }
         }
