@@ -52,7 +52,7 @@ namespace OMENOverlay.Views
             // 327 matches the SettingArea width and 36 the combo box's left margin, so the combo
             // box fills the rest of the row; e.g. a 60-wide label leaves 231. Change all three
             // together.
-            cbx_Hotkey.Width = 327 - lbx!.ActualWidth - 36;
+            cbx_Hotkey.Width = Math.Max(0, 327 - lbx!.ActualWidth - 36);
         }
 
         private void BackgroundTransparencySlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
