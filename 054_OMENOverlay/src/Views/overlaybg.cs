@@ -32,15 +32,21 @@ namespace OMENOverlay.Views
         {
             // The working area excludes the taskbar, so the window matches the usable part of the
             // primary screen only.
-            this.Width = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width;
-            this.Height = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height;
+            this.Width = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width * DeviceToDip().M11;
+            this.Height = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height * DeviceToDip().M22;
             _log.Info($"Window_Loaded: {this.Width} , {this.Height}");
+        }
+
+        private System.Windows.Media.Matrix DeviceToDip()
+        {
+            var source = PresentationSource.FromVisual(this);
+            return source?.CompositionTarget != null ? source.CompositionTarget.TransformFromDevice : System.Windows.Media.Matrix.Identity;
         }
 
         public void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)
         {
-            this.Width = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width;
-            this.Height = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height;
+            this.Width = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width * DeviceToDip().M11;
+            this.Height = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height * DeviceToDip().M22;
         }
 
         const uint WS_EX_NOACTIVATE = 0x08000000;
