@@ -222,18 +222,19 @@ namespace IXVEVO.Omen.Onboarding.AgeGate
         {
             try
             {
-                // This call is not awaited, so the read that follows may run before the write or
-                // collide with it on the semaphore.
-                WriteTextAsync(fileName, content);
+                // The write finishes before the file is read back below.
+                await WriteTextAsync(fileName, content);
             }
             catch (OutOfMemoryException outOfMemoryException)
             {
                 LogError($"{nameof(ReadAgeGateFile)}: {nameof(OutOfMemoryException)}: {outOfMemoryException}");
+                throw;
             }
             catch (Exception exception)
             {
                 LogError($"{nameof(ReadAgeGateFile)}: {exception}. Deleting file and creating new one.");
                 await DeleteAndCreateNewAgeGateFile();
+                throw;
             }
 
             var t = await ReadAgeGateFile(fileName);
@@ -325,8 +326,7 @@ namespace IXVEVO.Omen.Onboarding.AgeGate
             if (!_fileSystem.File.Exists(_filePath))
             {
                 _fileSystem.File.Create(_filePath).Dispose();
-                // This call is not awaited, so the seeding write and the next call can overlap.
-                WriteDefaultDataToAgeGateFile(_filePath);
+                await WriteDefaultDataToAgeGateFile(_filePath);
                 await WriteMinDataToFile(_ageGateConfigData.MinAge, _ageGateConfigData.TimeOut, s_onboardingAssembly.Name, s_onboardingAssembly.Version.ToString());
             }
 
