@@ -54,7 +54,7 @@ namespace IXVEVO.Omen.Onboarding.Privacy.Data.Migrations
                 privacyOnboardingConfigurationOptions[privacyOnboardingConfigurationOptions.Length - 1] = new PrivacyOnboardingConfigurationOptionModel
                 {
                     Name = ConfigurationOptionNames.SendDataToUnitedStates,
-                    Value = privacyOnboardingModel.CountryCode == CountryCodes.CHINA ? 
+                    Value = String.Equals(privacyOnboardingModel.CountryCode, CountryCodes.CHINA, StringComparison.InvariantCultureIgnoreCase) ? 
                         PrivacyOnboardingConfigurationOptionValue.No : 
                         PrivacyOnboardingConfigurationOptionValue.Yes
                 };
