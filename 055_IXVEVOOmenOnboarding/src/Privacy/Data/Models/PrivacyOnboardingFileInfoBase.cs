@@ -19,8 +19,8 @@ namespace IXVEVO.Omen.Onboarding.Privacy.Data.Models
     {
         public WindowsSystemPrivacyOnboardingFileInfo()
         {
-            // Each instance gets a fresh GUID, so no two instances share a mutex name.
-            Mutex = Guid.NewGuid().ToString();
+            // Every instance uses the same name, so all processes share one mutex for the file.
+            Mutex = nameof(WindowsSystemPrivacyOnboardingFileInfo);
         }
     }
 }
