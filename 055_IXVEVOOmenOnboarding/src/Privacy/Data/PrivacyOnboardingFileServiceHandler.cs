@@ -255,9 +255,9 @@ namespace IXVEVO.Omen.Onboarding.Privacy.Data
             }
 
             Logger.LogInfoInternal("Saving Privacy Configuration.");
-            // This changes the cached model itself rather than a copy, so cached options are
-            // updated even before the write finishes.
-            PrivacyOnboardingModel privacyOnboarding = this.PrivacyOnboardingModel;
+            // This changes a copy of the cached model, so cached options are updated only when
+            // the watcher rereads the written file.
+            PrivacyOnboardingModel privacyOnboarding = this.PrivacyOnboardingModel.DeepClone();
             privacyOnboarding.ConfigurationOptions = privacyOnboardingConfigurationOptions;
             privacyOnboarding.ModifiedDate = DateTime.Now;
 
