@@ -50,6 +50,7 @@ namespace IXVEVO.Omen.Onboarding.Privacy
 
         private CancellationTokenSource _cancellationTokenSource;
         private EventWaitHandle _eventWaitHandle;
+        private Task _fileLockingTask;
         private bool _isConfigurationAcceptButtonEnabled = false;
         private bool _isSharedFileLockAcquired = false;
         private bool _isUnderAge;
@@ -150,13 +151,17 @@ namespace IXVEVO.Omen.Onboarding.Privacy
         /// </summary>
         public void Dispose()
         {
-            // Unload signals the worker before the token source is disposed. Both members may
-            // already be null or disposed if the worker has finished.
+            // Unload signals the worker before the token source is disposed. While the worker is
+            // still running it disposes both members itself in its teardown.
             Unload();
-            _cancellationTokenSource?.Cancel();
-            _cancellationTokenSource?.Dispose();
-            _cancellationTokenSource = null;
-            _eventWaitHandle?.Dispose();
+
+            if (_fileLockingTask == null || _fileLockingTask.IsCompleted)
+            {
+                _cancellationTokenSource?.Cancel();
+                _cancellationTokenSource?.Dispose();
+                _cancellationTokenSource = null;
+                _eventWaitHandle?.Dispose();
+            }
         }
 
         #endregion Public Methods
@@ -269,14 +274,28 @@ namespace IXVEVO.Omen.Onboarding.Privacy
         private void Load()
         {
             // This uses double-checked locking, so repeated visibility changes start at most one
-            // locking task. The flag is set only on the worker thread, and until then a second
-            // Load can still start another task.
+            // locking task. The flag is set only on the worker thread, so a task that is still
+            // running is waited for before another one starts.
             if (!_isSharedFileLockAcquired)
             {
                 lock (_isSharedFileLockAcquiredLock)
                 {
                     if (!_isSharedFileLockAcquired)
                     {
+                        Task previousTask = _fileLockingTask;
+
+                        if (previousTask != null && !previousTask.IsCompleted)
+                        {
+                            previousTask.ContinueWith(_ => Dispatcher.BeginInvoke(new Action(() =>
+                            {
+                                if (IsVisible && _fileLockingTask == previousTask)
+                                {
+                                    Load();
+                                }
+                            })));
+                            return;
+                        }
+
                         // The fixed name makes every process open the same system event, and this
                         // is how instances signal each other.
                         _eventWaitHandle = new(false, EventResetMode.AutoReset, "4eaa0327-c79e-4ee2-ad71-90bfccbad267");
@@ -287,7 +306,7 @@ namespace IXVEVO.Omen.Onboarding.Privacy
 
                         // The token only stops the task from starting. Once it is running,
                         // HandleFileLocking checks for cancellation itself.
-                        Task.Run(() => HandleFileLocking(countryCode), _cancellationTokenSource.Token);
+                        _fileLockingTask = Task.Run(() => HandleFileLocking(countryCode), _cancellationTokenSource.Token);
                     }
                 }
             }
