@@ -411,9 +411,9 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
 
         private ObservableCollection<IMenuItem> GetAniAddDelColorButtonCollection()
         {
-            // All four slot buttons share one fixed group name, so checking one slot unchecks the
-            // others.
-            string guId = Guid.Empty.ToString();
+            // All four slot buttons share one group name of their own, so checking one slot
+            // unchecks the others.
+            string guId = Guid.NewGuid().ToString();
             return new ObservableCollection<IMenuItem>()
             {
                 new KBLightingAniMenuItem(){
