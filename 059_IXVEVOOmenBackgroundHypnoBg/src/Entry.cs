@@ -178,6 +178,8 @@ namespace IXVEVO.Omen.Background.HypnoBg
                     //Block set screen mode for app call back.
                     SendBlockMessage(Boolean.TrueString);
                 }
+                try
+                {
                 foreach (var handle in AccessoryDisplayHelper.Instance.ConnectedHypno)
                 {
                     // Defaults are written first so the Reset methods below can read a stored
@@ -215,10 +217,13 @@ namespace IXVEVO.Omen.Background.HypnoBg
                     }).ConfigureAwait(false).GetAwaiter().GetResult();
                     this.LogInfo("ApplySettingsToDisplay end");
                 }//foreach handle end
-
+                }
+                finally
+                {
                 if (OmenSessionHelper.IsOmenUiRunning)
                 {
                     SendBlockMessage(Boolean.FalseString);
+                }
                 }
             }
         }
@@ -352,9 +357,13 @@ namespace IXVEVO.Omen.Background.HypnoBg
         private void OSDSyncFlowForStartAndPlugIn()
         {
             this.LogInfo($"[HYPNO_BACKGROUND] OSDSyncFlowForStartAndPlugIn");
-            // CurrentProfile is dereferenced without a null check here, unlike OnProfileChanged,
-            // so this flow requires a current profile when it runs.
-            string currentProfileID = ProfileManager.Instance.CurrentProfile.Id;
+            // CurrentProfile may be absent here, as in OnProfileChanged; with no current profile
+            // there is nothing to sync, so the flow returns.
+            string currentProfileID = ProfileManager.Instance.CurrentProfile?.Id;
+            if (currentProfileID == null)
+            {
+                return;
+            }
             bool isCurrentLogin = ProfileManager.Instance.IsLogin;
             foreach (var handle in AccessoryDisplayHelper.Instance.ConnectedHypno)
             {
@@ -376,13 +385,19 @@ namespace IXVEVO.Omen.Background.HypnoBg
                         //Block set screen mode for app call back.
                         SendBlockMessage(Boolean.TrueString);
                     }
+                    try
+                    {
                     Task.Run(async () =>
                     {
                         await ApplySettingsToDisplay(handle, currentProfileID);
                     }).ConfigureAwait(false).GetAwaiter().GetResult();
+                    }
+                    finally
+                    {
                     if (OmenSessionHelper.IsOmenUiRunning)
                     {
                         SendBlockMessage(Boolean.FalseString);
+                    }
                     }
                 }
                 else
