@@ -53,9 +53,9 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.Api
             }
             else
             {
-                 // Only the China stack uses the host without the "staging-" prefix; every other
-                 // stack gets the prefixed host.
-                 var baseUrl = _store.CurrentStack == ServerStack.China ? string.Empty : "staging-";
+                 // Only the Dev and Staging stacks use the host with the "staging-" prefix; every other
+                 // stack gets the host without the prefix.
+                 var baseUrl = _store.CurrentStack == ServerStack.Dev || _store.CurrentStack == ServerStack.Staging ? "staging-" : string.Empty;
                  url = $"https://{baseUrl}content.gamestream-assets.example/mygames/{path.TrimStart('/')}";
 
                 // Example: "../../assets/a.png" becomes ".../mygames/assets/a.png", because every
