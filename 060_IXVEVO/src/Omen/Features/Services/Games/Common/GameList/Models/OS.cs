@@ -6,6 +6,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.GameList.Models
     [Serializable]
     public sealed class OS
     {
+        [JsonConstructor]
         public OS(int id, string name)
         {
             Id = id;
