@@ -170,9 +170,9 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.GameTracking
                 });
             foreach (var n in namesToTry.ToArray())
             {
-                if (!_processToMonitor.TryGetValue(n, out var appList))
+                if (!_processToMonitor.TryGetValue(n, out var appList) || appList == null)
                 {
-                    _processToMonitor.TryAdd(n, new HashSet<App> { app });
+                    _processToMonitor[n] = new HashSet<App> { app };
                 }
                 else
                 {
@@ -262,15 +262,21 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.GameTracking
         }
 
         /// <summary>
-        /// The final background update is queued before the timers are cleared. Because it runs on
-        /// another task, it may see the dictionaries already emptied.
+        /// The final background update is reported before the timers are cleared.
         /// </summary>
         public void StopMonitoring()
         {
             AppMonitor.UnsubscribeBackgroundAppLaunched(OnAppLaunched);
             AppMonitor.Unsubscribe(ForegroundProcessChanged);
             AppMonitor.StopMonitor();
-            RaiseBackgroundProcessStateUpdated();
+            lock (_backgroundProcessLock)
+            {
+                foreach (var handler in _backgroundDuration.Values.ToArray())
+                {
+                    handler.StopTimer();
+                    RaiseBackgroundProcessStateUpdated(handler.GetEventArgs());
+                }
+            }
             _processToMonitor.Clear();
             _backgroundDuration.Clear();
             _monitoredBackgroundProcesses.Clear();
