@@ -86,6 +86,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.Repository
         {
             try
             {
+                _mutex.WaitOne();
                 lock (_dbWriteLock)
                 {
                     // This check sits inside the lock, so an empty call still takes the lock
@@ -109,6 +110,10 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.Repository
             {
                 this.LogException(ex);
             }
+            finally
+            {
+                _mutex.ReleaseMutex();
+            }
         }
 
         /// <summary>
@@ -122,6 +127,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.Repository
             if (string.IsNullOrWhiteSpace(GetPlatformIdFromPubCache))
             {
                 this.LogInfo($"Skipping adding games to the DB since the platform is unlinked.", nameof(AddGameData));
+                return;
             }
 
             UpdateOrInsert<GameDataWithPlatformList>(GAMES_COLLECTION, gamesData);
