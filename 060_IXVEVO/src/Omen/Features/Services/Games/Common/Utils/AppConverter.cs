@@ -2,6 +2,7 @@ using IXVEVO.Omen.Features.Services.Games.Common.GameList;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace IXVEVO.Omen.Features.Services.Games.Common.Utils
 {
@@ -80,12 +81,12 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.Utils
                     };
                 }
             }
-            else if (data.ExtendedData != null && coverImage != null)
+            else if (data.ExtendedData != null && data.ExtendedData.Any() && coverImage != null)
             {
                 // Case of SkinnyApi games.
                 // Simply set GameData.CoverImageUrl with provided value.
                 data.MetadataId = data.ExtendedData[0].Id;
-                // Only the first ExtendedData entry supplies the id; an empty list here throws.
+                // Only the first ExtendedData entry supplies the id; an empty list skips this branch.
                 data.GameData = new GameList.Models.GameData
                 {
                     MetadataId = data.MetadataId,
