@@ -38,12 +38,12 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.GameList
         }
 
         /// <summary>
-        /// This hash is not built from the fields that Equals compares. Equal apps can therefore
-        /// land in different hash buckets.
+        /// Equal apps may match by friendly name or by metadata id, so no single field gives a
+        /// hash consistent with Equals. All apps therefore share one hash bucket.
         /// </summary>
         public int GetHashCode(App appInfo)
         {
-            return appInfo.GetHashCode();
+            return 0;
         }
     }
 }
