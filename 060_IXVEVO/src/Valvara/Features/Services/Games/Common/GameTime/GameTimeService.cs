@@ -117,9 +117,8 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.GameTime
 
         public virtual bool HaveEnoughDataLocally()
         {
-            // Zero counts as "never started". The store default of -1 passes this check and
-            // converts to a date near 1970.
-            if (_store.AwarenessStartTime == 0L)
+            // Zero or the store default of -1 counts as "never started".
+            if (_store.AwarenessStartTime <= 0L)
             {
                 return false;
             }
