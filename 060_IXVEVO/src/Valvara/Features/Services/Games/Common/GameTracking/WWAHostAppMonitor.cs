@@ -58,9 +58,10 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.GameTracking
                     return string.Empty;
                 }
 
-                // Group 1 is the inner alternation, which matches one of the listed app names and
-                // may be empty. It is lower-cased so it matches the keys.
-                string trackingId = match.Groups[1].Value.Trim().ToLower();
+                // Group 1 holds the whole server string; the first listed app name found in it is
+                // the tracking id. It is lower-cased so it matches the keys.
+                Match appName = Regex.Match(match.Groups[1].Value, string.Join("|", _applications), RegexOptions.IgnoreCase);
+                string trackingId = appName.Value.Trim().ToLower();
                 if (processMonitor.ContainsKey(trackingId))
                 {
                     return trackingId;
