@@ -141,7 +141,14 @@ namespace IXVEVO.Omen.Core.Mqtt.Background
 					LoggingExtensions.LogInfo(this, "HandleLoginStatusChanged catch : retry done calling UserLoggedIn() : " + _retryHandleLoginStateChanged);
 					_retryHandleLoginStateChanged = 0;
 					LoggingExtensions.LogInfo(this, "_retryHandleLoginStateChanged reset to 0 catch");
-					await UserLoggedIn();
+					try
+					{
+						await UserLoggedIn();
+					}
+					catch (Exception ex2)
+					{
+						LoggingExtensions.LogException(this, ex2);
+					}
 					return;
 				}
 			}
