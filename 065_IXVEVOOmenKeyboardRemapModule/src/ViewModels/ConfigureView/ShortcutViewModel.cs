@@ -244,7 +244,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels.ConfigureView
         /// </summary>
         private void ListBoxSelectionChanged(object obj)
         {
-            if (obj != null)
+            if (obj != null && CacheKey != null)
             {
                 try
                 {
@@ -292,6 +292,7 @@ namespace IXVEVO.Omen.KeyboardRemapModule.ViewModels.ConfigureView
                 catch (Exception e)
                 {
                     OMENEventSource.Log.Info($"{DataType} ListBoxSelectionChanged ex {e}");
+                    ListBoxSelectionChangedCommand = new DelegateCommand<object>(ListBoxSelectionChanged);
                 }
 
                 StateManager.Instance.SetState(UIState.ConfigureKey);
