@@ -311,7 +311,7 @@ namespace IXVEVO.Omen.Background.NotificationBg
 
                 try
                 {
-                    // This only logs the flag; the config value is not applied here.
+                    this.SetCustomEventFlagFromConfig(config);
                     this.LogInfo(
                         $"{nameof(this.ConfigLoaded_eventHandler)}: Microsoft custom event config value - {NotificationStore.NotificationMSCustomEventsEnabled}");
                 }
