@@ -396,7 +396,14 @@ namespace IXVEVO.Omen.Background.NotificationBg
             notificationObj.Priority = omenNotification.Priority;
         }
 
-        public async Task<bool> SendToastNotification()
+        public Task<bool> SendToastNotification()
+        {
+            // The mutex must be released by the thread that took it, so the whole send runs on one
+            // pool thread, which waits there for the server query.
+            return Task.Run(() => SendToastNotificationOnOneThread());
+        }
+
+        private bool SendToastNotificationOnOneThread()
         {
             try
             {
@@ -411,7 +418,7 @@ namespace IXVEVO.Omen.Background.NotificationBg
                         
                         if (IsNotificationPollEligible())
                         {
-                            await QueryNotificationServer();
+                            QueryNotificationServer().GetAwaiter().GetResult();
                             ShowNotificationBasedOnFocusAssistState();
                         }
                         
@@ -678,7 +685,7 @@ namespace IXVEVO.Omen.Background.NotificationBg
                 ActiveFromTimestamp = DateTimeOffset.Now.ToUnixTimeSeconds(),
                 Category = "GALLERY",
                 SubCategory = "GALLERY_NEW_IMAGE_COUNT",
-                ExpiryTimeStamp = DateTimeOffset.Now.AddDays(3).ToUnixTimeMilliseconds(),
+                ExpiryTimeStamp = DateTimeOffset.Now.AddDays(3).ToUnixTimeSeconds(),
                 Id = notification.ID,
                 NotificationType = IXVEVO.Omen.Core.Common.Enums.NotificationType.TOAST_AND_IN_APP,
                 Message = null,
@@ -720,8 +727,8 @@ namespace IXVEVO.Omen.Background.NotificationBg
             LogInfo($"{"Calling UpdateNotificationFromServer to update notification "}" + notificationObj.ID);
             if (omenNotification.ExpiryTimeStamp == ZERO)
             {
-                // This default is in Unix seconds. The gallery caller sets ExpiryTimeStamp in
-                // milliseconds, so this default does not apply there.
+                // This default is in Unix seconds. The gallery caller sets its own ExpiryTimeStamp,
+                // so this default does not apply there.
                 omenNotification.ExpiryTimeStamp =
                     new DateTimeOffset(DateTime.UtcNow.AddDays(3)).ToUnixTimeSeconds();
             }
@@ -1530,6 +1537,7 @@ namespace IXVEVO.Omen.Background.NotificationBg
 
         private void FocusAssistTimerElapsed(object sender, ElapsedEventArgs e)
         {
+            (sender as Timer)?.Stop();
             HandleFocusAssistTimerAndNotificationShow();
         }
 
