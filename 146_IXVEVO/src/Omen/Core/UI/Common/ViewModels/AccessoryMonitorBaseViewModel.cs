@@ -988,7 +988,7 @@ public abstract class AccessoryMonitorBaseViewModel : BindableBase, INavigationA
         // The pipe message carries a bool as text. true means a profile load has started and the
         // page must be blocked; false means it has finished. Any message that does not parse as a
         // bool is ignored.
-        if (bool.TryParse((msg as PerseusRevMsg).SendParameter.ToString(), out var needBlock))
+        if (bool.TryParse((msg as PerseusRevMsg)?.SendParameter.ToString(), out var needBlock))
         {
             // OnProfileChangedFinish runs on the pipe's receiving thread before the mask is
             // cleared. The mask change itself is queued to the UI dispatcher without waiting.
