@@ -86,9 +86,9 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
         protected override void ReceiveMessage(object msg)
         {
             // A "Refresh" message is handled here and never reaches the base handler. The cast
-            // assumes every message is a PerseusRevMsg; any other type gives a null reference
-            // here.
-            if ((msg as PerseusRevMsg).SendParameter.ToString() == "Refresh")
+            // yields null for messages that are not PerseusRevMsg, which then go to the base
+            // handler.
+            if ((msg as PerseusRevMsg)?.SendParameter.ToString() == "Refresh")
             {
                 // With profile support the refresh takes the same path as a finished profile
                 // change, which does nothing while the view is inactive.
