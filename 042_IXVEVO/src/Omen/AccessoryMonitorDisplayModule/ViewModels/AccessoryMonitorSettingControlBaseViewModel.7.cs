@@ -23,21 +23,26 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             if (DeviceSelectionVisible && !CheckIsOSDOpen())
             {
                 LoadingStyleChange(true);
-                if (_model.NeedCheckFWUpdateAvailable)
+                try
                 {
-                    FWUpdateConfirmDialogVM.IsShowConfirmDialog = _model.CheckFWUpdateAvailable();
+                    if (_model.NeedCheckFWUpdateAvailable)
+                    {
+                        FWUpdateConfirmDialogVM.IsShowConfirmDialog = _model.CheckFWUpdateAvailable();
+                    }
+                    // The configuration is stored before FeatureLimitationCheck and RefreshSetting
+                    // run, so both of those work on the new data.
+                    dynamic result = await _model.GetDisplayConfiguration();
+                    this._appliedDataInfo = result;
+                    await FeatureLimitationCheck(false);
+                    RefreshSetting(this._appliedDataInfo);
+                    ShowCommonButton();
+                    await SetFeatureStatus();
                 }
-                // The configuration is stored before FeatureLimitationCheck and RefreshSetting
-                // run, so both of those work on the new data.
-                dynamic result = await _model.GetDisplayConfiguration();
-                this._appliedDataInfo = result;
-                await FeatureLimitationCheck(false);
-                RefreshSetting(this._appliedDataInfo);
-                ShowCommonButton();
-                await SetFeatureStatus();
-                // The loading state is cleared only on this path. If an awaited call throws, the
-                // page stays in the loading state.
-                LoadingStyleChange(false);
+                finally
+                {
+                    // The loading state is cleared even when an awaited call throws.
+                    LoadingStyleChange(false);
+                }
             }
         }
     }
