@@ -27,37 +27,43 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
             if (DeviceSelectionVisible && !CheckIsOSDOpen())
             {
                 CheckIsPerformanceModeEnabled();
-                // Loading style is turned on here and off only at the end, so an exception in any
-                // await below leaves it on.
+                // Loading style is turned on here and cleared in the finally block, so an exception
+                // in any await below does not leave it on.
                 LoadingStyleChange(true);
-                if (_model.NeedCheckFWUpdateAvailable)
+                try
                 {
-                    FWUpdateConfirmDialogVM.IsShowConfirmDialog = _model.CheckFWUpdateAvailable();
+                    if (_model.NeedCheckFWUpdateAvailable)
+                    {
+                        FWUpdateConfirmDialogVM.IsShowConfirmDialog = _model.CheckFWUpdateAvailable();
+                    }
+                    // Default data is read before the current data so the refresh below can compare
+                    // against both.
+                    _defaultData = _model.GetDefaultData();
+                    await Task.Delay(80);
+                    _appliedData = await _model.GetCurrentData();
+                    var enhanceLevel = await _model.GetHPEnhanceLevel();
+                    if (_model.SupportUserDefinedMode)
+                    {
+                        await UserDefinedModeExistCheck();
+                    }
+                    if (_model.SupportDataByEachMode)
+                    {
+                        _defaultSettingsData = _model.ClonePictureSettingsData(_model.GetDefaultSettingsData());
+                        // Per-mode settings are derived from the current data, so this must run after
+                        // it has been loaded.
+                        _appliedSettingsData = await _model.GetCurrentSettingsData(_appliedData);
+                    }
+                    RefreshSetting(_appliedData, enhanceLevel, _appliedSettingsData);
+                    // When HDR state is unknown the block page keeps its previous visibility.
+                    if (HDREnable != null)
+                    {
+                        HDRBlockPageVisible = (bool)HDREnable;
+                    }
                 }
-                // Default data is read before the current data so the refresh below can compare
-                // against both.
-                _defaultData = _model.GetDefaultData();
-                await Task.Delay(80);
-                _appliedData = await _model.GetCurrentData();
-                var enhanceLevel = await _model.GetHPEnhanceLevel();
-                if (_model.SupportUserDefinedMode)
+                finally
                 {
-                    await UserDefinedModeExistCheck();
+                    LoadingStyleChange(false);
                 }
-                if (_model.SupportDataByEachMode)
-                {
-                    _defaultSettingsData = _model.ClonePictureSettingsData(_model.GetDefaultSettingsData());
-                    // Per-mode settings are derived from the current data, so this must run after
-                    // it has been loaded.
-                    _appliedSettingsData = await _model.GetCurrentSettingsData(_appliedData);
-                }
-                RefreshSetting(_appliedData, enhanceLevel, _appliedSettingsData);
-                // When HDR state is unknown the block page keeps its previous visibility.
-                if (HDREnable != null)
-                {
-                    HDRBlockPageVisible = (bool)HDREnable;
-                }
-                LoadingStyleChange(false);
             }
         }
     }
