@@ -41,7 +41,7 @@ namespace OmenFeedback.Utilities
         {"(de-DE)", "Kontrast Weiß"},
         {"(el-GR)", "Λευκό με αντιθέσεις"},
         {"(it-IT)", "Bianco a contrasto elevato"},
-        {"(ja-JP)", "Högkontrast vit"},
+        {"(ja-JP)", "ハイ コントラスト白"},
         {"(ko-KR)", "고대비 흰색"},
         {"(lv-LV)", "Liels Kontrasts, balts"},
         {"(lt-LT)", "Didelio kontrasto balta "},
