@@ -34,7 +34,7 @@ namespace IXVEVO.Omen.Onboarding.Theming
                 "Kontrast Weiß",
                 "Λευκό με αντιθέσεις",
                 "Bianco a contrasto elevato",
-                "Högkontrast vit",
+                "ハイ コントラスト白",
                 "고대비 흰색",
                 "Liels Kontrasts, balts",
                 "Didelio kontrasto balta ",
