@@ -44,7 +44,7 @@ namespace IXVEVO.Omen.Core.Utilities
             { "(de-DE)", "Kontrast Weiß" },
             { "(el-GR)", "Λευκό\u00A0με\u00A0αντιθέσεις" },
             { "(it-IT)", "Bianco a contrasto elevato" },
-            { "(ja-JP)", "Högkontrast vit" },
+            { "(ja-JP)", "ハイ コントラスト白" },
             { "(ko-KR)", "고대비 흰색" },
             { "(lv-LV)", "Liels Kontrasts, balts" },
             { "(lt-LT)", "Didelio kontrasto balta " },
