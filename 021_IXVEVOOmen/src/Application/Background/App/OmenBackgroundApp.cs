@@ -124,6 +124,7 @@ namespace IXVEVO.Omen.Application.Background.App
             _listener.StartAsync();
             _ = Utility.ProtectProcess();
             Show();
+            _isAppPreinstalled = new SystemInfoUtil().IsAppPreinstalled();
 
             HandleAutoLaunch();
         }
@@ -144,6 +145,12 @@ namespace IXVEVO.Omen.Application.Background.App
 
         private void Timer_Tick(object sender, EventArgs e)
         {
+            if (sender is DispatcherTimer timer)
+            {
+                timer.Stop();
+                timer.Tick -= Timer_Tick;
+            }
+
             _eventAggregator.GetEvent<TopMostEvent>().Publish();
         }
 
@@ -199,9 +206,8 @@ namespace IXVEVO.Omen.Application.Background.App
                 else
                 {
                     this.Topmost = true;
-                    // A new timer is made on each show and never stopped, so it keeps publishing
-                    // TopMostEvent every TOPMOST_INTERVAL seconds, and that handler clears
-                    // Topmost.
+                    // A new timer is made on each show; its first tick stops it and publishes
+                    // TopMostEvent, whose handler clears Topmost after TOPMOST_INTERVAL seconds.
                     var topMostTimer = new DispatcherTimer
                     {
                         Interval = TimeSpan.FromSeconds(TOPMOST_INTERVAL)
@@ -407,8 +413,7 @@ namespace IXVEVO.Omen.Application.Background.App
 
         private void OnOmenBackgroundAppLoaded(object sender, RoutedEventArgs e)
         {
-            // This is set only when the window loads, and HandleAutoLaunch runs in the
-            // constructor, so auto-launch depends on whether Loaded ran by then.
+            // The constructor also reads this before HandleAutoLaunch, since Loaded runs later.
             _isAppPreinstalled = new SystemInfoUtil().IsAppPreinstalled();
             this.LogInfo($"{nameof(_isAppPreinstalled)} = {_isAppPreinstalled}");
 
