@@ -65,10 +65,10 @@ namespace IXVEVO.Omen.PerformanceControlModule
             }
             else
             {
-                // This fallback is the only screen also placed in the mini feature region, so the
-                // same view instance goes into two regions.
+                // This fallback is the only screen also placed in the mini feature region, which
+                // gets its own view instance.
                 view = new PerformanceControl();
-                region.AddToRegion(CommonRegionConsts.MiniFeatureRegion, view);
+                region.AddToRegion(CommonRegionConsts.MiniFeatureRegion, new PerformanceControl());
             }
             // Every branch assigns view, so this always adds exactly one screen to the feature
             // region.
