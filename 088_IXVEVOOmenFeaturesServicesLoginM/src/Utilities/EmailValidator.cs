@@ -17,8 +17,8 @@ namespace IXVEVO.Omen.Features.Services.Login.Management.Utilities
             {
                 BindingExpression exp = (BindingExpression)value;
                 // For a BindingExpression, the value is read back from the source property by
-                // reflection. A null property value throws on ToString.
-                Email = exp.ResolvedSource.GetType().GetProperty(exp.ResolvedSourcePropertyName).GetValue(exp.ResolvedSource, null).ToString();
+                // reflection. A null property value stays null and is reported as invalid.
+                Email = exp.ResolvedSource.GetType().GetProperty(exp.ResolvedSourcePropertyName).GetValue(exp.ResolvedSource, null)?.ToString();
             }
             else
             {
