@@ -505,8 +505,13 @@ namespace IXVEVO.Omen.NotificationModule.ViewModels
 
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
+                MyNotifications.Clear();
                 foreach (var localNotification in localNotifications)
                 {
+                    if (!IsNotificationEligibleToShow(localNotification.Category))
+                    {
+                        continue;
+                    }
                     var notification = NotificationsUtils.CreateNotificationModelObject(localNotification);
                     LoggingExtensions.LogInfo(this, "InformNotificationDetailsToUser: Updated Notification Category: " + notification.Category + " Title " + notification.Title + " Message: " + notification.Message + " AvatarImage: " + notification.NotificationDisplayPicture,
                         nameof(InformNotificationDetailsToUser));
@@ -808,7 +813,11 @@ namespace IXVEVO.Omen.NotificationModule.ViewModels
                 {
                     notificationSettings.Category = notification.Category;
                     notificationSettings.EnableNotification = notification.ActionMenuCollection[0].IsEnabled;
-                    notificationSettings.AlertStyle = omenNotificationSettings.AlertStyle;
+                    OmenNotificationSettings storedSettings = NotificationsSettingsRepository.GetNotificationSettings(notification.Category);
+                    if (storedSettings != null)
+                    {
+                        notificationSettings.AlertStyle = storedSettings.AlertStyle;
+                    }
                     if (OmenNotificationSettingsList.FirstOrDefault(x => x.Category == notification.Category) == null)
                     {
                         OmenNotificationSettingsList.Add(notificationSettings);
