@@ -52,5 +52,15 @@ namespace IXVEVO.Tests.NotificationsModule
             Assert.Null(NotificationsUtils.GetImageIdFromAdditionalPropOfNotification(noId));
             Assert.Null(NotificationsUtils.GetImageIdFromAdditionalPropOfNotification(null));
         }
+
+        [Fact]
+        public void GetImageIdFromAdditionalProp_BlankPropsAndNoPropsInContent_ReturnsNull()
+        {
+            var noPropsInContent = new Notification { AdditionalProps = "", Content = "{\"Title\":\"t\"}" };
+            Assert.Null(NotificationsUtils.GetImageIdFromAdditionalPropOfNotification(noPropsInContent));
+
+            var emptyContent = new Notification { AdditionalProps = null, Content = "" };
+            Assert.Null(NotificationsUtils.GetImageIdFromAdditionalPropOfNotification(emptyContent));
+        }
     }
 }
