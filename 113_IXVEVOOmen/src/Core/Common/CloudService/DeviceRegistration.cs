@@ -84,13 +84,13 @@ namespace IXVEVO.Omen.Core.Common.CloudService
                             return result;
                         }
                         // A null payload means a non-OK, non-BadRequest status or an exception;
-                        // BadRequest fills the payload with a list, and the status is left
-                        // untouched unless the list has exactly one entry.
+                        // BadRequest fills the payload with a list of existing devices, and the
+                        // status is left untouched then.
                         if (result.Payload == null)
                         {
                             result.DeviceRegistrationStatus = DeviceRegistrationStatus.Fail;
                         }
-                        else if (result.Payload.Count == 1)
+                        else if (result.Payload.Count == 1 && result.HttpStatusCode != HttpStatusCode.BadRequest)
                         {
                             //device registration success
                             ProcessRegisterDeviceResponse(result.Payload[0], _store);
@@ -311,7 +311,7 @@ namespace IXVEVO.Omen.Core.Common.CloudService
                             break;
                         case HttpStatusCode.BadRequest:
                             // A 400 response body is parsed as a list of existing devices;
-                            // RegisterDevice counts only a one-item list as success.
+                            // RegisterDevice does not count it as success.
                             result.Payload = JsonToCloudDeviceJson<List<CloudDeviceJson>>(jsonResponse);
                             this.LogInfo("DeviceRegistration RegisterDeviceHelper Bad Request: too many devices");
                             break;
