@@ -120,7 +120,7 @@ namespace IXVEVO.Omen.Core.Common.CloudService
         /// </summary>
         public override int GetHashCode()
         {
-            return deviceId.GetHashCode() + IsHost.GetHashCode() + deviceName.GetHashCode();
+            return deviceId.GetHashCode() + deviceName.GetHashCode();
         }
     }
 }
