@@ -1,3 +1,5 @@
+using System.IdentityModel.Tokens.Jwt;
+using System.Security.Claims;
 using System.Text;
 using IXVEVO.UnifiedLogin.OAuth;
 using IXVEVO.UnifiedLogin.OAuth.Utilities;
@@ -19,6 +21,28 @@ namespace IXVEVO.Tests.UnifiedLogin
 
             Assert.Equal(32, cipher.Length);
             Assert.Equal(plain, CryptUtil.DecryptAes(cipher, key, null));
+        }
+
+        [Fact]
+        public void IdentifyWelvavelUserId_TokenWithoutUserIdClaim_DoesNotReturnEarlierUsersId()
+        {
+            var handler = new JwtSecurityTokenHandler();
+            string first = handler.WriteToken(new JwtSecurityToken(claims: new[] { new Claim("welvavel_user_id", "user-a") }));
+            string second = handler.WriteToken(new JwtSecurityToken(claims: new[] { new Claim("user_id", "horizon-b") }));
+
+            HttpRequestHelper.IdentifyWelvavelUserId(first, out string firstId, out _);
+            bool found = HttpRequestHelper.IdentifyWelvavelUserId(second, out string secondId, out string horizonId);
+
+            Assert.Equal("user-a", firstId);
+            Assert.Equal(string.Empty, secondId);
+            Assert.Equal("horizon-b", horizonId);
+            Assert.False(found);
+        }
+
+        [Fact]
+        public void IsLanguageSupported_StandardChineseCultureName_IsSupported()
+        {
+            Assert.True(new SupportedLanguages().IsLanguageSupported("zh-CN"));
         }
     }
 }
