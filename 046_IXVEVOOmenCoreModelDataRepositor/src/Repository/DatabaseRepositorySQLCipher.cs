@@ -26,11 +26,12 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.Repository
         /// </summary>
         private const string IN_MEMORY_DB = ":memory:";
         /// <summary>
-        /// Static, so once any instance has disposed, every later Dispose(bool) call in the process
-        /// returns early.
+        /// Static; set when the shared connection is disposed and cleared when Init opens a new
+        /// shared connection.
         /// </summary>
         static bool _disposed;
         private SqliteConnectionStringBuilder _connectionStringBuilder;
+        private bool _holdsConnection;
         private const int MAX_OPEN_ATTEMPTS = 3;
         /// <summary>
         /// Counts live users of the shared static connection; Init adds one and Dispose removes
@@ -91,14 +92,17 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.Repository
                     {
                         // A null password becomes an empty one so the builder always gets a
                         // string.
-                        Connection = new SqliteConnection(_connectionStringBuilder.ConnectionString);
-                        Connection.Open();
+                        var connection = new SqliteConnection(_connectionStringBuilder.ConnectionString);
+                        connection.Open();
+                        Connection = connection;
+                        _disposed = false;
                     }
                 }
 
                 // Incremented outside the lock, and also when the connection already existed, so
                 // every successful Init must be paired with one Dispose.
                 ConnectionCount++;
+                _holdsConnection = true;
 
                 return true;
             }
@@ -822,7 +826,10 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.Repository
                     queryBuilder.Append(tableName);
 
                     sqliteCommand.CommandText = queryBuilder.ToString();
-                    return sqliteCommand.ExecuteNonQuery() > 0;
+                    // DROP TABLE reports zero changed rows, so success is reported once the
+                    // statement runs without error.
+                    sqliteCommand.ExecuteNonQuery();
+                    return true;
                 }
             }
         }
@@ -833,14 +840,15 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.Repository
             lock (_connectionLock)
             {
                 // Only the last user closes the shared connection; earlier Dispose calls only
-                // count down.
-                if (--ConnectionCount == 0)
+                // count down. Only an instance holding a share from a successful Init counts down.
+                var holds = _holdsConnection;
+                _holdsConnection = false;
+                if (holds && --ConnectionCount == 0)
                 {
                     try
                     {
                         Dispose(true);
-                        // Cleared so a later Init opens a new connection, although the static
-                        // _disposed flag stops any later Dispose(bool) from closing it.
+                        // Cleared so a later Init opens a new connection.
                         Connection = null;
                     }
                     catch (Exception)
@@ -882,6 +890,11 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.Repository
             for (var attempt = 0; attempt < MAX_OPEN_ATTEMPTS; attempt++)
             {
                 Dispose();
+                if (Connection != null && !IsValidConnection())
+                {
+                    Connection.Dispose();
+                    Connection = null;
+                }
                 if (Init(false))
                 {
                     this.LogInfo("Connection Initalized successfully");
