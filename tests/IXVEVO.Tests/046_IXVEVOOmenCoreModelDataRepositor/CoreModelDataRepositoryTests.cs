@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using IXVEVO.Omen.Core.Model.DataRepository.LiteDB;
 using Xunit;
 
@@ -38,6 +39,28 @@ namespace IXVEVO.Tests.CoreModelDataRepository
 
                 var wrongPassword = new LiteDbRespository(new LiteDbBuilder().WithFileName(Path.Combine(folder, "games.db")).WithPassword("other"));
                 Assert.Null(wrongPassword.GetValue<GameRecord>("games", g => g.Id == 7));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void RebuildGivesAnUnprotectedFileThePassword()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "core5-litedb-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                string file = Path.Combine(folder, "games.db");
+                Assert.True(new LiteDbRespository(new LiteDbBuilder().WithFileName(file)).Insert("games", new GameRecord { Id = 3, Name = "Kart" }));
+
+                var repository = new LiteDbRespository(new LiteDbBuilder().WithFileName(file).WithPassword("secret"));
+                typeof(LiteDbRespository).GetMethod("RebuildDb", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(repository, new object[] { "secret" });
+
+                Assert.Equal("Kart", repository.GetValue<GameRecord>("games", g => g.Id == 3)?.Name);
             }
             finally
             {
