@@ -34,7 +34,34 @@ namespace IXVEVO.Tests.AccessoryMonitorDisplay
             public override Task TaskDelay(int time) => Task.CompletedTask;
         }
 
+        private class RecordingOverlayModel : AccessoryMonitorOverlayControlModel
+        {
+            public RecordingOverlayModel() : base(DisplayProductEnum.UNKNOWN) { }
+
+            public List<(uint Code, uint Data, IntPtr? Handle)> Writes;
+
+            protected override NtStatus SetVCPValue(uint code, uint data, IntPtr? handle = null)
+            {
+                Writes.Add((code, data, handle));
+                return NtStatus.STATUS_SUCCESS;
+            }
+
+            public override Task TaskDelay(int time) => Task.CompletedTask;
+        }
+
         private static T Uninitialized<T>() => (T)RuntimeHelpers.GetUninitializedObject(typeof(T));
+
+        [Fact]
+        public async Task TimerMinutesGoToTheChosenMonitor()
+        {
+            var model = Uninitialized<RecordingOverlayModel>();
+            model.Writes = new List<(uint, uint, IntPtr?)>();
+            var monitor = new IntPtr(7);
+
+            await model.SetTimerBehavior(TimerAction.SetMinutes_Preset, TimerType.Countdown, false, 10, monitor);
+
+            Assert.Equal(new List<(uint, uint, IntPtr?)> { (0xF4, 0x705, monitor) }, model.Writes);
+        }
 
         [Fact]
         public async Task ApplyWritesEachSettingAsItsVcpCodeInOrder()
