@@ -78,8 +78,8 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.Views.HomeV2
                     this.itemsControlGallery.Style = galleryItemStyle;
                     // Right margin is half the slack left in one row slot. Example: 1000 / 4 =
                     // 250, then (250 - 160) / 2 = 45.
-                    ArtWorkWallpaperSeeMoreFoldered.Margin = new Thickness(10, 0, (wallpaper_Grid.ActualWidth / maxItems - 160) / 2, 10);
-                    GlobalWallpaperSeeMoreFoldered.Margin = new Thickness(10, 0, (wallpaper_Grid.ActualWidth / maxItems - 160) / 2, 10);
+                    ArtWorkWallpaperSeeMoreFoldered.Margin = new Thickness(10, 0, (wallpaper_Grid.ActualWidth / Math.Max(maxItems, 1) - 160) / 2, 10);
+                    GlobalWallpaperSeeMoreFoldered.Margin = new Thickness(10, 0, (wallpaper_Grid.ActualWidth / Math.Max(maxItems, 1) - 160) / 2, 10);
                 }
 
                 // Both counts are fixed at 30 here whatever the width, so maxItems above only
