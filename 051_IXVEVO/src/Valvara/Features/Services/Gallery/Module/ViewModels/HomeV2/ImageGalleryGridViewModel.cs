@@ -678,9 +678,9 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.HomeV2
 
             this.GlobalWallpaperssListTemp.Clear();
             WallpaperMetadata.Clear();
-            // Polls every 100 ms until the cache returns at least one global wallpaper. With
-            // see-more on, one fewer item than _rowItemsCount is requested.
-            while (WallpaperMetadata == null || WallpaperMetadata.Count == 0)
+            // Fetches the section once, so the worker finishes even when no global wallpaper is
+            // returned. With see-more on, one fewer item than _rowItemsCount is requested.
+            if (WallpaperMetadata == null || WallpaperMetadata.Count == 0)
             {
                 if (SeeMoreFeatureFlag)
                 {
@@ -743,9 +743,8 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.HomeV2
 
             this.FeaturedCollectionListTemp.Clear();
             this.WallpapperColMetadata.Clear();
-            // Polls the cache every 100 ms and only leaves once at least one collection comes
-            // back. The worker thread stays blocked until the cache has data.
-            while (this.WallpapperColMetadata == null || this.WallpapperColMetadata.Count == 0)
+            // Fetches the collections once, so this finishes even when none comes back.
+            if (this.WallpapperColMetadata == null || this.WallpapperColMetadata.Count == 0)
             {
                 this.WallpapperColMetadata = WallpapersCollectionRepository.GetXWallpaperCollections("UpdatedAt", Wallpaper.SORT_DESC, _rowItemsCount);
                 System.Threading.Thread.Sleep(100);
