@@ -425,11 +425,11 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.HomeV2
         /// <summary>
         /// Handler for messages arriving on the gallery pipe. msg must be a JSON string of a
         /// Wallpaper; the cast throws for any other type. The work runs synchronously on the
-        /// dispatcher of the calling thread.
+        /// UI thread's dispatcher.
         /// </summary>
         internal virtual void UpdateGalleryOnNoShowNotificationHandler(object msg)
         {
-            Dispatcher.CurrentDispatcher.Invoke(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 var sub = JsonConvert.DeserializeObject<Wallpaper>((string)msg);
 
@@ -490,10 +490,13 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.HomeV2
         internal virtual void LoadedExecute()
         {
             GC.Collect();
-            // A new pipe server is created on every load. Messages received on it go to
-            // UpdateGalleryOnNoShowNotificationHandler.
-            _pipeForGalleryPublished = new SecurePipeServerV2("IXVEVO.Omen.NoShow.Gallery", UpdateGalleryOnNoShowNotificationHandler, false, 3);
-            _pipeForGalleryPublished.StartServer();
+            // The pipe server is created and started the first time the view is loaded. Messages
+            // received on it go to UpdateGalleryOnNoShowNotificationHandler.
+            if (_pipeForGalleryPublished == null)
+            {
+                _pipeForGalleryPublished = new SecurePipeServerV2("IXVEVO.Omen.NoShow.Gallery", UpdateGalleryOnNoShowNotificationHandler, false, 3);
+                _pipeForGalleryPublished.StartServer();
+            }
 
             // These fields are set without change notification. LoadHomePageItems then sets the
             // heights again through the properties, which raises the notifications.
