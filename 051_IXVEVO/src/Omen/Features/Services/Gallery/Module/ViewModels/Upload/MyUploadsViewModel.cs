@@ -357,10 +357,12 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload
                 _eventAggregator.GetEvent<ShowDeleteConfirmationDialogEvent>().Subscribe(DeleteConfirmationShowCommandExecute);
                 _eventAggregator.GetEvent<LogoutUtilEvent>().Subscribe(LogoutUtilEventHandler);
                 _eventAggregator.GetEvent<OCCLoginCompletedEvent>().Subscribe(LoginCompletedExecute);
-                // The pipe server is created on each load that is not a return from the upload
-                // page. Unload does not stop it.
-                _pipeForGalleryPublished = new SecurePipeServerV2("IXVEVO.Omen.NoShow.MyUploads", UpdateMyUploadsOnNoShowNotificationHandler, false, 3);
-                _pipeForGalleryPublished.StartServer();
+                // The pipe server is created and started the first time the view is loaded.
+                if (_pipeForGalleryPublished == null)
+                {
+                    _pipeForGalleryPublished = new SecurePipeServerV2("IXVEVO.Omen.NoShow.MyUploads", UpdateMyUploadsOnNoShowNotificationHandler, false, 3);
+                    _pipeForGalleryPublished.StartServer();
+                }
 
                 IsUserLoggedIn = GalleryStore.IsUserLoggedIn();
                 if (IsUserLoggedIn == true)
