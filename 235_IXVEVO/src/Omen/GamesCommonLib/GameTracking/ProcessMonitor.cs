@@ -126,7 +126,7 @@ namespace IXVEVO.Omen.GamesCommonLib.GameTracking
         {
             // TryGetValue then index assignment is not atomic, so two concurrent adds for a new
             // key can each create a set and one wins.
-            if (_processToMonitor.TryGetValue(name, out HashSet<App> appList))
+            if (_processToMonitor.TryGetValue(name, out HashSet<App> appList) && appList != null)
             {
                 appList.Add(app);
                 return;
@@ -180,7 +180,14 @@ namespace IXVEVO.Omen.GamesCommonLib.GameTracking
             AppMonitor.Unsubscribe(this.ForegroundProcessChanged);
             AppMonitor.StopMonitor();
             // Flushes background durations before the dictionaries are cleared below.
-            this.RaiseBackgroundProcessStateUpdated();
+            lock (this.backgroundProcessLock)
+            {
+                foreach (var item in backgroundDuration.Values.ToArray())
+                {
+                    item.StopTimer();
+                    this.RaiseBackgroundProcessStateUpdated(item.GetEventArgs());
+                }
+            }
             this._processToMonitor.Clear();
             this.backgroundDuration.Clear();
             this.monitoredBackgroundProcesses.Clear();
