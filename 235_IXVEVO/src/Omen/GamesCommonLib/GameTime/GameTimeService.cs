@@ -95,11 +95,11 @@ namespace IXVEVO.Omen.GamesCommonLib.GameTime
 
         /// <summary>
         /// Requires at least 14 days since awareness started, so both weekly windows can hold data;
-        /// a zero start time means awareness never began.
+        /// a zero or unset (-1) start time means awareness never began.
         /// </summary>
         public virtual bool HaveEnoughDataLocally()
         {
-            if (_store.AwarenessStartTime == 0)
+            if (_store.AwarenessStartTime <= 0)
             {
                 return false;
             }
