@@ -161,8 +161,9 @@ namespace IXVEVO.Omen.Features.Services.Games.Background
 
         private void SetGameTimeStartTime()
         {
-            // Zero means the start time was never recorded. Once set, it is kept across restarts.
-            if(_gameAwarenessStore.AwarenessStartTime == 0)
+            // Zero or the store default of -1 means the start time was never recorded. Once set,
+            // it is kept across restarts.
+            if(_gameAwarenessStore.AwarenessStartTime <= 0)
             {
                 _gameAwarenessStore.AwarenessStartTime = DateTimeUtil.GetEpochSeconds(DateTime.UtcNow);
             }
