@@ -149,8 +149,8 @@ namespace IXVEVO.Omen.Features.Services.Games.Background
 
         private void SetGameTimeStartTime()
         {
-            // Set only once; zero means no start time recorded yet.
-            if (_gameAwarenessStore.AwarenessStartTime == 0)
+            // Set only once; zero or the store default of -1 means no start time recorded yet.
+            if (_gameAwarenessStore.AwarenessStartTime <= 0)
             {
                 _gameAwarenessStore.AwarenessStartTime = DateTimeUtil.GetEpochSeconds(DateTime.Now);
             }
