@@ -97,9 +97,9 @@ namespace IXVEVO.Omen.Background.GameAwarenessBg
 
         private void SetGameTimeStartTime()
         {
-            // Zero means unset, so the start time is written once. It is stored as epoch seconds
-            // of the local time.
-            if (_gameAwarenessStore.AwarenessStartTime == 0)
+            // Zero or the store default of -1 means unset, so the start time is written once. It is
+            // stored as epoch seconds of the local time.
+            if (_gameAwarenessStore.AwarenessStartTime <= 0)
             {
                 _gameAwarenessStore.AwarenessStartTime = DateTimeUtil.GetEpochSeconds(DateTime.Now);
             }
