@@ -53,9 +53,9 @@ namespace IXVEVO.Omen.GamesCommonLib.GameTracking
                     return string.Empty;
                 }
 
-                // Group 1 is the named app; an empty capture matches only a key registered as
-                // empty.
-                var appname = match.Groups[1].Value.Trim().ToLower();
+                // Group 1 holds the whole server string; the first listed app name found in it is
+                // the tracking id.
+                var appname = Regex.Match(match.Groups[1].Value, string.Join("|", applications), RegexOptions.IgnoreCase).Value.Trim().ToLower();
                 
                 if (processMonitor.ContainsKey(appname))
                 {
