@@ -202,7 +202,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
                         AudioPresetList.OMENSelectedIndex = index;
                         break;
                     case NavigateState.EditingData:
-                        SetEditAudioData(true);
+                        SetEditAudioData(false);
                         break;
                     case NavigateState.DuplicateData:
                         SetDuplicateAudioData();
