@@ -374,14 +374,14 @@ namespace IXVEVO.Omen.Features.Services.Launch.Validation.Module.ViewModels
             {
                 return isSupported;
             }
-            // Same null risk as in OnCloseClick: an unmatched SSID yields null here, which is
-            // dereferenced in the condition below unless an earlier platform feature check
-            // short-circuits it.
+            // As in OnCloseClick, an unmatched SSID yields a default record whose PlugAbleFeatures
+            // is null, so the list is checked for null before it is read.
             var supportedSSID = DeviceModel.OmenPlatform.ProductNum.FirstOrDefault(x => x.SSID.Equals(DeviceModel.ThisSystemID));
             if (DeviceModel.OmenPlatform.Feature.Contains(DeviceEnums.DeviceFeature.OverclockingControl.ToString()) ||
                 DeviceModel.OmenPlatform.Feature.Contains(DeviceEnums.DeviceFeature.IntelPerformanceTuningProtection.ToString()) ||
-                supportedSSID.PlugAbleFeatures.Contains(DeviceEnums.DeviceFeature.OverclockingControl.ToString()) ||
-                supportedSSID.PlugAbleFeatures.Contains(DeviceEnums.DeviceFeature.IntelPerformanceTuningProtection.ToString()))
+                (supportedSSID.PlugAbleFeatures != null &&
+                 (supportedSSID.PlugAbleFeatures.Contains(DeviceEnums.DeviceFeature.OverclockingControl.ToString()) ||
+                  supportedSSID.PlugAbleFeatures.Contains(DeviceEnums.DeviceFeature.IntelPerformanceTuningProtection.ToString()))))
             {
                 if (!DeviceLibSingletonModel.Instance.CheckXTUVersionSupport())
                 {
@@ -482,11 +482,11 @@ namespace IXVEVO.Omen.Features.Services.Launch.Validation.Module.ViewModels
                 // tuning-protection page takes priority over overclocking.
                 if (!_isIntelXTUSupport)
                 {
-                    // FirstOrDefault returns null when no entry matches this system ID, and
-                    // reading PlugAbleFeatures would then throw.
+                    // FirstOrDefault gives a default record with a null PlugAbleFeatures when no
+                    // entry matches this system ID, so the list is checked for null first.
                     var supportedSSID = DeviceModel.OmenPlatform.ProductNum.FirstOrDefault(x => x.SSID.Equals(DeviceModel.ThisSystemID));
                     if (DeviceModel.OmenPlatform.Feature.Contains(DeviceEnums.DeviceFeature.IntelPerformanceTuningProtection.ToString()) ||
-                        supportedSSID.PlugAbleFeatures.Contains(DeviceEnums.DeviceFeature.IntelPerformanceTuningProtection.ToString()))
+                        (supportedSSID.PlugAbleFeatures != null && supportedSSID.PlugAbleFeatures.Contains(DeviceEnums.DeviceFeature.IntelPerformanceTuningProtection.ToString())))
                     {
                         Mediator.EventAggregator.GetEvent<SecondLevelFeatureNavigatedEvent>().Publish("AutoUnderVoltageControl");
                         Mediator.EventAggregator.GetEvent<ExpandTopLevelMenuEvent>().Publish("AutoUnderVoltageControl");
