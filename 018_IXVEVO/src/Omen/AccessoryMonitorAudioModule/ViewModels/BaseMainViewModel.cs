@@ -337,14 +337,21 @@ namespace IXVEVO.Omen.AccessoryMonitorAudioModule.ViewModels
                 return;
             }
             LoadingStyleChange(true);
-            if (_model.NeedCheckFWUpdateAvailable)
+            try
             {
-                FWUpdateConfirmDialogVM.IsShowConfirmDialog = _model.CheckFWUpdateAvailable();
+                if (_model.NeedCheckFWUpdateAvailable)
+                {
+                    FWUpdateConfirmDialogVM.IsShowConfirmDialog = _model.CheckFWUpdateAvailable();
+                }
+                _model.AppliedDataInfo = await _model.GetAudioConfiguration();
+                RefreshSetting(_model.AppliedDataInfo);
+                ShowCommonButton();
             }
-            _model.AppliedDataInfo = await _model.GetAudioConfiguration();
-            RefreshSetting(_model.AppliedDataInfo);
-            ShowCommonButton();
-            LoadingStyleChange(false);
+            finally
+            {
+                // The loading state is cleared even when an awaited call throws.
+                LoadingStyleChange(false);
+            }
         }
 
         /// <summary>
