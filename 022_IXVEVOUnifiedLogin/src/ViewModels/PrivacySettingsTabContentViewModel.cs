@@ -131,6 +131,14 @@ namespace IXVEVO.UnifiedLogin.ViewModels
             // Command for when the privacy settings tab content view is unloaded/closed
             UnloadedCommand = new DelegateCommand(UnloadedCommandExecute);
 
+            SubscribeUpdateEvents();
+
+            //This loads the user interface for the privacy settings
+            LoadSettings();
+        }
+
+        private void SubscribeUpdateEvents()
+        {
             // Unsubscribing first keeps a handler for this instance from being added twice. The UI
             // thread option is needed because the handlers replace bound properties.
             _eventAggregator.GetEvent<UpdateFriendsList>().Unsubscribe(UpdateBlockedListCommand);
@@ -141,9 +149,6 @@ namespace IXVEVO.UnifiedLogin.ViewModels
 
             _eventAggregator.GetEvent<UpdateGameInformationPrivacySettings>().Unsubscribe(UpdateGameInformationPrivacySettingsCommand);
             _eventAggregator.GetEvent<UpdateGameInformationPrivacySettings>().Subscribe(UpdateGameInformationPrivacySettingsCommand, ThreadOption.UIThread);
-
-            //This loads the user interface for the privacy settings
-            LoadSettings();
         }
 
         /// <summary>
@@ -394,12 +399,7 @@ namespace IXVEVO.UnifiedLogin.ViewModels
         {
             // The view unloads when the tab is left and this instance is reused, so the handlers
             // and the open flag cleared on unload are restored here.
-            _eventAggregator.GetEvent<UpdateFriendsList>().Unsubscribe(UpdateBlockedListCommand);
-            _eventAggregator.GetEvent<UpdateFriendsList>().Subscribe(UpdateBlockedListCommand, ThreadOption.UIThread);
-            _eventAggregator.GetEvent<UpdatePrivacySettings>().Unsubscribe(UpdatePrivacySettingsCommand);
-            _eventAggregator.GetEvent<UpdatePrivacySettings>().Subscribe(UpdatePrivacySettingsCommand, ThreadOption.UIThread);
-            _eventAggregator.GetEvent<UpdateGameInformationPrivacySettings>().Unsubscribe(UpdateGameInformationPrivacySettingsCommand);
-            _eventAggregator.GetEvent<UpdateGameInformationPrivacySettings>().Subscribe(UpdateGameInformationPrivacySettingsCommand, ThreadOption.UIThread);
+            SubscribeUpdateEvents();
             FriendsWidgetHelper.PrivacyScreenOpen = true;
             // The task is not awaited, so the tracking runs without blocking navigation.
             AnalyticsBridgeWrapper.SetCurrentViewAndTrackViewWrapper("/socialprivacy").ConfigureAwait(false); 
