@@ -185,6 +185,10 @@ namespace IXVEVO.Omen.Logger
             {
                 throw new ArgumentException();
             }
+
+            // A logger from an earlier start is flushed and closed before a new one is built.
+            this.Logger?.Dispose();
+            this.Logger = null;
            
             // If an exception is thrown after Configuration is assigned but before Logger is
             // created, Configuration stays set while Logger and Trace stay null. A later
@@ -270,7 +274,7 @@ namespace IXVEVO.Omen.Logger
                 this.Logger = this.Configuration.CreateLogger();
                 // Trace is set only after the logger is created successfully. When StartTracing is
                 // called without a trace, Trace stays null, so the repeated-start guard does not
-                // stop a second call from replacing Logger without disposing the old one.
+                // stop a second call; the old Logger is disposed before it is replaced.
                 this.Trace = trace;
 
                 // Setting up mapping between the above logger and its adapter that can be passed to any szPlugin
