@@ -53,7 +53,7 @@ namespace IXVEVO.Omen.AnalyticsTracking.Providers
             this.IsEmbargoFunc = isEmbargoFunc; 
             // A null dispatch period is stored as TimeSpan.Zero, so the field is never null.
             this.DispatchPeriod = dispatchPeriod ?? TimeSpan.Zero;
-            this.IsSecure = true;
+            this.IsSecure = isSecure;
             this.ViewPortWidth = viewPortWidth;
             this.ViewPortHeight = viewPortHeight;
             this.ScreenResolutionWidth = screenResolutionWidth;
