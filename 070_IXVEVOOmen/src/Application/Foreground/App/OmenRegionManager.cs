@@ -55,11 +55,11 @@ internal sealed class OmenRegionManager : IRegionManager
         // Prism's overload with parameters is used only when parameters are supplied.
         if (navigationParameters == null)
         {
-            _regionManager.RequestNavigate(regionName, source, LogRequestNavigateResult(requestNavigateMessageBase));
+            _regionManager.RequestNavigate(regionName, source, LogRequestNavigateResult(requestNavigateMessageBase) + navigationCallback);
         }
         else
         {
-            _regionManager.RequestNavigate(regionName, source, LogRequestNavigateResult(requestNavigateMessageBase), navigationParameters);
+            _regionManager.RequestNavigate(regionName, source, LogRequestNavigateResult(requestNavigateMessageBase) + navigationCallback, navigationParameters);
         }
     }
 
