@@ -77,8 +77,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
 
         private void CloseDialog(IErrorDialogView errorDialogView)
         {
-            // Blocks the UI thread until sending succeeds. Any status other than Success leaves
-            // the task incomplete, and this wait never returns.
+            // Blocks the UI thread until sending ends, whether or not it succeeded.
             if (IsSendLogsEnabled)
             {
                 var cursor = Mouse.OverrideCursor;
@@ -97,9 +96,9 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
                 },
                     (feedbackStatus) =>
                     {
-                        if (feedbackStatus == FeedbackStatus.Success)
+                        if (feedbackStatus == FeedbackStatus.Success || feedbackStatus == FeedbackStatus.Error)
                         {
-                            feedbackServiceTaskCompletionSource.SetResult(true);
+                            feedbackServiceTaskCompletionSource.TrySetResult(feedbackStatus == FeedbackStatus.Success);
                         }
                     });
 
