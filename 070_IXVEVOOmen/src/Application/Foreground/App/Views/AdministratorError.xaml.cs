@@ -60,7 +60,18 @@ namespace IXVEVO.Omen.Application.Foreground.App.Views
             {
                 foreach (Process p in processes)
                 {
-                    p.Kill();
+                    try
+                    {
+                        p.Kill();
+                    }
+                    catch (System.ComponentModel.Win32Exception)
+                    {
+                        // Process could not be ended (for example, it runs elevated); continue with the rest.
+                    }
+                    catch (System.InvalidOperationException)
+                    {
+                        // Process has already exited.
+                    }
                 }
             }
             Close();
