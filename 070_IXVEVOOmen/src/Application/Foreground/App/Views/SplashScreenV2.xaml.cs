@@ -93,6 +93,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.Views
         {
             try
             {
+                _waitForCreation?.WaitOne();
                 _singleInstance?.Dispatcher.Invoke(() =>
                 {
                     _waitForCreation.WaitOne();
