@@ -115,6 +115,8 @@ namespace IXVEVO.Omen.OmenCommandCenter
 
         private bool _didAppCrash;
 
+        private bool _platformDataRestoreAttempted;
+
         private NetworkingReport _networkingReport;
 
         private HPBrowserSettings _settings;
@@ -1097,6 +1099,7 @@ namespace IXVEVO.Omen.OmenCommandCenter
         /// </summary>
         private void RestorePlatformDataFromStore()
         {
+            _platformDataRestoreAttempted = true;
             try
             {
                 if (File.Exists(_platformDataFilePath))
@@ -1138,6 +1141,11 @@ namespace IXVEVO.Omen.OmenCommandCenter
         /// <summary>Saves the platform data to the store.</summary>
         private void SavePlatformDataToStore()
         {
+            if (!_platformDataRestoreAttempted)
+            {
+                return;
+            }
+
             try
             {
                 var platformData = new PlatformData
