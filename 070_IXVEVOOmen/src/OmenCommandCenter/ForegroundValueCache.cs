@@ -25,10 +25,10 @@ internal class ForegroundValueCache : IDisposable
         return pipeServer;
     });
     /// <summary>
-    /// Static, so once one instance is disposed the shared server is never recreated for the
-    /// others.
+    /// Static, so once the last live instance is disposed the shared server is never recreated.
     /// </summary>
     private static bool _isPipeServerDisposed = false;
+    private static int _liveInstanceCount = 0;
 
     private static readonly Lazy<PipeClient> _pipeClient = new Lazy<PipeClient>(() =>
     {
@@ -66,6 +66,7 @@ internal class ForegroundValueCache : IDisposable
     public ForegroundValueCache(string funcType)
     {
         this._funcType = funcType;
+        Interlocked.Increment(ref _liveInstanceCount);
         // Removing first keeps the static event from holding this handler twice.
         AdditionalReceieveHandler -= this.ReceiveMessage;
         AdditionalReceieveHandler += this.ReceiveMessage;
@@ -97,8 +98,8 @@ internal class ForegroundValueCache : IDisposable
         this._cachedValue.TrySetCanceled();
         AdditionalReceieveHandler -= this.ReceiveMessage;
 
-        // Disposing any one instance tears down the pipe server shared by all of them.
-        if (_pipeServer != null && _pipeServer.IsValueCreated && !_isPipeServerDisposed)
+        // Disposing the last live instance tears down the pipe server shared by all of them.
+        if (Interlocked.Decrement(ref _liveInstanceCount) == 0 && _pipeServer != null && _pipeServer.IsValueCreated && !_isPipeServerDisposed)
         {
             _isPipeServerDisposed = true;
             _pipeServer.Value.Dispose();
