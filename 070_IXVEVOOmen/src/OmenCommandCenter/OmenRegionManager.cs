@@ -97,8 +97,7 @@ namespace IXVEVO.Omen.OmenCommandCenter
         {
             var requestNavigateMessageBase = $"{nameof(RequestNavigate)} - Region: {regionName} Uri: {source} -";
 
-            // Null callbacks are rejected even though the supplied callback is replaced by the
-            // logging one below and is never invoked.
+            // Null callbacks are rejected; the supplied callback is invoked after the logging one below.
             if (navigationCallback is null)
             {
                 LogRequestNavigate(requestNavigateMessageBase + " navigationCallback was null");
@@ -108,11 +107,11 @@ namespace IXVEVO.Omen.OmenCommandCenter
             if (navigationParameters is null)
             {
                 // Only failures are logged, through the wrapping callback.
-                this._regionManager.RequestNavigate(regionName, source, LogRequestNavigateResult(requestNavigateMessageBase));
+                this._regionManager.RequestNavigate(regionName, source, LogRequestNavigateResult(requestNavigateMessageBase) + navigationCallback);
             }
             else
             {
-                this._regionManager.RequestNavigate(regionName, source, LogRequestNavigateResult(requestNavigateMessageBase), navigationParameters);
+                this._regionManager.RequestNavigate(regionName, source, LogRequestNavigateResult(requestNavigateMessageBase) + navigationCallback, navigationParameters);
             }
         }
 
