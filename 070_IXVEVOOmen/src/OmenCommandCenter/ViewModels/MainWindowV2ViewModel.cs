@@ -1029,7 +1029,7 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
         /// </summary>
         private void AvatarImageChangedUnifiedHandler(string eventAvatarImageName)
         {
-            if (!eventAvatarImageName.Equals(AccountInfoCache.AccountData.AvatarName))
+            if (AccountInfoCache.AccountData != null && !string.Equals(eventAvatarImageName, AccountInfoCache.AccountData.AvatarName))
             {
                 AccountInfoCache.AccountData.AvatarName = eventAvatarImageName;
                 AccountInfoCache.AccountData.AvatarId = AvatarImageMetadataList.Instance.GetAvatarIdFromAvatarName(eventAvatarImageName);
