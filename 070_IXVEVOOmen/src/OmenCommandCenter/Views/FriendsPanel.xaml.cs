@@ -25,7 +25,7 @@ namespace IXVEVO.Omen.OmenCommandCenter.Views
             // Returns null if no window, or more than one window, is active; the null then passes
             // through the cast to TryFindParent.
             var nonChildThatHasFocus =
-                (FocusManager.GetFocusedElement(Application.Current.Windows.OfType<Window>().SingleOrDefault(x => x.IsActive)) as FrameworkElement)
+                ((Application.Current.Windows.OfType<Window>().SingleOrDefault(x => x.IsActive) is Window activeWindow ? FocusManager.GetFocusedElement(activeWindow) : null) as FrameworkElement)
                     .TryFindParent<FriendsPanel>() is null;
 
             // Raised only when focus moved outside this panel, so moving between its own children
