@@ -196,9 +196,9 @@ namespace IXVEVO.Omen.OverclockingModule.ViewModels
                     // In multi-group mode the subtraction uses the current height, which takes the
                     // area to zero. Otherwise it shrinks by the fixed line chart height, e.g. 600
                     // - 270 = 330. The Count check keeps First() from throwing on an empty
-                    // collection, but the collection is null when the view mode was neither
+                    // collection, and the null check covers a view mode that was neither
                     // Standard nor TransparentMode.
-                    if (_ocActiveCoreGroupCollection.Count > 0 && _ocActiveCoreGroupCollection.First().ActMode == ActiveCoreUIEnum.MultiGroupMode)
+                    if (_ocActiveCoreGroupCollection != null && _ocActiveCoreGroupCollection.Count > 0 && _ocActiveCoreGroupCollection.First().ActMode == ActiveCoreUIEnum.MultiGroupMode)
                     {
                         GDSliderAreaHeigh -= gdSliderAreaHeigh;
                     }
