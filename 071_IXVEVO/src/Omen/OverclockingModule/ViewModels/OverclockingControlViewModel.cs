@@ -536,8 +536,8 @@ namespace IXVEVO.Omen.OverclockingModule.ViewModels
                 LearnMoreVisible = false;
             }
             // MemOCRebootDialog is assigned only when the SDK initialises. If initialisation
-            // failed, this line throws a null reference.
-            if (MemOCRebootDialog.DialogContent.MenuVisibility)
+            // failed, it is null and there is nothing to hide.
+            if (MemOCRebootDialog != null && MemOCRebootDialog.DialogContent.MenuVisibility)
             {
                 MemOCRebootDialog.DialogContent.MenuVisibility = false;
             }
