@@ -123,7 +123,7 @@ namespace IXVEVO.Omen.OverclockingModule.ViewModels
             set
             {
                 // Turn off Cache Ratio slider for certain products
-                if (value == SliderEnum.CatchRadio)
+                if (value == SliderEnum.CatchRadio || value == SliderEnum.BIOSCatchRadio)
                 {
                     // Hides the cache ratio view for these system IDs. The rest of the setup below
                     // still runs, so the slider keeps its values while hidden.
