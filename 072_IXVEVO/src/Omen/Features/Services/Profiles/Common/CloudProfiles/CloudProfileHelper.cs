@@ -382,6 +382,7 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.CloudProfiles
                         else if (remoteProfileTimestamp > thisProfileTimestamp)
                         {
                             thisProfile.AppList.Remove(currApp);
+                            ResetIgnoredProfileValues(ref thisProfile);
                             SaveProfileMetadata(thisProfile, false);
                         }
                         else
