@@ -172,7 +172,7 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.CloudProfiles
                                 _cloudProfileHelper = new CloudProfileHelper();
                             }
                             dbTimeStamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-                            _cloudProfileHelper?.SetFeatureTimestampInDb(moduleFeature.Feature, dbTimeStamp);
+                            _cloudProfileHelper?.SetFeatureTimestampInDb(System.IO.Path.Combine(moduleFeature.Feature, name), dbTimeStamp);
                         }
                         //may not have been setup to store timestamps yet
                         profile.Add(CloudProfileHelper.CloudTimeLabel, dbTimeStamp);
