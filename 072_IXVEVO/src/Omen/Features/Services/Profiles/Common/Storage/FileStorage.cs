@@ -103,12 +103,12 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.Storage
         }
 
         /// <summary>
-        /// Same "Profile" path rule as IsExist, so a read finds what SetValue wrote.
+        /// Same "Profile" path rule as the three-argument SetValue, so a read finds what SetValue wrote.
         /// </summary>
         public object GetValue(string subKey, string key)
         {
              /// NOT using the wrapper directly because we need to call some combine for profile keys
-            if (key.Equals("Profile"))
+            if (key.Equals("Profile") && (!subKey.EndsWith("Profile\\") && !subKey.EndsWith("Profile")))
             {
                 subKey = Path.Combine(subKey, key);
             }
