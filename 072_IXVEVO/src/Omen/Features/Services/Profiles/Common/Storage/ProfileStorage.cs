@@ -44,11 +44,16 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.Storage
         public override bool CreateSubKey(string subKey)
         {
             // WaitOne waits at most 200 s, but its result is ignored. ReleaseMutex then throws if
-            // the mutex was not acquired, and an exception from the store leaves it held.
+            // the mutex was not acquired.
             _mlock.WaitOne(TimeSpan.FromSeconds(200));
-            bool result = storageImpl.CreateSubKey(UpdateSubKey(subKey));
-            _mlock.ReleaseMutex();
-            return result;
+            try
+            {
+                return storageImpl.CreateSubKey(UpdateSubKey(subKey));
+            }
+            finally
+            {
+                _mlock.ReleaseMutex();
+            }
         }
 
         public override bool SetValue(string key, object value)
@@ -65,9 +70,15 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.Storage
 
             bool result = false;
             _mlock.WaitOne(TimeSpan.FromSeconds(200));
+            try
+            {
             result = storageImpl.SetValue(subkeyUpdated, key, value);          
             OMENEventSource.Log.Info("ProfileStorage " + result.ToString() + " :: SetValue = " + subkeyUpdated + " :: Key = " + key + " :: value = " + value.ToString());
-            _mlock.ReleaseMutex();
+            }
+            finally
+            {
+                _mlock.ReleaseMutex();
+            }
             return result;
         }
 
@@ -92,9 +103,15 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.Storage
         {
             bool result = false;
             _mlock.WaitOne(TimeSpan.FromSeconds(200));
-            result = storageImpl.SetValue(subKey, key, value, valueKind);
-            OMENEventSource.Log.Info("ProfileStorage " + result.ToString() + " :: SetValue = " + subKey + " :: Key = " + key + ":: value = " + value.ToString() + " :: type " + valueKind.ToString());
-            _mlock.ReleaseMutex();
+            try
+            {
+                result = storageImpl.SetValue(subKey, key, value, valueKind);
+                OMENEventSource.Log.Info("ProfileStorage " + result.ToString() + " :: SetValue = " + subKey + " :: Key = " + key + ":: value = " + value.ToString() + " :: type " + valueKind.ToString());
+            }
+            finally
+            {
+                _mlock.ReleaseMutex();
+            }
             return result;
         }
 
@@ -128,9 +145,16 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.Storage
         {
             string subkeyUpdated = UpdateSubKey(subKey);
 
+            bool result;
             _mlock.WaitOne(TimeSpan.FromSeconds(200));
-            bool result = storageImpl.DeleteValue(subkeyUpdated, key);
-            _mlock.ReleaseMutex();
+            try
+            {
+                result = storageImpl.DeleteValue(subkeyUpdated, key);
+            }
+            finally
+            {
+                _mlock.ReleaseMutex();
+            }
 
             if (result)
             {
@@ -149,9 +173,16 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.Storage
         {
             string subkeyUpdated = UpdateSubKey(subKey);
 
+            bool result;
             _mlock.WaitOne(TimeSpan.FromSeconds(200));
-            bool result = storageImpl.DeleteSubKey(subkeyUpdated, key);
-            _mlock.ReleaseMutex();
+            try
+            {
+                result = storageImpl.DeleteSubKey(subkeyUpdated, key);
+            }
+            finally
+            {
+                _mlock.ReleaseMutex();
+            }
 
             if (result)
             {
