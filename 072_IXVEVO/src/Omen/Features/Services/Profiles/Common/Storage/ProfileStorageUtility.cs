@@ -46,7 +46,7 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.Storage
             if (String.IsNullOrEmpty(UserId))
             {
                 UserId = System.Guid.Empty.ToString();
-                SetUserIdFromAuthProvider();
+                SetUserIdFromAuthProvider(true);
             }
 
             return UserId;
