@@ -264,9 +264,8 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService
             }
             // Setting null when nothing is pinned is a no-op: nothing is sent or published.
             // Setting null otherwise clears the stored id. A non-null value is always marked as
-            // manually selected. It is only saved and written as the persisted id when a different
-            // profile was already pinned. The very first assignment after startup, or the first
-            // after a clear, is kept in memory only.
+            // manually selected. It is saved and written as the persisted id when nothing was
+            // pinned yet or when a different profile was pinned.
             set
             {
                 lock (_lock)
@@ -281,7 +280,7 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService
                     else
                     {
                         value.IsManualSelected = true;
-                        if (_persistentProfile != null && _persistentProfile.Id != value.Id)
+                        if (_persistentProfile == null || _persistentProfile.Id != value.Id)
                         {
                             _profileProviderUtility.SaveProfile(value, false);
                             _profileProviderUtility.UpdatePersistentProfile(value.Id);
