@@ -33,8 +33,8 @@ namespace IXVEVO.Omen.Background.AccessoryMacroBg
 
             if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Mouse_Daisy))
             {
-                // Only the handlers are registered here; the mouse hook is initialised on a
-                // connect event in DeviceChanged.
+                // The mouse hook is installed before the handlers register, as in DeviceChanged.
+                OmenHwndSourceHook.Instance.InitMouseHook();
                 DaisyHelper.ResetDaisyEvents(true); 
                 DaisyHelper.ResetDaisyMacros(true);
             }
