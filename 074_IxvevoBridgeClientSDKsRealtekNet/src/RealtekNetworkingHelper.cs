@@ -362,8 +362,10 @@ namespace Ixvevo.Bridge.Client.SDKs.RealtekNetworkingSDK
                             applist.AppName = RulePath.Substring(RulePath.LastIndexOf("\\") + 1);
                             applist.AppPath = RulePath;
 
-                            // The rate queries reuse the request built from inputRule2, which
-                            // still holds this rule's handle.
+                            // The rate queries send a request built from inputRule2, which
+                            // holds this rule's handle.
+                            inputRule2.RuleIdx = psrRule;
+                            JsonRequest = JsonConvert.SerializeObject(inputRule2);
                             int GetUP = await RpcClientUtil.RunCustomCapabilityCommandAsync<int>(client, utilHelper, logger, RealtekNetworkingServiceName, JsonRequest, 37u);
                             applist.AppUP = GetUP;
                             // Integer math turns the byte rate into kilobits: 2048 * 8 / 1024 =
