@@ -694,6 +694,10 @@ namespace IXVEVO.Omen.MacrosModule.Models
             }
             item.VKey = KeyInterop.KeyFromVirtualKey((int)vKeyUint);
             item.ScanCode = bScanCode;
+            if (item.Type == KeyInfoType.KeyUp)
+            {
+                item.ScanCode += 0x80;
+            }
             if (platformInfo.Platform == DeviceEnums.DeviceType.Dragons10)
             {
                 item.USBKeyboard = ExchangeScanCodeToUSBKeyboard(item);
