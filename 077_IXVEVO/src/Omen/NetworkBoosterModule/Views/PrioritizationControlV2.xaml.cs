@@ -18,8 +18,8 @@ namespace IXVEVO.Omen.NetworkBoosterModule.Views
         {
             double scrollViewerHeight = this.AppListPanel.ActualHeight;
             // The 48 units are subtracted from the panel height for the fixed rows above the list;
-            // a panel under 48 gives a negative Height and throws.
-            this.AppListScrollViewer.Height = scrollViewerHeight - 48;
+            // a panel under 48 gives a Height of 0.
+            this.AppListScrollViewer.Height = System.Math.Max(0, scrollViewerHeight - 48);
 
             double nameWidth = this.AppDataPanel.ActualWidth;
             // Assumes a HeaderItem exists at index 0; an empty list throws and the cast may yield
