@@ -1429,7 +1429,7 @@ namespace IXVEVO.Omen.NetworkBoosterModule.Models
                         selectedItem = SetSelectedItem(_getApp, false);
                         // The static count is set to 0 at the end, so in Auto and Off modes the
                         // first branch always runs. previousSelectedItem is just the hovered item.
-                        if (count < 1)
+                        if (count < 1 || previousSelectedItem == null)
                         {
                             _getApp.AppItemStyle = Application.Current.Resources["AppBackgroundStyle_Selected"] as Style;
                             _getApp.AppItemFGStyle = Application.Current.Resources["LabelTextStyleV2_Selected"] as Style;
