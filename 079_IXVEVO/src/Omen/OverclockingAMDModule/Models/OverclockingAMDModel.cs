@@ -1762,7 +1762,7 @@ namespace IXVEVO.Omen.OverclockingAMDModule.Models
         private void OnNoRemindMeAgainCheck(object obj)
         {
             var check = Convert.ToBoolean(obj);
-            _hardCodeVol.maskApplyRemind = check;
+            _hardCodeVol.maskApplyRemind = !check;
         }
         #endregion
 
