@@ -512,7 +512,6 @@ namespace IXVEVO.Omen.OverclockingAMDModule.ViewModels
                                 // and all page content is copied from the model.
                                 SanityCheckVM.ControlVisibility = Visibility.Hidden;
                                 TitleCollection = _amdModel.GetTitleCollection();
-                                TitleCollection = null;
                                 OCInfoCollection = _amdModel.GetOCInfoCollection();
                                 OCButtonCollection = _amdModel.GetOCButtonCollection();
                                 TutorialVisible = _amdModel.TutorialVisible;
