@@ -224,7 +224,7 @@ namespace IXVEVO.Omen.OverclockingAMDModule.Views
                 return;
             }
             var obs = control.ItemSource as ObservableCollection<BarChartDATA>;
-            if (obs == null)
+            if (obs == null || newIndex == -1)
             {
                 return;
             }
@@ -382,14 +382,15 @@ namespace IXVEVO.Omen.OverclockingAMDModule.Views
             LinearGradientBrush lineGradientBrush5 = Application.Current.Resources["lineGradientBrush5"] as LinearGradientBrush;
             // The width is split into _dataCnt + 1 slots. With a width of 600 and 5 items, each
             // slot is ceil(600/6) = 100.
-            var perBarWidth = Math.Ceiling(barCanvas.ActualWidth / (_dataCnt + 1));
+            var slotCnt = _dataCnt == -1 ? barDatt.Count() : _dataCnt;
+            var perBarWidth = Math.Ceiling(barCanvas.ActualWidth / (slotCnt + 1));
             var barLeft = 0.0;
             double heightPer = 0;
 
 
             // When there are fewer items than _dataCnt, the bars are shifted right so the newest
             // one always sits in the last slot.
-            var plusEmptData = _dataCnt - barDatt.Count();
+            var plusEmptData = slotCnt - barDatt.Count();
             for (int i = 1; i < barDatt.Count() + 1; i++)
             {
                 var sp = new Grid() { Opacity = TheMouseOutOpacityOfBar, DataContext = this.DataContext };
@@ -402,9 +403,9 @@ namespace IXVEVO.Omen.OverclockingAMDModule.Views
                         sp.Height = ((barDatt[i - 1].Yvalue - _min) * barCanvas.ActualHeight) / (_max - _min) + 5;
                         break;
                     case UIType.Voltage:
-                        // For voltage the value is multiplied by 100 and measured against
-                        // floor((max-min)*100) steps. _min is subtracted unscaled.
-                        sp.Height = (barDatt[i - 1].Yvalue * 100 - _min) * barCanvas.ActualHeight / Math.Floor((_max - _min) * 100) + 5;
+                        // For voltage the offset from _min is multiplied by 100 and measured
+                        // against floor((max-min)*100) steps.
+                        sp.Height = (barDatt[i - 1].Yvalue - _min) * 100 * barCanvas.ActualHeight / Math.Floor((_max - _min) * 100) + 5;
                         break;
                     default:
                         // If the chart type is neither CPU nor Voltage, no bars are drawn and the
