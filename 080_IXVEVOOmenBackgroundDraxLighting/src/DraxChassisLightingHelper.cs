@@ -249,6 +249,7 @@ namespace IXVEVO.Omen.Background.DraxLightingBg
                     return false;
                 }
                 _cts.Cancel();
+                SystemVitalsInfoUtility.Instance.DismissPerformanceMonitorCallback(PERFMONITORID);
                 TaskIsWorkingOn = UsingLightingTaskEnum.NotUse;
                 return true;
             }
@@ -352,8 +353,8 @@ namespace IXVEVO.Omen.Background.DraxLightingBg
                 var ct = _cts.Token;
                 _continueslyLightingControl = Task.Run(async () =>
                     {
-                        // The callback is registered inside the task, but the dismiss call below
-                        // runs as soon as Task.Run returns, so the two can happen in either order.
+                        // The callback is registered inside the task and dismissed by
+                        // CancelLightingTask, so a quick restart keeps the new registration.
                         SystemVitalsInfoUtility.Instance.AddPerformanceMonitorCallback(PERFMONITORID,
                             ReceiveMsg_PerformanceMonitor);
                         do
@@ -409,7 +410,6 @@ namespace IXVEVO.Omen.Background.DraxLightingBg
 
                     }, ct);
 
-                SystemVitalsInfoUtility.Instance.DismissPerformanceMonitorCallback(PERFMONITORID);
                 return true;
             }
             catch (Exception ex)
@@ -497,6 +497,8 @@ namespace IXVEVO.Omen.Background.DraxLightingBg
 
         public static async void SetOffColorAsync()
         {
+            try
+            {
             var valueIdx = 5;
             // Every firmware command is a fixed 128-byte buffer: byte 1 selects the effect (0
             // static, 1 breathing, 2 colour cycle), byte 2 the step interval, byte 3 brightness,
@@ -516,10 +518,17 @@ namespace IXVEVO.Omen.Background.DraxLightingBg
 
             OMENEventSource.Log.Info("SetOffColorAysnc BG: byteData=" + string.Join(":", byteData));
             await _hsaClient.BiosWmiCmd_SetLedAnimation(byteData);
+            }
+            catch (Exception ex)
+            {
+                OMENEventSource.Log.Error("SetOffColorAsync : " + ex.ToString());
+            }
         }
 
         public static async void SetStaticColorAsync(SolidColorBrush colorBrush, int brightness = 100)
         {
+            try
+            {
             var valueIdx = 5;
             // Same static layout as the off command, but byte 3 carries the caller's brightness,
             // which the live modes use to modulate a single colour.
@@ -538,11 +547,17 @@ namespace IXVEVO.Omen.Background.DraxLightingBg
             }
 
             await _hsaClient.BiosWmiCmd_SetLedAnimation(byteData);
-
+            }
+            catch (Exception ex)
+            {
+                OMENEventSource.Log.Error("SetStaticColorAsync : " + ex.ToString());
+            }
         }
         
         public static async void SetBreathingEffectAsync(ChassisBasicAnimation data)
         {
+            try
+            {
             var valueIdx = 5;
             List<SolidColorBrush> customColors = new List<SolidColorBrush>();
             // The custom theme takes the user's colours; any other theme takes the colours of that
@@ -560,7 +575,7 @@ namespace IXVEVO.Omen.Background.DraxLightingBg
             }
 
             // With colours starting at byte 5, at most 41 colours fit in 128 bytes (5 + 41 * 3 =
-            // 128); a 42nd would overflow the array and throw from this async void method.
+            // 128); a 42nd would overflow the array and throw, and the error is logged.
             var byteData = new byte[128];
             byteData[0] = 0;
             byteData[2] = BreathingInterval[data.Speed];
@@ -577,10 +592,17 @@ namespace IXVEVO.Omen.Background.DraxLightingBg
 
             OMENEventSource.Log.Info("SetBreathingEffectAsync: byteData=" + string.Join(" ", byteData));
             await _hsaClient.BiosWmiCmd_SetLedAnimation(byteData);
+            }
+            catch (Exception ex)
+            {
+                OMENEventSource.Log.Error("SetBreathingEffectAsync : " + ex.ToString());
+            }
         }
 
         public static async void SetColorcycleEffectAsync(ChassisBasicAnimation data)
         {
+            try
+            {
             var valueIdx = 5;
             List<SolidColorBrush> customColors = new List<SolidColorBrush>();
             if (data.Theme.Equals(CommonAnimationTheme.Custom))
@@ -608,6 +630,11 @@ namespace IXVEVO.Omen.Background.DraxLightingBg
             }
             OMENEventSource.Log.Info("SetColorCycleEffectAsync: byteData=" + string.Join(" ", byteData));
             await _hsaClient.BiosWmiCmd_SetLedAnimation(byteData);
+            }
+            catch (Exception ex)
+            {
+                OMENEventSource.Log.Error("SetColorcycleEffectAsync : " + ex.ToString());
+            }
         }
     }
 }
