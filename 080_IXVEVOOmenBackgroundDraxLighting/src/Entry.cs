@@ -46,8 +46,7 @@ namespace IXVEVO.Omen.Background.DraxLightingBg
 					// channel.
 					pipeServers.Add(pipeServerV = new PipeServerV2("IXVEVO.Omen.Background.DraxLightingBg" + Process.GetCurrentProcess().SessionId, ReceiveMsg, null, isNameRandomized: false, 3));
 					pipeServerV.StartServer();
-					// InitializeKb is async void: it returns at its first await, so chassis setup
-					// starts before the keyboard finishes, and its exceptions never reach the
+					// InitializeKb runs before chassis setup starts, and its exceptions reach the
 					// catch below.
 					InitializeKb();
 					InitializeChassis();
@@ -265,9 +264,9 @@ namespace IXVEVO.Omen.Background.DraxLightingBg
 			});
 		}
 
-		private async void InitializeKb()
+		private void InitializeKb()
 		{
-			await DraxKBLightingControl.Initialize();
+			DraxKBLightingControl.Initialize().GetAwaiter().GetResult();
 			DraxKBLightingControl.ResetLighting();
 		}
 
