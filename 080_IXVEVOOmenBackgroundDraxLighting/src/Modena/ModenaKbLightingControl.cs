@@ -139,14 +139,24 @@ namespace IXVEVO.Omen.Background.DraxLightingBg.Modena
                 return;
             }
 
-            this.audioThread = new Thread(new ThreadStart(async () =>
+            this.audioPulseManualResetEvent = new ManualResetEvent(false);
+            ManualResetEvent stopEvent = this.audioPulseManualResetEvent;
+            this.audioThread = new Thread(new ThreadStart(() =>
             {
-                await McuGeneralHelper.SetKeyboardLightingOn(this.handleIndex);
-                this.audioPulseManualResetEvent.Reset();
+                try
+                {
+                    McuGeneralHelper.SetKeyboardLightingOn(this.handleIndex).GetAwaiter().GetResult();
+                }
+                catch (Exception ex)
+                {
+                    DraxKBLightingHelper.LogError(nameof(ModenaKbLightingControl) + " (AudioPulseThread)", ex.Message);
+                    return;
+                }
+
                 this.audioInstance.SetAudioMonitor(true);
 
                 // Polls the audio level every 200 ms until StopAudioThread sets the event.
-                while (!this.audioPulseManualResetEvent.WaitOne(TimeSpan.FromMilliseconds(200)))
+                while (!stopEvent.WaitOne(TimeSpan.FromMilliseconds(200)))
                 {
                     try
                     {
@@ -157,7 +167,7 @@ namespace IXVEVO.Omen.Background.DraxLightingBg.Modena
                         this.audioLightingSetting.InnerBrightness = inner;
                         this.audioLightingSetting.OuterBrightness = outer;
 
-                        var result = await McuGeneralHelper.SetLightingEffect(this.handleIndex, this.audioLightingSetting, LightingEffectTarget.Keyboard);
+                        var result = McuGeneralHelper.SetLightingEffect(this.handleIndex, this.audioLightingSetting, LightingEffectTarget.Keyboard).GetAwaiter().GetResult();
                         if (!result)
                         {
                             this.LogError(nameof(ModenaKbLightingControl) + " (AudioPulseThread): set lighting FAIL");
