@@ -505,9 +505,9 @@ namespace SystemVitalsCompactPlugin.ViewModels
 							if (SystemVitalsCompactPlugin._closed == false && (SystemVitalsCompactPlugin._activated == true || SystemVitalsCompactPlugin._locked == true))
 							{
 								// Card is visible
-								await Application.Current.Dispatcher.BeginInvoke(new Action(async () =>
+								await await Application.Current.Dispatcher.InvokeAsync(async () =>
 								{
-									SystemPerformanceItem items = await _model.GetSystemPerformance().ConfigureAwait(false);
+									SystemPerformanceItem items = await _model.GetSystemPerformance();
 
 									MenuItem FPS = _systemPerformanceCollection.FirstOrDefault(x => x.MenuName.Equals("FPS"));
 									if (FPS != null)
@@ -581,7 +581,7 @@ namespace SystemVitalsCompactPlugin.ViewModels
 									}
 
 									SystemPerformanceEvent.Instance.Publish(_systemPerformanceCollection);
-								}));
+								});
 							}
 						}
 						catch (Exception e)
