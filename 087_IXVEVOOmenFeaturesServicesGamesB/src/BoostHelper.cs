@@ -314,7 +314,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Background
         }
 
         /// <summary>
-        /// Adds every matching process that is not yet a key and hooks its Exited event to the
+        /// Adds every matching process whose pid is not yet a key and hooks its Exited event to the
         /// close handler for the given processType. Keys already present are skipped, so a second
         /// call for the same game attaches no duplicate handler. Any exception is logged and
         /// swallowed.
@@ -335,7 +335,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Background
 
                 foreach (Process process in processes)
                 {
-                    if (!dictionary.ContainsKey(process))
+                    if (!dictionary.Keys.Any(p => p.Id == process.Id))
                     {
                         // Must run before the handler is attached: if enabling events fails, the
                         // process is also put into ProcessUnableToTriggerExitedEventsDictionary
