@@ -182,6 +182,8 @@ namespace IXVEVO.Omen.Features.Services.Games.Background
                 }
                 _isFetchingList = true;
             }
+            try
+            {
 
             if (_featureToggle.ShouldEnableGooglePlayGames())
             {
@@ -307,9 +309,13 @@ namespace IXVEVO.Omen.Features.Services.Games.Background
             var sendTask = SendUpdatedGameListToForeground();
             var refreshTask = _appTrackingManager.RefreshGameInTracker();
             await Task.WhenAll(sendTask, refreshTask).ConfigureAwait(false);
-            // The fetching flag is cleared only after the front end has been sent the list and the
-            // tracker has been refreshed. Until then, further setup requests are ignored.
-            _isFetchingList = false;
+            // The fetching flag is cleared after the front end has been sent the list and the
+            // tracker has been refreshed, or when setup fails. Until then, further setup requests are ignored.
+            }
+            finally
+            {
+                _isFetchingList = false;
+            }
         }
 
         private static int IncrementNewGamesSettingsValue(int count, string settingsKey)
