@@ -467,8 +467,8 @@ namespace IXVEVO.Omen.Features.Services.Games.Background
 					}
 					lock (_lock)
 					{
-						// The loop body does not use the entry, so UpdateFps runs once per tracked
-						// game with the same values. With no running games, nothing is forwarded.
+						// Each tracked game's list receives the sample, and UpdateFps runs once per
+						// tracked game with the same values. With no running games, nothing is forwarded.
 						foreach (KeyValuePair<string, List<int>> item in _runningGamesFps)
 						{
 							int num;
@@ -476,6 +476,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Background
 							// zeros out of its min/max/average figures.
 							if (!int.TryParse(fpsStr, out num))
 								num = 0;
+							item.Value.Add(num);
 							AiDataCollector.UpdateFps(processId, appName, num);
 						}
 					}
