@@ -198,7 +198,8 @@ namespace IXVEVO.Omen.Features.Services.Games.Background
 
                 // Stored only after days were sent. A same-day wake keeps the old mark so the day
                 // is not dropped.
-                OmenCommandCenterSettingsProvider.TrySetValueToRoot(LAST_SCAN_GAME_PLAYED_TIME_REGISTRY_KEY, now);
+                OmenCommandCenterSettingsProvider.TrySetValueToRoot(LAST_SCAN_GAME_PLAYED_TIME_REGISTRY_KEY,
+                    DateTimeUtil.GetEpochSeconds(DateTimeUtil.EpochSecondsToDateTime(now).Date));
             }
 
 
