@@ -153,7 +153,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Background.Models
         public async Task StartAsync(DateTime utcNow, TimeSpan performanceDataCollectionDelay)
         {
             OmenEventSource.Log.Info($"Reading configuration files at session start for app {_app.ID} ('{_app.FriendlyName}')...");
-            _stopWatch.Start();
+            _stopWatch.Restart();
             // Cancels and replaces any earlier start-of-session config read, so a repeated
             // StartAsync does not leave the previous token source running or undisposed.
             _appConfigsCts?.Cancel();
