@@ -295,7 +295,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Background.Utils
         }
 
         /// <summary>
-        /// Only the first config path is processed, because every branch returns. Missing backups
+        /// Every config path is processed in turn. Missing backups
         /// count as success, so a revert is not retried forever. The backup folder is iteration
         /// minus 1, and int.Parse throws on a non-numeric iteration.
         /// </summary>
@@ -314,23 +314,23 @@ namespace IXVEVO.Omen.Features.Services.Games.Background.Utils
                     {
                         // In case file was overwritten
                         File.Copy(backupPath, configPath, true);
-                        // The backup folder is removed once restored, so a later optimization at
+                        // The backup is removed once restored, so a later optimization at
                         // the same iteration creates a fresh backup.
-                        Directory.Delete(backupDir, true);
+                        File.Delete(backupPath);
+                        if (!Directory.EnumerateFileSystemEntries(backupDir).Any())
+                        {
+                            Directory.Delete(backupDir, true);
+                        }
 
                         this.LogInfo($"Reverted config for {logAppName}");
-
-                        return true;
                     }
                     catch (FileNotFoundException ex)
                     {
                         this.LogException(ex, $"File not found for {logAppName}, '{app.ConfigFilePaths}', '{app.OmenAIIteration}'");
-                        return true;
                     }
                     catch (DirectoryNotFoundException ex)
                     {
                         this.LogException(ex, $"Directory not found for {logAppName}, '{app.ConfigFilePaths}', '{app.OmenAIIteration}'");
-                        return true;
                     }
                     catch (Exception ex)
                     {
@@ -463,8 +463,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Background.Utils
         #region Private Methods - Utils
         /// <summary>
         /// Backups are keyed by the current iteration, and the source is never overwritten, so the
-        /// first backup of an iteration is kept. If the first path is already backed up, the break
-        /// skips all remaining paths.
+        /// first backup of an iteration is kept. A path that is already backed up is skipped.
         /// </summary>
         private bool SaveAppConfigs(App app)
         {
@@ -486,7 +485,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Background.Utils
                     if (File.Exists(backupPath))
                     {
                         this.LogInfo($"Config file '{backupPath}' already saved for {logAppName}");
-                        break;
+                        continue;
                     }
 
                     _ = Directory.CreateDirectory(backupDir);
