@@ -168,6 +168,7 @@ internal static class HardwareInfoHelper
             // dm is reused across monitors; each successful EnumDisplaySettings call overwrites it
             // before use.
             WinApi.DEVMODE dm = default;
+            dm.dmSize = (short)Marshal.SizeOf(dm);
             var friendlyNames = MonitorHelper.GetAllMonitorsFriendlyNames();
 
             // enumerate through all monitors and get current resolutions
