@@ -371,8 +371,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Background.Utils
 
                     using (StreamReader streamReader = new StreamReader(filePart.Data))
                     {
-                        await streamReader.ReadToEndAsync().ConfigureAwait(false);
-                        string contents = Environment.NewLine + Environment.NewLine + Environment.NewLine + appConfigFileReadResults[cfgIndex].Success.Contents;
+                        string contents = await streamReader.ReadToEndAsync().ConfigureAwait(false);
                         return new OptimizeConfigFileInfo(appConfigFileReadResults[cfgIndex], contents);
                     }
                 }
