@@ -284,11 +284,11 @@ namespace IXVEVO.Omen.Features.Services.Games.Background.Utils
         {
             OMENEventSource.Log.Info("GetPerformanceControlDataAsync attempt to get isPerformanceControlEnabled");
             // Enabled only if the device lists the feature, reports it supported, the driver check
-            // does not pass and the module validates; && ordering skips the async validation when
+            // passes and the module validates; && ordering skips the async validation when
             // an earlier test fails.
             var isPerformanceControlEnabled = DeviceModel.Instance.GetDeviceFeatures(DeviceModel.DeviceType).Contains(DeviceFeature.PerformanceControl)
                 && DeviceModel.Instance.IsFeatureSupported("PerformanceControl")
-                && !DriverDetectModuleCheck() && await PerformanceControlUtility.ValidateModule();
+                && DriverDetectModuleCheck() && await PerformanceControlUtility.ValidateModule();
             OMENEventSource.Log.Info($"GetPerformanceControlDataAsync isPerformanceControlEnabled: {isPerformanceControlEnabled}");
 
             // Defaults are created so each settings slot is non-null even when disabled or when
