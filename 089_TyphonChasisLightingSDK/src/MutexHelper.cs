@@ -23,7 +23,16 @@ namespace TyphonChasisLightingSDK
             if (mutex != null)
             {
                 // Returns false on timeout. Callers must not release the mutex in that case.
-                success = mutex.WaitOne(timeout);
+                try
+                {
+                    success = mutex.WaitOne(timeout);
+                }
+                catch (System.Threading.AbandonedMutexException ex)
+                {
+                    // The calling thread owns the mutex even when another process abandoned it.
+                    logger.Error($"WaitOneIfMutexExist: {ex}");
+                    success = true;
+                }
             }
             return success;
         }
