@@ -434,11 +434,12 @@ namespace IXVEVO.Omen.Background.DaisyChainFanBg
             // second.
             AllDaisyChainFanList = DaisyChainFanStorageHelper.GetAllDaisyChainFans();
 
-            if (AllDaisyChainFanList.Count > 0)
+            var curveFan = AllDaisyChainFanList.FirstOrDefault(f => f.FanCurveInfo != null);
+            if (AllDaisyChainFanList.Count > 0 && curveFan != null)
             {
-                // The CPU EWMA advances once per pass, using the first fan's curve factors for all
-                // fans. If that fan has no curve table, this throws and the pass is skipped.
-                CalculateEWMA(AllDaisyChainFanList[0].FanCurveInfo);
+                // The CPU EWMA advances once per pass, using the curve factors of the first fan
+                // that has a curve table for all fans.
+                CalculateEWMA(curveFan.FanCurveInfo);
             }
 
             Dictionary<string, int> allFanSpeeds = new Dictionary<string, int>();
