@@ -111,7 +111,13 @@ namespace Ixvevo.Omen.SDKs.OmenProfilesBackend.Utilities
             {
                 // WaitOne blocks with no timeout. lockTaken is only set after it returns, so the
                 // finally block never releases a mutex it does not hold.
-                _mutex.WaitOne();
+                try
+                {
+                    _mutex.WaitOne();
+                }
+                catch (AbandonedMutexException)
+                {
+                }
                 lockTaken = true;
                 JObject jsonFile;
                 // OpenOrCreate can produce an empty file. Sharing is Read only, so other handles
@@ -198,7 +204,7 @@ namespace Ixvevo.Omen.SDKs.OmenProfilesBackend.Utilities
                                         {
                                             if (userPropertiesDictionary.ContainsKey(prop.Key))
                                             {
-                                                isPropertyDeleted = isPropertyDeleted || userPropertiesDictionary.Remove(prop.Key);
+                                                isPropertyDeleted = userPropertiesDictionary.Remove(prop.Key) || isPropertyDeleted;
                                             }
                                         }
 
@@ -206,6 +212,8 @@ namespace Ixvevo.Omen.SDKs.OmenProfilesBackend.Utilities
                                         {
                                             return "not-exist";
                                         }
+
+                                        jsonFile["ALLPROFILES"][arrayProfiles.IndexOf(user)][Constants.PROFILES_ACT_USER_PROPERTIES] = JObject.Parse(JsonConvert.SerializeObject(userPropertiesDictionary));
                                     }
                                     else if (profileActType == "UPDATE" || profileActType.Equals(Constants.PROFILES_ACT_USER_PROPERTIES))
                                     {
@@ -311,7 +319,7 @@ namespace Ixvevo.Omen.SDKs.OmenProfilesBackend.Utilities
                             JObject profileNewJSON = new JObject
                             {
                                 new JProperty("userId", userID),
-                                new JProperty("userProperties", userProperties),
+                                new JProperty("userProperties", userProperties == null ? null : JObject.FromObject(userProperties)),
                                 new JProperty("profiles", profilesArrayJSON),
                             };
                             //append the new JSON object to the JSON file
