@@ -956,7 +956,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModule.ViewModels
             string buttonSymbol = macroItem.AppliedButtons.LastOrDefault();
             string bindingStr = buttonSymbol.Replace($"{_deviceType}_", string.Empty);
             // If parsing fails, target is the enum default, and the lookups below use that value.
-            Enum.TryParse(buttonSymbol, out AccessoryMacroPhysicalButton target);
+            Enum.TryParse(bindingStr, out AccessoryMacroPhysicalButton target);
             macroItem.AppliedButtons.Remove(buttonSymbol);
             if (!macroItem.AppliedButtons.Contains(bindingStr))
             {
