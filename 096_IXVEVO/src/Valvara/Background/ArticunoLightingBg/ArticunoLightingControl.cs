@@ -122,7 +122,13 @@ public partial class ArticunoLightingControl : SettingDataModel
         // Setting the event before Abort lets the loop exit on its own wait; the callback is
         // removed last so no further samples arrive once the loop is stopping.
         systemVitalsManualResetEvent.Set();
-        systemVitalsThread.Abort();
+        try
+        {
+            systemVitalsThread.Abort();
+        }
+        catch (PlatformNotSupportedException)
+        {
+        }
         systemVitalsThread = null;
         SystemVitalsInfoUtility.Instance.DismissPerformanceMonitorCallback(PERFMONITORID);
     }
@@ -136,7 +142,13 @@ public partial class ArticunoLightingControl : SettingDataModel
         // The audio monitor is switched off after the loop is told to stop, so the loop does not
         // read levels from a monitor that is already off.
         audioPulseManualResetEvent.Set();
-        audioPulseThread.Abort();
+        try
+        {
+            audioPulseThread.Abort();
+        }
+        catch (PlatformNotSupportedException)
+        {
+        }
         audioPulseThread = null;
         audioMonitor.SetAudioMonitor(audioMonitorflag: false);
     }
