@@ -31,7 +31,16 @@ namespace IXVEVO.Omen.CommonData
             len = byteData * PacketSize;
             len += ioStream.ReadByte();
             byte[] inBuffer = new byte[len];
-            ioStream.Read(inBuffer, 0, len);
+            int offset = 0;
+            while (offset < len)
+            {
+                int read = ioStream.Read(inBuffer, offset, len - offset);
+                if (read <= 0)
+                {
+                    break;
+                }
+                offset += read;
+            }
 
             return streamEncoding.GetString(inBuffer);
         }
