@@ -114,7 +114,7 @@ namespace IXVEVO.Omen.OrisaLightingModule.ViewModels
                 case CommonAnimationTheme.Unicorn:
                     // Predefined themes reuse the shared colour table, while Custom builds a new
                     // list from the user's colours. For any other theme the list stays empty, and
-                    // the effect handlers below then fail on index 0.
+                    // no colour-driven effect is started.
                     effectColors = LightingAniColorSpeedHelper.ThemeColorTable[aniData.Theme];
                     break;
 
@@ -131,6 +131,12 @@ namespace IXVEVO.Omen.OrisaLightingModule.ViewModels
                 default:
                     effectColors = new List<Color>();
                     break;
+            }
+
+            AnimationEffect effect = (AnimationEffect)aniData.Effect;
+            if (effectColors.Count == 0 && (effect == AnimationEffect.Breathing || effect == AnimationEffect.ColorCycle || effect == AnimationEffect.Blinking))
+            {
+                return;
             }
 
             switch ((AnimationEffect)aniData.Effect)
@@ -448,7 +454,7 @@ namespace IXVEVO.Omen.OrisaLightingModule.ViewModels
                 //DropShadowEffect Gradient Brush
                 if (MenuDropShadowEffectColor == Colors.Transparent || MenuDropShadowEffectColor == Colors.Gray)
                 {
-                    MenuDropShadowEffectBrush = Brushes.Transparent;
+                    MenuDropShadowEffectBrush = new SolidColorBrush(Colors.Transparent);
 
                 }
                 else
@@ -488,7 +494,7 @@ namespace IXVEVO.Omen.OrisaLightingModule.ViewModels
                 //DropShadowEffect Brush
                 if (MenuDropShadowEffectColor == Colors.Transparent || MenuDropShadowEffectColor == Colors.Gray)
                 {
-                    MenuDropShadowEffectBrush = Brushes.Transparent;
+                    MenuDropShadowEffectBrush = new SolidColorBrush(Colors.Transparent);
 
                 }
                 else
