@@ -76,6 +76,7 @@ namespace IXVEVO.Omen.Background.DojoLightingBg
             // A forced off goes straight to the helper and does not read the stored profile.
             if (lightingForcedOff)
             {
+                StopAudioPulseThread();
                 await DojoLightingWmiHelperV2.SetOffColorAsync();
                 return;
             }
@@ -360,10 +361,10 @@ namespace IXVEVO.Omen.Background.DojoLightingBg
             if (_audioPulseThread != null)
             {
                 // The event is set first so the loop's WaitOne returns true and the loop exits.
-                // Audio sampling is then turned off.
+                // Audio sampling is then turned off, and Join waits for the loop to end.
                 _audioPulseManualResetEvent.Set();
                 _audioMonitor.SetAudioMonitor(audioMonitorflag: false);
-                _audioPulseThread.Abort();
+                _audioPulseThread.Join();
                 _audioPulseThread = null;
             }
         }
@@ -377,9 +378,9 @@ namespace IXVEVO.Omen.Background.DojoLightingBg
             {
                 effectColors.Add(x.Color);
             });
-            _audioPulseThread = new Thread((ThreadStart)async delegate
+            _audioPulseManualResetEvent.Reset();
+            _audioPulseThread = new Thread((ThreadStart)delegate
             {
-                _audioPulseManualResetEvent.Reset();
                 _audioMonitor.SetAudioMonitor(audioMonitorflag: true);
                 // WaitOne returns false after each 200 ms timeout, so the body runs about five
                 // times a second. It returns true once StopAudioPulseThread sets the event.
@@ -391,7 +392,7 @@ namespace IXVEVO.Omen.Background.DojoLightingBg
                         int highValue = _audioMonitor.HighValue;
                         // The high value is passed as tribe and the low value as bass. The byte
                         // casts keep only the low 8 bits, so 256 becomes 0.
-                        await SetAudioPulseLighting(effectColors, (byte)highValue, (byte)lowValue);
+                        SetAudioPulseLighting(effectColors, (byte)highValue, (byte)lowValue).GetAwaiter().GetResult();
                         // The front end receives the pair as (low, high), the reverse of the order
                         // passed to the lighting call.
                         Tuple<int, int> audioData = new Tuple<int, int>(lowValue, highValue);
