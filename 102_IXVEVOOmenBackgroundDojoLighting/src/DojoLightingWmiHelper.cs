@@ -295,9 +295,15 @@ namespace IXVEVO.Omen.Background.DojoLightingBg
         public static void SetCustomColor(List<Color> colors)
         {
             int zone = 0;
-            // ForEach does not await async lambdas, so these writes run without waiting and this
-            // method returns before they finish. The zone counter runs from 0 in list order.
-            colors?.ForEach(async m => await BiosLightBarWmiCmd_SetLightColor(zone++, m));
+            // The writes run one at a time on a pool thread and this method waits for them all to
+            // finish. The zone counter runs from 0 in list order.
+            if (colors == null)
+                return;
+            Task.Run(async () =>
+            {
+                foreach (var m in colors)
+                    await BiosLightBarWmiCmd_SetLightColor(zone++, m);
+            }).GetAwaiter().GetResult();
         }
         /// <summary>
         /// 异步设置动画效果
