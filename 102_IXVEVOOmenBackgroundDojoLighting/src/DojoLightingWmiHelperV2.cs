@@ -136,11 +136,16 @@ namespace IXVEVO.Omen.Background.DojoLightingBg
         /// <returns></returns>
         public static async Task<int> BiosLightBarWmiCmd_SetLightColor(int zone, Color color)
         {
-            // A single packet sets every zone to the same colour at brightness 100, so the zone
-            // argument has no effect.
+            return await BiosLightBarWmiCmd_SetLightColor(zone, color, 100);
+        }
+
+        private static async Task<int> BiosLightBarWmiCmd_SetLightColor(int zone, Color color, int brightness)
+        {
+            // A single packet sets every zone to the same colour at the given brightness, so the
+            // zone argument has no effect.
             var inputData = new byte[INPUT_DATA_SIZE];
             inputData[(int)LightBarCmdByte.MODE] = 0x00;
-            inputData[(int)LightBarCmdByte.BRIGHTNESS] = 100;
+            inputData[(int)LightBarCmdByte.BRIGHTNESS] = (byte)brightness;
             // Tells the firmware that four colour slots are filled.
             inputData[(int)LightBarCmdByte.COLOR_COUNT] = 0x04;
             inputData[(int)LightBarCmdByte.ZONE1_RGB_R] = color.R;
@@ -165,9 +170,9 @@ namespace IXVEVO.Omen.Background.DojoLightingBg
         /// <returns></returns>
         public static async Task<int> BiosLightBarWmiCmd_SetBrightness(int brightness)
         {
-            // The brightness argument is not placed in the packet, so every field, including
-            // BRIGHTNESS, goes out as zero.
+            // Only BRIGHTNESS is placed in the packet; every other field goes out as zero.
             var inputData = new byte[INPUT_DATA_SIZE];
+            inputData[(int)LightBarCmdByte.BRIGHTNESS] = (byte)brightness;
             return await BiosLightBarWmiCmd_Set(0x0B, inputData);
         }
         /// <summary>
@@ -301,10 +306,9 @@ namespace IXVEVO.Omen.Background.DojoLightingBg
         /// <param name="brightness">亮度(默认100)</param>
         public static async Task SetStaticColorAsync(Color color, int brightness = 100)
         {
-            // Each pass sends the same all-zone packet, so the four calls repeat one another; the
-            // brightness argument is ignored.
+            // Each pass sends the same all-zone packet, so the four calls repeat one another.
             for (int zone = 0; zone < 4; zone++)
-                await BiosLightBarWmiCmd_SetLightColor(zone, color);
+                await BiosLightBarWmiCmd_SetLightColor(zone, color, brightness);
         }
 
         
