@@ -46,24 +46,31 @@ namespace IXVEVO.Omen.Features.Services.GameStore.Module.Views
 
         /// <summary>
         /// The first load builds the browser and the bridge. Later loads only record the screen
-        /// view and subscribe to the refresh event again.
+        /// view. Every load subscribes to the refresh event.
         /// </summary>
         private async void GameStoreControl_Loaded(object sender, RoutedEventArgs e)
         {
             if (!_vm.IsLoaded)
             {
                 _vm.IsLoaded = Networking.IsInternetAvailable;
-                await InitialWebView();
+                if (webView2.CoreWebView2 == null)
+                {
+                    await InitialWebView();
+                }
+                else
+                {
+                    RefreshWebPage();
+                }
             }
             else
             {
                 GameStoreAnalytics.TrackGameStoreScreenEvent();
-
-                // Unsubscribing first keeps repeated Loaded events from adding the same handler
-                // twice.
-                _eventAggregator.GetEvent<RefreshWebViewEvent>().Unsubscribe(OnRefreshWebViewEvent);
-                _eventAggregator.GetEvent<RefreshWebViewEvent>().Subscribe(OnRefreshWebViewEvent);
             }
+
+            // Unsubscribing first keeps repeated Loaded events from adding the same handler
+            // twice.
+            _eventAggregator.GetEvent<RefreshWebViewEvent>().Unsubscribe(OnRefreshWebViewEvent);
+            _eventAggregator.GetEvent<RefreshWebViewEvent>().Subscribe(OnRefreshWebViewEvent);
         }
 
         /// <summary>
