@@ -230,7 +230,7 @@ namespace IXVEVO.Omen.Features.Services.Deals.Module.Commons
                     {
                         if (category.SubCategory[i].Promotions.Count > 0)
                         {
-                            category.SubCategory[i].Promotions.OrderBy(p => p.Priority);
+                            category.SubCategory[i].Promotions = category.SubCategory[i].Promotions.OrderBy(p => p.Priority).ToList();
                             subCategories.Add(category.SubCategory[i]);
                         }
                     }
