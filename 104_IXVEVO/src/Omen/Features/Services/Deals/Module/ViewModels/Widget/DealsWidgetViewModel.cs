@@ -238,6 +238,7 @@ namespace IXVEVO.Omen.Features.Services.Deals.Module.ViewModels.Widget
                 fallbackItem = allClaimableItems[_random.Next(claimableDealsDictionary.Count)];
 
             // remove history
+            if (config?.LastWidgetDisplayedItemsCodes != null)
             foreach (var itemCodeName in config.LastWidgetDisplayedItemsCodes)
             {
                 if (claimableDealsDictionary.ContainsKey(itemCodeName))
