@@ -215,10 +215,14 @@ namespace IXVEVO.Omen.Features.Services.Deals.Module.Views
             if (_sectionName == null)
             {
                 var itemsControl = GetParentItemsControl();
+                if (itemsControl == null)
+                {
+                    return null;
+                }
 
                 string sectionName = null;
-                // GetParentItemsControl can return null, and then this line throws. Callers in the
-                // scroll and load paths do not catch it.
+                // GetParentItemsControl can return null, and then no section name is resolved
+                // and nothing is cached.
                 if (itemsControl.DataContext is AllCategoryItem allCategory)
                 {
                     sectionName = DealsContentHelper.GetCategoryEnglishNameByCategoryName(allCategory.Name);
