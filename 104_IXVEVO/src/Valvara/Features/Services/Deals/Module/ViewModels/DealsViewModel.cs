@@ -202,6 +202,7 @@ namespace IXVEVO.Omen.Features.Services.Deals.Module.ViewModels
             // pending category.
             CurrentItem = DealsContentHelper.ResetHomePage();
             DealsServicesCache.SaveDealsDataConfig(_fileSystem, config);
+            EventAggregator.GetEvent<UpdateCatCategoryDescriptions>().Publish(DealsContentHelper.GetCategoryDescription(Properties.Resources.AllDealsTitle));
             NavigateToCurrentCategory();
             // The tag checked after navigation decides which category's banner and current
             // category are refreshed.
@@ -214,7 +215,6 @@ namespace IXVEVO.Omen.Features.Services.Deals.Module.ViewModels
             // Stamps LastCheckTime, reports the screen view and notifies the menu. It runs after
             // the config save above.
             UpdateCheckTime();
-            EventAggregator.GetEvent<UpdateCatCategoryDescriptions>().Publish(DealsContentHelper.GetCategoryDescription(Properties.Resources.AllDealsTitle));
         }
 
         private void VisitAllDealsItemEventE()
@@ -383,7 +383,7 @@ namespace IXVEVO.Omen.Features.Services.Deals.Module.ViewModels
                 if (dcs.Count == 1)
                 {
                     var havebanners = DealsContentHelper.GetAllDealsContentItem(null, DealsContentItemType.BannerItem).Where(x => x.IsBanner).ToList();
-                    if (havebanners.Count > 0)
+                    if (havebanners.Any(x => !x.Equals(dcs[0])))
                     {
                         // Removing the home-page item keeps the random second pick from repeating
                         // it.
@@ -478,9 +478,10 @@ namespace IXVEVO.Omen.Features.Services.Deals.Module.ViewModels
                     // When no content matches the given name, it is resolved to a category name
                     // and retried. The resolved name then drives tag checking, the banner and the
                     // description below.
-                    categoryName = DealsContentHelper.GetCategoryName(categoryName.ToUpper());
-                    if (!string.IsNullOrEmpty(categoryName))
+                    var resolvedName = DealsContentHelper.GetCategoryName(categoryName.ToUpper());
+                    if (!string.IsNullOrEmpty(resolvedName))
                     {
+                        categoryName = resolvedName;
                         CurrentItem = DealsContentHelper.GetDealsMetadateByCategoryName(categoryName.ToUpper());
                     }
                 }
