@@ -123,6 +123,16 @@ namespace IXVEVO.Omen.Features.Services.Deals.Module.Views
         {
             this.DealsBottomBarBackgroundGrid.Background = Brushes.Black;
             IsLoadedItem = false;
+            if (_scrollContentPresenter != null && _scrollContentPresenter.TryGetTarget(out ScrollContentPresenter scp)
+                && scp.GetVisualParent<ScrollViewer>() is ScrollViewer scrollViewer)
+            {
+                scrollViewer.ScrollChanged -= ScrollOwner_ScrollChanged;
+            }
+            if (_parentScrollContentPresenter != null && _parentScrollContentPresenter.TryGetTarget(out ScrollContentPresenter pscp)
+                && pscp.GetVisualParent<ScrollViewer>() is ScrollViewer parentScrollViewer)
+            {
+                parentScrollViewer.ScrollChanged -= ParentScrollOwner_ScrollChanged;
+            }
             _stackPanel = null;
             _warpPanel = null;
         }
@@ -402,9 +412,9 @@ namespace IXVEVO.Omen.Features.Services.Deals.Module.Views
             {
                 if (bitmapImage.StreamSource != null)
                 {
+                    bitmapImage.StreamSource.Flush();
                     bitmapImage.StreamSource.Close();
                     bitmapImage.StreamSource.Dispose();
-                    bitmapImage.StreamSource.Flush();
                 }
                 image.Source = null;
             }
