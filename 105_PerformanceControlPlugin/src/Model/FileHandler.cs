@@ -61,8 +61,9 @@ namespace PerformanceControlPlugin.Model
             
             bool readable = false;
 
-            // The loop ends only after a pass completes without throwing. Any I/O error, such as
-            // the file being held open elsewhere, retries every 100 ms with no limit.
+            // The loop ends only after a pass completes without throwing. A sharing or lock
+            // violation, such as the file being held open elsewhere, retries every 100 ms; any
+            // other error is passed to the caller.
             while(!readable)
             {
                 try
@@ -95,7 +96,7 @@ namespace PerformanceControlPlugin.Model
                         await Task.Delay(10);
                     }
                 }
-                catch
+                catch (IOException ex) when ((ex.HResult & 0xFFFF) == 32 || (ex.HResult & 0xFFFF) == 33)
                 {
                     await Task.Delay(100);
                 }
