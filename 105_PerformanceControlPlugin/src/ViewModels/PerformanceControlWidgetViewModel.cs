@@ -832,7 +832,7 @@ namespace PerformanceControlPlugin.ViewModels
                         // FanModeCollection is null until the GetInitData reply has been applied,
                         // so a GetCurrentMode message that arrives first would reach this line
                         // with no collection.
-                        if (FanModeCollection.Count > 0)
+                        if (FanModeCollection != null && FanModeCollection.Count > 0)
                         {
                             foreach (var fanMode in FanModeCollection)
                             {
