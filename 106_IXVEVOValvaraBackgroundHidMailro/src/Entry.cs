@@ -89,9 +89,9 @@ namespace IXVEVO.Omen.Background.HidMailroomBg
             _multipleDeviceMutex.ReleaseMutex();
 
             // Serialises requests per device. The event starts signalled, so the first request
-            // passes at once; a timeout only logs and proceeds, so after 2000 ms two requests can
+            // passes at once; a timeout only logs and keeps waiting, so two requests never
             // overlap on one device.
-            if (!hidDeviceEx.ReplyEvent.WaitOne(TimeSpan.FromMilliseconds(HIDDeviceEx.ReplyEventTimeout)))
+            while (!hidDeviceEx.ReplyEvent.WaitOne(TimeSpan.FromMilliseconds(HIDDeviceEx.ReplyEventTimeout)))
             {
                 LogMessage($"OnCommandPipeCallback: Warning! ReplyEvent.WaitOne() timeout", false);
             }
@@ -116,9 +116,9 @@ namespace IXVEVO.Omen.Background.HidMailroomBg
                 {
                     // A fresh open starts with only the requesting client; stale entries from an
                     // earlier handle are dropped.
+                    _multipleDeviceMutex.WaitOne();
                     hidDeviceEx.ClientList.Clear();
                     hidDeviceEx.ClientList.Add(pipeReport);
-                    _multipleDeviceMutex.WaitOne();
                     if (!_clientMapDeviceIds.ContainsKey(pipeReport))
                     {
                         _clientMapDeviceIds.Add(pipeReport, new List<HIDIdentity>());
@@ -129,11 +129,11 @@ namespace IXVEVO.Omen.Background.HidMailroomBg
             }
             else
             {
+                _multipleDeviceMutex.WaitOne();
                 if (!hidDeviceEx.ClientList.Contains(pipeReport))
                 {
                     hidDeviceEx.ClientList.Add(pipeReport);
                 }
-                _multipleDeviceMutex.WaitOne();
                 if (!_clientMapDeviceIds.ContainsKey(pipeReport))
                 {
                     _clientMapDeviceIds.Add(pipeReport, new List<HIDIdentity>());
@@ -247,8 +247,9 @@ namespace IXVEVO.Omen.Background.HidMailroomBg
                                             };
 
                                             report1.Message = (byte)Eum_HidManager_State.Config;
-                                            // Read here without taking the mutex, since this path
+                                            // Read under the mutex, since this path otherwise
                                             // runs outside it.
+                                            _multipleDeviceMutex.WaitOne();
                                             foreach (var item in _clientMapDeviceIds)
                                             {
                                                 if (item.Value.Contains(deviceId))
@@ -256,6 +257,7 @@ namespace IXVEVO.Omen.Background.HidMailroomBg
                                                     _pipeServer.SendReport(report1, item.Key);
                                                 }
                                             }
+                                            _multipleDeviceMutex.ReleaseMutex();
 
                                         }
                                     }
