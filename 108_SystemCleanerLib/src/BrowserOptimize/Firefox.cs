@@ -84,9 +84,9 @@ namespace SystemCleanerLib.BrowserOptimize
                             {
                                 if (line.IndexOf("browser.cache.disk.parent_directory", StringComparison.CurrentCultureIgnoreCase) != -1)
                                 {
-                                    string s = line.Substring(line.IndexOf(","));
-                                    s = s.Substring(0, line.Count() - 2);
-                                    s = s.Trim();
+                                    string s = line.Substring(line.IndexOf(",") + 1);
+                                    s = s.Substring(0, s.Count() - 2);
+                                    s = s.Trim().Trim('"').Replace(@"\\", @"\");
                                     firefoxBaseLocation = s;
 
                                     gotBaseLocation = true;
