@@ -290,8 +290,7 @@ namespace SystemCleanerLib.Defragment
         }
 
         /// <summary>
-        /// The async lambda makes ForEach return at each first await, so all drives start
-        /// defragmenting together and this method returns true before any finishes.
+        /// Defragments each drive in turn and returns true once all have finished.
         /// </summary>
         public static bool Defrag(Dictionary<string, List<string>> defragmentColleciton,
                 Action<string, int, bool> progressCallback = null)
@@ -312,22 +311,20 @@ namespace SystemCleanerLib.Defragment
 
                     foreach (var keyValue in defragmentColleciton.Values)
                     {
-                        // Exceptions thrown after the await occur outside this try and are not
-                        // caught by the catch below.
-                        keyValue.ForEach(async x =>
+                        // Each defrag is waited on here, so its exceptions reach the catch below.
+                        keyValue.ForEach(x =>
                         {
                             DiskDefragmentUtility.MyDrive? myDrive = theDiskTable.Find(y => y.DriveLetter == x);
 
                             if (myDrive != null)
                             {
-                                await DiskDefragmentUtility.Instance.DoDefrag(myDrive.Value);
+                                Task.Run(() => DiskDefragmentUtility.Instance.DoDefrag(myDrive.Value)).GetAwaiter().GetResult();
 
                                 OMENEventSource.Log.Error("Defragment - Do Defrag : " + myDrive.Value.ToString() + " ");
 
                                 if (progressCallback != null)
                                 {
-                                    // count++ runs from several continuations, so the percentages
-                                    // can arrive out of order.
+                                    // count++ advances once per finished drive, in order.
                                     progressCallback(x, (int)(count++ / totalCount * 100), true);
                                 }
                             }
