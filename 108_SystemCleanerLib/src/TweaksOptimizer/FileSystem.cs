@@ -70,7 +70,7 @@ namespace SystemCleanerLib.TweaksOptimizer
                     new List<TweaksRegistry>
                     {
                         new TweaksRegistry
-                            { Root = Registry.LocalMachine, Path = @"SYSTEM\CurrentControlSet\Control\Session Manager\", Key = "DisablePagingExecutive", BoosterValue = 1, DefaultValue = 0 }
+                            { Root = Registry.LocalMachine, Path = @"SYSTEM\CurrentControlSet\Control\Session Manager\Memory Management\", Key = "DisablePagingExecutive", BoosterValue = 1, DefaultValue = 0 }
                     }
                 },
                 {
@@ -80,7 +80,7 @@ namespace SystemCleanerLib.TweaksOptimizer
                         new TweaksRegistry
                         {
                             // BoosterValue 5 replaces DefaultValue 30.
-                            Root = Registry.LocalMachine, Path = @"SYSTEM\CurrentControlSet\Control\Session Manager\Memory Management\", Key = "AutoChkTimeout",
+                            Root = Registry.LocalMachine, Path = @"SYSTEM\CurrentControlSet\Control\Session Manager\", Key = "AutoChkTimeout",
                             BoosterValue = 5, DefaultValue = 30
                         }
                     }
