@@ -49,12 +49,16 @@ namespace SystemCleanerLib.TweaksOptimizer
             {
                 if (service.StartType == ServiceStartMode.Disabled)
                 {
-                    // Writing under HKLM needs administrator rights. A missing key leaves the
-                    // service unchanged.
+                    // Writing under HKLM needs administrator rights. The start mode is also set
+                    // through the service manager, so it applies without a reboot.
                     RegistryKey rk = Registry.LocalMachine.OpenSubKey("SYSTEM\\CurrentControlSet\\Services\\" + service.ServiceName, true);
                     if (rk != null)
                     {
                         rk.SetValue("Start", 2);
+                    }
+                    using (ManagementObject mo = new ManagementObject(new ManagementPath(string.Format("Win32_Service.Name='{0}'", service.ServiceName))))
+                    {
+                        mo.InvokeMethod("ChangeStartMode", new object[] { "Automatic" });
                     }
                 }
             }
