@@ -68,9 +68,15 @@ namespace Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK
         /// </remarks>
         public static async Task<HeadSetErrorCode> SetHeadsetStaticColorAsync(int hidIndex, HeadSetRGBColor rgbColor)
         {
+            HeadSetErrorCode errorCode = await MindframeCommandService.Instance.SetCommandMindFrameLEDStartStopAsync(hidIndex, MindframeCommands.LEDStop);
+            if (errorCode != HeadSetErrorCode.Success)
+            {
+                return errorCode;
+            }
+
             // Static mode is configured as a one-colour sequence with a zero interval; the colour
             // list sent next holds exactly that one colour.
-            HeadSetErrorCode errorCode = await MindframeCommandService.Instance.SetCommandMindframeLEDConfigureAsync(hidIndex, MindframeLEDModes.Static, 1, 0);
+            errorCode = await MindframeCommandService.Instance.SetCommandMindframeLEDConfigureAsync(hidIndex, MindframeLEDModes.Static, 1, 0);
             // Each step returns early on failure, so a failed configure never sends colours and a
             // failed colour write never restarts the LEDs.
             if (errorCode != HeadSetErrorCode.Success)
