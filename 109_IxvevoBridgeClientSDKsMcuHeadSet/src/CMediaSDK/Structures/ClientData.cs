@@ -75,7 +75,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.CMediaSDK.Structures
             Byte[] rawDatas = new Byte[temp];
 
             IntPtr pData = Marshal.AllocHGlobal(temp);
-            Marshal.StructureToPtr(obj, pData, true);
+            Marshal.StructureToPtr(obj, pData, false);
             Marshal.Copy(pData, rawDatas, 0, temp);
             Marshal.FreeHGlobal(pData);
 
