@@ -162,7 +162,8 @@ namespace Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.Commands
             // Byte 0 carries the report number to the read call. The other 15 bytes receive the
             // data.
             inputBuffer[0] = 1;//preserve the report number
-            var fwData = GetHIDInputReport(inputBuffer).Result;
+            var fwDataTask = GetHIDInputReport(inputBuffer);
+            var fwData = fwDataTask == null ? null : await fwDataTask;
             if (fwData == null)
             {
                 returnData.ReturnCode = HeadSetErrorCode.HID_ReadNull;
@@ -285,10 +286,10 @@ namespace Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.Commands
 
             await HIDHelper.CloseDeviceAsync(hidHandle);
 
-            //Delete it from list.
+            //Empty its slot in the list, so the indices of other devices stay the same.
             //List will clear the previous set data when we want to reboot the device again.
             if (hidIndex < listHIDinfo.Count)
-                listHIDinfo.RemoveAt(hidIndex);
+                listHIDinfo[hidIndex] = new HIDDeviceInfo { HIDHandle = -1 };
         }
 
         protected async Task<bool> WriteHIDAsync(byte[] setData)
@@ -469,7 +470,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.Commands
         {
             var handle = -1;
             //hidIndex must exist in the list!
-            if (listHIDinfo.Count == 0 || hidIndex >= listHIDinfo.Count)
+            if (listHIDinfo.Count == 0 || hidIndex < 0 || hidIndex >= listHIDinfo.Count)
                 return handle;
 
             // This also stores the handle in hidHandle, which WriteHIDAsync and GetHIDInputReport
