@@ -74,15 +74,29 @@ namespace Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.SRCAPOSDK
 
     public SEAPOCOMAPI_MESSAGE SetAPOContentType(APOContentType contentType)
     {
-      // This uses the USB1 API set for every driver source.
+      // This uses the native API set for NativeAPO and the USB1 API set for every other driver source.
+      if (DriverSourceName == DriverSources.NativeAPO)
+      {
+        Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.SRCAPOSDK.ProtocolAPIs.APONativeAPIs.SEAPOCOMAPI_SetContentType(_apoHandle, contentType.ToString());
+        return (SEAPOCOMAPI_MESSAGE)Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.SRCAPOSDK.ProtocolAPIs.APONativeAPIs.SEAPOCOMAPI_GetLastError();
+      }
       Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.SRCAPOSDK.ProtocolAPIs.APOUSB1APIs.SEAPOCOMAPI_SetContentType(_apoHandle, contentType.ToString());
       return (SEAPOCOMAPI_MESSAGE)Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.SRCAPOSDK.ProtocolAPIs.APOUSB1APIs.SEAPOCOMAPI_GetLastError();
     }
     public SEAPOCOMAPI_MESSAGE GetAPOContentTypeString(out string typeString)
     {
       byte[] _strOutput = new byte[APODriverBufferSize];
-      Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.SRCAPOSDK.ProtocolAPIs.APOUSB1APIs.SEAPOCOMAPI_GetContentType(_apoHandle, _strOutput);
-      var ret = (SEAPOCOMAPI_MESSAGE)Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.SRCAPOSDK.ProtocolAPIs.APOUSB1APIs.SEAPOCOMAPI_GetLastError();
+      SEAPOCOMAPI_MESSAGE ret;
+      if (DriverSourceName == DriverSources.NativeAPO)
+      {
+        Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.SRCAPOSDK.ProtocolAPIs.APONativeAPIs.SEAPOCOMAPI_GetContentType(_apoHandle, _strOutput);
+        ret = (SEAPOCOMAPI_MESSAGE)Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.SRCAPOSDK.ProtocolAPIs.APONativeAPIs.SEAPOCOMAPI_GetLastError();
+      }
+      else
+      {
+        Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.SRCAPOSDK.ProtocolAPIs.APOUSB1APIs.SEAPOCOMAPI_GetContentType(_apoHandle, _strOutput);
+        ret = (SEAPOCOMAPI_MESSAGE)Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.SRCAPOSDK.ProtocolAPIs.APOUSB1APIs.SEAPOCOMAPI_GetLastError();
+      }
       // The whole 512-byte buffer is decoded as ASCII and only the NULs at both ends are trimmed.
       // typeString is set even when the driver reports an error.
       typeString = Encoding.ASCII.GetString(_strOutput).Trim('\0');
