@@ -92,20 +92,23 @@ namespace Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.VendorHelpers
       }
       if (realAPOService == null)
         return -1;
-      // The service is listed before it is initialized, so it stays listed if initialization
-      // fails. A later call then re-runs InitializeAPO on this same instance and does not apply
-      // the EFX settings again.
+      // The service is listed before it is initialized and taken off the list again if
+      // initialization fails, so a later call creates a fresh one and applies the EFX settings.
       listAPOService.Add(realAPOService);
       SEAPOCOMAPI_MESSAGE initApoRet = realAPOService.InitializeAPO();
       if (initApoRet != SEAPOCOMAPI_MESSAGE.SEAPOCOMAPI_SUCCESS)
+      {
+        listAPOService.Remove(realAPOService);
         return (int)initApoRet;
+      }
 
       initApoRet = realAPOService.InitializeAPOSettings(APOTYPE.EFX);
       if (initApoRet != SEAPOCOMAPI_MESSAGE.SEAPOCOMAPI_SUCCESS)
       {
-        // The driver is uninitialized but the service stays in the list, and the settings error
+        // The driver is uninitialized, the service is taken off the list, and the settings error
         // code is returned.
         realAPOService.UnInitializeAPO();
+        listAPOService.Remove(realAPOService);
       }
 
 
@@ -145,12 +148,16 @@ namespace Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.VendorHelpers
       listAPOService.Add(realAPOService);
       SEAPOCOMAPI_MESSAGE initApoRet = realAPOService.InitializeAPOWithGUID("{" + guid.ToString() + "}");
       if (initApoRet != SEAPOCOMAPI_MESSAGE.SEAPOCOMAPI_SUCCESS)
+      {
+        listAPOService.Remove(realAPOService);
         return (int)initApoRet;
+      }
 
       initApoRet = realAPOService.InitializeAPOSettings(APOTYPE.EFX);
       if (initApoRet != SEAPOCOMAPI_MESSAGE.SEAPOCOMAPI_SUCCESS)
       {
         realAPOService.UnInitializeAPO();
+        listAPOService.Remove(realAPOService);
       }
 
 
@@ -287,12 +294,12 @@ namespace Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.VendorHelpers
       APOParameterID _parmID = (APOParameterID)((int)Band + EQBAND_SHIFT);
       var realValue = listAPOService[serviceIndex].GetAPOValue(_parmID) * VALUE_MULTIPLE;
       // The driver value runs 0 to 1. It is scaled to 0..100, centred on 50 and multiplied by
-      // 0.36. So 0.0 gives -18, 0.5 gives 0, 0.75 gives 9 and 1.0 gives 18. Ceiling rounds any
-      // fraction up, so 0.6 gives 3.6 and is reported as 4.
+      // 0.36. So 0.0 gives -18, 0.5 gives 0, 0.75 gives 9 and 1.0 gives 18. Round gives the
+      // nearest whole step, so 0.6 gives 3.6 and is reported as 4.
       if (realValue == EQ_GAP)
         retValue = 0;
       else
-        retValue = (int)Math.Ceiling((realValue - EQ_GAP) * gapValue);
+        retValue = (int)Math.Round((realValue - EQ_GAP) * gapValue);
         
 
       return new ReturnValueStructure
