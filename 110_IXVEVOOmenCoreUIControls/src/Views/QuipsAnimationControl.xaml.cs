@@ -27,6 +27,9 @@ namespace IXVEVO.Omen.Core.UI.Controls.Views
         /// </summary>
         private bool _isFirstActive = true;
 
+        // True between StartAnimation and StopAnimation.
+        private bool _isRunning = false;
+
         // List of strings that are the possible sentences to use for the quip animation
         private List<string> _quips = new List<string>();
 
@@ -60,6 +63,7 @@ namespace IXVEVO.Omen.Core.UI.Controls.Views
             {
                 ShuffleQuips();
 
+                _isRunning = true;
                 _timerRead.Start();
             }
             catch (Exception)
@@ -71,6 +75,7 @@ namespace IXVEVO.Omen.Core.UI.Controls.Views
 
         public void StopAnimation()
         {
+            _isRunning = false;
             _timerRead.Stop();
         }
 
@@ -99,7 +104,10 @@ namespace IXVEVO.Omen.Core.UI.Controls.Views
 
             _isFirstActive = !_isFirstActive;
 
-            _timerRead.Start();
+            if (_isRunning)
+            {
+                _timerRead.Start();
+            }
         }
         // Shuffle the quips
         private void ShuffleQuips()
