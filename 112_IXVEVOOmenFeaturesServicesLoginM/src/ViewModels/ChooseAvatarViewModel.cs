@@ -164,7 +164,7 @@ namespace IXVEVO.Omen.Features.Services.Login.Modal.ViewModels
             _eventAggregator.GetEvent<CloseAvatarModal>().Unsubscribe(HandleCloseAvatarModal);
             _eventAggregator.GetEvent<CloseAvatarModal>().Subscribe(HandleCloseAvatarModal, ThreadOption.UIThread);
             CloseModal = new DelegateCommand(CloseModalAction);
-            // Starts empty, so saving before any non-default selection would pass an empty name to
+            // Starts empty, so saving before any selection would pass an empty name to
             // GetSelectedAvatarName.
             _selectedAvatarName = string.Empty;
         }
@@ -207,20 +207,38 @@ namespace IXVEVO.Omen.Features.Services.Login.Modal.ViewModels
 
             Task.Run(async () =>
             {
-                await SaveAvatarCommand();
+                try
+                {
+                    await SaveAvatarCommand();
+                }
+                catch (Exception ex)
+                {
+                    this.LogInfo($"ChooseAvatarViewModel - HandleSaveAndSpinner: Avatar image Save failed: {ex.Message}");
+                    Application.Current.Dispatcher.Invoke(() =>
+                    {
+                        _eventAggregator.GetEvent<CloseAvatarModal>().Publish();
+                        var parameters = new DialogParameters
+                        {
+                            { "ViewEnum", LoginModalEnum.ErrorModal },
+                            { "ErrorMessage", Properties.Resources.Avatar_User_Update_Fail }
+                        };
+                        _dialogService.ShowDialog("BaseModalView", parameters, null);
+                        ShowSaveSpinner(false);
+                    });
+                }
             });
         }
 
         private void HandleSelectedAvatarImageChange(string selectedImage)
         {
-            // Choosing the default image resets both previews but leaves SelectedAvatarName
-            // unchanged, so a later save sends the previous name.
+            // Choosing the default image resets both previews and records the default name.
             if (selectedImage == Constants.DefaultAvatarImage)
             {
                 var bitmapImageMedium = new BitmapImage(new Uri(Application.Current.FindResource("AvatarDefaultImageMediumUri").ToString()));
                 var bitmapImageSmall = new BitmapImage(new Uri(Application.Current.FindResource("AvatarDefaultImageSmallUri").ToString()));
                 SelectedImageSource = bitmapImageMedium;
                 SelectedImageSourceSmall = bitmapImageSmall;
+                SelectedAvatarName = selectedImage;
             }
             else
             {
@@ -280,10 +298,9 @@ namespace IXVEVO.Omen.Features.Services.Login.Modal.ViewModels
 
         /// <summary>
         /// Drops everything from the last underscore onward, e.g. "Retro_160x160.png" gives
-        /// "Retro". A name with no underscore makes Substring throw, because LastIndexOf returns
-        /// -1.
+        /// "Retro". A name with no underscore is returned whole.
         /// </summary>
-        public virtual string GetSelectedAvatarName() => SelectedAvatarName.Substring(0, SelectedAvatarName.LastIndexOf('_'));
+        public virtual string GetSelectedAvatarName() => SelectedAvatarName.LastIndexOf('_') < 0 ? SelectedAvatarName : SelectedAvatarName.Substring(0, SelectedAvatarName.LastIndexOf('_'));
 
         /// <summary>
         /// Runs on a background thread from HandleSaveAndSpinner. It returns true only when the
