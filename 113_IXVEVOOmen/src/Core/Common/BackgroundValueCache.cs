@@ -210,14 +210,15 @@ namespace IXVEVO.Omen.Core.Common
                     // Another path may already have completed the task, in which case no fetch is
                     // made.
                     if (this._cachedValue.Task.IsCompleted) { return; }
-                    // Faults from the handler are logged and swallowed; the task stays pending
-                    // until a later refresh sets or skips a value.
+                    // Faults from the handler are logged and passed to the waiting task; the expiry
+                    // is left as it is, so a later GetValue starts a new fetch.
                     await this.OnRequestNewValue.Invoke().ConfigureAwait(false);
                     return;
                 }
-                catch
+                catch (Exception ex)
                 {
                     this.LogError("Exception in BackgroundValueCache when waiting for OnRequestNewValue");
+                    this._cachedValue.TrySetException(ex);
                     return;
                 }
                 finally
