@@ -264,7 +264,7 @@ namespace IXVEVO.Omen.Core.Common.CloudService
         /// Sends the RegisterDevice request
         /// </summary>
         /// <returns>IDeviceRegistrationResult</returns>
-        internal virtual Task<IDeviceRegistrationResult> RegisterDeviceHelper(bool update = false)
+        internal virtual Task<IDeviceRegistrationResult> RegisterDeviceHelper(bool update = false, bool isHost = true)
         {
             return Task.Run(() =>
             {
@@ -276,9 +276,9 @@ namespace IXVEVO.Omen.Core.Common.CloudService
                     // The DeviceId header is added only on update; a new registration has no id
                     // yet.
                     var httpRequestBuilder = CreateHttpRequestBuilder(url, _authProvider, new OCCHttpErrorResponseHandler(), update ? _store.DeviceId : string.Empty);
-                    // Always builds a host payload, even for an update, so the body never sends
-                    // "client".
-                    string payload = GetRegisterDevicePayload(true);
+                    // A new registration always builds a host payload; an update sends the type
+                    // requested by UpdateDeviceType.
+                    string payload = GetRegisterDevicePayload(isHost);
                     string jsonResponse;
                     HttpStatusCode statusCode = HttpStatusCode.OK;
 
@@ -478,14 +478,14 @@ namespace IXVEVO.Omen.Core.Common.CloudService
             }
             else
             {
-                // The PUT body always says host, and an OK update leaves the payload null, so this
-                // path reports Fail.
-                var obj = await RegisterDeviceHelper(true);
-                if (obj?.Payload == null)
+                // The PUT body carries the requested type, and an OK update counts as success even
+                // though its payload stays null.
+                var obj = await RegisterDeviceHelper(true, isHost);
+                if (obj?.Payload == null && obj?.HttpStatusCode != HttpStatusCode.OK)
                 {
                     result.DeviceRegistrationStatus = DeviceRegistrationStatus.Fail;
                 }
-                else if (obj.Payload.Count == 1)
+                else if (obj.HttpStatusCode == HttpStatusCode.OK || obj.Payload.Count == 1)
                 {
                     result.DeviceRegistrationStatus = DeviceRegistrationStatus.Success;
                     //update the last know register type
