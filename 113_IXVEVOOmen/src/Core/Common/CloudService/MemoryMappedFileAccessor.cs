@@ -60,8 +60,8 @@ namespace IXVEVO.Omen.Core.Common.CloudService
         ///<inheritdoc />
         public void WriteData(byte[] data)
         {
-            // A write never clears the region first, so a shorter payload leaves the tail of an
-            // earlier, longer one in place.
+            // The bytes after the payload are zeroed, so a shorter payload does not leave the tail
+            // of an earlier, longer one in place.
             EnsureMemoryMappedFileCreated();
 
             using (var accessor = _memoryMappedFile.CreateViewAccessor())
@@ -69,6 +69,10 @@ namespace IXVEVO.Omen.Core.Common.CloudService
                 // Throws if data is longer than the view; the view is at least the capacity passed
                 // to CreateOrOpen.
                 accessor.WriteArray(0, data, 0, data.Length);
+                if (data.Length < _capacity)
+                {
+                    accessor.WriteArray(data.Length, new byte[_capacity - data.Length], 0, (int)(_capacity - data.Length));
+                }
             }
         }
 
@@ -99,8 +103,7 @@ namespace IXVEVO.Omen.Core.Common.CloudService
         {
             var data = ReadData();
             // Strips trailing zero bytes of an unwritten region, e.g. 5 bytes of text in an
-            // 8192-byte map yields a 5-character string. Leftover non-zero bytes from an older,
-            // longer write are not removed.
+            // 8192-byte map yields a 5-character string.
             return Encoding.UTF8.GetString(data).TrimEnd('\0');
         }
 
