@@ -95,9 +95,8 @@ namespace IXVEVO.Omen.Core.Common.CloudService
             }
             await Task.Run(() =>
             {
-                // initiallyOwned true only grants ownership if the mutex is newly created; GetLock
-                // still waits, which is harmless for an owner because the mutex is reentrant.
-                using (var mutex = new Mutex(true, MUTEXID, out _))
+                // The mutex is opened unowned; ownership is taken only by the wait in GetLock.
+                using (var mutex = new Mutex(false, MUTEXID, out _))
                 {
                     // When the lock cannot be taken, the token read at the start is returned as
                     // is, possibly expired or empty.
