@@ -53,10 +53,11 @@ namespace IXVEVO.Omen.Core.Common.CloudService
                 // A client created here is never disposed.
                 http = new HttpClient();
             }
-            // Add appends, so calling this repeatedly with the same client sends multiple
-            // Authorization values.
-            http.DefaultRequestHeaders.Add(AUTHORIZATION, $"{AUTH_TYPE} {token}");
-            return http.GetAsync(new Uri(url), ct);
+            // The Authorization value is set on each request, so the same client can be used
+            // repeatedly.
+            var request = new HttpRequestMessage(HttpMethod.Get, new Uri(url));
+            request.Headers.Add(AUTHORIZATION, $"{AUTH_TYPE} {token}");
+            return http.SendAsync(request, ct);
         }
 
         /// <summary>
