@@ -21,9 +21,15 @@ namespace IXVEVO.Omen.Core.Common.Events
 
         public TEventType GetEvent<TEventType>() where TEventType : EventBase, new()
         {
-            // The first lookup is done without the lock. It is repeated under the lock so that
+            // The first lookup is done under its own short lock. It is repeated under the lock so that
             // each event type maps to a single instance.
-            if (!_events.TryGetValue(typeof(TEventType), out EventBase eventInstance))
+            EventBase eventInstance;
+            bool found;
+            lock (_events)
+            {
+                found = _events.TryGetValue(typeof(TEventType), out eventInstance);
+            }
+            if (!found)
             {
                 lock (_events)
                 {
