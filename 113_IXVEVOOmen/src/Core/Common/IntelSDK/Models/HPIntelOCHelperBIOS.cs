@@ -245,9 +245,9 @@ namespace IXVEVO.Omen.Core.Common.IntelSDK.Models
         {
             return Task.Run(async () =>
             {
-                // Each stage that runs overwrites rev, so the result reflects only the last stage
-                // that ran. Earlier failures are not carried forward.
+                // The result is true only when every stage that ran succeeded.
                 bool rev = false;
+                bool failed = false;
                 var baseTuning = xtuDatas.Where(x => x.Key == CONTROL_ID.PROCESSOR_CORE_RATIO ||
                 x.Key == CONTROL_ID.PROCESSOR_CACHE_RATIO ||
                 x.Key == CONTROL_ID.PROCESSOR_VOLTAGE_OFFSET);
@@ -255,6 +255,7 @@ namespace IXVEVO.Omen.Core.Common.IntelSDK.Models
                 if (baseTuning.Count() > 0)
                 {
                     rev = await SetBasicTunings(baseTuning);
+                    failed |= !rev;
                 }
 
                 // The range test relies on EFFICIENT_CORE_RATIO_01 to _16 being contiguous in the
@@ -264,6 +265,7 @@ namespace IXVEVO.Omen.Core.Common.IntelSDK.Models
                 if (efficientCoreRatioTuning.Count() > 0)
                 {
                     rev = await SetPerCoreRatios(10, efficientCoreRatioTuning);
+                    failed |= !rev;
                 }
 
                 // Removes keys from the caller's dictionary. Every key still left afterwards,
@@ -271,6 +273,7 @@ namespace IXVEVO.Omen.Core.Common.IntelSDK.Models
                 xtuDatas.Remove(CONTROL_ID.PROCESSOR_CORE_RATIO);
                 xtuDatas.Remove(CONTROL_ID.PROCESSOR_CACHE_RATIO);
                 xtuDatas.Remove(CONTROL_ID.PROCESSOR_VOLTAGE_OFFSET);
+                xtuDatas.Remove(CONTROL_ID.CACHE_VOLTAGE_OFFSET);
                 for (var x = CONTROL_ID.EFFICIENT_CORE_RATIO_01; x <= CONTROL_ID.EFFICIENT_CORE_RATIO_16; x++)
                 {
                     xtuDatas.Remove(x);
@@ -279,9 +282,10 @@ namespace IXVEVO.Omen.Core.Common.IntelSDK.Models
                 if (xtuDatas.Count() > 0)
                 {
                     rev = await SetPerCoreRatios(5, xtuDatas);
+                    failed |= !rev;
                 }
 
-                return rev;
+                return rev && !failed;
             });
         }
 
