@@ -883,6 +883,10 @@ namespace IXVEVO.Omen.Core.Common.IntelSDK.Models
                                            .Where(x => _coreIDMaskPair.ContainsKey(x.Key))
                                            .ToDictionary(x => x.Key, x => x.Value);
                 bRev = SetActiveCoreRatio(xtuCoreRatioData, _coreIDMaskPair);
+                if (!bRev)
+                {
+                    return bRev;
+                }
 
                 foreach (var pInfo in xtuCoreRatioData)
                 {
@@ -896,7 +900,7 @@ namespace IXVEVO.Omen.Core.Common.IntelSDK.Models
                     if (!RunMSRCmdWithFullBuff(AssembleMSRCmd(HPMSRCommand.WriteID, 1, (int)pInfo.Value), out ulong ioCmd))
                     {
                         this.LogInfo($"Set 0x1 Fail [{pCore.CoreIndex}] [{pInfo.Key}] [{pInfo.Value}]");
-                        return bRev;
+                        return false;
                     }
                 }
 
@@ -906,6 +910,10 @@ namespace IXVEVO.Omen.Core.Common.IntelSDK.Models
                                            .Where(x => _ecoreIDMaskPair.ContainsKey(x.Key))
                                            .ToDictionary(x => x.Key, x => x.Value);
                 bRev = SetActiveCoreRatio(xtuECoreRatioData, _ecoreIDMaskPair);
+                if (!bRev)
+                {
+                    return bRev;
+                }
 
                 // Takes the values at odd positions (1, 3, 5, ...) in the dictionary's enumeration
                 // order.
@@ -928,7 +936,7 @@ namespace IXVEVO.Omen.Core.Common.IntelSDK.Models
                 if (vList.Count() != cList.Count())
                 {
                     this.LogInfo($"Set E value count [{vList.Count()}] != E core count [{cList.Count()}]");
-                    return bRev;
+                    return false;
                 }
 
                 for (int i = 0; i < vList.Count(); i++)
@@ -938,7 +946,7 @@ namespace IXVEVO.Omen.Core.Common.IntelSDK.Models
                     if (!RunMSRCmdWithFullBuff(AssembleMSRCmd(HPMSRCommand.WriteID, 1, (int)vList[i]), out ulong ioCmd))
                     {
                         this.LogInfo($"Set E 0x1 Fail [{cList[i]}] [{vList[i]}]");
-                        return bRev;
+                        return false;
                     }
                 }
 
@@ -1354,6 +1362,10 @@ namespace IXVEVO.Omen.Core.Common.IntelSDK.Models
                                            .Where(x => _coreIDMaskPair.ContainsKey(x.Key))
                                            .ToDictionary(x => x.Key, x => x.Value);
                 bRev = SetActiveCoreRatio(xtuCoreRatioData, _coreIDMaskPair);
+                if (!bRev)
+                {
+                    return bRev;
+                }
 
                 foreach (var pInfo in xtuCoreRatioData)
                 {
@@ -1364,7 +1376,7 @@ namespace IXVEVO.Omen.Core.Common.IntelSDK.Models
                     if (!RunMSRCmdWithFullBuff(AssembleMSRCmd(HPMSRCommand.WriteID, 1, (int)pInfo.Value), out ulong ioCmd))
                     {
                         this.LogInfo($"Set 0x1 Fail [{pCore.CoreIndex}] [{pInfo.Key}] [{pInfo.Value}]");
-                        return bRev;
+                        return false;
                     }
                 }
 
@@ -1390,6 +1402,10 @@ namespace IXVEVO.Omen.Core.Common.IntelSDK.Models
                 }
 
                 bRev = SetActiveCoreRatio(maxEValue, _ecoreIDMaskPair);
+                if (!bRev)
+                {
+                    return bRev;
+                }
 
                 foreach (var eInfo in setValueDic)
                 {
@@ -1402,7 +1418,7 @@ namespace IXVEVO.Omen.Core.Common.IntelSDK.Models
                     if (!RunMSRCmdWithFullBuff(AssembleMSRCmd(HPMSRCommand.WriteID, 1, (int)eInfo.Value), out ulong ioCmd))
                     {
                         this.LogInfo($"Set 0x1 Fail [{eCore.CoreIndex}] [{eInfo.Key}] [{eInfo.Value}]");
-                        return bRev;
+                        return false;
                     }
                 }
 
