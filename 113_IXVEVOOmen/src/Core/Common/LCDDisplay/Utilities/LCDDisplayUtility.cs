@@ -362,6 +362,7 @@ namespace IXVEVO.Omen.Core.Common.LCDDisplay.Utilities
                     foreach (var process in processes)
                     {
                         process.Kill();
+                        process.WaitForExit();
                     }
                 }
                 catch (Exception ex)
