@@ -284,8 +284,10 @@ namespace IXVEVO.Omen.Core.Common
             try
             {
                 JObject resultWmi = await ExecuteBiosWmiCommandAsync(command, commandType, inputDataSize, inputData, returnDataSize).ConfigureAwait(false);
-                // Because the executor never returns null, a null result here only comes from an
-                // exception during parsing.
+                // The executor never returns null. A 255 return code means both transports failed,
+                // and a null result comes from that or from an exception during parsing.
+                if (resultWmi["returnCode"].ToObject<int>() == 255)
+                    throw new InvalidOperationException("BIOS command failed on driver and WMI");
                 resultData = resultWmi["returnData"].ToObject<byte[]>();
                 LastFusionError = FusionError.HP_SERVICE_HOST_NO_ERROR;
             }
