@@ -197,7 +197,7 @@ namespace IXVEVO.Omen.Core.Common.PipeUtility
                 {
                     var exeCert = X509Certificate.CreateFromSignedFile(processPath);
                     X509Certificate2 exeCert2 = new X509Certificate2(exeCert);
-                    if (exeCert2.SubjectName.Name.Contains("CN=IXVEVO Inc.,"))
+                    if (exeCert2.SubjectName.Name.StartsWith("CN=IXVEVO Inc.,", StringComparison.Ordinal))
                     {
                         result = true;
                     }
