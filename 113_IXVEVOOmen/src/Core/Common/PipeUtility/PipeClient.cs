@@ -74,8 +74,7 @@ namespace IXVEVO.Omen.Core.Common.PipeUtility
                     {
                         pipeClientStream.Connect(timeout);
                         result = ProcessPipeConnection(pipeClientStream, message);
-                        if (result)
-                            tryAgain = false;
+                        tryAgain = false;
                     }
                 }
                 catch (Exception ex)
@@ -119,8 +118,7 @@ namespace IXVEVO.Omen.Core.Common.PipeUtility
                     {
                         await pipeClientStream.ConnectAsync(timeout, cancellationToken).ConfigureAwait(false);
                         result = ProcessPipeConnection(pipeClientStream, message);
-                        if (result)
-                            tryAgain = false;
+                        tryAgain = false;
                     }
                 }
                 catch (Exception ex)
