@@ -27,6 +27,7 @@ namespace IXVEVO.Omen.Core.Common.PipeUtility
 
         protected ConcurrentQueue<object> msgQueue;
         private EventWaitHandle _eventHandle;
+        private readonly CancellationTokenSource _cancelSource = new CancellationTokenSource();
 
 
         public PipeServer(string pipeName, ReceiveMsg callback, bool isNameRandomized = false, int serverFailRetryCount = 3)
@@ -81,6 +82,7 @@ namespace IXVEVO.Omen.Core.Common.PipeUtility
         {
             try
             {
+                _cancelSource.Cancel();
                 if ((_pipeWorker != null) && (_pipeWorker.IsBusy))
                 {
                     _pipeWorker?.CancelAsync();
@@ -116,18 +118,18 @@ namespace IXVEVO.Omen.Core.Common.PipeUtility
                     }
                 }
             }
-            while (continueFlag);
+            while (continueFlag && !_cancelSource.IsCancellationRequested);
         }
 
         protected virtual void LoopPipeConnection()
         {
-            while (true)
+            while (!_cancelSource.IsCancellationRequested)
             {
-                using (var pipeServer = new NamedPipeServerStream(_myPipeName, PipeDirection.InOut))
+                using (var pipeServer = new NamedPipeServerStream(_myPipeName, PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous))
                 {
                     try
                     {
-                        pipeServer.WaitForConnection();
+                        pipeServer.WaitForConnectionAsync(_cancelSource.Token).Wait();
                         ProcessPipeConnection(pipeServer);
                     }
                     catch (Exception ex)
