@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.IO.Pipes;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using IXVEVO.Omen.Core.Utilities;
 
@@ -9,6 +11,16 @@ namespace IXVEVO.Omen.Core.Common.PipeUtility
     public class SerializerBinaryFormatter : ISerializer
     {
         private readonly CryptUtil _cryptUtil;
+
+        private sealed class ByteArrayOnlyBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                if (typeName == typeof(byte[]).FullName)
+                    return typeof(byte[]);
+                throw new SerializationException("Unexpected type in pipe data.");
+            }
+        }
 
 
         public SerializerBinaryFormatter()
@@ -36,7 +48,7 @@ namespace IXVEVO.Omen.Core.Common.PipeUtility
             {
                 CryptUtil _cryptUtil = new CryptUtil();
                 System.Runtime.Serialization.IFormatter binaryFormatter = new BinaryFormatter();
-                byte[] pipeData = binaryFormatter.Deserialize(pipeServer) as byte[];
+                byte[] pipeData = new BinaryFormatter { Binder = new ByteArrayOnlyBinder() }.Deserialize(pipeServer) as byte[];
                 using (MemoryStream stream = new MemoryStream(_cryptUtil.DecryptData(pipeData)))
                 {
                     object revMsg = binaryFormatter.Deserialize(stream);
