@@ -232,10 +232,17 @@ namespace IXVEVO.Omen.Core.Common.PowerControl
         public async void GetNumOfFanAsync()
         {
             var inputData = new byte[4];
-            var data = await _omenHsaClient.BiosWmiCmd_Get((int)WmiCommand.GET_SYSTEM_INFO, (int)WmiCommandSystemInfo.SYSTEM_INFO_GET_NUM_OF_FAN, inputData, inputData.Length, (int)WmiPowerMode.PERFORMANCE);
-            if ((data != null) && (data.Length > 0))
+            try
             {
-                this.DebugLog(string.Format("Number of fan = {0}", data[SystemInfoDataIndex.Index_0]));
+                var data = await _omenHsaClient.BiosWmiCmd_Get((int)WmiCommand.GET_SYSTEM_INFO, (int)WmiCommandSystemInfo.SYSTEM_INFO_GET_NUM_OF_FAN, inputData, inputData.Length, (int)WmiPowerMode.PERFORMANCE);
+                if ((data != null) && (data.Length > 0))
+                {
+                    this.DebugLog(string.Format("Number of fan = {0}", data[SystemInfoDataIndex.Index_0]));
+                }
+            }
+            catch (Exception er)
+            {
+                this.LogError("GetNumOfFanAsync(), error: " + er.Message);
             }
         }
 
@@ -304,7 +311,14 @@ namespace IXVEVO.Omen.Core.Common.PowerControl
             var inputData = new byte[] { Convert.ToByte(enable) };
 
             DebugLog(string.Format("SetTGPAsync(), enable = {0}", enable));
-            await _omenHsaClient.BiosWmiCmd_Set((int)WmiCommand.SET_SYSTEM_SETTING, (int)WmiCommandSystemSetting.SYSTEM_SETTING_GPU_STATUS, inputData);
+            try
+            {
+                await _omenHsaClient.BiosWmiCmd_Set((int)WmiCommand.SET_SYSTEM_SETTING, (int)WmiCommandSystemSetting.SYSTEM_SETTING_GPU_STATUS, inputData);
+            }
+            catch (Exception er)
+            {
+                this.LogError("SetTGPAsync(), error: " + er.Message);
+            }
         }
 
 
@@ -317,7 +331,14 @@ namespace IXVEVO.Omen.Core.Common.PowerControl
             var inputData = new byte[] { Convert.ToByte(tgpEnable), Convert.ToByte(ppabEnable), Convert.ToByte(state), Convert.ToByte(gpuLevel) };
 
             DebugLog(string.Format("SetTgpPpabAsync(), tgpEnable = {0}, ppabEnable = {1}, state = {2}", tgpEnable, ppabEnable, state));
-            await _omenHsaClient.BiosWmiCmd_Set((int)WmiCommand.SET_SYSTEM_SETTING, (int)WmiCommandSystemSetting.SYSTEM_SETTING_GPU_STATUS, inputData);
+            try
+            {
+                await _omenHsaClient.BiosWmiCmd_Set((int)WmiCommand.SET_SYSTEM_SETTING, (int)WmiCommandSystemSetting.SYSTEM_SETTING_GPU_STATUS, inputData);
+            }
+            catch (Exception er)
+            {
+                this.LogError("SetTgpPpabAsync(), error: " + er.Message);
+            }
         }
 
         /// <summary>
