@@ -150,21 +150,29 @@ namespace IXVEVO.Omen.Core.Common.Storage
             // The handler runs on a watcher thread and may fire more than once for a single save,
             // so callbacks must tolerate repeated calls.
             Thread.Sleep(100); //Sleep 100ms as a workaround to guarantee file is ready
-            foreach (Action c in _callbacks)
+            Action[] callbacks;
+            lock (_callbacks)
+            {
+                callbacks = _callbacks.ToArray();
+            }
+            foreach (Action c in callbacks)
             {
                 c.Invoke();
             }
         }
 
         /// <summary>
-        /// The same delegate is added only once. There is no way to unregister, and the list has no
-        /// lock against a change firing at the same moment.
+        /// The same delegate is added only once. There is no way to unregister, and the list is
+        /// locked while it is changed or copied for a change notification.
         /// </summary>
         public static void RegisterContentChangedEvent(Action callback)
         {
-            if (!_callbacks.Contains(callback))
+            lock (_callbacks)
             {
-                _callbacks.Add(callback);
+                if (!_callbacks.Contains(callback))
+                {
+                    _callbacks.Add(callback);
+                }
             }
         }
 
