@@ -29,17 +29,18 @@ namespace IXVEVO.Omen.Core.Common.Utilities
         public static Dictionary<string, ServiceStatus> GetHpNonWorkingServices(List<string> serviceList = null)
         {
             Dictionary<string, ServiceStatus> nonWorkingServices = new Dictionary<string, ServiceStatus>();
+            Dictionary<string, string> hpServices = new Dictionary<string, string>(HPServices);
             if (serviceList != null)
             {
-                // Any key not in serviceList is removed from the shared HPServices dictionary
-                // itself, so later calls see only the narrowed set.
-                List<string> hpServiceNames = HPServices.Keys.ToList();
+                // Any key not in serviceList is removed from a local copy of HPServices,
+                // so the shared dictionary keeps the full set for later calls.
+                List<string> hpServiceNames = hpServices.Keys.ToList();
                 hpServiceNames.RemoveAll(x => serviceList.Contains(x));
-                hpServiceNames.ForEach(x => HPServices.Remove(x));
-                OMENEventSource.Log.Info("GetHpNonWorkingServices: hpServices.Keys=" + string.Join(",", HPServices.Keys));
+                hpServiceNames.ForEach(x => hpServices.Remove(x));
+                OMENEventSource.Log.Info("GetHpNonWorkingServices: hpServices.Keys=" + string.Join(",", hpServices.Keys));
             }
 
-            foreach (var item in HPServices)
+            foreach (var item in hpServices)
             {
                 ServiceStatus status = Utility.GetServiceStatus(item.Key);
                 // StartPending counts as working, so a service that is still coming up is not
