@@ -62,9 +62,9 @@ namespace IXVEVO.Omen.Core.Common.Utilities.ProcessMonitor
 
                         offset += (uint)(InstanceName.Length + 1);
 
-                        // Only 3D-engine instances are kept, and the PID is matched as a plain
-                        // substring of the instance name.
-                        if (InstanceName.Contains("engtype_3D") && InstanceName.Contains(PID))
+                        // Only 3D-engine instances are kept, and the PID is matched as the whole
+                        // "pid_<PID>_" field of the instance name.
+                        if (InstanceName.Contains("engtype_3D") && InstanceName.Contains("pid_" + PID + "_"))
                             countersListForPID.Add(InstanceName);
                     }
                 }
