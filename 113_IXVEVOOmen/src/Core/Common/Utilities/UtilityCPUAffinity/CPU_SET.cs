@@ -23,15 +23,15 @@ namespace IXVEVO.Omen.Core.Common.Utilities.UtilityCPUAffinity {
         public byte EfficiencyClass;
 
         /// <summary>
-        /// FlagsAndStatus and Scheduling share offset 11, so writing one overwrites the bytes the
-        /// other reads.
+        /// FlagsAndStatus sits at offset 11 and Scheduling at offset 12, each in its own native
+        /// byte.
         /// </summary>
         [FieldOffset(11)]//All Flags with First 8 bits
         public CPU_STATUS FlagsAndStatus;
-        [FieldOffset(11)]
+        [FieldOffset(12)]
         public CPU_CLASS Scheduling;
         /// <summary>
-        /// AllocationTag starts at 16, leaving the bytes after the overlaid fields at offset 11
+        /// AllocationTag starts at 16, leaving the bytes after Scheduling at offset 12
         /// unused so the 64-bit tag is 8-byte aligned.
         /// </summary>
         [FieldOffset(16)]//8 Bytes or 64 bits
