@@ -20,7 +20,7 @@ namespace IXVEVO.Omen.Core.Common.Utilities
 
         [DllImport("kernel32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
         private static extern int GetPackagePath(
-        PACKAGE_ID packageId,
+        ref PACKAGE_ID packageId,
         int reserved,
         ref int pathLength,
         IntPtr buffer);
@@ -83,12 +83,12 @@ namespace IXVEVO.Omen.Core.Common.Utilities
             var length = 0;
             // Same two-call pattern: size first, then fill. Any failure on the second call gives
             // an empty string.
-            if (GetPackagePath(packageId, 0, ref length, System.IntPtr.Zero) != APPMODEL_ERROR_NO_PACKAGE)
+            if (GetPackagePath(ref packageId, 0, ref length, System.IntPtr.Zero) != APPMODEL_ERROR_NO_PACKAGE)
             {
-                var bytes = Marshal.AllocHGlobal(length);
+                var bytes = Marshal.AllocHGlobal(length * sizeof(char));
                 try
                 {
-                    if (GetPackagePath(packageId, 0, ref length, bytes) == ERROR_SUCCESS)
+                    if (GetPackagePath(ref packageId, 0, ref length, bytes) == ERROR_SUCCESS)
                     {
                         return Marshal.PtrToStringUni(bytes);
                     }
