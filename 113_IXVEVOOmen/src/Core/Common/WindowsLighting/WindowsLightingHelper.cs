@@ -38,8 +38,8 @@ namespace IXVEVO.Omen.Core.Common.WindowsLighting
         private static string _deviceID_4zone = string.Empty;
         private static DeviceWatcher _deviceWatcher = null;
         /// <summary>
-        /// Null until Initialize runs, and it doubles as the lock object. IsConnected locks on it,
-        /// so reading IsConnected before Initialize has assigned it throws.
+        /// Null until Initialize runs, and it doubles as the lock object. IsConnected reports false
+        /// until Initialize has assigned it.
         /// </summary>
         private static Dictionary<WindowsLightingDeviceType, List<string>> _attachLightingDevices = null;
         private static readonly List<Action> _callbacks = new List<Action>();
@@ -68,6 +68,10 @@ namespace IXVEVO.Omen.Core.Common.WindowsLighting
         {
             get
             {
+                if (_attachLightingDevices == null)
+                {
+                    return false;
+                }
                 lock (_attachLightingDevices)
                 {
                     return _attachLightingDevices.ContainsKey(_device);
