@@ -199,6 +199,10 @@ namespace IXVEVO.Omen.Core.Common.PowerControl
                             {
                                 pl1 = PowerContext.Settings.NbPL1UpperBound;
                             }
+                            else
+                            {
+                                pl1 = context.CpuPL1;
+                            }
                         }
 
                         SetPL1(pl1);
