@@ -560,6 +560,7 @@ namespace IXVEVO.Omen.Core.Common.PowerControl
                 else if (CheckIfHandledByIrSensor(ref context, ref isIrHandled))
                 {
                     DebugLog("Handled by CheckIfHandledByIrSensor()");
+                    IrSensorCounter = (IrSensorCounter + 1) % PowerContext.Settings.IrCycle;
                     System.Threading.Thread.Sleep(intervalShort);
                     continue;
                 }
