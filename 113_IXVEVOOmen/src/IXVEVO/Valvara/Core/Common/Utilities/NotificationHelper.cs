@@ -20,9 +20,9 @@ namespace IXVEVO.Omen.Core.Common.Utilities
         {
             // The setting holds a JSON array of category names, e.g. ["hp_driver_engine_update"].
             // An empty stored value deserializes to null.
-            if (!OmenCommandCenterSettingsProvider.TryGetValueFromSettings(OmenNotificationConstants.BLACK_LISTED_NOTIFICATIONS, out string blackListedSubsystems))
+            if (!OmenCommandCenterSettingsProvider.TryGetValueFromSettings(OmenNotificationConstants.BLACK_LISTED_NOTIFICATIONS, out string blackListedSubsystems, string.Empty))
             {
-                blackListedSubsystems = null;
+                blackListedSubsystems = string.Empty;
             }
             return JsonConvert.DeserializeObject<List<string>>(blackListedSubsystems);
         }
