@@ -79,7 +79,7 @@ namespace IXVEVO.Omen.Core.Common.VirtualCamera
     [DllImport(DLL_NAME, EntryPoint = "GetDeviceList", CallingConvention = CallingConvention.StdCall)]
     private static extern void _GetDeviceList([MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)] out string[] managedStringArray);
 
-    [DllImport("shell32.dll", EntryPoint = "SHGetFolderPath")]
+    [DllImport("shell32.dll", EntryPoint = "SHGetFolderPath", CharSet = CharSet.Unicode)]
     private static extern int _SHGetFolderPath(IntPtr hwndOwner, int nFolder, IntPtr hToken, uint dwFlags, [Out] StringBuilder pszPath);
 
     [DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
