@@ -28,8 +28,7 @@ namespace IXVEVO.Omen.FourZoneModule.Models
         };
 
         /// <summary>
-        /// This model has only a US map, so KbType must be US for it; JP would index beyond the
-        /// array.
+        /// This model has only a US map, so a JP KbType falls back to the US entry.
         /// </summary>
         private static readonly string[] _gamoraJsonFile = new string[]
         {
@@ -73,7 +72,7 @@ namespace IXVEVO.Omen.FourZoneModule.Models
         };
 
         /// <summary>
-        /// US-only like the Gamora map; a JP KbType would index beyond this array.
+        /// US-only like the Gamora map; a JP KbType falls back to the US entry.
         /// </summary>
         private static readonly string[] _dojoJsonFile = new string[]
         {
@@ -167,7 +166,7 @@ namespace IXVEVO.Omen.FourZoneModule.Models
                         // KbType selects the entry: US = 0, JP = 1, matching the array order. A
                         // resource name that is not embedded gives a null stream, and StreamReader
                         // then throws.
-                        using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(kbList[(int)KbType]))
+                        using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(kbList[(int)KbType < kbList.Length ? (int)KbType : 0]))
                         using (var reader = new StreamReader(stream))
                         {
                             var json = reader.ReadToEnd();
