@@ -765,7 +765,12 @@ namespace IXVEVO.Omen.FourZoneModule.ViewModels
         }
         private void UpdateHueBrightnessSlider(FourZoneConsts.FourZoneGroup group)
         {
-            HueThumbColor = BrightThumbColor = GetZoneColor(group);
+            var zoneColor = GetZoneColor(group);
+            if (zoneColor == null)
+            {
+                return;
+            }
+            HueThumbColor = BrightThumbColor = zoneColor;
             var color = HueThumbColor.Color;
             // The flag stays false while the three HSL values are assigned, so the slider handlers
             // ignore the bindings' change notifications. It is set to true only after both slider
