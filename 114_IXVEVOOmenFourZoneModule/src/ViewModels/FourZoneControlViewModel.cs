@@ -398,8 +398,8 @@ namespace IXVEVO.Omen.FourZoneModule.ViewModels
         }
 
         /// <summary>
-        /// Minimising hands the keyboard back to normal mode and restoring to Normal asks for
-        /// inversion again. Maximised leaves the mode unchanged.
+        /// Minimising hands the keyboard back to normal mode and restoring to Normal or Maximised
+        /// asks for inversion again.
         /// </summary>
         public void WindowStateChange(WindowState state)
         {
@@ -407,7 +407,7 @@ namespace IXVEVO.Omen.FourZoneModule.ViewModels
             {
                 Task.Run(async () => await this._pipeClient.SendMsgAsync(new PerseusRevMsg { FuncType = (int)PipeFuncType.NormalMode }, 3000));
             }
-            else if (state == WindowState.Normal)
+            else if (state == WindowState.Normal || state == WindowState.Maximized)
             {
                 Task.Run(async () => await this._pipeClient.SendMsgAsync(new PerseusRevMsg { FuncType = (int)PipeFuncType.InversionMode }, 3000));
             }
