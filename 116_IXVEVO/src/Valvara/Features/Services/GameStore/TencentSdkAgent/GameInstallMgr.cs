@@ -319,7 +319,7 @@ namespace IXVEVO.Omen.Features.Services.GameStore.TencentSdkAgent
                     // counts match and both are above zero. For example, 52428800 of 52428800
                     // bytes counts as done, while 0 of 0 does not.
                     if (nDownloadCompletedLength > 0 && nDownloadTotalLength > 0
-                        && (int)nDownloadCompletedLength == (int)nDownloadTotalLength)
+                        && (long)nDownloadCompletedLength == (long)nDownloadTotalLength)
                     {
                         // On completion the progress is sent as 100, not as a fraction.
                         NotifyDownloadProgress(strGid, appInfo.pkg_name, 100);
@@ -721,11 +721,11 @@ namespace IXVEVO.Omen.Features.Services.GameStore.TencentSdkAgent
         
         public bool UnInstallApp(string pkg_name)
         {
-            // Running tasks are keyed by gid, so this compares the package name with each gid.
+            // Running tasks are keyed by gid, so this compares the package name stored with each task.
             var arrayDownloadAppTask = _mapRunningDownloadAppTasks.ToArray();
             foreach (var mapDownloadAppTask in arrayDownloadAppTask)
             {
-                if(pkg_name == mapDownloadAppTask.Key)
+                if(pkg_name == mapDownloadAppTask.Value.pkgName)
                 {
                     CancelDownloadApp(mapDownloadAppTask.Key, mapDownloadAppTask.Value.pkgName);
                 }
