@@ -33,9 +33,9 @@ namespace IXVEVO.Omen.Lumiere2LightingModule.Models
                     ManagementObjectSearcher searcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_ComputerSystem");
                     foreach (ManagementObject managementObject in searcher.Get())
                     {
-                        // Throws NullReferenceException when OEMStringArray is absent; only
+                        // An absent OEMStringArray is treated as empty; only
                         // ManagementException is caught here.
-                        foreach (string item in (managementObject["OEMStringArray"] as string[]))
+                        foreach (string item in (managementObject["OEMStringArray"] as string[] ?? new string[0]))
                         {
                             // Takes the text between "FBYTE#" and the first following ";"; for
                             // example "FBYTE#abc;x;" gives "abc".
