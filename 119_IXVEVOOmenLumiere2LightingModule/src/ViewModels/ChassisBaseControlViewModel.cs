@@ -167,10 +167,9 @@ namespace IXVEVO.Omen.Lumiere2LightingModule.ViewModels
             // Reads firmware again rather than using _lightingColor, so the zone style reflects
             // the colour at the time this is called.
             var zoneColor = ChassisLightingHSAClient.BiosWmiCmd_GetColor();
-            // Color.Equals compares the ARGB value and also the known-colour identity, so a colour
-            // built from ARGB 0,255,0 may not equal Color.Green here and would pick the purple
-            // style, while CreateLinearGradientBrush compares with ==, which behaves the same way.
-            string zoneLightingStyleKey = zoneColor.Equals(System.Drawing.Color.Green) ? "Lumiere2ZoneLightingGreenStyle" : "Lumiere2ZoneLightingPurpleStyle";
+            // Uses the same full-intensity ARGB 0,255,0 comparison as CreateLinearGradientBrush,
+            // so the zone style and the gradient brush agree on green.
+            string zoneLightingStyleKey = zoneColor == System.Drawing.Color.FromArgb(255, 0, 255, 0) ? "Lumiere2ZoneLightingGreenStyle" : "Lumiere2ZoneLightingPurpleStyle";
             var zoneButtonMenuItem = new ObservableCollection<ChassisLightingInfoValue>()
             {
                new ChassisLightingInfoValue
