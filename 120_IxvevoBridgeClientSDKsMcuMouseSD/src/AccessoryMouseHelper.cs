@@ -184,8 +184,8 @@ namespace Ixvevo.Bridge.Client.SDKs.McuMouseSDK
                 await Task.Delay(delayTime);
             }
 
-            // A failed write is logged but does not stop the read-back below, so with checkResult
-            // true the returned value comes from CheckResult alone.
+            // A failed write is logged and skips the read-back below, so with checkResult true
+            // the returned value is true only when both the write and CheckResult pass.
             ret = await WriteMCUData(iHandleIndex, cmd.GetBytes());
 
             if (!ret)
@@ -194,7 +194,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuMouseSDK
                 logger.Write(MouseMgr.GetVendorName() + McuMouseErrors.ErrorMessages[McuMouseErrors.WriteCommandFail] + cmd.GetBytes().ToString());
                 logger.Write(cmd.GetBytes().ToString());
             }
-            if (checkResult)
+            if (ret && checkResult)
             {
                 ret = await CheckResult(iHandleIndex, cmd);
             }
