@@ -127,12 +127,12 @@ namespace IXVEVO.Omen.Core.Analytics
         }
 
         /// <summary>
-        /// The finalizer blocks on Close, so the flush and both library closes run on the finalizer
-        /// thread.
+        /// The finalizer starts Close without waiting for it, and a fault of Close is observed by
+        /// the continuation, so nothing blocks or throws on the finalizer thread.
         /// </summary>
         ~Analytics()
         {
-            Close().Wait();
+            _ = Close().ContinueWith(t => t.Exception, TaskContinuationOptions.OnlyOnFaulted);
 
             _eventCheckTimer.Enabled = false;
             _eventCheckTimer.Elapsed -= EventCheckTimer_Elapsed;
@@ -415,7 +415,7 @@ namespace IXVEVO.Omen.Core.Analytics
 
             await _analyticsLibrary.Value.Start(width, height, optIn).ConfigureAwait(false);
 
-            if (isBackground)
+            if (isBackground && _anonymusAnalyticsLibrary?.Value != null)
                 await _anonymusAnalyticsLibrary.Value.Start(width, height, true).ConfigureAwait(false);
 
             // An empty event id, with force true, so these dimensions apply even while loading is
@@ -443,7 +443,7 @@ namespace IXVEVO.Omen.Core.Analytics
         {
             // Skips libraries that were never materialised, so closing does not create one just to
             // close it.
-            if (library == null || library.IsValueCreated == false)
+            if (library == null || library.IsValueCreated == false || library.Value == null)
             {
                 return Task.CompletedTask;
             }
