@@ -59,7 +59,7 @@ namespace IXVEVO.Omen.Core.Analytics.Infrastructure
         {
             string trackId = Guid.NewGuid().ToString();
             customDimensions?.SetCustomDimensionsForEvent(trackId);
-            TrackView(trackId, viewName);
+            TrackViewWithTrackId(trackId, viewName);
         }
 
         protected static Task GetAnalyticsViewTask(string moduleName, string currentView)
