@@ -665,8 +665,8 @@ namespace SystemVitals.ViewModels
                 _model.StartTrace();
                 InitSysPerfCollection();
 
-                // Polls roughly every 1.1 seconds, plus however long the dispatcher takes to
-                // accept the work. Exceptions are logged and the loop keeps going. Updates are
+                // Polls roughly every 1.1 seconds, plus however long each pass on the dispatcher
+                // takes. Exceptions are logged and the loop keeps going. Updates are
                 // only pushed while the widget is open and either activated or locked.
                 utilizationThread = new Thread(
                         async () =>
@@ -681,9 +681,9 @@ namespace SystemVitals.ViewModels
                                         // the dispatcher thread. The CPU, GPU, NET and FPS values
                                         // read here are also written on that thread by the pipe
                                         // handlers.
-                                        await Application.Current.Dispatcher.BeginInvoke(new Action(async () =>
+                                        await await Application.Current.Dispatcher.InvokeAsync(new Func<Task>(async () =>
                                         {
-                                            SystemPerformanceItem sysItem = await _model.GetSystemPerformance().ConfigureAwait(continueOnCapturedContext: false);
+                                            SystemPerformanceItem sysItem = await _model.GetSystemPerformance();
 
                                             bool isLastExtendedStyle = IsLastExtendedStyle();
 
