@@ -65,9 +65,9 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
             // are never set.
             await Task.WhenAll(tasks);
 
-            // The same handler is added again near the end, so one run of this method attaches it
-            // twice.
-            this[AccessoryMonitorPictureGlobalConstants.NAME_OBJ].PropertyChangedAction += FeatureCategory_PropertyChangedAction;
+            // Any earlier subscription of the handler is removed here; it is added once near the
+            // end.
+            this[AccessoryMonitorPictureGlobalConstants.NAME_OBJ].PropertyChangedAction -= FeatureCategory_PropertyChangedAction;
             IXVEVO.Omen.Core.Profiles.Model.DateProfile savedProfile = CommonService.GetCurrentProfileModel<IAccessoryMonitorPicture>().GetProfileData() as IXVEVO.Omen.Core.Profiles.Model.DateProfile;
             bool isShowSpecialAi = ShowCustomDisplaySpecialAi;
             // Monitors that report RTX or ColorPerfect build the custom list from the "_AI" names.
@@ -194,9 +194,9 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
                                     {
                                         string category = AccessoryMonitorPictureGlobalConstants.NAME_OBJ;
                                         var displayMode = ((int)DisplayMode.Custom).ToString();
-                                        var listLengthInit = this[category].DisplayGroupList[1].DisplayList.Count;
                                         string[] specialAiInfo = CorrectModePriority().Select(x => x.GetDescription() + "_AI").ToList().ToArray();
                                         GetAccessoryMonitorBaseDisplayList(category, displayMode, specialAiInfo, 0);
+                                        var listLengthInit = this[category].DisplayGroupList[1].DisplayList.Count;
                                         this[category].DisplayGroupList[1].DefaultModeInfo = this[category].DisplayGroupList[1].DisplayList[listLengthInit - 1].DisplayName;
                                     }
                                 }
@@ -220,7 +220,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
                             customTypeData = (string)customType.Param[AccessoryMonitorPictureGlobalConstants.CUSTOM_TYPE];
                         }
 
-                        if (Enum.Parse(typeof(HPEnhanceLevel), GetPictureModeInfo()[currPictureMode].HPEnhanceLevelFirmware) != HPEnhanceLevel.Off && customTypeData != PictureModes.Movie.GetDescription() &&
+                        if ((HPEnhanceLevel)Enum.Parse(typeof(HPEnhanceLevel), GetPictureModeInfo()[currPictureMode].HPEnhanceLevelFirmware) != HPEnhanceLevel.Off && customTypeData != PictureModes.Movie.GetDescription() &&
                             customTypeData != PictureModes.Standard.GetDescription())
                         {
                             // FirstOrDefault gives the enum's default value when no mode reports
@@ -240,7 +240,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
                         var currPictureMode = ToPictureMode(DisplayMode.Custom);
                         // Gaming-only monitors add a Gaming custom entry only while enhancement is
                         // not Off.
-                        if (Enum.Parse(typeof(HPEnhanceLevel), GetPictureModeInfo()[currPictureMode].HPEnhanceLevelFirmware) != HPEnhanceLevel.Off)
+                        if ((HPEnhanceLevel)Enum.Parse(typeof(HPEnhanceLevel), GetPictureModeInfo()[currPictureMode].HPEnhanceLevelFirmware) != HPEnhanceLevel.Off)
                         {
                             GetAccessoryMonitorBaseDisplayList(AccessoryMonitorPictureGlobalConstants.NAME_OBJ, ((int)DisplayMode.Custom).ToString(), new List<string> { PictureModes.Gaming.GetDescription() }, 0);
                         }
@@ -276,7 +276,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
                             customTypeData = (string)customType.Param[AccessoryMonitorPictureGlobalConstants.CUSTOM_TYPE];
                         }
 
-                        if (Enum.Parse(typeof(HPEnhanceLevel), GetPictureModeInfo()[currPictureMode].HPEnhanceLevelFirmware) != HPEnhanceLevel.Off && customTypeData != PictureModes.Movie.GetDescription() &&
+                        if ((HPEnhanceLevel)Enum.Parse(typeof(HPEnhanceLevel), GetPictureModeInfo()[currPictureMode].HPEnhanceLevelFirmware) != HPEnhanceLevel.Off && customTypeData != PictureModes.Movie.GetDescription() &&
                             customTypeData != PictureModes.Standard.GetDescription())
                         {
                             var tmpDefaultMode = GetPictureModeInfo().Where(pair => pair.Value.HPEnhanceLevelFirmware == HPEnhanceLevel.Off.ToString()).Select(pair => pair.Key).ToList().FirstOrDefault();
@@ -295,7 +295,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
                     else if (GetPictureModeInfo().ContainsKey(PictureModes.Gaming))
                     {
                         var currPictureMode = ToPictureMode(DisplayMode.Custom);
-                        if (Enum.Parse(typeof(HPEnhanceLevel), GetPictureModeInfo()[currPictureMode].HPEnhanceLevelFirmware) != HPEnhanceLevel.Off)
+                        if ((HPEnhanceLevel)Enum.Parse(typeof(HPEnhanceLevel), GetPictureModeInfo()[currPictureMode].HPEnhanceLevelFirmware) != HPEnhanceLevel.Off)
                         {
                             GetAccessoryMonitorBaseDisplayList(AccessoryMonitorPictureGlobalConstants.NAME_OBJ,
                                                                ((int)DisplayMode.Custom).ToString(), new List<string> { PictureModes.Gaming.GetDescription() }, 0);
