@@ -88,9 +88,9 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
                 return 0;
             }
 
-            // If the monitor reports a value missing from the map, First throws. If two modes
+            // If the monitor reports a value missing from the map, this returns the enum value 0. If two modes
             // share a value, whichever comes first in the dictionary wins.
-            return _pictureModeData.Where(i => i.Value == _currentValue).First().Key;
+            return _pictureModeData.Where(i => i.Value == _currentValue).FirstOrDefault().Key;
         }
 
         /// <summary>
