@@ -51,7 +51,11 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.Models
                 return 0;
             }
 
-            // This throws if the reported value is not in the picture map.
+            // A reported value that is not in the picture map returns 0 and caches nothing.
+            if (!_pictureModeData.Any(i => i.Value == _currentValue))
+            {
+                return 0;
+            }
             _defaultData = _pictureModeData.Where(i => i.Value == _currentValue).First().Key;
             return _defaultData;
         }
