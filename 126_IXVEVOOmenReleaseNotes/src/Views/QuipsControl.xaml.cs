@@ -28,6 +28,7 @@ namespace IXVEVO.Omen.ReleaseNotes.Views
     /// </summary>
     private readonly DispatcherTimer _timerRead = new DispatcherTimer { Interval = TimeSpan.FromSeconds(2.1) };
     private readonly QuipsControlViewModel _vm;
+    private bool _isAnimating;
 
     public QuipsControl()
     {
@@ -51,12 +52,14 @@ namespace IXVEVO.Omen.ReleaseNotes.Views
         return false;
       }
 
+      _isAnimating = true;
       _timerRead.Start();
       return true;
     }
 
     public void StopAnimation()
     {
+      _isAnimating = false;
       _timerRead.Stop();
     }
 
@@ -77,7 +80,10 @@ namespace IXVEVO.Omen.ReleaseNotes.Views
     {
       // Refills the block that just faded out, then waits before the next swap.
       _vm.ShowNextQuip();
-      _timerRead.Start();
+      if (_isAnimating)
+      {
+        _timerRead.Start();
+      }
     }
 
     public bool IsQuipsAnimating
