@@ -66,6 +66,8 @@ namespace IXVEVO.Omen.ReleaseNotes.Views
 		private void CloseAndDispose()
 		{
 			ReleaseNotesEvents.CloseReleaseNotesEvent -= ReleaseNotesEvents_CloseReleaseNotesEvent;
+			SystemEvents.UserPreferenceChanged -= SystemEvents_UserPreferenceChanged;
+			Networking.NetworkStateChanged -= NetworkAvailabilityChanged;
 			Browser?.Dispose();
 			// Setting DialogResult on a modal window closes it.
 			DialogResult = false;
@@ -285,6 +287,8 @@ namespace IXVEVO.Omen.ReleaseNotes.Views
 		private void Window_Unloaded(object sender, RoutedEventArgs e)
 		{
 			ReleaseNotesEvents.CloseReleaseNotesEvent -= ReleaseNotesEvents_CloseReleaseNotesEvent;
+			SystemEvents.UserPreferenceChanged -= SystemEvents_UserPreferenceChanged;
+			Networking.NetworkStateChanged -= NetworkAvailabilityChanged;
 			Browser?.Dispose();
 		}
 	}
