@@ -55,7 +55,7 @@ namespace IXVEVO.Omen.Core.Utilities
         /// </summary>
         public string GetAvatarNameFromAvatarId(string avatarId)
         {
-            return Instance.AvatarImageMetadatas.Where((x => x.ImageId == avatarId)).FirstOrDefault().Name;
+            return Instance.AvatarImageMetadatas.Where((x => x.ImageId == avatarId)).FirstOrDefault()?.Name ?? string.Empty;
         }
     }
 }
