@@ -114,7 +114,7 @@ namespace IXVEVO.Omen.Core.Utilities.Extensions
         /// <returns></returns>
         public static string RemoveSpecialCharacters(this string value)
         {
-            return System.Text.RegularExpressions.Regex.Replace(value, "[^a-zA-Z0-9 \u4E00-\u9FFF\u3400-\u4DBF\u20000-\u2A6DF]", string.Empty);
+            return System.Text.RegularExpressions.Regex.Replace(value, "([\uD840-\uD868][\uDC00-\uDFFF]|\uD869[\uDC00-\uDEDF])|[^a-zA-Z0-9 \u4E00-\u9FFF\u3400-\u4DBF]", "$1");
         }
     }
 }
