@@ -53,8 +53,8 @@ namespace IXVEVO.Omen.Core.Utilities.Features
         /// </summary>
         private async Task<bool> UserEligibleForGFNPromo()
         {
-            // The country and state are fetched one after the other; a null country code throws
-            // when it is lower-cased below.
+            // The country and state are fetched one after the other; a null country code makes
+            // the user not eligible.
             string countryCode = await _policyAccess.GetCountryCodeAsync();
             string stateCode = await _policyAccess.GetStateCodeAsync();
 
@@ -65,6 +65,7 @@ namespace IXVEVO.Omen.Core.Utilities.Features
             // lower case to match, for example "us".
             if (string.Equals(stateCode, string.Empty)
                 || !GFNPromoCountries.Any()
+                || countryCode == null
                 || !GFNPromoCountries.Contains(countryCode.ToLowerInvariant()))
             {
                 disableBannerCause = $"{nameof(GFNPromoFeatureToggle)}.{nameof(UserEligibleForGFNPromo)}: User not eligible for Promo, country: {countryCode}, state: {stateCode}.";
