@@ -55,9 +55,9 @@ namespace IXVEVO.Omen.Core.Utilities.Features
         {
             var countryCode = await PolicyAccess.GetCountryCodeAsync()
                 .ConfigureAwait(false);
-            // Throws when the country code is null; otherwise it compares case-insensitively, so
+            // A null country code never matches; otherwise it compares case-insensitively, so
             // "CN" also matches.
-            return string.CompareOrdinal(CountryCodeChina, countryCode.ToLower()) == 0;
+            return string.CompareOrdinal(CountryCodeChina, countryCode?.ToLower()) == 0;
         }
 
         private async Task<bool> IsH264DecoderAvailable()
