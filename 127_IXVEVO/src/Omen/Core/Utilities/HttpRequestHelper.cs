@@ -331,7 +331,7 @@ namespace IXVEVO.Omen.Core.Utilities
             HttpStatusCode statusCode = HttpStatusCode.ExpectationFailed;
             Exception excpetion = null;
             int res = 0;
-            requestBuilder.Logger.Info($"Downloading file from url: {requestBuilder.Endpoint}");
+            requestBuilder.Logger?.Info($"Downloading file from url: {requestBuilder.Endpoint}");
             try
             {
                 requestBuilder.Method = "GET";
@@ -340,7 +340,8 @@ namespace IXVEVO.Omen.Core.Utilities
                 httpRequest.Accept = "application/json;";
                 HttpRequestCachePolicy noCachePolicy = new HttpRequestCachePolicy(HttpRequestCacheLevel.NoCacheNoStore);
                 httpRequest.CachePolicy = noCachePolicy;
-                var response = httpRequest.GetResponse() as HttpWebResponse;
+                using (var response = httpRequest.GetResponse() as HttpWebResponse)
+                {
                 var res1 = new HttpResponseMessage(response.StatusCode).IsSuccessStatusCode;
                 if (res1)
                 {
@@ -373,7 +374,7 @@ namespace IXVEVO.Omen.Core.Utilities
                         if (fileNames.Contains(name))
                         {
                             global::System.IO.File.Delete(pathToWrite);
-                            fileNames.RemoveAll(x => x.Contains(name));
+                            fileNames.RemoveAll(x => x == name);
                         }
 
                         // Append mode is what lets duplicate-named parts concatenate. A file that
@@ -388,6 +389,7 @@ namespace IXVEVO.Omen.Core.Utilities
                     }
                 }
                 return res1;
+                }
             }
             catch (WebException we)
             {
@@ -430,12 +432,13 @@ namespace IXVEVO.Omen.Core.Utilities
             return await Task.Run(async () => {
 
                 Dictionary<string, MultiPart> content = new Dictionary<string, MultiPart>();
-                requestBuilder.Logger.Info($"Downloading file from url: {requestBuilder.Endpoint}");
+                requestBuilder.Logger?.Info($"Downloading file from url: {requestBuilder.Endpoint}");
                 try
                 {
                     requestBuilder.Method = "GET";
                     var httpRequest = GetHttpWebRequest(requestBuilder);
-                    var response = httpRequest.GetResponse() as HttpWebResponse;
+                    using (var response = httpRequest.GetResponse() as HttpWebResponse)
+                    {
                     var res = new HttpResponseMessage(response.StatusCode).IsSuccessStatusCode;
                     if (res)
                     {
@@ -453,6 +456,7 @@ namespace IXVEVO.Omen.Core.Utilities
                         }
                     }
                     return content;
+                    }
                 }
                 catch (WebException we)
                 {
