@@ -449,6 +449,7 @@ namespace IXVEVO.Omen.Core.Utilities
             try
             {
                 AccessToken = null;
+                RefreshToken = new SecureString();
                 // AuthData is replaced with a new object rather than cleared field by field. Each
                 // field then reads back as the default value of OCCAuthData, so IsAuthenticated
                 // turns false once UserId is empty. The vault entries are not rewritten here.
