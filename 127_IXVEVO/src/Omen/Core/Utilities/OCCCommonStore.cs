@@ -1441,12 +1441,26 @@ namespace IXVEVO.Omen.Core.Utilities
 
                     // set static variables back to null
                     SetSessionTokenField(null);
-                    // Only these four cached fields are reset. The caching flags are left as they
-                    // are, so while a flag stays "cachingOn", the matching getter returns null
-                    // rather than fetching again.
+                    // These four cached fields are reset while their caching flags are left as
+                    // they are, so while a flag stays "cachingOn", the matching getter returns null
+                    // rather than fetching again. The remaining account fields are cleared below,
+                    // and their flags too unless caching is off, so that they are fetched again.
                     SetRefreshTokenField(null);
                     SetUserIdField(null);
                     SetEmailField(null);
+                    SetFirstNameField(null);
+                    SetFirstNameCachingEnabled(_isFirstNameCachingEnabled == CACHING_OFF ? CACHING_OFF : null);
+                    SetLastNameField(null);
+                    SetLastNameCachingEnabled(_isLastNameCachingEnabled == CACHING_OFF ? CACHING_OFF : null);
+                    SetIdentityProviderField(null);
+                    SetIdentityProviderCachingEnabled(_isIdentityProviderCachingEnabled == CACHING_OFF ? CACHING_OFF : null);
+                    SetGamerHandleField(null);
+                    SetGamerHandleCachingEnabled(_isGamerHandleCachingEnabled == CACHING_OFF ? CACHING_OFF : null);
+                    SetAvatarIdField(null);
+                    SetAvatarIdCachingEnabled(_isAvatarIdCachingEnabled == CACHING_OFF ? CACHING_OFF : null);
+                    SetAvatarNameField(null);
+                    SetAvatarNameCachingEnabled(_isAvatarNameCachingEnabled == CACHING_OFF ? CACHING_OFF : null);
+                    SetHorizonUserIdField(null);
                 }
             });
         }
