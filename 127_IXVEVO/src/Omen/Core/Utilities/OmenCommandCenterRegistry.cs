@@ -174,7 +174,7 @@ namespace IXVEVO.Omen.Core.Utilities
 		/// A failed read never matches, even when expectedValue equals default.
 		/// </summary>
 		public static bool IsValueSet<TValue>(string keyPath, string keyName, TValue expectedValue) =>
-			TryGetValue(keyPath, keyName, out TValue value) && value.Equals(expectedValue);
+			TryGetValue(keyPath, keyName, out TValue value) && object.Equals(value, expectedValue);
 
 		#endregion
 
@@ -232,14 +232,15 @@ namespace IXVEVO.Omen.Core.Utilities
 
 		#region Dispose
 		/// <summary>
-		/// Disposes the shared cached keys while they stay in the dictionary, so later calls on any
-		/// instance get disposed handles.
+		/// Disposes the shared cached keys and removes them from the dictionary, so later calls on
+		/// any instance open them again.
 		/// </summary>
 		public void Dispose()
 		{
-			foreach(RegistryKey registryKey in StaticOmenCommandCenterRegistry.RegistryKeys.Values)
+			foreach(string keyPath in StaticOmenCommandCenterRegistry.RegistryKeys.Keys)
 			{
-				registryKey.Dispose();
+				if (StaticOmenCommandCenterRegistry.RegistryKeys.TryRemove(keyPath, out RegistryKey registryKey))
+					registryKey.Dispose();
 			}
 		}
 		#endregion
