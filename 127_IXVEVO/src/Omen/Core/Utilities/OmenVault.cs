@@ -64,7 +64,7 @@ namespace IXVEVO.Omen.Core.Utilities
         /// <summary>
         /// Returns an empty PasswordCredential, whose Resource is empty, when the vault has nothing
         /// for the resource, since FindAllByResource throws in that case. With a single entry it is
-        /// taken whatever its user name; with several, the one whose user name matches is chosen.
+        /// taken when its user name matches; with several, the one whose user name matches is chosen.
         /// </summary>
         private static PasswordCredential GetCredentialFromVault(string resourceName, string defaultUserName)
         {
@@ -79,7 +79,7 @@ namespace IXVEVO.Omen.Core.Utilities
             {
                 return credentialObj;
             }
-            if (vaultList.Count == 1)
+            if (vaultList.Count == 1 && string.Equals(vaultList.First().UserName, defaultUserName, StringComparison.OrdinalIgnoreCase))
             {
                 credentialObj = vaultList.FirstOrDefault();
             }
