@@ -456,9 +456,9 @@ namespace IXVEVO.Omen.Core.Utilities.Settings
                     boolValue = Convert.ToBoolean(value);
                 }
 
-                // The Unsafe reinterpretations are correct only when TValue is exactly the matched
-                // type; an object TValue would be reinterpreted from raw bool, int or double bits.
-                return Unsafe.As<bool, TValue>(ref boolValue);
+                // The cast through object boxes the bool, so an object TValue receives a boxed bool
+                // and a bool TValue receives the value itself.
+                return (TValue)(object)boolValue;
             }
 
             // check for stored value in the wrong type
