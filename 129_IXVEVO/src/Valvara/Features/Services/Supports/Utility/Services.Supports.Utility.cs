@@ -177,7 +177,7 @@ namespace IXVEVO.Omen.Features.Services.Supports.Utility
 			string BinaryResult = VideoDataUtilityV2.GetDataBinaryJSON();
 			var BinaryConvertJSON = VideoDataUtilityV2.ConvertData(BinaryResult);
 			List<ProductData> FrombinaryruningData = VideoDataUtilityV2.GetPlatformVideoMapping(BinaryConvertJSON, VideoTag);
-			ProductData RestulDataCommon = ProductLocal.Where((ProductData i) => i.Name == "common").FirstOrDefault();
+			ProductData RestulDataCommon = ProductLocal?.Where((ProductData i) => i.Name == "common").FirstOrDefault();
 			ProductData BinaryCommon = FrombinaryruningData.Where((ProductData i) => i.Name == "common").FirstOrDefault();
 			// This returns true when either "common" entry is missing or has no video data, or
 			// when the packaged one has a later date or a different video count. In any of those
