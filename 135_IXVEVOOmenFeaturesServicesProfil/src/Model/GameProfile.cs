@@ -51,7 +51,7 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Module.Model
             set { SetProperty(ref _isGameListVisible, value); }
         }
 
-        public bool HasActiveGames { get => DoHaveActiveGames(); set { } }
+        public bool HasActiveGames { get => DoHaveActiveGames(); set { RaisePropertyChanged(nameof(HasActiveGames)); } }
         public Visibility AppListScrollableVisibility
         {
             get
