@@ -402,7 +402,7 @@ namespace IXVEVO.Omen.Features.Services.Profiles.Module.ViewModels
             // Re-selecting the profile that is already selected, while the incoming instance is
             // not marked selected, only restores the tick on the list entry. It does not record a
             // new session interaction or write the active desktop profile again.
-            if (selectedProfile.Profile.Id == SelectedProfile.Profile.Id && (!selectedProfile.IsSelected)) 
+            if (selectedProfile.Profile.Id == SelectedProfile?.Profile.Id && (!selectedProfile.IsSelected)) 
             { 
                 // First() throws if the selected profile is no longer in ProfilesList.
                 this.ProfilesList.First(i => i.Profile.Id == selectedProfile.Profile.Id).IsSelected = true; 
