@@ -190,10 +190,10 @@ namespace IXVEVO.Omen.OMENOverclockingModule.CPUIntel.Models
             if (isVoltageValue)
             {
                 // Displays the value in thousandths, so 1250 shows as 1.25. The previous-value
-                // line below divides before the decimal cast, so the stored number can differ from
-                // the displayed text.
+                // line below divides after the decimal cast, so the stored number matches the
+                // displayed text.
                 pItem.ControlValue.MenuName = ((decimal)iOCControl.ActiveValue / 1000).ToString();
-                pItem.ControlPreviousValue = (double)(decimal)(iOCControl.ActiveValue / 1000);
+                pItem.ControlPreviousValue = (double)((decimal)iOCControl.ActiveValue / 1000);
             }
             else
             {
@@ -297,6 +297,10 @@ namespace IXVEVO.Omen.OMENOverclockingModule.CPUIntel.Models
         public TestConfigStruct GetMSRAvgInfo()
         {
             TestConfigStruct avgInfo = new TestConfigStruct();
+            if (_intelOCHelper == null)
+            {
+                return avgInfo;
+            }
 
             for (int i = 0; i < System.Environment.ProcessorCount; i++)
             {
