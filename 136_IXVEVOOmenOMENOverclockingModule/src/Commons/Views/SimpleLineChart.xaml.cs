@@ -97,11 +97,11 @@ namespace IXVEVO.Omen.OMENOverclockingModule.Commons.Views
             {
                 case NotifyCollectionChangedAction.Add:
                 case NotifyCollectionChangedAction.Replace:
-                    // The clear runs at once while the redraw is queued, so the canvas is empty
-                    // until the dispatcher reaches the queued action.
-                    linePoints.Clear();
-                    lineCanvas.Children.Clear();
+                    // The clear runs inside the queued redraw, so each redraw starts from an
+                    // empty canvas.
                     Application.Current.Dispatcher.BeginInvoke(new Action(() => {
+                        linePoints.Clear();
+                        lineCanvas.Children.Clear();
                         var source = ItemsSource.Cast<SimpleLineChartData>().ToList();
                         foreach (var item in source)
                         {
@@ -259,9 +259,9 @@ namespace IXVEVO.Omen.OMENOverclockingModule.Commons.Views
         {
             // Both branches give the absolute distance from the min.
             var tmpDis = _valueMin < 0 ? Math.Abs(_valueMin - inputValue) : Math.Abs(inputValue - _valueMin);
-            // The min-distance form is used only when the scale is above one pixel per unit and
-            // every value is negative. Otherwise the distance is measured down from the max.
-            var tmpD = _offsetY > 1 && _valueMax < 0 ? DataArea.ActualHeight - (tmpDis * _offsetY) : DataArea.ActualHeight - ((_valueMax - inputValue) * _offsetY);
+            // The min-distance form is used when no value is positive. Otherwise the distance is
+            // measured down from the max.
+            var tmpD = _valueMax <= 0 ? DataArea.ActualHeight - (tmpDis * _offsetY) : DataArea.ActualHeight - ((_valueMax - inputValue) * _offsetY);
             // With a positive max, the height is flipped. Example: height 200, bounds 0..100,
             // offsetY 2 and a value of 75 give 200 - 50 = 150, then 200 - 150 = 50.
             if (_valueMax > 0)
