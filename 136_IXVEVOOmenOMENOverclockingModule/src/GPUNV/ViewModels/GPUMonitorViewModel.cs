@@ -45,6 +45,11 @@ namespace IXVEVO.Omen.OMENOverclockingModule.GPUNV.ViewModels
         private static PipeServerV3 _pipeServer_GPU_PerformanceMonitor = null;
 
         /// <summary>
+        /// Most recently initialized instance; samples from the shared pipe server update its charts.
+        /// </summary>
+        private static GPUMonitorViewModel _activeInstance = null;
+
+        /// <summary>
         /// TemperatureVM property.
         /// </summary>
         public SimpleLineChartViewModel TemperatureVM
@@ -171,6 +176,7 @@ namespace IXVEVO.Omen.OMENOverclockingModule.GPUNV.ViewModels
             VoltageVM.AlwaysShowLastData();
             
             Initialized = true;
+            _activeInstance = this;
 
             // The name must be built before the subscription below, because
             // MonitorStateChangeHandler passes it to both the pipe server and the registration.
@@ -259,7 +265,7 @@ namespace IXVEVO.Omen.OMENOverclockingModule.GPUNV.ViewModels
                     // Only the first entry of Data is charted; any others are dropped.
                     Dictionary<string, double> _detailControls =
                        _gpu_Perf_Data.Data.ToList().FirstOrDefault();
-                    UpdateData(_detailControls);
+                    (_activeInstance ?? this).UpdateData(_detailControls);
                 }));
 
             }
