@@ -784,7 +784,7 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
         /// <summary>
         /// Request indexes are positions in the binding table, in High, Medium, Low order, and are
         /// looked up there to get the adapter ids. An out-of-range index throws here, because the
-        /// method has no try/catch. Slots bound to UNDEFINED_VALUE are skipped.
+        /// method has no try/catch. Slots set to or bound to UNDEFINED_VALUE are skipped.
         /// </summary>
         public static async Task<bool> SetMultiForce(SetMultiForceRequest request)
         {
@@ -804,7 +804,8 @@ namespace Ixvevo.Bridge.Client.SDKs.NetworkBoosterSDK
             foreach (int AdaIdex in request_AdapterIndexArray)
             {
                 int ndAdapterIdx = Constants.UNDEFINED_VALUE;
-                ndAdapterIdx = AdapterBindingTable[AdaIdex];
+                if (AdaIdex != Constants.UNDEFINED_VALUE)
+                    ndAdapterIdx = AdapterBindingTable[AdaIdex];
                 if (ndAdapterIdx != Constants.UNDEFINED_VALUE)
                 {
                     jsonString = JsonConvert.SerializeObject(new MappingRequest() { PriorityIdx = PriIdxArray[i], AdapterIdx = ndAdapterIdx});
