@@ -76,8 +76,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK.Common
             byte[] retByte = new byte[MCU_DATA_SIZE];
             retByte = await ReadMCUData(iHandleIndex);
 
-            // Only a null return from the HID layer reaches this branch. After an exception,
-            // ReadMCUData returns a zeroed buffer instead.
+            // A null return from the HID layer or a failed read reaches this branch.
             if (retByte == null)
             {
                 logger.Write("[BasicIO_Get null from ReadMCUData] CheckResult exception");
@@ -108,7 +107,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK.Common
         /// <returns>Return data length is same with Read/Write data size, returns null when failed</returns>
         public virtual async Task<byte[]> ReadMCUData(int iHandleIndex)
         {
-            // If the read throws, this zero-filled buffer is returned rather than null.
+            // If the read throws, null is returned instead of this buffer.
             var retBytes = new byte[MCU_DATA_SIZE];
             try
             {
@@ -118,6 +117,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK.Common
             {
                 logger.Write("[BasicIO_" + MCU_DATA_SIZE + "] ReadMCUData exception");
                 logger.Write(e.ToString());
+                retBytes = null;
             }
 
             return retBytes;
