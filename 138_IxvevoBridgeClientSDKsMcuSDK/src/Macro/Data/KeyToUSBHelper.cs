@@ -264,8 +264,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK.Macro.Data
                     output = 0x4E;
                     break;
                 case KeyScanCode.P0:
-                    // P0 and P9 both map to 0x4B here.
-                    output = 0x4B;
+                    output = 0x49;
                     break;
                 case KeyScanCode.Decimal:
                     output = 0x4C;
