@@ -171,20 +171,17 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK.Macro
         }
 
         /// <summary>
-        /// Builds read commands that mirror the write chunk layout. The same cmd instance is added
-        /// on every pass, so all entries share its final field values.
+        /// Builds read commands that mirror the write chunk layout. A new cmd instance is added
+        /// on every pass, so each entry keeps its own field values.
         /// </summary>
         public static void GetMacroCMD(MacroKeyType type, int toalLength, ref List<IoCMD> result)
         {
             byte indexVal = Convert.ToByte(((byte)type + Constants.MACRO_DATA_OFFSET));
             if (type.IsMouseMarco())
             {
-                indexVal = Convert.ToByte(((byte)type - 128));    // mouse macros.
+                indexVal = Convert.ToByte(((byte)(type + Constants.MACRO_DATA_OFFSET)) - 128);    // mouse macros.
             }
 
-            IoCMD cmd = new IoCMD();
-            cmd.IoCommand.Command = Constants.MACROKEY_GET_DATA_COMMAND;
-            cmd.IoCommand.Index = indexVal;
             int loopCount = toalLength / Constants.MAX_DATA_LEN_FOR_WRITE;
             int remainder = toalLength % Constants.MAX_DATA_LEN_FOR_WRITE;
             byte BLength_low = 0;
@@ -193,6 +190,9 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK.Macro
             {
                 for (int i = 0; i <= loopCount; i++)
                 {
+                    IoCMD cmd = new IoCMD();
+                    cmd.IoCommand.Command = Constants.MACROKEY_GET_DATA_COMMAND;
+                    cmd.IoCommand.Index = indexVal;
                     if (i == loopCount)
                     {                                                                                                              
                         if (remainder == 0)
