@@ -63,11 +63,19 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK
         {
             // Every wait here is paired with the release below. Both use the same mutex, so other
             // processes using the same name are held off during the command.
-            WaitOneIfMutexExist();
-            IoCMD cmd = KbMgr.SetKeyboardLightingOff();
-            bool result = await KbMgr.IO.ExecuteCommand(iHandleIndex, cmd, checkResult);
-            ReleaseIfMutexExist();
-            return result;
+            return await Task.Run(() =>
+            {
+                WaitOneIfMutexExist();
+                try
+                {
+                    IoCMD cmd = KbMgr.SetKeyboardLightingOff();
+                    return KbMgr.IO.ExecuteCommand(iHandleIndex, cmd, checkResult).GetAwaiter().GetResult();
+                }
+                finally
+                {
+                    ReleaseIfMutexExist();
+                }
+            });
 
         }
         public async static Task<bool> SetKeyBoardLightingOn(int iHandleIndex, bool checkResult = true)
@@ -101,11 +109,19 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK
 
         public async static Task<bool> SetLightingEffect(int iHandleIndex, LightingEffectSetting setting, bool checkResult = true)
         {
-            WaitOneIfMutexExist();
-            IoCMD cmd = KbMgr.SetLightingEffect(setting.GetBytes());
-            bool result = await KbMgr.IO.ExecuteCommand(iHandleIndex, cmd, checkResult);
-            ReleaseIfMutexExist();
-            return result;
+            return await Task.Run(() =>
+            {
+                WaitOneIfMutexExist();
+                try
+                {
+                    IoCMD cmd = KbMgr.SetLightingEffect(setting.GetBytes());
+                    return KbMgr.IO.ExecuteCommand(iHandleIndex, cmd, checkResult).GetAwaiter().GetResult();
+                }
+                finally
+                {
+                    ReleaseIfMutexExist();
+                }
+            });
 
         }
         public async static Task<bool> SetLightingEffect(int iHandleIndex, byte[] effectStream, bool checkResult = true)
