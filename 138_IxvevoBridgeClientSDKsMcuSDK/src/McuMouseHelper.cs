@@ -60,13 +60,16 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK
         /// </summary>
         public async static Task<DeviceInfo> GetDeviceInfo(int iHandleIndex)
         {
-            WaitOneIfMutexExist();
-            IoCMD cmd = MouseMgr.GetDeviceInfo();
-            await MouseMgr.IO.ExecuteCommand(iHandleIndex, cmd, false);
-            var data = await MouseMgr.IO.ReadMCUData(iHandleIndex);
-            DeviceInfo deviceInfo = MouseMgr.GetDeviceInfo(data);
-            ReleaseIfMutexExist();
-            return deviceInfo;
+            return await Task.Run(() =>
+            {
+                WaitOneIfMutexExist();
+                IoCMD cmd = MouseMgr.GetDeviceInfo();
+                MouseMgr.IO.ExecuteCommand(iHandleIndex, cmd, false).GetAwaiter().GetResult();
+                var data = MouseMgr.IO.ReadMCUData(iHandleIndex).GetAwaiter().GetResult();
+                DeviceInfo deviceInfo = MouseMgr.GetDeviceInfo(data);
+                ReleaseIfMutexExist();
+                return deviceInfo;
+            });
         }
         #endregion
         #region Feature I/O
@@ -111,9 +114,16 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK
         public async static Task<bool> SetLightingEffect(int iHandleIndex, byte[] effectStream, byte zone)
         {
             WaitOneIfMutexExist();
-            IoCMD cmd = MouseMgr.SetLightingEffect(effectStream, zone);
-            bool result = await MouseMgr.IO.ExecuteCommand(iHandleIndex, cmd, true);
-            ReleaseIfMutexExist();
+            bool result;
+            try
+            {
+                IoCMD cmd = MouseMgr.SetLightingEffect(effectStream, zone);
+                result = await MouseMgr.IO.ExecuteCommand(iHandleIndex, cmd, true);
+            }
+            finally
+            {
+                ReleaseIfMutexExist();
+            }
             return result;
 
         }
