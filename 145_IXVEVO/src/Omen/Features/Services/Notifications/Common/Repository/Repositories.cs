@@ -85,7 +85,7 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Repository
             // The update ORs the given bits into State, so bits that are already set stay set and
             // none are cleared.
             Int32 intVal = Convert.ToInt32(state);
-            string set = string.Format("({0} = ({1} | {2})", "State", "State", intVal);
+            string set = string.Format("{0} = ({1} | {2})", "State", "State", intVal);
             return this.Where("ID", id).Set(set).Update(Table);
         }
 
