@@ -177,8 +177,15 @@ namespace IXVEVO.Omen.Core.UI.Common
         /// </summary>
         public static async void RestoreToDefaultV2(IAccessoryMacroItemStorageModel storageModel, AccessoryEnums.AccessoryType type = AccessoryEnums.AccessoryType.Keyboard, bool applyToDevice = false)
         {
-            IAccessoryMacroHIDCommandModel commandModel = new AccessoryMacroHIDCommandModelV2(type);
-            await RestoreToDefault_impl(storageModel, commandModel, type, applyToDevice);
+            try
+            {
+                IAccessoryMacroHIDCommandModel commandModel = new AccessoryMacroHIDCommandModelV2(type);
+                await RestoreToDefault_impl(storageModel, commandModel, type, applyToDevice);
+            }
+            catch (Exception ex)
+            {
+                OMENEventSource.Log.Info(ex.Message);
+            }
         }
 
         /// <summary>
