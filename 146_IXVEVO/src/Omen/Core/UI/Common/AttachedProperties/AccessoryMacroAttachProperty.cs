@@ -38,9 +38,9 @@ namespace IXVEVO.Omen.Core.UI.Common.AttachedProperties
         static void OnInputPanlePropertyChanged(DependencyObject d,
             DependencyPropertyChangedEventArgs e)
         {
-            // The cast throws if the property is set on a non-UIElement.
-            var uie = (UIElement)d;
-            if ((bool)e.NewValue)
+            // Owners that are not UIElements have nothing to focus.
+            var uie = d as UIElement;
+            if (uie != null && (bool)e.NewValue)
             {
                 uie.Focus();
             }
