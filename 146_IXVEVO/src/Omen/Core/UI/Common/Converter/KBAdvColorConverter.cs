@@ -89,8 +89,12 @@ namespace IXVEVO.Omen.Core.UI.Common.Converter
             double tmpMin = Math.Min (Math.Min (tmpR, tmpG), tmpB);
             double tmpDiv = tmpMax - tmpMin;
 
-            // For a grey input tmpDiv is 0, so this divides zero by zero and H becomes NaN.
-            if (tmpMax == tmpR)
+            // For a grey input tmpDiv is 0, so the hue is taken as 0.
+            if (tmpDiv == 0)
+            {
+                H = 0;
+            }
+            else if (tmpMax == tmpR)
             {
                 H = 60 * ((tmpG - tmpB) / tmpDiv);
                 if (H < 0)
