@@ -92,7 +92,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
                     {
                         MacrokeyData data = null;
                         data = ToMacrokeyData((MacroKeyType)target, item);
-                        bool setMacroResult = await WriteMacrokeyDataImpl(data);
+                        bool setMacroResult = data != null && await WriteMacrokeyDataImpl(data);
                         if (!setMacroResult)
                         {
                             res = false;
@@ -170,7 +170,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
                 MacrokeyData data = null;
                 data = ToMacrokeyData((MacroKeyType)convertedTarget, item);
                 this.LogInfo($"{ClassName}::SetKey with macro [{guid.ToString()}]", nameof(WriteAsync));
-                if (!await WriteMacrokeyDataImpl(data))
+                if (data == null || !await WriteMacrokeyDataImpl(data))
                 {
                     this.LogError($"{ClassName}::WriteMacrokeyDataImpl [{(MacroKeyType)(byte)(int)target}] Fail", nameof(WriteAsync));
                     return res;
@@ -405,8 +405,8 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
             ObservableCollection<AccessoryMacroKey> iteratorTarget = null;
             MacrokeyData macroData = null;
             // Any MacroType not handled in this branch or the switch below leaves macroData null.
-            // The dynamic property writes after the loop then throw. Only the list overload of
-            // WriteAsync catches that.
+            // Null is then returned before the dynamic property writes, and both WriteAsync
+            // overloads report false for it.
             if (uiData.MacroType == AccessoryMacroType.Launcher || uiData.MacroType == AccessoryMacroType.Text)
             {
                 iteratorTarget = uiData.ModifierKey;
@@ -477,6 +477,10 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
                     }
                     keyInfo.Add(info);
                 }
+            }
+            if (macroData == null)
+            {
+                return null;
             }
             ((dynamic)macroData).Type = type;
             ((dynamic)macroData).KeyCollection = keyInfo;
