@@ -244,6 +244,8 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
                     // Preset macros are saved without raising MacroChangedEvent.
                     if (!(macItem.IsPresetMacro))
                         OmenPubSubEventBase<MacroChangedEvent, string>.Instance.Publish(Path.Combine(AccModuleName, guid));
+
+                    ret = true;
                 }
                 catch (System.Exception ex)
                 {
