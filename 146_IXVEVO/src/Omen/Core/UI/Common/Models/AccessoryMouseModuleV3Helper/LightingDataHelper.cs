@@ -193,9 +193,9 @@ namespace IXVEVO.Omen.Core.UI.Common.Models.AccessoryMouseModuleV3Helper
             else
             {
                 // When a zone has no stored data, its defaults are written to storage so later
-                // reads find them. The object returned is the one held by this helper, not a copy,
-                // so changes to it also change GetFactoryDefaultData's result.
-                data = GetFactoryDefaultData(zone);
+                // reads find them. The object returned is freshly built, not the one held by this
+                // helper, so changes to it do not change GetFactoryDefaultData's result.
+                data = GetFactoryDefaultData_FromJSON(zone);
                 WriteRegistry(data);
             }
 
