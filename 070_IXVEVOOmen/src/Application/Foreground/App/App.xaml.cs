@@ -150,6 +150,7 @@ namespace IXVEVO.Omen.Application.Foreground.App
         private System.Timers.Timer _backgroundCrashTimer;
         private SecurePipeServer _protocolActivationServer;
         private bool _isShellReadyForPages;
+        private bool _platformDataRestoreAttempted;
 
         #region Key String for Destop App GA
 
@@ -365,7 +366,7 @@ namespace IXVEVO.Omen.Application.Foreground.App
             // This flag is cleared on every shutdown so it doesn't carry over to the next run.
             OccCommonStore.IsLaunchByGeForceNowNotification = false;
 
-            // Platform data is saved on every shutdown path, including restart.
+            // Platform data is saved on every shutdown path after it was restored, including restart.
             SavePlatformDataToStore();
 
             this.LogInfo("OMEN is shutting down.");
@@ -1630,6 +1631,7 @@ namespace IXVEVO.Omen.Application.Foreground.App
         /// </summary>
         private void RestorePlatformDataFromStore()
         {
+            _platformDataRestoreAttempted = true;
             try
             {
                 if (File.Exists(_platformDataFilePath))
@@ -1709,6 +1711,11 @@ namespace IXVEVO.Omen.Application.Foreground.App
 
         private void SavePlatformDataToStore()
         {
+            if (!_platformDataRestoreAttempted)
+            {
+                return;
+            }
+
             try
             {
                 // Application.Properties returns null for a missing key, and each cast accepts
