@@ -53,7 +53,20 @@ namespace IXVEVO.Omen.OmenCommandCenter.Views
             // Kills every process with the background executable name without asking it to close,
             // so it cannot save any state.
             foreach (Process p in Process.GetProcessesByName(Constants.BACKGROUND_APP_EXE_NAME)) // End background tools if "End task" is clicked
-                p.Kill();
+            {
+                try
+                {
+                    p.Kill();
+                }
+                catch (Win32Exception)
+                {
+                    // Process could not be ended (for example, it runs elevated); continue with the rest.
+                }
+                catch (InvalidOperationException)
+                {
+                    // Process has already exited.
+                }
+            }
 
             this.Close();
         }
