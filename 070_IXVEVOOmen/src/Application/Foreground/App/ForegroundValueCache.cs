@@ -34,6 +34,7 @@ internal class ForegroundValueCache : IDisposable
     // Flag to explicitly dispose the _pipeServer. 
     // This is for scenario when Dispose() is called but _pipeServer has not been initialized. We don't want to initialize _pipeServer just to dispose it in this scenario.
     private static bool _isPipeServerDisposed = false;
+    private static int _liveInstanceCount = 0;
 
     private static readonly Lazy<PipeClient> _pipeClient = new(() => new SecurePipeClient("IXVEVO.Omen.Background.FeatureToggleBg", true));
     private static readonly int _pipeConnectTimeout = 200;
@@ -65,6 +66,7 @@ internal class ForegroundValueCache : IDisposable
     public ForegroundValueCache(string funcType)
     {
         _funcType = funcType;
+        Interlocked.Increment(ref _liveInstanceCount);
         // Removing first means each instance is subscribed at most once.
         AdditionalReceieveHandler -= ReceiveMessage;
         AdditionalReceieveHandler += ReceiveMessage;
@@ -93,10 +95,10 @@ internal class ForegroundValueCache : IDisposable
         _cachedValue.TrySetCanceled();
         AdditionalReceieveHandler -= ReceiveMessage;
 
-        // The server is static, so the first instance disposed after the server was created
+        // The server is static, so the last live instance disposed after the server was created
         // disposes it. The flag keeps this to once and never creates the server just to dispose
         // it.
-        if (_pipeServer != null && _pipeServer.IsValueCreated
+        if (Interlocked.Decrement(ref _liveInstanceCount) == 0 && _pipeServer != null && _pipeServer.IsValueCreated
             && !_isPipeServerDisposed)
         {
             _isPipeServerDisposed = true;
