@@ -221,8 +221,7 @@ namespace IXVEVO.UnifiedLogin.ViewModels
              // AvatarAutoIDName, the stored account's avatar name replaces it.
              Task.Run(async () =>
              {
-                 // Throws if the event carries a null name, because Equals is called on it.
-                 if (!avatarNameFromEvent.Equals(AvatarAutoIDName))
+                 if (!string.Equals(avatarNameFromEvent, AvatarAutoIDName))
                  {
                     AccountInfo accountInfo = AppSettingsHelper.GetAccountInfo();
                     avatarNameFromEvent = accountInfo.AvatarName;
