@@ -250,7 +250,7 @@ namespace IXVEVO.Omen.Features.Services.Login.Management.ViewModels
             this.LogInfo($"AvatarImageChangedHandler: Recieved new image: {newAvatarName}");
 
             // Prevent loading new avatar image if data avatar name = new avatar name
-            if (!newAvatarName.Equals(this.Data_AvatarName))
+            if (!string.Equals(newAvatarName, this.Data_AvatarName))
             {
                 // This only logs; an empty metadata list still lets the update go ahead, and the
                 // id lookup below then runs against empty metadata.
