@@ -116,9 +116,7 @@ namespace Ixvevo.Omen.SDKs.CylaNex
             TrackerId = trackerId;
             // A null dispatch period becomes TimeSpan.Zero, never a null value.
             DispatchPeriod = dispatchPeriod ?? TimeSpan.Zero;//if dispatchperios is null - zero amout is assigned
-            // The isSecure argument is ignored here, so every instance uses HTTPS even when false
-            // is passed.
-            IsSecure = true;
+            IsSecure = isSecure;
             // Both null and empty tracker ids fall back to PRODUCTION_TRACKER_ID, so TrackerId is
             // never empty after construction.
             if (string.IsNullOrEmpty(trackerId))
