@@ -31,6 +31,22 @@ namespace IXVEVO.Tests.OmenLogger
         }
 
         [Fact]
+        public void ASecondStartWithoutTraceFlushesAndClosesTheFirstLog()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "omen-log-" + Guid.NewGuid().ToString("N"));
+            var config = new LogConfig();
+            config.StartTracing(Path.Combine(folder, "first.log"));
+            config.Logger.Information("written before the restart");
+
+            config.StartTracing(Path.Combine(folder, "second.log"));
+
+            var firstFile = Directory.GetFiles(folder, "first*.log")[0];
+            Assert.Contains("written before the restart", File.ReadAllText(firstFile));
+            config.StopTracing();
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
         public void TraceBeforeInitializeWritesNothingAndDoesNotThrow()
         {
             var trace = new Trace();
