@@ -334,15 +334,24 @@ namespace IXVEVO.Omen.Background.DraxLightingBg.Starmade
 				return;
 			}
 
-			this.audioPulseThread = new Thread(async () =>
+			this.audioPulseManualResetEvent = new ManualResetEvent(false);
+			ManualResetEvent stopEvent = this.audioPulseManualResetEvent;
+			this.audioPulseThread = new Thread(() =>
 			{
-				await McuGeneralHelper.SetKeyboardLightingOn(this.handleIndex);
+				try
+				{
+					McuGeneralHelper.SetKeyboardLightingOn(this.handleIndex).GetAwaiter().GetResult();
+				}
+				catch (Exception ex)
+				{
+					DraxKBLightingHelper.LogError("AudioPulseThread", ex.Message);
+					return;
+				}
 				this._isAudioPulseEnabled = true;
-				this.audioPulseManualResetEvent.Reset();
 				this.audioMonitor.SetAudioMonitor(true);
 				// Sends about five brightness updates a second until the stop event is set or the
 				// flag is cleared.
-				while (!this.audioPulseManualResetEvent.WaitOne(TimeSpan.FromMilliseconds(200)))
+				while (!stopEvent.WaitOne(TimeSpan.FromMilliseconds(200)))
 				{
 					try
 					{
@@ -357,7 +366,7 @@ namespace IXVEVO.Omen.Background.DraxLightingBg.Starmade
 
 						this.audioLightingSetting.InnerBrightness = highValue;
 						this.audioLightingSetting.OuterBrightness = lowValue;
-						await McuGeneralHelper.SetLightingEffect(this.handleIndex, this.audioLightingSetting, LightingEffectTarget.ALL_LED_AREA);
+						McuGeneralHelper.SetLightingEffect(this.handleIndex, this.audioLightingSetting, LightingEffectTarget.ALL_LED_AREA).GetAwaiter().GetResult();
 					}
 					catch (Exception ex)
 					{
