@@ -215,6 +215,11 @@ namespace IXVEVO.Omen.Features.Services.Deals.Module.Views
             if (_sectionName == null)
             {
                 var itemsControl = GetParentItemsControl();
+                if (itemsControl == null)
+                {
+                    return null;
+                }
+
                 string category = null;
                 if (itemsControl.DataContext is AllCategoryItem allCategoryItem)
                 {
