@@ -144,6 +144,14 @@ namespace IXVEVO.Omen.Features.Services.Deals.Module.Views
         private void DealsImageOld_Unloaded(object sender, RoutedEventArgs e)
         {
             IsLoadedItem = false;
+            if (_scrollContentPresenter != null)
+            {
+                _scrollContentPresenter.GetVisualParent<ScrollViewer>().ScrollChanged -= ScrollOwner_ScrollChanged;
+            }
+            if (_parentScrollContentPresenter != null)
+            {
+                _parentScrollContentPresenter.GetVisualParent<ScrollViewer>().ScrollChanged -= ParentScrollOwner_ScrollChanged;
+            }
         }
 
         private void DealsItemBorderMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
