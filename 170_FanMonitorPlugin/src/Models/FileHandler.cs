@@ -77,8 +77,8 @@ namespace FanMonitorPlugin.Models
         {
             await Task.Delay(1);
             bool readable = false;
-            // Any IO or parse failure inside is swallowed and retried every 100 ms, so a
-            // persistently locked folder keeps this loop running.
+            // A sharing or lock violation inside is retried every 100 ms; any other error is
+            // passed to the caller.
             while (readable == false)
             {
                 try
@@ -110,7 +110,7 @@ namespace FanMonitorPlugin.Models
                     }
                     await Task.Delay(10);
                 }
-                catch
+                catch (IOException ex) when ((ex.HResult & 0xFFFF) == 32 || (ex.HResult & 0xFFFF) == 33)
                 {
                     await Task.Delay(100);
                 }
