@@ -66,7 +66,8 @@ namespace SystemVitalsCompactPlugin.Models
         }
 
         /// <summary>
-        /// Any exception while opening the file is retried every 100 ms until an attempt succeeds.
+        /// A sharing or lock violation while opening the file is retried every 100 ms; any other
+        /// error is passed to the caller.
         /// A missing or empty file is replaced by the default file before the final read.
         /// </summary>
         public async Task<List<Config>> ReadConfigFile(string path)
@@ -107,7 +108,7 @@ namespace SystemVitalsCompactPlugin.Models
                         await Task.Delay(10);
                     }
                 }
-                catch
+                catch (IOException ex) when ((ex.HResult & 0xFFFF) == 32 || (ex.HResult & 0xFFFF) == 33)
                 {
                     await Task.Delay(100);
                 }
