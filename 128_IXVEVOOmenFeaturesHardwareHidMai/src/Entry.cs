@@ -73,7 +73,7 @@ namespace IXVEVO.Omen.Features.Hardware.HidMailroom.Background
             }
             _multipleDeviceMutex.ReleaseMutex();
 
-            if (!hidDeviceEx.ReplyEvent.WaitOne(TimeSpan.FromMilliseconds(HIDDeviceEx.ReplyEventTimeout)))
+            while (!hidDeviceEx.ReplyEvent.WaitOne(TimeSpan.FromMilliseconds(HIDDeviceEx.ReplyEventTimeout)))
             {
                 LogMessage("OnCommandPipeCallback: Warning! ReplyEvent.WaitOne() timeout", false);
             }
@@ -94,10 +94,10 @@ namespace IXVEVO.Omen.Features.Hardware.HidMailroom.Background
                 }
                 else
                 {
+                    _multipleDeviceMutex.WaitOne();
                     hidDeviceEx.ClientList.Clear();
                     hidDeviceEx.ClientList.Add(pipeReport);
 
-                    _multipleDeviceMutex.WaitOne();
                     if (!_clientMapDeviceIds.ContainsKey(pipeReport))
                     {
                         _clientMapDeviceIds.Add(pipeReport, new List<HIDIdentity>());
@@ -108,12 +108,12 @@ namespace IXVEVO.Omen.Features.Hardware.HidMailroom.Background
             }
             else
             {
+                _multipleDeviceMutex.WaitOne();
                 if (!hidDeviceEx.ClientList.Contains(pipeReport))
                 {
                     hidDeviceEx.ClientList.Add(pipeReport);
                 }
 
-                _multipleDeviceMutex.WaitOne();
                 if (!_clientMapDeviceIds.ContainsKey(pipeReport))
                 {
                     _clientMapDeviceIds.Add(pipeReport, new List<HIDIdentity>());
@@ -209,6 +209,7 @@ namespace IXVEVO.Omen.Features.Hardware.HidMailroom.Background
                                     },
                                     Message = IoMessageHardwareEvent
                                 };
+                                _multipleDeviceMutex.WaitOne();
                                 foreach (var pair in _clientMapDeviceIds)
                                 {
                                     if (pair.Value.Contains(hidKey))
@@ -216,6 +217,7 @@ namespace IXVEVO.Omen.Features.Hardware.HidMailroom.Background
                                         _pipeServer.SendReport(ioClientNotification, pair.Key);
                                     }
                                 }
+                                _multipleDeviceMutex.ReleaseMutex();
                             }
                         }
 
