@@ -560,7 +560,13 @@ public class DaisyChainLightingControl
         // The event is set before Abort so the wait loop also sees a stop request. The performance
         // callback is removed afterwards, so no more samples arrive.
         _systemVitalsManualResetEvent.Set();
-        _systemVitalsThread.Abort();
+        try
+        {
+            _systemVitalsThread.Abort();
+        }
+        catch (PlatformNotSupportedException)
+        {
+        }
         _systemVitalsThread = null;
         SystemVitalsInfoUtility.Instance.DismissPerformanceMonitorCallback(PERFMONITORID);
     }
@@ -574,7 +580,13 @@ public class DaisyChainLightingControl
 
         // Audio monitoring is switched off only after the worker has been stopped.
         _audioPulseManualResetEvent.Set();
-        _audioPulseThread.Abort();
+        try
+        {
+            _audioPulseThread.Abort();
+        }
+        catch (PlatformNotSupportedException)
+        {
+        }
         _audioPulseThread = null;
 
         _audioMonitor.SetAudioMonitor(false);
