@@ -343,7 +343,13 @@ namespace IXVEVO.Omen.Background.TyphonLightingBg
             systemVitalsManualResetEvent.Set();
             // Abort runs after Set, so a thread still inside an await is ended even if it never
             // reaches the wait check.
-            systemVitalsThread.Abort();
+            try
+            {
+                systemVitalsThread.Abort();
+            }
+            catch (PlatformNotSupportedException)
+            {
+            }
             systemVitalsThread = null;
             SystemVitalsInfoUtility.Instance.DismissPerformanceMonitorCallback(PERFMONITORID);
         }
@@ -358,7 +364,13 @@ namespace IXVEVO.Omen.Background.TyphonLightingBg
             }
 
             audioPulseManualResetEvent.Set();
-            audioPulseThread.Abort();
+            try
+            {
+                audioPulseThread.Abort();
+            }
+            catch (PlatformNotSupportedException)
+            {
+            }
             audioPulseThread = null;
         }
 
