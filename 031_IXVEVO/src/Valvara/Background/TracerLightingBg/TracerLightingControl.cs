@@ -373,7 +373,13 @@ namespace IXVEVO.Omen.Background.TracerLightingBg
             // Setting the event first lets the loop leave on its own; Abort covers a thread that
             // is busy inside a controller call.
             systemVitalsManualResetEvent.Set();
-            systemVitalsThread.Abort();
+            try
+            {
+                systemVitalsThread.Abort();
+            }
+            catch (PlatformNotSupportedException)
+            {
+            }
             systemVitalsThread = null;
             SystemVitalsInfoUtility.Instance.DismissPerformanceMonitorCallback(PERFMONITORID);
         }
@@ -385,7 +391,13 @@ namespace IXVEVO.Omen.Background.TracerLightingBg
                 return;
             }
             audioPulseManualResetEvent.Set();
-            audioPulseThread.Abort();
+            try
+            {
+                audioPulseThread.Abort();
+            }
+            catch (PlatformNotSupportedException)
+            {
+            }
             audioPulseThread = null;
             audioMonitor.SetAudioMonitor(false);
         }
