@@ -644,7 +644,13 @@ namespace IXVEVO.Omen.Background.SnowballLightingBg
             // The event is set before Abort so the loop exits on its next wait. The monitor
             // callback is dismissed so it stops updating the shared perf data.
             _systemVitalsManualResetEvent.Set();
-            _systemVitalsThread.Abort();
+            try
+            {
+                _systemVitalsThread.Abort();
+            }
+            catch (PlatformNotSupportedException)
+            {
+            }
             _systemVitalsThread = null;
 
             //DismmissAPI
@@ -659,7 +665,13 @@ namespace IXVEVO.Omen.Background.SnowballLightingBg
             }
 
             _audioPulseManualResetEvent.Set();
-            _audioPulseThread.Abort();
+            try
+            {
+                _audioPulseThread.Abort();
+            }
+            catch (PlatformNotSupportedException)
+            {
+            }
             _audioPulseThread = null;
             _audioMonitor.SetAudioMonitor(false);
         }
