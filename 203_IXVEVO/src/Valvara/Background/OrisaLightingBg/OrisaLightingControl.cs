@@ -537,7 +537,13 @@ namespace IXVEVO.Omen.Background.OrisaLightingBg
             systemVitalsManualResetEvent.Set();
             // The thread body is an async lambda, so after its first await the code runs on other
             // threads. Abort may not stop that code, and the event is what actually ends the loop.
-            systemVitalsThread.Abort();
+            try
+            {
+                systemVitalsThread.Abort();
+            }
+            catch (PlatformNotSupportedException)
+            {
+            }
             systemVitalsThread = null;
 
             // The callback is removed only after the thread is stopped, so the loop does not read
@@ -572,7 +578,13 @@ namespace IXVEVO.Omen.Background.OrisaLightingBg
             // The audio monitor is turned off only after the pulse thread is stopped, so the loop
             // does not read from a disabled monitor.
             audioPulseManualResetEvent.Set();
-            audioPulseThread.Abort();
+            try
+            {
+                audioPulseThread.Abort();
+            }
+            catch (PlatformNotSupportedException)
+            {
+            }
             audioPulseThread = null;
             audioMonitor.SetAudioMonitor(false);
         }
