@@ -394,7 +394,13 @@ namespace IXVEVO.Omen.Background.DraxLightingBg.Starmade
 			// Set wakes the wait at once; the abort follows in case the thread is inside a device
 			// call.
 			this.audioPulseManualResetEvent.Set();
-			this.audioPulseThread.Abort();
+			try
+			{
+				this.audioPulseThread.Abort();
+			}
+			catch (PlatformNotSupportedException)
+			{
+			}
 			this.audioPulseThread = null;
 		}
 
