@@ -112,10 +112,16 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2
                 return HeadSetErrorCode.HID_OpenHandleError;
             }
             
-            // Static colour takes three writes: configure Static, send the single colour, then
+            // Static colour takes four writes: stop, configure Static, send the single colour, then
             // start. A failure returns immediately, so a later step is never sent after an earlier
             // one fails.
-            IoObject command = hardware.Mgr.SetCommandMindframeLEDConfigure(MindframeLEDModes.Static);
+            IoObject command = hardware.Mgr.SetCommandMindFrameLEDStartStop(MindframeCommands.LEDStop);
+            if (false == await hardware.IO.ExecuteCommand(command, false, 2000))
+            {
+                return HeadSetErrorCode.HID_WriteError;
+            }
+
+            command = hardware.Mgr.SetCommandMindframeLEDConfigure(MindframeLEDModes.Static);
             if (false == await hardware.IO.ExecuteCommand(command, false, 2000))
             {
                 return HeadSetErrorCode.HID_WriteError;
