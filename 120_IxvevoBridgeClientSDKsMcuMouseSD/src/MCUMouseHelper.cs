@@ -223,8 +223,8 @@ namespace Ixvevo.Bridge.Client.SDKs.McuMouseSDK
                 await Task.Delay(delayTime);
             }
 
-            // A write returning false is logged but the read-back still runs when checkResult is
-            // true, and its outcome becomes the result.
+            // A write returning false is logged and skips the read-back, so with checkResult true
+            // the result is true only when both the write and the read-back pass.
             ret = await WriteMCUData(iHandleIndex, cmd.GetBytes());
 
             if (!ret)
@@ -232,7 +232,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuMouseSDK
                 logger.Write(MouseMgr.GetVendorName() + McuMouseErrors.ErrorMessages[McuMouseErrors.WriteCommandFail] + cmd.GetBytes().ToString());
                 logger.Write(cmd.GetBytes().ToString());
             }
-            if (checkResult)
+            if (ret && checkResult)
             {
                 ret = await CheckResult(iHandleIndex, cmd);
             }
