@@ -435,10 +435,10 @@ namespace Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK
                 ((EventSource)logger).Write(McuKeyboardLightingErrors.ErrorMessages[McuKeyboardLightingErrors.WriteCommandFail] + cmd.GetBytes().ToString());
                 ((EventSource)logger).Write(cmd.GetBytes().ToString());
             }
-            if (checkResult)
+            if (result && checkResult)
             {
-                // With checkResult set, the reply check alone decides the result, so a failed
-                // write followed by a matching reply still returns true.
+                // With checkResult set, a failed write skips the reply check, so a matching reply
+                // after a failed write does not turn the result into true.
                 result = await CheckResult(iHandleIndex, cmd);
             }
             return result;
