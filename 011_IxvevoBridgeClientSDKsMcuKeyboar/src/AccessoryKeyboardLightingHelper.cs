@@ -372,9 +372,8 @@ namespace Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK
 
             result = await WriteMCUData(iHandleIndex, cmd.GetBytes());
 
-            // The write failure is only logged; when checkResult is true the returned value comes
-            // from CheckResult alone, so a failed write can still report success if the read-back
-            // matches.
+            // The write failure is logged and skips the read-back, so with checkResult true the
+            // returned value is true only when both the write and CheckResult pass.
             if (result == false)
             {
                 ((EventSource)logger).Write(McuKeyboardLightingErrors.ErrorMessages[McuKeyboardLightingErrors.WriteCommandFail] + BitConverter.ToString(cmd.GetBytes()));
@@ -388,7 +387,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuKeyboardLightingSDK
                await Task.Delay(delayTime);
             }
 
-            if (checkResult)
+            if (result && checkResult)
             {
                 result = await CheckResult(iHandleIndex, cmd);
             }
