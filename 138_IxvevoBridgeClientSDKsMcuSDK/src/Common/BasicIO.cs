@@ -46,14 +46,14 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK.Common
                 logger.Write(cmd.ToString());
             }
 
-            // Any delay is applied after the write even when the write failed, and checkResult can
-            // still override the result.
+            // Any delay is applied after the write even when the write failed; a failed write
+            // skips the read-back, so checkResult cannot turn it into success.
             if (delayTime != 0)
             {
                 await Task.Delay(delayTime);
             }
 
-            if (checkResult)
+            if (result && checkResult)
             {
                 // Reading the acknowledgement consumes the reply, so callers that need the
                 // returned data pass checkResult as false.
