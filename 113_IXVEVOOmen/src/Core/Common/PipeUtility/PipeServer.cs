@@ -27,7 +27,7 @@ namespace IXVEVO.Omen.Core.Common.PipeUtility
 
         protected ConcurrentQueue<object> msgQueue;
         private EventWaitHandle _eventHandle;
-        private readonly CancellationTokenSource _cancelSource = new CancellationTokenSource();
+        protected readonly CancellationTokenSource _cancelSource = new CancellationTokenSource();
 
 
         public PipeServer(string pipeName, ReceiveMsg callback, bool isNameRandomized = false, int serverFailRetryCount = 3)

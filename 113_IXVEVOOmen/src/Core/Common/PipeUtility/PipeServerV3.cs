@@ -24,13 +24,13 @@ namespace IXVEVO.Omen.Core.Common.PipeUtility
         {
             PipeSecurity ps = new PipeSecurity();
             ps.SetAccessRule(new PipeAccessRule(new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null), PipeAccessRights.ReadWrite, System.Security.AccessControl.AccessControlType.Allow));
-            while (true)
+            while (!_cancelSource.IsCancellationRequested)
             {
-                using (var pipeServer = NamedPipeServerStreamAcl.Create(_myPipeName, PipeDirection.InOut, -1, PipeTransmissionMode.Message, PipeOptions.None, 10240, 10240, ps, HandleInheritability.None))
+                using (var pipeServer = NamedPipeServerStreamAcl.Create(_myPipeName, PipeDirection.InOut, -1, PipeTransmissionMode.Message, PipeOptions.Asynchronous, 10240, 10240, ps, HandleInheritability.None))
                 {
                     try
                     {
-                        pipeServer.WaitForConnection();
+                        pipeServer.WaitForConnectionAsync(_cancelSource.Token).Wait();
                         ProcessPipeConnection(pipeServer);
                     }
                     catch (Exception ex)
