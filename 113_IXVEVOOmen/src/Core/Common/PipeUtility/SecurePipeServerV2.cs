@@ -19,13 +19,13 @@ namespace IXVEVO.Omen.Core.Common.PipeUtility
             var pipeAccessRule = new PipeAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), PipeAccessRights.ReadWrite, AccessControlType.Allow);
             pipeSecurity.SetAccessRule(pipeAccessRule);
 
-            while (true)
+            while (!_cancelSource.IsCancellationRequested)
             {
-                using (NamedPipeServerStream pipeServer = NamedPipeServerStreamAcl.Create(_myPipeName, PipeDirection.InOut, -1, PipeTransmissionMode.Message, PipeOptions.None, 10240, 10240, pipeSecurity, System.IO.HandleInheritability.None))
+                using (NamedPipeServerStream pipeServer = NamedPipeServerStreamAcl.Create(_myPipeName, PipeDirection.InOut, -1, PipeTransmissionMode.Message, PipeOptions.Asynchronous, 10240, 10240, pipeSecurity, System.IO.HandleInheritability.None))
                 {
                     try
                     {
-                        pipeServer.WaitForConnection();
+                        pipeServer.WaitForConnectionAsync(_cancelSource.Token).Wait();
                         ProcessPipeConnection(pipeServer);
                     }
                     catch (Exception e)
