@@ -56,6 +56,27 @@ namespace IXVEVO.Tests.CoreCommon
         }
 
         /// <summary>
+        /// Disposing a server that waits for a client ends the wait, so a later client finds no
+        /// server and its message is not handled.
+        /// </summary>
+        [Fact]
+        public void DisposedServerTakesNoMoreMessages()
+        {
+            string name = "IXVEVO.Tests.Plain" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var received = new TaskCompletionSource<object>(TaskCreationOptions.RunContinuationsAsynchronously);
+            var server = new PipeServer(name, msg => received.TrySetResult(msg), false, 3);
+            StartOutsideTestContext(server.StartServer);
+            Thread.Sleep(500);
+            server.Dispose();
+            Thread.Sleep(500);
+
+            bool sent = new PipeClient(name, false).SendMsg(new PerseusRevMsg { FuncType = 3, SendParameter = "refresh" }, 1000);
+
+            Assert.False(sent);
+            Assert.False(received.Task.Wait(TimeSpan.FromSeconds(1)));
+        }
+
+        /// <summary>
         /// The V2 pair the performance-control plug-in serves: the overlay widget sends a mode as
         /// the data of a command, and the XML serializer hands it over as the number the plug-in
         /// converts.
