@@ -133,6 +133,8 @@ namespace IXVEVO.Omen.Background.PerformanceControl {
                             }
                         } else if (Context.CpuPL1 == (decimal)PowerContextSettings.NbPL1UpperBound) {
                             newPL1 = (decimal)PowerContextSettings.NbPL1UpperBound;
+                        } else {
+                            newPL1 = Context.CpuPL1;
                         }
                         SetPL1(newPL1, decimal.Zero);
                     } else if (batteryLifePercent < 0.93f && Context.GpuUsage > 30d) {
