@@ -825,6 +825,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl
                             if (CheckIfHandledByIrSensor(ref isIrHandled))
                             {
                                 DebugLog("Handled by CheckIfHandledByIrSensor()");
+                                IrSensorCounter = (IrSensorCounter + 1) % PowerContextSettings.IrCycle;
                                 delay = PowerContextSettings.IntervalAlgoShort;
                                 continue;
                             }
