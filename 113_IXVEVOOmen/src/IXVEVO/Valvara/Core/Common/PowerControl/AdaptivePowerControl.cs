@@ -423,6 +423,7 @@ namespace IXVEVO.Omen.Core.Common.PowerControl
                     if (CheckIfHandledByIrSensor(ref ctx, ref isHandled))
                     {
                         DebugLog("Handled by IR sensor.");
+                        IrSensorCounter = (IrSensorCounter + 1) % PowerContext.Settings.IrCycle;
                         Thread.Sleep(interval);
                         continue;
                     }
