@@ -275,6 +275,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl {
                         }
                         if (CheckIfHandledByIrSensor(ref isHandled)) {
                             DebugLog("Handled by IR sensor.");
+                            IrSensorCounter = (IrSensorCounter + 1) % PowerContextSettings.IrCycle;
                             sleepInterval = PowerContextSettings.IntervalAlgoShort;
                             continue;
                         }
