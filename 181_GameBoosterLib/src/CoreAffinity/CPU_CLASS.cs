@@ -1,7 +1,7 @@
 namespace GameBoosterLib.CoreAffinity;
 
 /// <summary>
-/// Shares its offset with CPU_STATUS inside CPU_SET, so both read the same byte at offset 11.
+/// Sits at offset 12 inside CPU_SET, after CPU_STATUS at offset 11.
 /// </summary>
 public struct CPU_CLASS
 {

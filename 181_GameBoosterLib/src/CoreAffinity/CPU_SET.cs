@@ -4,7 +4,7 @@ namespace GameBoosterLib.CoreAffinity;
 
 /// <summary>
 /// Explicit offsets match the native CPU set layout; AllocationTag sits at 16, leaving padding
-/// after offset 11.
+/// after offset 12.
 /// </summary>
 [StructLayout(LayoutKind.Explicit)]
 public struct CPU_SET
@@ -31,13 +31,13 @@ public struct CPU_SET
 	public byte EfficiencyClass;
 
 	/// <summary>
-	/// FlagsAndStatus and Scheduling overlap at offset 11; writing one changes what the other
-	/// reads.
+	/// FlagsAndStatus sits at offset 11 and Scheduling at offset 12, each in its own native
+	/// byte.
 	/// </summary>
 	[FieldOffset(11)]
 	public CPU_STATUS FlagsAndStatus;
 
-	[FieldOffset(11)]
+	[FieldOffset(12)]
 	public CPU_CLASS Scheduling;
 
 	[FieldOffset(16)]
