@@ -2442,12 +2442,12 @@ namespace OmenFeedback.Collectors
             public byte EfficiencyClass;
 
             /// <summary>
-            /// FlagsAndStatus and Scheduling overlap at offset 11, which mirrors the native union.
+            /// FlagsAndStatus sits at offset 11 and Scheduling at offset 12, as in the native layout.
             /// </summary>
             [FieldOffset(11)]
             public CPU_STATUS FlagsAndStatus;
 
-            [FieldOffset(11)]
+            [FieldOffset(12)]
             public CPU_CLASS Scheduling;
 
             [FieldOffset(16)]
