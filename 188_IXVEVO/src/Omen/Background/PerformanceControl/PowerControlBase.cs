@@ -526,10 +526,17 @@ namespace IXVEVO.Omen.Background.PerformanceControl
             var inputData = new[] { System.Convert.ToByte(enable) };
             DebugLog($"SetTGPAsync(), enable = {enable}");
 
-            await _omenHsaClient.BiosWmiCmd_Set(
-                PerformanceTuningCommandType,
-                (int)WmiCommandSystemSetting.SYSTEM_SETTING_GPU_STATUS,
-                inputData);
+            try
+            {
+                await _omenHsaClient.BiosWmiCmd_Set(
+                    PerformanceTuningCommandType,
+                    (int)WmiCommandSystemSetting.SYSTEM_SETTING_GPU_STATUS,
+                    inputData);
+            }
+            catch (Exception ex)
+            {
+                this.LogError($"SetTGPAsync(), error: {ex.Message}");
+            }
         }
 
         /// <summary>
@@ -545,11 +552,18 @@ namespace IXVEVO.Omen.Background.PerformanceControl
             var inputData = new[] { System.Convert.ToByte(tgpEnable), System.Convert.ToByte(ppabEnable), System.Convert.ToByte(state), (byte)GpuDState.Dynamic_Boost_level };
             DebugLog($"SetTgpPpabAsync(), tgpEnable = {tgpEnable}, ppabEnable = {ppabEnable}, state = {state}");
 
-           await _omenHsaClient.BiosWmiCmd_Set(
-                PerformanceTuningCommandType,
-                (int)WmiCommandSystemSetting.SYSTEM_SETTING_GPU_STATUS,
-                inputData);
-            await SetConcurrentTdp();
+            try
+            {
+                await _omenHsaClient.BiosWmiCmd_Set(
+                    PerformanceTuningCommandType,
+                    (int)WmiCommandSystemSetting.SYSTEM_SETTING_GPU_STATUS,
+                    inputData);
+                await SetConcurrentTdp();
+            }
+            catch (Exception ex)
+            {
+                this.LogError($"SetTgpPpabAsync(), error: {ex.Message}");
+            }
         }
 
         /// <summary>
