@@ -281,7 +281,7 @@ namespace IXVEVO.Omen.Core.Utilities
 				{
 					boolValue = Convert.ToBoolean(outValue);
 				}
-				return Unsafe.As<bool, TValue>(ref boolValue);
+				return (TValue)(object)boolValue;
 			}
 
 			// Only string values are parsed; a DWord read as int takes the final cast instead.
