@@ -27,8 +27,8 @@ namespace IXVEVO.Omen.Core.Utilities.Features
         {
             var countryCode = await _policyAccess.GetCountryCodeAsync().ConfigureAwait(false);
             // Lower-casing makes the match case-insensitive, so "CN" and "cn" both disable it; a
-            // null code throws and faults the task.
-            return !DisabledCountryCodes.Contains(countryCode.ToLower());
+            // null code matches no entry.
+            return !DisabledCountryCodes.Contains(countryCode?.ToLower());
         }
 
         private static readonly ICollection<string> DisabledCountryCodes = new HashSet<string>()
