@@ -46,7 +46,7 @@ namespace IXVEVO.Omen.Core.Utilities.Features
             var countryCode = await _policyAccess.GetCountryCodeAsync().ConfigureAwait(false);
             // For example, "CN" becomes "cn" and disables the feature; any other code leaves it
             // on.
-            return !_disabledCountryCodes.Contains(countryCode.ToLower());
+            return !_disabledCountryCodes.Contains(countryCode?.ToLower());
         }
     }
 }
