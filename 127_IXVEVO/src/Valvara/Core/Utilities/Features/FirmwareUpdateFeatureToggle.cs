@@ -54,8 +54,8 @@ namespace IXVEVO.Omen.Core.Utilities.Features
         private async Task<bool> IsCountryCodeEnabled()
         {
             var countryCode = await _policyAccess.GetCountryCodeAsync().ConfigureAwait(false);
-            // A null country code throws here and faults both tasks.
-            var isCountryCodeSupported = !DisabledCountryCodes.Contains(countryCode.ToLower());
+            // A null country code matches no entry.
+            var isCountryCodeSupported = !DisabledCountryCodes.Contains(countryCode?.ToLower());
             return isCountryCodeSupported;
         }
     }
