@@ -36,6 +36,11 @@ namespace IXVEVO.Omen.OMENOverclockingModule.CPUIntel.ViewModels
         private static string _pipeServer_Monitor_CPU = string.Empty;
         private static PipeServerV3 _pipeServer_CPU_PerformanceMonitor = null;
 
+        /// <summary>
+        /// Most recently initialized instance; samples from the shared pipe server update its charts.
+        /// </summary>
+        private static CPUMonitorViewModel _activeInstance = null;
+
         private static PerformanceMonitorData_Detail _cpu_Perf_Data;
 
         public string OCTitle { get; set; }
@@ -157,6 +162,7 @@ namespace IXVEVO.Omen.OMENOverclockingModule.CPUIntel.ViewModels
             // Set before the monitor setup below, so a failure there still blocks a second
             // initialisation.
             Initialized = true;
+            _activeInstance = this;
 
             //
             // Start monitor CPU perfromance here.
@@ -421,7 +427,7 @@ namespace IXVEVO.Omen.OMENOverclockingModule.CPUIntel.ViewModels
                     _cpu_Perf_Data = (PerformanceMonitorData_Detail)Newtonsoft.Json.JsonConvert.DeserializeObject(message.SendParameter as string, typeof(PerformanceMonitorData_Detail));
                     // Only the first entry of the received data is charted.
                     var _cpu_perf_data = _cpu_Perf_Data.Data.ToList().FirstOrDefault();
-                    UpdateData(_cpu_perf_data);
+                    (_activeInstance ?? this).UpdateData(_cpu_perf_data);
                 }));
             }
         }
