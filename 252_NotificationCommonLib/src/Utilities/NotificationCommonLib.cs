@@ -227,7 +227,7 @@ namespace NotificationCommonLib.Repository
         {
             int flag = Convert.ToInt32(state);
             // State is OR-ed with the flag, so this only ever sets bits and never clears them.
-            string value = string.Format("({0} = ({1} | {2})", nameof(Notification.State), nameof(Notification.State), flag);
+            string value = string.Format("{0} = ({1} | {2})", nameof(Notification.State), nameof(Notification.State), flag);
             return this.Where(nameof(Notification.ID), id)
                 .Set(value)
                 .Update(Table);
