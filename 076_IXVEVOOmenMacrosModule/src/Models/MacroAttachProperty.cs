@@ -26,12 +26,12 @@ namespace IXVEVO.Omen.MacrosModule.Models
 
         /// <summary>
         /// Only a change to true moves focus. Setting false does nothing, and setting true while it
-        /// is already true raises no change. The target must be a UIElement or the cast throws.
+        /// is already true raises no change. A target that is not a UIElement has nothing to focus.
         /// </summary>
         static void OnInputPanlePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            UIElement control = (UIElement)d;
-            if ((bool)e.NewValue)
+            UIElement control = d as UIElement;
+            if (control != null && (bool)e.NewValue)
             {
                 control.Focus();
             }
