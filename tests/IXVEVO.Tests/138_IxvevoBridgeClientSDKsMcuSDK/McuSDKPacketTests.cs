@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using Ixvevo.Bridge.Client.SDKs.McuSDK.Common;
 using Ixvevo.Bridge.Client.SDKs.McuSDK.Macro;
 using Ixvevo.Bridge.Client.SDKs.McuSDK.Macro.Data;
 using Ixvevo.Bridge.Client.SDKs.McuSDK.Macro.Enums;
@@ -17,6 +19,29 @@ namespace IXVEVO.Tests.McuSDK
             Assert.Equal(0x29u, KeyToUSBHelper.ExchangeScanCodeToUSBKeyboard(0x01));
             Assert.Equal(0x00u, KeyToUSBHelper.ExchangeScanCodeToUSBKeyboard(0x3A));
             Assert.Equal(0x20, KeyToUSBHelper.ToMakeModifykeyBytes(new KeyInfo { VKey = VirtualKey.RightShift }));
+        }
+
+        [Fact]
+        public void KeypadZeroIsSentAsInsert()
+        {
+            // Keypad 0 (0x52) is Insert in its non-NumLock meaning; keypad 9 (0x49) is Page Up.
+            Assert.Equal(0x49u, KeyToUSBHelper.ExchangeScanCodeToUSBKeyboard(0x52));
+            Assert.Equal(0x4Bu, KeyToUSBHelper.ExchangeScanCodeToUSBKeyboard(0x49));
+        }
+
+        [Fact]
+        public void MacroReadCommandsAskForEachWrittenChunk()
+        {
+            // 130 bytes are written as chunks of 60, 60 and 10; each read asks for its own chunk.
+            var read = new List<IoCMD>();
+            MacroCommandHelper.GetMacroCMD(MacroKeyType.P1, 130, ref read);
+            Assert.Equal(new byte[] { 0x3C, 0x7C, 0x8A }, read.Select(c => c.IoCommand.BLength_low).ToArray());
+
+            // A mouse-button macro is read from the slot its data was written to.
+            var written = MacroCommandHelper.GetMacroBatchCMD(new MacrokeyData { Type = MacroKeyType.MLeft, KeyCollection = new List<KeyInfo>() });
+            var mouseRead = new List<IoCMD>();
+            MacroCommandHelper.GetMacroCMD(MacroKeyType.MLeft, 3, ref mouseRead);
+            Assert.Equal(written[1].IoCommand.Index, mouseRead[0].IoCommand.Index);
         }
 
         [Fact]
