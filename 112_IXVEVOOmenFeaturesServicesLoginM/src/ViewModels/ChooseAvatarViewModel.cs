@@ -169,6 +169,26 @@ namespace IXVEVO.Omen.Features.Services.Login.Modal.ViewModels
             _selectedAvatarName = string.Empty;
         }
 
+        private void ShowSaveFailed()
+        {
+            // On failure the avatar dialog is closed before the error dialog opens, so the two
+            // do not stack.
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                _eventAggregator.GetEvent<CloseAvatarModal>().Publish();
+                var parameters = new DialogParameters
+                {
+                    { "ViewEnum", LoginModalEnum.ErrorModal },
+                    { "ErrorMessage", Properties.Resources.Avatar_User_Update_Fail }
+                };
+                _dialogService.ShowDialog("BaseModalView", parameters, null);
+            });
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                ShowSaveSpinner(false);
+            });
+        }
+
         private void ShowSaveSpinner(bool showSpinner)
         {
             if(showSpinner)
@@ -214,17 +234,7 @@ namespace IXVEVO.Omen.Features.Services.Login.Modal.ViewModels
                 catch (Exception ex)
                 {
                     this.LogInfo($"ChooseAvatarViewModel - HandleSaveAndSpinner: Avatar image Save failed: {ex.Message}");
-                    Application.Current.Dispatcher.Invoke(() =>
-                    {
-                        _eventAggregator.GetEvent<CloseAvatarModal>().Publish();
-                        var parameters = new DialogParameters
-                        {
-                            { "ViewEnum", LoginModalEnum.ErrorModal },
-                            { "ErrorMessage", Properties.Resources.Avatar_User_Update_Fail }
-                        };
-                        _dialogService.ShowDialog("BaseModalView", parameters, null);
-                        ShowSaveSpinner(false);
-                    });
+                    ShowSaveFailed();
                 }
             });
         }
@@ -321,22 +331,7 @@ namespace IXVEVO.Omen.Features.Services.Login.Modal.ViewModels
             if (!response.sessionMgrResult)
             {
                 this.LogInfo("ChooseAvatarViewModel - SaveAvatarCommand: Avatar image Save failed");
-                // On failure the avatar dialog is closed before the error dialog opens, so the two
-                // do not stack.
-                Application.Current.Dispatcher.Invoke(() =>
-                {
-                    _eventAggregator.GetEvent<CloseAvatarModal>().Publish();
-                    var parameters = new DialogParameters
-                    {
-                        { "ViewEnum", LoginModalEnum.ErrorModal },
-                        { "ErrorMessage", Properties.Resources.Avatar_User_Update_Fail }
-                    };
-                    _dialogService.ShowDialog("BaseModalView", parameters, null);
-                });
-                Application.Current.Dispatcher.Invoke(() =>
-                {
-                    ShowSaveSpinner(false);
-                });
+                ShowSaveFailed();
                 return false;
             }
             else
