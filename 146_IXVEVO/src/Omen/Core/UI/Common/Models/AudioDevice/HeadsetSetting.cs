@@ -75,8 +75,9 @@ namespace IXVEVO.Omen.Core.UI.Common.Models.AudioDevice
 
             HeadsetLightingData hsLightingData = new HeadsetLightingData();
             // When the stored lighting data is missing or shorter than 6 bytes, every field here
-            // stays at its zero or null value and replaces the defaults, so LEDColors can be null.
+            // stays at its zero or null value, so LEDColors is null and the defaults are kept.
             hsLightingData.GetSettingsFromRegistry(storage, HeadsetLightingData.GetLightingRegistryKey((HeadsetLightingEnum)lightingMode));
+            if (hsLightingData.LEDColors == null) { return settings; }
             settings.HeadSetLEDMode = hsLightingData.LEDMode;
             settings.LEDinterval = hsLightingData.LEDinterval;
             settings.LEDColors = hsLightingData.LEDColors;
