@@ -3,6 +3,7 @@ using IXVEVO.Omen.Core.Common.Storage;
 using IXVEVO.Omen.Core.Common.Utilities;
 using IXVEVO.Omen.Core.Common.WinSdk;
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows;
@@ -148,7 +149,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Utilities
 
                     // Need to save normal position - GetWindowPlacement returns absolute position
                     Rect rect = new Rect(wp.rcNormalPosition.left - screen.WorkingArea.Left, (wp.rcNormalPosition.top - screen.WorkingArea.Top), (wp.rcNormalPosition.right - wp.rcNormalPosition.left), wp.rcNormalPosition.bottom - wp.rcNormalPosition.top);
-                    reg.SetValue(subkeyName, RESTORE_RECT, rect.ToString());
+                    reg.SetValue(subkeyName, RESTORE_RECT, rect.ToString(CultureInfo.InvariantCulture));
                     // Save maximized  / normal state
                     reg.SetValue(subkeyName, RESTORE_MAXIMIZED, (window.WindowState == WindowState.Maximized) ? 1 : 0);
                 }
