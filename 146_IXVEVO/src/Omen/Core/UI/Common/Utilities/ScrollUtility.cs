@@ -133,10 +133,9 @@ namespace IXVEVO.Omen.Core.UI.Common.Utilities
             }
 
             // Make sure index is valid
-            if (_currentIndex < 0) _currentIndex = 0;
-            // With no items this sets the index to -1. The next check then clamps it to 0 only on
-            // the following call.
+            // With no items the upper clamp gives -1, which the lower clamp then raises to 0.
             if (_currentIndex >= _itemCount) _currentIndex = _itemCount - 1;
+            if (_currentIndex < 0) _currentIndex = 0;
         }
 
         public void ScrollLeft()
@@ -174,12 +173,12 @@ namespace IXVEVO.Omen.Core.UI.Common.Utilities
             // Throws on an empty list. ContainerFromItem returns null for a virtualized last item,
             // and IsElementClipped then throws.
             var lastItem = _itemsControl.ItemContainerGenerator.ContainerFromItem(_itemsControl.Items[_itemCount - 1]) as UIElement;
-            ScrollUtility.IsElementClipped(lastItem, _scrollViewer, out visibleWidth, out originalWith);
+            bool lastItemClipped = ScrollUtility.IsElementClipped(lastItem, _scrollViewer, out visibleWidth, out originalWith);
             
              _scrollViewer.ScrollToHorizontalOffset(currentOffset + itemWidth);
 
             // Check for at end
-            if (visibleWidth > 0)
+            if (!lastItemClipped)
                 _scrollViewer.ScrollToRightEnd();
 
             UpdateIndex(true);
