@@ -36,20 +36,23 @@ namespace IXVEVO.Omen.Core.UI.Common.Utilities
 
         protected virtual object ConvertInternal(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            // Index 3 is read below, so this check lets through exactly three values, and
-            // values[3] then throws. Fewer than three values leaves the TextBlock untouched.
+            // Index 3 is optional; with exactly three values the second placeholder gets no
+            // hyperlink. Fewer than three values leaves the TextBlock untouched.
             if (values.Length >= MINIMUM_VALUES)
             {
                 var controller = values[TEXT_BLOCK_VALUE] as TextBlock;
                 var linkControl = values[FORMAT_VALUE] as LinkControl;
-                // Both casts are unchecked; a wrong element type at index 0 or 1 throws a
-                // NullReferenceException here.
+                // Unresolved or wrongly typed values at index 0 or 1 leave the TextBlock untouched.
+                if (controller == null || linkControl == null)
+                {
+                    return true;
+                }
                 controller.Style = linkControl.TextStyle;
 
                 var hyperlinks = new List<Hyperlink>();
 
                 hyperlinks.Add(values[FIRST_LINK_VALUE] as Hyperlink);
-                hyperlinks.Add(values[SECOND_LINK_VALUE] as Hyperlink);
+                hyperlinks.Add(values.Length > SECOND_LINK_VALUE ? values[SECOND_LINK_VALUE] as Hyperlink : null);
 
                 // Lexical analysis
                 var tokens = Tokenizer.ParseTokens(linkControl.LinkText);
