@@ -677,10 +677,14 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
                 case KeyboardLightingConsts.KbColorScheme.Themes:
                     ThemeButtonsVisible            = true;
                     AddDelColorButtonsVisible      = false;
-                    // Switching back to Themes restores the saved SchemeTheme; a SchemeTheme with
-                    // no value throws here. The scheme buttons are hidden for custom data that has
-                    // no SchemeTheme.
-                    CurrentAniData.Theme           = CurrentAniData.SchemeTheme.Value;
+                    // Switching back to Themes restores the saved SchemeTheme; without one, the
+                    // checked theme button is used. The scheme buttons are hidden for custom data
+                    // that has no SchemeTheme.
+                    MenuItem checkedTheme          = ThemeButtonCollection.FirstOrDefault(item => item.MenuChecked);
+                    CurrentAniData.Theme           = CurrentAniData.SchemeTheme ??
+                                                     (checkedTheme != null
+                                                          ? (CommonAnimationTheme)Enum.Parse(typeof(CommonAnimationTheme), checkedTheme.MenuData)
+                                                          : CurrentAniData.Theme);
                     break;
                 case KeyboardLightingConsts.KbColorScheme.Custom:
                     ThemeButtonsVisible            = false;
@@ -871,6 +875,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
             // Bass only sets the mode. Any other pulse value also selects the custom colour at the
             // same position, if that colour exists, for editing.
             if (btnType != AudioPulse.Bass &&
+                CurrentAniData.CustomColors != null &&
                 (int)btnType < CurrentAniData.CustomColors.Count)
             {
                 selectedZoneItemIndex = (int)btnType;
