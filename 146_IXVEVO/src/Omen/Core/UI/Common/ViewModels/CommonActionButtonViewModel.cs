@@ -50,10 +50,11 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
                 AutomationPropertyName = Resources.Text_DiscardChanges,
                 MenuAutomationId = "DiscardButton"
             };
-            // Apply is given no MenuName here, unlike the other two buttons.
+            // Apply uses the same resource for its caption and its automation name.
             ApplyButton = new MenuItem
             {
                 MenuCommand = ButtonClickCommand,
+                MenuName = Resources.Text_Apply,
                 MenuData = CommonButtonAction.Apply.ToString(),
                 MenuVisibility = !onlyReset,
                 MenuEnabled = false,
