@@ -403,7 +403,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
                     var pairKey = new AccessoryMacroKey()
                     {
                         VirtualKeyCode = keys[i].VirtualKeyCode,
-                        ScanCode = keys[i].ScanCode - 128,
+                        ScanCode = keys[i].ScanCode + 128,
                         InputKey = keys[i].InputKey,
                         MacroKeyType = AccessoryMacroKeyType.KeyUp,
                         ImageSource = "/IXVEVO.Omen.Core.UI.Common;component/Assets/AccessoryMacro/up-arrow.png",
@@ -2932,6 +2932,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
                 if (MacroItem.MultiKey[delayKeyIndex].MacroKeyType == AccessoryMacroKeyType.DelayTime)
                 {
                     MacroItem.MultiKey.RemoveAt(delayKeyIndex);
+                    _insertCount--;
                     delayKeyIndex--;
                 }
 
