@@ -93,7 +93,15 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
             }
             set
             {
+                if (_dataList?.DataCollection != null)
+                {
+                    _dataList.DataCollection.CollectionChanged -= OnDataCollectionChanged;
+                }
                 SetProperty(ref _dataList, value);
+                if (_dataList?.DataCollection != null)
+                {
+                    _dataList.DataCollection.CollectionChanged += OnDataCollectionChanged;
+                }
             }
         }
 
@@ -111,7 +119,15 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
         private void RenameButtonClick(object param)
         {
             (param as OmenListDataMenuItem).IsMenuNameReadOnly = !(param as OmenListDataMenuItem).IsMenuNameReadOnly;
+            if (!(param as OmenListDataMenuItem).IsMenuNameReadOnly)
+            {
+                _renamingItem = param as OmenListDataMenuItem;
+                _nameBeforeRename = _renamingItem.MenuName;
+            }
         }
+
+        private OmenListDataMenuItem _renamingItem;
+        private string _nameBeforeRename;
 
         private DelegateCommand<object> _duplicateButtonCommand;
         public DelegateCommand<object> DuplicateButtonCommand => _duplicateButtonCommand ?? (_duplicateButtonCommand = new DelegateCommand<object>(DuplicateButtonClick));
@@ -158,7 +174,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
                     // focus.
                     case Key.Escape:
                         {
-                            String prevMenuName = omenListDataMenuItem.MenuName;
+                            String prevMenuName = (_renamingItem == omenListDataMenuItem) ? _nameBeforeRename : omenListDataMenuItem.MenuName;
                             omenListDataMenuItem.IsMenuNameReadOnly = true;
                             omenListDataMenuItem.MenuName = prevMenuName;
                             break;
@@ -249,7 +265,12 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
                     // of changing the selection.
                     if (_isSelectingEnabled)
                     {
+                        OmenListDataMenuItem previousSelectedData = DataList.SelectedData;
                         DataList.SelectedData = dataItem.DataContext as OmenListDataMenuItem;
+                        if (previousSelectedData != DataList.SelectedData)
+                        {
+                            DataListSelectionChangeHandler?.Invoke(DataList.SelectedData);
+                        }
                     }
                     else
                     {
