@@ -262,12 +262,20 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
         #endregion
 
         /// <summary>
-        /// Replaces all categories. Combo entries are not cleared, but AddCategory skips MenuData
-        /// values that are already there.
+        /// Replaces all categories. When the set differs from the combo entries, entries other
+        /// than the "All" entry are cleared; the same set keeps them and the chosen entry.
+        /// AddCategory skips MenuData values that are already there.
         /// </summary>
         public void AddCategories(Dictionary<string, string> categories)
         {
             DataList.DataCollection.Clear();
+            if (!CategoryComboBox.MenuItemsSource.Skip(1).Select(x => x.MenuData).SequenceEqual(categories.Values))
+            {
+                while (CategoryComboBox.MenuItemsSource.Count > 1)
+                {
+                    CategoryComboBox.MenuItemsSource.Remove(CategoryComboBox.MenuItemsSource.Last());
+                }
+            }
             foreach (var pair in categories)
             {
                 AddCategory(pair.Key, pair.Value);
