@@ -124,13 +124,12 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
         }
 
         /// <summary>
-        /// The category, action and label arguments are not used here: the builder is always
-        /// created with the fixed strings "category", "action" and "label", whatever values the
-        /// caller passes.
+        /// The builder is created with the member names of the category, action and label
+        /// values the caller passes.
         /// </summary>
         public static Task TrackEvent(Category category, Action action, Label label)
         {
-            return ((IAnalyticsBuilder)GetOrCreateBuilder("category", "action", "label")).SendAsync();
+            return ((IAnalyticsBuilder)GetOrCreateBuilder(category.ToString(), action.ToString(), label.ToString())).SendAsync();
         }
 
         /// <summary>
