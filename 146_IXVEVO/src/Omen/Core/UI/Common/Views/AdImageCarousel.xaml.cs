@@ -41,7 +41,16 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
                 control.AdImages.SelectedIndex = 0;
             }
 
-            control.CoerceValue(ImagesProperty);
+            var images = control.Images;
+
+            if (string.IsNullOrEmpty(image) || (images != null && images.Count > 0))
+            {
+                control.CoerceValue(ImagesProperty);
+            }
+            else
+            {
+                control.CoerceValue(CarouselVisibilityProperty);
+            }
         }
 
         public static readonly DependencyProperty ImagesProperty =
