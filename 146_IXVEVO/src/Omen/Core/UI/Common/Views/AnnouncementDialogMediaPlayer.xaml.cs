@@ -84,13 +84,20 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
         }
 
         /// <summary>
-        /// Copies the media resource to a fixed temp.mp4 file and plays it from there. Each play
-        /// overwrites the previous copy.
+        /// Copies the media resource to a fixed temp.mp4 file and plays it from there. A play after
+        /// Pause resumes the loaded copy; any other play closes and overwrites the previous copy.
         /// </summary>
         private void Play_Click(object sender, RoutedEventArgs e)
         {
             try
             {
+                if (Status == 2 && mediaPlayer.Source != null)
+                {
+                    mediaPlayer.Play();
+                    Status = 1;
+                    return;
+                }
+
                 StreamResourceInfo streamInfo = Application.GetResourceStream(new Uri(Source));
 
                 if (streamInfo != null)
@@ -105,6 +112,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
 
                     // File.Delete does nothing when the file is absent, so the first play does not
                     // throw.
+                    mediaPlayer.Close();
                     File.Delete(mediaFile);
                     using (var fileStream = File.Create(mediaFile))
                     {
