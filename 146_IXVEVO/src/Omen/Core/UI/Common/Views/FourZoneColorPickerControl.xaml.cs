@@ -78,6 +78,10 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
 			{
 				colorPickerControl.BeginAnimation(MarginProperty, ta);
 			}
+			else if (visibilityValue == false)
+			{
+				colorPickerControl.Visibility = Visibility.Collapsed;
+			}
 		}
 
 		private void Ta_Completed(object sender, EventArgs e)
