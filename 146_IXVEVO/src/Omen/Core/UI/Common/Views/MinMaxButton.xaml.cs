@@ -82,7 +82,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
     // This will set the corresponding fields in the UI
     private static void MaximizedStringValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-      (d as MinMaxButton).MaximizedText.Text = e.NewValue.ToString();
+      (d as MinMaxButton).MaximizedText.Text = Convert.ToString(e.NewValue);
     }
 
     public string MinimizedString
@@ -101,7 +101,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
     // This will set the corresponding fields in the UI
     private static void MinimizedStringValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-      (d as MinMaxButton).MinimizedText.Text = e.NewValue.ToString();
+      (d as MinMaxButton).MinimizedText.Text = Convert.ToString(e.NewValue);
     }
 
     public Brush MaximizedBrush
