@@ -68,9 +68,11 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
                 instance.Screenshots.ItemsSource = new List<string> { newValue };
                 instance.Screenshots.SelectedIndex = 0;
             }
-            // Re-coercion restores the item source from Images, so a non-null Images list
-            // overrides the default image just set.
-            instance.CoerceValue(ImagesProperty);
+            // Re-coercion restores the item source from Images once the default image is cleared.
+            else
+            {
+                instance.CoerceValue(ImagesProperty);
+            }
         }
 
         private static object CoerceImagesProperty(DependencyObject d, object baseValue)
@@ -351,7 +353,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
             List<string> screenshotData = new List<string>(Screenshots.Items.SourceCollection as IEnumerable<string>);
             for (int i = screenshotData.Count - 1; i >= 0; i--)
             {
-                if (screenshotData[i].Contains(YOUTUBE))
+                if (screenshotData[i] != null && screenshotData[i].Contains(YOUTUBE))
                 {
                     screenshotData.RemoveAt(i);
                 }
@@ -361,7 +363,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
             // removed. Images is edited in place, and the caller's list changes too.
             for (int i = 0; Images != null && i < Images.Count;)
             {
-                if (Images[i].Contains(YOUTUBE))
+                if (Images[i] != null && Images[i].Contains(YOUTUBE))
                 {
                     Images.RemoveAt(i);
                 }
