@@ -406,14 +406,14 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
         }
 
         /// <summary>
-        /// Registered as Style while the wrapper property reads and writes FontStyle; the callback
+        /// Registered as Style and the wrapper property reads and writes Style; the callback
         /// forwards the value as a Style.
         /// </summary>
         public static readonly DependencyProperty TipButtonStyleProperty = DependencyProperty.Register("TipButtonStyle",
               typeof(Style), typeof(TutorialTipContent), new UIPropertyMetadata(new Style(), OnTipButtonStyleChanged));
-        public FontStyle TipButtonStyle
+        public Style TipButtonStyle
         {
-            get { return (FontStyle)GetValue(TipButtonStyleProperty); }
+            get { return (Style)GetValue(TipButtonStyleProperty); }
             set
             {
                 SetValue(TipButtonStyleProperty, value);
