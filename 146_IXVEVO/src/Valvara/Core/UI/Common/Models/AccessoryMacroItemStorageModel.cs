@@ -213,10 +213,6 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
                         // the catch logs as a failed item.
                         item = JsonConvert.DeserializeObject<AccessoryMacroItem>(DecompressGzipBytes(objMacroData as byte[]));
 
-                        // The old entry is deleted before the save is attempted, so a failed save
-                        // leaves the macro only in the returned table for this session.
-                        OldMacroStorage.DeleteSubKey(item.Guid);
-
                         item.AppliedButtons = AppliedButtonHelper.MigrateMacroItem(item);
 
                         // Blocks on the async save; this runs inside the Task.Run of
@@ -226,6 +222,12 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
                         {
                             this.LogError(ClassName + $"::MigrateMacrosbyProfile [{item.Guid} Fail]");
                             isSuccess = false;
+                        }
+                        else
+                        {
+                            // The old entry is deleted only after the save succeeds, so a failed
+                            // save leaves the macro in the old storage.
+                            OldMacroStorage.DeleteSubKey(item.Guid);
                         }
                     }
                 }
@@ -243,9 +245,12 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
                 }
             }
 
-            // The flag is written even when some items failed, so migration runs at most once per
-            // module; failed entries stay in the old storage but are not retried.
-            OldMacroStorage.SetValue("IsMigrated", true.ToString());
+            // The flag is written only when every item migrated; failed entries stay in the old
+            // storage and are retried on the next load.
+            if (isSuccess)
+            {
+                OldMacroStorage.SetValue("IsMigrated", true.ToString());
+            }
 
             return isSuccess;
         }
