@@ -73,13 +73,12 @@ namespace IXVEVO.Omen.Core.UI.Common.Utilities
 
             double dialogHalfHeight = _dialogHeight / 2 * _scale;
             double anchorHalfHeight = _anchor.Height / 2 * _scale;
-            double dialogHeightInPx = _dialogHeight * _scale;
+            double dialogWidthInPx = _dialogWidth * _scale;
             double leftOffsetInPx = (double)_anchor.Height / 2 * _scale;
             double deltaY = dialogHalfHeight - anchorHalfHeight;
 
-            // Moves left by the scaled dialog height plus half the scaled anchor height, not by
-            // the dialog width.
-            point.X = _anchor.X / _pixelsPerDip - (dialogHeightInPx + leftOffsetInPx);
+            // Moves left by the scaled dialog width plus half the scaled anchor height.
+            point.X = _anchor.X / _pixelsPerDip - (dialogWidthInPx + leftOffsetInPx);
             point.Y = _anchor.Y / _pixelsPerDip - deltaY;
 
             return point;
