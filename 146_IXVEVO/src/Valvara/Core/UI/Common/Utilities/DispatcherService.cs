@@ -14,9 +14,9 @@ namespace IXVEVO.Omen.Core.UI.Common.Utilities
 
         public Task InvokeAsync(Func<Task> action)
         {
-            // The returned task completes when the dispatcher has run the delegate, not when the
-            // inner Task it returns completes.
-            return Application.Current.Dispatcher.InvokeAsync(action).Task;
+            // The returned task completes when the inner Task returned by the delegate completes,
+            // and carries its exceptions.
+            return Application.Current.Dispatcher.InvokeAsync(action).Task.Unwrap();
         }
     }
 }
