@@ -17,6 +17,12 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels.AccessoryMacro
         /// </summary>
         private ConcurrentDictionary<int, int> MatchCases = new ConcurrentDictionary<int, int>();
 
+        /// <summary>
+        /// Indexes whose whole sequence has been held down at once; only these can match when
+        /// their keys are released.
+        /// </summary>
+        private ConcurrentDictionary<int, bool> FullCases = new ConcurrentDictionary<int, bool>();
+
         private readonly List<Key> SpecialKeyToBeCheck = new List<Key>
         {
             Key.LeftCtrl, Key.RightCtrl,
@@ -26,7 +32,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels.AccessoryMacro
 
         /// <summary>
         /// Every ordering of one Ctrl and one Shift followed by Escape; each entry has three keys,
-        /// so a fresh case starts at 2.
+        /// and a fresh case starts at 1 for its first key held down.
         /// </summary>
         private readonly List<List<Key>> SpecialKeysSequence = new List<List<Key>>
         {
@@ -43,11 +49,13 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels.AccessoryMacro
         public void ResetMatchCases()
         {
             MatchCases.Clear();
+            FullCases.Clear();
         }
 
         /// <summary>
-        /// Returns true only on a key-up of a tracked key that drives some candidate's count to
-        /// zero; keys outside SpecialKeyToBeCheck are ignored and never change state.
+        /// Returns true only on a key-up of a tracked key that drives to zero the count of some
+        /// candidate whose keys were all held down at once; keys outside SpecialKeyToBeCheck are
+        /// ignored and never change state.
         /// </summary>
         public bool CheckInputSpecialKeys(Key key, int keyType)
         {
@@ -74,8 +82,8 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels.AccessoryMacro
 
                 for (var i = 0; i < currentCases.Count; i++)
                 {
-                    // Example: LeftCtrl seeds indexes 0 and 1, each with count 3 - 1 = 2.
-                    MatchCases.TryAdd(currentCases[i], SpecialKeysSequence[currentCases[i]].Count - 1);
+                    // Example: LeftCtrl seeds indexes 0 and 1, each with count 1.
+                    MatchCases.TryAdd(currentCases[i], 1);
                 }
             }
             else
@@ -89,14 +97,18 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels.AccessoryMacro
                             // Each key-down of a key in the sequence raises the count by one,
                             // including the first key pressed again.
                             MatchCases.TryUpdate(index, MatchCases[index] + 1, MatchCases[index]);
+                            if (MatchCases[index] == SpecialKeysSequence[index].Count)
+                            {
+                                FullCases.TryAdd(index, true);
+                            }
                         }
                     }
 
                     foreach (var index in MatchCases.Keys.ToList())
                     {
-                        // A count reaching the full sequence length means an extra key-down beyond
+                        // A count exceeding the full sequence length means an extra key-down beyond
                         // the sequence, so all tracking starts over.
-                        if (MatchCases[index] == SpecialKeysSequence[index].Count)
+                        if (MatchCases[index] > SpecialKeysSequence[index].Count)
                         {
                             ResetMatchCases();
                             break;
@@ -117,12 +129,17 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels.AccessoryMacro
                             continue;
                         }
                         MatchCases.TryUpdate(index, MatchCases[index] - 1, MatchCases[index]);
-                        // Stops at the first case to reach zero, leaving other cases untouched for
-                        // this call.
+                        // Stops at the first full case to reach zero, leaving other cases untouched
+                        // for this call; a case released before its whole sequence was held is
+                        // dropped.
                         if (MatchCases[index] == 0)
                         {
-                            ret = true;
-                            break;
+                            if (FullCases.ContainsKey(index))
+                            {
+                                ret = true;
+                                break;
+                            }
+                            MatchCases.TryRemove(index, out var _);
                         }
                     }
                 }
