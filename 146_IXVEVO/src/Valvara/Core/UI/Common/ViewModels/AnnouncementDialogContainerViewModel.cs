@@ -39,13 +39,21 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
                 ControlVisibity(CurrentDialog.Type);
                 if (!string.IsNullOrEmpty(CurrentDialog.Title))
                 {
-                    // Title and buttons visibility are only ever switched one way here, so a later
-                    // dialog keeps the state left by an earlier one.
+                    // Title and buttons visibility are set for every dialog, so a later
+                    // dialog does not keep the state left by an earlier one.
                     TitleVisibility = Visibility.Visible;
+                }
+                else
+                {
+                    TitleVisibility = Visibility.Collapsed;
                 }
                 if (CurrentDialog.Buttons.Equals(AnnouncementDialogButtons.None))
                 {
                     ButtonsVisibility = Visibility.Collapsed;
+                }
+                else
+                {
+                    ButtonsVisibility = Visibility.Visible;
                 }
                 if (CurrentDialog.Size == AnnouncementDialogSize.Larger)
                 {
