@@ -30,9 +30,9 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
             set
             {
                 this.LogInfo($"ControlVisibility={value}");
-                // The button is re-enabled only on a change to Visible, so a later failed check
+                // The button is re-enabled whenever Visible is set, so a later failed check
                 // lets the user retry after a click disabled it.
-                if (value != _controlVisibility && value == Visibility.Visible)
+                if (value == Visibility.Visible)
                 {
                     UpdateButton.MenuEnabled = true;
                 }
@@ -102,7 +102,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
                 {
                     await Task.Delay(5000);
                     var isInstalled = CommonUtility.IsDriverInstalled();
-                    // This can be set from a non-UI thread. When it changes to Visible, its setter
+                    // This can be set from a non-UI thread. When it is set to Visible, its setter
                     // re-enables the Update button.
                     ControlVisibility = isInstalled ? Visibility.Collapsed : Visibility.Visible;
                     if (isInstalled)
