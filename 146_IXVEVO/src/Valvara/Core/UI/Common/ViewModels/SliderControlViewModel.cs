@@ -436,17 +436,18 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
             // Only "Left" and "Right" parse, and the match is case-sensitive. Any other string
             // makes Enum.Parse throw, and null fails on ToString.
             BtnConrtolEnum btn = (BtnConrtolEnum)Enum.Parse(typeof(BtnConrtolEnum), obj.ToString());
-            // The 1000 factors cancel, so this is CurrentValue/TickFrequency, not rounded. For
-            // example, 0.55 with tick 0.1 gives 5.5, and Left then gives 0.45. A tick of 0 yields
-            // NaN or infinity, every bound check below fails, and the value stays.
-            double currentCount = CurrentValue * 1000 / (TickFrequency * 1000);
+            // The 1000 factors cancel, so this is CurrentValue/TickFrequency, rounded only to drop
+            // floating error. Each arrow moves to the next whole step: 0.52 with tick 0.1 gives
+            // 5.2, Left then gives 0.5 and Right 0.6. A tick of 0 yields NaN or infinity, every
+            // bound check below fails, and the value stays.
+            double currentCount = Math.Round(CurrentValue * 1000 / (TickFrequency * 1000), 9);
 
             switch (btn)
             {
                 case BtnConrtolEnum.Left:
-                    // Steps that would cross a limit are skipped, not clamped. At 95 with max 100
+                    // Steps that would cross a limit are skipped, not clamped. At 90 with max 95
                     // and tick 10, Right does nothing.
-                    double decreaseValue = (currentCount - 1) * TickFrequency;
+                    double decreaseValue = GetStepValue(Math.Ceiling(currentCount) - 1);
                     if (decreaseValue >= SliderValue_Minimum)
                     {
                         CurrentValue = decreaseValue;
@@ -454,13 +455,19 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
                     break;
 
                 case BtnConrtolEnum.Right:
-                    double increaseValue = (currentCount + 1) * TickFrequency;
+                    double increaseValue = GetStepValue(Math.Floor(currentCount) + 1);
                     if (increaseValue <= SliderValue_Maximum)
                     {
                         CurrentValue = increaseValue;
                     }
                     break;
             }
+        }
+
+        private double GetStepValue(double count)
+        {
+            double value = count * TickFrequency;
+            return double.IsFinite(value) ? (double)((decimal)count * (decimal)TickFrequency) : value;
         }
         #endregion
     }
