@@ -75,8 +75,8 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
                 return;
             }
 
-            // ToString on the new value throws if TipText is set to null.
-            control.TipDisplay.Text = e.NewValue.ToString();
+            // A null TipText shows as empty text.
+            control.TipDisplay.Text = e.NewValue?.ToString() ?? string.Empty;
         }
 
         public double TipOffset
@@ -116,7 +116,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
                 return;
             }
 
-            control.InfoCharacter.Text = e.NewValue.ToString();
+            control.InfoCharacter.Text = e.NewValue?.ToString() ?? string.Empty;
         }
 
         /// <summary>
@@ -191,7 +191,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
 
             // Both header elements always get the same text. HeaderPosition, through the view
             // model, decides which one is shown.
-            control.LeftHeader.Text = e.NewValue.ToString();
+            control.LeftHeader.Text = e.NewValue?.ToString() ?? string.Empty;
             control.RightHeader.Text = control.LeftHeader.Text;
         }
 
