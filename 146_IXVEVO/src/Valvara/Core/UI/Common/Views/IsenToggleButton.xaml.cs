@@ -135,8 +135,9 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
         }
 
         /// <summary>
-        /// The handler is removed before it is added so that one instance never subscribes twice;
-        /// SystemEvents is static and keeps a reference to each subscribed control.
+        /// The handler is added on Loaded, removed first so that one instance never subscribes
+        /// twice, and removed on Unloaded, since SystemEvents is static and keeps a reference to
+        /// each subscribed control.
         /// </summary>
         public IsenToggleButton()
         {
@@ -145,8 +146,12 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
             _offAnimation = (Storyboard)FindResource("OffStoryboard");
             _onAnimation = (Storyboard)FindResource("OnStoryboard");
 
-            Microsoft.Win32.SystemEvents.UserPreferenceChanged -= new Microsoft.Win32.UserPreferenceChangedEventHandler(SystemEvents_UserPreferenceChanged);
-            Microsoft.Win32.SystemEvents.UserPreferenceChanged += new Microsoft.Win32.UserPreferenceChangedEventHandler(SystemEvents_UserPreferenceChanged);
+            Loaded += (s, e) =>
+            {
+                Microsoft.Win32.SystemEvents.UserPreferenceChanged -= new Microsoft.Win32.UserPreferenceChangedEventHandler(SystemEvents_UserPreferenceChanged);
+                Microsoft.Win32.SystemEvents.UserPreferenceChanged += new Microsoft.Win32.UserPreferenceChangedEventHandler(SystemEvents_UserPreferenceChanged);
+            };
+            Unloaded += (s, e) => Microsoft.Win32.SystemEvents.UserPreferenceChanged -= new Microsoft.Win32.UserPreferenceChangedEventHandler(SystemEvents_UserPreferenceChanged);
 
         }
 
@@ -348,8 +353,8 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
             }
             ButtonBackgroundBrush = OnBrush;
 
-            OnText.Foreground = OnBrush;
-            OffText.Foreground = OffBrush;
+            OnText.Foreground = On == true ? OnBrush : OffBrush;
+            OffText.Foreground = On == true ? OffBrush : OnBrush;
 
             Cursor = Cursors.Hand;
         }
@@ -418,13 +423,12 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
         }
 
         /// <summary>
-        /// Enter and Space toggle even when the toggle is disabled, because EnableToggleButton is
-        /// not checked here. The Loaded handler is called again afterwards to redraw the enabled or
-        /// disabled look.
+        /// Enter and Space toggle only when EnableToggleButton is true. The Loaded handler is called
+        /// again afterwards to redraw the enabled or disabled look.
         /// </summary>
         private void OnKeyDownHandler(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Return || e.Key == Key.Space)
+            if ((e.Key == Key.Return || e.Key == Key.Space) && EnableToggleButton.Value)
             {
                 On = !On;
                 ToggleButton_Loaded(sender, e);
