@@ -112,7 +112,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
         private static void OnClearChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ((SearchBox)d).SearchField.Text = string.Empty;
-            ((SearchBox)d).SearchPromptField.Text = _prompt;
+            ((SearchBox)d).SearchPromptField.Text = ((SearchBox)d).SearchPrompt;
         }
 
         private static void OnSearchBackgroundBrushChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
