@@ -194,11 +194,11 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
         }
 
         /// <summary>
-        /// A null new value throws here, because ToString is called on it.
+        /// A null new value is shown as an empty label.
         /// </summary>
         private static void OnStringValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            (d as ToggleButton).OnText.Text = e.NewValue.ToString();
+            (d as ToggleButton).OnText.Text = Convert.ToString(e.NewValue);
         }
 
         public string OffString
@@ -209,7 +209,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
 
         private static void OffStringValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            (d as ToggleButton).OffText.Text = e.NewValue.ToString();
+            (d as ToggleButton).OffText.Text = Convert.ToString(e.NewValue);
         }
 
 
@@ -264,6 +264,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
             }
             else
             {
+                SlideX.X = On.Value ? SlideBase.ActualWidth : 0;
                 this.SetDisableState();
             }
         }
