@@ -228,7 +228,9 @@ public class WidgetContainerHostControlViewModel : BindableBase, IWidgetContaine
                 (FrameworkElement content, IWidget widget) = WidgetFactory.CreateWidget(WidgetRegistry.WidgetRegistrations[i].Key);
                 // The new DataContext replaces the placeholder's one-cell size with the widget's
                 // own Width and Height before positions are recalculated.
-                WidgetContainerControlViews[i].DataContext = new WidgetContainerControlViewModel(widget);
+                var viewModel = new WidgetContainerControlViewModel(widget);
+                MaxRows += viewModel.Y - ((WidgetContainerControlViewModel)WidgetContainerControlViews[i].DataContext).Y;
+                WidgetContainerControlViews[i].DataContext = viewModel;
                 WidgetContainerControlViews[i].WidgetContentControl.Content = content;
                 if (widget is IInitializableWidget iwidget)
                 {
