@@ -559,13 +559,13 @@ namespace IXVEVO.Omen.DaisyChainFanModule.ViewModels
                     DaisyChainGroupItem groupInList = AllDaisyChainFanGroupList.FirstOrDefault(x => x.GroupId == CurrentGroupItem.MenuData);
                     if (groupInList != null)
                     {
-                        groupInList.FanCurveInfo = currentFanCurve.DtCustomTable;
+                        groupInList.FanCurveInfo = CloneDtCustomTable(currentFanCurve.DtCustomTable);
                     }      
                     foreach (DaisyChainFanControlItem fanInList in AllDaisyChainFanList)
                     {
                         if (fanInList.FanGroupId == CurrentGroupItem.MenuData)
                         {
-                            fanInList.FanCurveInfo = currentFanCurve.DtCustomTable;
+                            fanInList.FanCurveInfo = CloneDtCustomTable(currentFanCurve.DtCustomTable);
                         }
                     }
                     SaveAllDaisyChainFanList();
@@ -1087,19 +1087,19 @@ namespace IXVEVO.Omen.DaisyChainFanModule.ViewModels
         {
             PerformanceMonitorHelper.RegisterPerformanceMonitoring(
                 false,
-                "IXVEVO.Omen.LCDEffectUtility.PerformanceMonitor",
+                "IXVEVO.Omen.DaisyChainFanStr.PerformanceMonitor",
                 PerformanceMonitorRegisterType.SendorGenericAPI_GetGPUTemperatureOnIndex_1,
                 (double)1000.0);
 
             PerformanceMonitorHelper.RegisterPerformanceMonitoring(
                 false,
-                "IXVEVO.Omen.LCDEffectUtility.PerformanceMonitor",
+                "IXVEVO.Omen.DaisyChainFanStr.PerformanceMonitor",
                 PerformanceMonitorRegisterType.SendorGenericAPI_GetCpuTemperature,
                 (double)1000.0);
 
             PerformanceMonitorHelper.RegisterPerformanceMonitoring(
                 false,
-                "IXVEVO.Omen.LCDEffectUtility.PerformanceMonitor",
+                "IXVEVO.Omen.DaisyChainFanStr.PerformanceMonitor",
                 PerformanceMonitorRegisterType.Sensor_AccessoryDaisyChainFanAmbientNTC,
                 (double)1000.0);
 
@@ -2200,9 +2200,10 @@ namespace IXVEVO.Omen.DaisyChainFanModule.ViewModels
             if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.Fan_DaisyChain) == false) return;
             InitialPerformanceMonitorPipe();
 
-            // Waits for a pending FanChange reload so it cannot replace the lists while they are
-            // being read here.
-            if (_fanChangeTask != null)
+            // Off the UI thread, waits for a pending FanChange reload so it cannot replace the lists
+            // while they are being read here. On the UI thread the reload runs on this same thread,
+            // so it cannot overlap.
+            if (_fanChangeTask != null && !Application.Current.Dispatcher.CheckAccess())
             {
                 _fanChangeTask.Wait();
             }
