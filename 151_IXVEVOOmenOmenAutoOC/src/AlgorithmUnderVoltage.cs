@@ -75,7 +75,10 @@ namespace IXVEVO.Omen.OmenAutoOC
                         return;
                     }
 
-                    _voltageIndex++;
+                    if (_voltageIndex < VoltageBump.Length - 1)
+                    {
+                        _voltageIndex++;
+                    }
                     WriteLogs(VoltageBump[_voltageIndex], _voltageIndex, _voltageIndex * _progressStep);
 
                     // wait for the Voltage splash thread
