@@ -367,9 +367,9 @@ namespace IXVEVO.Omen.OmenAutoOC
             cindex = matchIndex - 1;
 
             // set CPU Core ratio one step below the tuned ratio
-            this.LogInfo($"TuningTest(cpuAcores.Id), value: {cpuAcores.Value[tindex - 1]}");
-            // Applies the value at tindex - 1, which is two places below the tuned core ratio.
-            if (IntelXTUHelper.TuningTest(cpuAcores.Id, cpuAcores.Value[tindex - 1]) > 0)
+            this.LogInfo($"TuningTest(cpuAcores.Id), value: {cpuAcores.Value[tindex]}");
+            // Applies the value at tindex, which is one place below the tuned core ratio.
+            if (IntelXTUHelper.TuningTest(cpuAcores.Id, cpuAcores.Value[tindex]) > 0)
             {
                 // auto apply changes only if the profiling test pass 
                 bool isPostback = false;
