@@ -233,6 +233,17 @@ namespace IXVEVO.Omen.OmenAutoOC
 			while (true)
 			{
 				UIHelper.UpdateProgress(0, 1);
+				if (num >= cpuAcores.Value.Count)
+				{
+					string lastArgs = "-stateOfCacheBenchmark -cpuRatio " + cpuAcores.Value[cpuAcores.Value.Count - 1];
+					AutoOcSettings.WriteArgs(lastArgs);
+					this.LogInfo("args = " + lastArgs, "ProcessStateOfCpuBenchmark");
+					if (!CheckIfStopOC())
+					{
+						IntelXTUHelper.Restart();
+					}
+					break;
+				}
 				// The arguments are saved before each Tune so a reboot resumes in the cache stage
 				// at the current core ratio.
 				string args = "-stateOfCacheBenchmark -cpuRatio " + cpuAcores.Value[num];
