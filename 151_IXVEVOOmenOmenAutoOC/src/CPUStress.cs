@@ -10,7 +10,7 @@ namespace IXVEVO.Omen.OmenAutoOC
 {
     /// <summary>
     /// Runs a timed load with one worker thread pinned to each logical processor. Workers start
-    /// only after every thread has been created and pinned.
+    /// only after thread creation and pinning have finished or failed.
     /// </summary>
     public class CPUStress
     {
@@ -74,7 +74,8 @@ namespace IXVEVO.Omen.OmenAutoOC
             int[] a = {100};
 
             this.LogInfo($"thread running: {no}");
-            // Each worker blocks here until all threads have been created and pinned.
+            // Each worker blocks here until all threads have been created and pinned, or creation
+            // has failed.
             WaitEvent[(int)no].WaitOne();
             while (!exitFlg)
             {
@@ -187,6 +188,10 @@ namespace IXVEVO.Omen.OmenAutoOC
                 this.LogInfo("\nSource ---\n" + ex.Source);
                 this.LogInfo("\nStackTrace ---\n" + ex.StackTrace);
                 this.LogInfo($"\nTargetSite ---\n{ex.TargetSite}");
+                for (int i = 0; i < Logicalcore_cnt; i++)
+                {
+                    WaitEvent[i].Set();
+                }
             }
 
             setTimer(runningTIme);
