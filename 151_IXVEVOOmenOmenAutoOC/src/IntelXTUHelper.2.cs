@@ -10,7 +10,7 @@ namespace IXVEVO.Omen.OmenAutoOC
             //Get Temprature
             uint cpu_cores = IntelXtuSdkWrapper.GetPhysicalCpuCoreCount();
 
-            for (uint i = 0; i < cpu_cores; i++)
+            for (uint i = 0; i < cpu_cores && i < OmenAutoOcConsts.Cpu_temp.Length && i < _cpu_temp_avg.Length; i++)
             {
                 decimal temp = MonitorLib.GetValue(OmenAutoOcConsts.Cpu_temp[i]);
                 _cpu_temp_avg[i] += temp;
