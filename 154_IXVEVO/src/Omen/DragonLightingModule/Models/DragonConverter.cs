@@ -109,9 +109,8 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
 
             if (value != null)
             {
-                // Both branches give WhiteColor whenever the template index is not 6, so the edit
-                // and enabled flags never change the result. The result is transparent only for
-                // template 6, or when value is null.
+                // WhiteColor only when the edit and enabled flags are both set and the template
+                // index is not 6. Every other case, or a null value, is transparent.
                 if ((bool)value[KbConverterConst.EditIndex] && (bool)value[KbConverterConst.IsEnabledIndex]
                     && (int)value[KbConverterConst.TemplateIndex] != 6)
                 {
@@ -119,7 +118,7 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
                 }
                 else if ((int)value[KbConverterConst.TemplateIndex] != 6)
                 {
-                    retValue = Application.Current.Resources["WhiteColor"] as SolidColorBrush;
+                    retValue = Application.Current.Resources["Transparent"] as SolidColorBrush;
                 }
             }
             return retValue;
