@@ -169,6 +169,11 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
 
         private void ColorPickerEditColorChange(AniColorClickObject obj)
         {
+            if (_lightingModel.CurrentKBModeSetting != myKBMode)
+            {
+                return;
+            }
+
             switch (obj.Action)
             {
                 case PhaseButtonAction.Add:
