@@ -34,7 +34,7 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
             {
                 // The background loop is stopped first so it does not keep overwriting the static
                 // colors just sent to the firmware.
-                StopColorLoop();
+                await SendStopLoopAsync();
                 await _hsaClient.BiosWmiCmd_SetColor(sendByte);
             }
         }
@@ -64,6 +64,11 @@ namespace IXVEVO.Omen.DragonLightingModule.Models
         }
 
         private static async void StopColorLoop()
+        {
+            await SendStopLoopAsync();
+        }
+
+        private static async Task SendStopLoopAsync()
         {
             PerseusRevMsg msg;
             msg = new PipeUtility.PerseusRevMsg();
