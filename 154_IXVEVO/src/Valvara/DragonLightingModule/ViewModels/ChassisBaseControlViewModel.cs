@@ -248,12 +248,13 @@ namespace IXVEVO.Omen.DragonLightingModule.ViewModels
                     ((MenuItem)lightingInfoValueItem.ZoneButtonMenuItem).MenuVisibility = false;
                 }
             }
+            tempSelectedColor = obj.MenuPolygonBrush;
             foreach (ColorPickerMenuItem colorButton in ColorButtonCollection)
             {
                 // Both colors are compared without alpha, so a dimmed zone still matches its
                 // picker button. Only the first match is checked and remembered. If nothing
-                // matches, selectedColor and tempSelectedColor keep the values from the previous
-                // zone click.
+                // matches, selectedColor keeps the value from the previous zone click, and
+                // tempSelectedColor keeps the zone's own color.
                 var colorInZone = GetHEXColorStringWithoutAlpha(obj.MenuPolygonBrush);
                 var colorInPicker = GetHEXColorStringWithoutAlpha(colorButton.MenuColor);
                 if (colorInZone==colorInPicker)
