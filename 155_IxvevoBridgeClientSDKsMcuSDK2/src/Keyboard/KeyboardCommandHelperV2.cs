@@ -142,7 +142,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.Keyboard {
             command.Raw[6] = data.ShowMode;
             command.Raw[7] = data.ColorNumber;
             command.Raw[8] = data.LedSpeed;
-            // Byte 9 is left at its initial value; nothing here writes it.
+            command.Raw[9] = data.Brightness;
             command.Raw[10] = data.Direction;
             command.Raw[11] = data.RippleSize;
             // The raindrop frequency lands at byte 12, the same offset the device info reply uses
