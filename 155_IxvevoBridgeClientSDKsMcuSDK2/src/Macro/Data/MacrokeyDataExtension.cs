@@ -324,8 +324,8 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.Macro.Data
                         mouseData = KeyToUSBHelper.ToMakeMouseDataBytes(k);
                         mouseDataInt32 |= mouseData;
                         mouse[1] |= (byte)(mouseDataInt32 & 0xFF);
-                        // The second mouse byte is only ever ORed here. MouseUp rewrites byte 1
-                        // alone, so bits set in byte 2 stay in later frames.
+                        // The second mouse byte is ORed here. MouseUp rewrites bytes 1 and 2
+                        // from the held state.
                         mouse[2] |= (byte)((mouseDataInt32 >> 8) & 0xFF);
                         //assume the remain collection keys are all the Delay key type
                         for (int j = i + 1; j < keyCollection.Count; j++)
@@ -354,6 +354,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.Macro.Data
                         mouseData = KeyToUSBHelper.ToMakeMouseDataBytes(k);
                         mouseDataInt32 ^= mouseData;
                         mouse[1] = (byte)(mouseDataInt32 & 0xFF);
+                        mouse[2] = (byte)((mouseDataInt32 >> 8) & 0xFF);
                         //assume the remain collection keys are all the Delay key type
                         for (int j = i + 1; j < keyCollection.Count; j++)
                         {
