@@ -50,7 +50,8 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2
             {
                 // The mutex serializes lookup and registration, so two concurrent opens of the
                 // same pid, vid and interface cannot both register the device. It is held across
-                // the awaited detection, which can take up to the probe timeouts.
+                // the detection, which is waited for on this thread because a mutex must be
+                // released by the thread that took it, and can take up to the probe timeouts.
                 HardwareCollection.OpenDeviceMutex.WaitOne();
                 deviceInfo = HardwareCollection.Instance.GetHardware(pid, vid, interfaceString, "");
 
@@ -62,7 +63,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2
                     HardwareInfo newDevice = new HardwareInfo(device);
                     newDevice.DeviceType = DeviceType.KEYBOARD;
 
-                    if (await DetectCommandTemplate(newDevice))
+                    if (Task.Run(() => DetectCommandTemplate(newDevice)).GetAwaiter().GetResult())
                     {
                         // The callbacks are attached before the device is added to the collection,
                         // so events that arrive right after registration are already handled.
