@@ -59,7 +59,9 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2
 
                     // A device is registered only when it answers the device-info query; otherwise
                     // nothing is added and -1 is returned.
-                    if ((await DetectCommandTemplate(newDevice, enableSW)))
+                    // Detection runs to completion on this thread so the mutex is released by the
+                    // same thread that acquired it.
+                    if (Task.Run(() => DetectCommandTemplate(newDevice, enableSW)).GetAwaiter().GetResult())
                     {
                         // The handlers are attached here because newDevice.IO is assigned only
                         // inside DetectCommandTemplate on success.
