@@ -52,7 +52,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2
                     };
                     HardwareInfo newDevice = new HardwareInfo(hidIdentity);
                     newDevice.DeviceType = DeviceType.MOUSEPAD;
-                    if (await DetectCommandTemplate(newDevice))
+                    if (Task.Run(() => DetectCommandTemplate(newDevice)).GetAwaiter().GetResult())
                     {
                         // Event handlers are attached only after detection has assigned the IO
                         // object, so they bind to the transport that actually answered.
