@@ -695,6 +695,8 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV3.ViewModels
 
             MacroListControl.UpdateCategory();
             UpdatePkeyButtonCollectionData();
+            UpdateCommonButtonEnabledStatus();
+            CheckMouseCanAssign();
         }
 
         private void UpdatePkeyButtonCollectionData()
