@@ -56,7 +56,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.Converts
 
             // Climbs visual parents until a TreeViewItem or the TreeView itself; the TreeView ends
             // the walk and yields null.
-            while (!(parent is TreeViewItem || parent is TreeView))
+            while (parent != null && !(parent is TreeViewItem || parent is TreeView))
             {
                 parent = VisualTreeHelper.GetParent(parent);
             }
