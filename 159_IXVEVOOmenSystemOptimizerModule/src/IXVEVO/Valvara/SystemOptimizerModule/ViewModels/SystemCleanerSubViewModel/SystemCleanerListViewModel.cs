@@ -136,9 +136,10 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
             {
                 foreach (var item2_list in treeItemLv0.ListData_LV1)
                 {
-                    // Only Shimcache gets a click command at LV1; the other LV1 entries are groups
+                    // Only Shimcache and BAM get a click command at LV1; the other LV1 entries are groups
                     // whose state is derived from their LV2 leaves.
-                    if (item2_list.ItemId == SystemCleanup2.Shimcache.ToString())
+                    if (item2_list.ItemId == SystemCleanup2.Shimcache.ToString() ||
+                        item2_list.ItemId == SystemCleanup2.BAM.ToString())
                     {
                         item2_list.MenuCommand = ItemClickCommand;
                     }
