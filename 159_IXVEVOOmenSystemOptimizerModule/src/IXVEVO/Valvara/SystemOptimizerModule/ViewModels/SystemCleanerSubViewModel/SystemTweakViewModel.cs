@@ -300,6 +300,9 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
 							item.StrDescription = ws.Description;
 							item.ItemId = windowsServiceType.ToString();
 						}
+						else {
+							continue;
+						}
 						break;
 				}
 
