@@ -15,8 +15,8 @@ namespace IXVEVO.Omen.SystemOptimizerModule.Models.ListItem.TreeStructure
             StrIcon = origin.StrIcon;
             MenuImage = "pack://application:,,,/IXVEVO.Omen.SystemOptimizerModule;component/Assets/icon_item_done.png";
 
-            // A group without leaves takes the origin's size; the summing below then replaces it
-            // with the total of zero children.
+            // A group without leaves takes the origin's size; the summing below only applies
+            // to groups with leaves.
             if (origin.ListData_LV2.Count == 0)
             {
                 Size = origin.Size;
@@ -37,7 +37,10 @@ namespace IXVEVO.Omen.SystemOptimizerModule.Models.ListItem.TreeStructure
             {
                 lSize += item.GetChildsSize();
             }
-            Size = SizeCaculateUtility.ConvertSizePresent(lSize, 2);
+            if (origin.ListData_LV2.Count != 0)
+            {
+                Size = SizeCaculateUtility.ConvertSizePresent(lSize, 2);
+            }
             StrMemoryUsage = Size.ShowString;
      
             State = Size.ActualSize > 0 ? SummaryPageState.PARENT_CLAEN_FAIL : SummaryPageState.PARENT_CLAEN_DONE;
