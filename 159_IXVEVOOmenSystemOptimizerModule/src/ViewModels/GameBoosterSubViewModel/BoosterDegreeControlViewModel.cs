@@ -113,10 +113,9 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.GameBoosterSubViewModel
             try
             {
                 var beginValue = Progress;
-                // Progress is an int while the target is a double, so a fractional target such as
-                // 42.5 is never equal to any step and the loop keeps moving back and forth around
-                // it.
-                while (beginValue != _targetValue)
+                // Progress is an int while the target is a double, so the loop stops at the whole
+                // part of the target; a fractional target such as 42.5 ends at 42.
+                while (beginValue != (int)_targetValue)
                 {
                     var sleepTime = 100;
                     if (_targetValue > beginValue)
