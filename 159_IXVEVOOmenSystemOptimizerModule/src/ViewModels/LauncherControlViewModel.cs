@@ -111,12 +111,15 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
                 case ServiceOperator.ShowCleanBtn:
                 case ServiceOperator.GoCleanLoading:
                 case ServiceOperator.GoCleanResult:
-                // CleanCompleted has no key in _cleanerActionTable, so receiving it makes the
-                // indexer throw KeyNotFoundException.
+                // CleanCompleted has no key in _cleanerActionTable, so receiving it leaves the
+                // button and the remembered status as they are.
                 case ServiceOperator.CleanCompleted:
                     {
-                        GotoCleaner = _cleanerActionTable[obj];
-                        _cleanerStatus = obj;
+                        if (_cleanerActionTable.TryGetValue(obj, out MenuItem cleanerItem))
+                        {
+                            GotoCleaner = cleanerItem;
+                            _cleanerStatus = obj;
+                        }
                         break;
                     }
             }
