@@ -150,8 +150,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
         }
 
         /// <summary>
-        /// CLEANER_CLEAN_PROCESSING is listed here but has no entry in _cleanerActionTable, so that
-        /// value makes the indexer throw. Any other value leaves the cleaner button and
+        /// Every value listed here has an entry in _cleanerActionTable. Any other value leaves the cleaner button and
         /// CleanerStatus as they were and only updates GotoCleaner2.
         /// </summary>
         private void SyncCleanerStatus(ServiceOperator obj)
@@ -211,6 +210,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
             this._cleanerActionTable.Add(ServiceOperator.CLEANER_SCAN_DONE, clean);
             this._cleanerActionTable.Add(ServiceOperator.CLEANER_CLEAN, clean_processing);
             this._cleanerActionTable.Add(ServiceOperator.CLEANER_CLEAN_DONE, clean_done);
+            this._cleanerActionTable.Add(ServiceOperator.CLEANER_CLEAN_PROCESSING, clean_processing);
             // CleanerStatus starts as CLEANER_STATUS_ON, so the initial button is scan.
             GotoCleaner = this._cleanerActionTable[CleanerStatus];
         }
