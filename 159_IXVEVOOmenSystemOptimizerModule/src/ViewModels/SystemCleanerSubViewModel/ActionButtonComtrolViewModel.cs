@@ -327,6 +327,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
         /// </summary>
         public void Dispose()
         {
+            _stopAnimation = true;
             try
             {
                 if (_worker != null && _worker.IsBusy)
