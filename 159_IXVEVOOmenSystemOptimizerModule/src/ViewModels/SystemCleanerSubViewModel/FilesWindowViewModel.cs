@@ -180,7 +180,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
                     targetFolder = Path.Combine(resultFilesPath, firstPart);
                     // An unknown key throws KeyNotFoundException, which is logged and the window
                     // stays closed.
-                    _targetFile = targetFolder + @"\" + _cleanFilesTable[FolderData] + ".txt";
+                    _targetFile = targetFolder + @"\" + _cleanFilesTable[FolderData.Substring(lastOne + 1)] + ".txt";
                     if (!File.Exists(_targetFile))
                     {
                         OMENEventSource.Log.Error("Target file didn't exist: " + _targetFile);
