@@ -417,13 +417,15 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
         {
             // Hour and minute are always saved together with the current AM/PM choice, so changing
             // one part rewrites the whole time.
-            _model.SetAutoCleanTime(this.NumberVM_Hour.Number, this.NumberVM_Minute.Number, (AMPM)ComboBox_AM_PM.MenuSelectedIndex);
+            if (!this.ScheduleDialog)
+                _model.SetAutoCleanTime(this.NumberVM_Hour.Number, this.NumberVM_Minute.Number, (AMPM)ComboBox_AM_PM.MenuSelectedIndex);
             UpdateNextCleanTime();
         }
 
         private void MinuteValueChange(int value)
         {
-            _model.SetAutoCleanTime(this.NumberVM_Hour.Number, this.NumberVM_Minute.Number, (AMPM)ComboBox_AM_PM.MenuSelectedIndex);
+            if (!this.ScheduleDialog)
+                _model.SetAutoCleanTime(this.NumberVM_Hour.Number, this.NumberVM_Minute.Number, (AMPM)ComboBox_AM_PM.MenuSelectedIndex);
             UpdateNextCleanTime();
         }
 
@@ -434,7 +436,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
             // While _isInitialize is still true, the selected index may come from loading rather
             // than from the user. Writing it then could overwrite the stored time with a value
             // that is only half set up.
-            if (!this._isInitialize)
+            if (!this._isInitialize && !this.ScheduleDialog)
             {
                 _model.SetAutoCleanTime(this.NumberVM_Hour.Number, this.NumberVM_Minute.Number, ampm);
             }
@@ -466,13 +468,15 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
                     this.SendGATrackEvent("CleanerSchedulerFrequency", "Monthly");
                     break;
             }
-            _model.SetWeeklyMonthlyConfig(triggerConfigure);
+            if (!this.ScheduleDialog)
+                _model.SetWeeklyMonthlyConfig(triggerConfigure);
             UpdateNextCleanTime();
         }
 
         private void RecurWeeksChange(int recurValue)
         {
-            _model.SetWeeklyRecurValue(recurValue);
+            if (!this.ScheduleDialog)
+                _model.SetWeeklyRecurValue(recurValue);
             UpdateNextCleanTime();
         }
 
@@ -481,7 +485,8 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
             // menudata is the WeekDayEnum name given to each day checkbox in the constructor, so
             // this parse matches what was passed there.
             WeekDayEnum weekDayValue = (WeekDayEnum)Enum.Parse(typeof(WeekDayEnum), menudata);
-            _model.SetWeeklyDayOnOff(weekDayValue, status);
+            if (!this.ScheduleDialog)
+                _model.SetWeeklyDayOnOff(weekDayValue, status);
 
             UpdateNextCleanTime();
         }
@@ -490,14 +495,16 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels.SystemCleanerSubViewModel
         {
             // The month and the day are always stored as a pair, using the other picker's current
             // value.
-            _model.SetMonthlyValue(month, this.NumberVM_DayOfMonth.Number);
+            if (!this.ScheduleDialog)
+                _model.SetMonthlyValue(month, this.NumberVM_DayOfMonth.Number);
 
             UpdateNextCleanTime();
         }
 
         private void DayOfMonthChange(int dayOfMalue)
         {
-            _model.SetMonthlyValue(this.NumberVM_Month.Number, dayOfMalue);
+            if (!this.ScheduleDialog)
+                _model.SetMonthlyValue(this.NumberVM_Month.Number, dayOfMalue);
             UpdateNextCleanTime();
         }
 
