@@ -59,6 +59,7 @@ namespace IXVEVO.Omen.FanControlModule.ViewModels
             if (e.Category == UserPreferenceCategory.Accessibility)
             {
                 FanModeCollection = GetFanModeCollection();
+                RefreshFanModeButton(_model.GetFanMode());
             }
         }
 
@@ -175,18 +176,30 @@ namespace IXVEVO.Omen.FanControlModule.ViewModels
             SystemInfoDataContext.StopMonitor();
         }
 
+        private bool _isMonitorPausedByMinimize;
+
         /// <summary>
-        /// Monitoring pauses while minimized and resumes on restore; Maximized leaves it unchanged.
+        /// Monitoring pauses while minimized and resumes on restore; Maximized resumes it only
+        /// after a minimize.
         /// </summary>
         public void WindowStateChange(WindowState state)
         {
             switch (state)
             {
                 case WindowState.Normal:
+                    _isMonitorPausedByMinimize = false;
                     SystemInfoDataContext.StartMonitor();
                     break;
                 case WindowState.Minimized:
+                    _isMonitorPausedByMinimize = true;
                     SystemInfoDataContext.StopMonitor();
+                    break;
+                case WindowState.Maximized:
+                    if (_isMonitorPausedByMinimize)
+                    {
+                        _isMonitorPausedByMinimize = false;
+                        SystemInfoDataContext.StartMonitor();
+                    }
                     break;
                 default:
                     break;
