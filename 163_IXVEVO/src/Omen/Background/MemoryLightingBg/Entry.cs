@@ -186,11 +186,19 @@ namespace IXVEVO.Omen.Background.MemoryLightingBg
                     this.LogInfo("MemoryLightingBg (Monitor): State=" + _monitorState.ToString(), "PowerEvent");
 
                     // A newer display state replaces any write still running, so the last state
-                    // wins and on/off writes never overlap.
+                    // wins. Where the runtime cannot abort a thread, the old write runs to its end
+                    // and the state is freed so the new one is not skipped.
                     if (_displayOnOffChangeLightingThread != null)
                     {
-                        _displayOnOffChangeLightingThread.Abort();
+                        try
+                        {
+                            _displayOnOffChangeLightingThread.Abort();
+                        }
+                        catch (PlatformNotSupportedException)
+                        {
+                        }
                         _displayOnOffChangeLightingThread = null;
+                        _setLightingState = SetLightingState.None;
                         this.LogInfo("MemoryLightingBg (Monitor): State=" + _monitorState.ToString() + " Thread not null, so abort thread", "PowerEvent");
                     }
 
@@ -239,6 +247,7 @@ namespace IXVEVO.Omen.Background.MemoryLightingBg
                         }
                         catch (Exception ex)
                         {
+                            _setLightingState = SetLightingState.None;
                             this.LogError("MemoryLightingBg (Monitor): State=" + _monitorState.ToString() + ", PowerEvent Error: " + ex.Message, "PowerEvent");
                         }
 
@@ -342,6 +351,11 @@ namespace IXVEVO.Omen.Background.MemoryLightingBg
             catch (Exception ex) 
             {
                 this.lastMonitorChangeTime = DateTime.Now;
+                if (_isKeyboardMouseTimerResetLighting)
+                {
+                    _isKeyboardMouseTimerResetLighting = false;
+                    _setLightingState = SetLightingState.None;
+                }
                 this.LogError("MemoryLightingBg OnPowerOptionEvent Error: " + ex.Message, "OnPowerOptionEvent");
             }
         }
