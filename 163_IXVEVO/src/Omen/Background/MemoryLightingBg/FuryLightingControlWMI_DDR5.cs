@@ -820,7 +820,7 @@ namespace IXVEVO.Omen.Background.MemoryLightingBg
         }
 
         /// <summary>
-        /// Writes full brightness, 100, rather than the saved level. It skips everything when the
+        /// Writes the saved brightness level. It skips everything when the
         /// saved brightness is 0, so it never turns on lighting the user has dimmed to zero.
         /// </summary>
         private void SetLightingOnAsync()
@@ -838,7 +838,7 @@ namespace IXVEVO.Omen.Background.MemoryLightingBg
                     }
                     StartCMD();
                     this.LogInfo($"MemoryLightingBg SetLightingOnAsync Set commnad {DateTime.Now}");
-                    SendAllDIMMCommand(0x20, 100, 5);
+                    SendAllDIMMCommand(0x20, ledBrightnessByte, 5);
                     this.LogInfo($"MemoryLightingBg SetLightingOnAsync Set Done commnad {DateTime.Now}");
                     DoneCMD();
                     this.LogInfo($"MemoryLightingBg SetLightingOnAsync All done commnad {DateTime.Now}");
