@@ -554,8 +554,7 @@ namespace IXVEVO.Omen.VirtualAudio.VadRedirectHelper
 
             return Task.Run(() =>
             {
-                // This serialises start and stop. Restart uses a different mutex, so it can
-                // overlap a start or stop.
+                // This serialises start, stop and restart.
                 _microphoneProcessingMutex.WaitOne();
                 try
                 {
@@ -595,9 +594,9 @@ namespace IXVEVO.Omen.VirtualAudio.VadRedirectHelper
             GetMicrophoneEffectSetting(ref effect, ref intensity);
             return Task.Run(() =>
             {
-                // This mutex only serialises restarts against each other, and the catch keeps a
+                // This mutex serialises restarts with start and stop, and the catch keeps a
                 // failed restart from faulting the task.
-                _microphoneRestartMutex.WaitOne();
+                _microphoneProcessingMutex.WaitOne();
                 try
                 {
                     OMENEventSource.Log.Info($"{LogPrefix}: RestartMicrophoneProcessing()");
@@ -616,7 +615,7 @@ namespace IXVEVO.Omen.VirtualAudio.VadRedirectHelper
                 }
                 finally
                 {
-                    _microphoneRestartMutex.ReleaseMutex();
+                    _microphoneProcessingMutex.ReleaseMutex();
                 }
             });
         }
@@ -1075,10 +1074,9 @@ namespace IXVEVO.Omen.VirtualAudio.VadRedirectHelper
                     case DeviceState.Disabled:
                     case DeviceState.NotPresent:
 
-                        // Removal of a device that is not the stored choice only demotes the
-                        // stored speaker to DEFAULT_SPEAKER. This happens when the last default is
-                        // not this device.
-                        if (!storedDeviceFound)
+                        // Removal of the stored choice demotes the stored speaker to
+                        // DEFAULT_SPEAKER. This happens when the last default is not this device.
+                        if (storedDeviceFound)
                         {
                             OMENEventSource.Log.Info($"{LogPrefix}: OnSpeakerStateChanged() _lastDefaultRenderDevice = " + _lastDefaultRenderDevice);
                             // If the removed device was the last default, nothing changes here and
@@ -1164,7 +1162,7 @@ namespace IXVEVO.Omen.VirtualAudio.VadRedirectHelper
                         OMENEventSource.Log.Info($"{LogPrefix}: OnMicrophoneStateChanged() DeviceState.Unplugged");
                         // This skips when the last default contains the stored name. In that case
                         // the default-change handler does the fallback instead.
-                        if (!storedDeviceFound && _lastDefaultCaptureDevice != null && !_lastDefaultCaptureDevice.Contains(storedDevice))
+                        if (storedDeviceFound && _lastDefaultCaptureDevice != null && !_lastDefaultCaptureDevice.Contains(storedDevice))
                         {
                             devCacheList.Add(AudioStorageDataHelper.Instance.Microphone);
                             AudioStorageDataHelper.Instance.Microphone = AudioDevices.DEFAULT_MICROPHONE;
@@ -1282,10 +1280,10 @@ namespace IXVEVO.Omen.VirtualAudio.VadRedirectHelper
                     List<KeyValuePair<string, string>>? renderDevices = EnumAudioEndpoints()?.ToList()
                       ?.FindAll(x => x.Value.Contains(AUDIO_RENDER_DEVICE_IDENTIFY));
 
-                    // lastDefaultDeviceUnplugged comes from the result of FindAll tested with "is
-                    // null", so the unplug branch runs only when that test holds; otherwise the
+                    // lastDefaultDeviceUnplugged is true when no render device matches the last
+                    // default, so the unplug branch runs only then; otherwise the
                     // comeback and default-change branches decide the outcome.
-                    bool lastDefaultDeviceUnplugged = renderDevices.FindAll(x => x.Key.Contains(_lastDefaultRenderDevice)) is null;
+                    bool lastDefaultDeviceUnplugged = renderDevices.FindAll(x => x.Key.Contains(_lastDefaultRenderDevice)).Count == 0;
                     int cacheDevIndex = speakerCacheList.FindIndex(x => x.Contains(defaultDevice));
                     bool comebackDevice = cacheDevIndex >= 0;
                     OMENEventSource.Log.Info($"{LogPrefix}: OnDefaultSpeakerChanged() defaultDevice=" + defaultDevice + ", _lastDefaultRenderDevice=" + _lastDefaultRenderDevice);
@@ -1443,7 +1441,7 @@ namespace IXVEVO.Omen.VirtualAudio.VadRedirectHelper
 
                     // The unplug flag is worked out the same way as for speakers, so the comeback
                     // and HandleOnDefaultMicrophoneChanged branches carry the usual flow.
-                    bool lastDefaultDeviceUnplugged = captureDevices.FindAll(x => x.Key.Contains(_lastDefaultCaptureDevice)) is null;
+                    bool lastDefaultDeviceUnplugged = captureDevices.FindAll(x => x.Key.Contains(_lastDefaultCaptureDevice)).Count == 0;
                     List<string>? micCacheList = GetMicrophoneCacheList();
                     int cacheDevIndex = micCacheList.FindIndex(x => x.Contains(defaultDevice));
                     bool comebackDevice = cacheDevIndex >= 0;
