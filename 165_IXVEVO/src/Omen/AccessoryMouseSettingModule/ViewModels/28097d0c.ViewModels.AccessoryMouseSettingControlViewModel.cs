@@ -50,8 +50,8 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModule.ViewModels
         /// </summary>
         private const int blockTimeMs = 2000;
         /// <summary>
-        /// Shared across instances and replaced in every constructor, so the newest instance's
-        /// stopwatch is the one all timers use.
+        /// Shared across instances; a constructor replaces it only while it is not running, so a
+        /// lockout already counting keeps its clock.
         /// </summary>
         private static Stopwatch stopwatch = new Stopwatch();
         private static object lockobj = new object();
@@ -69,7 +69,8 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModule.ViewModels
             blockTimer = new BackgroundWorker();
             blockTimer.WorkerSupportsCancellation = true;
             blockTimer.DoWork += DPISettingTime;
-            stopwatch = new Stopwatch();
+            if (!stopwatch.IsRunning)
+                stopwatch = new Stopwatch();
             MouseAttachedHandler += SetMouseDatas;
             DetectAttached();
             OmenHwndSourceHook.Instance.RegisterKeyDownEvent(ButtonDownEventHandler);
@@ -109,7 +110,7 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModule.ViewModels
         {
             do
             {
-            } while (stopwatch.ElapsedMilliseconds < blockTimeMs);
+            } while (stopwatch.ElapsedMilliseconds < blockTimeMs && !blockTimer.CancellationPending);
 
             RestoreDefaultsMenuItem.MenuEnabled = true;
             stopwatch.Reset();
@@ -547,7 +548,10 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModule.ViewModels
             if (stopwatch.IsRunning)
                 stopwatch.Stop();
             if (blockTimer.IsBusy)
+            {
+                blockTimer.CancelAsync();
                 blockTimer.Dispose();
+            }
         }
 
         public void OnNavigatedTo(NavigationContext navigationContext)
