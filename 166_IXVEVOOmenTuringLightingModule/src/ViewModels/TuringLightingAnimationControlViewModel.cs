@@ -108,6 +108,7 @@ namespace IXVEVO.Omen.TuringLightingModule.ViewModels
                 ThemeButtonsVisible = false;
                 // Choosing Custom shows stage 1 and loads its colour into the picker; CustomColor
                 // must therefore hold at least one entry.
+                _selectedStageIndex = 0;
                 UpdateStageEditedColor(0);
                 UpdateColorPickerValue(_animationData.Animations[(int)_currentEffect].CustomColor[0].ToString());
                 _animationData.Animations[(int)_currentEffect].Theme = AnimationTheme.Custom;
