@@ -8,6 +8,7 @@ using IXVEVO.Omen.TuringLightingModule.Properties;
 using Prism.Commands;
 using Prism.Mvvm;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 
@@ -152,7 +153,7 @@ namespace IXVEVO.Omen.TuringLightingModule.ViewModels
 
             // The picker view is registered only once. Registering it again on each visit would
             // add duplicate views to the region.
-            if (_regionManager.Regions["TuringBasicAdvColorPickerRegion"].GetView("BasicAdvColorPickerControl") == null)
+            if (!_regionManager.Regions["TuringBasicAdvColorPickerRegion"].Views.OfType<BasicAdvColorPickerControl>().Any())
             {
                 _regionManager.RegisterViewWithRegion("TuringBasicAdvColorPickerRegion", typeof(BasicAdvColorPickerControl));
             }
@@ -267,7 +268,8 @@ namespace IXVEVO.Omen.TuringLightingModule.ViewModels
             }
 
             //Apply
-            CommonButtonCollection[(int)KeyboardLightingConsts.CommonButtonActions.Apply].MenuEnabled = _model.SubModel[SubModelEnum.LedPreview].StaticColorBrush != _model.SubModel[SubModelEnum.UserStore].StaticColorBrush;
+            CommonButtonCollection[(int)KeyboardLightingConsts.CommonButtonActions.Apply].MenuEnabled = _model.SubModel[SubModelEnum.LedPreview].StaticColorBrush != _model.SubModel[SubModelEnum.UserStore].StaticColorBrush ||
+                _model.SubModel[SubModelEnum.LedPreview].LightingMode != _model.SubModel[SubModelEnum.UserStore].LightingMode;
         }
 
         /// <summary>
