@@ -365,7 +365,7 @@ namespace IXVEVO.Omen.AccessoryMouseMacroModuleV2.ViewModels
 
             // When presets are added or updated in the working list, the snapshot is refreshed so
             // the preset changes do not count as pending edits.
-            if (await AccessoryMacroHelper.AddOrUpdatePresetAsync(_macroListAll, _storageModel, default(AccessoryType)))
+            if (await AccessoryMacroHelper.AddOrUpdatePresetAsync(_macroListAll, _storageModel, AccessoryType.Mouse_McCree))
             {
                 CloneMacroListToOriginal();
             }
