@@ -86,7 +86,10 @@ namespace IXVEVO.Omen.Background.JawaBg
                 // Moved to the thread pool because the sync blocks for several command delays per
                 // unit.
                 Task.Run(() => { 
-                    OSDSyncFlowForStartAndPlugIn();
+                    lock (_profileLocker)
+                    {
+                        OSDSyncFlowForStartAndPlugIn();
+                    }
                 });
             }
         }
