@@ -333,8 +333,8 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.ViewModels
                 // command. This flag makes EffectChange return before submitting, so loading data
                 // is not reported back as a user change.
                 _effectComboInit = true;
-                // This runs before ZoneIndex is assigned below, so the lookup uses the ZoneIndex
-                // already held at this point.
+                // ZoneIndex is assigned first, so the lookup uses the zone being loaded.
+                ZoneIndex = zoneIndex;
                 ResumeVisibilityBasicValue();
                 SetCurrentEffect(_currentEffectIndex);
                 (EffectComboBox as ComboBoxMenuItem).MenuSelectedIndex = _currentEffectIndex;
