@@ -416,8 +416,8 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.ViewModels
             }
 
             // In Animation mode the swatch is the first colour of the active effect, from either
-            // the theme table or the custom colour array. Any other scheme falls through to the
-            // generic path below, which calls ToString on the animation data.
+            // the theme table or the custom colour array. Any other scheme has no swatch colour
+            // and gives null.
             if (mode == MouseMode.Animation)
             {
                 var animationmode = CurrentDataCollection[zone].LightingPartDataSets[mode].Data as MouseAnimationModeData;
@@ -431,6 +431,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.ViewModels
                 {
                     return (System.Windows.Media.SolidColorBrush)Core.UI.Common.Converter.KBAdvColorConverter.conv.ConvertFromString(Animation.ColorArray[0]);
                 }
+                return null;
             }
             return (System.Windows.Media.SolidColorBrush)Core.UI.Common.Converter.KBAdvColorConverter.conv.ConvertFromString(CurrentDataCollection[zone].LightingPartDataSets[mode].Data.ToString());
         }
