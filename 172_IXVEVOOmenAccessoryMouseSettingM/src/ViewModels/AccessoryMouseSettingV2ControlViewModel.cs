@@ -319,12 +319,15 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModuleV2.ViewModels
             // copies. After that the hardware and user copies are equal, so Apply and Discard end
             // up disabled.
             _accessoryMouseSettingControlModel.ReloadMouseSetting();
-            _accessoryMouseSettingControlModel.CurrentDeviceInfo.SettingCopyTo(_hardwareDeviceInfo);
-            _accessoryMouseSettingControlModel.CurrentDpiInfo.SettingCopyTo(_hardwareDpiInfo);
-            _accessoryMouseSettingControlModel.CurrentDeviceInfo.SettingCopyTo(_userDeviceInfo);
-            _accessoryMouseSettingControlModel.CurrentDpiInfo.SettingCopyTo(_userDpiLevelDetail);
+            if (_accessoryMouseSettingControlModel.CurrentDeviceInfo != null)
+            {
+                _accessoryMouseSettingControlModel.CurrentDeviceInfo.SettingCopyTo(_hardwareDeviceInfo);
+                _accessoryMouseSettingControlModel.CurrentDpiInfo.SettingCopyTo(_hardwareDpiInfo);
+                _accessoryMouseSettingControlModel.CurrentDeviceInfo.SettingCopyTo(_userDeviceInfo);
+                _accessoryMouseSettingControlModel.CurrentDpiInfo.SettingCopyTo(_userDpiLevelDetail);
 
-            BindingModelValues();
+                BindingModelValues();
+            }
 
             UpdateCommonButtonsEnableStatus();
             // The pipe message tells the background lighting process to reload DPI after the
@@ -500,24 +503,27 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModuleV2.ViewModels
         /// </summary>
         private void WirelessStatusChange(object sender, object msg)
         {
-            var wirelessInfo = msg as WirelessInfo;
-            var isWirelessConnected = wirelessInfo != null && wirelessInfo.IsConnected;
-            WarningViewVisibility = !isWirelessConnected;
-            if (isWirelessConnected)
+            Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
-                _accessoryMouseSettingControlModel.ReloadMouseSetting();
-                if (_accessoryMouseSettingControlModel.CurrentDeviceInfo == null)
+                var wirelessInfo = msg as WirelessInfo;
+                var isWirelessConnected = wirelessInfo != null && wirelessInfo.IsConnected;
+                WarningViewVisibility = !isWirelessConnected;
+                if (isWirelessConnected)
                 {
-                    return;
-                }
+                    _accessoryMouseSettingControlModel.ReloadMouseSetting();
+                    if (_accessoryMouseSettingControlModel.CurrentDeviceInfo == null)
+                    {
+                        return;
+                    }
 
-                _accessoryMouseSettingControlModel.CurrentDeviceInfo.SettingCopyTo(_hardwareDeviceInfo);
-                _accessoryMouseSettingControlModel.CurrentDpiInfo.SettingCopyTo(_hardwareDpiInfo);
-                _accessoryMouseSettingControlModel.CurrentDeviceInfo.SettingCopyTo(_userDeviceInfo);
-                _accessoryMouseSettingControlModel.CurrentDpiInfo.SettingCopyTo(_userDpiLevelDetail);
-                BindingModelValues();
-                UpdateCommonButtonsEnableStatus();
-            }
+                    _accessoryMouseSettingControlModel.CurrentDeviceInfo.SettingCopyTo(_hardwareDeviceInfo);
+                    _accessoryMouseSettingControlModel.CurrentDpiInfo.SettingCopyTo(_hardwareDpiInfo);
+                    _accessoryMouseSettingControlModel.CurrentDeviceInfo.SettingCopyTo(_userDeviceInfo);
+                    _accessoryMouseSettingControlModel.CurrentDpiInfo.SettingCopyTo(_userDpiLevelDetail);
+                    BindingModelValues();
+                    UpdateCommonButtonsEnableStatus();
+                }
+            }));
         }
 
         /// <summary>
@@ -732,8 +738,8 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModuleV2.ViewModels
         }
 
         /// <summary>
-        /// Only device changes whose PID maps to this mouse type are handled. Unlike the other
-        /// reload paths, this one does not check CurrentDeviceInfo for null after reloading.
+        /// Only device changes whose PID maps to this mouse type are handled. If reloading leaves
+        /// no device info, the existing values are kept.
         /// </summary>
         private async void DeviceChangeEventHandler(DeviceChangeEventObject obj)
         {
@@ -751,6 +757,10 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModuleV2.ViewModels
             {
                 _accessoryMouseSettingControlModel.TargetInfo = _infoHelper.CurrentHWID;
                 _accessoryMouseSettingControlModel.ReloadMouseSetting();
+                if (_accessoryMouseSettingControlModel.CurrentDeviceInfo == null)
+                {
+                    return;
+                }
 
                 _accessoryMouseSettingControlModel.CurrentDeviceInfo.SettingCopyTo(_userDeviceInfo);
                 _accessoryMouseSettingControlModel.CurrentDpiInfo.SettingCopyTo(_userDpiLevelDetail);
