@@ -94,7 +94,14 @@ namespace IXVEVO.Omen.Features.Services.GameStore.Common.FileIpc
                             var msg = await ProcessMessage(fullPath) as IPCMessage;
                             if (msg != null)
                             {
-                                _callbackAction(msg);
+                                try
+                                {
+                                    _callbackAction(msg);
+                                }
+                                catch (Exception ex)
+                                {
+                                    LoggingExtensions.LogError(this, $"Callback failed with {ex.Message}");
+                                }
                             }
                         }
                         await Task.Delay(100);
