@@ -119,7 +119,14 @@ namespace IXVEVO.Omen.Features.Services.GameStore.Common.FileIpc
                 {
                     if (_workQueue.TryDequeue(out string fullPath))
                     {
-                        ProcessMessage(fullPath);
+                        try
+                        {
+                            ProcessMessage(fullPath);
+                        }
+                        catch (Exception e)
+                        {
+                            LoggingExtensions.LogError(this, $"ProcessMessage failed with {e.Message}.");
+                        }
                     }
                     await Task.Delay(100);
                 }
