@@ -85,10 +85,10 @@ public class TencentSdkNotifyBG
 
             if (bSdkAgentLaunch)
             {
-                // There is no timeout: if the helper starts but never sends
-                // TencentSdkLaunchResponse, this loop polls every 100 ms forever and Init never
-                // completes.
-                while (!_isTencentSdkReady)
+                // There is no timeout: while the helper process keeps running without sending
+                // TencentSdkLaunchResponse, this loop polls every 100 ms. It stops once that
+                // process has exited.
+                while (!_isTencentSdkReady && ProcessHelper.IsProcessRunning("OmenTencentSdkAgent"))
                 {
                     await Task.Delay(100);
                 }
