@@ -159,17 +159,25 @@ namespace IXVEVO.Omen.Background.TyphonLightingBg
                         {
                             SystemVitalsInfoUtility.Instance.AddPerformanceMonitorCallback(PERFMONITORID, ReceiveMsg_PerformanceMonitor);
 
-                            brightness = (int)myRootReg.GetValue(keyBrightnessSysMon);
                             List<SystemVitalsCommandPackage> commandPackages = new List<SystemVitalsCommandPackage>();
-                            // Four slots are read, SysMon0..3 with SysMonPre0..3. Each Monitor
-                            // byte is compared against a SystemVitals value to pick its data
-                            // source.
-                            for (int i = 0; i < 4; i++)
+                            try
                             {
-                                SystemVitalsCommandPackage package = new SystemVitalsCommandPackage();
-                                package.Monitor = (byte)(int)myRootReg.GetValue(keySysMon + i.ToString());
-                                package.Preset = (byte)(int)myRootReg.GetValue(keySysMonPreset + i.ToString());
-                                commandPackages.Add(package);
+                                brightness = (int)myRootReg.GetValue(keyBrightnessSysMon);
+                                // Four slots are read, SysMon0..3 with SysMonPre0..3. Each Monitor
+                                // byte is compared against a SystemVitals value to pick its data
+                                // source.
+                                for (int i = 0; i < 4; i++)
+                                {
+                                    SystemVitalsCommandPackage package = new SystemVitalsCommandPackage();
+                                    package.Monitor = (byte)(int)myRootReg.GetValue(keySysMon + i.ToString());
+                                    package.Preset = (byte)(int)myRootReg.GetValue(keySysMonPreset + i.ToString());
+                                    commandPackages.Add(package);
+                                }
+                            }
+                            catch (Exception ex)
+                            {
+                                LogError(ex.Message);
+                                return;
                             }
 
                             systemVitalsManualResetEvent.Reset();
@@ -242,14 +250,24 @@ namespace IXVEVO.Omen.Background.TyphonLightingBg
                     case AudioPulseMode:
                         audioPulseThread = new Thread(async () =>
                         {
-                            brightness = (int)myRootReg.GetValue(keyBrightnessAudio);
+                            Color trebleBrush;
+                            Color bassBrush;
+                            try
+                            {
+                                brightness = (int)myRootReg.GetValue(keyBrightnessAudio);
 
-                            int _colorHex = (int)myRootReg.GetValue(keyAudioA);
-                            // The DWORD is written as hex and padded to six digits. For example,
-                            // 0xFF is read as "#0000FF", which is blue.
-                            Color trebleBrush = (Color)ColorConverter.ConvertFromString("#" + _colorHex.ToString("X").PadLeft(6, '0'));
-                            _colorHex = (int)myRootReg.GetValue(keyAudioB);
-                            Color bassBrush = (Color)ColorConverter.ConvertFromString("#" + _colorHex.ToString("X").PadLeft(6, '0'));
+                                int _colorHex = (int)myRootReg.GetValue(keyAudioA);
+                                // The DWORD is written as hex and padded to six digits. For example,
+                                // 0xFF is read as "#0000FF", which is blue.
+                                trebleBrush = (Color)ColorConverter.ConvertFromString("#" + _colorHex.ToString("X").PadLeft(6, '0'));
+                                _colorHex = (int)myRootReg.GetValue(keyAudioB);
+                                bassBrush = (Color)ColorConverter.ConvertFromString("#" + _colorHex.ToString("X").PadLeft(6, '0'));
+                            }
+                            catch (Exception ex)
+                            {
+                                LogError(ex.Message);
+                                return;
+                            }
 
                             audioPulseManualResetEvent.Reset();
                             audioMonitor.SetAudioMonitor(true, this.GetFullFilePath());
