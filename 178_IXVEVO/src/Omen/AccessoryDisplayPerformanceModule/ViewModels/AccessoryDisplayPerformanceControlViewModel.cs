@@ -247,7 +247,7 @@ namespace IXVEVO.Omen.AccessoryDisplayPerformanceModule.ViewModels
             // current controls instead of loading that monitor's settings.
             if (_isAppliedToAll)
                 return;
-            _lastSettingData = await _model.GetCurrentData();
+            _lastSettingData = _model.GetCurrentData();
             UpdateUI(_lastSettingData);
         }
 
@@ -260,7 +260,7 @@ namespace IXVEVO.Omen.AccessoryDisplayPerformanceModule.ViewModels
             // settings are reloaded only for the active view.
             if (!IsActive)
                 return;           
-            _lastSettingData = await _model.GetCurrentData();
+            _lastSettingData = _model.GetCurrentData();
             UpdateUI(_lastSettingData);
         }
 
