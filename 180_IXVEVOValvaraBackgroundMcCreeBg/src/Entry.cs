@@ -231,6 +231,8 @@ namespace IXVEVO.Omen.Background.McCreeBg
             LockCount.IncreaceCounter();
             lock (_mcCreelock)
             {
+                try
+                {
                 // Wait() blocks the caller, holding the lock, until every step ends. Lighting is
                 // skipped as successful when Light Studio owns the lighting.
                 Task.Run(async () =>
@@ -254,9 +256,13 @@ namespace IXVEVO.Omen.Background.McCreeBg
                         return;
                     success &= await McCreeMacroController.ResetMouseMacro();
                 }).Wait();
+                }
+                finally
+                {
                 // The counter is lowered only after the task completes inside the lock, so the
                 // next waiting caller sees its own increment alone.
                 LockCount.DecreaceCounter();
+                }
             }
             return success;
         }
