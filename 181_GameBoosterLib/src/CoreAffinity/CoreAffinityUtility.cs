@@ -197,6 +197,7 @@ namespace GameBoosterLib.CoreAffinity
                     if (physicalCoreCount < minCoreLimitation)
                     {
                         _downActiveCoreMask = _boostActiveCoreMask | (long)TheCpuDict.ElementAt(1).Key.LogicalProcessorInformation.ProcessorMask;
+                        _boostActiveCoreMask = cpuUsage > 40 ? _defaultActiveCoreMask ^ _downActiveCoreMask : _defaultActiveCoreMask;
                     }
                     else
                     {
