@@ -76,11 +76,18 @@ namespace GameBoosterLib.SystemOptimizer
             if (checkSupportAction != null)
             {
                 // The feature counts as unsupported until the check returns. If the check throws,
-                // nothing is added to either table.
+                // the error is logged and the feature is added to the disabled table.
                 isSupport = false;
                 // Blocks on the async support check. This runs on the first call to
                 // GetSystemFeatures or Boost, so a slow check delays that caller.
-                isSupport = checkSupportAction().Result;
+                try
+                {
+                    isSupport = checkSupportAction().Result;
+                }
+                catch (Exception e)
+                {
+                    OMENEventSource.Log.Error("System  CheckSupport  API Item " + name + " Exception : " + e.Message);
+                }
             }
 
             BoostItem item = new BoostItem { Name = name, IsSupport = isSupport, Boost = boost, Resume = resume, Check = checkSupportAction };
@@ -405,15 +412,22 @@ namespace GameBoosterLib.SystemOptimizer
                 sb.AppendLine($"TOTAL IN CACHE {_systemFeatureBoostCache.Count}");
                 // Items are resumed in the order they were boosted. Memory and Clipboard have a
                 // null Resume, so for them only a timing line is written. The cache is cleared
-                // only if the whole loop finishes. If it throws, every entry is kept and would be
-                // resumed again on the next call.
+                // only if the whole loop finishes. An item whose Resume throws is logged and the
+                // loop goes on with the next item.
                 foreach (string featureName in _systemFeatureBoostCache)
                 {
                     Stopwatch timer = new Stopwatch();
                     timer.Start();
                     if (_featureEnable.ContainsKey(featureName))
                     {
-                        _featureEnable[featureName].Resume?.Invoke();
+                        try
+                        {
+                            _featureEnable[featureName].Resume?.Invoke();
+                        }
+                        catch (Exception e)
+                        {
+                            OMENEventSource.Log.Error("System  Resume  API Item " + featureName + " Exception : " + e.Message);
+                        }
                     }
 
                     timer.Stop();
