@@ -40,7 +40,7 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor
 			{
 				return false;
 			}
-			return ParseData(dataInfo.Data);
+			return dataInfo.Data != null && ParseData(dataInfo.Data);
 		}
 		
 		public override int GetHashCode()
@@ -68,8 +68,8 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor
 					break;
 			}
 			// Any unlisted type falls to the ColorDataInfo cast, which gives null for a non-colour
-			// object, and calling Equals on that throws.
-			return temp.Equals(Data);
+			// object, and such a value is treated as not equal.
+			return temp != null && temp.Equals(Data);
 		}
 		
 		/// <summary>
