@@ -148,12 +148,15 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor
 
 			if (dataInfo.CrosshairOverlayStatus == OnOffSwitch.ON)
 			{
-				// Every key in this table is looked up in the other table, so a key missing there
-				// throws KeyNotFoundException; keys present only in the other table are never
-				// checked.
+				// Both tables must hold the same keys with the same values.
+				if (this.CrosshairStyleTable.Count != dataInfo.CrosshairStyleTable.Count)
+				{
+					return false;
+				}
 				foreach (var item in this.CrosshairStyleTable)
 				{
-					if (item.Value != dataInfo.CrosshairStyleTable[item.Key])
+					bool otherValue;
+					if (!dataInfo.CrosshairStyleTable.TryGetValue(item.Key, out otherValue) || item.Value != otherValue)
 					{
 						return false;
 					}
