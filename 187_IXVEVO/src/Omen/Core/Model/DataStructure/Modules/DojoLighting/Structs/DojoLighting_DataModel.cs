@@ -86,6 +86,8 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.Modules.DojoLighting.Structs
                 AudioPulse = this.AudioPulse,
                 Color = this.Color,
                 Direction = this.Direction,
+                Broadcaster = this.Broadcaster,
+                IsColorPickerData = this.IsColorPickerData,
                 CustomColors = new List<Color>()
             };
 
