@@ -74,7 +74,7 @@ namespace IXVEVO.Omen.Background.PerformanceControl {
                         if (gpuTemperature <= GpuTemperatureThreshold) {
                             pl1 = PL1Preset1;
                         } else if (IsPerformanceMode) {
-                            pl1 = PL1Preset2PerformanceMaxQ;
+                            pl1 = IsGraphicsCardMaxQ ? PL1Preset2PerformanceMaxQ : PL1Preset2PerformanceMaxP;
                         } else {
                             pl1 = PL1Preset2Default;
                         }
