@@ -143,9 +143,9 @@ namespace IXVEVO.Omen.Background.SystemOptimizerBg
                 OMENEventSource.Log.Error("SystemOptimizerBg Entry, ex: " + e.Message);
             }
             
-            // This reads the repository even when construction above failed and only logged the
+            // The count is empty in this line when construction above failed and only logged the
             // error.
-            OMENEventSource.Log.LogInfo($"SystemOptimizerBg Entry, gamerepo = : {_appDataRepository.GetAllApps().Count}");
+            OMENEventSource.Log.LogInfo($"SystemOptimizerBg Entry, gamerepo = : {_appDataRepository?.GetAllApps().Count}");
         }
 
         public static List<string> GetDefaultGameBoosterData(GameBoosterCategory category)
@@ -314,7 +314,13 @@ namespace IXVEVO.Omen.Background.SystemOptimizerBg
                     var item = JsonConvert.DeserializeObject<GamePassToastModel>(rev);
                     // The first custom notification is used as the template for the game-pass
                     // toast. Only its ToastTag is overwritten.
-                    Notification notification = NotificationHelper.GetCustomNotifications()[0];
+                    var customNotifications = NotificationHelper.GetCustomNotifications();
+                    if (customNotifications.Count == 0)
+                    {
+                        OMENEventSource.Log.Error("SystemOptimizerBg ReceiveMsgToggle, no custom notification");
+                        break;
+                    }
+                    Notification notification = customNotifications[0];
 
                     notification.ToastTag = item.ToastTag;
                     var toastParam = Tuple.Create(notification, item.Title, item.Message, "", item.ToastButons, new TypedEventHandler<ToastNotification, object>(ToastActivated));
