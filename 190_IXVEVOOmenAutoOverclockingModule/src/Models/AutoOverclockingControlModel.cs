@@ -1579,7 +1579,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
             }
 
             // Cores are split into groups of eight. For example, 14 cores give [0,8) and [8,14),
-            // and 20 give [0,8), [8,16) and [16,20).
+            // and 20 give [0,8), [8,16) and [16,18), as only 18 active-core controls exist.
             if (tmpOCMaxCoresVal <= 8)
             {
                 retVal.Add(GetActiveCoreGroups(0, (int)tmpOCMaxCoresVal, ActiveCoreUIEnum.OneGroupMode, true));
@@ -1593,7 +1593,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
             {
                 retVal.Add(GetActiveCoreGroups(0, 8, ActiveCoreUIEnum.MultiGroupMode, true));
                 retVal.Add(GetActiveCoreGroups(8, 16, ActiveCoreUIEnum.MultiGroupMode, true));
-                retVal.Add(GetActiveCoreGroups(16, (int)tmpOCMaxCoresVal, ActiveCoreUIEnum.MultiGroupMode, true));
+                retVal.Add(GetActiveCoreGroups(16, Math.Min((int)tmpOCMaxCoresVal, this.ActiveCoreDictionary.Count), ActiveCoreUIEnum.MultiGroupMode, true));
             }
 
             return retVal;
