@@ -172,9 +172,9 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models.UnderVoltage
                 // in CPUBurningStart.
                 if (th[i].Id == newIdThlist[0])
                 {
-                    // Bit mask with only bit CoreNumber set, e.g. core 3 gives 0b1000; int shift
-                    // limits this to cores 0-30.
-                    th[i].ProcessorAffinity = (IntPtr)(1 << CoreNumber);
+                    // Bit mask with only bit CoreNumber set, e.g. core 3 gives 0b1000; long shift
+                    // limits this to cores 0-62.
+                    th[i].ProcessorAffinity = (IntPtr)(1L << CoreNumber);
                 }
             }
             // Gives the new thread time to settle before the next snapshot so the id diff picks
@@ -209,13 +209,15 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models.UnderVoltage
                 // let Threads run
                 for (int i = 0; i < Logicalcore_cnt; i++)
                 {
-                    // Set only after every thread is pinned; if creation throws, the later gates
-                    // are never set and those threads stay blocked.
+                    // Set only after every thread is pinned; if creation throws, the catch below
+                    // sets every gate so started threads are released.
                     WaitEvent[i].Set();
                 }
             }
             catch (Exception ex)
             {
+                for (int i = 0; i < Logicalcore_cnt; i++)
+                { WaitEvent[i].Set(); }
                 //handling failed cause of CPU not support too many Cores
                 this.LogInfo("\nMessage ---\n" + ex.Message);
                 this.LogInfo("\nHelpLink ---\n" + ex.HelpLink);
