@@ -158,6 +158,10 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
         /// </summary>
         public void PowerEventHandler(PowerEventObject arg)
         {
+            if (BenchmarkProgressVisibility != Visibility.Visible)
+            {
+                return;
+            }
             PowerEventObject eventObject = arg;
             if (eventObject.Payload.Msg == 536)
             {
