@@ -353,6 +353,10 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
             if (MSFTMemoryIntegrity.MenuVisibility)
                 return;
 
+            // 不支持的情況 只顯示檢查面板
+            if (initOCPageState == InitOCPageState.Error)
+                return;
+
             // 如果只有記憶體 直接讓他顯示記憶體
             if (initOCPageState == InitOCPageState.MemoryInit)
             {
