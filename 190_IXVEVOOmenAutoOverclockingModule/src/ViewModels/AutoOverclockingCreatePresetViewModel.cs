@@ -152,10 +152,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
             // intelligent section and the profile choice as well.
             navigateFrom = parameter["AutoOverclockingConfirmOCControl"]?.ToString();
             IntelligentVisible = (navigateFrom != "CPUCustomControl");
-            if (!IntelligentVisible && IsNewAutoOCVisible)
-            {
-                IsNewAutoOCVisible = false;
-            }
+            IsNewAutoOCVisible = IntelligentVisible && NewAutoOCResult != null;
             // The name and edit mode reset on every visit, because the view is reused rather than
             // rebuilt.
             PresetName = Properties.Resources.Text_Untitled_Preset;
