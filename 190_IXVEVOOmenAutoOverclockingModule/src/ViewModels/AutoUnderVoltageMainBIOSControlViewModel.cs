@@ -62,6 +62,10 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                         {
                             IsUndervoltingEnable = true;
                         }
+                        else
+                        {
+                            SetProperty(ref _isUndervoltingEnable, false, nameof(IsUndervoltingEnable));
+                        }
                         break;
                     }
                 case ButtonActions.CANCEL:
