@@ -128,16 +128,19 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Views
         }
 
         /// <summary>
-        /// Clears the background and takes new bounds from one score. The upper bound becomes score
-        /// + 400. For a new minimum, the lower bound becomes score − 400 floored at "0", so a score
+        /// Clears the background and takes new bounds from one score. For a new maximum, the upper
+        /// bound becomes score + 400. For a new minimum, the lower bound becomes score − 400 floored at "0", so a score
         /// of 300 gives "0".
         /// </summary>
         private void ReDrawBackgroundMaxMin(BenchmarkResult tmp, bool isMax)
         {
             bkCanvas.Children.Clear();
             //更新vModel显示的上下值
-            vModel.MaxValue.MenuName = (tmp.BenchmarkScore + ChartMaxMinGap).ToString();
-            if (!isMax)
+            if (isMax)
+            {
+                vModel.MaxValue.MenuName = (tmp.BenchmarkScore + ChartMaxMinGap).ToString();
+            }
+            else
             {
                 vModel.MinValue.MenuName = (tmp.BenchmarkScore - ChartMaxMinGap) < 0 ? "0" : (tmp.BenchmarkScore - ChartMaxMinGap).ToString();
             }
@@ -167,7 +170,18 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Views
                 return;
             }
             DrawBackGroundLine();
+            linePoints.Clear();
+            lineCanvas.Children.Clear();
             DrawVerticalLine();
+            for (int index = 0; index < vModel.LineChartItems.Count; index++)
+            {
+                UpdateLinePoints(vModel.LineChartItems[index], index);
+            }
+            if (linePoints.Count > 0)
+            {
+                CreatePolyLine();
+                CreateGradientArea();
+            }
         }
         #endregion
 
