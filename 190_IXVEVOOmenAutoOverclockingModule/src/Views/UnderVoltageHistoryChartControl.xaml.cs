@@ -65,7 +65,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Views
             switch (e.Action)
             {
                 case NotifyCollectionChangedAction.Add:
-                    Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Loaded, new Action(() => { DrawMonitorLinePoint((TestConfigStruct)e.NewItems[0]); UpdateBackgroundLineData(); }));
+                    Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Loaded, new Action(() => { if (this.vm == null) return; DrawMonitorLinePoint((TestConfigStruct)e.NewItems[0]); UpdateBackgroundLineData(); }));
                     break;
                 case NotifyCollectionChangedAction.Remove:
                 case NotifyCollectionChangedAction.Move:
@@ -206,6 +206,10 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Views
             // layout.
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
+                if (!(this.bkVInterval > 0))
+                {
+                    return;
+                }
                 for (int i = 0; ; i++)
                 {
                     var bgYLine = new Line();
