@@ -123,10 +123,13 @@ namespace SolveVia
                         string timeStr = System.Text.Encoding.Default.GetString(timeBuffer);
                         if (!string.IsNullOrEmpty(dateStr) && !string.IsNullOrEmpty(timeStr))
                         {
-                            // DateTime.Parse throws a FormatException if the decoded text is not a
-                            // valid date and time. The exception leaves the constructor, so no
-                            // packets are built.
-                            this.Info.Time = DateTime.Parse(dateStr + " " + timeStr);
+                            // If the decoded text is not a valid date and time, Info.Time keeps
+                            // its default and the packets are still built.
+                            DateTime parsedTime;
+                            if (DateTime.TryParse(dateStr + " " + timeStr, out parsedTime))
+                            {
+                                this.Info.Time = parsedTime;
+                            }
                         }
                     }
                     //解析厂家、芯片版本等信息
