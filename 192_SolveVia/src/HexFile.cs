@@ -181,7 +181,7 @@ namespace SolveVia
                         }
                     }
 
-                    if (sumLines.Length > otherStart)
+                    if (sumLines.Length >= otherStart + 40)
                     {
                         var hexOther = new byte[40];
                         Array.Copy(sumLines, otherStart, hexOther, 0, 40);
