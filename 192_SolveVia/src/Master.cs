@@ -122,6 +122,12 @@ namespace SolveVia
         public void Close()
         {
             this.isRun = false;
+            if (null != heartbeatTimer)
+            {
+                heartbeatTimer.Stop();
+                heartbeatTimer.Dispose();
+                heartbeatTimer = null;
+            }
             if (null != ReadThread)
             {
                 if (ReadThread.IsAlive)
@@ -554,9 +560,9 @@ namespace SolveVia
                     int state = data[i * 3 + 7];
                     for (int j = 0; j < 8; j++)
                     {
-                        // The shifted value is not masked to one bit. Only bit 0 of each stored
-                        // entry is the state of that LED.
-                        int led = (state >> j);
+                        // The shifted value is masked to one bit, so each stored entry is the
+                        // state of that LED.
+                        int led = (state >> j) & 1;
                         if (fan.ledState.ContainsKey(j))
                         {
                             fan.ledState[j] = led;
@@ -569,7 +575,7 @@ namespace SolveVia
                     int state2 = data[i * 3 + 8];
                     for (int j = 0; j <= 7; j++)
                     {
-                        int led = (state2 >> j);
+                        int led = (state2 >> j) & 1;
                         if (fan.ledState.ContainsKey(j + 8))
                         {
                             fan.ledState[j + 8] = led;
@@ -738,6 +744,7 @@ namespace SolveVia
             isInit = false;
         }
         private int heartbeatCount = 0;
+        private Timer heartbeatTimer;
 
         /// <summary>
         /// 上报主板响应
@@ -745,11 +752,16 @@ namespace SolveVia
         public void StartHeartbeat()
         {
             WmDebug.WriteLine("StartHeartbeat");
-            // The timer is held only by a local variable and is never stopped, so every call adds
-            // another poll timer.
+            // The timer is kept in a field; an earlier one is stopped first, and Close stops it.
+            if (null != heartbeatTimer)
+            {
+                heartbeatTimer.Stop();
+                heartbeatTimer.Dispose();
+            }
             Timer timer = new Timer();
             timer.Interval = 1000;
             timer.Elapsed += Timer_Elapsed;
+            heartbeatTimer = timer;
             timer.Start();
         }
 
@@ -878,8 +890,8 @@ namespace SolveVia
             int info = (isHomochromy ? 1 : 0) << 7;
             info += fan.PortNumber << 4;
             info += fan.FanNumber;
-            // In same-step mode the frame holds only the position byte and one colour. A list of
-            // more than one colour then throws when the loop writes past byte 3.
+            // In same-step mode the frame holds only the position byte and one colour. Only the
+            // first colour of the list is then sent.
             int length = 4; //最高支持4阶
             if (!isHomochromy)
             {
@@ -887,7 +899,7 @@ namespace SolveVia
             }
             byte[] dataBody = new byte[length];
             dataBody[0] = (byte)info;
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < (length - 1) / 3; i++)
             {
                 dataBody[1 + i * 3] = list[i].R;
                 dataBody[2 + i * 3] = list[i].G;
