@@ -92,6 +92,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
             {
                 AnimationBlinking.Completed -= BlinkingComplete;
             }
+            StopBrushAnimation();
 
             if (this.CurrentSelectMode == AccessoryMouseLightingConsts.MouseMode.Off ||
                 this.CurrentSelectMode == AccessoryMouseLightingConsts.MouseMode.Static)
@@ -151,7 +152,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
         }
         public void StopAnimation()
         {
-            // Detaching Completed stops the self-rearming chain after the current run.
+            // Removing the running animations from the brush stops the self-rearming chain.
             if (AnimationShuffle != null)
             {
                 AnimationShuffle.Completed -= ShuffleComplete;
@@ -167,6 +168,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
                 AnimationBlinking.Completed -= BlinkingComplete;
                 AnimationBlinking.BeginTime = null;
             }
+            StopBrushAnimation();
         }
 
         /// <summary>
@@ -256,6 +258,19 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
                     }
             }
 
+        }
+        private void StopBrushAnimation()
+        {
+            if (ImageMenuItem == null || ImageMenuItem.Count == 0)
+            {
+                return;
+            }
+            var brush = this.ImageMenuItem[0].MenuPolygonBrush;
+            if (brush != null && !brush.IsFrozen)
+            {
+                brush.BeginAnimation(SolidColorBrush.ColorProperty, null);
+                brush.BeginAnimation(SolidColorBrush.OpacityProperty, null);
+            }
         }
         //Animation Callback
         private void BreathingComplete(object sender, EventArgs e)
