@@ -78,6 +78,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
             AccessoryMouseLightingConsts.MouseMode mode
             ) : base(analyticsService, Orientation.Vertical)
         {
+            _model = model;
             MyMode = mode;
             selectedZoneItem = new SelectedZoneMenuItem();
             // Every instance, whatever its mode, receives every zone-change event from the moment
