@@ -117,6 +117,9 @@ public class WallpaperCollection : IEntry
             case nameof(Name):
                 Name = value;
                 break;
+            case nameof(Type):
+                Type = value;
+                break;
             case nameof(Author):
                 Author = value;
                 break;
