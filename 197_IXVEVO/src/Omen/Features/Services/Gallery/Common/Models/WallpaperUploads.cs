@@ -14,8 +14,8 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Models
     public class WallpaperUploads : WallpaperBase
     {
         /// <summary>
-        /// Target of the check-related SetProperty cases. These are separate instances from the
-        /// ones held by checksStatus.
+        /// Not written by the check-related SetProperty cases, which target checksStatus. These
+        /// are separate instances from the ones held by checksStatus.
         /// </summary>
         private readonly AvCheck _avcheckobj;
         private readonly HashCheck _hashcheckobj;
@@ -179,10 +179,10 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Models
                 // The case label is the bare string "TimestampAvCheck". It must not equal any
                 // other case label in this switch, or the code fails to compile.
                 case nameof(checksStatus._avCheck.TimestampAvCheck):
-                    _avcheckobj.TimestampAvCheck = value;
+                    checksStatus._avCheck.TimestampAvCheck = value;
                     break;
                 case nameof(checksStatus._hashCheck.TimestampHashCheck):
-                    _hashcheckobj.TimestampHashCheck = value;
+                    checksStatus._hashCheck.TimestampHashCheck = value;
                     break;
             }
         }
@@ -195,6 +195,9 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Models
         {
             switch (propertyName)
             {
+                case nameof(ID):
+                    ID = value;
+                    break;
                 case nameof(Author):
                     Author = value;
                     break;
@@ -249,28 +252,28 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Models
                 // The nested check names are matched by their bare member names, the same keys
                 // GetProperties produces.
                 case nameof(checksStatus._avCheck.FindingAvCheck):
-                    _avcheckobj.FindingAvCheck = value;
+                    checksStatus._avCheck.FindingAvCheck = value;
                     break;
                 case nameof(checksStatus._avCheck.StatusAvCheck):
-                    _avcheckobj.StatusAvCheck = value;
+                    checksStatus._avCheck.StatusAvCheck = value;
                     break;
                 case nameof(checksStatus._avCheck.Action):
-                    _avcheckobj.Action = value;
+                    checksStatus._avCheck.Action = value;
                     break;
                 case nameof(checksStatus._avCheck.Bucket):
-                    _avcheckobj.Bucket = value;
+                    checksStatus._avCheck.Bucket = value;
                     break;
                 case nameof(checksStatus._avCheck.Key):
-                    _avcheckobj.Key = value;
+                    checksStatus._avCheck.Key = value;
                     break;
                 case nameof(checksStatus._hashCheck.StatusHashCheck):
-                    _hashcheckobj.StatusHashCheck = value;
+                    checksStatus._hashCheck.StatusHashCheck = value;
                     break;
                 case nameof(checksStatus._hashCheck.FindingHashCheck):
-                    _hashcheckobj.FindingHashCheck = value;
+                    checksStatus._hashCheck.FindingHashCheck = value;
                     break;
                 case nameof(checksStatus._hashCheck.Actualhash):
-                    _hashcheckobj.Actualhash = value;
+                    checksStatus._hashCheck.Actualhash = value;
                     break;
             }
         }
