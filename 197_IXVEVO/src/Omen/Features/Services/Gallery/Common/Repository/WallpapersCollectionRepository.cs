@@ -153,7 +153,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Repository
         {
             return GetValue(_table,
                                        $"SELECT * from {_table.Name} " +
-                                       $"where updatedat is not null and updatedat<{((DateTimeOffset)DateTime.UtcNow).ToUnixTimeSeconds()} " +
+                                       $"where updatedat is not null and updatedat<{((DateTimeOffset)targetDateTime).ToUnixTimeSeconds()} " +
                                        $"order by random() limit 1").FirstOrDefault();
 
         }
@@ -206,7 +206,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Repository
                                          $"{nameof(wallpaperCollection.DeleteDate)}='{wallpaperCollection.DeleteDate}', " +
                                          $"TitleTileColor='{EscapeSqlValue(wallpaperCollection.TitleTileColor)}'," +
                                          $"{nameof(wallpaperCollection.VisibilityStartDate)}='{wallpaperCollection.VisibilityStartDate}'," +
-                                         $"{nameof(wallpaperCollection.VisibilityEndDate)}='{wallpaperCollection.VisibilityEndDate}' WHERE {nameof(wallpaperCollection.ID)} = '{EscapeSqlValue(wallpaperCollection.ID)}'");
+                                         $"{nameof(wallpaperCollection.VisibilityEndDate)}='{wallpaperCollection.VisibilityEndDate}' WHERE {nameof(wallpaperCollection.ID)} = '{EscapeSqlValue(wallpaperCollectionId)}'");
 
         }
 
