@@ -51,7 +51,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Repository
             this.LogInfo($"#*# WallpapersRepository Constructor Called readOnly = {readOnly}");
         }
 
-        public WallpapersRepository() : base(true, false)
+        public WallpapersRepository() : this(true, false)
         {
             this.LogInfo($"#*# WallpapersRepository Constructor Called");
         }
@@ -138,15 +138,15 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Repository
             {
                 UpgradeVersion_2();
             }
-            if (store.WallpaperV2TableSchemaVersion < 3)
+            if (store.WallpaperV2TableSchemaVersion == 2)
             {
                 UpgradeVersion_3();
             }
-            if (store.WallpaperV2TableSchemaVersion < 4)
+            if (store.WallpaperV2TableSchemaVersion == 3)
             {
                 UpgradeVersion_4();
             }
-            if (store.WallpaperV2TableSchemaVersion < 5)
+            if (store.WallpaperV2TableSchemaVersion == 4)
             {
                 UpgradeVersion_5();
             }
