@@ -83,6 +83,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Utils
         #endregion
 
         private static readonly string Classname = typeof(ImageLastUpdatedUtil).Name;
+        private static readonly object UpdatedHashesLock = new object();
         /// <summary>
         /// Init runs here, so the lookup tables exist before any update method uses them.
         /// </summary>
@@ -288,9 +289,9 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Utils
 
             if (bUserLoggedIn)
             {
-                // Indexing throws if any earlier entry has a type string that matches no enum
-                // name.
-                var hash = allHashes.UpdatedHashData.FirstOrDefault(a => _dictImageHashTypeName[a.Type] == ImageHashType.USER_IMAGE);
+                // Matched by the type string, so an entry whose type matches no enum name is
+                // skipped.
+                var hash = allHashes.UpdatedHashData.FirstOrDefault(a => a.Type == ImageHashType.USER_IMAGE.ToString());
                 if (hash != null)
                 {
                     ImageGalleryDBHelper.InsertMyUploadMetaData(hash.LastestHash);
@@ -300,10 +301,12 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Utils
 
             // The shared store is rebuilt on every run. It ends up holding only the sections whose
             // latest hash differs from the stored key.
+            lock (UpdatedHashesLock)
+            {
             ImageGalleryStore.UpdatedHashes.Clear();
             foreach (var item in allHashes.UpdatedHashData)
             {
-                if (_dictImageHashTypeRegKey.ContainsKey(_dictImageHashTypeName[item.Type]))
+                if (_dictImageHashTypeName.TryGetValue(item.Type, out var hashType) && _dictImageHashTypeRegKey.ContainsKey(hashType))
                 {
                     string lastEvaluatedKey = ImageGalleryRegHelper.GetLastEvaluatedKey(_dictImageHashTypeRegKey[_dictImageHashTypeName[item.Type]]);
                     if (item.LastestHash != lastEvaluatedKey)
@@ -373,6 +376,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Utils
                 {
                     LoginUtility?.FetchUserActionOnImage(ImageGalleryStore.UpdatedHashes[ImageHashType.USER_ACTION]);
                 }
+            }
             }
         }
 
