@@ -288,12 +288,11 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Services
                 // Success depends on the code the delete call returns. The retry decision and the
                 // failure log use the code from its out parameter.
                 this.LogInfo($"Resonpse:{statuscode};Id:{imageId}");
-                // A successful delete leaves isRetry at its last value. The first attempt has it
-                // false, so the loop ends there. After a retry it is still true, so the delete is
-                // sent again, and that repeat must also see OK to end the loop.
+                // A successful delete clears isRetry, so the loop ends after the first OK reply.
                 if (statuscode == HttpStatusCode.OK)
                 {
                     isSuccess = true;
+                    isRetry = false;
                 }
                 else
                 {
