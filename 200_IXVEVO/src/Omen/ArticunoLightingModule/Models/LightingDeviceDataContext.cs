@@ -68,8 +68,8 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
                 data => data.SnowballEvent == SnowballEvent.PreviewEnd || data.SnowballEvent == SnowballEvent.FanConfigCancelPreview);
             OmenPubSubEventBase<SnowballLightingDataEvent<Dictionary<PerformanceMonitorRegisterType, PerformanceMonitorData_Simple>>, Dictionary<PerformanceMonitorRegisterType, PerformanceMonitorData_Simple>>.Instance.Subscribe(PerformanceDataUpdate);
 
-            // Replaces the static timer that all instances share.
-            _previewTimer = new DispatcherTimer();
+            // Keeps the static timer that all instances share.
+            _previewTimer = _previewTimer ?? new DispatcherTimer();
 
             if (isDeviceSetup)
             {
@@ -123,8 +123,8 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
         /// </summary>
         private static readonly Dictionary<int, Dictionary<int, int>> _previewSyncCounter = new Dictionary<int, Dictionary<int, int>>();
         /// <summary>
-        /// Shared by all instances. Each constructor assigns a new timer here, and StartAnimation
-        /// and StopAnimation use whichever timer was assigned last.
+        /// Shared by all instances. Constructors keep the existing timer, so StartAnimation and
+        /// StopAnimation always use the same one.
         /// </summary>
         private static DispatcherTimer _previewTimer = new DispatcherTimer();
         /// <summary>
@@ -1319,8 +1319,10 @@ namespace IXVEVO.Omen.ArticunoLightingModule.Models
             // interleave.
             lock (_aniLock)
             {
-                // The copy is stored before stopping, so StopCustomAnimation works on the
-                // EffectCategory of the new data, which is the timer this start is about to use.
+                // The old category's timer is stopped before the copy is stored. The stop then
+                // runs again on the EffectCategory of the new data, which is the timer this start
+                // is about to use.
+                StopCustomAnimation();
                 _customAniData = data.Clone() as SnowballLightingData;
                 StopAnimation();
                 StopCustomAnimation();
