@@ -921,11 +921,11 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels
                                 var effect = to[data.Key].Effect;
                                 // Cloning keeps the two sets from sharing animation objects, so
                                 // later edits to one do not leak into the other.
-                                to[data.Key].EffectList[effect] = data.Value.EffectList[data.Value.Effect]?.Clone();
+                                to[data.Key].EffectList[effect] = (data.Value.EffectList.ContainsKey(data.Value.Effect) ? data.Value.EffectList[data.Value.Effect] : data.Value.DefaultEffectList[data.Value.Effect])?.Clone();
                             }
                             else
                             {
-                                to[data.Key].EffectList.Add(to[data.Key].Effect, data.Value.EffectList[data.Value.Effect].Clone());
+                                to[data.Key].EffectList.Add(to[data.Key].Effect, (data.Value.EffectList.ContainsKey(data.Value.Effect) ? data.Value.EffectList[data.Value.Effect] : data.Value.DefaultEffectList[data.Value.Effect]).Clone());
                             }
                             break;
                         case LightingMode.Off:
