@@ -733,9 +733,13 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                 case DeviceSettings.LightingEffects:
                     LightingEffectVisible = true;
                     DeviceSetupVisible = !(LightingEffectVisible);
-                    // Reuses the leave handler to close dot menus and turn previews off. That
-                    // handler also drops this page's event subscriptions.
-                    OnNavigatedFrom(null);
+                    // Closes dot menus and turns previews off, keeping this page's event
+                    // subscriptions.
+                    CloseAllDotMenu();
+                    LightingDevicesCollection?.ToList().ForEach(x =>
+                    {
+                        x.SetPreviewLightingOff();
+                    });
                     ColorPickerHeight = 236;
                     CommonButtonHeight = IsEasyMode ? 0 : 72;
                     // Tells listeners that the devices, disabled during setup, can be used again.
