@@ -567,12 +567,15 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                     ModeMenuClick(LightingMode.Off.ToString());
                     break;
                 // Every mode other than steady colour and off is treated as an animation.
-                // RefreshAnimationConfig throws KeyNotFoundException if the mode is not in
-                // _effectMappingTable.
+                // A mode not in _effectMappingTable, such as MonoLight, keeps the preset values
+                // set above.
                 default:
                     ModeMenuCollection.First(i => i.MenuData == LightingMode.Animation.ToString()).MenuChecked = true;
                     ModeMenuClick(LightingMode.Animation.ToString());
-                    RefreshAnimationConfig(data);
+                    if (_effectMappingTable.ContainsKey(data.LightingMode))
+                    {
+                        RefreshAnimationConfig(data);
+                    }
                     break;
             }
         }
