@@ -24,8 +24,8 @@ namespace IXVEVO.Omen.ArticunoLightingModule
             IRegionManager regionManager = GetRegionManager(containerProvider);
             regionManager.RegisterViewWithRegion(CommonRegionConsts.FeatureRegion, typeof(Views.DaisyChain.DaisyChainLightingControl));
 
-            // Looks up the region by name before registering, so these regions must already exist
-            // on the region manager, or the lookup fails.
+            // Looks up the region by name before registering; a region that does not exist yet
+            // gets the view registered for when it is created.
             AddViewToRegion(regionManager,"DaisyChainPresetRegion", typeof(Views.Snowball.EmptyPageControl));
             AddViewToRegion(regionManager,"DaisyChainPresetRegion", typeof(Views.Snowball.SnowballChassisLightingControl));
 
@@ -51,7 +51,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule
         /// </summary>
         void AddViewToRegion(IRegionManager regionManager, string name, Type type)
         {
-            if (!regionManager.Regions[name].Views.Any(v => v.GetType() == type))
+            if (!regionManager.Regions.ContainsRegionWithName(name) || !regionManager.Regions[name].Views.Any(v => v.GetType() == type))
             {
                 regionManager.RegisterViewWithRegion(name, type);
             }
