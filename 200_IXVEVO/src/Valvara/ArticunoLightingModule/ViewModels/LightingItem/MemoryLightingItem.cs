@@ -172,10 +172,10 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.LightingItem
                                 selectedSB = _waveToLeftSB;
                                 _waveToLeftSB.Completed += WaveToLeftSB_Completed;
                                 _waveToRightSB.Completed += WaveToRightSB_Completed;
-                                // Ping-pong mode always uses the first custom colour, whatever
-                                // theme is chosen. An empty CustomColors list throws here.
-                                SetWaveCustom(_waveToLeftAniList, _waveToLeftSB, aniData.CustomColors[0].Color);
-                                SetWaveCustom(_waveToRightAniList, _waveToRightSB, aniData.CustomColors[0].Color);
+                                // Ping-pong mode uses the first colour of the chosen theme or
+                                // custom list. An empty colour list throws here.
+                                SetWaveCustom(_waveToLeftAniList, _waveToLeftSB, effectColors[0].Color);
+                                SetWaveCustom(_waveToRightAniList, _waveToRightSB, effectColors[0].Color);
                                 // The right-hand storyboard is registered under its own key, so
                                 // both halves stay in application resources.
                                 AddToResource(_waveToRightSB, "FuryCustomWaveAnimationRaibow");
