@@ -451,6 +451,8 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
             // Must be set before any property below is assigned, and cleared only at the end.
             // Otherwise the Brightness and Speed setters would republish.
             _receivingData = true;
+            try
+            {
             // Cloned so that later user edits to _lightingData do not change the object the
             // publisher passed in.
             _lightingData = data.Clone() as SnowballLightingData;
@@ -527,8 +529,12 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                 default:
                     break;
             }
-            // Cleared only after all the assignments above, so none of them publishes.
-            _receivingData = false;
+            }
+            finally
+            {
+                // Cleared only after all the assignments above, so none of them publishes.
+                _receivingData = false;
+            }
         }
 
         /// <summary>
