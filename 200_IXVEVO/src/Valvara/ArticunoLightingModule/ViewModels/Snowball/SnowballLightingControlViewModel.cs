@@ -485,6 +485,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                     // inside the event dispatch.
                     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
+                        OnNavigatedFrom(null);
                         OnNavigatedTo(null);
                     }));
                     break;
@@ -533,6 +534,7 @@ namespace IXVEVO.Omen.ArticunoLightingModule.ViewModels.Snowball
                     {
                         _model.ResetCustomLightingData();
                         _model.AddLegacyDevice(data);
+                        OnNavigatedFrom(null);
                         OnNavigatedTo(null);
                     }));
                     break;
