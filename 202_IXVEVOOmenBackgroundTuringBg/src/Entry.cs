@@ -60,9 +60,9 @@ namespace IXVEVO.Omen.Background.TuringBg
             catch (Exception e)
             {
                 this.LogError("TuringBg.Initial : " + e.ToString());
+                return false;
             }
-            // Base initialisation runs even when setup above fails, and later handlers then meet a
-            // null control.
+            // Base initialisation runs only when setup above succeeds.
             return base.Initial();
         }
 
