@@ -474,13 +474,12 @@ namespace IXVEVO.Omen.Background.TuringBg.NvApi
             {
                 try
                 {
-                    // The weighted sum is halved, so every blended channel comes out at half
-                    // intensity or less. For example, at ratio 1 with R = 200, the value sent is
-                    // 100. The blended result therefore never exceeds 127.5, which keeps the byte
-                    // cast below 256.
-                    var bufferColor_R = ((varientRatio) * (lastColor.R) + (1 - varientRatio) * (nextColor.R)) / 2;
-                    var bufferColor_G = ((varientRatio) * (lastColor.G) + (1 - varientRatio) * (nextColor.G)) / 2;
-                    var bufferColor_B = ((varientRatio) * (lastColor.B) + (1 - varientRatio) * (nextColor.B)) / 2;
+                    // The weighted sum blends the two colors at full intensity. For example, at
+                    // ratio 1 with R = 200, the value sent is 200. The blended result never
+                    // exceeds 255, which keeps the byte cast below 256.
+                    var bufferColor_R = ((varientRatio) * (lastColor.R) + (1 - varientRatio) * (nextColor.R));
+                    var bufferColor_G = ((varientRatio) * (lastColor.G) + (1 - varientRatio) * (nextColor.G));
+                    var bufferColor_B = ((varientRatio) * (lastColor.B) + (1 - varientRatio) * (nextColor.B));
 
                     IXVEVO.Omen.Core.Common.NVidiaApi.NvApiWrapper.NVAPI_SetStaticColorForAllTheSameEffect(
                         (byte)bufferColor_R,
