@@ -101,6 +101,23 @@ namespace IXVEVO.Omen.Background.OrisaLightingBg
             }
             return false;
         }
+        private async Task<int> OpenWorkerHandle()
+        {
+            try
+            {
+                int workerHandle = await HIDHelper.OpenDeviceAsync(34045, 4156, string.Empty);
+                if (workerHandle <= 0)
+                {
+                    this.LogWarn($"OrisaLightingControl GetHidHandler Fail");
+                }
+                return workerHandle;
+            }
+            catch (Exception ex)
+            {
+                this.LogError($"OrisaLightingControl GetHidHandler {ex.ToString()}", "OpenWorkerHandle");
+            }
+            return 0;
+        }
 
         private void SharedConfigsChangedHandler()
         {
@@ -339,7 +356,7 @@ namespace IXVEVO.Omen.Background.OrisaLightingBg
                 }
             }
             // The handle is closed before the workers start; each worker reopens the device and
-            // stores the result in the same handleIndex field.
+            // keeps the result in its own local handle.
             await CloseHandle();
 
             if (audioPulseLists.Count != 0)
@@ -386,7 +403,7 @@ namespace IXVEVO.Omen.Background.OrisaLightingBg
                 // looping; a Set that arrives before this line is lost.
                 audioPulseManualResetEvent.Reset();
                 audioMonitor.SetAudioMonitor(true);
-                await OpenHandle();
+                var audioHandle = await OpenWorkerHandle();
                 // The loop polls every 200 ms and ends when the stop event is set. Any exception
                 // also ends it, and the effect stays stopped until the next reset.
                 while (!audioPulseManualResetEvent.WaitOne(TimeSpan.FromMilliseconds(200)))
@@ -424,7 +441,7 @@ namespace IXVEVO.Omen.Background.OrisaLightingBg
                             }
                             var zoneIndex = GetZoneIndexCmd(item.Item1.Zone);
                             var setResult = await TyphonChasisLightingHelper.SetAudioMode(
-                                                        handleIndex,
+                                                        audioHandle,
                                                         lightArray,
                                                         (byte)1,
                                                         zoneIndex,
@@ -438,7 +455,10 @@ namespace IXVEVO.Omen.Background.OrisaLightingBg
                         break;
                     }
                 }
-                await CloseHandle();
+                if (audioHandle > 0)
+                {
+                    await CloseHidHandler(audioHandle);
+                }
             });
             audioPulseThread.IsBackground = true;
             audioPulseThread.Priority = ThreadPriority.Lowest;
@@ -452,7 +472,7 @@ namespace IXVEVO.Omen.Background.OrisaLightingBg
                 // readings stay at their defaults and the zones show 0.
                 SystemVitalsInfoUtility.Instance.AddPerformanceMonitorCallback(PERFMONITORID, ReceiveMsg_PerformanceMonitor);
                 systemVitalsManualResetEvent.Reset();
-                await OpenHandle();
+                var vitalsHandle = await OpenWorkerHandle();
                 // Vitals refresh once per second, using whatever the performance callback last
                 // stored in the static fields.
                 while (!systemVitalsManualResetEvent.WaitOne(TimeSpan.FromSeconds(1)))
@@ -504,7 +524,7 @@ namespace IXVEVO.Omen.Background.OrisaLightingBg
                             }
 
                             var setResult = await TyphonChasisLightingHelper.SetPerformanceMode(
-                                            handleIndex,
+                                            vitalsHandle,
                                             lightArray,
                                             (byte)item.Item1.Brightness,
                                             (byte)1,
@@ -518,7 +538,10 @@ namespace IXVEVO.Omen.Background.OrisaLightingBg
                         break;
                     }
                 }
-                await CloseHandle();
+                if (vitalsHandle > 0)
+                {
+                    await CloseHidHandler(vitalsHandle);
+                }
             });
             systemVitalsThread.IsBackground = true;
             systemVitalsThread.Priority = ThreadPriority.Lowest;
