@@ -149,7 +149,7 @@ namespace IXVEVO.Omen.AMDCurveOptimizerModule.ViewModels
             // currently shows.
             if (value != null && selectedCORes != (int)value)
             {
-                if (_previousPerCores.Any(x => x == _previousPerCores.First()))
+                if (_previousPerCores.All(x => x == _previousPerCores.First()))
                 {
                     object allCore = _model.ReadValueFromDataSource("SOFTWARE\\IXVEVO\\VALVARA Ally\\AMDCurveOptimizer", "AllCoreValue");
                     _previousAllCore = Convert.ToInt16(allCore);
