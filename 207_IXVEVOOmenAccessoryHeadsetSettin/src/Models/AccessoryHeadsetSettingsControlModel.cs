@@ -105,6 +105,10 @@ namespace IXVEVO.Omen.AccessoryHeadsetSettingsModule.Models
 
         public async void ResetHeadsetMicAsync()
         {
+            if (_headsetInfo.HIDIndex < 0 || _headsetInfo.HeadsetType == OMENHeadsets.Enix)
+            {
+                return;
+            }
             // Set before the first await, so callers reading AudioParamData right after this call
             // already see true.
             AudioParamData.EnableMicBeep = true;
