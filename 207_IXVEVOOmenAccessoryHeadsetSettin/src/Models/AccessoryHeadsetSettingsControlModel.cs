@@ -59,7 +59,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetSettingsModule.Models
         /// </summary>
         /// <param name="setting"></param>
         /// <param name="value"></param>
-        public async void SetHeadsetMicAsync(HeadsetSettings setting, bool value)
+        public async Task SetHeadsetMicAsync(HeadsetSettings setting, bool value)
         {
             // A negative HIDIndex means no device was opened, and then nothing is written or
             // saved.

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.Structures;
 using IXVEVO.Omen.AccessoryHeadsetSettingsModule.Enums;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.DataStrucutre.Audio;
@@ -26,7 +27,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetSettingsModule.Models
         /// </summary>
         /// <param name="setting"></param>
         /// <param name="value"></param>
-        void SetHeadsetMicAsync(HeadsetSettings setting, bool value);
+        Task SetHeadsetMicAsync(HeadsetSettings setting, bool value);
 
         /// <summary>
         /// Reset the Headset settings

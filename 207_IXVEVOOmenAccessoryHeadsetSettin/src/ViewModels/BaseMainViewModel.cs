@@ -98,7 +98,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetSettingsModule.ViewModels
                 // member. Enum.Parse throws on any other string, so new items must use a member
                 // name.
                 var setting = (HeadsetSettings)Enum.Parse(typeof(HeadsetSettings), checkbox.MenuData);
-                _model.SetHeadsetMicAsync(setting, checkbox.MenuChecked);
+                await _model.SetHeadsetMicAsync(setting, checkbox.MenuChecked);
             }
             await LoadingStyleChange(false);
         }
