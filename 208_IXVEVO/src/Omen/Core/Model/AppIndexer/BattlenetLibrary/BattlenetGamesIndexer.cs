@@ -43,9 +43,8 @@ namespace IXVEVO.Omen.Core.Model.AppIndexer.BattlenetLibrary
                 // Subkey isn't the full path, so need to make it so
                 string fullUninstallRegPath = Path.Combine(battlenet.UninstallRegistryPath, subKey);
                 string publisher = registry.GetRegistryValue(Registry.LocalMachine, fullUninstallRegPath, "Publisher");
-                // The publisher value is used without a null check, so an entry with no Publisher
-                // fails here.
-                if (publisher.Equals("Blizzard Entertainment", StringComparison.OrdinalIgnoreCase))
+                // An entry with no Publisher value is skipped.
+                if (string.Equals(publisher, "Blizzard Entertainment", StringComparison.OrdinalIgnoreCase))
                 {
                     var game = ParseBattlenetGame(fullUninstallRegPath);
                     if (game != null)
