@@ -94,7 +94,7 @@ namespace IXVEVO.Omen.Core.Model.AppIndexer
                             {
                                 // Paths are normalised before being stored so the later lookup in
                                 // PathExists compares like with like.
-                                validCachedAppPaths.Add(FixPath(game.InstallationPath));
+                                if (!string.IsNullOrEmpty(game.InstallationPath)) validCachedAppPaths.Add(FixPath(game.InstallationPath));
                                 finalList.Add(game);
                             }
                         }
