@@ -33,6 +33,6 @@ namespace IXVEVO.Omen.Core.Model.AppIndexer.RiotLibrary
             }
         }
 
-        public bool IsInstalled => Directory.Exists(InstallationLocation);
+        public bool IsInstalled => File.Exists(InstallationLocation);
     }
 }
