@@ -124,6 +124,7 @@ namespace IXVEVO.Omen.Core.Model.AppIndexer
                 try
                 {
                     {
+                        WorkingDirectory = IconPath = Arguments = TargetPath = string.Empty;
                         _lnkFileName = file;
                         using (FileStream fs = File.OpenRead(file))
                         {
@@ -354,7 +355,7 @@ namespace IXVEVO.Omen.Core.Model.AppIndexer
                     var length = (int)(len - start);
                     path = new string(Encoding.Unicode.GetChars(data, start, length));
                 }
-                else
+                else if (pathOffset > 0)
                 {
                     var start = (int)(pathOffset - dataStart);
                     var length = (int)(len - start);
@@ -419,14 +420,14 @@ namespace IXVEVO.Omen.Core.Model.AppIndexer
                         byte[] ut = _fileReader.ReadBytes(ENV_PROP_UNICODE_LEN);
                         // Only the Unicode copy of the path is used; it still holds environment
                         // variables, expanded later in ParseLinkFile.
-                        TargetPath = Encoding.Unicode.GetString(ut);
+                        TargetPath = Encoding.Unicode.GetString(ut).Split(STRING_TERMINATOR[0])[0];
                         break;
 
                     // icon path
                     case ExtraDataSignature.IconEnvProps:
                         _fileReader.BaseStream.Seek(ENV_PROP_ASCII_LEN, SeekOrigin.Current); // skip ascii string
                         byte[] data = _fileReader.ReadBytes(ENV_PROP_UNICODE_LEN);
-                        IconPath = Encoding.Unicode.GetString(data);
+                        IconPath = Encoding.Unicode.GetString(data).Split(STRING_TERMINATOR[0])[0];
                         break;
                 }
 
