@@ -390,8 +390,8 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModule.ViewModels
 
             // Migrates each key's token from the full enum name to the short label, for example
             // "OmenKeyboardLight_P3" to "P3", and marks the key assigned. The first macro in list
-            // order that holds the full name wins, and the loop breaks. Later macros holding the
-            // same full name are not visited and keep it.
+            // order that holds the full name or the short label wins, and the loop breaks. Later
+            // macros holding the same full name are not visited and keep it.
             foreach (var pkey in PkeyButtonCollection)
             {
                 var assignedButtonsToken = pkey.Key.ToString();
@@ -401,9 +401,9 @@ namespace IXVEVO.Omen.AccessoryKeyboardMacrosModule.ViewModels
                 {
                     var assignedButtons = item.AppliedButtons;
                     // Remove returns true only when the full-name token was present. A macro that
-                    // holds only the short label does not match here, so its key is shown as
-                    // unassigned.
-                    if (assignedButtons.Remove(assignedButtonsToken))
+                    // already holds the short label also matches. The non-short-circuit operator
+                    // keeps the full-name token removed either way.
+                    if (assignedButtons.Remove(assignedButtonsToken) | assignedButtons.Contains(assignedButtonToken))
                     {
                         isAppliedButton = true;
                         if (!assignedButtons.Contains(assignedButtonToken))
