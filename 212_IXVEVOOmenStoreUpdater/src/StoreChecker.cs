@@ -38,14 +38,14 @@ namespace IXVEVO.Omen.StoreUpdater
         /// Members equal the store values, so a StorePackageUpdateState can be cast straight to
         /// this enum.
         /// </summary>
-        Pending = StorePackageUpdateState.Pending,
-        Downloading = StorePackageUpdateState.Downloading,
-        Deploying = StorePackageUpdateState.Deploying,
-        Completed = StorePackageUpdateState.Completed,
-        Canceled = StorePackageUpdateState.Canceled,
-        OtherError = StorePackageUpdateState.OtherError,
-        ErrorLowBattery = StorePackageUpdateState.ErrorLowBattery,
-        ErrorWiFiRecommended = StorePackageUpdateState.ErrorWiFiRecommended,
-        ErrorWiFiRequired = StorePackageUpdateState.ErrorWiFiRequired
+        Pending = (int)StorePackageUpdateState.Pending,
+        Downloading = (int)StorePackageUpdateState.Downloading,
+        Deploying = (int)StorePackageUpdateState.Deploying,
+        Completed = (int)StorePackageUpdateState.Completed,
+        Canceled = (int)StorePackageUpdateState.Canceled,
+        OtherError = (int)StorePackageUpdateState.OtherError,
+        ErrorLowBattery = (int)StorePackageUpdateState.ErrorLowBattery,
+        ErrorWiFiRecommended = (int)StorePackageUpdateState.ErrorWiFiRecommended,
+        ErrorWiFiRequired = (int)StorePackageUpdateState.ErrorWiFiRequired
     }
 }
