@@ -229,7 +229,8 @@ namespace IXVEVO.Omen.OmenBroadcastModule.ViewModels
             }
             if (!isDownload)
             {
-                Setting = OmenBroadcastUtility.GetDefaultConfig();
+                OmenBroadcastUtility.setting = OmenBroadcastUtility.GetDefaultConfig();
+                Setting = OmenBroadcastUtility.setting;
             }
             else
             {
