@@ -971,10 +971,18 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
                     {
                         using (VideoFileReader vFReader = new VideoFileReader())
                         {
-                            vFReader.Open(path);
+                            try
+                            {
+                                vFReader.Open(path);
+                            }
+                            catch (Exception ex)
+                            {
+                                OMENEventSource.Log.Error($"LCDDisplayHelper Apply_GIF Open ex: " + ex.ToString());
+                                return;
+                            }
                             for (var j = 0; j < vFReader.FrameCount; j++)
                             {
-                                if (VideoIsPlaying == false)
+                                if (VideoIsPlaying == false || VideoThread != Thread.CurrentThread)
                                 {
                                     ret = -1;
                                     vFReader.Close();
@@ -1073,10 +1081,18 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
                     {
                         using (VideoFileReader vFReader = new VideoFileReader())
                         {
-                            vFReader.Open(path);
+                            try
+                            {
+                                vFReader.Open(path);
+                            }
+                            catch (Exception ex)
+                            {
+                                OMENEventSource.Log.Error($"LCDDisplayHelper Apply_Video Open ex: " + ex.ToString());
+                                return;
+                            }
                             for (var j = 0; j < vFReader.FrameCount; j++)
                             {
-                                if (VideoIsPlaying == false)
+                                if (VideoIsPlaying == false || VideoThread != Thread.CurrentThread)
                                 {
                                     ret = -1;
                                     vFReader.Close();
