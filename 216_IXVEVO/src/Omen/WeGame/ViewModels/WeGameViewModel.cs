@@ -265,7 +265,7 @@ namespace IXVEVO.Omen.WeGame.ViewModels
         public bool TryAppendUrlParameter(string url, out string newUrl)
         {
             newUrl = string.Empty;
-            if (!string.IsNullOrEmpty(url) && !url.Contains(this.WeGameUrlParameters) && !string.IsNullOrWhiteSpace(this.WeGameUrlParameters))
+            if (!string.IsNullOrEmpty(url) && !string.IsNullOrWhiteSpace(this.WeGameUrlParameters) && !url.Contains(this.WeGameUrlParameters))
             {
                 // Add additional url parameters after. Otherwise if we add it before, its order will change after navigating to a
                 // different url.
