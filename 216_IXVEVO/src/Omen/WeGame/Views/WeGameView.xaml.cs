@@ -40,7 +40,7 @@ namespace IXVEVO.Omen.WeGame.Views
 
             // Subscribing on Loaded and removing on Unloaded keeps the view model from holding a
             // view that has left the visual tree.
-            this.Loaded += (_, _) => { this.ViewModel.PropertyChanged += this.ViewModel_PropertyChanged; };
+            this.Loaded += (_, _) => { this.ViewModel.PropertyChanged += this.ViewModel_PropertyChanged; this.HandleVisibility(); };
             this.Unloaded += (_, _) => { this.ViewModel.PropertyChanged -= this.ViewModel_PropertyChanged; };
             this.NavigationButtonClicked = false;
         }
