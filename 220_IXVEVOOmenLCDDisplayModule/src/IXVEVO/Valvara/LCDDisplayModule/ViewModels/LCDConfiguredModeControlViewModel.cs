@@ -174,7 +174,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                             }
                         }
 
-                        if (allSourceExists && File.Exists(menuEffectItem.SourcePath))
+                        if (allSourceExists && menuEffectItem != null && File.Exists(menuEffectItem.SourcePath))
 
                         {
                             configedCollection.Add(new LCDConfiguredItem(menuEffectItem, LCDDisplayUtility.ConfiguredPreviewMagnificationRatio)
