@@ -58,10 +58,10 @@ namespace IXVEVO.Omen.LCDDisplayModule.Structure
             Thread.Sleep(100);
             var mediaElement = obj as MediaElement;
             // The loop rule depends on the inherited MenuData, not on an effect mode. Only the
-            // exact text "GIF" nudges 1 ms forward. Every other value rewinds to zero.
+            // exact text "GIF" rewinds to 1 ms. Every other value rewinds to zero.
             if (MenuData == "GIF")
             {
-                mediaElement.Position = mediaElement.Position.Add(TimeSpan.FromMilliseconds(1));
+                mediaElement.Position = TimeSpan.FromMilliseconds(1);
             }
             else
             {
