@@ -1424,8 +1424,8 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                     // are then written to disk before the panel command is sent.
                     LCDEffectUtility.SaveLCDEffectSettings(LCDEffectUtility.CurrentLCDEffectModeItem);
                     // Only one configured effect stays marked as checked. All entries are cleared
-                    // first. An existing entry keeps IsChecked false and only has its fields
-                    // refreshed, while a new entry is added checked.
+                    // first. An existing entry is checked again and has its fields refreshed,
+                    // while a new entry is added checked.
                     foreach (var configuredEffectItem in LCDEffectUtility.LCDConfiguredEffectItemList)
                     {
                         configuredEffectItem.IsChecked = false;
@@ -1433,6 +1433,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                     var lcdConfiguredEffectItem = LCDEffectUtility.LCDConfiguredEffectItemList.FirstOrDefault(x => x.LCDEffectItemId == LCDEffectUtility.CurrentLCDEffectModeItem.LCDEffectItemId);
                     if (lcdConfiguredEffectItem != null)
                     {
+                        lcdConfiguredEffectItem.IsChecked = true;
                         lcdConfiguredEffectItem.LCDEffectItemId = LCDEffectUtility.CurrentLCDEffectModeItem.LCDEffectItemId;
                         lcdConfiguredEffectItem.LCDEffectMode = LCDEffectUtility.CurrentLCDEffectModeItem.LCDEffectMode;
                         lcdConfiguredEffectItem.CurrentPath = LCDEffectUtility.CurrentLCDEffectModeItem.LCDCurrentSourcePath;
@@ -2237,8 +2238,8 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                 // GIF frame delays are taken as hundredths of a second, so the average delay
                 // becomes a frame rate. For example, an average delay of 5 gives 1000 / (5 * 10) =
                 // 20 fps, and an average of 4 gives 25 fps. An average of 0 gives an infinite
-                // quotient, Convert.ToInt32 throws, and the catch below logs it without writing a
-                // file.
+                // quotient, Convert.ToInt32 throws, and the catch below logs it and passes it on
+                // without writing a file.
                 var fps = Convert.ToInt32(1000 / (gifDelays.Average() * 10));
                 var destPath = Path.Combine(LCDDisplayUtility.GetCurrentFolder(LCDEffectUtility.CurrentLCDEffectModeItem.LCDEffectItemId,
                 LCDEffectUtility.CurrentLCDEffectModeItem.LCDEffectMode), Guid.NewGuid().ToString() + ".mp4");
@@ -2263,14 +2264,16 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
             catch (Exception ex)
             {
                 OMENEventSource.Log.Error("LCDCustomControlViewModel RenderAndSaveGIFFramesAsync ex: " + ex.ToString());
+                throw;
             }
         }
 
         /// <summary>
         /// Re-renders a video through the same canvas setup used for GIFs, at no more than 25 fps.
-        /// Frames are decimated by an integer step. For example, 60 fps gives a step of 60 / 25 = 2
-        /// and writes every second frame at 25 fps. 30 fps gives a step of 1 and writes every frame
-        /// at 25 fps. A source at 25 fps or below keeps its own rate, truncated to an integer, so
+        /// Frames are decimated by an integer step, the source rate divided by 25 and rounded up,
+        /// and are written at the source rate divided by that step. For example, 60 fps gives a
+        /// step of 3 and writes every third frame at 20 fps. 30 fps gives a step of 2 and writes
+        /// every second frame at 15 fps. A source at 25 fps or below keeps its own rate, truncated to an integer, so
         /// 29.97 becomes 29.
         /// </summary>
         private async Task RenderAndSaveVideoFramesAsync(UIElement canvas, double fps, string sourcePath)
@@ -2285,8 +2288,8 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                 var frameInterval = 1;
                 if (originalFps > 25)
                 {
-                    frameInterval = originalFps / 25;
-                    writerFps = 25;
+                    frameInterval = (originalFps + 24) / 25;
+                    writerFps = originalFps / frameInterval;
                 }
 
                 using (var videoFileWriter = new VideoFileWriter())
