@@ -124,9 +124,8 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                         // entry.
                         if (tempLcdEffectItem.LCDEffectMode == LCDEffectMode.Image.ToString())
                         {
-                            // With no checked entry FirstOrDefault returns null, and the later
-                            // SourcePath read throws; the catch then returns only the tiles added
-                            // before this item, without the add-new tile.
+                            // With no checked entry FirstOrDefault returns null, and the item is
+                            // left out of the list below.
                             _lcdEffectItemSetting = tempLcdEffectItem.ImageList.FirstOrDefault(x => x.IsChecked);
                             menuName = Resources.Text_Image_Mode;
                         }
@@ -146,7 +145,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                                 break;
                             }
                         }
-                        if (isFilePathSafety == true && File.Exists(_lcdEffectItemSetting.SourcePath))
+                        if (isFilePathSafety == true && _lcdEffectItemSetting != null && File.Exists(_lcdEffectItemSetting.SourcePath))
                         {
                             // 0.375 is passed to every saved tile alike.
                             data.Add(new LCDConfiguredItem(_lcdEffectItemSetting, 0.375)
@@ -223,8 +222,8 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
                     {
                         return;
                     }
-                    // The loader shown here is hidden only in OnChanged, so it stays up until the
-                    // watched config file changes after the send below.
+                    // The loader shown here is hidden in OnChanged once the watched config file
+                    // changes after the send below, or in the catch when a step throws.
                     OmenPubSubEventBase<LoaderVisibilityChangedEvent, Visibility>.Instance.Publish(Visibility.Visible);
                     
                     //Set all item checkbox to false
@@ -298,6 +297,7 @@ namespace IXVEVO.Omen.LCDDisplayModule.ViewModels
             catch (Exception ex)
             {
                 OMENEventSource.Log.Error("LCDPowerOnControlViewModel ApplyButtonClicked ex: " + ex.ToString());
+                OmenPubSubEventBase<LoaderVisibilityChangedEvent, Visibility>.Instance.Publish(Visibility.Collapsed);
             }
         }
         void EditButtonClicked(object obj)
