@@ -611,9 +611,8 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
         {
             if (aLevel == AudioLevels.SideTone)
             {
-                // Sidetone mute handling alternates. The first sidetone call does the work and
-                // sets the flag, and the next one only clears it and returns. Of two sidetone
-                // calls in a row, only the first is processed.
+                // The flag is set while the sidetone mute state is being read and is cleared
+                // right after, so every sidetone call is processed.
                 if (isProcessSideTone)
                 {
                     isProcessSideTone = false;
@@ -623,6 +622,7 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
             }
 
             bool isMute = _audioLabModel.GetAudioLevelMuteControl(aLevel);
+            isProcessSideTone = false;
             // If the button already equals the mute flag, the icon and slider are left alone.
             if (headPhone.SliderBottomButton.MenuChecked == isMute)
                 return;
