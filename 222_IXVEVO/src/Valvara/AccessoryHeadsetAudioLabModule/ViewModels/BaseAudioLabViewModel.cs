@@ -176,8 +176,8 @@ namespace IXVEVO.Omen.AccessoryHeadsetAudioLabModule.ViewModels
                     case NavigateState.WindowsClosing:
                         // Closing the main window goes through IsBlockWindowClose again. The
                         // discard case below clears _isEQDataChanged first so the prompt is not
-                        // raised twice, but this case does not, so the flag is still set on this
-                        // path.
+                        // raised twice, and this case clears it directly before closing.
+                        _isEQDataChanged = false;
                         Application.Current.MainWindow.Close();
                         break;
                     case NavigateState.ModuleChange:
