@@ -112,6 +112,8 @@ public class Entry : BaseEntry
             // Tells the companion pipes to pause while the monitor is rewritten; the False message
             // after the loop lifts the pause.
             if (OmenSessionHelper.IsOmenUiRunning) SendBlockMessage(bool.TrueString);
+            try
+            {
 
             foreach (var handle in AccessoryDisplayHelper.Instance.ConnectedRath)
             {
@@ -135,8 +137,11 @@ public class Entry : BaseEntry
                 }).ConfigureAwait(false).GetAwaiter().GetResult();
                 this.LogInfo("ApplySettingsToDisplay end", "OnProfileChanged");
             }
-
-            if (OmenSessionHelper.IsOmenUiRunning) SendBlockMessage(bool.FalseString);
+            }
+            finally
+            {
+                if (OmenSessionHelper.IsOmenUiRunning) SendBlockMessage(bool.FalseString);
+            }
         }
     }
 
