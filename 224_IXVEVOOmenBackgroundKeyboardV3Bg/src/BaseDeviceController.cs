@@ -34,10 +34,10 @@ namespace IXVEVO.Omen.Background.KeyboardV3Bg
         protected MacroController _macroController;
         protected SettingController _settingController;
         /// <summary>
-        /// Static, so a reset for any accessory type counts toward the pending resets that make the
-        /// others bail out.
+        /// Per instance, so only pending resets for this accessory type make the running one bail
+        /// out.
         /// </summary>
-        protected static LockCount _lockCount = new LockCount();
+        protected LockCount _lockCount = new LockCount();
 
         private AccessoryAutoReportHelper _infoHelper;
         protected object _resetLock = new object();
@@ -163,6 +163,8 @@ namespace IXVEVO.Omen.Background.KeyboardV3Bg
             {
                 // Wait blocks the calling thread while holding the lock, which makes resets run
                 // one at a time.
+                try
+                {
                 Task.Run(async () =>
                 {
                     // Do
@@ -192,10 +194,12 @@ namespace IXVEVO.Omen.Background.KeyboardV3Bg
                     }
 
                 }).Wait();
-
-                // The counter is only lowered when Wait returns, so an exception from the task
-                // leaves it raised.
-                _lockCount.DecreaceCounter();
+                }
+                finally
+                {
+                    // The counter is lowered whether Wait returns or the task throws.
+                    _lockCount.DecreaceCounter();
+                }
             }
             return success;
         }
