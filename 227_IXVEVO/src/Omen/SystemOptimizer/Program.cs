@@ -1833,6 +1833,7 @@ namespace IXVEVO.Omen.SystemOptimizer
             {
                 while (_appMonitorRunning)
                 {
+                    bool isIdle = false;
                     lock (_locker)
                     {
                         if (_actionQueue.Count > 0)
@@ -1843,8 +1844,12 @@ namespace IXVEVO.Omen.SystemOptimizer
                         }
                         else
                         {
-                            System.Threading.Thread.Sleep(WAIT_INTERVAL_MS);
+                            isIdle = true;
                         }
+                    }
+                    if (isIdle)
+                    {
+                        System.Threading.Thread.Sleep(WAIT_INTERVAL_MS);
                     }
                 }
             });
