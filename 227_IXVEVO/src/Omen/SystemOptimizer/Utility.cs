@@ -72,9 +72,9 @@ namespace IXVEVO.Omen.SystemOptimizer
                     // "game" and " launcher" before trimming.
                     foreach (var processname in app.ProcessNameToTrack.Split(','))
                     {
-                        // Only commas are trimmed, so surrounding spaces stay in the name; every
+                        // Surrounding whitespace is trimmed from the name; every
                         // ".exe" occurrence is removed, not just a trailing one.
-                        gameAppProcessName = processname.ToLower().Replace(".exe", "").Trim(',');
+                        gameAppProcessName = processname.ToLower().Replace(".exe", "").Trim();
                         if (!string.IsNullOrEmpty(gameAppProcessName))
                         {
                             // Blacklisted tracked names are skipped; the check uses the name after
