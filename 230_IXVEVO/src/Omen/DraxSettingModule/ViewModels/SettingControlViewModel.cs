@@ -279,14 +279,15 @@ namespace IXVEVO.Omen.DraxSettingModule.ViewModels
         /// <param name="obj">obj</param>
         public override void ResetToDefault(string obj)
         {
-            // The reset menu stays off until a touch change notification arrives, so a reset that
-            // changes no touch setting leaves it off.
+            // The reset menu is off while the restore request is sent and is turned back on once
+            // the auto-launch default has been saved.
             CommonButtonCollection[0].MenuEnabled = ResetToDefaultEnable = false;
             HpseuSettingHelper.SendToHpseu("RequestDraxRestoreDefaultSettings");
             // Auto-launch is stored by the model rather than the service, so its default is set
             // and saved here instead of being left to the restore request.
             AutoLaunchOMENCC = true;
             _settingControlModel.SetAutoLaunchValue(AutoLaunchOMENCC.ToString());
+            CommonButtonCollection[0].MenuEnabled = ResetToDefaultEnable = true;
         }
 
         /// <summary>
