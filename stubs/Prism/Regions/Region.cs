@@ -58,6 +58,8 @@ namespace Prism.Regions
 
         IRegionManager Add(object view, string viewName);
 
+        IRegionManager Add(object view, string viewName, bool createRegionManagerScope);
+
         void Remove(object view);
 
         void RemoveAll();
@@ -122,7 +124,7 @@ namespace Prism.Regions
             set => _navigationService = value;
         }
 
-        public IRegionManager Add(object view) => AddCore(view, null);
+        public IRegionManager Add(object view) => AddCore(view, null, RegionManager);
 
         public IRegionManager Add(object view, string viewName)
         {
@@ -130,12 +132,14 @@ namespace Prism.Regions
             {
                 throw new ArgumentException("The provided String argument viewName must not be null or empty.", nameof(viewName));
             }
-            return AddCore(view, viewName);
+            return AddCore(view, viewName, RegionManager);
         }
 
-        internal virtual IRegionManager AddCore(object view, string viewName)
+        public IRegionManager Add(object view, string viewName, bool createRegionManagerScope) =>
+            AddCore(view, viewName, createRegionManagerScope ? RegionManager.CreateRegionManager() : RegionManager);
+
+        internal virtual IRegionManager AddCore(object view, string viewName, IRegionManager manager)
         {
-            var manager = RegionManager;
             if (_items.Any(x => x.Item == view))
             {
                 throw new InvalidOperationException("View already exists in region.");
@@ -281,9 +285,9 @@ namespace Prism.Regions
 
     public class AllActiveRegion : Region
     {
-        internal override IRegionManager AddCore(object view, string viewName)
+        internal override IRegionManager AddCore(object view, string viewName, IRegionManager manager)
         {
-            var manager = base.AddCore(view, viewName);
+            manager = base.AddCore(view, viewName, manager);
             base.Activate(view);
             return manager;
         }

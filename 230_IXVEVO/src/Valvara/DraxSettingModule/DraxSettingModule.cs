@@ -14,7 +14,7 @@ using System.Windows.Resources;
 namespace IXVEVO.Omen.DraxSettingModule
 {
     /// <summary>
-    /// Prism module for the settings page, which puts one shared view into both shell areas and the
+    /// Prism module for the settings page, which puts one view into each shell area and the
     /// System and Wallpaper tabs into the inner region.
     /// </summary>
     public class DraxSettingModule : IModule
@@ -25,11 +25,12 @@ namespace IXVEVO.Omen.DraxSettingModule
         {
             var regustry = containerProvider.Resolve<IRegionManager>();//regionmanager
            
-            // One instance is added to both the regular and the compact regions, so both areas
-            // show the same control object and its one view model.
+            // Each of the regular and the compact regions gets its own control instance, since a
+            // WPF element can have only one visual parent. The compact one gets its own region
+            // manager scope, since each instance hosts a DraxSettingRegion.
             DraxSettingV2UI v2Control = new DraxSettingV2UI();
             regustry.AddToRegion(Core.UI.Common.CommonRegionConsts.FeatureRegion, v2Control);
-            regustry.AddToRegion(Core.UI.Common.CommonRegionConsts.MiniFeatureRegion, v2Control);
+            regustry.Regions[Core.UI.Common.CommonRegionConsts.MiniFeatureRegion].Add(new DraxSettingV2UI(), null, true);
             // Registration order sets the order of the tabs in the region, so the System tab is
             // the first view.
             regustry.RegisterViewWithRegion("DraxSettingRegion", typeof(SettingControl));
