@@ -290,16 +290,12 @@ namespace IXVEVO.Omen.GamesCommonLib.GameList
         }
 
         /// <summary>
-        /// This typed overload is stricter than Equals(object). It also compares name, executable
-        /// and metadata game id, so the two can disagree for the same pair. It throws when other is
-        /// null.
+        /// This typed overload agrees with Equals(object) and compares only ID. It returns false
+        /// when other is null.
         /// </summary>
         public bool Equals(App other)
         {
-            return this.ID.Equals(other.ID)
-                   && this.FriendlyName == other.FriendlyName
-                   && this.Executable == other.Executable
-                   && this.GameData?.GameId == other.GameData?.GameId;
+            return other != null && other.ID == this.ID;
         }
     }
 
