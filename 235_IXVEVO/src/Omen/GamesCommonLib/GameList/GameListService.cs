@@ -63,8 +63,8 @@ namespace IXVEVO.Omen.GamesCommonLib.GameList
 
                 foreach (var currentGameData in checkCloudGameDatabaseResult)
                 {
-                    // Analytics is sent only for metadata whose id already matches a stored game.
-                    if (gamesFromDatabase.FirstOrDefault(g => g.MetadataId == currentGameData.MetadataId) != null)
+                    // Analytics is sent only for metadata whose id does not match a stored game.
+                    if (gamesFromDatabase.FirstOrDefault(g => g.MetadataId == currentGameData.MetadataId) == null)
                     {
                         this.LogInfo($"Found newly added game for GA: {currentGameData.GameTitle}, MetaDataId: {currentGameData.MetadataId}.");
                         GamesCommonLibAnalytics.MyGamesAddGameToLauncher(currentGameData.MetadataId ?? "").ConfigureAwait(true);
@@ -144,9 +144,10 @@ namespace IXVEVO.Omen.GamesCommonLib.GameList
             await _metadataSimaphoreSlim.WaitAsync();
             try
             {
-                // Fetches only when the cache is empty or a refresh is forced; otherwise the given
-                // ids are ignored and cached data is returned.
-                if ((LastGameData == null || LastGameData.Count == 0) || forceRefresh)
+                // Fetches when the cache is empty, a refresh is forced, or the given ids differ
+                // from the last ids synced; otherwise cached data is returned.
+                if ((LastGameData == null || LastGameData.Count == 0) || forceRefresh
+                    || LastGameIdsSynced == null || !new HashSet<string>(LastGameIdsSynced).SetEquals(gameIds))
                 {
                     this.LogInfo($"Found {gameIds.Count} games to check.");
                     // Requests go out in chunks of 75 ids and run in parallel; the results are
