@@ -239,7 +239,8 @@ namespace IXVEVO.Omen.GamesCommonLib.Icons
                                 {
                                     //Try contrast-black
                                     var contrastFolder = Path.Combine(langfolders, "contrast-black");
-                                    filePaths.AddRange(Directory.GetFiles(contrastFolder, iconBaseFileName + "*"));
+                                    if (Directory.Exists(contrastFolder))
+                                        filePaths.AddRange(Directory.GetFiles(contrastFolder, iconBaseFileName + "*"));
                                 }
                             }
                         }
