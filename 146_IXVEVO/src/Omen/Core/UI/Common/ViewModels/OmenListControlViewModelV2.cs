@@ -26,8 +26,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
                 if (_dataList == null)
                 {
                     // Created lazily with SelectedDataIndex -1 so nothing starts selected; the
-                    // collection-changed handler is hooked only on this lazily built instance, so
-                    // a list assigned through the setter is not watched.
+                    // setter moves the collection-changed handler to a list assigned later.
                     _dataList = new OmenListMenuItemV2
                     {
                         DataCollection = new ObservableCollection<OmenListTwoLevelMenuItem>(),
@@ -39,7 +38,15 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
             }
             set
             {
+                if (_dataList?.DataCollection != null)
+                {
+                    _dataList.DataCollection.CollectionChanged -= OnDataCollectionChanged;
+                }
                 SetProperty(ref _dataList, value);
+                if (_dataList?.DataCollection != null)
+                {
+                    _dataList.DataCollection.CollectionChanged += OnDataCollectionChanged;
+                }
             }
         }
 
