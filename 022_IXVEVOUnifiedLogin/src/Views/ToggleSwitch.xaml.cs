@@ -189,9 +189,9 @@ namespace IXVEVO.UnifiedLogin.Views
 
         private static void OnStringValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            // A null value throws here, because ToString is called on it.
+            // A null value shows as empty text.
             if (d is ToggleSwitch toggleControl)
-                toggleControl.OnText.Text = e.NewValue.ToString();
+                toggleControl.OnText.Text = Convert.ToString(e.NewValue);
         }
 
         public string OffString
@@ -203,7 +203,7 @@ namespace IXVEVO.UnifiedLogin.Views
         private static void OffStringValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (d is ToggleSwitch toggleControl)
-                toggleControl.OffText.Text = e.NewValue.ToString();
+                toggleControl.OffText.Text = Convert.ToString(e.NewValue);
         }
 
         public string OffTextMargin
