@@ -88,11 +88,11 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
             DependencyProperty.Register("OnTextMargin", typeof(string), typeof(IsenToggleButton), new PropertyMetadata(string.Empty, OnTextMarginValueChanged));
 
         /// <summary>
-        /// A null OnString throws here because ToString is called on the new value.
+        /// A null new value is shown as an empty label.
         /// </summary>
         private static void OnStringValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            (d as IsenToggleButton).OnText.Text = e.NewValue.ToString();
+            (d as IsenToggleButton).OnText.Text = Convert.ToString(e.NewValue);
         }
 
         public string OnString
@@ -109,7 +109,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
 
         private static void OffStringValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            (d as IsenToggleButton).OffText.Text = e.NewValue.ToString();
+            (d as IsenToggleButton).OffText.Text = Convert.ToString(e.NewValue);
         }
 
         public string OffTextMargin
@@ -452,6 +452,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
             }
             else
             {
+                SlideX.X = On == true ? SlideBase.ActualWidth : 0;
                 SetDisableState();
             }
         }
