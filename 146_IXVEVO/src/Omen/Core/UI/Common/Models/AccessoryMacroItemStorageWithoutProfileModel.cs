@@ -165,8 +165,8 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
 
         /// <summary>
         /// Each subkey is scanned for gzip-compressed data. The old subkey is rewritten through
-        /// SaveMacroItemAsync, then "IsMigrated" is set even if some items failed. After that, this
-        /// pass does not run again.
+        /// SaveMacroItemAsync, and "IsMigrated" is set only when every item migrated; failed items
+        /// keep their old data and are retried on the next load.
         /// </summary>
         private bool MigrateMacrosbyProfile(ref Dictionary<string, AccessoryMacroItem> macroItemTable)
         {
@@ -184,10 +184,6 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
                         // JSON.
                         tempMacroItem = JsonConvert.DeserializeObject<AccessoryMacroItem>(DecompressGzipBytes(strData as byte[]));
 
-                        // The old subkey is deleted before the item is saved again under the same
-                        // Guid.
-                        GlobalMacroStorage.DeleteSubKey(tempMacroItem.Guid);
-
                         tempMacroItem.AppliedButtons = AppliedButtonHelper.MigrateMacroItem(tempMacroItem);
 
                         var ret = SaveMacroItemAsync(tempMacroItem, true);
@@ -196,6 +192,12 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
                         {
                             this.LogError(ClassName + "::MigrateMacrosbyProfile [" + tempMacroItem.Guid + " Fail]", "MigrateMacrosbyProfile");
                             res = false;
+                        }
+                        else
+                        {
+                            // The old data is deleted only after the save succeeds, so a failed
+                            // save leaves the macro in the old storage.
+                            GlobalMacroStorage.DeleteValue(key, " MacroKeyData");
                         }
                     }
                 }
@@ -210,7 +212,8 @@ namespace IXVEVO.Omen.Core.UI.Common.Models
                 if ((tempMacroItem != null) && !macroItemTable.ContainsKey(tempMacroItem.Guid))
                     macroItemTable.Add(tempMacroItem.Guid, tempMacroItem);
             }
-            GlobalMacroStorage.SetValue("IsMigrated", true.ToString());
+            if (res)
+                GlobalMacroStorage.SetValue("IsMigrated", true.ToString());
             return res;
         }
 
