@@ -336,8 +336,7 @@ namespace IXVEVO.Omen.OmenAutoOC
         /// <summary>
         /// Takes one sample by adding each physical core's current temperature into _cpu_temp_avg.
         /// The entries hold running sums, and AmbientTempretureWarning divides them by
-        /// _samplingCount. Both Cpu_temp and _cpu_temp_avg must have at least one entry per
-        /// physical core, or indexing throws.
+        /// _samplingCount. Cores beyond the length of Cpu_temp or _cpu_temp_avg are not sampled.
         /// </summary>
         public static void UpdateCpuTemperature()
         {
@@ -346,7 +345,7 @@ namespace IXVEVO.Omen.OmenAutoOC
             // core's sum.
             _samplingCount++;
 
-            for (uint i = 0; i < count; i++)
+            for (uint i = 0; i < count && i < OmenAutoOcConsts.Cpu_temp.Length && i < _cpu_temp_avg.Length; i++)
             {
                 decimal value = MonitorLib.GetValue(OmenAutoOcConsts.Cpu_temp[(int)i]);
                 _cpu_temp_avg[(int)i] += value;
@@ -361,7 +360,7 @@ namespace IXVEVO.Omen.OmenAutoOC
         {
             var count = IntelXtuSdkWrapper.GetPhysicalCpuCoreCount();
 
-            for (int i = 0; i < count; i++)
+            for (int i = 0; i < count && i < _cpu_temp_avg.Length; i++)
             {
                 // Example: sums of 291 over 3 samples give exactly 97, which does not warn. A sum
                 // of 292 gives about 97.33, which warns.
