@@ -70,9 +70,8 @@ namespace IXVEVO.Omen.PerseusLightingModule.Models
             if (data != null)
             {
                 // A running loop in the background service is stopped first so it does not
-                // overwrite the static colour sent to the firmware. The pipe send is not awaited,
-                // so the two requests may still overlap.
-                StopColorLoop();
+                // overwrite the static colour sent to the firmware.
+                await StopColorLoop();
                 await _hsaClient.BiosWmiCmd_SetColor(data);
             }
         }
@@ -103,7 +102,7 @@ namespace IXVEVO.Omen.PerseusLightingModule.Models
             await pipeclient.SendMsgAsync(pipemsg);
         }
 
-        private static async void StopColorLoop()
+        private static async Task StopColorLoop()
         {
             PerseusRevMsg pipemsg = new PerseusRevMsg();
             pipemsg.FuncType = TypeStoploop;
