@@ -220,8 +220,8 @@ namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
         {
             var zone = obj as LightingZoneMenuItem;
             // zone comes from an "as" cast, so a command parameter that is not a
-            // LightingZoneMenuItem makes zone null and the brush access throws inside the loop,
-            // provided the palette is not empty.
+            // LightingZoneMenuItem makes zone null and the brush access below throws.
+            tempSelectedColor = zone.MenuPolygonBrush;
             foreach (ColorPickerMenuItem colorButton in ColorButtonCollection)
             {
                 // Both sides go through the alpha-stripping helper because zone brushes carry
@@ -231,8 +231,8 @@ namespace IXVEVO.Omen.TyphonLightingModule.ViewModels
                 string colorString = GetHEXColorStringWithoutAlpha(colorButton.MenuColor);
 
                 // Only the first matching palette button is checked. If no palette colour matches,
-                // selectedColor and tempSelectedColor keep their values from the previous zone, so
-                // Cancel then restores that earlier colour.
+                // selectedColor keeps its value from the previous zone, and tempSelectedColor
+                // keeps the zone's own colour for Cancel.
                 if (zoneColorString == colorString)
                 {
                     colorButton.MenuChecked = true;
