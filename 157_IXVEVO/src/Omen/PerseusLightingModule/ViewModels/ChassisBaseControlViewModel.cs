@@ -215,8 +215,9 @@ namespace IXVEVO.Omen.PerseusLightingModule.ViewModels
             }
 
             // Checks the palette swatch whose RGB matches the zone's current color, ignoring
-            // alpha. If no swatch matches, nothing is checked and selectedColor and
-            // tempSelectedColor keep their earlier values.
+            // alpha. If no swatch matches, nothing is checked, selectedColor keeps its earlier
+            // value and tempSelectedColor keeps the zone's own color.
+            tempSelectedColor = obj.MenuPolygonBrush;
             foreach (ColorPickerMenuItem item in ColorButtonCollection)
             {
                 string hitColor = GetHEXColorStringWithoutAlpha(obj.MenuPolygonBrush);
