@@ -38,13 +38,15 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2
                 deviceInfo = HardwareCollection.Instance.GetHardware(pid, vid, interfaceString, serialNumber);
                 if (deviceInfo == null)
                 {
-                    HardwareInfo newHardware = await CreateGeneralHardware(new HIDIdentity
+                    // Waited for on this thread, because the mutex must be released by the thread
+                    // that took it.
+                    HardwareInfo newHardware = Task.Run(() => CreateGeneralHardware(new HIDIdentity
                     {
                         ProductId = (UInt16)pid,
                         VendorId = (UInt16)vid,
                         CompareString = interfaceString,
                         SerialNumber = serialNumber
-                    });
+                    })).GetAwaiter().GetResult();
                     if (newHardware != null)
                     {
                         // The collection's returned entry is used rather than newHardware itself,
