@@ -295,6 +295,9 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
                 // command; this flag makes that handler skip SubmitCurrentSetting so loading data
                 // does not echo a change back to the caller.
                 _effectComboInit = true;
+                // ZoneIndex is assigned first, so the picker state is restored for the zone being
+                // loaded.
+                this.ZoneIndex = zoneIndex;
                 // Restores the basic/advanced picker state before the effect is applied, so
                 // ShowRGBTextBox inside SetCurrentEffect sees the restored VisibilityBasic.
                 ResumeVisibilityBasicValue();
@@ -302,9 +305,6 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
                 (EffectComboBox as ComboBoxMenuItem).MenuSelectedIndex = _currentEffectIndex;
                 _effectComboInit = false;
             }
-            // ZoneIndex is assigned after ResumeVisibilityBasicValue has run, so that call keys
-            // BasicAdvStatusTable with the ZoneIndex from the previous call (-1 on the first
-            // call).
             this.ZoneIndex = zoneIndex;
         }
         public void RestoreToDefault()
