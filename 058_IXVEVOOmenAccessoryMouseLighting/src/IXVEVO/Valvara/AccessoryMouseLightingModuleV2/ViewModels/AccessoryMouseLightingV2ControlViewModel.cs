@@ -946,8 +946,8 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
 
         /// <summary>
         /// Returns null for None. For Animation it takes the first color of the theme or of the
-        /// specified color array. Every other mode, and any other animation scheme, expects Data to
-        /// be a color string that the converter can parse.
+        /// specified color array, and null for any other animation scheme. Every other mode expects
+        /// Data to be a color string that the converter can parse.
         /// </summary>
         private SolidColorBrush GetCurrentSelectingColor(MouseZone zone, MouseMode mode)
         {
@@ -968,6 +968,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
                 {
                     return (SolidColorBrush)KBAdvColorConverter.conv.ConvertFromString(info.ColorArray[0]);
                 }
+                return null;
             }
             return (SolidColorBrush)KBAdvColorConverter.conv.ConvertFromString(CacheDataCollection[zone].LightingPartDataSets[mode].Data.ToString());
         }
