@@ -538,9 +538,10 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.ViewModels
                 {
                     return (SolidColorBrush)KBAdvColorConverter.conv.ConvertFromString(item.ColorArray[0]);
                 }
+                // An animation scheme that is neither theme nor custom has no swatch colour.
+                return null;
             }
-            // For other modes, and for an animation scheme that is neither theme nor custom, the
-            // mode data's string form is parsed as a colour.
+            // For other modes the mode data's string form is parsed as a colour.
             return (SolidColorBrush)KBAdvColorConverter.conv.ConvertFromString(CacheDataCollection[zone].LightingPartDataSets[mode].Data.ToString());
 
         }
