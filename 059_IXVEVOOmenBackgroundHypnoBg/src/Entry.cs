@@ -104,7 +104,7 @@ namespace IXVEVO.Omen.Background.HypnoBg
                 {
                     // The sync waits on display writes, so it is moved off the device-change
                     // callback thread.
-                    Task.Run(() => { OSDSyncFlowForStartAndPlugIn(); });
+                    Task.Run(() => { lock (_profileLocker) { OSDSyncFlowForStartAndPlugIn(); } });
                 }
             }
         }
