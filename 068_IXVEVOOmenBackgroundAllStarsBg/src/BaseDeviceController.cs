@@ -232,7 +232,10 @@ namespace IXVEVO.Omen.Background.AllStarsBg
                 await Task.Delay(2000);
                 if (DeviceModel.Instance.IsAccessoryAttached(_type))
                 {
-                    OSDSyncFlowForStartAndPlugIn();
+                    lock (_profileLocker)
+                    {
+                        OSDSyncFlowForStartAndPlugIn();
+                    }
                 }
             }
         }
