@@ -119,9 +119,11 @@ namespace IXVEVO.Omen.Background.EwokBg
                 Task.Run(() =>
                 {
                     // Run off the device-event thread, because the flow waits on monitor writes
-                    // with delays. It does not take _profileLocker, so it can overlap a profile
-                    // switch.
-                    OSDSyncFlowForStartAndPlugIn();
+                    // with delays. It takes _profileLocker, so it cannot overlap a profile switch.
+                    lock (_profileLocker)
+                    {
+                        OSDSyncFlowForStartAndPlugIn();
+                    }
                 });
             }
         }
