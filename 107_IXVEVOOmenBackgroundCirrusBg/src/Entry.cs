@@ -76,7 +76,7 @@ namespace IXVEVO.Omen.Background.CirrusBg
             {
                 // Runs off the hook callback, because the sync flow blocks on monitor writes that
                 // are delayed by several commands.
-                Task.Run(() => OSDSyncFlowForStartAndPlugIn());
+                Task.Run(() => { lock (_profileLocker) { OSDSyncFlowForStartAndPlugIn(); } });
             }
         }
 
