@@ -114,7 +114,10 @@ namespace IXVEVO.Omen.Background.JynxBg
                 // thread.
                 Task.Run(() =>
                 {
-                    OSDSyncFlowForStartAndPlugIn();
+                    lock (_profileLocker)
+                    {
+                        OSDSyncFlowForStartAndPlugIn();
+                    }
                 });
             }
         }
