@@ -143,7 +143,10 @@ namespace IXVEVO.Omen.Background.MewBg
                 // The sync blocks on each display in turn, so it runs off the message-hook thread.
                 Task.Run(() =>
                 {
-                    OSDSyncFlowForStartAndPlugIn();
+                    lock (_profileLocker)
+                    {
+                        OSDSyncFlowForStartAndPlugIn();
+                    }
                 });
             }
         }
