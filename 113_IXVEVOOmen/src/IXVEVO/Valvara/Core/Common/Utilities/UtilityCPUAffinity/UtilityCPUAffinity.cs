@@ -3,11 +3,13 @@ using System.Runtime.InteropServices;
 
 namespace IXVEVO.Omen.Core.Common.Utilities.UtilityCPUAffinity
 {
-    [StructLayout(LayoutKind.Sequential)]
+    [StructLayout(LayoutKind.Explicit)]
     public struct CPU_CLASS
     {
+        [FieldOffset(0)]
         public UInt32 Reserved;
 
+        [FieldOffset(0)]
         public Byte SchedulingClass;
 
     }
