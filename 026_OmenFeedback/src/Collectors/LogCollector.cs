@@ -2409,9 +2409,12 @@ namespace OmenFeedback.Collectors
             }
         }
 
+        [StructLayout(LayoutKind.Explicit)]
         public struct CPU_CLASS
         {
+            [FieldOffset(0)]
             public UInt32 Reserved;
+            [FieldOffset(0)]
             public byte SchedulingClass;
         }
 
@@ -2454,9 +2457,12 @@ namespace OmenFeedback.Collectors
             public ulong AllocationTag;
         }
 
+        [StructLayout(LayoutKind.Explicit)]
         public struct CPU_STATUS
         {
+            [FieldOffset(0)]
             public byte AllFlags;
+            [FieldOffset(0)]
             public CPU_INNER_STATUS CpuStatus;
         }
 
