@@ -107,15 +107,15 @@ namespace IXVEVO.Omen.Core.Common.PowerControl
 
                 // 2. determine PL1
                 decimal pl1;
-                // At or below 70 °C the value is 45 W. Above that it is 40 W in performance mode,
-                // otherwise 35 W.
+                // At or below 70 °C the value is 45 W. Above that it is 40 W in performance mode
+                // (45 W on a non-MaxQ graphics card), otherwise 35 W.
                 if (GpuTemperatureThreshold >= gpuTemperature)
                 {
                     pl1 = PL1Preset1;
                 }
                 else
                 {
-                    pl1 = IsPerformanceMode ? PL1Preset2PerformanceMaxQ : PL1Preset2Default;
+                    pl1 = IsPerformanceMode ? (IsGraphicsCardMaxQ ? PL1Preset2PerformanceMaxQ : PL1Preset2PerformanceMaxP) : PL1Preset2Default;
                 }
 
                 // 3. set PL1
