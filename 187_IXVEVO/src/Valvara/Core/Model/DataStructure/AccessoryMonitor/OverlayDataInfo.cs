@@ -198,9 +198,11 @@ namespace IXVEVO.Omen.Core.Model.DataStructure.AccessoryMonitor
 
             if (dataInfo.CrosshairOverlayStatus == OnOffSwitch.ON)
             {
-                // The loop checks only the keys in this instance's table. If the other table has
-                // extra keys, the two can still count as equal. A missing key or a different flag
-                // makes them unequal.
+                // Both tables must hold the same keys with the same values.
+                if (CrosshairStyleTable.Count != dataInfo.CrosshairStyleTable.Count)
+                {
+                    return false;
+                }
                 foreach (var item in CrosshairStyleTable)
                 {
                     bool otherValue;
