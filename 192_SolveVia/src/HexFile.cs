@@ -175,9 +175,13 @@ namespace SolveVia
                         var time = Encoding.Default.GetString(hexTime);
                         if (!string.IsNullOrEmpty(date) && !string.IsNullOrEmpty(time))
                         {
-                            // Padding bytes are decoded too, so a date or time that DateTime.Parse
-                            // cannot read throws here.
-                            Info.Time = DateTime.Parse($"{date} {time}");
+                            // Padding bytes are decoded too; a date or time that cannot be read
+                            // leaves Info.Time at its default.
+                            DateTime parsedTime;
+                            if (DateTime.TryParse($"{date} {time}", out parsedTime))
+                            {
+                                Info.Time = parsedTime;
+                            }
                         }
                     }
 
