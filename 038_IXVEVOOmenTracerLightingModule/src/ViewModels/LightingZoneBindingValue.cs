@@ -84,8 +84,8 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
         }
 
         /// <summary>
-        /// Detaching Completed is what ends each cycle chain, because each handler re-arms the next
-        /// cycle. This also stops the vitals updates for this zone.
+        /// Removing the running animations from the brush ends each cycle chain, because each
+        /// handler re-arms the next cycle. This also stops the vitals updates for this zone.
         /// </summary>
         public void StopAnimation()
         {
@@ -104,6 +104,7 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
                 AnimationBlinking.Completed -= BlinkingComplete;
                 AnimationBlinking.BeginTime = null;
             }
+            StopBrushAnimation();
 
             IXVEVO.Omen.Core.Common.Utilities.SystemVitalsInfoUtility.Instance.DismissPerformanceMonitorCallback(CurrentZone);
         }
@@ -114,8 +115,8 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
             {
                 return;
             }
-            // Handlers are detached first so the previous effect does not start another cycle when
-            // its current one ends. Each new chain attaches to new animation objects.
+            // The previous effect's animations are removed first so it does not start another
+            // cycle. Each new chain attaches to new animation objects.
             if (AnimationShuffle != null)
             {
                 AnimationShuffle.Completed -= ShuffleComplete;
@@ -128,6 +129,7 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
             {
                 AnimationBlinking.Completed -= BlinkingComplete;
             }
+            StopBrushAnimation();
 
             // data must be a ZoneData. Any other object, or null, gives null here.
             var cdata = data as ZoneData;
@@ -376,6 +378,20 @@ namespace IXVEVO.Omen.TracerLightingModule.ViewModels
                     }
                 default:
                     break;
+            }
+        }
+
+        private void StopBrushAnimation()
+        {
+            if (ImageMenuItem == null || ImageMenuItem.Count == 0)
+            {
+                return;
+            }
+            var brush = ImageMenuItem[0].MenuPolygonBrush;
+            if (brush != null && !brush.IsFrozen)
+            {
+                brush.BeginAnimation(SolidColorBrush.ColorProperty, null);
+                brush.BeginAnimation(Brush.OpacityProperty, null);
             }
         }
 
