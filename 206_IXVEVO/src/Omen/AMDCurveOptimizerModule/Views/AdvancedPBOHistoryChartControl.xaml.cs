@@ -74,6 +74,7 @@ namespace IXVEVO.Omen.AMDCurveOptimizerModule.Views
                     // sample.
                     Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() =>
                     {
+                        if (vm == null) return;
                         TestConfigStruct data = (TestConfigStruct)e.NewItems[0];
                         DrawMonitorLinePoint(data);
                         UpdateBackgroundLineData();
@@ -217,6 +218,10 @@ namespace IXVEVO.Omen.AMDCurveOptimizerModule.Views
             // canvas width. This gives about scale+1 lines.
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
+                if (!(bkVInterval > 0))
+                {
+                    return;
+                }
                 int i = 0;
                 while (true)
                 {
