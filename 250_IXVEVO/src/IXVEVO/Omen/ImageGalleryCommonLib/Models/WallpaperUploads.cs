@@ -14,8 +14,8 @@ namespace IXVEVO.Omen.ImageGalleryCommonLib.Models
     {
         private readonly AvCheck _avcheckobj;
         /// <summary>
-        /// Both check objects are created here so the Timestamp, Finding and Status setters below
-        /// never hit a null field.
+        /// The Timestamp, Finding and Status setters below write through checksStatus, which is
+        /// created here; the two separate check objects are not read.
         /// </summary>
         public WallpaperUploads()
         {
@@ -199,10 +199,10 @@ namespace IXVEVO.Omen.ImageGalleryCommonLib.Models
                 // The two timestamps arrive here rather than in the int overload, so values beyond
                 // int range are kept.
                 case "TimestampAvCheck":
-                    _avcheckobj.TimestampAvCheck = value;
+                    checksStatus._avCheck.TimestampAvCheck = value;
                     break;
                 case "TimestampHashCheck":
-                    _hashcheckobj.TimestampHashCheck = value;
+                    checksStatus._hashCheck.TimestampHashCheck = value;
                     break;
             }
         }
@@ -220,6 +220,9 @@ namespace IXVEVO.Omen.ImageGalleryCommonLib.Models
             // properties start with.
             switch (propertyName)
             {
+                case "ID":
+                    ID = value;
+                    break;
                 case "Author":
                     Author = value;
                     break;
@@ -272,28 +275,28 @@ namespace IXVEVO.Omen.ImageGalleryCommonLib.Models
                     UserId = value;
                     break;
                 case "FindingAvCheck":
-                    _avcheckobj.FindingAvCheck = value;
+                    checksStatus._avCheck.FindingAvCheck = value;
                     break;
                 case "StatusAvCheck":
-                    _avcheckobj.StatusAvCheck = value;
+                    checksStatus._avCheck.StatusAvCheck = value;
                     break;
                 case "Action":
-                    _avcheckobj.Action = value;
+                    checksStatus._avCheck.Action = value;
                     break;
                 case "Bucket":
-                    _avcheckobj.Bucket = value;
+                    checksStatus._avCheck.Bucket = value;
                     break;
                 case "Key":
-                    _avcheckobj.Key = value;
+                    checksStatus._avCheck.Key = value;
                     break;
                 case "StatusHashCheck":
-                    _hashcheckobj.StatusHashCheck = value;
+                    checksStatus._hashCheck.StatusHashCheck = value;
                     break;
                 case "FindingHashCheck":
-                    _hashcheckobj.FindingHashCheck = value;
+                    checksStatus._hashCheck.FindingHashCheck = value;
                     break;
                 case "Actualhash":
-                    _hashcheckobj.Actualhash = value;
+                    checksStatus._hashCheck.Actualhash = value;
                     break;
             }
         }
