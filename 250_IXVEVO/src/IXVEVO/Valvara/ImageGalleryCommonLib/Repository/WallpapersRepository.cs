@@ -39,11 +39,7 @@ namespace IXVEVO.Omen.ImageGalleryCommonLib.Repository
 
         private readonly string _tableName = "Wallpapers";
 
-        /// <summary>
-        /// This constructor neither sets Table nor creates a table, so members that read Table.Name
-        /// throw on an instance built this way.
-        /// </summary>
-        public WallpapersRepository() : base(readOnly: true, false)
+        public WallpapersRepository() : this(true, false)
         {
             this.LogInfo("#*# WallpapersRepository Constructor Called");
         }
