@@ -183,7 +183,7 @@ namespace IXVEVO.Omen.ImageGalleryCommonLib.Repository
             return ExecuteNonResultQuery($"Update {_table.Name} SET Name='{EscapeSqlText(wallpaperCollection.Name)}', Type='{EscapeSqlText(wallpaperCollection.Type)}', Author='{EscapeSqlText(wallpaperCollection.Author)}', "
                 + $"CoverPicture='{EscapeSqlText(wallpaperCollection.CoverPicture)}', {"DeleteDate"}='{wallpaperCollection.DeleteDate}', TitleTileColor='{EscapeSqlText(wallpaperCollection.TitleTileColor)}',"
                 + $"{"VisibilityStartDate"}='{wallpaperCollection.VisibilityStartDate}',"
-                + $"{"VisibilityEndDate"}='{wallpaperCollection.VisibilityEndDate}' WHERE {"ID"} = \"{EscapeSqlQuoted(wallpaperCollection.ID)}\"");
+                + $"{"VisibilityEndDate"}='{wallpaperCollection.VisibilityEndDate}' WHERE {"ID"} = \"{EscapeSqlQuoted(wallpaperCollectionId)}\"");
         }
 
         public WallpaperCollection GetLastChangedTimestamp()
