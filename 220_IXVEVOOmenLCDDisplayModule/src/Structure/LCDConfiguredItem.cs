@@ -259,8 +259,8 @@ namespace IXVEVO.Omen.LCDDisplayModule.Structure
             // rewinds to the start.
             if (LCDEffectMode == "GIF")
             {
-                // GIF mode moves on 1 ms from the current position instead of seeking to zero.
-                mediaElement.Position = mediaElement.Position.Add(TimeSpan.FromMilliseconds(1));
+                // GIF mode rewinds to 1 ms instead of seeking to zero.
+                mediaElement.Position = TimeSpan.FromMilliseconds(1);
             }
             else
             {
