@@ -90,9 +90,8 @@ namespace IXVEVO.Omen.Core.Common.LCDDisplay.Structs
             //set mediaElement repeat play
             if (LCDEffectMode == "GIF")
             {
-                // A GIF is nudged forward by 1 ms from its current position instead of being
-                // rewound. Any other mode restarts at zero.
-                mediaElement.Position = mediaElement.Position.Add(TimeSpan.FromMilliseconds(1));
+                // A GIF rewinds to 1 ms. Any other mode restarts at zero.
+                mediaElement.Position = TimeSpan.FromMilliseconds(1);
             }
             else
             {
