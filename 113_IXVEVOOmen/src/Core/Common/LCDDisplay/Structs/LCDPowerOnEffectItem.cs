@@ -72,8 +72,8 @@ namespace IXVEVO.Omen.Core.Common.LCDDisplay.Structs
             //set mediaElement repeat play
             if (LCDEffectMode == "GIF")
             {
-                // A GIF advances by 1 ms. Any other mode rewinds to zero.
-                mediaElement.Position = mediaElement.Position.Add(TimeSpan.FromMilliseconds(1));
+                // A GIF rewinds to 1 ms. Any other mode rewinds to zero.
+                mediaElement.Position = TimeSpan.FromMilliseconds(1);
             }
             else
             {
