@@ -36,10 +36,10 @@ namespace IXVEVO.Omen.Background.MouseV3Bg
         private LightStudioHelper _lightStudioHelper;
 
         /// <summary>
-        /// Static, so the Daffy2, Drake2 and Jolteon controllers share one counter; a reset started
-        /// by any of them makes a running reset in another stop at its next check.
+        /// Per instance, so only pending resets for this model make the running one stop at its
+        /// next check.
         /// </summary>
-        protected static LockCount _lockCount = new();
+        protected LockCount _lockCount = new();
 
         /// <summary>
         /// async void, so Entry.Initial returns before the status query and reset finish, and
@@ -158,6 +158,8 @@ namespace IXVEVO.Omen.Background.MouseV3Bg
             _lockCount.IncreaceCounter();
             lock (_resetLock)
             {
+                try
+                {
                 Task.Run(async () =>
                 {
                     // Checked again between each stage, so only the most recent request finishes;
@@ -189,7 +191,11 @@ namespace IXVEVO.Omen.Background.MouseV3Bg
                     result &= macros;
 
                 }).Wait();
-                _lockCount.DecreaceCounter();
+                }
+                finally
+                {
+                    _lockCount.DecreaceCounter();
+                }
             }
             return result;
         }
