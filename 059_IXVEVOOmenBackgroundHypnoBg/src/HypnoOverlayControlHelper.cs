@@ -56,13 +56,14 @@ namespace IXVEVO.Omen.Background.HypnoBg
         }
 
         /// <summary>
-        /// Enabling replaces the static helper without stopping the previous one; handle must be
-        /// non-null then. Disabling acts only when handle matches the running helper's handle.
+        /// Enabling stops the previous static helper before replacing it; handle must be non-null
+        /// then. Disabling acts only when handle matches the running helper's handle.
         /// </summary>
         public static void SetDynamicCrosshair(bool enable,System.IntPtr? handle)
         {
             if (enable)
             {
+                _dynamicCrosshairHelper?.Stop();
                 _dynamicCrosshairHelper = new DynamicCrosshairHelper(DisplayProductEnum.Hypno, handle.Value, OSDOpenEvent);
                 _dynamicCrosshairHelper.Run();
             }
