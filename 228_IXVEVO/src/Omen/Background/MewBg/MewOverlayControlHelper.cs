@@ -79,7 +79,8 @@ namespace IXVEVO.Omen.Background.MewBg
         {
             if (enable)
             {
-                // Replaces any existing helper without stopping it; handle must be non-null here.
+                // Stops any existing helper before replacing it; handle must be non-null here.
+                _dynamicCrosshairHelper?.Stop();
                 _dynamicCrosshairHelper = new DynamicCrosshairHelper(DisplayProductEnum.Mew, handle.Value, OSDOpenEvent);
                 _dynamicCrosshairHelper.Run();
             }
