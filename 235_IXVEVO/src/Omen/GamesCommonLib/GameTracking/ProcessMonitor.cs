@@ -283,12 +283,11 @@ namespace IXVEVO.Omen.GamesCommonLib.GameTracking
 
         internal void Pause()
         {
-            if (!string.IsNullOrEmpty(this._lastForegroundProcess))
+            // The last foreground key may have no timer, e.g. an untracked process.
+            if (!string.IsNullOrEmpty(this._lastForegroundProcess) && this._foregroundDuration.TryGetValue(this._lastForegroundProcess, out var processor))
             {
                 this.LogInfo("Pausing timer for " + this._lastForegroundProcess);
-                // Throws KeyNotFoundException when the last foreground key has no timer, e.g. an
-                // untracked process.
-                this._foregroundDuration[this._lastForegroundProcess].PauseTimer();
+                processor.PauseTimer();
             }
         }
 
@@ -324,10 +323,10 @@ namespace IXVEVO.Omen.GamesCommonLib.GameTracking
 
         internal void Resume()
         {
-            if (!string.IsNullOrEmpty(this._lastForegroundProcess))
+            if (!string.IsNullOrEmpty(this._lastForegroundProcess) && this._foregroundDuration.TryGetValue(this._lastForegroundProcess, out var processor))
             {
                 this.LogInfo("Resuming timer for " + this._lastForegroundProcess);
-                this._foregroundDuration[this._lastForegroundProcess].Resume();
+                processor.Resume();
             }
         }
 
@@ -795,6 +794,11 @@ namespace IXVEVO.Omen.GamesCommonLib.GameTracking
 
                     var processName = process.ProcessName.ToLowerInvariant();
 
+                    if (appPath == null)
+                    {
+                        return;
+                    }
+
                     // Added before the id lookup so concurrent events for this pid return early;
                     // removed again if it is not a target.
                     this.monitoredBackgroundProcesses.Add(process.Id, processName);
@@ -802,8 +806,6 @@ namespace IXVEVO.Omen.GamesCommonLib.GameTracking
                     string trackingId;
                     ProcessMonitorEventProcessor eventProcessor;
 
-                    // Throws ArgumentNullException if the app path is null, which the outer catch
-                    // logs.
                     if (!_processPathToId.TryGetValue(appPath, out trackingId))
                     {
                         try
