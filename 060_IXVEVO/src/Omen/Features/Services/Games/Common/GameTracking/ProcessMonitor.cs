@@ -1093,6 +1093,11 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.GameTracking
 
                     var processName = process.ProcessName.ToLowerInvariant();
 
+                    if (appPath == null)
+                    {
+                        return;
+                    }
+
                     // The pid is claimed before its tracking id is known, and it is released below
                     // if nothing matches. This keeps a concurrent launch event from adding it
                     // twice.
