@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO.Abstractions;
 using System.Linq;
 using System.Reflection;
+using IXVEVO.Omen.GamesCommonLib.Api;
 using IXVEVO.Omen.GamesCommonLib.GameList;
 using IXVEVO.Omen.GamesCommonLib.Repository;
 using Xunit;
@@ -61,6 +62,26 @@ namespace IXVEVO.Tests.GamesCommonLib
             Assert.True(racer.IsLauncherFavorite);
             Assert.Equal(500, racer.LastUsedDate);
             Assert.Equal(new[] { "racer", "shooter" }, service.GetAppsFromDatabase().Select(a => a.ID).OrderBy(id => id));
+        }
+
+        /// <summary>
+        /// Games service answering each metadata request with one entry per requested id.
+        /// </summary>
+        public class EchoGamesApi : DispatchProxy
+        {
+            protected override object Invoke(MethodInfo method, object[] args) =>
+                System.Threading.Tasks.Task.FromResult(((List<string>)args[0]).Select(id => new GameData { MetadataId = id }).ToList());
+        }
+
+        [Fact]
+        public void MetadataForOneGameAfterAnotherIsThatGamesOwn()
+        {
+            var service = new GameListService(null, DispatchProxy.Create<IGamesApi, EchoGamesApi>());
+
+            service.CheckForMetadataWithService(new List<string> { "racer" }).Wait();
+            var shooter = service.CheckForMetadataWithService(new List<string> { "shooter" }).Result;
+
+            Assert.Equal(new[] { "shooter" }, shooter.Select(g => g.MetadataId));
         }
     }
 }
