@@ -141,8 +141,8 @@ namespace IXVEVO.Omen.OmenAutoOC
             {
                 if (thList[i].Id == newIdThlist[0])
                 {
-                    // The mask has one bit per core, so this only works for core numbers below 31.
-                    thList[i].ProcessorAffinity = new IntPtr(1 << CoreNumber);
+                    // The mask has one bit per core, so this only works for core numbers below 63.
+                    thList[i].ProcessorAffinity = new IntPtr(1L << CoreNumber);
                 }
             }
             this.LogInfo($"launching thread: {CoreNumber}");
