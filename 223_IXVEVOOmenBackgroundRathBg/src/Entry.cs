@@ -71,7 +71,7 @@ public class Entry : BaseEntry
                                                       AccessoryDisplayHelper.Instance.GetSerialNumber(item));
 
         if (DeviceModel.Instance.IsAccessoryAttached(AccessoryType.Rath))
-            Task.Run(delegate { OSDSyncFlowForStartAndPlugIn(); });
+            Task.Run(delegate { lock (_profileLocker) { OSDSyncFlowForStartAndPlugIn(); } });
     }
 
     /// <summary>
