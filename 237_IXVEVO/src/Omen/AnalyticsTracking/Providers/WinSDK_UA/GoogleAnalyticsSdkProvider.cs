@@ -833,14 +833,16 @@ namespace IXVEVO.Omen.AnalyticsTracking.Providers.WinSDK_UA
             try
             {
                 filesInLogDir = GetMatchingFiles(fileFormatString);
-                // Only today's files are counted, and at most one is deleted per hit. The oldest
-                // is taken as index 0 of the directory listing.
-                if (filesInLogDir.Length > MAX_ARCHIVED_FILES)
+                string[] allLogFiles = Directory.GetFiles(_logDirectoryPath, string.Format(fileFormatString, "*", "", "", "*"))
+                    .OrderBy(f => f, StringComparer.OrdinalIgnoreCase).ToArray();
+                // Files from all days are counted, and at most one is deleted per hit. The oldest
+                // is the first in name order, since names carry the date.
+                if (allLogFiles.Length > MAX_ARCHIVED_FILES)
                 {
                     Log.Info($"AppendHitToLog: Max archive files limit exceeded. Max limit: {MAX_ARCHIVED_FILES}.");
                     try
                     {
-                        string fileForDelete = filesInLogDir[0]; // Get the oldest file
+                        string fileForDelete = allLogFiles[0]; // Get the oldest file
                         Log.Info("AppendHitToLog: Try to Deleting a older log file: " + fileForDelete);
                         File.Delete(fileForDelete);
                         Log.Info("AppendHitToLog: Deleted The log file. Success.");
