@@ -427,6 +427,7 @@ namespace IXVEVO.Omen.Background.ImageGalleryBg
             // The collection endpoint pages by offset. The offset grows by 100 per page: 0, 100,
             // 200, and so on.
             int payloadKey = 0;
+            bool isFetchComplete = false;
             while (true)
             {
                 try
@@ -444,6 +445,7 @@ namespace IXVEVO.Omen.Background.ImageGalleryBg
 
                     if (!metaData.NextPage)
                     {
+                        isFetchComplete = true;
                         break;
                     }
                 }
@@ -453,15 +455,22 @@ namespace IXVEVO.Omen.Background.ImageGalleryBg
                       $"{DateTime.Now:yyyy-MM-dd HH:mm:ss} \t " + "Exception while fetching image collection metadata." +
                       " Exception: " + exception.ToString(), "FetchImageCollectionMetadata");
 
-                    // Any error stops paging. Cleanup still runs, but only against the IDs
-                    // collected before the failure.
+                    // Any error stops paging. Cleanup is skipped, because the IDs collected
+                    // before the failure are incomplete.
                     break;
                 }
             }
 
             // This must run after fetching, because it deletes local collections whose IDs were
             // not seen in this fetch.
-            CleanUpExpiredImageCollectionMetadata();
+            if (isFetchComplete)
+            {
+                CleanUpExpiredImageCollectionMetadata();
+            }
+            else
+            {
+                _wallpaperCollectionGlobalMap = null;
+            }
         }
 
         public virtual bool IsWallpaperCollectionMetaDataTimeStampChanged()
