@@ -354,8 +354,21 @@ namespace IXVEVO.Omen.Background.ImageGalleryBg
 
             _isUserLoggedIn = true;
             // Login runs the section refresh and user-action fetch directly on the caller's
-            // thread, without taking the gallery mutex.
-            UpdateImageMetadata();
+            // thread, under the gallery mutex. When a refresh already holds it, only the user-action
+            // fetch runs, since that refresh may have passed its login check.
+            using (var mutex = new Mutex(true, ImageGalleryConstants.GALLERY_MUTEX_GUID, out var createdNew))
+            {
+                if (createdNew)
+                {
+                    UpdateImageMetadata();
+                    mutex.ReleaseMutex();
+                }
+                else
+                {
+                    this.LogInfo(Classname + ": OnUserLoggedIn: Another thread already owns the gallery mutex.");
+                    LoginUtility?.FetchUserActionOnImage();
+                }
+            }
         }
     }
 }
