@@ -41,6 +41,8 @@ namespace IXVEVO.Omen.Background.NotificationBg
         /// </summary>
         public virtual async void CheckNotificationsAsyncV1()
         {
+            try
+            {
             // Locally stored notifications, read before any download, are the baseline that
             // CheckNewNotifications compares against.
             List<Notification> localNotifications = NotificationsRepository.GetInAppNotifications("DESC");
@@ -96,6 +98,11 @@ namespace IXVEVO.Omen.Background.NotificationBg
             if (FeatureToggle.Instance.ShouldEnableUserNotification() && NotificationUtilities.IsUserLoggedIn())
             {
                 await new NotificationMessageHelper().UpdateGamerHandlerAndProfilePictureDetails();
+            }
+            }
+            catch (Exception ex)
+            {
+                this.LogInfo($"{nameof(CheckNotificationsAsyncV1)} - notification check failed: {ex}", nameof(CheckNotificationsAsyncV1));
             }
 
         }
