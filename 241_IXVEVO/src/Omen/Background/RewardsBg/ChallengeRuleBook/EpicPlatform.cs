@@ -26,8 +26,11 @@ namespace IXVEVO.Omen.Background.RewardsBg.ChallengeRuleBook
             var ids = new FileSystem();
             var manifestRootPath = Path.Combine(epicPath, "Manifests");
 
-            // Throws if the Manifests folder is missing, and that throw is outside the per-file
-            // catch.
+            // A missing Manifests folder means no games are installed yet.
+            if (!ids.Directory.Exists(manifestRootPath))
+            {
+                return directories.ToArray();
+            }
             var flist = ids.Directory.GetFiles(manifestRootPath);
             foreach (var fname in flist)
             {
