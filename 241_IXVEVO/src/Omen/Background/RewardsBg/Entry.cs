@@ -935,6 +935,13 @@ namespace IXVEVO.Omen.Background.RewardsBg
 
         private async void OnUserLoggedIn()
         {
+            // Before Initial has built the args there is nothing to do here. Initial's own SDK
+            // setup authenticates a user who is already logged in.
+            if (_rewardsBgArgs == null)
+            {
+                return;
+            }
+
             await _rewardsBgArgs.rewardsSdkLock.RunWithLockAsync
             (
                 async () =>
