@@ -362,8 +362,8 @@ namespace IXVEVO.Omen.GameLauncher.Models
         public ObservableCollection<MyGame> MyGameList
         {
             get { return _myGameList; }
-            // Assigning here raises no change notification, so bindings keep showing the old list.
-            set { _myGameList = value; }
+            // Assigning here raises a change notification, so bindings show the new list.
+            set { SetProperty(ref _myGameList, value); }
         }
 
         /// <summary>
