@@ -41,7 +41,7 @@ namespace IXVEVO.Omen.GameLauncher.Models
                 var subGroups = GetSubGroups(game, gameGroup);
                 if (subGroups.Count == 0)
                 {
-                    subGroups.Add(Properties.Resources.Unknown);
+                    subGroups = new List<string> { Properties.Resources.Unknown };
                 }
                 foreach (string key in subGroups)
                 {
@@ -68,8 +68,8 @@ namespace IXVEVO.Omen.GameLauncher.Models
             switch (gameGroup)
             {
                 case GameGroup.GENRE:
-                    // Here the game's own list is returned, so adding Unknown in GroupedGames
-                    // writes into GameData.Genres; the same applies to SubGenres and Themes.
+                    // Here the game's own list is returned, so adding to it would write into
+                    // GameData.Genres; the same applies to SubGenres and Themes.
                     subGroups = game.GameData?.Genres;
                     break;
                 case GameGroup.SUBGENRE:
