@@ -277,11 +277,10 @@ namespace IXVEVO.Omen.GameLauncher.Models
             // sent.
             if (!IsBoostAllEnabled)
             {
-                // A parsable bool argument leaves the value unchanged, so analytics and the event
-                // still go out with the current state. Any other argument, including null, flips
-                // the value.
-                IsGameBoosterEnabled = bool.TryParse(obj, out _)
-                    ? IsGameBoosterEnabled
+                // A parsable bool argument sets the value to the one requested. Any other
+                // argument, including null, flips the value.
+                IsGameBoosterEnabled = bool.TryParse(obj, out bool requested)
+                    ? requested
                     : !IsGameBoosterEnabled;
 
                 SendAnalyticsBoosterEvent();
