@@ -64,7 +64,7 @@ internal class SortAlgo
 
         // Adding to the shared collection here changes the choices for every consumer bound to
         // SortKeys.
-        if (_featureToggle.ShouldEnableRewards360() && !SortKeys.Contains(Rewards))
+        if (_featureToggle?.ShouldEnableRewards360() == true && !SortKeys.Contains(Rewards))
         {
             SortKeys.Add(Rewards);
         }
