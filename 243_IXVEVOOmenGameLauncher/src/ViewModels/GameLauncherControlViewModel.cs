@@ -304,6 +304,8 @@ namespace IXVEVO.Omen.GameLauncher.ViewModels
 
         private CancellationTokenSource _boostNotificationCancellationTokenSource;
 
+        private SecurePipeServer _pipeServer;
+
         /// <summary>
         /// Constructor for new GameLauncherControlViewModel.
         /// </summary>
@@ -404,7 +406,10 @@ namespace IXVEVO.Omen.GameLauncher.ViewModels
 
             // This puts back the local sort saved when a cloud list was opened. Setting
             // SelectedSort also runs ApplySort.
-            SelectedSort = _selectedSortForLocalGames;
+            if (IsListGroupOfTypeGFN(expandableListGroup))
+            {
+                SelectedSort = _selectedSortForLocalGames;
+            }
 
             BackButtonVisibility = Visibility.Collapsed;
             SeeAllButtonVisibility = _staticSeeAllButtonVisibility = Visibility.Visible;
@@ -605,10 +610,13 @@ namespace IXVEVO.Omen.GameLauncher.ViewModels
             _eventAggregator.GetEvent<GameBoosterValueChangedEvent>().Subscribe(GameBoosterValueChangedExecute);
 
             _eventAggregator.GetEvent<MyGameBoostEvent>().Subscribe(MyGameBoostEventExecute);
-            // A new pipe server is built and started on every load, and nothing shown here stops
-            // it.
-            var pipeServer = new SecurePipeServer("IXVEVO.Omen.Background.NotificationBoostAllUpdate", ToastNotificationBoostAll, false);
-            pipeServer.StartServer();
+            // The pipe server is built and started on the first load only, and nothing shown here
+            // stops it.
+            if (_pipeServer == null)
+            {
+                _pipeServer = new SecurePipeServer("IXVEVO.Omen.Background.NotificationBoostAllUpdate", ToastNotificationBoostAll, false);
+                _pipeServer.StartServer();
+            }
 
             await _featureToggle.IsRewardsInValidCountry();
 
