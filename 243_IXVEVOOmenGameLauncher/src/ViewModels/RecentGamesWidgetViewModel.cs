@@ -16,6 +16,7 @@ namespace IXVEVO.Omen.GameLauncher.ViewModels
         private readonly IGameCategorizedList _gameCategorizedList;
         private readonly IOCCCommonStore _store;
         private readonly IFeatureToggle _featureToggle;
+        private bool _isRegisteredForEvents;
 
         public MyGamesWidget MyGamesWidget { get; }
 
@@ -42,9 +43,10 @@ namespace IXVEVO.Omen.GameLauncher.ViewModels
             MoreInfoNavCommand = new DelegateCommand<MyGame>(MoreInfoNavCommandExecute);
             MyGamesNavCommand = new DelegateCommand(MyGamesNavCommandExecute);
 
-            // The handler is registered in the constructor but removed on unload, so a view loaded
-            // again after an unload gets no list updates.
+            // The handler is registered in the constructor, removed on unload and registered again
+            // when the view is loaded after an unload.
             _gamesBGAdapter.RegisterForEvents(ReceiveBgMessage);
+            _isRegisteredForEvents = true;
         }
 
         internal void ReceiveBgMessage(string message, object param)
@@ -59,12 +61,18 @@ namespace IXVEVO.Omen.GameLauncher.ViewModels
 
         private void LoadedExecute()
         {
+            if (!_isRegisteredForEvents)
+            {
+                _gamesBGAdapter.RegisterForEvents(ReceiveBgMessage);
+                _isRegisteredForEvents = true;
+            }
             MyGamesWidget.SetAndSortGameList(_gamesBGAdapter.GetGamesList());
         }
 
         private void UnloadedExecute()
         {
             _gamesBGAdapter.UnRegisterForEvents(ReceiveBgMessage);
+            _isRegisteredForEvents = false;
         }
 
 }
