@@ -21,6 +21,8 @@ namespace IXVEVO.Omen.GameLauncher.Views
             // attached no earlier.
             Browser.CoreWebView2InitializationCompleted += (_, p) =>
             {
+                if (!p.IsSuccess || Browser.CoreWebView2 == null)
+                    return;
                 Browser.CoreWebView2.NewWindowRequested += (s, e) =>
                 {
                     // Marking the request handled stops WebView2 from opening its own window;
