@@ -441,7 +441,8 @@ namespace IXVEVO.Omen.NotificationModule.Utilities
 
                     OMENEventSource.Log.Info($"notification additional prop in content : {additionalProValue}.");
 
-                    additionalProData = JsonConvert.DeserializeObject<Dictionary<string, object>>(additionalProValue);
+                    additionalProData = additionalProValue is null ? additionalProData :
+                        JsonConvert.DeserializeObject<Dictionary<string, object>>(additionalProValue);
                 }
                 else
                 {
