@@ -100,7 +100,7 @@ namespace IXVEVO.Omen.PrivacyModule.ViewModels
             // Blocks the constructing thread on the country lookup; the code also stores the value
             // in PolicyService._countryCodeStatic.
             CountryCode = PolicyService._countryCodeStatic =
-                _featureToggle.GetCountryCodeAsync().GetAwaiter().GetResult().ToUpper();
+                _featureToggle.GetCountryCodeAsync().GetAwaiter().GetResult()?.ToUpper();
             LoggingExtensions.LogInfo(this, $"CountryCode = {CountryCode}");
             // Must run before GetPrivacyOnboardingFromService, which branches on this flag.
             ShouldSouthKoreaSeePrivacy = ShouldSouthKoreaUserSeePrivacy();
@@ -218,9 +218,11 @@ namespace IXVEVO.Omen.PrivacyModule.ViewModels
             _omenCommandCenterRegistry.TrySetValueToSettings(SOUTH_KOREA_PRIVACY_SEEN, true);
             ShouldSouthKoreaSeePrivacy = false;
 
-            // Skipped when a configuration change already published the consent event, so it goes
-            // out only once.
-            if (!_isConsentChangedEventSent)
+            // Skipped when a configuration change already published the consent event, and for
+            // Save/Next, whose configuration change publishes it, so it goes out only once.
+            if (!_isConsentChangedEventSent
+                && data != OnboardingButtonType.Save.ToString()
+                && data != OnboardingButtonType.Next.ToString())
             {
                 ConditionalsAfterPrivacyChanges();
             }
