@@ -37,8 +37,7 @@ namespace IXVEVO.Omen.RewardsCommonLib
 
         /// <summary>
         /// Photon and Reactor events are already here, so turning them off through
-        /// SetOptionalFeatureSupport only removes them from the optional set, and
-        /// DeviceSupportedEvents still lists them.
+        /// SetOptionalFeatureSupport removes them from this set as well as the optional set.
         /// </summary>
         private readonly HashSet<string> _standardDeviceSupportedEvents = new HashSet<string>
         {
@@ -80,9 +79,8 @@ namespace IXVEVO.Omen.RewardsCommonLib
         private HashSet<string> CurrentlyDisabledList { get; set; } = new HashSet<string>();
 
         /// <summary>
-        /// Games come first, then device events. Each disabled name is removed from the list only
-        /// once, so a name that sits in both the game list and the device list still shows up once
-        /// in the result.
+        /// Games come first, then device events. Every copy of a disabled name is removed from the
+        /// list.
         /// </summary>
         public string[] CurrentlySupportedEvents
         {
@@ -100,7 +98,7 @@ namespace IXVEVO.Omen.RewardsCommonLib
                 }
                 foreach (string item in CurrentlyDisabledList)
                 {
-                    result.Remove(item);
+                    result.RemoveAll(e => e == item);
                 }
                 return result.ToArray();
             }
@@ -260,6 +258,7 @@ namespace IXVEVO.Omen.RewardsCommonLib
             else
             {
                 _additionalDetectedDeviceSupportedEvents.Remove(optionalFeature);
+                _standardDeviceSupportedEvents.Remove(optionalFeature);
             }
         }
 
