@@ -85,8 +85,8 @@ namespace IXVEVO.Omen.RewardsCommonLib
         }
 
         /// <summary>
-        /// The timer Interval is never set before this enables it, so the first ticks use the Timer
-        /// default until backoff changes it.
+        /// The timer starts with the fast report interval, and backoff later switches it to the
+        /// relaxed interval.
         /// </summary>
         public async void StartListening()
         {
@@ -94,6 +94,7 @@ namespace IXVEVO.Omen.RewardsCommonLib
 
             if (permission == GeolocationAccessStatus.Allowed)
             {
+                SetAggressivePolling();
                 _geolocator.DesiredAccuracy = PositionAccuracy.High;
                 _geolocator.StatusChanged += Geolocator_StatusChanged;
 
