@@ -708,8 +708,8 @@ namespace IXVEVO.Omen.RewardsModule.Models
 
 
         /// <summary>
-        /// This reads challenge.Prize without a null check, so a challenge that is not sweepstakes
-        /// but is Won needs a Prize.
+        /// A challenge that is not sweepstakes but is Won and has no Prize is not treated as
+        /// sweepstakes, as GetIsSweepStakesFromChallenge also needs a Prize.
         /// </summary>
         private static ChallengeType GetTypeOfChallenge(IRewardsChallenge challenge)
         {
@@ -721,7 +721,7 @@ namespace IXVEVO.Omen.RewardsModule.Models
             // A won challenge whose prize has no ChallengeInstanceId is treated as sweepstakes,
             // even when IsSweepstakesChallenge is false.
             if (RewardsUtility.GetChallengeStatus(challenge) == RewardsPrizeStatus.Won &&
-                    string.IsNullOrEmpty(challenge.Prize.ChallengeInstanceId))
+                    challenge.Prize != null && string.IsNullOrEmpty(challenge.Prize.ChallengeInstanceId))
             {
                 return ChallengeType.Sweepstake;            
             }
@@ -938,9 +938,9 @@ namespace IXVEVO.Omen.RewardsModule.Models
 
         private void GetPrizeInfo()
         {
-            // The collection is replaced, not cleared, and the image index and arrow visibility
-            // are not reset. An Update that adds fewer images than before leaves _imageIndex as it
-            // was.
+            // The collection is replaced, not cleared, and the image index starts again at the
+            // first image.
+            _imageIndex = 0;
             PrizeImageInfo = new ObservableCollection<PrizeInfo>();
             if(Challenge.Prize != null)
             {
@@ -965,13 +965,15 @@ namespace IXVEVO.Omen.RewardsModule.Models
                 }
             }
 
-            // Dots and the forward arrow are only switched on here, never back to Hidden. They
-            // rely on their Hidden defaults when there is at most one image.
+            // Dots are only switched on here, never back to Hidden. They rely on their Hidden
+            // default when there is at most one image.
             if(PrizeImageInfo.Count > 1)
             {
                 DotsVisibility = Visibility.Visible;
                 ForwardVisibility = Visibility.Visible;
             }
+            SetArrrowVisibility();
+            RaisePropertyChanged(nameof(PrizeImageInfo));
 
         }
 
