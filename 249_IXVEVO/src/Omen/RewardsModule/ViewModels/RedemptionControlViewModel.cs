@@ -125,6 +125,12 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                         return;
                     }
 
+                    // The sum of the previous set stays readable until the next set begins.
+                    if (_imageCount == 0)
+                    {
+                        _downloadTime = 0;
+                    }
+
                     // A value of -1 marks an image that failed to download. It adds no time but
                     // still counts toward completion.
                     if (value != -1)
@@ -133,13 +139,14 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                     }
 
                     // Each report counts one image. When the count reaches the number of images,
-                    // both counters go back to zero for the next set. For example, with 3 images,
-                    // reports of 120, -1 and 80 give a sum of 200 and then reset.
+                    // the sum is published and the count goes back to zero for the next set. For
+                    // example, with 3 images, reports of 120, -1 and 80 give a sum of 200.
                     _imageCount++;
 
                     if (_imageCount == Images?.Count)
                     {
-                        ResetCountAndTime();
+                        _imageCount = 0;
+                        RaisePropertyChanged(nameof(DownloadTime));
                     }
                 }
             }
