@@ -305,7 +305,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
         {
             // Only accessibility changes, such as high contrast, cause the challenge type colour,
             // image and text to be fetched again.
-            if (userPreferenceChangedEventArgs.Category == UserPreferenceCategory.Accessibility)
+            if (userPreferenceChangedEventArgs.Category == UserPreferenceCategory.Accessibility && AvailablePrizeChallenges != null)
             {
                 UpdateTextAndResources();
             }
