@@ -30,6 +30,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
         private const int _maxDays = 31;
 
         private AgeGateFileManager _ageGateFileManager;
+        private readonly Task _ageGateFileManagerTask;
         private const string DATE_OF_BIRTH_SHOWN = "DOB";
         private const string CONSENT_SHOWN = "Consent";
         private const string ANALYTICS_AND = " and ";
@@ -74,10 +75,9 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
 
         public RewardsDateOfBirthControlViewModel(IRegionManager regionManager)
         {
-            // The file manager is fetched on a worker thread and the task is not awaited, so
-            // _ageGateFileManager stays null until it finishes; the load and accept paths
-            // dereference it and rely on it being set by then.
-            _ = Task.Run(() => _ageGateFileManager = AgeUtil.GetFileManager(LogCallback).GetAwaiter().GetResult());
+            // The file manager is fetched on a worker thread; the load and accept paths await
+            // that task before they dereference _ageGateFileManager.
+            _ageGateFileManagerTask = Task.Run(() => _ageGateFileManager = AgeUtil.GetFileManager(LogCallback).GetAwaiter().GetResult());
             SubMenuVisibilityChangeEvent.Publish(Visibility.Hidden);
             SelectDOBVisibility = Visibility.Collapsed;
             _regionManager = regionManager;
@@ -205,6 +205,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
             string userId = GetCurrentUserId();
             int minAgeToUse = await RewardsConfig.GetMinAge().ConfigureAwait(false);
             bool isValidAge = RewardsUtility.IsDateOfBirthOverAgeCriteria(dateOfBirth, minAgeToUse, DateTime.Now);
+            await _ageGateFileManagerTask.ConfigureAwait(false);
             // DateTime.MaxValue from the file manager marks that no date of birth has been stored
             // yet for this user.
             DateTime previousDob = await _ageGateFileManager.GetUserDateOfBirthAsync(userId);
@@ -318,6 +319,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
             try
             {
                 string userId = GetCurrentUserId();
+                await _ageGateFileManagerTask.ConfigureAwait(false);
                 var age = await _ageGateFileManager.GetUserDateOfBirthAsync(userId);
                 var consentStatus = await _ageGateFileManager.GetAgeStatusAsync(userId, await RewardsConfig.GetMinAge());
                 if (age != DateTime.MaxValue)
