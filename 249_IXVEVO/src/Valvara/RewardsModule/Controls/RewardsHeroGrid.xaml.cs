@@ -82,8 +82,8 @@ namespace IXVEVO.Omen.RewardsModule.Controls
             if (oldCollection != null)
             {
                 oldCollection.CollectionChanged -= OnChallengeItemsCollectionChanged;
-                // Clears children and columns only when there was an old collection; HeroItems is
-                // not cleared here.
+                // Clears children, columns and hero items only when there was an old collection.
+                HeroItems.Clear();
                 Children.Clear();
                 ColumnDefinitions.Clear();
             }
@@ -135,6 +135,13 @@ namespace IXVEVO.Omen.RewardsModule.Controls
         /// the collection change action performed.</param>
         private void OnChallengeItemsCollectionChanged(object sender, NotifyCollectionChangedEventArgs notifyCollectionChangedEventArgs)
         {
+            if (notifyCollectionChangedEventArgs.Action == NotifyCollectionChangedAction.Reset)
+            {
+                HeroItems.Clear();
+                Children.Clear();
+                ColumnDefinitions.Clear();
+            }
+
             if (notifyCollectionChangedEventArgs.NewItems != null)
             {
                 foreach (object item in notifyCollectionChangedEventArgs.NewItems)
