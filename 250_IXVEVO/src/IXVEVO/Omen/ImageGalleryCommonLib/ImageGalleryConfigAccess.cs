@@ -42,6 +42,12 @@ namespace IXVEVO.Omen.ImageGalleryCommonLib
         /// </summary>
         public static readonly Lazy<ICollection<string>> LazyDisabledFeatures = new Lazy<ICollection<string>>(() =>
         {
+            if (GalleryConfig == null)
+            {
+                // The value is cached once, so wait for the config load to finish before reading it.
+                Task.Run(() => GetConfig()).GetAwaiter().GetResult();
+            }
+
             RetrieveConfigValue(ImageGalleryConfig.GALLERY_DISABLE_FEATURES, out HashSet<string> disabledFeaturesContent);
 
             ICollection<string> disabledFeatures = disabledFeaturesContent;
