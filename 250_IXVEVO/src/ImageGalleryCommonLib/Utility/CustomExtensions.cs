@@ -29,7 +29,7 @@ namespace ImageGalleryCommonLib.Utility
             {
                 // Move keeps the same collection instance and raises move notifications rather
                 // than a reset. After each step, slots 0 to index hold their final items.
-                collection.Move(collection.IndexOf(sortedItems[index]), index);
+                collection.Move(collection.Skip(index).ToList().IndexOf(sortedItems[index]) + index, index);
             }
         }
     }
