@@ -18,8 +18,8 @@ namespace Ixvevo.Bridge.Client.SDKs.MemoryLightingSDK
         public static IMemoryLightingHelper CreateLightingHelper(MemoryType type)
         {
             IMemoryLightingHelper helper = null;
-            // Only Kingston_Fury is mapped; any other value leaves helper null, and the Initialize
-            // call below then throws.
+            // Only Kingston_Fury is mapped; any other value leaves helper null, and null is
+            // returned without calling Initialize.
             switch (type)
             {
                 case MemoryType.Kingston_Fury:
@@ -28,7 +28,7 @@ namespace Ixvevo.Bridge.Client.SDKs.MemoryLightingSDK
             }
 
             // Returns null when initialization fails, so callers must check the result.
-            if (!helper.Initialize())
+            if (helper != null && !helper.Initialize())
             {
                 ErrorMessage = helper.ErrorMessage;
                 helper = null;
