@@ -59,7 +59,7 @@ namespace NotificationCommonLib
                     // state bits stay unchanged.
                     if (!string.IsNullOrEmpty(analyticsRequest.Action))
                     {
-                        SubmitAnalyticsNotificationService(analyticsRequest);
+                        Task.Run(() => SubmitAnalyticsNotificationService(analyticsRequest)).GetAwaiter().GetResult();
                         // The bits are set after submitting, so an exception in submit skips them
                         // and a later call can send again.
                         notification.State |= 8256;
