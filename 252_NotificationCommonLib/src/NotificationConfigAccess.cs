@@ -120,9 +120,16 @@ namespace NotificationCommonLib
         {
             // Clearing the cached JSON first makes GetConfig skip the registry copy and download
             // from the service.
+            OmenCommandCenterRegistry.TryGetValueFromSettings<string>(CONFIG_KEY, out string previousData);
             OmenCommandCenterRegistry.TrySetValueToSettings(CONFIG_KEY, string.Empty);
             OMENEventSource.Log.Info("Reset notification config in registry");
             await GetConfig(true);
+            if (ConfigFile is null && !string.IsNullOrEmpty(previousData))
+            {
+                // The download gave no config, so the previous registry copy is put back and loaded.
+                OmenCommandCenterRegistry.TrySetValueToSettings(CONFIG_KEY, previousData);
+                await GetConfig(true);
+            }
         }
 
         private async static Task GetConfig(bool reset = false)
