@@ -327,7 +327,14 @@ namespace NotificationCommonLib.Utilities
                 // repository is read again.
                 if (notificationTemplates.Count <= 0)
                 {
-                    GetNotificationTemplate();
+                    try
+                    {
+                        Task.Run(() => GetNotificationTemplate()).GetAwaiter().GetResult();
+                    }
+                    catch (Exception ex)
+                    {
+                        OMENEventSource.Log.Error("LoadNotificationDetails: Error in getting notification template: " + ex.Message);
+                    }
                     notificationTemplates = NotificationsTemplateRepository.Get();
                 }
                 // The key is the (Category, SubCategory) pair. Dictionary.Add throws
