@@ -3,6 +3,7 @@ using System.Numerics;
 using System.Linq;
 using System.Collections.Generic;
 using System.Security.Cryptography;
+using System.Globalization;
 
 using Windows.Devices.Geolocation;
 using Newtonsoft.Json;
@@ -516,13 +517,18 @@ namespace Versus
 			#region MISC (Constructors, setters, and getters)
 			public VsJSONProgressEvent(string _str_eventName, DateTime _startedAt, DateTime _endedAt, int _value) {
 				eventName = _str_eventName;
-				startedAt = _startedAt.ToString("yyyy-MM-ddTHH:mm:ss.ffffffZ");
-				endedAt   = _endedAt.ToString("yyyy-MM-ddTHH:mm:ss.ffffffZ");
+				startedAt = ToUtcString(_startedAt);
+				endedAt   = ToUtcString(_endedAt);
 				value     = _value;
 			}
 
 			public void UpdateEndedAt(DateTime _endedAt) {
-				this.endedAt = _endedAt.ToString("yyyy-MM-ddTHH:mm:ss.ffffffZ");
+				this.endedAt = ToUtcString(_endedAt);
+			}
+
+			private static string ToUtcString(DateTime _time) {
+				DateTime t_utc = (_time.Kind == DateTimeKind.Local) ? _time.ToUniversalTime() : _time;
+				return t_utc.ToString("yyyy-MM-ddTHH:mm:ss.ffffffZ", CultureInfo.InvariantCulture);
 			}
 
 			public void UpdateValue(int _value) {
