@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Windows.Data.Json;
@@ -214,7 +215,7 @@ namespace Versus
         {
             // The server expects ISO dates such as 2001-04-09. Only the date part is kept and the
             // time is dropped.
-            return dt_birthdate.ToString("yyyy-MM-dd");
+            return dt_birthdate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -1183,15 +1184,17 @@ namespace Versus
 
             DateTime dt_end = _dt_end.Value;
 
-            // Matches the earliest started event with this name. The entry is never removed, so
-            // later calls with the same name reuse and re-post it.
+            // Matches the earliest started event with this name. The entry is removed, so each
+            // started event is posted once.
             for (int idx = 0; idx < PlaysessionStartEvents.Count; idx++)
             {
                 if (PlaysessionStartEvents[idx].eventName == _str_eventName)
                 {
-                    PlaysessionStartEvents[idx].UpdateEndedAt(dt_end);
+                    VsJSONProgressEvent startEvent = PlaysessionStartEvents[idx];
+                    PlaysessionStartEvents.RemoveAt(idx);
+                    startEvent.UpdateEndedAt(dt_end);
 
-                    return await PostProgressEvent(PlaysessionStartEvents[idx]);
+                    return await PostProgressEvent(startEvent);
                 }
             }
 
