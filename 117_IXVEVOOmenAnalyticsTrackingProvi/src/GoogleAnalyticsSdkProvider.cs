@@ -1231,16 +1231,19 @@ namespace IXVEVO.Omen.AnalyticsTracking.Providers.WinSDK_GA4
             try
             {
                 filesInLogDir = this.GetMatchingFiles(fileFormatString);
+                string[] allLogFiles = Directory.GetFiles(this._logDirectoryPath, string.Format(fileFormatString, "*", "", "", "*"))
+                    .OrderBy(f => f, StringComparer.OrdinalIgnoreCase).ToArray();
 
-                // Only one file is deleted per call, the first one in the listing. While the count
-                // stays above MAX_ARCHIVED_FILES, each later hit removes one more.
-                if (filesInLogDir.Length > MAX_ARCHIVED_FILES)
+                // Files from all days are counted, and only one is deleted per call, the first in
+                // name order (names carry the date). While the count stays above
+                // MAX_ARCHIVED_FILES, each later hit removes one more.
+                if (allLogFiles.Length > MAX_ARCHIVED_FILES)
                 {
                     Internal.Log.Info($"AppendHitToLog: Max archive files limit exceeded. Max limit: {MAX_ARCHIVED_FILES}.");
                     try
                     {
                         // delete a single oldest file to start with and eventually will reach total count of MAX_ARCHIVED_FILES (14)
-                        string logDestinationPath = filesInLogDir[0];
+                        string logDestinationPath = allLogFiles[0];
                         Internal.Log.Info("AppendHitToLog: Try to Deleting a older log file: " + logDestinationPath);
                         File.Delete(logDestinationPath);
                         Internal.Log.Info("AppendHitToLog: Deleted The log file. Success.");
