@@ -220,6 +220,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Utils
         {
             this.LogInfo($"{Classname}: Calling FetchImageCollectionMetadata");
             int payloadKey = 0;
+            bool isFetchComplete = false;
             while (true)
             {
                 try
@@ -235,6 +236,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Utils
 
                     if (!metaData.NextPage)
                     {
+                        isFetchComplete = true;
                         break;
                     }
                 }
@@ -245,8 +247,16 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Utils
                 }
             }
 
-            // Deletes local collections whose IDs were not seen in this fetch.
-            CleanUpExpiredImageCollectionMetadata();
+            // Deletes local collections whose IDs were not seen in this fetch; skipped when the
+            // fetch stopped early, because the IDs seen are then incomplete.
+            if (isFetchComplete)
+            {
+                CleanUpExpiredImageCollectionMetadata();
+            }
+            else
+            {
+                _wallpaperCollectionGlobalMap = null;
+            }
         }
 
         public void PopulateImageCollectionMetaDataIntoLocalDB(List<WallpaperCollection> wallpaperCollectionList)
