@@ -71,6 +71,8 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Background
         /// </summary>
         public virtual async void CheckNotificationsAsyncV1()
         {
+            try
+            {
             var localNotifications = NotificationsRepository.GetInAppNotifications();
             var sharedNotification = new List<Notification>();
 
@@ -122,6 +124,11 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Background
             if (FeatureToggle.Instance.ShouldEnableUserNotification() && NotificationUtilities.IsUserLoggedIn())
             {
                 await new NotificationMessageHelper().UpdateGamerHandlerAndProfilePictureDetails();
+            }
+            }
+            catch (Exception ex)
+            {
+                this.LogError($"{nameof(CheckNotificationsAsyncV1)} - notification check failed: {ex}");
             }
         }
 
