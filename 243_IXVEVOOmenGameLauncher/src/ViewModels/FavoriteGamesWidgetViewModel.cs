@@ -19,6 +19,7 @@ namespace IXVEVO.Omen.GameLauncher.ViewModels
         private readonly IGameCategorizedList _gameCategorizedList;
         private readonly IOCCCommonStore _store;
         private readonly IFeatureToggle _featureToggle;
+        private bool _isRegisteredForEvents;
 
         public MyGamesWidget MyGamesWidget { get; }
         
@@ -57,9 +58,10 @@ namespace IXVEVO.Omen.GameLauncher.ViewModels
             UnloadedCommand = new DelegateCommand(UnloadedExecute);
             MoreInfoNavCommand = new DelegateCommand<MyGame>(MoreInfoNavCommandExecute);
             MyGamesNavCommand = new DelegateCommand(MyGamesNavCommandExecute);
-            // Registered in the constructor but removed on unload and never re-added, so after one
-            // unload the widget stops following app list updates.
+            // Registered in the constructor, removed on unload and registered again when the view
+            // is loaded after an unload.
             _gamesBGAdapter.RegisterForEvents(ReceiveBgMessage);
+            _isRegisteredForEvents = true;
 
         }
 
@@ -74,12 +76,18 @@ namespace IXVEVO.Omen.GameLauncher.ViewModels
 
         private void LoadedExecute()
         {            
+            if (!_isRegisteredForEvents)
+            {
+                _gamesBGAdapter.RegisterForEvents(ReceiveBgMessage);
+                _isRegisteredForEvents = true;
+            }
             MyGamesWidget.SetAndSortGameList(this._gamesBGAdapter.GetFavoriteList()); 
         }
 
         private void UnloadedExecute()
         {
             _gamesBGAdapter.UnRegisterForEvents(ReceiveBgMessage);
+            _isRegisteredForEvents = false;
         }
     }
 
