@@ -134,6 +134,8 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
 
         private CancellationTokenSource _boostNotificationCancellationTokenSource;
 
+        private SecurePipeServer _notificationServer;
+
         private GamesFilteringViewModel _gamesFilteringViewModel;
 
         private MyGame _gameToDelete;
@@ -1211,12 +1213,16 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
 
                 EventAggregator.Publish<MenuNavigateToMyGames>();
 
-                // Listen for redundant toggle updates from notification
-                var notificationServer = new SecurePipeServer("IXVEVO.Omen.Background.NotificationBoostAllUpdate", ToastNotificationBoostAll);
+                // Listen for redundant toggle updates from notification. The server is built and
+                // started on the first load only.
+                if (_notificationServer == null)
+                {
+                    _notificationServer = new SecurePipeServer("IXVEVO.Omen.Background.NotificationBoostAllUpdate", ToastNotificationBoostAll);
 
-                // NOTE: Wait until this app is fully loaded before we try to talk to the BG app.
-                // If the server starts too early, the other app may not be started fully yet, and the connection will fail.
-                notificationServer.StartServer();
+                    // NOTE: Wait until this app is fully loaded before we try to talk to the BG app.
+                    // If the server starts too early, the other app may not be started fully yet, and the connection will fail.
+                    _notificationServer.StartServer();
+                }
 
                 RegisterAndSubscribeToEvents();
 
