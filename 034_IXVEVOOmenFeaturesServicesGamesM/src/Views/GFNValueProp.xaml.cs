@@ -127,6 +127,11 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Views
         {
             Browser.CoreWebView2InitializationCompleted += (_, p) =>
             {
+                if (!p.IsSuccess || Browser.CoreWebView2 == null)
+                {
+                    return;
+                }
+
                 Browser.CoreWebView2.NewWindowRequested += (s, e) =>
                 {
                     e.Handled = true;
