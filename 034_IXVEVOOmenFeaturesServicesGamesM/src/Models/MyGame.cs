@@ -712,14 +712,16 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.Models {
 
         /// <summary>
         /// Nothing happens while Boost All is on, for uninstalled games, or for Google Play Games.
-        /// With a null parameter the flag is toggled, because bool.TryParse(null) always fails.
-        /// With any other parameter the flag is left as it is, but analytics and MyGameBoostEvent
-        /// still go out.
+        /// With a null parameter the flag is toggled. A true or false parameter sets the flag to
+        /// that value; with any other parameter the flag is left as it is, but analytics and
+        /// MyGameBoostEvent still go out.
         /// </summary>
         internal void EnableBoosterCommandExecute(string obj) {
             if (!IsBoostAllEnabled && !IsGameUninstalled() && ShouldExecuteCommand()) {
                 if (obj == null) {
-                    IsGameBoosterEnabled = bool.TryParse(obj, out _) ? IsGameBoosterEnabled : !IsGameBoosterEnabled;
+                    IsGameBoosterEnabled = !IsGameBoosterEnabled;
+                } else if (bool.TryParse(obj, out bool requested)) {
+                    IsGameBoosterEnabled = requested;
                 }
 
                 // Analytics report the state after the toggle. Outside a widget, a generic booster
