@@ -478,8 +478,8 @@ namespace IXVEVO.Omen.NotificationModule.ViewModels
         /// <summary>
         /// Counts only DeviceReceived notifications in eligible categories for the badge. For
         /// example, 5 stored with 2 unseen and eligible publishes 2 and wakes the background
-        /// handler. The later dispatcher step appends every stored row without clearing the
-        /// collection or checking eligibility, so rows already listed may appear twice.
+        /// handler. The later dispatcher step rebuilds the collection from the eligible stored
+        /// rows.
         /// </summary>
         internal void InformNotificationDetailsToUser()
         {
@@ -793,8 +793,7 @@ namespace IXVEVO.Omen.NotificationModule.ViewModels
         /// <summary>
         /// Sets the toggle on every listed notification in the category, then writes one settings
         /// row per valid category and pushes the whole list to the user settings. AlertStyle for
-        /// every row is copied from the settings of the changed category, so a null from
-        /// GetNotificationSettings throws here.
+        /// each row is copied from that row's own category settings when a settings row exists.
         /// </summary>
         internal void UpdateNotificationsByCategory(string category, bool isEnabled)
         {
