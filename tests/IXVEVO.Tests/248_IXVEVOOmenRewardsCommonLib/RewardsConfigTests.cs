@@ -30,5 +30,21 @@ namespace IXVEVO.Tests.RewardsCommonLib
             Assert.DoesNotContain(RewardsSupportedEvents.ClaimPrizeEvent, events);
             Assert.Contains(RewardsSupportedEvents.ImageGalleyLikeEvent, events);
         }
+
+        [Fact]
+        public void AccessoryEvents_SwitchedOffOrDisabled_AreNoLongerSupported()
+        {
+            var switchedOff = new RewardsConfig(isOmen: true, isPavilionGaming: false);
+            switchedOff.EnablePhotonEventsForRewards(false);
+            Assert.DoesNotContain(RewardsSupportedEvents.OmenPhotonUseTimedEvent, switchedOff.DeviceSupportedEvents);
+
+            var disabled = new RewardsConfig(isOmen: true, isPavilionGaming: false);
+            disabled.EnableReactorEventsForRewards(true);
+            disabled.SetDisabledEvents(new Dictionary<string, string>
+            {
+                { RewardsSupportedEvents.OmenReactorUseTimedEvent, RewardsConstants.REWARDS_VERSION }
+            });
+            Assert.DoesNotContain(RewardsSupportedEvents.OmenReactorUseTimedEvent, disabled.CurrentlySupportedEvents);
+        }
     }
 }
