@@ -118,8 +118,8 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
             {
                 // Each set counts one image toward the current batch; the value is a per-image
                 // time, not a total. Passing -1 still counts the image but adds no time. Example
-                // with 3 images: sets of 120, -1 and 80 leave 200 after the second image, and the
-                // third set resets the count and the time to 0.
+                // with 3 images: sets of 120, -1 and 80 leave a sum of 200, which stays readable
+                // until the next batch begins.
                 lock (_downloadTimeLock)
                 {
                     //if no images or empty, reset and abort
@@ -131,6 +131,10 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                         return;
                     }
 
+                    //The sum of the previous batch is cleared when the next batch begins
+                    if (_imageCount == 0)
+                        _downloadTime = 0;
+
                     //Only don't add if set prefetch -1
                     if (value != -1)
                         _downloadTime += value;
@@ -138,9 +142,12 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                     //Increment image count
                     ++_imageCount;
 
-                    //if final finish image, reset and prep from next
+                    //if final finish image, publish the sum and prep for next
                     if (_imageCount == Images?.Count)
-                        ResetCountAndTime();
+                    {
+                        _imageCount = 0;
+                        RaisePropertyChanged(nameof(DownloadTime));
+                    }
                 }
             }
         }
