@@ -41,9 +41,9 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
         internal RewardsV3ViewModel(IRegionManager regionManager, IFeatureToggle featureToggle, IOCCCommonStore commonStore)
         {
             // The age-gate file manager is assigned on a pool thread and the constructor does not
-            // wait for it, so the field is null until that task finishes; NavigateAsync and
-            // SetCurrentRewardsUserForAgeGate dereference it.
-            System.Threading.Tasks.Task.Run(() => _ageGateFileManager = Core.Common.Utilities.AgeUtil.GetFileManager(LogCallback).GetAwaiter().GetResult());
+            // wait for it; NavigateAsync awaits that task before it, or
+            // SetCurrentRewardsUserForAgeGate which it calls, dereferences the field.
+            _ageGateFileManagerTask = System.Threading.Tasks.Task.Run(() => _ageGateFileManager = Core.Common.Utilities.AgeUtil.GetFileManager(LogCallback).GetAwaiter().GetResult());
 
             _regionManager = regionManager;
             _store = commonStore;
@@ -58,6 +58,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
         }
 
         private AgeGateFileManager _ageGateFileManager;
+        private readonly Task _ageGateFileManagerTask;
         private readonly CryptUtil _cryptUtil = new CryptUtil();
         private readonly IOCCCommonStore _store;
         private readonly object _isLoadedLock = new object();
@@ -481,6 +482,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
             string navigateToKey;
 
             string userId = GetCurrentUserId();
+            await _ageGateFileManagerTask.ConfigureAwait(true);
             AgeStatus userAgeStatus = await _ageGateFileManager.GetAgeStatusAsync(userId, await RewardsConfig.GetMinAge());
             // The result is discarded; only the awaited call itself happens here.
             DateTime? _ = await _ageGateFileManager.GetUserDateOfBirthAsync(userId);
