@@ -22,7 +22,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Common.Utility
 
 			for (int k = 0; k < sortedList.Count; k++) // sort
 			{
-				collection.Move(collection.IndexOf(sortedList[k]), k);
+				collection.Move(collection.Skip(k).ToList().IndexOf(sortedList[k]) + k, k);
 			}
 		}
 	}
