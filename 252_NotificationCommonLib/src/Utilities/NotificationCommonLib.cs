@@ -269,10 +269,9 @@ namespace NotificationCommonLib.Repository
         /// <returns></returns>
         public virtual bool IsWelcomeNotificationAbsent()
         {
-            // The scalar is the comparison result of the first row, whichever row that is. It is
-            // null or empty only when the table has no rows, so any non-empty table counts as
-            // "present".
-            return string.IsNullOrEmpty(Convert.ToString(ExecuteScaler($"SELECT Category == '{NotificationCategory.WELCOME}' from {Table.Name} LIMIT 1")));
+            // The scalar comes only from a welcome row. It is null or empty when no welcome row
+            // exists, so other rows do not count as "present".
+            return string.IsNullOrEmpty(Convert.ToString(ExecuteScaler($"SELECT 1 from {Table.Name} WHERE Category == '{NotificationCategory.WELCOME}' LIMIT 1")));
         }
 
         /// <summary>
