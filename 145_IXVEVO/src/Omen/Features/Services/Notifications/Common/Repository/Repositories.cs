@@ -133,15 +133,14 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Repository
         }
 
         /// <summary>
-        /// Check whether the notification table holds no entry
+        /// Check whether the notification table holds no welcome entry
         /// </summary>
-        /// <returns>true if no entry is present</returns>
+        /// <returns>true if no welcome entry is present</returns>
         public virtual bool IsWelcomeNotificationAbsent()
         {
-            // This query yields no value when the table is empty, which gives a null or empty
-            // string and therefore true. If any row exists, the comparison result of the first row
-            // is returned, which is not empty.
-            var query = "SELECT Category == 'WELCOME' from " + Table.Name + " LIMIT 1";
+            // This query yields a value only from a welcome row, so with no welcome row it gives a
+            // null or empty string and therefore true; other rows do not count.
+            var query = "SELECT 1 from " + Table.Name + " WHERE Category == 'WELCOME' LIMIT 1";
             var isWelcomeNotificationAbsent = string.IsNullOrEmpty(Convert.ToString(ExecuteScaler(query)));
             return isWelcomeNotificationAbsent;
         }
