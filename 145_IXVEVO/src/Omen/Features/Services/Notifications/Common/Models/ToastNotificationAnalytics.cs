@@ -100,10 +100,11 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Models
         }
 
         /// <summary>
-        /// Stub. Needs no implementation.
+        /// Sets the ID when the name is "ID"; every other name is ignored.
         /// </summary>
         public void SetProperty(string propertyName, string value)
         {
+            this.SetPropertyValue(propertyName, value);
             
         }
 
