@@ -93,9 +93,16 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common
         {
             // Clearing the cached string first makes GetConfig skip the local copy and download
             // again.
+            OmenCommandCenterSettingsProvider.TryGetValueFromSettings(CONFIG_KEY, out string previousConfigFile);
             OmenCommandCenterSettingsProvider.TrySetValueToSettings(CONFIG_KEY, string.Empty);
             OMENEventSource.Log.Info("Reset notification config in registry");
             await GetConfig(true);
+            if (ConfigFile == null && !string.IsNullOrEmpty(previousConfigFile))
+            {
+                // The download gave no config, so the previous local copy is put back and loaded.
+                OmenCommandCenterSettingsProvider.TrySetValueToSettings(CONFIG_KEY, previousConfigFile);
+                await GetConfig(true);
+            }
         }
 
         #endregion
