@@ -9,7 +9,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
 {
     /// <summary>
     /// The action wrappers and page commands that DoRetryNavigatedTo (V2.cs) and CommonButtonClick
-    /// (V2.3) call.
+    /// (V2.CommonButtons) call.
     /// </summary>
     public partial class AccessoryMonitorLightingControlBaseViewModelV2
     {

@@ -215,7 +215,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
         }
 
 #if S7002_LIGHTING_CORE
-        // Built once from V2.11 (see the project file): this copy reads LightingData/KeyData, a model no part holds.
+        // Built once from V2.ApplyLightingInfo (see the project file): this copy reads LightingData/KeyData, a model no part holds.
         protected virtual async Task ReceivedLightingInfo(AccessoryMonitorLightingInfo info,bool isModeChange = false)
         {
             // Drops the incoming info while any emit or receive is still pending, so data arriving
