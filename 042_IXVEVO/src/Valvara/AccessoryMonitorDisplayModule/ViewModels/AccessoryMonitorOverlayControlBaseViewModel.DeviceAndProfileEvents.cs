@@ -122,7 +122,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             base.ReceiveMessage(msg);
         }
 
-#if OTHER_VERSION_042 // newer version, called by nothing: needs _mode, OverlaySetting, DisplayProduct_SetOverlayConfiguration, CommonButtonVisible, ActionButtonType, which no file holds; built siblings: GoDefaultButtonClickAsync (.6.cs) and crosshairStyle_CheckChanged (.7.cs)
+#if OTHER_VERSION_042 // newer version, called by nothing: needs _mode, OverlaySetting, DisplayProduct_SetOverlayConfiguration, CommonButtonVisible, ActionButtonType, which no file holds; built siblings: GoDefaultButtonClickAsync (.ResetToDefault.cs) and crosshairStyle_CheckChanged (.CrosshairStyleChanged.cs)
         private async Task CommonButtonClick(object obj)
         {
             // Only a false flag counts as cancel. In the game modes, cancel reloads the applied
