@@ -351,7 +351,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             SendTrackViewEvent(GaConstants.AccessoryMonitorSettingsModuleNameView);
         }
 
-#if OTHER_VERSION_042 // newer version: needs SettingViewModelInit, InitComboBox, Core.Model.DataStructure.Accessory.*, which no file holds; built sibling: DoRetryNavigatedTo(NavigationContext) in .4.cs
+#if OTHER_VERSION_042 // newer version: needs SettingViewModelInit, InitComboBox, Core.Model.DataStructure.Accessory.*, which no file holds; built sibling: DoRetryNavigatedTo(NavigationContext) in .DoRetryNavigatedTo.cs
         /// <summary>
         /// Rereads every setting from the display into the page. It relies on SettingViewModelInit
         /// setting _isRefreshing, so the setters below do not write back to the display or profile.

@@ -130,7 +130,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
         }
         #endregion
 
-#if OTHER_VERSION_042 // newer version: needs AccessoryMonitorService, DeviceInfo, FeatureEnum, ProfileExistsAsync, which no file holds; the current model reads RenameInputsSupport/ProfileSupport itself, so SetFeatureStatus reruns the MPRT/intensity/HDR check of .5.cs
+#if OTHER_VERSION_042 // newer version: needs AccessoryMonitorService, DeviceInfo, FeatureEnum, ProfileExistsAsync, which no file holds; the current model reads RenameInputsSupport/ProfileSupport itself, so SetFeatureStatus reruns the MPRT/intensity/HDR check of .DeviceChangedAndFeatureLimitation.cs
         /// <summary>
         /// Both calls dereference DeviceInfo, so they need a selected device; the null-forgiving
         /// operator only silences the warning and a null DeviceInfo still throws.
@@ -191,7 +191,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             }));
         }
 
-#if OTHER_VERSION_042 // newer version: needs LoadState, _model_PropertyChanged, LoadingEnabled, which no file holds; built sibling: DeviceChanged in .5.cs
+#if OTHER_VERSION_042 // newer version: needs LoadState, _model_PropertyChanged, LoadingEnabled, which no file holds; built sibling: DeviceChanged in .DeviceChangedAndFeatureLimitation.cs
         /// <summary>
         /// Device change entry point. Feature support is awaited first so that the model's support
         /// flags are set before either refresh path reads them. Any exception, including one from

@@ -210,7 +210,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             await DoRetryDeviceSelectionChanged(obj);
         }
 
-#if OTHER_VERSION_042 // newer version: RefreshModel exists in no file; built sibling: DoRetryDeviceSelectionChanged() in .7.cs
+#if OTHER_VERSION_042 // newer version: RefreshModel exists in no file; built sibling: DoRetryDeviceSelectionChanged() in .DoRetryDeviceSelectionChanged.cs
         public async override Task DoRetryDeviceSelectionChanged(ComboBoxMenuItem obj)
         {
             RefreshModel();
@@ -225,7 +225,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
             SetFeatureStatus();
         }
 
-#if OTHER_VERSION_042 // newer version: needs Result<DisplayInfo>, ErrorCode, FeatureLimitation, which no file holds; built sibling: FeatureLimitationCheck(bool onlyForFreq = false) in .5.cs
+#if OTHER_VERSION_042 // newer version: needs Result<DisplayInfo>, ErrorCode, FeatureLimitation, which no file holds; built sibling: FeatureLimitationCheck(bool onlyForFreq = false) in .DeviceChangedAndFeatureLimitation.cs
         protected virtual async Task FeatureLimitationCheck(bool isProfile)
         {
             this.LogInfo($"----------[SETTING] FeatureLimitationCheck {isProfile}----------");
@@ -273,7 +273,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.ViewModels
         }
 #endif
 
-#if OTHER_VERSION_042 // newer version: needs Result<DisplayInfo>, ErrorCode, Messages, Constants.AccessoryType, which no file holds; built sibling: HandleItemClick in .9.cs (RenameInputsSelectedChangeCommand)
+#if OTHER_VERSION_042 // newer version: needs Result<DisplayInfo>, ErrorCode, Messages, Constants.AccessoryType, which no file holds; built sibling: HandleItemClick in .RenameInputItemClick.cs (RenameInputsSelectedChangeCommand)
         private async Task RenameInputsChanged(ComboBoxMenuItem obj)
         {
             // The IsDefined check rejects integer values cast to the enum that have no named
