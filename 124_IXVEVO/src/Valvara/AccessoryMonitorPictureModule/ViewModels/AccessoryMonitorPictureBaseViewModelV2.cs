@@ -124,7 +124,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
         }
 
 #if OTHER_VERSION_124
-        // Another version's copy (CheckPictureStatus exists in no part); built from V2.3.
+        // Another version's copy (CheckPictureStatus exists in no part); built from V2.RetryNavigatedTo.
         public override async Task DoRetryNavigatedTo()
         {
             await this.CheckPictureStatus();
@@ -148,7 +148,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
         }
 
 #if OTHER_VERSION_124
-        // Another version's copy (DSM/OSD helpers of that version); built from V2.4.
+        // Another version's copy (DSM/OSD helpers of that version); built from V2.CommonButtonClick.
         protected async Task CommonButtonClick(object obj)
         {
             // Only bool arguments do anything. True resets the picture settings and false opens
@@ -371,7 +371,7 @@ namespace IXVEVO.Omen.AccessoryMonitorPictureModule.ViewModels
         }
 
 #if OTHER_VERSION_124
-        // Another version's copy (DSMInterface exists in no part); built from V2.8.
+        // Another version's copy (DSMInterface exists in no part); built from V2.DeviceChanged.
         protected override async void DeviceChanged(DeviceChangeEventObject obj)
         {
             // OSD Open Or Close
