@@ -68,7 +68,7 @@ namespace IXVEVO.Omen.SystemOptimizerModule.Models
         int[] GetMonthlyValue();
 
         // SendPipeToBG / SendPipeToOptimizerHelper (both return at once; failures and timeouts are only
-        // logged, never reported to the caller): declared once, in ISystemOptimizerModel.2.cs, in the form callers use.
+        // logged, never reported to the caller): declared once, in ISystemOptimizerModel.EnumsAndPipe.cs, in the form callers use.
 
         DateTime? GetNextCleanTime();
     }
