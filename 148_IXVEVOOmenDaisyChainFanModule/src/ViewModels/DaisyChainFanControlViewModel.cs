@@ -1067,19 +1067,19 @@ namespace IXVEVO.Omen.DaisyChainFanModule.ViewModels
                     true,
                     "IXVEVO.Omen.DaisyChainFanStr.PerformanceMonitor",
                     PerformanceMonitorRegisterType.SendorGenericAPI_GetGPUTemperatureOnIndex_1,
-                    (double)1000.0);
+                    1000.0);
 
                 PerformanceMonitorHelper.RegisterPerformanceMonitoring(
                     true,
                     "IXVEVO.Omen.DaisyChainFanStr.PerformanceMonitor",
                     PerformanceMonitorRegisterType.SendorGenericAPI_GetCpuTemperature,
-                    (double)1000.0);
+                    1000.0);
 
                 PerformanceMonitorHelper.RegisterPerformanceMonitoring(
                     true,
                     "IXVEVO.Omen.DaisyChainFanStr.PerformanceMonitor",
                     PerformanceMonitorRegisterType.Sensor_AccessoryDaisyChainFanAmbientNTC,
-                    (double)1000.0);
+                    1000.0);
             });
         }
 
@@ -1089,19 +1089,19 @@ namespace IXVEVO.Omen.DaisyChainFanModule.ViewModels
                 false,
                 "IXVEVO.Omen.DaisyChainFanStr.PerformanceMonitor",
                 PerformanceMonitorRegisterType.SendorGenericAPI_GetGPUTemperatureOnIndex_1,
-                (double)1000.0);
+                1000.0);
 
             PerformanceMonitorHelper.RegisterPerformanceMonitoring(
                 false,
                 "IXVEVO.Omen.DaisyChainFanStr.PerformanceMonitor",
                 PerformanceMonitorRegisterType.SendorGenericAPI_GetCpuTemperature,
-                (double)1000.0);
+                1000.0);
 
             PerformanceMonitorHelper.RegisterPerformanceMonitoring(
                 false,
                 "IXVEVO.Omen.DaisyChainFanStr.PerformanceMonitor",
                 PerformanceMonitorRegisterType.Sensor_AccessoryDaisyChainFanAmbientNTC,
-                (double)1000.0);
+                1000.0);
 
         }
         /// <summary>

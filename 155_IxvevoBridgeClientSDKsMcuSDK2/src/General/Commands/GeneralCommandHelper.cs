@@ -672,7 +672,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Commands
                 {
                     for (int index = 0; index < listColor.Count; index++)
                     {
-                        int color = index + (int)1;
+                        int color = index + 1;
                         // Each colour takes the last six characters of the string as RRGGBB hex.
                         // "#FF8000" gives R=0xFF, G=0x80, B=0x00. Strings shorter than six
                         // characters throw.

@@ -2447,7 +2447,7 @@ namespace IXVEVO.Omen.Core.Common.Monitor
             {
                 if (style.Value)
                 {
-                    code = code + (uint)((int)1 << index);
+                    code = code + (uint)(1 << index);
                 }
 
                 index += 1;

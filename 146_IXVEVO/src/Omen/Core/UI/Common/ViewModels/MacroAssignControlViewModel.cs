@@ -232,7 +232,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
                 {
                     // The header shows the last underscore-separated part of the key name, e.g. a
                     // key "G_3" gives "Assign 3".
-                    var macroKeys = ((string)_macroKey.Key.ToString()).Split('_');
+                    var macroKeys = _macroKey.Key.ToString().Split('_');
 
                     AssignHeader = $"{Properties.Resources.Accessory_MacroAssign_Text_Assign} {macroKeys[macroKeys.Length - 1]}";
 

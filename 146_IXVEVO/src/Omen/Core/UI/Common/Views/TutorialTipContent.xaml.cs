@@ -182,7 +182,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
         /// <summary>
         /// No change callback, so the view model never receives this value.
         /// </summary>
-        public static readonly DependencyProperty DividerHeightProperty = DependencyProperty.Register("DividerHeight", typeof(double), typeof(TutorialTipContent), new PropertyMetadata((double)0.0));
+        public static readonly DependencyProperty DividerHeightProperty = DependencyProperty.Register("DividerHeight", typeof(double), typeof(TutorialTipContent), new PropertyMetadata(0.0));
         public double DividerHeight
         {
             get
@@ -339,7 +339,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
         /// Defaults to 1.0; the value is passed to the view model, and the XAML shown binds no font
         /// size.
         /// </summary>
-        public static readonly DependencyProperty TipFontSizeProperty = DependencyProperty.Register("TipFontSize", typeof(double), typeof(TutorialTipContent), new PropertyMetadata((double)1.0, OnTipFontSizeChanged));
+        public static readonly DependencyProperty TipFontSizeProperty = DependencyProperty.Register("TipFontSize", typeof(double), typeof(TutorialTipContent), new PropertyMetadata(1.0, OnTipFontSizeChanged));
         static void OnTipFontSizeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var contentObj = d as TutorialTipContent;
@@ -362,7 +362,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
         /// <summary>
         /// Registered with TipBox as owner while the callback casts to TutorialTipContent.
         /// </summary>
-        public static readonly DependencyProperty TipLineThicknessProperty = DependencyProperty.Register("TipLineThickness", typeof(double), typeof(TipBox), new PropertyMetadata((double)0.0, OnTipLineThicknessChanged));
+        public static readonly DependencyProperty TipLineThicknessProperty = DependencyProperty.Register("TipLineThickness", typeof(double), typeof(TipBox), new PropertyMetadata(0.0, OnTipLineThicknessChanged));
         static void OnTipLineThicknessChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var contentObj = d as TutorialTipContent;
@@ -385,7 +385,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
         /// <summary>
         /// Defaults to 0.1 and is also registered with TipBox as owner.
         /// </summary>
-        public static readonly DependencyProperty TipDismissSizeProperty = DependencyProperty.Register("TipDismissSize", typeof(double), typeof(TipBox), new PropertyMetadata((double)0.1, OnTipDismissSizeChanged));
+        public static readonly DependencyProperty TipDismissSizeProperty = DependencyProperty.Register("TipDismissSize", typeof(double), typeof(TipBox), new PropertyMetadata(0.1, OnTipDismissSizeChanged));
         static void OnTipDismissSizeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var contentObj = d as TutorialTipContent;
