@@ -418,11 +418,11 @@ namespace IXVEVO.Omen.Background.HypnoBg
         {
             this.LogInfo($"[HYPNO_BACKGROUND] {nameof(ApplySettingsToDisplay)}");
             ResetPicture(handle, pID);
-            await Task.Delay(100);
+            await Task.Delay(HypnoBackgroundConst.CommandDelayTime);
             ResetOverlay(handle, pID);
-            await Task.Delay(100);
+            await Task.Delay(HypnoBackgroundConst.CommandDelayTime);
             ResetSettings(handle, pID);
-            await Task.Delay(100);
+            await Task.Delay(HypnoBackgroundConst.CommandDelayTime);
         }
     }
 

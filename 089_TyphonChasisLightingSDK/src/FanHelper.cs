@@ -42,7 +42,7 @@ namespace TyphonChasisLightingSDK
         public static async Task<bool> SetFanDutyCycle(int handleIndex, List<byte> percentList)
         {
             if (percentList == null || percentList.Count == 0 ||
-                percentList.Any(x => x > 100 && x != 0xFF))
+                percentList.Any(x => x > 100 && x != FanIoCommand.IGNORE_THIS_FAN))
             {
                 logger.Error("SetFanDutyCycle: Invalid parameter");
                 return false;

@@ -1487,7 +1487,7 @@ namespace IXVEVO.OMEN.LCDDisplayHelper
                         image_CM[i * 2 + 1] = (byte)(rgb565Array[i] >> 8);
                     });
 
-                    CMSDK_displayCtrlSSRSendVideotFrame(devId, image_CM, 460800);
+                    CMSDK_displayCtrlSSRSendVideotFrame(devId, image_CM, SSR_IMAGE_SIZE);
                 }
             }
         }

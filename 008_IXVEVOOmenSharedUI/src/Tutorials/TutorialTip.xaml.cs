@@ -471,12 +471,12 @@ namespace IXVEVO.Omen.Shared.UI.Tutorials
                         case TutorialTipPlacementMode.Bottom:
                             // Shifts the tip 65 units left of the target so the tail, at 23.5% of
                             // its width per the transform origin, points at the target.
-                            _popup.Left = targetBoundsValue.X - 65 + RelativeHorizontalOffset;
+                            _popup.Left = targetBoundsValue.X - HORIZONTAL_OFFSET + RelativeHorizontalOffset;
                             _popup.Top = (targetBoundsValue.Y + targetBoundsValue.Height * TutorialTipScale) + RelativeVerticalOffset;
                             TutorialTipRenderTransformOrigin = new Point(0.235, 0);
                             break;
                         case TutorialTipPlacementMode.Top:
-                            _popup.Left = targetBoundsValue.X - 65 + RelativeHorizontalOffset;
+                            _popup.Left = targetBoundsValue.X - HORIZONTAL_OFFSET + RelativeHorizontalOffset;
                             // Tip sits fully above the target: Top is target Y minus the measured
                             // tip height. Example: Y 400, height 150 gives Top 250.
                             _popup.Top = (targetBoundsValue.Y - tipSize.Height) + RelativeVerticalOffset;
@@ -485,14 +485,14 @@ namespace IXVEVO.Omen.Shared.UI.Tutorials
                         case TutorialTipPlacementMode.Left:
                             _popup.Left = (targetBoundsValue.X - tipSize.Width) + RelativeHorizontalOffset;
                             //To stay consistent with the design, add a 121px offset to the top (height of the tutorial tip)
-                            _popup.Top = (targetBoundsValue.Y - 121) + RelativeVerticalOffset;
+                            _popup.Top = (targetBoundsValue.Y - VERTICAL_OFFSET) + RelativeVerticalOffset;
                             TutorialTipRenderTransformOrigin = new Point(1, 0.235);
                             break;
                         case TutorialTipPlacementMode.Right:
                             // Right edge of the target is X plus scaled width, e.g. X 100, width
                             // 40, scale 1.5 gives Left 160.
                             _popup.Left = (targetBoundsValue.X + targetBoundsValue.Width * TutorialTipScale) + RelativeHorizontalOffset;
-                            _popup.Top = (targetBoundsValue.Y - 121) + RelativeVerticalOffset;
+                            _popup.Top = (targetBoundsValue.Y - VERTICAL_OFFSET) + RelativeVerticalOffset;
                             TutorialTipRenderTransformOrigin = new Point(0, 0.235);
                             break;
                         case TutorialTipPlacementMode.LeftBottom:

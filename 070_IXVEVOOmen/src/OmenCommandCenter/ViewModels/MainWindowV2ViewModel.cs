@@ -981,22 +981,21 @@ namespace IXVEVO.Omen.Application.Foreground.App.ViewModels
         /// Shrinks the feature grid only while the friends panel sits beside it (span 1); at span 2
         /// the scale is reset to 1.0. For example, a width of 1700 gives 1700 / 1919 ≈ 0.886, and
         /// any width of 1564 or less gives the fixed 0.815. Because 1564 / 1919 ≈ 0.8150, the two
-        /// branches meet at 1564 without a jump. The literals 1919 and 1564 are written here
-        /// directly, so changing MED_BOUNDARY or DEFAULT_WINDOW_WIDTH does not change this method.
+        /// branches meet at 1564 without a jump.
         /// </summary>
         private void ScaleFeatureRegion()
         {
             double scale = 1.0;
-            if (FeatureRegionSpan == 1 && ActualWidth < 1919 && ActualWidth > 1564)
+            if (FeatureRegionSpan == 1 && ActualWidth < MED_BOUNDARY && ActualWidth > DEFAULT_WINDOW_WIDTH)
             {
                 //Give Feature Region more space by scaling. Part of dynamic resizing of whole window
-                scale = ActualWidth / 1919;
+                scale = ActualWidth / MED_BOUNDARY;
             }
             // A width of exactly 1919 or more skips both branches and keeps scale 1.0. The main
             // window must contain an element named "VerticalShiftFeatureGrid", and this must run
             // on the UI thread. Callers reach it from UpdateLayout and from the UI-thread friends
             // handler.
-            if (FeatureRegionSpan == 1 && ActualWidth <= 1564)
+            if (FeatureRegionSpan == 1 && ActualWidth <= DEFAULT_WINDOW_WIDTH)
             {
                 //Give Feature Region more space by scaling.
                 scale = _minFeatureScale;
