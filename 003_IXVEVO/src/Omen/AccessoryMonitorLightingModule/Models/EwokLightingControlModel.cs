@@ -314,7 +314,7 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.Models
                     break;
                 default:
                     // Any value not covered returns a ColorDataInfo with no fields set.
-                    if (value > 0x300 && value < 0x309u)
+                    if (value > AccessoryMonitorLightingConst.DigitStatic && value < 0x309u)
                     {
                         colorInfo.ColorInfo = ((SolidColorBrush)KBAdvColorConverter.conv.ConvertFromString(AccessoryMonitorDefaultConfigHelper.LightingStaticColorList(_displayProduct)[(int)value - 0x300 - 1])).Color;
                         colorInfo.CustomColor = GetCustomColor().Color;
