@@ -71,7 +71,7 @@ namespace IXVEVO.UnifiedLogin.Utilities
             _eventAggregator = eventAggregator;
             // First port tried. startListener and its catch block keep the port in the 9080 to
             // 9084 range and wrap back to 9080.
-            port = 9080;
+            port = ConstantsUnifiedLogin.DEFAULT_PORT;
             CommonStore _store = new CommonStore();
             _clientConfig = new WELVAVELClientConfig(_store.CurrentServerStack, "us", "en", false);
             _accountInfoHelper = new AccountInfoHelper();
@@ -856,7 +856,7 @@ namespace IXVEVO.UnifiedLogin.Utilities
                 http = new HttpListener();
             }
             //start listener        
-            while (!foundPort && (localport <= 9084)) //keep changing port # until sucessful
+            while (!foundPort && (localport <= ConstantsUnifiedLogin.MAX_RETRY_PORT)) //keep changing port # until sucessful
             {
                 try
                 {
@@ -872,10 +872,10 @@ namespace IXVEVO.UnifiedLogin.Utilities
                     http = new HttpListener();
                     // The next port is picked, wrapping from 9084 back to 9080, on a freshly
                     // created listener.
-                    if (port < 9084)
+                    if (port < ConstantsUnifiedLogin.MAX_RETRY_PORT)
                         port++;
                     else
-                        port = 9080;
+                        port = ConstantsUnifiedLogin.DEFAULT_PORT;
                     StartListening(port);
                 }
             }
