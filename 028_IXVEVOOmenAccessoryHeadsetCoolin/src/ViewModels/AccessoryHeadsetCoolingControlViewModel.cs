@@ -199,8 +199,8 @@ namespace IXVEVO.Omen.AccessoryHeadsetCoolingModule.ViewModels
             _accessoryHeadsetCoolingControlModel.InitializeHeadsetInfo(new HeadsetInformation
             {
                 HeadsetType = OMENHeadsets.OMEN_HEADPHONE_MINIPRO,
-                PID = 10305,
-                VID = 1008,
+                PID = AccessoryHeadsetCoolingConst.MindframePID,
+                VID = AccessoryHeadsetCoolingConst.MindframeVID,
                 CompareString = string.Empty
             });
         }

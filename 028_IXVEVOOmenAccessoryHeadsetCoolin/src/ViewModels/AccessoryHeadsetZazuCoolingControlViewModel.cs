@@ -29,8 +29,8 @@ namespace IXVEVO.Omen.AccessoryHeadsetCoolingModule.ViewModels
             _accessoryHeadsetCoolingControlModel.InitializeHeadsetInfo(new HeadsetInformation
             {
                 HeadsetType = OMENHeadsets.OMEN_HEADPHONE_PRO,
-                PID = 12865,
-                VID = 1008,
+                PID = AccessoryHeadsetCoolingConst.ZazuPID,
+                VID = AccessoryHeadsetCoolingConst.ZazuVID,
                 CompareString = string.Empty
             });
         }
