@@ -52,7 +52,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
             await SetVCPValueAsync(0xEC, (uint)status, handle);
             // Every adaptive sync change blocks for 4 seconds, so reset and apply each take at
             // least that long.
-            await Task.Delay(4000);
+            await Task.Delay(AccessoryMonitorDisplayConst.AdaptiveSyncDelayTime);
         }
 
         public override async Task SetDisplayBrightness(int brightness, nint? handle = null)

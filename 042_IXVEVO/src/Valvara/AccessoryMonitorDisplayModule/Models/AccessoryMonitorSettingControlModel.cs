@@ -244,7 +244,7 @@ namespace IXVEVO.Omen.AccessoryMonitorDisplayModule.Models
                     var setValue = AdaptiveOrFreeSyncSetCodeCovert(status, value.Value);
                     if (setValue.HasValue) {
                         await SetVCPValueAsync(0xEC, setValue.Value, handle);
-                        await Task.Delay(4000);
+                        await Task.Delay(AccessoryMonitorDisplayConst.AdaptiveSyncDelayTime);
                     }
                 }
             }
