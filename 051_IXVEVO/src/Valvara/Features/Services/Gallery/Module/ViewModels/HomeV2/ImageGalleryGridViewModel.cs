@@ -808,7 +808,7 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.HomeV2
 
             // Fresh means created less than 604800 seconds (seven days) ago and not yet clicked.
             // Example: 10 wallpapers, 3 older than a week and 1 clicked gives 10 - 4 = 6.
-            var freshCount = wallpapers.Count - wallpapers.Where(x => (DateTimeOffset.Now.ToUnixTimeSeconds() - x.CreatedAt) >= 604800 || x.IsUserClicked).ToList().Count;
+            var freshCount = wallpapers.Count - wallpapers.Where(x => (DateTimeOffset.Now.ToUnixTimeSeconds() - x.CreatedAt) >= WallpaperViewModel.ONE_WEEK || x.IsUserClicked).ToList().Count;
 
             var wallpaperCount = CACHE_COLLECTION_COUNT;
             var count = wallpapers.Count;
