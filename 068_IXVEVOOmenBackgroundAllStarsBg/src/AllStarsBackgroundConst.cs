@@ -1,8 +1,8 @@
 namespace IXVEVO.Omen.Background.AllStarsBg;
 
 /// <summary>
-/// Shared timing values in milliseconds and a refresh key for the background helpers; the helpers
-/// shown pass their own literal delays rather than these.
+/// Shared timing values in milliseconds and a refresh key for the background helpers; apart from
+/// the plug-in wait, which uses PLUG_IN_DELAY_TIME, the helpers pass their own literal delays.
 /// </summary>
 public class AllStarsBackgroundConst
 {

@@ -229,7 +229,7 @@ namespace IXVEVO.Omen.Background.AllStarsBg
             {
                 // The attach state is checked again after the two-second wait. A monitor that is
                 // unplugged during the wait gets no sync.
-                await Task.Delay(2000);
+                await Task.Delay(AllStarsBackgroundConst.PLUG_IN_DELAY_TIME);
                 if (DeviceModel.Instance.IsAccessoryAttached(_type))
                 {
                     lock (_profileLocker)
