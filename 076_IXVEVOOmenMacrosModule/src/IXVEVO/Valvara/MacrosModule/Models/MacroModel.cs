@@ -899,7 +899,7 @@ namespace IXVEVO.Omen.MacrosModule.Models
                         // Delay is stored little-endian in 16 bits, so anything above 65535 keeps
                         // only its low 16 bits. Example: 300 becomes 0x2C, 0x01.
                         byData[byData.Count - 2] = (byte)((iDelay & 0xff));
-                        byData[byData.Count - 1] = (byte)(((iDelay & 0xff00) >> 8));
+                        byData[byData.Count - 1] = (byte)(((iDelay & MacroModelConsts.HIDDelayHightByteNum) >> 8));
 
                         // The low nibble of byte 0 holds the record length and the high nibble is
                         // fixed at 7. Example: a 5-byte record gets 0x75. A record longer than 15
@@ -962,7 +962,7 @@ namespace IXVEVO.Omen.MacrosModule.Models
                         }
 
                         byData[byData.Count - 2] = (byte)((iDelay & 0xff));
-                        byData[byData.Count - 1] = (byte)(((iDelay & 0xff00) >> 8));
+                        byData[byData.Count - 1] = (byte)(((iDelay & MacroModelConsts.HIDDelayHightByteNum) >> 8));
 
                         byData[0] = 0x70;
                         uint uiMsgLen2 = 0x70;
@@ -3388,8 +3388,8 @@ namespace IXVEVO.Omen.MacrosModule.Models
                     platformInfo.RegMacrosPath = "SOFTWARE\\IXVEVO\\VALVARA Ally\\KeyboardMacro\\Macros";
                     platformInfo.RegProfilePath = "Software\\IXVEVO\\VALVARA Ally\\KeyboardMacro\\Profiles\\Current Profile\\Key Assignments";
 
-                    platformInfo.bMacroKeyRawArray = new byte[4096];            //全部赋值后再发送
-                    platformInfo.MacroKeyBufferSize = 4096;
+                    platformInfo.bMacroKeyRawArray = new byte[MacroModelConsts.MacroKeyBufferSizeMarlins];            //全部赋值后再发送
+                    platformInfo.MacroKeyBufferSize = MacroModelConsts.MacroKeyBufferSizeMarlins;
                     platformInfo.HPWMICommand = 131080;
                     platformInfo.HPWMICMDTypeSet = 15;
                     platformInfo.HPWMICMDTypeGet = 15;
