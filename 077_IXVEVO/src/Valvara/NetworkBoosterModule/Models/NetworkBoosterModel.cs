@@ -1909,7 +1909,7 @@ namespace IXVEVO.Omen.NetworkBoosterModule.Models
                     // The blocking sleep sets a poll period of about one second plus the time
                     // spent on the service calls. It runs on the dedicated low-priority thread,
                     // not on the UI thread.
-                    Thread.Sleep(1000);
+                    Thread.Sleep(NetworkBoosterConstants.SleepTime);
                 }
                 catch (Exception ex)
                 {
