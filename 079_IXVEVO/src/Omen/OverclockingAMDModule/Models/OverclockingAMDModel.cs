@@ -1471,7 +1471,7 @@ namespace IXVEVO.Omen.OverclockingAMDModule.Models
 
                 // The wait handle is never signalled, so this is simply a 1-second pause between
                 // samples.
-                waitHandle.WaitOne(1000);
+                waitHandle.WaitOne(OCAMDUIConstants.OverclockingUpdateWaitTime);
             }
 
             if (null != cpuCounter)
