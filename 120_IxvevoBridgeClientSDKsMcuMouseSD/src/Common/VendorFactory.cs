@@ -13,7 +13,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuMouseSDK.Common
         static VendorFactory()
         {
             melrodexTable = new Dictionary<int, int>();
-            melrodexTable.Add(0x2041, 0x03F0);
+            melrodexTable.Add(MouseSupportConsts.AccessaryMelrodex_Pid, MouseSupportConsts.AccessaryMelrodex_Vid);
         }
         /// <summary>
         /// Both pid and vid must match one table entry. Returns null when nothing matches, so
