@@ -1,3 +1,4 @@
+using IXVEVO.Omen.Core.Analytics.Infrastructure;
 using Microsoft.Practices.EnterpriseLibrary.SemanticLogging;
 using Microsoft.Practices.EnterpriseLibrary.SemanticLogging.Formatters;
 using Microsoft.Practices.EnterpriseLibrary.SemanticLogging.Sinks;
@@ -138,7 +139,7 @@ namespace IXVEVO.Omen.Core.Analytics
             // "yyMMdd" and numbered when a name already exists, and writes are synchronous.
             RollingFlatFileLog.LogToRollingFlatFile(_listener,
                                                     filePath,
-                                                    10000,
+                                                    SharedAnalyticsConstants.MAX_ROLL_SIZE_KB,
                                                     "yyMMdd",
                                                     RollFileExistsBehavior.Increment,
                                                     RollInterval.Midnight,
