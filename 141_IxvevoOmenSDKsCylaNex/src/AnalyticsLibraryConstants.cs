@@ -277,8 +277,7 @@ namespace Ixvevo.Omen.SDKs.CylaNex
         public const string ProfileMainScreenName = "/ProfilesMain";
 
         /// <summary>
-        /// These are the same sizes as the default viewport in AnalyticsProviderArgs; keep the two
-        /// in step.
+        /// AnalyticsProviderArgs takes these as its default viewport size.
         /// </summary>
         public const int ProgramHeight = 912;
 

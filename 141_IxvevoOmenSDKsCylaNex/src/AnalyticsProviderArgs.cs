@@ -100,12 +100,12 @@ namespace Ixvevo.Omen.SDKs.CylaNex
 
         /// <summary>
         /// The country code and embargo checks are kept as functions, so each value is only awaited
-        /// when it is needed and not while the args are built. Viewport defaults of 1280 by 912
-        /// match ProgramWidth and ProgramHeight in the constants.
+        /// when it is needed and not while the args are built. Viewport defaults are
+        /// ProgramWidth and ProgramHeight (1280 by 912) from the constants.
         /// </summary>
         public AnalyticsProviderArgs(string appId, string appName, string appVersion, Func<Task<string>> countryCodeFunc /*this is a func to optimize waiting for value*/,
             Func<Task<bool>> isEmbargoFunc,string trackerId = null, TimeSpan? dispatchPeriod = null,
-            bool isSecure = true, string clientId = null, int viewPortWidth = 1280, int viewPortHeight = 912,
+            bool isSecure = true, string clientId = null, int viewPortWidth = AnalyticsLibraryConstants.ProgramWidth, int viewPortHeight = AnalyticsLibraryConstants.ProgramHeight,
             int screenResolutionWidth = 0, int screenResolutionHeight = 0, bool isAnonymizedIpEnabled = false, string osVersion = null, string utmParameters = null)
         {
             AppId = appId;
