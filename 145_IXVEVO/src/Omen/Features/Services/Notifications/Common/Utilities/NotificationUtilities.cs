@@ -722,9 +722,9 @@ namespace IXVEVO.Omen.Features.Services.Notifications.Common.Utilities
         public static void NotifiyUserNotificationToBackground()
         {
             var pipe = new PipeClient("IXVEVO.Omen.Background.SystemTray", false);
-            // Sends an empty message to the tray process with a 300000 ms timeout (five minutes).
+            // Sends an empty message to the tray process with the PIPE_TIMEOUT timeout (five minutes).
             // It is not awaited, so this returns at once.
-            pipe.SendMsgAsync(new object(), 300000);
+            pipe.SendMsgAsync(new object(), NotificationConstants.PIPE_TIMEOUT);
 
         }
         public static void SystemTrayUpdate()
