@@ -916,7 +916,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
             {
                 if (_navigationTarget == "Drake2MacroControl")
                     return 7200;
-                return 16000;
+                return AccessoryMacroConsts.MaxDpiValue;
             }
         }
 
@@ -989,7 +989,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
             // A value outside the device's range, such as one saved for another model, is reset to
             // 1200.
             if (MacroItem.DPIValue < _minDpiValue || MacroItem.DPIValue > _maxDpiValue)
-                MacroItem.DPIValue = 1200;
+                MacroItem.DPIValue = AccessoryMacroConsts.DefaultDpiValue;
 
             DpiSlider.MenuData = MacroItem.DPIValue.ToString();
         }
