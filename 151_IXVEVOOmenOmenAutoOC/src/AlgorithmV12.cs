@@ -336,7 +336,7 @@ namespace IXVEVO.Omen.OmenAutoOC
             if (finalProfile == null)
             {
                 this.LogInfo($"AlgorithmV12::ProcessStateOfCompletion OcProfile not found");
-                destOcObject.CpuAcoresRatio = IntelXtuSdkWrapper.GetControl(0xD0000005).ActiveValue;
+                destOcObject.CpuAcoresRatio = IntelXtuSdkWrapper.GetControl(OmenAutoOcConsts.ProcessCoreRatio).ActiveValue;
                 destOcObject.CacheCoreRatio = IntelXtuSdkWrapper.GetControl(0x4C).ActiveValue;
                 destOcObject.CoreVoltageOffset = IntelXtuSdkWrapper.GetControl(0x22).ActiveValue;
                 destOcObject.BenchmarkScore = this.OcObject.BenchmarkScore;
