@@ -1,4 +1,5 @@
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.DataStructure;
+using Ixvevo.Bridge.Client.SDKs.McuSDK2.Macro.Const;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Macro.Data;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Macro.Enums;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.PipeSDK.Structs;
@@ -27,7 +28,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.Macro
             int nFileByteCount = actionDataBytes.Length;
             // Anything longer than 2503 bytes yields null and no packets, so callers must handle a
             // null result.
-            if (nFileByteCount > 2503)
+            if (nFileByteCount > Constants.MAX_DATA_LIMIT)
             {
                 logger.Info("MelrodexMacroHelper:: macro data length is more than maximum length : 2503");
                 return null;
