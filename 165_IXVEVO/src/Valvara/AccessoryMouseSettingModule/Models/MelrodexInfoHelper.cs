@@ -453,9 +453,9 @@ namespace IXVEVO.Omen.AccessoryMouseSettingModule.Models
         {
             try
             {
-                // Opens the device matching these numeric ids and the "mi_02" interface string;
+                // Opens the device matching the accessory's PID and VID and the "mi_02" interface string;
                 // the SDK returns -1 when the open fails.
-                _myHid = await McuMouseHelper.OpenDevice(8257, 1008, "mi_02");
+                _myHid = await McuMouseHelper.OpenDevice(AccessoryMouseSettingConsts.AccessoryPid, AccessoryMouseSettingConsts.AccessoryVid, "mi_02");
                 if (_myHid != -1)
                 {
                     return;
