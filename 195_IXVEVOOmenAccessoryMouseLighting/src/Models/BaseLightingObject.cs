@@ -399,7 +399,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.Models
             {
                 // The device is opened per call and closed at the end; a negative handle means no
                 // mouse was found.
-                hid = await McuSDK2.McuMouseHelper.OpenDevice(0x2041, 0x03F0, "mi_02");    //8257, 1008
+                hid = await McuSDK2.McuMouseHelper.OpenDevice(AccessoryPid, AccessoryVid, "mi_02");    //8257, 1008
                 if (hid < 0) { return false; }
 
                 var mode = cacheDataSets.SelectedMode;
