@@ -248,7 +248,7 @@ namespace IXVEVO.Omen.AMDCurveOptimizerModule.ViewModels
                     localModel.TempratureValue = Convert.ToDecimal(Math.Round(pmtable.CurrentTemperature));
                     // The frequency arrives in MHz and is charted in GHz. For example, 4500
                     // becomes 4.5 and is shown as "4.50".
-                    localModel.FrequencyValue = Convert.ToDecimal(pmtable.CurrentFrequency) / 1000;
+                    localModel.FrequencyValue = Convert.ToDecimal(pmtable.CurrentFrequency) / CurveOptimizerConstants.FREQUENCY_MULTIPLIER;
                     localModel.VoltageValue = Convert.ToDecimal(pmtable.CurrentPeekCoreVoltage);
                     _historyChart.HistoryCollection.Add(localModel);
 
