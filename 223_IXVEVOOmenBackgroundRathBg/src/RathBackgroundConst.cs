@@ -1,7 +1,8 @@
 namespace IXVEVO.Omen.Background.RathBg;
 
 /// <summary>
-/// Timing values in ms and VCP 244 value offsets. The helpers use literals that match these.
+/// Timing values in ms and VCP 244 value offsets. The helpers name some of these and use
+/// matching literals for the rest.
 /// </summary>
 public class RathBackgroundConst
 {

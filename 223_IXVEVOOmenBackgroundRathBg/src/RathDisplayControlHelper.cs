@@ -100,7 +100,7 @@ public class RathDisplayControlHelper
 		// The colour is matched by its string form against the Rath colour list. An unmatched
 		// colour gives index -1, which sends 2815.
 		var value = (uint)(AccessoryMonitorDefaultConfigHelper.CrosshairColorList(DisplayProductEnum.Rath)
-			.FindIndex((string str) => str == color.ToString()) + 2816);
+			.FindIndex((string str) => str == color.ToString()) + RathBackgroundConst.CrosshairColor_Offset);
 		MonitorVCPConfiguration.SetVCPValue(handle, 244u, value);
 		await Task.Delay(80);
 	}
@@ -167,6 +167,6 @@ public class RathDisplayControlHelper
 	private static async Task SetAdaptiveSyncStatus(OnOffSwitch status, nint handle)
 	{
 		MonitorVCPConfiguration.SetVCPValue(handle, 236u, (uint)status);
-		await Task.Delay(3500);
+		await Task.Delay(RathBackgroundConst.AdaptiveSyncDelayTime);
 	}
 }
