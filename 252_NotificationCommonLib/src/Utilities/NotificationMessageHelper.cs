@@ -177,13 +177,13 @@ namespace NotificationCommonLib.Utilities
                         {
                             notification
                         };
-                        // These sends are not awaited, and 300000 ms is passed as the timeout. The
+                        // These sends are not awaited, and PIPE_TIMEOUT (300000 ms) is passed as the timeout. The
                         // badge pipe receives the notification wrapped in a one-element list,
                         // while the publisher-cache pipe receives an empty object.
                         var clientBadge = new SecurePipeClient("IXVEVO.Omen.Background.NotificationBadgeUpdate", false, null);
-                        clientBadge.SendMsgAsync(notificationMessage, 300000);
+                        clientBadge.SendMsgAsync(notificationMessage, NotificationConstants.PIPE_TIMEOUT);
                         var browser = new SecurePipeClient("IXVEVO.Omen.Background.UpdatePublisherCache", false, null);
-                        browser.SendMsgAsync(new object(), 300000);
+                        browser.SendMsgAsync(new object(), NotificationConstants.PIPE_TIMEOUT);
                         this.LogInfo("ParseNotificationAndFireToast: unseenNotificationCount complete ", nameof(ParseNotificationAndOptionallySendToast));
                         
                     }
@@ -204,9 +204,9 @@ namespace NotificationCommonLib.Utilities
                     {
                         UpdateWallpaperUpload(notification.AdditionalProps);
                         var noShowGallery = new SecurePipeClient("IXVEVO.Omen.NoShow.MyUploads", false, null);
-                        noShowGallery.SendMsgAsync(notification.AdditionalProps, 300000);
+                        noShowGallery.SendMsgAsync(notification.AdditionalProps, NotificationConstants.PIPE_TIMEOUT);
                         var noShowGallery2 = new SecurePipeClient("IXVEVO.Omen.NoShow.Gallery", false, null);
-                        noShowGallery2.SendMsgAsync(notification.AdditionalProps, 300000);
+                        noShowGallery2.SendMsgAsync(notification.AdditionalProps, NotificationConstants.PIPE_TIMEOUT);
                         this.LogInfo($"ParseNotification: Received notification with client visibility in true mode, notification id = {notification.ClientVisibility}", nameof(ParseNotificationAndOptionallySendToast));
                     }
                 }
@@ -249,7 +249,7 @@ namespace NotificationCommonLib.Utilities
         public void FireToast(Notification notification)
         {
             var client = new SecurePipeClient("IXVEVO.Omen.Background.NotificationBg", false, null);
-            client.SendMsgAsync(notification, 300000);
+            client.SendMsgAsync(notification, NotificationConstants.PIPE_TIMEOUT);
             this.LogInfo("FireToast: Sent request to NotificationBg", nameof(FireToast));
         }
 

@@ -596,8 +596,8 @@ namespace NotificationCommonLib.Utilities
         {
             var pipeClient = new PipeClient("IXVEVO.Omen.Background.SystemTray", false);
             // The send is not awaited, so this method returns before the message is delivered. The
-            // 300000 value is passed as the second argument to SendMsgAsync.
-            pipeClient.SendMsgAsync(new object(), 300000);
+            // PIPE_TIMEOUT (300000) is passed as the second argument to SendMsgAsync.
+            pipeClient.SendMsgAsync(new object(), NotificationConstants.PIPE_TIMEOUT);
         }
 
         /// <summary>
