@@ -50,10 +50,10 @@ namespace IXVEVO.Omen.Background.DraxLightingBg
 			try
 			{
 				chassisLightingAnimationInfo.Animations = new Dictionary<ChassisAnimationType, ChassisBasicAnimation>();
-				// The animation objects are shared with the source, not copied, and a missing key
-				// throws. Whatever was set before the throw is kept, and the rest stays null.
-				chassisLightingAnimationInfo.Animations.Add(ChassisAnimationType.Breathing, Animations[ChassisAnimationType.Breathing]);
-				chassisLightingAnimationInfo.Animations.Add(ChassisAnimationType.ColorCycle, Animations[ChassisAnimationType.ColorCycle]);
+				// Each animation object is copied, and a missing key throws. Whatever was set before
+				// the throw is kept, and the rest stays null.
+				chassisLightingAnimationInfo.Animations.Add(ChassisAnimationType.Breathing, Animations[ChassisAnimationType.Breathing].Clone() as ChassisBasicAnimation);
+				chassisLightingAnimationInfo.Animations.Add(ChassisAnimationType.ColorCycle, Animations[ChassisAnimationType.ColorCycle].Clone() as ChassisBasicAnimation);
 				chassisLightingAnimationInfo.SystemVital = SystemVital.Clone() as SystemVitalsData;
 				chassisLightingAnimationInfo.AudioPulse = AudioPulse.Clone() as ChassisAudioPulse;
 			}
