@@ -679,7 +679,7 @@ namespace IXVEVO.Omen.Features.Services.Games.Common.Repository
         /// </summary>
         private bool CreateAppAndAdd(GameDataWithAdditionalPlatformInformation gameData)
         {
-            if (Enum.TryParse<Platform>(gameData.AdditionalPlatformInformation[0].Platform.ToLower(),out Platform platform))
+            if (Enum.TryParse<Platform>(gameData.AdditionalPlatformInformation[0].Platform.ToLower(), true, out Platform platform))
             {
                 App app = new App
                 {
