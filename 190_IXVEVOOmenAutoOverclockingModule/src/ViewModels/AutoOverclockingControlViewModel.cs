@@ -140,7 +140,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                     SanityCheckVM.NetworkMsgVisibility = Visibility.Collapsed;
                     SanityCheckVM.DeviceWarningMessage = Resources.Text_Sanity_Sdk_OutOfDate;
                     SanityCheckVM.ServiceStopNotifierVisibility = Visibility.Collapsed;
-                    SanityCheckVM.SupportLink = "ftp://ftp.vendor.example/pub/softpaq/sp96001-96500/sp96167.exe";
+                    SanityCheckVM.SupportLink = "https://ftp.vendor.example/pub/softpaq/sp96001-96500/sp96167.exe";
                 }
                 else
                 {

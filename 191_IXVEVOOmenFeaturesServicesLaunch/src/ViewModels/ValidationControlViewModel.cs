@@ -283,7 +283,7 @@ namespace IXVEVO.Omen.Features.Services.Launch.Validation.Module.ViewModels
                         else
                         {
                             WarningMessage = Properties.Resources.Text_ServiceNotExist;
-                            SupportLink = "ftp://ftp.vendor.example/pub/softpaq/sp96001-96500/sp96167.exe";
+                            SupportLink = "https://ftp.vendor.example/pub/softpaq/sp96001-96500/sp96167.exe";
                             
                             TrackGaData(StartupSanityCheckGA.ScreenView.View_Service_missing_warning,
                                 StartupSanityCheckGA.Category.Install_driver_OGH, StartupSanityCheckGA.Label.Service_missing_warning);

@@ -446,7 +446,7 @@ namespace IXVEVO.Omen.OverclockingModule.ViewModels
                             SanityCheckVM.ServiceStopNotifierVisibility = Visibility.Collapsed;
                             // Points the sanity-check panel at a fixed support download once the
                             // driver-detect thread is still running after the Intel SDK install.
-                            SanityCheckVM.SupportLink = "ftp://ftp.vendor.example/pub/softpaq/sp96001-96500/sp96167.exe";
+                            SanityCheckVM.SupportLink = "https://ftp.vendor.example/pub/softpaq/sp96001-96500/sp96167.exe";
                         }
                         else
                         {

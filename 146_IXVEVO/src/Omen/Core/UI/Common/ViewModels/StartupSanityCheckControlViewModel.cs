@@ -211,7 +211,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
                                 ContactSupportVisibility = Visibility.Visible;
                                 NetworkDriverUpdateVisibility = Visibility.Collapsed;
                                 ServiceStopNotifierVisibility = Visibility.Collapsed;
-                                SupportLink = "ftp://ftp.vendor.example/pub/softpaq/sp96001-96500/sp96167.exe";
+                                SupportLink = "https://ftp.vendor.example/pub/softpaq/sp96001-96500/sp96167.exe";
                                 TrackGaData(StartupSanityCheckGA.ScreenView.FusionServiceNotFound, StartupSanityCheckGA.Category.FusionServiceModule, StartupSanityCheckGA.Label.FusionServiceNotFound);
                             }
                         }
