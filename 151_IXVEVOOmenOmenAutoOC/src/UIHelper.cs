@@ -78,12 +78,15 @@ namespace IXVEVO.Omen.OmenAutoOC
             OMENEventSource.Log.Info($"{nameof(UIHelper)}: enter {nameof(RemoveAutoOC)}()");
 
             var strAppDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-            var strTmpOmenAutoOcHelperPath = Path.Combine(Path.GetTempPath(), "OmenAutoOcHelper.exe");
+            // The copy is run elevated, so it goes to a folder only administrators can write, not the user's temp folder.
+            var strTmpDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), "IXVEVO", "OmenAutoOcRemove");
+            var strTmpOmenAutoOcHelperPath = Path.Combine(strTmpDir, "OmenAutoOcHelper.exe");
             var strOmenAutoOcHelperPath = Path.Combine(strAppDir, "OmenAutoOcHelper.exe");
-            var strTmpOmenTaskSchedulerPath = Path.Combine(Path.GetTempPath(), "Microsoft.Win32.TaskScheduler.dll");
+            var strTmpOmenTaskSchedulerPath = Path.Combine(strTmpDir, "Microsoft.Win32.TaskScheduler.dll");
             var strOmenTaskSchedulerPath = Path.Combine(strAppDir, "Microsoft.Win32.TaskScheduler.dll");
 
             IntelXTUHelper.RestoreDefault();
+            Directory.CreateDirectory(strTmpDir);
             File.Copy(strOmenAutoOcHelperPath, strTmpOmenAutoOcHelperPath, true);
             File.Copy(strOmenTaskSchedulerPath, strTmpOmenTaskSchedulerPath, true);
 
