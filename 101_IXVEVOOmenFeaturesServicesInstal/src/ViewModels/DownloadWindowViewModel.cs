@@ -136,7 +136,7 @@ namespace IXVEVO.Omen.Features.Services.Install.Installer.Module.ViewModels
 
         private void CloseWindow()
         {
-            OnRequestClose?.BeginInvoke(this, new System.EventArgs(), null, null);
+            OnRequestClose?.Invoke(this, new System.EventArgs());
         }
 
         public event System.EventHandler OnRequestClose;
