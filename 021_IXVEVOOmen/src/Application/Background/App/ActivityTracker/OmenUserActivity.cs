@@ -62,6 +62,11 @@ namespace IXVEVO.Omen.Application.Background.App.ActivityTracker
 
         private void ForegroundChanged(object sender, ForegroundProcessChangedEventArgs fArgs)
         {
+            if (fArgs?.New == null)
+            {
+                return;
+            }
+
             try
             {
                 var processTimer = new CustomTImer
