@@ -45,8 +45,6 @@ namespace IXVEVO.Omen.Background.AccessoryMouseLightingBg
 
         public static Task<bool> Initialize()
         {
-            // The device change handler is registered only when the mouse is already attached at
-            // startup, because Initialize is called only in that case.
             OmenHwndSourceHook.Instance.RegisterDeviceChangeEvent(DeviceChanged);
             if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Mouse_Daisy))
             {

@@ -30,10 +30,7 @@ namespace IXVEVO.Omen.Background.AccessoryMouseLightingBg
         /// </summary>
         private async void InitAccessory()
         {
-            if (DeviceModel.Instance.IsAccessoryAttached(AccessoryEnums.AccessoryType.Mouse_Daisy))
-            {
-                await DaisyLightingController.Initialize();
-            }
+            await DaisyLightingController.Initialize();
         }
     }
 }
