@@ -93,8 +93,8 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
 
         private void PopulateMyGameTutorials()
         {
-            // The tips are created in order, and their target lookups depend on that order: the
-            // second shows the add-games button and the third hides it again.
+            // The tips are created in order: the second shows the add-games button, which stays
+            // shown until the tutorial exits.
             var myGameTutorials = new ObservableCollection<TutorialTip>
             {
                 new TutorialTip(TutorialScaleEvent.TutorialScaleValue)
@@ -178,9 +178,6 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
 
         private FrameworkElement GetThirdTipElement()
         {
-            // Hides the add-games button again once the second tip's target has been taken.
-            PublishShowAddGamesButtonEvent(false);
-
             var parentGrid = FindNameUnderContentControls("FeatureRegion", "mainDashboard") as Grid;
 
             FrameworkElement target =
@@ -197,12 +194,13 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels
         }
 
         /// <summary>
-        /// Saves the shown flag again and publishes TutorialCompletedEvent so other screens can
-        /// react.
+        /// Hides the add-games button again, saves the shown flag again and publishes
+        /// TutorialCompletedEvent so other screens can react.
         /// </summary>
         internal void ExitTutorial()
         {
             IsTutorialOpen = false;
+            PublishShowAddGamesButtonEvent(false);
             OmenCommandCenterSettingsProvider.TrySetValueToSettings(Core.Utilities.Constants.MYGAMES_TUTORIAL_SHOWED, true);
             _eventAggregator.GetEvent<TutorialCompletedEvent>().Publish();
         }
