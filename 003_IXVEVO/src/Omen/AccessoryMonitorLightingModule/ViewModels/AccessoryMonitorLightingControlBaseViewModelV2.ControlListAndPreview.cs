@@ -141,9 +141,9 @@ namespace IXVEVO.Omen.AccessoryMonitorLightingModule.ViewModels
                                             }
             };
 
-            // Index 0 is item "1", used for the KEYBOARD default zone; any other default zone
+            // Index 0 is item "1", used for the Ambient default zone; any other default zone
             // selects item "2".
-            if (DefaultZone == LightingZone.Zone1)
+            if (DefaultZone == LightingZone.Ambient)
                 c.MenuSelectedIndex = 0;
             else
                 c.MenuSelectedIndex = 1;
