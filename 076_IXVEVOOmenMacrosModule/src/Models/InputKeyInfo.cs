@@ -63,6 +63,9 @@ namespace IXVEVO.Omen.MacrosModule.Models
             result.KeyDefBackground = KeyDefBackground;
             result.KeyForeground = KeyForeground;
             result.KeyBackground = KeyBackground;
+            result.KeyDefBorderBrush = KeyDefBorderBrush;
+            result.KeyBorderBrush = KeyBorderBrush;
+            result.IsVisible = IsVisible;
             if (ImgKeyUpDown != null)
             {
                 result.ImgKeyUpDown = (ImgKeyUpDown as MacroMenuItem).Clone() as IMenuItem;
