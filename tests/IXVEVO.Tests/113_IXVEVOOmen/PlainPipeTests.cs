@@ -56,6 +56,32 @@ namespace IXVEVO.Tests.CoreCommon
         }
 
         /// <summary>
+        /// A type that no plain client sends (here a list of strings) is refused, and the server
+        /// then takes the next client's message.
+        /// </summary>
+        [Fact]
+        public void PlainServerRefusesTypeItsClientsDoNotSend()
+        {
+            string name = "IXVEVO.Tests.Plain" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var received = new TaskCompletionSource<object>(TaskCreationOptions.RunContinuationsAsynchronously);
+            var server = new PipeServer(name, msg => received.TrySetResult(msg), false, 3);
+            StartOutsideTestContext(server.StartServer);
+            try
+            {
+                new PipeClient(name, false).SendMsg(new System.Collections.Generic.List<string> { "refresh" });
+                Assert.False(received.Task.Wait(TimeSpan.FromSeconds(2)));
+                new PipeClient(name, false).SendMsg(new PerseusRevMsg { FuncType = 3, SendParameter = "refresh" });
+
+                Assert.True(received.Task.Wait(TimeSpan.FromSeconds(10)));
+                Assert.IsType<PerseusRevMsg>(received.Task.Result);
+            }
+            finally
+            {
+                server.Dispose();
+            }
+        }
+
+        /// <summary>
         /// Disposing a server that waits for a client ends the wait, so a later client finds no
         /// server and its message is not handled.
         /// </summary>

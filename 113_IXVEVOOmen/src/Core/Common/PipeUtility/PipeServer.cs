@@ -5,6 +5,8 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Pipes;
+using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using System.Threading.Tasks;
@@ -165,9 +167,29 @@ namespace IXVEVO.Omen.Core.Common.PipeUtility
             }
         }
 
+        /// <summary>
+        /// Binds only what the plain pipe's clients send: the wrapping byte array, and as the
+        /// message a PerseusRevMsg, a bare object or string (the tray's signal) or a number (the
+        /// booster gauge). Any other type in the pipe data is refused.
+        /// </summary>
+        private sealed class PipeMessageBinder : SerializationBinder
+        {
+            private static readonly Type[] AllowedTypes =
+            {
+                typeof(byte[]), typeof(object), typeof(string), typeof(PerseusRevMsg),
+                typeof(bool), typeof(int), typeof(long), typeof(float), typeof(double)
+            };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                return AllowedTypes.FirstOrDefault(type => type.FullName == typeName)
+                    ?? throw new SerializationException("Unexpected type in pipe data.");
+            }
+        }
+
         protected virtual void ProcessPipeConnection(NamedPipeServerStream pipeServer)
         {
-            var formatter = new BinaryFormatter();
+            var formatter = new BinaryFormatter { Binder = new PipeMessageBinder() };
             byte[] bytes = EncryptUtility.Decrypt(formatter.Deserialize(pipeServer) as byte[]);
             
             using (var memoryStream = new MemoryStream(bytes))
