@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Pipes;
+using System.Linq;
 using System.Text;
 using IXVEVO.Omen.Core.Common.Extensions;
 using IXVEVO.Omen.Core.Utilities;
@@ -87,9 +89,36 @@ namespace IXVEVO.Omen.Core.Common.PipeUtility
             }
         }
 
+        /// <summary>
+        /// The message types this program's clients send over these pipes (as the servers' handlers
+        /// read them); a generic type passes when its definition and every argument are listed.
+        /// </summary>
+        private static readonly HashSet<string> MessageTypeNames = new HashSet<string>
+        {
+            typeof(object).FullName, typeof(string).FullName, typeof(bool).FullName, typeof(int).FullName,
+            typeof(List<>).FullName,
+            typeof(PerseusRevMsg).FullName, typeof(BasicBgRevMsg).FullName, typeof(MqttBgRevMsg).FullName,
+            typeof(GameAwarenessBgRevMsg).FullName, typeof(ProtocolPostEvent).FullName, typeof(RewardsRevMsg).FullName,
+            typeof(RewardsPostEvent).FullName, typeof(RewardsPostTimedEvent).FullName,
+            "IXVEVO.Omen.Features.Services.Profiles.Common.ProfileService.ProfileCmd",
+            "IXVEVO.Omen.Features.Services.Notifications.Common.Models.Notification",
+            "NotificationCommonLib.Models.Notification"
+        };
+
+        private static bool IsMessageType(Type type)
+        {
+            return type.IsConstructedGenericType
+                ? IsMessageType(type.GetGenericTypeDefinition()) && type.GetGenericArguments().All(IsMessageType)
+                : MessageTypeNames.Contains(type.FullName);
+        }
+
         internal object Deserialize(string pipeData)
         {
             BaseMessage msgObject = JsonConvert.DeserializeObject<BaseMessage>(pipeData);
+            if (!IsMessageType(msgObject.MsgType))
+            {
+                throw new JsonSerializationException($"Unexpected message type in pipe data: {msgObject.MsgType}");
+            }
             object msgData = JsonConvert.DeserializeObject(msgObject.MsgObjectString, msgObject.MsgType, _setting);
 
             return msgData;
