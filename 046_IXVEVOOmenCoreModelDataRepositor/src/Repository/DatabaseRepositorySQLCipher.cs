@@ -51,8 +51,9 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.Repository
             // migration leaves behind.
             SQLiteMigrator.Migrate(true);
 
-            // A failed Init deletes the database file, so a later attempt opens a fresh file;
-            // after three failures the instance stays with no connection and calls can fail.
+            // An Init that finds no database under the key deletes the file, so a later attempt
+            // opens a fresh file; after three failures the instance stays with no connection and
+            // calls can fail.
             for (var attempt = 0; attempt < MAX_OPEN_ATTEMPTS; attempt++)
             {
                 if (Init(readOnly, testMode))
@@ -111,9 +112,13 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.Repository
                 var x = "Init failed " + exc.Message;
                 this.LogException(exc, "Failed to create database instance.");
 
-                // On any open failure the database file is deleted, losing its stored data; in
-                // test mode the name is the in-memory name, which is never an existing file.
-                ResetDatabaseFile(dbName);
+                // Only a file that is no database under this key (damaged, or another key) is
+                // deleted; a passing failure such as a locked file keeps the stored data. In test
+                // mode the name is the in-memory name, which is never an existing file.
+                if (exc is SqliteException sqliteExc && sqliteExc.SqliteErrorCode == SQLitePCL.raw.SQLITE_NOTADB)
+                {
+                    ResetDatabaseFile(dbName);
+                }
 
                 return false;
             }
