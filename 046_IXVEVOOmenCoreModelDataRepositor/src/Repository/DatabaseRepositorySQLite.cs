@@ -44,9 +44,9 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.Repository
         /// </summary>
         public DatabaseRepositorySQLite(bool readOnly = true, bool testMode = false)
         {
-            // Init deletes the database file on failure, so each retry starts from a new empty
-            // file; after three failures the instance is left without a working connection and no
-            // exception is thrown.
+            // Init deletes the database file when it is no database under the key, so the retry
+            // starts from a new empty file; after three failures the instance is left without a
+            // working connection and no exception is thrown.
             for (int i = 0; i < MAX_OPEN_ATTEMPTS; ++i)
             {
                 if (Init(readOnly, testMode))
@@ -119,9 +119,13 @@ namespace IXVEVO.Omen.Core.Model.DataRepository.Repository
 
                 this.LogException(ex, "Failed to create database instance.");
 
-                // A failed open discards the whole database file, including all stored data,
-                // before the next attempt.
-                ResetDatabaseFile(filepath);
+                // Only a file that is no database under this key (damaged, or another key) is
+                // discarded before the next attempt; a passing failure such as a locked file or a
+                // key lookup error keeps the stored data.
+                if (ex is SQLiteException sqliteEx && sqliteEx.ResultCode == SQLiteErrorCode.NotADb)
+                {
+                    ResetDatabaseFile(filepath);
+                }
 
                 return false;
             }
