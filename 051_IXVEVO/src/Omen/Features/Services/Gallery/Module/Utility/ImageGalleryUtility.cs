@@ -334,14 +334,16 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.Utility
             catch (Exception exe)
             {
                 OMENEventSource.Log.Error("Failed to remove EXIF metadata from image with exception: " + exe.Message);
-                // A copy over the destination is only made if a partial output exists; otherwise a
-                // path to a file that does not exist is returned.
+                // A copy over the destination is only made if a partial output exists. Either way
+                // "" is returned, as SaveCroppedImage does on failure, so neither a missing file
+                // nor the original with its metadata is handed on as the cleaned image.
                 if (File.Exists((destinationPth)))
                 {
                     string source = SecurityUtil.GetSafeFileName(filePath);
                     string destination = SecurityUtil.GetSafeFileName(destinationPth);
                     File.Copy(source, destination, true);
                 }
+                destinationPth = string.Empty;
             }
 
             return destinationPth;
