@@ -343,20 +343,21 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.Upload
         #region Command Execution
         internal virtual void LoadedExecute()
         {
-            // Returning from the upload page skips all of this, so the subscriptions and the pipe
-            // server from the earlier load stay in place.
+            // Unload removes these subscriptions, so every load makes them again.
+            _ulEventAggregator.GetEvent<UnifiedOnboardingModalClosedWithSave>().Subscribe(GamerHandleSavedLaunchFlag); //If clicking on browse without gamer handle on my gallery
+            _eventAggregator.GetEvent<NavigateFromMultipleUploadNewWallpaperEvent>().Subscribe(NavigateFromMultipleUploadNewWallpaperExecute);
+            _eventAggregator.GetEvent<YesDeleteDialogEvent>().Subscribe(YesDeleteDialogExecute);
+            _eventAggregator.GetEvent<UploadImageDetailsEvent>().Subscribe(UploadImageDetailsExecute);
+            _eventAggregator.GetEvent<LikeUserImageEvent>().Subscribe(LikeCommandExecute_UserImage);
+            _eventAggregator.GetEvent<ShowDeleteConfirmationDialogEvent>().Subscribe(DeleteConfirmationShowCommandExecute);
+            _eventAggregator.GetEvent<LogoutUtilEvent>().Subscribe(LogoutUtilEventHandler);
+            _eventAggregator.GetEvent<OCCLoginCompletedEvent>().Subscribe(LoginCompletedExecute);
+            // Returning from the upload page skips the rest, so the pipe server from the earlier
+            // load stays in place.
             if (_navigatedPage != nameof(UploadNewWallpaperView))
             {
                 _analyticsService.AnaLibTrackEvent?.SetCurrentViewAndTrackView(AnalyticsConstantsImageGalleryModule.GalleryModule, AnalyticsConstantsImageGalleryModule.GalleryMyUploadView).ConfigureAwait(false);
                 SelectedTabItemGA(_selectedTab);
-                _ulEventAggregator.GetEvent<UnifiedOnboardingModalClosedWithSave>().Subscribe(GamerHandleSavedLaunchFlag); //If clicking on browse without gamer handle on my gallery
-                _eventAggregator.GetEvent<NavigateFromMultipleUploadNewWallpaperEvent>().Subscribe(NavigateFromMultipleUploadNewWallpaperExecute);
-                _eventAggregator.GetEvent<YesDeleteDialogEvent>().Subscribe(YesDeleteDialogExecute);
-                _eventAggregator.GetEvent<UploadImageDetailsEvent>().Subscribe(UploadImageDetailsExecute);
-                _eventAggregator.GetEvent<LikeUserImageEvent>().Subscribe(LikeCommandExecute_UserImage);
-                _eventAggregator.GetEvent<ShowDeleteConfirmationDialogEvent>().Subscribe(DeleteConfirmationShowCommandExecute);
-                _eventAggregator.GetEvent<LogoutUtilEvent>().Subscribe(LogoutUtilEventHandler);
-                _eventAggregator.GetEvent<OCCLoginCompletedEvent>().Subscribe(LoginCompletedExecute);
                 // The pipe server is created and started the first time the view is loaded.
                 if (_pipeForGalleryPublished == null)
                 {
