@@ -38,10 +38,11 @@ namespace IXVEVO.Omen.Onboarding.Privacy
         {
             get
             {
-                // Double-checked lazy creation: the outer check skips the lock after the first
-                // call, the inner one stops two threads that both saw null from creating two
-                // handlers.
-                if (s_privacyOnboardingFileServiceHandler == null)
+                // Double-checked lazy creation: the outer check skips the lock once the handler
+                // has its age gate manager, the inner ones stop two threads that both saw it
+                // missing from creating two handlers, and a thread never gets a handler whose age
+                // gate manager is still being made or failed to be made.
+                if (s_privacyOnboardingFileServiceHandler?.AgeGateFileManager == null)
                 {
                     lock (s_privacyOnboardingFileServiceHandlerLock)
                     {
@@ -54,9 +55,13 @@ namespace IXVEVO.Omen.Onboarding.Privacy
                                 PrivacyOnboardingFileInfo = PrivacyOnboardingFileInfo
                                      ?? s_lazyWindowsStoragePrivacyOnboardingFileInfo.Value,
                             };
-                            // Assigned after the field is set because the age gate factory reads
-                            // s_privacyOnboardingFileServiceHandler.PrivacyOnboardingFileInfo and
-                            // would see null inside the initializer.
+                        }
+                        // Assigned after the field is set because the age gate factory reads
+                        // s_privacyOnboardingFileServiceHandler.PrivacyOnboardingFileInfo and
+                        // would see null inside the initializer; a failed factory is tried again
+                        // on the next use.
+                        if (s_privacyOnboardingFileServiceHandler.AgeGateFileManager == null)
+                        {
                             s_privacyOnboardingFileServiceHandler.AgeGateFileManager = s_lazyAgeGateFileManager.Value;
                         }
                     }
@@ -210,7 +215,9 @@ namespace IXVEVO.Omen.Onboarding.Privacy
 
                         return fileManager;
                     }).GetAwaiter().GetResult();
-                }
+                },
+                // A factory that throws is not cached, so the next use tries again.
+                System.Threading.LazyThreadSafetyMode.PublicationOnly
             );
 
         #region Locks
