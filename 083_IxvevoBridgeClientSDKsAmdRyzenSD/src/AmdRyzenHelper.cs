@@ -232,7 +232,7 @@ namespace Ixvevo.Bridge.Client.SDKs.AmdRyzenSDK
         {
             // The die, CCX and core IDs, together with the frequency, all go in one request.
             string jsonData = JsonConvert.SerializeObject(new AMDJsonObject() { uDieId=uDieId, uCCXId=uCCXId, uCoreId=uCoreId, frequency=uFreq, deviceIndex = devIdx });
-            return await RpcClientUtil.RunCustomCapabilityCommandAsync<bool>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommands.SetOverclockCPUVID);
+            return await RpcClientUtil.RunCustomCapabilityCommandAsync<bool>(client, utilHelper, logger, AmdRyzenServiceName, jsonData, (uint)AmdRyzenCommands.SetOverclockFreqPerCore);
         }
 
         #endregion SetOverclockFreqPerCore
