@@ -276,9 +276,8 @@ namespace TyphonChasisLightingSDK
                             ArraySizeUsed = (byte)stageSize
                         };
 
-                        // With first_package_size 19 and i = 1, start_index is 19 + 0 * 58 = 19;
-                        // for i = 0 it is 19 - 58 = -39.
-                        int start_index = first_package_size + (i - 1) * (MCU_DATA_SIZE - 6);
+                        // Package i carries the 58 bytes from i * 58 on: 0 for i = 0, 58 for i = 1.
+                        int start_index = i * (MCU_DATA_SIZE - 6);
                         // The last package takes only the remaining bytes of zone.Length * 3
                         // instead of a full 58.
                         if (start_index + (MCU_DATA_SIZE - 6) < zone.Length * 3)
