@@ -218,8 +218,8 @@ namespace TyphonChasisLightingSDK
             // Each stage is three colour bytes, so 20 stages need 60 bytes, more than the 58 one
             // package can hold, and take the multi-package branch.
             int size_in_bytes = stageSize * 3;
-            // 58 / 3 = 19 colour entries fit in the first package; this is the count Split takes
-            // in the single-package branch.
+            // 58 / 3 = 19 colour entries fit in the first package; Split takes them as 19 * 3
+            // bytes in the single-package branch.
             int first_package_size = (MCU_DATA_SIZE - 6) / 3;
 
             // Brightness, duration and stage count travel in every package, so the device can read
@@ -237,7 +237,7 @@ namespace TyphonChasisLightingSDK
                     NumOfTotalpackages = 1,
                     ArraySizeUsed = (byte)stageSize,
                     PackageIndex = 0,
-                    ZoneInfoArray = Split(zone, 0, first_package_size)
+                    ZoneInfoArray = Split(zone, 0, first_package_size * 3)
                 };
 
                 try
