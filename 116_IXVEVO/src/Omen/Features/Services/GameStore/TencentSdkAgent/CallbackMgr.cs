@@ -230,9 +230,9 @@ namespace IXVEVO.Omen.Features.Services.GameStore.TencentSdkAgent
                 this.LogError($"AndroidAppUnInstallCallback got error code {e.code} of {e.package_name} with state {e.state}.");
             }
 
-            // Cached install status is cleared for every state except EUNINSTALL and
-            // EUNINSTALL_no_operation.
-            if (e.state != AndroidUninstallAppState.EUNINSTALL && e.state != AndroidUninstallAppState.EUNINSTALL_no_operation)
+            // Cached install status is cleared only for EUNINSTALL and EUNINSTALL_no_operation,
+            // the states in which the app is gone.
+            if (e.state == AndroidUninstallAppState.EUNINSTALL || e.state == AndroidUninstallAppState.EUNINSTALL_no_operation)
             {
                 _gameInstallMgr.ClearAppInstallStatus(e.package_name);
             }
