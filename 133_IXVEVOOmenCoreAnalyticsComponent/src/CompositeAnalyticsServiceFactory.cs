@@ -26,16 +26,15 @@ namespace IXVEVO.Omen.Core.Analytics.Components
         }
 
         /// <summary>
-        /// One back end failing to build is not fatal. The exception is logged and the services
-        /// built so far are kept, but any factories after the failing one are skipped, because the
-        /// try block wraps the whole loop.
+        /// One back end failing to build is not fatal. The exception is logged and the other
+        /// factories are still built.
         /// </summary>
         public IAnalyticsTrackingService CreateAnalyticsTrackingService(AnalyticsLibraryArgs args, bool logGaHits, string logsFilesName, int maxLogKB, int maxArchiveLogFiles)
         {
             List<IAnalyticsTrackingService> trackingServices = new List<IAnalyticsTrackingService>();
-            try
+            foreach (var factory in _trackingServiceFactories)
             {
-                foreach (var factory in _trackingServiceFactories)
+                try
                 {
                     var component = factory.CreateAnalyticsComponentsFactory();
                     var trackingService = component.CreateAnalyticsTrackingService(args, logGaHits, logsFilesName, maxLogKB, maxArchiveLogFiles);
@@ -45,10 +44,10 @@ namespace IXVEVO.Omen.Core.Analytics.Components
                         trackingServices.Add(trackingService);
                     }
                 }
-            }
-            catch (Exception ex)
-            {
-                OMENTrace.Log.Error($"Exception in Creating Analytics component factory: {ex}");
+                catch (Exception ex)
+                {
+                    OMENTrace.Log.Error($"Exception in Creating Analytics component factory: {ex}");
+                }
             }
 
             // Throws only when no back end at all could be built. The callers have to handle
@@ -72,9 +71,9 @@ namespace IXVEVO.Omen.Core.Analytics.Components
         public IAnalyticsTrackingService CreateAnonymousAnalyticsTrackingService(AnalyticsLibraryArgs args, bool logGaHits, string logsFilesName, int maxLogKB, int maxArchiveLogFiles)
         {
             List<IAnalyticsTrackingService> trackingServices = new List<IAnalyticsTrackingService>();
-            try
+            foreach (var factory in _trackingServiceFactories)
             {
-                foreach (var factory in _trackingServiceFactories)
+                try
                 {
                     var component = factory.CreateAnonymousAnalyticsComponentsFactory();
                     var trackingService = component.CreateAnalyticsTrackingService(args, logGaHits, logsFilesName, maxLogKB, maxArchiveLogFiles);
@@ -83,10 +82,10 @@ namespace IXVEVO.Omen.Core.Analytics.Components
                         trackingServices.Add(trackingService);
                     }
                 }
-            }
-            catch (Exception ex)
-            {
-                OMENTrace.Log.Error($"Exception in Creating Anon Analytics component factory: {ex}");
+                catch (Exception ex)
+                {
+                    OMENTrace.Log.Error($"Exception in Creating Anon Analytics component factory: {ex}");
+                }
             }
 
             if (trackingServices.Count == 0)
