@@ -842,6 +842,7 @@ namespace IXVEVO.Omen.AnalyticsTracking.Providers.WinSDK_GA4
                 eventBuilder = this.AddUserCustomDimensions(eventId, userParams, eventBuilder);
                 eventBuilder = this.AddLargeCustomDimensions(eventId, eventBuilder);
                 eventBuilder = this.AddCustomContents(eventId, eventBuilder);
+                eventBuilder = this.AddCustomMetrics(eventId, eventBuilder);
 
                 var sessionId = this.GetSessionIdFromStore();
                 var LastRequestTimeStamp = this.GetLastRequestTimeStampFromStore();
@@ -976,6 +977,27 @@ namespace IXVEVO.Omen.AnalyticsTracking.Providers.WinSDK_GA4
         }
 
         /// <summary>
+        /// Add custom metrics to the event builder, each named by its index
+        /// </summary>
+        /// <param name="eventId"></param>
+        /// <param name="eventBuilder"></param>
+        /// <returns>Updated event builder</returns>
+        private EventBuilder AddCustomMetrics(string eventId, EventBuilder eventBuilder)
+        {
+            if (this._trackingCustomMetrics.TryGetValue(eventId, out var metricCollection))
+            {
+                foreach (var customMetric in metricCollection)
+                {
+                    eventBuilder = eventBuilder.Set(customMetric.Item1.ToString(CultureInfo.InvariantCulture), customMetric.Item2.ToString(CultureInfo.InvariantCulture));
+                }
+
+                this._trackingCustomMetrics.Remove(eventId);
+            }
+
+            return eventBuilder;
+        }
+
+        /// <summary>
         /// Method to attempt to remove the eventId from our queues if the hit failed
         /// </summary>
         /// <param name="eventId">Event Id</param>
@@ -987,6 +1009,7 @@ namespace IXVEVO.Omen.AnalyticsTracking.Providers.WinSDK_GA4
                 this._trackingUserCustomDimensions.Remove(eventId);
                 this._trackingLargeCustomDimensions.Remove(eventId);
                 this._trackingCustomContent.Remove(eventId);
+                this._trackingCustomMetrics.Remove(eventId);
                 this._longLabelEvents.Remove(eventId);
             }
             catch (Exception ex)
