@@ -58,9 +58,9 @@ namespace IXVEVO.Omen.Background.NoctaliLightingBg
         }
 
         /// <summary>
-        /// Every zone is processed in turn and each zone sends its own command, so with several
-        /// zones the last one written is the one that stays. A forced-off call sends the off
-        /// command once per zone.
+        /// Every installed zone is processed in turn and each zone sends its own command, so with
+        /// several zones the last one written is the one that stays. A forced-off call sends the
+        /// off command once per installed zone.
         /// </summary>
         public async Task ResetLightingAsync(bool lightingForcedOff = false)
         {
@@ -68,6 +68,11 @@ namespace IXVEVO.Omen.Background.NoctaliLightingBg
             var zoneDataList = GetLightingZoneData();
             foreach (var data in zoneDataList)
             {
+                if (!data.IsInstall)
+                {
+                    continue;
+                }
+
                 var zoneIdx = GetZoneIndexCmd(data.Zone);
                 LightingMode curMode = data.Mode;
                 if (curMode == LightingMode.Off || lightingForcedOff)
