@@ -508,10 +508,9 @@ namespace SystemCleanerLib.CleanupOptimizer
                         if (_cleanupActions2.ContainsKey(obj.Key))
                         {
                             var size = _cleanupActions2[obj.Key]?.Invoke();
-                            // An empty list from a cancelled or skipped Cleanup passes this null
-                            // check, and size[0] then throws into the catch below, which stops
-                            // processing the remaining items.
-                            if (size != null)
+                            // A cancelled, skipped or failed Cleanup gives an empty list; that
+                            // item is passed over and the remaining items are still cleaned.
+                            if (size != null && size.Count == 2)
                             {
                                 totalSize += size[0];
                                 // size[0] is the freed byte count and size[1] the remaining byte
@@ -559,10 +558,9 @@ namespace SystemCleanerLib.CleanupOptimizer
                             {
                                 var size = _cleanupActions2[x]?.Invoke();
                                 // A Cleanup overload that returned early because of the cancel
-                                // flag or a null object gives an empty list, not null, so indexing
-                                // size[0] throws. That exception lands in the outer catch and ends
-                                // the loop with the reports gathered so far.
-                                if (size != null)
+                                // flag, a null object or a failure gives an empty list, not null;
+                                // that item gets no report and the loop goes on.
+                                if (size != null && size.Count == 2)
                                     reportList.Add(new Report() { Category = SystemCleanerCategory.SYSTEM_CLEAN_UP, Item = x, SizeDiff = size[0], Size = size[1].ConvertSizePresent() });
                             }
                         });
