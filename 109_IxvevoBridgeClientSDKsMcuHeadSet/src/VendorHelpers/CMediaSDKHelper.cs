@@ -246,15 +246,16 @@ namespace Ixvevo.Bridge.Client.SDKs.McuHeadSetSDK.VendorHelpers
                 if (1 == headsetTable.Count)
                 {
                     ret = NativeMethods.CMI_ConfLibUnInit();
+
+                    // The listeners and the init flag are shared, not kept per headset, so they
+                    // are cleared only with the library; the next new headset then calls the
+                    // library init again.
+                    isDriverInitialized = false;
+                    _audioVolumeCallBack = null;
+                    _microphoneVolumeCallBack = null;
+                    _speakerFeaturesCallback = null;
                 }
 
-                // The listeners and the init flag are shared, not kept per headset. Removing any
-                // one headset clears all of them, and the next new headset calls the library init
-                // again.
-                isDriverInitialized = false;
-                _audioVolumeCallBack = null;
-                _microphoneVolumeCallBack = null;
-                _speakerFeaturesCallback = null;
                 headsetTable.Remove(headset);
             }
 
