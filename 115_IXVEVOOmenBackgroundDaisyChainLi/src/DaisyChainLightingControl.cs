@@ -189,8 +189,8 @@ public class DaisyChainLightingControl
 
             for (byte j = 0; j < fanCount; j++)
             {
-                string zoneNumberKey = $"{RegistryConst.ZoneNumber}{i}";
-                string rotateKey = $"{RegistryConst.Rotate}{i}";
+                string zoneNumberKey = $"{RegistryConst.ZoneNumber}{j}";
+                string rotateKey = $"{RegistryConst.Rotate}{j}";
 
                 int deviceIdValue = Convert.ToInt32(_globalStorage.GetValue(portName, zoneNumberKey));
                 int rotate = Convert.ToInt32(_globalStorage.GetValue(portName, rotateKey));
