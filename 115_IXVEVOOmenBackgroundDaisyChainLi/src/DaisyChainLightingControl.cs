@@ -176,11 +176,11 @@ public class DaisyChainLightingControl
             string portName = $"Port{i}";
 
             // A port subkey with fewer than four values is treated as having no connected device,
-            // and the method returns at that point.
+            // and that port is skipped.
             if (_globalStorage.GetValueNames(portName).Length < 4)
             {
                 this.LogInfo($"{portName} no device connected");
-                return;
+                continue;
             }
 
             List<SqFan> fans = SqDaisyChainControl.FanList.FindAll(x => x.PortNumber == i);
