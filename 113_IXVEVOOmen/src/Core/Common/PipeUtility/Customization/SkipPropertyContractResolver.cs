@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -21,7 +22,48 @@ namespace IXVEVO.Omen.Core.Common.PipeUtility.Customization
         {
             JsonDictionaryContract contract = base.CreateDictionaryContract(objectType);
             contract.DictionaryKeyResolver = KeyResolver;
+            // The serializer still writes an entry whose key resolves to an empty name, so
+            // string-keyed dictionaries are written by SkipKeyConverter, which leaves those out.
+            if (contract.DictionaryKeyType == typeof(string) && typeof(IDictionary).IsAssignableFrom(objectType))
+            {
+                contract.Converter = new SkipKeyConverter(m_excludeProperties);
+            }
             return contract;
+        }
+
+        private sealed class SkipKeyConverter : JsonConverter
+        {
+            private readonly ISet<string> m_excludeKeys;
+
+            public SkipKeyConverter(ISet<string> excludeKeys)
+            {
+                m_excludeKeys = excludeKeys;
+            }
+
+            public override bool CanRead => false;
+
+            public override bool CanConvert(Type objectType) => true;
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                throw new NotSupportedException();
+            }
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+            {
+                writer.WriteStartObject();
+                foreach (DictionaryEntry entry in (IDictionary)value)
+                {
+                    string name = (string)entry.Key;
+                    if (m_excludeKeys.Contains(name))
+                    {
+                        continue;
+                    }
+                    writer.WritePropertyName(name);
+                    serializer.Serialize(writer, entry.Value);
+                }
+                writer.WriteEndObject();
+            }
         }
 
         private string KeyResolver(string keyname)
