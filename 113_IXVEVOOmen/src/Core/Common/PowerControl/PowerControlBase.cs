@@ -69,6 +69,8 @@ namespace IXVEVO.Omen.Core.Common.PowerControl
         {
             private set; get;
         }
+        // True while an IntelXtuInit call is waiting for the SDK's answer.
+        private volatile bool _isIntelXtuIniting;
         public bool IsRunning
         {
             private set; get;
@@ -127,13 +129,14 @@ namespace IXVEVO.Omen.Core.Common.PowerControl
         /// <summary>
         /// Fire-and-forget: callers cannot await it, so IsIntelXtuInit stays false until the SDK
         /// answers. It is true only when the SDK returns exactly IntelXTUInitSucess; any other
-        /// value or an exception leaves it false.
+        /// value or an exception leaves it false. _isIntelXtuIniting is set until the answer.
         /// </summary>
         public async void IntelXtuInit()
         {
             int val = -1;
             if (IsIntelXtuInit == false)
             {
+                _isIntelXtuIniting = true;
                 try
                 {
 
@@ -143,6 +146,10 @@ namespace IXVEVO.Omen.Core.Common.PowerControl
                 {
                     this.LogError("Overclocking IntelXtuInit Error = " + ex.Message);
                     VSAppCenterLogger.Instance.SendEvent("RpcCallEvent", "Overclocking IntelXtuInit Error = " + ex.Message);
+                }
+                finally
+                {
+                    _isIntelXtuIniting = false;
                 }
             }
 
@@ -640,13 +647,14 @@ namespace IXVEVO.Omen.Core.Common.PowerControl
             }
         }
         /// <summary>
-        /// Blocks with no timeout: if XTU init never succeeds, the caller waits forever.
+        /// Blocks with no timeout until a running XTU init answers. A failed init is not retried
+        /// here; the caller then goes on with the non-XTU paths.
         /// </summary>
         public void WaitForServiceReady()
         {
             if (PowerControlHelper.IsIntelPlatform && UtilitySingleton.Instance.IsVBSEnable == false)
             {
-                while (IsIntelXtuInit == false)
+                while (IsIntelXtuInit == false && _isIntelXtuIniting)
                 {
                     Thread.Sleep((int)PowerContext.Settings.IntervalAlgoShort);
                 }

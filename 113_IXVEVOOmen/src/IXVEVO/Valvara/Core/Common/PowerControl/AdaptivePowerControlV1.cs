@@ -137,7 +137,7 @@ namespace IXVEVO.Omen.Core.Common.PowerControl
         public override void MonitorThread(object data)
         {
             this.LogInfo("Enter MonitorThread()");
-            // The service must be ready before the PL1 default is read and the loop starts.
+            // A running XTU init must answer before the PL1 default is read and the loop starts.
             WaitForServiceReady();
             SetPL1DefaultValue();
             AlgoPowerControlDynamic();
