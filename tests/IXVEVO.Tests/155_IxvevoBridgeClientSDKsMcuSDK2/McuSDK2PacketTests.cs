@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common;
+using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.DataStructure;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.Common.Enums;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Commands;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.DataStructure;
+using Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums;
 using Ixvevo.Bridge.Client.SDKs.McuSDK2.PipeSDK.Structs;
 using Xunit;
 
@@ -36,6 +38,17 @@ namespace IXVEVO.Tests.McuSDK2
                 new IoObject { CommandList = new List<IoCommand> { new IoCommand { Raw = raw } } }, out object result);
             Assert.Equal(ReportType.BatteryInformation, report);
             Assert.Equal(80, ((BatteryInfo)result).BatteryLevel);
+        }
+
+        [Fact]
+        public void AutoConvertReport_TiltLeftAndRight_AreTwoButtons()
+        {
+            var raw = new byte[64];
+            raw[2] = 0x0D; raw[5] = 0xEC; raw[6] = 0xBD; raw[7] = 0x0A;
+            new GeneralCommandHelper().AutoConvertReport(
+                new IoObject { CommandList = new List<IoCommand> { new IoCommand { Raw = raw } } }, out object result);
+            Assert.Equal(ButtonPressedType.MOUSE_BUTTON_TILE_LEFT, ((ButtonPressedInfoReport)result).ButtonNumber);
+            Assert.NotEqual(ButtonPressedType.MOUSE_BUTTON_TILE_LEFT, ButtonPressedType.MOUSE_BUTTON_TILE_RIGHT);
         }
     }
 }

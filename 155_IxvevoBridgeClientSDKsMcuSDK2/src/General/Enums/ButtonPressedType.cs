@@ -16,11 +16,7 @@ namespace Ixvevo.Bridge.Client.SDKs.McuSDK2.General.Enums
         MOUSE_BUTTON_DPI_DOWN = 7,
         MOUSE_BUTTON_S3 = 8,
         MOUSE_BUTTON_S4 = 9,
-        MOUSE_BUTTON_TILE_LEFT = 0x0B,
-        /// <summary>
-        /// Both tilt buttons share 0x0B, so a received 0x0B cannot tell left from right, and the
-        /// enum's name lookup returns only one of the two names.
-        /// </summary>
+        MOUSE_BUTTON_TILE_LEFT = 0x0A,
         MOUSE_BUTTON_TILE_RIGHT = 0x0B,
         MOUSE_DPI_CHANGE = 0x10,
         OMEN_KEY = 0x20,
