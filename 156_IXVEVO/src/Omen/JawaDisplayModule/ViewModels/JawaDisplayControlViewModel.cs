@@ -373,6 +373,7 @@ namespace IXVEVO.Omen.JawaDisplayModule.ViewModels
 			ModuleHeader = ModuleHeaderItem;
 			CrosshairStyleButtonCollection = GetCrosshairStyleButtonCollection();
 			CrosshairColorButtonCollection = GetCrosshairColorButtonCollection();
+			MonitorOverlayPreviewVM = new MonitorOverlayPreviewControlViewModel(FPSAreaClick, true, JawaDisplayHelper.Dimension, CrosshairPositionChanged);
 			FPSCounterTooltipVM = new TooltipControlViewModel(Resources.Text_FPSCounterTooltip);
 			CrosshairOverlayTooltipVM = new TooltipControlViewModel(Resources.Text_CrosshairOverlayTooltip);
 			ResponseTimeTooltipVM = new TooltipControlViewModel(Resources.Text_ResponseTimeTooltip);
