@@ -961,6 +961,8 @@ namespace IXVEVO.Omen.SystemOptimizerModule.ViewModels
                 _gameBoosterDataDictionary.Add(GameBoosterCategory.SYSTEM, systemVM);
                 _gameBoosterDataDictionary[GameBoosterCategory.SYSTEM].InitializeData();
                 UpdateCategorySelectionString(_gameBoosterDataDictionary[GameBoosterCategory.SYSTEM]._thisCategory);
+                if (_activeCategory == GameBoosterCategory.SYSTEM)
+                    DataVM = _gameBoosterDataDictionary[GameBoosterCategory.SYSTEM];
 
                 LoaderVisibility = Visibility.Collapsed;
             });
