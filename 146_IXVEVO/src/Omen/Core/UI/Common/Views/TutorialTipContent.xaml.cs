@@ -289,9 +289,7 @@ namespace IXVEVO.Omen.Core.UI.Common.Views
         {
             var contentObj = d as TutorialTipContent;
 
-            // e.NewValue is a FontStyle struct, so "as Style" always yields null and the view
-            // model receives null on every change.
-            contentObj._vm.TipFontStyle = e.NewValue as Style;
+            contentObj._vm.TipFontStyle = (FontStyle)e.NewValue;
         }
 
         public static readonly DependencyProperty TipFontFamilyProperty = DependencyProperty.Register("TipFontFamily",

@@ -33,7 +33,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
         private Brush _DismissBackgroundBrush = new SolidColorBrush(Colors.White);
         private Brush _MessageAreaBackgroundBrush = new SolidColorBrush(Colors.Coral);
         private Brush _MessageAreaForegroundBrush = new SolidColorBrush(Colors.Chartreuse);
-        private Style _TipFontStyle = new Style();
+        private FontStyle _TipFontStyle;
         private FontFamily _TipFontFamily = new FontFamily();
         private FontWeight _TipFontWeight;
         private double _TipFontSize;
@@ -182,7 +182,7 @@ namespace IXVEVO.Omen.Core.UI.Common.ViewModels
             }
         }
 
-        public Style TipFontStyle
+        public FontStyle TipFontStyle
         {
             get
             {
