@@ -460,17 +460,17 @@ namespace IXVEVO.Omen.OmenAutoOC
         {
             decimal res = 0;
 
-            // For a multiplier missing from the table, values above 51 take the first entry's
-            // offset and all others take the last entry's offset.
+            // For a multiplier missing from the table, values above 51 take the last (highest)
+            // entry's offset and all others take the first entry's offset.
             if (!vidTable.ContainsKey(cpuMultiplier))
             {
                 if (51 < cpuMultiplier)
                 {
-                    res = vidTable.First().Value;
+                    res = vidTable.Last().Value;
                 }
                 else
                 {
-                    res = vidTable.Last().Value;
+                    res = vidTable.First().Value;
                 }
             }
             else
