@@ -63,12 +63,11 @@ namespace IXVEVO.Omen.AccessoryKeyboardLightingModuleV3.Models
             {
                 var layout = KeyboardLayout87;
                 // Blocks on the device query with .Result each time the layout is read. Only en_US
-                // and en_GB keep the 87-key set; any other reported language, including ones added
-                // to the enum later, gets the 88-key set.
+                // keeps the 87-key set; any other reported language, including ones added to the
+                // enum later, gets the 88-key set.
                 switch (Hid.GetKeyboardLanguage().Result)
                 {
                     case KeyboardLanguage.LANGUAGE_US_ENGLISH:
-                    case KeyboardLanguage.LANGUAGE_UK_ENGLISH:
                         break;
                     default:
                         layout = KeyboardLayout88;
