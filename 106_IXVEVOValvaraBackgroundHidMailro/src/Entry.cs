@@ -447,8 +447,8 @@ namespace IXVEVO.Omen.Background.HidMailroomBg
 
         private void ReleaseAllHIDDeviceEx()
         {
-            // ReleaseHIDDeviceEx removes from this dictionary while it is being enumerated, which
-            // throws after the first removal when any device remains.
+            // ReleaseHIDDeviceEx removes from this dictionary while it is being enumerated; on
+            // .NET Core 3.0 and later Dictionary.Remove does not end the enumeration.
             foreach (var item in _deviceIdMapDeviceEx)
             {
                 ReleaseHIDDeviceEx(item.Key);
