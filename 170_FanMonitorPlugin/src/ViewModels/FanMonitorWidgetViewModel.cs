@@ -351,16 +351,16 @@ namespace FanMonitorPlugin.ViewModels
                     break;
 
                 case PerformanceMonitorRegisterType.GPU_Temperature:
-                    // GetHWLists puts GPU first and CPU last, so the GPU reading goes to Last()
-                    // and the CPU reading to First(). The two are swapped on screen if the order
+                    // GetHWLists puts GPU first and CPU last, so the GPU reading goes to First()
+                    // and the CPU reading to Last(). The two are swapped on screen if the order
                     // in GetHWLists changes.
-                    HWLists.Last().MenuData = data.TemperatureString;
-                    (HWLists.Last() as FanMenuItem).MenuDataBrush = _theme.CurrentTheme == ThemesEnum.DefaultTheme ? _temperatureColor[data.TemperatureState] : _windowHighLightColor;
+                    HWLists.First().MenuData = data.TemperatureString;
+                    (HWLists.First() as FanMenuItem).MenuDataBrush = _theme.CurrentTheme == ThemesEnum.DefaultTheme ? _temperatureColor[data.TemperatureState] : _windowHighLightColor;
                     break;
 
                 case PerformanceMonitorRegisterType.CPU_Temperature:
-                    HWLists.First().MenuData = data.TemperatureString;
-                    (HWLists.First() as FanMenuItem).MenuDataBrush = _theme.CurrentTheme == ThemesEnum.DefaultTheme ? _temperatureColor[data.TemperatureState] : _windowHighLightColor;
+                    HWLists.Last().MenuData = data.TemperatureString;
+                    (HWLists.Last() as FanMenuItem).MenuDataBrush = _theme.CurrentTheme == ThemesEnum.DefaultTheme ? _temperatureColor[data.TemperatureState] : _windowHighLightColor;
                     break;
 
             }
