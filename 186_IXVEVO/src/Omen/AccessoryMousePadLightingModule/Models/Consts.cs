@@ -57,13 +57,13 @@ namespace IXVEVO.Omen.AccessoryMousePadLightingModule.Models
         public const bool SupportWave = true;
 
         /// <summary>
-        /// Brightness starts at Off, which ConvertBrightness sends to the pad as 0, so a fresh
-        /// install shows no lighting even though the mode is Animation.
+        /// Brightness starts at High, which ConvertBrightness sends to the pad as 3, so a fresh
+        /// install shows the Animation mode at full brightness.
         /// </summary>
         public static readonly MainSettings MainFactorySettings = new MainSettings
         {
             Mode = LightingMode.Animation,
-            Brightness = BrightnessLevel.Off
+            Brightness = BrightnessLevel.High
         };
 
         /// <summary>
