@@ -314,8 +314,8 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
 
             switch (_model.IsIntelOCSupport(uvGUIView))
             {
-                /** OK */
-                case XTUPlatformSupport.Support:
+                /** SDK failure */
+                case XTUPlatformSupport.SupportWithError:
                     switch (uvGUIView)
                     {
                         case OCUVGUIView.CPUOC:
@@ -365,7 +365,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.ViewModels
                     CommonDialogVM.DialogContent.MenuVisibility = true;
                     break;
 
-                // Any support result other than Supported or NotSupported ends up here. Only an
+                // Any support result other than SupportWithError or OutOfSupport ends up here. Only an
                 // event sent by the driver model re-runs navigation, and it does so on the UI
                 // thread.
                 default:
