@@ -130,7 +130,7 @@ namespace IXVEVO.Omen.AutoOverclockingModule.Models
                 return ocProfiles;
             }
             // At least two entries are needed so that a second-fastest profile can be taken below.
-            if (newAutoOCProfiles.Count < 2)
+            if (newAutoOCProfiles == null || newAutoOCProfiles.Count < 2)
             {
                 return ocProfiles;
             }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using IXVEVO.Omen.AutoOverclockingModule.Models;
 using Xunit;
@@ -33,6 +34,27 @@ namespace IXVEVO.Tests.AutoOverclockingModule
             // Only a dot may separate the fraction; "1,5" is not read as fifteen.
             Assert.True(double.IsNaN(model.GetStringToDoubleWithEN("1,5")));
             Assert.True(double.IsNaN(model.GetStringToDoubleWithEN("1a5")));
+        }
+
+        [Fact]
+        public void EmptyProfileFileGivesNoProfiles()
+        {
+            // On Linux the save folder's name is a relative path under the test's working folder.
+            string dir = IXVEVO.Omen.CommonData.CommonConsts.SystemSaveDir;
+            bool made = !Directory.Exists(dir);
+            Directory.CreateDirectory(dir);
+            string file = Path.Combine(dir, "intelligent.json");
+            File.WriteAllText(file, "");
+            try
+            {
+                Assert.Null(AutoOverclockingSingletonModel.Instance.GetNewAutoOCData());
+            }
+            finally
+            {
+                File.Delete(file);
+                if (made)
+                    Directory.Delete(dir);
+            }
         }
     }
 }
