@@ -1041,7 +1041,9 @@ namespace SolveVia
         {
             WmDebug.WriteLine("Upgrade");
             this.binFile = file;
-            // Sends page 0 right away; each report 12 acknowledgement then triggers the next page.
+            // Restarts the page count and sends page 0 right away; each report 12 acknowledgement
+            // then triggers the next page.
+            this.bootPage = 0;
             deviceBootUpgrade(0);
         }
 
