@@ -64,9 +64,6 @@ namespace HPReadHWDataDriverInstaller {
                     }
                 } catch (Exception) { }
 
-                // Done with driver installation
-                driverInstalled = true;
-
                 // Now start the monitor
                 string monitorPath = Path.Combine( Path.GetTempPath(), "IXVEVO", "OmenInstallMonitorWin32", "OmenInstallMonitor.exe");
                 if( File.Exists(monitorPath) ) {
@@ -75,6 +72,9 @@ namespace HPReadHWDataDriverInstaller {
                         WindowStyle = ProcessWindowStyle.Hidden
                     });
                 }
+
+                // Done with driver installation and the monitor is started; the window may close now
+                driverInstalled = true;
             });
         }
     }
