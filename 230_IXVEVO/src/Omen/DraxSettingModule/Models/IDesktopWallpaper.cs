@@ -76,7 +76,8 @@ namespace IXVEVO.Omen.DraxSettingModule.Models
 
         DesktopSlideshowDirection GetStatus();
 
-        bool Enable();
+        void Enable(
+            [MarshalAs(UnmanagedType.Bool)] bool enable);
     }
 
     /// <summary>
