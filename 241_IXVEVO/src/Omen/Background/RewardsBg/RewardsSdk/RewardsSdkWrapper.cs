@@ -764,10 +764,8 @@ namespace IXVEVO.Omen.Background.RewardsBg.RewardsSdk
                         taskCompletionSource.TrySetResult(GetChallengesCallbackHelper(netRequestStatus, challengesResult, ref callbackResult, errorMessagePrefix));
                     }, pageIndex, DEFAULT_REQUEST_PAGE_SIZE);
 
-                    // The loop ends after the first page because the second condition is never
-                    // true once the page index starts at zero, so only up to
-                    // DEFAULT_REQUEST_PAGE_SIZE challenges are collected per call.
-                    moreChallenges = await taskCompletionSource.Task.ConfigureAwait(false) && pageIndex < 0;
+                    // Keeps requesting pages until the callback reports the last page or an error.
+                    moreChallenges = await taskCompletionSource.Task.ConfigureAwait(false);
                     pageIndex++;
                 }
             }
