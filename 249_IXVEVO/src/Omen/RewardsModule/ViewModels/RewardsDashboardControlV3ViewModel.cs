@@ -2532,9 +2532,9 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
 
         /// <summary>
         /// When the hero list is full, the hero at the index is pushed to the front of the overflow
-        /// list before the new item takes its place. The insert happens only when the index is
-        /// below the hero count afterwards, so an index past the end of a short hero list drops the
-        /// item.
+        /// list before the new item takes its place. The insert happens only when the index is at
+        /// most the hero count afterwards (an index equal to the count appends), so an index past
+        /// the end of a short hero list drops the item.
         /// </summary>
         private void ReplaceHeroChallenge(int index, ChallengeStatus challengeStatus, ChallengeItem challengeItem)
         {
@@ -2559,7 +2559,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
                         }
                         AvailableHeroChallengeItems.RemoveAt(index);
                     }
-                    if(index < AvailableHeroChallengeItems.Count)
+                    if(index <= AvailableHeroChallengeItems.Count)
                     {
                         AvailableHeroChallengeItems.Insert(index, challengeItem);
                     }
