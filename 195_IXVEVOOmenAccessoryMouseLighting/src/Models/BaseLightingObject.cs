@@ -439,8 +439,8 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModule.Models
                 }
                 catch (Exception)
                 {
-                    // An exception here returns before StoreSettingsToFlash and CloseDevice, so
-                    // the handle stays open.
+                    // An exception here skips StoreSettingsToFlash but still closes the device.
+                    await McuSDK2.McuMouseHelper.CloseDevice(hid);
                     return false;
                 }
                 // This replaces the earlier success, so the result reflects the flash store rather
