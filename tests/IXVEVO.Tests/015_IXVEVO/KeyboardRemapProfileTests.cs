@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using IXVEVO.Omen.Core.Common.Storage;
 using IXVEVO.Omen.KeyboardRemapUtility;
 using IXVEVO.Omen.KeyboardRemapUtility.Structure.Macros;
 using Xunit;
@@ -11,6 +13,27 @@ namespace IXVEVO.Tests.KeyboardRemapUtility
     [Collection("CurrentDirectory")]
     public class KeyboardRemapProfileTests
     {
+        public class LockedStorage : DispatchProxy
+        {
+            protected override object Invoke(MethodInfo targetMethod, object[] args) => throw new IOException("profile locked");
+        }
+
+        [Fact]
+        public void KeyAssignmentIsNotReportedSavedWhenStorageThrows()
+        {
+            var field = typeof(MacrosHelper).GetField("_profileStorage", BindingFlags.NonPublic | BindingFlags.Static);
+            var old = field.GetValue(null);
+            field.SetValue(null, DispatchProxy.Create<IStorage, LockedStorage>());
+            try
+            {
+                Assert.False(new MacrosHelper().SetKeyAssignTable(65, new MacroItem()));
+            }
+            finally
+            {
+                field.SetValue(null, old);
+            }
+        }
+
         [Fact]
         public void SavedProfileReadsBackRemapsAndMacroActions()
         {

@@ -539,6 +539,7 @@ namespace IXVEVO.Omen.KeyboardRemapUtility
             catch (Exception ex)
             {
                 OMENEventSource.Log.Error("KBREAMP MacrosHelper SetKeyAssignTable " + ex.ToString());
+                success = false;
             }
             return success;
         }
@@ -558,6 +559,7 @@ namespace IXVEVO.Omen.KeyboardRemapUtility
             catch (Exception ex)
             {
                 OMENEventSource.Log.Error("KBREAMP MacrosHelper DeleteKeyAssignment " + ex.ToString());
+                success = false;
             }
             return success;
         }
