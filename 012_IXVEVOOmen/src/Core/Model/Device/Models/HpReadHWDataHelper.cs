@@ -46,8 +46,8 @@ namespace IXVEVO.Omen.Core.Model.Device.Models
 
                         OMENEventSource.Log.Info("InstallDriver() try to install driver (IXVEVO)");
                         var workingLocation = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location); //c:\Program Files\WindowsApps\AD2F1837.HPOMENCommandCenter_7.2211.2.0_x64__v10z8vjag6ke6\OmenCommandCenterBackground
-                        var index = workingLocation.LastIndexOf("\\OmenCommandCenterApp");
-                        // If the path lacks the app folder, rootPath is empty and the installer
+                        var index = workingLocation.LastIndexOf("\\OmenCommandCenterBackground");
+                        // If the path lacks the background folder, rootPath is empty and the installer
                         // path becomes relative to the drive root.
                         var rootPath = index >= 0 ? workingLocation.Substring(0, index) : ""; //...AD2F1837.HPOMENCommandCenter_7.2211.2.0_x64__v10z8vjag6ke6
 
