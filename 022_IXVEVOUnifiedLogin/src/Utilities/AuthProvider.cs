@@ -368,20 +368,19 @@ namespace IXVEVO.UnifiedLogin.Utilities
         }
 
         /// <summary>
-        /// FirstOrDefault returns null when no entry matches, and the property access that follows
-        /// then throws. A null list throws as well, so the list has to be loaded first.
+        /// Returns the empty string when no entry matches. A null list throws, so the list has to
+        /// be loaded first.
         /// </summary>
         public virtual string getAvatarIdFromAvatarName(string avatarName)
         {
             AvatarImageMetadata imageMetaData = AvatarImageMetadataListUnifiedLogin.Instance
                                                 															.AvatarImageMetadatas
                                                 															.Where(x => x.Name == avatarName).FirstOrDefault();
-            return imageMetaData.ImageId;
+            return imageMetaData == null ? string.Empty : imageMetaData.ImageId;
         }
 
         /// <summary>
-        /// The same rule applies here: the id must be present in the loaded list, or the call
-        /// throws.
+        /// Unlike the name lookup, the id must be present in the loaded list, or the call throws.
         /// </summary>
         public string getAvatarNameFromAvatarId(string avatarId)
         {

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IdentityModel.Tokens.Jwt;
 using System.Security.Claims;
 using System.Text;
@@ -43,6 +44,18 @@ namespace IXVEVO.Tests.UnifiedLogin
         public void IsLanguageSupported_StandardChineseCultureName_IsSupported()
         {
             Assert.True(new SupportedLanguages().IsLanguageSupported("zh-CN"));
+        }
+
+        [Fact]
+        public void GetAvatarIdFromAvatarName_NameNotInList_ReturnsEmpty()
+        {
+            var list = AvatarImageMetadataListUnifiedLogin.Instance;
+            list.AvatarImageMetadatas = new List<AvatarImageMetadataListUnifiedLogin.AvatarImageMetadata>
+            {
+                new AvatarImageMetadataListUnifiedLogin.AvatarImageMetadata { Name = "cat_160x160.png", ImageId = "7" }
+            };
+
+            Assert.Equal(string.Empty, list.getAvatarIdFromAvatarName("AvatarDefaultImage"));
         }
     }
 }
