@@ -1138,7 +1138,7 @@ namespace IXVEVO.UnifiedLogin.Utilities
             (HttpRequestBuilder requestBuilder,
                 out HttpStatusCode statusCode)
         {
-            byte[] bodyInBytes = null;
+            byte[] bodyInBytes = new byte[0];
             statusCode = HttpStatusCode.Unused;
             SettingsManager settingsManager = new SettingsManager();
 
