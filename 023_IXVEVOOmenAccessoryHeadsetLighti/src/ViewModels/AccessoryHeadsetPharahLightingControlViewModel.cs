@@ -22,11 +22,12 @@ namespace IXVEVO.Omen.AccessoryHeadsetLightingModule.ViewModels
         }
 
         /// <summary>
-        /// Sets only the model's headset information and leaves HeadsetType as the base set it; the
-        /// "mi_03" CompareString picks out that interface of the device.
+        /// Replaces the speaker setup, so it sets HeadsetType itself; the "mi_03" CompareString
+        /// picks out that interface of the device.
         /// </summary>
         protected override void InitializeHeadsetInfo()
         {
+            this.HeadsetType = OMENHeadsets.PharahHSWirelessG614;
             _accModel.Initialize(new HeadsetInformation()
             {
                 HeadsetType = OMENHeadsets.PharahHSWirelessG614,
