@@ -184,14 +184,15 @@ namespace IXVEVO.Omen.Features.Services.Games.Module.ViewModels.Widgets
                 EventAggregator.GetEvent<OmenAIGlobalToggleEvent>().Publish(isOmenAIToggleEnabled);
                 GameLauncherAnalytics.TrackOmenAiWidgetToggleClicked(isOmenAIToggleEnabled, YourFps, PossibleFps);
                 // Reading this value may create it, and the announcement is shown only when it
-                // reports not yet shown and the new state is on.
-                if (OmenAIToggleHelper.GetOrCreateOmenAIToggleInfoTooltipShownRegistryKeyValue() || !isOmenAIToggleEnabled)
+                // reports not yet shown, the new state is on and this instance's toggle element
+                // is known.
+                if (OmenAIToggleHelper.GetOrCreateOmenAIToggleInfoTooltipShownRegistryKeyValue() || !isOmenAIToggleEnabled || OmenAIGlobalToggleFrameworkElement == null)
                 {
                     //Do not show the Announcement if its the OmenAiToggle has already be interacted with or if the new toggle state is "false"
                     return;
                 }
-                // Relies on the element stored by the last command execute; when the change
-                // arrives from another instance it may still be null here.
+                // Uses the element stored by the last command execute; an instance whose toggle
+                // was never clicked has none and returned above.
                 Window window = Window.GetWindow(OmenAIGlobalToggleFrameworkElement);
                 string announcementDialogMessage = SelectedGame == null ? Resources.OmenAIToggleMessageWhenGamesNotAvailable : Resources.OmenAIToggleMessageWhenGamesAvailable;
                 this.AnnouncementDialogService.ShowMessage(EventAggregator, window, GameLauncherStatics.OmenAIToggle, OmenAIGlobalToggleFrameworkElement, announcementDialogMessage, AnnouncementDialogPosition.BottomLeft, new Point(-10, 120));
