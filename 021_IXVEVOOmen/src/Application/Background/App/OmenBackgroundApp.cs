@@ -514,9 +514,10 @@ namespace IXVEVO.Omen.Application.Background.App
                         OMENEventSource.Log.Info("InstallDriver() try to install driver (IXVEVO)");
 
                         var path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-                        // When the folder name is not in the path, index is -1, the prefix becomes
-                        // empty and the installer path starts at "\OmenCommandCenterApp".
-                        var index = path.LastIndexOf("\\OmenCommandCenterApp");
+                        // The host runs from the package's OmenCommandCenterBackground folder; when
+                        // that name is not in the path, index is -1, the prefix becomes empty and the
+                        // installer path starts at "\OmenCommandCenterApp".
+                        var index = path.LastIndexOf("\\OmenCommandCenterBackground");
                         path = path.Substring(0, index >= 0 ? index : 0);
                         string wholePath = path + "\\OmenCommandCenterApp\\HPReadHWData\\InstallHPReadHWData.exe";
                         OMENEventSource.Log.Info("InstallHPReadHWData=" + wholePath);
