@@ -97,10 +97,8 @@ namespace SolveVia
                 }
                 catch (Exception)
                 {
-                    // A failed write calls this method again with the same arguments, so a lasting
-                    // failure such as a locked file repeats without end and can overflow the
-                    // stack.
-                    write(filePath, lineNumber, memberName, value);
+                    // A failed write is dropped: the line is already on the console, and writing
+                    // it again would fail the same way for as long as the file stays locked.
                 }
             }
         }

@@ -104,5 +104,44 @@ namespace IXVEVO.Tests.SolveVia
                 Assert.Equal(DateTime.MinValue, hex.Info.Time);
             });
         }
+
+        // Counts the console lines carrying the marker and fails on a second one.
+        private sealed class MarkerWriter : StringWriter
+        {
+            public int Count;
+
+            public override void WriteLine(string value)
+            {
+                if (value != null && value.Contains("wmdebug-marker") && ++Count > 1)
+                    throw new IOException("line written again");
+            }
+        }
+
+        [Fact]
+        public void WmDebugLineIsWrittenOnceWhenTheLogFileCannotBeOpened()
+        {
+            InTempDir(dir =>
+            {
+                // A folder under the log file's name makes every open of the file fail.
+                Directory.CreateDirectory(Path.Combine(dir, $"log{WmDebug.InstanceCount}_{DateTime.Now:yyyy-MM-dd}.txt"));
+                var console = Console.Out;
+                var writer = new MarkerWriter();
+                WmDebug.LogDirectory = dir;
+                WmDebug.LogFileName = "on";
+                Console.SetOut(writer);
+                try
+                {
+                    WmDebug.WriteLine("wmdebug-marker");
+                }
+                finally
+                {
+                    Console.SetOut(console);
+                    WmDebug.LogDirectory = string.Empty;
+                    WmDebug.LogFileName = string.Empty;
+                }
+
+                Assert.Equal(1, writer.Count);
+            });
+        }
     }
 }
