@@ -127,7 +127,7 @@ namespace Ixvevo.Bridge.Client.SDKs.SmbiosSDK.JsonObjects
     /// </summary>
     public sealed class SmbiosType10
     {
-        [JsonProperty(PropertyName = Constants.ProcessorType)]
+        [JsonProperty(PropertyName = Constants.DeviceType)]
         public int ProcessorType { get; set; }
 
         [JsonProperty(PropertyName = Constants.DescriptionString)]
