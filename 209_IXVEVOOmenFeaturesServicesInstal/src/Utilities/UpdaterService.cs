@@ -112,7 +112,10 @@ public class UpdaterService : IUpdaterService
             {
                 PublishFinished(retry, StoreUpdateState.Exception);
             }
-            PublishFinished(retry, updateState);
+            else
+            {
+                PublishFinished(retry, updateState);
+            }
         }
 
         return false;
