@@ -60,16 +60,22 @@ namespace IXVEVO.Omen.Core.Analytics.Components
                 // Same lock as the normal set, so the normal and anonymous IDs are never generated
                 // at the same time.
                 var lockId = await _systemLockHelper.AcquireLock(_cidLock, LockType.Verbatim).ConfigureAwait(false);
-                if (_anonymousCreds == null)
+                try
                 {
-                    _anonymousCreds = new Dictionary<string, string>
+                    if (_anonymousCreds == null)
                     {
-                        { "cid", GetAnonymousCID() },
-                        { "tid", MID },
-                        { "apiid", APIID }
-                    };
+                        _anonymousCreds = new Dictionary<string, string>
+                        {
+                            { "cid", GetAnonymousCID() },
+                            { "tid", MID },
+                            { "apiid", APIID }
+                        };
+                    }
                 }
-                _systemLockHelper.ReleaseLock(lockId);
+                finally
+                {
+                    _systemLockHelper.ReleaseLock(lockId);
+                }
             }
             return _anonymousCreds;
         }

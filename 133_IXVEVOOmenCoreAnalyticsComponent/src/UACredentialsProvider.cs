@@ -54,15 +54,21 @@ namespace IXVEVO.Omen.Core.Analytics.Components
             if (_anonymousCreds == null)
             {
                 var lockKey = await _systemLockHelper.AcquireLock(_cidLock, LockType.ReaderLock, CancellationToken.None, 1000).ConfigureAwait(false);
-                if (_anonymousCreds == null)
+                try
                 {
-                    _anonymousCreds = new Dictionary<string, string>
+                    if (_anonymousCreds == null)
                     {
-                        { "cid", GetAnonymousCID() },
-                        { "tid", GetTID() }
-                    };
+                        _anonymousCreds = new Dictionary<string, string>
+                        {
+                            { "cid", GetAnonymousCID() },
+                            { "tid", GetTID() }
+                        };
+                    }
                 }
-                _systemLockHelper.ReleaseLock(lockKey);
+                finally
+                {
+                    _systemLockHelper.ReleaseLock(lockKey);
+                }
             }
             return _anonymousCreds;
         }
