@@ -100,17 +100,13 @@ namespace IXVEVO.Omen.OmenCommandCenter.Internal
                 AddModule<TuringLightingModule>(moduleCatalog, analyticsName: "TuringLightingControl");
             }
 
-            // A device type of NONE skips every device feature module and also the accessory and
-            // firmware on-demand modules below; only the Turing module above can still be added.
+            // A device type of NONE has no feature list, so it skips every device feature module;
+            // the accessory and firmware on-demand modules below are still added.
             DeviceEnums.DeviceType sel_dev_type = DeviceModel.DeviceType;
-            if (sel_dev_type == DeviceEnums.DeviceType.NONE)
-            {
-                return;
-            }
 
             // Features that map to no module fall to the default case and are ignored; duplicates
             // in the feature list would register the same module twice.
-            foreach (DeviceEnums.DeviceFeature feature in DeviceModel.Instance.GetDeviceFeatures(sel_dev_type))
+            foreach (DeviceEnums.DeviceFeature feature in sel_dev_type == DeviceEnums.DeviceType.NONE ? new Collection<DeviceEnums.DeviceFeature>() : DeviceModel.Instance.GetDeviceFeatures(sel_dev_type))
             {
                 switch (feature)
                 {
@@ -223,8 +219,8 @@ namespace IXVEVO.Omen.OmenCommandCenter.Internal
                 }
             }
 
-            // These accessory modules are always registered as OnDemand whenever a device type is
-            // known; they are not initialized at startup and are loaded only when requested.
+            // These accessory modules are always registered as OnDemand, whatever the device type;
+            // they are not initialized at startup and are loaded only when requested.
             AddOnDemandModule<AccessoryMouseLightingModuleV3>(moduleCatalog);
             AddOnDemandModule<LightSyncModule>(moduleCatalog);
             AddOnDemandModule<LightStudioModule>(moduleCatalog);

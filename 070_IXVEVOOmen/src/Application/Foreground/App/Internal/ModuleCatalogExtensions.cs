@@ -136,16 +136,12 @@ namespace IXVEVO.Omen.Application.Foreground.App.Internal
             moduleCatalog.AddOnDemandModule<DaisyChainLightingModule>();
 
             var deviceType = DeviceModel.DeviceType;
-            // An unknown device type skips every feature module and also the accessory modules
-            // below, since the method returns here.
-            if (deviceType == DeviceEnums.DeviceType.None)
-            {
-                return;
-            }
+            // An unknown device type has no feature list, so it skips every feature module; the
+            // accessory modules below are still added.
             // The same module type can be reached from two features; AutoOverclockingModule comes
             // from Overclocking, ThermalUndervolting and SoftwareUndervolt, so a device reporting
             // more than one would add it twice under the same name.
-            foreach (var feature in DeviceModel.Instance.GetDeviceFeatures(deviceType))
+            foreach (var feature in deviceType == DeviceEnums.DeviceType.None ? new Collection<DeviceEnums.DeviceFeature>() : DeviceModel.Instance.GetDeviceFeatures(deviceType))
             {
                 switch (feature)
                 {
