@@ -150,18 +150,6 @@ namespace IXVEVO.Omen.Core.Common.WindowsLighting
         {
             lock (_initLock)
             {
-                if (_attachLightingDevices == null)
-                {
-                    _attachLightingDevices = new Dictionary<WindowsLightingDeviceType, List<string>>();
-                    _deviceWatcher = DeviceInformation.CreateWatcher(LampArray.GetDeviceSelector());
-                    _deviceWatcher.Added += DeviceWatcher_Added;
-                    _deviceWatcher.Removed += DeviceWatcher_Removed;
-                    _deviceWatcher.Start();
-
-                    CreateRegistryWatcherForGlobal();
-                    UpdateIsWindowsLightingControlEnabledGlobal();
-                }
-
                 if (string.IsNullOrEmpty(_deviceID_4zone))
                 {
                     try
@@ -186,6 +174,20 @@ namespace IXVEVO.Omen.Core.Common.WindowsLighting
                     {
                         OMENEventSource.Log.Error($"WindowsLightingHelper Initialize error: {ex.Message}");
                     }
+                }
+
+                // The watcher starts after the lookup, so the devices it lists can be matched to the
+                // four-zone ID.
+                if (_attachLightingDevices == null)
+                {
+                    _attachLightingDevices = new Dictionary<WindowsLightingDeviceType, List<string>>();
+                    _deviceWatcher = DeviceInformation.CreateWatcher(LampArray.GetDeviceSelector());
+                    _deviceWatcher.Added += DeviceWatcher_Added;
+                    _deviceWatcher.Removed += DeviceWatcher_Removed;
+                    _deviceWatcher.Start();
+
+                    CreateRegistryWatcherForGlobal();
+                    UpdateIsWindowsLightingControlEnabledGlobal();
                 }
             }
         }
@@ -232,8 +234,8 @@ namespace IXVEVO.Omen.Core.Common.WindowsLighting
                         return entry.Key;
                     }
 
-                    // For 4-zone
-                    if (id.Contains("VHF") && entry.Key == WindowsLightingDeviceType.FourZone &&
+                    // For 4-zone, once Initialize has found its VHF device ID
+                    if (id.Contains("VHF") && entry.Key == WindowsLightingDeviceType.FourZone && !string.IsNullOrEmpty(_deviceID_4zone) &&
                         id.ToLower().Contains(_deviceID_4zone.ToLower().Split('\\').Last()))
                     {
                         return entry.Key;
