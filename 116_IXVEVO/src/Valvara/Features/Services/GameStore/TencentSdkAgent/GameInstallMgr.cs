@@ -162,7 +162,7 @@ namespace IXVEVO.Omen.Features.Services.GameStore.TencentSdkAgent
                 return false;
             }
 
-            NotifyDownloadTask(strGid, appInfo.pkg_name, true, IPCMessageType.DownloadFailed);
+            NotifyDownloadTask(strGid, appInfo.pkg_name, true, IPCMessageType.DownloadAppTaskResponse);
             this.LogInfo("Aria2StartTask() return OK with " + strGid);
 
             MonitorDownloadAppStatus(strGid, appInfo);
