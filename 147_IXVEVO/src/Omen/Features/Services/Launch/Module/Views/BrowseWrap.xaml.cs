@@ -11,8 +11,8 @@ namespace IXVEVO.Omen.Features.Services.Launch.Module.Views
     public partial class BrowseWrap : UserControl
     {
         /// <summary>
-        /// One browser control is shared by every BrowseWrap. A URL change on any instance disposes
-        /// whichever video is currently showing.
+        /// Holds the browser control made last, by any BrowseWrap. A URL change disposes only the
+        /// video shown by the instance whose URL changed.
         /// </summary>
         static HPChromiumControl _hPChromiumControl;
 
@@ -54,20 +54,21 @@ namespace IXVEVO.Omen.Features.Services.Launch.Module.Views
         }
 
         /// <summary>
-        /// Runs on every Url change, including a change to a non-video URL. The previous browser is
-        /// disposed first, so a non-YouTube or null URL leaves the host showing a disposed control.
+        /// Runs on every Url change, including a change to a non-video URL. This instance's previous
+        /// browser is disposed first, so a non-YouTube or null URL leaves the host empty.
         /// </summary>
         private static void OnUrlChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            _hPChromiumControl?.Dispose();
+            (((BrowseWrap)d).HeroChromiumControl.Content as HPChromiumControl)?.Dispose();
 
             var dBrowseWrap = (BrowseWrap)d;
 
             var url = e.NewValue as string;
             // Only YouTube URLs get a browser. Anything else stops here after the old one has been
-            // released.
+            // released and removed.
             if (url == null || !url.Contains(YouTubeUtil.YOUTUBE))
             {
+                dBrowseWrap.HeroChromiumControl.Content = null;
                 return;
             }
             
