@@ -403,7 +403,7 @@ namespace IXVEVO.Omen.OmenAutoOC
             {
                 this.finalRatio = startCore - 1;
                 this.LogInfo($"AlgorithmV12::ProcessStateOfNoneCrashTuningByCoreID Tune End TimeOut [{this.finalRatio}]");
-                IntelXTUHelper.Tune((uint)OmenAutoOcConsts.Cpu_acrive_core_id[0], this.finalRatio);
+                IntelXTUHelper.Tune(tuneingID, this.finalRatio);
                 Thread.Sleep(DelayApply);
                 return isCompleteOC;
             }
