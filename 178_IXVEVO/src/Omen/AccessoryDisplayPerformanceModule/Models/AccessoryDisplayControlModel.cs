@@ -53,8 +53,8 @@ namespace IXVEVO.Omen.AccessoryDisplayPerformanceModule.Models
         public PerformanceData GetDefaultData()
         {
             // The mode read here picks the model's defaults: 1 is the first JSON entry, 2 the
-            // second. An unreadable mode gives 0, which the table does not hold.
-            uint displayProductCode = GetVCPValue(VCP_AuxiliaryDisplayModuleMode) as uint? ?? 0;
+            // second. An unreadable mode takes the first entry's defaults.
+            uint displayProductCode = GetVCPValue(VCP_AuxiliaryDisplayModuleMode) as uint? ?? 1;
             return PerformanceDefaultDataHelper.DefaultDataTable[displayProductCode];
         }
 
