@@ -186,13 +186,15 @@ namespace IXVEVO.Omen.Background.RewardsBg.RewardsSdk
                             }
                         }
 
-                        // This runs only if no exception was thrown above. If the body throws, the
-                        // task is never completed and the outer await does not return.
                         taskCompletionSource.TrySetResult(!netRequestStatus.HasError);
                     }
                     catch (Exception e)
                     {
                         this.LogException(e);
+                        // A throw in the body is reported as a failure, and the outer await
+                        // still returns.
+                        callbackResult.HasError = true;
+                        taskCompletionSource.TrySetResult(false);
                     }
                 }, _pageIdx: 0, _pageSize: DEFAULT_REQUEST_PAGE_SIZE);
 
@@ -262,13 +264,13 @@ namespace IXVEVO.Omen.Background.RewardsBg.RewardsSdk
                                 }
                             }
 
-                            // The completion is set only on the non-throwing path, so an exception
-                            // in this callback leaves the awaiting method pending.
                             taskCompletionSource.TrySetResult(!netRequestStatus.HasError);
                         }
                         catch (Exception e)
                         {
                             this.LogException(e);
+                            callbackResult.HasError = true;
+                            taskCompletionSource.TrySetResult(false);
                         }
                     }, _pageIdx: 0, _pageSize: DEFAULT_REQUEST_PAGE_SIZE);
 
