@@ -123,9 +123,10 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
         private readonly IDictionary<IRewardsPrize, ICollection<ChallengeItem>> _sweepstakeChallenges;
 
         /// <summary>
-        /// The three completion sources are signalled after the first successful available, active
-        /// and history refresh. RunProcessLaunchParameter awaits them in that order. They are
-        /// recreated on OnNavigatedFrom so each visit waits for fresh data.
+        /// The three completion sources are signalled after the first successful available refresh
+        /// and the first active and history refresh, failed or not. RunProcessLaunchParameter
+        /// awaits them in that order. They are recreated on OnNavigatedFrom so each visit waits for
+        /// fresh data.
         /// </summary>
         private TaskCompletionSource<object> _activeRefreshedTaskCompletionSource;
         private Visibility _allAvailableRewardsVisibility;
@@ -2049,6 +2050,7 @@ namespace IXVEVO.Omen.RewardsModule.ViewModels
             {
                 if (!IsSuccessfulRewardsCallbackResult(ref rewardsCallbackResult))
                 {
+                    _activeRefreshedTaskCompletionSource.TrySetResult(null);
                     return Task.CompletedTask;
                 }
 
