@@ -772,12 +772,16 @@ namespace TyphonChasisLightingSDK
             byte[] wBytes = new byte[MCU_DATA_SIZE - 2];
             wBytes[1] = (byte)CommandType.GET_FWID_INFO;
 
-            // This write and read are not inside try/finally, so an exception here propagates to
-            // the caller and the mutex is never released.
-            await HIDHelper.WriteMCUData(handleIndex, wBytes, MCU_DATA_SIZE);
-            retBytes = await HIDHelper.ReadMCUData(handleIndex, retBytes, MCU_DATA_SIZE);
-
-            MutexHelper.ReleaseIfMutexExist();
+            // An exception here propagates to the caller; the mutex is released either way.
+            try
+            {
+                await HIDHelper.WriteMCUData(handleIndex, wBytes, MCU_DATA_SIZE);
+                retBytes = await HIDHelper.ReadMCUData(handleIndex, retBytes, MCU_DATA_SIZE);
+            }
+            finally
+            {
+                MutexHelper.ReleaseIfMutexExist();
+            }
             return retBytes;
         }
     }
