@@ -53,9 +53,10 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.Views
 			string val = e.NewValue as string;
 
 			// A null or non-YouTube value stops here, after the existing control has already been
-			// disposed.
+			// disposed and removed.
 			if (val == null || !val.Contains(YouTubeUtil.YOUTUBE))
 			{
+				browseWrap.HeroChromiumControl.Content = null;
 				return;
 			}
 
