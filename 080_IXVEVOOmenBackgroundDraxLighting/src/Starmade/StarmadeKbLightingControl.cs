@@ -347,6 +347,11 @@ namespace IXVEVO.Omen.Background.DraxLightingBg.Starmade
 					DraxKBLightingHelper.LogError("AudioPulseThread", ex.Message);
 					return;
 				}
+				// A stop during the lights-on call leaves the flag and the audio monitor off.
+				if (stopEvent.WaitOne(0))
+				{
+					return;
+				}
 				this._isAudioPulseEnabled = true;
 				this.audioMonitor.SetAudioMonitor(true);
 				// Sends about five brightness updates a second until the stop event is set or the
