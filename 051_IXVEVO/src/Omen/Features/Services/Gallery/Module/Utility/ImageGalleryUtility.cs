@@ -999,25 +999,25 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.Utility
             switch (sortColumn)
             {
                 case 2:
-                    // ToUpper throws on a null GameNameKey, so every item must have a non-null key
-                    // before sorting; ties are broken newest-first by CreatedAt.
-                    list = list.OrderBy(l => l.GameNameKey.ToUpper()).ThenByDescending(l => l.CreatedAt).ToList();
+                    // Items are ordered by group (blank, digit, A-Z, other initial) first, so that each
+                    // group is one contiguous run, then by upper-cased key. ToUpper throws on a null
+                    // GameNameKey, so every item must have a non-null key before sorting; ties are
+                    // broken newest-first by CreatedAt.
+                    list = list.OrderBy(l => IsNullOrEmpty(l.GameNameKey) ? 0 : RegExp(0, l.GameNameKey) ? 1 : RegExp(1, l.GameNameKey) ? 2 : 3).ThenBy(l => l.GameNameKey.ToUpper()).ThenByDescending(l => l.CreatedAt).ToList();
                     if (sortOrder != 0)
                     {
                         list.Reverse();
                     }
 
-                    // Whitespace-only keys count as blank here, but they may not sort together
-                    // with truly empty keys, which matters for the contiguous-run assumption
-                    // above.
+                    // Whitespace-only keys count as blank here, and the group order above keeps them
+                    // together with truly empty keys.
                     int nullIndexFirst = list.FindIndex(l => IsNullOrEmpty(l.GameNameKey));
                     int nullIndexLast = list.FindLastIndex(l => IsNullOrEmpty(l.GameNameKey));
                     xlist = SplitList(nullIndexFirst, nullIndexLast, list);
 
-                    // Because the list is already sorted by upper-cased key, each group (blank,
-                    // letter, digit, other) is assumed to occupy one contiguous run; SplitList
-                    // takes everything between the first and last match, so a key that sorts
-                    // between members of another group would be pulled into that slice.
+                    // Because the list is sorted by group first, each group (blank, letter, digit,
+                    // other) occupies one contiguous run, which SplitList takes as everything
+                    // between the first and last match.
                     int letterIndexFirst = list.FindIndex(l => !IsNullOrEmpty(l.GameNameKey) && !RegExp(1, l.GameNameKey) && !RegExp(0, l.GameNameKey));
                     int letterIndexLast = list.FindLastIndex(l => !IsNullOrEmpty(l.GameNameKey) && !RegExp(1, l.GameNameKey) && !RegExp(0, l.GameNameKey));
                     letterlist = SplitList(letterIndexFirst, letterIndexLast, list);
@@ -1031,9 +1031,9 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.Utility
                     symlist = SplitList(symIndexFirst, symIndexLast, list);
                     break;
                 case 3:
-                    // Title must be non-null for every item for the same reason; ties are broken
-                    // newest-first by CreatedAt.
-                    list = list.OrderBy(l => l.Title.ToUpper()).ThenByDescending(l => l.CreatedAt).ToList();
+                    // Ordered by group first for the same reason; Title must be non-null for every
+                    // item, and ties are broken newest-first by CreatedAt.
+                    list = list.OrderBy(l => IsNullOrEmpty(l.Title) ? 0 : RegExp(0, l.Title) ? 1 : RegExp(1, l.Title) ? 2 : 3).ThenBy(l => l.Title.ToUpper()).ThenByDescending(l => l.CreatedAt).ToList();
                     if (sortOrder != 0)
                     {
                         list.Reverse();
@@ -1096,9 +1096,10 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.Utility
             List<T> xlist;
             List<T> letterlist;
             List<T> numlist;
-            // Name must be non-null on every collection; ties are broken by most recently updated
-            // first.
-            list = list.OrderBy(l => l.Name.ToUpper()).ThenByDescending(l => l.UpdatedAt).ToList();
+            // Ordered by group (blank, digit, A-Z, other initial) first, so that each group is one
+            // contiguous run; Name must be non-null on every collection; ties are broken by most
+            // recently updated first.
+            list = list.OrderBy(l => IsNullOrEmpty(l.Name) ? 0 : RegExp(0, l.Name) ? 1 : RegExp(1, l.Name) ? 2 : 3).ThenBy(l => l.Name.ToUpper()).ThenByDescending(l => l.UpdatedAt).ToList();
             // Unlike Regroup, the group order below is fixed, so only the order inside each group
             // changes with sortOrder.
             if (sortOrder != 0)
