@@ -866,9 +866,10 @@ namespace IXVEVO.Omen.Features.Services.Gallery.Module.ViewModels.HomeV2
 
             this.ArtWorkWallpapersListTemp.Clear();
             ArtWorkWallpaperMetadata.Clear();
-            // Same polling as the global section. It writes the backing field directly so the
-            // property setter's change notification is not raised from the worker thread.
-            while (_artWorkWallpaperMetadata == null || _artWorkWallpaperMetadata.Count == 0)
+            // Fetches the section once, as the global section does, so the worker finishes even when
+            // no artwork is returned. It writes the backing field directly so the property setter's
+            // change notification is not raised from the worker thread.
+            if (_artWorkWallpaperMetadata == null || _artWorkWallpaperMetadata.Count == 0)
             {
                 if (SeeMoreFeatureFlag)
                 {
