@@ -104,6 +104,45 @@ namespace IXVEVO.Tests.Deals
             }
         }
 
+        [Fact]
+        public void HomePage_OrdersEachCategorysDealsAndTheBannersByPriority()
+        {
+            DealsContentHelper._dealsResponse = new DealsResponse
+            {
+                DealsCategoryList = new List<DealsCategory>
+                {
+                    new DealsCategory
+                    {
+                        Name = "Games",
+                        Promotions = new List<DealsContentItem>
+                        {
+                            new DealsContentItem { Title = "late", Priority = "2", IsHomepageBanner = true },
+                            new DealsContentItem { Title = "early", Priority = "1" },
+                        },
+                    },
+                    new DealsCategory
+                    {
+                        Name = "Hardware",
+                        Promotions = new List<DealsContentItem> { new DealsContentItem { Title = "first", Priority = "0", IsHomepageBanner = true } },
+                    },
+                },
+            };
+            var vm = new HomePageViewModel();
+            Assert.Equal(new[] { "early", "late" }, Titles(vm.AllCategoryObservableCollection[0].Imageurls));
+
+            List<DealsContentItem> banners = null;
+            var token = Mediator.EventAggregator.GetEvent<UpdateBanner>().Subscribe(b => banners = b);
+            try
+            {
+                vm.GetBanner();
+                Assert.Equal(new[] { "first", "late" }, Titles(banners));
+            }
+            finally
+            {
+                Mediator.EventAggregator.GetEvent<UpdateBanner>().Unsubscribe(token);
+            }
+        }
+
         // Every deals feature flag is on.
         public class FlagsOn : DispatchProxy
         {

@@ -128,7 +128,7 @@ namespace IXVEVO.Omen.Features.Services.Deals.Module.ViewModels
                 // Categories with no promotions at all are left off the page.
                 if (categoryItem.Imageurls.Count > 0)
                 {
-                    _ = categoryItem.Imageurls.OrderBy<DealsContentItem, string>((DealsContentItem i) => i.Priority);
+                    categoryItem.Imageurls = new ObservableCollection<DealsContentItem>(categoryItem.Imageurls.OrderBy<DealsContentItem, string>((DealsContentItem i) => i.Priority));
                     observableCollection.Add(categoryItem);
                 }
             }
@@ -157,7 +157,7 @@ namespace IXVEVO.Omen.Features.Services.Deals.Module.ViewModels
                     }
                 }
             }
-            bannerImageUrls.OrderBy(i => i.Priority);
+            bannerImageUrls = bannerImageUrls.OrderBy(i => i.Priority).ToList();
             if (bannerImageUrls.Count < 1)
             {
                 bannerImageUrls.Add(observableCollection[0].Imageurls.Count > 0 ? observableCollection[0].Imageurls[0] : null);
