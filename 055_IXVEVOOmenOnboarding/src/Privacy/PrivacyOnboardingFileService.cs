@@ -83,12 +83,18 @@ namespace IXVEVO.Omen.Onboarding.Privacy
             // model is returned, so callers cannot tell a busy file from an absent one.
             if (LockPrivacyOnboardingFile(millisecondsTimeout))
             {
-                PrivacyOnboardingModel toReturn = GetPrivacyOnboardingInternal(countryCode);
+                try
+                {
+                    PrivacyOnboardingModel toReturn = GetPrivacyOnboardingInternal(countryCode);
 
-                // Not in a finally block, so an exception while reading leaves the file locked.
-                UnlockPrivacyOnboardingFile();
-
-                return toReturn;
+                    return toReturn;
+                }
+                finally
+                {
+                    // In a finally block, so an exception while reading does not leave the file
+                    // locked.
+                    UnlockPrivacyOnboardingFile();
+                }
             }
 
             return new PrivacyOnboardingModel();
@@ -153,11 +159,16 @@ namespace IXVEVO.Omen.Onboarding.Privacy
                 return Task.FromResult(new PrivacyOnboardingModel());
             }
 
-            var toReturn = GetPrivacyOnboardingInternalAsync(countryCode);
+            try
+            {
+                var toReturn = GetPrivacyOnboardingInternalAsync(countryCode);
 
-            UnlockPrivacyOnboardingFile();
-
-            return toReturn;
+                return toReturn;
+            }
+            finally
+            {
+                UnlockPrivacyOnboardingFile();
+            }
         }
 
         internal static PrivacyOnboardingModel GetPrivacyOnboardingInternal(string countryCode)

@@ -34,6 +34,55 @@ namespace IXVEVO.Tests.Onboarding
             }
         }
 
+        private class FolderFileInfo : IPrivacyOnboardingFileInfo
+        {
+            public string Folder;
+            public string FileName => "privacy.json";
+            public string FilePath => Path.Combine(Folder, FileName);
+            public string Mutex => "issue75-" + Path.GetFileName(Folder);
+            public string DirectoryPath => Folder;
+        }
+
+        // The handler keeps the file info of its first use, so this runs on whichever one that was.
+        [Fact]
+        public void AReadThatThrowsStillUnlocksTheFileForOtherThreads()
+        {
+            var info = new FolderFileInfo { Folder = Path.Combine(Path.GetTempPath(), "issue75-privacy-" + Guid.NewGuid().ToString("N")) };
+            Directory.CreateDirectory(info.Folder);
+            PrivacyOnboardingFileService.PrivacyOnboardingFileInfo ??= info;
+
+            var read = new ManualResetEventSlim();
+            var finish = new ManualResetEventSlim();
+            var first = new Thread(() =>
+            {
+                try
+                {
+                    // Not a two-letter code, so the read throws after the lock is taken.
+                    PrivacyOnboardingFileService.GetPrivacyOnboarding("X");
+                }
+                catch (ArgumentException)
+                {
+                }
+                read.Set();
+                finish.Wait(5000);
+            });
+            first.Start();
+
+            try
+            {
+                Assert.True(read.Wait(5000));
+                // Gets the lock and so reaches the same throwing read, instead of timing out and
+                // returning an empty model.
+                Assert.Throws<ArgumentException>(() => PrivacyOnboardingFileService.GetPrivacyOnboarding("X", 1000));
+            }
+            finally
+            {
+                finish.Set();
+                first.Join();
+                Directory.Delete(info.Folder, true);
+            }
+        }
+
         [Fact]
         public void ASecondThreadOnFirstUseGetsTheAgeGateManagerToo()
         {
