@@ -142,7 +142,8 @@ namespace IXVEVO.Omen.Onboarding.Privacy.Controls
 
             var countryCode = (string)dependencyPropertyChangedEventArgs.NewValue;
             // Anything that is not exactly two non-blank characters maps to Unknown. "US" in any
-            // case maps to Default, and every other two-letter code maps to NonUs.
+            // case maps to Default, "CN" in any case to Restricted, and every other two-letter
+            // code maps to NonUs.
             if (string.IsNullOrEmpty(countryCode) || string.IsNullOrWhiteSpace(countryCode) || countryCode.Length != 2)
             {
                 privacyOnboardingControl.CountryCodeState = CountryCodeState.Unknown;
@@ -150,6 +151,10 @@ namespace IXVEVO.Omen.Onboarding.Privacy.Controls
             else if (countryCode.Equals(CountryCodes.UNITED_STATES, StringComparison.InvariantCultureIgnoreCase))
             {
                 privacyOnboardingControl.CountryCodeState = CountryCodeState.Default;
+            }
+            else if (countryCode.Equals(CountryCodes.CHINA, StringComparison.InvariantCultureIgnoreCase))
+            {
+                privacyOnboardingControl.CountryCodeState = CountryCodeState.Restricted;
             }
             else
             {
