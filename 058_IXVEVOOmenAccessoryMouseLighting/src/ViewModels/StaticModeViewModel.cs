@@ -38,6 +38,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
         double _hueValue;
         double _saturationValue = 1;
         private bool _isTextInput = false;
+        private bool _isUpdatingSliders = false;
 
         public delegate void ColorChangeEvent(String hex);
         public ColorChangeEvent ColorChangeEventHandler;
@@ -350,15 +351,17 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
             }
             else
             {
-                // The sliders are positioned by converting the colour back to HSL; this can fire
-                // the slider handlers.
+                // The sliders are positioned by converting the colour back to HSL; the slider
+                // handlers skip these moves, so the colour is neither rounded nor reported.
                 HueThumbColor = BrightThumbColor = (SolidColorBrush)KBAdvColorConverter.conv.ConvertFromString(colorStr);
                 var color = HueThumbColor.Color;
                 // Saturation is kept so that later hue or brightness moves keep the saturation of
                 // the colour that was loaded or typed.
                 _saturationValue = KBAdvColorConverter.ConvertRGBtoHSL(color.R, color.G, color.B, SharedLightingConsts.HSL.Saturation);
+                _isUpdatingSliders = true;
                 HueValue = KBAdvColorConverter.ConvertRGBtoHSL(color.R, color.G, color.B, SharedLightingConsts.HSL.Hue);
                 BrightValue = KBAdvColorConverter.ConvertRGBtoHSL(color.R, color.G, color.B, SharedLightingConsts.HSL.Brightness);
+                _isUpdatingSliders = false;
             }
 
             // The RGB boxes are refreshed in both modes, though they are only visible in advanced.
@@ -367,6 +370,10 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
 
         private void OnHueValueChanged(RoutedPropertyChangedEventArgs<double> obj)
         {
+            if (_isUpdatingSliders)
+            {
+                return;
+            }
             var sliderHue = obj.Source as System.Windows.Controls.Slider;
             SliderValueChangedProcess(sliderHue.Value, BrightValue);
             // While an RGB entry is being applied, the slider changes it causes do not rewrite the
@@ -384,6 +391,10 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
 
         private void OnBrightValueChanged(RoutedPropertyChangedEventArgs<double> obj)
         {
+            if (_isUpdatingSliders)
+            {
+                return;
+            }
             var sliderBright = obj.Source as System.Windows.Controls.Slider;
             SliderValueChangedProcess(HueValue, sliderBright.Value);
             if (!_isTextInput)
@@ -413,11 +424,17 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV2.ViewModels
         private void OnRGBColorInput(Color color)
         {
             // The flag must be set before UpdateColorPickerValue runs and cleared after it. Slider
-            // handlers raised during that update check it.
+            // handlers check it, though they skip the slider moves that update makes.
             _isTextInput = true;
             SelectedBrush.Color = color;
             UpdateColorPickerValue();
             _isTextInput = false;
+            // The slider handlers skip the moves made for the typed colour, so it is reported here
+            // as typed.
+            if (ColorChangeEventHandler != null)
+            {
+                ColorChangeEventHandler(SelectedBrush.ToString());
+            }
         }
 
         #region Basic && Advance ColorPicker

@@ -49,6 +49,7 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.ViewModels
         private double _brightValue;
         private double _hueValue;
         private bool _isTextInput;
+        private bool _isUpdatingSliders;
         private SolidColorBrush _selectedBrush;
         private ObservableCollection<IMenuItem> _lightingBackgroundImageCollection;
         private ObservableCollection<IMenuItem> _commonButtonCollection;
@@ -328,12 +329,15 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.ViewModels
             else
             {
                 // Advanced mode derives slider positions from the colour and keeps its saturation
-                // for later slider moves.
+                // for later slider moves. The slider handlers skip these moves, so the colour is
+                // neither rounded nor reported.
                 HueThumbColor = BrightThumbColor = (SolidColorBrush)KBAdvColorConverter.conv.ConvertFromString(colorStr);
                 Color c = HueThumbColor.Color;
                 _saturationValue = KBAdvColorConverter.ConvertRGBtoHSL(c.R, c.G, c.B, SharedLightingConsts.HSL.Saturation);
+                _isUpdatingSliders = true;
                 HueValue = KBAdvColorConverter.ConvertRGBtoHSL(c.R, c.G, c.B, SharedLightingConsts.HSL.Hue);
                 BrightValue = KBAdvColorConverter.ConvertRGBtoHSL(c.R, c.G, c.B, SharedLightingConsts.HSL.Brightness);
+                _isUpdatingSliders = false;
             }            
             ColorInputVM.UpdateRGBTextBox(SelectedBrush);
         }
@@ -342,6 +346,10 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.ViewModels
         /// </summary>
         private void OnHueValueChanged(RoutedPropertyChangedEventArgs<double> obj)
         {
+            if (_isUpdatingSliders)
+            {
+                return;
+            }
             Slider s = obj.Source as Slider;
             SliderValueChangedProcess(s.Value, BrightValue);
             // _isTextInput is true only inside OnRGBColorInput. Slider changes raised during it
@@ -357,6 +365,10 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.ViewModels
         }
         private void OnBrightValueChanged(RoutedPropertyChangedEventArgs<double> obj)
         {
+            if (_isUpdatingSliders)
+            {
+                return;
+            }
             Slider s = obj.Source as Slider;
             // The other axis comes from the stored HueValue.
             SliderValueChangedProcess(HueValue, s.Value);
@@ -389,6 +401,12 @@ namespace IXVEVO.Omen.AccessoryMouseLightingModuleV3.ViewModels
             SelectedBrush.Color = color;
             UpdateColorPickerValue();
             _isTextInput = false;
+            // The slider handlers skip the moves made for the typed colour, so it is reported here
+            // as typed.
+            if (ColorChangeEventHandler != null)
+            {
+                ColorChangeEventHandler(SelectedBrush.ToString());
+            }
         }
         /// <summary>
         /// MenuData must equal a ColorPicker name, because ColorPickerSelChanged parses it with
